@@ -1,0 +1,1327 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Design;
+using System.Drawing.Imaging;
+#if !REMOTING
+#endif
+using System.Security;
+using System.Security.Permissions;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Janus.Windows.ButtonBar.Design;
+using Janus.Windows.ButtonBar.Internal;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+
+namespace Janus.Windows.ButtonBar
+{
+	/// <summary>
+	/// Represents a control that displays and manages a list of buttons.
+	/// </summary>
+	public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
+	{
+		private void DragFlowMove(int x, int y)
+		{
+			if (jp == DragMode.AutomaticNoMove || io)
+			{
+				return;
+			}
+			Point p = new Point(x, y);
+			if (!hv.Contains(p))
+			{
+				if (hj && gv.Enabled)
+				{
+					gv.Stop();
+					gv.Dispose();
+					hj = false;
+					hk = false;
+					hm = false;
+					hl = false;
+					hp = null;
+				}
+				ButtonBarGroup selectedGroup = GroupAt(p.X, p.Y);
+				Graphics g = CreateGraphics();
+				PaintDefaultDropPoint(g, (ButtonBarItem)null);
+				if (ji != null && jp == DragMode.Automatic)
+				{
+					if (selectedGroup != jr && selectedGroup != null)
+					{
+						if (ii != selectedGroup.mu)
+						{
+							PaintDefaultDropPoint(g, selectedGroup);
+						}
+						gv.Interval = 400;
+						hp = selectedGroup;
+						hk = true;
+						gv.Start();
+					}
+				}
+				else if (jn != null && jn != selectedGroup && selectedGroup != null)
+				{
+					if(selectedGroup.mu != ii)
+					{
+						PaintDefaultDropPoint(g, selectedGroup);
+					}
+				}
+				else if (jn == selectedGroup && ii != -1)
+				{
+					PaintDefaultDropPoint(g, (ButtonBarGroup)null);
+				}
+				g.Dispose();
+				g = null;
+			}
+			else
+			{
+				if (ji != null && !jr.Container)
+				{
+					if (gv.Enabled && hk)
+					{
+						PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+						gv.Stop();
+						gv.Dispose();
+						hj = false;
+						hk = false;
+						hm = false;
+						hl = false;
+						hp = null;
+					}
+					int y2 = GetAutoScrollMode(p.X, p.Y);
+					if (y2 == 2)
+					{
+						if (!gv.Enabled)
+						{
+							PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+							gv.Interval = 100;
+							hm = true;
+							hj = true;
+							gv.Start();
+						}
+					}
+					else if (y2 == 1)
+					{
+						if (!gv.Enabled)
+						{
+							PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+							gv.Interval = 100;
+							hl = true;
+							hj = true;
+							gv.Start();
+						}
+					}
+					else
+					{
+						if (gv.Enabled)
+						{
+							hj = false;
+							hk = false;
+							hm = false;
+							hl = false;
+							gv.Stop();
+							gv.Dispose();
+						}
+					}
+
+					ButtonBarItem hoverItem = this.ButtonBarItemAt(p.X, p.Y);
+					ButtonBarItem lastItemMatch = CorrectItemMatch(jr);
+					if (hoverItem == null && lastItemMatch != null)
+					{
+						hoverItem = lastItemMatch;
+
+						Rectangle r;
+						if (jw == ButtonBarOrientation.Vertical)
+						{
+							int yPos = p.Y;
+							r = hoverItem.b();
+							if (yPos < r.Bottom)
+							{
+								hoverItem = null;
+							}	
+						}
+						else
+						{
+							r = hoverItem.b();
+							int Right = r.Right;
+							if (jr.View == ButtonBarView.Small)
+							{
+								r = hoverItem.c();
+								Right = r.Right;									
+							}
+							
+							if (p.X < Right)
+							{
+								hoverItem = null;
+							}
+						}
+					}
+
+					Graphics g = CreateGraphics();
+					if (ii != jr.mu)
+					{
+						PaintDefaultDropPoint(g, jr);
+					}
+					if (hoverItem != null && hoverItem != ji)
+					{
+						Rectangle r = hoverItem.b();
+						int location = r.Bottom;
+						if (jr.View == ButtonBarView.Small || kt == SelectionArea.FullItem)
+						{
+							r = hoverItem.c();
+							location = r.Bottom;
+						}
+						if (hn == DragStyle.InvertedRect)
+						{
+							if (hoverItem.od != ih)
+							{
+								PaintDefaultDropPoint(g, hoverItem);
+							}
+						}
+						else if (location <= hv.Bottom)
+						{
+							int newInsertionPoint = hoverItem.od;
+							if (newInsertionPoint != ji.od + 1 ||
+								jr != ji.oa.a())
+							{
+								if (hoverItem == lastItemMatch)
+								{
+									if (jw == ButtonBarOrientation.Vertical)
+									{
+										r = hoverItem.c();
+										int halfHeight = (location - r.Top) / 2;
+										int yPos = p.Y;
+										r = hoverItem.c();
+										if (yPos <= r.Top + halfHeight)
+										{
+											il = false;
+											PaintDefaultDropPoint(g, newInsertionPoint);
+										}
+										else
+										{
+											il = true;
+											PaintDefaultDropPoint(g, newInsertionPoint);
+										}
+									}
+									else
+									{
+										r = hoverItem.c();
+										int halfWidth = r.Width / 2;
+
+										int xPos = p.X;
+										r = hoverItem.c();
+										if (xPos <= r.Left + halfWidth)
+										{
+											il = false;
+											PaintDefaultDropPoint(g, newInsertionPoint);
+										}
+										else
+										{
+											il = true;
+											PaintDefaultDropPoint(g, newInsertionPoint);
+										}
+									}
+								}
+								else
+								{
+									il = false;
+									PaintDefaultDropPoint(g, newInsertionPoint);
+								}
+							}
+							else if (newInsertionPoint == lastItemMatch.od)
+							{
+								il = true;
+								PaintDefaultDropPoint(g, newInsertionPoint);
+							}
+							else if (ic != -1)
+							{
+								PaintDefaultDropPoint(g, -1);
+							}
+						}
+					}
+					else
+					{
+						if (lastItemMatch == null)
+						{
+							PaintDropPoint(g, 0, false);
+						}
+						else if (this.DragStyle == DragStyle.Rect)
+						{
+							PaintDefaultDropPoint(g, -1);
+						}
+						if (this.DragStyle == DragStyle.InvertedRect)
+						{
+							PaintDefaultDropPoint(g, (ButtonBarItem)null);
+						}
+					}
+					g.Dispose();
+				}
+				else if (ii != -1)
+				{
+					PaintDefaultDropPoint((Graphics)null, (ButtonBarGroup)null);
+				}
+			}
+		}
+
+		private bool DragFlowCloseToOrigin(int x, int y)
+		{
+			Size dragSize = SystemInformation.DragSize;
+			Rectangle dragRect = new Rectangle(iy.X - dragSize.Width,iy.Y - dragSize.Height,dragSize.Width * 2,dragSize.Height * 2);
+			if (!dragRect.Contains(x, y))
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void OnDragEnter(DragEventArgs e)
+		{
+			e.Effect = DragDropEffects.Move;
+			base.OnDragEnter (e);
+		}
+
+		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
+		{
+			if (e.Action != DragAction.Continue && ji != null)
+			{
+				if (ji != jo || !ho)
+				{
+					ji.ox = ItemState.Normal;
+				}
+				ix = null;
+				return;
+			}
+			else
+			{
+				base.OnQueryContinueDrag(e);
+				Point p = Cursor.Position;
+				p = PointToClient(p);
+				DragFlowMove(p.X, p.Y);
+
+				if (ik)
+				{
+					e.Action = DragAction.Cancel;
+				}
+				else if (e.EscapePressed)
+				{
+					if (ic != -1)
+					{
+						PaintDefaultDropPoint((Graphics)null, -1);
+					}
+					if (ih != -1)
+					{
+						PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+					}
+
+					if (ii != -1)
+					{
+						PaintDefaultDropPoint((Graphics)null, (ButtonBarGroup)null);
+					}
+
+					e.Action = DragAction.Cancel;
+				}
+			}
+		}
+		
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			SelectItem(null);
+			this.CurrentGroup = null;
+		}
+
+		private void AssignHoverTip(string Tip)
+		{
+			Form form = null;
+			bool flag;
+
+			UIPermission permission = new UIPermission(UIPermissionWindow.AllWindows);
+			permission.Assert();
+			try
+			{
+				form = this.FindForm();
+			}
+			finally
+			{
+				CodeAccessPermission.RevertAssert();
+			}
+
+			if (form == null || form.ContainsFocus)
+			{
+				flag = ShowToolTips;
+				if (flag)
+				{
+					if (im != null)
+					{
+						this.im.Dispose();
+						this.im = null;
+					}
+
+					// Create new tip
+
+					im = new ToolTip();
+					im.SetToolTip(this, Tip);
+				}
+			}	
+		}
+
+		protected override void OnEnabledChanged(EventArgs e)
+		{
+			base.OnEnabledChanged(e);
+			if (Enabled)
+			{
+				gz.a(gz.c());
+				gw.a(gw.c());
+			}
+			else
+			{
+				this.iq = gz.c();
+				this.ip = gw.c();
+				gz.a(false);
+				gw.a(false);
+			}
+			UpdateLayout();
+		}
+
+		/// <summary>Indicates whether a ToolTip is shown when the mouse passes over a group or item.</summary>
+		[Description("Indicates whether a ToolTip is shown when the mouse passes over a group or item.")]
+		[DefaultValue(true)]
+		public bool ShowToolTips
+		{
+			get { return ir; }
+			set { ir = value; }
+		}
+
+		private void SetCurrentCursor(Cursor cursor)
+		{
+			if (cursor == null)
+			{
+				if (iv != null)
+				{
+					this.Cursor = iv;
+					iv = null;
+				}
+			}
+			else if (cursor != Cursor)
+			{
+				if (iv == null)
+				{
+					iv = Cursor;
+				}
+				this.Cursor = cursor;
+			}
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (e.Button == MouseButtons.Left && iy != Point.Empty && jp != DragMode.AutomaticNoMove)
+			{
+				if (DragFlowCloseToOrigin(Cursor.Position.X, Cursor.Position.Y))
+				{
+					if (ji != null)
+					{
+						bool b = AllowDrop;
+						JNSN.a(this, true);
+						this.DoDragDrop(ji, DragDropEffects.All);
+						this.ClearIndicators();
+						JNSN.a(this, b);
+						iy = Point.Empty;
+						ik = false;
+					}
+					else if (jn != null && iw)
+					{
+						bool b = AllowDrop;
+						JNSN.a(this, true);
+						this.DoDragDrop(jn, DragDropEffects.All);
+						this.ClearIndicators();
+						JNSN.a(this, b);
+						iy = Point.Empty;
+						ik = false;
+					}
+				}
+			}
+			else
+			{
+				if (hv.Contains(e.X, e.Y))
+				{
+					ButtonBarItem hoverItem = ButtonBarItemAt(e.X, e.Y);
+					CurrentGroup = null;
+					if (hoverItem != null && (e.Button != MouseButtons.Left || hoverItem == ji) && hoverItem.Enabled && SelectedGroup.Enabled)
+					{
+						SetCurrentCursor(hoverItem.Cursor);
+						if (hoverItem.ToolTipText != string.Empty && it != hoverItem.od)
+						{
+							it = hoverItem.od;
+							AssignHoverTip(hoverItem.ToolTipText);
+						}
+						else if (it != hoverItem.od && im != null)
+						{
+							im.Dispose();
+							im = null;
+							it = -1;
+							iu = -1;
+						}
+						SelectItem(hoverItem);
+					}
+					else
+					{
+						SetCurrentCursor(null);
+						if (im != null)
+						{
+							im.Dispose();
+							im = null;
+							it = -1;
+							iu = -1;
+						}
+						SelectItem(null);
+					}
+				}
+				else
+				{
+					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
+					if (hoverGroup != null && (e.Button != MouseButtons.Left || hoverGroup == jn) && hoverGroup.Enabled)
+					{
+						SetCurrentCursor(hoverGroup.Cursor);
+						if (hoverGroup.ToolTipText != string.Empty && iu != hoverGroup.mu)
+						{
+							iu = hoverGroup.mu;
+							AssignHoverTip(hoverGroup.ToolTipText);
+						}
+						else if (iu != hoverGroup.mu && im != null)
+						{
+							im.Dispose();
+							im = null;
+							it = -1;
+							iu = -1;
+						}
+
+						CurrentGroup = hoverGroup;
+					}
+					else
+					{						
+						SetCurrentCursor(null);
+						if (im != null)
+						{
+							im.Dispose();
+							im = null;
+							it = -1;
+							iu = -1;
+						}
+						CurrentGroup = null;
+					}
+					SelectItem(null);
+				}
+			}
+		}
+
+		/// <summary>Indicates whether the user can drag groups to change their position in the ButtonBar.</summary>
+		[Description("Indicates whether the user can drag groups to change their position in the ButtonBar.")]
+		[DefaultValue(true)]
+		public bool AllowDragGroups
+		{
+			get { return iw; }
+			set { iw = value; }
+		}
+
+		/// <summary>
+		/// Puts the specified item into rename mode.
+		/// </summary>
+		/// <param name="item">The item to rename.</param>
+		public void RenameItem(ButtonBarItem item)
+		{
+			this.Update();
+			if (Controls.Contains(this.gy))
+			{
+				this.TextBoxDone();
+			}
+
+			if (item == null)
+			{
+				return;
+			}
+
+			this.gy.Tag = item;
+			this.gy.Text = item.Text;
+			Rectangle r = item.b();
+			if (jr.View == ButtonBarView.Small)
+			{
+				r = item.c();
+			}
+			else if (kt == SelectionArea.FullItem)
+			{
+				r.Height += 6;
+			}
+
+			r.Inflate(-2, -2);
+			this.gy.Bounds = r;
+			this.gy.SelectionStart = item.Text.Length;
+			this.gy.ScrollToCaret();
+			Controls.Add(this.gy);
+			JNSN.a(this.gy);
+		}
+
+		/// <summary>
+		/// Puts the specified group into rename mode.
+		/// </summary>
+		/// <param name="group">The group to rename.</param>
+		public void RenameGroup(ButtonBarGroup group)
+		{
+			this.Update();
+			if (Controls.Contains(this.gy))
+			{
+				this.TextBoxDone();
+			}
+
+			if (group == null)
+			{
+				return;
+			}
+
+			this.gy.Tag = group;
+			this.gy.Text = group.Text;
+			Rectangle r = group.Bounds;
+			r.Inflate(-2, -2);
+			this.gy.Bounds = r;
+			this.gy.SelectionStart = group.Text.Length;
+			this.gy.ScrollToCaret();
+			Controls.Add(this.gy);
+			JNSN.a(this.gy);
+		}
+		
+		protected override void OnLeave(EventArgs e)
+		{
+			this.TextBoxDone();
+			base.OnLeave(e);
+		}
+
+		private bool TextBoxDone()
+		{
+			if (this.gy.Tag != null)
+			{
+				if (this.gy.Tag.GetType() == typeof(ButtonBarItem))
+				{
+					ButtonBarItem item = (ButtonBarItem) this.gy.Tag;
+					if (this.gy.Text != null)
+					{
+						item.Text = this.gy.Text;
+						OnItemRenamed(new ItemEventArgs(item));
+					}
+					if (Controls.Contains(this.gy))
+					{
+						Controls.Remove(this.gy);
+						return true;
+					}
+				}
+				else if (this.gy.Tag.GetType() == typeof(ButtonBarGroup))
+				{
+					ButtonBarGroup group = (ButtonBarGroup) this.gy.Tag;
+					if (group.Text != this.gy.Text)
+					{
+						group.Text = this.gy.Text;
+						OnGroupRenamed(new GroupEventArgs(group));
+					}
+					if (Controls.Contains(this.gy))
+					{
+						Controls.Remove(this.gy);
+						return true;
+					}
+				}
+				this.gy.Tag = null;
+			}
+			return false;
+		}
+
+		protected override bool ProcessDialogKey(Keys key)
+		{
+			if (key == Keys.Return)
+			{
+				if (this.TextBoxDone())
+				{
+					return true;
+				}
+			}
+			else if (key == Keys.Escape)
+			{
+				this.gy.Tag = null;
+				if (Controls.Contains(this.gy))
+				{
+					Controls.Remove(this.gy);
+					return true;
+				}
+			}
+			return base.ProcessDialogKey(key);
+		}
+
+		private ButtonBarFormatStyle FlattenFormatStyle(ButtonBarGroup group)
+		{
+			ButtonBarFormatStyle defaultStyle = GetDefaultFormatStyle();
+			ButtonBarFormatStyle controlStyle = defaultStyle.a(kz);
+			ButtonBarFormatStyle groupStyle = controlStyle.a(group.FormatStyle);
+			if (controlStyle != groupStyle)
+			{
+				controlStyle.d();
+			}
+			if (defaultStyle != groupStyle)
+			{
+				defaultStyle.d();
+			}
+			return groupStyle;
+		}
+
+		private void Scroll(int direction)
+		{
+			if (this.Created)
+			{
+				if (base.ClientRectangle.Width > 0)
+				{
+					if (base.ClientRectangle.Height > 0)
+					{
+						if (direction < 0)
+						{
+							if (this.gz != null && this.gz.Visible && this.gz.c())
+							{
+								ScrollButtons();
+							}
+						}
+						else if (direction > 0)
+						{
+							if (this.gw != null && this.gw.Visible && this.gw.c())
+							{
+								ScrollItems();
+							}
+						}
+					}
+				}
+			}
+		}
+
+		protected override void WndProc(ref Message msg)
+		{
+			const int WM_MOUSEWHEEL = 522;
+			if (msg.Msg == WM_MOUSEWHEEL)
+			{
+				// important to us is the high word.
+				int direction = (short)((msg.WParam.ToInt64() >> 16) & 0xFFFF) / 120;
+
+				Scroll(direction);
+				return;
+			}
+			base.WndProc (ref msg);
+		}
+
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			RecreateScrollers(false);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			JNSN.a(this);
+			TextBoxDone();
+			iy = Cursor.Position;
+			if (e.Button == MouseButtons.Left)
+			{
+				if (hv.Contains(e.X, e.Y))
+				{
+					ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
+					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
+					{
+						SelectItem(null);
+						clickedItem.ox = ItemState.SelectedFocus;
+						ix = clickedItem;
+						SelectItem(clickedItem);
+						ji = clickedItem;
+					}
+				}
+				else
+				{
+					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
+					if (hoverGroup != null && hoverGroup.Enabled)
+					{
+						hoverGroup.nb = ItemState.Selected;
+						jm = hoverGroup;
+						Invalidate(hoverGroup.Bounds);
+						ji = null;
+						jn = hoverGroup;
+					}
+				}
+			}
+		}
+
+		internal bool IsDefinedArea(OwnerDrawnArea area)
+		{
+			if ((iz & area) != 0)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>Gets or sets a value specifying which area of a ButtonBar control needs to be drawn manually.</summary>
+		[Description("Gets or sets a value specifying which area of a ButtonBar control needs to be drawn manually.")]
+		[Editor(typeof(JNSB), typeof(UITypeEditor))]
+		[TypeConverter(typeof(FlagsEnumConverter))]
+		[DefaultValue(OwnerDrawnArea.None)]
+		public OwnerDrawnArea OwnerDrawnArea
+		{
+			get { return iz; }
+			set { iz = value; }
+		}
+
+		/// <summary>Gets or sets a value specifying which parts of the ButtonBar will be drawn using Windows XP Visual Styles.</summary>
+		[Description("Gets or sets a value specifying which parts of the ButtonBar will be drawn using Windows XP Visual Styles.")]
+		[Editor(typeof(JNSB), typeof(UITypeEditor))]
+		[TypeConverter(typeof(FlagsEnumConverter))]
+		[DefaultValue(ThemedArea.All)]
+		public ThemedArea ThemedAreas
+		{
+			get { return ja; }
+			set
+			{
+				if (ja != value)
+				{
+					if ((ja & ThemedArea.AnyHeader) != (value & ThemedArea.AnyHeader))
+					{
+						RecreateScrollers(false);
+					}
+					ja = value;
+					Invalidate();
+				}
+			}
+		}
+
+		internal bool PopupHasClosed(long j)
+		{
+			DateTime d = DateTime.Now;
+			long k = d.Ticks - j;
+			if (k >= 150000)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			iy = Point.Empty;
+			if (hv.Contains(e.X, e.Y))
+			{
+				ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
+				if (clickedItem != null)
+				{
+					if (clickedItem == ix)
+					{
+						ItemEventArgs ea = new ItemEventArgs(clickedItem);
+						if (jl != null)
+						{
+							jl.gjx();
+							jl.b();
+							jl = null;
+						}
+						SelectedItem = clickedItem;
+						ix = null;
+						OnItemClick(ea);
+						Invalidate();
+					}
+					else if (ix != null)
+					{
+						ix.ox = ItemState.Normal;
+						PaintItem(ix);
+						ix = null;
+					}
+				}
+				else if (ix != null)
+				{
+					ix.ox = ItemState.Normal;
+					PaintItem(ix);
+					ix = null;
+				}
+			}
+			else
+			{
+				ButtonBarGroup mouseUpGroup = GroupAt(e.X, e.Y);
+				if (mouseUpGroup != null)
+				{
+					if (mouseUpGroup.nb == ItemState.Selected)
+					{
+						GroupEventArgs ea = new GroupEventArgs(mouseUpGroup);
+						OnGroupClick(ea);
+						mouseUpGroup.nb = ItemState.Normal;
+						Invalidate(mouseUpGroup.Bounds);
+						Update();
+						if (mouseUpGroup != this.SelectedGroup)
+						{
+							jj = null;
+							SelectItem(null);
+							if (!hx && hv.Height > 0
+								&& hv.Width > 0 && he == UnfoldEffect.Automatic)
+							{
+								ScrollToGroup(mouseUpGroup);
+							}
+							else
+							{
+								SelectedGroup = mouseUpGroup;
+							}
+						}
+					}
+				}
+			}	
+        
+			jn = null;
+			ji = null;
+			if (jo != null && jo.ox != ItemState.Normal && !ho)
+			{
+				SelectItem(jo);
+				SelectItem(null);
+			}
+		}
+
+		internal void OnItemClickHandler(ButtonBarItem item)
+		{
+			ItemEventArgs ea = new ItemEventArgs(item);
+			OnItemClick(ea);
+		}
+
+		/// <summary>
+		/// Represents a collection of groups in a ButtonBar control.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public ButtonBarGroupCollection Groups
+		{
+			get { return je; }
+		}
+
+		internal void BindGroups(ButtonBarGroupCollection groupCollection)
+		{
+			je = groupCollection;
+			RecreateScrollers(true);
+		}
+
+		internal void InvalidateDesignMode()
+		{
+			jf = false;
+			Invalidate();
+		}
+
+		internal void SetContainer(ButtonBarGroup group)
+		{
+			if (!group.Container)
+			{
+				if (group.ContainerControl != null)
+				{
+					group.ContainerControl.Dispose();
+					group.ContainerControl = null;
+				}
+			}
+			else
+			{
+				if (group.ContainerControl == null)
+				{
+					ButtonBarContainerControl containerControl = new ButtonBarContainerControl(this, group);
+					group.ContainerControl = containerControl;
+					containerControl.lm = false;
+					containerControl.Bounds = Rectangle.Empty;
+					containerControl.lm = true;
+					if (base.Container != null)
+					{
+						base.Container.Add(containerControl);
+					}
+					base.Controls.Add(containerControl);
+				}
+				else if (group.ContainerControl.ll == null)
+				{
+					group.ContainerControl.ll = group;
+					group.ContainerControl.lk = this;
+				}
+			}
+			RecreateScrollers(true);
+		}
+
+		internal void RecreateScrollers(bool clearFocus)
+		{
+			SelectItem(null);
+			if (clearFocus)
+			{
+				jj = null;
+			}
+			jf = false;
+			jg = false;
+
+			Invalidate(base.ClientRectangle, true);
+		}
+
+		internal new void Refresh()
+		{
+			base.Invalidate();
+		}
+		
+		/// <summary>The color of the border of the control and headers when its border style is flat.</summary>
+		[Description("The color of the border of the control and headers when its border style is flat.")]
+		public Color FlatBorderColor
+		{
+			get { return jh; }
+			set
+			{
+				if (jh != value)
+				{
+					jh = value;
+					kc.i(value);
+					if (gw != null)
+					{
+						gw.ro.i(value);
+						gw.Invalidate();
+					}
+					if (gz != null)
+					{
+						gz.ro.i(value);
+						gz.Invalidate();
+					}
+					Invalidate(base.ClientRectangle);
+				}
+			}
+		}
+
+		/// <exclude />
+		public bool ShouldSerializeFlatBorderColor()
+		{
+			return (!this.jh.Equals(SystemColors.ControlDark));
+		}
+
+		/// <exclude />
+		public void ResetFlatBorderColor()
+		{
+			this.FlatBorderColor = SystemColors.ControlDark;
+		}
+
+		private ButtonBarGroup CurrentGroup
+		{
+			get { return jm; }
+			set
+			{
+				if (jm != value)
+				{
+					if (jm != null)
+					{
+						jm.nb = ItemState.Normal;
+						Invalidate(jm.Bounds);
+					}
+					jm = value;
+					if (jm != null)
+					{
+						if (jm.nb != ItemState.Selected)
+						{
+							jm.nb = ItemState.Focus;
+						}
+
+						Invalidate(jm.Bounds);
+					}
+				}
+			}
+		}
+
+		private ButtonBarItem SelectedItemInternal
+		{
+			get { return jk; }
+		}
+
+		/// <summary>
+		/// Gets or sets the currently selected item.
+		/// </summary>
+		[Description("The ButtonBarItem object currently selected.")]
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ButtonBarItem SelectedItem
+		{
+			get { return jo; }
+			set
+			{
+				if (jo != value)
+				{
+					ItemCancelEventArgs ea = new ItemCancelEventArgs(value);
+					OnSelectingItem(ea);
+					if (ea.Cancel)
+					{
+						if (value != null)
+						{
+							value.ox = ItemState.Normal;
+							value.a(false);
+						}
+						Invalidate(); // to undo the "focus" visual change
+						return;
+					}
+
+					if (jo != null)
+					{
+						jo.ox = ItemState.Normal;
+						jo.a(false);
+						Invalidate(System.Drawing.Rectangle.Inflate(jo.c(), 4, 4));
+						Update();
+					}
+
+					jo = value;
+
+					if (jo != null)
+					{
+						jo.a(true);
+					}
+
+					EventArgs e = new EventArgs();
+					OnItemSelected(e);
+
+					if (jo != null)
+					{
+						if (jo.oa.a() != jr)
+						{
+							SelectedGroup = jo.oa.a();
+							this.Update();
+						}
+						if (ho)
+						{
+							jo.ox = ItemState.Selected;
+						}
+						EnsureVisible(jo);
+					}
+					Invalidate();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The drag mode of a ButtonBar button items.
+		/// </summary>
+		[DefaultValue(DragMode.Automatic)]
+		public DragMode DragMode
+		{
+			get { return jp; }
+			set { jp = value; }
+		}
+
+		/// <summary>
+		/// Ensures that a <see cref="ButtonBarItem"/> is visible inside the <see cref="ButtonBar"/>.
+		/// </summary>
+		/// <param name="item"></param>
+		public void EnsureVisible(ButtonBarItem item)
+		{
+			if (!base.Visible || !item.Visible || item.ButtonBar != this || !item.Group.Visible)
+			{
+				return;
+			}
+			if (this.SelectedGroup == null)
+			{
+				Update();
+				if (this.SelectedGroup == null)
+				{
+					return;
+				}
+			}
+			if (this.SelectedGroup != item.Group)
+			{
+				SelectedGroup = item.Group;
+				this.Update();
+			}
+			if (this.jw == ButtonBarOrientation.Vertical)
+			{
+				while (item.g() > this.hv.Bottom)
+				{
+					ScrollButtons();
+				}
+
+				while (item.c().Top < this.hv.Top)
+				{
+
+					ScrollItems();
+				}
+			}
+
+			else // Horizontal
+			{
+				while (item.c().Right > this.hv.Right)
+				{
+					ScrollButtons();
+				}
+				while (item.c().Left < this.hv.Left)
+				{
+					ScrollItems();
+				}
+			}
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Gets or sets the currently selected group.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Description("The ButtonBarGroup object currently selected.")]
+		public ButtonBarGroup SelectedGroup
+		{
+			get { return jr; }
+			set
+			{
+				if (value != jr)
+				{
+					if (value == null && this.je.Count > 0)
+					{
+						throw new ArgumentNullException();
+					}
+					GroupCancelEventArgs ea = new GroupCancelEventArgs(value);
+					OnSelectingGroup(ea);
+					if (ea.Cancel)
+					{
+						this.jq = false;
+						return;
+					}
+					this.jq = true;
+					if (SelectedGroup != null)
+					{
+						SelectedGroup.a(false);
+					}
+					this.jr = value;
+
+					EventArgs e = new EventArgs();
+
+					if (this.SelectedGroup != null)
+					{
+						this.SelectedGroup.a(true);
+					}
+
+					this.SelectItem(null);
+					this.jj = null;
+					this.OnGroupSelected(e);
+
+					if (this.SelectedGroup != null && !this.SelectedGroup.Visible)
+					{
+						this.VisibilityChange(this.SelectedGroup, false);
+					}
+
+					this.RecreateScrollers(true);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Determines the appearance of the groups in the buttonbar.
+		/// </summary>
+		[Description("Determines the appearance of the groups' headers in the ButtonBar.")]
+		[DefaultValue(GroupAppearance.DependsOnVisualStyle)]
+		public GroupAppearance GroupAppearance
+		{
+			get { return js; }
+			set
+			{
+				if (js != value)
+				{
+					js = value;
+					if (this.gz != null)
+					{
+						this.gz.b(value);
+					}
+					if (this.gw != null)
+					{
+						this.gw.b(value);
+					}
+					this.RecreateScrollers(false);
+				}
+			}
+		}
+
+		internal BorderStyle BorderStyleInternal
+		{
+			get
+			{
+				if (this.BorderStyle == Janus.Windows.ButtonBar.BorderStyle.None)
+				{
+					return this.BorderStyle;
+				}
+				if (this.VisualStyleForButtonBar(ThemedArea.Border) == VisualStyle.Office2003)
+				{
+					return Janus.Windows.ButtonBar.BorderStyle.Flat;
+				}
+				return this.BorderStyle;
+			}
+		}
+
+		/// <summary>
+		/// The button bar's border style.
+		/// </summary>
+		[DefaultValue(BorderStyle.Flat)]
+		[Description("The ButtonBar's border style.")]
+		public BorderStyle BorderStyle
+		{
+			get { return jt; }
+			set
+			{
+				if (jt != value)
+				{
+					jt = value;
+					if (this.gz != null)
+					{
+						this.gz.a(value);
+					}
+					if (this.gw != null)
+					{
+						this.gw.a(value);
+					}
+					this.RecreateScrollers(false);
+				}
+			}
+		}
+
+		private Image EffectiveBackgroundImage
+		{
+			get
+			{
+				if (jr != null && jr.BackgroundImage != null)
+				{
+					return jr.BackgroundImage;
+				}
+				// Then fallback to the buttonbar's background image
+				if (this.BackgroundImage != null)
+				{
+					return this.BackgroundImage;
+				}
+				return null;
+			}
+		}
+
+		private ImageDrawMode EffectiveBackgroundImageMode
+		{
+			get
+			{
+				if (jr != null && this.SelectedGroup.BackgroundImage != null)
+				{
+					return jr.BackGroundImageDrawMode;
+				}
+				// Fallback to the buttonbar
+				return this.ks;
+			}
+		}
+
+		internal bool IsThemedArea(ThemedArea area)
+		{
+			if (ju && (this.ja & area) != 0)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		private bool VisualStyleInternal
+		{
+			get { return ju; }
+			set
+			{
+				if (this.ju != value)
+				{
+					this.ju = value;
+					this.RecreateScrollers(false);
+				}
+			}
+		}
+	}
+}

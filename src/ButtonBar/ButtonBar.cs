@@ -1,0 +1,858 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.Drawing.Design;
+using System.IO;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Janus.Windows.ButtonBar.Design;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Button = System.Windows.Forms.Button;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Panel = System.Windows.Forms.Panel;
+using TextBox = System.Windows.Forms.TextBox;
+
+namespace Janus.Windows.ButtonBar
+{
+    public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
+    {
+        private void ReadLayoutProperties(JanusLayoutReader reader)
+        {
+            BackColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565("), typeof(Color), SystemColors.Control))) );
+            ky = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
+            ib = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
+            jh = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
+            this.a(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
+            this.a(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
+            this.a(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
+            kb = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
+            this.a(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
+            this.a(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
+            ka = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
+            reader.DeserializeObject(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), VisualStyleAreas);
+            VisualStyle = ( ((VisualStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard))) );
+            iw = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), typeof(Boolean), true))) );
+            lf = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;"), typeof(Int32), 255))) );
+            lg = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Opaque))) );
+            lh = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
+            BackgroundImage = ( ((Image)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?"), typeof(Image), null))) );
+            ks = ( ((ImageDrawMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(ImageDrawMode), ImageDrawMode.Stretched))) );
+            jt = ( ((BorderStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00185(>?(\t.#6?"), typeof(BorderStyle), Janus.Windows.ButtonBar.BorderStyle.Light3D))) );
+            jv = ( ((Single)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u00186?4>"), typeof(Single), 0.0f))) );
+            hy = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
+            ia = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
+            hz = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
+            jp = ( ((DragMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\u00175>?"), typeof(DragMode), DragMode.Automatic))) );
+            hn = ( ((DragStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\t.#6?"), typeof(DragStyle), Janus.Windows.ButtonBar.DragStyle.DropLine))) );
+            Font = ( ((Font)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C54."), typeof(Font), DefaultFont))) );
+            li = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
+            js = ( ((GroupAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D))) );
+            PropertyValue groupsValue = reader[ global::b.a("\u001D(5/*)")];
+            je.Clear();
+            je = new ButtonBarGroupCollection(this);
+            if ((groupsValue != null))
+            {
+                groupsValue.DeserializeObject(je);
+            }
+            hw = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true))) );
+            kw = ( ((ItemAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp))) );
+            ho = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0011??*\t?6?9.354"), typeof(Boolean), true))) );
+            jw = ( ((ButtonBarOrientation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015(3?4.;.354"), typeof(ButtonBarOrientation), ButtonBarOrientation.Vertical))) );
+            iz = ( ((OwnerDrawnArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), typeof(OwnerDrawnArea), OwnerDrawnArea.None))) );
+            ScrollLocation = ( ((ScrollLocation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t9(566\u001659;.354"), typeof(ScrollLocation), Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel))) );
+            kt = ( ((SelectionArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t?6?9.354\u001B(?;"), typeof(SelectionArea), Janus.Windows.ButtonBar.SelectionArea.FullItem))) );
+            ke = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false))) );
+            ir = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
+            ja = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
+            a(true);
+        }
+
+        #region IJanusXmlLayoutsSupport Members
+
+        internal void WriteLayout(JanusLayoutWriter writer)
+        {
+            a(writer);
+        }
+
+        internal void ReadLayout(JanusLayoutReader reader)
+        {
+            ReadLayoutProperties(reader);
+        }
+
+        public void LoadLayoutFile(Stream stream)
+        {
+            JanusLayoutReader reader = JanusLayoutReader.FromStream(stream);
+            PropertyValue fileValue = reader[ global::b.a("\u0018/..54\u0018;(\u0016;#5/.\u001C36?")];
+            if ((fileValue != null))
+            {
+                CurrentLayout = ( null);
+                JanusLayoutReader layoutReader = fileValue.GetLayoutReader();
+                this.ReadLayout(layoutReader);
+                hg.Clear();
+                fileValue = layoutReader[ global::b.a("\u0016;#5/.)")];
+                if ((fileValue != null))
+                {
+                    fileValue.DeserializeObject(hg);
+                }
+                ButtonBarLayout layout = hg.gkw();
+                if ((layout != null))
+                {
+                    CurrentLayout = ( (layout));
+                }
+                else
+                {
+                    CurrentLayout = ( (null));
+                    OnLayoutLoad(System.EventArgs.Empty);
+                }
+            }
+        }
+
+        public void SaveLayoutFile(Stream stream)
+        {
+            if ((hh != null))
+            {
+                hh.Update();
+            }
+            PropertyValue fileValue = new PropertyValue(global::b.a("\u0018/..54\u0018;(\u0016;#5/.\u001C36?"), this);
+            fileValue.LayoutType = ( global::b.a(""));
+            JanusLayoutWriter writer = new JanusLayoutWriter(fileValue, true);
+            writer.FillStream(stream);
+        }
+        #endregion
+
+        private void InitializeButtonBar()
+        {
+            gx.Images.Clear();
+            Image firstImage = JNSN.a( global::b.a(""));
+            Image secondImage = JNSN.a( global::b.a("\u000F*t87*"));
+            Image thirdImage = JNSN.a( global::b.a("\u0016?<.t87*"));
+            Image fourthImage = JNSN.a( global::b.a(""));
+            if (((Image)firstImage) != null)
+            {
+                gx.Images.Add(firstImage);
+            }
+            if (((Image)secondImage) != null)
+            {
+                gx.Images.Add(secondImage);
+            }
+            if (((Image)thirdImage) != null)
+            {
+                gx.Images.Add(thirdImage);
+            }
+            if (((Image)fourthImage) != null)
+            {
+                gx.Images.Add(fourthImage);
+            }
+            ku = new ButtonBarVisualStyleAreas(this);
+            je = new ButtonBarGroupCollection(this);
+            jt = Janus.Windows.ButtonBar.BorderStyle.Light3D;
+            hg = new ButtonBarLayoutCollection(this);
+            v();
+            a(true);
+            ht = null;
+            hu = Rectangle.Empty;
+            gw = new JNSP(this, -1, jw, GroupAppearance, jt, jh, gx);
+            gz = new JNSP(this, 1, jw, GroupAppearance, jt, jh, gx);
+            gw.a(new EventHandler(OnScrollUpButtonClick));
+            gz.Visible = ( true);
+            gw.Visible = ( (true));
+            gz.Bounds = ( Rectangle.Empty);
+            gw.Bounds = ( (Rectangle.Empty));
+            gz.a(new EventHandler(OnScrollDownButtonClick));
+            la = new ButtonBarFormatStyle(( (JNSK)this), PredefinedStyle.GroupBackground);
+            kz = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
+            lb = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
+            le = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
+            ld = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
+            lc = new ButtonBarFormatStyle( (this), PredefinedStyle.Selected);
+            gz.rn = le;
+            gw.rn = ( (le));
+            Controls.Add(( (Control)gw));
+            Controls.Add(( (Control)gz));
+            gz.BringToFront();
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && ((System.ComponentModel.Container)gu) != null)
+            {
+                gu.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            gu = new System.ComponentModel.Container();
+            gv = new Timer(gu);
+            gx = new ImageList(gu);
+            gy = new TextBox();
+            gv.Tick += new EventHandler(OnTimerTick);
+            gx.ColorDepth = ( ((ColorDepth)(((int)(ColorDepth.Depth8Bit)))));
+            gx.ImageSize = ( new Size(15, 15));
+            gx.TransparentColor = ( Color.Magenta);
+            gy.AutoSize = ( false);
+            gy.BorderStyle = ( System.Windows.Forms.BorderStyle.None);
+            gy.Location = ( new Point(230, 17));
+            gy.Multiline = ( ((Boolean)(true)));
+            gy.Name = ( global::b.a(".\".\u0008?4;7?"));
+            gy.Size = ( new Size(0, 0));
+            gy.TabIndex = ( 0);
+            gy.Text = ( global::b.a(""));
+            gy.Leave += new EventHandler(d);
+        }
+
+        private void OnTimerTick(object sender, EventArgs args)
+        {
+            if (hj)
+            {
+                a(( (Graphics)(null)), ( (ButtonBarItem)(null)));
+                if (hl)
+                {
+                    ScrollUp();
+                }
+                else if (hm)
+                {
+                    ScrollDown();
+                }
+                return;
+            }
+            else if (hk && hp.Enabled)
+            {
+                gv.Start();
+                jj = ( (ButtonBarItem)(null));
+                e( (ButtonBarItem)(null));
+                if (!hx && hv.Height > 0 && hv.Width > 0 && ((int)(he)) == 0)
+                {
+                    e(hp);
+                }
+                else
+                {
+                    SelectedGroup = ( (hp));
+                }
+                base.Update();
+                gv.Stop();
+                gv.Dispose();
+                hk = ( ((Boolean)(false)));
+                hp = ( (ButtonBarGroup)(null));
+                ii = ( ((Int32)(-1)));
+                gv.Stop();
+                gv.Dispose();
+            }
+        }
+
+        #region ButtonBarStyle supporting methods
+        /// <summary>
+        /// Applies the styles predefined by the control
+        /// </summary>
+        public void SetButtonBarStyle(ButtonBarStyle style)
+        {
+            if (!Enum.IsDefined(typeof(ButtonBarStyle), style))
+                throw new InvalidEnumArgumentException();
+
+            ResetItemsFormatStyle();
+
+            ResetGroupsFormatStyle();
+            ResetHoverGroupFormatStyle();
+            ResetHoverItemFormatStyle();
+            ResetSelectedItemFormatStyle();
+            ResetGroupsBackgroundFormatStyle();
+            ForeColor = SystemColors.ControlText;
+            li = AlphaMode.Empty;
+            lh = AlphaMode.Empty;
+
+            ResetBlendColor();
+
+            hb = style;
+            if (style == ButtonBarStyle.Office2003)
+                kv = Janus.Windows.ButtonBar.VisualStyle.Office2003;
+            else
+                kv = Janus.Windows.ButtonBar.VisualStyle.Standard;
+
+            switch (style)
+            {
+                case ButtonBarStyle.Office2000:
+                    ApplyCommonStyle(ButtonBarView.LargeIcons, Alignment.Center, style);
+                    ApplyOffice2000Style();
+                    break;
+                case ButtonBarStyle.OfficeXP:
+                    ApplyCommonStyle(ButtonBarView.LargeIcons, Alignment.Center, style);
+                    ApplyOfficeXPStyle();
+                    break;
+                case ButtonBarStyle.OutlookExpress:
+                    ApplyCommonStyle(ButtonBarView.LargeIcons, Alignment.Center, style);
+                    ApplyOutlookExpressStyle();
+                    break;
+                case ButtonBarStyle.VisualStudio:
+                    ApplyCommonStyle(ButtonBarView.SmallIcons, Alignment.Near, style);
+                    ApplyVisualStudioStyle();
+                    break;
+                case ButtonBarStyle.CommonDialog:
+                    ApplyCommonStyle(ButtonBarView.LargeIcons, Alignment.Center, style);
+                    ApplyCommonDialogStyle();
+                    break;
+                case ButtonBarStyle.Office2003:
+                    ApplyCommonStyle(ButtonBarView.LargeIcons, Alignment.Center, style);
+                    ApplyOffice2003Style();
+                    break;
+            }
+
+            //Always reset the groups background to the ButtonBarStyle
+            GroupsBackgroundFormatStyle.a(style);
+            a(false);
+        }
+
+        /// <summary>
+        /// Applies styles to build Office2003, OfficeXP, OutlookExpress, VisualStudio, CommonDialog an Office200 rendering styles for the control
+        /// </summary>
+        private void ApplyCommonStyle(ButtonBarView view, Alignment alignment, ButtonBarStyle rendering)
+        {
+            GroupAppearance = Janus.Windows.ButtonBar.GroupAppearance.Light3D;
+            HeaderGroupVisible = true;
+            BorderStyle = Janus.Windows.ButtonBar.BorderStyle.Light3D;
+            //Reset Styles
+            ResetGroupsFormatStyle();
+            ResetHoverGroupFormatStyle();
+            ResetHoverItemFormatStyle();
+            ResetItemsFormatStyle();
+            ResetSelectedItemFormatStyle();
+            ResetBlendColor();
+            lf = -1;
+            ForeColor = SystemColors.ControlText;
+            DragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
+            foreach (ButtonBarGroup group in je)
+            {
+                group.View = view;
+                group.ImageAlignment = Alignment.Near;
+                group.TextAlignment = alignment;
+                //Reset Styles
+                group.ResetFormatStyle();
+                group.ResetItemsFormatStyle();
+                group.ResetBackgroundFormatStyle();
+                foreach (ButtonBarItem item in group.Items)
+                {
+                    item.ImageAlignment = Alignment.Near;
+                    item.TextAlignment = Alignment.Near;
+                    //Reset Styles
+                    item.ResetFormatStyle();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Apply Visual Studio rendering style
+        /// </summary>
+        private void ApplyVisualStudioStyle()
+        {
+            DragStyle = Janus.Windows.ButtonBar.DragStyle.InvertedRect;
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel;
+            KeepSelection = ( true);
+            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            SelectedItemFormatStyle.a(ButtonBarStyle.VisualStudio);
+            ke = false;
+            a(true);
+        }
+
+        private void ApplyOutlookExpressStyle()
+        {
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+            KeepSelection = ( true);
+            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            ke = false;
+        }
+        private void ApplyOffice2000Style()
+        {
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+            KeepSelection = ( false);
+            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
+            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            ke = false;
+        }
+        private void ApplyOfficeXPStyle()
+        {
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+            KeepSelection = ( (false));
+            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
+            kw = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
+            SelectedItemFormatStyle.a(ButtonBarStyle.OfficeXP);
+            HoverItemFormatStyle.a(ButtonBarStyle.OfficeXP);
+            ke = ( (true));
+        }
+        private void ApplyOffice2003Style()
+        {
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+            KeepSelection = ( (true));
+            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
+            ke = ( (true));
+            kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
+            SelectedItemFormatStyle.a(ButtonBarStyle.Office2003);
+            HoverItemFormatStyle.a(ButtonBarStyle.Office2003);
+            GroupsFormatStyle.a(ButtonBarStyle.Office2003);
+            this.le.a(ButtonBarStyle.Office2003);
+        }
+        private void ApplyCommonDialogStyle()
+        {
+            HeaderGroupVisible = ( (false));
+            ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
+            KeepSelection = ( (true));
+            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
+            SelectedItemFormatStyle.a(ButtonBarStyle.CommonDialog);
+            HoverItemFormatStyle.a(ButtonBarStyle.CommonDialog);
+            ke = ( (true));
+        }
+        #endregion
+
+
+
+        #region ButtonBar Properties
+        /// <summary>
+        /// Specifies how the drop target will be represented in a drag operation.
+        /// </summary>
+        [DefaultValue(DragStyle.Rectangle), Description("Specifies how the drop target will be represented in a drag operation.")]
+        public DragStyle DragStyle
+        {
+            get { return hn; }
+            set
+            {
+                if (hn != value)
+                {
+                    hn = value;
+                }
+            }
+        }
+        #endregion
+
+        #region HitTest Methods
+        public HitTest HitTest()
+        {
+            Point point = System.Windows.Forms.Cursor.Position;
+            point = PointToClient(point);
+            return HitTest(point);
+        }
+        public HitTest HitTest(int x, int y)
+        {
+            Point point = new Point(x, y);
+            return HitTest(point);
+        }
+
+        public HitTest HitTest(System.Drawing.Point point)
+        {
+            if (point.Y < hv.Top || point.Y > hv.Bottom)
+            {
+                if (b(point.X, point.Y) != null)
+                {
+                    return Janus.Windows.ButtonBar.HitTest.ButtonBarGroup;
+                }
+            }
+            else if (a(point.X, point.Y) != null)
+            {
+                return Janus.Windows.ButtonBar.HitTest.ButtonBarItem;
+            }
+            return Janus.Windows.ButtonBar.HitTest.None;
+        }
+        public ButtonBarItem GetItemFromPoint()
+        {
+            Point point = System.Windows.Forms.Cursor.Position;
+            point = PointToClient(point);
+            return  a(point.X, point.Y);
+        }
+        public ButtonBarItem GetItemFromPoint(int x, int y)
+        {
+            return  a(x, y);
+        }
+
+        public ButtonBarItem GetItemFromPoint(Point point)
+        {
+            return a(point.X, point.Y);
+        }
+        public ButtonBarGroup GetGroupFromPoint()
+        {
+            Point point = System.Windows.Forms.Cursor.Position;
+            point = PointToClient(point);
+            return  b(point.X, point.Y);
+        }
+
+        public ButtonBarGroup GetGroupFromPoint(int x, int y)
+        {
+            return  b(x, y);
+        }
+
+        public ButtonBarGroup GetGroupFromPoint(Point point)
+        {
+            return  b(point.X, point.Y);
+        }
+        #endregion
+
+        /// <summary>
+        /// Indicates if the ButtonBarItem appears sunken while its selected.
+        /// </summary>
+        [DefaultValue(true), Description("Indicates if the ButtonBarItem appears sunken while its selected.")]
+        public bool KeepSelection
+        {
+            get { return  ho; }
+            set
+            {
+                if (ho != value)
+                {
+                    ho = ( value);
+                    if ((jo != null))
+                    {
+                        if (value == false)
+                        {
+                            jo.ox = ( ((ItemState)(ItemState.Normal)));
+                        }
+                        else
+                        {
+                            jo.ox = ( ((ItemState)(ItemState.Selected)));
+                        }
+                    }
+                    this.Invalidate();
+                }
+            }
+        }
+
+        private void ReleaseCachedDrawing()
+        {
+            kc.gle();
+            if (jx != null)
+            {
+                jx.Dispose();
+                jx = null ;
+            }
+
+            if (jy != null)
+            {
+                jy.Dispose();
+                jy = null;
+            }
+            if (kd != null)
+            {
+                kd.gjz();
+                kd = null;
+            }
+        }
+
+        private void OnScrollUpButtonClick(object sender, EventArgs args)
+        {
+            ScrollUp();
+        }
+        private void OnScrollDownButtonClick(object sender, EventArgs args)
+        {
+            ScrollDown();
+        }
+
+        internal void ScrollUp()
+        {
+            System.Boolean horizontal =  false ;
+            if (jw == ButtonBarOrientation.Horizontal)
+            {
+                horizontal = ( (true));
+            }
+            ButtonBarItem lastItem ;
+            lastItem = i(jr);
+            if (jj == null)
+            {
+                return ;
+            }
+            ButtonBarItem previousItem ;
+            previousItem = c(jj.od);
+            if (previousItem == null)
+            {
+                return ;
+            }
+            System.Drawing.Rectangle bounds ;
+            if (jr.View == ButtonBarView.LargeIcons)
+            {
+                bounds = previousItem.c();
+                int itemHeight ;
+                itemHeight = (bounds.Height + 0);
+                bounds = previousItem.c();
+                System.Int32 itemWidth ;
+                itemWidth = ( bounds.Width + 0);
+                foreach (ButtonBarItem item in jr.Items)
+                {
+                    if (horizontal == false)
+                    {
+                        item.h( (item.i() + itemHeight));
+                    }
+                    else
+                    {
+                        item.g( (item.h() + itemWidth));
+                    }
+                }
+                this.Invalidate(hv);
+                ReleaseCachedDrawing();
+                if (lastItem == null)
+                {
+                    gz.a(false);
+                }
+                else if (horizontal == false)
+                {
+                    bounds = lastItem.c();
+                    if (bounds.Bottom > hv.Bottom && gz.c() == false)
+                    {
+                        gz.a(true);
+                    }
+                }
+                else
+                {
+                    bounds = lastItem.c();
+                    if (bounds.Right > hv.Right && gz.c() == false)
+                    {
+                        gz.a(true);
+                    }
+                }
+            }
+            else
+            {
+                bounds = previousItem.c();
+                System.Int32 boundsHeight ;
+                boundsHeight = (bounds.Height + 0);
+                bounds = previousItem.b();
+                int offsetY ;
+                offsetY = boundsHeight + bounds.Height + 10;
+                bounds = previousItem.c();
+                System.Int32 offsetX ;
+                offsetX = (bounds.Width + 0) + 25;
+                System.Boolean fullItemSelection ;
+                fullItemSelection = false;
+                if (SelectionArea == SelectionArea.FullItem)
+                {
+                    fullItemSelection = ( (true));
+                    bounds = previousItem.c();
+                    offsetY = ( bounds.Height);
+                    offsetX = ( (offsetX - 25));
+                }
+                foreach (ButtonBarItem item in jr.Items)
+                {
+                    if (horizontal == false)
+                    {
+                        item.h( (item.i() + offsetY));
+                        if (fullItemSelection == false)
+                        {
+                            item.d( (item.c().Bottom + 2));
+                        }
+                        else
+                        {
+                            item.b( item.c().Y + 5);
+                            item.d( item.a().Bottom + 2);
+                        }
+                    }
+                    else
+                    {
+                        item.g( (item.h() + offsetX));
+                        if (fullItemSelection == false)
+                        {
+                            item.c( item.c() + offsetX);
+                        }
+                        else
+                        {
+                            item.a( item.a() + offsetX);
+                            item.c( item.c().Left);
+                        }
+                    }
+                }
+                this.Invalidate(hv);
+                if (horizontal == false)
+                {
+                    bounds = lastItem.b();
+                    if (bounds.Bottom > hv.Bottom && gz.c() == false)
+                    {
+                        gz.a(true);
+                    }
+                }
+                else
+                {
+                    bounds = lastItem.b();
+                    if (bounds.Right > hv.Right && gz.c() == false)
+                    {
+                        gz.a(true);
+                    }
+                }
+            }
+            if (horizontal == false || jr.View == ButtonBarView.LargeIcons)
+            {
+                jj = previousItem;
+            }
+            else
+            {
+                jj = a(hv.Left + 1, hv.Top + 1);
+            }
+            if (jj != null && jj.Index == 0)
+            {
+                gw.a(false);
+            }
+        }
+
+        internal void ScrollDown()
+        {
+            try
+            {
+                System.Boolean horizontal ;
+                horizontal = false;
+                if (jw == ButtonBarOrientation.Horizontal)
+                {
+                    horizontal = ( (true));
+                }
+                ButtonBarItem lastItem ;
+                lastItem = i(jr);
+                if (jj == null)
+                {
+                    return ;
+                }
+                ButtonBarItem nextItem ;
+                nextItem = b(jj.od);
+                System.Drawing.Rectangle bounds ;
+                if (jr.View == ButtonBarView.LargeIcons)
+                {
+                    foreach (ButtonBarItem item in jr.Items)
+                    {
+                        if (horizontal == false)
+                        {
+                            item.h( (item.i() - (jj.c().Height + 0)));
+                        }
+                        else
+                        {
+                            item.g( (item.h() - (jj.c().Width + 0)));
+                        }
+                    }
+                    this.Invalidate(hv);
+                    ReleaseCachedDrawing();
+                    if (jj.Index < lastItem.od)
+                    {
+                        if (horizontal == false)
+                        {
+                            jj = nextItem;
+                        }
+                        else
+                        {
+                            jj = a(hv.Left + 1, hv.Top + 1);
+                        }
+                    }
+                    if (jj.Index > 0 && gw.c() == false)
+                    {
+                        gw.a(true);
+                    }
+                    if (horizontal == false)
+                    {
+                        if (lastItem != null)
+                        {
+                            bounds = lastItem.c();
+                            if (bounds.Bottom < hv.Bottom)
+                            {
+                                gz.a(false);
+                            }
+                        }
+                        else
+                        {
+                            gz.a(false);
+                        }
+                    }
+                    else
+                    {
+                        if (lastItem != null)
+                        {
+                            bounds = lastItem.c();
+                            if (bounds.Right < hv.Right)
+                            {
+                                gz.a(false);
+                            }
+                        }
+                        else
+                        {
+                            gz.a(false);
+                        }
+                    }
+                }
+                else
+                {
+                    System.Int32 boundsHeight ;
+                    bounds = jj.c();
+                    boundsHeight = (bounds.Height + 0);
+                    bounds = jj.b();
+                    int offsetY ;
+                    offsetY = boundsHeight + bounds.Height + 10;
+                    bounds = jj.c();
+                    System.Int32 offsetX ;
+                    offsetX = (bounds.Width + 0) + 25;
+                    System.Boolean fullItemSelection ;
+                    fullItemSelection = false;
+                    if (SelectionArea == SelectionArea.FullItem)
+                    {
+                        fullItemSelection = ( (true));
+                        bounds = jj.c();
+                        offsetY = ( bounds.Height);
+                        offsetX = ( offsetX - 25);
+                    }
+                    foreach (ButtonBarItem item in jr.Items)
+                    {
+                        if (horizontal == false)
+                        {
+                            item.h( (item.i() - offsetY));
+                            if (fullItemSelection == false)
+                            {
+                                item.d( (item.c().Bottom + 2));
+                            }
+                            else
+                            {
+                                item.b( item.c().Y + 5);
+                                item.d( item.a().Bottom + 2);
+                            }
+                        }
+                        else
+                        {
+                            item.g( (item.h() - offsetX));
+                            if (fullItemSelection == false)
+                            {
+                                item.c( item.c() - offsetX);
+                            }
+                            else
+                            {
+                                item.c( item.c().Left);
+                                item.a( item.a() - offsetX);
+                            }
+                        }
+                    }
+                    this.Invalidate(hv);
+                    if (nextItem != null && jj.Index < nextItem.od)
+                    {
+                        jj = nextItem;
+                    }
+                    if (jj != null && jj.Index > 0 && gw.c() == false)
+                    {
+                        gw.a(true);
+                    }
+                    if (horizontal == false)
+                    {
+                        bounds = lastItem.b();
+                        if (bounds.Bottom < hv.Bottom)
+                        {
+                            gz.a(false);
+                        }
+                    }
+                    else
+                    {
+                        bounds = lastItem.b();
+                        if (bounds.Right < hv.Right)
+                        {
+                            gz.a(false);
+                        }
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Janus.Windows.CalendarCombo
+{
+	internal class CalendarMonthInfo
+	{
+		private DateTime firstGridDate;
+
+		private int index;
+
+		private int month;
+
+		private bool showPrevious = false;
+
+		private bool showNext = false;
+
+		private int year;
+
+		private DateTime startDate;
+
+		private DateTime endDate;
+
+		private Rectangle bounds;
+
+		private JNSK[] dayHeaders;
+
+		private JNSK[,] days;
+
+		private Size monthSize;
+
+		private JNSC dateRange;
+
+		private Rectangle headerBounds;
+
+		private Rectangle daysBounds;
+
+		private Size dayCellSize;
+
+		internal CalendarMonthInfo()
+		{
+			this.dayHeaders = new JNSK[7];
+			this.days = new JNSK[6, 7];
+			for (int i = 0; i < 7; i++)
+			{
+				this.dayHeaders[i] = new JNSK();
+				for (int j = 0; j < 6; j++)
+				{
+					this.days[j, i] = new JNSK();
+				}
+			}
+		}
+
+		internal int Index
+		{
+			get
+			{
+				return this.index;
+			}
+			set
+			{
+				this.index = value;
+			}
+		}
+
+		internal int Month
+		{
+			get
+			{
+				return this.month;
+			}
+			set
+			{
+				this.month = value;
+			}
+		}
+
+		public bool ShowPrevious
+		{
+			get
+			{
+				return this.showPrevious;
+			}
+			set
+			{
+				this.showPrevious = value;
+			}
+		}
+
+		public bool ShowNext
+		{
+			get
+			{
+				return this.showNext;
+			}
+			set
+			{
+				this.showNext = value;
+			}
+		}
+
+		internal int Year
+		{
+			get
+			{
+				return this.year;
+			}
+			set
+			{
+				this.year = value;
+			}
+		}
+
+		internal DateTime StartDate
+		{
+			get
+			{
+				return this.startDate;
+			}
+			set
+			{
+				this.startDate = value;
+			}
+		}
+
+		internal DateTime EndDate
+		{
+			get
+			{
+				return this.endDate;
+			}
+			set
+			{
+				this.endDate = value;
+			}
+		}
+
+		internal string MonthName
+		{
+			get
+			{
+				DateTime value = new DateTime(this.year, this.month, 1);
+				return value.ToString("MMMM", Application.CurrentCulture);
+			}
+		}
+
+		internal Rectangle Bounds
+		{
+			get
+			{
+				return this.bounds;
+			}
+			set
+			{
+				this.bounds = value;
+			}
+		}
+
+		internal JNSK GetDayHeader(int column)
+		{
+			return this.dayHeaders[column];
+		}
+
+		internal JNSK GetDay(int row, int column)
+		{
+			return this.days[row, column];
+		}
+
+		internal Size MonthSize
+		{
+			get
+			{
+				return this.monthSize;
+			}
+			set
+			{
+				this.monthSize = value;
+			}
+		}
+
+		internal JNSC DateRange
+		{
+			get
+			{
+				return this.dateRange;
+			}
+		}
+
+		internal Rectangle HeaderBounds
+		{
+			get
+			{
+				return this.headerBounds;
+			}
+		}
+
+		internal Rectangle DaysBounds
+		{
+			get
+			{
+				return this.daysBounds;
+			}
+		}
+
+		internal JNSK GetDay(DateTime date)
+		{
+			JNSK result;
+			if (date >= this.dateRange.ajx && date <= this.dateRange.b)
+			{
+				int num;
+				if (date.Month == this.firstGridDate.Month)
+				{
+					num = date.Day - this.firstGridDate.Day;
+				}
+				else
+				{
+					DateTime date1 = date.Date;
+					DateTime date2 = this.firstGridDate.Date;
+					num = date1.Subtract(date2).Days;
+				}
+				int i = num / 7;
+				int j = num % 7;
+				result = this.days[i, j];
+			}
+			else
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		internal JNSK HitTest(int x, int y, bool snapToMonth)
+		{
+			JNSK result;
+			if (y < this.days[0, 0].a().Top || y > this.days[5, 6].a().Bottom)
+			{
+				result = null;
+			}
+			else
+			{
+				if (x < this.days[0, 0].a().Left || x > this.days[5, 6].a().Right)
+				{
+					result = null;
+				}
+				else
+				{
+					x -= this.days[0, 0].a().Left;
+					y -= this.days[0, 0].a().Top;
+					int num = y / this.dayCellSize.Height;
+					int num2 = x / this.dayCellSize.Width;
+					JNSK day = this.days[num, num2];
+					if (day.c() || !snapToMonth)
+					{
+						result = day;
+					}
+					else
+					{
+						int num3 = num2;
+						if (num == 0)
+						{
+							while (!day.c())
+							{
+								day = this.days[num, num3];
+								num3++;
+							}
+						}
+						else
+						{
+							while (!day.c())
+							{
+								day = this.days[num, num3];
+								num3--;
+							}
+						}
+						result = day;
+					}
+				}
+			}
+			return result;
+		}
+	}
+}

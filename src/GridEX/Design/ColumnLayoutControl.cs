@@ -1,0 +1,778 @@
+namespace Janus.Windows.GridEX.Design
+{
+	using System;
+	using System.Drawing;
+	using System.Windows.Forms;
+	using System.ComponentModel.Design;
+	using Janus.Windows.GridEX.Internal;
+    
+	internal partial class ColumnLayoutControl : ScrollableBase
+	{
+		private GridEX grid;
+		private GridEXTable table;
+		private JNSCJ headerRow = null;
+		private int scrollOffset;
+		private int layoutWidth = 0;
+		private object selectedObject;
+		private Rectangle selectionBounds;
+		private EventHandler selectedObjectChange;
+      
+		private JNSBC resizeInfo;
+      
+		private JNSCK resizedItem;
+		private bool resizing = false;
+		private JNSAY dragHeader;
+		private bool draggingHeader = false;
+		private bool restrictedDrag = false;
+		private bool dragCancelled = false;
+		private Rectangle dragBounds;
+		private JNSCK targetEmptyHeader = null;
+		private EventHandler headerDragged;
+		private Cursor previousCursor = null;
+      
+		public ColumnLayoutControl()
+		{
+			this.SetStyle(ControlStyles.DoubleBuffer, true);
+			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
+			this.SetStyle(ControlStyles.UserPaint, true);
+			this.AllowDrop = true;
+		}
+      
+		public void a(GridEX gridEX, GridEXTable gridEXTable)
+		{
+			this.grid = gridEX;
+			this.table = gridEXTable;
+            
+			this.RightToLeft = this.grid.RightToLeft;
+          
+			this.UpdateLayout();
+		}
+      
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			this.UpdateLayout();
+		}
+      
+		internal void UpdateLayout()
+		{
+			if (this.grid == null)
+				return;
+            
+			Graphics graphics = this.CreateGraphics();
+          
+			this.headerRow = this.table.a(graphics, this.grid.c(this.table));
+			this.headerRow.bzd = this.ClientRectangle.Location;
+          
+			this.layoutWidth = 0;
+          
+			foreach (JNSCK jnsck in this.headerRow.byx)
+			{
+				if (jnsck.bzv.Right > this.layoutWidth)
+					this.layoutWidth = jnsck.bzv.Right;
+			}
+          
+			UpdateSelectionBounds();
+          
+			if (this.layoutWidth > this.ClientRectangle.Width)
+			{
+				this.h().e(6);
+				this.a(0, this.layoutWidth, this.ClientRectangle.Width, this.scrollOffset);
+              
+				this.b(true);
+			}
+			else
+			{
+				this.b(false);
+				this.scrollOffset = 0;
+			}
+          
+			graphics.Dispose();
+          
+			this.Invalidate();
+		}
+      
+		private int GetScrollOffset()
+		{
+			return this.scrollOffset;
+		}
+      
+		private void SetScrollOffset(int value)
+		{
+			if (value + this.ClientRectangle.Width > this.layoutWidth)
+				value = layoutWidth - this.ClientRectangle.Width;
+          
+			if (value < 0)
+			{
+				value = 0;
+			}
+          
+			if (this.scrollOffset != value)
+			{
+				this.scrollOffset = value;
+				this.h().d(this.scrollOffset);
+				this.Invalidate();
+			}
+		}
+      
+      
+		internal object GetSelectedObject()
+		{
+			return this.selectedObject;
+		}
+      
+		internal void SetSelectedObject(object value)
+		{
+			if (this.selectedObject == value)
+				return;
+
+			this.selectedObject = value;
+            
+			this.UpdateSelectionBounds();
+			this.Invalidate();
+            
+			this.OnSelectedObjectChange(EventArgs.Empty);
+		}
+      
+		public void a(EventHandler value)
+		{
+			this.selectedObjectChange += value;
+		}
+      
+		public void b(EventHandler value)
+		{
+			this.selectedObjectChange -= value;
+		}
+      
+		protected virtual void OnSelectedObjectChange(EventArgs e)
+		{
+			if (this.selectedObjectChange != null)
+				this.selectedObjectChange(this, e);
+		}
+      
+		private void UpdateSelectionBounds()
+		{	
+			this.selectionBounds = Rectangle.Empty;
+          
+			if (headerRow == null)
+				return;
+          
+			if (selectedObject is GridEXColumnSet)
+			{
+				foreach (JNSCK jnsck in headerRow.byx)
+				{
+					if (jnsck.cag == selectedObject || (jnsck.bzu != null && jnsck.bzu.ColumnSet == selectedObject))
+					{
+						if (selectionBounds.IsEmpty)
+							selectionBounds = jnsck.gqt();
+						else
+							selectionBounds = Rectangle.Union(selectionBounds, jnsck.gqt());
+					}
+				}
+			}
+			else if (selectedObject is GridEXColumn)
+			{
+				foreach (JNSCK jnsck in headerRow.byx)
+				{
+					if (jnsck.bzu == selectedObject)
+					{
+						selectionBounds = jnsck.gqt();
+						break;
+					}
+				}
+			}
+			else
+			{
+				selectionBounds = Rectangle.Empty;
+			}
+		}
+      
+		protected internal override void OnScrollBarScroll(int scrollCode)
+		{
+			switch (scrollCode)
+			{
+				case 2:
+				case 3:
+					this.SetScrollOffset(this.h().f());
+					break;
+			}
+		}
+      
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+          
+			if (this.headerRow != null)
+			{
+				object obj = null;
+				JNSCK jnsck = this.GetResizeItemAt(e.X, e.Y);
+              
+				if (jnsck != null)
+				{
+					Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+					this.resizedItem = jnsck;
+					this.resizeInfo.d = -1;
+					this.resizing = true;
+					if (jnsck.cad == LayoutItemType.ColumnHeader)
+						this.resizeInfo.b = rectangle.Right - jnsck.bzu.Width + 8;
+					else
+						this.resizeInfo.b = rectangle.Right - jnsck.cag.Width + 8; 
+					this.DoDragDrop(this, DragDropEffects.None);
+					return;
+				}
+
+				jnsck = null;
+              
+				foreach (JNSCK jnsck2 in this.headerRow.byx)
+				{
+					if (this.GetDisplayRectangle(jnsck2.gqt(), jnsck2.bzq).Contains(e.X, e.Y))
+					{
+						if (jnsck2.cad == LayoutItemType.ColumnHeader)
+						{
+							obj = jnsck2.bzu;
+						}
+						else if (jnsck2.cad == LayoutItemType.ColumnSetHeader)
+						{
+							obj = jnsck2.cag;
+						}
+                      
+						jnsck = jnsck2;
+						break;
+					}
+				}
+              
+				this.SetSelectedObject(obj);
+              
+				if (jnsck != null && obj != null)
+					this.a(e, jnsck);
+			}
+		}
+      
+		protected override void OnGiveFeedback(GiveFeedbackEventArgs e)
+		{
+			base.OnGiveFeedback(e);
+          
+			if (this.resizing)
+			{
+				e.UseDefaultCursors = false;
+				this.SetCursor(Cursors.VSplit, true);
+			}
+			if (this.draggingHeader || this.restrictedDrag)
+				e.UseDefaultCursors = false;
+		}
+      
+		internal int GetHeaderHeight()
+		{
+			if (this.headerRow != null)
+				return headerRow.bza;
+			else
+				return 0;
+		}
+      
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			if (this.grid == null)
+			{
+				base.OnPaint(e);
+				return;
+			}
+
+			GridEXFormatStyle gridEXFormatStyle = this.grid.c(this.table);
+            
+			this.grid.q();
+            
+			foreach (JNSCK jnsck in this.headerRow.byx)
+			{
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+                
+				if (jnsck.cad == LayoutItemType.EmptyHeader)
+				{
+					this.DrawEmptyHeader(e.Graphics, rectangle);
+				}
+				else
+				{
+					this.grid.a(e.Graphics, jnsck, gridEXFormatStyle, rectangle);
+                  
+				}
+			}
+            
+			if (!selectionBounds.IsEmpty)
+			{
+				Brush brush = new SolidBrush(Color.FromArgb(125, SystemColors.Highlight));
+				e.Graphics.FillRectangle(brush, this.GetDisplayRectangle(this.selectionBounds, true));
+				brush.Dispose();
+			}
+            
+			if (this.table.ColumnSets.Count == 0)
+			{
+				StringFormat stringFormat = new StringFormat();
+				stringFormat.Alignment = StringAlignment.Center;
+				e.Graphics.DrawString(bk.a("GridEXColumnDesignTimeHelp"), this.Font, SystemBrushes.ControlDark, this.ClientRectangle, stringFormat);
+				stringFormat.Dispose();
+			}
+            
+			base.a(e.Graphics);
+          
+		}
+      
+		private JNSCJ GetRowAt(Point point)
+		{
+			if (this.headerRow != null && point.Y >= this.headerRow.bzd.Y && point.Y < this.headerRow.bzd.Y + this.headerRow.bza)
+			{
+				return this.headerRow;
+			}
+			return null;
+		}
+      
+		private void DrawResizeLine()
+		{
+			Point point = System.Windows.Forms.Cursor.Position;
+			point = this.PointToClient(point);
+          
+			int x = point.X;
+          
+			if (x < this.resizeInfo.b)
+			{
+				x = this.resizeInfo.b;
+			}
+          
+			if (x == this.resizeInfo.d)
+			{
+				return;
+			}
+
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+          
+			if (this.resizeInfo.d != -1)
+			{
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
+			}
+          
+			this.resizeInfo.d = x;
+			Point point3 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
+			Point point4 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+			System.Windows.Forms.ControlPaint.DrawReversibleLine(point3, point4, Color.Black);
+		}
+      
+		private void EndResize(bool cancelled)
+		{
+			this.resizing = false;
+          
+			Point point = System.Windows.Forms.Cursor.Position;
+			point = this.PointToClient(point);
+          
+			int x = point.X;
+          
+			if (x < this.resizeInfo.b)
+			{
+				x = this.resizeInfo.b;
+			}
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+          
+			if (this.resizeInfo.d != -1)
+			{
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
+			}
+          
+			if (!cancelled)
+			{
+				if (this.resizedItem.cad == LayoutItemType.ColumnHeader)
+					this.resizedItem.bzu.Width += x - rectangle.Right + 1;
+				else if (this.resizedItem.cad == LayoutItemType.ColumnSetHeader)
+					this.resizedItem.cag.Width += x - rectangle.Right + 1;
+              
+				UpdateLayout();
+			}
+		}
+      
+		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
+		{
+			if (this.resizing)
+			{
+				if (e.Action == DragAction.Continue)
+				{
+					this.DrawResizeLine();
+				}
+				else
+				{
+					this.EndResize((e.Action == DragAction.Cancel)); 
+				}
+			}
+
+			if (this.restrictedDrag)
+			{
+				Point point = System.Windows.Forms.Cursor.Position;
+
+				if (!this.dragBounds.Contains(point))
+				{
+					e.Action = DragAction.Cancel;
+					this.dragCancelled = true;
+				}
+			}
+			else if (this.draggingHeader)
+			{
+				this.ContinueHeaderDrag(e);
+			}
+			else
+			{
+				base.OnQueryContinueDrag(e);
+			}
+		}
+      
+		private JNSAY CreateDragHeader(Graphics graphics, JNSCK jnsck, int i, int k)
+		{
+			return this.CreateDragHeaderCore(graphics, jnsck, i, k);
+		}
+		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK jnsck, int i, int k)
+		{
+			return new JNSDA(graphics, jnsck, i, k);
+		}
+
+		private void UpdateHeaderDrag(QueryContinueDragEventArgs queryContinueDragEventArgs)
+		{
+			Point point = Control.MousePosition;
+			dragHeader.Move();
+          
+			point = this.PointToClient(point);
+          
+			JNSCJ rowRoot = this.GetRowAt(point);
+			dragHeader.buj = rowRoot;
+          
+			if (rowRoot != null)
+			{
+				LayoutRowType layoutRowType = rowRoot.bzc;
+              
+				if (layoutRowType == LayoutRowType.ColumnHeader)
+				{	
+					if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
+						dragHeader.a(rowRoot.byy == dragHeader.buk.bzu.Table);
+					else
+						dragHeader.a(rowRoot.byy == dragHeader.buk.cag.Table);
+                  
+					if (dragHeader.a())
+					{
+						if ((point.X > 0 && point.X < 8))
+						{
+							if (GetScrollOffset() > 0)
+							{
+								dragHeader.EraseArrows();
+								dragHeader.EraseHeader();
+                              
+								SetScrollOffset(scrollOffset - 80);
+                              
+								this.Update();
+                              
+								dragHeader.Move();
+							}
+						}
+						else if ((point.X > this.ClientRectangle.Right - 8))
+						{
+							int num = rowRoot.byy.gvd();
+							if ((num - scrollOffset > this.ClientRectangle.Right))
+							{
+								dragHeader.EraseArrows();
+								dragHeader.EraseHeader();
+								int newValue = scrollOffset + 80;
+								if (num - newValue < this.ClientRectangle.Right)
+								{
+									newValue = num - this.ClientRectangle.Right;
+								}
+                              
+								SetScrollOffset(newValue);
+                              
+								this.Update();
+								dragHeader.Move();
+							}
+						}
+                      
+						Rectangle targetRectangle = Rectangle.Empty;
+						dragHeader.bui = -1;
+                      
+						bool found = false;
+                      
+						foreach (JNSCK jnsck in rowRoot.byx)
+						{
+							targetRectangle = GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+                          
+							if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
+							{
+								if (jnsck.cad == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
+								{
+									if (jnsck == dragHeader.buk)
+										break;
+                                  
+									if (jnsck != targetEmptyHeader)
+									{
+										targetEmptyHeader = jnsck;
+										this.selectionBounds = jnsck.gqt();
+										dragHeader.EraseHeader();
+                                  
+										Invalidate();
+										Update();
+										dragHeader.Move();
+									}
+
+									found = true;
+									break;
+								}
+							}
+							else if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+							{
+								if (jnsck.cad == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
+								{
+									if (jnsck == dragHeader.buk)
+										break;
+                                  
+									if (point.X - targetRectangle.X > targetRectangle.Right - point.X)
+									{
+									  
+										targetRectangle = new Rectangle(targetRectangle.Right,
+											targetRectangle.Top, 0, targetRectangle.Height);
+										dragHeader.bui = jnsck.cag.Position + 1;
+									}
+									else
+									{
+										targetRectangle = new Rectangle(targetRectangle.Left,
+											targetRectangle.Top, 0, targetRectangle.Height);
+										dragHeader.bui = jnsck.cag.Position;
+									}
+                                  
+									break;
+								}
+							}
+						}
+                      
+						if (dragHeader.bui != -1)
+						{
+							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.gqt(), dragHeader.buk.bzq);
+							if ((targetRectangle.X != r.X && targetRectangle.X != r.Right) || targetRectangle.Y != r.Y)
+							{
+								if (targetRectangle.X < 0)
+									targetRectangle.X = 0;
+								if (targetRectangle.X > this.ClientRectangle.Right)
+									targetRectangle.X = this.ClientRectangle.Right;
+                              
+								targetRectangle.Location = this.PointToScreen(targetRectangle.Location);
+								dragHeader.DrawArrows(targetRectangle);
+							}
+                          
+							else
+								dragHeader.EraseArrows();
+						}
+						else
+							dragHeader.EraseArrows();
+                      
+						if (!found)
+						{
+							if (targetEmptyHeader != null)
+							{
+								targetEmptyHeader = null;
+								selectionBounds = Rectangle.Empty;
+								dragHeader.EraseHeader();
+                              
+								Invalidate();
+								Update();
+								dragHeader.Move();
+							}
+                          
+                          
+						}
+					}
+				}
+				else
+				{
+					dragHeader.a(false);
+				}
+			}
+			else
+			{
+				dragHeader.a(false);
+			}
+		}
+      
+		private void ContinueHeaderDrag(QueryContinueDragEventArgs queryContinueDragEventArgs)
+		{
+			if (queryContinueDragEventArgs.Action == DragAction.Continue)
+			{
+				if (this.dragHeader != null)
+        		{		
+					this.UpdateHeaderDrag(queryContinueDragEventArgs);
+				}
+			}
+			else
+			{
+				Point point = System.Windows.Forms.Cursor.Position;
+				point = this.PointToClient(point);
+                
+				if (dragHeader != null)
+				{
+					dragHeader.EraseArrows();
+					dragHeader.EraseHeader();
+                    
+					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.a() && dragHeader.buj != null)
+					{
+						if (dragHeader.bui != -1 || targetEmptyHeader != null)
+						{
+							if (dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
+							{
+								if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+								{
+									if (dragHeader.bui <= dragHeader.buk.cag.Position)
+										dragHeader.buk.cag.Position = dragHeader.bui;
+									else
+										dragHeader.buk.cag.Position = dragHeader.bui - 1;
+
+									dragHeader.buk.cag.Visible = true;
+								}
+								else if (targetEmptyHeader != null)
+								{
+									targetEmptyHeader.cag.Add(dragHeader.buk.bzu, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
+									this.SetSelectedObject(dragHeader.buk.bzu);
+								}
+							}
+						}
+					}
+                    
+					dragHeader.Dispose();
+					dragHeader = null;
+                    
+					this.UpdateLayout();
+                    
+					this.OnHeaderDragged(EventArgs.Empty);
+				}
+			}
+		}
+      
+		internal void AddHeaderDragged(EventHandler value)
+		{
+			this.headerDragged += value;
+		}
+      
+		internal void RemoveHeaderDragged(EventHandler value)
+		{
+			this.headerDragged -= value;
+		}
+      
+		protected virtual void OnHeaderDragged(EventArgs e)
+		{
+			if (this.headerDragged != null)
+				this.headerDragged(this, e);
+		}
+      
+		private Rectangle GetDisplayRectangle(Rectangle bounds, bool scrolled)
+		{
+			if (this.RightToLeft == RightToLeft.No)
+			{
+				if( scrolled )
+				{
+					bounds.Offset( -this.scrollOffset, 0 );
+				}
+				return bounds;
+			}
+			else
+			{
+				Rectangle rectangle = default(Rectangle);
+				int num = this.layoutWidth;
+
+				if (num < ClientRectangle.Width)
+				{
+					num = ClientRectangle.Width;
+				} 
+				rectangle = new Rectangle();
+				rectangle.X = num + ClientRectangle.Left  - bounds.Right + aww;
+                
+				if( scrolled )
+				{
+					rectangle.X -= this.scrollOffset;
+				}
+				bounds.X = rectangle.X;
+				return bounds;
+			}
+		}
+      
+      
+      
+      
+      
+		private void DrawEmptyHeader(Graphics g, Rectangle rct)
+		{
+			g.DrawLine(SystemPens.WindowFrame, rct.Left, rct.Bottom - 1, rct.Right - 1, rct.Bottom - 1);
+			g.DrawLine(SystemPens.WindowFrame, rct.Right - 1, rct.Top, rct.Right - 1, rct.Bottom - 1);
+          
+			rct.Width -= 1;
+			rct.Height -= 1;
+          
+			Brush brush = new SolidBrush(JNSBA.a(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
+			g.FillRectangle(brush, rct);
+			brush.Dispose();
+			brush = null;
+		}
+      
+		protected override void OnMouseMove (MouseEventArgs e)
+		{
+			JNSCK jnsck = GetResizeItemAt(e.X, e.Y);
+          
+			if (jnsck != null)
+			{
+				SetCursor(System.Windows.Forms.Cursors.VSplit, true);
+			}
+			else
+			{
+				SetCursor( null, false );
+			}
+		}
+
+		private JNSCK GetResizeItemAt(int X, int Y)
+		{
+			Point point = new Point(X, Y);
+
+			foreach (JNSCK jnsck in this.headerRow.byx)
+			{
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+
+				if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+				{
+					Rectangle rectangle2 = new Rectangle(rectangle.Right - 3, rectangle.Top, 5, rectangle.Height);
+
+					if (rectangle2.Contains(point))
+					{
+						if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+						{
+							return jnsck;
+						}
+					}
+				}
+			}
+
+			return null;
+		}
+      
+		private void SetCursor(Cursor c, bool v)
+		{
+			if (this.Cursor != c)
+			{
+				if (c == null)
+				{
+					if (previousCursor == null)
+						this.Cursor = Cursors.Default;
+					else
+					{
+						this.Cursor = previousCursor;
+						previousCursor = null;
+					}
+				}
+				else
+				{
+					if (v) previousCursor = this.Cursor;
+                  
+					this.Cursor = c;
+				}
+			}
+		}
+	}
+
+}

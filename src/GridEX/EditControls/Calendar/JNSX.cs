@@ -1,0 +1,1641 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using Janus.Windows.GridEX.Internal;
+
+namespace Janus.Windows.GridEX.EditControls.Calendar
+{
+    internal partial class JNSX : Control
+    {
+        private JNSY displayRange;
+        internal ControlStyle bfz;
+        private System.Windows.Forms.Timer scrollTimer;
+        private JNSAB monthPicker;
+        private JNSZ[,] months;
+        internal Font bgd;
+        internal Color bge;
+        private bool selectingRange;
+        protected bool bgg;
+        private JNSBH visualSettings;
+        private int headerHeight;
+        private int dayWidth;
+        private int dayHeight;
+        private int marginWidth;
+        private Rectangle[] scrollButtons;
+        private int monthColumns;
+        private int monthRows;
+        private JNSZ monthLayout;
+        private string[] dayNames;
+        private DaysOfWeekEnum firstDayOfWeek;
+        private DayOfWeekAbbreviationEnum dayNameAbbreviation;
+        private Rectangle calendarBounds;
+        private JNSBB todayButton;
+        private JNSBB noneButton;
+        private bool todayButtonCaptured;
+        private bool noneButtonCaptured;
+        private DateTime firstMonth;
+        private int scrollStep;
+        private int scrollMonths;
+        private int pickerMonthOffset;
+        private Font boldFont;
+        private DateTime[] markedDates;
+        private DateTime[] secondaryMarkedDates;
+        private DateTime selectedDate;
+        private bool isNullValue;
+        private Color todayBorderColor;
+        private bool showTodayBorder;
+        private Color customBackColor;
+        private Color customForeColor;
+        private SelectionStyleEnum selectionStyle;
+        private JNSY selectionRange;
+        private object rangeAnchor;
+        private int maxSelectionCount;
+        private JNSU dropDownOwner;
+        private string todayText;
+        private string noneText;
+        private GridEXFormatStyle selectedFormatStyle;
+
+        private void InitializeComponent()
+        {
+            monthPicker = CreateMonthPicker();
+            monthPicker.bip = this;
+            scrollTimer = new System.Windows.Forms.Timer();
+            monthPicker.Visible = false;
+            monthPicker.Location = new Point(7, 34);
+            monthPicker.TabIndex = 0;
+            monthPicker.Size = new Size(0, 0);
+            scrollTimer.Interval = 150;
+            scrollTimer.Tick += new EventHandler(a);
+            BackColor = SystemColors.Window;
+            Text = bk.a("\u0019;6?4>;(");
+        }
+
+        private JNSAB CreateMonthPicker()
+        {
+            return new JNSAB();
+        }
+
+        /// <summary>
+        /// Repeats the scroll step while a scroll button is held. AddMonths throws
+        /// ArgumentOutOfRangeException past the DateTime range. The exception is swallowed, so
+        /// further ticks have no effect.
+        /// </summary>
+        protected void a(object sender, EventArgs e)
+        {
+            try
+            {
+                a(firstMonth.AddMonths(scrollStep));
+            }
+            catch
+            {
+            }
+        }
+
+        private void InitializeDefaults()
+        {
+            monthLayout = new JNSZ();
+            UpdateDayNames();
+            firstMonth = DateTime.Now;
+            bgd = (Font)base.Font.Clone();
+            bge = SystemColors.GrayText;
+            // An existing boldFont is kept.
+            if (boldFont == null)
+            {
+                boldFont = new Font(base.Font, FontStyle.Bold);
+            }
+        }
+
+        public Font d()
+        {
+            return bgd;
+        }
+
+        /// <summary>
+        /// bgd sets header height and the Today/None text, so a change remeasures and refits the
+        /// layout.
+        /// </summary>
+        public void a(Font font)
+        {
+            bgd = font;
+            i();
+            m();
+        }
+
+        public Color e()
+        {
+            return bge;
+        }
+
+        public void a(Color color)
+        {
+            bge = color;
+            InvalidateAll();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            try
+            {
+                base.OnMouseUp(e);
+                // Today and None act as push buttons. A press captures, the button shows pressed
+                // only while the pointer is over it, and only a release inside it acts.
+                if (todayButtonCaptured)
+                {
+                    SetTodayButtonPressed(false);
+                    if (todayButton.bvn.Contains(e.X, e.Y))
+                    {
+                        SelectToday();
+                    }
+                    else
+                    {
+                        JNSBA.a(this, true);
+                    }
+                    todayButtonCaptured = false;
+                    // Focus is restored through a short timer, so it happens after the current
+                    // mouse message has been handled.
+                    StartFocusTimer();
+                    return;
+                }
+                if (noneButtonCaptured)
+                {
+                    SetNoneButtonPressed(false);
+                    if (noneButton.bvn.Contains(e.X, e.Y))
+                    {
+                        SelectNone();
+                    }
+                    noneButtonCaptured = false;
+                    StartFocusTimer();
+                    return;
+                }
+                // Any release reaching here ends both repeat scrolling and range dragging. The
+                // anchor is dropped, so later clamping starts from the range start.
+                scrollTimer.Enabled = false;
+                selectingRange = false;
+                rangeAnchor = null;
+                if (ClientRectangle.Contains(e.X, e.Y))
+                {
+                    // Releasing over a day commits and closes the drop-down in every selection
+                    // style, Free included.
+                    JNSAA day = GetDayAt(e.X, e.Y);
+                    if (day != null)
+                    {
+                       g(false);
+                    } else StartFocusTimer();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void SelectToday()
+        {
+            c(DateTime.Now.Date);
+            g(false);
+        }
+
+        private void SelectNone()
+         {
+            // selectedDate keeps its value. Only the flag changes, and y() reports null from then
+            // on.
+            isNullValue = true;
+            g(false);
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            try
+            {
+                base.OnMouseMove(e);
+                if (todayButtonCaptured)
+                {
+                    SetTodayButtonPressed(todayButton.bvn.Contains(e.X, e.Y));
+                    return;
+                }
+                if (noneButtonCaptured)
+                {
+                    SetNoneButtonPressed(noneButton.bvn.Contains(e.X, e.Y));
+                    return;
+                }
+                if (selectingRange)
+                {
+                    JNSAA day = GetDayAt(e.X, e.Y);
+                    if (day != null)
+                    {
+                        // During a drag, the range always runs from the fixed anchor to the day
+                        // under the cursor. a(JNSY) reorders and clamps it.
+                        a(new JNSY(rangeAnchor, day.a()));
+                    }
+                    return;
+                }
+                // Hot tracking runs only with no mouse button down.
+                if (e.Button == MouseButtons.None)
+                {
+                    SetTodayButtonHot(todayButton.bvn.Contains(e.X, e.Y));
+                    SetNoneButtonHot(noneButton.bvn.Contains(e.X, e.Y));
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Leaving the control drops hot, pressed and captured states, so a press cannot complete
+        /// after the pointer leaves.
+        /// </summary>
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            SetTodayButtonHot(false);
+            SetTodayButtonPressed(false);
+            todayButtonCaptured = false;
+            SetNoneButtonHot(false);
+            SetNoneButtonPressed(false);
+            noneButtonCaptured = false;
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            try
+            {
+                base.OnMouseDown(e);
+                Rectangle bounds;
+                if(bgg)
+                {
+                    // While dropped down, a press outside the client area closes the drop-down as
+                    // cancelled.
+                    bounds = ClientRectangle;
+                    if (!bounds.Contains(e.X, e.Y))
+                    {
+                        JNSBA.a(this, false);
+                        g(true);
+                        return;
+                    }
+                }
+                int button;
+                // Index 0 is the backward scroll button and 1 the forward one. Both move by
+                // scrollMonths, and the timer repeats the step every 150 ms until release. Scroll
+                // buttons are tested before the month header, so a press on them scrolls rather
+                // than opening the picker.
+                for (button = 0; button < 2; button++)
+                {
+                    if (scrollButtons[button].Contains(e.X, e.Y))
+                    {
+                        if (button == 0)
+                        {
+                            scrollStep = -scrollMonths;
+                        }
+                        else
+                        {
+                            scrollStep = scrollMonths;
+                        }
+                        a(firstMonth.AddMonths(scrollStep));
+                        scrollTimer.Enabled = true;
+                        return;
+                    }
+                }
+                JNSZ month = GetMonthHeaderAt(e.X, e.Y);
+                if (month != null)
+                {
+                    // The month offset is kept for a(object), which subtracts it in months. With
+                    // offset 2 and April picked, the first displayed month becomes February, so
+                    // April lands in the panel that was clicked.
+                    pickerMonthOffset = month.a();
+                    JNSBB header = month.a();
+                    Rectangle pickerBounds = header.bvn;
+                    // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
+                    // covers exactly the area that opened it.
+                    pickerBounds.Inflate(-12, -1);
+                    Point pickerLocation = pickerBounds.Location;
+                    pickerLocation = PointToScreen(pickerLocation);
+                    monthPicker.BackColor = bfz.WindowColor;
+                    monthPicker.ForeColor = bfz.WindowTextColor;
+                    monthPicker.Font = Font;
+                    monthPicker.a(new DateTime(month.c(), month.b(), 1));
+                    monthPicker.bis = SystemColors.Highlight;
+                    monthPicker.bit = SystemColors.HighlightText;
+                    // A selection back color that is empty or fully transparent falls back to
+                    // Highlight. An empty fore color then becomes HighlightText on Highlight, and
+                    // WindowText on any other back color.
+                    Color color = selectedFormatStyle.i();
+                    monthPicker.bis = color;
+                    if (color.IsEmpty || color.A == 0)
+                    {
+                        monthPicker.bis = SystemColors.Highlight;
+                    }
+                    color = selectedFormatStyle.ForeColor;
+                    monthPicker.bit = color;
+                    if (color.IsEmpty)
+                    {
+                        if (monthPicker.bis == SystemColors.Highlight)
+                        {
+                            monthPicker.bit = SystemColors.HighlightText;
+                        }
+                        else monthPicker.bit = SystemColors.WindowText;
+                    }
+                    monthPicker.a(pickerLocation, pickerBounds.Size, (DateTime)monthPicker.b());
+                    return;
+                }
+                JNSAA day = GetDayAt(e.X, e.Y);
+                if (day != null)
+                {
+                    // Free ignores clicks on days. Single selects the day at once. Range starts a
+                    // drag anchored on the clicked day, with a one-day range.
+                    switch (selectionStyle)
+                    {
+                        case SelectionStyleEnum.Free:
+                            break;
+                        case SelectionStyleEnum.Single:
+                            c(day.a());
+                            break;
+                        case SelectionStyleEnum.Range:
+                            rangeAnchor = day.a();
+                            a(new JNSY(day.a(), day.a()));
+                            selectingRange = true;
+                            break;
+                        default:
+                            break;
+                    }
+                    return;
+                }
+                SetTodayButtonHot(false);
+                SetNoneButtonHot(false);
+                if (todayButton.bvn.Contains(e.X, e.Y))
+                {
+                    SetTodayButtonPressed(true);
+                    todayButtonCaptured = true;
+                }
+                else if (noneButton.bvn.Contains(e.X, e.Y))
+                {
+                    SetNoneButtonPressed(true);
+                    noneButtonCaptured = true;
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Any exception while locating the cell yields null.
+        /// </summary>
+        private JNSAA GetDayAt(int x, int y)
+        {
+            try
+            {
+                // The panel is found by dividing by the panel size. With 180 px panels, x 400 is
+                // column 2, which is past a two-column grid and gives null.
+                int row = (y / monthLayout.a().Height);
+                int column = (x / monthLayout.a().Width);
+                // validate
+                if (row > monthRows - 1 || column > monthColumns - 1)
+                    return null;
+                JNSZ month = months[row, column];
+                return month.b(x, y);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        protected override void OnPaint(PaintEventArgs pe)
+        {
+            PaintCalendar(pe.Graphics);
+            PaintBorder(pe.Graphics);
+        }
+
+        private void PaintBorder(Graphics graphics)
+        {
+            JNSBH settings = visualSettings;
+            Rectangle bounds = ClientRectangle;
+            if (settings != null && settings.bwo == VisualStyle.Office2003)
+            {
+                Pen borderPen = new Pen(settings.a().a(GridColors.ControlBorder));
+                bounds = JNSBA.a(graphics, borderPen, bounds);
+                borderPen.Dispose();
+                return;
+            }
+            if (settings != null && settings.bwp)
+            {
+                Pen themedPen = new Pen(settings.a().a(GridColors.ControlBorder));
+                JNSBA.a(graphics, themedPen, bounds);
+                themedPen.Dispose();
+                return;
+            }
+            JNSBA.a(graphics, bfz, bounds, BorderStyle.Flat);
+        }
+
+        private void PaintCalendar(Graphics graphics)
+        {
+            e(false);
+            Rectangle bounds = ClientRectangle;
+            graphics.FillRectangle(bfz.f(), bounds);
+            if (monthColumns > 0 && monthRows > 0)
+            {
+                JNSZ month = months[0, 0];
+                PaintMonthHeader(graphics, month);
+                PaintDays(graphics, month);
+                // The separator runs 2 px below the sixth week row, from its first cell to its
+                // seventh.
+                Rectangle cell = month.a(5, 0).a();
+                int lineY = cell.Bottom + 2;
+                cell = month.a(5, 0).a();
+                int left = cell.X;
+                cell = month.a(5, 6).a();
+                int right = cell.Right;
+                if (visualSettings.bwp)
+                {
+                    Pen linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+                    graphics.DrawLine(linePen, left, lineY, right, lineY);
+                    linePen.Dispose();
+                }
+                else 
+                    graphics.DrawLine(bfz.g(), left, lineY, right, lineY);
+            }
+            if (visualSettings.bwo == VisualStyle.Office2003)
+            {
+                PaintOfficeButton(graphics, todayButton, G());
+                PaintOfficeButton(graphics, noneButton, H());
+            }
+            else if (visualSettings.bwp)
+            {
+                PaintThemedTodayButton(graphics);
+                PaintThemedNoneButton(graphics);
+            }
+            else
+            {
+                PaintTodayButton(graphics);
+                PaintNoneButton(graphics);
+            }
+        }
+
+        private void PaintThemedTodayButton(Graphics graphics)
+        {
+            if (todayButton.c)
+            {
+                Rectangle bounds = todayButton.bvn;
+                JNSCY.a(graphics, bounds, Font, todayText, todayButton.b, todayButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+            }
+        }
+
+        private void PaintThemedNoneButton(Graphics graphics)
+        {
+            if (noneButton.c)
+            {
+                Rectangle bounds = noneButton.bvn;
+                JNSCY.a(graphics, bounds, Font, noneText, noneButton.b, noneButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+            }
+        }
+
+        private void PaintOfficeButton(Graphics graphics, JNSBB button, string text)
+        {
+            if (button.c)
+            {
+                Color startColor, endColor;
+                if (button.bvo)
+                {
+                    startColor = visualSettings.a().a(GridColors.PressedElement);
+                    endColor = visualSettings.a().a(GridColors.PressedElementGradient);
+                }
+                else if (button.b)
+                {
+                    startColor = visualSettings.a().a(GridColors.HotElement);
+                    endColor = visualSettings.a().a(GridColors.HotElementGradient);
+                }
+                else
+                {
+                    startColor = visualSettings.a().a(GridColors.Button);
+                    endColor = visualSettings.a().a(GridColors.ButtonGradient);
+                }
+                // The brush rectangle is a pixel larger than the fill. This keeps the filled area
+                // away from the gradient edges, where GDI+ can show the opposite color.
+                Brush background = new LinearGradientBrush(Rectangle.Inflate(button.bvn, 1, 1), startColor, endColor, 90f);
+                graphics.FillRectangle(background, button.bvn);
+                background.Dispose();
+                Pen borderPen = new Pen(visualSettings.a().a(GridColors.ControlBorder));
+                JNSBA.a(graphics, borderPen, button.bvn);
+                borderPen.Dispose();
+                DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
+            }
+        }
+
+        private void PaintMonthHeader(Graphics graphics, JNSZ month)
+        {
+            JNSBB header = month.a();
+            Rectangle bounds = header.bvn;
+            if (visualSettings.bwo == VisualStyle.Office2003)
+            {
+                Brush brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderGradient));
+                graphics.FillRectangle(brush, bounds);
+                brush.Dispose();
+                brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderText));
+                DrawText(graphics, month.a(), Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
+                brush.Dispose();
+            }
+            else if (visualSettings.bwp)
+            {
+                PaintThemedMonthHeader(graphics, month, month.a());
+            }
+            else
+            {
+                header = month.a();
+                bfz.a(graphics, bounds, header.b, header.bvo);
+                DrawText(graphics, month.a(), Font, bfz.b(), bounds, StringAlignment.Center, StringAlignment.Center, false);
+            }
+            // Scroll arrows are squares as tall as the header, one at each end.
+            Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
+            header = month.a();
+            bfz.b(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
+            arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
+            header = month.a();
+            bfz.b(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
+        }
+
+        private void PaintTodayButton(Graphics graphics)
+        {
+            if (todayButton.c)
+            {
+                Rectangle textBounds = todayButton.bvn;
+                bfz.a(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
+                textBounds.Inflate(-2, -2);
+                StringFormat format = new StringFormat();
+                format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+                format.Alignment = StringAlignment.Center;
+                format.LineAlignment = StringAlignment.Center;
+                format.FormatFlags |= StringFormatFlags.NoWrap;
+                // Pressed text shifts one pixel only when bfz.b() is true.
+                if (todayButton.bvo && bfz.b())
+                {
+                    textBounds.Offset(1, 1);
+                }
+                graphics.DrawString(todayText, d(), bfz.b(), textBounds, format);
+                format.Dispose();
+            }
+        }
+
+        private void PaintNoneButton(Graphics graphics)
+        {
+            if (noneButton.c)
+            {
+                Rectangle textBounds = noneButton.bvn;
+                bfz.a(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
+                textBounds.Inflate(-2, -2);
+                StringFormat format = new StringFormat();
+                format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+                format.Alignment = StringAlignment.Center;
+                format.LineAlignment = StringAlignment.Center;
+                format.FormatFlags |= StringFormatFlags.NoWrap;
+                if (noneButton.bvo && bfz.b())
+                {
+                    textBounds.Offset(1, 1);
+                }
+                graphics.DrawString(noneText, d(), bfz.b(), textBounds, format);
+            }
+        }
+
+        private JNSZ GetMonthHeaderAt(int x, int y)
+        {
+            for (int row = 0; row < monthRows; row++)
+            {
+                for (int column = 0; column < monthColumns; column++)
+                {
+                    JNSZ month = months[row, column];
+                    JNSBB header = month.a();
+                    Rectangle bounds = header.bvn;
+                    // The header is inset 12 px at each side and 1 px top and bottom before hit
+                    // testing, trimming the ends where the arrows are drawn.
+                    bounds.Inflate(-12, -1);
+                    if (bounds.Contains(x, y))
+                    {
+                        return month;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private void PaintDays(Graphics graphics, JNSZ month)
+        {
+            StringFormat format = new StringFormat();
+            format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+            format.Alignment = StringAlignment.Far;
+            format.LineAlignment = StringAlignment.Center;
+            format.FormatFlags = StringFormatFlags.NoWrap;
+            Pen linePen;
+            if (visualSettings.bwo == VisualStyle.Standard && !visualSettings.bwp)
+            {
+                linePen = bfz.e();
+            }
+            else
+            {
+                linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+            }
+            int index = 0;
+            JNSAA day;
+            Rectangle dayBounds;
+            while (index < 7)
+            {
+                day = month.gnx(index);
+                dayBounds = day.a();
+                dayBounds.Height--;
+                graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
+                graphics.DrawString(dayNames[index], base.Font, bfz.g(), dayBounds, format);
+                index++;
+            }
+            // Pens from bfz are not disposed here; only a pen created above is.
+            if (linePen != bfz.e())
+            {
+                linePen.Dispose();
+            }
+            // Both branches create new brushes, so both are disposed at the end.
+            Brush selectedBackBrush, selectedTextBrush;
+            if (visualSettings.bwo == VisualStyle.Office2003)
+            {
+                selectedBackBrush = new SolidBrush(visualSettings.a().a(GridColors.PressedElementGradient));
+                selectedTextBrush = new SolidBrush(visualSettings.a().a(GridColors.ButtonText));
+            }
+            else
+            {
+                selectedBackBrush = new SolidBrush(I().i());
+                if (I().ForeColor.IsEmpty)
+                {
+                    selectedTextBrush = new SolidBrush(bfz.WindowTextColor);
+                }
+                else
+                {
+                    selectedTextBrush = new SolidBrush(I().ForeColor);
+                }
+            }
+            index = 0;
+            while (index < 6)
+            {
+                for (int column = 0; column < 7; column++)
+                {
+                    day = month.a(index, column);
+                    dayBounds = day.a();
+                    bool selected;
+                    // Single style compares each cell with selectedDate. Other styles use the flag
+                    // set by a(JNSY).
+                    if (selectionStyle == SelectionStyleEnum.Single)
+                    {
+                        if (day.a() == selectedDate)
+                        {
+                            selected = true;
+                        }
+                        else
+                        {
+                            selected = false;
+                        }
+                    }
+                    else 
+                        selected = day.d();
+                    Brush textBrush;
+                    // Highlight and text appear only where day.b() is true; other cells stay
+                    // blank.
+                    if (selected && day.b())
+                    {
+                        graphics.FillRectangle(selectedBackBrush, dayBounds);
+                        textBrush = selectedTextBrush;
+                    }
+                    else if (day.a())
+                    {
+                        textBrush = bfz.e();
+                    }
+                    else
+                    {
+                        textBrush = bfz.g();
+                    }
+                    // Falls back to bfz.g() when bfz returns no brush.
+                    if (textBrush == null)
+                    {
+                        textBrush = bfz.g();
+                    }
+                    if (day.b())
+                    {
+                        Font font;
+                        if (day.c())
+                        {
+                            font = boldFont;
+                        }
+                        else
+                        {
+                            font = base.Font;
+                        }
+                        graphics.DrawString(day.a(), font, textBrush, dayBounds, format);
+                        if (showTodayBorder && day.a() == DateTime.Today)
+                        {
+                            Pen todayPen = new Pen(todayBorderColor);
+                            graphics.DrawRectangle(todayPen, dayBounds);
+                            todayPen.Dispose();
+                            todayPen = null;
+                        }
+                    }
+                }
+                index++;
+            }
+            selectedBackBrush.Dispose();
+            selectedTextBrush.Dispose();
+            format.Dispose();
+            format = null;
+        }
+
+        private void InvalidateAll()
+        {
+            Rectangle bounds = ClientRectangle;
+            Region region = new Region(bounds);
+            Invalidate(region);
+        }
+
+        private void PaintThemedMonthHeader(Graphics graphics, JNSZ month, Rectangle bounds)
+        {
+            GridEXColumn column = new GridEXColumn();
+            column.Caption = month.a();
+            JNSCK item = new JNSCK(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
+            JNSBB header = month.a();
+            item.bzm = header.b;
+            header = month.a();
+            item.bzn = header.bvo;
+            GridEXFormatStyle style = new GridEXFormatStyle();
+            style.TextAlignment = TextAlignment.Center;
+            style.ForeColor = visualSettings.a().a(GridColors.HeaderText);
+            JNSBJ painter = bfz.a().a(item);
+            painter.PaintBackground(graphics, item, style, bounds, false, false);
+            painter.PaintAddornments(graphics, item, style, bounds);
+            painter.PaintForeground(graphics, item, style, bounds, false, false);
+        }
+
+        public override Font Font
+        {
+            get
+            {
+                return base.Font;
+            }
+            set
+            {
+                base.Font = value;
+                // boldFont and bgd follow every font change. i() must measure before m() refits
+                // the grid to the new panel size.
+                boldFont = new Font(base.Font, FontStyle.Bold);
+                bgd = (Font)value.Clone();
+                i();
+                m();
+            }
+        }
+
+        protected internal  void i()
+        {
+            // CreateGraphics below needs a window handle, so a disposed or disposing control is
+            // skipped. Measuring failures are swallowed.
+            if (IsDisposed || Disposing)
+            {
+                return;
+            }
+            UpdateDayNames();
+            try
+            {
+                if (bfz != null)
+                {
+                    visualSettings = bfz.a().d();
+                }
+                monthLayout = new JNSZ();
+                Graphics graphics = base.CreateGraphics();
+                graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
+                SizeF size = graphics.MeasureString(bk.a("bb"), bgd);
+                // Header height is the measured height of the bk.a sample in bgd, plus 8 px in
+                // Office2003 style and 6 px otherwise.
+                headerHeight = (int)size.Height;
+                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                {
+                    headerHeight += 8;
+                }
+                else
+                {
+                    headerHeight = headerHeight + 6;
+                }
+                size = graphics.MeasureString(bk.a("bb"), boldFont);
+                // Cells are sized from the bold font so bold days fit. Each day name is then
+                // checked against that width.
+                dayWidth = (int)size.Width + 2;
+                dayHeight = (int)size.Height + 3;
+                int index;
+                for (index = 0; index < 7; index++)
+                {
+                    size = graphics.MeasureString(dayNames[index], base.Font);
+                    if ((int)size.Width + 4 > dayWidth)
+                    {
+                        dayWidth = (int)size.Width + 2;
+                    }
+                }
+                // Left and right margins each equal one day width, so a header spans nine day
+                // widths: with 20 px days, 180 px.
+                marginWidth = dayWidth;
+                Rectangle headerBounds = new Rectangle(1, 1, marginWidth * 2 + dayWidth * 7, headerHeight);
+                // Office2003 headers start 4 px lower, are 4 px shorter, and are inset 4 px on
+                // each side.
+                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                {
+                    headerBounds.Y += 4;
+                    headerBounds.Height -= 4;
+                    headerBounds.Inflate(-4, 0);
+                }
+                monthLayout.a(headerBounds);
+                monthLayout.a(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
+                graphics.Dispose();
+                graphics = null;
+            }
+            catch
+            {
+            }
+        }
+
+        private void UpdateDayNames()
+        {
+            System.Globalization.DateTimeFormatInfo format = JNSBA.a().DateTimeFormat;
+            int day;
+            if (firstDayOfWeek == DaysOfWeekEnum.Default)
+            {
+                day = (int)format.FirstDayOfWeek;
+            }
+            else
+            {
+                day = (int)firstDayOfWeek;
+            }
+            // Names start at the chosen first day and wrap from 6 back to 0. Starting on Monday
+            // (1) gives Monday to Saturday, then Sunday. An explicit setting is cast straight to
+            // System.DayOfWeek, so its values must follow that numbering. dayNames needs seven
+            // slots.
+            for (int index = 0; index < 7; index++)
+            {
+                if (day == 7)
+                {
+                    day = 0;
+                }
+                string name = format.GetAbbreviatedDayName((System.DayOfWeek)day);
+                if (dayNameAbbreviation == DayOfWeekAbbreviationEnum.FirstLetter)
+                {
+                    // FirstLetter keeps only the first character of the abbreviated name.
+                    name = name.Substring(0, 1);
+                }
+                dayNames[index] = name;
+                day++;
+            }
+        }
+
+        public DaysOfWeekEnum k()
+        {
+            return firstDayOfWeek;
+        }
+
+        public void a(DaysOfWeekEnum value)
+        {
+            // This only renames the days, without relayout. The abbreviation setter remeasures,
+            // because name widths affect cell width.
+            firstDayOfWeek = value;
+            UpdateDayNames();
+        }
+
+        public DayOfWeekAbbreviationEnum l()
+        {
+            return dayNameAbbreviation;
+        }
+
+        public void a(DayOfWeekAbbreviationEnum value)
+        {
+            dayNameAbbreviation = value;
+            UpdateDayNames();
+            i();
+            m();
+        }
+
+        /// <summary>
+        /// Fits as many whole panels as the client area holds, at least one each way. Size is then
+        /// snapped to an exact multiple, so no partial panel shows. Example: a 400 by 300 client
+        /// with 180 by 160 panels gives 2 by 1 panels and size 360 by 160.
+        /// </summary>
+        protected internal void m()
+        {
+            Rectangle bounds = ClientRectangle;
+            System.Drawing.Size monthSize = monthLayout.a();
+            int oldRows = monthRows;
+            int oldColumns = monthColumns;
+            monthColumns = bounds.Width / monthSize.Width;
+            if (monthColumns == 0)
+            {
+                monthColumns = 1;
+            }
+            monthRows = bounds.Height / monthSize.Height;
+            if (monthRows == 0)
+            {
+                monthRows = 1;
+            }
+            // Only a change in panel count forces a full repaint here.
+            if (oldColumns != monthColumns || oldRows != monthRows)
+            {
+                InvalidateAll();
+            }
+            Size = new System.Drawing.Size(monthSize.Width * monthColumns, monthSize.Height * monthRows);
+        }
+
+        /// <summary>
+        /// Same as m, but with given counts; zero becomes one.
+        /// </summary>
+        private void SetMonthGrid(int rows, int columns)
+        {
+            System.Drawing.Size monthSize = monthLayout.a();
+            int oldRows = monthRows;
+            int oldColumns = monthColumns;
+            monthColumns = columns;
+            if (monthColumns == 0)
+            {
+                monthColumns = 1;
+            }
+            monthRows = rows;
+            if (monthRows == 0)
+            {
+                monthRows = 1;
+            }
+            if (oldColumns != monthColumns || oldRows != monthRows)
+            {
+                InvalidateAll();
+            }
+            Size = new System.Drawing.Size(monthSize.Width * monthColumns, monthSize.Height * monthRows);
+        }
+
+        private bool IsTodayButtonPressed()
+        {
+            return todayButton.bvo;
+        }
+
+        /// <summary>
+        /// The button repaints only when its state changes, so mouse moves over it do not repaint
+        /// it each time.
+        /// </summary>
+        private void SetTodayButtonPressed(bool pressed)
+        {
+            if (pressed != todayButton.bvo)
+            {
+                todayButton.bvo = pressed;
+                Invalidate(todayButton.bvn);
+            }
+        }
+
+        private bool IsNoneButtonPressed()
+        {
+            return noneButton.bvo;
+        }
+
+        private void SetNoneButtonPressed(bool pressed)
+        {
+            if (pressed != noneButton.bvo)
+            {
+                noneButton.bvo = pressed;
+                Invalidate(noneButton.bvn);
+            }
+        }
+
+        private bool IsTodayButtonHot()
+        {
+            return todayButton.b;
+        }
+
+        private void SetTodayButtonHot(bool hot)
+        {
+            if (hot != todayButton.b)
+            {
+                todayButton.b = hot;
+                Invalidate(todayButton.bvn);
+            }
+        }
+
+        private bool IsNoneButtonHot()
+        {
+            return noneButton.b;
+        }
+
+        private void SetNoneButtonHot(bool hot)
+        {
+            if (hot != noneButton.b)
+            {
+                noneButton.b = hot;
+                Invalidate(noneButton.bvn);
+            }
+        }
+
+        private void DrawText(Graphics graphics, string text, Font font, Brush brush, Rectangle bounds, StringAlignment alignment, StringAlignment lineAlignment, bool noWrap)
+        {
+            StringFormat format = new StringFormat();
+            format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+            format.Alignment = alignment;
+            format.LineAlignment = lineAlignment;
+            if (noWrap)
+            {
+                format.FormatFlags = StringFormatFlags.NoWrap;
+            }
+            graphics.DrawString(text, font, brush, bounds, format);
+            format.Dispose();
+            format = null;
+        }
+
+        public DateTime s()
+        {
+            return firstMonth;
+        }
+
+        public int u()
+        {
+            return scrollMonths;
+        }
+
+        public void a(int value)
+        {
+            scrollMonths = value;
+        }
+
+        /// <summary>
+        /// Receives the date chosen in the month picker. A null date leaves the displayed months
+        /// unchanged.
+        /// </summary>
+        internal void a(object date)
+        {
+            if (date != null)
+            {
+                a(((DateTime)date).AddMonths(-pickerMonthOffset));
+            }
+            JNSBA.a(this, true);
+        }
+
+        public DateTime[] v()
+        {
+            return markedDates;
+        }
+
+        public void a(DateTime[] dates)
+        {
+            markedDates = dates;
+            x();
+            InvalidateAll();
+        }
+
+        public DateTime[] w()
+        {
+            return secondaryMarkedDates;
+        }
+
+        public void b(DateTime[] dates)
+        {
+            secondaryMarkedDates = dates;
+            x();
+            InvalidateAll();
+        }
+
+        /// <summary>
+        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.a results
+        /// are used only by their sign.
+        /// </summary>
+        private JNSZ GetMonthForDate(object date)
+        {
+            if (date == null || !(date is DateTime))
+            {
+                return null;
+            }
+            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            {
+                return null;
+            }
+            for (int row = 0; row < monthRows; row++)
+            {
+                for (int column = 0; column < monthColumns; column++)
+                {
+                    JNSZ month = months[row, column];
+                    if (JNSBA.a(date, month.a().a()) >= 0)
+                    {
+                        if (JNSBA.a(date, month.a().b()) <= 0)
+                        {
+                            return month;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns null while the value is cleared; otherwise returns selectedDate.
+        /// </summary>
+        public object y()
+        {
+            if (!isNullValue)
+            {
+                return selectedDate;
+            }
+            return null;
+        }
+
+        public void c(object value)
+        {
+            // A null value shows today's date but keeps isNullValue set, so y() still returns
+            // null.
+            isNullValue = false;
+            if (value == null)
+            {
+                DateTime now = DateTime.Now;
+                value = now.Date;
+                isNullValue = true;
+            }
+            // The old date's cell is repainted before the change and the new one after. When no
+            // scrolling is needed, only those two cells are redrawn.
+            InvalidateDate(selectedDate);
+            selectedDate = (DateTime)value;
+            // A date outside the visible months scrolls the display so that its month becomes the
+            // first panel. The method then returns without the second cell repaint.
+            if (selectedDate < firstMonth)
+            {
+                a(new DateTime(selectedDate.Year, selectedDate.Month, 1));
+                return;
+            }
+            // months.Length counts every panel (rows times columns). Zero is treated as one panel.
+            int monthCount = months.Length;
+            if (monthCount == 0)
+            {
+                monthCount = 1;
+            }
+            // The last visible day is the end of the last panel's month. Example: first month
+            // January with two panels gives the last day of February.
+            DateTime date = firstMonth.AddMonths(monthCount - 1);
+            date = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
+            if (selectedDate > date)
+            {
+                date = new DateTime(selectedDate.Year, selectedDate.Month, 1);
+                a(date);
+                return;
+            }
+            InvalidateDate(selectedDate);
+        }
+
+        private JNSAA GetDayForDate(object date)
+        {
+            if (date == null || !(date is DateTime))
+            {
+                return null;
+            }
+            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            {
+                return null;
+            }
+            JNSZ month = GetMonthForDate(date);
+            if (month != null)
+            {
+                return month.gny(date);
+            }
+            return null;
+        }
+
+        private void InvalidateDate(DateTime date)
+        {
+            JNSAA day = GetDayForDate(date);
+            if (day != null)
+            {
+                InvalidateRectangle(day.a());
+            }
+        }
+
+        private void InvalidateRectangle(Rectangle bounds)
+        {
+            Region region = new Region(bounds);
+            Invalidate(region);
+        }
+
+        public Color z()
+        {
+            return todayBorderColor;
+        }
+
+        public void b(Color color)
+        {
+            todayBorderColor = color;
+        }
+
+        public bool A()
+        {
+            return showTodayBorder;
+        }
+
+        public void f(bool value)
+        {
+            showTodayBorder = value;
+            InvalidateAll();
+        }
+
+        public Color B()
+        {
+            return customBackColor;
+        }
+
+        public void c(Color color)
+        {
+            customBackColor = color;
+            InvalidateAll();
+        }
+
+        public Color C()
+        {
+            return customForeColor;
+        }
+
+        public void d(Color color)
+        {
+            customForeColor = color;
+            InvalidateAll();
+        }
+
+        public SelectionStyleEnum D()
+        {
+            return selectionStyle;
+        }
+
+        public void a(SelectionStyleEnum style)
+        {
+            selectionStyle = style;
+            if (selectionStyle == SelectionStyleEnum.Range)
+            {
+                // Switching to Range with no range yet starts from a one-day range on
+                // selectedDate.
+                if (selectionRange.a() == null && selectionRange.b() == null)
+                {
+                    a(new JNSY(selectedDate, selectedDate));
+                    return;
+                }
+                a(selectionRange);
+            }
+        }
+
+        public void a(JNSY range)
+        {
+            Region region = new Region(new Rectangle(0, 0, 0, 0));
+            JNSY newRange = range;
+            // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
+            // forward.
+            if (JNSBA.a(newRange.a(), newRange.b()) > 0)
+            {
+                DateTime start = (DateTime)newRange.a();
+                newRange.a(newRange.b());
+                newRange.b(start);
+            }
+            int dayCount = CountDays((DateTime)newRange.a(), (DateTime)newRange.b());
+            DateTime anchor;
+            // Ranges longer than maxSelectionCount are trimmed at the end away from the anchor.
+            // With anchor January 10 and a maximum of 7, dragging back gives January 4 to 10, and
+            // dragging forward gives January 10 to 16. Without an anchor, the end becomes the
+            // start plus maxSelectionCount days.
+            if (dayCount > maxSelectionCount)
+            {
+                if (rangeAnchor == null)
+                {
+                    anchor = (DateTime)newRange.a();
+                    newRange.b(anchor.AddDays((double)maxSelectionCount));
+                }
+                else if (JNSBA.a(rangeAnchor, newRange.a()) < 0)
+                {
+                    anchor = (DateTime)rangeAnchor;
+                    newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
+                }
+                else
+                {
+                    anchor = (DateTime)rangeAnchor;
+                    newRange.b(anchor.AddDays((double)(maxSelectionCount - 1)));
+                }
+            }
+            if (newRange.a() == selectionRange.a() && newRange.b() == selectionRange.b())
+            {
+                return;
+            }
+            // Days of the old range are cleared and days of the new range marked. Only their cells
+            // join the repaint region. Days outside the displayed months are skipped because
+            // GetDayForDate returns null for them.
+            if (selectionRange.a() != null && selectionRange.b() != null)
+            {
+                DateTime date;
+                date = (DateTime)selectionRange.a();
+                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                {
+                    JNSAA day = GetDayForDate(date);
+                    if (day != null)
+                    {
+                        day.d(false);
+                        region.Union(day.a());
+                        day = null;
+                    }
+                    date = date.AddDays(1);
+                }
+            }
+            // A range with one end missing becomes a single day.
+            if (newRange.a() == null)
+            {
+                newRange.a(newRange.b());
+            }
+            if (newRange.b() == null)
+            {
+                newRange.b(newRange.a());
+            }
+            selectionRange = newRange;
+            if (selectionRange.a() != null && selectionRange.b() != null)
+            {
+                DateTime date;
+                date = (DateTime)selectionRange.a();
+                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                {
+                    JNSAA day = GetDayForDate(date);
+                    if (day != null)
+                    {
+                        day.d(true);
+                        region.Union(day.a());
+                        day = null;
+                    }
+                    date = date.AddDays(1);
+                }
+            }
+            Invalidate(region);
+        }
+
+        public int F()
+        {
+            return maxSelectionCount;
+        }
+
+        public void b(int count)
+        {
+            maxSelectionCount = count;
+            // Changing the maximum re-clamps the current range in Range mode.
+            if (selectionStyle == SelectionStyleEnum.Range)
+            {
+                a(selectionRange);
+            }
+            else if (selectionStyle == SelectionStyleEnum.Free)
+            {
+                InvalidateAll();
+            }
+        }
+
+        /// <summary>
+        /// The count is inclusive and ignores time of day and order: January 1 and January 3 give 3
+        /// either way.
+        /// </summary>
+        private int CountDays(DateTime first, DateTime second)
+        {
+            DateTime firstDate = first.Date;
+            DateTime secondDate = second.Date;
+            TimeSpan difference = firstDate.Subtract(secondDate);
+            int days = difference.Days;
+            if (days < 0)
+            {
+                days = -days;
+            }
+            return days + 1;
+        }
+        internal bool a(Keys keyData)
+        {
+            return ProcessDialogKey(keyData);
+        }
+        /// <summary>
+        /// Arrow keys move the selection by a day or a week, and PageUp/PageDown by a month; c
+        /// scrolls the display when needed. Return, F4 and Alt+Up commit and close. Escape cancels.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            Keys key = keyData;
+            switch (key)
+            {
+                case Keys.PageUp:
+                    c(selectedDate.AddMonths(-1));
+                    break;
+                case Keys.PageDown:
+                    c(selectedDate.AddMonths(1));
+                    break;
+                case Keys.Down:
+                    c(selectedDate.AddDays(7));
+                    break;
+                case Keys.Up:
+                    c(selectedDate.AddDays(-7));
+                    break;
+                case Keys.Right:
+                    c(selectedDate.AddDays(1));
+                    break;
+                case Keys.Left:
+                    c(selectedDate.AddDays(-1));
+                    break;
+                case Keys.Return:
+                case Keys.F4:
+                case Keys.Alt | Keys.Up:
+                    g(false);
+                    break;
+                case Keys.Escape:
+                    g(true);
+                    break;
+                // Tab is reported as not handled, so it goes on to normal focus processing.
+                case Keys.Tab:
+                    return false;
+                default:
+                    return base.ProcessDialogKey(keyData);
+            }
+            return true;
+        }
+
+        public string G()
+        {
+            return todayText;
+        }
+
+        public void a(string text)
+        {
+            // There is no repaint; new text appears at the next paint.
+            if (text != todayText)
+            {
+                todayText = text;
+            }
+        }
+
+        public string H()
+        {
+            return noneText;
+        }
+
+        public void b(string text)
+        {
+            if (text != noneText)
+            {
+                noneText = text;
+            }
+        }
+
+        /// <summary>
+        /// A default selected style is created on first use, so callers always receive a style.
+        /// </summary>
+        internal GridEXFormatStyle I()
+        {
+            if (selectedFormatStyle == null)
+            {
+                this.selectedFormatStyle = new GridEXFormatStyle(null, PredefinedStyle.SelectedFormatStyle);
+            }
+            return this.selectedFormatStyle;
+        }
+
+        internal void a(GridEXFormatStyle style)
+        {
+            selectedFormatStyle = style;
+            if (selectedFormatStyle != null)
+            {
+                // The style is copied, so later changes to the caller's object do not reach the
+                // calendar. Empty colors become the system highlight colors. A null style leaves
+                // the field null, and I() then builds the default.
+                selectedFormatStyle = new GridEXFormatStyle(selectedFormatStyle);
+                if (selectedFormatStyle.ForeColor == Color.Empty)
+                {
+                    selectedFormatStyle.ForeColor = SystemColors.HighlightText;
+                }
+                if (selectedFormatStyle.BackColor == Color.Empty)
+                {
+                    selectedFormatStyle.BackColor = SystemColors.Highlight;
+                }
+            }
+        }
+
+        protected override void WndProc(ref Message msg)
+        {
+            // Message 31 is WM_CANCELMODE, which Windows sends when a window should drop mouse
+            // capture or modal state. The drop-down closes as cancelled, and then default
+            // processing runs.
+            if (msg.Msg == 31)
+            {
+                g(true);
+                base.WndProc(ref msg);
+                return;
+            }
+            base.WndProc(ref msg);
+        }
+
+        private System.Windows.Forms.Timer focusTimer;
+
+        private void StartFocusTimer()
+        {
+            // Each call makes a new 20 ms timer. The tick handler stops and disposes it, so it
+            // fires once.
+            focusTimer = new System.Windows.Forms.Timer();
+            focusTimer.Interval = 20;
+            focusTimer.Tick += new EventHandler(OnFocusTimerTick);
+            focusTimer.Enabled = true;
+        }
+
+        private void OnFocusTimerTick(object sender, EventArgs e)
+        {
+            if (Visible)
+            {
+                JNSBA.a(this, true);
+            }
+            if (focusTimer != null)
+            {
+                focusTimer.Stop();
+                focusTimer.Tick -= new EventHandler(OnFocusTimerTick);
+                focusTimer.Dispose();
+                focusTimer = null;
+            }
+        }
+        private IntPtr previousParent;
+        internal void a(Rectangle ownerBounds, JNSU owner)
+        {
+            bgg = true;
+            dropDownOwner = owner;
+            // i() remeasures the layout before Width is read below, so the popup is placed using
+            // its current size.
+            i();
+            r();
+            // The popup's right edge sits 3 px left of the owner's right edge, and its top sits 1
+            // px below the owner.
+            int left = ownerBounds.Right - Width - 3;
+            int top = ownerBounds.Bottom + 1;
+            // The handle returned by JNSDJ.gwb is kept so that h can pass it back to JNSDJ.gwb
+            // when the drop-down closes. h then resets it to zero.
+            previousParent = JNSDJ.gwb(Handle, IntPtr.Zero);
+            Point location = new Point(left, top);
+            // Horizontal clamping keeps the popup inside the virtual screen, which spans all
+            // monitors. The right-edge check runs first, so a popup wider than the screen ends up
+            // pinned to the left edge.
+            if (location.X + Width > SystemInformation.VirtualScreen.Right)
+            {
+                location.X = SystemInformation.VirtualScreen.Right - Width;
+            }
+            if (location.X < SystemInformation.VirtualScreen.Left)
+            {
+                location.X = SystemInformation.VirtualScreen.Left;
+            }
+            // If the popup would run off the bottom, it flips above the owner when there is more
+            // room above than below. Otherwise it stays below and its height is cut to the room
+            // left. Example: owner from Y 900 to 920, screen bottom 1080, height 200. 1121 exceeds
+            // 1080, and 900 is more than 160, so the popup goes to Y 700.
+            if (location.Y + Height > SystemInformation.VirtualScreen.Bottom)
+            {
+                if (ownerBounds.Y > SystemInformation.VirtualScreen.Bottom - ownerBounds.Bottom)
+                {
+                    location.Y = ownerBounds.Y - Height;
+                    if (location.Y < SystemInformation.VirtualScreen.Top)
+                    {
+                        location.Y = SystemInformation.VirtualScreen.Top;
+                        // If it is still too tall above the owner, it is pinned to the screen top
+                        // and its height becomes the owner's top coordinate.
+                        Height = ownerBounds.Y;
+                    }
+                }
+                else
+                {
+                    Height = SystemInformation.VirtualScreen.Bottom - ownerBounds.Bottom;
+                }
+            }
+            Location = location;
+            JNSDJ.a(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+            Visible = true;
+            Update();
+        }
+
+        internal void g(bool cancel)
+        {
+            // Only an open drop-down (bgg true) is closed. Repeated calls from mouse, keys and
+            // window messages therefore notify the owner at most once.
+            if (!bgg)
+            {
+                return;
+            }
+            h(cancel);
+            if (dropDownOwner != null)
+            {
+                // The owner is told after the popup is hidden. The reference is cleared, so the
+                // next drop must supply an owner again.
+                dropDownOwner.OnDropListHide(cancel);
+                dropDownOwner = null;
+            }
+        }
+
+        internal void h(bool cancel)
+        {
+            // bgg is cleared before Hide, so any call to g reached while hiding finds the
+            // drop-down already closed.
+            bgg = false;
+            Hide();
+            JNSDJ.gwb(Handle, previousParent);
+            JNSBA.a(this, false);
+            previousParent = IntPtr.Zero;
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                CreateParams createParams = base.CreateParams;
+                // 128 is WS_EX_TOOLWINDOW, which keeps the popup window off the taskbar.
+                createParams.ExStyle |= 128;
+                return createParams;
+            }
+        }
+    }
+}

@@ -1,0 +1,1494 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using Janus.Windows.GridEX.Design;
+using Janus.Windows.GridEX.EditControls;
+using Janus.Windows.GridEX.Internal;
+using System.Reflection;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.GridEX.Export;
+using System.Drawing.Design;
+
+namespace Janus.Windows.GridEX
+{
+    #region GridEX
+    public partial class GridEX : ScrollableBase, System.ComponentModel.ISupportInitialize, Janus.Windows.GridEX.Internal.IFormatStyleOwner, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl, Janus.Windows.Common.ITextBoxOwner
+    {
+        /// <summary>
+        /// Cancels the pending edit on the current row. A filter row goes straight to g(false) and
+        /// skips the cancel events and record restore below.
+        /// </summary>
+        private void am()
+        {
+            if (cis != null)
+            {
+                if (cis.RowType == RowType.FilterRow)
+                {
+                    g(false);
+                    return;
+                }
+                if (cis.RowType == RowType.Record || cis.RowType == RowType.NewRecord)
+                {
+                    if (EditMode == EditMode.EditOn)
+                    {
+                        // Row-level cancel events are raised only when the current cell is the
+                        // only changed cell. If any other cell also changed, only the cell edit is
+                        // cancelled and the row keeps its other edits.
+                        bool onlyCurrentCellChanged = true;
+                        foreach (GridEXCell c in cis.Cells)
+                        {
+                            if (c.DataChanged && c.Column != cit)
+                            {
+                                onlyCurrentCellChanged = false;
+                                break;
+                            }
+                        }
+
+                        // CancelingCellEdit is raised before CancelingRowEdit. A handler that
+                        // cancels either one returns before anything is changed.
+                        ColumnActionCancelEventArgs cellArgs = new ColumnActionCancelEventArgs(cit, false);
+                        OnCancelingCellEdit(cellArgs);
+                        if (cellArgs.Cancel) return;
+
+                        if (onlyCurrentCellChanged)
+                        {
+                            RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(cis);
+                            OnCancelingRowEdit(rowArgs);
+                            if (rowArgs.Cancel) return;
+                        }
+                        if (g(false))
+                        {
+                            if (cis != null && cit != null)
+                            {
+                                // The current cell's DataChanged flag is set back from cjh once
+                                // the editor text is dropped.
+                                cis.Cells[cit].DataChanged = cjh;
+                            }
+                            cis.guq();
+                            if (!cis.b())
+                            {
+                                // cje stays true for the whole restore and is cleared afterwards.
+                                // Row is read before the list call so that the same position can
+                                // be passed to k afterwards.
+                                cje = true;
+                                cis.b(false);
+                                cis.CancelEdit();
+                                int position = Row;
+                                cis.a().a().grh();
+                                k(position);
+                                o();
+                                cje = false;
+                            }
+                            else
+                            {
+                                g(cis);
+                            }
+                            g(cis);
+                        }
+                        OnCellEditCanceled(new ColumnActionEventArgs(cit));
+                        if (onlyCurrentCellChanged)
+                        {
+                            OnRowEditCanceled(new RowActionEventArgs(cis));
+                        }
+                    }
+                    else if (DataChanged)
+                    {
+                        RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(cis);
+                        OnCancelingRowEdit(rowArgs);
+                        if (rowArgs.Cancel) return;
+
+                        // Without EditOn, the whole row is restored. A row with dbw set goes
+                        // through its own CancelEdit. Otherwise the bound object gets
+                        // IEditableObject.CancelEdit, and a new record also has its pending data
+                        // row cleared.
+                        if (cis.dbw)
+                        {
+                            cje = true;
+                            cis.b(false);
+                            cis.CancelEdit();
+                            int position = Row;
+                            cis.a().a().grh();
+                            k(position);
+                            o();
+                            cje = false;
+                        }
+                        else if (cis.DataRow != null)
+                        {
+                            cje = true;
+                            cis.b(false);
+                            if (cis.DataRow is IEditableObject)
+                            {
+                                ((IEditableObject)cis.DataRow).CancelEdit();
+                            }
+                            if (cis.RowType == RowType.NewRecord)
+                            {
+                                cis.a().gpq(null);
+                            }
+                            int position = Row;
+                            cis.a().a().grh();
+                            k(position);
+                            o();
+                            cje = false;
+                        }
+                        // DataChanged is cleared on both restore paths before RowEditCanceled is
+                        // raised.
+                        DataChanged = false;
+                        OnRowEditCanceled(new RowActionEventArgs(cis));
+                    }
+                    aL();
+                }
+            }
+        }
+        private void an()
+        {
+            if (ciy != null)
+            {
+                if (ciy.j() != null)
+                {
+                    ciy.j().u();
+                }
+                ciy.Hide();
+            }
+        }
+        private void ao()
+        {
+            h(true);
+        }
+        /// <summary>
+        /// Positions the editor over the current cell, and shows and focuses it when show is true.
+        /// Nothing is done while ciz is set.
+        /// </summary>
+        private void h(bool show)
+        {
+            if (ciz != null) return;
+
+            if (ciy != null && cis != null && cit != null)
+            {
+                JNSCK cell;
+                if (cis.RowType == RowType.FilterRow)
+                {
+                    cell = b(cis, cit);
+                }
+                else
+                {
+                    cell = a(cis, cit);
+                }
+                if (cell != null)
+                {
+                    if (cell.bzi != null)
+                    {
+                        k(cell);
+                        e(cell);
+                    }
+                    Rectangle bounds = a(cell.gqt(), cell.bzq);
+                    bounds = cell.a(bounds, RightToLeft == RightToLeft.Yes);
+                    Rectangle clip = ClientRectangle;
+                    // With frozen columns, the editor clip starts one pixel inside the frozen
+                    // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
+                    // gives a clip of X 119, width 380. In right-to-left layout the clip instead
+                    // starts at the client's left edge.
+                    if (bb() != 0 && cell.bzq)
+                    {
+                        int frozenWidth = a((JNSCJ)cell.bzt);
+                        if (frozenWidth != 0)
+                        {
+                            clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);
+                            if (RightToLeft == RightToLeft.Yes)
+                            {
+                                clip.X = ClientRectangle.Left;
+                                clip.Width = clip.Width + ClientRectangle.Left;
+                            }
+                        }
+                    }
+                    ciy.a(bounds, clip);
+                    if (ciy != null)
+                    {
+                        ciy.b(cell.b(cell.bzv, RightToLeft == RightToLeft.Yes).Width);
+                        if (show)
+                        {
+                            ciy.Show();
+                            if (ContainsFocus)
+                            {
+                                // chg is true only while focus moves to the editor.
+                                chg = true;
+                                if (!ciy.Focused)
+                                {
+                                    ciy.m();
+                                }
+                                chg = false;
+                            }
+                            ciy.Update();
+                        }
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Commits the pending edit of the current row. Returns false when an event handler cancels
+        /// the commit or the commit fails.
+        /// </summary>
+        public bool UpdateData()
+        {
+            return ap();
+        }
+        /// <summary>
+        /// Returns false only when AddingRecord or UpdatingRecord is cancelled. If DataChanged is
+        /// false after the event, nothing is written and the result is still true. A null row
+        /// counts as success.
+        /// </summary>
+        private bool h(GridEXRow row)
+        {
+            if (row != null)
+            {
+                if (row.b())
+                {
+                    CancelEventArgs e = new CancelEventArgs(false);
+                    if (row.RowType == RowType.NewRecord)
+                    {
+                        OnAddingRecord(e);
+                    }
+                    else
+                    {
+                        OnUpdatingRecord(e);
+                    }
+                    if (e.Cancel) return false;
+                    if (!DataChanged) return true;
+
+                    cje = true;
+                    row.h();
+                    cje = false;
+                }
+                else
+                {
+                    row.CancelEdit();
+                }
+            }
+            return true;
+        }
+        /// <summary>
+        /// Commits the current row to its data source. Returns true when there is nothing to
+        /// commit.
+        /// </summary>
+        private bool ap()
+        {
+            object dataRow = null;
+            bool isChecked = false;
+            GridEXRow row = cis;
+            if (row == null || row.a() == null || row.a().a() == null || !row.a().o())
+            {
+                return true;
+            }
+            try
+            {
+                // A false result from aj() stops the commit before any event is raised.
+                if (!aj()) return false;
+
+                isChecked = row.IsChecked;
+                // In CellUpdate mode the row has already been written cell by cell. An unchanged
+                // row only has its edit cancelled and returns here.
+                if (cph == UpdateMode.CellUpdate && row.RowType != RowType.FilterRow)
+                {
+                    if (row.b())
+                    {
+                        if (!h(row)) return false;
+                    }
+                    else
+                    {
+                        cje = true;
+                        row.CancelEdit();
+                        cje = false;
+                        return true;
+                    }
+                }
+                if (row != null)
+                {
+                    if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
+                    {
+                        if (row.b())
+                        {
+                            GridEXColumn column = cit;
+                            int position = Row;
+                            bool isNewRecord = false;
+                            // In RowUpdate mode the bound object is taken now. For new records it
+                            // is taken after b() has created or fetched it.
+                            if (cph == UpdateMode.RowUpdate)
+                            {
+                                dataRow = row.DataRow;
+                            }
+                            CancelEventArgs e = new CancelEventArgs(false);
+                            JNSCS newRowList = null;
+                            if (row.RowType == RowType.NewRecord)
+                            {
+                                // Outside CellUpdate mode, b() supplies the new data row and
+                                // raises AddingRecord. A cancelled event returns false. IsChecked
+                                // is read again because the new row may have changed it.
+                                if (cph != UpdateMode.CellUpdate)
+                                {
+                                    if (!b(row, true)) return false;
+                                    if (!DataChanged) return true;
+                                    isChecked = row.IsChecked;
+                                    dataRow = row.DataRow;
+                                }
+                                isNewRecord = true;
+                                // For a bottom new row, the row list is remembered. It is
+                                // refreshed later and used to locate the added record.
+                                if (row.Table.a() == NewRowPosition.BottomRow)
+                                {
+                                    newRowList = row.a().a();
+                                }
+                                row.a().d();
+                            }
+                            if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
+                            {
+                                if (dataRow != null)
+                                {
+                                    row.a().bvt = row;
+                                    // BeginEdit opens the object before any cell value is written,
+                                    // so that EndEdit commits them together.
+                                    if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
+                                    {
+                                        ((IEditableObject)dataRow).BeginEdit();
+                                    }
+                                    if (!isNewRecord)
+                                    {
+                                        // UpdatingRecord is raised only for existing records,
+                                        // because new records already raised AddingRecord in b().
+                                        // On cancel, CancelEdit undoes the BeginEdit above.
+                                        OnUpdatingRecord(e);
+                                        if (e.Cancel)
+                                        {
+                                            if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
+                                            {
+                                                ((IEditableObject)dataRow).CancelEdit();
+                                            }
+                                            return false;
+                                        }
+                                    }
+                                    cje = true;
+                                    foreach (GridEXCell c in row.Cells)
+                                    {
+                                        // && binds tighter than ||. A cell is written when it
+                                        // changed, or when the record is new and its column has a
+                                        // DefaultValue. Unchanged cells of a new record are first
+                                        // given that default.
+                                        if (c.DataChanged || c.Column.DefaultValue != null && isNewRecord)
+                                        {
+                                            if (!c.DataChanged)
+                                            {
+                                                c.b(c.Column.DefaultValue);
+                                            }
+                                            c.Column.a(dataRow, row.a().a(), c.Value);
+                                        }
+                                    }
+                                    if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
+                                    {
+                                        // For new records, h() is called before EndEdit and i() is
+                                        // called in the finally block. This keeps the two calls
+                                        // paired even when EndEdit throws.
+                                        if (isNewRecord)
+                                        {
+                                            row.a().a().h();
+                                        }
+                                        try
+                                        {
+                                            try
+                                            {
+                                                ((IEditableObject)dataRow).EndEdit();
+                                            }
+                                            catch (Exception ex)
+                                            {
+                                                // The row is flagged before the exception goes on to
+                                                // the outer catch. That catch resets ciu and cje and
+                                                // reports the error through a(ex, true).
+                                                row.a(true);
+                                                throw ex;
+                                            }
+                                        }
+                                        finally
+                                        {
+                                            if (isNewRecord)
+                                            {
+                                                row.a().a().i();
+                                            }
+                                        }
+                                    }
+                                }
+                                row.a(false);
+                                if (row != null && row.a() != null && row.a().a() != null)
+                                {
+                                    // row.j is true when the new object came from a GetNewRow
+                                    // handler, so it is added through a(row.DataRow). Objects the
+                                    // list created itself go through b(dataRow).
+                                    if (!row.j)
+                                    {
+                                        if (!isNewRecord)
+                                        {
+                                            row.a().a().d(row.a().d());
+                                        }
+                                        else
+                                        {
+                                            if (dataRow == null)
+                                            {
+                                                dataRow = row.a().b();
+                                            }
+                                            row.a().a().b(dataRow);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        row.a().a().a(row.DataRow);
+                                    }
+                                }
+                                // The check state read before the commit is moved to the row found
+                                // for the committed object.
+                                if (isNewRecord && isChecked)
+                                {
+                                    JNSBF addedRow = row.a().a().gro(row.DataRow);
+                                    if (addedRow != null)
+                                    {
+                                        addedRow.g(isChecked);
+                                    }
+                                }
+                                cje = false;
+                            }
+                            if (row != null)
+                            {
+                                // Event order depends on the row. An edited record raises
+                                // RecordUpdated. A top new row raises RecordAdded and then clears
+                                // its pending data row. A bottom new row refreshes its list and
+                                // makes the added record current before RecordAdded.
+                                if (row.RowType == RowType.Record)
+                                {
+                                    OnRecordUpdated(EventArgs.Empty);
+                                }
+                                else if (row.Table.a() == NewRowPosition.TopRow)
+                                {
+                                    OnRecordAdded(EventArgs.Empty);
+                                    if (row.a() != null)
+                                    {
+                                        row.a().gpq(null);
+                                    }
+                                }
+                                else
+                                {
+                                    if (newRowList != null)
+                                    {
+                                        newRowList.grh();
+                                    }
+                                    if (isNewRecord && ckp == NewRowPosition.BottomRow && newRowList != null)
+                                    {
+                                        cis = g(newRowList.gro(dataRow));
+                                    }
+                                    OnRecordAdded(EventArgs.Empty);
+                                }
+                            }
+                            o();
+                            row.dbi = true;
+                            aL();
+                            ciq.d();
+
+                            // A bottom new record lands on the position of its added row. Row
+                            // still wins unless it is -1, or unless it equals emptyCurrentRow. For
+                            // example, with the added row at 7: Row -1 gives 7, and Row 3 gives 3.
+                            int newPosition = position;
+                            if (isNewRecord && ckp == NewRowPosition.BottomRow)
+                            {
+                                GridEXRow addedGridRow = GetRow(dataRow);
+                                if (addedGridRow != null)
+                                {
+                                    newPosition = addedGridRow.Position;
+                                }
+                            }
+                            if (Row != emptyCurrentRow)
+                            {
+                                if (newPosition == -1 || Row != -1)
+                                {
+                                    newPosition = Row;
+                                }
+                            }
+                            if (isNewRecord && row.a() != null)
+                            {
+                                row.a().gpq(null);
+                            }
+
+                            // EditMode is saved and restored around the repositioning. cit is
+                            // cleared while k(newPosition) runs with ciu set, and is put back
+                            // afterwards.
+                            EditMode editMode = EditMode;
+                            column = cit;
+                            cit = null;
+                            d((GridEXRow)null);
+                            b(row.a());
+                            ciu = true;
+                            k(newPosition);
+                            cit = column;
+                            ciu = false;
+                            aL();
+                            EditMode = editMode;
+                            return true;
+                        }
+                    }
+                }
+                // A changed filter row is committed by applying its filter.
+                if (row != null && row.RowType == RowType.FilterRow && row.b())
+                {
+                    return @as();
+                }
+            }
+            catch (Exception ex)
+            {
+                // The flags are reset so a failed commit does not leave them set. The error is
+                // reported rather than thrown.
+                ciu = false;
+                cje = false;
+                a(ex, true);
+                return false;
+            }
+            return true;
+        }
+        /// <summary>
+        /// Supplies the data row for a new record and opens it with BeginEdit. Returns false when
+        /// there is no currency manager or AddingRecord is cancelled. A data row that is already
+        /// pending is reused.
+        /// </summary>
+        internal bool b(GridEXRow row, bool raiseAddingRecord)
+        {
+            if (cga == null) return false;
+
+            GetNewRowEventArgs args;
+            System.Windows.Forms.CurrencyManager manager;
+            object newRow;
+            if (row.a().b() == null)
+            {
+                args = new GetNewRowEventArgs();
+                // A GetNewRow handler may supply the object, and row.j records that it did.
+                // Otherwise the list creates one.
+                OnGetNewRow(args);
+                if (args.NewRow == null)
+                {
+                    manager = row.a().a().a();
+                    // PositionChanged is detached while the list adds the row. The position change
+                    // this causes therefore does not reach handler a. The new position is stored
+                    // on the row instead.
+                    cga.PositionChanged -= new EventHandler(a);
+                    newRow = row.a().gpa();
+                    int position = manager.Position;
+                    row.a().a(position);
+                    cga.PositionChanged += new EventHandler(a);
+                    row.j = false;
+                }
+                else
+                {
+                    newRow = args.NewRow;
+                    row.j = true;
+                }
+            }
+            else
+            {
+                newRow = row.a().b();
+            }
+            if (newRow is IEditableObject)
+            {
+                ((IEditableObject)newRow).BeginEdit();
+            }
+            row.a().gpq(newRow);
+            if (raiseAddingRecord)
+            {
+                CancelEventArgs e = new CancelEventArgs();
+                OnAddingRecord(e);
+                if (e.Cancel)
+                {
+                    if (newRow != null && typeof(IEditableObject).IsAssignableFrom(newRow.GetType()))
+                    {
+                        // The handler is detached again while CancelEdit removes the added object.
+                        // The pending data row is then cleared.
+                        cga.PositionChanged -= new EventHandler(a);
+                        ((IEditableObject)newRow).CancelEdit();
+                        cga.PositionChanged += new EventHandler(a);
+                    }
+                    row.a().gpq(null);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        [Description("The width, in pixels, of cards.")]
+        [Category("Card View")]
+        [DefaultValue(250)]
+        public int CardWidth
+        {
+            get
+            {
+                // In SingleCard view the width follows the client area, leaving CardSpacing on
+                // both sides. For example, 500 − 2 × 12 = 476. The stored value is used only by
+                // the other views.
+                if (cgr == View.SingleCard)
+                {
+                    return ClientRectangle.Width - CardSpacing * 2;
+                }
+                return cji;
+            }
+            set
+            {
+                if (value != cji)
+                {
+                    cji = value;
+                    if (View == View.CardView) o();
+                }
+            }
+        }
+
+        [Localizable(true)]
+        [Description("Text used as prefix in card captions.")]
+        [Category("Card View")]
+        [DefaultValue("")]
+        public string CardCaptionPrefix
+        {
+            get
+            {
+                return cjj;
+            }
+            set
+            {
+                if (value != cjj)
+                {
+                    cjj = value;
+                    if (cgr == View.CardView) o();
+                }
+            }
+        }
+
+        [DefaultValue(12)]
+        [Category("Card View")]
+        [Description("The space, in pixels, between cards.")]
+        public int CardSpacing
+        {
+            get
+            {
+                return cjk;
+            }
+            set
+            {
+                if (value != cjk)
+                {
+                    cjk = value;
+                    if (cgr != View.TableView) o();
+                }
+            }
+        }
+
+        [Category("Card View")]
+        [Description("Indicates whether cards have borders.")]
+        [DefaultValue(true)]
+        public bool CardBorders
+        {
+            get
+            {
+                return cjl;
+            }
+            set
+            {
+                if (value != cjl)
+                {
+                    cjl = value;
+                    if (cgr != View.TableView) Invalidate();
+                }
+            }
+        }
+
+        [Description("Indicates whether empty fields should be shown in a card.")]
+        [Category("Card View")]
+        [DefaultValue(true)]
+        public bool ShowEmptyFields
+        {
+            get
+            {
+                return cjm;
+            }
+            set
+            {
+                if (value != cjm)
+                {
+                    cjm = value;
+                    if (cgr == View.CardView) o();
+                }
+            }
+        }
+
+        [Description("Indicates whether the control should sort rows when user clicks in a column header.")]
+        [Category("Behavior")]
+        [DefaultValue(true)]
+        public bool AutomaticSort
+        {
+            get
+            {
+                return cjn;
+            }
+            set
+            {
+                if (value != cjn)
+                {
+                    cjn = value;
+                }
+            }
+        }
+
+        [Category("Card View")]
+        [Description("Indicates whether the user can resize cards.")]
+        [DefaultValue(true)]
+        public bool AllowCardSizing
+        {
+            get
+            {
+                return cjo;
+            }
+            set
+            {
+                if (value != cjo)
+                {
+                    cjo = value;
+                    if (cgr == View.CardView) o();
+                }
+            }
+        }
+
+        [Description("Indicates whether cards can be expanded and collapsed")]
+        [Category("Card View")]
+        [DefaultValue(true)]
+        public bool ExpandableCards
+        {
+            get
+            {
+                return cjq;
+            }
+            set
+            {
+                if (value != cjq)
+                {
+                    cjq = value;
+                    // Turning expandable cards off expands every card first, so no card is left
+                    // collapsed when cards can no longer be expanded.
+                    if (!cjq) ExpandCards();
+                    if (cgr != View.TableView) o();
+                }
+            }
+        }
+
+        [Category("Card View")]
+        [Description("Indicates whether card caption bars are shown.")]
+        [DefaultValue(true)]
+        public bool CardHeaders
+        {
+            get
+            {
+                return cjr;
+            }
+            set
+            {
+                if (value != cjr)
+                {
+                    cjr = value;
+                    if (cgr != View.SingleCard) o();
+                }
+            }
+        }
+
+        public void CollapseCards()
+        {
+            // Cards are collapsed only outside table view. ExpandCards has no such view check. o()
+            // runs even when cgg is null.
+            if (cgg != null && cgr != View.TableView)
+            {
+                for (int i = 0; i < aw().b(); i++)
+                {
+                    JNSBF card = aw().a(i);
+                    card.b(false);
+                }
+            }
+            o();
+        }
+
+        public void ExpandCards()
+        {
+            if (cgg != null)
+            {
+                for (int i = 0; i < aw().b(); i++)
+                {
+                    JNSBF card = aw().a(i);
+                    card.b(true);
+                }
+            }
+            o();
+        }
+
+        [Description("Indicates how selected items will be displayed when the GridEX control is not focused.")]
+        [Category("Appearance")]
+        [DefaultValue(HideSelection.Highlight)]
+        public HideSelection HideSelection
+        {
+            get
+            {
+                return cjs;
+            }
+            set
+            {
+                if (!Enum.IsDefined(typeof(HideSelection), value))
+                {
+                    throw new InvalidEnumArgumentException();
+                }
+                if (value != cjs)
+                {
+                    cjs = value;
+                    // The setting affects only the unfocused display, so ae() is called only while
+                    // the control does not contain focus.
+                    if (!ContainsFocus) ae();
+                }
+            }
+        }
+
+        [Category("Appearance")]
+        [Description("Indicates how the background image should be drawn.")]
+        [DefaultValue(BackgroundImageDrawMode.TiledCenter)]
+        public BackgroundImageDrawMode BackgroundImageDrawMode
+        {
+            get
+            {
+                return cjt;
+            }
+            set
+            {
+                if (!Enum.IsDefined(typeof(BackgroundImageDrawMode), value))
+                {
+                    throw new InvalidEnumArgumentException();
+                }
+                if (value != cjt)
+                {
+                    cjt = value;
+                    Invalidate();
+                }
+            }
+        }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            o();
+        }
+
+        [Description("Indicates whether the control should paint every other row using the AlternatingRowFormatStyle settings")]
+        [Category("Appearance")]
+        [DefaultValue(false)]
+        public bool AlternatingColors
+        {
+            get
+            {
+                return cju;
+            }
+            set
+            {
+                if (value != cju)
+                {
+                    cju = value;
+                    o();
+                }
+            }
+        }
+
+        [Description("The distance, in pixels, between tables in hierarchical mode.")]
+        [DefaultValue(4)]
+        [Category("Table View")]
+        public int TableSpacing
+        {
+            get
+            {
+                return cjv;
+            }
+            set
+            {
+                // Negative spacing is rejected. Changing the value does not itself trigger a
+                // redraw here.
+                if (value < 0) throw new ArgumentOutOfRangeException();
+                if (value != TableSpacing)
+                {
+                    cjv = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Commits the current record, runs ciq.c(), and re-enters the same position with cis
+        /// cleared. Any exception is swallowed, and o() always runs.
+        /// </summary>
+        internal void aq()
+        {
+            try
+            {
+                if (cis != null && cis.RowType == RowType.Record)
+                {
+                    UpdateData();
+                }
+                ciq.c();
+                if (cis != null && cis.RowType == RowType.Record)
+                {
+                    int position = Row;
+                    cis = null;
+                    k(position);
+                }
+            }
+            catch
+            {
+            }
+            finally
+            {
+                o();
+            }
+        }
+        /// <summary>
+        /// A different currency manager only gets aq(). For the current manager the current row is
+        /// rebuilt and ResetDataSource is raised.
+        /// </summary>
+        internal void b(System.Windows.Forms.CurrencyManager manager)
+        {
+            if (manager != cga)
+            {
+                aq();
+
+                return;
+            }
+            g();
+            cis = null;
+            if (cga != null && cga.Count > 0)
+            {
+                // A list with items but Position −1 is refreshed before reading Current.
+                if (cga.Position == -1) cga.Refresh();
+
+                GridEXRow row = GetRow(cga.Current);
+                // The current item's row is used only if it is visible. Otherwise the first row
+                // becomes current.
+                if (row != null && row.IsVisible)
+                {
+                    Row = row.Position;
+                }
+                else
+                {
+                    k(0);
+                }
+            }
+            else if (cgi != null && cgi.i())
+            {
+                MoveToNewRecord();
+            }
+            else
+            {
+                Row = GridEX.emptyCurrentRow;
+            }
+            OnResetDataSource(EventArgs.Empty);
+        }
+        /// <summary>
+        /// Raised when the data source has changed.
+        /// </summary>
+        public event EventHandler ResetDataSource
+        {
+            // Synchronized accessors lock on the instance while the delegate is combined or
+            // removed.
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                cjw = (EventHandler)System.Delegate.Combine(cjw, value);
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                cjw = (EventHandler)System.Delegate.Remove(cjw, value);
+            }
+        }
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        protected virtual void OnResetDataSource(EventArgs e)
+        {
+            if (cjw != null) cjw(this, e);
+        }
+        internal void ar()
+        {
+            if (cgg != null)
+            {
+                // gvx and gvy enclose the filter changes here, in the same way as in
+                // RemoveFilters.
+                cgi.gvx();
+                ciw.Clear();
+
+                cgg.a().g();
+                if (cgi != null)
+                {
+                    cgi.gvu();
+                }
+                cgg.a().gsc();
+                cgi.gvy();
+                o();
+                aq();
+                // A failure to move to the first row is ignored, and the layout still runs.
+                try
+                {
+                    k(0);
+                }
+                catch
+                {
+                }
+                o();
+            }
+        }
+        /// <summary>
+        /// Removes all currently defined filters from the grid.
+        /// </summary>
+        public void RemoveFilters()
+        {
+            // A pending edit is committed before the filters are cleared.
+            UpdateData();
+
+            cir = null;
+            if (cgi != null)
+            {
+                cgi.gvx();
+                cgi.gvt();
+            }
+            if (cgg != null)
+            {
+                cgg.a().g();
+                aq();
+            }
+            if (cgi != null)
+            {
+                cgi.gvy();
+            }
+        }
+        /// <summary>
+        /// Builds a filter from the filter row and applies it when FilterMode is Automatic. Returns
+        /// false only when ApplyingFilter is cancelled.
+        /// </summary>
+        private bool @as()
+        {
+            // cjx keeps ApplyingFilter from being raised again while a handler is still running.
+            if (!cjx)
+            {
+                if (cis != null && cis.RowType == RowType.FilterRow && cis.b())
+                {
+                    cjx = true;
+                    CancelEventArgs e = new CancelEventArgs(false);
+                    OnApplyingFilter(e);
+                    cjx = false;
+
+                    if (e.Cancel) return false;
+                }
+            }
+            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.b())
+            {
+                GridEXFilterCondition condition = new GridEXFilterCondition();
+
+                // Each filled cell adds one condition, and all are joined with And. Cells whose
+                // Value is null or whose Text is empty add nothing.
+                foreach (GridEXCell c in cir.Cells)
+                {
+                    if (c.Value != null && c.Text != "")
+                    {
+                        object val = c.Value;
+                        // Columns that compare on text are matched on the displayed text instead
+                        // of the value.
+                        if (c.Column.CompareTarget == ColumnCompareTarget.Text) val = c.Text;
+
+                        GridEXFilterCondition conditionC;
+                        if (val is string)
+                        {
+                            string valString = (string)val;
+                            // A lone "%" would otherwise both start and end with "%", and
+                            // Substring(1, −1) would throw. As "%%" it becomes Contains with empty
+                            // text.
+                            if (valString == "%") valString = "%%";
+                            // Wildcard rules: "%abc%" gives Contains "abc", "abc%" gives
+                            // BeginsWith "abc", "%abc" gives EndsWith "abc", and anything else
+                            // gives Equal.
+                            if (valString.StartsWith("%") && valString.EndsWith("%"))
+                            {
+                                valString = valString.Substring(1, valString.Length - 2);
+                                conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.Contains, valString);
+                                condition.AddCondition(LogicalOperator.And, conditionC);
+                            }
+                            else if (valString.EndsWith("%"))
+                            {
+                                conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.BeginsWith, valString.Substring(0, valString.Length - 1));
+                                condition.AddCondition(LogicalOperator.And, conditionC);
+                            }
+                            else if (valString.StartsWith("%"))
+                            {
+                                valString = valString.Substring(1);
+                                conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.EndsWith, valString);
+                                condition.AddCondition(LogicalOperator.And, conditionC);
+                            }
+                            else
+                            {
+                                conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.Equal, valString);
+                                condition.AddCondition(LogicalOperator.And, conditionC);
+                            }
+                        }
+                        else
+                        {
+                            if (val is DateTime)
+                            {
+                                DateTime d = (DateTime)val;
+                                TimeSpan t = d.TimeOfDay;
+                                // A date with no time of day matches the whole day. Day D at 00:00
+                                // becomes Between D and D + 23:59:59.059.
+                                if (t.TotalMilliseconds == 0)
+                                {
+                                    conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.Between, val, ((DateTime)val).Add(new TimeSpan(0, 23, 59, 59, 59)));
+                                    condition.AddCondition(LogicalOperator.And, conditionC);
+                                    continue;
+                                }
+                            }
+
+                            conditionC = new GridEXFilterCondition(c.Column, ConditionOperator.Equal, val);
+                            condition.AddCondition(LogicalOperator.And, conditionC);
+                        }
+                    }
+                }
+
+                // The filter row's changed flags are cleared whether or not a filter results.
+                if (cir != null)
+                {
+                    foreach (GridEXCell c in cir.Cells)
+                    {
+                        if (c.DataChanged)
+                        {
+                            c.a(false);
+                        }
+                    }
+                    cir.c(false);
+                }
+                // An empty condition removes the filter and sets cjy. Applying a filter sets Row
+                // to −2.
+                if (condition.Conditions.Count > 0)
+                {
+                    cjy = false;
+                    cgi.ApplyFilter(condition);
+                    d(cir);
+                    Row = -2;
+                    t();
+                }
+                else
+                {
+                    cjy = true;
+                    cgi.RemoveFilter();
+                }
+
+                OnFilterApplied(EventArgs.Empty);
+            }
+            else if (cir != null)
+            {
+                foreach (GridEXCell c in cir.Cells)
+                {
+                    if (c.DataChanged)
+                    {
+                        c.a(false);
+                    }
+                }
+                cir.c(false);
+            }
+
+            return true;
+        }
+        internal void p(GridEXTable q)
+        {
+            cgg.a().e(q);
+        }
+        internal void a(GridEXTable q, GridEXTable r)
+        {
+            cgg.a().a(q, r);
+        }
+
+        /// <summary>
+        /// Determines if a filter row should be displayed and whether it filters row automatically.
+        /// </summary>
+        [DefaultValue(FilterMode.None)]
+        [Category("Behavior")]
+        [Description("Determines if a filter row should be displayed and whether it filters row automatically.")]
+        public FilterMode FilterMode
+        {
+            get
+            {
+                return cjz;
+            }
+            set
+            {
+                if (value != cjz)
+                {
+                    // A pending filter-row edit is handled by aj() before the mode changes.
+                    // Switching to None also removes all filters.
+                    if (cis != null && cis.RowType == RowType.FilterRow)
+                    {
+                        aj();
+                    }
+                    cjz = value;
+                    if (cjz == FilterMode.None) RemoveFilters();
+                    o();
+                }
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        protected internal override void OnNavigatorButtonClick(int button)
+        {
+            // Buttons 0–4 map to first, previous, next, last and new record. Other values do
+            // nothing.
+            switch (button)
+            {
+                case 0: MoveFirst(); break;
+                case 1: MovePrevious(); break;
+                case 2: MoveNext(); break;
+                case 3: MoveLast(); break;
+                case 4: MoveToNewRecord(); break;
+            }
+            JNSBA.gos(this);
+        }
+
+        protected internal override void OnNavigatorMoveToRow(int row)
+        {
+            try
+            {
+                MoveTo(row);
+            }
+            catch
+            {
+                if (cis != null)
+                {
+                    awr.b(cis.a().bwb);
+                }
+                else
+                {
+                    awr.b(-1);
+                }
+                var g = new System.Exception(BuiltInTexts[GridEXBuiltInText.RecordNavigatorError]);
+                this.a(g, true);
+            }
+
+            JNSBA.gos(this);
+        }
+
+        /// <summary>
+        /// Moves the record position to the specified index in the underlying list.
+        /// </summary>
+        /// <param name="rowIndex">The new position of the record pointer.</param>
+        public void MoveToRowIndex(int rowIndex)
+        {
+            // Setting Position to its current value would not raise PositionChanged, so handler a
+            // is invoked directly.
+            if (cga.Position != rowIndex)
+            {
+                cga.Position = rowIndex;
+            }
+            else
+            {
+                this.a(cga, EventArgs.Empty);
+            }
+        }
+        /// <summary>
+        /// Moves the position to the specified row by record position.
+        /// </summary>
+        /// <param name="recordPosition">The new position of the record pointer.</param>
+        /// <exception cref="InvalidOperationException" on="GridEXTable">
+        /// The <see cref="GridEXTable"/>'s associated <see cref="GridEX"/> control does not have a data source.
+        /// </exception>
+        /// <exception cref="ArgumentOutOfRangeException">
+        /// <paramref name="recordPosition"/> is greater than the number of records in the underlying list of the <see cref="GridEXTable"/>.
+        /// </exception>
+        public void MoveTo(int recordPosition)
+        {
+            if (cga == null) throw new InvalidOperationException();
+            JNSBF row = null;
+            // −1 takes the row from cgg.a().a() instead of looking up a record position. A
+            // position with no row throws ArgumentOutOfRangeException.
+            if (recordPosition == -1)
+            {
+                row = cgg.a().a();
+            }
+            else
+            {
+                row = cgg.a().gsi(recordPosition);
+            }
+            if (row == null) throw new ArgumentOutOfRangeException();
+            row.gpm();
+
+            t(row.bwe);
+            af();
+        }
+        /// <summary>
+        /// Moves the position to the specified row.
+        /// </summary>
+        /// <param name="row">The new current row of the data grid.</param>
+        /// <exception cref="InvalidOperationException" on="GridEXRow">
+        /// <paramref name="row"/> does not belong to this <see cref="GridEX"/> control.
+        /// </exception>
+        public void MoveTo(GridEXRow row)
+        {
+            // A null row sets Row to −3. A row from another grid throws InvalidOperationException.
+            if (row != null)
+            {
+                if (row.GridEX == this)
+                {
+                    row.a().gpm();
+                    t(row.Position);
+                    af();
+                }
+                else
+                {
+                    throw new InvalidOperationException();
+                }
+            }
+            else
+            {
+                Row = -3;
+            }
+        }
+        /// <summary>
+        /// Moves to the first row.
+        /// </summary>
+        /// <exception cref="InvalidOperationException">
+        /// The <see cref="GridEXTable"/>'s associated <see cref="GridEX"/> control does not have a data source.
+        /// </exception>
+        public void MoveFirst()
+        {
+            if (cga == null) throw new InvalidOperationException();
+            // Nothing happens when the current row is already at index 0 and cis.Table.a() is
+            // true.
+            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            {
+                return;
+            }
+
+            // In SingleCard view only FirstRow is reset.
+            if (cgr == View.SingleCard)
+            {
+                FirstRow = 0;
+                return;
+            }
+            FirstRow = 0;
+            JNSBF row = cgg.a().gsi(0);
+            if (row != null)
+            {
+                row.gpm();
+                // af() runs only when t accepts the new position.
+                if (t(row.bwe))
+                {
+                    af();
+                }
+            }
+        }
+        /// <summary>
+        /// Moves to the previous row.
+        /// </summary>
+        /// <exception cref="InvalidOperationException">
+        /// The <see cref="GridEXTable"/>'s associated <see cref="GridEX"/> control does not have a data source.
+        /// </exception>
+        public void MovePrevious()
+        {
+            if (cga == null) throw new InvalidOperationException();
+            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            {
+                return;
+            }
+
+            JNSBF row = null;
+            if (cis != null)
+            {
+                // From a bottom new record, the previous row is the last record in the list. The
+                // same applies when there is no current row.
+                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.a() == NewRowPosition.BottomRow)
+                {
+                    row = cgg.a().gsi(cga.Count - 1);
+                }
+                else
+                {
+                    row = cis.a().gpz();
+                }
+            }
+            else
+            {
+                row = cgg.a().gsi(cga.Count - 1);
+            }
+            if (row != null)
+            {
+                row.gpm();
+                if (t(row.bwe))
+                {
+                    af();
+                }
+            }
+        }
+        /// <summary>
+        /// Moves to the next row.
+        /// </summary>
+        /// <exception cref="InvalidOperationException">
+        /// The <see cref="GridEXTable"/>'s associated <see cref="GridEX"/> control does not have a data source.
+        /// </exception>
+        public void MoveNext()
+        {
+            if (cga == null) throw new InvalidOperationException();
+            // This check does not depend on cis.Table.a(), unlike the other moves. With no current
+            // row, the first record becomes current.
+            if (cis != null && cis.a().bwb == cga.Count - 1)
+            {
+                return;
+            }
+
+            JNSBF row = null;
+            if (cis != null)
+            {
+                row = cis.a().gpw();
+            }
+            else
+            {
+                row = cgg.a().gsi(0);
+            }
+            if (row != null)
+            {
+                row.gpm();
+                if (t(row.bwe))
+                {
+                    af();
+                }
+            }
+        }
+        /// <summary>
+        /// Moves to the last row.
+        /// </summary>
+        /// <exception cref="InvalidOperationException">
+        /// The <see cref="GridEXTable"/>'s associated <see cref="GridEX"/> control does not have a data source.
+        /// </exception>
+        public void MoveLast()
+        {
+            if (cga == null) throw new InvalidOperationException();
+
+            if (cis != null && cis.Table.a() && cis.a().bwb == cga.Count - 1)
+            {
+                return;
+            }
+
+            // The last row is taken from awr.c() rather than from the currency manager's Count.
+            JNSBF row = cgg.a().gsi(awr.c() - 1);
+            if (row != null)
+            {
+                row.gpm();
+                if (t(row.bwe))
+                {
+                    af();
+                }
+            }
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,890 @@
+namespace Janus.Windows.GridEX
+{
+	#region Using directives
+
+	using System;
+	using System.Collections;
+	using System.ComponentModel;
+	using System.Drawing;
+	using System.Drawing.Design;
+	using System.IO;
+	using System.Windows.Forms;
+	using System.Xml;
+	using Janus.Windows.Common;
+	using Janus.Windows.Common.Layouts;
+	using Janus.Windows.GridEX.Design;
+	using Janus.Windows.GridEX.EditControls;
+	using Janus.Windows.GridEX.Internal;
+	#endregion
+
+	public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner
+	{
+		#region Incremental Search
+
+		private bool ProcessIncrementalSearch(char character)
+		{
+			if (Row == filterRowPosition)
+				return false;
+
+			GridEXColumn column = aZ();
+			if (column == null || RowCount == 0)
+				return false;
+
+			if (cpd == IncrementalSearchMode.FirstCharacter)
+			{
+				cpf = string.Concat(bk.a(""), character);
+				if (!Find(column, ConditionOperator.BeginsWith, cpf, Row, 1))
+					Find(column, ConditionOperator.BeginsWith, cpf, -1, 1);
+			}
+			else
+			{
+				if (cpg != null)
+					cpg.Stop();
+
+				if (cpg == null)
+				{
+					cpg = new System.Windows.Forms.Timer();
+					cpg.Interval = 5000;
+					cpg.Tick += new EventHandler(OnIncrementalSearchTimerTick);
+				}
+
+				cpf = string.Concat(cpf, character);
+
+				bool sortedByColumn = cgi.Groups.Count == 0 && cgi.SortKeys.Count > 0 && cgi.SortKeys[0].Column == column;
+				if (sortedByColumn)
+				{
+					if (!Find(column, ConditionOperator.BeginsWith, cpf, -1, 1))
+						cpf = bk.a("");
+				}
+				else
+				{
+					int startRow = Row;
+					if (startRow < 0)
+						startRow = -1;
+
+					if (!Find(column, ConditionOperator.BeginsWith, cpf, startRow, 1) && !Find(column, ConditionOperator.BeginsWith, cpf, -1, 1))
+						cpf = bk.a("");
+				}
+
+				if (cpg != null)
+				{
+					if (cpf.Length == 0)
+					{
+						cpg.Dispose();
+						cpg = null;
+					}
+					else
+						cpg.Start();
+				}
+			}
+			return true;
+		}
+
+		private void OnIncrementalSearchTimerTick(object sender, EventArgs e)
+		{
+			cpf = bk.a("");
+			cpg.Stop();
+			cpg.Dispose();
+			cpg = null;
+		}
+
+		#endregion
+
+		#region GetTotal Method
+
+		public object GetTotal(GridEXColumn column, AggregateFunction aggregateFunction)
+		{
+			return GetTotal(column, aggregateFunction, null);
+		}
+
+		public object GetTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
+		{
+			if (column == null || column.Table != cgi)
+				throw new ArgumentException();
+
+			ArrayList rows = aw().cbz.gqb(cgi);
+			return JNSBA.a(this, column, aggregateFunction, filterCondition, rows);
+		}
+
+		#endregion
+
+		#region GetGridEXVersionString Method
+
+		public static string GetGridEXVersionString()
+		{
+			return typeof(GridEX).Assembly.GetName().Version.ToString();
+		}
+
+		#endregion
+
+		#region UpdateMode Property
+
+		[DefaultValue(UpdateMode.RowUpdate), Description("Determines when the control updates the data source.")]
+		public UpdateMode UpdateMode
+		{
+			get
+			{
+				return cph;
+			}
+			set
+			{
+				if (!Enum.IsDefined(typeof(UpdateMode), value))
+					throw new InvalidEnumArgumentException();
+
+				if (cph != value)
+				{
+					if (cph == UpdateMode.CellUpdate)
+						UpdateData();
+
+					cph = value;
+					if (cph == UpdateMode.CellUpdate)
+					{
+						if (cpk == InvalidValueAction.Continue)
+						{
+							cpk = InvalidValueAction.DiscardChanges;
+							return;
+						}
+						if (cpk == InvalidValueAction.ContinueAndShowErrorMessage)
+							cpk = InvalidValueAction.DiscardChangesAndShowErrorMessage;
+					}
+				}
+			}
+		}
+
+		#endregion
+
+		#region ShowErrors Property
+
+		[DefaultValue(true), Description("Indicates whether the error image is show in cells with errors.")]
+		public bool ShowErrors
+		{
+			get
+			{
+				return cpi;
+			}
+			set
+			{
+				if (value != cpi)
+				{
+					cpi = value;
+					o();
+				}
+			}
+		}
+
+		#endregion
+
+		#region ErrorImageIndex Property
+
+		internal Image GetErrorImage()
+		{
+			if (cpj == -2)
+			{
+				Bitmap image = new Bitmap(typeof(GridEX), bk.a(""));
+				image.MakeTransparent(Color.Magenta);
+				return image;
+			}
+
+			if (cpj == -1)
+				return null;
+
+			return h(cpj);
+		}
+
+		[Editor(typeof(ImageIndexEditor), typeof(UITypeEditor))]
+		[TypeConverter(typeof(ImageIndexConverter))]
+		[DefaultValue(-2), Description("The image list index value of the image displayed in rows and cells with errors.")]
+		public int ErrorImageIndex
+		{
+			get
+			{
+				return cpj;
+			}
+			set
+			{
+				if (value < -2)
+					throw new ArgumentException();
+
+				if (cpj != value)
+				{
+					cpj = value;
+					o();
+				}
+			}
+		}
+
+		#endregion
+
+		#region GetCardBounds Method
+
+		public Rectangle GetCardBounds(int rowPosition)
+		{
+			while (!cgv)
+				t();
+
+			if (cgr != View.TableView)
+			{
+				foreach (JNSCH tableDrawing in cgw)
+				{
+					if (tableDrawing.bys.Position == rowPosition)
+						return a(tableDrawing.gqm(), true);
+				}
+			}
+
+			return Rectangle.Empty;
+		}
+
+		#endregion
+
+		#region SelectCurrentCellText method
+
+		/// <summary>
+		/// Select the text in the current cell
+		/// </summary>
+		public void SelectCurrentCellText()
+		{
+			if (this.EditMode != EditMode.EditOff)
+				this.a(false, '\0', false);
+
+			if (ciy != null)
+				ciy.u();
+		}
+		#endregion
+
+		#region InvalidValueAction Property
+
+		[DefaultValue(InvalidValueAction.DiscardChanges), Description("Determines the behavior of the control when an invalid value has been entered by the user in a cell.")]
+		public InvalidValueAction InvalidValueAction
+		{
+			get
+			{
+				return cpk;
+			}
+			set
+			{
+				if (!Enum.IsDefined(typeof(InvalidValueAction), value))
+					throw new InvalidEnumArgumentException();
+
+				if (cph == UpdateMode.CellUpdate && !cfz)
+				{
+					if (value == InvalidValueAction.Continue || value == InvalidValueAction.ContinueAndShowErrorMessage)
+						throw new InvalidOperationException(bk.a(""));
+				}
+
+				if (value == InvalidValueAction.Default)
+					value = InvalidValueAction.DiscardChanges;
+
+				cpk = value;
+			}
+		}
+
+		#endregion
+
+		#region JanusControl
+
+		#region IsInputChar Method
+
+		protected override bool IsInputChar(char charCode)
+		{
+			if (Char.IsLetterOrDigit(charCode))
+				return true;
+			
+			return base.IsInputChar(charCode);
+		}
+
+		#endregion
+
+		#region Implementation of JanusControl
+
+		Control IJanusControl.Control
+		{
+			get
+			{
+				return this;
+			}
+		}
+
+		string IJanusControl.DataMember
+		{
+			get
+			{
+				return cgb;
+			}
+		}
+
+		object IJanusControl.DataSource
+		{
+			get
+			{
+				return cgf;
+			}
+		}
+
+		object IJanusControl.CreateObject(Type type)
+		{
+			if (type == typeof(IJanusControl))
+				return new GridEX();
+			if (type == typeof(IJanusField))
+				return new GridEXColumn();
+			if (type == typeof(IJanusFieldOwner))
+				return new GridEXTable();
+			if (type == typeof(IJanusFilterCondition))
+				return new GridEXFilterCondition();
+			if (type == typeof(IJanusFormatCondition))
+				return new GridEXFormatCondition();
+			if (type == typeof(IJanusFormatStyle))
+				return new GridEXFormatStyle();
+			if (type == typeof(IJanusGroup))
+				return new GridEXGroup();
+			if (type == typeof(IJanusGroupHeaderTotal))
+				return new GridEXGroupHeaderTotal();
+			if (type == typeof(IJanusSortKey))
+				return new GridEXSortKey();
+			throw new NotImplementedException();
+		}
+
+		bool IJanusControl.CanHaveRootFieldOwner
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		IJanusFieldOwner IJanusControl.RootFieldOwner
+		{
+			get
+			{
+				return this.cgi;
+			}
+			set
+			{
+				if (value != null && !(value is GridEXTable))
+					throw new ArgumentException();
+
+				this.RootTable = (GridEXTable)value;
+			}
+		}
+
+		int IJanusControl.FieldOwnersCount
+		{
+			get
+			{
+				return civ.Count;
+			}
+		}
+
+		IJanusFieldOwner IJanusControl.GetFieldOwner(int index)
+		{
+			return civ[index];
+		}
+
+		IList IJanusControl.FormatStyles
+		{
+			get
+			{
+				ArrayList list = new ArrayList();
+				list.Add(this.AlternatingRowFormatStyle);
+				list.Add(this.CardCaptionFormatStyle);
+				list.Add(this.CardColumnHeaderFormatStyle);
+				list.Add(this.FilterRowFormatStyle);
+				list.Add(this.FocusCellFormatStyle);
+				list.Add(this.GroupByBoxFormatStyle);
+				list.Add(this.GroupByBoxInfoFormatStyle);
+				list.Add(this.GroupRowFormatStyle);
+				list.Add(this.GroupTotalRowFormatStyle);
+				list.Add(this.HeaderFormatStyle);
+				list.Add(this.NewRowFormatStyle);
+				list.Add(this.PreviewRowFormatStyle);
+				list.Add(this.RowWithErrorsFormatStyle);
+				list.Add(this.RowFormatStyle);
+				list.Add(this.SelectedFormatStyle);
+				list.Add(this.SelectedInactiveFormatStyle);
+				list.Add(this.TableHeaderFormatStyle);
+				list.Add(this.TotalRowFormatStyle);
+				return list;
+			}
+		}
+
+		IJanusLayout IJanusControl.GetLayout()
+		{
+			return this.GetLayout();
+		}
+
+		string IJanusControl.GetVersionString()
+		{
+			return GridEX.GetGridEXVersionString();
+		}
+
+		ImageList IJanusControl.ImageList
+		{
+			get
+			{
+				return this.O();
+			}
+		}
+
+		IList IJanusControl.Layouts
+		{
+			get
+			{
+				return this.cgm;
+			}
+		}
+
+		void IJanusControl.LoadJanusLayout(IJanusLayout layout)
+		{
+			if (!(layout is GridEXLayout))
+				throw new InvalidOperationException();
+
+			this.LoadLayout((GridEXLayout)layout);
+		}
+
+		void IJanusControl.LoadLayout(Stream stream)
+		{
+			this.LoadLayoutFile(stream);
+		}
+
+		void IJanusControl.SaveLayout(Stream stream)
+		{
+			this.SaveLayoutFile(stream);
+		}
+
+		IJanusWatermarkImage IJanusControl.WatermarkImage
+		{
+			get
+			{
+				return this.cgq;
+			}
+		}
+
+		bool IJanusControl.Supports(ControlSupportedFeature feature)
+		{
+			switch (feature)
+			{
+				case ControlSupportedFeature.Layouts:
+				case ControlSupportedFeature.FieldOwner:
+				case ControlSupportedFeature.FormatStyles:
+				case ControlSupportedFeature.LayoutPersistence:
+				case ControlSupportedFeature.ImageList:
+				case ControlSupportedFeature.WatermarkImage:
+				case ControlSupportedFeature.DataBind:
+				case ControlSupportedFeature.PredefinedStyles:
+					return true;
+			}
+			return false;
+		}
+
+		IJanusLayout IJanusControl.CreateLayoutFromStream(Stream stream)
+		{
+			return GridEXLayout.FromStream(stream);
+		}
+
+		IJanusLayout IJanusControl.CreateLayoutFromXMLReader(XmlReader xmlReader)
+		{
+			return GridEXLayout.FromXMLReader(xmlReader);
+		}
+
+		IJanusLayout IJanusControl.CreateLayoutFromXMLString(string xmlString)
+		{
+			return GridEXLayout.FromXMLString(xmlString);
+		}
+
+		Type IJanusControl.PredefinedFormatStyles
+		{
+			get
+			{
+				return typeof(PredefinedStyle);
+			}
+		}
+
+		ImageList IJanusControl.LargeImageList
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		void IJanusControl.LoadItems(Stream stream)
+		{
+			throw new NotImplementedException();
+		}
+
+		void IJanusControl.LoadItems(Stream stream, bool overwriteFields)
+		{
+			throw new NotImplementedException();
+		}
+
+		void IJanusControl.SaveItems(Stream stream)
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion
+
+		#endregion
+
+		#region FrozenColumns Property
+
+		/// <summary>
+		/// Specifies the number of columns at the left that are fixed in the control.<br/>
+		/// Setting this property to -1 will make just the row header fixed.
+		/// </summary>
+		[DefaultValue(0), Description("Specifies the number of columns at the left that are fixed in the control.\n\r Setting this property to -1 will make just the row header fixed.")]
+		public int FrozenColumns
+		{
+			get
+			{
+				return cpl;
+			}
+			set
+			{
+				if (value < -1)
+					throw new ArgumentOutOfRangeException();
+
+				if (value != cpl)
+				{
+					cpl = value;
+					o();
+				}
+			}
+		}
+
+		#endregion
+
+		#region FrozenColumnsDrawingArea Property
+
+		private int FrozenColumnsDrawingArea
+		{
+			get
+			{
+				if (cgr == View.TableView)
+				{
+					if (cio && civ.Count > 1)
+						return 0;
+
+					return cpl;
+				}
+
+				return 0;
+			}
+		}
+
+		#endregion
+
+		#region Frozen Cells Methods
+
+		private bool IsContentItem(JNSCK item)
+		{
+			return !item.bzq && item.cad != LayoutItemType.PreviewRow;
+		}
+
+		private int GetFrozenCellsRight(JNSCJ column)
+		{
+			if (cgr == View.TableView && FrozenColumnsDrawingArea != 0)
+			{
+				if (column.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+				{
+					int right = 0;
+					foreach (JNSCK cell in column.byx)
+					{
+						if (!cell.bzq)
+						{
+							Rectangle bounds = cell.gqt();
+							if (bounds.Right > right)
+								right = bounds.Right;
+						}
+					}
+					return right;
+				}
+				return 0;
+			}
+			return 0;
+		}
+
+		#endregion
+
+		#region CurrentCellDroppedDown Property
+
+		[Browsable(false), DefaultValue(false)]
+		public bool CurrentCellDroppedDown
+		{
+			get
+			{
+				return ciy != null && ciy.s();
+			}
+			set
+			{
+				if (CurrentCellDroppedDown != value)
+				{
+					EnsureVisible();
+					this.a(false, '\0', false);
+					if (ciy != null)
+					{
+						ciy.c(value);
+						if (Control.MouseButtons == MouseButtons.None)
+						{
+							Control editControl = ciy.t();
+							if (editControl != null && !editControl.Capture)
+								JNSBA.a(editControl, true);
+						}
+					}
+				}
+			}
+		}
+
+		#endregion
+
+		#region Cursor Property
+
+		internal Cursor GetHitCursor()
+		{
+			Cursor cursor = null;
+			Point point = PointToClient(System.Windows.Forms.Cursor.Position);
+
+			if (cgr == View.TableView)
+			{
+				if (d(point.X, point.Y))
+					cursor = JNSBA.got();
+
+				JNSCK divider = f(point.X, point.Y);
+				if (divider != null)
+					cursor = Cursors.VSplit;
+				else
+				{
+					JNSCK link = e(point.X, point.Y);
+					if (link != null)
+						cursor = Cursors.Hand;
+				}
+			}
+			else
+			{
+				int cardDivider = g(point.X, point.Y);
+				if (cardDivider != -1)
+					cursor = Cursors.VSplit;
+				else if (e(point.X, point.Y) != null)
+					cursor = Cursors.Hand;
+			}
+
+			return cursor;
+		}
+
+		public override Cursor Cursor
+		{
+			get
+			{
+				if (!cgv)
+					return base.Cursor;
+
+				Cursor cursor = GetHitCursor();
+				if (cursor == null)
+					return base.Cursor;
+
+				return cursor;
+			}
+			set
+			{
+				base.Cursor = value;
+			}
+		}
+
+		#endregion
+
+		#region LayoutStream Property
+
+		/// <exclude/>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), DefaultValue(null), Obsolete("LayoutStream property will be removed in future versions. Use DesignTimeLayout property instead."), Browsable(false)]
+		public Stream LayoutStream
+		{
+			get
+			{
+				return null;
+			}
+			set
+			{
+				if (value != null)
+					LoadLayoutFile(value);
+			}
+		}
+
+		#endregion
+
+		#region OnVisualStyleAreaChanged Method
+
+		protected override void OnVisualStyleAreaChanged()
+		{
+			base.OnVisualStyleAreaChanged();
+			clw.gtu();
+			clr.gtu();
+			cls.gtu();
+			clx.gtu();
+			cmi.gtu();
+			cmj.gtu();
+			cmk.gtu();
+			cly.gtu();
+			clz.gtu();
+			cma.gtu();
+			cmb.gtu();
+			clv.gtu();
+			cmf.gtu();
+			clu.gtu();
+			cmg.gtu();
+			cmh.gtu();
+			cmc.gtu();
+			clt.gtu();
+			o();
+		}
+
+		#endregion
+
+		#region Predefined Style Colors
+
+		internal Color GetPredefinedBackColor(PredefinedStyle style)
+		{
+			switch (style)
+			{
+				case PredefinedStyle.GroupByBoxFormatStyle:
+					return axc.a().h().a().a(GridColors.GroupByBox);
+				case PredefinedStyle.GroupByBoxInfoFormatStyle:
+					return axc.a().h().a().a(GridColors.GroupByBoxInfo);
+				case PredefinedStyle.HeaderFormatStyle:
+					return axc.a().e().a().a(GridColors.Header);
+				case PredefinedStyle.GroupRowFormatStyle:
+					return axc.a().c().a().a(GridColors.GroupRow);
+				case PredefinedStyle.AlternatingRowFormatStyle:
+					return axc.a().i().a().a(GridColors.AlternatingRow);
+				case PredefinedStyle.CardCaptionFormatStyle:
+					return axc.a().f().a().a(GridColors.CardCaption);
+				case PredefinedStyle.SelectedInactiveFormatStyle:
+					return axc.a().i().a().a(GridColors.SelectedInactive);
+				default:
+					return Color.Empty;
+			}
+		}
+
+		internal Color GetPredefinedGradientColor(PredefinedStyle style)
+		{
+			switch (style)
+			{
+				case PredefinedStyle.GroupByBoxFormatStyle:
+					return axc.a().h().a().a(GridColors.GroupByBoxGradient);
+				case PredefinedStyle.GroupByBoxInfoFormatStyle:
+					return axc.a().h().a().a(GridColors.GroupByBoxInfoGradient);
+				case PredefinedStyle.HeaderFormatStyle:
+					return axc.a().e().a().a(GridColors.HeaderGradient);
+				case PredefinedStyle.GroupRowFormatStyle:
+					return axc.a().c().a().a(GridColors.GroupRowGradient);
+				case PredefinedStyle.CardCaptionFormatStyle:
+					return axc.a().f().a().a(GridColors.CardCaptionGradient);
+				default:
+					return Color.Empty;
+			}
+		}
+
+		internal Color GetPredefinedForeColor(PredefinedStyle style)
+		{
+			switch (style)
+			{
+				case PredefinedStyle.GroupByBoxInfoFormatStyle:
+					return axc.a().h().a().a(GridColors.GroupByBoxInfoText);
+				case PredefinedStyle.HeaderFormatStyle:
+					return axc.a().e().a().a(GridColors.HeaderText);
+				case PredefinedStyle.GroupRowFormatStyle:
+					if (this.GroupRowVisualStyle == GroupRowVisualStyle.Outlook2003)
+					{
+						if (axc.a().c().bwp)
+							return SystemColors.Highlight;
+
+						return SystemColors.ControlDark;
+					}
+					return axc.a().c().a().a(GridColors.GroupRowText);
+				case PredefinedStyle.RowFormatStyle:
+					return ForeColor;
+				case PredefinedStyle.CardCaptionFormatStyle:
+					return axc.a().f().a().a(GridColors.CardCaptionText);
+				default:
+					return Color.Empty;
+			}
+		}
+
+		#endregion
+
+		#region CancelCurrentEdit Method
+
+		public void CancelCurrentEdit()
+		{
+			DataChanged = false;
+		}
+
+		#endregion
+
+		#region Selection and Cell Buttons
+
+		private bool ShouldShowSelection()
+		{
+			if (ContainsFocus)
+				return true;
+
+			return this.HideSelection != HideSelection.HideSelection;
+		}
+
+		private bool IsItemSelected(JNSCK item)
+		{
+			switch (item.cad)
+			{
+				case LayoutItemType.Cell:
+				case LayoutItemType.GroupHeaderRow:
+				case LayoutItemType.GroupTotalCell:
+				case LayoutItemType.GroupExpandBox:
+				case LayoutItemType.CardCaption:
+				case LayoutItemType.CardExpandBox:
+					if (item.bzt != null && item.bzt.GridEXRow != null)
+						return item.bzt.GridEXRow.Selected;
+
+					return false;
+				default:
+					return false;
+			}
+		}
+
+		private void UpdateCellButtonsVisibility(JNSCK cell)
+		{
+			if (cell.bzi != null)
+			{
+				foreach (JNSCK button in cell.bzi)
+				{
+					if (cell.cad == LayoutItemType.FilterRowCell)
+						button.caa = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
+					else if (button.cad == LayoutItemType.CellColumnButton)
+						button.caa = IsCellButtonVisible(button, button.bzu.ButtonDisplayMode);
+					else if (button.d())
+						button.caa = IsCellButtonVisible(button, button.bzu.EditButtonDisplayMode);
+				}
+			}
+		}
+
+		private bool IsCellButtonVisible(JNSCK item, CellButtonDisplayMode displayMode)
+		{
+			switch (displayMode)
+			{
+				case CellButtonDisplayMode.CurrentRow:
+					return item.bzt.GridEXRow == cis;
+				case CellButtonDisplayMode.Always:
+					if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+						return item.bzt.GridEXRow == cis;
+
+					return item.bzt.GridEXRow.RowType != RowType.FilterRow || item.bzt.GridEXRow == cis;
+				case CellButtonDisplayMode.EditingCell:
+					if (ciy != null && ciz == null)
+						return item.bzt.GridEXRow == cis && item.bzu == cit;
+
+					return cit != null && cit.EditType == EditType.NoEdit && item.bzt.GridEXRow == cis && item.bzu == cit;
+				default:
+					return item.bzt.GridEXRow == cis && item.bzu == cit;
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,1280 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Drawing.Printing;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Globalization;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Reflection;
+using System.Runtime;
+using System.Data.OleDb;
+using System.Data.Common;
+using Janus.Windows.GridEX.Design;
+using System.Security;
+
+using Janus.Windows.GridEX.Internal;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+
+
+namespace Janus.Windows.GridEX
+{
+	/// <summary>
+	/// Represents a very flexible, visually rich and easy data-binding-capable grid.
+	/// <seealso cref="ColumnSet"/>
+	/// <seealso cref="ColumnSetColumn"/>
+	/// <seealso cref="GridEXColumn"/>
+	/// <seealso cref="GridEXGroup"/>
+	/// <seealso cref="GridEXTable"/>
+	/// </summary>
+	public partial class GridEX :
+		ScrollableBase,
+		ISupportInitialize, 
+		IFormatStyleOwner, 
+		IJanusXmlLayoutsSupport,
+		IJanusControl, 
+		ITextBoxOwner
+	{
+		#region Layout
+
+		/// <summary>
+		/// Gets or sets the layout of the control using a xml encoded string.
+		/// </summary>
+		/// <value>An string with the xml encoded layout.</value>
+		[Obsolete("'LayoutData' property is obsolete. To preserve GridEX settings use LoadLayoutFile method instead.")]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Localizable(true)]
+		[Browsable(false)]
+		public string LayoutData
+		{
+			get
+			{
+				if (layoutReferenceProvider != null)
+				{
+					layoutReferenceProvider.Update();
+					return string.Empty;
+				}
+				return SerializeLayout(PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
+			}
+			set
+			{
+				if (value != null && value != string.Empty)
+				{
+					try
+					{
+						JanusLayoutReader reader = JanusLayoutReader.FromString(value);
+						PropertyValue p = reader[string.Empty];
+						LoadLayout(p.GetLayoutReader(), PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
+					}
+					catch (Exception ex)
+					{
+						throw new ArgumentException("Can't load GridEX layout", "value", ex);
+					}
+				}
+				else
+				{
+					LoadLayout(new JanusLayoutReader(), PersistenceMode.All);
+				}
+			}
+		}
+
+		#endregion
+		#region FindLayout
+		/// <summary>
+		/// Find a layout with the specified key
+		/// </summary>
+		/// <param name="key"></param>
+		/// <returns></returns>
+		public GridEXLayout FindLayout(string key)
+		{
+			return FindLayout(layouts, key);
+		}
+
+		/// <summary>
+		/// Find the layout in the specified collection of layouts
+		/// </summary> 
+		/// <param name="layouts"></param>
+		/// <param name="key"></param>
+		/// <returns></returns>
+		private GridEXLayout FindLayout(GridEXLayoutCollection layouts, string key)
+		{
+			foreach (GridEXLayout layout in layouts)
+			{
+				if (string.Compare(layout.Key, key, true, CultureInfo.InvariantCulture) == 0)
+					return layout;
+
+				GridEXLayout childLayout = FindLayout(layout.ChildLayouts, key);
+				if (childLayout != null)
+					return childLayout;
+			}
+			return null;
+		}
+		#endregion
+
+		#region Layouts
+		/// <summary>
+		/// Gets the Layouts collection of the control.
+		/// </summary>
+		/// <value>A GridEXLayoutCollection.</value>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[Browsable(false)]
+		public GridEXLayoutCollection Layouts
+		{
+			get { return this.layouts; }
+		}
+		#endregion
+
+		#region Design-Time LayoutData
+		/// <summary>
+		/// Gets or sets the GridEXLayout representing the design-time layout of the GridEX control.
+		/// </summary>
+		/// <value>The design-time GridEXLayout that represents the design-time settings of the control.</value>
+		/// <seealso cref="GridEXLayout"/> 
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		public GridEXLayout DesignTimeLayout
+		{
+			get
+			{
+				if (this.ShouldSerializeDesignTimeLayout())
+				{
+					GridEXLayout l = new GridEXLayout();
+					if (this is GridEXDropDown)
+						l.LayoutProvider = PersistenceMode.All;
+					else
+						l.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
+					JanusLayoutWriter w = new JanusLayoutWriter();
+					SaveLayoutInternal(w, l.LayoutProvider);
+					JanusLayoutWriter.StoreInLayout(string.Empty, w, l);
+					l.DataMember = string.Empty;
+					l.DataSource = null;
+					return l;
+				}
+				return null;
+			}
+			set
+			{
+				if (value != null)
+				{
+					if (this is GridEXDropDown)
+						value.LayoutProvider = PersistenceMode.All;
+					else
+						value.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
+					LoadLayout(value);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Indicates whether the DesignTimeLayout should be serialized.
+		/// </summary>
+		/// <returns>true if the design-time layout was changed, otherwise, false.</returns>
+		public bool ShouldSerializeDesignTimeLayout()
+		{
+			if (layoutReferenceProvider != null)
+				layoutReferenceProvider.Update();
+			if (layoutRoot != null)
+			{
+				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.TableStructure) == 0)
+					return true;
+			}
+			if (formatStyles.Count > 0)
+			{
+				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.FormatStyles) == 0)
+					return true;
+			}
+			if (rootDropDown.Count > 0)
+			{
+				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.DropDowns) == 0)
+					return true;
+			}
+			if (layoutReferenceProvider == null && internalImageList != null && internalImageList.Images.Count > 0)
+				return true;
+
+			return false;
+		}
+		#endregion Design-Time LayoutData
+
+		#region Binding
+
+		private void BindInternal()
+		{
+			if (disposed)
+				return;
+			if (FilterMode != FilterMode.Manual)
+				manualFilterItems = null;
+			if (rowsCache != null)
+				rowsCache.Clear();
+			if (clipboardManager != null)
+				clipboardManager.Reset();
+			if (sortManager != null)
+				sortManager.Reset();
+			if (cards != null)
+				cards.Clear();
+
+			resettingRows = true;
+			if (lastFindRecords != null)
+				lastFindRecords.Clear();
+
+			nullValues = null;
+			GridEXRow lastCurrentRow = currentRow;
+			SetCurrentRow(null);
+			resettingRows = false;
+			if (recordSource != null)
+			{
+				recordSource.Dispose();
+				recordSource = null;
+			}
+
+			recordSource = new JNSAX(this, DesignMode);
+			recordSource.BindingDataSource = currencyManager;
+			recordSource.Bind();
+			SetRecordCount(recordSource.Table.GetRecordCount());
+
+			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
+			{
+				manualFilterItems.SetSource(RootList.Items);
+			}
+
+			// Restore Filter Conditions
+			bool filterApplied = false;
+			foreach (GridEXTable table in layoutTables)
+				if (table.FilterCondition != null)
+					filterApplied = true;
+			if (filterApplied)
+				ApplyFilter();
+
+			firstRow = 0;
+			if (currencyManager != null && currencyManager.Count > 0)
+			{
+				if (currencyManager.Position == -1)
+					currencyManager.Refresh();
+
+				GridEXRow r = GetRow(currencyManager.Current);
+				if (r != null && r.IsVisible)
+					this.Row = r.Position;
+				else
+					this.SetRow(0);
+			}
+			else if (RootTable != null && RootTable.NewRecordVisible)
+			{
+				this.MoveToNewRecord();
+			}
+			else
+			{
+				this.Row = emptyCurrentRow;
+				if (lastCurrentRow != null)
+					this.OnSelectionChanged(EventArgs.Empty);
+			}
+			this.InvalidateRecords();
+		}
+
+		internal void InvalidateRecords()
+		{
+			layoutCalculated = false;
+			base.Invalidate();
+		}
+
+		#endregion
+		
+		#region Menus
+		internal void InvalidateMenus()
+		{
+			if (gridEXPopupMenu != null)
+			{
+				gridEXPopupMenu.InvalidateMenus();
+				gridEXPopupMenu.Refresh();
+			}
+		}
+		#endregion Menus
+
+		#region Image
+
+		private System.Drawing.Image GetImage(int tag)
+		{
+			if (tag >= images.Count)
+				return null;
+			return (System.Drawing.Image)images[tag];
+		}
+
+		#endregion
+						
+		#region Paint
+		internal void SetUpPaintEventArgs()
+		{
+			paintArgs.LayoutBounds = ClientRectangle;
+			paintArgs.DropTargetColumn =dropTargetColumn;
+			paintArgs.DropTargetGroup = dropTargetGroup;
+			if (viewType == View.TableView)
+				paintArgs.GroupByBoxAlignment = TextAlignment.Center;
+			else
+				paintArgs.GroupByBoxAlignment = TextAlignment.Near;
+			if (useRenderer)
+			{
+				paintArgs.Renderer = renderer;
+			}
+			else
+			{
+				paintArgs.Renderer = null;
+			}
+		}
+
+		/// <summary>
+		/// Raises the Paint event.
+		/// </summary>
+		/// <param name="e">A <see cref="PaintEventArgs"/> that contains the event data.</param>
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			painting = true;
+			Graphics g = e.Graphics;
+			paintClipRectangle = e.ClipRectangle;
+
+			SetUpPaintEventArgs();
+			DrawBackground(g, this.ClientRectangle, paintClipRectangle, false, true);
+			if (layoutRoot == null)
+			{
+				HScrollBar = false;
+				VScrollBar = false;
+			}
+			try
+			{
+				DrawContent(g);
+			}
+			finally
+			{
+				this.DrawEditControlBackground();
+				painting = false;
+			}
+
+			base.OnPaint(e);
+		}
+
+		/// <summary>
+		/// Raises the PaintBackground event.
+		/// </summary>
+		/// <param name="e">A <see cref="PaintEventArgs"/> that contains the event data.</param>
+		protected override void OnPaintBackground(PaintEventArgs e)
+		{
+		}
+
+		internal void DrawBackground(Graphics graphics, Rectangle totalArea, Rectangle clipArea, bool isPrint, bool paintBack)
+		{
+			if (!isPrint && (drawArea & GridEXOwnerDrawnArea.Background) != 0)
+			{
+				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, OwnerDrawnArea.ControlBackground);
+				OnDrawGridArea(e);
+				if (e.Handled)
+					return;
+			}
+
+			Brush backBrush = null;
+			if (backBrush == null)
+				backBrush = new SolidBrush(this.BackColor);
+			
+			if(paintBack)
+				graphics.FillRectangle(backBrush, clipArea);
+			backBrush.Dispose();
+			backBrush = null;
+			
+			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, backgroundImageLayout, totalArea, clipArea, 255, AlphaMode.Opaque);
+			if (this.waterMarkImage.Image != null)
+				this.waterMarkImage.Draw(graphics, this.ClientRectangle);
+		}
+
+		#region GridWatermarkImage
+		/// <summary>
+		/// Represents the GridEXWaterImage that oontains the information used to draw a watermark image in the background.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[Description("Represents the GridEXWaterImage that oontains the information used to draw a watermark image in the background.")]
+		public GridEXWatermarkImage WatermarkImage
+		{
+			get
+			{
+				return this.waterMarkImage;
+			}
+		}
+
+		private void CreateWatermarkImage()
+		{
+			if (this.waterMarkImage != null)
+				this.waterMarkImage.Dispose();
+			this.waterMarkImage = new GridEXWatermarkImage(this);				
+		}
+		#endregion
+
+		#endregion
+
+		#region Visual Properties
+
+		/// <summary>
+		/// Performs additional custom processes when resizing the System.Windows.Forms.Control using System.Windows.Forms.Control.ClientSize.
+		/// </summary>
+		protected override void OnClientResize()
+		{
+            SetScrollBarValues();
+            InvalidateRecords();
+		}
+
+		/// <summary>
+		/// Gets or sets the display and behavior of tables in GridEX control.
+		/// </summary>
+		[Category("Appearance")]
+		[DefaultValue(View.TableView)]
+		[Description("Determines how GridEX control presents the records.")]
+		public View View
+		{
+			get { return viewType; }
+			set
+			{
+				if (!Enum.IsDefined(typeof(View), value))
+					throw new ArgumentOutOfRangeException();
+				if (value != viewType)
+				{
+					UpdateData();
+					if (value != View.TableView)
+					{
+						this.HideFieldChooser();
+						if (layoutRoot != null)
+							layoutRoot.Groups.Clear();
+					}
+					viewType = value;
+					horizontalFirstRow = 0;
+					verticalDocumentHeightOffset = 0;
+					if (layoutRoot != null)
+						RootTable.ColumnSets.ResetBounds();
+					AdjustTableLayout();
+					this.SetScrollBarValues();
+					InvalidateRecords();
+					if (viewType != View.TableView && currentRow != null && currentRow.Table != layoutRoot)
+						this.Row = 0;
+					this.EnsureVisible();
+				}
+			}
+		}
+
+		/// <summary>
+		///  Gets or sets a value indicating a custom HorizontalScrollPosition .
+		/// </summary>		
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Browsable(false)]
+		public int HorizontalScrollPosition
+		{
+			get
+			{
+				if (viewType == View.TableView)
+					return DocumentX;
+				else
+					return FirstRow;
+			}
+			set
+			{
+				if (viewType == View.TableView)
+					this.SetDocumentX(value);
+				else
+					this.FirstRow = value;
+			}
+		}
+		
+		/// <summary>
+		///  Gets or sets a value indicating the vertical scroll position.
+		/// </summary>		
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Browsable(false)]
+		public int VerticalScrollPosition
+		{
+			get
+			{
+				if (viewType == View.TableView)
+					return FirstRow;
+				else
+					return DocumentY;
+			}
+			set
+			{
+				if (viewType == View.TableView)
+					this.FirstRow = value;
+				else
+					this.SetDocumentY(value);
+			}
+		}
+
+		private int DocumentX
+		{
+			get { return horizontalFirstRow; }
+		}
+
+		private void SetDocumentX(int documentX)
+		{
+			if (documentX < 0)
+				documentX = 0;
+			if (documentX != horizontalFirstRow)
+			{
+				if (!layoutCalculated)
+					RecalcRowCount();
+				if (documentX + ClientRectangle.Width > horizontalDocumentWidth)
+					documentX = horizontalDocumentWidth - ClientRectangle.Width;
+				if (documentX < 0)
+					documentX = 0;
+				this.SuspendLayout();
+				horizontalFirstRow = documentX;
+				base.DocumentX = horizontalFirstRow;
+				base.Invalidate();
+				UpdateClippingBoundsValue();
+				this.ResumeLayout(true);
+				OnScroll(EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		///  Gets or sets a value indicating the first visible row.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[Browsable(false)]
+		public int FirstRow
+		{
+			get { return firstRow; }
+			set
+			{
+				if (value > totalRows - 1)
+					value = totalRows - 1;
+				if (value < 0)
+					value = 0;
+				if (value != firstRow)
+				{
+					RecreatePositionFirstRow();
+					firstRow = value;
+					if (viewType == View.SingleCard)
+					{
+						this.SetRow(firstRow);
+						firstRow = Row;
+					}
+					InvalidateRecords();
+					RecalcRowCount();
+					OnScroll(EventArgs.Empty);
+				}
+			}
+		}
+
+		private Rectangle ToClientBounds(Rectangle rect, bool applyVScroll)
+		{
+			if (RightToLeft == RightToLeft.No)
+			{
+				if (viewType == View.TableView)
+				{
+					if (applyVScroll)
+						rect.Offset(-horizontalFirstRow, 0);
+				}
+				else
+				{
+					if (applyVScroll)
+						rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+				}
+			}
+			else
+			{
+				if (viewType == View.TableView)
+				{
+					rect.X = rect.X - ClientRectangle.Left;
+					if (applyVScroll)
+						rect.Offset(-horizontalFirstRow, 0);
+				}
+				else
+				{
+					if (applyVScroll)
+						rect.Offset(scrollableWidth, -verticalDocumentHeightOffset);
+				}
+				rect.X = ClientRectangle.Right - rect.Left - rect.Width;
+			}
+			return rect;
+		}
+
+		private Rectangle CalcBounds(Rectangle rect, bool applyOffset)
+		{
+			if (viewType == View.TableView)
+			{
+				if (applyOffset)
+					rect.Offset(-horizontalFirstRow, 0);
+			}
+			else
+			{
+                rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+			}
+			return rect;
+		}
+
+		internal void RecalcRowCount()
+		{
+			if (!initialized)
+			{
+				layoutCalculated = true;
+				return;
+			}
+			if (IsDisposed || Disposing)
+			{
+				layoutCalculated = true;
+				return;
+			}
+			Graphics graphics = CreateGraphics();
+			RecalcRowCount(graphics);
+			graphics.Dispose();
+			graphics = null;
+		}
+
+		private void RecalcRowCount(Graphics graphics)
+		{
+
+			if (recordSource == null)
+				SetRecordCount(0);
+			else
+				SetRecordCount(recordSource.Table.GetRecordCount());
+			if (viewType == View.TableView)
+				CalculateScrollBars(graphics);
+			else if (viewType == View.CardView)
+				CalculateCardBounds(graphics);
+			else
+				CalculateSingleCardBounds(graphics);
+			
+			rowsWithFilter = null;
+			MeasureItems(clipboardManager, graphics);
+			MeasureItems(cards, graphics);
+			MeasureItems(sortManager, graphics);
+			UpdateClippingBoundsValue();
+			if (recordSource != null)
+				navigator.SetRecordCount(recordSource.Table.GetVisibleRecordCount());
+			else
+				navigator.SetRecordCount(0);
+			if (RootTable != null && RootTable.NewRecordVisible)
+				navigator.SetRecordCount(true);
+		}
+
+		private void MeasureItems(IEnumerable items, Graphics graphics)
+		{
+			if (items != null)
+			{
+				foreach (JNSCG group in items)
+				{
+					for (int i = 0; i < group.Items.Count; i++)
+					{
+						JNSCK item = (JNSCK)group.Items[i];
+						item.Measure(paintArgs.GetBaseStyle(), RightToLeft == RightToLeft.Yes, graphics, Font);
+					}
+				}
+			}
+		}
+
+		private void CalculateCardBounds(Graphics graphics)
+		{
+			layoutCalculated = true;
+			if (cards == null)
+				cards = new JNSCF();
+			cards.Clear();
+			UpdateCardWidth(CardWidth);
+			if (recordSource == null || layoutRoot == null)
+				return;
+
+			Rectangle clientArea = ClientRectangle;
+			rowsCache.BeginRefresh();
+			int visibleCards = 0;
+			int column = 0;
+			int firstColumnCards = 0;
+			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
+			JNSCU table = recordSource.Table;
+			Point location = new Point(cardSpacing, cardSpacing);
+			table.MoveTo(firstRow);
+			while (table.Current != null)
+			{
+				GridEXRow row = GetRowFromRecord(table.Current);
+				FormatRow(row, false);
+				row.NeedsUpdate = false;
+				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(layoutRoot, row.Record.RowIndex);
+				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
+				rowStyle.Free();
+				cardStyle.Free();
+				if (location.Y == cardSpacing)
+				{
+					card.Location = location;
+				}
+				else
+				{
+					if (location.Y + card.Height > clientArea.Bottom)
+					{
+						location.X += CardWidth + cardSpacing;
+						if (location.X > clientArea.Right)
+							break;
+						column++;
+						location.Y = cardSpacing;
+					}
+					card.Location = location;
+				}
+				if (location.X == CardSpacing || location.X + card.Width < clientArea.Right)
+					visibleCards++;
+				card.Column = column;
+				if (column == 0)
+					firstColumnCards++;
+				cards.Add(card);
+				location.Y += card.Height + cardSpacing;
+				table.Position = table.Position + 1;
+			}
+			cards.VisibleCount = visibleCards;
+			rowsCache.Refresh();
+
+			cardsHeight = 0;
+			foreach (JNSCH card in cards)
+			{
+				Rectangle cardBounds = card.GetBounds();
+				int right = ClientRectangle.Right;
+				if (!IsVerticalScrollBarShown())
+					right -= SystemInformation.VerticalScrollBarWidth;
+				if (cardBounds.Left < right && card.Height > cardsHeight)
+					cardsHeight = card.Height;
+			}
+
+			if (cardsHeight + cardSpacing > ClientRectangle.Height)
+			{
+				VScrollBar = true;
+				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, verticalDocumentHeightOffset);
+				VerticalScrollSmallChange = 4;
+			}
+			else
+			{
+				verticalDocumentHeightOffset = 0;
+				VScrollBar = false;
+			}
+
+			if (visibleCards < totalRows)
+			{
+				SetHorizontalScrollValues(0, totalRows - 1, visibleCards, firstRow);
+				HorizontalScrollSmallChange = firstColumnCards;
+				HScrollBar = true;
+			}
+			else
+			{
+				HScrollBar = false;
+			}
+		}
+
+		private int DocumentY
+		{
+			get { return verticalDocumentHeightOffset; }
+		}
+
+		private void SetDocumentY(int documentY)
+		{
+			if (viewType != View.TableView && !layoutCalculated)
+				RecalcRowCount();
+			int documentHeight = cardsHeight + cardSpacing * 2;
+			if (documentY + ClientRectangle.Height > documentHeight)
+				documentY = documentHeight - ClientRectangle.Height;
+			if (documentY < 0)
+				documentY = 0;
+			if (documentY != verticalDocumentHeightOffset)
+			{
+				RecreatePositionFirstRow();
+				verticalDocumentHeightOffset = documentY;
+				base.DocumentY = verticalDocumentHeightOffset;
+				Invalidate();
+				UpdateClippingBoundsValue();
+				OnScroll(EventArgs.Empty);
+			}
+		}
+
+		internal JNSCH CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		{
+			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cardSpacing;
+			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
+		}
+
+		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		{
+			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cardColumnWidth);
+		}
+
+		private int GetImageHeight(Graphics graphics, object image)
+		{
+			if (image != null)
+				return ((System.Drawing.Image)image).Height + 2;
+			return 0;
+		}
+
+		private int MeasureTextHeight(Graphics graphics, Font font, string text, int width, GridEXColumn column, GridEXFormatStyle style)
+		{
+			if (!JNSBA.IsMeasurable(text))
+				text = JNSBA.MakeMeasurable(text);
+			int lineHeight = (int)font.GetHeight(graphics);
+			int height = lineHeight;
+			if (column.WordWrap)
+			{
+				height = (int)graphics.MeasureString(text, font, width, column.GetStringFormat(style)).Height;
+				if (column.MinLines > 0 && lineHeight * column.MinLines > height)
+					height = lineHeight * column.MinLines;
+				if (column.MaxLines > 0 && height > lineHeight * column.MaxLines)
+					height = lineHeight * column.MaxLines;
+			}
+			return height;
+		}
+
+		internal void UpdateCurrentRow(GridEXRow row)
+		{
+			currentRow = row;
+			InvalidateRecords();
+		}
+
+		internal void FormatRow(GridEXRow row, bool force)
+		{
+			if (row == null || row.Record.DataItem == null)
+				return;
+			if (row.IsFormatted && !force)
+				return;
+
+			if (showErrors)
+			{
+				if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
+				{
+					if (row.DataRow != null)
+					{
+						row.ErrorUpdated = false;
+						UpdateRowError(row);
+					}
+					if (row.DataRow is IDataErrorInfo || row.DataRow is DataRow)
+					{
+						foreach (GridEXCell cell in row.Cells)
+							UpdateCellError(cell);
+					}
+				}
+			}
+
+			if (row.RowType == RowType.Record)
+			{
+				if (row.DataRow != null)
+				{
+					foreach (GridEXFormatCondition condition in row.Table.FormatConditions)
+					{
+						if (condition.Enabled && condition.Evaluate(row.Record))
+						{
+							if (condition.TargetColumn == null)
+								row.ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
+							else
+								row.Cells[condition.TargetColumn.Index].ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
+							row.ApplyPreviewFormatStyle(condition.PreviewRowFormatStyle, condition.AllowMerge);
+						}
+					}
+				}
+			}
+			else if (row.RowType == RowType.GroupHeader)
+			{
+				ArrayList groupRecords = row.Record.GetGroupChildren(row.Table);
+				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
+				{
+					int count = 0;
+					foreach (JNSCT group in groupRecords)
+					{
+						foreach (JNSBF record in group)
+						{
+							if (row.Table.GroupCondition.Evaluate(record))
+								count++;
+						}
+					}
+					row.GroupConditionCount = count;
+					if (count > 0)
+						row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+				}
+				else if (row.Table.UseGroupCondition)
+				{
+					row.GroupConditionCount = 0;
+					bool found = false;
+					foreach (JNSCT group in groupRecords)
+					{
+						foreach (JNSBF record in group)
+						{
+							if (row.Table.GroupCondition.Evaluate(record))
+							{
+								row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+								found = true;
+								break;
+							}
+						}
+						if (found)
+							break;
+					}
+				}
+				else
+				{
+					row.GroupConditionCount = 0;
+				}
+			}
+
+			OnFormattingRow(new RowLoadEventArgs(row));
+			row.IsFormatted = true;
+		}
+
+		internal void OnRecordRemoved(JNSBF record)
+		{
+			if (record == null)
+				return;
+			GridEXRow recordRow = rowsCache.FindRow(record);
+			bool needsRefresh = false;
+			foreach (GridEXRow row in rowsCache)
+			{
+				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+				if (record.Affects(row.Record))
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+			}
+			needsRefresh |= recordRow != null;
+			if (needsRefresh)
+			{
+				rowsCache.Refresh();
+				InvalidateRecords();
+			}
+
+			bool currentRemoved = false;
+			if (record.IsSelected)
+				RemoveSelection(record.Position);
+			if (currentRow != null && currentRow.Record == record)
+			{
+				EndEditing(false);
+				currentRemoved = true;
+				SetCurrentRow(null);
+				nullValues = null;
+			}
+			try
+			{
+				if (currentRemoved)
+				{
+					if (record.Position < totalRows)
+						SetRow(record.Position);
+					else
+						SetRow(record.Position - 1);
+				}
+				else if (currentRow != null)
+				{
+					SetRow(currentRow.Position);
+				}
+			}
+			catch
+			{
+			}
+			InvalidateRecords();
+		}
+
+		internal void OnRecordAdded(JNSBF record)
+		{
+			if (record == null)
+				return;
+			GridEXRow recordRow = rowsCache.FindRow(record);
+			bool needsRefresh = false;
+			foreach (GridEXRow row in rowsCache)
+			{
+				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+				if (record.Affects(row.Record))
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+			}
+			needsRefresh |= recordRow != null;
+			if (needsRefresh)
+			{
+				rowsCache.Refresh();
+				InvalidateRecords();
+			}
+			InvalidateRecords();
+		}
+
+		internal void ReplaceSelectedRecord(JNSBF oldRecord, JNSBF newRecord)
+		{
+			foreach (GridEXSelectedItem item in SelectedItems)
+			{
+				if (item.Record == oldRecord)
+					item.Record = newRecord;
+			}
+		}
+
+		internal void OnRecordChanged(JNSBF record)
+		{
+			if (currentRow != null && currentRow.Record == record && currentRow.IsEditing)
+			{
+				currentRow.Format();
+				return;
+			}
+
+			GridEXRow recordRow = rowsCache.FindRow(record);
+			bool needsRefresh = false;
+			foreach (GridEXRow row in rowsCache)
+			{
+				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+				if (record.Affects(row.Record))
+				{
+					needsRefresh = true;
+					row.NeedsUpdate = true;
+				}
+			}
+
+			bool refreshCurrent = false;
+			if (currentRow != null)
+			{
+				if (currentRow.Record == record)
+					recordRow = currentRow;
+				else if (currentRow.RowType == RowType.TotalRow || currentRow.RowType == RowType.GroupFooter || currentRow.RowType == RowType.GroupHeader)
+					refreshCurrent = true;
+			}
+			if (recordRow != null)
+			{
+				recordRow.NeedsUpdate = true;
+				needsRefresh = true;
+				if (recordRow == currentRow)
+					refreshCurrent = true;
+			}
+			if (needsRefresh)
+			{
+				rowsCache.Refresh();
+				InvalidateRecords();
+			}
+			if (refreshCurrent)
+			{
+				if (this.EditMode == EditMode.EditOff)
+					EndEditing(false);
+				if (!currentRow.IsLoaded)
+				{
+					SetCurrentRow(null);
+					SetCurrentRow(GetRowFromRecord(record));
+					return;
+				}
+				foreach (GridEXCell cell in currentRow.Cells)
+					cell.IsFormatted = false;
+				FormatRow(currentRow, true);
+			}
+		}
+
+		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
+		{
+			JNSCU list = RootList;
+			bool selectionOnly = false;
+			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
+				selectionOnly = true;
+			ArrayList rows;
+			if (printDocument.PrintHierarchical && viewType == View.TableView && Hierarchical)
+				rows = list.GetHierarchicalRows(printDocument.PrintCollapsedRows, selectionOnly);
+			else if (viewType == View.TableView)
+				rows = list.GetRows(printDocument.PrintCollapsedRows, selectionOnly);
+			else
+				rows = list.GetRows(false, selectionOnly);
+			return rows;
+		}
+
+		private int CalcGroupByBoxHeight(JNSCI info, Graphics graphics)
+		{
+			int height = 0;
+			int top = ClientRectangle.Top;
+			if (!GroupByBoxVisible || layoutRoot == null)
+			{
+				groupByBoxHeight = 0;
+				return height;
+			}
+			height = MeasureGroupByBox(info, graphics, layoutRoot, groupByBoxState, top);
+			groupByBoxHeight = height;
+			return height;
+		}
+
+		private void DrawContent(Graphics graphics)
+		{
+			while (!layoutCalculated)
+			{
+				RecalcRowCount(graphics);
+			}
+			SetUpPaintEventArgs();
+			if (viewType == View.TableView)
+				DrawTableView(graphics);
+			else
+				DrawCardView(graphics);
+
+			if (dropIndicator != null && !dropIndicator.Paint(paintArgs))
+				DrawDropIndicator(graphics);
+
+			base.DrawHeader(graphics);
+			if (layoutRoot != null)
+                layoutRoot.OnPaint();
+		}
+
+		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
+			GridEXFormatStyle newStyle = null;
+			newStyle = baseStyle.AddCascadeStyle(cascadedRowFormatStyle);
+			baseStyle.Free();
+			return newStyle;
+		}
+
+        internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle newStyle = null;
+			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+            if (table != null && !table.HeaderFormatStyle.IsEmpty)
+            {
+                GridEXFormatStyle s = newStyle.AddCascadeStyle(table.HeaderFormatStyle);
+                newStyle.Free();
+                newStyle = s;
+            }
+            return newStyle;
+		}
+
+        internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
+        {
+            GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
+            GridEXFormatStyle newStyle = baseStyle.AddCascadeStyle(tableHeaderFormatStyle);
+            if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
+            {
+                GridEXFormatStyle s = baseStyle.AddCascadeStyle(table.TableHeaderFormatStyle);
+                if (s != newStyle)
+                    newStyle.Free();
+                newStyle = s;
+            }
+            if (newStyle != baseStyle)
+                baseStyle.Free();
+            return newStyle;
+        }
+		
+		#region CreateNormalRowFormatStyle
+
+		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle newStyle = null;
+			newStyle = normalRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			if (table != null && table.RowFormatStyle != null)
+			{
+				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.RowFormatStyle);
+				if (s != newStyle)
+				{
+					newStyle.Free();
+					newStyle = s;
+				}
+			}
+
+			return newStyle;
+		}
+		#endregion CreateNormalRowFormatStyle
+
+		#region CreateAlternatingRowFormatStyle
+		internal GridEXFormatStyle CreateAlternatingRowFormatStyle(GridEXTable table, int rowPosition)
+		{
+			if (!alternatingColors)
+				return CreateNormalRowFormatStyle(table);
+
+			GridEXFormatStyle newStyle = null;
+			if (rowPosition % 2 == 0)
+			{
+				newStyle = CreateNormalRowFormatStyle(table);
+			}
+			else
+			{
+				GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
+				newStyle = baseStyle.AddCascadeStyle(alternatingRowStyle);
+				if (table != null && table.AlternatingRowFormatStyle != null)
+				{
+					GridEXFormatStyle s = newStyle.AddCascadeStyle(table.AlternatingRowFormatStyle);
+					if (s != newStyle)
+					{
+						newStyle.Free();
+						newStyle = s;
+					}
+				}
+				if (newStyle != baseStyle)
+					baseStyle.Free();
+			}
+
+			return newStyle;
+		}
+		#endregion CreateAlternatingRowFormatStyle
+
+		#region CreateTotalRowFormatStyle
+		internal GridEXFormatStyle CreateTotalRowFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle newStyle = null;
+			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
+			
+			newStyle = baseStyle.AddCascadeStyle(totalRowFormatStyle);
+
+			if (table != null && table.TotalRowFormatStyle != null)
+			{
+				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.TotalRowFormatStyle);
+				newStyle.Free();
+				newStyle = s;
+			}
+
+			baseStyle.Free();
+
+			return newStyle;
+		}
+		#endregion
+
+		#region CreateGroupRowFormatStyle
+
+		internal GridEXFormatStyle CreateGroupRowFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle newStyle = null;
+
+			newStyle = groupRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			
+			if (table != null && table.GroupRowFormatStyle != null)
+			{
+				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupRowFormatStyle);
+				if (s != newStyle)
+				{
+					newStyle.Free();
+					newStyle = s;
+				}
+			}
+
+			return newStyle;
+		}
+
+		#endregion
+
+		#region CreateGroupTotalRowFormatStyle
+
+		internal GridEXFormatStyle CreateGroupTotalRowFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle baseStyle = CreateGroupRowFormatStyle(table);
+			GridEXFormatStyle newStyle = baseStyle;
+		
+			newStyle = baseStyle.AddCascadeStyle(groupTotalRowFormatStyle);
+			
+
+			if (table != null && table.GroupTotalRowFormatStyle != null)
+			{
+				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupTotalRowFormatStyle);
+				newStyle.Free();
+				newStyle = s;
+			}
+
+			baseStyle.Free();
+
+			return newStyle;
+		}
+
+		#endregion
+
+		#endregion
+	}
+}

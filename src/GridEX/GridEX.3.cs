@@ -1,0 +1,1303 @@
+using Janus.Windows.Common;
+using Janus.Windows.GridEX.Internal;
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+
+namespace Janus.Windows.GridEX
+
+{
+    /// <summary>
+    /// Represents a GridEX User Control.
+    /// </summary>
+    public partial class GridEX
+    {
+        #region Drawing functions
+
+        /// <summary>
+        /// Layers: alternating style, cme, then the table's NewRowFormatStyle if set. Each
+        /// intermediate is released once it has been combined into the next. The caller must
+        /// release the returned style.
+        /// </summary>
+        private GridEXFormatStyle GetCurrentNewRecordStyle(GridEXTable table)
+        {
+
+            GridEXFormatStyle defStyle = this.GetAlternatingStyle(table);
+            GridEXFormatStyle style2 = defStyle.Combine(this.cme);
+            if (table != null && table.NewRowFormatStyle != null)
+            {
+                GridEXFormatStyle style3 = style2.Combine(table.NewRowFormatStyle);
+                style2.Release();
+                style2 = style3;
+            }
+            defStyle.Release();
+            return style2;
+        }
+
+        /// <summary>
+        /// The group header, group total and group-by box styles are built from the same appearance
+        /// inputs. Only the source each one starts from differs: clz, cly or cmi.
+        /// </summary>
+        private GridEXFormatStyle GetGroupHeaderStyle(GridEXTable table)
+        {
+            GridEXFormatStyle style2 = null;
+            style2 = this.clz.CalcRestoredStyleEvent(this.cln,
+                            this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
+                            this.cky);
+
+            return style2;
+        }
+        private GridEXFormatStyle GetGroupTotalStyle()
+        {
+            GridEXFormatStyle style2 = null;
+            style2 = this.cly.CalcRestoredStyleEvent(this.cln,
+                            this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
+                            this.cky);
+
+            return style2;
+        }
+        internal GridEXFormatStyle GetGroupByBoxStyle()
+        {
+            GridEXFormatStyle style2 = null;
+            style2 = this.cmi.CalcRestoredStyleEvent(this.cln,
+                            this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
+                            this.cky);
+            return style2;
+        }
+        /// <summary>
+        /// Alternating style of cgi for rowIndex, layered with cmj. The caller must release the
+        /// result.
+        /// </summary>
+        internal GridEXFormatStyle GetRowStyle(int rowIndex)
+        {
+            GridEXFormatStyle style = this.GetAlternatingStyle(this.cgi, rowIndex);
+            GridEXFormatStyle style2 = style.Combine(this.cmj);
+            style.Release();
+            return style2;
+        }
+
+        /// <summary>
+        /// Draws the card-view items with the group-by box style. Then the cit cell of the card
+        /// whose row index equals Row is drawn a second time on its own, so it sits on top of its
+        /// card.
+        /// </summary>
+        private void DrawAllLayoutItems(Graphics gfx)
+        {
+            GridEXFormatStyle style = GetGroupByBoxStyle();
+            if (this.cgw != null)
+            {
+                foreach (JNSCH jnsch in this.cgw)
+                {
+                    this.DrawLayoutItem(gfx, jnsch, style);
+                    if (this.cit != null && jnsch.GetRowIndex() == this.Row)
+                    {
+                        foreach (JNSCK jnsck in jnsch._cells)
+                        {
+                            if (jnsck.LayoutItemType == LayoutItemType.CardCell
+                                && jnsck.GridEXColumn == this.cit)
+                            {
+                                this.DrawLayoutItem(gfx, jnsck);
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+
+
+            // The gap rectangles in cjp are filled with the theme gridline colour, except in
+            // SingleCard view.
+            if (this.cgr != View.SingleCard)
+            {
+                Brush brush = new SolidBrush(PaintResources.GetInstance().GetTheme().GetColorTable().GetColor(GridColors.Gridline));
+                foreach (Rectangle rectangle in this.cjp)
+                {
+                    gfx.FillRectangle(brush, this.AdjustLayoutRectangle(
+                        rectangle, false));
+                }
+                brush.Dispose();
+            }
+            style.Release();
+            style = null;
+
+        }
+
+
+        /// <summary>
+        /// Order matters: stacked headers first, then the rows in cgy, then the rows in cgx. Later
+        /// rows paint over earlier ones where they overlap.
+        /// </summary>
+        private void DrawColumnHeaders(Graphics gfx)
+        {
+            this.DrawStackedColumnHeaders(gfx, false);
+            if (this.cgy != null)
+            {
+                foreach (JNSCJ jncsj in this.cgy)
+                {
+                    this.DrawRecords(gfx, jncsj);
+                }
+            }
+            if (this.cgx != null)
+            {
+                for (int i = 0; i < this.cgx.GetCount(); i++)
+                {
+                    JNSCJ jncsj2 = this.cgx.GetRow(i);
+                    if (jncsj2.LayoutRowType == LayoutRowType.Space)
+                    {
+                        // A space row is drawn with the row that follows it. The last row in cgx
+                        // gets null.
+                        if (i < (this.cgx.GetCount() - 1))
+                        {
+                            this.DrawColumnHeaderSpace(gfx, jncsj2, this.cgx.GetRow(i + 1));
+                        }
+                        else
+                        {
+                            this.DrawColumnHeaderSpace(gfx, jncsj2, null);
+                        }
+                    }
+                    else
+                    {
+                        this.DrawRecords(gfx, jncsj2);
+                    }
+                }
+            }
+
+            // Empty
+            if (this.RowCount == 0 && this.cgi != null &&
+                BuiltInTexts[GridEXBuiltInText.EmptyGridInfo].Length > 0)
+            {
+                int y = 0;
+                if (this.cgy != null)
+                {
+                    JNSCJ iRow = this.cgy.GetRow(this.cgy.GetCount() - 1);
+                    y = ((iRow.RowBounds.Y + iRow.Height) + 1);
+
+                    // Only the top edge moves. The rectangle keeps the full client height and
+                    // width, so the text is centred across the width and hangs from y.
+                    Rectangle textRectangle = this.ClientRectangle;
+                    textRectangle.Y = y;
+
+                    StringFormat stringFormat = new StringFormat();
+                    stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+                    stringFormat.Alignment = StringAlignment.Center;
+                    GridEXFormatStyle groupHeaderStyle = this.GetAlternatingStyle(this.cgi);
+
+
+                    gfx.DrawString(BuiltInTexts[GridEXBuiltInText.EmptyGridInfo],
+                        groupHeaderStyle.GetFont(Font),
+                        groupHeaderStyle.GetForeBrush(),
+                        textRectangle, stringFormat);
+
+                    groupHeaderStyle.Release();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The hint is skipped on the cis row and when the table has no text. It starts at the
+        /// first editable Text or ImageAndText cell in layout order and runs to one pixel short of
+        /// the row's right edge, across any following cells. Example: cell Left 120 and row Right
+        /// 500 give a width of 379. If no such cell exists, nothing is drawn.
+        /// </summary>
+        private void DrawNewRowInfoText(Graphics gfx, JNSCJ layoutRow)
+        {
+            if ((layoutRow.GridEXRow != this.cis) && (layoutRow.Table.NewRowInfoText != null) && (layoutRow.Table.NewRowInfoText.Length > 0))
+            {
+                JNSCK jnsckLoc = null;
+                foreach (JNSCK jncsk in layoutRow._items)
+                {
+                    if ((jncsk.LayoutItemType == LayoutItemType.Cell) && (jncsk.GridEXColumn.EditType != EditType.NoEdit))
+                    {
+                        if ((jncsk.GridEXColumn.ColumnType == ColumnType.Text) ||
+                            (jncsk.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        {
+                            jnsckLoc = jncsk;
+                            break;
+                        }
+                    }
+                }
+                if (jnsckLoc != null)
+                {
+                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
+                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
+                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+
+                    // The brush comes from PaintResources and is not disposed here. Only the
+                    // StringFormat created here is.
+                    Brush textBrush = PaintResources.GetInfoTextBrush();
+                    StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+                    format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+                    format.Alignment = StringAlignment.Near;
+                    format.Trimming = StringTrimming.EllipsisCharacter;
+                    format.LineAlignment = StringAlignment.Center;
+                    gfx.DrawString(layoutRow.Table.NewRowInfoText, Font, textBrush, clientBounds, format);
+                    format.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Same placement as the new-row hint, using the first editable Text or ImageAndText filter
+        /// cell. It is only drawn when the row exists, is not cis, cjy is set and clk is non-empty.
+        /// </summary>
+        private void DrawFilterRowText(Graphics gfx, JNSCJ layoutRow)
+        {
+            if ((layoutRow.GridEXRow != null) && (layoutRow.GridEXRow != this.cis) && this.cjy && (this.clk.Length > 0))
+            {
+                JNSCK jnsckLoc = null;
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    if ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) && (jnsck.GridEXColumn.EditType != EditType.NoEdit))
+                    {
+                        if ((jnsck.GridEXColumn.ColumnType == ColumnType.Text) ||
+                            (jnsck.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        {
+                            jnsckLoc = jnsck;
+                            break;
+                        }
+                    }
+                }
+                if (jnsckLoc != null)
+                {
+                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
+                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
+                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+
+                    Brush textBrush = PaintResources.GetInfoTextBrush();
+                    StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+                    format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
+                    format.Alignment = StringAlignment.Near;
+                    format.Trimming = StringTrimming.EllipsisCharacter;
+                    format.LineAlignment = StringAlignment.Center;
+                  
+                    gfx.DrawString(this.clk, Font, textBrush, clientBounds, format);
+                    format.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws one layout row by its type. Null rows and rows whose GridEXRow is hidden draw
+        /// nothing. Rows with no GridEXRow are still drawn. Types not listed in the switch draw
+        /// nothing.
+        /// </summary>
+        private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
+        {
+            if ((layoutRow == null) || ((layoutRow.GridEXRow != null) && !layoutRow.GridEXRow.IsVisible()))
+            {
+                return;
+            }
+
+            // New records are checked again on every paint while cpi is set, because their values
+            // change as the user types.
+            if ((layoutRow.Record != null) && (layoutRow.Record.RowType == RowType.NewRecord) && this.cpi)
+            {
+                if (layoutRow.Record.DataRow != null)
+                {
+                    // The flag is cleared so DoRowValidation reads the error from the data row
+                    // again instead of reusing the message stored earlier.
+                    layoutRow.Record._errorCheckCompleted = false;
+
+                    this.DoRowValidation(layoutRow.Record);
+                    if (layoutRow.Record.DataRow is IDataErrorInfo || layoutRow.Record.DataRow is DataRow)
+                    {
+                        foreach (GridEXCell layoutCell in layoutRow.Record.Cells)
+                        {
+                            this.DoCellValidation(layoutCell);
+                        }
+                    }
+                }
+                else
+                {
+                    layoutRow.Record.SetErrorMessage(String.Empty);
+                    foreach (GridEXCell cell in layoutRow.Record.Cells)
+                    {
+                        cell.SetErrorMessage(String.Empty);
+                        if (cell.HasError())
+                        {
+                            cell.Image = null;
+                            cell.SetHasError(false);
+                        }
+                    }
+                }
+            }
+
+            switch (layoutRow.LayoutRowType)
+            {
+                case LayoutRowType.GroupByBox:
+                    this.DrawRowGroupByBox(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.ColumnHeader:
+                    this.DrawRowColumnHeader(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.GroupTotalRow:
+                    this.DrawRecordGroupTotalRow(gfx, layoutRow);
+                    break;
+                case LayoutRowType.NewRow:
+                    this.DrawRecord(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.EmptyRow:
+                case LayoutRowType.DataRow:
+                    this.DrawRecord(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.FilterRow:
+                    this.DrawRowFilterRow(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.GroupHeaderRow:
+                    this.DrawRecordGroupHeader(gfx, layoutRow);
+                    break;
+
+                case LayoutRowType.TotalRow:
+                    this.DrawRecordTotalRow(gfx, layoutRow);
+                    break;
+            }
+
+            // The border goes on after the cells so it is painted over them. It is only drawn for
+            // the record held in cis.
+            if (layoutRow.Record == this.cis)
+            {
+                this.DrawRecordRowBorder(gfx, layoutRow);
+            }
+
+        }
+
+        /// <summary>
+        /// Each item of the space row is drawn with a new empty style, so no theme or table styling
+        /// applies to it. Nothing is drawn unless the row's band meets cgn.
+        /// </summary>
+        private void DrawColumnHeaderSpace(Graphics gfx, JNSCJ iRow, JNSCJ ijnsck)
+        {
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.RowBounds.Y, this.ClientRectangle.Width,
+                                                iRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
+                foreach (JNSCK jnsck in iRow._items)
+                {
+                    this.DrawLayoutItem(gfx, jnsck, emptySpaceStyle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws the grand total row. Layers: GetTotalStyle, Record.RowStyle, column CellStyle,
+        /// cell FormatStyle, then selection. Only EmptyCell and TotalRowCell items take the
+        /// selection layer. In the cis row the cit column is left unselected.
+        /// </summary>
+        private void DrawRecordTotalRow(Graphics gfx, JNSCJ layoutRow)
+        {
+            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.RowBounds.Y, ClientRectangle.Width,
+                                                layoutRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                GridEXFormatStyle defStyle = this.GetTotalStyle(layoutRow.Table);
+                // Common part of the format style.
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
+
+                // Selected related part of the format style.
+                GridEXFormatStyle selStyle = null;
+                if (layoutRow.Record.Selected)
+                {
+                    if (this.cij == CellSelectionMode.RowSelect)
+                    {
+                        selStyle = this.GetSelectedStyle();
+                    }
+                    else
+                    {
+                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        {
+                            selStyle = this.GetSelectedStyle();
+                        }
+                    }
+                }
+                else
+                {
+                    selStyle = null;
+                }
+
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    if (!this.IsRowSelector(jnsck))
+                    {
+                        Rectangle rectangle2 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                                                                          jnsck.ExtendsOverColumns);
+                        if (!Rectangle.Intersect(this.cgn, rectangle2).IsEmpty)
+                        {
+                            GridEXFormatStyle iStyle1 = loRowStyle;
+                            GridEXFormatStyle style4;
+                            // Column part of the format style
+                            if (jnsck.GridEXColumn != null)
+                            {
+                                // Apply the Column Style if any.
+                                if (jnsck.GridEXColumn.CellStyle != null)
+                                    iStyle1 = loRowStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                style4 = iStyle1.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                            }
+                            else
+                            {
+                                style4 = iStyle1;
+                            }
+
+                            GridEXFormatStyle style = null;
+                            if ((layoutRow.Record.Selected) &&
+                                ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                            {
+                                if (layoutRow.Record == this.cis)
+                                {
+                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    {
+                                        style = style4.Combine(selStyle);
+                                    }
+                                    else
+                                    {
+                                        style = style4;
+                                    }
+                                }
+                                else
+                                {
+                                    style = style4.Combine(selStyle);
+                                }
+                            }
+                            else
+                            {
+                                style = style4;
+                            }
+                            this.DrawLayoutItem(gfx, jnsck, style);
+
+
+                            // Each layer is released only when it is a different object from the
+                            // layer beneath it. Where a layer was skipped, the same object is
+                            // shared, and releasing it here would also release the one below.
+                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            {
+                                if (style != style4)
+                                {
+                                    style.Release();
+                                }
+                                if (style4 != iStyle1)
+                                {
+                                    style4.Release();
+                                }
+                                if (iStyle1 != loRowStyle)
+                                {
+                                    iStyle1.Release();
+                                }
+
+                            }
+                        }
+                    }
+                }
+                // Row selectors get a second pass after the cells. They skip the column CellStyle
+                // layer and take only the cell FormatStyle.
+                if (this.GetRowHeaderWidth() != 0)
+                {
+                    foreach (JNSCK jnsck in layoutRow._items)
+                    {
+                        if (this.IsRowSelector(jnsck))
+                        {
+                            Rectangle rectangle3 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                                                                              jnsck.ExtendsOverColumns);
+                            if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
+                            {
+                                GridEXFormatStyle style7;
+                                if (jnsck.GridEXColumn != null)
+                                {
+                                    style7 = loRowStyle.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                }
+                                else
+                                {
+                                    style7 = loRowStyle;
+                                }
+
+                                GridEXFormatStyle style2;
+                                if ((layoutRow.Record.Selected) &&
+                                    ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                                {
+                                    if (layoutRow.Record == this.cis)
+                                    {
+                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        {
+                                            style2 = style7.Combine(selStyle);
+                                        }
+                                        else
+                                        {
+                                            style2 = style7;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        style2 = style7.Combine(selStyle);
+                                    }
+                                }
+                                else
+                                {
+                                    style2 = style7;
+                                }
+                                this.DrawLayoutItem(gfx, jnsck, style2);
+                                if (jnsck.GridEXColumn != null &&
+                                    (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                                {
+                                    if (style2 != style7)
+                                    {
+                                        style2.Release();
+                                    }
+                                    if (style7 != loRowStyle)
+                                    {
+                                        style7.Release();
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                // The row and base styles outlive the item loops and are released once, after both
+                // passes.
+                loRowStyle.Release();
+                defStyle.Release();
+            }
+        }
+
+        /// <summary>
+        /// The whole group header row is painted with one style: group row style, group column
+        /// GroupRowStyle, Record.RowStyle, then the record's own format style. Every selected
+        /// header gets the selection layer, without the selection-mode rule used for data rows. The
+        /// styles are built before the visible-area test.
+        /// </summary>
+        private void DrawRecordGroupHeader(Graphics gfx, JNSCJ layoutRow)
+        {
+            GridEXFormatStyle defStyle = this.GetGroupRowStyle(layoutRow.Table);
+            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.GridEXRow.Group.Column.GroupRowStyle);
+            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.Record.RowStyle);
+            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.Record.GetFormatStyle());
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                GridEXFormatStyle selStyle;
+                GridEXFormatStyle subHBeginStyle;
+
+                if (layoutRow.Record.Selected)
+                {
+                    selStyle = this.GetSelectedStyle();
+                    subHBeginStyle = loStyleResolved.Combine(selStyle);
+                }
+                else
+                {
+                    subHBeginStyle = loStyleResolved;
+                }
+
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    this.DrawLayoutItem(gfx, jnsck, subHBeginStyle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns true when the row has a non-empty error message. IDataErrorInfo is tried before
+        /// DataRow. Once _errorCheckCompleted is set, the stored message is reused without asking
+        /// the data row. A source that is neither type keeps whatever message the row already had.
+        /// </summary>
+        private bool DoRowValidation(GridEXRow row)
+        {
+            try
+            {
+                if (!row._errorCheckCompleted)
+                {
+                    if (row.DataRow is IDataErrorInfo)
+                    {
+                        IDataErrorInfo row2 = (IDataErrorInfo)row.DataRow;
+                        row.SetErrorMessage(row2.Error);
+                    }
+                    else if (row.DataRow is DataRow)
+                    {
+                        row.SetErrorMessage(((DataRow)row.DataRow).RowError);
+                    }
+                }
+                return (row.GetErrorMessage().Length > 0);
+            }
+            catch (Exception ex)
+            {
+                row.SetErrorMessage(ex.Message);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Does nothing unless cpi is set. IDataErrorInfo takes precedence, so a source that is
+        /// both kinds is only asked through that interface.
+        /// </summary>
+        private void DoCellValidation(GridEXCell cell)
+        {
+            if (!this.cpi)
+                return;
+
+            GridEXRow row = cell.Row;
+            if (row.DataRow is IDataErrorInfo)
+            {
+                IDataErrorInfo dataRow = (IDataErrorInfo)row.DataRow;
+                this.DataError(dataRow, cell);
+                return;
+            }
+            if (row.DataRow is DataRow)
+            {
+                this.DataError((DataRow)row.DataRow, cell);
+            }
+        }
+
+        /// <summary>
+        /// Reads the column error of a DataRow into the cell. Null cells and unbound columns are
+        /// skipped. So are rows detached from a table and columns whose DataMember is not in the
+        /// table; in those cases the cell's existing error is left as it was.
+        /// </summary>
+        private void DataError(DataRow dataRow, GridEXCell cell)
+        {
+            if ((cell == null) || !cell.Column.Bound)
+            {
+                return;
+            }
+            if ((dataRow.Table == null) || (dataRow.Table.Columns[cell.Column.DataMember] == null))
+            {
+                return;
+            }
+            String columnError = dataRow.GetColumnError(cell.Column.DataMember);
+            if (columnError.Length > 0)
+            {
+                cell.SetErrorMessage(columnError);
+                cell.Image = this.GetErrorImage();
+                // HasError follows the image, not the message. If no error image is available, the
+                // message is stored but the cell is not flagged.
+                cell.SetHasError(cell.Image != null);
+            }
+            else
+            {
+                cell.SetErrorMessage(String.Empty);
+                // The image is only removed from a cell that was flagged, so an image set for
+                // another reason stays.
+                if (cell.HasError())
+                {
+                    cell.Image = null;
+                    cell.SetHasError(false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the cell error through the IDataErrorInfo indexer, keyed by the column's
+        /// DataMember. An empty DataMember or a missing property descriptor leaves the error empty,
+        /// which clears any earlier cell error.
+        /// </summary>
+        private void DataError(IDataErrorInfo dataRow, GridEXCell cell)
+        {
+            if ((cell == null) || (dataRow == null) || (cell.Column == null) || !cell.Column.Bound)
+                return;
+
+            String error = String.Empty;
+            try
+            {
+                if (cell.Column.Bound && (cell.Column.DataMember.Length > 0) && (cell.Column.GetPropertyDescriptor() != null))
+                    error = dataRow[cell.Column.DataMember];
+            }
+            catch { }
+
+            // Null and empty results both mean no error.
+            if ((error != null) && (error.Length > 0))
+            {
+                cell.SetErrorMessage(error);
+                cell.Image = this.GetErrorImage();
+                cell.SetHasError(cell.Image != null);
+            }
+            else
+            {
+                cell.SetErrorMessage(String.Empty);
+                if (cell.HasError())
+                {
+                    cell.Image = null;
+                    cell.SetHasError(false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Two nulls match. A single null never matches. Otherwise rows are equal when
+        /// GetDataRowIndex() compares equal with ==.
+        /// </summary>
+        private bool IsCurrentRow(GridEXRow record1, GridEXRow record2)
+        {
+            if (record1 == null)
+            {
+                if (record2 == null)
+                {
+                    return true;
+                }
+                return false;
+            }
+            if (record2 == null)
+            {
+                return false;
+            }
+            if (record1.GetDataRowIndex() == record2.GetDataRowIndex())
+            {
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Each cell's style is built in a fixed order: row base, Record.RowStyle,
+        /// Record.GetFormatStyle(), cls for Link columns, column CellStyle, cell GetFormatStyle(),
+        /// cell FormatStyle, clr when the data row has an error, and last the selection or clt
+        /// layer. The preview item is held back and drawn after every other item of the row.
+        /// </summary>
+        private void DrawRecord(Graphics gfx, JNSCJ layoutRow)
+        {
+            JNSCK jnsckPreview = null;
+            GridEXFormatStyle defStyle;
+            if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+            {
+                // A new row at the top uses the shared new-record style. Anywhere else it takes
+                // the alternating colour for its own data row index first, then the same cme and
+                // NewRowFormatStyle layers.
+                if (layoutRow.Table.GetNewRowPosition() == NewRowPosition.TopRow)
+                {
+                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.Table);
+                }
+                else
+                {
+                    defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                    defStyle = defStyle.Combine(this.cme);
+                    if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
+                    {
+                        defStyle = defStyle.Combine(layoutRow.Table.NewRowFormatStyle);
+                    }
+                }
+            }
+            else if (layoutRow.LayoutRowType == LayoutRowType.EmptyRow)
+            {
+                // Empty rows have no real record index, so the layout row supplies its own.
+                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.GetDataRowIndex());
+            }
+            else
+            {
+                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+            }
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                GridEXFormatStyle selStyle = null;
+                // Outside RowSelect mode a selected row only gets the selection layer when ciw
+                // holds more than one entry or cit is null. Otherwise selStyle stays null.
+                if (layoutRow.Record.Selected)
+                {
+                    if (this.cij == CellSelectionMode.RowSelect)
+                    {
+                        selStyle = this.GetSelectedStyle();
+                    }
+                    else
+                    {
+                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        {
+                            selStyle = this.GetSelectedStyle();
+                        }
+                    }
+                }
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.Record.GetFormatStyle());
+                GridEXFormatStyle styleCell = null;
+                GridEXFormatStyle styleColumnCell = null;
+                GridEXFormatStyle styleResolved = null;
+                GridEXFormatStyle drawStyle = null;
+                GridEXFormatStyle styleAux = null;
+
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    // Preview items are caught here before the test below, so the main pass never
+                    // draws them; only the last one met is kept for the final step.
+                    if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                    {
+                        jnsckPreview = jnsck;
+                    }
+
+                    if ((!IsRowSelector(jnsck)) && (jnsck != jnsckPreview))
+                    {
+                        Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                        {
+                            if (r.X < ClientRectangle.X)
+                                r.X = ClientRectangle.X;
+                        }
+                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        {
+                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            {
+                                if (jnsck.GridEXColumn.ColumnType == ColumnType.Link)
+                                {
+                                    styleAux = style3.Combine(this.cls);
+                                }
+                                else
+                                {
+                                    styleAux = style3;
+                                }
+                                styleCell = styleAux.Combine(jnsck.GridEXColumn.CellStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].GetFormatStyle());
+                                styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                            }
+                            else
+                            {
+                                styleResolved = style3;
+                            }
+                            GridEXFormatStyle style2;
+                            // The row error layer clr is only added for data rows. New and empty
+                            // rows never get it, even if their record carries an error message.
+                            if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                            {
+                                if (DoRowValidation(layoutRow.Record))
+                                    style2 = styleResolved.Combine(this.clr);
+                                else
+                                    style2 = styleResolved;
+                            }
+                            else
+                            {
+                                style2 = styleResolved;
+                            }
+
+                            if ((layoutRow.Record.Selected) && ((jnsck.LayoutItemType == LayoutItemType.Cell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                            {
+                                // Rows match cis by data row index, not by reference, so a
+                                // different row object over the same data row still counts as
+                                // current.
+                                if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                {
+                                    // In the current row the cit cell gets clt instead of the
+                                    // selection layer, but only while the control holds focus.
+                                    // Without focus it is drawn like any other selected cell.
+                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                    {
+                                        drawStyle = style2.Combine(selStyle);
+                                    }
+                                    else
+                                    {
+                                        if (this.ContainsFocus)
+                                        {
+                                            drawStyle = style2.Combine(this.clt);
+                                        }
+                                        else
+                                        {
+                                            drawStyle = style2;
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    drawStyle = style2.Combine(selStyle);
+                                }
+                            }
+                            else
+                            {
+                                drawStyle = style2;
+                            }
+
+                             DrawLayoutItem(gfx, jnsck, drawStyle);
+                        }
+                    }
+                }
+
+                // Draw the checkmark if any.
+                if (this.GetRowHeaderWidth() != 0)
+                {
+                    foreach (JNSCK jnsck0 in layoutRow._items)
+                    {
+                        if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
+                        {
+                            Rectangle r = AdjustLayoutRectangle(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
+                            if (jnsck0.LayoutItemType == LayoutItemType.PreviewRow)
+                            {
+                                if (r.X < ClientRectangle.X)
+                                    r.X = ClientRectangle.X;
+                            }
+                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            {
+                                if (jnsck0.GridEXColumn != null && (jnsck0.LayoutItemType != LayoutItemType.PreviewRow))
+                                {
+
+                                    if (jnsck0.GridEXColumn.ColumnType == ColumnType.Link)
+                                    {
+                                        styleAux = style3.Combine(this.cls);
+                                    }
+                                    else
+                                    {
+                                        styleAux = style3;
+                                    }
+                                    styleCell = styleAux.Combine(jnsck0.GridEXColumn.CellStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].GetFormatStyle());
+                                    styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].FormatStyle);
+
+                                }
+                                else
+                                {
+                                    styleResolved = style3;
+                                }
+                                GridEXFormatStyle style5;
+                                if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                                {
+                                    if (DoRowValidation(layoutRow.Record))
+                                        style5 = styleResolved.Combine(this.clr);
+                                    else
+                                        style5 = styleResolved;
+                                }
+                                else
+                                {
+                                    style5 = styleResolved;
+                                }
+
+                                GridEXFormatStyle style7;
+                                if ((layoutRow.Record.Selected) && ((jnsck0.LayoutItemType == LayoutItemType.Cell) || (jnsck0.LayoutItemType == LayoutItemType.EmptyCell)))
+                                {
+                                    if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                    {
+                                        if ((this.cit == null) || (jnsck0.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                        {
+                                            style7 = style5.Combine(selStyle);
+                                        }
+                                        else
+                                        {
+                                            if (this.ContainsFocus)
+                                            {
+                                                style7 = style5.Combine(this.clt);
+                                            }
+                                            else
+                                            {
+                                                style7 = style5;
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        style7 = style5.Combine(selStyle);
+                                    }
+                                }
+                                else
+                                {
+                                    style7 = style5;
+                                }
+                                DrawLayoutItem(gfx, jnsck0, style7);
+                            }
+                        }
+                    }
+                }
+
+                // Draw the new row info text.
+                if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+                {
+                    DrawNewRowInfoText(gfx, layoutRow);
+                }
+            }
+            // This step sits outside the visible-area test above. The preview style is rebuilt
+            // from the record's data row index and layered with cmf, the table's
+            // PreviewRowFormatStyle if set, and the record's preview style. Selection is taken
+            // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
+            if (jnsckPreview != null)
+            {
+                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
+                if (jnsckPreview.GetTable() != null && jnsckPreview.GetTable().PreviewRowFormatStyle != null)
+                {
+                    previewRowStyle = previewRowStyle.Combine(jnsckPreview.GetTable().PreviewRowFormatStyle);
+                }
+                previewRowStyle = previewRowStyle.Combine(layoutRow.Record.GetPreviewFormatStyle());
+
+                GridEXFormatStyle style9;
+                if (layoutRow.GridEXRow.Selected)
+                {
+                    style9 = previewRowStyle.Combine(this.GetSelectedStyle());
+                }
+                else
+                {
+                    style9 = previewRowStyle;
+                }
+                this.DrawLayoutItem(gfx, jnsckPreview, style9);
+            }
+        }
+
+        /// <summary>
+        /// Draws a FilterRow.
+        /// </summary>
+        /// <param name="gfx"></param>
+        /// <param name="layoutRow"></param>
+        private void DrawRowFilterRow(Graphics gfx, JNSCJ layoutRow)
+        {
+            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.Table);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                GridEXFormatStyle selStyle = null;
+                // Whether a selection style exists depends on GridEXRow.Selected. Whether it is
+                // applied to each cell depends on Record.Selected.
+                if (layoutRow.GridEXRow.Selected)
+                {
+                    if (this.cij == CellSelectionMode.RowSelect)
+                    {
+                        selStyle = this.GetSelectedStyle();
+                    }
+                    else
+                    {
+                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        {
+                            selStyle = this.GetSelectedStyle();
+                        }
+                    }
+                }
+
+                GridEXFormatStyle loRowStyle = null;
+                GridEXFormatStyle style4 = null;
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    if (!this.IsRowSelector(jnsck))
+                    {
+                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        {
+                            if (jnsck.GridEXColumn != null)
+                            {
+                                loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                            }
+                            else
+                            {
+                                loRowStyle = defStyle;
+                            }
+
+                            if ((layoutRow.Record.Selected) &&
+                                ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                            {
+                                // Here cis is compared to the GridEXRow by reference, not by data
+                                // row index as in DrawRecord.
+                                if (this.cis == layoutRow.GridEXRow)
+                                {
+                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    {
+                                        style4 = loRowStyle.Combine(selStyle);
+                                    }
+                                    else
+                                    {
+                                        style4 = loRowStyle;
+                                    }
+                                }
+                                else
+                                {
+                                    style4 = loRowStyle.Combine(selStyle);
+                                }
+                            }
+                            else
+                            {
+                                style4 = loRowStyle;
+                            }
+                            this.DrawLayoutItem(gfx, jnsck, style4);
+                        }
+                    }
+                }
+
+
+                // Row selectors are drawn after the cells and only when cpl is non-zero. The other
+                // row kinds test GetRowHeaderWidth() instead.
+                if (this.cpl != 0)
+                {
+                    foreach (JNSCK jnsck in layoutRow._items)
+                    {
+                        if (this.IsRowSelector(jnsck))
+                        {
+                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            {
+                                if (jnsck.GridEXColumn != null)
+                                {
+                                    loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                }
+                                else
+                                {
+                                    loRowStyle = defStyle;
+                                }
+
+                                if ((layoutRow.Record.Selected) &&
+                                    ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                                {
+                                    if (this.cis == layoutRow.GridEXRow)
+                                    {
+                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        {
+                                            style4 = loRowStyle.Combine(selStyle);
+                                        }
+                                        else
+                                        {
+                                            style4 = loRowStyle;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        style4 = loRowStyle.Combine(selStyle);
+                                    }
+                                }
+                                else
+                                {
+                                    style4 = loRowStyle;
+                                }
+                                this.DrawLayoutItem(gfx, jnsck, style4);
+                            }
+                        }
+                    }
+                }
+                // The filter hint is drawn last so it lies over the filter cells.
+                this.DrawFilterRowText(gfx, layoutRow);
+            }
+        }
+
+        /// <summary>
+        /// With focus the selection style is always cmg. Without focus it depends on cjs: Highlight
+        /// keeps cmg, HighlightInactive gives cmh, and any other value gives null, so no selection
+        /// layer is added. The stored fields are returned as they are, not combined copies.
+        /// </summary>
+        private GridEXFormatStyle GetSelectedStyle()
+        {
+            if (this.ContainsFocus)
+            {
+                return this.cmg;
+            }
+            switch (this.cjs)
+            {
+                case HideSelection.Highlight:
+                    return this.cmg;
+
+                case HideSelection.HighlightInactive:
+                    return this.cmh;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns without drawing if the row has no GridEXRow, no group value, no group or no
+        /// group column.
+        /// </summary>
+        private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
+        {
+            if ((layoutRow.GridEXRow == null) || (layoutRow.GridEXRow.GetGroupValue() == null) ||
+                (layoutRow.GridEXRow.Group == null) || (layoutRow.GridEXRow.Group.Column == null))
+            {
+                return;
+            }
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            {
+                // Layers: group total row style, the group column's GroupRowStyle,
+                // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
+                // GroupTotalCell items take the selection layer.
+                GridEXFormatStyle defStyle = this.GetGroupTotalRowStyle(layoutRow.Table);
+                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.Record.Group.Column.GroupRowStyle);
+                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle selStyle = null;
+                GridEXFormatStyle loRowStyle = null;
+                GridEXFormatStyle loStyleResolved2 = null;
+                if (layoutRow.Record.Selected)
+                {
+                    if (this.cij == CellSelectionMode.RowSelect)
+                    {
+                        selStyle = this.GetSelectedStyle();
+                    }
+                    else
+                    {
+                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        {
+                            selStyle = this.GetSelectedStyle();
+                        }
+                    }
+                }
+                else
+                {
+                    selStyle = null;
+                }
+
+                foreach (JNSCK jnsck in layoutRow._items)
+                {
+                    if (!this.IsRowSelector(jnsck))
+                    {
+                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        {
+                            if (jnsck.GridEXColumn != null)
+                            {
+                                loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+
+                            }
+                            else
+                            {
+                                loRowStyle = loStyleResolved;
+                            }
+
+                            if (layoutRow.Record.Selected)
+                            {
+                                if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                {
+                                    loStyleResolved2 = loRowStyle.Combine(selStyle);
+                                }
+                                else
+                                {
+                                    loStyleResolved2 = loRowStyle;
+                                }
+                            }
+                            else
+                            {
+                                loStyleResolved2 = loRowStyle;
+                            }
+                            this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                        }
+                    }
+                }
+                // Row selectors are drawn after the cells so they sit on top.
+                if (this.GetRowHeaderWidth() != 0)
+                {
+                    foreach (JNSCK jnsck in layoutRow._items)
+                    {
+                        if (this.IsRowSelector(jnsck))
+                        {
+                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            {
+                                if (jnsck.GridEXColumn != null)
+                                {
+                                    loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+
+                                }
+                                else
+                                {
+                                    loRowStyle = loStyleResolved;
+                                }
+                                if (layoutRow.Record.Selected)
+                                {
+                                    if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                    {
+                                        loStyleResolved2 = loRowStyle.Combine(selStyle);
+                                    }
+                                    else
+                                    {
+                                        loStyleResolved2 = loRowStyle;
+                                    }
+                                }
+                                else
+                                {
+                                    loStyleResolved2 = loRowStyle;
+                                }
+                                this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        #endregion
+    }
+}

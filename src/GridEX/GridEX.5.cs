@@ -1,0 +1,1087 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+using System.Drawing.Text;
+using System.Security;
+using System.Security.Permissions;
+using System.Windows.Forms;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.GridEX.Design;
+using Janus.Windows.GridEX.EditControls;
+using Janus.Windows.GridEX.Export;
+using Janus.Windows.GridEX.Internal;
+using Janus.Windows.GridEX.Internal.Layout;
+namespace Janus.Windows.GridEX
+{
+	public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner
+	{
+		private void ProcessMouseUp(MouseEventArgs args)
+		{
+			this.cht = Rectangle.Empty;
+			JNSBA.a(this, false);
+			if (this.B() != null)
+			{
+				this.a(args);
+			}
+			if (this.CurrentCellDroppedDown)
+			{
+				Control dropDown = this.ciy.t();
+				if (dropDown != null && !dropDown.Capture)
+				{
+					JNSBA.a(dropDown, true);
+				}
+			}
+			// Resetting chp to -1 makes the next drag selection set a new anchor instead of
+			// extending the previous one.
+			this.chp = -1;
+			this.StopAutoScrollTimer();
+			if (this.chv)
+			{
+				this.EndColumnResize(false);
+			}
+			if (this.chk)
+			{
+				this.EndCardResize(false);
+			}
+			if (this.cia)
+			{
+				this.EndHeaderDrag(false);
+			}
+			if (this.chd)
+			{
+				this.chd = false;
+			}
+			if (this.chy != null)
+			{
+				// A header counts as clicked only if the button is released inside the header that
+				// was pressed.
+				if (this.a(this.chy.gqt(), this.chy.bzq).Contains(args.X, args.Y))
+				{
+					if (this.chy.cad == LayoutItemType.ColumnHeader)
+					{
+						if (this.chy.bzu.ActAsSelector && this.chy.bzu.UseHeaderSelector)
+						{
+							bool allChecked = false;
+							if (this.chy.a() == null)
+							{
+								allChecked = this.aw().a();
+								if (allChecked)
+								{
+									this.UnCheckAllRecords();
+								}
+								else
+								{
+									this.CheckAllRecords();
+								}
+							}
+							else if (this.aj())
+							{
+								allChecked = this.chy.a().a().d();
+								if (allChecked)
+								{
+									this.chy.a().a().grq();
+								}
+								else
+								{
+									this.chy.a().a().grp();
+								}
+							}
+							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.bzu));
+						}
+						else
+						{
+							this.a(this.chy.bzu);
+						}
+					}
+					else if (this.chy.cad == LayoutItemType.GroupByBoxHeader)
+					{
+						this.a(this.chy.bzp);
+					}
+				}
+				// The pressed state is cleared and the grid repainted whether or not the release
+				// landed on the header.
+				this.chy.bzn = false;
+				this.chy = null;
+				this.h(null);
+				base.Invalidate();
+			}
+			if (this.chw != null)
+			{
+				JNSCK item = this.c(args.X, args.Y);
+				// A press on an already selected row is deferred by SelectItem into chw. The
+				// selection happens here, with force set, only if the release lands on the same
+				// row, column and item type.
+				if (this.chw.cad == item.cad && this.chw.bzt.GridEXRow == item.bzt.GridEXRow && this.chw.bzu == item.bzu)
+				{
+					this.SelectItem(item, MouseButtons.Left, true);
+				}
+				this.chw = null;
+			}
+			// Click and DoubleClick are raised here, before base.OnMouseUp, so they come before
+			// the MouseUp event.
+			if (this.chr == 2)
+			{
+				this.chr = 0;
+				this.OnDoubleClick(EventArgs.Empty);
+			}
+			else if (this.chr == 1)
+			{
+				this.chr = 0;
+				this.OnClick(EventArgs.Empty);
+			}
+			base.OnMouseUp(args);
+			// The card selector toggles after MouseUp has been raised, and only the selector's own
+			// area is repainted.
+			if (this.chs != null && this.chs.cad == LayoutItemType.CardSelector)
+			{
+				this.chs.bzn = false;
+				Rectangle selectorBounds = this.a(this.chs.gqt(), this.chs.bzq);
+				if (selectorBounds.Contains(args.X, args.Y))
+				{
+					this.chs.bzt.GridEXRow.IsChecked = !this.chs.bzt.GridEXRow.IsChecked;
+				}
+				this.chs = null;
+				base.Invalidate(selectorBounds);
+			}
+			if (this.chm != null)
+			{
+				JNSCK linkItem = this.e(args.X, args.Y);
+				// A link fires only when press and release hit the same item object.
+				if (linkItem == this.chm)
+				{
+					this.OnLinkClicked(new ColumnActionEventArgs(linkItem.bzu));
+				}
+				this.chm = null;
+			}
+		}
+		private void FocusEditorOrGrid()
+		{
+			// The assert is reverted in the finally block so it does not outlast this method, even
+			// if focusing throws.
+			UIPermission permission = new UIPermission(UIPermissionWindow.AllWindows);
+			permission.Assert();
+			try
+			{
+				if (this.ciy != null && this.ciz == null)
+				{
+					this.ao();
+					if (this.ciy.Visible)
+					{
+						if (!this.ciy.ContainsFocus)
+						{
+							this.ciy.m();
+						}
+					}
+					else
+					{
+						base.Focus();
+					}
+				}
+				else
+				{
+					base.Focus();
+				}
+			}
+			finally
+			{
+				CodeAccessPermission.RevertAssert();
+			}
+		}
+		private void StartAutoScrollTimer()
+		{
+			if (this.chn == null)
+			{
+				this.chn = new Timer();
+				// The interval is 150 ms, which sets the auto-scroll speed to about one row per
+				// tick.
+				this.chn.Interval = 150;
+				this.chn.Tick += this.AutoScrollTimer_Tick;
+				this.chn.Start();
+			}
+		}
+		private void StopAutoScrollTimer()
+		{
+			if (this.chn != null)
+			{
+				this.chn.Stop();
+				this.chn.Dispose();
+				this.chn = null;
+			}
+		}
+		private void AutoScrollTimer_Tick(object sender, EventArgs e)
+		{
+			Timer timer = (Timer)sender;
+			// The timer is stopped during the tick because UpdateDragSelection may call
+			// StopAutoScrollTimer, which disposes it and sets chn to null. The tick restarts it
+			// only if chn still holds a timer afterwards.
+			timer.Stop();
+			Point cursorPoint = Cursor.Position;
+			cursorPoint = base.PointToClient(cursorPoint);
+			this.UpdateDragSelection(cursorPoint.X, cursorPoint.Y);
+			if (this.chn != null)
+			{
+				timer.Start();
+			}
+		}
+		private void UpdateDragSelection(int x, int y)
+		{
+			int position = -1;
+			bool scrolling = false;
+			// A pointer above chb scrolls up one row. The auto-scroll timer keeps repeating this
+			// while the button stays down.
+			if (y < this.chb)
+			{
+				this.FirstRow = this.cgt - 1;
+				position = this.cgt;
+				scrolling = true;
+			}
+			else if (y > this.ClientRectangle.Bottom)
+			{
+				if (!this.n(this.cge - 1))
+				{
+					this.FirstRow = this.cgt + 1;
+				}
+				position = this.RowPositionFromPoint(x, this.ClientRectangle.Bottom - 1);
+				// When no row is found at the bottom edge, the last position, cge - 1, is used.
+				if (position == -1)
+				{
+					position = this.cge - 1;
+				}
+				scrolling = true;
+			}
+			else
+			{
+				position = this.RowPositionFromPoint(x, y);
+			}
+			if (position < 0)
+			{
+				return;
+			}
+			// The first valid position only records the anchor. Selection starts when the pointer
+			// reaches a different row.
+			if (this.chp == -1)
+			{
+				this.chp = position;
+				this.chq = position;
+				return;
+			}
+			// The range is recalculated only when the end row changes. Single selection never
+			// selects a range.
+			if (this.cii != SelectionMode.SingleSelection && this.chq != position)
+			{
+				this.chq = position;
+				this.a(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
+				if (this.GetRow(position).Selected)
+				{
+					this.t(position);
+				}
+				if (scrolling)
+				{
+					this.StartAutoScrollTimer();
+				}
+			}
+			if (!scrolling)
+			{
+				this.StopAutoScrollTimer();
+			}
+		}
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			this.c(e);
+		}
+		private bool TryBeginCardResize(MouseEventArgs args)
+		{
+			this.chl.a = this.g(args.X, args.Y);
+			if (this.chl.a != -1)
+			{
+				this.BeginCardResize();
+				return true;
+			}
+			return false;
+		}
+		private bool TryBeginHeaderMouseDown(MouseEventArgs args)
+		{
+			JNSCK item = this.f(args.X, args.Y);
+			if (item != null)
+			{
+				Rectangle bounds = this.a(item.gqt(), item.bzq);
+				this.chu = item;
+				this.chl.d = -1;
+				this.chv = true;
+				if (item.cad == LayoutItemType.ColumnHeader)
+				{
+					if (this.RightToLeft == RightToLeft.No)
+					{
+						// This is the lowest x the resize line may reach. With the header's right
+						// edge at 300 and a width of 100, the limit is 208, and EndColumnResize
+						// then gives a width of 100 + (208 - 300 + 1) = 9.
+						this.chl.b = bounds.Right - item.bzu.Width + 8;
+					}
+					else
+					{
+						this.chl.b = bounds.Left + item.bzu.Width - 8;
+					}
+				}
+				else if (this.RightToLeft == RightToLeft.No)
+				{
+					this.chl.b = bounds.Right - item.cag.Width + 8;
+				}
+				else
+				{
+					this.chl.b = bounds.Left + item.cag.Width - 8;
+				}
+				return true;
+			}
+			item = this.c(args.X, args.Y);
+			if (item.b())
+			{
+				this.BeginHeaderPress(args, item);
+				return true;
+			}
+			return false;
+		}
+		private void SelectItem(JNSCK item, MouseButtons button, bool force)
+		{
+			// A right click on a row that is already selected leaves the selection unchanged.
+			if (item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && button == MouseButtons.Right)
+			{
+				return;
+			}
+			bool ensureVisible = false;
+			if (item.cad == LayoutItemType.None || item.cad == LayoutItemType.CardCell || item.cad == LayoutItemType.FilterRowCell || item.cad == LayoutItemType.GroupTotalCell || item.cad == LayoutItemType.TotalRowCell)
+			{
+				if (!this.c(item.bzt.GridEXRow, item.bzu))
+				{
+					ensureVisible = true;
+				}
+			}
+			if (item.d())
+			{
+				ensureVisible = true;
+			}
+			// ciu stays set only while the selection runs. Every exit below clears it again.
+			if (ensureVisible)
+			{
+				this.ciu = true;
+			}
+			switch (this.cii)
+			{
+			case SelectionMode.SingleSelection:
+				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				{
+					this.chw = item;
+					this.ciu = false;
+					return;
+				}
+				if (this.a(item, true))
+				{
+					this.af();
+					if (item.bzu == this.cit && button == MouseButtons.Left)
+					{
+						this.a(!(item.cad == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+					}
+				}
+				break;
+			case SelectionMode.MultipleSelectionSameTable:
+				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				{
+					this.chw = item;
+					this.ciu = false;
+					return;
+				}
+				// The modifier comparisons are exact, so Shift+Control is handled as a plain
+				// click.
+				if (Control.ModifierKeys == Keys.Shift)
+				{
+					// Shift and Control in same-table mode ignore rows from any table other than
+					// the current one.
+					if (item.a() != this.CurrentTable)
+					{
+						this.ciu = false;
+						return;
+					}
+					if (this.a(item, true))
+					{
+						// With no anchor yet, the current row becomes the anchor, so the range has
+						// only one row.
+						if (this.chj < 0)
+						{
+							this.chj = this.Row;
+						}
+						this.a(this.chj, this.Row, true);
+					}
+				}
+				else if (Control.ModifierKeys == Keys.Control)
+				{
+					if (item.a() != this.CurrentTable)
+					{
+						this.ciu = false;
+						return;
+					}
+					if (this.a(item, true))
+					{
+						this.chj = this.Row;
+						if (item.bzt.GridEXRow.a().g())
+						{
+							this.s(this.Row);
+						}
+						else
+						{
+							this.r(this.Row);
+						}
+					}
+				}
+				else if (this.a(item, true))
+				{
+					this.chj = this.Row;
+					this.af();
+					if (item.bzu == this.cit && button == MouseButtons.Left)
+					{
+						this.a(true, '\0', this.cpa && !item.c());
+					}
+				}
+				break;
+			case SelectionMode.MultipleSelection:
+				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && !item.d())
+				{
+					this.chw = item;
+					this.ciu = false;
+					return;
+				}
+				if (this.a(item, true))
+				{
+					if (Control.ModifierKeys == Keys.Shift)
+					{
+						this.a(this.chj, this.Row, false);
+					}
+					else if (Control.ModifierKeys == Keys.Control)
+					{
+						this.chj = this.Row;
+						if (item.bzt.GridEXRow.a().g())
+						{
+							this.s(this.Row);
+						}
+						else
+						{
+							this.r(this.Row);
+						}
+					}
+					else
+					{
+						this.chj = this.Row;
+						this.af();
+						if (item.bzu == this.cit && button == MouseButtons.Left)
+						{
+							this.a(true, '\0', this.cpa && !item.c());
+						}
+					}
+				}
+				break;
+			}
+			if (ensureVisible)
+			{
+				this.ciu = false;
+				this.EnsureVisible(this.Row);
+			}
+		}
+		private void BeginHeaderPress(MouseEventArgs args, JNSCK item)
+		{
+			if (args.Button != MouseButtons.Left)
+			{
+				return;
+			}
+			// A new press while a header drag is active cancels that drag and starts nothing.
+			if (this.cia)
+			{
+				this.EndHeaderDrag(true);
+				return;
+			}
+			bool canDrag = false;
+			bool cancel = false;
+			// Column drags require ckv. Group-box headers are always draggable, and the handler
+			// can cancel any of them.
+			if (this.ckv && item.cad == LayoutItemType.ColumnHeader)
+			{
+				canDrag = item.bzu.AllowDrag;
+				if (canDrag)
+				{
+					ColumnActionCancelEventArgs columnArgs = new ColumnActionCancelEventArgs(item.bzu, false);
+					this.OnDraggingColumn(columnArgs);
+					cancel = columnArgs.Cancel;
+				}
+			}
+			else if (item.cad == LayoutItemType.ColumnSetHeader)
+			{
+				canDrag = item.cag.AllowDrag;
+				if (this.ckv)
+				{
+					if (canDrag)
+					{
+						ColumnSetActionCancelEventArgs columnSetArgs = new ColumnSetActionCancelEventArgs(item.cag, false);
+						this.OnDraggingColumnSet(columnSetArgs);
+						cancel = columnSetArgs.Cancel;
+					}
+				}
+			}
+			else if (item.cad == LayoutItemType.GroupByBoxHeader)
+			{
+				canDrag = true;
+				GroupActionCancelEventArgs groupArgs = new GroupActionCancelEventArgs(item.bzp, false);
+				this.OnDraggingGroup(groupArgs);
+				cancel = groupArgs.Cancel;
+			}
+			if (cancel)
+			{
+				return;
+			}
+			// If aj() fails, the press is dropped before chy is stored.
+			if (!this.aj())
+			{
+				return;
+			}
+			this.chy = item;
+			this.h(null);
+			if (canDrag)
+			{
+				this.chz = 1;
+				this.a(args.X, args.Y);
+			}
+		}
+		private JNSAY CreateDragHeader(Graphics graphics, JNSCK item, int x, int y)
+		{
+			return this.CreateDragHeaderCore(graphics, item, x, y);
+		}
+		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK item, int x, int y)
+		{
+			return new JNSDA(graphics, item, x, y);
+		}
+		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
+		{
+			base.OnQueryContinueDrag(e);
+		}
+		internal int GetHeaderHeight(Graphics graphics)
+		{
+			if (this.cgi == null)
+			{
+				return 0;
+			}
+			GridEXFormatStyle style = this.c(this.cgi);
+			int height = this.cgi.gvo(graphics, style);
+			style.gty();
+			return height;
+		}
+		internal int GetRowHeight(Graphics graphics)
+		{
+			if (this.cgi == null)
+			{
+				// With no cgi, the height is the font height truncated plus 4. A height of 13.6
+				// gives 17.
+				return (int)this.Font.GetHeight() + 4;
+			}
+			// A RowHeight of -1 means the height is measured from a laid-out row. The first row is
+			// used, or a row from g when there are no records.
+			if (this.cgi.RowHeight == -1)
+			{
+				GridEXFormatStyle style = this.e(this.cgi);
+				GridEXRow row;
+				if (this.RecordCount == 0)
+				{
+					row = this.g(this.cgg.a().b());
+				}
+				else
+				{
+					row = this.GetRow(0);
+				}
+				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.bb());
+				int height = rowLayout.bza;
+				rowLayout.gqr();
+				style.gty();
+				return height;
+			}
+			return this.cgi.RowHeight;
+		}
+		private void EndHeaderDrag(bool cancel)
+		{
+			// The cursor position is read first, because the hit tests below use where the drag
+			// ended.
+			Point cursorPoint = base.PointToClient(Cursor.Position);
+			if (this.chx != null)
+			{
+				if (this.chy != null)
+				{
+					this.chy.bzn = false;
+					this.chy = null;
+				}
+				this.chx.EraseArrows();
+				this.chx.EraseHeader();
+				if (!cancel)
+				{
+					bool droppedOnFieldChooser = false;
+					// A drop on the field chooser hides a column only when c() holds for it and
+					// its table uses FitSize layout. Column sets are always hidden.
+					if (this.cka != null && this.cka.Visible && this.cka.e())
+					{
+						if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+						{
+							if (this.chx.buk.bzu.c() && this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							{
+								this.chx.buk.bzu.Visible = false;
+								droppedOnFieldChooser = true;
+							}
+						}
+						else if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+						{
+							this.chx.buk.cag.Visible = false;
+							droppedOnFieldChooser = true;
+						}
+					}
+					if (!droppedOnFieldChooser)
+					{
+						if (this.chx.a())
+						{
+							if (this.chx.buj != null && this.chx.bui != -1)
+							{
+								if (this.chx.buj.bzc == LayoutRowType.ColumnHeader)
+								{
+									if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									{
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.a(), GroupChangeAction.Remove, -1);
+										this.OnGroupsChanging(ungroupArgs);
+										if (!ungroupArgs.Cancel)
+										{
+											this.chx.buk.a().Groups.Remove(this.chx.buk.bzp);
+											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
+										}
+									}
+									if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+									{
+										// A drop slot past the set's current position counts the
+										// set's own slot. Moving position 2 to slot 5 therefore
+										// stores 4.
+										if (this.chx.bui <= this.chx.buk.cag.Position)
+										{
+											this.chx.buk.cag.Position = this.chx.bui;
+										}
+										else
+										{
+											this.chx.buk.cag.Position = this.chx.bui - 1;
+										}
+										this.chx.buk.cag.Visible = true;
+									}
+									else if (this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize && (this.chx.bui != this.chx.buk.bzu.crh || !this.chx.buk.bzu.Visible))
+									{
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.bzu, this.chx.bui);
+										this.OnMovingColumn(moveArgs);
+										if (!moveArgs.Cancel)
+										{
+											// A proposed position below Position is taken as is,
+											// and one beyond crh is reduced by one. Anything in
+											// between leaves the position unchanged but still
+											// makes the column visible.
+											if (moveArgs.ProposedPosition < this.chx.buk.bzu.Position)
+											{
+												this.chx.buk.bzu.Position = moveArgs.ProposedPosition;
+											}
+											else if (moveArgs.ProposedPosition > this.chx.buk.bzu.crh)
+											{
+												this.chx.buk.bzu.Position = moveArgs.ProposedPosition - 1;
+											}
+											this.chx.buk.bzu.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.bzu));
+										}
+									}
+								}
+								else if (this.chx.buj.bzc == LayoutRowType.GroupByBoxHeader)
+								{
+									if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+									{
+										GridEXGroup group = new GridEXGroup(this.chx.buk.bzu);
+										if (this.chx.buk.bzu.SortOrder != SortOrder.None)
+										{
+											group.SortOrder = this.chx.buk.bzu.SortOrder;
+										}
+										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.bui);
+										this.OnGroupsChanging(addArgs);
+										if (!addArgs.Cancel)
+										{
+											this.chx.buk.a().Groups.Insert(addArgs.ProposedPosition, group);
+											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
+										}
+									}
+									else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									{
+										// A group dragged within its own table is moved. A group
+										// dragged into another table is removed and re-added, and
+										// each step raises its own GroupsChanging that can be
+										// cancelled separately.
+										if (this.chx.buk.a() == this.chx.buj.byy)
+										{
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
+											this.OnGroupsChanging(moveGroupArgs);
+											if (!moveGroupArgs.Cancel)
+											{
+												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.bzp);
+												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
+											}
+										}
+										else
+										{
+											// The new group is built before the removal so it
+											// keeps the old group's column and sort order.
+											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.bzu, this.chx.buk.bzp.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.a().czc, GroupChangeAction.Remove, -1);
+											this.OnGroupsChanging(changeArgs);
+											if (!changeArgs.Cancel)
+											{
+												this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
+											}
+											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.buj.byy, GroupChangeAction.Add, this.chx.bui);
+											this.OnGroupsChanging(changeArgs);
+											if (!changeArgs.Cancel)
+											{
+												this.chx.buj.byy.Groups.Insert(changeArgs.ProposedPosition, newGroup);
+												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
+											}
+										}
+									}
+								}
+							}
+							else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+							{
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+								this.OnGroupsChanging(removeArgs);
+								if (!removeArgs.Cancel)
+								{
+									this.chx.buk.bzu.Visible = true;
+									this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
+								}
+							}
+							else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							{
+								this.chx.buk.bzu.Visible = false;
+							}
+						}
+						else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+						{
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+							this.OnGroupsChanging(removeOutsideArgs);
+							if (!removeOutsideArgs.Cancel)
+							{
+								if (!this.chx.buk.bzu.c())
+								{
+									this.chx.buk.bzu.Visible = true;
+								}
+								this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
+							}
+						}
+						else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						{
+							this.chx.buk.bzu.Visible = false;
+						}
+					}
+				}
+				else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+				{
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+					this.OnGroupsChanging(cancelRemoveArgs);
+					if (!cancelRemoveArgs.Cancel)
+					{
+						if (!this.chx.buk.bzu.c())
+						{
+							this.chx.buk.bzu.Visible = true;
+						}
+						this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
+					}
+				}
+				else if (this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				{
+					this.chx.buk.bzu.Visible = false;
+				}
+				if (this.chx != null)
+				{
+					this.chx.Dispose();
+					this.chx = null;
+				}
+				this.cia = false;
+				base.Invalidate();
+				if (this.cka != null)
+				{
+					this.cka.d();
+				}
+			}
+		}
+		private void BeginCardResize()
+		{
+			this.an();
+			this.chk = true;
+			if (this.RightToLeft == RightToLeft.No)
+			{
+				// Example: CardSpacing = 10 and chl.a = 1 give a lower limit of 34 * 2 + 5 = 73.
+				// The upper limit is the right edge of the client area.
+				this.chl.b = (24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2;
+				this.chl.c = this.ClientRectangle.Right;
+			}
+			else
+			{
+				this.chl.b = this.ClientRectangle.Left;
+				// In right-to-left layout the limits are mirrored. The left edge becomes the lower
+				// limit, and the same computed offset, passed through a(..., false), becomes the
+				// upper limit.
+				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2, 0, 0, 0);
+				this.chl.c = this.a(limit, false).Right;
+			}
+			this.chl.d = -1;
+		}
+		private void TrackCardResize()
+		{
+			Point cursorPoint = Cursor.Position;
+			cursorPoint = base.PointToClient(cursorPoint);
+			int x = cursorPoint.X;
+			if (x < this.chl.b)
+			{
+				x = this.chl.b;
+			}
+			if (x > this.chl.c)
+			{
+				x = this.chl.c;
+			}
+			// An unchanged x skips a redraw, which would otherwise flicker the inverted lines.
+			if (x == this.chl.d)
+			{
+				return;
+			}
+			// A chl.d of -1 means no lines are on screen yet, so there is nothing to erase.
+			if (this.chl.d != -1)
+			{
+				Rectangle[] oldLines = this.cjp;
+				foreach (Rectangle line in oldLines)
+				{
+					Rectangle lineBounds = this.a(line, false);
+					Point start = base.PointToScreen(lineBounds.Location);
+					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
+					// DrawReversibleLine inverts pixels, so drawing the same line twice removes
+					// it. The lines drawn on the last pass are drawn again here to erase them
+					// before new ones are drawn.
+					ControlPaint.DrawReversibleLine(start, end, Color.Black);
+				}
+			}
+			int cardWidth;
+			Rectangle clientBounds;
+			if (this.RightToLeft == RightToLeft.Yes)
+			{
+				clientBounds = this.ClientRectangle;
+				cardWidth = (clientBounds.Right - x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+			}
+			else
+			{
+				// Example: x = 500, cjk = 10, chl.a = 1, CardSpacing = 10 gives (500 - 5) / 2 - 10
+				// = 237, using integer division.
+				cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+			}
+			this.f(cardWidth);
+			this.chl.d = x;
+			Rectangle[] newLines = this.cjp;
+			foreach (Rectangle line in newLines)
+			{
+				Rectangle lineBounds = this.a(line, false);
+				Point start = base.PointToScreen(lineBounds.Location);
+				Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
+				ControlPaint.DrawReversibleLine(start, end, Color.Black);
+			}
+		}
+		private void TrackColumnResize()
+		{
+			Point cursorPoint = Cursor.Position;
+			cursorPoint = base.PointToClient(cursorPoint);
+			int x = cursorPoint.X;
+			if (this.RightToLeft == RightToLeft.No)
+			{
+				if (x < this.chl.b)
+				{
+					x = this.chl.b;
+				}
+			}
+			else if (x > this.chl.b)
+			{
+				x = this.chl.b;
+			}
+			if (x == this.chl.d)
+			{
+				return;
+			}
+			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			Point start;
+			Rectangle clientBounds;
+			Point end;
+			if (this.chl.d != -1)
+			{
+				start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
+				int oldX = this.chl.d;
+				clientBounds = this.ClientRectangle;
+				end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
+				ControlPaint.DrawReversibleLine(start, end, Color.Black);
+			}
+			this.chl.d = x;
+			start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
+			int newX = this.chl.d;
+			clientBounds = this.ClientRectangle;
+			end = base.PointToScreen(new Point(newX, clientBounds.Bottom));
+			ControlPaint.DrawReversibleLine(start, end, Color.Black);
+		}
+		private void EndColumnResize(bool cancel)
+		{
+			// chv is cleared before anything else so ProcessMouseUp does not end the same resize
+			// twice.
+			this.chv = false;
+			Point cursorPoint = Cursor.Position;
+			cursorPoint = base.PointToClient(cursorPoint);
+			int x = cursorPoint.X;
+			if (this.RightToLeft == RightToLeft.No)
+			{
+				if (x < this.chl.b)
+				{
+					x = this.chl.b;
+				}
+			}
+			else if (x > this.chl.b)
+			{
+				x = this.chl.b;
+			}
+			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			if (this.chl.d != -1)
+			{
+				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
+				int oldX = this.chl.d;
+				Rectangle clientBounds = this.ClientRectangle;
+				Point end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
+				ControlPaint.DrawReversibleLine(start, end, Color.Black);
+			}
+			if (!cancel)
+			{
+				if (this.chu.cad == LayoutItemType.ColumnHeader)
+				{
+					int columnWidth = 0;
+					if (this.RightToLeft == RightToLeft.No)
+					{
+						// Example: width 100, header right edge 300, release at x = 350 gives 100
+						// + 51 = 151.
+						columnWidth = this.chu.bzu.Width + (x - headerBounds.Right + 1);
+					}
+					else
+					{
+						columnWidth = this.chu.bzu.csn + (headerBounds.Left - x + 1);
+					}
+					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.bzu, columnWidth, false);
+					this.OnSizingColumn(columnArgs);
+					if (!columnArgs.Cancel)
+					{
+						// With ckb set and FitSize layout, the width is applied through the table
+						// rather than directly to the column.
+						if (this.ckb)
+						{
+							if (this.chu.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							{
+								GridEXTable table = this.chu.bzu.Table;
+								table.a(this.chu.bzu, columnArgs.ProposedWidth);
+							}
+							else
+							{
+								this.chu.bzu.Width = columnArgs.ProposedWidth;
+							}
+						}
+						else
+						{
+							this.chu.bzu.Width = columnArgs.ProposedWidth;
+						}
+					}
+				}
+				else if (this.chu.cad == LayoutItemType.ColumnSetHeader)
+				{
+					int columnSetWidth = 0;
+					if (this.RightToLeft == RightToLeft.No)
+					{
+						columnSetWidth = this.chu.cag.Width + (x - headerBounds.Right + 1);
+					}
+					else
+					{
+						columnSetWidth = this.chu.cag.Width + (headerBounds.Left - x + 1);
+					}
+					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.cag, columnSetWidth, false);
+					this.OnSizingColumnSet(columnSetArgs);
+					if (!columnSetArgs.Cancel)
+					{
+						this.chu.cag.Width = columnSetArgs.ProposedWidth;
+					}
+				}
+				this.ao();
+			}
+		}
+		private void EndCardResize(bool cancel)
+		{
+			Point cursorPoint = Cursor.Position;
+			cursorPoint = base.PointToClient(cursorPoint);
+			int x = cursorPoint.X;
+			if (x < this.chl.b)
+			{
+				x = this.chl.b;
+			}
+			if (x > this.chl.c)
+			{
+				x = this.chl.c;
+			}
+			if (this.chl.d != -1)
+			{
+				Rectangle[] lines = this.cjp;
+				foreach (Rectangle line in lines)
+				{
+					Rectangle lineBounds = this.a(line, false);
+					Point start = base.PointToScreen(lineBounds.Location);
+					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
+					ControlPaint.DrawReversibleLine(start, end, Color.Black);
+				}
+			}
+			if (!cancel)
+			{
+				int cardWidth;
+				if (this.RightToLeft == RightToLeft.No)
+				{
+					cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+				}
+				else
+				{
+					Rectangle clientBounds = this.ClientRectangle;
+					// In right-to-left layout the distance is measured from the right edge, so the
+					// same formula used for left-to-right applies.
+					x = clientBounds.Right - x;
+					cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+				}
+				SizingCardsEventArgs cardsArgs = new SizingCardsEventArgs(cardWidth, false);
+				this.OnSizingCards(cardsArgs);
+				if (!cardsArgs.Cancel)
+				{
+					this.CardWidth = cardsArgs.ProposedWidth;
+				}
+			}
+			else
+			{
+				// On cancel, the card width goes back to cji instead of the width reached while
+				// dragging.
+				this.f(this.cji);
+			}
+			// chl.a is reset to -1, the value TryBeginCardResize treats as no resize.
+			this.chl.a = -1;
+			this.chk = false;
+			this.Cursor = Cursors.Default;
+		}
+	}
+}

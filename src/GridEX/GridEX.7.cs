@@ -1,0 +1,1063 @@
+namespace Janus.Windows.GridEX
+{
+	using System;
+	using System.ComponentModel;
+	using System.Drawing;
+	using System.Drawing.Design;
+	using System.Drawing.Printing;
+	using System.Windows.Forms;
+	using System.Drawing.Text;
+	using Janus.Windows.GridEX.Internal;
+	using Janus.Windows.GridEX.EditControls;
+    using System.Security.Permissions;
+    using Janus.Windows.Common;
+    using Janus.Windows.Common.Layouts;
+    using Janus.Windows.Common.Design;
+    using System.ComponentModel.Design;
+    using Janus.Windows.Common.Design.Editors;
+	using Janus.Windows.GridEX.Design;
+    
+    #region Contol
+
+    /// <summary>
+	/// The UI control to display hierarchical data.
+	/// </summary>
+    public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport
+        , IJanusControl, ITextBoxOwner
+    {
+        #region Internal
+
+        internal void k(GridEXTable by)
+        {
+            this.aj();
+            if (this.cis != null && this.cis.b()) 
+                UpdateData();
+            
+			this.cgg.a().a(by);
+            by.gvs();
+            EnsureVisible(Row);
+            this.o();
+        }
+        internal void l(GridEXTable by)
+        {
+            try
+            {
+                GridEXColumn hf = this.cit;
+                DateTime currentDateTime = DateTime.Now;
+                long st1 = currentDateTime.Ticks;
+                JNSBF ry = null;
+                if (this.cis != null) 
+                    ry = this.cis.a();
+
+				Cursor c = Cursor.Current;
+				Cursor.Current = Cursors.WaitCursor;
+
+				this.aj();
+
+				if (this.cis != null && this.cis.b()) UpdateData();
+
+				cih = true;
+				this.d((GridEXRow) null);
+                this.cit = null;
+                this.cix = true;
+                this.SelectedItems.Clear();
+                this.cix = false;
+                if (this.cgg != null && this.cgg.a() != null) 
+                    this.cgg.a().b(by);
+
+				by.gvs();
+
+				cih = false;
+				
+                this.cit = hf;
+                if (this.cge > 0)
+                {
+                    if (ry != null && ry.m())
+                    {
+                        this.t(ry.bwe);
+                        this.af();
+                    }
+                    else
+                        this.Row = 0;
+                }
+                else
+                    this.k(-1);
+
+				this.p();
+
+				Cursor.Current = c;
+				
+				currentDateTime = DateTime.Now;
+                long st2 = currentDateTime.Ticks - st1;
+			}
+			catch 
+			{}
+            finally
+            {
+                this.o();
+                this.ciq.c();
+                this.av();
+            }
+        }
+
+        internal void m(GridEXTable by)
+        {
+            this.aq();
+            this.o();
+        }
+
+        internal void Q()
+        {
+            if (this.cgg == null)
+                return;
+
+            this.cgg.a().gsc();
+            foreach (GridEXRow cachedRow in this.ciq)
+            {
+                if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
+                    cachedRow.dbi = true;
+            }
+            this.ciq.d();
+            if (this.cis != null)
+            {
+                if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
+                {
+                    int position = this.Row;
+                    this.d((GridEXRow) null);
+                    this.d(this.GetRow(position));
+                }
+            }
+            this.o();
+        }
+        #endregion
+
+		#region Selection
+		[DefaultValue(SelectionMode.Default)]
+		[Category("Behavior")]
+		[Description("Determines how the user can select rows in the control.")]
+        public SelectionMode SelectionMode
+        {
+            get
+            {
+                return this.cii;
+            }
+            set
+            {
+				if (value != this.cii)
+				{
+					this.cii = value;
+				}
+            }
+        }
+        
+        [DefaultValue(CellSelectionMode.HighlightOnlyCell)]
+		[Category("Behavior")]
+        [Description("Determines how the selected cell is highlighted.")]
+        public CellSelectionMode CellSelectionMode
+        {
+            get
+            {
+                return this.cij;
+            }
+            set
+            {
+                this.cij = value;
+                this.o();
+            }
+        }
+		#endregion
+
+		#region Hierarchical tables
+		/// <summary>
+		/// Indicates whether tree lines should be drawn in hierarchical mode.
+		/// </summary>
+		[Category("Appearance")]
+        [DefaultValue(true)]
+		[Description("Indicates whether tree lines should be drawn in hierarchical mode.")]
+		public bool TreeLines
+		{
+			get
+			{
+				return this.cik;
+			}
+			set
+			{
+				if (value != this.cik)
+				{
+					this.cik = value;
+					this.o();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The color of tree lines in hierarchical mode.
+		/// </summary>
+        [Category("Appearance")]
+		[Description("The color of tree lines in hierarchical mode.")]
+		public Color TreeLineColor
+		{
+			get
+			{
+				return this.cil;
+			}
+			set
+			{
+				if (value != this.cil)
+				{
+					this.cil = value;
+					this.o();
+				}
+			}
+		}
+		public void ResetTreeLineColor()
+		{
+			this.TreeLineColor = SystemColors.ControlDark;
+		}
+		public bool ShouldSerializeTreeLineColor()
+		{
+			return ! this.cil.Equals(SystemColors.ControlDark);
+		}
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private Pen L()
+        {
+            if (this.cim == null)
+                this.cim = new Pen(this.cil);
+            return this.cim;
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        private Pen M()
+        {
+            if (this.cin == null)
+                this.cin = JNSBA.a(this.cil, Color.Empty);
+            return this.cin;
+        }
+
+        private void N()
+        {
+            if (this.cim != null)
+            {
+                this.cim.Dispose();
+                this.cim = null;
+            }
+            if (this.cin != null)
+            {
+                this.cin.Dispose();
+                this.cin = null;
+            }
+            if (this.cgi != null)
+                this.cgi.gvn();
+            this.axc.gsk();
+        }
+
+		/// <summary>
+		/// Indicates whether the control should display hierarchical tables.
+		/// </summary>
+		[Category("Behavior")]
+		[DefaultValue(false)]
+		[Description("Indicates whether the control should display hierarchical tables.")]
+		public bool Hierarchical
+		{
+			get
+			{
+				return this.cio;
+			}
+			set
+			{
+				if (value != this.cio)
+				{
+					this.cio = value;
+					if (this.cgg != null)
+					{
+						this.cgg.a().gsc();
+						this.o();
+					}
+ 
+					if (this.cka != null) 
+						this.ShowFieldChooser();
+
+                    this.av();
+				}
+			}
+		}
+		#endregion
+
+		#region Appearance
+		/// <summary>
+		/// The ImageList that contains the images used in the control.
+        /// </summary>
+		[Category("Appearance")]
+		[DefaultValue(null)]
+		[Description("The ImageList that contains the images used in the control.")]
+		public ImageList ExternalImageList
+		{
+			get
+			{
+				return this.cip;
+			}
+			set
+			{
+				if (value != this.cip)
+				{					
+					this.cip = value;
+					this.o();
+				}
+			}
+		}
+
+        protected override ImageList GetControlImageList()
+        {
+            return this.O();
+        }
+
+        internal ImageList O()
+        {
+            if (this is GridEXDropDown)
+            {
+                GridEXDropDown dropDown = (GridEXDropDown) this;
+                if (dropDown.cvl != null)
+                    return dropDown.cvl.GridEX.O();
+            }
+            if (this.clh == ImageSource.Internal)
+                return this.InternalImageList;
+            return this.cip;
+        }
+
+        private Image h(int by)
+        {
+            try
+            {
+                if (this.clh == ImageSource.Internal)
+                    return this.InternalImageList.Images[by];
+                if (this.cip != null)
+                {
+                    if (by >= 0 && by < this.cip.Images.Count)
+                        return this.cip.Images[by];
+                    return null;
+                }
+                return null;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        [System.Runtime.CompilerServices.SpecialName]
+        internal Size P()
+        {
+            if (this.clh == ImageSource.Internal)
+                return this.InternalImageList.ImageSize;
+            if (this.cip != null)
+                return this.cip.ImageSize;
+            return new Size(0, 0);
+        }
+		#endregion
+
+        #region Mouse events
+		
+        private void c(JNSCK by)
+        {
+            if (this.cib != by)
+            {
+                this.cib = by;
+                if (this.cib == null || (this.cib == this.a(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
+                {
+                    this.J();
+                    return;
+                }
+                this.K();
+                string txt = "";
+                Point point = Point.Empty;
+                cic.a(false);
+                cic.a(new Size(0, 0));
+                switch (by.cad)
+                {
+                    case LayoutItemType.Cell:
+                    case LayoutItemType.TotalRowCell:
+                    case LayoutItemType.GroupTotalCell:
+                    case LayoutItemType.CardCell:
+                        if (by.bzt == null || by.bzt.GridEXRow == null)
+                        {
+                            this.J();
+                            return;
+                        }
+                        if (by.bzt.GridEXRow.Cells[by.bzu].b().Length > 0)
+                            txt = by.bzt.GridEXRow.Cells[by.bzu].b();
+                        else if (by.bzu != null)
+                        {
+                            switch (by.bzu.a())
+                            {
+                                case CellToolTip.UseCellToolTipText:
+                                    txt = by.bzt.GridEXRow.Cells[by.bzu].a();
+                                    break;
+                                case CellToolTip.UseHeaderToolTip:
+                                    txt = by.bzu.HeaderToolTip;
+                                    break;
+                                case CellToolTip.TruncatedText:
+                                    Rectangle rectangle = by.gqt();
+                                    Size size = rectangle.Size;
+                                    if ((by.a().Width > size.Width || by.a().Height > size.Height))
+                                    {
+                                        rectangle = this.a(by.gqt(), by.bzq);
+                                        point = rectangle.Location;
+                                        point = PointToScreen(point);
+                                        txt = by.a();
+                                        if (by.bzu.WordWrap)
+                                        {
+                                            cic.a(true);
+                                            cic.a(new Size(size.Width, 0));
+                                        }
+                                    }
+                                    break;
+                            }
+                        }
+
+                        break;
+                    case LayoutItemType.ColumnHeader:
+                    case LayoutItemType.CardHeader:
+                        txt = by.bzu.HeaderToolTip;
+                        break;
+                    case LayoutItemType.ColumnSetHeader:
+                        txt = by.cag.HeaderToolTip;
+                        break;
+                    case LayoutItemType.RowHeader:
+                    case LayoutItemType.CardCaption:
+                        if (by.bzt != null && by.bzt.GridEXRow != null)
+                            txt = by.bzt.GridEXRow.b();
+                        break;
+                    case LayoutItemType.PreviewRow:
+                        break;
+                    case LayoutItemType.GroupByBoxInfo:
+                        break;
+                    case LayoutItemType.GroupByBoxHeader:
+                        break;
+                    case LayoutItemType.GroupHeaderRow:
+                        break;
+                }
+                cic.bya = point;
+                cic.a(bk.a(""));
+                Rectangle nonClientRectangle = this.a(this.cib.gqt(), this.cib.bzq);
+                nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
+                cic.bxj = nonClientRectangle;
+                cic.a(txt);
+            }
+        }
+        private void J()
+        {
+            if (this.cic != null)
+                this.cic.d();
+        }
+        private void K()
+        {
+            if (this.cic == null)
+                this.cic = new Janus.Windows.GridEX.Internal.JNSCE(this);
+        }
+        private void d(JNSCK by)
+        {
+            try
+            {
+                if (by != this.cid)
+                {
+                    if (this.cid != null)
+                    {
+                        this.cid.bzm = false;
+                        this.e(this.cid);
+                    }
+                    if (by != null)
+                    {
+                        this.c(by);
+                        if (by.a(this.axc.a()))
+                        {
+                            this.cid = by;
+                            this.cid.bzm = true;
+                            this.e(this.cid);
+                        }
+                        else
+                            this.cid = null;
+                    }
+                    else
+                    {
+                        this.c((JNSCK)null);
+                        this.cid = null;
+                    }
+                }
+            }
+            catch
+            {}
+		}
+
+        internal bool f(MouseEventArgs e)
+        {
+            if (!cgv)
+            {
+                base.OnMouseMove(e);
+                return true;
+            }
+            if (e.Button != MouseButtons.None)
+            {
+                if (this.B() != null)
+                    this.g(e);
+
+                if (this.chp != -1)
+                {
+                    int x = e.X;
+                    if ((x < this.ClientRectangle.X || x > this.ClientRectangle.Right))
+                        x = this.ClientRectangle.X + 1;
+
+                    this.b(x, e.Y);
+                }
+                else if (!this.cht.IsEmpty && !this.cht.Contains(e.X, e.Y))
+                {
+
+                    this.OnRowDrag(new RowDragEventArgs(cho));
+                    this.cht = Rectangle.Empty;
+                }
+			}
+			else
+				this.b((JNSCK)null);
+
+			if (chv)
+			{
+				this.H();
+				return true;
+			}
+            else if (chk)
+            {
+                this.G();
+				return true;
+            }
+            else if (cia)
+            {
+                this.I();
+                return true;
+            }
+			else if (chd && !che.Contains(e.X, e.Y))
+			{
+				chd = false;
+				switch (chz)
+				{
+					case 1:
+						this.a(new Point(e.X, e.Y));
+						break;
+				}
+
+				che = Rectangle.Empty;
+				chz = 0;
+				return true;
+			}
+
+            if (e.Button == MouseButtons.None)
+            {
+                JNSCK jnsck = this.c(e.X, e.Y);
+                this.d(jnsck);
+            }
+
+            base.OnMouseMove(e);
+			return false;
+		}
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            this.f(e);
+        }
+
+        private void g(MouseEventArgs mouseEventArgs)
+        {
+            if (this.B().d())
+            {
+                if (this.a(this.B().gqt(), this.B().bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                {
+                    if (!this.chi.bzn)
+                    {
+                        this.B().bzn = true;
+                        if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                        {
+                            if (this.ciy != null && this.ciy.j() != null)
+                                this.ciy.j().w();
+                        }
+                        this.e(this.chi);
+                    }
+                }
+                else if (this.chi.bzn)
+                {
+                    this.B().bzn = false;
+                    if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                    {
+                        if (this.ciy != null && this.ciy.j() != null)
+                            this.ciy.j().v();
+                    }
+                    this.e(this.chi);
+                }
+            }
+        }
+
+        private bool d(int by, int @do)
+        {
+            this.HitTest(by, @do);
+			JNSCK checkElement = c(by, @do);
+			
+			switch (checkElement.cad)
+            {
+                case LayoutItemType.RowHeader:
+                case LayoutItemType.GroupIndent:
+                case LayoutItemType.Connector:
+                    return true;
+
+				case LayoutItemType.Cell:
+					if (7 - (by + cgs) > 0 && checkElement.bzt.GridEXRow != null)
+						return true;
+
+					return false;
+
+                case LayoutItemType.ExpandBox:
+                case LayoutItemType.GroupExpandBox:
+                default:
+                    return false;
+            }
+        }
+        
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            this.d((JNSCK)null);
+        }
+        
+        private JNSCK e(int by, int @do)
+        {
+            JNSCK jnsck = this.c(by, @do);
+            if (jnsck != null)
+            {
+                if (jnsck.cad == LayoutItemType.Cell || jnsck.cad == LayoutItemType.CardCell)
+                {
+                    if (jnsck.bzu != null && jnsck.bzu.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
+                    {
+                        if (jnsck.a() != null && jnsck.a().Length > 0)
+                            return jnsck;
+                        if (jnsck.bzt != null && jnsck.bzt.GridEXRow != null)
+                        {
+                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.bzu];
+                            if (jnsck.gqu() >= 0 || jnsck.a(this.O()) != null)
+                                return jnsck;
+                        }
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        private JNSCK f(int by, int @do)
+		{
+			Point point = new Point(by, @do);
+			JNSCJ jnscj = this.b(point);
+
+			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
+			{
+				bool allowSize = false;
+				foreach (JNSCK jnsck in jnscj.byx)
+				{
+					Rectangle resizeRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+					if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+					{
+						Rectangle nonClientRectangle;
+						if (RightToLeft == RightToLeft.No)
+							nonClientRectangle = new Rectangle(resizeRectangle.Right - 3, resizeRectangle.Top, 5, resizeRectangle.Height);
+						else
+						{
+							nonClientRectangle = new Rectangle(resizeRectangle.Left - 3, resizeRectangle.Top, 5, resizeRectangle.Height);
+						}
+
+						if (nonClientRectangle.Contains(point))
+						{
+							if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
+							{
+								allowSize = jnsck.bzu.AllowSize;
+								if (allowSize)
+									return jnsck;
+								else
+									break;
+							}
+							else if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+							{
+								allowSize = jnsck.cag.AllowSize;
+								if (allowSize)
+									return jnsck;
+								else
+									break;
+							}
+						}
+					}
+				}
+			}
+
+			return null;
+        }
+        #endregion
+		
+		#region Hierarchical
+		private int g(int by, int @do)
+		{
+			if (cjp != null)
+			{
+				for (int i = 0; i < cjp.Length; i++)
+				{
+					if (this.a(cjp[i], false).Contains(by, @do))
+						return i;
+				}
+			}
+
+			return -1;
+		}
+        
+		private int h(int by, int @do)
+		{
+			if (this.cgx == null)
+				return -1;
+
+			foreach (JNSCJ jnscj in this.cgx)
+			{
+				foreach (JNSCK jnsck in jnscj.byx)
+				{
+					if (jnsck.cad == LayoutItemType.ExpandBox || jnsck.cad == LayoutItemType.GroupExpandBox)
+					{
+						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						if (nonClientRectangle.Contains(by, @do))
+							return jnscj.e;
+					}
+				}
+			}
+			return -1;
+		}
+
+		private int i(int by, int @do)
+		{
+			if (this.cgw == null)
+				return -1;
+
+			foreach (JNSCH jnsch in this.cgw)
+			{
+				foreach (JNSCK jnsck in jnsch.byk)
+				{
+					if (jnsck.cad == LayoutItemType.CardExpandBox)
+					{
+						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						if (nonClientRectangle.Contains(by, @do))
+							return jnsch.a();
+					}
+				}
+			}
+			return -1;
+		}
+		#endregion
+		
+		#region Expand / Collapse row
+		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
+		{
+			if (cgr == View.Table)
+			{
+				if (by.c() != @do)
+					this.d(by);
+			}
+			else
+			{
+				if (by.d() != @do)
+					this.e(by);
+			}
+		}
+        
+		internal void d(JNSBF by)
+		{
+			if (by.a().q() || by.a() == InternalRowType.Record)
+			{
+				by.a(! by.c());
+				this.o();
+			}
+		}
+        
+        internal void e(Janus.Windows.GridEX.Internal.JNSBF by)
+		{
+			if (cjq)
+			{
+				by.b(! by.d());
+				this.o();
+			}
+		}
+		#endregion
+
+        /// <summary>
+        /// The text displayed in the 'Group By Box'.
+        /// </summary>
+        [BrowsableAttribute(false), 
+        ObsoleteAttribute("'GroupByBoxInfoText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.GroupByBoxInfo) instead."), 
+        DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string GroupByBoxInfoText
+        {
+            get
+            {
+                return this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+            }
+            set
+            {
+                this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo] = value;
+            }
+        }
+
+        /// <summary>
+        /// Determines whether the 'Group By Box' should be drawn.
+        /// </summary>
+		[DefaultValue(true)]
+		[Category("Table View")]
+		[Description("Determines whether the 'Group By Box' should be drawn.")]
+        public bool GroupByBoxVisible
+        {
+            get
+            {
+                return this.cie;
+            }
+            set
+            {
+                if (value != this.cie)
+                {
+                    this.cie = value;
+                    this.o();
+                }
+            }
+        }
+        /// <summary>
+        /// The distance, in pixels, to indent each of the child tables.
+        /// </summary>
+		[DefaultValue(18)]
+		[Category("Table View")]
+		[Description("The distance, in pixels, to indent each of the child tables.")]
+        public int Indent
+        {
+            get
+            {
+                return this.cif;
+            }
+            set
+            {
+                if (value < 9)
+                    throw new ArgumentOutOfRangeException(bk.a(""));
+                if (value != this.cif)
+                {
+                    this.cif = value;
+                    this.o();
+                }
+            }
+        }
+        /// <summary>
+        /// The distance, in pixels, to indent group levels.
+        /// </summary>
+		[DefaultValue(16)]
+		[Category("Table View")]
+		[Description("The distance, in pixels, to indent group levels.")]
+        public int GroupIndent
+        {
+            get
+            {
+                return this.cig;
+            }
+            set
+            {
+                if (value < 9)
+                    throw new ArgumentOutOfRangeException();
+                if (value != this.cig)
+                {
+                    this.cig = value;
+                    this.o();
+                }
+            }
+        }
+
+        #region Get rows
+		/// <summary>
+		/// Gets a GridEXRow object that represents the current row.
+		/// </summary>
+		public GridEXRow GetRow()
+		{
+            GridEXRow rowResult;
+			try
+			{
+                rowResult = this.Row == emptyCurrentRow ? null : GetRow(this.Row);
+                return rowResult;
+			}
+			catch
+			{
+                rowResult = null;
+            }
+            return rowResult;
+        }
+
+		/// <summary>
+		/// Gets a GridEXRow object that represents the record at the specified row position.
+		/// </summary>
+		/// <param name="rowPosition">An integer that identifies the zero-based index of the row position.</param>
+		public GridEXRow GetRow(int rowPosition)
+		{
+			JNSBF record = this.cgg.a().a(rowPosition);
+			return this.g(record);
+		}
+
+		/// <summary>
+		/// Gets a GridEXRow object that represents the data row specified.
+		/// </summary>
+		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
+		public GridEXRow GetRow(object dataRow)
+		{
+			JNSBF record = this.cgg.a().a(dataRow);
+			if (record == null)
+				return null;
+
+			return g(record);
+		}
+
+		/// <summary>
+		/// Gets an array of GridEXRow objects that represents the rows displayed in the control.
+		/// </summary>
+		public GridEXRow[] GetRows()
+		{
+			JNSCT recordList = this.cgg.a().gsa();
+			if (recordList == null)
+				return new GridEXRow[0];
+
+			GridEXRow[] rows = new GridEXRow[recordList.Count];
+			for (int i = 0; i < recordList.Count; i++)
+			{
+				rows[i] = g(recordList.a(i));
+			}
+
+			return rows;
+		}
+
+		/// <summary>
+		/// Gets the total row displayed in the control.
+		/// </summary>
+		public GridEXRow GetTotalRow()
+		{
+			if (this.cgi != null && this.cgi.m())
+			{
+				JNSBF record = this.cgg.a().d();
+				return g(record);
+			}
+			return null;
+		}
+
+		internal GridEXRow b(JNSBF by, bool @do)
+		{
+			if (@do)
+				this.a(by);
+
+			return g(by);
+		}
+
+		/// <summary>
+		/// Marks the cached GridEXRow object as dirty and refreshes the layout.
+		/// </summary>
+		internal void c(GridEXRow by)
+		{
+			GridEXRow row = this.ciq.a(by.a());
+			if (row == by)
+			{
+				by.dbi = true;
+				this.ciq.d();
+				this.o();
+			}
+		}
+        
+        internal GridEXRow f(JNSBF by)
+        {
+            if (this.cis != null && by == this.cis.a())
+                return this.cis;
+            if (by == null)
+                return null;
+            GridEXRow row = new GridEXRow(by, this);
+            if (by.a() != InternalRowType.NewRecord)
+                OnLoadingRow(new RowLoadEventArgs(row));
+            this.a(row, false);
+            return row;
+        }
+        
+        internal GridEXRow g(JNSBF by)
+        {
+			if (this.cis != null && by == this.cis.a())
+				return this.cis;
+			if (by == null)
+				return null;
+
+			GridEXRow row = ciq.a(by);
+			if (row == null)
+			{
+				if (by.a() == InternalRowType.FilterRow)
+					row = R();
+				else if (this.cis != null && by == this.cis.a())
+					row = this.cis;
+				else
+				{
+					row = new GridEXRow(by, this);
+
+					if (by.a() != InternalRowType.NewRecord)
+						OnLoadingRow(new RowLoadEventArgs(row));
+
+                    this.ciq.a(row);
+					this.a(row, false);
+				}
+			}
+
+			return row;
+        }
+        
+        internal GridEXRow R()
+        {
+            if (this.cir == null)
+                this.cir = new GridEXRow(this.cgg.a().c(), this);
+            return this.cir;
+        }
+        /// <summary>
+        /// Gets a user interface where the End User can enter a filter condition for the control.
+        /// </summary>
+		[Browsable(false)]
+        public GridEXRow FilterRow
+        {
+            get
+            {
+                if (this.cir == null && this.cjz != 0)
+                    this.cir = this.R();
+                return this.cir;
+            }
+        }
+        #endregion
+        [System.Runtime.CompilerServices.SpecialName]
+        private int S()
+        {
+            if (base.i().c() <= 0)
+                return 1;
+            return base.i().c();
+		}
+
+        #region NET Methods
+        protected override bool IsInputKey(Keys keyData)
+        {
+            Keys keys = keyData;
+            switch (keys)
+            {
+                case Keys.End:
+                case Keys.Home:
+                case Keys.Left:
+                case Keys.Up:
+                case Keys.Right:
+                case Keys.Down:
+                case Keys.F2:
+                    break;
+                default:
+                    return base.IsInputKey(keyData);
+            }
+            return true;
+        }
+        #endregion
+    }
+    #endregion
+}

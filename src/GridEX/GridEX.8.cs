@@ -1,0 +1,1789 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using Janus.Windows.GridEX.Design;
+using Janus.Windows.GridEX.EditControls;
+using Janus.Windows.GridEX.Internal;
+namespace Janus.Windows.GridEX
+{
+	public partial class GridEX : ScrollableBase, ISupportInitialize, Janus.Windows.GridEX.Internal.IFormatStyleOwner, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl, Janus.Windows.Common.ITextBoxOwner
+	{
+		#region KeyDown
+
+		/// <summary>
+		/// Raises the <see cref="System.Windows.Forms.Control.KeyDown"/> event.
+		/// </summary>
+		protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (!e.Handled)
+			{
+				Keys keyCode = e.KeyCode;
+				// In right-to-left layout the horizontal arrows are remapped before the switch. In
+				// grid view Left and Right swap. In other views Left becomes Down and Right
+				// becomes Up.
+				if (RightToLeft == System.Windows.Forms.RightToLeft.Yes)
+				{
+					if (this.cgr == View.GridView)
+					{
+						if (keyCode == Keys.Left)
+						{
+							keyCode = Keys.Right;
+						}
+						else if (keyCode == Keys.Right)
+						{
+							keyCode = Keys.Left;
+						}
+					}
+					else if (keyCode == Keys.Left)
+					{
+						keyCode = Keys.Down;
+					}
+					else if (keyCode == Keys.Right)
+					{
+						keyCode = Keys.Up;
+					}
+				}
+
+				// Tested on the raw e.KeyCode, not the remapped key, so Alt+Down opens the
+				// drop-down in either layout direction. It returns without setting Handled.
+				if (e.KeyCode == System.Windows.Forms.Keys.Down && e.Alt)
+				{
+					this.BeginEdit(false, '\0', false);
+					if (this.ciy != null)
+					{
+						this.ciy.ShowDropDown();
+					}
+					return;
+				}
+
+				Keys key = keyCode;
+				switch (key)
+				{
+					case Keys.Down:
+						MoveDown();
+						e.Handled = true;
+						return;
+					case Keys.Up:
+						MoveUp();
+						e.Handled = true;
+						return;
+					case Keys.Right:
+						if (cgr == View.GridView)
+						{
+							if (cis != null)
+							{
+								if (cis.RowType == RowType.GroupHeader)
+								{
+									if (!cis.Expanded)
+									{
+										this.SetHorizontalScroll(0);
+										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										e.Handled = true;
+										return;
+									}
+									else
+									{
+										Row += 1;
+										e.Handled = true;
+										return;
+									}
+								}
+								else
+								{
+									this.MoveRightToLeft();
+									e.Handled = true;
+									return;
+								}
+							}
+							else if (this.FindNextVisibleCell(0, 0))
+							{
+								this.MoveToFirstCell();
+								e.Handled = true;
+								return;
+							}
+							e.Handled = true;
+							return;
+						}
+						else
+						{
+							this.MoveRightToLeft();
+							e.Handled = true;
+						}
+
+						break;
+					case Keys.Left:
+						if (cgr == View.GridView)
+						{
+							if (cis != null)
+							{
+								if (cis.RowType == RowType.GroupHeader)
+								{
+									if (cis.Expanded)
+									{
+										this.SetHorizontalScroll(0);
+										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										e.Handled = true;
+										return;
+									}
+
+									// Checked first because the Row setter throws for a row
+									// CanMoveToRow refuses, so Left on a collapsed header at the
+									// top is swallowed instead of throwing.
+									if (!CanMoveToRow(Row - 1))
+									{
+										e.Handled = true;
+										return;
+									}
+
+									Row -= 1;
+									e.Handled = true;
+									return;
+								}
+								else
+								{
+									MoveToPreviousCell();
+									e.Handled = true;
+									return;
+								}
+							}
+							else
+							{
+								e.Handled = true;
+								return;
+							}
+						}
+						else
+						{
+							MoveToPreviousCell();
+							e.Handled = true;
+							return;
+						}
+
+					case Keys.Home:
+						SetHorizontalScroll(0);
+						Col = 0;
+						e.Handled = true;
+						return;
+					case Keys.End:
+						MoveToLastCell(Row);
+						e.Handled = true;
+						return;
+					case Keys.F2:
+						this.BeginEdit(false, '\0', false);
+						e.Handled = true;
+						return;
+					case Keys.F4:
+						// KeyData equals KeyCode only when no modifier is held. Modified F4, such
+						// as Alt+F4, returns unhandled so other handlers still see it.
+						if (e.KeyCode == e.KeyData)
+						{
+							this.BeginEdit(false, '\0', false);
+							if (this.ciy != null)
+							{
+								this.ciy.ShowDropDown();
+							}
+
+							e.Handled = true;
+							return;
+						}
+						else
+						{
+							return;
+						}
+
+					// Keys.Next is Page Down. Shift selects from the new Row to chj, Ctrl moves
+					// without touching the selection, and plain moves then goes to the first cell.
+					case Keys.Next:
+						if (e.Shift)
+						{
+							if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+							{
+								if (!MoveToRow(this.GetLastRowPosition()))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.SelectRows(Row, chj, false);
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							{
+								// GetNextVisibleRow starts at n+1, so passing last-1 begins the
+								// search at the page-end row itself. Example: a page end of 20
+								// scans 20, 21 and onward for a row of CurrentTable.
+								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								if (value == null || !MoveToRow(value.RowPosition))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.SelectRows(Row, chj, true);
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else
+							{
+								e.Handled = true;
+							}
+						}
+						else if (e.Control)
+						{
+							if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+							{
+								if (!MoveToRow(this.GetLastRowPosition()))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							{
+								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								if (value == null || !MoveToRow(value.RowPosition))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else
+							{
+								e.Handled = true;
+							}
+						}
+						else
+						{
+							if (!MoveToRow(this.GetLastRowPosition()))
+							{
+								e.Handled = true;
+								return;
+							}
+
+							MoveToFirstCell();
+							this.Update();
+							e.Handled = true;
+							return;
+						}
+
+						break;
+					case Keys.Prior:
+						if (e.Shift)
+						{
+							if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+							{
+								if (!MoveToRow(this.GetFirstRowPosition()))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.SelectRows(Row, chj, false);
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							{
+								// Passing first+1 makes the backward search start at the
+								// page-start row. If no row of the table lies above, it falls back
+								// to a forward search.
+								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, this.CurrentTable);
+								if (value == null)
+								{
+									value = this.GetNextVisibleRow(0, this.CurrentTable);
+								}
+
+								if (value == null || !MoveToRow(value.RowPosition))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.SelectRows(Row, chj, true);
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else
+							{
+								e.Handled = true;
+							}
+						}
+						else if (e.Control)
+						{
+							if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+							{
+								if (!MoveToRow(GetFirstRowPosition()))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							{
+								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
+
+								if (value == null)
+								{
+									value = this.GetNextVisibleRow(0, this.CurrentTable);
+								}
+
+								if (value == null || !MoveToRow(value.RowPosition))
+								{
+									e.Handled = true;
+									return;
+								}
+
+								this.Update();
+								e.Handled = true;
+								return;
+							}
+							else
+							{
+								e.Handled = true;
+							}
+						}
+						else
+						{
+							if (!MoveToRow(this.GetFirstRowPosition()))
+							{
+								e.Handled = true;
+								return;
+							}
+
+							MoveToFirstCell();
+							this.Update();
+							e.Handled = true;
+							return;
+						}
+
+						break;
+					case Keys.Delete:
+						Delete();
+						e.Handled = true;
+						return;
+					case Keys.Space:
+						{
+							// Runs only when no column is current after MoveToFirstCell. For each
+							// visible ActAsSelector column, IsChecked is flipped and
+							// CellValueChanged raised for that column.
+							MoveToFirstCell();
+							if (cit == null)
+							{
+								if (this.cis != null && (this.cis.RowType == RowType.NewRecord || this.cis.RowType == RowType.Record) && this.cis.Table != null)
+								{
+									foreach (GridEXColumn c in this.cis.Table.Columns)
+									{
+										if (c.ActAsSelector && c.Visible)
+										{
+											this.cis.IsChecked = !this.cis.IsChecked;
+											this.OnCellValueChanged(new ColumnActionEventArgs(c));
+										}
+									}
+								}
+							}
+							e.Handled = true;
+							return;
+						}
+
+					case Keys.Select:
+					case Keys.Print:
+					case Keys.Execute:
+					case Keys.Snapshot:
+					case Keys.Insert:
+					case Keys.F3:
+						return;
+				}			
+			}
+		}
+
+		/// <summary>
+		/// True when a new-record row exists and cgi places it at TopRow, which makes position -1
+		/// reachable.
+		/// </summary>
+		private bool HasInvisibleRow()
+		{
+			if (this.cgg.GetRows().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		// Searches the next row of the given table.
+		private JNSBF GetNextVisibleRow(int n, GridEXTable currentTable)
+		{
+
+			// Negative n becomes -1 when a top new row exists, otherwise 0. n above cge-1 is
+			// clamped. Row n itself is never returned. Example: n=5 scans 6 upward. Returns null
+			// when no row of the table is found.
+			if (n < 0)
+			{
+				if (HasInvisibleRow())
+					n = -1;
+				else
+					n = 0;
+			}
+
+			if (n > cge - 1)
+				n = cge - 1;
+
+			JNSCU rows = cgg.GetRows();
+
+			for (int i = n + 1; i < cge; i++)
+				if (rows.GetItem(i).GetTable() == currentTable)
+					return rows.GetItem(i);
+
+			return null;
+		}
+
+		// Searches the previous row of the given table.
+		private JNSBF GetPrevVisibleRow(int n, GridEXTable currentTable)
+		{
+
+			// Nothing lies above row 0, so it returns null. Example: n=5 checks 4 down to 0.
+			if (n < 0)
+			{
+				if (HasInvisibleRow())
+					n = -1;
+				else
+					n = 0;
+			}
+			else
+			{
+				if (n == 0)
+					return null;
+			}
+
+			JNSCU rows = cgg.GetRows();
+
+			for (int i = n - 1; i >= 0; i--)
+				if (rows.GetItem(i).GetTable() == currentTable)
+					return rows.GetItem(i);
+
+			return null;
+		}
+
+		/// <summary>
+		/// Replaces the whole selection with the inclusive range, in either order. Example: (8,3)
+		/// selects 3..8. cix is true only while rows are added, and one SelectionChanged is raised
+		/// at the end. Same-table mode compares with cis.Table, so cis must be set.
+		/// </summary>
+		private void SelectRows(int FirstRowPosition, int SecondRowPosition, bool OnlySameTable)
+		{
+			this.cix = true;
+			ciw.Clear();
+
+			if (FirstRowPosition > SecondRowPosition)
+			{
+				int temp = FirstRowPosition;
+				FirstRowPosition = SecondRowPosition;
+				SecondRowPosition = temp;
+			}
+
+			if (OnlySameTable)
+			{
+				JNSCU rows = cgg.GetRows();
+				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
+				{
+					if (rows.GetItem(i).GetTable() == this.cis.Table)
+					{
+						this.SelectRow(i);
+					}
+				}
+			}
+			else
+			{
+				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
+					this.SelectRow(i);
+
+			}
+			cix = false;
+
+			this.OnSelectionChanged(EventArgs.Empty);
+		}
+
+		#endregion KeyDown
+
+		#region KeyPress
+
+		/// <summary>
+		/// Raises the <see cref="Control.KeyPress"/> event.
+		/// </summary>
+		protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
+		{
+			base.OnKeyPress(e);
+			if (ciy == null && !e.Handled)
+			{
+				if (cis != null)
+				{
+					// '+' and '-' expand or collapse a group header only when the table has
+					// collapsible groups. In card views they toggle the card when no column is
+					// current.
+					if (cis.RowType == RowType.GroupHeader && this.CurrentTable.HasCollapsibleGroups())
+					{
+						if (e.KeyChar == '+')
+							cis.Expanded = true;
+						else if (e.KeyChar == '-')
+							cis.Expanded = false;
+					}
+					else if (cgr != View.GridView)
+					{
+						if (cit == null)
+						{
+							if (e.KeyChar == '+' || e.KeyChar == '-')
+								this.ToggleCardExpanded(cis.GetInternalRow());
+						}
+					}
+				}
+				// A printable non-search key starts an edit seeded with that character and
+				// forwards it to ciy. Exceptions from SetSearchText are swallowed.
+				if (!IsSearchKey(e.KeyChar))
+				{
+					if (!char.IsControl(e.KeyChar))
+					{
+						this.BeginEdit(false, e.KeyChar, false);
+						if (ciy != null)
+						{
+							if (!char.IsControl(e.KeyChar))
+							{
+								try
+								{
+									this.ciy.SetSearchText(e.KeyChar);
+								}
+								catch
+								{
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		#endregion KeyPress
+
+		/// <summary>
+		/// Commits, then moves focus forward in tab order, wrapping. Always returns true.
+		/// </summary>
+		internal bool EndEditing()
+		{
+			this.CommitEdit(true);
+			if (this.TopLevelControl != null)
+			{
+				this.TopLevelControl.SelectNextControl(this, true, true, true, true);
+			}
+
+			return true;
+		}
+
+		#region ProcessDialogKey
+
+		/// <summary>
+		/// Processes a dialog key.
+		/// </summary>
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			// Each branch below first passes a fresh KeyEventArgs to base.OnKeyDown, so a KeyDown
+			// subscriber can set Handled and suppress the built-in action. The key is still
+			// reported as processed either way.
+			KeyEventArgs e = new KeyEventArgs(keyData);
+			JNSBF value;
+
+			if ((keyData & Keys.Control) == Keys.Control)
+			{
+				if (keyData == (Keys.Left | Keys.Control))
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+					{
+						if (cis != null && cis.GetInternalRow().IsExpandable() && cis.Expanded)
+							this.ToggleGroupExpanded(cis.GetInternalRow());
+					}
+					return true;
+				}
+				else if (keyData == (Keys.Right | Keys.Control))
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+					{
+						if (cis != null && cis.GetInternalRow().IsExpandable() && !cis.Expanded)
+							this.ToggleGroupExpanded(cis.GetInternalRow());
+					}
+					return true;
+				}
+				else if (keyData == (Keys.Tab | Keys.Control) && this.cle == Janus.Windows.GridEX.TabKeyBehavior.ColumnNavigation)
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+					{
+						MoveRightToLeft();
+					}
+
+					return true;
+				}
+				else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+				{
+					if (keyData == (Keys.Up | Keys.Control))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							MoveToUp(false);
+							this.SelectRows(Row, chj, false);
+							this.Update();
+						}
+						return true;
+					}
+					else if (keyData == (Keys.Down | Keys.Control))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							MoveToDown(false);
+							this.SelectRows(Row, chj, false);
+							this.Update();
+						}
+						return true;
+					}
+				}
+				else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+				{
+					if (keyData == (Keys.Up|Keys.Control))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							value = this.GetPrevVisibleRow(Row, CurrentTable);
+							if (value != null && this.MoveToRow(value.RowPosition))
+							{
+								this.SelectRows(Row, chj, true);
+								this.Update();
+							}
+						}
+
+						return true;
+					}
+					else if (keyData == (Keys.Down|Keys.Control))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							value = this.GetNextVisibleRow(Row, CurrentTable);
+							if (value != null && this.MoveToRow(value.RowPosition))
+							{
+								this.SelectRows(Row, chj, true);
+								this.Update();
+							}
+						}
+
+						return true;
+					}
+				}
+
+				return base.ProcessDialogKey(keyData);
+			}
+
+			if ((keyData & Keys.Shift) == Keys.Shift)
+			{
+				if (keyData == (Keys.Home | Keys.Shift))
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+						MoveFirst();
+
+					return true;
+				}
+				else if (keyData == (Keys.End | Keys.Shift))
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+						MoveLast();
+
+					return true;
+				}
+				else if (keyData == (Keys.Tab|Keys.Shift))
+				{
+					base.OnKeyDown(e);
+					if (!e.Handled)
+					{
+						if (this.TopLevelControl != null)
+							this.TopLevelControl.SelectNextControl(this, true, true, true, true);
+					}
+					return true;
+				}
+				else if (keyData == (Keys.Space | Keys.Shift) && this.cii != Janus.Windows.GridEX.SelectionMode.SingleSelection && this.cis != null)
+				{
+					// Invert row selection on shift+space
+					base.OnKeyDown(e);
+					if (!e.Handled)
+					{
+						if (this.cis.Selected)
+							this.UnSelectRow(Row);
+						else
+							this.SelectRow(Row);
+					}
+					return true;
+				}
+				else if (cii == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+				{
+					if (keyData == (Keys.Up | Keys.Shift))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							MoveToUp(false);
+							// The new row is stored in chj, so later Shift+Page or Ctrl+Up/Down
+							// ranges use it.
+							this.chj = Row;
+							this.Update();
+						}
+						return true;
+					}
+					else if (keyData == (Keys.Down | Keys.Shift))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							MoveToDown(false);
+							this.chj = Row;
+							this.Update();
+						}
+						return true;
+					}
+				}
+				else if (this.SelectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+				{
+					if (keyData == (Keys.Up | Keys.Shift))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							value = this.GetPrevVisibleRow(Row, CurrentTable);
+							if (value != null && this.MoveToRow(value.RowPosition))
+							{
+								this.Update();
+							}
+						}
+
+						return true;
+					}
+					else if (keyData == (Keys.Down | Keys.Shift))
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							JNSBF value2 = this.GetNextVisibleRow(Row, CurrentTable);
+							if (value2 != null && this.MoveToRow(value2.RowPosition))
+							{
+								this.Update();
+							}
+						}
+						return true;
+					}
+				}
+
+				return base.ProcessDialogKey(keyData);
+			}
+
+			switch (keyData)
+			{
+				case Keys.Tab:
+					// Without column navigation, editing is switched off before the base moves
+					// focus.
+					if (cle == Janus.Windows.GridEX.TabKeyBehavior.ColumnNavigation)
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+							MoveRightToLeft();
+					}
+					else
+					{
+						this.EditMode = Janus.Windows.GridEX.EditMode.EditOff;
+						return base.ProcessDialogKey(keyData);
+					}
+					return true;
+
+				case Keys.Enter:
+					// FirstCell goes to the first cell or the next row. NextCell on row -1 at the
+					// last visible column commits with UpdateData and returns to column 0 on
+					// success. Otherwise the cell advances.
+					if (clf == Janus.Windows.GridEX.EnterKeyBehavior.FirstCell)
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+							MoveToFirstCellOrNextRow();
+						return true;
+					}
+					else if (clf == Janus.Windows.GridEX.EnterKeyBehavior.NextCell)
+					{
+						base.OnKeyDown(e);
+						if (!e.Handled)
+						{
+							if (Row == -1)
+							{
+								if (CurrentColumn != null && CurrentColumn == GetLastVisibleColumn(this.cis))
+								{
+									if (UpdateData())
+										this.Col = 0;
+								}
+								else
+								{
+									MoveRightToLeft();
+								}
+							}
+							else
+								MoveRightToLeft();
+						}
+						return true;
+					}
+
+					break;
+
+				case Keys.End:
+				case Keys.Home:
+				case Keys.Left:
+				case Keys.Up:
+				case Keys.Right:
+				case Keys.Down:
+					// Arrow, Home and End are routed to OnKeyDown here, otherwise dialog-key
+					// processing would move focus.
+					OnKeyDown(e);
+					return true;
+
+				case Keys.Escape:                        
+					// chv and chk each cancel and end processing. cia cancels a pending action and
+					// continues, then clg decides whether Escape() runs.
+					if (chv)
+					{
+						this.CancelUpdateData(true);
+						return true;
+					}
+					else if (chk == true)
+					{
+						this.CancelCurrentEdit(true);
+						return true;
+					}
+					else if (cia == true)
+						this.CancelPendingAction(true);
+
+					if (clg)
+					{
+						base.OnKeyDown(e);
+						if(!e.Handled)
+							this.Escape();
+						return true;
+					}
+					break;
+					
+				default:
+					break;
+			}
+			return base.ProcessDialogKey(keyData);
+		}
+
+		#endregion ProcessDialogKey
+
+		#region Move...
+
+		/// <summary>
+		/// In a non-default cell layout, Down first looks lower in the same column set. Failing
+		/// that, it goes to the topmost slot of that column index in the next row. On the last row
+		/// it stays put.
+		/// </summary>
+		private void MoveDown()
+		{
+			if (cgr == View.GridView)
+			{
+				if (this.CurrentTable != null)
+				{
+					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.Default)
+					{
+						MoveToDown(true);
+						this.Update();
+					}
+					else
+					{
+						if (cit == null)
+						{
+							this.MoveToDown(true);
+							this.Update();
+							return;
+						}
+
+						// look for a column below the current one in the same column set
+						GridEXColumn col = null;
+                        for (int row = this.cit.ColumnSetRowIndex + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
+                        {
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex]; 
+							// The same column can fill more than one slot, so slots holding cit
+							// are skipped.
+							if (col != null && col != this.cit)
+								break;
+
+							col = null;
+						}
+
+						if (col != null)
+						{
+							this.EnsureCurrentColumn(col);
+                            this.MoveToFirstCell();
+                            this.Update();
+						}
+						else
+						{
+							// search for the topmost cell of the column set in the next row
+							for (int row = 0; row < this.CurrentTable.ColumnSetRowCount; row ++)
+							{
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+								if (col != null)
+								{
+									// we have a cell in this row, break
+									if (this.Row < cge - 1)
+									{
+										this.EnsureCurrentColumn(this.Row + 1, col);
+										this.MoveToFirstCell();
+										this.Update();
+									}
+									break;
+								}
+							}
+						}
+					}
+				}
+				else
+				{
+					this.MoveToUp(true);
+					this.Update();
+				}
+			}
+			else
+			{
+				if (this.cis == null)
+				{
+					this.FindNextVisibleCell(0, 0);
+					this.MoveToFirstCell();
+					this.Update();
+				}
+				else if (this.cit == null)
+				{
+					if (cis.GetInternalRow().IsExpanded())
+					{
+						this.FindNextVisibleCell(this.Row, 0);
+					}
+					else
+					{
+						this.EnsureCurrentColumn(this.Row + 1, null);
+						MoveToFirstCell();
+					}
+				}
+				else
+				{
+					MoveRightToLeft();
+				}
+			}
+		}
+		private void MoveUp()
+		{
+			if (cgr == View.GridView)
+			{
+				if (this.CurrentTable != null)
+				{
+					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.Default)
+					{
+						MoveToUp(true);
+						this.Update();
+					}
+					else
+					{
+						if (cit == null)
+						{
+							this.MoveToUp(true);
+							this.Update();
+							return;
+						}
+
+						// look for a column above the current one in the same column set
+						GridEXColumn col = null;
+                        for (int row = this.cit.ColumnSetRowIndex - 1; row >= 0; row--)
+                        {
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+							if (col != null && col != this.cit)
+								break;
+
+							col = null;
+						}
+						if (col != null)
+						{
+							this.EnsureCurrentColumn(col);
+                            this.MoveToFirstCell();
+                            this.Update();
+						}
+						else
+						{
+							// search for the lowest cell of the column set in the previous row
+							for (int row = this.CurrentTable.ColumnSetRowCount - 1;
+								 row >= 0;
+								 row--)
+							{
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+								if (col != null)
+								{
+									// we have a cell in this row, break
+									if (this.Row == 0)
+									{
+										if(this.HasInvisibleRow())
+										{
+											this.EnsureCurrentColumn(-1, col);
+											this.MoveToFirstCell();
+											this.Update();
+										}
+									}
+									else if (this.Row > 0)
+									{
+										this.EnsureCurrentColumn(this.Row - 1, col);
+										this.MoveToFirstCell();
+										this.Update();
+									}
+									break;
+								}
+							}
+						}
+					}
+				}
+				else
+				{
+					this.MoveToUp(true);
+					this.Update();
+				}
+			}
+			else
+			{
+				if (this.cis == null)
+				{
+					FindNextVisibleCell(0, 0);
+					this.MoveToFirstCell();
+					this.Update();
+				}
+				else
+					MoveToPreviousCell();
+			}
+		}
+		/// <summary>
+		/// Advances one cell. A group header goes to the next row's first cell. The last visible
+		/// column wraps to the next row with scroll reset. On the last row, a changed new record is
+		/// committed via UpdateData and Col returns to 0.
+		/// </summary>
+		private void MoveRightToLeft()
+		{
+			if (this.cis == null)
+			{
+				FindNextVisibleCell(0, 0);
+				MoveToFirstCell();
+				return;
+			}
+
+			if (cis.RowType == RowType.GroupHeader)
+			{
+				SetHorizontalScroll(0);
+				FindNextVisibleCell(Row + 1, 0);
+				this.MoveToFirstCell();
+				return;
+			}
+
+			GridEXColumn visibleColumn = this.GetLastVisibleColumn(this.cis);
+			if (this.cit == visibleColumn)
+			{
+				if (Row != cge - 1)
+				{
+					if (cgr == View.GridView)
+						this.SetHorizontalScroll(0);
+					else
+						this.SetCardScroll(0);
+
+					this.FindNextVisibleCell(this.Row + 1, 0);
+					MoveToFirstCell();
+				}
+				else
+				{
+					if (this.cis != null && this.cis.RowType == RowType.NewRecord && this.DataChanged == true)
+					{
+						if (UpdateData())
+							this.Col = 0;
+					}
+				}
+			}
+			else
+			{
+				this.FindNextVisibleCell(this.Row, this.Col + 1);
+				this.MoveToFirstCell();
+			}
+		}
+
+		/// <summary>
+		/// A refused row is ignored. Group headers have no cells, so only the row changes.
+		/// </summary>
+		private void MoveToLastCell(int row)
+		{
+			if (!this.CanMoveToRow(row))
+				return;
+
+			GridEXRow gridRow = this.GetGridEXRow(this.cgg.GetRows().GetItem(row));
+			if (gridRow.RowType == RowType.GroupHeader)
+			{
+				this.MoveToRow(row);
+				this.MoveToFirstCell();
+				return;
+			}
+
+			GridEXColumn lastColumn = this.GetLastVisibleColumn(gridRow);
+			this.EnsureCurrentColumn(row, lastColumn);
+			this.MoveToFirstCell();
+		}
+
+		/// <summary>
+		/// From filterRowPosition, Down goes to row 0. On the last row nothing happens. SingleCard
+		/// ignores it.
+		/// </summary>
+		private void MoveToDown(bool updateCell)
+		{
+			if (this.cgr == View.SingleCard)
+				return;
+
+			if (this.cis == null)
+			{
+				this.MoveToRow(0);
+				if (updateCell)
+					this.MoveToFirstCell();
+			}
+			else if (this.Row < cge - 1)
+			{
+				if (this.Row == filterRowPosition)
+					this.MoveToRow(0);
+				else
+					this.MoveToRow(this.Row + 1);
+
+				if (updateCell)
+					this.MoveToFirstCell();
+			}
+		}
+
+		/// <summary>
+		/// With no current row, -1 is tried, then 0. Row 0 goes to -1 when HasInvisibleRow, else to
+		/// filterRowPosition when cjz is not None. Row -1 goes to -2 under the same cjz condition.
+		/// SingleCard ignores it.
+		/// </summary>
+		private void MoveToUp(bool updateCell)
+		{
+			if (this.cgr == View.SingleCard)
+				return;
+
+			if (this.cis == null)
+			{
+				if (this.CanMoveToRow(-1))
+				{
+					this.Row = -1;
+					return;
+				}
+
+				if (this.CanMoveToRow(0))
+					this.Row = 0;
+
+				return;
+			}
+
+			if (this.Row == 0)
+			{
+				if (this.cgr == View.GridView)
+				{
+					if (this.HasInvisibleRow())
+					{
+						this.MoveToRow(-1);
+						if (updateCell)
+							this.MoveToFirstCell();
+					}
+					else if (this.cjz != Janus.Windows.GridEX.FilterMode.None)
+					{
+						this.MoveToRow(filterRowPosition);
+						if (updateCell)
+							this.MoveToFirstCell();
+					}
+				}
+			}
+			else if (this.Row > 0)
+			{
+				this.MoveToRow(this.Row - 1);
+				if (updateCell)
+					this.MoveToFirstCell();
+			}
+			else if (this.Row == -1 && this.cjz != Janus.Windows.GridEX.FilterMode.None)
+			{
+				this.MoveToRow(-2);
+				if (updateCell)
+					this.MoveToFirstCell();
+			}
+		}
+
+		/// <summary>
+		/// Editable grids move one page: Row plus visible rows minus one, clamped to cge-1.
+		/// Example: Row 10 with 15 visible rows gives 24, or 19 when cge is 20. Otherwise the
+		/// result is the last row.
+		/// </summary>
+		private int GetLastRowPosition()
+		{
+			if (base.IsUserEditable())
+			{
+				int n = this.Row + this.ComputeAvailableVisibleRows() - 1;
+				if (n >= cge)
+				{
+					n = cge - 1;	
+				}
+
+				return n;
+			}
+			else
+			{
+				return cge - 1;
+			}
+		}
+
+		/// <summary>
+		/// Scans laid-out rows from the bottom (cards from the right) for one that is partly or
+		/// fully inside the client area. Otherwise FirstRow is returned.
+		/// </summary>
+		public int LastVisibleRow(bool includePartialRows)
+		{
+			int lastRow = FirstRow;
+			if (cgr == View.GridView)
+			{
+				if (cgx != null)
+				{
+					for (int i = cgx.GetCount() - 1; i >= 0; i--)
+					{
+						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
+						Rectangle r = GetRectangle(fg.GetBounds(), true);
+						if (includePartialRows)
+						{
+							if (r.Top < ClientRectangle.Bottom)
+							{
+								lastRow = fg.GridEXRow.Position;
+								break;
+							}
+						}
+						else
+						{
+							if (r.Bottom <= ClientRectangle.Bottom)
+							{
+								lastRow = fg.GridEXRow.Position;
+								break;
+							}
+						}
+					}
+				}
+			}
+			else if (cgr == View.CardView && cgw != null)
+			{
+				for(int i = cgw.GetCount()-1; i>=0; i--)
+				{
+					Janus.Windows.GridEX.Internal.JNSCH card = cgw.GetItem(i);
+					Rectangle r = GetRectangle(card.GetBounds(), true);
+					if (includePartialRows)
+					{
+						if (r.Left < ClientRectangle.Right)
+						{
+							lastRow = card.GridEXRow.Position;
+							break;
+						}
+					}
+					else
+					{
+						if (r.Right <= ClientRectangle.Right)
+						{
+							lastRow = card.GridEXRow.Position;
+							break;
+						}
+					}
+				}
+			}
+			return lastRow;
+		}
+
+		// Gets the row position one page above the current row.
+		private int GetFirstRowPosition()
+		{
+			 
+			// One page up is Row minus visible rows plus one. Example: Row 30 with 12 visible rows
+			// gives 19. Row 5 gives -6, clamped to 0. From Row 0 or below, -1 is returned only
+			// when HasInvisibleRow.
+			if (base.IsUserEditable())
+			{
+				int n = this.Row - this.ComputeAvailableVisibleRows() + 1;
+				if (n < 0 && Row > 0)
+				{
+					return 0;
+				}
+				else if (n <= -1)
+				{
+					if (HasInvisibleRow())
+					{
+						return -1;
+					}
+					else
+					{
+						return 0;
+					}
+				}
+				else
+				{
+					return n;
+				}
+			}
+			else
+			{
+				if (this.Row <= 0 && HasInvisibleRow())
+					return -1;
+				else 
+					return 0;
+			}           
+		}
+
+		/// <summary>
+		/// Steps back to the previous selectable column. From the first selectable column, or with
+		/// no current column, it wraps to the last cell of the previous row, except in SingleCard.
+		/// </summary>
+		private void MoveToPreviousCell()
+		{
+			if (this.cis == null)
+				return;
+
+			if (this.cis.RowType == RowType.GroupHeader)
+			{
+				this.MoveToLastCell(Row - 1);
+				return;
+			}
+
+			GridEXColumn firstColumn = null;
+			int i;
+			for (i = 0; i < CurrentTable.Columns.Count; i++)
+			{
+				firstColumn = this.CurrentTable.Columns.GetColumnInPosition(i);
+				if (IsCellSelectable(this.cis, firstColumn))
+				{
+					break;
+				}
+			}
+
+			GridEXColumn col = null;
+			if (this.cit != null && this.cit != firstColumn)
+			{
+				// Cell is selected, not the whole row, go to the previous cell.
+				for (int j = this.Col - 1; j >= 0; j--)
+				{
+					GridEXColumn column2 = this.CurrentTable.Columns.GetColumnInPosition(j);
+					if (IsCellSelectable(this.cis, column2))
+					{
+						col = column2;
+						break;
+					}
+				}
+
+				this.EnsureCurrentColumn(col);
+			}
+			else if (cgr != View.SingleCard)
+			{
+				MoveToLastCell(Row - 1);
+			}
+		}
+
+		/// <summary>
+		/// Clamps to -1..cge-1. -1 is kept only if a new record exists or there are no rows.
+		/// Example: -7 with no new record and cge 10 becomes 0.
+		/// </summary>
+		internal void SetRowInRange(int row)
+		{
+			if (row < -1)
+			{
+				row = -1;
+			}
+
+			if (row == -1 && cgg.GetRows().GetNewRecord() == null && cge > 0)
+			{
+				row = 0;
+			}
+
+			if (row >= cge)
+			{
+				row = cge - 1;
+			}
+
+			this.Row = row;
+		}
+
+		/// <summary>
+		/// A row CanMoveToRow refuses becomes -3, so the Row setter cannot throw here.
+		/// </summary>
+		private void MoveRow(int row)
+		{
+			if (!this.CanMoveToRow(row) && row != -3)
+				row = -3;
+			this.MoveToRow(row);
+			this.MoveToFirstCell();
+		}
+		#endregion
+
+		#region MoveSelectedRow (protected)
+		/// <summary>
+		/// The old row must end its edit or have it cancelled before switching. A new-record row
+		/// starts its new-record edit before it becomes current.
+		/// </summary>
+		private void SetCurrentRow(GridEXRow newCurrentRow)
+		{
+			if (this.cis != newCurrentRow)
+			{
+				if (this.cis != null && !this.cis.TryEndEdit())
+					this.cis.CancelEdit();
+
+				if (newCurrentRow != null && newCurrentRow.RowType == RowType.NewRecord)
+					newCurrentRow.BeginNewRecordEdit();
+
+				this.cis = newCurrentRow;
+			}
+		}
+		#endregion
+
+		#region SelectRow
+		/// <summary>
+		/// Position -1 is never selected.
+		/// </summary>
+		private void SelectRow(int rowPosition, bool select)
+		{
+			if (rowPosition == -1)
+				return;
+			this.cgg.GetRows().UpdateSelection(rowPosition);
+			if (this.cgg.GetRows().GetSelectedItems() != null)
+				this.cgg.GetRows().GetSelectedItems().OnSelectedItemsChanged(select);
+		}
+
+		#endregion SelectRow
+		#region Property Row
+
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public int Row
+		{
+			get
+			{
+				if (cis != null)
+					return cis.Position;
+				else
+					return -3;
+			}
+			// Any row CanMoveToRow refuses throws ArgumentOutOfRangeException, except -3, which is
+			// accepted as is. -3 is also what the getter reports when cis is null.
+			set
+			{
+				if (!this.CanMoveToRow(value) && value != -3)
+					throw new ArgumentOutOfRangeException();
+				this.MoveToRow(value);
+				this.MoveToFirstCell();
+			}
+		}
+		#endregion
+
+		#region Property Col
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+
+		public int Col
+		{
+			get
+			{
+				if (this.cit == null)
+					return -1;
+				else
+					return this.cit.Position;
+			}
+			// -1 clears cit. A value at or beyond the last visible column clamps to it. A
+			// non-selectable column recurses forward. Example: with column 3 unselectable and 4
+			// selectable, Col=3 lands on 4.
+			set
+			{
+				if (value < -1)
+					throw new System.ArgumentOutOfRangeException();
+
+				if(value == this.Col)
+					return;
+
+				if(value == -1)
+				{
+					this.cit = null;
+					return;
+				}
+
+				if (this.CurrentTable == null)
+					return;
+
+				GridEXColumn lastCol = GetLastVisibleColumn(this.cis);
+				if (lastCol != null)
+				{
+					if (value < lastCol.Position)
+					{
+						GridEXColumn column = this.CurrentTable.Columns.GetColumnInPosition(value);
+						if (IsCellSelectable(this.cis, column))
+							this.CurrentColumn = column;
+						else
+							this.Col = value + 1;							
+					}
+					else
+						this.CurrentColumn = lastCol;
+				}
+			}
+		}
+		#endregion
+
+		#region Current table and column
+
+		[Browsable(false)]
+		public GridEXTable CurrentTable
+		{
+			get
+			{
+				if (this.cis == null)
+					return this.cgi;
+				else
+					return this.cis.Table;
+			}
+		}
+
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public GridEXColumn CurrentColumn
+		{
+			get
+			{
+				return this.cit;
+			}
+			// Order matters. A column from another table is redirected through Col by position.
+			// CurrentCellChanging may cancel. CommitCurrentCell must succeed before cit changes,
+			// and only then is the cell scrolled into view.
+			set
+			{
+				if (value != this.cit)
+				{
+					if (this.cis != null && value != null && this.cis.Table != value.Table)
+					{
+						this.Col = value.Position;
+						return;
+					}
+
+					CurrentCellChangingEventArgs args = new CurrentCellChangingEventArgs(this.cis, value, false);
+					this.OnCurrentCellChanging(args);
+					if (args.Cancel)
+						return;
+
+					if (!this.CommitCurrentCell())
+						return;
+
+					this.cit = value;
+					if (this.cis != null && this.cis.RowType != RowType.GroupHeader)
+						this.EnsureVisible();
+
+					this.InvalidateRow(this.cis);
+					this.OnCurrentCellChanged(EventArgs.Empty);
+				}
+			}
+		}
+
+		#endregion
+
+		#region EnsureVisible
+
+		public void EnsureVisible()
+		{
+			this.EnsureVisible(this.Row, this.cit);
+		}
+
+		public void EnsureVisible(int rowPosition)
+		{
+			this.EnsureVisible(rowPosition, null);
+		}
+
+		/// <summary>
+		/// Nothing is scrolled while ciu is set.
+		/// </summary>
+		public void EnsureVisible(int rowPosition, GridEXColumn column)
+		{
+			if (this.ciu)
+				return;
+
+			if (this.cgr == View.GridView)
+			{
+				this.MoveCell(rowPosition, column);
+				return;
+			}
+
+			if (this.cgr == View.CardView || this.cgr == View.SingleCard)
+			{
+				this.EnsureCardVisible(rowPosition, column);
+				return;
+			}
+
+			this.FirstRow = rowPosition;
+		}
+
+		/// <summary>
+		/// Rightmost right edge of the frozen cells, or 0 with no frozen columns.
+		/// </summary>
+		private int GetFrozenCellsRight(Janus.Windows.GridEX.Internal.JNSCJ rowInfo)
+		{
+			int right = 0;
+			if (this.GetFrozenColumnCount() != 0)
+			{
+				foreach (Janus.Windows.GridEX.Internal.JNSCK cell in rowInfo.Cells)
+				{
+					if (this.IsFrozenCell(cell))
+					{
+						Rectangle r = this.GetCellRectangle(cell.GetBounds(), cell.Section);
+						if (r.Right > right)
+							right = r.Right;
+					}
+				}
+			}
+
+			return right;
+		}
+
+		#endregion
+
+		#region MoveCell (protected)
+
+		/// <param name="row"></param>
+		/// <param name="col"></param>
+		private void MoveCell(int row, GridEXColumn col)
+		{
+			if (this.IsDisposed || this.Disposing)
+				return;
+
+			// Out-of-range rows are ignored. -1 is accepted, and -2 only when cjz is not
+			// FilterMode.None.
+			if (row < -1 || row >= cge)
+			{
+				if (row != -2 || this.cjz == Janus.Windows.GridEX.FilterMode.None)
+					return;
+			}
+
+			// Layout is recalculated until cgv is set, so the bounds measured below are current.
+			while (!this.cgv)
+			{
+				this.RecalculateLayout();
+			}
+
+			// Rows -1 and -2 are never scrolled vertically. Rows at or above cgt become FirstRow.
+			// Later rows scroll down.
+			if (row != -1 && row != -2 && !this.IsRowVisible(row))
+			{
+				// Scroll the table to bring the row into view.
+				if (row <= cgt)
+				{
+					this.FirstRow = row;
+				}
+				else
+				{
+					ScrollDownToRow( row );
+				}
+			}
+
+			if (col != null && col.Visible)
+			{
+				if (col.Table.GridEX != this)
+				{
+					return;
+				}
+
+				GridEXFormatStyle style2 = this.GetFormatStyle(col.Table);
+
+				// The Graphics is needed only to build the row info and frozen width, and is
+				// disposed right after.
+				Graphics g = this.CreateGraphics();
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.GetRowInfo(g, null, null, style2, this.GetFrozenColumnCount());				
+			
+				int frozenWidth = fg.GetFrozenColumnsWidth( this.GetFrozenColumnCount() );
+				Rectangle rect = ClientRectangle;
+				// Left edge of the scrollable area: the frozen columns' width plus the client
+				// left.
+				int right = frozenWidth + rect.Left;
+				g.Dispose();
+				g = null;
+
+				if (!col.Table.IsAdjustColumnHeaderWidth())
+				{
+					fg.Bounds.X = col.Table.GetPositionAfterColumnHeader(true);
+				}
+
+				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.Cells)
+				{
+					if (gci.Column == col && !this.IsFrozenCell(gci) )
+					{
+						Rectangle r = GetCellRectangle(gci.GetBounds(), gci.Section);
+
+						if (r.Left <= right)
+						{
+							if (col.Position == 0)
+							{
+								SetHorizontalScroll(0);
+								break;
+							}
+							
+							r = gci.GetBounds();
+							SetHorizontalScroll(r.Left - ( right - ClientRectangle.Left ));
+							break;
+						}
+
+						// The cell runs past the right edge, so its right edge is aligned with the
+						// client right edge. If that would push its left edge under the frozen
+						// area, the left edge wins. Example: bounds 300..900, width 500, frozen
+						// edge 100 gives 400, then 300-400 < 100, so 200 is used.
+						if (r.Right > ClientRectangle.Right - ClientRectangle.Left)
+						{
+							r = gci.GetBounds();
+							int newValue = r.Right - ClientRectangle.Width;
+							if (newValue <= 0)
+							{
+								newValue = 0;
+							}
+
+							if (r.Left - newValue < right)
+							{
+								newValue = r.Left - right;
+							}
+
+							SetHorizontalScroll(newValue);
+							break;
+						}
+						break;
+					}
+				}
+				style2.Release();
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,1076 @@
+namespace Janus.Windows.GridEX
+{
+	using System;
+	using System.ComponentModel;
+	using System.Drawing;
+	using System.Windows.Forms;
+
+	using Janus.Windows.GridEX.EditControls;
+	using Janus.Windows.GridEX.Internal;
+    using Janus.Windows.Common;
+    using Janus.Windows.Common.Layouts;
+
+#pragma warning disable 0618
+    public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner
+    {
+		#region Internal
+            private void ensureCellVisible(int rowIndex, GridEXColumn column) {
+                if (rowIndex < 0 || rowIndex >= cge) {
+                    return;
+                }
+                while (!cgv) {
+                    t();
+                }
+                if (!IsRowVisible_TableView(rowIndex)) {
+                    if (rowIndex < cgt) {
+                        FirstRow = rowIndex;
+                    }
+                    else {
+                        moveVertical(rowIndex);
+                    }
+                }
+                if (column != null && column.Visible) {
+                    if (column == getFirstEditableColumn(cis) && u() != 0)
+                        e(0);
+                    if (column.Table.GridEX != this)
+                        return;
+                    foreach (JNSCH headerSpace in cgw){
+                        if (headerSpace.a() == rowIndex){
+                            foreach (JNSCK cell in headerSpace.byk){
+                                if (cell.cad == LayoutItemType.CardCell && cell.bzu == column) {
+                                    Rectangle cellBounds = a(cell.gqt(), cell.bzq);
+                                    // already fully visible
+                                    if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
+                                        break;
+                                    }
+                                    cellBounds = cell.gqt();
+                                    //cell is above the upper border
+                                    if (cellBounds.Top - u() < 0){
+                                        e(cellBounds.Top - 4);
+                                        break;
+                                    }
+                                    if (cellBounds.Bottom <= ClientRectangle.Bottom){
+                                        break;
+                                    }
+                                    e(cellBounds.Bottom + 4 - ClientRectangle.Bottom);
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            internal GridEXColumn getLastEditableColumn(GridEXRow row) {
+                // Return last editable column
+                GridEXTable t = CurrentTable;
+                if (row != null)
+                {
+                    t = row.Table;
+                }
+                if (t == null)
+                {
+                    return null;
+                }
+
+                int count;
+                if (t.CellLayoutMode == CellLayoutMode.OneCellMultipleColumns)
+                {
+                    count = t.Columns.Count;
+                }
+                else
+                {
+                    count = t.ColumnSets.a();
+                }
+                for (int c = count - 1; c >= 0; c--) {
+                    GridEXColumn column = t.Columns.GetColumnInPosition(c);
+                    if (this.c(row, column)) {
+                        return column;
+                    }
+                }
+                return null;
+            }
+            internal GridEXColumn getFirstEditableColumn(GridEXRow row) {// find the first column in tab order which can be edited
+                if (row == null || row.Table == null) {
+                    return null;
+                }
+                GridEXColumn[] columns;
+                if (row.Table.CellLayoutMode == CellLayoutMode.OneCellMultipleColumns)
+                {
+                    columns = new GridEXColumn[row.Table.Columns.Count];
+                }
+                else
+                {
+                    columns = new GridEXColumn[row.Table.ColumnSets.a()];
+                }
+                foreach (GridEXColumn c in row.Table.Columns) {
+                    if (c.Position != -1) {
+                        columns[c.Position] = c;
+                    }
+                }
+                foreach (GridEXColumn c in columns) {
+                    if (this.c(row, c)) {
+                        return c;
+                    }
+                }
+                return null; // row does not have editable columns
+            }
+            internal void resetTableRows(GridEXTable table) {
+                if (cka != null) {
+                    cka.b();
+                }
+                aj();
+                cir = null;
+                if (ciq == null) {
+                    return;
+                }
+                aq();
+                foreach (GridEXRow row in ciq) {
+                    if (row.Table == table) {
+                        row.dbi = true;
+                    }
+                }
+                ciq.d();
+                if (cis != null) {
+                    JNSBF currentData = cis.a();
+                    d((GridEXRow)null);
+                    d(g(currentData));
+                }
+                o();
+                g();
+            }
+            internal void refreshTable(GridEXTable table) {
+                if (cka != null) {
+                    cka.b();
+                }
+                aj();
+                o();
+            }
+            internal void refreshData() {
+                if (cgg.a() != null) {
+                    cgg.a().gsc();
+                }
+                else if (DesignMode) {
+                    n();
+                }
+                if (cgi != null && awr != null) {
+                    awr.a(cgi.i());
+                }
+                o();
+            }
+		#endregion
+		#region Private
+            #region Display
+                #region Card View
+
+                    private void scrollToRowTableView(int rowIndex) {
+                        if (IsDisposed || Disposing) {
+                            return;
+                        }
+                        Graphics g = CreateGraphics();
+                        int i = setupForDisplayFromRowTableView(g, rowIndex);
+                        g.Dispose();
+                        g = null;
+                        FirstRow = i;
+                    }
+                    private void moveVertical(int rowIndex) {
+                        if (IsDisposed || Disposing) {
+                            return;
+                        }
+                        if (cgr == View.CardView) {
+                            Graphics g = CreateGraphics();
+                            int i = setupForDisplayFromRowCardView(g, rowIndex);
+                            g.Dispose();
+                            g = null;
+                            FirstRow = i;
+                        }
+                        else {
+                            FirstRow = rowIndex;
+                        }
+                    }
+                    private int setupForDisplayFromRowCardView(Graphics paintGraphics, int rowIndex) {
+                        if (cgg == null) {
+                            return  0;
+                        }
+                        while (!cgv) {
+                            t();
+                        }
+                        #region check if rowIndex is already visible
+                        {
+                            JNSCH headerSpace = null;
+                            foreach (JNSCH hs in cgw) {
+                                if (hs.a() == rowIndex) {
+                                    headerSpace = hs;
+                                    break;
+                                }
+                            }
+                            if (headerSpace != null) {
+                                if (headerSpace.byo == 0) {
+                                    return cgt;
+                                }
+                                else {
+                                    foreach (JNSCH hs in cgw) {
+                                        if (hs.byo == 1 && hs.byr.Y == cjk) {
+                                            return hs.a();
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        #endregion
+
+                        #region re-calculate displayElements
+                        if (cgw == null) {
+                            cgw = new JNSCF();
+                        }
+                        cgw.gql();
+                        Rectangle viewableConstraints = ClientRectangle;
+                        ciq.gus();
+                        int headerSpacesCount = 0;
+                        GridEXFormatStyle emptyRowFormatting = w();
+
+                        JNSCU rowLister = cgg.a();
+                        Point xy = new Point(cjk, cjk);
+                        rowLister.gsg(rowIndex);
+                        while (rowLister.e() != null) {
+                            GridEXRow row = g(rowLister.e());
+                            a(row, false);
+                            row.dbi = false;
+                            GridEXFormatStyle rowStyle = g(row.a().bwc);
+                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.a().bwc);
+                            JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
+                            cellsInheritBaseStyle.gty();
+                            rowStyle.gty();
+                            #region new header space placement
+                            if (xy.Y == cjk) { // first on the current column
+                                currentHeaderSpace.byr = xy; // relative to client
+                            }
+                            else {
+                                if (xy.Y + currentHeaderSpace.b() > viewableConstraints.Bottom) { // no space below, try first position on the next column
+                                    xy.X += cji + cjk;
+                                    if (xy.X + currentHeaderSpace.c() > viewableConstraints.Right) { // no space for next card
+                                        return  rowLister.c() + 1;
+                                    }
+                                    headerSpacesCount++;
+                                    xy.Y = cjk;
+                                }
+                                currentHeaderSpace.byr = xy;
+                            }
+                            #endregion
+                            currentHeaderSpace.byo = headerSpacesCount;
+                            cgw.a(currentHeaderSpace);
+                            xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
+                            rowLister.b(rowLister.c() - 1);
+                        }
+                        return rowLister.c();
+                        #endregion
+                    }
+                #endregion
+
+                #region Table View
+                    private int setupForDisplayFromRowTableView(Graphics paintGraphics, int rowIndex) {
+                        if (cgg == null) {
+                            return  0;
+                        }
+                        #region find first row to display so we won't have empty rows at the end
+                        {
+                            Rectangle viewableConstraints = ClientRectangle;
+
+                            int viewableHeight = viewableConstraints.Bottom - chb;
+                            if (viewableHeight <= 0) {
+                                return rowIndex;
+                            }
+
+                            JNSCU lister = cgg.a();
+                            int[] heights = new int[lister.b()];
+                            for (int i = 0; i < lister.b(); i++) {
+                                heights[i] = -1;
+                            }
+                            int droppedRows = rowIndex;
+                            int initialDroppedRows = rowIndex;
+
+                            do {
+                                GridEXTable lastTable = cgi;
+                                int maxHeightForRowOnEachTable = 0;
+                                int tableTotalHeight = chb;
+                                lister.gsg(droppedRows);
+                                JNSBF lastRow = null;
+                                while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
+                                    GridEXTable currentTable = lister.e().a();
+                                    int headerHeight = 0;
+                                    if (lastTable != currentTable) {
+                                        // When switching to a child table add the header height to 
+                                        // initial height.
+                                        if (cjv > 0) {
+                                            maxHeightForRowOnEachTable += cjv;
+                                            tableTotalHeight += cjv;
+                                        }
+                                        if (currentTable.l() || lister.e().i() || lastRow == null) {
+                                            // calculate table Header Height
+                                            GridEXFormatStyle tableEmptyRowFormatting = c(currentTable);
+                                            headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
+                                            if (currentTable.r())
+                                            {
+                                                headerHeight += currentTable.a(paintGraphics);
+                                            }
+                                            tableEmptyRowFormatting.gty();
+
+                                            maxHeightForRowOnEachTable += headerHeight;
+                                            tableTotalHeight += headerHeight;
+                                        }
+                                        lastTable = currentTable;
+                                    }
+                                    if (heights[lister.c()] == -1) {// use the row height if already calculated
+                                        GridEXRow rowMore = g(lister.e());
+
+                                        a(rowMore, false);
+                                        rowMore.dbi = false;
+
+                                        RowType type = rowMore.RowType;
+                                        GridEXFormatStyle formatting;
+                                        JNSCJ rowBounds;
+
+                                        switch (type) {
+                                            case RowType.GroupHeader:
+                                                formatting = g(currentTable);
+                                                rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
+                                                    formatting, bb());
+                                                formatting.gty();
+                                                break;
+
+                                            case RowType.NewRecord:
+                                                if (currentTable.NewRowPosition == NewRowPosition.TopRow) {
+                                                    formatting = i(currentTable);
+                                                    rowBounds = currentTable.a(paintGraphics, rowMore,
+                                                        lastRow, formatting, bb());
+                                                }
+                                                else {
+                                                    formatting = a(currentTable, lister.e().bwc);
+                                                    rowBounds = currentTable.a(paintGraphics, rowMore,
+                                                        lastRow, formatting, ClientRectangle.Width, bb());
+                                                }
+                                                formatting.gty();
+                                                break;
+
+                                            case RowType.GroupFooter:
+                                                formatting = h(currentTable);
+                                                rowBounds = currentTable.d(paintGraphics,
+                                                    rowMore, lastRow, formatting, bb());
+
+                                                formatting.gty();
+                                                break;
+
+                                            case RowType.TotalRow:
+                                                formatting = f(currentTable);
+                                                if (currentTable.IsRootTable)
+                                                {
+                                                    rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
+                                                        formatting, bb());
+                                                }
+                                                else
+                                                {
+                                                    rowBounds = currentTable.b(paintGraphics, rowMore, lastRow,
+                                                        formatting, bb());
+                                                }
+                                                formatting.gty();
+                                                break;
+
+                                            default:
+                                                formatting = a(currentTable, lister.e().bwc);
+                                                rowBounds = currentTable.a(paintGraphics, rowMore,
+                                                    lastRow, formatting, ClientRectangle.Width, bb());
+                                                formatting.gty();
+                                                break;
+                                        }
+                                        rowBounds.bze = rowMore;
+                                        headerHeight = rowBounds.bza;
+                                        heights[lister.c()] = headerHeight;
+                                        rowBounds.gqr();
+                                    }
+                                    else {
+                                        headerHeight = heights[lister.c()];
+                                    }
+                                    maxHeightForRowOnEachTable = maxHeightForRowOnEachTable + headerHeight;
+                                    if (maxHeightForRowOnEachTable > viewableHeight) {
+                                        break;
+                                    }
+                                    lastRow = lister.e();
+                                    lister.b(lister.c() + 1);
+                                }
+                                if (maxHeightForRowOnEachTable >= viewableHeight){
+                                    break;
+                                }
+                                initialDroppedRows = droppedRows;
+                                if (droppedRows <= 0){
+                                    break;
+                                }
+                                droppedRows--;
+                            } while (true);
+
+                            return initialDroppedRows;
+                        }
+                        #endregion
+                    }
+                #endregion
+                    private bool IsRowVisible_CardView(int rowIndex) {
+                        if (cgx == null) {
+                            return  true;
+                        }
+                        while (!cgv) {
+                            t();
+                        }
+                        if (rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
+                            return  true;
+                        }
+                        return  false;
+                    }
+                    private bool IsRowVisible_TableView(int rowIndex) {
+                        while (!cgv) {
+                            t();
+                        }
+                        if (cgw != null && rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
+                            return true;
+                        }
+                        return false;
+                    }
+            #endregion
+
+		#region Custom
+            [Browsable(false)]
+            public GridEXTableCollection Tables {
+                get {
+                    return civ;
+                }
+            }
+            private void resetTablesCollection() {
+                civ = new GridEXTableCollection();
+                if (cgi != null) {
+                    civ.a(cgi);
+                }
+                g();
+                o();
+            }
+            #region · Selection ·
+            internal GridEXSelectedItem addItemToSelection(int position) {
+                if (cii == SelectionMode.SingleSelection &&
+                    ciw.Count > 0) {
+                    throw new System.InvalidOperationException();
+                }
+                if (IsValidPosition(position) == false) {
+                    throw new System.ArgumentNullException();
+                }
+
+                JNSBF row = cgg.a().a(position);
+                if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
+                    row.a() != CurrentTable) {
+                    throw new System.InvalidOperationException();
+                }
+
+                GridEXSelectedItem item = null;
+
+                if (row.g() == false) {
+                    item = new GridEXSelectedItem(this, row);
+                    row.e(true);
+
+                    invalidateRow(row);
+                    ciw.a(item);
+                }
+
+                if (cix == false) {
+                    OnSelectionChanged(EventArgs.Empty);
+                }
+                return item;
+            }
+            public void ExpandGroups() {
+                cgg.a().gsh();
+            }
+            internal void expandGroup(GridEXGroup group) {
+                if (group.a() != this) {
+                    throw new System.InvalidOperationException();
+                }
+                cgg.a().a(group);
+
+            }
+            internal void collapseGroup(GridEXGroup group) {
+                if (group.a() != this) {
+                    throw new System.InvalidOperationException();
+                }
+                cgg.a().b(group);
+            }
+            public void CollapseGroups() {
+                cgg.a().f();
+            }
+            public void ExpandRecords() {
+                cgg.a().c((GridEXTable)null);
+                o();
+            }
+
+            public void ExpandRecords(GridEXTable table) {
+                if (table != null && table.GridEX != this) {
+                    throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
+                }
+                cgg.a().c(table);
+                o();
+            }
+
+            public void CollapseRecords() {
+                cgg.a().d((GridEXTable)null);
+                o();
+            }
+            public void CollapseRecords(GridEXTable table)
+            {
+                if (table != null && table.GridEX != this)
+                {
+                    throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
+                }
+                cgg.a().d(table);
+                o();
+            }
+
+            internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
+                item.dcc.e(false);
+                item.dcb = false;
+                invalidateRow(item.dcc);
+
+                if (cix == false) {
+                    OnSelectionChanged(EventArgs.Empty);
+                }
+            }
+            internal void cancelSelection() {
+                if (ciw.Count == 0) {
+                    return;
+                }
+                foreach (GridEXSelectedItem item in ciw) {
+                    item.dcc.e(false);
+                    invalidateRow(item.dcc);
+                    item.dcb = false;
+                }
+                ciw.guu();
+                if (cix == false) {
+                    OnSelectionChanged(EventArgs.Empty);
+                }
+            }
+            #region Properties
+                [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+                [Browsable(false)]
+                public GridEXSelectedItemCollection SelectedItems {
+                    get {
+                        return ciw;
+                    }
+                }
+
+            #endregion
+            #endregion
+            #region · Some Invalidate Methods ·
+            private void invalidateRow(JNSBF row) {
+                if (row == null) {
+                    return;
+                }
+                if (cgr == View.TableView) {
+                    JNSCJ matchingRow = null;
+                    if (cgx != null) {
+                        foreach (JNSCJ tempLine in cgx) {
+                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                                matchingRow = tempLine;
+                                break;
+                            }
+                        }
+                    }
+                    if (matchingRow == null && cgy != null) {
+                        foreach (JNSCJ tempLine in cgy) {
+                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                                matchingRow = tempLine;
+                                break;
+                            }
+                        }
+                    }
+                    if (matchingRow != null) {
+                        Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
+                            ClientRectangle.Width, matchingRow.bza);
+                        rectangle2.Inflate(1, 1);
+                        Invalidate(rectangle2);
+                    }
+                }
+                else {
+                    JNSCH matchingHeaderSpace = null;
+                    if (cgw != null) {
+                        foreach (JNSCH headerSpace in cgw) {
+                            if (headerSpace.bys != null && headerSpace.bys.a() == row) {
+                                matchingHeaderSpace = headerSpace;
+                                break;
+                            }
+                        }
+                    }
+                    if (matchingHeaderSpace != null) {
+                        Rectangle rectangle = new Rectangle(matchingHeaderSpace.byr,
+                            new Size(matchingHeaderSpace.c(), matchingHeaderSpace.b()));
+                        rectangle.Inflate(2, 2);
+                        Invalidate(rectangle);
+                    }
+                }
+            }
+            private void invalidateRow(JNSCK line) {
+                if (line == null) {
+                    return;
+                }
+                Rectangle rectangle = a(line.gqt(), line.bzq);
+                rectangle.Inflate(1, 1);
+                Invalidate(rectangle);
+            }
+            private void invalidateRow(GridEXRow row) {
+                if (row == null) {
+                    return;
+                }
+                if (cgr == View.TableView) { // table-view version
+                    JNSCJ matchingRow = null;
+                    if (cgx != null) {
+                        foreach (JNSCJ tempLine in cgx) {
+                            if (a(tempLine.bze, row)) {
+                                matchingRow = tempLine;
+                                break;
+                            }
+                        }
+                    }
+                    if (matchingRow == null && cgy != null) {
+                        foreach (JNSCJ tempLine in cgy) {
+                            if (a(tempLine.bze, row)) {
+                                matchingRow = tempLine;
+                                break;
+                            }
+                        }
+                    }
+                    if (matchingRow != null) {
+                        Rectangle rectangle = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
+                            ClientRectangle.Width, matchingRow.bza);
+                        rectangle.Inflate(1, 1);
+                        Invalidate(rectangle);
+                    }
+                }
+                else {// card-view version
+                    Invalidate();
+                }
+            }
+            private void invalidateAllSelection() {
+                if (!cgv) {
+                    return;
+                }
+                if (cgx != null) {
+                    foreach (JNSCJ line in cgx) {
+                        if (line.bze != null && line.bze.Selected) {
+                            Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.bzd.Y,
+                                ClientRectangle.Width, line.bza);
+                            Invalidate(rectangle);
+                        }
+                    }
+                }
+                if (cgy != null) {
+                    foreach (JNSCJ line in cgy) {
+                        if (line.bze != null && line.bze.Selected) {
+                            Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.bzd.Y,
+                                ClientRectangle.Width, line.bza);
+                            Invalidate(rectangle2);
+                        }
+                    }
+                }
+            }
+            #endregion
+            private bool IsValidPosition(int position) {
+                if (position == -2) { // is filter row?
+                    return  !(cjz == FilterMode.None);
+                }
+                else if (position == -1) { // is new record row ?
+                    if (cgi != null && cgi.i() && cgi.NewRowPosition == NewRowPosition.TopRow) {
+                        if (cgr == View.TableView) {
+                            return true;
+                        }
+                        else {
+                            return false;
+                        }
+                    }
+                    return false;
+                }
+                else if (position < -1 || position >= cge) {// out of range
+                    return false;
+                }
+                else {
+                    return true;
+                }
+            }
+            private void selectPosition(int position) {
+                if (IsValidPosition(position)) {
+                    ciw.Add(position);
+                }
+            }
+            private void removeSelectionPosition(int position) {
+                foreach (GridEXSelectedItem item in ciw) {
+                    if (item.Position == position) {
+                        ciw.Remove(item);
+                        break;
+                    }
+                }
+            }
+            private void refreshSelection() {
+                if (Row == emptyCurrentRow && ciw.Count == 0) {
+                    return;
+                }
+                if (ciw.Count == 1 && ciw[0].Position == Row) {
+                    return;
+                }
+                cix = true;
+                ciw.Clear();
+                selectPosition(Row);
+                if (Row == -2) { // filter row, start from 0
+                    chj = 0;
+                }
+                else {
+                    chj = Row;
+                }
+                OnSelectionChanged(EventArgs.Empty);
+                cix = false;
+            }
+            #endregion
+            #region · Edit · 
+                private JNSCK calcEditCell(GridEXRow row, GridEXColumn column) {
+                    if (row == null || column == null) {
+                        return null;
+                    }
+
+                    if (cgr == View.TableView) {
+                        if (cgy != null) {
+                            foreach (JNSCJ line in cgy) {
+                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                    foreach (JNSCK cell in line.byx) {
+                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                            return cell;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                        if (cgx != null) {
+                            foreach (JNSCJ line in cgx) {
+                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                    foreach (JNSCK cell in line.byx) {
+                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                            return cell;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    } 
+
+                    else {
+                        if (cgw != null) {
+                            foreach (JNSCH headerSpace in cgw) {
+                                if (headerSpace.bys == row) {
+                                    foreach (JNSCK header in headerSpace.byk) {
+                                        if (header.bzu == column && header.cad == LayoutItemType.CardCell) {
+                                            return header;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    return null;
+                }
+                private JNSCK calcEditFilterCell(GridEXRow row, GridEXColumn column) {
+                    if (row == null || column == null) {
+                        return null;
+                    }
+
+                    if (cgr == View.TableView && cgy != null) {
+                        foreach (JNSCJ line in cgy) {
+                            if (line.bze == row) {
+                                foreach (JNSCK cell in line.byx) {
+                                    if (cell.bzu == column && cell.cad == LayoutItemType.FilterRowCell) {
+                                        return cell;
+                                    }
+                                }
+                            }
+                        }
+                    }
+
+                    return null;
+                }
+
+                private GridEXFormatStyle calcEditCellStyle(JNSCK editCell) {
+                    GridEXRow row = editCell.bzt.GridEXRow;
+                    GridEXFormatStyle inheritableRowCellBaseStyle;
+                    // new row is handled separately
+                    if (editCell.a().NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
+                        inheritableRowCellBaseStyle = i(editCell.a());
+                    }
+                    else {
+                        inheritableRowCellBaseStyle = a(editCell.a(), row.a().bwc);
+                    }
+                    GridEXFormatStyle style = inheritableRowCellBaseStyle.a(row.RowStyle);
+                    GridEXFormatStyle style2 = style.a(row.a());
+
+                    GridEXFormatStyle style3 = style2.a(editCell.bzu.CellStyle);
+                    GridEXFormatStyle style4 = style3.a(row.Cells[editCell.bzu.cqv].a());
+                    GridEXFormatStyle style5 = style4.a(row.Cells[editCell.bzu.cqv].FormatStyle);
+
+                    GridEXFormatStyle style6;
+                    if (b(editCell.bzt.GridEXRow)) {
+                        style6 = style5.a(clr);
+                    }
+                    else {
+                        style6 = style5;
+                    }
+                    GridEXFormatStyle style7;
+                    if (ContainsFocus) {
+                        style7 = style6.a(clt);
+                    }
+                    else {
+                        style7 = style6;
+                    }
+
+                    if (inheritableRowCellBaseStyle != style) {
+                        inheritableRowCellBaseStyle.gty();
+                    }
+                    if (style2 != style) {
+                        style2.gty();
+                    }
+                    if (style3 != style2) {
+                        style3.gty();
+                    }
+                    if (style4 != style3) {
+                        style4.gty();
+                    }
+                    if (style5 != style4) {
+                        style5.gty();
+                    }
+                    if (style6 != style7) {
+                        style6.gty();
+                    }
+
+                    return style7;
+                }            
+            private void createDropDownTimer() {
+                if (ciz != null) {
+                    ciz.Tick -= new EventHandler(dropDownTimer_Tick);
+                    ciz.Dispose();
+                    ciz = null;
+                }
+                ciz = new System.Windows.Forms.Timer();
+                ciz.Enabled = true;
+                ciz.Tick += new EventHandler(dropDownTimer_Tick);
+                ciz.Interval = SystemInformation.DoubleClickTime;
+            }
+
+            private void dropDownTimer_Tick(object sender, EventArgs e) {
+                ciz.Stop();
+                ciz.Tick -= new EventHandler(dropDownTimer_Tick);
+                ciz.Dispose();
+                ciz = null;
+                ao();
+            }
+            // Make sure that this is a record row or an editable filter row.
+            private bool canStartEditing2(JNSCK cell) {
+                if (cell != null) {
+                    if (cell.bzt == null || cell.bzt.GridEXRow == null) {
+                        return false;
+                    }
+                    if (cell.bzu.ColumnType == ColumnType.Link || cell.bzu.ButtonStyle == ButtonStyle.ButtonCell) {
+                        return false;
+                    }
+                    if (cell.bzt.GridEXRow.RowType == RowType.NewRecord) {
+                        return cell.bzu.EditType != EditType.NoEdit && cell.a().i();
+                    }
+                    return cell.bzu.EditType != EditType.NoEdit && cell.a().j();
+                }
+                return false;
+            }
+
+            private void startEditing(bool displayImmediately, char keyChar, bool startTimer) {
+                if (ciy != null || cga == null){ // do not start edit
+                    return;
+                }
+
+                EnsureVisible(); // bring it into view
+                if (!cgv) {
+                    try {
+                        t();
+                    }
+                    catch { }
+                }
+
+                JNSCK editCell = calcEditCell(cis, cit);
+
+                if (canStartEditing2(editCell)) {
+                    cjh = editCell.bzt.GridEXRow.Cells[editCell.bzu].DataChanged;
+                    activateCurrentCell();
+                    bool cancel = false;
+                    object val = editCell.Data;
+                    if (editCell.bzu.EditTarget == EditTarget.Text &&
+                        (editCell.bzu.HasValueList == false || editCell.bzu.ValueList.ReplaceValues == false) &&
+                         (editCell.bzu.DropDown == null || editCell.bzu.DropDown.ReplaceValues == false) &&
+                         (editCell.bzu.EditType != EditType.CheckBox))
+                        val = editCell.Text;
+                    if(cit != null)
+                    {
+                        EditingCellEventArgs e = new EditingCellEventArgs(cit, val);
+                        OnEditingCell(e);
+                        cancel = e.Cancel;
+                        val = e.Value;
+                    }
+                    if (cancel == false) {
+                        J();
+                        cja.n();
+                        ciy = cja;
+                        ciy.RightToLeft = editCell.bzu.RightToLeft;
+
+                        if (clc)
+                            ciy.a(EditorsControlStyle);
+                        else
+                            ciy.a(axc);
+                        if (Controls.Contains((Control)ciy) == false) {
+                            Controls.Add((Control)ciy);
+                        }
+                        h(false);
+                        if (editCell.bzu.EditType == EditType.Custom) {
+                            beginCustomEditEvent(editCell, val, keyChar);                            
+                        }
+                        else {
+                            GridEXFormatStyle style2 = calcEditCellStyle(editCell);
+                            Image img = editCell.a(O());
+                            if (img == null) {
+                                int imgIndex = editCell.gqu();
+                                if (imgIndex >= 0 && O() != null && imgIndex < O().Images.Count) {
+                                    img = O().Images[imgIndex];
+                                }
+                            }
+                            ciy.a(this, editCell.bzu, style2, val, img, displayImmediately, (Control)null);
+                            ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                        }
+                        ak();
+
+                        if (displayImmediately && startTimer) {
+                            createDropDownTimer();
+                        }
+                        else {
+                            ao();
+                        }
+                    }
+                }
+                else {
+                    editCell = calcEditFilterCell(cis, cit);
+                    if (editCell != null && editCell.bzu.FilterEditType != FilterEditType.NoEdit) {
+                        if (editCell.bzu.FilterEditType != FilterEditType.SameAsEditType ||
+                            editCell.bzu.EditType != EditType.NoEdit) {
+                            filterEdit(editCell, keyChar, displayImmediately, startTimer);
+                            if (ciy != null) {
+                                ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            }
+                        }
+                    }
+                }
+                
+                if (displayImmediately && ciy != null) {
+                    ciy.k();
+                }
+
+                if (ciy != null) {
+                    OnEditModeChanged(EventArgs.Empty);
+                }
+            }
+            private void activateCurrentCell() {
+                if (this.UpdateMode == UpdateMode.CellUpdate && cis != null) {
+                    if (cis.RowType == RowType.Record) {
+                        if (cis.dbw == false) {
+                            cis.BeginEdit();
+                        }
+                    }
+                    else if (cis.RowType == RowType.NewRecord) {
+                        cis.g();
+                        invalidateRow(cis);
+                    }
+                }
+            }
+            private void beginCustomEditEvent(JNSCK cell, object initialValue, char keyChar) {
+                GridEXFormatStyle style2 = calcEditCellStyle(cell);
+                if (style2.Font == null) {
+                    style2.Font = (Font)style2.gtw(Font).Clone();
+                }
+                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style2, initialValue, keyChar);
+                OnInitCustomEdit(e);
+                ciy.a(this, cell.bzu, style2, initialValue, cell.a(O()), false, e.EditControl);
+            }
+            private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
+                if (cell.bzu.ActAsSelector) {
+                    return;
+                }
+                ciy = cja;
+                if (HasEditorsControlStyle)
+                    ciy.a(EditorsControlStyle);
+                else
+                    ciy.a(axc);
+                Controls.Add((Control)ciy);
+                GridEXFormatStyle style = b((GridEXTable)null);
+                GridEXFormatStyle style2 = style.a(cell.bzu.CellStyle);
+                object val = cell.Data;
+                if (cell.bzu.EditTarget == EditTarget.Text) {
+                    val = cell.Text;
+                }
+                if (cell.bzu.FilterEditType == FilterEditType.SameAsEditType && cell.bzu.EditType == EditType.Custom) {
+                    GridEXFormatStyle style3 = calcEditCellStyle(cell);
+                    if (style3.Font == null) {
+                        style3.Font = (Font)style3.gtw(Font).Clone();
+                    }
+                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style3, val, keyChar);
+                    OnInitCustomEdit(e);
+                    ciy.a(this, cell.bzu, style3, val, cjz, false, e.EditControl);
+                }
+                else {
+                    ciy.a(this, cell.bzu, style2, val, cjz, displayImmediately, (Control)null);
+                }
+                ciy.b(cell.b(cell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ak();
+                if (displayImmediately && startTimer) {
+                    createDropDownTimer();
+                }
+                else {
+                    ao();
+                }
+            }
+            internal GridEXValueListItemCollection getRootTableColumnValueList(GridEXColumn column) {
+                if (column.Table != cgi) {
+                    return null;
+                }
+                return cgg.a().a(column.Table, column);
+            }
+            #region Delegates
+            private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
+                if (sender == ciy) {
+                    b((JNSCK)null);
+                    if (cis.RowType != RowType.FilterRow) {
+                        OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
+                    }
+                    else {
+                        aj();
+                        @as();
+                        startEditing(false, '\0', false);
+                    }
+                }
+            }
+            #region Events Adapters
+            private void onMouseDown(object sender, MouseEventArgs e) {
+                base.OnMouseDown(JNSBA.a((Control)sender, this, e));
+            }
+            private void onMouseUp(object sender, MouseEventArgs e) {
+                base.OnMouseUp(JNSBA.a((Control)sender, this, e));
+            }
+            private void onMouseMove(object sender, MouseEventArgs e) {
+                base.OnMouseMove(JNSBA.a((Control)sender, this, e));
+            }
+            private void onClick(object sender, EventArgs e) {
+                base.OnClick(e);
+            }
+            #endregion
+            #endregion
+            #endregion
+		#endregion
+    }
+}

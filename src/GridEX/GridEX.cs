@@ -1,0 +1,778 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Resources;
+using System.Windows.Forms;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.GridEX.Internal;
+namespace Janus.Windows.GridEX
+{
+	public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner
+	{
+		private void d(JanusLayoutReader reader)
+		{
+			this.cpp = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E#4;739\u001C36.?(34="), typeof(bool), false);
+			this.cpk = (InvalidValueAction)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134,;63>\u000C;6/?\u001B9.354"), typeof(InvalidValueAction), InvalidValueAction.DiscardChanges);
+			this.cpi = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t25-\u001F((5()"), typeof(bool), true);
+			this.cph = (UpdateMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000F*>;.?\u00175>?"), typeof(UpdateMode), UpdateMode.RowUpdate);
+			this.cpd = (IncrementalSearchMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001349(?7?4.;6\t?;(92\u00175>?"), typeof(IncrementalSearchMode), IncrementalSearchMode.None);
+			this.cke = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u001B>>\u0014?-"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.AllowCardSizing = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u0019;(>\t3 34="), typeof(bool), true);
+			this.ckv = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u001956/74\u001E(;="), typeof(bool), true);
+			this.ckg = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u001E?6?.?"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.ckh = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u001F>3."), typeof(InheritableBoolean), InheritableBoolean.True);
+			this.ckd = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u0008?75,?\u001956/74)"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.cjg = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B/.5\u001F>3."), typeof(bool), false);
+			this.cjn = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B/.57;.39\t5(."), typeof(bool), true);
+			this.cjj = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u0019;*.354\n(?<3\""), typeof(string), string.Empty);
+			this.cjl = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u00185(>?()"), typeof(bool), true);
+			this.cjr = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u0012?;>?()"), typeof(bool), true);
+			this.cjk = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\t*;934="), typeof(int), 12);
+			this.cji = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\r3>.2"), typeof(int), 250);
+			this.cpc = (CellToolTip)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(CellToolTip), CellToolTip.UseCellToolTipText);
+			this.cpb = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(string), bk.a(""));
+			this.ckb = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001956/74\u001B/.5\u0008?)3 ?"), typeof(bool), false);
+			this.cki = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001956/74\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
+			this.ckj = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001956/74\t?.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
+			this.ckt = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001954.34/5/)\t9(566"), typeof(bool), true);
+			this.cku = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F7*.#\u00085-)"), typeof(bool), false);
+			this.cjc = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F,?4.\u001F((5(\u0012;4>634="), typeof(bool), true);
+			this.cjq = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F\"*;4>;86?\u0019;(>)"), typeof(bool), true);
+			this.ckw = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F\"*;4>;86?\u001D(5/*)"), typeof(InheritableBoolean), InheritableBoolean.True);
+			this.cjz = (FilterMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u00175>?"), typeof(FilterMode), FilterMode.None);
+			this.clk = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u00085-\u00134<5\u000E?\"."), typeof(string), bk.a(""));
+			this.ckz = (FocusStyle)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C59/)\t.#6?"), typeof(FocusStyle), FocusStyle.Dotted);
+			this.cpl = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C(5 ?4\u001956/74)"), typeof(int), 0);
+			this.ckm = (GridLines)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(3>\u001634?)"), typeof(GridLines), GridLines.Both);
+			this.cie = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u0018#\u00185\"\u000C3)386?"), typeof(bool), true);
+			this.cig = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u00134>?4."), typeof(int), 16);
+			this.cks = (GroupMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u00175>?"), typeof(GroupMode), GroupMode.Expanded);
+			this.cko = (GroupTotals)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u000E5.;6)"), typeof(GroupTotals), GroupTotals.Never);
+			this.ckc = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123>?\u001956/74)\r2?4\u001D(5/*?>"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.cjs = (HideSelection)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123>?\t?6?9.354"), typeof(HideSelection), HideSelection.HideSelection);
+			this.cio = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123?(;(9239;6"), typeof(bool), false);
+			this.cif = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134>?4."), typeof(int), 18);
+			this.ckp = (NewRowPosition)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0014?-\u00085-\n5)3.354"), typeof(NewRowPosition), NewRowPosition.TopRow);
+			this.a((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
+			this.ckq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?*?;.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
+			this.ckf = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00085-\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.cii = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
+			this.cjm = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t25-\u001F7*.#\u001C3?6>)"), typeof(bool), true);
+			this.cjv = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;86?\t*;934="), typeof(int), 4);
+			this.ckr = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E5.;6\u00085-"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.cik = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E(??\u001634?)"), typeof(bool), true);
+			this.cgr = (View)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000C3?-"), typeof(View), View.TableView);
+			this.RecordNavigator = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5("), typeof(bool), false);
+			this.ScrollBars = (ScrollBars)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t9(566\u0018;()"), typeof(ScrollBars), ScrollBars.Automatic);
+			this.cle = (TabKeyBehavior)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;8\u0011?#\u0018?2;,35("), typeof(TabKeyBehavior), TabKeyBehavior.ColumnNavigation);
+			this.clf = (EnterKeyBehavior)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F4.?(\u0011?#\u0018?2;,35("), typeof(EnterKeyBehavior), EnterKeyBehavior.NextRow);
+			this.clg = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B99?*.)\u001F)9;*?"), typeof(bool), true);
+			this.clh = (ImageSource)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00137;=?\t5/(9?"), typeof(ImageSource), ImageSource.ExternalImageList);
+			this.cll = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;86?\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
+			this.coz = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000F*>;.?\u00154\u0016?;,?"), typeof(bool), true);
+			this.cpa = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?6;#\u001F>3.354\u00154\u00196391"), typeof(bool), false);
+			this.cij = (CellSelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019?66\t?6?9.354\u00175>?"), typeof(CellSelectionMode), CellSelectionMode.EntireRow);
+			PropertyValue builtInTexts = reader[bk.a("")];
+			if (builtInTexts != null)
+			{
+				builtInTexts.DeserializeObject(this.BuiltInTexts);
+			}
+			else
+			{
+				this.cpo.Reset();
+			}
+			this.aO();
+		}
+		internal bool d()
+		{
+			return this.cfz;
+		}
+		void ISupportInitialize.BeginInit()
+		{
+			this.cfz = true;
+		}
+		void ISupportInitialize.EndInit()
+		{
+			if (this.cfz)
+			{
+				this.cfz = false;
+				if (this.cgd)
+				{
+					this.cgd = false;
+					this.a(this.cgf, this.cgb, true);
+				}
+				this.cgk = this.cgm.guk();
+				if (this.cgk != null && this.cgk != this.cgl)
+				{
+					this.cgk.a(this);
+					this.m();
+				}
+				this.aS();
+				this.OnLayoutLoad(EventArgs.Empty);
+				this.n();
+			}
+		}
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				this.aj();
+				if (this.cfx != null)
+				{
+					this.cfx.Dispose();
+					this.cfx = null;
+				}
+				if (this.cka != null)
+				{
+					this.cka.Close();
+					this.cka = null;
+				}
+				if (this.cgq != null)
+				{
+					this.cgq.a();
+				}
+				if (this.cja != null)
+				{
+					this.cja.Dispose();
+					this.cja = null;
+				}
+				this.ciq.b();
+			}
+			base.Dispose(disposing);
+		}
+		internal void e()
+		{
+			if (this.clu != null)
+			{
+				this.clu.cxh = null;
+				this.clu = null;
+			}
+			if (this.clv != null)
+			{
+				this.clv.cxh = null;
+				this.clv = null;
+			}
+			if (this.clx != null)
+			{
+				this.clx.cxh = null;
+				this.clx = null;
+			}
+			if (this.cly != null)
+			{
+				this.cly.cxh = null;
+				this.cly = null;
+			}
+			if (this.clz != null)
+			{
+				this.clz.cxh = null;
+				this.clz = null;
+			}
+			if (this.cma != null)
+			{
+				this.cma.cxh = null;
+				this.cma = null;
+			}
+			if (this.cmb != null)
+			{
+				this.cmb.cxh = null;
+				this.cmb = null;
+			}
+			if (this.cmc != null)
+			{
+				this.cmc.cxh = null;
+				this.cmc = null;
+			}
+			if (this.cme != null)
+			{
+				this.cme.cxh = null;
+				this.cme = null;
+			}
+			if (this.cmf != null)
+			{
+				this.cmf.cxh = null;
+				this.cmf = null;
+			}
+			if (this.cmg != null)
+			{
+				this.cmg.cxh = null;
+				this.cmg = null;
+			}
+			if (this.cmh != null)
+			{
+				this.cmh.cxh = null;
+				this.cmh = null;
+			}
+			if (this.cmi != null)
+			{
+				this.cmi.cxh = null;
+				this.cmi = null;
+			}
+			if (this.cmj != null)
+			{
+				this.cmj.cxh = null;
+				this.cmj = null;
+			}
+			if (this.cmk != null)
+			{
+				this.cmk.cxh = null;
+				this.cmk = null;
+			}
+			if (this.cls != null)
+			{
+				this.cls.cxh = null;
+				this.cls = null;
+			}
+			if (this.clr != null)
+			{
+				this.clr.cxh = null;
+				this.clr = null;
+			}
+			if (this.clw != null)
+			{
+				this.clw.cxh = null;
+				this.clw = null;
+			}
+			if (this.clt != null)
+			{
+				this.clt.cxh = null;
+				this.clt = null;
+			}
+		}
+		private void f()
+		{
+			base.Size = new Size(400, 376);
+		}
+		internal Image a(int imageIndex)
+		{
+			return this.c(imageIndex);
+		}
+		internal void g()
+		{
+			if (this.cga != null && this.cgi != null)
+			{
+				if (this.cir != null)
+				{
+					this.cir.a(this.aw().c());
+				}
+				foreach (GridEXTable table in this.civ)
+				{
+					table.a(this.cga);
+				}
+			}
+		}
+		internal CurrencyManager h()
+		{
+			return this.cga;
+		}
+		protected CurrencyManager CurrencyManager
+		{
+			get
+			{
+				return this.cga;
+			}
+		}
+		internal CurrencyManager i()
+		{
+			return this.cga;
+		}
+		internal void a(CurrencyManager manager)
+		{
+			if (this.cga != null)
+			{
+				this.cga.PositionChanged -= new EventHandler(this.a);
+			}
+			this.cga = manager;
+			if (this.cga != null)
+			{
+				this.cga.PositionChanged += new EventHandler(this.a);
+			}
+			if (this.awr != null)
+			{
+				this.awr.Enabled = (this.cga != null);
+			}
+		}
+		private void a(object sender, EventArgs e)
+		{
+			if (!this.cje && this.cjd && this.cga != null)
+			{
+				if (this.cga.Position == -1)
+				{
+					if (this.az())
+					{
+						this.MoveToNewRecord();
+						return;
+					}
+					this.Row = this.emptyCurrentRow;
+					return;
+				}
+				else
+				{
+					GridEXRow row = this.GetRow(this.cga.Current);
+					if (row != null)
+					{
+						row.a().gpm();
+						this.t(row.Position);
+						this.af();
+					}
+				}
+			}
+		}
+		[Description("The name of a list in a data source for which the control displays its data."), Category("Data"), DefaultValue(""), Editor("System.Windows.Forms.Design.DataMemberListEditor, System.Design", typeof(UITypeEditor))]
+		public string DataMember
+		{
+			get
+			{
+				return this.cgb;
+			}
+			set
+			{
+				string previousMember = this.cgb;
+				try
+				{
+					this.a(this.cgf, value, false);
+					if (this.cgk != null)
+					{
+						this.cgk.czt = this.cgf;
+						this.cgk.c = this.cgb;
+					}
+				}
+				catch (Exception)
+				{
+					this.cgb = previousMember;
+				}
+			}
+		}
+		private void b(object sender, EventArgs e)
+		{
+			this.a(null, bk.a(""), true);
+		}
+		internal void a(object dataSource, string dataMember, bool force)
+		{
+			if (this.cfz)
+			{
+				this.cgf = dataSource;
+				this.cgb = dataMember;
+				return;
+			}
+			bool sourceChanged = this.cgf != dataSource;
+			bool memberChanged = string.Compare(this.cgb, dataMember, true) != 0;
+			if (sourceChanged && memberChanged)
+			{
+				this.cgc = false;
+			}
+			if (this.cga == null)
+			{
+				force = true;
+			}
+			if (this.cgc)
+			{
+				force = false;
+			}
+			if (force || sourceChanged || memberChanged)
+			{
+				if (this.cgf is IComponent)
+				{
+					((IComponent)this.cgf).Disposed -= new EventHandler(this.b);
+				}
+				this.cgf = dataSource;
+				this.cgb = dataMember;
+				if (this.cgf is IComponent)
+				{
+					((IComponent)this.cgf).Disposed += new EventHandler(this.b);
+				}
+				this.cgc = true;
+				CurrencyManager manager = null;
+				if (dataSource != null && this.BindingContext != null && dataSource != Convert.DBNull)
+				{
+					try
+					{
+						manager = (CurrencyManager)this.BindingContext[dataSource, dataMember];
+						this.cgc = false;
+					}
+					catch (Exception ex)
+					{
+						if (base.DesignMode)
+						{
+							this.a(new Exception(bk.a("") + ex.Message, ex), true);
+						}
+						else
+						{
+							throw ex;
+						}
+					}
+				}
+				else
+				{
+					this.cgc = false;
+				}
+				if (this.cga != manager || force)
+				{
+					this.a(manager);
+					this.g();
+					this.n();
+				}
+				this.o();
+			}
+		}
+		protected override void OnBindingContextChanged(EventArgs e)
+		{
+			base.OnBindingContextChanged(e);
+			if (this.cfz)
+			{
+				this.cgd = true;
+			}
+			else
+			{
+				this.a(this.cgf, this.cgb, false);
+			}
+			this.o();
+		}
+		internal int j()
+		{
+			return this.cge;
+		}
+		internal void b(int count)
+		{
+			if (count < 0)
+			{
+				throw new ArgumentOutOfRangeException();
+			}
+			if (count != this.cge)
+			{
+				bool noCurrentRow = false;
+				if (this.cis == null)
+				{
+					noCurrentRow = true;
+				}
+				this.cge = count;
+				if (this.cge > 0 && this.cgt < 0)
+				{
+					this.cgt = 0;
+				}
+				if (noCurrentRow && !this.cih)
+				{
+					this.a(null, EventArgs.Empty);
+				}
+				if (this.cge == 0)
+				{
+					this.d((GridEXRow)null);
+					if (this.cgi != null && this.cgi.i())
+					{
+						this.MoveToNewRecord();
+					}
+					else
+					{
+						this.Row = -3;
+					}
+				}
+				if (this.awr != null)
+				{
+					this.awr.a(this.cgg.a().a());
+					if (this.cis != null && this.cis.a() != null && this.cis.a().a() != null)
+					{
+						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
+						{
+							if (this.Row == -1)
+							{
+								this.awr.b(-1);
+							}
+							else
+							{
+								if (this.cis.a().b() == -1)
+								{
+									this.awr.b(this.Row);
+								}
+								else
+								{
+									this.awr.b(this.cis.a().b());
+								}
+							}
+							this.awr.b(true);
+						}
+						else
+						{
+							this.awr.b(false);
+							this.awr.b(this.cis.a().b());
+						}
+					}
+					else
+					{
+						this.awr.b(-1);
+					}
+				}
+				this.OnRowCountChanged(EventArgs.Empty);
+				this.o();
+			}
+		}
+		[RefreshProperties(RefreshProperties.Repaint), TypeConverter("System.Windows.Forms.Design.DataSourceConverter, System.Design"), Category("Data"), DefaultValue(null), Description("The source of data for the GridEX control.")]
+		public object DataSource
+		{
+			get
+			{
+				return this.cgf;
+			}
+			set
+			{
+				this.a(value, this.cgb, false);
+				if (this.cgf == null)
+				{
+					this.cgb = bk.a("");
+				}
+				if (this.cgk != null)
+				{
+					this.cgk.czt = this.cgf;
+					this.cgk.c = this.cgb;
+				}
+			}
+		}
+		public void SetDataBinding(object dataSource, string dataMember)
+		{
+			this.a(dataSource, dataMember, true);
+			this.o();
+		}
+		public void ClearStructure()
+		{
+			this.a((GridEXTable)null);
+		}
+		public void RetrieveStructure()
+		{
+			this.RetrieveStructure(false);
+		}
+		public void RetrieveStructure(bool retrieveChildTables)
+		{
+			JNSDG builder = new JNSDG(this);
+			if (this.cga == null)
+			{
+				try
+				{
+					BindingContext context = new BindingContext();
+					this.a((CurrencyManager)context[this.cgf, this.cgb]);
+				}
+				catch
+				{
+				}
+			}
+			if (this.cga != null)
+			{
+				CurrencyManager manager = this.cga;
+				this.a((GridEXTable)null);
+				this.a(builder.a(manager, retrieveChildTables));
+			}
+			if (!this.cio)
+			{
+				this.cio = (this.civ.Count > 1);
+			}
+		}
+		private void k()
+		{
+			this.cpo = new GridEXBuiltInTextList(this);
+			this.cfy = new ArrayList();
+			this.cld = new Janus.Windows.GridEX.ControlStyle(this);
+			this.ciw = new GridEXSelectedItemCollection(this);
+			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
+			this.ciq = new JNSDE(this);
+			this.ac();
+			this.cgj = new GridEXFormatStyleCollection(this);
+			this.clb = new GridEXDropDownCollection(this);
+			this.cgm = new GridEXLayoutCollection(this);
+			this.cgq = new GridEXWatermarkImage(this);
+			this.aW();
+			this.aO();
+		}
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public GridEXTable RootTable
+		{
+			get
+			{
+				return this.cgi;
+			}
+			set
+			{
+				this.a(value);
+			}
+		}
+		internal void a(GridEXTable table)
+		{
+			if (table != null && table.GridEX != null)
+			{
+				if (!table.a() || table.GridEX != this)
+				{
+					throw new InvalidOperationException();
+				}
+			}
+			if (table != this.cgi)
+			{
+				if (this.cgi != null)
+				{
+					this.cgi.a(false);
+					this.cgi.a((GridEX)null);
+				}
+				this.cgi = table;
+				if (this.cgi != null)
+				{
+					this.cgi.a(true);
+					this.cgi.a(this);
+				}
+				this.l();
+				this.o();
+			}
+		}
+		internal void l()
+		{
+			this.ac();
+			this.g();
+			this.n();
+			this.cgs = 0;
+			this.cgz = 0;
+			if (this.cka != null)
+			{
+				this.ShowFieldChooser();
+			}
+			this.o();
+			this.OnRootTableChanged();
+		}
+		protected internal virtual void OnRootTableChanged()
+		{
+		}
+		[Category("Appearance"), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Description("The collection of GridEXFormatStyle objects used in the GridEX control.")]
+		public GridEXFormatStyleCollection FormatStyles
+		{
+			get
+			{
+				return this.cgj;
+			}
+			set
+			{
+				if (value == null)
+				{
+					throw new ArgumentNullException();
+				}
+				this.cgj.cyq = null;
+				this.cgj = value;
+				this.cgj.cyq = this;
+			}
+		}
+		public void Reset()
+		{
+			JanusLayoutReader reader = new JanusLayoutReader();
+			this.a(reader, PersistenceMode.None);
+			this.SetDataBinding(null, bk.a(""));
+			this.o();
+		}
+		[DefaultValue(null), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public GridEXLayout CurrentLayout
+		{
+			get
+			{
+				return this.cgk;
+			}
+			set
+			{
+				if (value != null && value.guf() != this)
+				{
+					throw new InvalidOperationException(bk.a(""));
+				}
+				if (value != null && !value.a())
+				{
+					throw new InvalidOperationException(bk.a(""));
+				}
+				if (!this.UpdateData())
+				{
+					this.DataChanged = false;
+				}
+				if (this.cgk != value)
+				{
+					CancelEventArgs args = new CancelEventArgs(false);
+					this.OnCurrentLayoutChanging(args);
+					if (args.Cancel)
+					{
+						return;
+					}
+					if (this.cgk != null)
+					{
+						this.cgk.a((GridEX)null);
+						this.cgk.czr = false;
+					}
+					this.cgk = value;
+					if (this.cgk != null)
+					{
+						this.cgk.a(this);
+					}
+					if (this.cfz)
+					{
+						return;
+					}
+					this.m();
+				}
+			}
+		}
+		private void m()
+		{
+			this.cgl = this.cgk;
+			GridEXLayout layout = null;
+			if (this.cgk != null)
+			{
+				layout = this.cgk.gug();
+			}
+			if (layout == null || layout.LayoutString == bk.a(""))
+			{
+				if (layout == null)
+				{
+					this.a(null, bk.a(""), true);
+				}
+				else
+				{
+					this.a(layout.DataSource, layout.DataMember, true);
+				}
+				this.a(new JanusLayoutReader(), PersistenceMode.All);
+			}
+			else
+			{
+				this.a(this.cgk.DataSource, this.cgk.DataMember, true);
+				JanusLayoutReader reader = JanusLayoutReader.FromLayout(layout);
+				PropertyValue value = reader[bk.a("")];
+				if (value != null)
+				{
+					value.DeserializeObject(this);
+				}
+			}
+			if (!this.cfz)
+			{
+				this.OnCurrentLayoutChanged(EventArgs.Empty);
+			}
+			this.g();
+			this.aq();
+		}
+		public void LoadLayout(GridEXLayout layout)
+		{
+			if (layout == null || layout.LayoutString == bk.a(""))
+			{
+				throw new ArgumentNullException();
+			}
+			if (!this.UpdateData())
+			{
+				this.DataChanged = false;
+			}
+			if (!layout.a())
+			{
+				throw new InvalidOperationException(bk.a(""));
+			}
+			layout = layout.gug();
+			JanusLayoutReader reader = JanusLayoutReader.FromLayout(layout);
+			PropertyValue value = reader[bk.a("")];
+			if (value != null)
+			{
+				this.a(value.GetLayoutReader(), layout.a());
+				this.a(this.cgf, this.cgb, true);
+				this.o();
+			}
+		}
+	}
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections;
+using System.Windows.Forms.Design;
+using Janus.Windows.GridEX.Internal;
+using Janus.Windows.GridEX;
+using System.Windows.Forms;
+
+namespace Janus.Windows.GridEX {
+    public class GridEXCellCollection : ICollection {
+        GridEXCell[] cells;
+        GridEXRow row;
+
+        internal GridEXCellCollection(GridEXRow row) {
+            if (row == null)
+                throw new ArgumentNullException();
+            this.row = row;
+            cells = new GridEXCell[row.Table.Columns.Count];
+        }
+
+        internal void Release() {
+            row = null;
+            foreach (GridEXCell cell in cells) {
+                if (cell != null)
+                    cell.Release();
+            }
+        }
+
+        public GridEXRow Row {
+            get {
+                return row;
+            }
+        }
+
+        public GridEXCell this[int index] {
+            get {
+                if (cells[index] == null)
+                    cells[index] = new GridEXCell(row, row.Table.Columns[index]);
+                return cells[index];
+            }
+        }
+
+        public GridEXCell this[string columnKey] {
+            get {
+                if (row != null) {
+                    GridEXColumn column = row.Table.Columns[columnKey];
+                    return this[column.cqv];
+                } else
+                    throw new InvalidOperationException();
+            }
+        }
+        public GridEXCell this[GridEXColumn column] {
+            get {
+                if (row.Table == column.Table)
+                    return this[column.cqv];
+                else
+                    return null;
+            }
+        }
+
+        void System.Collections.ICollection.CopyTo(System.Array array, int index) {
+            this.cells.CopyTo(array, index);
+        }
+
+        public int Count {
+            get {
+                return this.cells.Length;
+            }
+        }
+
+        bool System.Collections.ICollection.IsSynchronized {
+            get {
+                return this.cells.IsSynchronized;
+            }
+        }
+
+        object System.Collections.ICollection.SyncRoot {
+            get {
+                return cells.SyncRoot;
+            }
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+            if (row != null && row.Table != null) {
+                foreach (GridEXColumn column in row.Table.Columns) {
+                    if (cells[column.cqv] == null)
+                        cells[column.cqv] = new GridEXCell(row, column);
+                }
+            }
+            return cells.GetEnumerator();
+        }
+    }
+}

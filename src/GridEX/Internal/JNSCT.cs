@@ -1,0 +1,858 @@
+using System;
+using System.Collections;using System.Text;
+
+namespace Janus.Windows.GridEX.Internal
+{
+    /// <summary>
+    /// A list of rows with one owner. When groupBy is set, its rows are group header rows and the
+    /// records sit in each header's first owner list. Otherwise its rows are records or child rows.
+    /// </summary>
+    internal class JNSCT : ICollection, IEnumerable, JNSBG
+    {
+        private ArrayList rows;
+        internal JNSBE owner;
+        internal GridEXGroup groupBy;
+        private JNSBF totalsRow;
+        internal bool isSorted;
+
+        /// <summary>
+        /// Wraps every item of sourceList in a record row whose position is its index in the
+        /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
+        /// one insert without growing.
+        /// </summary>
+        public JNSCT(JNSBE owner, IList sourceList)
+        {
+            if (owner == null)
+            {            	
+                throw new ArgumentNullException();
+            }
+            this.owner = owner;
+            if (sourceList != null)
+            {
+                int count = sourceList.Count;
+                this.rows = new ArrayList(count + 1);
+                for (int i = 0; i < count; i++)
+                {
+                    // The row can carry child lists only when the table has child tables.
+                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);                    
+                    this.Add(item);
+                }
+            }
+            else
+            {
+                this.rows = new ArrayList(2);
+            }
+        }
+
+        public JNSBF ParentRow
+        {
+            get
+            {
+                if (this.owner == null)
+                {
+                    return null;
+                }
+                return this.owner.RowListOwnerParentRow;
+            }
+        }
+
+        public GridEXTable Table
+        {
+            get
+            {
+                if (this.owner != null)
+                {
+                    return this.owner.Table;
+                }
+                return null;
+            }
+        }
+
+        public JNSCS RowChildrenOwner
+        {
+            get
+            {
+                if (this.owner != null)
+                {
+                    return this.owner.RowChildrenOwner;
+                }
+                return null;
+            }
+        }
+
+        public int Count
+        {
+            get
+            {
+                return this.rows.Count;
+            }
+        }
+
+        public JNSBF this[int index]
+        {
+            get
+            {
+                return (JNSBF) this.rows[index];
+            }
+        }
+
+        public void CopyTo(Array array, int index)
+        {
+            this.rows.CopyTo(array, index);
+        }
+
+        public bool HasFilter
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public bool IsSynchronized
+        {
+            get
+            {
+                return this.rows.IsSynchronized;
+            }
+        }
+
+        public object SyncRoot
+        {
+            get
+            {
+                return this.rows.SyncRoot;
+            }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return this.rows.GetEnumerator();
+        }
+
+        public void Add(JNSBF row)
+        {
+            // Sets the row's position before appending, so bwc equals its index with no
+            // renumbering pass. Insert and Remove shift later rows, so they renumber instead.
+            row.bwc = this.rows.Count;
+            this.rows.Add(row);
+            row.SetOwner(this);            
+        }
+
+        public void Insert(int index, JNSBF row)
+        {            
+            this.rows.Insert(index, row);
+            row.SetOwner(this);
+            this.RenumberRows();
+        }
+
+        public void RemoveAt(int index)
+        {
+            JNSBF item = this[index];
+            this.Remove(item);
+        }
+
+        public void Remove(JNSBF row)
+        {
+            this.rows.Remove(row);            
+            this.RenumberRows();
+        }
+
+        /// <summary>
+        /// Tears the list down for good. Afterwards rows and owner are null and the list must not
+        /// be used again. Header rows of a grouped list have their group data released. A plain
+        /// list only detaches rows it still owns, because a row may already belong to a newer list
+        /// built by SetRowList.
+        /// </summary>
+        internal void Clear()
+        {
+            if (this.groupBy != null)
+            {
+                foreach (JNSBF item in this.rows)
+                {
+                    item.ReleaseExtraData();
+                }
+            }
+            else
+            {
+                foreach (JNSBF item in this.rows)
+                {
+                    if (item.Owner == this)
+                    {
+                        item.SetOwner(null);
+                    }
+                }
+            }
+            this.rows.Clear();
+            this.rows.TrimToSize();
+            this.rows = null;
+            this.groupBy = null;
+            this.owner = null;
+            if (this.totalsRow != null)
+            {
+                this.totalsRow.ReleaseExtraData();
+                this.totalsRow = null;
+            }
+        }
+
+        /// <summary>
+        /// Only grouped lists release anything here. A plain list of records is left intact, since
+        /// those rows may be reused.
+        /// </summary>
+        internal void ReleaseExtraData()
+        {
+            if (this.groupBy == null)
+            {
+                return;
+            }
+            foreach (JNSBF item in this.rows)
+            {
+                item.ReleaseGroupData();
+            }
+            this.rows.Clear();
+            this.rows = null;
+            this.groupBy = null;
+            this.owner = null;
+            if (this.totalsRow != null)
+            {
+                this.totalsRow.ReleaseExtraData();
+                this.totalsRow = null;
+            }
+        }
+
+        /// <summary>
+        /// Detaches the rows without releasing their data, so they can be added to another list.
+        /// </summary>
+        public void ClearNoReleaseProperties()
+        {
+            foreach (JNSBF item in this.rows)
+            {
+                item.SetOwner(null);
+            }
+            this.rows.Clear();
+        }
+
+        public void ClearSimple()
+        {
+            this.rows.Clear();
+        }    
+            
+        /// <summary>
+        /// Builds the totals row lazily, once per list. A record or root parent gets a table total
+        /// row and a group header parent gets a group total row. Any other parent type, or no
+        /// parent, leaves totalsRow null, so TotalsRow may return null.
+        /// </summary>
+        private void CreateTotalRows()
+        {
+            if (this.ParentRow != null)
+            {
+                InternalRowType parentType = this.ParentRow.GetRowType();
+                InternalRowType totalType;
+                switch (parentType)
+                {
+                    case InternalRowType.Root:
+                    case InternalRowType.Record:
+                    {
+                        totalType = InternalRowType.TotalRow;
+                        break;
+                    }
+                    case InternalRowType.GroupHeaderRow:
+                    {
+                        totalType = InternalRowType.GroupTotalRow;
+                        break;
+                    }
+                    default:
+                    {
+                        return;
+                    }
+                }
+                this.totalsRow = new JNSBF(this, -1, totalType, false, null);
+            }
+        }
+
+        public JNSBF TotalsRow
+        {
+            get
+            {
+                if (this.totalsRow == null)
+                {
+                    this.CreateTotalRows();
+                }
+                return this.totalsRow;
+            }
+        }
+
+        public JNSBF NewRow
+        {
+            get
+            {
+                JNSCS childrenOwner = this.RowChildrenOwner;
+                if (childrenOwner != null)
+                {
+                    return childrenOwner.GetNewRow(this);
+                }
+                return null;
+            }
+        }
+        
+        /// <summary>
+        /// Walks forward from fromRow and returns the next row that matches. A null fromRow starts
+        /// at the top. When fromRow belongs to another parent, scanning starts at the row it
+        /// descends from. If the list is grouped or holds another table, the search goes into each
+        /// row's children. Otherwise the rows are tested directly.
+        /// </summary>
+        public JNSBF GetNextMatch(GridEXFilterCondition condition, JNSBF fromRow)
+        {
+            bool started = false;
+            bool fromOtherParent = false;
+            JNSBF parentRow = this.ParentRow;
+            if (fromRow == null)
+            {
+                started = true;
+            }
+            else
+            {
+                if (fromRow.ParentRow != parentRow)
+                {
+                    fromOtherParent = true;
+                }
+                // Starting from the new row means the search covers the whole list. fromRow is
+                // cleared so the child searches do not look for it.
+                if (fromRow == parentRow.GetNewRow(fromRow.TreeLevel))
+                {
+                    started = true;
+                    fromRow = null;
+                }
+            }
+            foreach (JNSBF row in this)
+            {
+                if (!started)
+                {
+                    if (!fromOtherParent)
+                    {
+                        if (fromRow == row)
+                        {
+                            started = true;
+                            fromRow = null;
+                        }
+                    }
+                    else
+                    {
+                        started = fromRow.RowIsDecendent(row);
+                    }
+                }
+                if (started)
+                {
+                    if ((this.Table != condition.Table) || (this.groupBy != null))
+                    {
+                        JNSBF match = row.GetNextMatch(condition, 1, fromRow);
+                        if (match != null)
+                        {
+                            return match;
+                        }
+                        // Only the first subtree searched needs fromRow as its start point. Later
+                        // siblings are searched from their beginning.
+                        fromRow = null;
+                    }
+                    else if (condition.IsRowIncluded(row))
+                    {
+                        return row;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The mirror of GetNextMatch, scanning from the last row to the first. Starting from a
+        /// totals row or a group header row covers the whole list, because those rows bound the
+        /// list.
+        /// </summary>
+        public JNSBF GetPreviousMatch(GridEXFilterCondition condition, JNSBF fromRow)
+        {
+            bool started = false;
+            bool fromOtherParent = false;
+            JNSBF parentRow = this.ParentRow;
+            if (fromRow == null)
+            {
+                started = true;
+            }
+            else
+            {
+                if (fromRow.ParentRow != parentRow)
+                {
+                    fromOtherParent = true;
+                }
+                if (fromRow == parentRow.GetGroupTotalsRow(fromRow.TreeLevel))
+                {
+                    started = true;
+                }
+                if (parentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+                {
+                    if (fromRow == parentRow.GetGroupHeaderRow(fromRow.TreeLevel))
+                    {
+                        started = true;
+                    }
+                }
+                else if (fromRow == parentRow.GetTotalRow(fromRow.TreeLevel))
+                {
+                    started = true;
+                }
+                if (started)
+                {
+                    fromRow = null;
+                }
+            }
+            for (int i = this.Count - 1; i >= 0; i--)
+            {
+                JNSBF row = this[i];
+                if (!started)
+                {
+                    if (!fromOtherParent)
+                    {
+                        started = fromRow == row;
+                    }
+                    else
+                    {
+                        started = fromRow.RowIsDecendent(row);
+                    }
+                }
+                if (started)
+                {
+                    if ((this.Table != condition.Table) || (this.groupBy != null))
+                    {
+                        // Direction -1 makes the child search run backwards too.
+                        JNSBF match = row.GetNextMatch(condition, -1, fromRow);
+                        if (match != null)
+                        {
+                            return match;
+                        }
+                        fromRow = null;
+                    }
+                    else if (condition.IsRowIncluded(row))
+                    {
+                        return row;
+                    }
+                }
+            }
+            return null;
+        }
+
+        public JNSBF FilterRow
+        {
+            get
+            {
+                JNSCS childrenOwner = this.RowChildrenOwner;
+                if (childrenOwner != null)
+                {
+                    return childrenOwner.GetFilterRow(this);
+                }
+                return null;
+            }
+        }
+
+        public bool IsLastInParentGroup
+        {
+            get
+            {
+                JNSCS childrenOwner = this.RowChildrenOwner;
+                return ((childrenOwner != null) && childrenOwner.IsLastOwner(this));
+            }
+        }
+
+        public JNSAX DataManager
+        {
+            get
+            {
+                if (this.ParentRow != null)
+                {
+                    return this.ParentRow.Owner.DataManager;
+                }
+                return null;
+            }
+        }
+
+        public JNSCT ParentList
+        {
+            get
+            {
+                return this;
+            }
+        }
+
+        public JNSCU GetRowManager()
+        {
+            if (this.ParentRow != null)
+            {
+                return this.ParentRow.Owner.GetRowManager();
+            }
+            return null;
+        }
+        
+        public JNSBF FirstRow
+        {
+            get
+            {
+                if (this.rows.Count > 0)
+                {
+                    return (JNSBF) this.rows[0];
+                }
+                return null;
+            }
+        }
+
+        public JNSBF LastRow
+        {
+            get
+            {
+                if (this.rows.Count > 0)
+                {
+                    return (JNSBF) this.rows[this.rows.Count - 1];
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Sort values are cached on every row before sorting and released after, so the comparer
+        /// reads fixed values. bvt is cleared as well. isSorted follows the table's sort keys even
+        /// when there are fewer than two rows to sort.
+        /// </summary>
+        public void SortRows()
+        {
+            if (this.Count > 1)
+            {
+                JNSCV comparer = new JNSCV(this.Table);
+                this.DataManager.PrepareSort();
+                GridEXTable table = this.Table;
+                foreach (JNSBF row in this.rows)
+                {
+                    row.SyncListPositionAndSortValues(table);
+                }
+                this.rows.Sort(comparer);
+                this.RenumberRows();
+                foreach (JNSBF row2 in this.rows)
+                {
+                    row2.bvt = null;
+                    row2.RestoreListPosition();
+                }
+            }
+            this.isSorted = this.Table.SortKeys.Count > 0;
+        }
+        
+        /// <summary>
+        /// Inserts before the first row that compares equal or greater, which keeps the list in
+        /// order. For example, with keys 1, 3, 5, a new key of 3 goes in at index 1. Each existing
+        /// row gets its sort values only for the time it is compared.
+        /// </summary>
+        public void InsertSorted(JNSBF newRow)
+        {
+            newRow.SetOwner(this);
+            IComparer comparer = new JNSCV(this.Table);
+            newRow.SyncListPositionAndSortValues(this.Table);
+            for (int i = 0; i < this.rows.Count; i++)
+            {
+                JNSBF existingRow = (JNSBF) this.rows[i];
+                existingRow.SyncListPositionAndSortValues(this.Table);
+                if (comparer.Compare(newRow, existingRow) <= 0)
+                {
+                    this.Insert(i, newRow);
+                    newRow.RestoreListPosition();
+                    existingRow.RestoreListPosition();
+                    return;
+                }
+                existingRow.RestoreListPosition();
+            }
+            newRow.RestoreListPosition();
+            this.Add(newRow);
+        }
+        
+        public void InternalAdd(JNSBF row)
+        {
+            this.rows.Add(row);
+        }             
+        
+        /// <summary>
+        /// Places a new record into the grouped tree, first telling the row manager that a row was
+        /// added. It recurses through an existing header with the same group text. Otherwise it
+        /// builds a new header at its sorted place and sets that header's list to group by the next
+        /// level, if there is one.
+        /// </summary>
+        public void AddSortedGroup(JNSBF record)
+        {
+            JNSBF groupRow;
+            if ((this.DataManager != null) && (this.DataManager.GetRowManager() != null))
+            {
+                this.DataManager.GetRowManager().OnAdd(record);
+                record.bvt = null;
+            }
+            if (this.groupBy == null)
+            {
+                this.InsertSorted(record);                
+            }
+            else
+            {
+                bool found = false;
+                foreach (JNSBF row in this.rows)
+                {
+                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
+                    if (found)
+                    {
+                        JNSCT ownerList = row.GetOwnerList(0);
+                        ownerList.AddSortedGroup(record);
+                        break;
+                    }
+                }
+                if (!found)
+                {
+                    groupRow = this.CreateGroupHeader(record, this.groupBy);
+                    if (this.groupBy.Index < (this.Table.Groups.Count - 1))
+                    {
+                        groupRow.GetOwnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
+                    }
+                    int comparison = 0;
+                    bool inserted = false;
+                    int count = this.rows.Count;
+                    for (int i = 0; i < count; i++)
+                    {
+                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), this[i].bwh, true);
+                        if (this.groupBy.SortOrder == SortOrder.Ascending)
+                        {
+                            if (comparison <= 0)
+                            {
+                                this.Insert(i, groupRow);
+                                inserted = true;
+                                break;
+                            }
+                            continue;
+                        }
+                        if (this.groupBy.SortOrder == SortOrder.Descending)
+                        {
+                            if (comparison >= 0)
+                            {
+                                this.Insert(i, groupRow);
+                                inserted = true;
+                                break;
+                            }
+                            continue;
+                        }
+                        // When the sort order is neither ascending nor descending, the new header
+                        // is appended at the end.
+                        this.Add(groupRow);
+                        inserted = true;
+                        break;
+                    }
+                    if (!inserted)
+                    {
+                        this.Add(groupRow);
+                    }
+                    groupRow.GetOwnerList(0).AddSortedGroup(record);
+                }
+            }
+            return;
+        }
+        
+        public JNSBF SearchRow(int parentIndex)
+        {
+            foreach (JNSBF row in this.rows)
+            {
+                if (row.GetBaseLineIndex() == parentIndex)
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+
+        public void UpdateIndices()
+        {
+            int index = 0;
+            foreach (JNSBF row in this.rows)
+            {
+                row.bwc = index;
+                row.SetOwner(this);
+                index++;
+            }
+        }
+        
+        /// <summary>
+        /// Sorts the records by every group level, then builds header rows one level at a time.
+        /// Each level runs over all lists under the parent, because the lists built by the level
+        /// before replace these ones. Sort keys are then applied within the innermost lists. Sort
+        /// values stay locked the whole time, because grouping and sorting both read them.
+        /// </summary>
+        public void SortRowsByParent()
+        {
+            System.Collections.IComparer comparer = new JNSCW(this.Table);
+            this.DataManager.PrepareSort();
+            foreach (JNSBF row in this.rows)
+            {
+                row.LockSortValues(this.Table);
+            }
+            this.rows.Sort(comparer);
+            JNSBF parentRow = this.ParentRow;
+            foreach (GridEXGroup group in this.Table.Groups)
+            {
+                ArrayList list = parentRow.GetAllOwnerLists(this.Table);
+                foreach (JNSCT olist in list)
+                {
+                    olist.AddGroupHeaders(group);
+                }
+                list.Clear();
+            }
+            if (this.Table.SortKeys.Count > 0)
+            {
+                ArrayList list2 = this.ParentRow.GetAllOwnerLists(this.Table);
+                foreach (JNSCT olist2 in list2)
+                {
+                    olist2.SortRows();
+                }
+                list2.Clear();
+            }
+            foreach (JNSBF row2 in this.rows)
+            {
+                row2.bvt = null;
+                row2.UnlockSortValues();
+            }
+        }
+        
+        
+        /// <summary>
+        /// Expects the rows to be already sorted by this group, since a new header starts only when
+        /// the group text changes from the previous row. The owner's list is replaced with a list
+        /// of headers, and the records move under those headers.
+        /// </summary>
+        internal void AddGroupHeaders(GridEXGroup group)
+        {
+            JNSCT currentList = null;
+            JNSBF header = null;
+            bool newGroup = true;
+            JNSCT ctbl = new JNSCT(this.owner, null);
+            
+            foreach ( JNSBF row2 in this.rows)
+            {
+                if (header != null)
+                {
+                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupText(group), header.bwh, true) == 0);
+                }
+                if (newGroup)
+                {
+                    if (currentList != null)
+                    {
+                        currentList.TrimExcess();
+                    }
+                    header = this.CreateGroupHeader(row2, group);
+                    ctbl.Add(header);
+                    currentList = header.GetOwnerList(0);
+                }
+                if (currentList != null)
+                {
+                    currentList.Add(row2);
+                }
+            }
+            ctbl.groupBy = group;
+            this.owner.SetRowList(ctbl);
+        }
+        
+        /// <summary>
+        /// Keeps only the rows the applied filter includes, marking each row with bwm. The result
+        /// replaces this list in the owner, so later work must go through the owner.
+        /// </summary>
+        internal void RemoveUnfilteredRows()
+        {
+            JNSCT ctbl = new JNSCT(this.owner, null);
+            ctbl.isSorted = this.isSorted;
+            GridEXFilterCondition fac = this.Table.FilterApplied;
+            foreach (JNSBF r in this.rows)
+            {
+                if (fac.IsRowIncluded(r))
+                {
+                    r.bwm = false;
+                    ctbl.Add(r);
+                }
+                else
+                {
+                    r.bwm = true;
+                }
+            }
+            this.owner.SetRowList(ctbl);
+        }
+
+        /// <summary>
+        /// The header has no owner list here. Add or Insert sets it when the header is placed. Its
+        /// child list inherits whether the table has sort keys.
+        /// </summary>
+        private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
+        {
+            JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
+            row.bwh = referenceRecord.GetGroupText(group);
+            row.bwi = referenceRecord.GetGroupValue(group);
+            JNSCT ctbl = new JNSCT(row, null);
+            ctbl.isSorted = (this.Table.SortKeys.Count > 0);
+            row.SetOwnerList(ctbl);
+            row.SetTables(this.Table.GetDisplayedChildTables());
+            return row;
+        }
+
+        public void TrimExcess()
+        {
+            this.rows.TrimToSize();
+        }
+
+        /// <summary>
+        /// Rows owned by another list keep their own position, since bwc is that list's index.
+        /// </summary>
+        private void RenumberRows()
+        {
+            for (int i = 0; i < this.rows.Count; i++)
+            {
+                JNSBF row = (JNSBF) this.rows[i];
+                if (row.Owner == this)
+                {
+                    row.bwc = i;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Working from the deepest level up, it drops group headers whose list ended up empty, so
+        /// a parent can become empty once its children are removed. Ungrouped lists are left as
+        /// they are.
+        /// </summary>
+        internal void RemoveEmptyLists()
+        {
+            if (this.groupBy != null)
+            {
+                JNSCT ctbl = new JNSCT(this.owner, null);
+                ctbl.groupBy = this.groupBy;
+                foreach (JNSBF row in this.rows)
+                {
+                    JNSCT ownerList = row.GetOwnerList(0);
+                    ownerList.RemoveEmptyLists();
+                    if (row.GetOwnerList(0).Count > 0)
+                    {
+                        ctbl.Add(row);
+                    }
+                }
+                this.owner.SetRowList(ctbl);
+            }
+        }
+
+        /// <summary>
+        /// Keeps rows that have no list for the table, or that have a non-empty one.
+        /// </summary>
+        internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
+        {
+            JNSCT ctbl = new JNSCT(this.owner, null);
+            foreach (JNSBF bf in this.rows)
+            {
+                JNSCT ownerList = bf.GetOwnerList(table);
+                if ((ownerList == null) || (ownerList.Count > 0))
+                {
+                    ctbl.Add(bf);
+                }
+            }
+            this.owner.SetRowList(ctbl);
+        }
+    }
+}

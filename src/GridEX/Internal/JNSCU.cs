@@ -1,0 +1,721 @@
+using System;
+using System.Data;
+using System.Collections;
+using System.Windows.Forms;
+using Janus.Windows.GridEX.Internal;
+
+
+namespace Janus.Windows.GridEX.Internal
+{
+    /// <summary>
+    /// Flattens the row tree into displayRows, the order shown on screen, and tracks the current
+    /// row. The root row is hidden and given display index -2.
+    /// </summary>
+    internal class JNSCU : JNSBG
+    {
+        private ArrayList displayRows;
+        private JNSAX dataManager;
+        internal JNSBF rootRow;
+        private JNSBF currentRow;
+        internal bool listUpdatesEnabled = true;
+
+        internal JNSCU(JNSAX owner)
+        {
+            if (owner == null)
+            {
+                throw new ArgumentNullException();
+            }
+            this.dataManager = owner;
+            this.rootRow = new JNSBF(this, -1, InternalRowType.Root, true, null);
+            this.rootRow.bwe = -2;
+            this.rootRow.Visible = false;
+            this.displayRows = new ArrayList();
+        }
+
+        public JNSBF ParentRow
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public JNSCT ParentList
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public JNSCS RowChildrenOwner
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public GridEXTable Table
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public JNSAX DataManager
+        {
+            get
+            {
+                return this.dataManager;
+            }
+        }
+        
+        public JNSCU GetRowManager()
+        {
+            return this;
+        }
+
+        public JNSAX OwnerDataManager
+        {
+            get
+            {
+                return this.dataManager;
+            }
+        }
+
+        public void OnAdd(JNSBF row)
+        {
+            this.MakeList();
+        }
+
+        public void OnDirectoryChanged()
+        {
+            this.MakeList();
+            this.GridEX.NotifyReset();
+        }
+
+        public GridEX GridEX
+        {
+            get
+            {
+                return this.dataManager.GridEXInternal;
+            }
+        }
+
+        /// <summary>
+        /// Skipped while listUpdatesEnabled is false. Batch operations turn it off so the flattened
+        /// list is rebuilt only once, at the end. Indices are renumbered after every rebuild, so a
+        /// stored display index goes stale.
+        /// </summary>
+        public void MakeList()
+        {
+            if (this.listUpdatesEnabled)
+            {
+                this.displayRows.Clear();
+                this.displayRows = null;
+                this.displayRows = new ArrayList();                
+                this.NumerateRows(this.rootRow.GetOwnerList(0));
+                this.UpdateIndices();
+                this.GridEX.FormatAllRowsFast(this.ListDisplayCount);
+            }
+        }
+        
+        internal void MakeList(CurrencyManager currencyManager)
+        {
+            this.MakeList();
+            this.GridEX.UpdateCurrentRow(currencyManager);
+        }
+
+        public int RootListDisplayCount
+        {
+            get
+            {
+                return this.rootRow.GetDisplayedChildRowCount();
+            }
+        }
+
+        public JNSBF NewRow
+        {
+            get
+            {
+                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                if (ownerList != null)
+                {
+                    return ownerList.NewRow;
+                }
+                return null;
+            }
+        }
+
+        public JNSBF LastRow
+        {
+            get
+            {
+                return this.rootRow.LastRow;
+            }
+        }
+
+        public JNSBF FilterRow
+        {
+            get
+            {
+                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                if (ownerList != null)
+                {
+                    return ownerList.FilterRow;
+                }
+                return null;
+            }
+        }
+
+        public JNSBF TotalRow
+        {
+            get
+            {
+                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                return ownerList.TotalsRow;
+            }
+        }
+
+        /// <summary>
+        /// Appends the list's rows in display order and returns how many were added. The new row
+        /// comes first or last, except in card view when it is not at the bottom, in a group
+        /// header's list, or when a bottom new row meets a grouped table. Children are added only
+        /// for visible rows in table view. Group totals follow each header when set to Always, or
+        /// close an expanded group.
+        /// </summary>
+        private int NumerateRows(JNSCT list)
+        {
+            int count = 0;
+            int newRowPlacement = 0;
+            if (list == null)
+            {
+                return 0;
+            }
+            GridEXTable table = list.Table;
+            bool addGroupTotals = false;
+            if ((table != null) && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow))
+            {
+                if (!table.IsCardView || (table.NewRowPosition == NewRowPosition.BottomRow))
+                {
+                    if (table.AllowAddNew)
+                    {
+                        if (table.NewRowPosition == NewRowPosition.TopRow)
+                        {
+                            newRowPlacement = -1;
+                        }
+                        else if (table.Groups.Count == 0)
+                        {
+                            newRowPlacement = 1;
+                        }
+                    }
+                }
+            }
+            if (newRowPlacement == -1)
+            {
+                this.displayRows.Add(list.NewRow);
+                count++;
+            }
+            if (list.groupBy != null)
+            {
+                addGroupTotals = list.Table.TotalGroups == GroupTotals.Always;
+            }
+            foreach (JNSBF row in list)
+            {
+                this.displayRows.Add(row);
+                count++;
+                if (row.IsVisible && (this.GridEX.View == View.TableView))
+                {
+                    if (this.GridEX.Hierarchical || (row.GetRowType() == InternalRowType.GroupHeaderRow))
+                    {
+                        int listCount = row.GetOwnerListCount();
+                        for (int i = 0; i < listCount; i++)
+                        {
+                            count += this.NumerateRows(row.GetOwnerList(i));
+                        }
+                    }
+                }
+                if (addGroupTotals)
+                {
+                    this.displayRows.Add(row.GetOwnerList(0).TotalsRow);
+                    count++;
+                }
+            }
+            if (newRowPlacement == 1)
+            {
+                JNSBF row2 = list.NewRow;
+                this.displayRows.Add(row2);
+                count++;
+                // A bottom new row's children and totals are added only when it has rows of its
+                // own.
+                if (row2.LastRow != null)
+                {
+                    if (row2.IsVisible && (this.GridEX.View == View.TableView))
+                    {
+                        if (this.GridEX.Hierarchical)
+                        {
+                            int listCount = row2.GetOwnerListCount();
+                            for (int j = 0; j < listCount; j++)
+                            {
+                                count += this.NumerateRows(row2.GetOwnerList(j));
+                            }
+                        }
+                    }
+                    if (addGroupTotals)
+                    {
+                        this.displayRows.Add(row2.GetOwnerList(0).TotalsRow);
+                        count++;
+                    }
+                }
+            }
+            addGroupTotals = false;
+            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            {
+                addGroupTotals = list.ParentRow.IsVisible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                if (addGroupTotals)
+                {
+                    this.displayRows.Add(list.TotalsRow);
+                    count++;
+                }
+                return count;
+            }
+            if (((list.Table != null) && list.Table.HasTotalRow) && ((list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0)))
+            {
+                if (this.GridEX.View == View.TableView)
+                {
+                    this.displayRows.Add(list.TotalsRow);
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The new row gets -1 first, so it is reached through this[-1] unless it is also in
+        /// displayRows, where its index is overwritten.
+        /// </summary>
+        private void UpdateIndices()
+        {
+            int index = 0;
+            if (this.NewRow != null)
+            {
+                this.NewRow.bwe = -1;
+            }
+            foreach (JNSBF row in this.displayRows)
+            {
+                row.bwe = index;
+                index++;
+            }
+        }
+
+        /// <summary>
+        /// Index -2 stands for the filter row and -1 for the new row. Every other index goes to
+        /// displayRows and throws when out of range.
+        /// </summary>
+        public JNSBF this[int index]
+        {
+            get
+            {
+                if (index == -2)
+                {
+                    return this.FilterRow;
+                }
+                if (index == -1)
+                {
+                    return this.NewRow;
+                }
+                return (JNSBF) this.displayRows[index];
+            }
+        }
+
+        public int ListDisplayCount
+        {
+            get
+            {
+                return this.displayRows.Count;
+            }
+        }
+        
+        /// <summary>
+        /// An index outside the list clears the current row instead of throwing. Because of that,
+        /// CurrentItemIndex reads back as -1.
+        /// </summary>
+        public void VerifyCurrentItemIndex(int newCurrent)
+        {
+            if ((newCurrent < 0) || (newCurrent >= this.displayRows.Count))
+            {
+                this.currentRow = null;
+            }
+            else
+            {
+                this.currentRow = this[newCurrent];
+            }
+        }
+
+        public JNSBF CurrentRow
+        {
+            get
+            {
+                return this.currentRow;
+            }
+        }
+
+        public int CurrentItemIndex
+        {
+            get
+            {
+                if (this.currentRow == null)
+                {
+                    return -1;
+                }
+                return this.currentRow.bwe;
+            }
+            set
+            {
+                this.VerifyCurrentItemIndex(value);
+            }
+        }
+
+        public void OnGroupsChanged(GridEXTable table)
+        {
+            if (table != null)
+            {
+                table.GroupsChanging();
+            }
+            this.rootRow.AddGroupHeaders(table);
+            this.MakeList();
+            if (table != null)
+            {
+                table.GroupsChanged();
+            }
+        }
+
+        public void OnTableColumnsChanged(GridEXTable table)
+        {
+            if (table != null)
+            {
+                foreach (GridEXGroup group in table.Groups)
+                {
+                    group.Refresh();
+                }
+                table.GroupsChanging();
+            }
+            this.rootRow.RemoveEmptyLists(table);
+            this.MakeList();
+            if (table != null)
+            {
+                table.GroupsChanged();
+            }
+        }
+
+        public void Release()
+        {
+            this.displayRows.Clear();
+            this.displayRows = null;
+            if (this.rootRow != null)
+            {
+                this.rootRow.ReleaseExtraData();
+                this.rootRow = null;
+            }
+            this.currentRow = null;
+            this.dataManager = null;
+        }
+
+        public void OnAfterPruneParentsWithoutChildrenOfSpecifiedTable(GridEXTable table)
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.PruneParentsWithoutChildrenOfThisTable(table);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public void RedisplayUnfilteredRows()
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.RedisplayUnfilteredRows(null, -1);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public void HideFilteredRows()
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.HideFilteredRows(null, -1);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        /// <summary>
+        /// Removes the rows left out by the filter, then shows the filtered rows again from this
+        /// group level down.
+        /// </summary>
+        public void OnGroupCollscale(GridEXGroup group)
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.RemoveUnfilteredRows(group.Table);
+            this.rootRow.RedisplayUnfilteredRows(group.Table, group.Index);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public void OnGroupCollscalm(GridEXGroup group)
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.HideFilteredRows(group.Table, group.Index);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public void OnExpandAllRows(GridEXTable table)
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.ShowChildTableRows(table);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public void OnCollscaleAllRows(GridEXTable table)
+        {
+            this.listUpdatesEnabled = false;
+            if (table.FilterParentRows)
+            {
+                this.rootRow.RemoveUnfilteredRows(table);
+            }
+            this.rootRow.HideChildTableRows(table);
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }        
+        
+        /// <summary>
+        /// Begins one step past fromIndex in the given direction. If that row does not exist, the
+        /// search stops and returns null. A fromIndex of -1 searches from the start.
+        /// </summary>
+        public JNSBF GetMatch(GridEXFilterCondition condition, int fromIndex, int direction)
+        {
+            JNSBF fromRow = null;
+            if (fromIndex != -1)
+            {
+                try
+                {
+                    fromRow = this[fromIndex + direction];
+                }
+                catch
+                {
+                    return null;
+                }
+            }
+            return this.rootRow.GetNextMatch(condition, direction, fromRow);
+        }
+
+        public void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
+        {
+            this.rootRow.OnChildTablesChanged(childTable, parentTable);
+        }
+
+        public void OnSortValueChanged()
+        {
+            this.listUpdatesEnabled = false;
+            this.rootRow.OnSortValueChanged();
+            this.listUpdatesEnabled = true;
+            this.MakeList();
+        }
+
+        public JNSBF GetRow(int parentIndex)
+        {
+            return this.rootRow.SearchRow(parentIndex);
+        }        
+        
+        public JNSBF GetSharedListDataSource(object view)
+        {
+            return this.rootRow.GetSharedListDataSource(view);
+        }
+
+        public ArrayList GetRows(bool expandRows, bool checkedOnly)
+        {
+            ArrayList rows = new ArrayList();
+            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, null, checkedOnly);
+            return rows;
+        }
+
+        public ArrayList GetRootTableRows(bool expandRows, bool checkedOnly)
+        {
+            ArrayList rows = new ArrayList();
+            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, this.GridEX.RootTable, checkedOnly);
+            return rows;
+        }
+
+        /// <summary>
+        /// Collects rows in the same order as NumerateRows, but with no new row. expandRows expands
+        /// every row and goes into hidden children. A non-null table limits the children visited to
+        /// that table. checkedOnly filters the rows that are added but still goes into their
+        /// children. Returns how many rows were added.
+        /// </summary>
+        private int AddRows(ArrayList rows, JNSCT list, bool expandRows, GridEXTable table, bool checkedOnly)
+        {
+            int count = 0;
+            if (list == null)
+            {
+                return 0;
+            }
+            bool addGroupTotals = false;
+            if (list.groupBy != null)
+            {
+                addGroupTotals = list.Table.TotalGroups == GroupTotals.Always;
+            }
+            foreach (JNSBF row in list)
+            {
+                if (!checkedOnly || row.IsChecked())
+                {
+                    rows.Add(row);
+                    count++;
+                }
+                if (row.IsVisible || expandRows)
+                {
+                    if (expandRows)
+                    {
+                        row.Expand();
+                    }
+                    int listCount = row.GetOwnerListCount();
+                    for (int i = 0; i < listCount; i++)
+                    {
+                        JNSCT childList = row.GetOwnerList(i);
+                        if ((table == null) || (childList.Table == table))
+                        {
+                            count += this.AddRows(rows, childList, expandRows, table, checkedOnly);
+                        }
+                    }
+                }
+                if (addGroupTotals)
+                {
+                    if (!checkedOnly || row.GetOwnerList(0).TotalsRow.IsChecked())
+                    {
+                        rows.Add(row.GetOwnerList(0).TotalsRow);
+                        count++;
+                    }
+                }
+            }
+            addGroupTotals = false;
+            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            {
+                addGroupTotals = (list.ParentRow.IsVisible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                if (addGroupTotals && (!checkedOnly || list.TotalsRow.IsChecked()))
+                {
+                    rows.Add(list.TotalsRow);
+                    count++;
+                }
+            }
+            else if (list.Table.HasTotalRow && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0))
+            {
+                if (!checkedOnly || list.TotalsRow.IsChecked())
+                {
+                    rows.Add(list.TotalsRow);
+                    count++;
+                }
+            }
+            return count;
+        }
+        
+        /// <summary>
+        /// Builds the values found in a column across all lists of the table. A text comparison
+        /// gathers the displayed cell text and sorts it. Bound columns read the data value and
+        /// unbound ones read the cell value, and these are not sorted. Null values are left out.
+        /// </summary>
+        internal GridEXValueListItemCollection GetValueList(GridEXTable table, GridEXColumn column)
+        {
+            JNSCL items = new JNSCL();
+            ArrayList displayedChildListsForView = this.rootRow.GetAllOwnerLists(table);
+            if (column.CompareTarget == ColumnCompareTarget.Text)
+            {
+                GridEX gridEXInternal = this.GridEX;
+                foreach (JNSCT list in displayedChildListsForView)
+                {
+                    foreach (JNSBF row in list)
+                    {
+                        GridEXRow row2 = gridEXInternal.GetRow(row);
+                        items.Add(row2.Cells[column.Index].Text);
+                    }
+                }
+                GridEXValueListItemCollection gridExValueListItems = new GridEXValueListItemCollection();
+                foreach (object textValue in items)
+                {
+                    if (textValue != null)
+                    {
+                        gridExValueListItems.Add(new GridEXValueListItem(textValue, "" + textValue, -1));
+                    }
+                }
+                gridExValueListItems.Sort();
+                return gridExValueListItems;
+            }
+            if (column.Bound)
+            {
+                foreach (JNSCT list2 in displayedChildListsForView)
+                {
+                    foreach (JNSBF row3 in list2)
+                    {
+                        items.Add(column.GetValue(row3));
+                    }
+                }
+            }
+            else
+            {
+                GridEX gridEX = this.GridEX;
+                foreach (JNSCT list3 in displayedChildListsForView)
+                {
+                    foreach (JNSBF row4 in list3)
+                    {
+                        GridEXRow row5 = gridEX.GetRow(row4);
+                        items.Add(row5.Cells[column.Index].Value);
+                    }
+                }
+            }
+            GridEXValueListItemCollection valueListItems = new GridEXValueListItemCollection();
+            foreach (object cellValue in items)
+            {
+                if (cellValue != null)
+                {
+                    valueListItems.Add(new GridEXValueListItem(cellValue, column.GetCellText(cellValue, true), -1));
+                }
+            }
+            if (column.CompareTarget == ColumnCompareTarget.Text)
+            {
+                valueListItems.Sort();
+            }
+            return valueListItems;
+        }
+
+        
+        internal JNSCT GetInternalListDataSource()
+        {
+            return this.rootRow.GetOwnerList(0);
+        }
+
+        internal JNSBF GetRowAtParentIndex(int parentIndex)
+        {
+            return this.rootRow.GetRowAtParentIndex(parentIndex);
+        }
+
+        internal ArrayList GetHierarchicalItems()
+        {
+            ArrayList arrayList = new ArrayList();
+            this.rootRow.PopulateHierarchicalArrayList(arrayList);
+            return arrayList;
+        }
+
+        internal ArrayList GetExpandedItems()
+        {
+            ArrayList arrayList = new ArrayList();
+            this.rootRow.PopulateExpandedItems(arrayList);
+            return arrayList;
+        }
+        
+        internal bool IsBindingSuspended
+        {
+            get
+            {
+                return this.rootRow.GetBindingManager(null).IsBindingSuspended;
+            }
+        }
+    }
+}

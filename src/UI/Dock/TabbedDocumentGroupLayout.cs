@@ -1,0 +1,618 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.UI;
+using Janus.Windows.UI.CommandBars;
+using Janus.Windows.UI.Dock;
+using Janus.Windows.UI.Dock.Internal;
+
+namespace Janus.Windows.UI.Dock
+{
+	// A PanelGroupLayout that is used instead of the default for when the GroupStyle is TabbedDocument
+	internal class TabbedDocumentGroupLayout : JNSBQ
+	{
+		// Variables for managing the tab strip
+		Janus.Windows.UI.Dock.Internal.JNSBM tabStrip;
+		Janus.Windows.UI.Dock.Internal.JNSBK pressedTab;
+		Rectangle pressedTabBounds;
+		UIPanelBase hotPanel;
+
+		internal TabbedDocumentGroupLayout(UIPanelGroup panelGroup) :
+			base(panelGroup)
+		{
+		}
+
+		// Performs group layout
+		// Выполняет макет групп
+		internal override void RefreshGroupLayout()
+		{
+			// Ensure there is an active panel
+			// Убеждается что существует активная панель
+			if (ff().Count > 0)
+			{
+				// The active panel is replaced by the first panel when it is missing, closed or
+				// now belongs to another group.
+				if (this.a() == null || this.a().Closed || this.a().ParentGroup != this.feo)
+				{
+					a((UIPanelBase)ff()[0]);
+				}
+			}
+
+			// Make sure that the active panel is on top
+			// Убедитесь что активная панель наверху
+			if (this.a() != null)
+				this.a().BringToFront();
+
+			int height = 0;
+
+			// Configure the tab strip
+			// Настраивает вкладку полосы
+			if (ff().Count > 1 && this.feo.ae() == null)
+			{
+				// Generate the tabs for our panels
+				// Генерирует закладки для наших панелей
+				tabStrip = new Janus.Windows.UI.Dock.Internal.JNSBM();
+
+                for (int i = 0; i < ff().Count; i++)
+				{
+					Janus.Windows.UI.Dock.Internal.JNSBK tab;
+
+					// The tab strip is rebuilt on every layout, copying hot and selected flags
+					// from the current state.
+					tab = new Janus.Windows.UI.Dock.Internal.JNSBK((UIPanelBase)ff()[i]);
+					if (tab.a() == hotPanel)
+						tab.fbz = true;
+
+					if (tab.a() == feo.SelectedPanel)
+						tab.fca = true;
+
+					tabStrip.a(tab);
+				}
+
+				// Measure the tabs
+				// Измеряет закладки
+				Graphics graphics = this.feo.CreateGraphics();
+				Size size = tabStrip.a(graphics, this.feo.Font, 1);
+				graphics.Dispose();
+                // The extra pixel leaves a one-pixel gap above the tabs; the panels are shrunk by
+                // this full height below.
+                height = size.Height + 1;
+
+				Rectangle displayRectangle;
+
+				// Position the tab strip at the bottom of our display area
+				// Положение вкладки полосы в нижней части области отображения
+				displayRectangle = DisplayRectangle;
+				displayRectangle.Y = displayRectangle.Bottom - height;
+				displayRectangle.Height = height;
+				tabStrip.a(displayRectangle);
+                tabStrip.a(size, displayRectangle.Size);
+            }
+            else
+            {
+           		tabStrip = null;
+            }
+
+			// Layout the panels
+			// Макетные панели
+			Rectangle rect = DisplayRectangle;
+			rect.Height -= height;
+
+			// All panels get the same bounds and are stacked; only the panel brought to the front
+			// is visible.
+			foreach (UIPanelBase p in ff())
+			{
+				p.Bounds = rect;
+			}
+
+		}
+
+		// Returns the border edges that should be drawn for a child panel
+		// Возвращает границы, которые следует рисовать для дочерней панели
+        internal override BorderEdges GetChildPanelEdges(UIPanelBase panel)
+        {
+            if (!(panel.AutoHide))
+            {
+                if (this.feo.ad())
+					return BorderEdges.None;
+                
+                if (this.tabStrip == null)
+                    return base.GetChildPanelEdges(panel);
+                else
+                    return BorderEdges.Left | BorderEdges.Top | BorderEdges.Right;
+            }
+            else
+            {
+                return base.GetChildPanelEdges(panel);
+            }
+        }
+
+		// Attempt to locate a tab for a given point
+		// Попытка определить вкладку для которой указала точка 
+		internal Janus.Windows.UI.Dock.Internal.JNSBK GetTabAt(int x, int y)
+		{
+			if (this.tabStrip != null)
+			{
+				foreach (Janus.Windows.UI.Dock.Internal.JNSBK tab in this.tabStrip)
+				{
+					Rectangle tabRect = tab.a();
+					tabRect.Offset(this.tabStrip.a().Location);
+
+					if (tabRect.Contains(x, y))
+					{
+						return tab;
+					}
+				}
+			}
+
+			return null;
+		}
+
+		// Calculates the minimum size for our group
+		// Рассчитывает минимальные размеры для нашей группы
+		internal override Size MinimumSize
+		{
+			get
+			{
+				// Starting values of -1 make an empty group report -1 in both directions; the
+				// largest minimum wins.
+				int x = -1;
+				int y = -1;
+
+				foreach (UIPanelBase p in ff())
+				{
+					Size size = p.GetMinimumSize();
+
+					if (y < size.Height)
+						y = size.Height;
+					
+					if (x < size.Width)
+						x = size.Width;
+				}
+
+                if (this.tabStrip != null)
+                    y += this.tabStrip.a().Height;
+
+				return new System.Drawing.Size(x, y);
+			}
+
+		}
+
+		// Calculates the maximum size for our group
+		// Рассчитывает максимальные размеры для нашей группы
+		internal override Size MaximumSize
+		{
+			get 
+			{
+				int x = 0;
+				int y = 0;
+
+				foreach (UIPanelBase p in ff())
+				{
+					Size size = p.GetMaximumSize();
+
+					// The smallest non-zero maximum wins, but a later 0 (unbounded) resets the
+					// value to 0. The tab height is added only to a limited height.
+					if (y > size.Height || y == 0 )
+						y = size.Height;
+					
+					if (x > size.Width || x == 0)
+						x = size.Width;
+				}
+
+                if (y > 0 && this.tabStrip != null)
+                    y += this.tabStrip.a().Height;
+
+				return new System.Drawing.Size(x, y);
+			}
+		}
+
+		// Attempts to identify the panel under a point in order to determine where we should dock another one
+		// Попытки определить панель под точкой, чтобы определить, где мы должны пристыковать другую
+		internal override PanelDropInfo GetDropInfo(UIPanelBase panel, Point screenPoint)
+        {
+			if (this.tabStrip != null)
+			{
+				Point p = this.feo.PointToClient(screenPoint);
+
+				if (this.tabStrip.a().Contains(p))
+				{
+					Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
+					dropInfo.faz = false;
+					dropInfo.fau = this.feo;
+					dropInfo.fav = ((UIPanelBase)ff()[0]).Bounds;
+					dropInfo.fav.Location = this.feo.PointToScreen(dropInfo.fav.Location);
+					dropInfo.b = Rectangle.Empty;
+
+					// A point at or left of b() is an insert before the first tab; the marker is
+					// shown over tab 0.
+					if (p.X <= this.tabStrip.b())
+					{
+						dropInfo.fay = 0;
+						dropInfo.b = this.tabStrip.a(0).a();
+					}
+					else
+					{
+						Janus.Windows.UI.Dock.Internal.JNSBK tab = this.GetTabAt(p.X, p.Y);
+
+						if (tab != null)
+						{
+							dropInfo.fay = tab.a().x();
+
+							// When the panel is moved within the same group from a lower index,
+							// its removal shifts later indices down by one; the +1 makes up for
+							// that.
+							if (panel.ParentGroup == this.feo && panel.x() < dropInfo.fay)
+								dropInfo.fay += 1;
+
+							dropInfo.b = tab.a();
+						}
+						else
+						{
+							// A point past the last tab appends the panel. For a foreign panel,
+							// the marker is moved just beyond the last tab.
+							dropInfo.fay = this.feo.Panels.Count;
+
+							Rectangle rect = this.tabStrip.a(this.tabStrip.a() - 1).a();
+							if (panel.ParentGroup != this.feo)
+								rect.X = rect.Right;
+
+							dropInfo.b = rect;
+						}
+					}
+
+					dropInfo.b.Offset(this.tabStrip.a().Location);
+					dropInfo.b.Location = this.feo.PointToScreen(dropInfo.b.Location);
+
+					// The marker is clipped to the width of the panel area and pushed back inside
+					// its right edge.
+					if (dropInfo.b.Width > dropInfo.fav.Width)
+						dropInfo.b.Width = dropInfo.fav.Width;
+
+					if (dropInfo.b.Right > dropInfo.fav.Right)
+						dropInfo.b.X = dropInfo.fav.Right - dropInfo.b.Width;
+
+					return dropInfo;
+				}
+			}
+
+			return null;
+		}
+
+		// Calculates the bounds for a "new tab" indicator
+		// Вычисляет границы для «новую вкладку» индикатор
+        internal override Rectangle GetNewTabBounds()
+        {
+            if (this.tabStrip != null)
+            {
+                Rectangle rect = this.tabStrip.a(this.tabStrip.a() - 1).a();
+                rect.X = rect.Right;
+
+                // When no room is left after the last tab, a half-width marker is placed flush
+                // with the strip's right edge.
+                if (rect.Right > this.tabStrip.a().Right)
+                {
+                    rect.Width /= 2;
+                    rect.X = this.tabStrip.a().Right - rect.Width;
+                }
+
+                rect.Offset(this.tabStrip.a().Location);       
+
+                if ((this.feo != null))
+                    rect.Location = this.feo.PointToScreen(rect.Location);
+
+                return rect;
+            }
+
+            return Rectangle.Empty;
+        }
+
+		// Reacts upon MouseDown events over the group
+		// Реагирует на MouseDown событие мыши происходящее над группой
+		internal override bool ProcessMouseDown(MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				JNSBK tab = this.GetTabAt(e.X, e.Y);
+
+				if (tab != null)
+				{
+					if (tab.a() != null)
+						if (tab.a().Enabled)
+						{
+							// Activate the panel associated with the tab
+							// Активирует панель связанную с вкладкой
+							this.a(tab.a());
+							// Ensure that it is active
+							// Удостоверяется в том, что это активно
+							this.a().Activate();
+
+							// Allow dragging
+							// Разрешает перетаскивание
+							if (this.feo.StaticGroup == false)
+							{
+								// Convert tab coordinates to screen relative values
+								// Конвертирует координаты вкладки в относительные выражения по отношению к экрану
+								this.pressedTab = tab;
+								// The pressed tab's bounds are kept in group coordinates. Leaving
+								// them with the button still held starts a panel drag in
+								// ProcessMouseMove.
+								this.pressedTabBounds = this.pressedTab.a();
+								this.pressedTabBounds.Offset(this.tabStrip.a().Location);
+							}
+						}
+				}
+			}
+
+			return true;
+		}
+
+		// Reacts upon MouseMove events over the group
+		// Реагирует на MouseMove события мыши над группой
+		internal override bool ProcessMouseMove(MouseEventArgs e)
+		{
+			// Check if the mouse has been released and if so - reset
+			// Проверяет был ли мышь отпущена и если да - сбрасывает
+			if (this.pressedTab != null)
+			{
+				if (this.pressedTabBounds.Contains(e.X, e.Y) == false)
+				{
+					// Notify the panel that the drag operation should start
+
+					UIPanelBase panel = this.pressedTab.a();
+
+                    // The press is cleared before the drag starts, so the drag can start only once
+                    // per press.
+                    this.pressedTab = null;
+
+					if (panel.O())
+						this.feo.PanelManager.a(panel, 0, 0);
+				}
+			}
+			else if (e.Button == MouseButtons.None)
+			{
+				// Hover tracking runs only with no button held. The group repaints only when the
+				// hot panel actually changes.
+				JNSBK hoverTab = this.GetTabAt(e.X, e.Y);
+
+				if (hoverTab == null)
+				{
+					if (this.hotPanel != null)
+					{
+						this.hotPanel = null;
+						this.feo.S();
+					}
+				}
+				else if (this.hotPanel != hoverTab.a())
+				{
+					this.hotPanel = hoverTab.a();
+					this.feo.S();
+				}
+			}
+
+			return true;
+		}
+
+		// Reacts upon MouseUp events over the group
+		// Реагирует на MouseUp события мыши над группой
+		internal override bool ProcessMouseUp(MouseEventArgs e)
+		{
+			// Check if the drag operation was canceled
+			// Проверяет была ли операция перетаскивания отменена
+			if (this.pressedTab != null)
+			{
+				// Reset
+				// Сбрасывает
+				this.pressedTab = null;
+			}
+
+			return true;
+		}
+
+		// Paints tabs
+		// Покраска вкладок
+		internal override void ProcessPaint(PaintEventArgs e)
+		{
+            if (this.tabStrip != null)
+            {
+                Janus.Windows.UI.Dock.Internal.JNSBY painter;
+
+                painter = feo.PanelManager.g();
+
+				// This dereferences SelectedPanel without a null check, so a tab strip is expected
+				// to exist only while a panel is selected.
+				painter.DrawTabStrip(e.Graphics, this.tabStrip.a(), this.feo.PanelManager.i(), this.feo.SelectedPanel.ac(), Janus.Windows.UI.Dock.PanelDockStyle.Bottom);
+
+				Janus.Windows.UI.Dock.Internal.JNSBK tabActive = null;
+
+                foreach (Janus.Windows.UI.Dock.Internal.JNSBK tab in this.tabStrip)
+				{
+					if (this.a() == tab.a())
+					{
+						tabActive = tab;
+					}
+					else
+					{
+						this.DrawTab(e.Graphics, painter, tab);
+					}
+				}
+
+				// Ensure that the active tab has been drawn
+				// Убеждается, что активная вкладка была нарисована
+				if (tabActive != null)
+				{
+                // The active tab is drawn last so it paints over its neighbours.
+                this.DrawTab(e.Graphics, painter, tabActive);
+				}
+            }
+		}
+
+		// Draws a tab
+		// Рисует вкладку
+		void DrawTab(Graphics g, JNSBY painter, Janus.Windows.UI.Dock.Internal.JNSBK tab)
+		{
+			Rectangle bounds = tab.a();
+			Rectangle bounds2 = this.tabStrip.a();
+
+			bounds.Offset(bounds2.Location);
+
+			// Determine tab state
+			// Определяет состояние вкладки
+			ButtonState state = ButtonState.Normal;
+
+			if (this.a() == tab.a())
+			{
+				if (tab.fbz)
+				{
+				    state = ButtonState.Pressed;
+				}
+				else
+				{
+					state = ButtonState.Selected;
+				}
+			}
+			else if (tab.fbz)
+			{
+				state = ButtonState.Hot;
+			}
+
+			// Disabled overrides every other state, even for the active tab.
+			if (!tab.a().Enabled)
+			{
+				state = ButtonState.Disabled;
+			}
+
+			UIFormatStyle s = tab.a().a(state);
+
+			// Draw the tab
+			// Рисует вкладку
+			painter.DrawTabHorizontal(g, tab.a(), s, state, bounds);
+
+		}
+
+	
+
+
+
+		// Reacts on selected panel change
+		// Реагирует на выбранное изменение панели
+		internal override void OnSelectedPanelChanged(bool activate)
+		{
+			if (this.a() != null)
+			{
+				this.a().BringToFront();
+			}
+
+            this.feo.Invalidate();
+            RefreshGroupLayout();
+            
+			base.OnSelectedPanelChanged(activate);
+		}
+
+		// Indicates whether the group should be dragged as a whole
+		// Указывает следует ли перетаскивать группу целиком
+		internal override bool ShouldDragGroup()
+		{
+            return true;
+		}
+
+		// Verifies that the drop info is valid
+		// Проверяет что информация по drop операции была действительна
+        internal override void ProcessChildDropInfo(PanelDropInfo dropInfo)
+        {
+            if (dropInfo.faz == true)
+            {
+				// Only vertical tiles and horizontal tabbed documents keep their nested style. Any
+				// other style is turned into a new tab appended at the end.
+				if (dropInfo.fax != PanelGroupStyle.VerticalTiles && (int)dropInfo.fax != (int)PanelGroupStyle.HorizontalTabbedDocuments)
+                {
+                    dropInfo.faz = false;
+					dropInfo.fay = this.ff().Count;
+                }
+
+                dropInfo.fau = this.feo;
+            }
+        }
+
+		// Reacts upon CloseButtonClick events over the group's caption bar
+		// Реагирует на события CloseButtonClick над captionbar группы
+		internal override bool ProcessCloseButtonClick(UIPanelBase panel)
+		{
+			if (this.feo.E())
+			{
+				this.feo.Closed = true;
+				return true;
+			}
+
+			return false;
+		}
+
+        // Reacts upon AutoHideButtonClick events over the group's caption bar
+		// Реагирует на события AutoHideButtonClick над captionbar группы
+		internal override bool ProcessAutoHideButtonClick(UIPanelBase panel) 
+		{
+			// When the group and panel share the AutoHide state the whole group toggles; otherwise
+			// only the panel does, which brings it back into line with the group.
+			if (this.feo.AutoHide == panel.AutoHide)
+			{
+				this.feo.AutoHide = (!this.feo.AutoHide);
+			}
+			else
+			{
+				panel.AutoHide = (!panel.AutoHide);
+			}
+
+			if (this.feo.PanelManager != null)
+			{
+				this.feo.PanelManager.K();
+			}
+
+			this.feo.SelectedPanel = panel;
+			this.feo.S();
+
+			if (!panel.AutoHide)
+			{
+				panel.Activate();
+			}
+
+			return true;
+		}
+
+		// Reacts upon CaptionDoubleClick events over the group's caption bar
+		// Реагирует на события CaptionDoubleClick над captionbar группы
+		internal override bool ProcessDoubleClick()
+		{
+			// Convert the cursor location to group-client coordinates
+			// Конвертирует курсор области к группе – клиента координат
+			if (!this.feo.StaticGroup)
+			{
+				Point p = this.feo.PointToClient(Cursor.Position);
+
+				Janus.Windows.UI.Dock.Internal.JNSBK tab = this.GetTabAt(p.X, p.Y);
+
+				if (tab != null)
+				{
+					if (tab.a() != null)
+					{
+						// A double click toggles the dock state only for panels set to
+						// ToggleDockState.
+						if (tab.a().k() == CaptionDoubleClickAction.ToggleDockState)
+						{
+							if (tab.a().E())
+							{
+								tab.a().DockPanel();
+							}
+							else
+							{
+								tab.a().UndockPanel();
+							}
+						}
+					}
+				}
+			}
+
+			return false;
+		}
+
+	}
+}

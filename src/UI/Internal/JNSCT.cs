@@ -1,0 +1,4800 @@
+using System;
+using System.ComponentModel;
+using System.Collections;
+using System.Security;
+using System.Security.Permissions;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Janus.Windows.UI.CommandBars;
+using View = Janus.Windows.UI.CommandBars.View;
+
+namespace Janus.Windows.UI.Internal
+{
+	internal partial class JNSCT : Control, JNSAD, JNSY
+	{
+		#region Variables
+
+		internal bool fro = false;
+		internal bool frp = false;
+		
+        private bool frq = true;
+
+		private Size frr;
+		private Point frs;
+
+		// Stores the active command
+		internal JNSCL frt;
+		// Opens the popup below the command bar
+		internal bool fru = true;
+
+		// Timers for showing and hiding popups.
+		private Timer frv;
+		private Timer frw;
+		private Timer frx;
+		private Timer fry;
+		private System.ComponentModel.IContainer frz;
+
+		internal JNSCM fsa;
+		private JNSCK fsb;
+		private JNSCK fsc;
+		private JNSCK fsd;
+		private JNSCK fse;
+		private int fsf;
+		private int fsg;
+		// The maximum height available for the popup.
+		private int fsh;
+		internal bool fsi;
+		private Rectangle fsj;
+		private bool fsk;
+		private bool fsl = false;
+		internal UIPopupSettings fsm;
+		private Rectangle fsn;
+		private Rectangle fso;
+		private bool fsp = false;
+		private Rectangle fsq;
+		private JNSCV fsr;
+		private Size fss;
+		private int fst = 65;
+		private int fsu;
+		private UICommand fsv;
+		private bool fsw;
+		private int fsx = 1;
+		
+		private bool fsy = false;
+		private bool fsz = false;
+		private int fta;
+		private bool ftb = false;
+		internal bool ftc = false;
+		private bool ftd;
+		private Point fte;
+		private bool ftf;
+		private bool ftg;
+		internal bool fth = false;
+        private Rectangle fti;
+		// Represents the rectangle of the parent the popup is positioned relative to.
+		private Rectangle ftj;
+		private bool ftk;
+		private bool ftl;
+        internal int ftm;
+		private bool ftn;
+		// Indicates that there is mouse over.			
+		private bool fto;
+		
+		private bool ftp;
+        internal int ftq = 0;
+        private bool ftr = false;
+		private UICommand[] fts;
+		private bool ftt;
+		private bool ftu;
+		// Index of the drop mark line for drawing.
+		private int ftv = -1;
+		private UICommand ftw;
+		internal bool ftx;
+		// Contains the layout of the toolbar buttons if the popup is a tool button popup.
+		internal JNSCM fty;
+		private UICommandCollection ftz;
+		private bool fua;
+		private JNSAD fub;
+		private JNSCT fuc;
+		private bool fud;
+		private bool fue;
+		private JNSCX fuf;
+		
+		private bool fug;
+		private DropDownAnimation fuh;
+		
+		private VisualStyle fui = VisualStyle.Standard;
+		// The current selected line in the popup.
+		private JNSCL fuj;
+		private JNSCL fuk;
+		
+		// Stores the tooltip for the popup.
+		private JNSCY ful;
+		private System.Windows.Forms.ToolTip fum;
+		private JNSCK fun;
+
+		#endregion
+
+		private void a()
+		{
+			foreach (UICommand command in ftz)
+			{
+				command.a(new EventHandler(b));
+			}
+		}
+
+		private void b()
+		{
+			foreach (UICommand command in ftz)
+			{
+				command.b(new EventHandler(b));
+			}
+		}
+
+		#region JNSAD Members
+
+		Point JNSAD.MousePoint 
+		{
+			get
+			{
+				return fub.MousePoint;
+			}
+			set
+			{
+				fub.MousePoint = value;
+			}
+		}
+
+		Size JNSAD.LargeImageSize
+		{
+			get
+			{
+				if (fub != null)
+				{
+					return fub.LargeImageSize;
+				}
+				else
+				{
+					return Size.Empty;
+				}
+			}
+		}
+
+		Size JNSAD.SmallImageSize
+		{
+			get
+			{
+				if (fub != null)
+				{
+					return fub.SmallImageSize;
+				}
+				else
+				{
+					return Size.Empty;
+				}
+			}
+		}
+
+		bool JNSAD.UseSmallImages
+		{
+			get
+			{
+				return fub == null || fub.UseSmallImages;
+			}
+		}
+
+		Form JNSAD.FindForm
+		{
+			get
+			{
+				return fub.FindForm;
+			}
+		}
+
+		UICommandManager JNSAD.CommandManagerOwner
+		{
+			get
+			{
+				return u();
+			}
+		}
+
+		bool JNSAD.ShowToolTips
+		{
+			get
+			{
+				return G();
+			}
+		}
+
+		bool JNSAD.ShowInfrequentItems
+		{
+			get
+			{
+				if (fub != null)
+				{
+					return fub.ShowInfrequentItems;
+				}
+				else
+				{
+					return true;
+				}
+			}
+			set
+			{
+				if (fub != null) 
+                {
+					fub.ShowInfrequentItems = value;
+				}
+			}
+		}
+
+		#endregion
+
+		#region JNSY Members
+
+		Control JNSY.Control
+		{
+			get
+			{
+				return this;
+			}
+		}
+
+		JNSCM JNSY.LayoutItems
+		{
+			get
+			{
+				return fsa;
+			}
+		}
+
+		UICommand JNSY.SelectedCommand
+		{
+			get
+			{
+				return n();
+			}
+			set
+			{
+				b(value);
+			}
+		}
+
+		#endregion
+
+		#region Construction & Destruction
+
+		protected override void Dispose(bool disposing)
+		{
+			try
+			{
+				AccessibilityNotifyClients(AccessibleEvents.SystemMenuPopupEnd, 0);
+			}
+			catch {}
+			B();
+			ftr = true;
+			H();
+			if (frt != null && frt.fqy != null && u() != null && !u().eir)
+			{
+				frt.fqy.Y();
+			}
+			if (ContainsFocus && u() != null && u().v() != null)
+			{
+				JNSCH.gzu(u().v());
+			}
+			foreach (Control control in Controls)
+			{
+				control.Resize -= new EventHandler(a);
+				control.MouseMove -= new MouseEventHandler(a);
+				control.LostFocus -= new EventHandler(c);
+			}
+
+			DestroyHandle();
+			Controls.Clear();
+			if (fsr != null)
+			{
+				fsr.DestroyHandle();
+				fsr = null;
+			}
+			if (fub is JNSCT)
+			{
+				((JNSCT) fub).a((JNSCL) null);
+			}
+			else if (frt != null && fub.SelectedCommand == frt.fqy)
+			{
+				fub.SelectedCommand = null;
+			}
+			else if (fub is UICommandBar)
+			{
+				if (t().B() != null)
+				{
+					t().B().b((JNSCK) null);
+				}
+			}
+			b();
+			B();
+			D();
+			A();
+			if (ChildMenu != null)
+			{
+				ChildMenu = null;
+			}
+			if (disposing && frz != null)
+			{
+				frz.Dispose();
+			}
+            if (fub != null && fub.FindForm != null)
+            {
+                fub.FindForm.Invalidate();
+                fub.FindForm.Update();
+            }
+		    Events.Dispose();
+            base.Dispose(disposing);
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private Image a(UICommand command)
+		{
+			if (command.q() != null)
+			{
+				return command.q();
+			}
+			ImageList imageList = ImageList(command);
+			if (imageList != null)
+			{
+				if (v() == View.SmallIcons || ftl)
+				{
+					if (command.t() >= 0 && command.t() < imageList.Images.Count)
+					{
+						try
+						{
+							return imageList.Images[command.t()];
+						}
+						catch
+						{
+							return null;
+						}
+					}
+					else
+					{
+						return null;
+					}
+				}
+				else
+				{
+					if (command.x() >= 0 && command.x() < imageList.Images.Count)
+					{
+						try
+						{
+							return imageList.Images[command.x()];
+						}
+						catch
+						{
+							return null;
+						}
+					}
+					else
+					{
+						return null;
+					}
+				}
+			}
+			return null;
+		}
+		
+	    private UIFormatStyle a(JNSCK button, UIFormatStyle baseStyle)
+		{
+			UIFormatStyle style = new UIFormatStyle(baseStyle);
+			if (button.d() && button.c())
+			{
+				style = style.a(fsm.StateStyles.PressedFormatStyle);
+			}
+			else if (button.d())
+			{
+				style = style.a(fsm.StateStyles.SelectedFormatStyle);
+			}
+			else if (button.c())
+			{
+				style = style.a(fsm.StateStyles.HotFormatStyle);
+			}
+			return style;
+		}
+		
+		internal UIFormatStyle a(JNSCL item, UIFormatStyle baseStyle, bool isDown, bool isHot, bool isInfrequent, bool isChecked, bool applyAll)
+		{
+			UIFormatStyle style = new UIFormatStyle(baseStyle);
+			bool inherit;
+			if (isInfrequent)
+			{
+				inherit = false;
+				if (fui != VisualStyle.Standard || applyAll)
+				{
+					inherit = true;
+				}
+				style = style.a(fsm.InfrequentItemsFormatStyle, inherit);
+			}
+			if (!item.fqy.O().FormatStyle.a())
+			{
+				style = style.a(item.fqy.O().FormatStyle, applyAll);
+			}
+			bool enabled = ((JNSCK) item).b() || (!fug && fui == VisualStyle.Standard);
+			if (!enabled)
+			{
+				style = style.a(fsm.StateStyles.DisabledFormatStyle, applyAll);
+				if (!item.fqy.O().DisabledFormatStyle.a())
+				{
+					style = style.a(item.fqy.O().DisabledFormatStyle, applyAll);
+				}
+			}
+			else if (isChecked)
+			{
+				if (isHot || item == fuj)
+				{
+					style = style.a(fsm.StateStyles.PressedFormatStyle, applyAll);
+					if (!item.fqy.O().PressedFormatStyle.a())
+					{
+						style = style.a(item.fqy.O().PressedFormatStyle, applyAll);
+					}
+				}
+				else
+				{
+					style = style.a(fsm.StateStyles.SelectedFormatStyle, applyAll);
+					if (!item.fqy.O().SelectedFormatStyle.a())
+					{
+						style = style.a(item.fqy.O().SelectedFormatStyle, applyAll);
+					}
+				}
+			}
+			else if (!fsk)
+			{
+				if (isDown || isHot)
+				{
+					style = style.a(fsm.StateStyles.HotFormatStyle, applyAll);
+					if (!item.fqy.O().HotFormatStyle.a())
+					{
+						style = style.a(item.fqy.O().HotFormatStyle, applyAll);
+					}
+				}
+			}
+			return style;
+		}
+		
+		internal Size a(View view, UICommand command)
+		{
+			if (view == View.SmallIcons)
+			{
+				Size size = fub.SmallImageSize;
+				if (!size.IsEmpty)
+				{
+					return fub.SmallImageSize;
+				}
+				else if (command.p() != null)
+				{
+					return command.p().Size;
+				}
+				else if (command.q() != null)
+				{
+					return command.q().Size;
+				}
+				else
+				{
+					ImageList imageList = ImageList(command);
+					if (imageList != null)
+					{
+						return imageList.ImageSize;
+					}
+					return new Size(16, 16);
+				}
+			}
+			else
+			{
+				return fub.LargeImageSize;
+			}
+		}
+		
+		private Size a(Graphics graphics, JNSCL item, string text, UICommand command, StringFormat format, UIFormatStyle baseStyle, ref int imageWidth)
+		{
+			if (command.R())
+			{
+				if (fug && ftf)
+				{
+					return new Size(0, 8);
+				}
+				else
+				{
+					if (fui == VisualStyle.Standard)
+					{
+						return new Size(0, 10);
+					}
+					else
+					{
+						return new Size(0, 3);
+					}
+				}
+			}
+			bool hasArrow = ftc;
+			if (hasArrow && text.Length > 0)
+			{
+				text = string.Concat(text, bm.a("z"));
+			}
+			// Stores the width of the command.
+			int width = 0;
+			if (text.Length > 0)
+			{
+				UIFormatStyle style = a(item, baseStyle, item.d(), item.c(), item.fqy.V(), item.fqy.IsChecked, true);
+				if (item.fqy.B() && item.fqy.IsEnabled)
+				{
+					style.FontBold = TriState.True;
+				}
+				SizeF textSize = graphics.MeasureString(text, style.hbi(Font), 0, format);
+				width = (int) textSize.Width + 4;
+			}
+			int height = (int) Font.GetHeight(graphics);
+			if (!fug || !ftf)
+			{
+				if (fui == VisualStyle.Standard)
+				{
+					height += 2;
+				}
+				else
+				{
+					height += 7;
+				}
+			}
+			int imageGap = 8;
+			if (fui == VisualStyle.Standard)
+			{
+				imageGap = 6;
+			}
+			// Adds image.
+			int imageAreaWidth = 0;
+			if (command.p() != null)
+			{
+				ftg = true;
+				Size imageSize = a(v(), command);
+				imageAreaWidth = imageSize.Width + imageGap;
+				width += imageAreaWidth;
+				if (imageSize.Height + 2 > height)
+				{
+					height = imageSize.Height + 2;
+				}
+			}
+			else
+			{
+				Image image = a(command);
+				if (image != null)
+				{
+					Size size = a(v(), command);
+					ftg = true;
+					imageAreaWidth = size.Width + imageGap;
+					width += imageAreaWidth;
+					if (size.Height + 2 > height)
+					{
+						height = size.Height + 2;
+					}
+				}
+				else
+				{
+					if (command.Control == null || command.CommandType == CommandType.ColorPickerCommand || command.CommandType == CommandType.ControlPopup)
+					{
+						// Adding the image width shared by the popup.
+						width += imageWidth;
+					}
+				}
+			}
+			if (command.Control != null && command.CommandType != CommandType.ControlPopup && command.CommandType != CommandType.ColorPickerCommand)
+			{
+				if (command.Control is Janus.Windows.EditControls.UIComboBase)
+				{
+					Janus.Windows.EditControls.UIComboBase combo = (Janus.Windows.EditControls.UIComboBase) command.Control;
+					combo.UseThemes = fug;
+					combo.VisualStyle = fui;
+					combo.a(graphics);
+				}
+				if (command.Control.Height + 2 > height)
+				{
+					height = command.Control.Height + 2;
+				}
+				width = width + command.Control.Width + 4;
+				if (command.IsParent)
+				{
+					width = width + 17;
+				}
+			}
+			if (imageWidth < imageAreaWidth)
+			{
+				imageWidth = imageAreaWidth;
+			}
+			height += 4;
+			width += 4;
+			if (height % 2 != 0)
+			{
+				height ++;
+			}
+			if (fug && ftf)
+			{
+				height -= 2;
+				if (height < 20)
+				{
+					height = 20;
+				}
+			}
+			else
+			{			
+				if (height < 24)
+				{
+					if (!ftf)
+					{
+						height = 24;
+					}
+					else if (height < 20)
+					{
+						height = 20;
+					}
+				}
+			}
+			return new Size(width, height);
+		}
+		
+		private void c()
+		{
+			Rectangle workingArea = Screen.GetWorkingArea(fsj);
+			// Below = true, the popup will be open below the command bar
+			// otherwise it will be opened beside it.
+			if (fru)
+			{
+				if (workingArea.Bottom - fsj.Bottom < fsj.Top - workingArea.Top)
+				{
+					/* The popup will be opened above the command bar.
+					 * because it has more space for display.
+					 */
+					fsh = fsj.Top - workingArea.Top;
+					// Subtracting for drop down header command.
+					if (ftm > 0)
+					{
+						fsh -= ftm;
+					}
+				}
+				else
+				{
+					/* The popup will be opened below the popup command.
+					 * because it has more space for display.
+					 */
+					fsh = workingArea.Bottom - fsj.Bottom;
+				}
+				fsh -= fss.Height;
+			}
+			else
+			{
+				fsh = workingArea.Height;
+				fsh -= fss.Height;
+			}
+		}
+		
+		private Point a(Size size)
+		{
+			fsj = ftj;
+			Rectangle workingArea = Screen.GetWorkingArea(fsj);
+			Point location = fsj.Location;
+			if (fsi && !fru)
+			{
+				location.X -= fsj.Width;
+			}
+			if (ftc && fru)
+			{
+				location.X = fsj.Right - size.Width;
+				if (location.X < workingArea.X)
+				{
+					location.X = workingArea.X;
+				}
+			}
+			if (fru)
+			{
+				// Checks whether the popup will be open off the boundaries of the screen.
+				if (!fsk)
+				{
+					fsi = false;
+					// In case the opened popup will be off the bottom screen
+					// and it will leave more space in the top then we need to adjust it to open above.
+					if (location.Y + size.Height + fsj.Height > workingArea.Bottom && workingArea.Bottom - fsj.Bottom < fsj.Top - workingArea.Top)
+					{
+						fsi = true;
+					}
+				}
+				if (!fsi)
+				{
+					location.Y = fsj.Bottom;
+					// Calculating the maximium height available for the popup.
+					fsh = workingArea.Bottom - fsj.Bottom;
+					if (frt == null && fui != VisualStyle.Standard)
+					{
+						location.Y -= 3;
+					}
+				}
+				else
+				{
+					// Adjust the popup so touches command bar only.
+					if (ftm > 0) 
+					{
+						fsj.Y -= ftm; 
+					}
+					location.Y = fsj.Top - size.Height;
+					if (location.Y < 0)
+					{
+						size.Height = location.Y;
+						location.Y = 0;
+					}
+					if (frt == null && fui == VisualStyle.Standard)
+					{
+						location.Y = location.Y + 3;
+					}
+					if (location.Y < workingArea.Top)
+					{
+						location.Y = workingArea.Top;
+					}
+					// Calculating the maximium height available for the popup.
+					fsh = fsj.Top - workingArea.Top;
+				}
+				// The right side of the popup is off the screen.
+				if (fsj.Left + size.Width > workingArea.Right)
+				{
+					/* If is a context menu than adjusting its position 
+					 * relative to left side popup command.
+					 */
+					if (fub is UIContextMenu)
+					{
+						location.X = fsj.X - size.Width;
+					}
+					else
+					{
+						location.X = workingArea.Right - size.Width;
+					}
+				}
+				// Subtracting the scroll button height.
+				fsh -= fss.Height;
+			}
+			else
+			{
+				/* If we don't have space on right of the screen 
+				 * we need to open to the left.
+				 */
+				if (!fsk)
+				{
+					// Checks whether the popup can be open on screen from the right.
+					if (location.X + size.Width + fsj.Width > workingArea.Right && workingArea.Right - fsj.Right < fsj.X - workingArea.X)
+					{
+						fsi = true;
+					}
+				}
+				if (!fsi)
+				{
+                    if (fug && ftf)
+                    {
+                        fsj.X -= 3;
+                    }
+                    else if (fub is JNSCT)
+					{
+						JNSCT parent = (JNSCT) fub;
+						if (parent.ftc)
+						{
+							fsj.X -= 3;
+						}
+					}
+					location.X = fsj.Right;
+				}
+				else
+				{
+                    if (fug && ftf)
+                    {
+                        fsj.X += 3;
+                    }
+				    else if (fub is JNSCT)
+					{
+						JNSCT parent = (JNSCT) fub;
+						if (parent.ftc)
+						{
+							fsj.X += 3;
+						}
+					}
+					location.X = fsj.Left - size.Width;
+					/* Check is must be off screen to open so we need to adjust
+					 * the popup so occupy the secured screen space.
+					 */
+					if (location.X < workingArea.Left)
+					{
+						location.X = workingArea.Left;
+					}
+				}
+				// In case the popup is off the bottom screen.
+				if (fsj.Top + size.Height > workingArea.Bottom)
+				{	
+					location.Y = workingArea.Bottom - size.Height;
+				}
+				fsh = workingArea.Height;
+				if (location.Y < workingArea.Top)
+				{
+					location.Y = workingArea.Top;
+				}
+				// Subtracting scroll button height.			
+				fsh -= fss.Height;
+			}
+			return location;
+		}
+
+		#endregion
+
+		#region Base Class Members
+
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				CreateParams cp = base.CreateParams ;
+				
+				cp.Parent = IntPtr.Zero;
+				cp.Style = unchecked((int) WindowStyle.WS_POPUP); // Remove any other bits from the Window Style.
+				cp.Style |= (int)( WindowStyle.WS_CLIPSIBLINGS | WindowStyle.WS_CLIPCHILDREN);
+				cp.ExStyle += (int) WindowExStyle.WS_EX_TOOLWINDOW;
+				cp.ExStyle += (int) WindowExStyle.WS_EX_TOPMOST;
+				// The popup window is never activated.
+				if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT)
+				{
+					cp.ExStyle += 134217728;
+				}
+				else if (System.Environment.OSVersion.Version.Major > 4)
+				{
+					cp.ExStyle += 134217728;
+				}
+							
+				return cp;
+			}
+		}
+		
+		#endregion
+		
+		#region Public Methods
+		
+		private bool a(JNSCS.j point)
+		{
+			Rectangle bounds = Bounds;
+			if (!fsp && fsk)
+			{
+				bounds.Height += 13;
+			}
+			if (bounds.Contains(point.a, point.b))
+			{
+				return true;
+			}
+			if (fub is JNSCT)
+			{
+				return ((JNSCT) fub).a(point);
+			}
+			return false;
+		}
+		// Returns the popup window under the screen point.
+		internal JNSCT a(Point screenPoint)
+		{
+			Rectangle client = ClientRectangle;
+			Point clientPoint = PointToClient(screenPoint);
+			if (client.Contains(clientPoint))
+			{
+				return this;
+			}
+			if (ChildMenu != null)
+			{
+				return ChildMenu.a(screenPoint);
+			}
+			return null;
+		}
+		
+		private bool d()
+		{
+			JNSCS.cu message = default(JNSCS.cu);
+			JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+			if (fty != null && fty.Count > 0)
+			{
+				f();
+				return true;
+			}
+			if (fub is UICommandBar)
+			{
+				UICommandBar commandBar = t();
+				{
+					commandBar.a((JNSCT) null);
+					if (commandBar.z())
+					{
+						commandBar.a(frt, false, true);
+					}
+					else
+					{
+						commandBar.a(frt, false, false);
+					}
+				}
+			}
+			else if (fub is JNSCT)
+			{
+				((JNSCT) fub).ChildMenu = null;
+			}
+			return true;
+		}
+		//
+		// Summary:
+		//     Navigates through the popup with Up key.
+		//
+		// Returns:
+		//     Returns true if is a selectable command found with the Up key.
+		private bool e()
+		{
+			if (ftc && fuk != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+			{
+				JNSCS.cu message = default(JNSCS.cu);
+			    JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				a(fuk, true);
+				return true;
+			}
+			return f();
+		}
+		//
+		// Summary:
+		//     Navigates through the popup with Up key.
+		//
+		// Returns:
+		//     Returns true if is a selectable command found with the Up key.
+		private bool f()
+		{
+			int start = -1;
+			if (fuk != null)
+			{
+				start = fuk.fqq - 1;
+			}
+			if (fsa.Count == 0)
+			{
+				return false;
+			}
+			if (start < 0)
+			{
+				start = fsa.Count - 1;
+			}
+			int lastVisible = fsa.Count - 1 - fsx;
+			for (int index = start; index >= 0; index--)
+			{
+				JNSCL item = (JNSCL) fsa.a(index);
+				if (!item.fqy.R())
+				{
+					if (!((JNSCK) item).a())
+					{
+						b((JNSCL) null);
+						fsu = start;
+						if (start < fsg)
+						{
+							L();
+						}
+						else
+						{
+							fsw = false;
+							if (start <= lastVisible)
+							{
+								fsg = start;
+							}
+							else
+							{
+								fsg = lastVisible + 1;
+							}
+							N();
+						}
+					}
+					else
+					{
+						b(item);
+					}
+					return true;
+				}
+			}
+			return false;
+		}
+		//
+		// Summary:
+		//     Navigates through the popup with Down key.
+		//
+		// Returns:
+		//     Returns true if is a selectable command found with the Down key.
+		private bool g()
+		{
+			int start = 0;
+			if (fuk != null)
+			{
+				start = fuk.fqq + 1;
+			}
+			bool hasExpandButton = false;
+			int count = fsa.Count;
+			if (count <= 0)
+			{
+				return false;
+			}
+			JNSCL lastItem = (JNSCL) fsa.a(count - 1);
+			if (lastItem.fqy.R())
+			{
+				count --;
+			}
+			// Checks whether the expand button is shown.
+			if (fsd != null)
+			{
+				count ++;
+				hasExpandButton = true;
+			}
+			if (start > count - 1)
+			{
+				start = 0;
+			}
+			for (int index = start; index < count; index++)
+			{
+				if (start == count - 1)
+				{
+					// Shows the infrequent items.
+					if (hasExpandButton)
+					{
+						fuk = null;
+						frp = true;
+						if (fub != null)
+						{
+							fub.ShowInfrequentItems = true;
+						}
+						N();
+						return true;
+					}
+				}
+				JNSCL item = (JNSCL) fsa.a(index);
+				if (!item.fqy.R())
+				{
+					if (!((JNSCK) item).a())
+					{
+						b((JNSCL) null);
+						fsu = start;
+						if (start < fsg)
+						{
+							fsw = true;
+							fsg = start;
+							N();
+						}
+						else
+						{
+							K();
+						}
+					}
+					else
+					{
+						b(item);
+					}
+					return true;
+				}
+			}
+			return false;
+		}
+		
+		private bool h()
+		{
+			if (ftc && fuk != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+			{
+				JNSCS.cu message = default(JNSCS.cu);
+				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				a(fuk, true);
+				return true;
+			}
+			return g();
+		}
+		//
+		// Summary:
+		//     Navigates to the right side of the popup window.
+		//
+		// Returns:
+		//     Returns true if any selectable command is found on the right.
+		private bool i()
+		{
+			if (ChildMenu == null)
+			{
+				JNSCS.cu message = default(JNSCS.cu);
+				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				if (fty != null && fty.Count > 0)
+				{
+					g();
+					return true;
+				}
+				if (F() != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+				{
+					a(fuk, true);
+					return true;
+				}
+				UICommandBar commandBar = t();
+				if (commandBar != null)
+				{
+					if (commandBar.z())
+					{
+						commandBar.a((JNSCT) null);
+						commandBar.a(frt, true, false);
+					}
+					else
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+			return false;
+		}
+		// Gets a value indicating whether the handle passed belongs to one of the controls or
+		// any of their children
+		private bool a(IntPtr handle, Control.ControlCollection controls)
+		{
+			foreach (Control control in controls)
+			{
+				if (control.Handle == handle)
+				{
+					return true;
+				}
+				else if (JNSCS.had(control.Handle, handle))
+				{
+					return true;
+				}
+				else if (control is EditControls.JNSF)
+				{
+					if (((EditControls.JNSF) control).DropWindowHandle == handle)
+					{
+						return true;
+					}
+					else if (JNSCS.had(((EditControls.JNSF) control).DropWindowHandle, handle))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+		// Returns the command whose control is or contains the control passed.
+		private UICommand a(Control control, ref bool isDropWindow)
+		{
+			foreach (JNSCL item in fsa)
+			{
+				UICommand command = item.fqy;
+				if (command != null && command.D() && command.Control != null)
+				{
+					if (command.Control == control)
+					{
+						return command;
+					}
+					else if (JNSCS.had(command.Control.Handle, control.Handle))
+					{
+						return command;
+					}
+					else if (command.Control is Janus.Windows.EditControls.JNSF)
+					{
+						Janus.Windows.EditControls.JNSF dropControl = (Janus.Windows.EditControls.JNSF) command.Control;
+						if (dropControl.DropWindowHandle == control.Handle)
+						{
+							isDropWindow = true;
+							return command;
+						}
+						else if (JNSCS.had(dropControl.DropWindowHandle, control.Handle))
+						{
+							return command;
+						}
+					}
+				}
+			}
+			return null;
+		}
+		// Gets a value indicating whether the handle passed belongs to one of the parent popups.
+		private bool a(IntPtr handle)
+		{
+			if (fub is JNSCT)
+			{
+				JNSCT parent = (JNSCT) fub;
+				while (parent != null)
+				{
+					if (parent.Handle == handle)
+					{
+						return true;
+					}
+					else if (parent.fub is JNSCT)
+					{
+						parent = (JNSCT) parent.fub;
+					}
+					else
+					{
+						parent = null;
+					}
+				}
+			}
+			return false;
+		}
+		// Checks whether the popup belongs to a context menu.
+		[System.Runtime.CompilerServices.SpecialName]
+		private bool j()
+		{
+			JNSAD owner = fub;
+			while (owner != null)
+			{
+				if (owner is UIContextMenu)
+				{
+					return true;
+				}
+				if (owner is JNSCT)
+				{
+					owner = ((JNSCT) owner).fub;
+				}
+				else
+				{
+					return false;
+				}
+			}
+			return false;
+		}
+		
+		private void k()
+		{
+			JNSCS.cu msg = default(JNSCS.cu);
+			bool handled = false;
+			JNSCS.j point = default(JNSCS.j);
+			bool endMenuMode = false;
+			while (!(ftr))
+			{
+				if (JNSCS.gzz())
+				{
+					while ((!(ftr)) && (JNSCS.a(ref msg, 0, 0, 0, 0)))
+					{
+						bool discard = false;
+						int msgId = msg.giu;
+						switch (msgId)
+						{
+							case 512:
+							if ((((u() != null && fua) || (IsDisposed)) || (msg.a != this.Handle)))
+							{
+								break;
+							}
+							Point cursorPosition = System.Windows.Forms.Cursor.Position;
+							Point clientPoint = this.PointToClient(cursorPosition);
+							Rectangle clientArea = this.ClientRectangle;
+							if (clientArea.Contains(clientPoint))
+							{
+								JNSCL hoverItem = this.a(clientPoint.X, clientPoint.Y);
+								if (hoverItem != null)
+								{
+									if (!((JNSCK) hoverItem).b() || hoverItem.fqy.R())
+									{
+										hoverItem = null;
+									}
+								}
+								if (hoverItem == F())
+								{
+									break;
+								}
+								else
+								{
+									this.b(hoverItem);
+									if (hoverItem == null || (ChildMenu != null && ChildMenu.frt == hoverItem))
+									{
+										break;
+									}
+									else
+									{
+										z();
+									}
+								}
+							}
+							else 
+							{
+								if (!(j()))
+								{
+									break;
+								}
+								SecurityPermission permission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
+								permission.Assert();
+								Control target = null;
+								try
+								{
+									target = Control.FromHandle(msg.a);
+								}
+								finally
+								{
+									CodeAccessPermission.RevertAssert();
+								}
+								if (target is JNSCT)
+								{
+									break;
+								}
+								else if (fto)
+								{
+									this.b((JNSCL) null);
+									fto = false;
+								}
+								UIContextMenu contextMenu = fub as UIContextMenu;
+								if (contextMenu == null || (contextMenu.SourceControl == target))
+								{
+									break;
+								}
+								else
+								{
+									if (ftp)                               
+                                    {
+										discard = true;
+									}
+									ftp = true;
+								}
+							}
+							break;
+							case 162:
+							case 163:
+							case 165:
+							case 166:
+							case 168:
+							case 169:
+							case 172:
+							case 514:
+							case 515:
+							case 517:
+							case 518:
+							case 520:
+							case 521:
+							case 524:
+							fte = Point.Empty;
+							// Get the mouse position to save
+							Point mousePosition = System.Windows.Forms.Cursor.Position;
+						    Rectangle area;
+							if (Capture)
+							{
+								// Releasing the mouse capture.
+								JNSCH.a(this, false);
+								if (fse != null)
+								{
+									// Getting the grip area.
+									area = fse.fqv;
+									area.Inflate(10, 10);
+									area.Location = PointToScreen(area.Location);
+									if (area.Contains(mousePosition))
+									{
+										discard = true;
+										break;
+									}
+								}
+							}
+							point.a = mousePosition.X;
+							point.b = mousePosition.Y;
+							
+							UICommandBar ownerBar = t();
+                            if (ownerBar != null && ownerBar.Handle == msg.a) {
+                                break;
+                            }
+							if (!a(point))
+							{
+								// Checks whether the message went to a control hosted in the popup.
+								if ((a(msg.a, this.Controls)))
+								{
+									SecurityPermission childPermission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
+									childPermission.Assert();
+									Control childControl = null;
+									try
+									{
+										childControl = Control.FromHandle(msg.a);
+									}
+									finally
+									{
+										CodeAccessPermission.RevertAssert();
+									}
+									UICommand childCommand = a(childControl, ref ftr);
+									if (childCommand != null)
+									{
+										break;
+									}
+								}
+								if (ftt)
+								{
+									ftt = false;
+									break;
+								}
+								ftr = true;
+							}
+							else
+							{
+								if ((msg.a != Handle))
+								{
+									if (ftt)
+									{
+										ftt = false;
+										break;
+									}
+									SecurityPermission ownerPermission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
+									ownerPermission.Assert();
+									Control ownerControl = null;
+									try
+									{
+										ownerControl = Control.FromHandle(msg.a);
+									}
+									finally
+									{
+										CodeAccessPermission.RevertAssert();
+									}
+									if (ownerControl != null)
+									{
+										UICommand ownerCommand = a(ownerControl, ref ftr);
+										if (ownerCommand != null || a(ownerControl.Handle))
+										{
+											break;
+										}
+										endMenuMode = true;
+									}
+									ftr = true;
+								}
+							}
+							break;
+							case 161:
+							case 164:
+							case 167:
+							case 171:
+							case 513:
+							case 516:
+							case 519:
+							case 523:
+							ftt = false;
+							mousePosition = System.Windows.Forms.Cursor.Position;
+							point.a = mousePosition.X;
+							point.b = mousePosition.Y;
+							/* Checks whether the mouse action is performed outside of the popup menu,
+							 * if it is test for the parent menu.
+							 */
+							area = Bounds;
+							if (!(area.Contains(point.a, point.b)))
+							{
+								if (this.a(point))
+								{
+									break;
+								}
+								// Ignores the click on the command that opened the popup.
+							    UICommandBar barUnderMouse = t();
+                                if (barUnderMouse != null) {
+                                    Point barPoint = barUnderMouse.PointToClient(new Point(point.a, point.b));
+								    JNSCL barItem = barUnderMouse.a(barPoint.X, barPoint.Y);
+								    if (barItem != null && barItem.Equals(frt)) {
+                                        break;
+                                    }
+                                }
+								// Checking whether the click went to a control hosted in the popup.
+								if ((a(msg.a, this.Controls)))
+								{
+									break;
+								}
+								fub.MousePoint = System.Windows.Forms.Cursor.Position;
+								if ((t() != null))
+								{
+									t().CommandManager.d((UICommandBar) null);
+								}
+								p();
+							}
+							else
+							{
+								// This is a test for the selection of the command in this popup.
+								if ((msg.a != this.Handle))
+								{
+									break;
+								}
+								Point popupPoint = PointToClient(mousePosition);
+								JNSCL clickedItem = null;
+								Rectangle popupArea = ClientRectangle;
+								// The point is inside popup area.
+								if (popupArea.Contains(popupPoint))
+								{
+									clickedItem = this.a(popupPoint.X, popupPoint.Y);
+									if (clickedItem != null)
+									{
+										if (!((JNSCK) clickedItem).b() || clickedItem.fqy.R())
+										{
+											clickedItem = null;
+										}
+									}
+								}
+								if (clickedItem != F())
+								{
+									this.b(clickedItem);
+									break;
+								}
+								// Clicking the focused control of the selected command closes the popup.
+								if (F() == null || F().fqy.Control == null || !F().fqy.Control.ContainsFocus)
+								{
+									break;
+								}
+								ftr = true;
+							}
+							break;
+							case 256:
+							case 260:
+							if (msgId == 260)
+							{
+								// The Alt key closes the popup.
+								if ((int) msg.b == 18)
+								{
+									ftr = true;
+									discard = true;
+									break;
+								}
+								if (a(msg.a, this.Controls))
+								{
+									break;
+								}
+								msg.giu = 256;
+							}
+							ftk = false;
+							if (!a(msg.a, this.Controls))
+							{
+								// Keeping state that keyboard is being used.																
+								discard = true;
+								JNSCS.cu removed;
+								switch ((int) msg.b)
+								{
+									case 38:
+                                    {
+                                        // Navigating in the popup with the Up key.
+                                        fub.MousePoint = System.Windows.Forms.Cursor.Position;
+                                        e();
+                                        break;
+                                    }
+									case 9:
+										{
+											if ((System.Windows.Forms.Control.ModifierKeys) == Keys.Control && (u() != null))
+											{
+												removed = new JNSCS.cu();
+												JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
+												u().G();
+												discard = false;
+												handled = true;
+                                                break;
+                                            }
+                                            // Navigating in the popup with the Tab key.
+                                            fub.MousePoint = System.Windows.Forms.Cursor.Position;
+									        h();
+                                            break;
+									    }
+									case 40:
+										if ((System.Windows.Forms.Control.ModifierKeys) == Keys.Control)
+										{
+											if (fsd == null)
+											{
+												break;
+											}
+											// Showing the infrequent items.
+											M();
+											break;
+										}
+                                        // Navigating in the popup with the Down key.
+                                        fub.MousePoint = System.Windows.Forms.Cursor.Position;
+                                        h();
+                                        break;
+									case 37:
+										// Navigating to the left by pressing Left key.
+										fub.MousePoint = System.Windows.Forms.Cursor.Position;
+										if (!d())
+										{
+											break;
+										}
+										discard = false;
+										handled = true;
+                                        break;
+                                     case 39:
+										// Navigating to the right by pressing Right key.
+										fub.MousePoint = System.Windows.Forms.Cursor.Position;
+										if (!i())
+										{
+											break;
+										}
+										discard = false;
+										handled = true;
+                                        break;
+                                     case 13:
+                                        if (F() == null)
+                                        {
+                                            break;
+                                        }
+                                        if (((JNSCK) F()).b())
+                                        {
+                                            // Moves the focus to the control of the command.
+                                            if ((F().fqy.Control != null && F().fqy.D()))
+                                            {
+                                                JNSCH.gzu(F().fqy.Control);
+                                                break;
+                                            }
+                                            // Navigates to a Parent command
+                                            if (ChildMenu == null && F().fqy.IsParent && ((JNSCK) F()).b() && !F().fqy.R())
+                                            {
+                                                removed = new JNSCS.cu();
+                                                JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
+                                                discard = false;
+                                                handled = true;
+                                                this.a(F(), true);
+                                                break;
+                                            }
+                                            // Executes the command and closes the popup window.
+                                            JNSCS.cu executed = new JNSCS.cu();
+                                            JNSCS.a(ref executed, IntPtr.Zero, 0, 0);
+                                            discard = false;
+                                            handled = true;
+                                            B();
+                                            F().fqy.ac();
+                                            // Menu mode is over.
+                                            if ((t() != null && t().CommandManager != null))
+                                            {
+                                                t().CommandManager.d((UICommandBar) null);
+                                            }
+                                            break;
+                                        }
+                                        // A disabled command closes the popup.
+                                        ftr = true;
+                                        if ((t() != null))
+                                        {
+                                            t().CommandManager.d((UICommandBar) null);
+                                        }
+                                        break;
+                                     case 27:
+                                        // Escape for torn-off popups
+                                        if (fua && u() != null) {
+                                            JNSCS.hap();
+                                            UICommandBar tornOffBar = null;
+                                            if (frt != null) {
+                                                tornOffBar = u().CommandBars.a(frt.fqy);
+                                            }
+                                            if (tornOffBar != null) {
+                                                u().CommandBars.Remove(tornOffBar);
+                                            }
+                                            base.Visible = true;
+                                            fua = false;
+                                            break;
+                                        }
+                                        // Menubars Escape
+                                        if (fub is UICommandBar)
+                                        {
+                                            t().a(frt, false, false);
+                                            t().ecf = false;
+                                            ftr = true;
+                                            break;
+                                        }
+                                        // Navigating back to parent menu
+										JNSCT parentPopup;
+                                        if (fub is JNSCT)
+                                        {
+                                            parentPopup = (JNSCT) fub;
+                                            parentPopup.ChildMenu = null;
+                                            break;
+                                        }
+                                        // Escape for Popups.
+                                        ftr = true;
+                                        break;
+                                     default:
+                                        // Using mnemonic's
+                                        JNSCS.cu pending = new JNSCS.cu();
+                                        JNSCS.a(ref pending, IntPtr.Zero, 0, 0);
+                                        discard = false;
+                                        handled = true;
+                                        this.a((char)(int) msg.b);
+                                        break;
+                                }
+							}
+							else if ((int) msg.b == 13)
+							{
+                                // Restores the arrow cursor before closing the popup.
+								JNSCS.d(JNSCS.a(IntPtr.Zero, 32512));
+								if (F() != null)
+								{
+									B();
+									F().fqy.ac();
+								}
+								ftr = true;
+							}
+							else if ((int) msg.b == 27)
+							{
+								// Returns the focus back from edit control to the popup window.
+								if (!ContainsFocus)
+								{
+									break;
+								}
+								JNSCH.gzu(this);
+							}
+							break;
+							// Key up.
+							case 257:
+							case 261:
+								{
+									if (!a(msg.a, Controls))
+									{
+										discard = true;
+									}
+									fub.MousePoint = System.Windows.Forms.Cursor.Position;
+								}
+								break;
+							default:
+							break;
+						}
+						if (discard)
+						{
+							JNSCS.cu skipped;
+							skipped = default(JNSCS.cu);
+							JNSCS.a(ref skipped, IntPtr.Zero, 0, 0);
+						}
+						else
+						{
+							if (!(handled))
+							{
+								if (JNSCS.a(ref msg, IntPtr.Zero, 0, 0))
+								{
+									JNSCS.a(ref msg);
+									try
+									{
+										JNSCS.b(ref msg);
+									}
+									catch (SEHException)
+									{
+									}
+								}
+							}
+							else
+							{
+								handled = false;
+							}
+						}
+					}
+				}
+			}
+			if (endMenuMode && t() != null)
+			{
+				t().CommandManager.d((UICommandBar) null);
+			}
+		}
+		// Executes the command represented by its mnemonic.
+		private void a(char mnemonic)
+		{
+			mnemonic = char.ToLower(mnemonic);
+			if (ChildMenu == null)
+			{
+				for (int index = 0; index < fsa.Count; index++)
+				{
+					UICommand command = ((JNSCL) fsa.a(index)).fqy;
+					if ((command.IsEnabled && command.S() && Enabled && (command.CommandType != CommandType.Separator)))
+					{
+						char commandMnemonic = char.ToLower(command.Mnemonic);
+						if (mnemonic == commandMnemonic)
+						{
+							b(fsa.a(command));
+							if (command.IsParent)
+							{
+								a(F(), true);
+							}
+							else
+							{
+								// Executing the command and closing the main menu and child popups.                         
+								B();
+								command.ac();
+							}
+							break;
+						}
+					}
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal int l()
+		{
+			return ftv;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void a(int index)
+		{
+			if (ftv != index)
+			{
+				Graphics graphics = this.CreateGraphics();
+				if (ftv >= 0)
+				{
+					b(graphics);
+				}
+				ftv = index;
+				if (ftv >= 0)
+				{
+					b(graphics);
+				}
+				graphics.Dispose();
+				graphics = null;
+			}
+		}
+		// Drag and Drop.
+		internal void a(UICommand command, Point screenPoint, UICommandCollection sourceCollection, bool copy)
+		{
+            // Prevent dragging items on itself.
+			if (frt != null && frt.fqy == command)
+			{
+				return;
+			}
+			Point clientPoint = PointToClient(screenPoint);
+			JNSCL target = b(clientPoint.Y);
+			int index = -1;
+			bool after = false;
+			if (target != null)
+			{
+				if (clientPoint.Y > target.fqv.Top + (target.fqv.Height / 2))
+				{
+					after = true;
+				}
+				else
+				{
+					after = false;
+				}
+				// Special case for separators.
+				if (target.fqy.R())
+				{
+					if (after)
+					{
+						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Bottom + 1));
+						a(command, clientPoint, sourceCollection, copy);
+						return;
+					}
+					else
+					{
+						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Top - 1));
+						a(command, clientPoint, sourceCollection, copy);
+						return;
+					}
+				}
+				else
+				{
+					index = target.fqq;
+				}
+			}
+			else if (fse != null && fse.fqv.Contains(clientPoint.X, clientPoint.Y))
+			{
+				index = 0;
+				after = false;
+			}
+			UICommand newCommand = command;
+            if (copy)
+            {
+                newCommand = command.Clone();
+                if (command.k())
+                {
+                    newCommand.dzi = CommandMergeType.Add;
+                }
+            }
+			// Indicates whether the command is in the destination collection.
+			bool isOwnCommand = false;
+			if (sourceCollection != null)
+			{
+				isOwnCommand = Commands.Contains(command);
+			}
+			int oldIndex = -1;
+			// Indicates whether the command is one of the command bar commands.
+			bool isBarCommand = false;
+			if (!copy && t() != null &&  t().Commands.Contains(command))
+			{
+				isBarCommand = true;
+			}
+			if (isOwnCommand && !copy)
+			{
+				// Getting the command position.
+				JNSCL existing = fsa.a(command);
+				if (existing != null)
+				{
+					if (existing.fqq == index || (existing.fqq - 1 == index && after != false) || (existing.fqq + 1 == index && after == false))
+					{
+						a(-1);
+						ChildMenu = null;
+						return;
+					}
+					oldIndex = existing.fqq;
+				}
+			}
+			if (sourceCollection != null && !copy)
+			{
+				if (command.k())
+				{
+					if (sourceCollection == ftz && index > 0)
+					{
+						if (ftz.egx != null && ftz.egx.Contains(command))
+						{
+							ftz.egx.Remove(command);
+						}
+						sourceCollection.Remove(command);
+					}
+					else
+					{
+						newCommand = command.Clone();
+						newCommand.dzi = CommandMergeType.Add;
+						InheritableBoolean visibility = command.eaq;
+						command.Visible = InheritableBoolean.False;
+						newCommand.eaq = visibility;
+						newCommand.b((UICommand) null);
+					}
+				}
+				if (sourceCollection.Contains(command))
+				{
+					sourceCollection.Remove(command);
+				}
+			}
+			if (index >= 0)
+			{
+				if (after)
+				{
+					// Drop mode = After.
+					index ++;
+				}
+				// The command was removed before the drop position.
+				if (oldIndex >= 0 && oldIndex < index)
+				{
+					index --;
+				}
+				if (newCommand.BaseCommand == null)
+				{
+					newCommand = new UICommand(command);
+					if (command.CommandManager != null && command.CommandManager != u())
+					{
+						newCommand.MergeType = CommandMergeType.Add;
+						newCommand.a(command.CommandManager.Id, true);
+					}
+				}
+				Commands.Insert(index, newCommand);
+				newCommand.a(index);
+				Graphics graphics = this.CreateGraphics();
+				a(graphics);
+				graphics.Dispose();
+				graphics = null;
+				b(newCommand);
+			}
+			a(-1);
+			ChildMenu = null;
+			if (isBarCommand && t() != null)
+			{
+				t().a((JNSCT) null);
+			}
+		}
+		// Hides the drop mark.
+		internal void m()
+		{
+			a(-1);
+			if (ChildMenu != null)
+			{
+				ChildMenu.m();
+			}
+		}
+		
+		internal void b(UICommand command, Point screenPoint, UICommandCollection sourceCollection, bool copy)
+		{
+			if (t() != null)
+			{
+				t().g(-1);
+			}
+			if (fub is JNSCT)
+			{
+				JNSCT parent = (JNSCT) fub;
+				parent.a(-1);
+			}
+			Point clientPoint = PointToClient(screenPoint);
+			JNSCL target = b(clientPoint.Y);
+			int index = -1;
+			bool after = false;
+			bool isOwnCommand = false;
+			if (sourceCollection != null)
+			{
+				isOwnCommand = Commands.Contains(command);
+			}
+			if (target != null)
+			{
+                after = clientPoint.Y > target.fqv.Top + (target.fqv.Height/2);
+				if (target.fqy.R())
+				{
+					if (after)
+					{
+						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Bottom + 1));
+						b(command, clientPoint, sourceCollection, copy);
+						return;
+					}
+					else
+					{
+						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Top - 1));
+						b(command, clientPoint, sourceCollection, copy);
+						return;
+					}
+				}
+				else
+				{
+					index = target.fqq;
+				}
+			}
+			else if (fse != null && fse.fqv.Contains(clientPoint.X, clientPoint.Y))
+			{
+				index = 0;
+				after = false;
+			}
+			if (ftu != after)
+			{
+				if (ftv >= 0)
+				{
+					Graphics graphics = this.CreateGraphics();
+					b(graphics);
+					ftv = -1;
+					graphics.Dispose();
+					graphics = null;
+				}
+				ftu = after;
+			}
+			if (isOwnCommand && copy == false)
+			{
+				JNSCL existing = fsa.a(command);
+				if (existing != null)
+				{
+					if (existing.fqq == index || (existing.fqq - 1 == index && after != false) || (existing.fqq + 1 == index && after == false))
+					{
+						index = -1;
+					}
+					if (existing == target)
+					{
+						target = null;
+					}
+				}
+			}
+			this.a(index);
+			if (target != null && target.fqy.IsParent && command != target.fqy.BaseCommand && command.BaseCommand != target.fqy.BaseCommand)
+			{
+				this.a(target, false);
+				return;
+			}
+			else
+			{
+				ChildMenu = null;
+			}
+		}
+		// Hide command on drag and drop.
+		internal void c(Point screenPoint)
+		{
+			if (t() != null)
+			{
+				t().g((UICommand) null);
+			}
+			if (ChildMenu != null)
+			{
+				ChildMenu = null;
+			}
+			Point clientPoint = PointToClient(screenPoint);
+			JNSCL item = b(clientPoint.Y);
+			if (item != null && !item.fqy.R())
+			{
+				ftw = null;
+				b(item.fqy);
+				ChildMenu = null;
+				u().a(Point.Empty, 0);
+			}
+		}
+		//Simple command drag & drop.
+		internal JNSCL d(Point screenPoint)
+		{
+			if (fub is JNSCT)
+			{
+				JNSCT parent = (JNSCT) fub;
+				parent.b((UICommand) null);
+			}
+			if (ChildMenu != null)
+			{
+				fuc.b((UICommand) null);
+			}
+			Point clientPoint = PointToClient(screenPoint);
+			JNSCL item = b(clientPoint.Y);
+			if (item != null && !item.fqy.R())
+			{
+				b(item.fqy);
+				Rectangle bounds = item.fqv;
+				bounds.Location = PointToScreen(bounds.Location);
+				Janus.Windows.UI.CommandBars.JNSV dragger = new Janus.Windows.UI.CommandBars.JNSV(t().CommandManager, item.fqy, Commands, bounds);
+				dragger.gwz();
+				return item;
+			}
+			else
+			{
+				return null;
+			}
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public UICommand n()
+		{
+			return ftw;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public void b(UICommand command)
+		{
+			if (ftw != command)
+			{
+				ftw = command;
+				if (ftw != null)
+				{
+					if (t().CommandManager != null)
+					{
+						t().CommandManager.a(this);
+					}
+					// Opens the child popup if is a parent command.
+					if (ftw.IsParent && !IsDisposed)
+					{
+						a(o(), false);
+					}
+					else
+					{
+						ChildMenu = null;
+					}
+				}
+				u().b(command);
+				Invalidate();
+			}
+			else if (ftw != null)
+			{
+				if (fuc != null)
+				{
+					ChildMenu = null;
+					return;
+				}
+				if (ftw.IsParent)
+				{
+					a(o(), false);
+				}
+			}
+		}
+		//
+		// Summary:
+		//     Test for selected item.
+		//
+		// Returns:
+		//     The selected JNSCL.
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		internal JNSCL o()
+		{
+			if (ftw != null)
+			{
+				return fsa.a(ftw);
+			}
+			return null;
+		}
+
+		// Mouse cursor.
+
+		public override Cursor Cursor
+		{
+			get
+			{
+				Point clientPoint = this.PointToClient(System.Windows.Forms.Cursor.Position);
+				if (fse != null && fse.fqv.Contains(clientPoint))
+				{
+					return Cursors.SizeAll;
+				}
+				JNSCL item = this.a(clientPoint.X, clientPoint.Y);
+				if (item != null && item.fqy != null && item.fqy.Cursor != null)
+				{
+					return item.fqy.Cursor;
+				}
+				return base.Cursor;
+			}
+			set
+			{
+				base.Cursor = value;
+			}
+		}
+
+		public void c(UICommand command)
+		{
+			if (frt != null)
+			{
+				if (frt.fqy == command)
+				{
+					Dispose();
+					return;
+				}
+				else if (ChildMenu != null)
+				{
+					ChildMenu.c(command);
+					return;
+				}
+			}
+			else
+			{
+				p();
+			}
+		}
+		// Closes the popup and the whole popup hierarchy.
+		public void p()
+		{
+			if (fub is UICommandBar)
+			{
+				UICommandBar commandBar = (UICommandBar) fub;
+				commandBar.a((JNSCT) null);
+				commandBar.e(false);
+				return;
+			}
+			if (fub is JNSCT)
+			{
+				((JNSCT) fub).p();
+				return;
+			}
+			if (fub is UIContextMenu)
+			{
+				UIContextMenu contextMenu = (UIContextMenu) fub;
+				contextMenu.a((JNSCT) null);
+				contextMenu.b(false);
+				return;
+			}
+			((UICommandBar) fub).a((JNSCT) null);
+		}
+		
+		private void q()
+		{
+			this.frz = new Container ();
+		}
+
+		private void a(Object sender, EventArgs e)
+		{
+			N();
+		}
+
+		internal int a(Graphics graphics, ref int width, int left, int top, StringFormat format)
+		{
+			fty = new JNSCM(this);
+			ArrayList bars = new ArrayList();
+			if (t().C() != null)
+			{
+				bars = t().C().a().a(t().C().e(), false);
+			}
+			else
+			{
+				bars.Add(t());
+			}
+			/* Positions the commands in the top left corner,
+			 * the extra space is being ignored for easier calculations
+			 * that will apply later to all popup positions.
+			 */
+			int x = left + 1;
+			// + 2 is needed for TOP and BOTTOM popup border.
+			int y = top + 2;
+			int rowHeight = 0;
+			int totalHeight = 0;
+			int maxRight = width - 2; 
+			// Row used only for calculation
+			JNSCM row = new JNSCM(null);
+			UIFormatStyle barStyle = null;
+			UIFormatStyle itemStyle = null;
+			int position = 0;
+			foreach (UICommandBar bar in bars)
+			{
+				if (!bar.IsFullShown && bar.efe != null)
+				{
+					barStyle = bar.O().FormatStyle;
+					itemStyle = null;
+					for (int index = 0; index < bar.efe.Count; index++)
+					{
+						JNSCL item = bar.efe.gzy(index);
+						item.c(false);
+						item.fqx = bar;
+						itemStyle = barStyle;
+						if (!item.fqy.O().FormatStyle.a())
+						{
+							itemStyle = itemStyle.a(item.fqy.O().FormatStyle);
+						}
+						Size size = bar.a(graphics, item, x, y, format, itemStyle, true);
+						// Assures the popup width can fit all commands.
+						if (size.Width > maxRight)
+						{
+                            width = size.Width + 4;
+							return a(graphics, ref width, left, top, format);
+						}
+						x += size.Width;
+						/* The item has got over the right border - starting
+						 * a new row.
+						 */ 
+						if (x > maxRight)
+						{
+							UICommandBar.a(rowHeight, row, TextAlign.Right);
+							row.Clear();
+							y += rowHeight;
+							x = left + 1;
+							totalHeight += rowHeight;
+							rowHeight = 0;
+							// Reverting
+							index--;
+						}
+						else
+						{
+							// Calculating the maximum height for the row.
+							if (size.Height > rowHeight)
+							{
+								rowHeight = size.Height;
+							}
+							item.a(item.fqy.IsParent);
+							if (item.fqy.Control != null && !((JNSCK) item).a())
+							{
+								/* Positioning the control in the middle of 
+								 * its available area.
+								 */
+								Control control = item.fqy.Control;
+								int controlX = item.fqv.X + (item.fqv.Width - control.Width) / 2;
+								int controlY = item.fqv.Y + (item.fqv.Height - control.Height) / 2;
+								Rectangle controlBounds = new Rectangle(controlX, controlY, control.Width, control.Height);
+								control.Enabled = ((JNSCK) item).b();
+								control.Font = Font;
+                                if (!(Controls.Contains(control))) {
+								    control.Resize += new EventHandler(a);
+								    control.MouseMove += new MouseEventHandler(a);
+								    control.LostFocus += new EventHandler(c);
+								    Controls.Add(control);
+                                }
+								if (control is Janus.Windows.EditControls.UIFontPicker)
+								{
+                                    ((Janus.Windows.EditControls.UIFontPicker)  control).UseFontInFontNames = u().UseFontInFontNames;
+								}
+								fsy = false;
+								control.Bounds = controlBounds;
+							}
+							// Adds the command to calculate the maximum height of the row.
+							row.a((JNSCK) item);
+							item.c = true;
+							fty.a((JNSCK) item);
+							fsa.a(position, (JNSCK) item);
+							position ++;
+						}
+					}
+				}
+			}
+			totalHeight += rowHeight;
+			UICommandBar.a(rowHeight, row, TextAlign.Right);
+			if (totalHeight > 0)
+			{
+				totalHeight += 5;
+			}
+			/* Moving the popup commands below the toolbar buttons.
+			 */
+			foreach (JNSCL popupItem in fsa)
+			{
+				if (!popupItem.c)
+				{
+					popupItem.fqv.Y += totalHeight;
+					popupItem.fqt.Y += totalHeight;
+					popupItem.fqs.Y += totalHeight;
+				}
+			}
+			return totalHeight;
+		}
+		private void a(object sender, CommandEventArgs e)
+		{
+			if (e.Command.Tag != null && e.Command.Tag is Form)
+			{
+				Form form = (Form) e.Command.Tag;
+				UIPermission permission = new UIPermission(UIPermissionWindow.AllWindows);
+				permission.Assert();
+				try
+				{
+					form.Activate();
+				}
+				finally
+				{
+					CodeAccessPermission.RevertAssert();
+				}
+			}
+			ftr = true;
+		}		
+		internal void a(Graphics graphics)
+		{
+			StringFormat format = new StringFormat();
+			format.FormatFlags |= StringFormatFlags.NoWrap;
+			format.Alignment = StringAlignment.Near;
+			format.LineAlignment = StringAlignment.Center;
+			format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
+			format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+			this.a(graphics, format);
+			format.Dispose();
+			format = null;
+		}
+		
+		public UICommandCollection Commands
+		{
+			get
+			{
+				return ftz;
+			}
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool r()
+		{
+			return fua;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void a(bool value)
+		{
+			fua = value;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public JNSAD s()
+		{
+			return fub;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public void a(JNSAD owner)
+		{
+			fub = owner;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public UICommandBar t()
+		{
+			if (fub is UICommandBar)
+			{
+				return ((UICommandBar) fub);
+			}
+			else if (fub is JNSCT)
+			{
+				return ((JNSCT) fub).t();
+			}
+			return null;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public UICommandManager u()
+		{
+			return fub.CommandManagerOwner;
+		}
+		// Getting the View of the owner command bar or context menu.
+		[System.Runtime.CompilerServices.SpecialName]
+		internal View v()
+		{
+			if (t() != null)
+			{
+				return t().u();
+			}
+			if (fub is UIContextMenu)
+			{
+				return ((UIContextMenu) fub).k();
+			}
+			return View.SmallIcons;
+		}
+
+		public JNSCT ChildMenu
+		{
+			get
+			{
+				return fuc;
+			}
+			set
+			{
+				if (fuc != value)
+				{
+					A();
+					ftv = -1;
+					if (fuc != null)
+					{
+						fuc.Dispose();
+					}
+					fuc = value;
+					ftb = false;
+					Invalidate();
+				}
+			}
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		public bool w()
+		{
+			return fud;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		public void b(bool value)
+		{
+			fud = value;
+		}
+
+		internal void b(Object sender, EventArgs e)
+		{
+			N();
+		}
+		// Returns the command in the popup at the position relative to the popup.
+		private JNSCL a(int x, int y)
+		{
+			foreach (JNSCL item in fsa)
+			{
+				if (((JNSCK) item).a() && item.fqv.Contains(x, y))
+				{
+					return item;
+				}
+			}
+			if (ftc && fty != null && fty.Count > 0)
+			{
+				foreach (JNSCL toolItem in fty)
+				{
+					if (toolItem.fqv.Contains(x, y))
+					{
+						return toolItem;
+					}
+				}
+			}
+			return null;
+		}
+		// Returns the command in the popup at the vertical position relative to the popup.
+		private JNSCL b(int y)
+		{
+			foreach (JNSCL item in fsa)
+			{
+				if (((JNSCK) item).a() && item.fqv.Contains(item.fqv.X, y))
+				{
+					return item;
+				}
+			}
+			return null;
+		}
+		// Get the scroll button at the position.
+		private JNSCK b(int x, int y)
+		{
+			if (fsd != null && fsd.fqv.Contains(x, y))
+			{
+				return fsd;
+			}
+			else if (fsb != null && fsb.fqv.Contains(x, y))
+			{
+				return fsb;
+			}
+			else if (fsc != null && fsc.fqv.Contains(x, y))
+			{
+				return fsc;
+			}
+			else if (fse != null && fse.fqv.Contains(x, y))
+			{
+				return fse;
+			}
+			return null;
+		}
+
+		// Indicates whether the menu is shown in RightToLeft mode.
+		[System.Runtime.CompilerServices.SpecialName]
+		internal bool x()
+		{
+			return fue;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void c(bool value)
+		{
+			fue = value;
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			if (fsr != null)
+			{
+				fsr.a(new Rectangle(frs, new Size(Bounds.Width + 4, Bounds.Height + 4)));
+			}
+			base.OnResize(e);
+		}
+
+		private void a(Object sender, MouseEventArgs e)
+		{
+			OnMouseMove(JNSCH.a((Control) sender, this, e));
+		}
+
+		private void c(Object sender, System.EventArgs e)
+		{
+			if (sender is Janus.Windows.EditControls.UIComboBase)
+			{
+				((Janus.Windows.EditControls.UIComboBase) sender).OnAcceptChanges(System.EventArgs.Empty);
+			}
+		}
+
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+            if (!Visible)
+            {
+                if (fsr != null)
+                {
+                    fsr.DestroyHandle();
+                    fsr = null;
+                }
+            }
+            else if (fsr == null)
+            {
+                if (ftd && (fug || fui != VisualStyle.Standard))
+                {
+                    if (JNSCW.b())
+                    {
+                        fsr = new JNSCV();
+                        fsr.a(new Rectangle(Location, new Size(Bounds.Width + 4, Bounds.Height + 4)), fug, fui);
+                    }
+                }
+            }    
+		}
+		// Tears the popup off into a floating command bar.
+		private void y()
+		{
+			UICommandBar commandBar = u().CommandBars.a(frt.fqy.BaseCommand);
+			foreach (Control control in Controls)
+			{
+				control.Resize -= new EventHandler(a);
+				control.MouseMove -= new MouseEventHandler(a);
+				control.LostFocus -= new EventHandler(c);
+			}
+			if (commandBar == null)
+			{
+				string barKey = u().a(frt.fqy.Key);
+                commandBar = new UICommandBar(barKey);
+				commandBar.a(frt.fqy.BaseCommand);
+				u().CommandBars.Add(commandBar);
+			}
+			if (commandBar == null || !u().CommandBars.Contains(commandBar))
+			{
+				return;
+			}
+			commandBar.d(false);
+			{
+				Point cursorPosition = System.Windows.Forms.Cursor.Position;
+				commandBar.FloatingLocation = cursorPosition;
+				if (commandBar.B() == null)
+				{
+					commandBar.edi = true;
+					commandBar.DockStyle = BarsDockStyle.Floating;
+				}
+				{
+					Rectangle gripBounds = fse.fqv;
+					gripBounds.Inflate(10, 10);
+					gripBounds.Location = PointToScreen(gripBounds.Location);
+					Visible = false;
+					commandBar.B().emr = ResizeMode.Floating;
+                    JNSCH.a(commandBar.B(), true);
+					commandBar.B().emt = cursorPosition;
+					// Starts moving the floating bar with the mouse.
+					commandBar.B().ems = new Janus.Windows.UI.CommandBars.JNSU(commandBar, ResizeMode.Floating, cursorPosition, fte);
+					commandBar.B().ems.dwr.X = (int) ((fte.X / ((float) Width)) * commandBar.FloatingSize.Width);
+					commandBar.B().ems.dwq = gripBounds;
+					commandBar.B().ems.dwp = this;
+				}
+			}
+		}
+
+		protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (t() != null && !t().H())
+			{
+				return;
+			}
+			if (fsk)
+			{
+				return;
+			}
+			if (t() != null && u().eir)
+			{
+				return;
+			}
+			// Dragging popup process.
+			if (e.Button == MouseButtons.Left && !(fte.IsEmpty))
+			{
+				if (c(e.X, e.Y))
+				{
+					a(true);
+					y();
+				}
+				return;
+			}
+			if (frt != null)
+			{
+				fub.SelectedCommand = frt.fqy;
+			}
+			JNSCK scrollButton = b(e.X, e.Y);
+			a(scrollButton);
+			if (scrollButton != null)
+			{
+				b((JNSCL) null);
+				// Checking the case when we hover over the scroll button.
+				a((JNSCL) null);
+				return;
+			}
+			JNSCL item = this.a(e.X, e.Y);
+			if (item != null && !item.fqy.d())
+			{
+				item = null;
+			}
+			if (item != F())
+			{
+				b(item);
+				if (item != null && item.fqy != null && item.fqy.IsParent)
+				{
+					if ((ChildMenu == null || ChildMenu.frt != item))
+					{
+						z();
+					}
+				}
+			}
+		}
+
+		protected override AccessibleObject CreateAccessibilityInstance()
+		{
+			return new JNSCU(this);
+		}
+
+		protected override void OnDoubleClick(EventArgs e)
+		{
+			base.OnDoubleClick(e);
+			Point clientPoint = PointToClient(System.Windows.Forms.Cursor.Position);
+			JNSCL item = this.a(clientPoint.X, clientPoint.Y);
+			if (item != null && ((JNSCK) item).b() && item.fqy.IsParent)
+			{
+				foreach (UICommand command in item.fqy.Commands)
+				{
+					if (command.IsEnabled && command.IsVisible && command.B())
+					{
+						B();
+						command.ac();
+					}
+				}
+			}
+		}
+		
+		protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			fte = Point.Empty;
+			if (e.Button == MouseButtons.Left && fsp)
+			{
+				JNSCL item = this.a(e.X, e.Y);
+				if (item != null && item.fqy.d())
+				{
+					if (!item.fqy.IsParent || (fty != null && fty.gzx(item)))
+					{
+						if (item.fqy.CommandManager != null)
+						{
+							if (t() != null)
+							{
+								t().efm = true;
+								t().CommandManager.d((UICommandBar) null);
+							}
+						}
+						else if (frt != null && frt.fqy.CommandType == CommandType.MdiList && t() != null)
+						{
+							t().CommandManager.d((UICommandBar) null);
+						}
+						B();
+						item.fqy.ac();
+						if (t() != null)
+						{
+							t().efm = false;
+						}
+						if (item.fqy.IsParent)
+						{
+							p();
+						}						
+					}
+				}
+			}
+		}
+		// Indicates whether the mouse has left the grip area far enough to tear the popup off.
+		internal bool c(int x, int y)
+		{
+            Rectangle gripArea = fse.fqv;
+			gripArea.Inflate(10, 10);
+			if (!gripArea.Contains(x, y))
+			{
+				return true;
+			}
+			return false;
+		}
+
+		protected override void OnMouseEnter(EventArgs e)
+		{
+			base.OnMouseEnter(e);
+			fto = true;
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			if (J() != null && !fua)
+			{
+				a((JNSCK) null);
+			}
+			b((JNSCL) null);
+		}
+
+		private Brush a(Color color1, Color color2, float ratio)
+		{
+			Color blended = JNSCH.a(color2, color1, ratio);
+			SolidBrush brush = JNSCH.a(blended, 255, AlphaMode.Opaque);
+			return brush;
+		}
+		
+		private void a(Graphics graphics, JNSCL item)
+		{
+			if (!fug || !ftf)
+			{
+				if (fui == VisualStyle.Standard)
+				{
+					graphics.DrawLine(SystemPens.ControlDark, item.fqv.X + 13, item.fqv.Y + 5, item.fqv.Right - 13, item.fqv.Y + 5);
+					graphics.DrawLine(SystemPens.ControlLightLight, item.fqv.X + 13, item.fqv.Y + 6, item.fqv.Right - 13, item.fqv.Y + 6);
+				}
+				else
+				{
+					Pen pen = null;
+					if (fug)
+					{
+						pen = new Pen(fuf.E);
+					}
+					else
+					{
+						pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
+					}
+					graphics.DrawLine(pen, item.fqv.X + item.fqs.Width + 8, item.fqv.Y + 1, item.fqv.Right, item.fqv.Y + 1);
+					pen.Dispose();
+					pen = null;
+				}
+			}
+			else
+			{
+				Pen pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
+				graphics.DrawLine(pen, item.fqv.X + 1, item.fqv.Y + 3, item.fqv.Right - 2, item.fqv.Y + 3);
+				pen.Dispose();
+				pen = null;
+			}		
+		}
+		
+		private void a(Graphics graphics, JNSCL item, StringFormat format, UIFormatStyle itemStyle, UIFormatStyle baseStyle)
+		{
+            UIFormatStyle backStyle = null;
+
+		    Rectangle bounds = item.fqv;
+            bounds.Inflate(-2, -2);
+            Brush brush = null;
+			Color borderColor = Color.Empty;
+			if (RealStyle == VisualStyle.OfficeXP)
+			{
+				if (fuc != null)
+				{
+                    backStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
+				}
+				else
+				{
+					backStyle = a(item, itemStyle, false, false, item.c(), false, false);
+				}
+				borderColor = ControlPaint.Dark(backStyle.BackColor, 0.4f);
+				brush = backStyle.a(bounds);
+			}
+			else if (RealStyle == VisualStyle.Office2003)
+			{
+				if (fuf != null)
+				{
+					borderColor = fuf.fut;
+					if (fuc != null)
+					{
+						Color color = JNSCH.a(fuf.v, fuf.w, 0.8f);
+						brush = new SolidBrush(color);
+					}
+					else
+					{
+						bool isActive = item == fuj || item.c();
+						brush = fuf.a(((JNSCK) item).b(), isActive, isActive);
+					}
+				}
+				else
+				{
+					if (fuc != null)
+					{
+                        backStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
+						backStyle.BackColor = backStyle.b();
+						backStyle.BackgroundGradientMode = BackgroundGradientMode.Solid;
+						backStyle.Blend = -1.0f;
+					}
+					else
+					{
+						backStyle = a(item, itemStyle, false, item.c(), false, false, false);
+					}
+                    borderColor = ControlPaint.Dark(fsm.StateStyles.FormatStyle.BackColor, 0.4f);
+					brush = backStyle.a(bounds);
+				}
+			}
+			else
+			{
+			    backStyle = baseStyle;
+				bounds.Inflate(2, 2);
+				if (item.c() || fuc != null)
+				{
+					Color backColor = baseStyle.BackColor;
+					JNSCH.a(graphics, backColor, ControlPaint.Dark(backColor, 0f), bounds, BorderStyle.SunkenLight3D);
+				}
+			}
+			if (brush != null)
+			{
+				graphics.FillRectangle(brush, bounds);
+			}
+			if (item == fuj || item.c())
+			{
+				if (RealStyle != VisualStyle.Standard)
+				{
+					Pen pen = new Pen(borderColor);
+					JNSCH.a(graphics, pen, bounds);
+					pen.Dispose();
+					pen = null;
+				}
+			}
+			if (fui != VisualStyle.Standard)
+			{
+				this.b(graphics, item, format, itemStyle, itemStyle);
+			}
+			else
+			{
+				this.b(graphics, item, format, baseStyle, baseStyle);
+			}
+			if (backStyle != null)
+			{
+				backStyle.hbh();
+			}
+		} 
+		
+		private void a(Graphics graphics, JNSCL item, UIFormatStyle style, bool hasImageArea, UIFormatStyle infrequentStyle)
+		{
+			if (!hasImageArea || item.c() || item.d())
+			{
+				Rectangle bounds = item.fqv;
+				/* Identify that the popup has hidden items
+				 * and needs special drawing.
+				 */
+				if (item.fqz)
+				{
+					Pen linePen;
+					if (item.fqy.V())
+					{
+						linePen = SystemPens.ControlDark;
+					}
+					else
+					{
+						linePen = SystemPens.ControlLightLight;
+					}
+					graphics.DrawLine(linePen, bounds.X, bounds.Y, bounds.Right - 1, bounds.Y);
+					bounds.Y += 1;
+					bounds.Height -= 1;
+				}
+				if (fui != VisualStyle.Standard)
+				{
+					bounds.Inflate(-1, -1);
+				}
+				else
+				{
+					bounds.Inflate(-1, 0);
+					if (item.c() || item.d())
+					{
+						View view = v();
+						if (view == View.LargeIcons)
+						{
+							if (ftl)
+							{
+								view = View.SmallIcons;
+							}
+						}
+						Image image = JNSCH.gzv(ImageList(item.fqy), item, view);
+						if (image != null)
+						{
+							bounds.X += fsn.Width - 1;
+							bounds.Width -= fsn.Width - 1;
+						}
+						else if (item.fqy.IsChecked)
+						{
+							int checkWidth;
+							if (fue)
+							{
+								checkWidth = item.frd.Width;
+							}
+							else
+							{
+								checkWidth = item.fqs.Width;
+							}
+							bounds.X += checkWidth - 1;
+							bounds.Width -= checkWidth - 1;
+						}
+					}
+				}
+				Brush brush = null;
+				Pen borderPen = null;
+				bool ownsBrush = false;
+				if (fuf != null)
+				{
+					borderPen = fuf.a();
+					brush = fuf.a(((JNSCK) item).b(), false, item == fuj || item.c());
+					if (brush != null)
+					{
+						graphics.FillRectangle(brush, bounds);
+					}
+					ownsBrush = true;
+				}
+				else
+				{
+					borderPen = new Pen(style.a(item.c() || item.d(), false));
+					JNSCH.a(graphics, style, fsq, bounds);
+				}
+				if (fui != VisualStyle.Standard)
+				{
+					if (item.c() || item.d())
+					{
+						if (!fsk)
+						{
+							JNSCH.a(graphics, borderPen, bounds);
+						}
+					}
+				}
+				if (borderPen != null && fuf == null)
+				{
+					borderPen.Dispose();
+					borderPen = null;
+				}
+				if (ownsBrush)
+				{
+					if (brush != null)
+					{
+						brush.Dispose();
+						brush = null;
+					}
+				}
+			}
+			else
+			{
+				if (fuf == null)
+				{
+					Rectangle textArea = item.fqt;
+					textArea.Width += item.fqv.Right - item.fqt.Right;
+					textArea.Inflate(-1, -1);
+					JNSCH.a(graphics, style, fsq, textArea);
+					if (item.fqy.V())
+					{
+						if (hasImageArea && fui != VisualStyle.Standard)
+						{
+							JNSCH.a(graphics, infrequentStyle, fsq, item.fqs);
+						}
+					}
+				}
+				else
+				{
+					if (item.fqy.V())
+					{
+						if (hasImageArea)
+						{
+							Brush imageAreaBrush = fuf.b(item.fqs);
+							if (imageAreaBrush != null)
+							{
+								graphics.FillRectangle(imageAreaBrush, item.fqs);
+								imageAreaBrush.Dispose();
+								imageAreaBrush = null;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		private bool a(Graphics graphics, Rectangle clip)
+		{
+			Brush brush = null;
+			// Draws the image area of the popup.
+			if (!ftc && fsn.Height > 0 && fsn.Width > 0)
+			{
+				if (fui != VisualStyle.Standard)
+				{
+					if (fuf != null)
+					{
+						brush = fuf.a(fsn);
+						if (brush != null)
+						{
+							graphics.FillRectangle(brush, fsn);
+						}
+					}
+					else
+					{
+						if (fui == VisualStyle.Office2003)
+						{
+							Rectangle area = fsn;
+							area.Width = 24;
+							brush = fsm.ImageAreaFormatStyle.a(area);
+							JNSCH.a(graphics, fsm.ImageAreaFormatStyle, clip, area);
+							// Drawing the right empty area.
+							if (fsn.Width > 24)
+							{
+								Brush rightBrush = new SolidBrush(fsm.ImageAreaFormatStyle.BackColorGradient);
+								if (rightBrush != null)
+								{
+									area.X = area.Right;
+									area.Width = fsn.Right - area.Width;
+									graphics.FillRectangle(rightBrush, area);
+									rightBrush.Dispose();
+									rightBrush = null;
+								}
+							}
+						}
+						else
+						{
+							brush = fsm.ImageAreaFormatStyle.a(fsn);
+							JNSCH.a(graphics, fsm.ImageAreaFormatStyle, clip, fsn);
+						}
+					}
+					if (brush != null)
+					{
+						brush.Dispose();
+						brush = null;
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+		
+		private void a(Graphics graphics, UIFormatStyle baseStyle, StringFormat format, Rectangle clip)
+		{
+			bool hasImageArea;
+			hasImageArea = a(graphics, clip);
+			UIFormatStyle infrequentStyle = new UIFormatStyle(fsm.InfrequentItemsFormatStyle);
+			foreach (JNSCL item in fsa)
+			{
+				if (!item.c)
+				{
+					if (((JNSCK) item).a())
+					{
+						// Infrequent items are hidden while they are being expanded.
+						if (!fsk || !item.fqy.V())
+						{
+							Rectangle visibleArea = Rectangle.Intersect(clip, item.fqv);
+							if (!visibleArea.IsEmpty)
+							{
+								UIFormatStyle itemStyle = this.a(item, baseStyle, item.d(), item.c(), item.fqy.V(), false, false);
+								if (ftc)
+								{
+									this.a(graphics, item, format, itemStyle, baseStyle);
+								}
+								else if (item.fqy.R())
+								{
+									this.a(graphics, item);
+								}
+								else
+								{
+									this.a(graphics, item, itemStyle, hasImageArea, infrequentStyle);
+									this.b(graphics, item, format, itemStyle, baseStyle);
+									if (ftc && fui == VisualStyle.OfficeXP)
+									{				
+										Color backColor = baseStyle.BackColor;
+										if (backColor.IsEmpty)
+										{
+											backColor = SystemColors.Control;
+										}
+										Pen pen = new Pen(ControlPaint.Dark(backColor, 0.4f));
+										pen.Dispose();
+										pen = null;
+									}
+								}
+							    itemStyle.hbh();
+							}
+						}
+					}
+				}
+			}
+			if (fse != null)
+			{
+				Rectangle visibleArea = Rectangle.Intersect(clip, fse.fqv);
+				if (!visibleArea.IsEmpty)
+				{
+					if (fuf != null)
+					{
+						fuf.a(graphics, fse);
+					}
+					else if (fui == VisualStyle.Standard)
+					{
+						Rectangle gripBounds = fse.fqv;
+						gripBounds.Inflate(-1, -1);
+						if (fse.c() || fse.d())
+						{
+							graphics.FillRectangle(SystemBrushes.ActiveCaption, gripBounds);
+						}
+						else
+						{
+							graphics.FillRectangle(SystemBrushes.InactiveCaption, gripBounds);
+						}
+					}
+					else
+					{
+						if (fui == VisualStyle.Office2003 && !fse.c() && !fse.d())
+						{
+                            UIFormatStyle gripStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
+							if (!gripStyle.BackColorGradient.IsEmpty)
+							{
+								gripStyle.BackColor = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.87f);
+								gripStyle.BackgroundGradientMode = BackgroundGradientMode.Solid;
+							}
+							this.a(graphics, fse, gripStyle, false);
+                            gripStyle.hbh();
+						}
+						else
+						{
+							UIFormatStyle gripStyle = this.a(fse, fsm.ImageAreaFormatStyle);
+							this.a(graphics, fse, gripStyle, false);
+							gripStyle.hbh();
+						}
+					}
+				}
+			}
+			if (fsd != null)
+			{
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsd.fqv);
+				if (!visibleArea.IsEmpty)
+				{
+					if (fuf != null)
+					{
+						Rectangle buttonBounds = fsd.fqv;
+						buttonBounds.Inflate(-1, -1);
+
+						Brush brush = fuf.a(true, fsd.d(), fsd.c());
+						if (brush != null)
+						{
+							graphics.FillRectangle(brush, buttonBounds);
+							brush.Dispose();
+							brush = null;
+						}
+						if (fsd.d() || fsd.c())
+						{
+							JNSCH.a(graphics, fuf.a(), buttonBounds);
+						}
+						Image image = JNSCH.a(bm.a(""));
+						buttonBounds.Inflate(0, -1);
+						this.a(graphics, buttonBounds, false, image);
+					}		
+					else
+					{
+						UIFormatStyle buttonStyle = this.a(fsd, baseStyle);
+                        if (fui == VisualStyle.Standard)
+                        {
+                            buttonStyle = buttonStyle.a(fsm.InfrequentItemsFormatStyle);
+                        }
+                        this.a(graphics, fsd, buttonStyle, hasImageArea);
+                        buttonStyle.hbh();
+					}			
+				}
+			}
+			// Drawing the bottom scroll button.
+			if (fsc != null)
+			{
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsc.fqv);
+				if (!visibleArea.IsEmpty)
+				{
+					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
+				}
+			}
+			// Drawing the top scroll button.
+			if (fsb != null)
+			{
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsb.fqv);
+				if (!visibleArea.IsEmpty)
+				{
+					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
+				}
+			}
+		    fsm.ImageAreaFormatStyle.hbh();
+			infrequentStyle.hbh();
+		}
+		private void b(Graphics graphics, UIFormatStyle baseStyle, StringFormat format, Rectangle clip)
+		{
+			UIFormatStyle itemStyle = null;
+			UIFormatStyle highlightStyle = new UIFormatStyle(baseStyle);
+			highlightStyle.ForeColor = SystemColors.HighlightText;
+            highlightStyle.BackColor = SystemColors.Highlight;
+			foreach (JNSCL item in fsa)
+			{
+				if (((JNSCK) item).a())
+				{
+					// Infrequent items are hidden while they are being expanded.
+					if (!fsk || !item.fqy.V())
+					{
+						if (!Rectangle.Intersect(clip, item.fqv).IsEmpty)
+						{
+							if (item.fqy.R())
+							{
+								itemStyle = a(item, baseStyle, false, false, false, false, true);
+								this.a(graphics, item);
+							}
+							else
+							{
+								if (item.c() || item.d())
+								{
+									Rectangle bounds = item.fqv;
+                                    graphics.FillRectangle(SystemBrushes.Highlight, bounds);
+									this.b(graphics, item, format, highlightStyle, highlightStyle);
+								}
+								else
+								{
+									itemStyle = a(item, baseStyle, item.d(), item.c(), item.fqy.V(), item.fqy.IsChecked, true);
+									this.b(graphics, item, format, itemStyle, baseStyle);
+								}
+							}
+							if (itemStyle != null)
+							{
+								itemStyle.hbh();
+							}
+						}
+					}
+				}
+			}
+			// Drawing the expand button.
+			if (fsd != null)
+			{
+				if (!Rectangle.Intersect(clip, fsd.fqv).IsEmpty)
+				{
+					if (fsd.c())
+					{
+						this.a(graphics, fsd, highlightStyle, false);
+					}
+					else
+					{
+						this.a(graphics, fsd, baseStyle, false);
+					}
+				}
+			}
+			// Drawing the bottom scroll button.
+			if (fsc != null)
+			{
+				if (!Rectangle.Intersect(clip, fsc.fqv).IsEmpty)
+				{
+					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
+				}
+			}
+			// Drawing the top scroll button.
+			if (fsb != null)
+			{
+				if (!Rectangle.Intersect(clip, fsb.fqv).IsEmpty)
+				{
+					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
+				}
+			}
+			// Drawing the grip.
+			if (fse != null)
+			{
+				Rectangle gripBounds = fse.fqv;
+				// Because its image size can be variable.
+				gripBounds.Inflate((40 - fse.fqv.Width) / 2, -1);
+				gripBounds.Height -= 1;
+				if (fse.c() || fse.d())
+				{
+                    graphics.FillRectangle(SystemBrushes.Highlight, fse.fqv);					
+				}
+				JNSCX.a(graphics, gripBounds, false);
+			}
+			highlightStyle.hbh();
+		}
+		
+		private void b(Graphics graphics, Rectangle bounds)
+		{
+			bounds.X = fsq.Left + fss.Width;
+			bounds.Width = fsq.Width - fss.Width * 2;
+			Pen pen = new Pen(Color.Black, 2);
+			JNSCH.a(graphics, pen, bounds);
+			pen.Dispose();
+			pen = null;
+		}
+		// Draws the drop mark at the position given by the drop mark index.
+		private void b(Graphics graphics)
+		{
+			// Mark draw position.
+			int y = 0;
+			JNSCL item = null;
+			// There are no commands.
+			if (fsa.Count == 0)
+			{
+				if (fse != null)
+				{
+					y += fse.fqv.Height;
+				}
+			}
+			else if (ftv >= fsa.Count)
+			{
+				item = (JNSCL) fsa.a(fsa.Count - 1);
+			}
+			else
+			{
+				item = (JNSCL) fsa.a(ftv);
+			}
+			JNSCL nextItem;
+			if (item != null)
+			{
+				if (ftu)
+				{
+					if (ftv < fsa.Count - 1)
+					{
+						nextItem = (JNSCL) fsa.a(ftv + 1);
+						if (!nextItem.fqy.R())
+						{
+							y = nextItem.fqv.Top;
+						}
+						else
+						{
+							y = item.fqv.Bottom - 6;
+						}
+					}
+					else
+					{
+						y = item.fqv.Bottom - 6;
+					}
+				}
+				else
+				{
+					y = item.fqv.Top;
+				}
+			}
+			Rectangle clientArea = ClientRectangle;
+			int x = clientArea.Left + 1;
+			clientArea = ClientRectangle;
+			int width = clientArea.Width - 3;
+			Point screenPoint = PointToScreen(new Point(x, y));
+			x = screenPoint.X;
+			y = screenPoint.Y;
+			ControlPaint.DrawReversibleLine(new Point(x, y), new Point(x, y + 5), SystemColors.Window);
+			ControlPaint.DrawReversibleLine(new Point(x + 1, y + 1), new Point(x + 1, y + 4), SystemColors.Window);
+			ControlPaint.DrawReversibleLine(new Point(x + 2, y + 2), new Point(x + width, y + 2), SystemColors.Window);
+			ControlPaint.DrawReversibleLine(new Point(x + 2, y + 3), new Point(x + width, y + 3), SystemColors.Window);
+			ControlPaint.DrawReversibleLine(new Point(x + width, y), new Point(x + width, y + 5), SystemColors.Window);
+			ControlPaint.DrawReversibleLine(new Point(x + width - 1, y + 1), new Point(x + width - 1, y + 4), SystemColors.Window);
+		}
+		
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			ftv = -1;
+			StringFormat format = new StringFormat();
+			format.FormatFlags |= StringFormatFlags.NoWrap;
+			format.Alignment = StringAlignment.Near;
+			format.LineAlignment = StringAlignment.Center;
+			format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
+			format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+			/* Prepare for redrawing the popup if the size isn't correct 
+			 * and the calculation will be applied for drawing.
+			 */
+			if (frq)
+			{
+				UICommand selected = null;
+				if (F() != null && F().fqy != null)
+				{
+					selected = fuk.fqy;
+				}
+				this.a(e.Graphics, format);
+				if (selected != null)
+				{
+					this.b(fsa.a(selected));
+				}
+			}
+			UIFormatStyle style = null;
+			if (fug)
+			{
+				if (ftf)
+				{
+                    style = new UIFormatStyle();
+					style.BackColor = SystemColors.Menu;
+					style.ForeColor = SystemColors.ControlText;
+				}
+				else
+				{
+					if (fuf == null)
+					{
+						fuf = new JNSCX(bm.a("\u0017?4/"), true);
+					}
+                    style = new UIFormatStyle(fsm.StateStyles.FormatStyle);
+				}
+			}	
+			else
+			{
+                style = new UIFormatStyle(fsm.StateStyles.FormatStyle);
+			}
+			// Setting popup background.
+			if (fuf == null)
+			{
+				JNSCH.a(e.Graphics, style, e.ClipRectangle, fsq);
+			}
+			else
+			{
+				fuf.a(e.Graphics, fsq);
+			}
+			// Sidebar.
+			if (!fso.IsEmpty)
+			{
+				UIFormatStyle sidebarStyle = new UIFormatStyle(fsm.SidebarFormatStyle);
+				JNSCH.a(e.Graphics, sidebarStyle, fsq, fso);
+				sidebarStyle.hbh();
+			}
+			// Native Standard theme.
+			if (!fug || !ftf)
+			{
+				this.a(e.Graphics, style, format, e.ClipRectangle);
+				this.a(e.Graphics, style);
+			}
+			else
+			{
+				this.b(e.Graphics, style, format, e.ClipRectangle);
+				JNSCH.a(e.Graphics, SystemPens.ControlDark, fsq);
+			}
+			if (ftc)
+			{
+				// Draws the tool button popup buttons.
+				if (fty != null && fty.Count > 0)
+				{
+					foreach (JNSCL toolItem in fty)
+					{
+						toolItem.fqx.a(e.Graphics, fuf, toolItem, toolItem.fqx.O(), format, e.ClipRectangle);
+					}
+				}				
+			}		
+			// Internal Drag & Drop.			
+			if (o() != null)
+			{
+				this.b(e.Graphics, o().fqv);
+			}
+			if (fuf != null)
+			{
+				fuf.har();
+				fuf = null;
+			}
+            style.hbh();
+			fsm.gxx();
+			format.Dispose();
+			format = null;
+		}
+		
+		private void a(Graphics graphics, UIFormatStyle style)
+		{
+			Color backColor = style.BackColor;
+			if (backColor.IsEmpty)
+			{
+				backColor = SystemColors.Control;
+			}
+			bool disposePen = true;
+			if (fui != VisualStyle.Standard)
+			{
+				Pen pen = null;
+				if (fuf != null && RealStyle == VisualStyle.Office2003)
+				{
+					backColor = fuf.u;
+					pen = fuf.a();
+					disposePen = false;
+				}
+				else
+				{
+					pen = new Pen(ControlPaint.Dark(backColor, 0.40f));
+				}
+				JNSCH.a(graphics, pen, fsq);				
+				if (disposePen)
+				{
+					pen.Dispose();
+					pen = null;			
+				}
+				if (fub is UICommandBar)
+				{
+					if (RealStyle != VisualStyle.Office2003 || !ftc)
+					{
+						if (fuf != null)
+						{
+							pen = new Pen(backColor);
+						}
+						else
+						{
+							pen = new Pen(style.a());
+						}
+						Point barLocation = fti.Location;
+						barLocation = PointToClient(barLocation);
+						if (fru)
+						{
+							if (!fsi)
+							{
+								graphics.DrawLine(pen, barLocation.X + 1, fsq.Y, barLocation.X + fti.Width - 2, fsq.Y);
+							}
+							else
+							{
+								graphics.DrawLine(pen, barLocation.X + 1, fsq.Bottom - 1, barLocation.X + fti.Width - 2, fsq.Bottom - 1);
+							}
+						}
+						else
+						{
+							if (!fsi)
+							{
+								graphics.DrawLine(pen, fsq.X, barLocation.Y + 1, fsq.X, barLocation.Y + fti.Height - 2);
+							}
+							else
+							{
+								graphics.DrawLine(pen, fsq.Right - 1, barLocation.Y + 1, fsq.Right - 1, barLocation.Y + fti.Height - 2);
+							}
+						}
+						pen.Dispose();
+						pen = null;
+					}
+				}
+				// Child popup of a tool button popup.
+				else if (fub is JNSCT && fui == VisualStyle.OfficeXP && ((JNSCT) fub).ftc && !frt.c)
+				{
+					pen = new Pen(fsm.ImageAreaFormatStyle.a());
+					Point parentLocation = fsj.Location;	
+					parentLocation = PointToClient(parentLocation);
+					if (!fsi)
+					{
+						graphics.DrawLine(pen, fsq.X, parentLocation.Y + 1, fsq.X, parentLocation.Y + fsj.Height - 6);
+					}
+					else
+					{
+						graphics.DrawLine(pen, fsq.Right - 1, parentLocation.Y + 1, fsq.Right - 1, parentLocation.Y + fsj.Height - 6);
+					}
+					pen.Dispose();
+					pen = null;
+				}
+			}
+			else
+			{
+				Rectangle bounds = fsq;
+				Pen borderPen = null;
+				borderPen = new Pen(backColor);
+				graphics.DrawLine(borderPen, bounds.X, bounds.Y, bounds.Right - 1, bounds.Y);
+				graphics.DrawLine(borderPen, bounds.X, bounds.Y, bounds.X, bounds.Bottom - 1);
+				borderPen.Dispose();
+				borderPen = null;
+				borderPen = new Pen(ControlPaint.DarkDark(backColor));
+				graphics.DrawLine(borderPen, bounds.Right - 1, bounds.Y, bounds.Right - 1, bounds.Bottom - 1);
+				graphics.DrawLine(borderPen, bounds.X, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
+				borderPen.Dispose();
+				borderPen = null;
+				bounds.Inflate(-1, -1);
+				borderPen = new Pen(ControlPaint.LightLight(backColor));
+				graphics.DrawLine(borderPen, bounds.X, bounds.Y, bounds.Right - 1, bounds.Y);
+				graphics.DrawLine(borderPen, bounds.X, bounds.Y, bounds.X, bounds.Bottom - 1);
+				borderPen.Dispose();
+				borderPen = null;
+				borderPen = new Pen(ControlPaint.Dark(backColor, 0.0f));
+				graphics.DrawLine(borderPen, bounds.Right - 1, bounds.Y, bounds.Right - 1, bounds.Bottom - 1);
+				graphics.DrawLine(borderPen, bounds.X, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
+				borderPen.Dispose();
+				borderPen = null;
+			}
+		}
+		
+		private void b(Graphics graphics, JNSCL item, StringFormat format, UIFormatStyle style, UIFormatStyle baseStyle)
+		{
+			if (item.fqy.B() && item.fqy.IsEnabled)
+			{
+				style.FontBold = TriState.True;
+			}
+            this.a(graphics, item, format, style.hbi(Font), style.a(), baseStyle, style.BackColor, style.ForeColor);
+		}
+		
+		private void a(Graphics graphics, JNSCL item, Rectangle bounds, UIFormatStyle baseStyle, Color backColor)
+		{
+			UIFormatStyle checkStyle = null;
+			if (fui != VisualStyle.Standard)
+			{
+				if (fuf != null)
+				{
+					fuf.a(graphics, bounds, item);
+				}
+				else
+				{
+					if (!fug || !ftf)
+					{
+						checkStyle = a(item, baseStyle, true, item.c(), item.fqy.V(), true, false);
+					}
+					JNSCH.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((JNSCK) item).b());
+				}
+			}		
+			else
+			{
+				if (((JNSCK) item).b())
+				{
+					if (!item.c() || item.d())
+					{
+						Brush brush = JNSCH.a(SystemColors.Control);
+						if (brush != null)
+						{
+							graphics.FillRectangle(brush, bounds);
+							brush.Dispose();
+							brush = null;
+						}
+					}
+				}
+				JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.SunkenLight3D);
+			}
+			if (checkStyle != null)
+			{
+				checkStyle.hbh();
+			}
+		}
+		
+		private void a(Graphics graphics, JNSCL item, StringFormat format, Font font, Brush textBrush, UIFormatStyle baseStyle, Color backColor, Color foreColor)
+		{
+			try
+			{
+				Rectangle imageBounds = item.fqs;
+				if (item.fqz)
+				{
+					imageBounds.Y += 1;
+					imageBounds.Height -= 1;
+				}
+				Size imageSize = Size.Empty;
+				bool drawCheck = item.fqy.IsChecked;
+				if (backColor.IsEmpty)
+				{
+					backColor = SystemColors.Control;
+				}
+				Color maskColor;
+				ImageAttributes attributes;
+				ColorMap colorMap;
+				ColorMap[] colorMaps;
+				if (item.fqy.p() != null)
+				{
+					imageSize = this.a(v(), item.fqy);
+					imageBounds.X += (imageBounds.Width - imageSize.Width) / 2;
+					imageBounds.Y += (imageBounds.Height - imageSize.Height) / 2;
+					imageBounds.Size = imageSize;
+					if (drawCheck && fue != true)
+					{
+						this.a(graphics, item, imageBounds, baseStyle, backColor);
+						drawCheck = false;
+					}
+					maskColor = item.fqy.m();
+					if (!(maskColor.IsEmpty) && item.fqy.CommandType == CommandType.ColorPickerCommand)
+					{
+						attributes = new ImageAttributes();
+						colorMap = new ColorMap();
+						colorMap.NewColor = (Color) item.fqy.ControlValue;
+						colorMap.OldColor = item.fqy.m();
+						colorMaps = new ColorMap[1];
+						colorMaps[0] = colorMap;
+						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
+						JNSCH.a(graphics, item.fqy.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
+						attributes.Dispose();
+					}
+					else
+					{
+						JNSCH.a(graphics, item.fqy.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+					}
+				}
+				else
+				{
+					View view = v();
+					if (view == View.LargeIcons)
+					{
+						if (ftl)
+						{
+							view = View.SmallIcons;
+						}
+					}
+					ImageList imageList = ImageList(item.fqy);
+					Image image = JNSCH.gzv(imageList, item, view);
+					int imageIndex = JNSCH.a(imageList, item, view);
+					if (image != null)
+					{
+						imageSize = this.a(v(), item.fqy);
+						imageBounds.X += (imageBounds.Width - imageSize.Width) / 2;
+						imageBounds.Y += (imageBounds.Height - imageSize.Height) / 2;
+						imageBounds.Size = imageSize;
+						if (drawCheck && fue != true)
+						{
+							Rectangle checkBounds = imageBounds;
+							if (!fug && fui == VisualStyle.Standard)
+							{
+								checkBounds.Inflate(2, 2);
+							}
+							this.a(graphics, item, checkBounds, baseStyle, backColor);
+							drawCheck = false;
+						}
+						else if (!fug && item.c())
+						{
+							if (fui == VisualStyle.Standard)
+							{
+								Rectangle frameBounds = imageBounds;
+                                frameBounds.Inflate(2, 2);
+								JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, frameBounds, BorderStyle.RaisedLight3D);
+							}
+						}
+						maskColor = item.fqy.m();
+						if (!(maskColor.IsEmpty) && item.fqy.CommandType == CommandType.ColorPickerCommand)
+						{
+							ImageAttributes remapAttributes = new ImageAttributes();
+							ColorMap remap = new ColorMap();
+							remap.NewColor = (Color) item.fqy.ControlValue;
+							remap.OldColor = item.fqy.m();
+							ColorMap[] remapTable = new ColorMap[1];
+							remapTable[0] = remap;
+							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
+							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
+							remapAttributes.Dispose();
+						}
+						else
+						{
+							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+						}
+					}
+				}
+				if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+				{
+					if (item.c() || item.d())
+					{
+						SolidBrush grayBrush = new SolidBrush(SystemColors.GrayText);
+						graphics.DrawString(item.fqu, font, grayBrush, item.fqt, format);
+						if (item.a() != bm.a(""))
+						{
+							format.Alignment = StringAlignment.Far;
+							graphics.DrawString(item.a(), font, grayBrush, item.fqt, format);
+							format.Alignment = StringAlignment.Near;
+						}
+						grayBrush.Dispose();
+						grayBrush = null;
+					}
+					else
+					{
+						ControlPaint.DrawStringDisabled(graphics, item.fqu, font, backColor, item.fqt, format);
+						if (item.a() != bm.a(""))
+						{
+							format.Alignment = StringAlignment.Far;
+							ControlPaint.DrawStringDisabled(graphics, item.a(), font, backColor, item.fqt, format);
+							format.Alignment = StringAlignment.Near;
+						}
+					}
+				}
+				else if (textBrush != null)
+				{
+					Rectangle textBounds = item.fqt;
+					if (item.fqz)
+					{
+						textBounds.Y += 1;
+						textBounds.Height -= 1;
+					}
+					graphics.DrawString(item.fqu, font, textBrush, textBounds, format);
+					if (item.a() != bm.a(""))
+					{
+						format.Alignment = StringAlignment.Far;
+						graphics.DrawString(item.a(), font, textBrush, textBounds, format);
+						format.Alignment = StringAlignment.Near;
+					}
+				}
+				// Drawing the arrow.
+				if (item.fqy.IsParent)
+				{
+					Rectangle arrowBounds;
+					if (ftc)
+					{
+						if (foreColor == Color.Empty)
+						{
+							if (!((JNSCK) item).b())
+							{
+								foreColor = SystemColors.ControlDark;
+							}
+							else
+							{
+								foreColor = SystemColors.ControlText;
+							}
+						}
+						if (!fug || !ftf)
+						{
+							arrowBounds = new Rectangle(item.fqv.Right - 19, item.fqv.Y, 17, item.fqv.Height);
+						}
+						else
+						{
+							arrowBounds = new Rectangle(item.fqv.Right - 17, item.fqv.Y, 17, item.fqv.Height);
+						}
+						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+						{
+							if (item.c() || item.d() || fug)
+							{
+								Pen arrowPen = new Pen(SystemColors.GrayText);
+								JNSCH.b(graphics, 10, arrowBounds, 1, arrowPen);
+								arrowPen.Dispose();
+								arrowPen = null;
+							}
+							else
+							{
+								JNSCH.b(graphics, 10, arrowBounds, 1, backColor);
+							}
+						}
+						else
+						{
+							Pen arrowPen = new Pen(foreColor);
+							JNSCH.b(graphics, 10, arrowBounds, 1, arrowPen);
+							arrowPen.Dispose();
+							arrowPen = null;
+						}
+					}
+					else
+					{
+						if (!fug || !ftf)
+						{
+							arrowBounds = new Rectangle(item.fqv.Right - 19, item.fqv.Y, 17, item.fqv.Height);
+						}
+						else
+						{
+							arrowBounds = new Rectangle(item.fqv.Right - 17, item.fqv.Y, 17, item.fqv.Height);
+						}
+						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+						{
+							if (item.c() || item.d() || fug)
+							{
+								Pen arrowPen = new Pen(SystemColors.GrayText);
+								JNSCH.a(graphics, 17, arrowBounds, 1, arrowPen);
+								arrowPen.Dispose();
+								arrowPen = null;
+							}
+							else
+							{
+								JNSCH.a(graphics, 17, arrowBounds, 1, backColor);
+							}
+						}
+						else
+						{
+							Pen arrowPen = new Pen(foreColor);
+							JNSCH.a(graphics, 17, arrowBounds, 1, arrowPen);
+							arrowPen.Dispose();
+							arrowPen = null;
+						}
+					}
+				}
+				if (drawCheck)
+				{
+					imageSize = new Size(16, 16);
+					if (!fug && fui == VisualStyle.Standard)
+					{
+						imageSize = new Size(20, 20);
+					}
+					if (v() == View.LargeIcons)
+					{
+						imageSize = new Size(imageBounds.Size.Height, imageBounds.Size.Height);
+						if (fug || fui != VisualStyle.Standard)
+						{
+							imageSize.Height -= 8;
+							imageSize.Width -= 8;
+						}
+					}
+					if (fue == true)
+					{
+						imageBounds = item.frd;
+					}
+					imageBounds.X += (imageBounds.Width - imageSize.Width) / 2;
+					imageBounds.Y += (imageBounds.Height - imageSize.Height) / 2;
+					imageBounds.Size = imageSize;
+					if (!fug || !ftf)
+					{
+						this.a(graphics, item, imageBounds, baseStyle, SystemColors.Control);
+					}
+					Image checkImage = JNSCH.a(bm.a(""));
+					if (checkImage != null)
+					{
+						JNSCH.a(graphics, checkImage, imageBounds, foreColor);
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+		
+		private void a(Graphics graphics, JNSCK button, UIFormatStyle style, bool hasImageArea)
+		{
+			Brush brush = style.a(button.fqv);
+			if (style.ForeColor.IsEmpty)
+			{
+				style.ForeColor = SystemColors.ControlText;
+			}
+			this.a(graphics, button, brush, style.BackColor, style.a(button.c() || button.d(), false), style.ForeColor, hasImageArea);
+		}
+		
+		private void a(Graphics graphics, JNSCK button, Brush brush, Color backColor, Color borderColor, Color foreColor, bool hasImageArea)
+		{
+			Rectangle bounds = button.fqv;
+			Pen pen;
+			if (brush != null)
+			{
+				if ((!hasImageArea && fui != VisualStyle.Standard) || button.c() || button.d())
+				{
+					bounds.Inflate(-1, -1);
+					graphics.FillRectangle(brush, bounds);					
+					if (fui != VisualStyle.Standard && (button.c() || button.d()) && !fsk)
+					{
+						pen = new Pen(borderColor);
+						JNSCH.a(graphics, pen, bounds);
+						pen.Dispose();
+						pen = null;
+					}
+				}
+				/* Janus popup with an image area:
+				 * the button is filled beside the image area.
+				 */
+				else if (fui != VisualStyle.Standard && !fug)
+				{
+					bounds.Width -= fsn.Width;
+					bounds.X += fsn.Width;
+					// Simulates gap between the popup and items.
+					bounds.Inflate(-1, -1);
+					graphics.FillRectangle(brush, bounds);
+				}
+			}		
+			int lineCount;
+			int lineY;
+			if (button.fqu == bm.a("\u001C65;.34=\u0018;("))
+			{
+				// Drawing 3 lines in the middle of the button.
+				lineCount = 3;
+				lineY = bounds.Y + 1;
+				if (button.c() || button.d())
+				{
+					pen = new Pen(SystemColors.Highlight);
+					lineCount = 2;
+					lineY += 1;
+				}
+				else
+				{
+					Brush lineBrush = new SolidBrush(JNSCH.a(foreColor, backColor, 0.2f));
+					pen = new Pen(lineBrush);
+					lineBrush.Dispose(); 
+					lineBrush = null;
+				}
+				int lineX;
+				lineX = bounds.X + (bounds.Width - 33) / 2;
+				// Keeps the lines within the button area.
+				if (lineX < 0)
+				{
+					lineX = 0;
+				}
+				for (int line = 0; line < lineCount; line ++)
+				{
+					graphics.DrawLine(pen, lineX, lineY, lineX + 33, lineY);
+					lineY += 2;
+				}
+			}
+			Image image = null;
+			if (button.fqu == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
+			{
+				if (fui == VisualStyle.Standard)
+				{
+					if (button.c())
+					{
+                        if (button.c())
+                        {
+                            JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.RaisedLight3D);
+                        }
+                    }
+				}
+				image = JNSCH.a(bm.a(""));
+				if (fui == VisualStyle.Office2003)
+				{
+					Rectangle ballBounds = button.fqv;
+					ballBounds.Inflate(0, -2);
+					this.a(graphics, ballBounds, button.c(), image);
+					return;
+				}
+			}		
+			else if (button.fqu == bm.a("\u00185..57\u0008?8;("))
+			{
+				image = JNSCH.a(bm.a(""));
+			}
+			else if (button.fqu == bm.a("\u000E5*\u0008?8;("))
+			{
+				image = JNSCH.a(bm.a("\u000F*\u001B((5-t87*"));
+			}
+			if (image != null)
+			{
+				bounds = button.fqv;
+				JNSCH.a(graphics, image, bounds, foreColor);
+			}
+		}
+		
+		public void a(Graphics graphics, Rectangle bounds, bool hot, Image image)
+		{
+			bounds.Height -= 1;
+			bounds.X += (bounds.Width - bounds.Height) / 2;
+			bounds.Width = bounds.Height;
+			GraphicsPath path = new GraphicsPath();
+			bounds.Inflate(1, 1);
+			path.AddEllipse(bounds);
+			SmoothingMode smoothing = graphics.SmoothingMode;
+			Color surroundColor;
+			if (fuf == null)
+			{
+				surroundColor = JNSCH.a(fsm.ImageAreaFormatStyle.a(), fsm.ImageAreaFormatStyle.b(), 0.5f);
+			}
+			else
+			{
+				surroundColor = JNSCH.a(fuf.v, fuf.w, 0.5f);
+			}
+			PathGradientBrush gradient = new PathGradientBrush(path);
+			gradient.CenterPoint = new Point(bounds.X, bounds.Y);
+			gradient.SurroundColors = new Color[] {surroundColor};
+			gradient.CenterColor = Color.White;
+			graphics.SmoothingMode = SmoothingMode.AntiAlias;
+			bounds.Inflate(-1, -1);
+			graphics.FillEllipse(gradient, bounds);
+			Pen pen = new Pen(gradient);
+			graphics.DrawEllipse(pen, bounds);
+			graphics.SmoothingMode = smoothing;
+			pen.Dispose();
+			pen = null;
+			path.Dispose();
+			path = null;
+			gradient.Dispose();
+			gradient = null;
+			bounds.Offset(1, 1);
+			if (image != null)
+			{
+				System.Drawing.Rectangle imageBounds = new System.Drawing.Rectangle(bounds.Left + (bounds.Width - image.Width) / 2, bounds.Top + (bounds.Height - image.Height) / 2, image.Width, image.Height);
+				imageBounds.Offset(-1, 0);
+				graphics.DrawImage(image, imageBounds, 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel);
+			}
+		}
+
+		private void z()
+		{
+			if (frv == null)
+			{
+				frv = new Timer();
+				if (fty != null && fty.gzx(fuk))
+				{
+					frv.Interval = 600;
+				}
+				else
+				{
+					frv.Interval = 400;
+				}
+				frv.Tick += new EventHandler(g);
+			}
+			frv.Start();
+		}
+	
+		private void c(int interval)
+		{
+			if (fry == null)
+			{
+				fry = new Timer();
+				fry.Tick += new EventHandler(f);
+				fry.Interval = interval;
+				fry.Start();
+			}
+		}
+
+		private void d(int interval)
+		{
+			if (frx == null)
+			{
+				frx = new Timer();
+				frx.Tick += new EventHandler(e);
+			}
+			else
+			{
+				frx.Stop();
+			}
+			frx.Interval = interval;
+			frx.Start();
+		}
+
+		private void A()
+		{
+			try
+			{
+				if (fry != null)
+				{
+					Timer timer = fry;
+					fry = null;
+					timer.Stop();
+					if (timer != null)
+					{
+						timer.Tick -= new EventHandler(f);
+						if (timer != null)
+						{
+							((Component) timer).Dispose();
+							timer = null;
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+		
+		private void B()
+		{
+			try
+			{
+				if (frv != null)
+				{
+					Timer timer = frv;
+					frv = null;
+					timer.Stop();
+					if (timer != null)
+					{
+						timer.Tick -= new EventHandler(g);
+						if (timer != null)
+						{
+							((Component) timer).Dispose();
+							timer = null;
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+
+		private void C()
+		{
+			if (frw != null)
+			{
+				try
+				{
+					Timer timer = frw;
+					frw = null;
+					timer.Stop();
+					timer.Tick -= new EventHandler(d);
+					if (timer != null)
+					{
+						((Component) timer).Dispose();
+						timer = null;
+					}
+				}
+				catch
+				{
+				}
+			}
+		}
+
+		private void D()
+		{
+			if (frx != null)
+			{
+				try
+				{
+					Timer timer = frx;
+					frx = null;
+					timer.Stop();
+					timer.Tick -= new EventHandler(e);
+					if (timer != null)
+					{
+						((Component) timer).Dispose();
+						timer = null;
+					}
+				}
+				catch
+				{
+				}
+			}
+		}
+		
+    	public ImageList ImageList(UICommand cmd)
+		{
+			return fub.ImageList(cmd);
+		}
+
+		public bool CanUseThemes
+		{
+			get
+			{
+				return fug;
+			}
+		}	
+
+		public DropDownAnimation RealAnimation
+		{
+			get
+			{
+				return fuh;
+			}
+		}
+
+		public VisualStyle RealStyle
+		{
+			get
+			{
+				return fui;
+			}
+		}
+		
+        public UICommand SelectedCommand
+		{
+			get
+			{
+				if (E() != null)
+				{
+					return E().fqy;
+				}
+				return null;
+			}
+			set
+			{
+				a(fsa.a(value));
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		public JNSCL E()
+		{
+			return fuj;
+		}
+	
+		[System.Runtime.CompilerServices.SpecialName]
+		public void a(JNSCL item)
+		{
+			if (fuj != item)
+			{
+				if (fuj != null)
+				{
+					fuj.d(false);
+				}
+				fuj = item;
+				if (fuj != null)
+				{
+					B();
+					fuj.d(true);
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal JNSCL F()
+		{
+			return fuk;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal void b(JNSCL item)
+		{
+			if (fuk != item)
+			{
+				if (fsz)
+				{
+					D();
+					H();
+					fsz = false;
+				}
+				if (ftb)
+				{
+					D();
+					d(fta);
+				}
+				if (fuk != null)
+				{
+					H();
+					if (fuk.fqy.Control != null && fuk.fqy.Control.ContainsFocus)
+					{
+						return;
+					}
+					fuk.c(false);
+					if (item != null)
+					{
+						B();
+                    }
+					fuk.fqy.ae();
+				}
+				fuk = item;
+				if (fuk != null)
+				{
+					if (fuk.fqy.ToolTipText.Length > 0)
+					{
+						this.a(fuk.fqy.ToolTipText);
+					}
+					// Closing the child popup of another command after a delay.
+					if (ChildMenu != null && item != null)
+					{
+						if (ChildMenu.frt != item)
+						{
+							if (fuc.frt != null && fuc.frt.fqy != item.fqy)
+							{
+								c(400);
+							}
+							else
+							{
+								A();
+							}
+						}
+						else
+						{
+							A();
+						}
+					}
+					/* Marks the command as pressed when its
+					 * child popup is open.
+					 */
+					if (fuk != E())
+					{
+						if (ChildMenu != null && fuc.frt == fuk)
+						{
+							a(fuk);
+						}
+						else
+						{
+							a((JNSCL) null);
+						}
+					}
+					if (fuk.fqy != null)
+					{
+						fuk.fqy.ad();
+					}
+					// Setting the selections in accessible mode.
+					fuk.c(true);
+					fuk.a(AccessibleRole.MenuItem);
+					try
+					{
+						AccessibilityNotifyClients(AccessibleEvents.Focus, fuk.fqq);
+					}
+					catch
+					{
+					}
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private bool G()
+		{
+			return fub != null && fub.ShowToolTips;
+		}
+		
+		internal void H()
+		{			
+			if (ful != null)
+			{
+				ful.o();
+				ful = null;
+			}
+			// Classic tooltip.
+			if (fum != null)
+			{
+				((Component) fum).Dispose();
+				fum = null;
+			}			
+		}
+		
+		internal void I()
+		{
+			if (G())
+			{
+				string text = u().BuiltInTexts[CommandsBuiltInText.ExpandToolTipText];
+				this.a(text);
+			}
+		}
+
+		internal void a(string text)
+		{
+			if (G())
+			{
+				if (JNSCW.c())
+				{
+					if (ful == null)
+					{
+						ful = new JNSCY(this.Font);
+						ful.a(text, this);
+					}
+					else
+					{
+						ful.a(text);
+					}
+				}
+				else
+				{
+					if (fum == null)
+					{
+						fum = new ToolTip();
+						fum.ShowAlways = true;
+					}
+					fum.SetToolTip(this, text);
+				}
+			}
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		private JNSCK J()
+		{
+			return fun;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		private void a(JNSCK button)
+		{
+			if (fun != button)
+			{
+				if (fun != null)
+				{
+					fun.c(false);
+					D();
+					H();
+				}
+				fun = button;
+				if (fun != null)
+				{
+					ftb = false;
+					if (fun.fqu != bm.a("\u001C65;.34=\u0018;("))
+					{
+						// Scroll buttons react quicker.
+						int delay = 100;
+						if (fun == fsd)
+						{
+							I();
+							delay = 750;
+							fun.c(true);
+							if (fta <= 0)
+							{
+								delay = 0;
+							}
+						}
+						if (delay > 0)
+						{
+							d(delay);
+						}
+					}
+					else
+					{
+						fun.c(true);
+					}
+				}
+			}
+		}
+		
+		protected override void WndProc(ref Message m)
+		{
+			if (ftd)
+			{
+				switch (m.Msg)
+				{
+                    case 28:
+                        // The application lost the activation.
+                        if (!fro)
+                        {
+                            p();
+                        }
+                        return;
+                    case 33:
+                        // The popup is never activated by the mouse.
+                        m.Result = (IntPtr) 3;
+                        return;
+                    default:
+                        base.WndProc(ref m);
+                        return;
+                }
+			}
+			base.WndProc(ref m);
+		}
+
+		private void d(Object sender, System.EventArgs e)
+		{
+			if (frw.Interval == 25)
+			{
+				fst = 4;
+				frw.Interval = 5;
+			}
+			else
+			{
+				fst *= 3;
+			}
+			fsf += fst;
+			N();
+		}
+
+		// Repeats the scroll button action while the mouse is over it.
+		private void e(Object sender, System.EventArgs e)
+		{
+			if (fun != null)
+			{
+				if (fun.fqu == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
+				{
+					M();
+					return;
+				}
+				if (fun.fqu == bm.a("\u00185..57\u0008?8;("))
+				{
+					K();
+					return;
+				}
+				if (fun.fqu == bm.a("\u000E5*\u0008?8;("))
+				{
+					L();
+					return;
+				}
+			}
+			else
+			{
+				if (fsz)
+				{
+					M();
+					return;
+				}
+				if (ftb)
+				{
+					if (ftk)
+					{
+						M();
+					}
+					else
+					{
+						if (fsd != null)
+						{
+							fsd.c(true);
+						}
+					}
+					ftb = false;
+				}
+			}
+		}
+
+		// Close child popup
+		private void f(Object sender, System.EventArgs e)
+		{
+			A();
+			if (fuc != null)
+			{
+				Point clientPoint = fuc.PointToClient(System.Windows.Forms.Cursor.Position);
+				if (!fuc.ClientRectangle.Contains(clientPoint))
+				{
+					ChildMenu = null;
+				}
+			}
+		}
+
+		private void g(Object sender, System.EventArgs e)
+		{
+			B();
+			if (fuk != null && fuk.fqy.IsParent)
+			{
+				a(fuk, false);
+				return;
+			}
+			ChildMenu = null;
+		}
+
+		internal void a(JNSCL item, bool selectFirst)
+		{
+			if (ChildMenu == null || ChildMenu.frt.fqy != item.fqy)
+			{
+				UIPopupSettings settings = fsm.a(item.fqy.P(), (UIStateStyles) null);
+				JNSCT popup = new JNSCT(item.fqy.Commands, item, this, settings, ftd);
+				popup.fru = false;
+				popup.fsi = false;
+				ChildMenu = popup;
+				popup.frp = selectFirst;
+				popup.b(PointToScreen(item.fqv.Location));
+			}
+		}
+		// Opens the popups down to the command passed.
+		internal void a(UICommand command, Point location)
+		{
+			ftd = false;
+			this.b(location);
+			// Testing if the popup has got the command.
+			JNSCL item = fsa.a(command);
+			if (item != null)
+			{
+				ftd = true;
+				a(item, true);
+				return;
+			}
+			// Testing parent commands.
+			foreach (JNSCL candidate in fsa)
+			{
+				if (candidate.fqy.R())
+				{
+					continue;
+				}
+				if (this.a(command.Key, candidate.fqy))
+				{
+					item = candidate;
+					break;
+				}
+			}
+			if (item != null)
+			{
+				UIPopupSettings settings = fsm.a(item.fqy.P(), (UIStateStyles) null);
+				JNSCT popup = new JNSCT(item.fqy.Commands, item, this, settings, ftd);
+				popup.fru = false;
+				ChildMenu = popup;
+				popup.frp = true;
+				popup.a(command, PointToScreen(item.fqv.Location));
+			}
+		}
+		// Tests the child commands for a matching Key.
+		internal bool a(string key, UICommand parent)
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.InvariantCulture;
+			foreach (UICommand child in parent.Commands)
+			{
+				if (String.Compare(key, child.Key, true, culture) == 0)
+				{
+					return true;
+				}
+				if (this.a(key, child))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		// Scroll commands down.
+		private void K()
+		{
+			if (fsl)
+			{
+				fsw = false;
+				fsg ++;
+				N();
+			}
+		}
+		// Scroll commands up
+		private void L()
+		{
+			if (fsg > 0)
+			{
+				fsw = true;
+				fsg --;
+				N();
+			}
+		}
+		// Shows the infrequent items if they are hidden.
+		private void M()
+		{
+			if (fub != null && fub.ShowInfrequentItems == false)
+			{
+				/* Closing the child popup because the coordinates
+				 * will change.
+				 */
+				if (ChildMenu != null)
+				{
+					ChildMenu = null;
+				}
+				if (fsy)
+				{
+					// Animated display of infrequent items.
+					fsk = true;
+					frw = new Timer();
+					frw.Interval = 25;
+					frw.Tick += new EventHandler(d);
+					if (fub != null)
+					{
+						fub.ShowInfrequentItems = true;
+					}
+					fsf = 1;
+					frw.Enabled = true;
+					N();
+					return;
+				}
+				else
+				{
+					// Keeps the command whose control has the focus.
+					if (fuk != null && fuk.fqy.Control != null && fuk.fqy.Control.ContainsFocus)
+					{
+						fsv = fuk.fqy;
+						fuk = null;
+					}
+				}
+				if (fub != null)
+				{
+					fub.ShowInfrequentItems = true;
+				}
+				fsf = -1;
+				N();
+			}
+		}
+		
+		// Popup drawing.
+		
+        internal void N()
+        {
+            frq = true;
+			// Get a Paint event
+			Invalidate(true);
+			if (ChildMenu != null)
+			{
+				ChildMenu.N();
+			}
+        }
+
+		#endregion
+	}
+}
