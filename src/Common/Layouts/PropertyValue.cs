@@ -107,7 +107,7 @@ namespace Janus.Windows.Common.Layouts
             {
                 return null;
             }
-            XmlNode storageNode = arb.Attributes.GetNamedItem(bi.a("\t.(?;7\u000E#*?"));
+            XmlNode storageNode = arb.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")));
             if (storageNode == null)
             {
                 return null;
@@ -145,7 +145,7 @@ namespace Janus.Windows.Common.Layouts
             {
                 return null;
             }
-            XmlNode referenceNode = arb.Attributes.GetNamedItem(bi.a("\u0008?<?(?49?"));
+            XmlNode referenceNode = arb.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\u0008?<?(?49?")));
             if (referenceNode != null)
             {
                 return ResolveReference(referenceNode);
@@ -214,10 +214,10 @@ namespace Janus.Windows.Common.Layouts
             writer.WriteStartElement(XmlConvert.EncodeLocalName(propertyName));
             if (layoutType != null)
             {
-                writer.WriteStartAttribute(bi.a("\u0016;#5/.\u000E#*?"), null);
+                writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\u0016;#5/.\u000E#*?")), null);
                 writer.WriteString(layoutType);
                 writer.WriteEndAttribute();
-                writer.WriteStartAttribute(bi.a("\u0016;#5/.\u000C?()354"), null);
+                writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\u0016;#5/.\u000C?()354")), null);
                 writer.WriteString(bi.a("ktk"));
                 writer.WriteEndAttribute();
             }
@@ -230,13 +230,13 @@ namespace Janus.Windows.Common.Layouts
                         IJanusXmlLayoutsSupport support = (IJanusXmlLayoutsSupport)propertyValue;
                         if (support.Identifier != null)
                         {
-                            writer.WriteStartAttribute(bi.a("\u0013\u001E"), null);
+                            writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\u0013\u001E")), null);
                             writer.WriteString(support.Identifier);
                             writer.WriteEndAttribute();
                         }
                         if (support.IsCollection)
                         {
-                            writer.WriteStartAttribute(bi.a("\u0019566?9.354"), null);
+                            writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\u0019566?9.354")), null);
                             writer.WriteString(bi.a(".(/?"));
                             writer.WriteEndAttribute();
                         }
@@ -295,7 +295,7 @@ namespace Janus.Windows.Common.Layouts
                     }
                     else if (arc && propertyValue is Image)
                     {
-                        writer.WriteStartAttribute(bi.a("\t.(?;7\u000E#*?"), null);
+                        writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")), null);
                         writer.WriteString(bi.a("\u00137;=?"));
                         writer.WriteEndAttribute();
                         MemoryStream alphaStream = new MemoryStream();
@@ -317,7 +317,7 @@ namespace Janus.Windows.Common.Layouts
                     }
                     else if (arc && propertyValue is Icon)
                     {
-                        writer.WriteStartAttribute(bi.a("\t.(?;7\u000E#*?"), null);
+                        writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")), null);
                         writer.WriteString(bi.a("\u0013954"));
                         writer.WriteEndAttribute();
                         MemoryStream iconStream = new MemoryStream();
@@ -343,7 +343,7 @@ namespace Janus.Windows.Common.Layouts
                         {
                             if (propertyValue is ISerializable)
                             {
-                                writer.WriteStartAttribute(bi.a("\t.(?;7\u000E#*?"), null);
+                                writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")), null);
                                 writer.WriteString(bi.a("\t?(3;63 ;86?"));
                                 writer.WriteEndAttribute();
                                 SecurityPermission permission = new SecurityPermission(SecurityPermissionFlag.SerializationFormatter);
@@ -366,7 +366,7 @@ namespace Janus.Windows.Common.Layouts
                         else
                         {
                             JanusLayoutReference reference = layout.LayoutReferences.Add(propertyValue);
-                            writer.WriteStartAttribute(bi.a("\u0008?<?(?49?"), null);
+                            writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\u0008?<?(?49?")), null);
                             writer.WriteString(reference.ReferenceId);
                             writer.WriteEndAttribute();
                         }

@@ -1,0 +1,101 @@
+using System.Collections;
+using System.IO;
+using System.Text;
+using System.Xml;
+
+namespace Janus.Windows.Common.Layouts
+{
+    /// <summary>
+    /// Collects named values and writes them as layout XML, one element a value.
+    /// </summary>
+    public class JanusLayoutWriter
+    {
+        private readonly ArrayList values = new ArrayList();
+        private readonly bool standAlone;
+
+        public JanusLayoutWriter()
+        {
+        }
+
+        public JanusLayoutWriter(PropertyValue value, bool standAlone)
+        {
+            values.Add(value);
+            this.standAlone = standAlone;
+        }
+
+        public void AddValue(string name, object value)
+        {
+            values.Add(new PropertyValue(name, value));
+        }
+
+        // Adds a value that is written into the XML itself, never as a layout reference.
+        internal void a(string name, object value)
+        {
+            PropertyValue property = new PropertyValue(name, value);
+            property.arc = true;
+            values.Add(property);
+        }
+
+        internal static XmlWriterSettings Settings(bool declaration)
+        {
+            XmlWriterSettings settings = new XmlWriterSettings();
+            settings.CheckCharacters = false;
+            settings.OmitXmlDeclaration = !declaration;
+            settings.ConformanceLevel = declaration ? ConformanceLevel.Document : ConformanceLevel.Fragment;
+            return settings;
+        }
+
+        internal void a(XmlWriter writer, IJanusLayout layout)
+        {
+            foreach (PropertyValue value in values)
+            {
+                value.a(writer, value.arc ? null : layout);
+            }
+        }
+
+        private void Write(XmlWriter writer)
+        {
+            IJanusLayout layout = null;
+            if (!standAlone && values.Count == 1)
+            {
+                layout = ((PropertyValue)values[0]).Value as IJanusLayout;
+            }
+            a(writer, layout);
+            writer.Flush();
+        }
+
+        public void FillStream(Stream stream)
+        {
+            XmlWriterSettings settings = Settings(true);
+            settings.Encoding = new UTF8Encoding(false);
+            settings.CloseOutput = false;
+            using (XmlWriter writer = XmlWriter.Create(stream, settings))
+            {
+                Write(writer);
+            }
+        }
+
+        public override string ToString()
+        {
+            StringBuilder builder = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(builder, Settings(false)))
+            {
+                Write(writer);
+            }
+            return builder.ToString();
+        }
+
+        public static void StoreInLayout(string key, JanusLayoutWriter writer, IJanusLayout layout)
+        {
+            layout.LayoutReferences.Clear();
+            StringBuilder builder = new StringBuilder();
+            using (XmlWriter xmlWriter = XmlWriter.Create(builder, Settings(false)))
+            {
+                xmlWriter.WriteStartElement(XmlConvert.EncodeLocalName(key.Length == 0 ? "Layout" : key));
+                writer.a(xmlWriter, layout);
+                xmlWriter.WriteEndElement();
+            }
+            layout.LayoutString = builder.ToString();
+        }
+    }
+}
