@@ -195,4 +195,8 @@ namespace Janus.Windows.Common
     public interface ITextBoxOwner
     {
     }
+
+    public interface IStyleManagerSupport
+    {
+    }
 }

@@ -12,7 +12,7 @@ using System.Security.Permissions;
 
 namespace Janus.Windows.UI
 {
-    class ResourceLicenseContext : System.ComponentModel.LicenseContext
+    class JNSDD : System.ComponentModel.LicenseContext
     {
         public override string GetSavedLicenseKey(Type type, Assembly resourceAssembly)
         {
