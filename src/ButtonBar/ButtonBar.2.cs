@@ -28,7 +28,7 @@ namespace Janus.Windows.ButtonBar
                 {
                     hq = value;
 
-                    OnPropertyChanged(false);
+                    RecreateScrollers(false);
                 }
             }
         }
@@ -37,7 +37,7 @@ namespace Janus.Windows.ButtonBar
         /// <summary>
         /// Gets or sets a value indicating the location of the scrollbuttons in the ButtonBar.
         /// </summary>
-        [DefaultValue(ScrollLocation.Inside)]
+        [DefaultValue(ScrollLocation.ItemsLevel)]
         [Description("Indicates the location of the scroll buttons in the ButtonBar.")]
         public ScrollLocation ScrollLocation
         {
@@ -58,7 +58,7 @@ namespace Janus.Windows.ButtonBar
                     gw.Bounds = Rectangle.Empty;
                     gw.ScrollLocation = value;
 
-                    OnPropertyChanged(true);
+                    RecreateScrollers(true);
                 }
             }
         }
@@ -79,7 +79,7 @@ namespace Janus.Windows.ButtonBar
                 {
                     hs = value;
 
-                    OnPropertyChanged(false);
+                    RecreateScrollers(false);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace Janus.Windows.ButtonBar
         private int GetHorizontalGroupHeaderHeight(Graphics g, ButtonBarGroup group, ButtonBarFormatStyle barStyle)
         {
             ButtonBarFormatStyle style = barStyle.Combine(group.FormatStyle);
-            if ((group.ItemStates & ItemState.Focus) != 0)
+            if ((group.nb & ItemState.Focus) != 0)
                 style = style.Combine(le);
             Font font = style.GetFont(Font);
             int height = (int) font.GetHeight(g);
@@ -199,7 +199,7 @@ namespace Janus.Windows.ButtonBar
             int left;
             if (jj == null || !jj.Visible)
             {
-                jj = GetTopVisibleItem(jr);
+                jj = GetFirstVisibleItem(jr);
                 left = hv.Left;
             }
             else
@@ -219,7 +219,7 @@ namespace Janus.Windows.ButtonBar
                 // - (32 + 3 + 26)) / 2 = 19.
                 top = (hv.Height - (height + 3 + (labelHeight*2)))/2;
                 left = hv.Left + 12;
-                for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                for (int i = jj.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -248,10 +248,10 @@ namespace Janus.Windows.ButtonBar
 
                 // Items before the scroll position are placed right to left, ending left of the
                 // first visible item.
-                if (jj.ScrollPosition > 0)
+                if (jj.od > 0)
                 {
                     left = jj.ItemTextBounds.Left - 5;
-                    for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                    for (int i = jj.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -282,7 +282,7 @@ namespace Janus.Windows.ButtonBar
                 int height;
                 int maxHeight = 0;
                 ArrayList allitems = new ArrayList();
-                for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                for (int i = jj.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -333,13 +333,13 @@ namespace Janus.Windows.ButtonBar
                     it.ItemWidth = maxHeight;
                 allitems.Clear();
 
-                if (jj.ScrollPosition > 0)
+                if (jj.od > 0)
                 {
                     maxHeight = 0;
                     top = hv.Bottom;
                     left = hv.Left;
 
-                    for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                    for (int i = jj.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -415,7 +415,7 @@ namespace Janus.Windows.ButtonBar
             int top = hv.Top;
             int left = hv.Left;
             if (jj == null || !jj.Visible)
-                jj = GetTopVisibleItem(jr);
+                jj = GetFirstVisibleItem(jr);
             int width;
             int height;
             if (hs != null)
@@ -438,7 +438,7 @@ namespace Janus.Windows.ButtonBar
             if (jw == ButtonBarOrientation.Vertical)
             {
                 int availableWidth = hv.Width;
-                for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                for (int i = jj.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -472,11 +472,11 @@ namespace Janus.Windows.ButtonBar
                 }
                 // Earlier items stack upward from jj's top. Each one takes the label height, plus
                 // the image height, plus 12 px.
-                if (jj.ScrollPosition > 0)
+                if (jj.od > 0)
                 {
                     Rectangle bounds3 = jj.Bounds;
                     top = bounds3.Top;
-                    for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                    for (int i = jj.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -520,7 +520,7 @@ namespace Janus.Windows.ButtonBar
                 // height 100, image 32 and a 13 px font give v = top + (100 - 32 - 26) / 2 = top +
                 // 21.
                 v += (availableHeight - height - labelHeight)/2;
-                for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                for (int i = jj.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -548,11 +548,11 @@ namespace Janus.Windows.ButtonBar
                         itemFormatStyle.Dispose();
                     itemFormatStyle = null;
                 }
-                if (jj.ScrollPosition > 0)
+                if (jj.od > 0)
                 {
                     Rectangle bounds3 = jj.Bounds;
                     left = bounds3.Left;
-                    for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                    for (int i = jj.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -626,7 +626,7 @@ namespace Janus.Windows.ButtonBar
             // is kept. Otherwise the top visible item of jr is used and layout starts at hv.Top.
             if (jj == null || !jj.Visible)
             {
-                jj = GetTopVisibleItem(jr);
+                jj = GetFirstVisibleItem(jr);
                 top = hv.Top;
             }
             else
@@ -637,11 +637,11 @@ namespace Janus.Windows.ButtonBar
             // With no visible item there is nothing to lay out.
             if (jj == null)
                 return;
-            if (group.View == ButtonBarView.Details)
+            if (group.View == ButtonBarView.SmallIcons)
             {
                 StringFormat sf = new StringFormat();
                 sf.FormatFlags |= StringFormatFlags.NoWrap;
-                for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                for (int i = jj.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -669,11 +669,11 @@ namespace Janus.Windows.ButtonBar
 
                 // Items before the scroll position stack upward from jj's top, so they end up
                 // above the visible area.
-                if (jj.ScrollPosition > 0)
+                if (jj.od > 0)
                 {
                     Rectangle bounds = jj.Bounds;
                     top = bounds.Top;
-                    for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                    for (int i = jj.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -729,7 +729,7 @@ namespace Janus.Windows.ButtonBar
                     sf.Alignment = StringAlignment.Center;
                     sf.FormatFlags = StringFormatFlags.FitBlackBox;
                     Size size2 = Size.Empty;
-                    for (int i = jj.ScrollPosition; i < group.Items.Count; i++)
+                    for (int i = jj.od; i < group.Items.Count; i++)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -756,11 +756,11 @@ namespace Janus.Windows.ButtonBar
                             itemFormatStyle.Dispose();
                         itemFormatStyle = null;
                     }
-                    if (jj.ScrollPosition > 0)
+                    if (jj.od > 0)
                     {
                         Rectangle bounds3 = jj.Bounds;
                         top = bounds3.Top;
-                        for (int i = jj.ScrollPosition - 1; i >= 0; i--)
+                        for (int i = jj.od - 1; i >= 0; i--)
                         {
                             ButtonBarItem item = group.Items[i];
                             if (item.Visible == false)
@@ -827,12 +827,12 @@ namespace Janus.Windows.ButtonBar
                     {
                         hx = true;
                         if (group.ContainerControl == null)
-                            CreateContainer(group);
+                            SetContainer(group);
                         ButtonBarContainerControl ctl = group.ContainerControl;
-                        if (ctl.ParentButtonBar == null)
+                        if (ctl.hostingButtonBar == null)
                         {
-                            ctl.ParentButtonBar = this;
-                            ctl.ParentGroup = group;
+                            ctl.hostingButtonBar = this;
+                            ctl.hostingGroup = group;
                         }
                         ctl.Visible = false;
                     }
@@ -870,12 +870,12 @@ namespace Janus.Windows.ButtonBar
                     {
                         hx = true;
                         if (group.ContainerControl == null)
-                            CreateContainer(group);
+                            SetContainer(group);
                         ButtonBarContainerControl ctl = group.ContainerControl;
-                        if (ctl.ParentButtonBar == null)
+                        if (ctl.hostingButtonBar == null)
                         {
-                            ctl.ParentButtonBar = this;
-                            ctl.ParentGroup = group;
+                            ctl.hostingButtonBar = this;
+                            ctl.hostingGroup = group;
                         }
                         ctl.Visible = false;
                     }
@@ -902,7 +902,7 @@ namespace Janus.Windows.ButtonBar
                 {
                     hw = value;
 
-                    OnPropertyChanged(false);
+                    RecreateScrollers(false);
                 }
             }
         }
@@ -933,12 +933,12 @@ namespace Janus.Windows.ButtonBar
                         {
                             hx = true;
                             if (group.ContainerControl == null)
-                                CreateContainer(group);
+                                SetContainer(group);
                             ButtonBarContainerControl ctl = group.ContainerControl;
-                            if (ctl.ParentButtonBar == null)
+                            if (ctl.hostingButtonBar == null)
                             {
-                                ctl.ParentButtonBar = this;
-                                ctl.ParentGroup = group;
+                                ctl.hostingButtonBar = this;
+                                ctl.hostingGroup = group;
                             }
                             ctl.Visible = false;
                         }
@@ -980,7 +980,7 @@ namespace Janus.Windows.ButtonBar
 
                 // With BottomRight, the buttons sit in the top corners at scroll bar arrow size.
                 // Otherwise they are inset 5 px from the sides and 6 px from the top.
-                if (ScrollLocation == ScrollLocation.BottomRight)
+                if (ScrollLocation == ScrollLocation.GroupsLevel)
                 {
                     gw.Location = new Point(hv.Left, top);
                     gw.Size = new Size(width, scrollHeight);
@@ -1000,10 +1000,10 @@ namespace Janus.Windows.ButtonBar
                     jr.ContainerControl.Visible = true;
                 }
 
-                PostDown();
+                r();
                 return;
             }
-            if (ScrollLocation == ScrollLocation.BottomRight)
+            if (ScrollLocation == ScrollLocation.GroupsLevel)
             {
                 // With BottomRight, the selected header gives up a square of its own width at its
                 // top, and the back button goes there.
@@ -1070,7 +1070,7 @@ namespace Janus.Windows.ButtonBar
                 jr.ContainerControl.Bounds = hv;
                 jr.ContainerControl.Visible = true;
             }
-            PostDown();
+            r();
             // Combine can return the same instance, so a style is disposed only when a new one was
             // made.
             if (arrowFormatStyle != barStyle)
@@ -1090,7 +1090,7 @@ namespace Janus.Windows.ButtonBar
             }
             else if (selected && jr == null)
                 SelectedGroup = group;
-            OnPropertyChanged(true);
+            RecreateScrollers(true);
         }
 
         /// <summary>

@@ -3,24 +3,24 @@ namespace Janus.Windows.ButtonBar
 	/// <summary>
 	/// Represents a set of commands that can be grouped in this control to allow users to navigate the UI.
 	/// </summary>
-	public partial class ButtonBar : System.Windows.Forms.Control, JNSK, System.ComponentModel.ISupportInitialize, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl
+	public partial class ButtonBar : System.Windows.Forms.Control, IButtonBarOwner, System.ComponentModel.ISupportInitialize, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl
 	{
 		/// <summary>
 		/// Sets which edges gw (top or left scroll button) and gz (bottom or right) draw. Partial
-		/// edge sets apply only with ScrollLocation.Boundaries and Flat or PopUp groups or an
+		/// edge sets apply only with ScrollLocation.GroupsLevel and Flat or PopUp groups or an
 		/// Office2003 scroll style; every other case draws all four.
 		/// </summary>
 		private void r()
 		{
-			Janus.Windows.ButtonBar.VisualStyle scrollStyle = this.c(Janus.Windows.ButtonBar.ThemedArea.ScrollButton);
+			Janus.Windows.ButtonBar.VisualStyle scrollStyle = this.GetVisualStyle(Janus.Windows.ButtonBar.ThemedArea.ScrollButton);
 			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 			{
-				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.Boundaries)
+				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 				{
 					if (this.js == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.js == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					{
 						Janus.Windows.ButtonBar.BorderFlags borders = Janus.Windows.ButtonBar.BorderFlags.Bottom;
-						if (this.z() == Janus.Windows.ButtonBar.BorderStyle.None)
+						if (this.BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 						{
 							// A top edge is added only with no control border and gw flush with
 							// hu's top.
@@ -30,7 +30,7 @@ namespace Janus.Windows.ButtonBar
 							}
 						}
 
-						if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+						if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 						}
@@ -42,7 +42,7 @@ namespace Janus.Windows.ButtonBar
 
 						this.gw.rq = borders;
 						borders = Janus.Windows.ButtonBar.BorderFlags.Top;
-						if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+						if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 						}
@@ -53,7 +53,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						}
-						else if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+						else if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						}
@@ -64,7 +64,7 @@ namespace Janus.Windows.ButtonBar
 						}
 						else
 						{
-							Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.p();
+							Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
 							// With visible groups, gz gets a left edge only when jr is the group
 							// p() returns.
 							if ((object)this.jr == (object)lastGroup)
@@ -83,12 +83,12 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-			if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.Boundaries)
+			if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 			{
 				if (this.js == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.js == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				{
 					Janus.Windows.ButtonBar.BorderFlags borders = Janus.Windows.ButtonBar.BorderFlags.Right;
-					if (this.z() == Janus.Windows.ButtonBar.BorderStyle.None)
+					if (this.BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 					{
 						if (this.gw.Bounds.Left == this.hu.Left)
 						{
@@ -96,7 +96,7 @@ namespace Janus.Windows.ButtonBar
 						}
 					}
 
-					if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+					if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Top;
 					}
@@ -104,7 +104,7 @@ namespace Janus.Windows.ButtonBar
 					borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 					this.gw.rq = borders;
 					borders = Janus.Windows.ButtonBar.BorderFlags.Left;
-					if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+					if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Top;
 					}
@@ -115,7 +115,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 					}
-					else if (this.z() != Janus.Windows.ButtonBar.BorderStyle.Flat)
+					else if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 					}
@@ -139,11 +139,11 @@ namespace Janus.Windows.ButtonBar
 				this.hx = false;
 				if (this.Orientation == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal)
 				{
-					this.c(graphics, formatStyle);
+					this.Post(graphics, formatStyle);
 					return;
 				}
 
-				Janus.Windows.ButtonBar.ButtonBarFormatStyle barStyle = formatStyle.a(this.kz);
+				Janus.Windows.ButtonBar.ButtonBarFormatStyle barStyle = formatStyle.Combine(this.kz);
 				int arrowHeight = System.Windows.Forms.SystemInformation.VerticalScrollBarArrowHeight;
 				int scrollBarWidth = System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
 				if (this.hw && this.jr != null)
@@ -152,17 +152,17 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (group.Visible)
 						{
-							Janus.Windows.ButtonBar.ButtonBarFormatStyle groupStyle = barStyle.a(group.FormatStyle);
-							int groupHeight = this.a(graphics, group, groupStyle);
+							Janus.Windows.ButtonBar.ButtonBarFormatStyle groupStyle = barStyle.Combine(group.FormatStyle);
+							int groupHeight = this.GetHorizontalGroupHeaderHeight(graphics, group, groupStyle);
 							// Same rule for the per-group style: d() only when a new object was
 							// produced.
 							if ((object)groupStyle != (object)barStyle)
 							{
-								groupStyle.d();
+								groupStyle.Dispose();
 							}
 
 							System.Drawing.Rectangle groupBounds = new System.Drawing.Rectangle(this.hu.Left, top, this.hu.Width, groupHeight);
-							group.a(groupBounds);
+							group.Bounds = groupBounds;
 							if (group.Container)
 							{
 								this.hx = true;
@@ -171,14 +171,14 @@ namespace Janus.Windows.ButtonBar
 								// jr's is shown again, sized to hv.
 								if ((object)group.ContainerControl == null)
 								{
-									this.f(group);
+									this.SetContainer(group);
 								}
 
 								Janus.Windows.ButtonBar.ButtonBarContainerControl container = group.ContainerControl;
-								if ((object)container.lk == null)
+								if ((object)container.hostingButtonBar == null)
 								{
-									container.lk = this;
-									container.ll = group;
+									container.hostingButtonBar = this;
+									container.hostingGroup = group;
 								}
 
 								container.Visible = false;
@@ -192,7 +192,7 @@ namespace Janus.Windows.ButtonBar
 								this.hv.X = this.hu.Left;
 								this.hv.Width = this.hu.Width;
 								this.hv.Y = group.Bounds.Bottom;
-								this.b(graphics, barStyle);
+								this.PostVertical(graphics, barStyle);
 								top += groupHeight;
 								break;
 							}
@@ -207,7 +207,7 @@ namespace Janus.Windows.ButtonBar
 								group.ContainerControl.Visible = false;
 							}
 
-							group.a(System.Drawing.Rectangle.Empty);
+							group.Bounds = System.Drawing.Rectangle.Empty;
 						}
 					}
 				}
@@ -218,12 +218,12 @@ namespace Janus.Windows.ButtonBar
 					this.hv = this.hu;
 					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
 					{
-						group.a(System.Drawing.Rectangle.Empty);
+						group.Bounds = System.Drawing.Rectangle.Empty;
 					}
 
 					this.gz.a(barStyle);
 					this.gw.a(barStyle);
-					if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.Boundaries)
+					if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 					{
 						this.gw.Location = new System.Drawing.Point(this.hv.Right - scrollBarWidth, this.hv.Top);
 						this.gw.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
@@ -248,7 +248,7 @@ namespace Janus.Windows.ButtonBar
 					return;
 				}
 
-				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.Boundaries)
+				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 				{
 					// In Boundaries mode the scroll buttons are squares as tall as a group header,
 					// cut from the header's right end. Example: a 200x24 header becomes 176 wide
@@ -256,11 +256,11 @@ namespace Janus.Windows.ButtonBar
 					System.Drawing.Rectangle bounds = this.jr.Bounds;
 					int buttonSize = bounds.Height;
 					bounds.Width -= buttonSize;
-					this.jr.a(bounds);
+					this.jr.Bounds = bounds;
 					this.gw.Location = new System.Drawing.Point(this.jr.Bounds.Right, this.jr.Bounds.Top);
 					this.gw.Size = new System.Drawing.Size(buttonSize, buttonSize);
-					this.gw.a(barStyle.a(this.jr.FormatStyle));
-					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.p();
+					this.gw.a(barStyle.Combine(this.jr.FormatStyle));
+					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
 					if ((object)this.jr == (object)lastGroup)
 					{
 						this.kr = true;
@@ -281,15 +281,15 @@ namespace Janus.Windows.ButtonBar
 						bounds = lastGroup.Bounds;
 						buttonSize = bounds.Height;
 						bounds.Width -= buttonSize;
-						lastGroup.a(bounds);
+						lastGroup.Bounds = bounds;
 						this.gz.Location = new System.Drawing.Point(lastGroup.Bounds.Right, this.hv.Bottom);
 						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.a(barStyle.a(this.Groups[this.jr.Index].FormatStyle));
+						this.gz.a(barStyle.Combine(this.Groups[this.jr.Index].FormatStyle));
 					}
 				}
 				else
 				{
-					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.p();
+					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
 					if ((object)this.jr == (object)lastGroup)
 					{
 						this.hv.X = this.hu.Left;
@@ -320,7 +320,7 @@ namespace Janus.Windows.ButtonBar
 				// caller's formatStyle is left alone.
 				if ((object)formatStyle != (object)barStyle)
 				{
-					barStyle.d();
+					barStyle.Dispose();
 				}
 			}
 			catch (System.Exception ex)
@@ -418,7 +418,7 @@ namespace Janus.Windows.ButtonBar
 			if (this.ji != null)
 			{
 				this.a(null, (Janus.Windows.ButtonBar.ButtonBarItem)null);
-				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.i(this.jr);
+				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.jr);
 				// Item drops outside hv change nothing.
 				if (this.hv.Contains(point))
 				{
@@ -596,7 +596,7 @@ namespace Janus.Windows.ButtonBar
 				if (this.hy != value)
 				{
 					this.hy = value;
-					this.a(false);
+					this.RecreateScrollers(false);
 				}
 			}
 		}
@@ -620,7 +620,7 @@ namespace Janus.Windows.ButtonBar
 				if (this.hz != value)
 				{
 					this.hz = value;
-					this.a(false);
+					this.RecreateScrollers(false);
 				}
 			}
 		}
@@ -644,7 +644,7 @@ namespace Janus.Windows.ButtonBar
 				if (this.ia != value)
 				{
 					this.ia = value;
-					this.a(false);
+					this.RecreateScrollers(false);
 				}
 			}
 		}
@@ -1076,7 +1076,7 @@ namespace Janus.Windows.ButtonBar
 				if (position != 0)
 				{
 					this.ic = position;
-					this.b(graphics, this.ic, false);
+					this.PaintDropPoint(graphics, this.ic, false);
 				}
 			}
 		}
@@ -1097,7 +1097,7 @@ namespace Janus.Windows.ButtonBar
 			if (this.ii != -1)
 			{
 				System.Drawing.Rectangle bounds = this.je[this.ii].Bounds;
-				if (!this.a(Janus.Windows.ButtonBar.ThemedArea.Groups))
+				if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Groups))
 				{
 					this.a(graphics, bounds);
 				}
@@ -1132,7 +1132,7 @@ namespace Janus.Windows.ButtonBar
 			if (this.ih != -1)
 			{
 				bounds = this.jr.Items[this.ih].c();
-				if (!this.a(Janus.Windows.ButtonBar.ThemedArea.Items))
+				if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Items))
 				{
 					// The highlight is clipped at hv's right edge.
 					if (bounds.Right > this.hv.Right)
@@ -1215,7 +1215,7 @@ namespace Janus.Windows.ButtonBar
 				ownsGraphics = true;
 			}
 
-			if (!this.a(Janus.Windows.ButtonBar.ThemedArea.Items))
+			if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Items))
 			{
 				// FillReversibleRectangle takes screen coordinates and inverts what is there, so
 				// filling the same rectangle again removes the highlight. The unthemed path clears
@@ -1251,7 +1251,7 @@ namespace Janus.Windows.ButtonBar
 			// i(jr) returns null.
 			if (this.ic != -1)
 			{
-				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.i(this.jr);
+				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.jr);
 				if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons || lastItem == null))
 				{
 					if (this.ic - 8 < this.hv.Left)

@@ -21,7 +21,7 @@ namespace Janus.Windows.ButtonBar
 	/// <summary>
 	/// Represents a control that displays and manages a list of buttons.
 	/// </summary>
-	public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
+	public partial class ButtonBar : Control, IButtonBarOwner, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
 	{
 		private void DragFlowMove(int x, int y)
 		{
@@ -42,16 +42,16 @@ namespace Janus.Windows.ButtonBar
 					hl = false;
 					hp = null;
 				}
-				ButtonBarGroup selectedGroup = GroupAt(p.X, p.Y);
+				ButtonBarGroup selectedGroup = b(p.X, p.Y);
 				Graphics g = CreateGraphics();
-				PaintDefaultDropPoint(g, (ButtonBarItem)null);
+				a(g, (ButtonBarItem)null);
 				if (ji != null && jp == DragMode.Automatic)
 				{
 					if (selectedGroup != jr && selectedGroup != null)
 					{
 						if (ii != selectedGroup.mu)
 						{
-							PaintDefaultDropPoint(g, selectedGroup);
+							a(g, selectedGroup);
 						}
 						gv.Interval = 400;
 						hp = selectedGroup;
@@ -63,12 +63,12 @@ namespace Janus.Windows.ButtonBar
 				{
 					if(selectedGroup.mu != ii)
 					{
-						PaintDefaultDropPoint(g, selectedGroup);
+						a(g, selectedGroup);
 					}
 				}
 				else if (jn == selectedGroup && ii != -1)
 				{
-					PaintDefaultDropPoint(g, (ButtonBarGroup)null);
+					a(g, (ButtonBarGroup)null);
 				}
 				g.Dispose();
 				g = null;
@@ -79,7 +79,7 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (gv.Enabled && hk)
 					{
-						PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+						a((Graphics)null, (ButtonBarItem)null);
 						gv.Stop();
 						gv.Dispose();
 						hj = false;
@@ -88,12 +88,12 @@ namespace Janus.Windows.ButtonBar
 						hl = false;
 						hp = null;
 					}
-					int y2 = GetAutoScrollMode(p.X, p.Y);
+					int y2 = c(p.X, p.Y);
 					if (y2 == 2)
 					{
 						if (!gv.Enabled)
 						{
-							PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+							a((Graphics)null, (ButtonBarItem)null);
 							gv.Interval = 100;
 							hm = true;
 							hj = true;
@@ -104,7 +104,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (!gv.Enabled)
 						{
-							PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+							a((Graphics)null, (ButtonBarItem)null);
 							gv.Interval = 100;
 							hl = true;
 							hj = true;
@@ -124,8 +124,8 @@ namespace Janus.Windows.ButtonBar
 						}
 					}
 
-					ButtonBarItem hoverItem = this.ButtonBarItemAt(p.X, p.Y);
-					ButtonBarItem lastItemMatch = CorrectItemMatch(jr);
+					ButtonBarItem hoverItem = this.a(p.X, p.Y);
+					ButtonBarItem lastItemMatch = GetLastVisibleItem(jr);
 					if (hoverItem == null && lastItemMatch != null)
 					{
 						hoverItem = lastItemMatch;
@@ -144,7 +144,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							r = hoverItem.b();
 							int Right = r.Right;
-							if (jr.View == ButtonBarView.Small)
+							if (jr.View == ButtonBarView.SmallIcons)
 							{
 								r = hoverItem.c();
 								Right = r.Right;									
@@ -160,13 +160,13 @@ namespace Janus.Windows.ButtonBar
 					Graphics g = CreateGraphics();
 					if (ii != jr.mu)
 					{
-						PaintDefaultDropPoint(g, jr);
+						a(g, jr);
 					}
 					if (hoverItem != null && hoverItem != ji)
 					{
 						Rectangle r = hoverItem.b();
 						int location = r.Bottom;
-						if (jr.View == ButtonBarView.Small || kt == SelectionArea.FullItem)
+						if (jr.View == ButtonBarView.SmallIcons || kt == SelectionArea.FullItem)
 						{
 							r = hoverItem.c();
 							location = r.Bottom;
@@ -175,7 +175,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							if (hoverItem.od != ih)
 							{
-								PaintDefaultDropPoint(g, hoverItem);
+								a(g, hoverItem);
 							}
 						}
 						else if (location <= hv.Bottom)
@@ -195,12 +195,12 @@ namespace Janus.Windows.ButtonBar
 										if (yPos <= r.Top + halfHeight)
 										{
 											il = false;
-											PaintDefaultDropPoint(g, newInsertionPoint);
+											a(g, newInsertionPoint);
 										}
 										else
 										{
 											il = true;
-											PaintDefaultDropPoint(g, newInsertionPoint);
+											a(g, newInsertionPoint);
 										}
 									}
 									else
@@ -213,29 +213,29 @@ namespace Janus.Windows.ButtonBar
 										if (xPos <= r.Left + halfWidth)
 										{
 											il = false;
-											PaintDefaultDropPoint(g, newInsertionPoint);
+											a(g, newInsertionPoint);
 										}
 										else
 										{
 											il = true;
-											PaintDefaultDropPoint(g, newInsertionPoint);
+											a(g, newInsertionPoint);
 										}
 									}
 								}
 								else
 								{
 									il = false;
-									PaintDefaultDropPoint(g, newInsertionPoint);
+									a(g, newInsertionPoint);
 								}
 							}
 							else if (newInsertionPoint == lastItemMatch.od)
 							{
 								il = true;
-								PaintDefaultDropPoint(g, newInsertionPoint);
+								a(g, newInsertionPoint);
 							}
 							else if (ic != -1)
 							{
-								PaintDefaultDropPoint(g, -1);
+								a(g, -1);
 							}
 						}
 					}
@@ -245,20 +245,20 @@ namespace Janus.Windows.ButtonBar
 						{
 							PaintDropPoint(g, 0, false);
 						}
-						else if (this.DragStyle == DragStyle.Rect)
+						else if (this.DragStyle == DragStyle.DropLine)
 						{
-							PaintDefaultDropPoint(g, -1);
+							a(g, -1);
 						}
 						if (this.DragStyle == DragStyle.InvertedRect)
 						{
-							PaintDefaultDropPoint(g, (ButtonBarItem)null);
+							a(g, (ButtonBarItem)null);
 						}
 					}
 					g.Dispose();
 				}
 				else if (ii != -1)
 				{
-					PaintDefaultDropPoint((Graphics)null, (ButtonBarGroup)null);
+					a((Graphics)null, (ButtonBarGroup)null);
 				}
 			}
 		}
@@ -306,16 +306,16 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (ic != -1)
 					{
-						PaintDefaultDropPoint((Graphics)null, -1);
+						a((Graphics)null, -1);
 					}
 					if (ih != -1)
 					{
-						PaintDefaultDropPoint((Graphics)null, (ButtonBarItem)null);
+						a((Graphics)null, (ButtonBarItem)null);
 					}
 
 					if (ii != -1)
 					{
-						PaintDefaultDropPoint((Graphics)null, (ButtonBarGroup)null);
+						a((Graphics)null, (ButtonBarGroup)null);
 					}
 
 					e.Action = DragAction.Cancel;
@@ -380,7 +380,7 @@ namespace Janus.Windows.ButtonBar
 				gz.a(false);
 				gw.a(false);
 			}
-			UpdateLayout();
+			RecreateScrollers();
 		}
 
 		/// <summary>Indicates whether a ToolTip is shown when the mouse passes over a group or item.</summary>
@@ -424,7 +424,7 @@ namespace Janus.Windows.ButtonBar
 						bool b = AllowDrop;
 						JNSN.a(this, true);
 						this.DoDragDrop(ji, DragDropEffects.All);
-						this.ClearIndicators();
+						this.t();
 						JNSN.a(this, b);
 						iy = Point.Empty;
 						ik = false;
@@ -434,7 +434,7 @@ namespace Janus.Windows.ButtonBar
 						bool b = AllowDrop;
 						JNSN.a(this, true);
 						this.DoDragDrop(jn, DragDropEffects.All);
-						this.ClearIndicators();
+						this.t();
 						JNSN.a(this, b);
 						iy = Point.Empty;
 						ik = false;
@@ -445,7 +445,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (hv.Contains(e.X, e.Y))
 				{
-					ButtonBarItem hoverItem = ButtonBarItemAt(e.X, e.Y);
+					ButtonBarItem hoverItem = a(e.X, e.Y);
 					CurrentGroup = null;
 					if (hoverItem != null && (e.Button != MouseButtons.Left || hoverItem == ji) && hoverItem.Enabled && SelectedGroup.Enabled)
 					{
@@ -479,7 +479,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
+					ButtonBarGroup hoverGroup = b(e.X, e.Y);
 					if (hoverGroup != null && (e.Button != MouseButtons.Left || hoverGroup == jn) && hoverGroup.Enabled)
 					{
 						SetCurrentCursor(hoverGroup.Cursor);
@@ -544,7 +544,7 @@ namespace Janus.Windows.ButtonBar
 			this.gy.Tag = item;
 			this.gy.Text = item.Text;
 			Rectangle r = item.b();
-			if (jr.View == ButtonBarView.Small)
+			if (jr.View == ButtonBarView.SmallIcons)
 			{
 				r = item.c();
 			}
@@ -655,16 +655,16 @@ namespace Janus.Windows.ButtonBar
 
 		private ButtonBarFormatStyle FlattenFormatStyle(ButtonBarGroup group)
 		{
-			ButtonBarFormatStyle defaultStyle = GetDefaultFormatStyle();
-			ButtonBarFormatStyle controlStyle = defaultStyle.a(kz);
-			ButtonBarFormatStyle groupStyle = controlStyle.a(group.FormatStyle);
+			ButtonBarFormatStyle defaultStyle = createDefaultFormatStyle();
+			ButtonBarFormatStyle controlStyle = defaultStyle.Combine(kz);
+			ButtonBarFormatStyle groupStyle = controlStyle.Combine(group.FormatStyle);
 			if (controlStyle != groupStyle)
 			{
-				controlStyle.d();
+				controlStyle.Dispose();
 			}
 			if (defaultStyle != groupStyle)
 			{
-				defaultStyle.d();
+				defaultStyle.Dispose();
 			}
 			return groupStyle;
 		}
@@ -681,14 +681,14 @@ namespace Janus.Windows.ButtonBar
 						{
 							if (this.gz != null && this.gz.Visible && this.gz.c())
 							{
-								ScrollButtons();
+								ScrollDown();
 							}
 						}
 						else if (direction > 0)
 						{
 							if (this.gw != null && this.gw.Visible && this.gw.c())
 							{
-								ScrollItems();
+								ScrollUp();
 							}
 						}
 					}
@@ -726,7 +726,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (hv.Contains(e.X, e.Y))
 				{
-					ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
+					ButtonBarItem clickedItem = a(e.X, e.Y);
 					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
 					{
 						SelectItem(null);
@@ -738,7 +738,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
+					ButtonBarGroup hoverGroup = b(e.X, e.Y);
 					if (hoverGroup != null && hoverGroup.Enabled)
 					{
 						hoverGroup.nb = ItemState.Selected;
@@ -810,7 +810,7 @@ namespace Janus.Windows.ButtonBar
 			iy = Point.Empty;
 			if (hv.Contains(e.X, e.Y))
 			{
-				ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
+				ButtonBarItem clickedItem = a(e.X, e.Y);
 				if (clickedItem != null)
 				{
 					if (clickedItem == ix)
@@ -830,20 +830,20 @@ namespace Janus.Windows.ButtonBar
 					else if (ix != null)
 					{
 						ix.ox = ItemState.Normal;
-						PaintItem(ix);
+						InvalidateItemImage(ix);
 						ix = null;
 					}
 				}
 				else if (ix != null)
 				{
 					ix.ox = ItemState.Normal;
-					PaintItem(ix);
+					InvalidateItemImage(ix);
 					ix = null;
 				}
 			}
 			else
 			{
-				ButtonBarGroup mouseUpGroup = GroupAt(e.X, e.Y);
+				ButtonBarGroup mouseUpGroup = b(e.X, e.Y);
 				if (mouseUpGroup != null)
 				{
 					if (mouseUpGroup.nb == ItemState.Selected)
@@ -924,19 +924,19 @@ namespace Janus.Windows.ButtonBar
 				{
 					ButtonBarContainerControl containerControl = new ButtonBarContainerControl(this, group);
 					group.ContainerControl = containerControl;
-					containerControl.lm = false;
+					containerControl.repaintBackground = false;
 					containerControl.Bounds = Rectangle.Empty;
-					containerControl.lm = true;
+					containerControl.repaintBackground = true;
 					if (base.Container != null)
 					{
 						base.Container.Add(containerControl);
 					}
 					base.Controls.Add(containerControl);
 				}
-				else if (group.ContainerControl.ll == null)
+				else if (group.ContainerControl.hostingGroup == null)
 				{
-					group.ContainerControl.ll = group;
-					group.ContainerControl.lk = this;
+					group.ContainerControl.hostingGroup = group;
+					group.ContainerControl.hostingButtonBar = this;
 				}
 			}
 			RecreateScrollers(true);
@@ -1026,7 +1026,7 @@ namespace Janus.Windows.ButtonBar
 
 		private ButtonBarItem SelectedItemInternal
 		{
-			get { return jk; }
+			get { return jo; }
 		}
 
 		/// <summary>
@@ -1128,13 +1128,13 @@ namespace Janus.Windows.ButtonBar
 			{
 				while (item.g() > this.hv.Bottom)
 				{
-					ScrollButtons();
+					ScrollDown();
 				}
 
 				while (item.c().Top < this.hv.Top)
 				{
 
-					ScrollItems();
+					ScrollUp();
 				}
 			}
 
@@ -1142,11 +1142,11 @@ namespace Janus.Windows.ButtonBar
 			{
 				while (item.c().Right > this.hv.Right)
 				{
-					ScrollButtons();
+					ScrollDown();
 				}
 				while (item.c().Left < this.hv.Left)
 				{
-					ScrollItems();
+					ScrollUp();
 				}
 			}
 			this.Invalidate();
@@ -1196,7 +1196,7 @@ namespace Janus.Windows.ButtonBar
 
 					if (this.SelectedGroup != null && !this.SelectedGroup.Visible)
 					{
-						this.VisibilityChange(this.SelectedGroup, false);
+						this.SetSelectedGroup(this.SelectedGroup, false);
 					}
 
 					this.RecreateScrollers(true);
@@ -1238,7 +1238,7 @@ namespace Janus.Windows.ButtonBar
 				{
 					return this.BorderStyle;
 				}
-				if (this.VisualStyleForButtonBar(ThemedArea.Border) == VisualStyle.Office2003)
+				if (this.GetVisualStyle(ThemedArea.Border) == VisualStyle.Office2003)
 				{
 					return Janus.Windows.ButtonBar.BorderStyle.Flat;
 				}

@@ -17,7 +17,7 @@ namespace Janus.Windows.ButtonBar
 	#region Extended Declarations
 
 	public partial class ButtonBar : Control,
-                             JNSK,
+                             IButtonBarOwner,
                              ISupportInitialize,
                              Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport,
                              Janus.Windows.Common.IJanusControl
@@ -92,11 +92,11 @@ namespace Janus.Windows.ButtonBar
 
             this.kx = Point.Empty;
 
-			PaintBar(e.Graphics, e.ClipRectangle, true);
+			PaintControl(e.Graphics, e.ClipRectangle, true);
 
 			// Cleanup runs once per paint, after the whole bar has been drawn.
 			RemoveUnusedStyleRectangles();
-			ReleasePaintResources();
+			ReleaseCachedDrawing();
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace Janus.Windows.ButtonBar
 			// The base method runs first, so Resize handlers run before LoadBounds.
 			base.OnResize (e);
 
-			LoadBounds(false);
+			RecreateScrollers(false);
 			// Update paints the invalidated area at once instead of waiting for the next paint
 			// message.
 			Update();
@@ -142,7 +142,7 @@ namespace Janus.Windows.ButtonBar
 					// gz and gw both get the new orientation before LoadBounds(true) runs.
 					this.gz.SetOrientation(this.jw);
 					this.gw.SetOrientation(this.jw);
-					this.LoadBounds(true);
+					this.RecreateScrollers(true);
 				}
 			}
 		}
@@ -207,7 +207,7 @@ namespace Janus.Windows.ButtonBar
 				if (ka != value)
 				{
 					ka = value;
-					LoadBounds(false);
+					RecreateScrollers(false);
 				}
 			}
 		}
@@ -247,7 +247,7 @@ namespace Janus.Windows.ButtonBar
 				if (kb != value)
 				{
 					kb = value;
-					LoadBounds(false);
+					RecreateScrollers(false);
 				}
 			}
 		}
@@ -278,7 +278,7 @@ namespace Janus.Windows.ButtonBar
 			// Layers are combined in a fixed order: the RefreshPaintStyle() result, kz, the
 			// group's FormatStyle, then le on focus. areaItem must be a ButtonBarItem for the Item
 			// area and a ButtonBarGroup for every other area, or the cast throws.
-			ButtonBarFormatStyle p = RefreshPaintStyle();
+			ButtonBarFormatStyle p = createDefaultFormatStyle();
 
 			if (area == ButtonBarArea.GroupHeader)
 			{
@@ -291,8 +291,8 @@ namespace Janus.Windows.ButtonBar
 				// The focus layer le is added only when both the control and the group are
 				// enabled, so a disabled group under the mouse keeps its normal style.
 				bool enabled = Enabled && g.Enabled;
-				if (g.mouseState == ItemState.Focus ||
-					g.mouseState == ItemState.SelectedFocus)
+				if (g.nb == ItemState.Focus ||
+					g.nb == ItemState.SelectedFocus)
 				{
 					if (enabled)
 					{
@@ -327,15 +327,15 @@ namespace Janus.Windows.ButtonBar
 					// Item layers go in this order: the RefreshPaintStyle() result, lb, the
 					// group's ItemsFormatStyle, the item's FormatStyle, then lc for Selected, ld
 					// for Focus, and lc followed by ld for SelectedFocus.
-					if (item.mouseState == ItemState.Selected)
+					if (item.ox == ItemState.Selected)
 					{
 						oItemStyle = oItemStyle.Combine(lc);
 					}
-					else if (item.mouseState == ItemState.Focus)
+					else if (item.ox == ItemState.Focus)
 					{
 						oItemStyle = oItemStyle.Combine(ld);
 					}
-					else if (item.mouseState == ItemState.SelectedFocus)
+					else if (item.ox == ItemState.SelectedFocus)
 					{
 						oItemStyle = oItemStyle.Combine(lc);
 						oItemStyle = oItemStyle.Combine(ld);
@@ -359,7 +359,7 @@ namespace Janus.Windows.ButtonBar
 			if (area == ButtonBarArea.Group)
 			{
 				ButtonBarFormatStyle oStyle = new ButtonBarFormatStyle(la);
-				return oStyle.BackBrush(hv);
+				return oStyle.GetBrush(hv);
 			}
 			else if (area == ButtonBarArea.GroupHeader)
 			{
@@ -424,7 +424,7 @@ namespace Janus.Windows.ButtonBar
 
 		internal Brush GetForegroundBrush(ButtonBarArea area, object areaItem)
 		{
-			RefreshPaintStyle();
+			createDefaultFormatStyle();
 
 			if (area == ButtonBarArea.GroupHeader)
 			{
@@ -444,7 +444,7 @@ namespace Janus.Windows.ButtonBar
 
 		internal Color GetForeColor(ButtonBarArea area, object areaItem)
 		{
-			RefreshPaintStyle();
+			createDefaultFormatStyle();
 			
 			if (area == ButtonBarArea.GroupHeader)
 			{
@@ -466,11 +466,11 @@ namespace Janus.Windows.ButtonBar
 			// The Group area repaints the whole client area and returns before any style is built.
 			if (area == ButtonBarArea.Group)
 			{
-				PaintBar(g, ClientRectangle, false);
+				PaintControl(g, ClientRectangle, false);
 				return;
 			}
 
-			ButtonBarFormatStyle paintStyle = RefreshPaintStyle();
+			ButtonBarFormatStyle paintStyle = createDefaultFormatStyle();
 			
 			ButtonBarGroup group = null;
 			ButtonBarItem item = null;
@@ -492,8 +492,8 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarFormatStyle localGroupPaintStyle = localPaintStyle.Combine(group.FormatStyle);
 				PaintGroup(g, group, group.Bounds, localGroupPaintStyle, false);
 				// Each style combined here is released once the header has been painted.
-				localGroupPaintStyle.ReleaseResources();
-				localPaintStyle.ReleaseResources();
+				localGroupPaintStyle.Dispose();
+				localPaintStyle.Dispose();
 			}
 			else
 			{
@@ -528,11 +528,11 @@ namespace Janus.Windows.ButtonBar
 						rep = new Region(groupRect);
 						g.Clip = rep;
 
-						PaintBarArea(g, groupRect, itemTextsFormatStyle.BackBrush(groupRect), hv);
+						PaintBarArea(g, groupRect, itemTextsFormatStyle.GetBrush(groupRect), hv);
 					}
 					else
 					{
-						PaintBarArea(g, hv, itemTextsFormatStyle.BackBrush(hv), hv);
+						PaintBarArea(g, hv, itemTextsFormatStyle.GetBrush(hv), hv);
 					}
 					
 					g.Clip = oldRegion;
@@ -549,23 +549,23 @@ namespace Janus.Windows.ButtonBar
 					// overload that takes no bounds.
 					if (group.View == ButtonBarView.LargeIcons)
 					{
-						PaintItem(g, item, item.GetActualBounds(), si, false);
+						PaintLargeIconItem(g, item, si, false);
 					}
 					else
 					{
-						PaintItem(g, item, si, false);
+						PaintSmallIconItem(g, item, item.GetActualBounds(), si, false);
 					}
-					si.ReleaseResources();
+					si.Dispose();
 				}
-				itemTextsFormatStyle.ReleaseResources();
+				itemTextsFormatStyle.Dispose();
 			}
 
-			paintStyle.ReleaseResources();
+			paintStyle.Dispose();
 		}
 
 		private void PaintGroup(Graphics g, ButtonBarGroup group, Rectangle groupRect, ButtonBarFormatStyle groupStyle, bool isGroupNarrow)
 		{
-			VisualStyle visualStyle = sliceColor(ThemedArea.Groups);
+			VisualStyle visualStyle = GetVisualStyle(ThemedArea.Groups);
 			
 			Rectangle textBounds = new Rectangle(
 				groupRect.Left + 2,
@@ -597,7 +597,7 @@ namespace Janus.Windows.ButtonBar
 			ButtonBarFormatStyle stateStyle = groupStyle;
 			Rectangle actualTextBounds = Rectangle.Empty;
 			
-			if (group.mouseState == ItemState.Focus)
+			if (group.nb == ItemState.Focus)
 			{
 				paintStateFocused = true;
 
@@ -609,8 +609,8 @@ namespace Janus.Windows.ButtonBar
 
 				stateStyle = groupStyle.Combine(le);				
 			}
-			else if (group.mouseState == ItemState.Selected ||
-                     group.mouseState == ItemState.SelectedFocus)
+			else if (group.nb == ItemState.Selected ||
+                     group.nb == ItemState.SelectedFocus)
 			{
                 // Office2003 shows a selected header with the focus look and the le layer. Other
                 // styles mark it selected and keep groupStyle.
@@ -637,14 +637,14 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (jw == ButtonBarOrientation.Vertical)
 				{
-					if ((group.position == 0) &&
-						(GetEffectiveBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.None))
+					if ((group.mu == 0) &&
+						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Top;
 					}
 
 					// Should we paint the left?
-					if (GetEffectiveBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.None)
+					if (BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 					{
 						borderFlagsResult |= BorderFlags.Left;
 					}
@@ -656,7 +656,7 @@ namespace Janus.Windows.ButtonBar
                     }
 
                     // Determine if the bottom needs to be painted...
-					if ((GetEffectiveBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.Flat &&
+					if ((BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
 						 groupRect.Bottom == hu.Bottom) ||
 						(groupRect.Bottom != hu.Bottom))
 					{
@@ -667,7 +667,7 @@ namespace Janus.Windows.ButtonBar
 					
 					// Determine if the right needs to be painted...
 					if ((groupRect.Right != hu.Right) ||
-						(GetEffectiveBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.Flat &&
+						(BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
 						 visualStyle != Janus.Windows.ButtonBar.VisualStyle.Office2003))
 					{
 						// The right edge is left off only when the header ends exactly at hu.Right
@@ -677,13 +677,13 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					if (group.position == 0 &&
-						(GetEffectiveBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.None))
+					if (group.mu == 0 &&
+						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Left;
 					}
 
-					if (GetEffectiveBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.None)
+					if (BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 					{
 						borderFlagsResult |= BorderFlags.Bottom;
 					}
@@ -696,7 +696,7 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					// Right Border
-					if ((GetEffectiveBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.Flat &&
+					if ((BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
  						 groupRect.Right == hu.Right ||
 						 groupRect.Right != hu.Right)
 						)
@@ -717,7 +717,7 @@ namespace Janus.Windows.ButtonBar
 				// With sliced theming kd.DrawText draws the whole header further down, so the kc
 				// background is skipped here. Office2003 always draws with Flat appearance,
 				// whatever js holds.
-				if (!SliceColor(ThemedArea.Groups))
+				if (!IsThemedArea(ThemedArea.Groups))
 				{
 					if (visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					{
@@ -746,7 +746,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				borderFlagsResult = BorderFlags.All;
 
-				if (!SliceColor(ThemedArea.Groups))
+				if (!IsThemedArea(ThemedArea.Groups))
 				{
 					this.kc.DrawBackground(g, 
 						groupRect, 
@@ -758,11 +758,11 @@ namespace Janus.Windows.ButtonBar
 				}
 			}
 
-			Image lposSmallImage = GetImage(group);
+			Image lposSmallImage = c(group);
 			if (lposSmallImage != null ||
 				group.Icon != null)
 			{
-				Size nSize = GetImageSize(group);
+				Size nSize = GetSize(group);
 				int nIconHeight = nSize.Height;
 				int nIconWidth = nSize.Width;
 
@@ -819,9 +819,9 @@ namespace Janus.Windows.ButtonBar
 
 				// The image is drawn here only without sliced theming. Otherwise it is handed to
 				// kd.DrawText below together with the text.
-				if (!SliceColor(ThemedArea.Groups))
+				if (!IsThemedArea(ThemedArea.Groups))
 				{
-					int nTextIndex = GetImageIndex(group);
+					int nTextIndex = b(group);
 					JNSN.DrawControlIcon(g, 
 										 group.Icon, 
 										 lposSmallImage,
@@ -867,9 +867,9 @@ namespace Janus.Windows.ButtonBar
 					// This assignment replaces the NoWrap flag set above rather than adding to it.
 					textRotation = 0;
 
-                    if (!SliceColor(ThemedArea.Groups))
+                    if (!IsThemedArea(ThemedArea.Groups))
                     {
-                        DrawVerticalGroupText(g, group, textBounds, oFormat, stateStyle);
+                        DrawGroupText(g, group, textBounds, oFormat, stateStyle);
                         return;
                     }                    
                 }
@@ -877,7 +877,7 @@ namespace Janus.Windows.ButtonBar
 
 			System.Drawing.Font renderFont = stateStyle.GetFont(Font);
 
-			if (SliceColor(ThemedArea.Groups))
+			if (IsThemedArea(ThemedArea.Groups))
 			{
 				if (kd == null)
 				{
@@ -901,7 +901,7 @@ namespace Janus.Windows.ButtonBar
 									   group.Icon,
 									   enabledGroup,
 									   oFormat,
-									   stateStyle.GetTextBrush(),
+									   stateStyle.GetForeBrush(),
 									   textRotation,
 									   isGroupNarrow,
 									   visualStyle,
@@ -929,9 +929,9 @@ namespace Janus.Windows.ButtonBar
                 {
                     if (enabledGroup)
                     {
-                        if (stateStyle.GetTextBrush() != null)
+                        if (stateStyle.GetForeBrush() != null)
                         {
-                            g.DrawString(group.Text, renderFont, stateStyle.GetTextBrush(), textBounds, oFormat);
+                            g.DrawString(group.Text, renderFont, stateStyle.GetForeBrush(), textBounds, oFormat);
                         }
                     }
                     else
@@ -1032,7 +1032,7 @@ namespace Janus.Windows.ButtonBar
 		internal void PaintBar(Graphics g, Rectangle paintRectangle, Rectangle innerRectangle)
 		{
 			// With sliced theming no brush is needed, because PaintBarArea draws from kd.
-			if (SliceColor(ThemedArea.Background))
+			if (IsThemedArea(ThemedArea.Background))
 			{
 				PaintBarArea(g, paintRectangle, null, innerRectangle);
 			}
@@ -1044,20 +1044,20 @@ namespace Janus.Windows.ButtonBar
 					return;
 				}
 
-				ButtonBarFormatStyle paintStyle = RefreshPaintStyle();
+				ButtonBarFormatStyle paintStyle = createDefaultFormatStyle();
 
                 // Layers go in this order: the paint style, GroupsBackgroundFormatStyle, then the
                 // selected group's BackgroundFormatStyle.
                 ButtonBarFormatStyle groupStyle = paintStyle.Combine(GroupsBackgroundFormatStyle);
                 ButtonBarFormatStyle selectedFormatStyle = groupStyle.Combine(SelectedGroup.BackgroundFormatStyle);
                      
-			    PaintBarArea(g, paintRectangle, selectedFormatStyle.BackBrush(paintRectangle), innerRectangle);
+			    PaintBarArea(g, paintRectangle, selectedFormatStyle.GetBrush(paintRectangle), innerRectangle);
 			}
 		}
 
 		private void PaintBarArea(Graphics g, Rectangle paintRectangle, Brush backgroundBrush, Rectangle innerRectangle)
 		{ 
-			if (SliceColor(ThemedArea.Background))
+			if (IsThemedArea(ThemedArea.Background))
 			{
 				Rectangle boundsToPaint = System.Drawing.Rectangle.Intersect(innerRectangle, paintRectangle);
 
@@ -1077,7 +1077,7 @@ namespace Janus.Windows.ButtonBar
 						);
 				}
 
-				VisualStyle oVisualStyle = this.sliceColor(ThemedArea.Background);
+				VisualStyle oVisualStyle = this.GetVisualStyle(ThemedArea.Background);
 				float rotation = 0;
 				if (jw == ButtonBarOrientation.Horizontal)
 				{
@@ -1110,8 +1110,8 @@ namespace Janus.Windows.ButtonBar
 					g.FillRectangle(backgroundBrush, boundsToPaint);	
 				}
 
-				Image backgroundImage = GetBackgroundImage();
-				ImageDrawMode imageStyle = GetBackgroundImageDrawMode();
+				Image backgroundImage = EffectiveBackgroundImage;
+				ImageDrawMode imageStyle = EffectiveBackgroundImageMode;
 				if (backgroundImage != null)
 				{
 					// The image is placed against the full paintRectangle, so tiles and centring

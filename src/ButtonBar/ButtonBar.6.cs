@@ -18,17 +18,17 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private void PaintGroupHeaders( Graphics graphics, Rectangle clipRectangle, ButtonBarFormatStyle parentStyle)
 		{
-			if( ! groupHeadersVisible)
+			if( ! hw)
 				return;
 			
 			bool handled = false;
-			bool doDrawGroupHeader = this.IsOwnerDrawn( OwnerDrawnArea.GroupHeader);
+			bool doDrawGroupHeader = this.IsDefinedArea( OwnerDrawnArea.GroupHeader);
 			// Release only the styles that Combine produced. When Combine hands back the same
 			// instance, that instance still belongs to the caller, so every Release below is
 			// guarded by an identity check.
-			ButtonBarFormatStyle groupsStyle = parentStyle.Combine( groupsFormatStyle);
+			ButtonBarFormatStyle groupsStyle = parentStyle.Combine( kz);
 			
-			foreach( ButtonBarGroup group in groups)
+			foreach( ButtonBarGroup group in je)
 				if( group.Visible)
 				{
 					Rectangle intersection = Rectangle.Intersect( clipRectangle, group.Bounds);
@@ -50,12 +50,12 @@ namespace Janus.Windows.ButtonBar
 							this.PaintGroup( graphics, group, group.Bounds, style, true);
 						
 						if( style != groupsStyle)
-							style.Release();
+							style.Dispose();
 					}
 				}
 			
 			if( groupsStyle != parentStyle)
-				groupsStyle.Release();
+				groupsStyle.Dispose();
 		}
 		
 		/// <summary>
@@ -72,19 +72,19 @@ namespace Janus.Windows.ButtonBar
 			// that a partly scrolled item never paints outside itemsArea.
 			Region OriginalRegion = graphics.Clip;
 			
-			Region itemsRegion = new Region( itemsArea);
+			Region itemsRegion = new Region( hv);
 			graphics.Clip = itemsRegion;
 			
-			bool doDrawGroupsBackground = this.IsOwnerDrawn( OwnerDrawnArea.GroupBackground);
-			bool doDrawItems = this.IsOwnerDrawn( OwnerDrawnArea.Items);
+			bool doDrawGroupsBackground = this.IsDefinedArea( OwnerDrawnArea.GroupBackground);
+			bool doDrawItems = this.IsDefinedArea( OwnerDrawnArea.Items);
 			bool handled = false;
 			
-			ButtonBarFormatStyle backgroundStyle = parentStyle.Combine( groupsBackgroundFormatStyle);
+			ButtonBarFormatStyle backgroundStyle = parentStyle.Combine( la);
 			backgroundStyle = backgroundStyle.Combine( SelectedGroup.BackgroundFormatStyle);
 			
 			// Built as a new object so that an empty ForeColor can be filled from the parent style
 			// for this paint only.
-			ButtonBarFormatStyle borderStyle = new ButtonBarFormatStyle( itemsFormatStyle);
+			ButtonBarFormatStyle borderStyle = new ButtonBarFormatStyle( lb);
 			Color borderStyleForeColor = borderStyle.ForeColor;
 			if( borderStyleForeColor.IsEmpty)
 				borderStyle.ForeColor = parentStyle.ForeColor;
@@ -95,13 +95,13 @@ namespace Janus.Windows.ButtonBar
 			// clip is widened for the background and narrowed back to itemsArea before the items
 			// are drawn. Example: vertical, itemsArea.Top 40, clientArea.Bottom 300 gives a
 			// background height of 260.
-			if( extendBackgroundToEdge)
+			if( kr)
 			{
-				Rectangle layoutAreaRectangle = itemsArea;
-				if( orientation == ButtonBarOrientation.Horizontal)
-					layoutAreaRectangle.Width = clientArea.Right - itemsArea.Left;
+				Rectangle layoutAreaRectangle = hv;
+				if( jw == ButtonBarOrientation.Horizontal)
+					layoutAreaRectangle.Width = hu.Right - hv.Left;
 				else
-					layoutAreaRectangle.Height = clientArea.Bottom - itemsArea.Top;
+					layoutAreaRectangle.Height = hu.Bottom - hv.Top;
 				
 				// Each Region is disposed before the variable is reassigned, so no GDI+ region is
 				// left undisposed.
@@ -118,36 +118,36 @@ namespace Janus.Windows.ButtonBar
 				}
 				
 				if( ! handled)
-					this.PaintBackground( graphics, layoutAreaRectangle, backgroundStyle.GetBrush( layoutAreaRectangle), clipRectangle);
+					this.PaintBarArea( graphics, layoutAreaRectangle, backgroundStyle.GetBrush( layoutAreaRectangle), clipRectangle);
 				
 				itemsRegion.Dispose();
-				itemsRegion = new Region( itemsArea);
+				itemsRegion = new Region( hv);
 				graphics.Clip = itemsRegion;
 			}
 			else
 			{
 				if( doDrawGroupsBackground)
 				{
-					DrawButtonBarAreaEventArgs d = new DrawButtonBarAreaEventArgs( graphics, this, ButtonBarArea.GroupBackground, itemsArea, null);
+					DrawButtonBarAreaEventArgs d = new DrawButtonBarAreaEventArgs( graphics, this, ButtonBarArea.GroupBackground, hv, null);
 					this.OnDrawButtonBarArea( d);
 					
 					handled = d.Handled;
 				}
 				
 				if( ! handled)
-					this.PaintBackground( graphics, itemsArea, backgroundStyle.GetBrush( itemsArea), clipRectangle);
+					this.PaintBarArea( graphics, hv, backgroundStyle.GetBrush( hv), clipRectangle);
 			}
 			
 			// Reset so that an owner-drawn background does not suppress painting of the items.
 			handled = false;
 			
-			Rectangle clipBounds = Rectangle.Intersect( clipRectangle, itemsArea);
+			Rectangle clipBounds = Rectangle.Intersect( clipRectangle, hv);
 			
 			// The Default view draws small-icon rows. Any other view draws large icons, whose text
 			// lies outside item.Bounds; that is why the test below unions Bounds with TextBounds.
-			if( selectedGroup.View == ButtonBarView.Default)
+			if( jr.View == ButtonBarView.SmallIcons)
 			{
-				foreach( ButtonBarItem item in selectedGroup.Items)
+				foreach( ButtonBarItem item in jr.Items)
 				{
 					if( item.Visible)
 					{
@@ -169,7 +169,7 @@ namespace Janus.Windows.ButtonBar
 								this.PaintSmallIconItem( graphics, item, item.Bounds, style, true);
 							
 							if( style != itemsStyle)
-								style.Release();
+								style.Dispose();
 						}
 					}
 					else
@@ -184,7 +184,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				foreach( ButtonBarItem item in selectedGroup.Items)
+				foreach( ButtonBarItem item in jr.Items)
 				{
 					if( item.Visible)
 					{
@@ -204,7 +204,7 @@ namespace Janus.Windows.ButtonBar
 								this.PaintLargeIconItem( graphics, item, style, true);
 							
 							if( style != itemsStyle)
-								style.Release();
+								style.Dispose();
 						}
 					}
 					else
@@ -217,9 +217,9 @@ namespace Janus.Windows.ButtonBar
 			}
 			
 			if( itemsStyle != borderStyle)
-				itemsStyle.Release();
+				itemsStyle.Dispose();
 			if( borderStyle != parentStyle)
-				parentStyle.Release();
+				parentStyle.Dispose();
 			
 			// The clip is restored before itemsRegion is disposed, so the Graphics no longer uses
 			// the region being freed.
@@ -264,7 +264,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private ButtonBarItem GetNextVisibleItem( int startIndex)
 		{
-			ButtonBarGroup group = selectedGroup;
+			ButtonBarGroup group = jr;
 			
 			if( group == null)
 				return null;
@@ -285,7 +285,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private ButtonBarItem GetPreviousVisibleItem( int startIndex)
 		{
-			ButtonBarGroup group = selectedGroup;
+			ButtonBarGroup group = jr;
 			
 			if( group == null)
 				return null;
@@ -307,82 +307,82 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private void UpdateScrollButtons()
 		{
-			ButtonBarItem firstVisibleItemInGroup = GetFirstVisibleItem( selectedGroup);
-			ButtonBarItem lastVisibleItemInGroup = GetLastVisibleItem( selectedGroup);
+			ButtonBarItem firstVisibleItemInGroup = GetFirstVisibleItem( jr);
+			ButtonBarItem lastVisibleItemInGroup = GetLastVisibleItem( jr);
 
-			if( orientation == ButtonBarOrientation.Vertical)
+			if( jw == ButtonBarOrientation.Vertical)
 			{
 				// An items area with no height leaves nothing to scroll, so both buttons are
 				// hidden.
-				if( itemsArea.Height <= 0 )
+				if( hv.Height <= 0 )
 				{
-					scrollBackButton.SetVisible(false);
-					scrollForwardButton.SetVisible(false);
+					gw.SetVisible(false);
+					gz.SetVisible(false);
 					return;
 				}
 				
 				// The back button is hidden only when topItem is the first visible item and its
 				// leading edge lies inside itemsArea.
-				if( topItem == null || firstVisibleItemInGroup == null)
-					scrollBackButton.SetVisible( false);
-				else if( topItem.LayoutIndex == firstVisibleItemInGroup.LayoutIndex && topItem.Bounds.Top >= itemsArea.Top)
-					scrollBackButton.SetVisible( false);
+				if( jj == null || firstVisibleItemInGroup == null)
+					gw.SetVisible( false);
+				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Top >= hv.Top)
+					gw.SetVisible( false);
 				else
-					scrollBackButton.SetVisible( true);
+					gw.SetVisible( true);
 
-				if( selectedGroup != null && lastVisibleItemInGroup != null)
-					if( selectedGroup.View == ButtonBarView.LargeIcons)
+				if( jr != null && lastVisibleItemInGroup != null)
+					if( jr.View == ButtonBarView.LargeIcons)
 					{
-						if( topItem == null)
-							scrollForwardButton.SetVisible( false);
-						else if( lastVisibleItemInGroup.TextBounds.Bottom <= itemsArea.Bottom || topItem.LayoutIndex == lastVisibleItemInGroup.LayoutIndex)
-							scrollForwardButton.SetVisible( false);
+						if( jj == null)
+							gz.SetVisible( false);
+						else if( lastVisibleItemInGroup.TextBounds.Bottom <= hv.Bottom || jj.od == lastVisibleItemInGroup.od)
+							gz.SetVisible( false);
 						else
-							scrollForwardButton.SetVisible( true);
+							gz.SetVisible( true);
 					}
-					else if( lastVisibleItemInGroup.Bounds.Bottom <= itemsArea.Bottom)
-						scrollForwardButton.SetVisible( false);
+					else if( lastVisibleItemInGroup.Bounds.Bottom <= hv.Bottom)
+						gz.SetVisible( false);
 					else
-						scrollForwardButton.SetVisible( true);
+						gz.SetVisible( true);
 				else
-					scrollForwardButton.SetVisible( false);
+					gz.SetVisible( false);
 			}
 			else
 			{
 				// An items area with no width leaves nothing to scroll, so both buttons are
 				// hidden.
-				if( itemsArea.Width <= 0 )
+				if( hv.Width <= 0 )
 				{
-					scrollBackButton.SetVisible(false);
-					scrollForwardButton.SetVisible(false);
+					gw.SetVisible(false);
+					gz.SetVisible(false);
 					return;
 				}
 				
-				if( topItem == null || firstVisibleItemInGroup == null)
-					scrollBackButton.SetVisible( false);
-				else if( topItem.LayoutIndex == firstVisibleItemInGroup.LayoutIndex && topItem.Bounds.Left >= itemsArea.Left)
-					scrollBackButton.SetVisible( false);
+				if( jj == null || firstVisibleItemInGroup == null)
+					gw.SetVisible( false);
+				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Left >= hv.Left)
+					gw.SetVisible( false);
 				else
-					scrollBackButton.SetVisible( true);
+					gw.SetVisible( true);
 
-				if( selectedGroup != null && selectedGroup.Items.Count > 0)
+				if( jr != null && jr.Items.Count > 0)
 				{
-					ButtonBarItem lastItemInGroup = GetLastVisibleItem( selectedGroup);
+					ButtonBarItem lastItemInGroup = GetLastVisibleItem( jr);
 					
 					if( lastItemInGroup != null)
-						if( lastItemInGroup.Bounds.Right + 10 <= itemsArea.Right || topItem == lastItemInGroup)
-							scrollForwardButton.SetVisible( false);
-						else if( topItem == null)
-							scrollForwardButton.SetVisible( false);
-						else if( lastItemInGroup.Bounds.Left != topItem.Bounds.Left)
-							scrollForwardButton.SetVisible( true);
+						if( lastItemInGroup.Bounds.Right + 10 <= hv.Right || jj == lastItemInGroup)
+							gz.SetVisible( false);
+						else if( jj == null)
+							gz.SetVisible( false);
+						else if( lastItemInGroup.Bounds.Left != jj.Bounds.Left)
+							gz.SetVisible( true);
 						else
-							scrollForwardButton.SetVisible( false);
+							gz.SetVisible( false);
 					else
-						scrollForwardButton.SetVisible( false);
+						gz.SetVisible( false);
 				}
 				else
-					scrollForwardButton.SetVisible( false);
+					gz.SetVisible( false);
 			}
 		}
 		
@@ -409,7 +409,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			if( area == ThemedArea.Border)			
 			{		
-				this.UpdateLayout( false);
+				this.RecreateScrollers( false);
 				return;
 			}
 			
@@ -425,7 +425,7 @@ namespace Janus.Windows.ButtonBar
 					this.ApplyVisualStyle( GroupsFormatStyle, visualStyle);
 					this.ApplyVisualStyle( HoverGroupFormatStyle, visualStyle);
 					
-					this.UpdateLayout( false);
+					this.RecreateScrollers( false);
 					break;
 					
 				case ThemedArea.Items:
@@ -436,7 +436,7 @@ namespace Janus.Windows.ButtonBar
 					break;
 
 				case ThemedArea.Border:
-					this.UpdateLayout( false);
+					this.RecreateScrollers( false);
 					break;
 			}
 		}
@@ -448,26 +448,26 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private void PaintControl( Graphics graphics, Rectangle clipRectangle, bool doPaintBackground)
 		{
-			ButtonBarFormatStyle formatStyle = CreateControlFormatStyle();
+			ButtonBarFormatStyle formatStyle = createDefaultFormatStyle();
 			
 			Rectangle clientRectangle = ClientRectangle;
 			
 			VisualStyle visualStyle = this.GetVisualStyle( ThemedArea.Background);
 			
-			if( this.IsThemed( ThemedArea.Background))
+			if( this.IsThemedArea( ThemedArea.Background))
 			{
 				// Created on first use from the first four theme images. The same lazy creation
 				// appears in each themed paint path.
-				if( officePainter == null)
-					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
+				if( kd == null)
+					kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 				
 				float angle = 0f;
 				// For horizontal orientation the gradient is turned 90 degrees to follow the
 				// layout axis.
-				if( orientation == ButtonBarOrientation.Horizontal)
+				if( jw == ButtonBarOrientation.Horizontal)
 					angle = 90f;
 					
-				Brush backgroundBrush = officePainter.GetBackgroundBrush( ClientRectangle, visualStyle, angle);
+				Brush backgroundBrush = kd.GetBackgroundBrush( ClientRectangle, visualStyle, angle);
 				
 				if( backgroundBrush != null)
 				{
@@ -490,58 +490,58 @@ namespace Janus.Windows.ButtonBar
 				{					
 					graphics.FillRectangle( styleBrush, clipRectangle);
 					
-					backgroundStyle.Release();
+					backgroundStyle.Dispose();
 				}
 			}
 			
-			clientArea = clientRectangle;
+			hu = clientRectangle;
 			
 			newBorderStyle borderStyle = newBorderStyle.SunkenLight3D;
 
-			if( this.IsThemed( ThemedArea.Border) && GetBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.None)
+			if( this.IsThemedArea( ThemedArea.Border) && BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
-				if( officePainter == null)
-					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
+				if( kd == null)
+					kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 				// The themed border takes one pixel on each side, so content is inset by one.
 				clientRectangle.Inflate( -1, -1);
 			}
 			else
 			{
-				if( GetBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.Standard)
+				if( BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.Standard)
 					borderStyle = newBorderStyle.Sunken;
-				else if( GetBorderStyle() == Janus.Windows.ButtonBar.BorderStyle.Flat)
+				else if( BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.Flat)
 					borderStyle = newBorderStyle.Flat;
 				
-				if( GetBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.None)
+				if( BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 				{					
-					StyleInformation.BackColor = BackColor;
-					StyleInformation.BorderColor = flatBorderColor;
+					kc.BackColor = BackColor;
+					kc.BorderColor = jh;
 					// Paint returns the rectangle inside the border, which becomes the content
 					// area.
-					clientRectangle = StyleInformation.Paint( graphics, StyleInformation, ClientRectangle, borderStyle);
+					clientRectangle = kc.Paint( graphics, kc, ClientRectangle, borderStyle);
 				}
 			}
 			
-			clientArea = clientRectangle;
+			hu = clientRectangle;
 			
 			if( doPaintBackground)
 			{
 				// Layout runs only while its flag is cleared. Once set, later paints reuse the
 				// previous layout.
-				if( ! groupsLayoutApplied)
+				if( ! jf)
 				{
-					this.LayoutGroups( graphics, formatStyle);
-					groupsLayoutApplied = true;
+					this.d( graphics, formatStyle);
+					jf = true;
 				}
 				
-				if( ! selectedGroupLayoutApplied)
+				if( ! jg)
 				{
-					this.LayoutItems( graphics, this.selectedGroup, formatStyle);
-					selectedGroupLayoutApplied = true;
+					this.PaintGroupContent( graphics, this.jr, formatStyle);
+					jg = true;
 				}
 				
 				// A container group gets no items area.
-				if( this.selectedGroup != null && ! this.selectedGroup.Container)
+				if( this.jr != null && ! this.jr.Container)
 					PaintItemsArea( graphics, clipRectangle, formatStyle);
 				
 				PaintGroupHeaders( graphics, clipRectangle, formatStyle);
@@ -550,13 +550,13 @@ namespace Janus.Windows.ButtonBar
 			// Reset to the full client rectangle so the final border pass draws at the control's
 			// outer edge.
 			clientRectangle = ClientRectangle;
-			clientArea = clientRectangle;
+			hu = clientRectangle;
 			
-			if( this.IsThemed( ThemedArea.Border) && GetBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.None)
+			if( this.IsThemedArea( ThemedArea.Border) && BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
 				if( this.GetVisualStyle( ThemedArea.Border) == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				{
-					Pen ss = new Pen( officePainter.BorderColor);
+					Pen ss = new Pen( kd.BorderColor);
 				
 					clientRectangle = DrawingHelper.DrawBorder( graphics, ss, clientRectangle);
 					
@@ -564,17 +564,17 @@ namespace Janus.Windows.ButtonBar
 					ss = null;
 				}
 				else
-					clientRectangle = DrawingHelper.DrawBorder( graphics, officePainter.GetBorderPen(), clientRectangle);
+					clientRectangle = DrawingHelper.DrawBorder( graphics, kd.GetBorderPen(), clientRectangle);
 			}
-			else if(  GetBorderStyle() != Janus.Windows.ButtonBar.BorderStyle.None)
+			else if(  BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
-				StyleInformation.BackColor = BackColor;
-				StyleInformation.BorderColor = flatBorderColor;
-				clientRectangle = StyleInformation.Paint( graphics, StyleInformation, ClientRectangle, borderStyle);
+				kc.BackColor = BackColor;
+				kc.BorderColor = jh;
+				clientRectangle = kc.Paint( graphics, kc, ClientRectangle, borderStyle);
 			}
 			
-			clientArea = clientRectangle;
-			formatStyle.Release();
+			hu = clientRectangle;
+			formatStyle.Dispose();
 		}
 
 		[DefaultValue(ImageDrawMode.FontAligned),
@@ -583,7 +583,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return backgroundImageDrawMode;
+				return ks;
 			}
 			set
 			{
@@ -591,30 +591,30 @@ namespace Janus.Windows.ButtonBar
 				if( ! Enum.IsDefined( typeof( ImageDrawMode), value))
 					throw new InvalidEnumArgumentException();
 				
-				if( value != backgroundImageDrawMode)
+				if( value != ks)
 				{
-					backgroundImageDrawMode = value;
+					ks = value;
 					
-					this.Invalidate( itemsArea);
+					this.Invalidate( hv);
 				}
 			}
 		}
 		
-		[DefaultValue(SelectionArea.PictureAndText),
+		[DefaultValue(SelectionArea.Image),
 		Description("Specifies which part of the ButtonBarItem objects will be selected when the mouse pointer moves over them.")]
 		public SelectionArea SelectionArea
 		{
 			get
 			{
-				return selectionArea;
+				return kt;
 			}
 			set
 			{
-				if( this.selectionArea != value)
+				if( this.kt != value)
 				{
-					this.selectionArea = value;
+					this.kt = value;
 					
-					this.RefreshItems();
+					this.RecreateScrollers(false);
 				}
 			}
 		}
@@ -656,7 +656,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return visualStyleAreas;
+				return ku;
 			}
 		}
 		
@@ -666,7 +666,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return visualStyle;
+				return kv;
 			}
 			set
 			{
@@ -678,50 +678,50 @@ namespace Janus.Windows.ButtonBar
 				if( value == Janus.Windows.ButtonBar.VisualStyle.Default )
 					value = Janus.Windows.ButtonBar.VisualStyle.Standard;
 				
-				if( visualStyle != value)
+				if( kv != value)
 				{
-					visualStyle = value;
+					kv = value;
 					
-					if( visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+					if( kv == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					{
 						SelectedItemFormatStyle.ApplyStyle( ButtonBarStyle.Office2003);
 						HoverItemFormatStyle.ApplyStyle( ButtonBarStyle.Office2003);
 						GroupsFormatStyle.ApplyStyle( ButtonBarStyle.Office2003);
 						
-						hoverGroupFormatStyle.ApplyStyle( ButtonBarStyle.Office2003);
+						le.ApplyStyle( ButtonBarStyle.Office2003);
 					}
 					else
 					{
 						// The Office2003 ButtonBarStyle is not kept under other visual styles;
 						// Office2000 takes its place.
-						if( buttonBarStyle == ButtonBarStyle.Office2003)
-							buttonBarStyle = ButtonBarStyle.Office2000;
+						if( hb == ButtonBarStyle.Office2003)
+							hb = ButtonBarStyle.Office2000;
 						
-						SelectedItemFormatStyle.ApplyStyle( buttonBarStyle);
-						HoverItemFormatStyle.ApplyStyle( buttonBarStyle);
-						GroupsFormatStyle.ApplyStyle( buttonBarStyle);
+						SelectedItemFormatStyle.ApplyStyle( hb);
+						HoverItemFormatStyle.ApplyStyle( hb);
+						GroupsFormatStyle.ApplyStyle( hb);
 						
-						hoverGroupFormatStyle.ApplyStyle( buttonBarStyle);
+						le.ApplyStyle( hb);
 					}
 					
-					this.UpdateLayout( false);
+					this.RecreateScrollers( false);
 				}
 			}
 		}
 		
-		[DefaultValue(ItemAppearance.Button),
+		[DefaultValue(ItemAppearance.PopUp),
 		Description("Indicates the appearance of the ButtonBarItem objects in the ButtonBar control.")]
 		public ItemAppearance ItemAppearance
 		{
 			get
 			{
-				return itemAppearance;
+				return kw;
 			}
 			set
 			{
-				if( itemAppearance != value)
+				if( kw != value)
 				{
-					itemAppearance = value;
+					kw = value;
 					
 					this.Invalidate();
 				}
@@ -739,8 +739,8 @@ namespace Janus.Windows.ButtonBar
 			bool doDrawText = false;
 			bool drawDown = false;
 
-			bool doPaintBackground = this.IsThemed( ThemedArea.Items);
-			bool active = item.Enabled && Enabled && selectedGroup.Enabled;
+			bool doPaintBackground = this.IsThemedArea( ThemedArea.Items);
+			bool active = item.Enabled && Enabled && jr.Enabled;
 			
 			VisualStyle visualStyle = this.GetVisualStyle( ThemedArea.Items);
 
@@ -753,34 +753,34 @@ namespace Janus.Windows.ButtonBar
 			bool doDrawContent = true;
 
 			// FullItem highlights FullBounds; otherwise the image rectangle is inset by 2 pixels.
-			if( selectionArea == SelectionArea.FullItem)
+			if( kt == SelectionArea.FullItem)
 				imageRectangle = item.FullBounds;
 			else
 				imageRectangle.Inflate( -2, -2);
 			
 			ButtonBarFormatStyle style = formatStyle;
 			
-			if( item.TheState == ItemState.Selected && active)
+			if( item.ox == ItemState.Selected && active)
 			{
-				style = formatStyle.Combine(selectedItemFormatStyle);
+				style = formatStyle.Combine(lc);
 				drawDown = true;
 
 				doDrawPicture = true;
 			}
-			else if( item.TheState == ItemState.Focus && active)
+			else if( item.ox == ItemState.Focus && active)
 			{
-				style = formatStyle.Combine(hoverItemFormatStyle);
+				style = formatStyle.Combine(ld);
 				
 				doDrawText = true;
 			}
-			else if( item.TheState == ItemState.SelectedFocus)
+			else if( item.ox == ItemState.SelectedFocus)
 				if( active)
 				{
-					ButtonBarFormatStyle temp1 = formatStyle.Combine(selectedItemFormatStyle);
-					style = formatStyle.Combine( hoverItemFormatStyle);
+					ButtonBarFormatStyle temp1 = formatStyle.Combine(lc);
+					style = formatStyle.Combine( ld);
 					
 					if( temp1 != style)
-						temp1.Release();
+						temp1.Dispose();
 						
 					doDrawPicture = true;
 					
@@ -789,45 +789,45 @@ namespace Janus.Windows.ButtonBar
 				}
 			
 			if( doDrawPicture || doDrawText)
-				if( itemAppearance == ItemAppearance.Button)
+				if( kw == ItemAppearance.PopUp)
 					appearance = GroupAppearance.PopUp;
 
 			if( ! doPaintBackground)
 			{
 				if( style.BackColor.IsEmpty)
 				{
-					StyleInformation.BackColor = GroupsBackgroundFormatStyle.BackColor;
-					StyleInformation.BorderColor = FlatBorderColor;
+					kc.BackColor = GroupsBackgroundFormatStyle.BackColor;
+					kc.BorderColor = FlatBorderColor;
 				}
 				else
 				{
-					StyleInformation.BackColor = style.BackColor; 
-					StyleInformation.BorderColor = SystemColors.Highlight;
+					kc.BackColor = style.BackColor; 
+					kc.BorderColor = SystemColors.Highlight;
 				}
 			
 				// With no border colour the control BackColor and FlatBorderColor are used
 				// instead.
-				if( StyleInformation.BorderColor.IsEmpty)
+				if( kc.BorderColor.IsEmpty)
 				{
-					StyleInformation.BackColor = BackColor;
-					StyleInformation.BorderColor = FlatBorderColor;	
+					kc.BackColor = BackColor;
+					kc.BorderColor = FlatBorderColor;	
 				}
 			
-				StyleInformation.Paint( graphics, itemBounds, doDrawText, drawDown, appearance, style);
+				kc.Paint( graphics, itemBounds, doDrawText, drawDown, appearance, style);
 			}
 			else if( visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 			{
 				if( doDrawText || doDrawPicture)
 				{
-					if( officePainter == null)
-						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
+					if( kd == null)
+						kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 					
-					officePainter.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture);
+					kd.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture);
 				}
 			}
 			else
 			{
-                Janus.Windows.ButtonBar.Internal.ThemedItemPainter.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture, active, itemWidth);
+                Janus.Windows.ButtonBar.Internal.ThemedItemPainter.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture, active, item.ItemWidth);
 			}
 			
 			if( doDrawPicture)
@@ -837,17 +837,17 @@ namespace Janus.Windows.ButtonBar
 					imageRectangle.Offset( 1, 1);
 			}
 			
-			Image image = GetItemImage( item);
+			Image image = c( item);
 			
 			// The hot image is used only while the item is hovered, active, and drawHotImage is
 			// set.
-			if( doDrawText && active && drawHotImage)
+			if( doDrawText && active && ke)
 				DrawingHelper.DrawImage( graphics, item.Icon, image, imageRectangle);
 			else
 			{
-				int imageIndex = this.GetImageIndex( item);
+				int imageIndex = this.b( item);
 				
-				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, largeImageList, active, imageRectangle, formatStyle.BackColor);
+				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, hs, active, imageRectangle, formatStyle.BackColor);
 			}
 			
 			if( doDrawContent)
@@ -855,7 +855,7 @@ namespace Janus.Windows.ButtonBar
 					this.DrawLargeIconText( graphics, item, style, visualStyle);
 			
 			if( style != formatStyle)
-				style.Release();
+				style.Dispose();
 		}
 		
 		/// <summary>
@@ -866,7 +866,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			stringFormat.LineAlignment = StringAlignment.Center;
 			
-			Font font = formatStyle.FontOrDefault( this.Font);
+			Font font = formatStyle.GetFont( this.Font);
 			
 			if( ! group.Enabled)
 			{
@@ -874,10 +874,10 @@ namespace Janus.Windows.ButtonBar
 				location.Offset(1, 1);
 				
 				bool forceTransparent = false;
-				if( groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.Flat)
+				if( js == Janus.Windows.ButtonBar.GroupAppearance.Flat)
 					forceTransparent = true;
 				
-				this.DrawDisabledText( graphics, formatStyle.BackColor, group.Text, font, stringFormat, location, forceTransparent, formatStyle.ForeColorAlphaMode);
+				this.DrawText( graphics, formatStyle.BackColor, group.Text, font, stringFormat, location, forceTransparent, formatStyle.ForeColorAlphaMode);
 			}
 			else if( formatStyle.GetForeBrush() != null)
 				graphics.DrawString( group.Text, font, formatStyle.GetForeBrush(), location, stringFormat);
@@ -893,14 +893,14 @@ namespace Janus.Windows.ButtonBar
 		private void DrawLargeIconText( Graphics graphics, ButtonBarItem item, ButtonBarFormatStyle formatStyle, VisualStyle visualStyle)
 		{
 			bool transparent = false;
-			if( itemAppearance == ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+			if( kw == ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				transparent = true;
 			
 			Rectangle location = item.TextBounds;
 			
 			StringFormat stringFormat = new StringFormat();
 			
-			Font font = formatStyle.FontOrDefault( this.Font);
+			Font font = formatStyle.GetFont( this.Font);
 			
 			stringFormat.Alignment = StringAlignment.Center;
 			
@@ -908,11 +908,11 @@ namespace Janus.Windows.ButtonBar
 			stringFormat.FormatFlags |= StringFormatFlags.LineLimit;
 			stringFormat.FormatFlags |= StringFormatFlags.FitBlackBox;
 			
-			if( ! item.Enabled || ! Enabled || ! selectedGroup.Enabled)
+			if( ! item.Enabled || ! Enabled || ! jr.Enabled)
 			{
 				location.Offset(1, 1);
 				
-				this.DrawDisabledText( graphics, SystemColors.GrayText, item.Text, font, stringFormat, location, transparent, formatStyle.ForeColorAlphaMode);
+				this.DrawText( graphics, SystemColors.GrayText, item.Text, font, stringFormat, location, transparent, formatStyle.ForeColorAlphaMode);
 			}
 			else if( formatStyle.GetForeBrush() != null)
 				graphics.DrawString( item.Text, font, formatStyle.GetForeBrush(), location, stringFormat);
@@ -927,7 +927,7 @@ namespace Janus.Windows.ButtonBar
 			
 			// The current styles are applied again so that colours taken from system colours pick
 			// up the change. Invalidate(true) also repaints child controls.
-			HoverGroupFormatStyle.ApplyStyle( hoverGroupFormatStyle.CurrentStyle);
+			HoverGroupFormatStyle.ApplyStyle( le.CurrentStyle);
 			HoverItemFormatStyle.ApplyStyle( HoverItemFormatStyle.CurrentStyle);
 			SelectedItemFormatStyle.ApplyStyle( SelectedItemFormatStyle.CurrentStyle);
 			
@@ -939,8 +939,8 @@ namespace Janus.Windows.ButtonBar
 			StringFormat stringFormat = new StringFormat();
 			
 			// In horizontal layout the item is cut at the right edge of itemsArea.
-			if( orientation == ButtonBarOrientation.Horizontal && imageArea.Right > itemsArea.Right)
-				imageArea.Width = itemsArea.Right - imageArea.X;
+			if( jw == ButtonBarOrientation.Horizontal && imageArea.Right > hv.Right)
+				imageArea.Width = hv.Right - imageArea.X;
 			
 			Rectangle textRectangle = imageArea;
 			Rectangle pictureRectangle = imageArea;
@@ -948,7 +948,7 @@ namespace Janus.Windows.ButtonBar
 			textRectangle.X += 2;
 			textRectangle.Width -= 2;
 			
-			Image image = GetItemImage( item);
+			Image image = c( item);
 			
 			bool doDrawPicture = false;
 			GroupAppearance appearance = GroupAppearance.Flat;
@@ -956,10 +956,10 @@ namespace Janus.Windows.ButtonBar
 			bool drawUp = false;
 			bool drawDown = false;
 
-			bool doPaintBackground = this.IsThemed( ThemedArea.Items);
-			bool active = item.Enabled && Enabled && selectedGroup.Enabled;
+			bool doPaintBackground = this.IsThemedArea( ThemedArea.Items);
+			bool active = item.Enabled && Enabled && jr.Enabled;
 			
-			Size imageSize = this.GetImageSize( item);
+			Size imageSize = this.GetSize( item);
 			int height = imageSize.Height;
 			int width = imageSize.Width;
 			
@@ -994,7 +994,7 @@ namespace Janus.Windows.ButtonBar
 			
 			// PictureAndText highlights only the picture with a 2-pixel margin, plus 2 extra
 			// pixels of height.
-			if( selectionArea == SelectionArea.PictureAndText)
+			if( kt == SelectionArea.Image)
 			{
 				imageArea = pictureRectangle;
 				imageArea.Inflate( 2, 2);
@@ -1003,9 +1003,9 @@ namespace Janus.Windows.ButtonBar
 			
 			ButtonBarFormatStyle style = formatStyle;
 			
-			if( item.TheState == ItemState.Selected)
+			if( item.ox == ItemState.Selected)
 			{
-				style = formatStyle.Combine(selectedItemFormatStyle);
+				style = formatStyle.Combine(lc);
 				drawDown = true;
 
 				doDrawPicture = true;
@@ -1013,19 +1013,19 @@ namespace Janus.Windows.ButtonBar
 				doDrawPicture = true;
 				drawDown = true;
 			}
-			else if( item.TheState == ItemState.Focus)
+			else if( item.ox == ItemState.Focus)
 			{
-				style = formatStyle.Combine(hoverItemFormatStyle);
+				style = formatStyle.Combine(ld);
 				
 				drawUp = true;
 			}
-			else if( item.TheState == ItemState.SelectedFocus)
+			else if( item.ox == ItemState.SelectedFocus)
 			{
-				ButtonBarFormatStyle style1 = formatStyle.Combine(selectedItemFormatStyle);
+				ButtonBarFormatStyle style1 = formatStyle.Combine(lc);
 				
-				style = style1.Combine(hoverItemFormatStyle);
+				style = style1.Combine(ld);
 				if( style1 != style)
-					style1.Release();
+					style1.Dispose();
 				
 				doDrawPicture = true;
 				
@@ -1034,7 +1034,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			
 			if( drawUp || doDrawPicture)
-				if( itemAppearance == ItemAppearance.Button)
+				if( kw == ItemAppearance.PopUp)
 					appearance = GroupAppearance.PopUp;
 
 			if( ! doPaintBackground)
@@ -1042,61 +1042,61 @@ namespace Janus.Windows.ButtonBar
 				Color temp1 = style.BackColor;
 				if( ! temp1.IsEmpty)
 				{	
-					StyleInformation.BackColor = style.BackColor;
-					StyleInformation.BorderColor = SystemColors.Highlight;
+					kc.BackColor = style.BackColor;
+					kc.BorderColor = SystemColors.Highlight;
 				}
 				else
 				{
-					StyleInformation.BackColor = GroupsBackgroundFormatStyle.BackColor;
-					StyleInformation.BorderColor = FlatBorderColor;
+					kc.BackColor = GroupsBackgroundFormatStyle.BackColor;
+					kc.BorderColor = FlatBorderColor;
 				}			
 			
-				Color temp2 = StyleInformation.BorderColor;
+				Color temp2 = kc.BorderColor;
 				if( temp2.IsEmpty)
 				{
-					StyleInformation.BackColor = BackColor;
-					StyleInformation.BorderColor = FlatBorderColor;
+					kc.BackColor = BackColor;
+					kc.BorderColor = FlatBorderColor;
 				}
 				
-				StyleInformation.Paint( graphics, imageArea, drawUp, drawDown, appearance, style);
+				kc.Paint( graphics, imageArea, drawUp, drawDown, appearance, style);
 			}
 			else if( visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 			{
 				if( drawUp || doDrawPicture)
 				{
 
-                    if( officePainter == null)
-						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
+                    if( kd == null)
+						kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 					
-					officePainter.PaintItem( graphics, imageArea, drawUp, doDrawPicture);
+					kd.PaintItem( graphics, imageArea, drawUp, doDrawPicture);
 				}
 			}
 			else
 			{
-				Janus.Windows.ButtonBar.Internal.ThemedItemPainter.PaintItem( graphics, imageArea, drawUp, drawDown, active, itemWidth);
+				Janus.Windows.ButtonBar.Internal.ThemedItemPainter.PaintItem( graphics, imageArea, drawUp, drawDown, active, item.ItemWidth);
 			}
 			
 			if( doDrawPicture)
 			{
-				if( ItemAppearance == ItemAppearance.Button || doPaintBackground)
+				if( ItemAppearance == ItemAppearance.PopUp || doPaintBackground)
 				{
 					pictureRectangle.Offset( 1, 1);
-					if( selectionArea == SelectionArea.FullItem)
+					if( kt == SelectionArea.FullItem)
 						textRectangle.Offset( 1, 1);
 				}
 			}
 			
-			if( active && drawUp && drawHotImage)
+			if( active && drawUp && ke)
 			{
 				// The hot image shifts by one pixel, like a pressed picture.
 				pictureRectangle.Offset( 1, 1);
 				DrawingHelper.DrawImage( graphics, item.Icon, image, pictureRectangle);
 			}
-			else if(  this.hasSmallImages)
+			else if(  (this.hq != null))
 			{
-				int imageIndex = this.GetImageIndex( item);
+				int imageIndex = this.b( item);
 				
-				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, smallImageList, active, pictureRectangle, formatStyle.BackColor);
+				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, hq, active, pictureRectangle, formatStyle.BackColor);
 			}
 			else
 				DrawingHelper.DrawImage( graphics, item.Icon, image, - 1, null, active, pictureRectangle, formatStyle.BackColor);
@@ -1110,7 +1110,7 @@ namespace Janus.Windows.ButtonBar
 			
 			stringFormat.LineAlignment = StringAlignment.Center;
 			
-			Font font = style.FontOrDefault( this.Font);
+			Font font = style.GetFont( this.Font);
 			
 			// Small-icon text is a single line, trimmed with an ellipsis.
 			stringFormat.FormatFlags = StringFormatFlags.NoWrap;
@@ -1128,10 +1128,10 @@ namespace Janus.Windows.ButtonBar
 					textRectangle.Offset(1, 1);
 					
 					bool forceTransparent = false;
-					if( itemAppearance == Janus.Windows.ButtonBar.ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+					if( kw == Janus.Windows.ButtonBar.ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 						forceTransparent = true;
 					
-					this.DrawDisabledText( graphics, formatStyle.BackColor, item.Text, font, stringFormat, textRectangle, forceTransparent, formatStyle.ForeColorAlphaMode);
+					this.DrawText( graphics, formatStyle.BackColor, item.Text, font, stringFormat, textRectangle, forceTransparent, formatStyle.ForeColorAlphaMode);
 				}
 			
 			stringFormat.Dispose();
@@ -1143,13 +1143,13 @@ namespace Janus.Windows.ButtonBar
         {
 			get
 			{
-				return blendColor;
+				return ky;
 			}
 			set
 			{
-				if( ! blendColor.Equals( value))
+				if( ! ky.Equals( value))
 				{
-					blendColor = value;
+					ky = value;
 					this.Invalidate();
 				}
 			}
@@ -1166,7 +1166,7 @@ namespace Janus.Windows.ButtonBar
 		
 		public bool ShouldSerializeBlendColor()
 		{
-			return ! blendColor.Equals( SystemColors.Window);
+			return ! ky.Equals( SystemColors.Window);
 		}
 		
 		ButtonBar IButtonBarOwner.ButtonBar
@@ -1184,14 +1184,14 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return groupsFormatStyle;
+				return kz;
 			}
 
 		}
 		
 		public bool ShouldSerializeGroupsFormatStyle()
 		{
-			return groupsFormatStyle.ShouldSerialize();
+			return kz.ShouldSerialize();
 		}
 		
 		/// <summary>
@@ -1200,11 +1200,11 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		public void ResetGroupsFormatStyle()
 		{
-			if( groupsFormatStyle.ShouldSerialize())
+			if( kz.ShouldSerialize())
 			{
-				groupsFormatStyle.Reset();
+				kz.Reset();
 				
-				this.UpdateLayout( false);
+				this.RecreateScrollers( false);
 			}
 		}
 		
@@ -1215,20 +1215,20 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return groupsBackgroundFormatStyle;
+				return la;
 			}
 		}
 		
 		public bool ShouldSerializeGroupsBackgroundFormatStyle()
 		{
-			return groupsBackgroundFormatStyle.ShouldSerialize();
+			return la.ShouldSerialize();
 		}
 		
 		public void ResetGroupsBackgroundFormatStyle()
 		{
-			if( groupsBackgroundFormatStyle.ShouldSerialize())
+			if( la.ShouldSerialize())
 			{
-				groupsBackgroundFormatStyle.Reset();
+				la.Reset();
 				
 				this.Invalidate();
 			}
@@ -1241,13 +1241,13 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return itemsFormatStyle;
+				return lb;
 			}
 		}
 		
 		public bool ShouldSerializeItemsFormatStyle()
 		{
-			return itemsFormatStyle.ShouldSerialize();
+			return lb.ShouldSerialize();
 		}
 		
 		/// <summary>
@@ -1255,11 +1255,11 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		public void ResetItemsFormatStyle()
 		{
-			if( itemsFormatStyle.ShouldSerialize())
+			if( lb.ShouldSerialize())
 			{
-				itemsFormatStyle.Reset();
+				lb.Reset();
 				
-				this.RefreshItems();
+				this.RecreateScrollers(false);
 			}
 		}
 		
@@ -1270,7 +1270,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return selectedItemFormatStyle;
+				return lc;
 			}
 		}
 	}

@@ -117,7 +117,7 @@ namespace Janus.Windows.ButtonBar
         }
         #endregion
 
-        private ButtonBarFormatStyle createDefaultFormatStyle()
+        internal ButtonBarFormatStyle createDefaultFormatStyle()
         {
             ButtonBarFormatStyle formatStyle = new ButtonBarFormatStyle();
             // The style is a new instance on each call. The control's current BackColor and
@@ -166,7 +166,7 @@ namespace Janus.Windows.ButtonBar
                 if (!Enum.IsDefined(typeof(AlphaMode), value)) { throw new InvalidEnumArgumentException(); }
                 // UseAlpha is refused here because AlphaMode is the value that BackColorAlphaMode
                 // and ForeColorAlphaMode fall back to when they are UseAlpha.
-                if (value == AlphaMode.UseAlpha) { throw new ArgumentException(); }
+                if (value == AlphaMode.Empty) { throw new ArgumentException(); }
                 if (this.lg != value)
                 {
                     this.lg = value;
@@ -177,7 +177,7 @@ namespace Janus.Windows.ButtonBar
         #endregion
 
         #region BackColorAlphaMode
-        [DefaultValue(AlphaMode.UseAlpha)]
+        [DefaultValue(AlphaMode.Empty)]
         [Description("Specifies the level of alpha (transparency) to use in the background.")]
         public AlphaMode BackColorAlphaMode
         {
@@ -205,7 +205,7 @@ namespace Janus.Windows.ButtonBar
         }
 
         #region ForeColorAlphaMode
-        [DefaultValue(AlphaMode.UseAlpha)]
+        [DefaultValue(AlphaMode.Empty)]
         [Description("Specifyies the level of alpha (transparency) to use in the foreground.")]
         public AlphaMode ForeColorAlphaMode
         {
@@ -237,7 +237,7 @@ namespace Janus.Windows.ButtonBar
                 // UseAlpha means "inherit": the shared AlphaMode is used instead. For example, lh
                 // = UseAlpha with lg = Opaque gives Opaque, while lh = Opaque always gives Opaque
                 // whatever lg is.
-                return (this.lh == AlphaMode.UseAlpha) ? this.lg : this.lh;
+                return (this.lh == AlphaMode.Empty) ? this.lg : this.lh;
             }
         }
 
@@ -251,7 +251,7 @@ namespace Janus.Windows.ButtonBar
             {
                 // Same fallback rule as the background: a ForeColorAlphaMode of UseAlpha resolves
                 // to AlphaMode.
-                return (this.li == AlphaMode.UseAlpha) ? this.lg : this.li;
+                return (this.li == AlphaMode.Empty) ? this.lg : this.li;
             }
         }
         #endregion
@@ -366,17 +366,17 @@ namespace Janus.Windows.ButtonBar
             {
 				// The owner-draw handler gets the first chance to paint. If it sets Handled, the
 				// default background is skipped.
-				if (hostingButtonBar.IsOwnerDraw(OwnerDrawnArea.GroupBackground))
+				if (hostingButtonBar.IsDefinedArea(OwnerDrawnArea.GroupBackground))
 				{
-					DrawButtonBarAreaEventArgs cde = new DrawButtonBarAreaEventArgs(e.Graphics, hostingButtonBar,ButtonBarArea.GroupBackground, hostingButtonBar.DefaultFormatStyle, hostingGroup );
-					hostingButtonBar.OnDrawButtonBarArea(cde);
+					DrawButtonBarAreaEventArgs cde = new DrawButtonBarAreaEventArgs(e.Graphics, hostingButtonBar,ButtonBarArea.GroupBackground, hostingButtonBar.createDefaultFormatStyle(), hostingGroup );
+					hostingButtonBar.OnDrawBarAreaInternal(cde);
                     handled = cde.Handled;
                 }
 	
                 // The default drawing covers the full client rectangle, limited to the clip
                 // rectangle of this paint pass.
                 if (!handled)
-			        hostingButtonBar.DrawGroupBackground(e.Graphics, this.ClientRectangle,e.ClipRectangle);
+			        hostingButtonBar.PaintBar(e.Graphics, this.ClientRectangle,e.ClipRectangle);
             }
 		}
 
@@ -393,7 +393,7 @@ namespace Janus.Windows.ButtonBar
 				if (hostingGroup.Container)
 				{
 					hostingGroup.Container = false;
-                    hostingButtonBar.SetScrollBar(true);
+                    hostingButtonBar.RecreateScrollers(true);
  				}
 			}
 

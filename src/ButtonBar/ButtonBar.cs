@@ -17,7 +17,7 @@ using TextBox = System.Windows.Forms.TextBox;
 
 namespace Janus.Windows.ButtonBar
 {
-    public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
+    public partial class ButtonBar : Control, IButtonBarOwner, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
     {
         private void ReadLayoutProperties(JanusLayoutReader reader)
         {
@@ -25,12 +25,12 @@ namespace Janus.Windows.ButtonBar
             ky = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
             ib = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
             jh = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
-            this.a(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
-            this.a(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
-            this.a(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
             kb = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
-            this.a(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
-            this.a(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
+            this.LoadLayout(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
             ka = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
             reader.DeserializeObject(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), VisualStyleAreas);
             VisualStyle = ( ((VisualStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard))) );
@@ -67,14 +67,14 @@ namespace Janus.Windows.ButtonBar
             ke = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false))) );
             ir = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
             ja = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
-            a(true);
+            RecreateScrollers(true);
         }
 
         #region IJanusXmlLayoutsSupport Members
 
         internal void WriteLayout(JanusLayoutWriter writer)
         {
-            a(writer);
+            SaveLayout(writer);
         }
 
         internal void ReadLayout(JanusLayoutReader reader)
@@ -151,7 +151,7 @@ namespace Janus.Windows.ButtonBar
             jt = Janus.Windows.ButtonBar.BorderStyle.Light3D;
             hg = new ButtonBarLayoutCollection(this);
             v();
-            a(true);
+            RecreateScrollers(true);
             ht = null;
             hu = Rectangle.Empty;
             gw = new JNSP(this, -1, jw, GroupAppearance, jt, jh, gx);
@@ -162,7 +162,7 @@ namespace Janus.Windows.ButtonBar
             gz.Bounds = ( Rectangle.Empty);
             gw.Bounds = ( (Rectangle.Empty));
             gz.a(new EventHandler(OnScrollDownButtonClick));
-            la = new ButtonBarFormatStyle(( (JNSK)this), PredefinedStyle.GroupBackground);
+            la = new ButtonBarFormatStyle(( (IButtonBarOwner)this), PredefinedStyle.GroupBackground);
             kz = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
             lb = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
             le = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
@@ -225,10 +225,10 @@ namespace Janus.Windows.ButtonBar
             {
                 gv.Start();
                 jj = ( (ButtonBarItem)(null));
-                e( (ButtonBarItem)(null));
+                SelectItem( (ButtonBarItem)(null));
                 if (!hx && hv.Height > 0 && hv.Width > 0 && ((int)(he)) == 0)
                 {
-                    e(hp);
+                    ScrollToGroup(hp);
                 }
                 else
                 {
@@ -302,8 +302,8 @@ namespace Janus.Windows.ButtonBar
             }
 
             //Always reset the groups background to the ButtonBarStyle
-            GroupsBackgroundFormatStyle.a(style);
-            a(false);
+            GroupsBackgroundFormatStyle.ApplyStyle(style);
+            RecreateScrollers(false);
         }
 
         /// <summary>
@@ -353,9 +353,9 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( true);
             kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
-            SelectedItemFormatStyle.a(ButtonBarStyle.VisualStudio);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.VisualStudio);
             ke = false;
-            a(true);
+            RecreateScrollers(true);
         }
 
         private void ApplyOutlookExpressStyle()
@@ -381,8 +381,8 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( (false));
             kt = Janus.Windows.ButtonBar.SelectionArea.Image;
             kw = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
-            SelectedItemFormatStyle.a(ButtonBarStyle.OfficeXP);
-            HoverItemFormatStyle.a(ButtonBarStyle.OfficeXP);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
             ke = ( (true));
         }
         private void ApplyOffice2003Style()
@@ -392,10 +392,10 @@ namespace Janus.Windows.ButtonBar
             kt = Janus.Windows.ButtonBar.SelectionArea.Image;
             ke = ( (true));
             kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
-            SelectedItemFormatStyle.a(ButtonBarStyle.Office2003);
-            HoverItemFormatStyle.a(ButtonBarStyle.Office2003);
-            GroupsFormatStyle.a(ButtonBarStyle.Office2003);
-            this.le.a(ButtonBarStyle.Office2003);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            GroupsFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            this.le.ApplyStyle(ButtonBarStyle.Office2003);
         }
         private void ApplyCommonDialogStyle()
         {
@@ -404,8 +404,8 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( (true));
             kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
-            SelectedItemFormatStyle.a(ButtonBarStyle.CommonDialog);
-            HoverItemFormatStyle.a(ButtonBarStyle.CommonDialog);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
             ke = ( (true));
         }
         #endregion
@@ -416,7 +416,7 @@ namespace Janus.Windows.ButtonBar
         /// <summary>
         /// Specifies how the drop target will be represented in a drag operation.
         /// </summary>
-        [DefaultValue(DragStyle.Rectangle), Description("Specifies how the drop target will be represented in a drag operation.")]
+        [DefaultValue(DragStyle.DropLine), Description("Specifies how the drop target will be represented in a drag operation.")]
         public DragStyle DragStyle
         {
             get { return hn; }
@@ -557,7 +557,7 @@ namespace Janus.Windows.ButtonBar
                 horizontal = ( (true));
             }
             ButtonBarItem lastItem ;
-            lastItem = i(jr);
+            lastItem = GetLastVisibleItem(jr);
             if (jj == null)
             {
                 return ;
@@ -703,7 +703,7 @@ namespace Janus.Windows.ButtonBar
                     horizontal = ( (true));
                 }
                 ButtonBarItem lastItem ;
-                lastItem = i(jr);
+                lastItem = GetLastVisibleItem(jr);
                 if (jj == null)
                 {
                     return ;

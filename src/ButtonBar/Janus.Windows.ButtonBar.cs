@@ -15,117 +15,116 @@ namespace Janus.Windows.ButtonBar {
     [DefaultProperty("Groups")]
     [DefaultEvent("ItemClick")]
     [LicenseProvider(typeof(ButtonBarLicenseProvider))]
-    public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl {
+    public partial class ButtonBar : Control, IButtonBarOwner, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl {
         public const int AlphaEmpty = -1;
 
-        private IContainer components;
-        private System.Windows.Forms.Timer timer;
-        internal JNSP contextMenu;
-        private ImageList imageList;
-        private System.Windows.Forms.TextBox editBox;
-        internal JNSP secondContextMenu;
+        private IContainer gu;
+        private System.Windows.Forms.Timer gv;
+        internal JNSP gw;
+        private ImageList gx;
+        private System.Windows.Forms.TextBox gy;
+        internal JNSP gz;
         private ButtonBarLicenseProvider.bn license;
         private bool initializing;
-        private ButtonBarLayoutCollection layouts;
+        private ButtonBarLayoutCollection hg;
         private ButtonBarLayout appliedLayout;
-        private ButtonBarGroup activeGroup;
-        private ImageList smallImageList;
-        private ScrollLocation scrollLocation;
-        private ImageList largeImageList;
-        private SolidBrush solidBrush;
-        private Rectangle contentRectangle;
-        private Cursor dragCursor;
+        private ButtonBarGroup hp;
+        private ImageList hq;
+        private ScrollLocation hr;
+        private ImageList hs;
+        private SolidBrush ij;
+        private Rectangle hu;
+        private Cursor iv;
         private ButtonBarItem focusedItem;
-        private ButtonBarGroupCollection groups;
+        private ButtonBarGroupCollection je;
         private bool mouseDown;
         private bool mouseInside;
         private ButtonBarItem hotItem;
-        internal ButtonBarItem pressedItem;
+        internal ButtonBarItem ix;
         private ButtonBarItem lastHotItem;
-        private JNSG scrollHelper;
-        private ButtonBarGroup hotGroup;
-        private ButtonBarGroup pressedGroup;
-        internal ButtonBarItem dragItem;
+        private ButtonBarGroup jm;
+        private ButtonBarGroup jn;
+        internal ButtonBarItem ji;
         internal ButtonBarGroup dropGroup;
-        private BorderStyle borderStyle;
-        private JNSI paintHelper;
+        private BorderStyle jt;
+        private JNSI kd;
         private Point dragStartPoint;
-        private ButtonBarFormatStyle groupsFormatStyle;
-        private ButtonBarFormatStyle itemsFormatStyle;
-        private ButtonBarFormatStyle selectedItemFormatStyle;
-        private ButtonBarFormatStyle hoverItemFormatStyle;
-        private ButtonBarFormatStyle hoverGroupFormatStyle;
+        private ButtonBarFormatStyle kz;
+        private ButtonBarFormatStyle lb;
+        private ButtonBarFormatStyle lc;
+        private ButtonBarFormatStyle ld;
+        private ButtonBarFormatStyle le;
 
-        private ButtonBarStyle buttonBarStyle = ButtonBarStyle.Office2000;
+        private ButtonBarStyle hb = ButtonBarStyle.Office2000;
         private bool paintEnabled = true;
-        private UnfoldEffect unfoldEffect = UnfoldEffect.Slide;
-        private ButtonBarLayout currentLayout = null;
+        private UnfoldEffect he = UnfoldEffect.Slide;
+        private ButtonBarLayout hh = null;
         private bool layoutDirty = false;
-        private bool groupAnimating = false;
+        private bool hk = false;
         private bool capturing = false;
-        private bool scrollTimerActive = false;
-        private DragStyle dragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
-        private bool keepSelection = true;
+        private bool hj = false;
+        private DragStyle hn = Janus.Windows.ButtonBar.DragStyle.DropLine;
+        private bool ho = true;
         internal Rectangle dropLineBounds = Rectangle.Empty;
-        private bool headerVisible = true;
-        private bool dragging = false;
-        private int defaultGroupImageIndex = -1;
-        private int defaultItemSmallImageIndex = -1;
-        private int defaultItemLargeImageIndex = -1;
-        private Color dropLineColor = Color.Red;
-        private int dropIndex = -1;
+        private bool hw = true;
+        private bool ik = false;
+        private int hy = -1;
+        private int hz = -1;
+        private int ia = -1;
+        private Color ib = Color.Red;
+        private int ic = -1;
         private int scrollOffset = 0;
         private int scrollMax = 0;
         private int hotIndex = -1;
         private int pressedIndex = -1;
         private Brush backgroundBrush = null;
-        private bool scrollUpPressed = false;
-        private bool scrollDownPressed = false;
-        private ToolTip toolTip = null;
+        private bool hl = false;
+        private bool hm = false;
+        private ToolTip im = null;
         private bool editing = false;
         private bool focusPending = false;
         private bool closingEdit = false;
-        private bool showToolTips = true;
+        private bool ir = true;
         private int editGroupIndex = -1;
         private int editItemIndex = -1;
-        private bool allowGroupDrag = true;
-        private Point mouseDownPoint = Point.Empty;
-        private OwnerDrawnArea ownerDrawnArea = Janus.Windows.ButtonBar.OwnerDrawnArea.None;
-        private ThemedArea themedArea = ThemedArea.All;
+        private bool iw = true;
+        private Point iy = Point.Empty;
+        private OwnerDrawnArea iz = Janus.Windows.ButtonBar.OwnerDrawnArea.None;
+        private ThemedArea ja = ThemedArea.All;
         private Bitmap backBuffer = null;
         private Bitmap dragImage = null;
         private Rectangle dragRectangle = Rectangle.Empty;
-        private Color flatBorderColor = SystemColors.ControlDark;
-        private DragMode dragMode = Janus.Windows.ButtonBar.DragMode.Automatic;
+        private Color jh = SystemColors.ControlDark;
+        private DragMode jp = Janus.Windows.ButtonBar.DragMode.Automatic;
         private bool dragCanceled = false;
-        private GroupAppearance groupAppearance = Janus.Windows.ButtonBar.GroupAppearance.Light3D;
+        private GroupAppearance js = Janus.Windows.ButtonBar.GroupAppearance.Light3D;
         private bool animate = true;
-        private float gradientBlend = 0;
-        private ButtonBarOrientation orientation = ButtonBarOrientation.Vertical;
-        private Brush groupBrush = null;
-        private Brush itemBrush = null;
-        private Color gradientColor = Color.Empty;
-        private Size smallImageSize = Size.Empty;
-        private Size largeImageSize = Size.Empty;
-        private JNSM stateHelper = new JNSM();
-        private bool hoverShadow = false;
+        private float jv = 0;
+        private ButtonBarOrientation jw = ButtonBarOrientation.Vertical;
+        private Brush jx = null;
+        private Brush jy = null;
+        private Color jz = Color.Empty;
+        private Size ka = Size.Empty;
+        private Size kb = Size.Empty;
+        private JNSM kc = new JNSM();
+        private bool ke = false;
         private bool themesInitialized = false;
-        private ImageDrawMode backgroundImageDrawMode = Janus.Windows.ButtonBar.ImageDrawMode.Stretched;
-        private SelectionArea selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
-        private ButtonBarVisualStyleAreas visualStyleAreas = null;
-        private VisualStyle visualStyle = Janus.Windows.ButtonBar.VisualStyle.Standard;
-        private ItemAppearance itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
-        private Color blendColor = SystemColors.Window;
-        private ButtonBarFormatStyle groupsBackgroundFormatStyle = null;
-        private int alpha = -1;
-        private AlphaMode alphaMode = Janus.Windows.ButtonBar.AlphaMode.Opaque;
-        private AlphaMode backColorAlphaMode = Janus.Windows.ButtonBar.AlphaMode.Empty;
-        private AlphaMode foreColorAlphaMode = Janus.Windows.ButtonBar.AlphaMode.Empty;
+        private ImageDrawMode ks = Janus.Windows.ButtonBar.ImageDrawMode.Stretched;
+        private SelectionArea kt = Janus.Windows.ButtonBar.SelectionArea.Image;
+        private ButtonBarVisualStyleAreas ku = null;
+        private VisualStyle kv = Janus.Windows.ButtonBar.VisualStyle.Standard;
+        private ItemAppearance kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+        private Color ky = SystemColors.Window;
+        private ButtonBarFormatStyle la = null;
+        private int lf = -1;
+        private AlphaMode lg = Janus.Windows.ButtonBar.AlphaMode.Opaque;
+        private AlphaMode lh = Janus.Windows.ButtonBar.AlphaMode.Empty;
+        private AlphaMode li = Janus.Windows.ButtonBar.AlphaMode.Empty;
 
         public ButtonBar() {
             this.ValidateLicense();
-            this.f();
-            this.e();
+            this.InitializeComponent();
+            this.InitializeButtonBar();
             base.SetStyle(System.Windows.Forms.ControlStyles.Selectable, false);
             base.SetStyle(System.Windows.Forms.ControlStyles.ResizeRedraw, true);
             base.SetStyle(System.Windows.Forms.ControlStyles.UserPaint, true);
@@ -152,14 +151,14 @@ namespace Janus.Windows.ButtonBar {
         }
 
         void Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport.Deserialize(Janus.Windows.Common.Layouts.JanusLayoutReader info) {
-            this.b(info);
+            this.ReadLayout(info);
             base.Update();
         }
 
         void Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport.Serialize(Janus.Windows.Common.Layouts.JanusLayoutWriter info) {
             this.SaveLayout(info);
-            if (layouts.Count > 0) {
-                info.AddValue(global::b.a("\u0016;#5/.)"), layouts);
+            if (hg.Count > 0) {
+                info.AddValue(global::b.a("\u0016;#5/.)"), hg);
             }
         }
 
@@ -173,9 +172,9 @@ namespace Janus.Windows.ButtonBar {
 
         void ISupportInitialize.EndInit() {
             if (initializing) {
-                currentLayout = layouts.gkw();
-                if (currentLayout != null) {
-                    currentLayout.a(this);
+                hh = hg.gkw();
+                if (hh != null) {
+                    hh.a(this);
                 }
 
                 OnLayoutLoad(EventArgs.Empty);
@@ -189,10 +188,10 @@ namespace Janus.Windows.ButtonBar {
         [DefaultValue(UnfoldEffect.Slide)]
         public UnfoldEffect UnfoldEffect {
             get {
-                return this.unfoldEffect;
+                return this.he;
             }
             set {
-                this.unfoldEffect = value;
+                this.he = value;
             }
         }
 
@@ -273,19 +272,19 @@ namespace Janus.Windows.ButtonBar {
 
         ImageList Janus.Windows.Common.IJanusControl.ImageList {
             get {
-                return this.smallImageList;
+                return this.hq;
             }
         }
 
         ImageList Janus.Windows.Common.IJanusControl.LargeImageList {
             get {
-                return this.largeImageList;
+                return this.hs;
             }
         }
 
         IList Janus.Windows.Common.IJanusControl.Layouts {
             get {
-                return this.layouts;
+                return this.hg;
             }
         }
 
@@ -386,14 +385,14 @@ namespace Janus.Windows.ButtonBar {
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public ButtonBarLayoutCollection Layouts {
             get {
-                return layouts;
+                return hg;
             }
         }
 
         [Browsable(false), DefaultValue(null), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ButtonBarLayout CurrentLayout {
             get {
-                return currentLayout;
+                return hh;
             }
 
             set {
@@ -405,21 +404,21 @@ namespace Janus.Windows.ButtonBar {
                     throw new InvalidOperationException("The value of ButtonBarLayout.AllowEdit property must be true.");
                 }
 
-                if (currentLayout != value) {
+                if (hh != value) {
                     System.ComponentModel.CancelEventArgs ce = new System.ComponentModel.CancelEventArgs(false);
                     OnCurrentLayoutChanging(ce);
                     if (ce.Cancel) {
                         return;
                     }
 
-                    if (currentLayout != null) {
-                        currentLayout.a((ButtonBar) null);
-                        currentLayout.ph = false;
+                    if (hh != null) {
+                        hh.a((ButtonBar) null);
+                        hh.ph = false;
                     }
 
-                    currentLayout = value;
-                    if (currentLayout != null) {
-                        currentLayout.a(this);
+                    hh = value;
+                    if (hh != null) {
+                        hh.a(this);
                     }
 
                     if (initializing) {
@@ -432,14 +431,14 @@ namespace Janus.Windows.ButtonBar {
         }
 
         private void ApplyCurrentLayout() {
-            appliedLayout = currentLayout;
+            appliedLayout = hh;
             ButtonBarLayout l = null;
-            if (currentLayout != null) {
-                l = currentLayout.gks();
+            if (hh != null) {
+                l = hh.gks();
             }
 
             if (l == null || l.LayoutString == "") {
-                this.b(new JanusLayoutReader());
+                this.ReadLayout(new JanusLayoutReader());
             }
             else {
                 JanusLayoutReader info = JanusLayoutReader.FromLayout(l);
@@ -486,7 +485,7 @@ namespace Janus.Windows.ButtonBar {
         public ButtonBarLayout GetLayout() {
             ButtonBarLayout layout = new ButtonBarLayout();
             JanusLayoutWriter info = new JanusLayoutWriter();
-            this.b(info);
+            this.SaveLayout(info);
             JanusLayoutWriter.StoreInLayout(global::b.a("\u0018/..54\u0018;("), info, layout);
 
             return layout;
@@ -504,155 +503,155 @@ namespace Janus.Windows.ButtonBar {
             }
 
             if (ShouldSerializeBlendColor()) {
-                info.AddValue(global::b.a("\u00186?4>\u0019565("), blendColor);
+                info.AddValue(global::b.a("\u00186?4>\u0019565("), ky);
             }
 
             if (ShouldSerializeDropLineColor()) {
-                info.AddValue(global::b.a("\u001E(5*\u001634?\u0019565("), dropLineColor);
+                info.AddValue(global::b.a("\u001E(5*\u001634?\u0019565("), ib);
             }
 
             if (ShouldSerializeFlatBorderColor()) {
-                info.AddValue(global::b.a("\u001C6;.\u00185(>?(\u0019565("), flatBorderColor);
+                info.AddValue(global::b.a("\u001C6;.\u00185(>?(\u0019565("), jh);
             }
 
             if (ShouldSerializeGroupsFormatStyle()) {
-                info.AddValue(global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), groupsFormatStyle);
+                info.AddValue(global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), kz);
             }
 
             if (ShouldSerializeHoverItemFormatStyle()) {
-                info.AddValue(global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), hoverItemFormatStyle);
+                info.AddValue(global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), ld);
             }
 
             if (ShouldSerializeItemsFormatStyle()) {
-                info.AddValue(global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), itemsFormatStyle);
+                info.AddValue(global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), lb);
             }
 
             if (ShouldSerializeGroupsBackgroundFormatStyle()) {
-                info.AddValue(global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), groupsBackgroundFormatStyle);
+                info.AddValue(global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
             }
 
             if (ShouldSerializeLargeImageSize()) {
-                info.AddValue(global::b.a("\u0016;(=?\u00137;=?\t3 ?"), largeImageSize);
+                info.AddValue(global::b.a("\u0016;(=?\u00137;=?\t3 ?"), kb);
             }
 
             if (ShouldSerializeSelectedItemFormatStyle()) {
-                info.AddValue(global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), selectedItemFormatStyle);
+                info.AddValue(global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), lc);
             }
 
             if (ShouldSerializeSmallImageSize()) {
-                info.AddValue(global::b.a("\t7;66\u00137;=?\t3 ?"), smallImageSize);
+                info.AddValue(global::b.a("\t7;66\u00137;=?\t3 ?"), ka);
             }
 
-            if (!this.allowGroupDrag) {
-                info.AddValue(global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), allowGroupDrag);
+            if (!this.iw) {
+                info.AddValue(global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), iw);
             }
 
-            if (this.alpha != 255) {
-                info.AddValue(global::b.a("\u001B6*2;"), alpha);
+            if (this.lf != 255) {
+                info.AddValue(global::b.a("\u001B6*2;"), lf);
             }
 
-            if (this.alphaMode != Janus.Windows.ButtonBar.AlphaMode.Opaque) {
-                info.AddValue(global::b.a("\u001B6*2;\u00175>?"), alphaMode);
+            if (this.lg != Janus.Windows.ButtonBar.AlphaMode.Opaque) {
+                info.AddValue(global::b.a("\u001B6*2;\u00175>?"), lg);
             }
 
-            if (backColorAlphaMode != Janus.Windows.ButtonBar.AlphaMode.Empty) {
-                info.AddValue(global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), backColorAlphaMode);
+            if (lh != Janus.Windows.ButtonBar.AlphaMode.Empty) {
+                info.AddValue(global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), lh);
             }
 
             if (this.BackgroundImage != null) {
                 info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?"), BackgroundImage);
             }
 
-            if (this.backgroundImageDrawMode != Janus.Windows.ButtonBar.ImageDrawMode.Stretched) {
-                info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), backgroundImageDrawMode);
+            if (this.ks != Janus.Windows.ButtonBar.ImageDrawMode.Stretched) {
+                info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), ks);
             }
 
-            if (this.borderStyle != default(BorderStyle)) {
-                info.AddValue(global::b.a("\u00185(>?(\t.#6?"), borderStyle);
+            if (this.jt != default(BorderStyle)) {
+                info.AddValue(global::b.a("\u00185(>?(\t.#6?"), jt);
             }
 
-            if (this.gradientBlend != 0) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u00186?4>"), gradientBlend);
+            if (this.jv != 0) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u00186?4>"), jv);
             }
 
-            if (this.defaultGroupImageIndex != -1) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), defaultGroupImageIndex);
+            if (this.hy != -1) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), hy);
             }
 
-            if (this.defaultItemLargeImageIndex != -1) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), defaultItemLargeImageIndex);
+            if (this.ia != -1) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), ia);
             }
 
-            if (this.defaultItemSmallImageIndex != -1) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), defaultItemSmallImageIndex);
+            if (this.hz != -1) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), hz);
             }
 
             if (this.DragMode != Janus.Windows.ButtonBar.DragMode.Automatic) {
-                info.AddValue(global::b.a("\u001E(;=\u00175>?"), dragMode);
+                info.AddValue(global::b.a("\u001E(;=\u00175>?"), jp);
             }
 
-            if (dragStyle != Janus.Windows.ButtonBar.DragStyle.DropLine) {
-                info.AddValue(global::b.a("\u001E(;=\t.#6?"), dragStyle);
+            if (hn != Janus.Windows.ButtonBar.DragStyle.DropLine) {
+                info.AddValue(global::b.a("\u001E(;=\t.#6?"), hn);
             }
 
             if (this.Font != Control.DefaultFont) {
                 info.AddValue(global::b.a("\u001C54."), Font);
             }
 
-            if (this.foreColorAlphaMode != Janus.Windows.ButtonBar.AlphaMode.Empty) {
-                info.AddValue(global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), foreColorAlphaMode);
+            if (this.li != Janus.Windows.ButtonBar.AlphaMode.Empty) {
+                info.AddValue(global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), li);
             }
 
-            if (this.groupAppearance != Janus.Windows.ButtonBar.GroupAppearance.Light3D) {
-                info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), groupAppearance);
+            if (this.js != Janus.Windows.ButtonBar.GroupAppearance.Light3D) {
+                info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), js);
             }
 
-            if (this.groups.Count > 0) {
-                info.AddValue(global::b.a("\u001D(5/*)"), groups);
+            if (this.je.Count > 0) {
+                info.AddValue(global::b.a("\u001D(5/*)"), je);
             }
 
-            if (!this.headerVisible) {
-                info.AddValue(global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), headerVisible);
+            if (!this.hw) {
+                info.AddValue(global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), hw);
             }
 
-            if (this.itemAppearance != Janus.Windows.ButtonBar.ItemAppearance.PopUp) {
-                info.AddValue(global::b.a("\u0013.?7\u001B**?;(;49?"), itemAppearance);
+            if (this.kw != Janus.Windows.ButtonBar.ItemAppearance.PopUp) {
+                info.AddValue(global::b.a("\u0013.?7\u001B**?;(;49?"), kw);
             }
 
-            if (!this.keepSelection) {
-                info.AddValue(global::b.a("\u0011??*\t?6?9.354"), keepSelection);
+            if (!this.ho) {
+                info.AddValue(global::b.a("\u0011??*\t?6?9.354"), ho);
             }
 
-            if (this.orientation != ButtonBarOrientation.Vertical) {
-                info.AddValue(global::b.a("\u0015(3?4.;.354"), orientation);
+            if (this.jw != ButtonBarOrientation.Vertical) {
+                info.AddValue(global::b.a("\u0015(3?4.;.354"), jw);
             }
 
-            if (this.ownerDrawnArea != Janus.Windows.ButtonBar.OwnerDrawnArea.None) {
-                info.AddValue(global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), ownerDrawnArea);
+            if (this.iz != Janus.Windows.ButtonBar.OwnerDrawnArea.None) {
+                info.AddValue(global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), iz);
             }
 
-            if (this.scrollLocation != default(ScrollLocation)) {
-                info.AddValue(global::b.a("\t9(566\u001659;.354"), scrollLocation);
+            if (this.hr != default(ScrollLocation)) {
+                info.AddValue(global::b.a("\t9(566\u001659;.354"), hr);
             }
 
-            if (this.selectionArea != Janus.Windows.ButtonBar.SelectionArea.FullItem) {
-                info.AddValue(global::b.a("\t?6?9.354\u001B(?;"), selectionArea);
+            if (this.kt != Janus.Windows.ButtonBar.SelectionArea.FullItem) {
+                info.AddValue(global::b.a("\t?6?9.354\u001B(?;"), kt);
             }
 
-            if (this.hoverShadow) {
-                info.AddValue(global::b.a("\t2;>5-\u00154\u00125,?("), hoverShadow);
+            if (this.ke) {
+                info.AddValue(global::b.a("\t2;>5-\u00154\u00125,?("), ke);
             }
 
-            if (!this.showToolTips) {
-                info.AddValue(global::b.a("\t25-\u000E556\u000E3*)"), showToolTips);
+            if (!this.ir) {
+                info.AddValue(global::b.a("\t25-\u000E556\u000E3*)"), ir);
             }
 
-            if (themedArea != ThemedArea.All) {
-                info.AddValue(global::b.a("\u000E2?7?>\u001B(?;)"), themedArea);
+            if (ja != ThemedArea.All) {
+                info.AddValue(global::b.a("\u000E2?7?>\u001B(?;)"), ja);
             }
 
             if (this.VisualStyle != Janus.Windows.ButtonBar.VisualStyle.Standard) {
-                info.AddValue(global::b.a("\u000C3)/;6\t.#6?"), visualStyle);
+                info.AddValue(global::b.a("\u000C3)/;6\t.#6?"), kv);
             }
 
             #endregion
