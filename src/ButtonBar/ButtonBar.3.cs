@@ -411,7 +411,7 @@ namespace Janus.Windows.ButtonBar
 				adjustIndex = false;
 				if (this.ji.od < this.jj.od)
 				{
-					this.jj = this.b(this.jj.od);
+					this.jj = this.GetNextVisibleItem(this.jj.od);
 				}
 			}
 

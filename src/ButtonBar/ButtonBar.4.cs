@@ -380,7 +380,7 @@ namespace Janus.Windows.ButtonBar
 				gz.a(false);
 				gw.a(false);
 			}
-			RecreateScrollers();
+			RecreateScrollers(false);
 		}
 
 		/// <summary>Indicates whether a ToolTip is shown when the mouse passes over a group or item.</summary>
@@ -816,12 +816,6 @@ namespace Janus.Windows.ButtonBar
 					if (clickedItem == ix)
 					{
 						ItemEventArgs ea = new ItemEventArgs(clickedItem);
-						if (jl != null)
-						{
-							jl.gjx();
-							jl.b();
-							jl = null;
-						}
 						SelectedItem = clickedItem;
 						ix = null;
 						OnItemClick(ea);

@@ -822,7 +822,7 @@ namespace Janus.Windows.ButtonBar
 				if (!IsThemedArea(ThemedArea.Groups))
 				{
 					int nTextIndex = b(group);
-					JNSN.DrawControlIcon(g, 
+					DrawingHelper.DrawImage(g, 
 										 group.Icon, 
 										 lposSmallImage,
 										 nTextIndex,

@@ -316,36 +316,36 @@ namespace Janus.Windows.ButtonBar
 				// hidden.
 				if( hv.Height <= 0 )
 				{
-					gw.SetVisible(false);
-					gz.SetVisible(false);
+					gw.a(false);
+					gz.a(false);
 					return;
 				}
 				
 				// The back button is hidden only when topItem is the first visible item and its
 				// leading edge lies inside itemsArea.
 				if( jj == null || firstVisibleItemInGroup == null)
-					gw.SetVisible( false);
+					gw.a( false);
 				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Top >= hv.Top)
-					gw.SetVisible( false);
+					gw.a( false);
 				else
-					gw.SetVisible( true);
+					gw.a( true);
 
 				if( jr != null && lastVisibleItemInGroup != null)
 					if( jr.View == ButtonBarView.LargeIcons)
 					{
 						if( jj == null)
-							gz.SetVisible( false);
+							gz.a( false);
 						else if( lastVisibleItemInGroup.TextBounds.Bottom <= hv.Bottom || jj.od == lastVisibleItemInGroup.od)
-							gz.SetVisible( false);
+							gz.a( false);
 						else
-							gz.SetVisible( true);
+							gz.a( true);
 					}
 					else if( lastVisibleItemInGroup.Bounds.Bottom <= hv.Bottom)
-						gz.SetVisible( false);
+						gz.a( false);
 					else
-						gz.SetVisible( true);
+						gz.a( true);
 				else
-					gz.SetVisible( false);
+					gz.a( false);
 			}
 			else
 			{
@@ -353,17 +353,17 @@ namespace Janus.Windows.ButtonBar
 				// hidden.
 				if( hv.Width <= 0 )
 				{
-					gw.SetVisible(false);
-					gz.SetVisible(false);
+					gw.a(false);
+					gz.a(false);
 					return;
 				}
 				
 				if( jj == null || firstVisibleItemInGroup == null)
-					gw.SetVisible( false);
+					gw.a( false);
 				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Left >= hv.Left)
-					gw.SetVisible( false);
+					gw.a( false);
 				else
-					gw.SetVisible( true);
+					gw.a( true);
 
 				if( jr != null && jr.Items.Count > 0)
 				{
@@ -371,18 +371,18 @@ namespace Janus.Windows.ButtonBar
 					
 					if( lastItemInGroup != null)
 						if( lastItemInGroup.Bounds.Right + 10 <= hv.Right || jj == lastItemInGroup)
-							gz.SetVisible( false);
+							gz.a( false);
 						else if( jj == null)
-							gz.SetVisible( false);
+							gz.a( false);
 						else if( lastItemInGroup.Bounds.Left != jj.Bounds.Left)
-							gz.SetVisible( true);
+							gz.a( true);
 						else
-							gz.SetVisible( false);
+							gz.a( false);
 					else
-						gz.SetVisible( false);
+						gz.a( false);
 				}
 				else
-					gz.SetVisible( false);
+					gz.a( false);
 			}
 		}
 		

@@ -563,7 +563,7 @@ namespace Janus.Windows.ButtonBar
                 return ;
             }
             ButtonBarItem previousItem ;
-            previousItem = c(jj.od);
+            previousItem = GetPreviousVisibleItem(jj.od);
             if (previousItem == null)
             {
                 return ;
@@ -651,11 +651,11 @@ namespace Janus.Windows.ButtonBar
                         item.g( (item.h() + offsetX));
                         if (fullItemSelection == false)
                         {
-                            item.c( item.c() + offsetX);
+                            item.c( item.b().X);
                         }
                         else
                         {
-                            item.a( item.a() + offsetX);
+                            item.a( item.a().X);
                             item.c( item.c().Left);
                         }
                     }
@@ -709,7 +709,7 @@ namespace Janus.Windows.ButtonBar
                     return ;
                 }
                 ButtonBarItem nextItem ;
-                nextItem = b(jj.od);
+                nextItem = GetNextVisibleItem(jj.od);
                 System.Drawing.Rectangle bounds ;
                 if (jr.View == ButtonBarView.LargeIcons)
                 {
@@ -812,12 +812,12 @@ namespace Janus.Windows.ButtonBar
                             item.g( (item.h() - offsetX));
                             if (fullItemSelection == false)
                             {
-                                item.c( item.c() - offsetX);
+                                item.c( item.b().X);
                             }
                             else
                             {
                                 item.c( item.c().Left);
-                                item.a( item.a() - offsetX);
+                                item.a( item.a().X);
                             }
                         }
                     }

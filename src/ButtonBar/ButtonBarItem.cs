@@ -159,6 +159,12 @@ namespace Janus.Windows.ButtonBar
             return bounds.Y;
         }
 
+        // The bottom of the item.
+        internal int g()
+        {
+            return bounds.Bottom;
+        }
+
         internal void h(int top)
         {
             int dy = top - bounds.Y;

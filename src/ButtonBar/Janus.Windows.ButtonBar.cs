@@ -367,7 +367,7 @@ namespace Janus.Windows.ButtonBar {
 				lock (typeof(LicenseManager)) {
 					LicenseContext oldContext = LicenseManager.CurrentContext;
 					try {
-						LicenseManager.CurrentContext = new JNSL();
+						LicenseManager.CurrentContext = new Janus.Windows.UI.JNSDD();
 						LicenseManager.LockContext(hf);
 						license = (ButtonBarLicenseProvider.bn)LicenseManager.Validate(typeof(ButtonBar), this);
 					}
@@ -495,7 +495,7 @@ namespace Janus.Windows.ButtonBar {
             #region Style properties
 
             if (this.VisualStyleAreas.a()) {
-                info.AddValue(global::b.a("\u000C3)/;6\t.#6?"), this.VisualStyleAreas);
+                info.AddValue(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), this.VisualStyleAreas);
             }
 
             if (this.BackColor != SystemColors.Control) {

@@ -1,0 +1,111 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Janus.Windows.ButtonBar
+{
+    // The parts of the control that the other files call and no file defines.
+    public partial class ButtonBar
+    {
+        // The index of the item whose tool tip shows, -1 for none (iu is the group's).
+        private int it = -1;
+
+        /// <summary>
+        /// Moves the mouse highlight (focus state) to the item, or clears it for null. The selected item
+        /// keeps its selected look.
+        /// </summary>
+        private void SelectItem(ButtonBarItem item)
+        {
+            if (ht == item)
+            {
+                return;
+            }
+            if (ht != null)
+            {
+                ht.ox = (ht == jo && ho) ? ItemState.Selected : ItemState.Normal;
+                Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
+            }
+            ht = item;
+            if (ht != null)
+            {
+                ht.ox = (ht == jo && ho) ? ItemState.SelectedFocus : ItemState.Focus;
+                Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
+            }
+        }
+
+        /// <summary>
+        /// Unfolds the group: the group is selected and the control repaints at once.
+        /// </summary>
+        private void ScrollToGroup(ButtonBarGroup group)
+        {
+            SelectedGroup = group;
+            Update();
+        }
+
+        /// <summary>
+        /// Draws the drop line at the position (a y, or an x in a horizontal large-icon bar), or erases it;
+        /// 0 draws nothing. In small icons the line runs from ie to ig.
+        /// </summary>
+        private void PaintDropPoint(Graphics graphics, int position, bool erase)
+        {
+            if (position == 0 || jr == null)
+            {
+                return;
+            }
+            Rectangle line;
+            if (jw == ButtonBarOrientation.Horizontal && jr.View == ButtonBarView.LargeIcons)
+            {
+                line = new Rectangle(position - 1, hv.Top + 2, 2, hv.Height - 4);
+            }
+            else if (jr.View == ButtonBarView.SmallIcons && ig > ie)
+            {
+                line = new Rectangle(ie, position - 1, ig - ie, 2);
+            }
+            else
+            {
+                line = new Rectangle(hv.Left + 2, position - 1, hv.Width - 4, 2);
+            }
+            if (erase || graphics == null)
+            {
+                Invalidate(Rectangle.Inflate(line, 4, 4));
+                return;
+            }
+            using (SolidBrush brush = new SolidBrush(ib))
+            {
+                graphics.FillRectangle(brush, line);
+            }
+        }
+
+        // The rename box lost the focus: the new text is taken.
+        private void d(object sender, EventArgs e)
+        {
+            TextBoxDone();
+        }
+
+        // No drop or hover mark at the start.
+        private void v()
+        {
+            ic = -1;
+            ih = -1;
+            ii = -1;
+            it = -1;
+            iu = -1;
+        }
+
+        // Whether the painting uses the themed (sliced) drawing; without theme support the classic drawing runs.
+        private void InitializeBackgroundColor(bool themed)
+        {
+            VisualStyleInternal = themed;
+        }
+
+        // No style rectangle outlives a paint in this control: nothing is left to remove.
+        private void RemoveUnusedStyleRectangles()
+        {
+        }
+
+        private void OnHoverItemFormatStyleChanged()
+        {
+            Invalidate();
+        }
+    }
+}
