@@ -370,8 +370,8 @@ namespace Janus.Windows.ButtonBar
 			base.OnEnabledChanged(e);
 			if (Enabled)
 			{
-				gz.a(gz.c());
-				gw.a(gw.c());
+				gz.a(this.iq);
+				gw.a(this.ip);
 			}
 			else
 			{
@@ -609,6 +609,7 @@ namespace Janus.Windows.ButtonBar
 					}
 					if (Controls.Contains(this.gy))
 					{
+						this.gy.Tag = null;
 						Controls.Remove(this.gy);
 						return true;
 					}
@@ -623,6 +624,7 @@ namespace Janus.Windows.ButtonBar
 					}
 					if (Controls.Contains(this.gy))
 					{
+						this.gy.Tag = null;
 						Controls.Remove(this.gy);
 						return true;
 					}

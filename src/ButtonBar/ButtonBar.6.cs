@@ -538,6 +538,7 @@ namespace Janus.Windows.ButtonBar
 				{
 					this.PaintGroupContent( graphics, this.jr, formatStyle);
 					jg = true;
+					UpdateScrollButtons();
 				}
 				
 				// A container group gets no items area.
