@@ -143,6 +143,157 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        [Fact]
+        public void DraggingAnItemOrAGroupReordersIt()
+        {
+            Bar bar = Make(200, 400, 4, 1, 1);
+            ButtonBarGroup group = bar.Groups[0];
+            ButtonBarItem dragged = group.Items[0];
+            Point target = Center(group.Items[2].Bounds);
+            bar.Down(Center(dragged.Bounds));
+            bar.DragOverAt(target, dragged);
+            bar.DropAt(target, dragged);
+            Assert.Equal(new[] { "Item 0.1", "Item 0.0", "Item 0.2", "Item 0.3" }, Texts(group));
+            Assert.Equal(1, dragged.Index);
+            Paint(bar);
+
+            ButtonBarGroup first = bar.Groups[0];
+            bar.Down(Center(first.Bounds));
+            bar.DropAt(Center(bar.Groups[2].Bounds), first);
+            Assert.Same(first, bar.Groups[2]);
+            Assert.Equal(2, first.Index);
+            Assert.Same(first, bar.SelectedGroup);
+            Close(bar);
+        }
+
+        [Fact]
+        public void NoMoveDragModeLeavesTheOrder()
+        {
+            Bar bar = Make(200, 400, 3);
+            bar.DragMode = DragMode.AutomaticNoMove;
+            ButtonBarItem dragged = bar.Groups[0].Items[0];
+            bar.Down(Center(dragged.Bounds));
+            bar.DropAt(Center(bar.Groups[0].Items[2].Bounds), dragged);
+            Assert.Equal(0, dragged.Index);
+            Close(bar);
+        }
+
+        private static string[] Texts(ButtonBarGroup group)
+        {
+            List<string> texts = new List<string>();
+            foreach (ButtonBarItem item in group.Items) texts.Add(item.Text);
+            return texts.ToArray();
+        }
+
+        private static TextBox Editor(ButtonBar bar)
+        {
+            foreach (Control c in bar.Controls)
+            {
+                if (c is TextBox) return (TextBox)c;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void RenamingInPlaceChangesTheTextAndReportsItOnce()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            int itemRenamed = 0, groupRenamed = 0;
+            bar.ItemRenamed += delegate { itemRenamed++; };
+            bar.GroupRenamed += delegate { groupRenamed++; };
+            ButtonBarItem item = bar.Groups[0].Items[1];
+            bar.RenameItem(item);
+            Editor(bar).Text = "Renamed";
+            Assert.True(bar.Key(Keys.Return));
+            Assert.Null(Editor(bar));
+            Assert.Equal("Renamed", item.Text);
+            bar.Click(Center(bar.Groups[0].Items[0].Bounds));
+            Assert.Equal(1, itemRenamed);
+
+            bar.RenameGroup(bar.Groups[1]);
+            Editor(bar).Text = "Other";
+            bar.Key(Keys.Return);
+            bar.Down(Center(bar.Groups[0].Bounds));
+            Assert.Equal("Other", bar.Groups[1].Text);
+            Assert.Equal(1, groupRenamed);
+
+            bar.RenameGroup(bar.Groups[1]);
+            Editor(bar).Text = "Dropped";
+            Assert.True(bar.Key(Keys.Escape));
+            bar.Down(Center(bar.Groups[0].Bounds));
+            Assert.Equal("Other", bar.Groups[1].Text);
+            Close(bar);
+        }
+
+        [Fact]
+        public void HitTestsFindTheHeaderTheItemOrNothing()
+        {
+            Bar bar = Make(200, 300, 1, 1);
+            Point header = Center(bar.Groups[1].Bounds);
+            Assert.Equal(HitTest.ButtonBarGroup, bar.HitTest(header));
+            Assert.Same(bar.Groups[1], bar.GetGroupFromPoint(header.X, header.Y));
+            Point item = Center(bar.Groups[0].Items[0].Bounds);
+            Assert.Equal(HitTest.ButtonBarItem, bar.HitTest(item.X, item.Y));
+            Assert.Null(bar.GetGroupFromPoint(item));
+            Point empty = new Point(100, bar.Groups[1].Bounds.Top - 5);
+            Assert.Equal(HitTest.None, bar.HitTest(empty));
+            Assert.Null(bar.GetItemFromPoint(empty.X, empty.Y));
+            Close(bar);
+        }
+
+        [Fact]
+        public void SavedLayoutsRestoreTheGroupsItemsAndSettings()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            bar.Groups[1].Items[0].Text = "Kept";
+            bar.Groups[1].View = ButtonBarView.SmallIcons;
+            bar.BorderStyle = Janus.Windows.ButtonBar.BorderStyle.Flat;
+            bar.VisualStyleAreas.GroupsStyle = VisualStyle.Office2003;
+            bar.SelectedGroup = bar.Groups[1];
+            MemoryStream file = new MemoryStream();
+            bar.SaveLayoutFile(file);
+            ButtonBarLayout layout = bar.GetLayout();
+
+            Bar other = Make(200, 300, 1);
+            int loaded = 0;
+            other.LayoutLoad += delegate { loaded++; };
+            other.LoadLayoutFile(new MemoryStream(file.ToArray()));
+            Assert.Equal(1, loaded);
+            Assert.Equal(2, other.Groups.Count);
+            Assert.Equal("Kept", other.Groups[1].Items[0].Text);
+            Assert.Equal(ButtonBarView.SmallIcons, other.Groups[1].View);
+            Assert.Same(other.Groups[1], other.SelectedGroup);
+            Assert.Equal(Janus.Windows.ButtonBar.BorderStyle.Flat, other.BorderStyle);
+            Assert.Equal(VisualStyle.Office2003, other.VisualStyleAreas.GroupsStyle);
+
+            other.Groups.Clear();
+            other.LoadLayout(layout);
+            Assert.Equal(2, other.Groups.Count);
+            Close(bar);
+            Close(other);
+        }
+
+        [Fact]
+        public void TheCurrentLayoutIsAppliedAndCanBeRefused()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            ButtonBarLayout saved = bar.GetLayout();
+            saved.Key = "Two";
+            bar.Layouts.Add(saved);
+            List<string> events = new List<string>();
+            bar.CurrentLayoutChanging += delegate(object s, System.ComponentModel.CancelEventArgs e) { events.Add("Changing"); e.Cancel = events.Count > 2; };
+            bar.CurrentLayoutChanged += delegate { events.Add("Changed"); };
+            bar.Groups.RemoveAt(1);
+            bar.CurrentLayout = bar.FindLayout("two");
+            Assert.Same(saved, bar.CurrentLayout);
+            Assert.Equal(2, bar.Groups.Count);
+            bar.CurrentLayout = null;
+            Assert.Same(saved, bar.CurrentLayout);
+            Assert.Equal(new[] { "Changing", "Changed", "Changing" }, events);
+            Assert.Throws<InvalidOperationException>(() => Make(100, 100, 1).CurrentLayout = saved);
+            Close(bar);
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
