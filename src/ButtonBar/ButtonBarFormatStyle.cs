@@ -20,8 +20,6 @@ namespace Janus.Windows.ButtonBar
         private Color backColor = Color.Empty;
         private Color foreColor = Color.Empty;
         private Font font;
-        private Color defaultBackColor = Color.Empty;
-        private Color defaultForeColor = Color.Empty;
         private int alpha = -1;
         private AlphaMode backColorAlphaMode = AlphaMode.Opaque;
         private AlphaMode foreColorAlphaMode = AlphaMode.Opaque;
@@ -117,12 +115,12 @@ namespace Janus.Windows.ButtonBar
 
         public bool ShouldSerializeBackColor()
         {
-            return backColor != defaultBackColor;
+            return !backColor.IsEmpty;
         }
 
         public bool ShouldSerializeForeColor()
         {
-            return foreColor != defaultForeColor;
+            return !foreColor.IsEmpty;
         }
 
         public bool ShouldSerialize()
@@ -132,8 +130,8 @@ namespace Janus.Windows.ButtonBar
 
         public void Reset()
         {
-            backColor = defaultBackColor;
-            foreColor = defaultForeColor;
+            backColor = Color.Empty;
+            foreColor = Color.Empty;
             font = null;
             Dispose();
         }
@@ -179,7 +177,7 @@ namespace Janus.Windows.ButtonBar
         }
 
         /// <summary>
-        /// Gives a predefined style the colours of the ButtonBarStyle; the colours the user set stay.
+        /// Gives a predefined style the colours of the ButtonBarStyle.
         /// </summary>
         internal void ApplyStyle(ButtonBarStyle style)
         {
@@ -226,16 +224,8 @@ namespace Janus.Windows.ButtonBar
                     }
                     break;
             }
-            if (backColor == defaultBackColor)
-            {
-                backColor = back;
-            }
-            if (foreColor == defaultForeColor)
-            {
-                foreColor = fore;
-            }
-            defaultBackColor = back;
-            defaultForeColor = fore;
+            backColor = back;
+            foreColor = fore;
             Dispose();
         }
 
@@ -331,8 +321,8 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            backColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "BackColor", typeof(Color), defaultBackColor);
-            foreColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "ForeColor", typeof(Color), defaultForeColor);
+            backColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "BackColor", typeof(Color), Color.Empty);
+            foreColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "ForeColor", typeof(Color), Color.Empty);
             font = (Font)JanusLayoutReader.GetPropertyValue(reader, "Font", typeof(Font), null);
             Dispose();
         }

@@ -294,6 +294,108 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        private static Bitmap Shot(Control bar)
+        {
+            Bitmap bitmap = new Bitmap(bar.Width, bar.Height);
+            bar.DrawToBitmap(bitmap, new Rectangle(0, 0, bar.Width, bar.Height));
+            return bitmap;
+        }
+
+        [Fact]
+        public void TheStylesColourTheHeadersAndTheHoveredItem()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            bar.GroupsFormatStyle.BackColor = Color.Red;
+            Paint(bar);
+            Point header = Center(bar.Groups[1].Bounds);
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(header.X - 60, header.Y).ToArgb());
+            }
+            bar.ResetGroupsFormatStyle();
+            Assert.False(bar.ShouldSerializeGroupsFormatStyle());
+
+            bar.SetButtonBarStyle(ButtonBarStyle.Office2003);
+            Assert.Equal(VisualStyle.Office2003, bar.VisualStyle);
+            bar.HoverItemFormatStyle.BackColor = Color.Lime;
+            ButtonBarItem item = bar.Groups[0].Items[1];
+            bar.Move(Center(item.Bounds), MouseButtons.None);
+            Paint(bar);
+            using (Bitmap shot = Shot(bar))
+            {
+                Rectangle r = item.Bounds;
+                Assert.NotEqual(shot.GetPixel(r.Left + 3, r.Top + 3).ToArgb(), shot.GetPixel(r.Left + 3, r.Bottom + 40).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void OwnerDrawnAreasAreLeftToTheHandler()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            List<ButtonBarArea> drawn = new List<ButtonBarArea>();
+            bar.DrawButtonBarArea += delegate(object s, DrawButtonBarAreaEventArgs e)
+            {
+                drawn.Add(e.Area);
+                if (e.Area == ButtonBarArea.GroupHeader)
+                {
+                    e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                    e.Handled = true;
+                }
+            };
+            Paint(bar);
+            Assert.Empty(drawn);
+            bar.OwnerDrawnArea = OwnerDrawnArea.GroupHeader | OwnerDrawnArea.Items;
+            Paint(bar);
+            Assert.Contains(ButtonBarArea.GroupHeader, drawn);
+            Assert.Contains(ButtonBarArea.Item, drawn);
+            Point header = Center(bar.Groups[1].Bounds);
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Blue.ToArgb(), shot.GetPixel(header.X, header.Y).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void AContainerGroupHostsItsControlInTheItemsArea()
+        {
+            Bar bar = Make(200, 300, 1, 0);
+            ButtonBarGroup group = bar.Groups[1];
+            group.Container = true;
+            Assert.NotNull(group.ContainerControl);
+            Assert.Same(bar, group.ContainerControl.ButtonBar);
+            Button button = new Button();
+            group.ContainerControl.Controls.Add(button);
+            bar.SelectedGroup = group;
+            Paint(bar);
+            Assert.True(group.ContainerControl.Visible);
+            Assert.True(group.ContainerControl.Height > 100);
+            Assert.True(group.ContainerControl.Top >= group.Bounds.Bottom);
+            group.Container = false;
+            Assert.Null(group.ContainerControl);
+            Close(bar);
+        }
+
+        [Fact]
+        public void OrientationAndScrollLocationMoveTheLayout()
+        {
+            Bar bar = Make(300, 120, 8, 1);
+            bar.Orientation = ButtonBarOrientation.Horizontal;
+            Paint(bar);
+            ButtonBarItem first = bar.Groups[0].Items[0], second = bar.Groups[0].Items[1];
+            Assert.True(second.Bounds.Left > first.Bounds.Left);
+            Assert.Equal(first.Bounds.Top, second.Bounds.Top);
+
+            bar.Orientation = ButtonBarOrientation.Vertical;
+            bar.Size = new Size(200, 250);
+            bar.ScrollLocation = ScrollLocation.GroupsLevel;
+            Paint(bar);
+            Control forward = ScrollButtons(bar)[0].Top > ScrollButtons(bar)[1].Top ? ScrollButtons(bar)[0] : ScrollButtons(bar)[1];
+            Assert.Equal(bar.Groups[1].Bounds.Right, forward.Left);
+            Close(bar);
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
