@@ -1052,7 +1052,7 @@ namespace Janus.Windows.ButtonBar
                 if (jr.Index == je.Count - 1)
                 {
                     hv.X = jr.Bounds.Right;
-                    hv.Width = hu.Width - hv.X;
+                    hv.Width = hu.Right - hv.X;
                     hv.Y = hu.Top;
                     hv.Height = hu.Height;
 

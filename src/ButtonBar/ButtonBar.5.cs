@@ -769,7 +769,7 @@ namespace Janus.Windows.ButtonBar
 				// Integer division centres the image. A 24-pixel-high header with a 16-pixel image
 				// puts the image top 4 pixels below groupRect.Top.
 				int nTop = (int)((groupRect.Height - nIconHeight)/2) + groupRect.Top;
-				int nLeft = (int)((groupRect.Width - nIconWidth)/2);
+				int nLeft = (int)((groupRect.Width - nIconWidth)/2) + groupRect.Left;
 
 				if (group.ImageAlignment == Alignment.Near)
 				{

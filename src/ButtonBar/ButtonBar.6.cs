@@ -778,7 +778,7 @@ namespace Janus.Windows.ButtonBar
 				if( active)
 				{
 					ButtonBarFormatStyle temp1 = formatStyle.Combine(lc);
-					style = formatStyle.Combine( ld);
+					style = temp1.Combine( ld);
 					
 					if( temp1 != style)
 						temp1.Dispose();

@@ -396,6 +396,23 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        [Fact]
+        public void AHeaderImageIsDrawnInItsOwnHeader()
+        {
+            Bar bar = Make(300, 150, 1, 1, 1);
+            bar.Orientation = ButtonBarOrientation.Horizontal;
+            Bitmap red = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
+            bar.Groups[2].Image = red;
+            Paint(bar);
+            Rectangle header = bar.Groups[2].Bounds;
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(header.Left + header.Width / 2, header.Top + 12).ToArgb());
+            }
+            Close(bar);
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
