@@ -413,6 +413,24 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        [Fact]
+        public void TheRunTimeLicenceCheckShowsThePurchaseNotice()
+        {
+            // The provider warns once per process; the test arms it again as for a first start.
+            typeof(ButtonBarLicenseProvider).GetField("hasWarned", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, false);
+            ButtonBar bar = new ButtonBar();
+            Form notice = null;
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.GetType().Assembly == typeof(ButtonBar).Assembly) notice = form;
+            }
+            Assert.NotNull(notice);
+            Assert.Contains("Purchase Notice: ButtonBar", notice.Text);
+            notice.Close();
+            bar.Dispose();
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
