@@ -1204,7 +1204,7 @@ namespace Janus.Windows.ButtonBar
 		/// Determines the appearance of the groups in the buttonbar.
 		/// </summary>
 		[Description("Determines the appearance of the groups' headers in the ButtonBar.")]
-		[DefaultValue(GroupAppearance.DependsOnVisualStyle)]
+		[DefaultValue(GroupAppearance.Light3D)]
 		public GroupAppearance GroupAppearance
 		{
 			get { return js; }
@@ -1245,7 +1245,7 @@ namespace Janus.Windows.ButtonBar
 		/// <summary>
 		/// The button bar's border style.
 		/// </summary>
-		[DefaultValue(BorderStyle.Flat)]
+		[DefaultValue(BorderStyle.Light3D)]
 		[Description("The ButtonBar's border style.")]
 		public BorderStyle BorderStyle
 		{

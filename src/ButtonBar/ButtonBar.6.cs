@@ -578,7 +578,7 @@ namespace Janus.Windows.ButtonBar
 			formatStyle.Dispose();
 		}
 
-		[DefaultValue(ImageDrawMode.FontAligned),
+		[DefaultValue(ImageDrawMode.Stretched),
 		Description("Specifies how the background image of the ButtonBar is drawn.")]
 		public ImageDrawMode BackgroundImageDrawMode
 		{
