@@ -74,13 +74,22 @@ namespace Janus.Windows.ButtonBar
             owner.RecreateScrollers(true);
         }
 
+        protected override void OnRemove(int index, object value)
+        {
+            ButtonBarGroup group = (ButtonBarGroup)value;
+            if (nu && group == owner.SelectedGroup)
+            {
+                owner.SetSelectedGroup(group, false);
+            }
+        }
+
         protected override void OnRemoveComplete(int index, object value)
         {
             ButtonBarGroup group = (ButtonBarGroup)value;
             Renumber();
             if (nu && group == owner.SelectedGroup)
             {
-                owner.SelectedGroup = Count > 0 ? this[Math.Min(index, Count - 1)] : null;
+                owner.SelectedGroup = Count > 0 ? this[0] : null;
             }
             group.owner = null;
             owner.RecreateScrollers(true);

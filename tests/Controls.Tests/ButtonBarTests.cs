@@ -16,7 +16,7 @@ namespace Controls.Tests
             public void Down(Point p) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
             public void Up(Point p) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
             public void Click(Point p) { Down(p); Up(p); }
-            public void Move(Point p, MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 0, p.X, p.Y, 0)); }
+            public void MoveTo(Point p, MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 0, p.X, p.Y, 0)); }
             public void Wheel(int delta) { Message m = Message.Create(Handle, 522, (IntPtr)(delta << 16), IntPtr.Zero); WndProc(ref m); }
             public bool Key(Keys key) { return ProcessDialogKey(key); }
             public void DragOverAt(Point p, object data) { OnDragOver(Drag(p, data)); }
@@ -319,7 +319,7 @@ namespace Controls.Tests
             Assert.Equal(VisualStyle.Office2003, bar.VisualStyle);
             bar.HoverItemFormatStyle.BackColor = Color.Lime;
             ButtonBarItem item = bar.Groups[0].Items[1];
-            bar.Move(Center(item.Bounds), MouseButtons.None);
+            bar.MoveTo(Center(item.Bounds), MouseButtons.None);
             Paint(bar);
             using (Bitmap shot = Shot(bar))
             {
@@ -429,6 +429,23 @@ namespace Controls.Tests
             Assert.Contains("Purchase Notice: ButtonBar", notice.Text);
             notice.Close();
             bar.Dispose();
+        }
+
+        [Fact]
+        public void RemovingOrHidingTheSelectedGroupSelectsAnotherAndBadValuesAreRefused()
+        {
+            Bar bar = Make(200, 300, 1, 1, 1);
+            bar.SelectedGroup = bar.Groups[1];
+            bar.Groups[1].Visible = false;
+            Assert.Same(bar.Groups[2], bar.SelectedGroup);
+            bar.Groups.Remove(bar.Groups[2]);
+            Assert.Same(bar.Groups[0], bar.SelectedGroup);
+            Assert.Equal(1, bar.Groups[1].Index);
+            Assert.Throws<ArgumentNullException>(() => bar.SelectedGroup = null);
+            Assert.Throws<ArgumentOutOfRangeException>(() => bar.Alpha = 256);
+            Assert.Throws<System.ComponentModel.InvalidEnumArgumentException>(() => bar.VisualStyle = (VisualStyle)9);
+            Assert.Throws<ArgumentException>(() => bar.AlphaMode = AlphaMode.Empty);
+            Close(bar);
         }
 
         private static Control[] ScrollButtons(ButtonBar bar)
