@@ -1042,7 +1042,7 @@ namespace Janus.Windows.ButtonBar
                     otherGroup.Bounds = bounds;
                     gz.Location = new Point(otherGroup.Bounds.Left, hu.Top);
                     gz.Size = new Size(tmpWidth, tmpWidth);
-                    gz.FormatStyle = arrowFormatStyle.Combine(je[jr.Index + 1].FormatStyle);
+                    gz.FormatStyle = arrowFormatStyle.Combine(otherGroup.FormatStyle);
                 }
             }
             else

@@ -284,7 +284,7 @@ namespace Janus.Windows.ButtonBar
 						lastGroup.Bounds = bounds;
 						this.gz.Location = new System.Drawing.Point(lastGroup.Bounds.Right, this.hv.Bottom);
 						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.a(barStyle.Combine(this.Groups[this.jr.Index].FormatStyle));
+						this.gz.a(barStyle.Combine(lastGroup.FormatStyle));
 					}
 				}
 				else

@@ -389,10 +389,16 @@ namespace Controls.Tests
 
             bar.Orientation = ButtonBarOrientation.Vertical;
             bar.Size = new Size(200, 250);
+            bar.Groups[1].FormatStyle.BackColor = Color.Red;
             bar.ScrollLocation = ScrollLocation.GroupsLevel;
             Paint(bar);
             Control forward = ScrollButtons(bar)[0].Top > ScrollButtons(bar)[1].Top ? ScrollButtons(bar)[0] : ScrollButtons(bar)[1];
             Assert.Equal(bar.Groups[1].Bounds.Right, forward.Left);
+            using (Bitmap shot = new Bitmap(forward.Width, forward.Height))
+            {
+                forward.DrawToBitmap(shot, new Rectangle(0, 0, forward.Width, forward.Height));
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(2, forward.Height / 2).ToArgb());
+            }
             Close(bar);
         }
 
