@@ -19,6 +19,7 @@ namespace Controls.Tests
             public void MoveTo(Point p, MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 0, p.X, p.Y, 0)); }
             public void Wheel(int delta) { Message m = Message.Create(Handle, 522, (IntPtr)(delta << 16), IntPtr.Zero); WndProc(ref m); }
             public bool Key(Keys key) { return ProcessDialogKey(key); }
+            public void DragOn(Point p) { Cursor.Position = PointToScreen(p); OnQueryContinueDrag(new QueryContinueDragEventArgs(1, false, DragAction.Continue)); }
             public void DragOverAt(Point p, object data) { OnDragOver(Drag(p, data)); }
             public void DropAt(Point p, object data) { OnDragDrop(Drag(p, data)); }
             private DragEventArgs Drag(Point p, object data)
@@ -451,6 +452,28 @@ namespace Controls.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => bar.Alpha = 256);
             Assert.Throws<System.ComponentModel.InvalidEnumArgumentException>(() => bar.VisualStyle = (VisualStyle)9);
             Assert.Throws<ArgumentException>(() => bar.AlphaMode = AlphaMode.Empty);
+            Close(bar);
+        }
+
+        [Fact]
+        public void DraggingOverAnItemShowsTheDropLine()
+        {
+            Bar bar = Make(200, 400, 4);
+            ButtonBarItem dragged = bar.Groups[0].Items[0];
+            ButtonBarItem target = bar.Groups[0].Items[2];
+            bar.Down(Center(dragged.Bounds));
+            bar.DragOn(Center(target.Bounds));
+            Point origin = bar.PointToScreen(Point.Empty);
+            using (Bitmap screen = new Bitmap(bar.Width, bar.Height))
+            {
+                using (Graphics g = Graphics.FromImage(screen)) g.CopyFromScreen(origin, Point.Empty, screen.Size);
+                int red = 0;
+                for (int x = 0; x < bar.Width; x++)
+                {
+                    if (screen.GetPixel(x, target.Bounds.Top).ToArgb() == Color.Red.ToArgb()) red++;
+                }
+                Assert.True(red > 20, "drop line pixels: " + red);
+            }
             Close(bar);
         }
 
