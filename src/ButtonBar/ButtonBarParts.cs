@@ -34,11 +34,43 @@ namespace Janus.Windows.ButtonBar
         }
 
         /// <summary>
-        /// Unfolds the group: the group is selected and the control repaints at once.
+        /// Unfolds the group with a slide: the present look moves out while the look with the group
+        /// selected moves in, from below (or the right) for a later group, from above (or the left) for an earlier one.
         /// </summary>
         private void ScrollToGroup(ButtonBarGroup group)
         {
-            SelectedGroup = group;
+            int oldIndex = jr == null ? -1 : jr.Index;
+            if (!IsHandleCreated || !Visible || Width <= 0 || Height <= 0)
+            {
+                SelectedGroup = group;
+                return;
+            }
+            Rectangle all = new Rectangle(0, 0, Width, Height);
+            using (Bitmap before = new Bitmap(Width, Height))
+            using (Bitmap after = new Bitmap(Width, Height))
+            {
+                DrawToBitmap(before, all);
+                SelectedGroup = group;
+                if (jr != group)
+                {
+                    return;
+                }
+                DrawToBitmap(after, all);
+                bool vertical = jw == ButtonBarOrientation.Vertical;
+                int size = vertical ? Height : Width;
+                int sign = group.Index > oldIndex ? 1 : -1;
+                using (Graphics g = CreateGraphics())
+                {
+                    for (int step = 1; step < 6; step++)
+                    {
+                        int offset = size * step / 6 * sign;
+                        g.DrawImage(before, vertical ? 0 : -offset, vertical ? -offset : 0);
+                        g.DrawImage(after, vertical ? 0 : size * sign - offset, vertical ? size * sign - offset : 0);
+                        System.Threading.Thread.Sleep(15);
+                    }
+                }
+            }
+            Invalidate(true);
             Update();
         }
 

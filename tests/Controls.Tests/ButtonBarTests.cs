@@ -96,6 +96,22 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void TheAutomaticEffectUnfoldsTheClickedGroup()
+        {
+            Bar bar = Make(200, 300, 2, 2, 2);
+            bar.UnfoldEffect = UnfoldEffect.Automatic;
+            int selected = 0;
+            bar.GroupSelected += delegate { selected++; };
+            bar.Click(Center(bar.Groups[2].Bounds));
+            Assert.Same(bar.Groups[2], bar.SelectedGroup);
+            Paint(bar);
+            bar.Click(Center(bar.Groups[0].Bounds));
+            Assert.Same(bar.Groups[0], bar.SelectedGroup);
+            Assert.Equal(2, selected);
+            Close(bar);
+        }
+
+        [Fact]
         public void CancellingTheSelectionKeepsTheSelectedGroupAndItem()
         {
             Bar bar = Make(200, 300, 2, 1);
