@@ -177,7 +177,7 @@ namespace Janus.Windows.ButtonBar
 						// Hidden items get empty rectangles, so rectangles from an earlier layout
 						// are never reused for them.
 						item.Bounds = Rectangle.Empty;
-						item.TextBounds = Rectangle.Empty;
+						item.ItemTextBounds = Rectangle.Empty;
 						item.FullBounds = Rectangle.Empty;
 					}
 				}
@@ -188,7 +188,7 @@ namespace Janus.Windows.ButtonBar
 				{
 					if( item.Visible)
 					{
-						if( ! Rectangle.Intersect( clipBounds, Rectangle.Union( item.Bounds, item.TextBounds)).IsEmpty)
+						if( ! Rectangle.Intersect( clipBounds, Rectangle.Union( item.Bounds, item.ItemTextBounds)).IsEmpty)
 						{
 							ButtonBarFormatStyle style = itemsStyle.Combine( item.FormatStyle);
 							
@@ -210,7 +210,7 @@ namespace Janus.Windows.ButtonBar
 					else
 					{
 						item.Bounds = Rectangle.Empty;
-						item.TextBounds = Rectangle.Empty;
+						item.ItemTextBounds = Rectangle.Empty;
 						item.FullBounds = Rectangle.Empty;
 					}
 				}
@@ -335,7 +335,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						if( jj == null)
 							gz.a( false);
-						else if( lastVisibleItemInGroup.TextBounds.Bottom <= hv.Bottom || jj.od == lastVisibleItemInGroup.od)
+						else if( lastVisibleItemInGroup.ItemTextBounds.Bottom <= hv.Bottom || jj.od == lastVisibleItemInGroup.od)
 							gz.a( false);
 						else
 							gz.a( true);
@@ -897,7 +897,7 @@ namespace Janus.Windows.ButtonBar
 			if( kw == ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				transparent = true;
 			
-			Rectangle location = item.TextBounds;
+			Rectangle location = item.ItemTextBounds;
 			
 			StringFormat stringFormat = new StringFormat();
 			

@@ -101,12 +101,6 @@ namespace Janus.Windows.ButtonBar
             set { textBounds = value; }
         }
 
-        internal Rectangle TextBounds
-        {
-            get { return textBounds; }
-            set { textBounds = value; }
-        }
-
         internal Rectangle b()
         {
             return textBounds;
