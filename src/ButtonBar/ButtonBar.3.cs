@@ -344,14 +344,14 @@ namespace Janus.Windows.ButtonBar
 			{
 				foreach (Janus.Windows.ButtonBar.ButtonBarItem item in this.jr.Items)
 				{
-					if (item.c().Contains(x, y))
+					if (item.Bounds.Contains(x, y))
 					{
 						return item;
 					}
 
 					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						System.Drawing.Rectangle largeBounds = item.b();
+						System.Drawing.Rectangle largeBounds = item.ItemTextBounds;
 						// In LargeIcons view the b() bounds also count, grown by 2 pixels above
 						// and below.
 						largeBounds.Inflate(0, 2);
@@ -476,11 +476,11 @@ namespace Janus.Windows.ButtonBar
 								this.jj = this.ji;
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(target.c().Top);
+									this.jj.h(target.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(target.c().Left);
+									this.jj.g(target.Bounds.Left);
 								}
 							}
 							else if ((object)this.ji == (object)this.jj)
@@ -488,11 +488,11 @@ namespace Janus.Windows.ButtonBar
 								this.jj = this.jr.Items[topIndex];
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(this.ji.c().Top);
+									this.jj.h(this.ji.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(this.ji.c().Left);
+									this.jj.g(this.ji.Bounds.Left);
 								}
 							}
 						}
@@ -515,11 +515,11 @@ namespace Janus.Windows.ButtonBar
 								this.jj = this.jr.Items[topIndex];
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(target.c().Top);
+									this.jj.h(target.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(target.c().Left);
+									this.jj.g(target.Bounds.Left);
 								}
 							}
 						}
@@ -970,7 +970,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						// Before the item the line is at its top. In SmallIcons it is inset 3
 						// pixels at each end.
-						System.Drawing.Rectangle bounds = this.jr.Items[index].c();
+						System.Drawing.Rectangle bounds = this.jr.Items[index].Bounds;
 						position = bounds.Top;
 						if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons)
 						{
@@ -984,11 +984,11 @@ namespace Janus.Windows.ButtonBar
 					}
 					else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						position = this.jr.Items[index].b().Bottom;
+						position = this.jr.Items[index].ItemTextBounds.Bottom;
 					}
 					else
 					{
-						System.Drawing.Rectangle bounds = this.jr.Items[index].c();
+						System.Drawing.Rectangle bounds = this.jr.Items[index].Bounds;
 						position = bounds.Bottom;
 						this.ie = bounds.Left + 3;
 						this.ig = bounds.Right - 3;
@@ -998,20 +998,20 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						position = this.jr.Items[index].b().Left - 3;
+						position = this.jr.Items[index].ItemTextBounds.Left - 3;
 					}
 					else
 					{
-						position = this.jr.Items[index].c().Left - 3;
+						position = this.jr.Items[index].Bounds.Left - 3;
 					}
 				}
 				else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 				{
-					position = this.jr.Items[index].b().Right;
+					position = this.jr.Items[index].ItemTextBounds.Right;
 				}
 				else
 				{
-					position = this.jr.Items[index].c().Right;
+					position = this.jr.Items[index].Bounds.Right;
 				}
 			}
 			else if (this.ic != -1)
@@ -1131,7 +1131,7 @@ namespace Janus.Windows.ButtonBar
 			System.Drawing.Rectangle bounds;
 			if (this.ih != -1)
 			{
-				bounds = this.jr.Items[this.ih].c();
+				bounds = this.jr.Items[this.ih].Bounds;
 				if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Items))
 				{
 					// The highlight is clipped at hv's right edge.
@@ -1157,7 +1157,7 @@ namespace Janus.Windows.ButtonBar
 			}
 
 			this.ih = item.od;
-			bounds = item.c();
+			bounds = item.Bounds;
 			if (bounds.Right > this.hv.Right)
 			{
 				bounds.Width = this.hv.Right - bounds.Left;

@@ -134,7 +134,7 @@ namespace Janus.Windows.ButtonBar
 						if (jw == ButtonBarOrientation.Vertical)
 						{
 							int yPos = p.Y;
-							r = hoverItem.b();
+							r = hoverItem.ItemTextBounds;
 							if (yPos < r.Bottom)
 							{
 								hoverItem = null;
@@ -142,11 +142,11 @@ namespace Janus.Windows.ButtonBar
 						}
 						else
 						{
-							r = hoverItem.b();
+							r = hoverItem.ItemTextBounds;
 							int Right = r.Right;
 							if (jr.View == ButtonBarView.SmallIcons)
 							{
-								r = hoverItem.c();
+								r = hoverItem.Bounds;
 								Right = r.Right;									
 							}
 							
@@ -164,11 +164,11 @@ namespace Janus.Windows.ButtonBar
 					}
 					if (hoverItem != null && hoverItem != ji)
 					{
-						Rectangle r = hoverItem.b();
+						Rectangle r = hoverItem.ItemTextBounds;
 						int location = r.Bottom;
 						if (jr.View == ButtonBarView.SmallIcons || kt == SelectionArea.FullItem)
 						{
-							r = hoverItem.c();
+							r = hoverItem.Bounds;
 							location = r.Bottom;
 						}
 						if (hn == DragStyle.InvertedRect)
@@ -188,10 +188,10 @@ namespace Janus.Windows.ButtonBar
 								{
 									if (jw == ButtonBarOrientation.Vertical)
 									{
-										r = hoverItem.c();
+										r = hoverItem.Bounds;
 										int halfHeight = (location - r.Top) / 2;
 										int yPos = p.Y;
-										r = hoverItem.c();
+										r = hoverItem.Bounds;
 										if (yPos <= r.Top + halfHeight)
 										{
 											il = false;
@@ -205,11 +205,11 @@ namespace Janus.Windows.ButtonBar
 									}
 									else
 									{
-										r = hoverItem.c();
+										r = hoverItem.Bounds;
 										int halfWidth = r.Width / 2;
 
 										int xPos = p.X;
-										r = hoverItem.c();
+										r = hoverItem.Bounds;
 										if (xPos <= r.Left + halfWidth)
 										{
 											il = false;
@@ -543,10 +543,10 @@ namespace Janus.Windows.ButtonBar
 
 			this.gy.Tag = item;
 			this.gy.Text = item.Text;
-			Rectangle r = item.b();
+			Rectangle r = item.ItemTextBounds;
 			if (jr.View == ButtonBarView.SmallIcons)
 			{
-				r = item.c();
+				r = item.Bounds;
 			}
 			else if (kt == SelectionArea.FullItem)
 			{
@@ -1055,7 +1055,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						jo.ox = ItemState.Normal;
 						jo.a(false);
-						Invalidate(System.Drawing.Rectangle.Inflate(jo.c(), 4, 4));
+						Invalidate(System.Drawing.Rectangle.Inflate(jo.Bounds, 4, 4));
 						Update();
 					}
 
@@ -1127,7 +1127,7 @@ namespace Janus.Windows.ButtonBar
 					ScrollDown();
 				}
 
-				while (item.c().Top < this.hv.Top)
+				while (item.Bounds.Top < this.hv.Top)
 				{
 
 					ScrollUp();
@@ -1136,11 +1136,11 @@ namespace Janus.Windows.ButtonBar
 
 			else // Horizontal
 			{
-				while (item.c().Right > this.hv.Right)
+				while (item.Bounds.Right > this.hv.Right)
 				{
 					ScrollDown();
 				}
-				while (item.c().Left < this.hv.Left)
+				while (item.Bounds.Left < this.hv.Left)
 				{
 					ScrollUp();
 				}

@@ -571,10 +571,10 @@ namespace Janus.Windows.ButtonBar
             System.Drawing.Rectangle bounds ;
             if (jr.View == ButtonBarView.LargeIcons)
             {
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 int itemHeight ;
                 itemHeight = (bounds.Height + 0);
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 itemWidth ;
                 itemWidth = ( bounds.Width + 0);
                 foreach (ButtonBarItem item in jr.Items)
@@ -596,7 +596,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else if (horizontal == false)
                 {
-                    bounds = lastItem.c();
+                    bounds = lastItem.Bounds;
                     if (bounds.Bottom > hv.Bottom && gz.c() == false)
                     {
                         gz.a(true);
@@ -604,7 +604,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else
                 {
-                    bounds = lastItem.c();
+                    bounds = lastItem.Bounds;
                     if (bounds.Right > hv.Right && gz.c() == false)
                     {
                         gz.a(true);
@@ -613,13 +613,13 @@ namespace Janus.Windows.ButtonBar
             }
             else
             {
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 boundsHeight ;
                 boundsHeight = (bounds.Height + 0);
-                bounds = previousItem.b();
+                bounds = previousItem.ItemTextBounds;
                 int offsetY ;
                 offsetY = boundsHeight + bounds.Height + 10;
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 offsetX ;
                 offsetX = (bounds.Width + 0) + 25;
                 System.Boolean fullItemSelection ;
@@ -627,7 +627,7 @@ namespace Janus.Windows.ButtonBar
                 if (SelectionArea == SelectionArea.FullItem)
                 {
                     fullItemSelection = ( (true));
-                    bounds = previousItem.c();
+                    bounds = previousItem.Bounds;
                     offsetY = ( bounds.Height);
                     offsetX = ( (offsetX - 25));
                 }
@@ -638,12 +638,12 @@ namespace Janus.Windows.ButtonBar
                         item.h( (item.i() + offsetY));
                         if (fullItemSelection == false)
                         {
-                            item.d( (item.c().Bottom + 2));
+                            item.d( (item.Bounds.Bottom + 2));
                         }
                         else
                         {
-                            item.b( item.c().Y + 5);
-                            item.d( item.a().Bottom + 2);
+                            item.b( item.Bounds.Y + 5);
+                            item.d( item.ItemImageBounds.Bottom + 2);
                         }
                     }
                     else
@@ -651,19 +651,19 @@ namespace Janus.Windows.ButtonBar
                         item.g( (item.h() + offsetX));
                         if (fullItemSelection == false)
                         {
-                            item.c( item.b().X);
+                            item.c( item.ItemTextBounds.X);
                         }
                         else
                         {
-                            item.a( item.a().X);
-                            item.c( item.c().Left);
+                            item.a( item.ItemImageBounds.X);
+                            item.c( item.Bounds.Left);
                         }
                     }
                 }
                 this.Invalidate(hv);
                 if (horizontal == false)
                 {
-                    bounds = lastItem.b();
+                    bounds = lastItem.ItemTextBounds;
                     if (bounds.Bottom > hv.Bottom && gz.c() == false)
                     {
                         gz.a(true);
@@ -671,7 +671,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else
                 {
-                    bounds = lastItem.b();
+                    bounds = lastItem.ItemTextBounds;
                     if (bounds.Right > hv.Right && gz.c() == false)
                     {
                         gz.a(true);
@@ -717,11 +717,11 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (horizontal == false)
                         {
-                            item.h( (item.i() - (jj.c().Height + 0)));
+                            item.h( (item.i() - (jj.Bounds.Height + 0)));
                         }
                         else
                         {
-                            item.g( (item.h() - (jj.c().Width + 0)));
+                            item.g( (item.h() - (jj.Bounds.Width + 0)));
                         }
                     }
                     this.Invalidate(hv);
@@ -745,7 +745,7 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (lastItem != null)
                         {
-                            bounds = lastItem.c();
+                            bounds = lastItem.Bounds;
                             if (bounds.Bottom < hv.Bottom)
                             {
                                 gz.a(false);
@@ -760,7 +760,7 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (lastItem != null)
                         {
-                            bounds = lastItem.c();
+                            bounds = lastItem.Bounds;
                             if (bounds.Right < hv.Right)
                             {
                                 gz.a(false);
@@ -775,12 +775,12 @@ namespace Janus.Windows.ButtonBar
                 else
                 {
                     System.Int32 boundsHeight ;
-                    bounds = jj.c();
+                    bounds = jj.Bounds;
                     boundsHeight = (bounds.Height + 0);
-                    bounds = jj.b();
+                    bounds = jj.ItemTextBounds;
                     int offsetY ;
                     offsetY = boundsHeight + bounds.Height + 10;
-                    bounds = jj.c();
+                    bounds = jj.Bounds;
                     System.Int32 offsetX ;
                     offsetX = (bounds.Width + 0) + 25;
                     System.Boolean fullItemSelection ;
@@ -788,7 +788,7 @@ namespace Janus.Windows.ButtonBar
                     if (SelectionArea == SelectionArea.FullItem)
                     {
                         fullItemSelection = ( (true));
-                        bounds = jj.c();
+                        bounds = jj.Bounds;
                         offsetY = ( bounds.Height);
                         offsetX = ( offsetX - 25);
                     }
@@ -799,12 +799,12 @@ namespace Janus.Windows.ButtonBar
                             item.h( (item.i() - offsetY));
                             if (fullItemSelection == false)
                             {
-                                item.d( (item.c().Bottom + 2));
+                                item.d( (item.Bounds.Bottom + 2));
                             }
                             else
                             {
-                                item.b( item.c().Y + 5);
-                                item.d( item.a().Bottom + 2);
+                                item.b( item.Bounds.Y + 5);
+                                item.d( item.ItemImageBounds.Bottom + 2);
                             }
                         }
                         else
@@ -812,12 +812,12 @@ namespace Janus.Windows.ButtonBar
                             item.g( (item.h() - offsetX));
                             if (fullItemSelection == false)
                             {
-                                item.c( item.b().X);
+                                item.c( item.ItemTextBounds.X);
                             }
                             else
                             {
-                                item.c( item.c().Left);
-                                item.a( item.a().X);
+                                item.c( item.Bounds.Left);
+                                item.a( item.ItemImageBounds.X);
                             }
                         }
                     }
@@ -832,7 +832,7 @@ namespace Janus.Windows.ButtonBar
                     }
                     if (horizontal == false)
                     {
-                        bounds = lastItem.b();
+                        bounds = lastItem.ItemTextBounds;
                         if (bounds.Bottom < hv.Bottom)
                         {
                             gz.a(false);
@@ -840,7 +840,7 @@ namespace Janus.Windows.ButtonBar
                     }
                     else
                     {
-                        bounds = lastItem.b();
+                        bounds = lastItem.ItemTextBounds;
                         if (bounds.Right < hv.Right)
                         {
                             gz.a(false);

@@ -90,31 +90,16 @@ namespace Janus.Windows.ButtonBar
             internal set { bounds = value; }
         }
 
-        internal Rectangle c()
-        {
-            return bounds;
-        }
-
         internal Rectangle ItemTextBounds
         {
             get { return textBounds; }
             set { textBounds = value; }
         }
 
-        internal Rectangle b()
-        {
-            return textBounds;
-        }
-
         internal Rectangle ItemImageBounds
         {
             get { return imageBounds; }
             set { imageBounds = value; }
-        }
-
-        internal Rectangle a()
-        {
-            return imageBounds;
         }
 
         internal Rectangle FullBounds
