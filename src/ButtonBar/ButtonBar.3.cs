@@ -221,8 +221,8 @@ namespace Janus.Windows.ButtonBar
 						group.Bounds = System.Drawing.Rectangle.Empty;
 					}
 
-					this.gz.a(barStyle);
-					this.gw.a(barStyle);
+					this.gz.FormatStyle = barStyle;
+					this.gw.FormatStyle = barStyle;
 					if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 					{
 						this.gw.Location = new System.Drawing.Point(this.hv.Right - scrollBarWidth, this.hv.Top);
@@ -259,7 +259,7 @@ namespace Janus.Windows.ButtonBar
 					this.jr.Bounds = bounds;
 					this.gw.Location = new System.Drawing.Point(this.jr.Bounds.Right, this.jr.Bounds.Top);
 					this.gw.Size = new System.Drawing.Size(buttonSize, buttonSize);
-					this.gw.a(barStyle.Combine(this.jr.FormatStyle));
+					this.gw.FormatStyle = barStyle.Combine(this.jr.FormatStyle);
 					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
 					if ((object)this.jr == (object)lastGroup)
 					{
@@ -272,7 +272,7 @@ namespace Janus.Windows.ButtonBar
 						this.hv.Height = this.hu.Bottom - this.hv.Top - buttonSize;
 						this.gz.Location = new System.Drawing.Point(this.gw.Left, this.hv.Bottom);
 						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.a(this.gw.g());
+						this.gz.FormatStyle = this.gw.FormatStyle;
 					}
 					else
 					{
@@ -284,7 +284,7 @@ namespace Janus.Windows.ButtonBar
 						lastGroup.Bounds = bounds;
 						this.gz.Location = new System.Drawing.Point(lastGroup.Bounds.Right, this.hv.Bottom);
 						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.a(barStyle.Combine(lastGroup.FormatStyle));
+						this.gz.FormatStyle = barStyle.Combine(lastGroup.FormatStyle);
 					}
 				}
 				else
@@ -305,8 +305,8 @@ namespace Janus.Windows.ButtonBar
 					this.gw.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
 					this.gz.Location = new System.Drawing.Point(this.hv.Right - (scrollBarWidth + 5), this.hv.Bottom - (arrowHeight + 5));
 					this.gz.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
-					this.gz.a(barStyle);
-					this.gw.a(barStyle);
+					this.gz.FormatStyle = barStyle;
+					this.gw.FormatStyle = barStyle;
 				}
 
 				if (this.jr != null && this.jr.no && (object)this.jr.ContainerControl != null)

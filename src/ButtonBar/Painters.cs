@@ -67,16 +67,6 @@ namespace Janus.Windows.ButtonBar
             return active;
         }
 
-        internal void a(ButtonBarFormatStyle style)
-        {
-            FormatStyle = style;
-        }
-
-        internal ButtonBarFormatStyle g()
-        {
-            return formatStyle;
-        }
-
         internal ButtonBarFormatStyle FormatStyle
         {
             get { return formatStyle; }
