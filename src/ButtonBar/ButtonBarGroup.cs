@@ -22,7 +22,6 @@ namespace Janus.Windows.ButtonBar
         private Rectangle bounds = Rectangle.Empty;
         private string text = "";
         private string toolTipText = "";
-        private string key = "";
         private ButtonBarView view = ButtonBarView.LargeIcons;
         private bool enabled = true;
         private bool visible = true;
@@ -54,12 +53,6 @@ namespace Janus.Windows.ButtonBar
             {
                 owner.RecreateScrollers(false);
             }
-        }
-
-        [Browsable(false)]
-        public ButtonBar ButtonBar
-        {
-            get { return owner; }
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
@@ -103,13 +96,6 @@ namespace Janus.Windows.ButtonBar
         public int Index
         {
             get { return mu; }
-        }
-
-        [DefaultValue("")]
-        public string Key
-        {
-            get { return key; }
-            set { key = value; }
         }
 
         [DefaultValue("")]
@@ -337,7 +323,6 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            writer.AddValue("Key", key);
             writer.AddValue("Text", text);
             writer.AddValue("ToolTipText", toolTipText);
             writer.AddValue("View", view);
@@ -369,7 +354,6 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
             text = (string)JanusLayoutReader.GetPropertyValue(reader, "Text", typeof(string), "");
             toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, "ToolTipText", typeof(string), "");
             view = (ButtonBarView)JanusLayoutReader.GetPropertyValue(reader, "View", typeof(ButtonBarView), ButtonBarView.LargeIcons);

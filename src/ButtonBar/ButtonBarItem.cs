@@ -24,7 +24,6 @@ namespace Janus.Windows.ButtonBar
         private int maxItemWidth;
         private string text = "";
         private string toolTipText = "";
-        private string key = "";
         private bool enabled = true;
         private bool visible = true;
         private int smallImageIndex = -1;
@@ -68,12 +67,6 @@ namespace Janus.Windows.ButtonBar
         public int Index
         {
             get { return od; }
-        }
-
-        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public bool Selected
-        {
-            get { return selected; }
         }
 
         internal void a(bool selected)
@@ -203,13 +196,6 @@ namespace Janus.Windows.ButtonBar
         }
 
         #endregion
-
-        [DefaultValue("")]
-        public string Key
-        {
-            get { return key; }
-            set { key = value; }
-        }
 
         [DefaultValue("")]
         public string Text
@@ -382,7 +368,6 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            writer.AddValue("Key", key);
             writer.AddValue("Text", text);
             writer.AddValue("ToolTipText", toolTipText);
             writer.AddValue("Enabled", enabled);
@@ -399,7 +384,6 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
             text = (string)JanusLayoutReader.GetPropertyValue(reader, "Text", typeof(string), "");
             toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, "ToolTipText", typeof(string), "");
             enabled = (bool)JanusLayoutReader.GetPropertyValue(reader, "Enabled", typeof(bool), true);

@@ -246,34 +246,9 @@ namespace Janus.Windows.ButtonBar
             get { return (ButtonBarLayout)InnerList[index]; }
         }
 
-        public ButtonBarLayout this[string key]
-        {
-            get
-            {
-                foreach (ButtonBarLayout layout in InnerList)
-                {
-                    if (string.Compare(layout.Key, key, true, CultureInfo.InvariantCulture) == 0)
-                    {
-                        return layout;
-                    }
-                }
-                return null;
-            }
-        }
-
         public int Add(ButtonBarLayout layout)
         {
             return List.Add(layout);
-        }
-
-        public void Remove(ButtonBarLayout layout)
-        {
-            List.Remove(layout);
-        }
-
-        public bool Contains(ButtonBarLayout layout)
-        {
-            return List.Contains(layout);
         }
 
         protected override void OnInsertComplete(int index, object value)

@@ -40,16 +40,6 @@ namespace Janus.Windows.ButtonBar
             List.Remove(group);
         }
 
-        public int IndexOf(ButtonBarGroup group)
-        {
-            return List.IndexOf(group);
-        }
-
-        public bool Contains(ButtonBarGroup group)
-        {
-            return List.Contains(group);
-        }
-
         private void Renumber()
         {
             for (int i = 0; i < InnerList.Count; i++)
@@ -194,16 +184,6 @@ namespace Janus.Windows.ButtonBar
         public void Remove(ButtonBarItem item)
         {
             List.Remove(item);
-        }
-
-        public int IndexOf(ButtonBarItem item)
-        {
-            return List.IndexOf(item);
-        }
-
-        public bool Contains(ButtonBarItem item)
-        {
-            return List.Contains(item);
         }
 
         private void Changed()
