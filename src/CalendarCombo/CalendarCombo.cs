@@ -9,6 +9,7 @@ using System.Security;
 using System.Security.Permissions;
 using System.Drawing.Design;
 using System.Drawing.Imaging;
+using Janus.Windows.Common;
 
 namespace Janus.Windows.CalendarCombo
 {
@@ -38,7 +39,7 @@ namespace Janus.Windows.CalendarCombo
 		private string customFormat = bh.a("");
 		private DateFormat dateFormat = Janus.Windows.CalendarCombo.DateFormat.Short;
 
-		private CalendarLicenseProvider.bx license;
+		private CalendarLicenseProvider.LicenseKeySupported license;
 
 		private bool themesActive = false;
 
@@ -143,9 +144,9 @@ namespace Janus.Windows.CalendarCombo
 			base.Size = new Size (200, 20);
 		}
 
-		internal CalendarLicenseProvider.bz GetLicense()
+		internal CalendarLicenseProvider.LicenseInfo GetLicense()
 		{
-			return this.license.a();
+			return this.license.Info;
 		}
 
 		public static string GetCalendarComboVersion()
@@ -185,9 +186,9 @@ namespace Janus.Windows.CalendarCombo
 
 					try
 					{
-						LicenseManager.CurrentContext = new JNSI();
+						LicenseManager.CurrentContext = new CalendarLicenseContext();
 						LicenseManager.LockContext(licenseContextKey);
-						this.license = (CalendarLicenseProvider.bx) LicenseManager.Validate(typeof(CalendarCombo), this);
+						this.license = (CalendarLicenseProvider.LicenseKeySupported) LicenseManager.Validate(typeof(CalendarCombo), this);
 					}
 					finally
 					{
@@ -202,7 +203,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 			else
 			{
-				this.license = (CalendarLicenseProvider.bx) LicenseManager.Validate(typeof(CalendarCombo), this);
+				this.license = (CalendarLicenseProvider.LicenseKeySupported) LicenseManager.Validate(typeof(CalendarCombo), this);
 			}
 		}
 		protected override void Dispose(bool disposing)
@@ -327,7 +328,7 @@ namespace Janus.Windows.CalendarCombo
 
 				// null, DBNull and any value equal to NullValue by JNSM.a all mean no date.
 				// currentValue keeps its last date for when the null state is left.
-				if ((value == null) || (value == DBNull.Value) || (JNSM.a(value, this.nullValue, null, Application.CurrentCulture) == 0))
+				if ((value == null) || (value == DBNull.Value) || (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
 				{
 					this.IsNullDate = true;
 					return;
@@ -493,7 +494,7 @@ namespace Janus.Windows.CalendarCombo
 
 				// This comparison sees the clamped date, not the one passed in. A match turns the
 				// control null instead of storing the date, and currentValue keeps its old date.
-				if (JNSM.a(value, this.nullValue, null, Application.CurrentCulture) == 0)
+				if (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0)
 				{
 					this.IsNullDate = true;
 					return;
@@ -596,7 +597,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (e.Value != this.currentValue)
 				{
-					this.Value = value;
+					this.Value = e.Value;
 					this.isNullDate = false;
 				}
 				else
@@ -907,7 +908,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					Rectangle rect = Rectangle.Inflate(seg.anw, 0, 0);
 					string text = seg.a(this.currentValue, this.isNullDate);
-					StringFormat sf = seg.anv;
+					StringFormat sf = seg.textFormat;
 
 					if (this.RightToLeft == RightToLeft.Yes)
 					{
@@ -984,7 +985,7 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (hot || pushed)
 						{
-							JNSM.a(e.Graphics, this.buttonsStyle.b(), this.ClientRectangle);
+							JNSM.a(e.Graphics, this.buttonsStyle.c(), this.ClientRectangle);
 						}
 						else
 						{
@@ -2886,7 +2887,7 @@ namespace Janus.Windows.CalendarCombo
 			// Drop is given screen coordinates, so the client rectangle is moved to them here.
 			rect.Location = this.PointToScreen(rect.Location);
 
-			if (this.BindableValue != DBNull.Value && JNSM.a(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
+			if (this.BindableValue != DBNull.Value && JNSM.SafeCompare(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
 			{
 				try
 				{
@@ -3828,9 +3829,9 @@ namespace Janus.Windows.CalendarCombo
 			if (msg.Msg == 0x20a)
 			{
 				// The wheel delta sits in the high word of WParam, in steps of 120 per notch. One
-				// notch away from the user gives 120 << 16, and 7864320 / 65536 / 120 = 1. One
-				// notch toward the user gives -1. ScrollByWheel looks only at the sign.
-				int iDelta = (int) msg.WParam / 65536 / 120;
+				// notch away from the user gives 120, one toward the user -120, whatever keys sit in
+				// the low word. ScrollByWheel looks only at the sign.
+				int iDelta = (short) ((long) msg.WParam >> 16);
 
 				this.ScrollByWheel(iDelta);
 			}

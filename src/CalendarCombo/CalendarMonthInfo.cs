@@ -203,6 +203,15 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
+		internal void SetGrid(Rectangle headerBounds, Rectangle daysBounds, Size dayCellSize, DateTime firstGridDate)
+		{
+			this.headerBounds = headerBounds;
+			this.daysBounds = daysBounds;
+			this.dayCellSize = dayCellSize;
+			this.firstGridDate = firstGridDate;
+			this.dateRange = new JNSC(firstGridDate, firstGridDate.AddDays(41));
+		}
+
 		internal JNSK GetDay(DateTime date)
 		{
 			JNSK result;
@@ -233,24 +242,24 @@ namespace Janus.Windows.CalendarCombo
 		internal JNSK HitTest(int x, int y, bool snapToMonth)
 		{
 			JNSK result;
-			if (y < this.days[0, 0].a().Top || y > this.days[5, 6].a().Bottom)
+			if (y < this.days[0, 0].Bounds.Top || y > this.days[5, 6].Bounds.Bottom)
 			{
 				result = null;
 			}
 			else
 			{
-				if (x < this.days[0, 0].a().Left || x > this.days[5, 6].a().Right)
+				if (x < this.days[0, 0].Bounds.Left || x > this.days[5, 6].Bounds.Right)
 				{
 					result = null;
 				}
 				else
 				{
-					x -= this.days[0, 0].a().Left;
-					y -= this.days[0, 0].a().Top;
+					x -= this.days[0, 0].Bounds.Left;
+					y -= this.days[0, 0].Bounds.Top;
 					int num = y / this.dayCellSize.Height;
 					int num2 = x / this.dayCellSize.Width;
 					JNSK day = this.days[num, num2];
-					if (day.c() || !snapToMonth)
+					if (day.ValueIsValid || !snapToMonth)
 					{
 						result = day;
 					}
@@ -259,7 +268,7 @@ namespace Janus.Windows.CalendarCombo
 						int num3 = num2;
 						if (num == 0)
 						{
-							while (!day.c())
+							while (!day.ValueIsValid)
 							{
 								day = this.days[num, num3];
 								num3++;
@@ -267,7 +276,7 @@ namespace Janus.Windows.CalendarCombo
 						}
 						else
 						{
-							while (!day.c())
+							while (!day.ValueIsValid)
 							{
 								day = this.days[num, num3];
 								num3--;

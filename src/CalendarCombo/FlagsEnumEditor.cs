@@ -44,7 +44,7 @@ namespace Janus.Windows.CalendarCombo
                     editor.SetItemChecked(i, true);
                 }
 			}
-			editor.BorderStyle = BorderStyle.None;
+			editor.BorderStyle = System.Windows.Forms.BorderStyle.None;
 		}
 		
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value )

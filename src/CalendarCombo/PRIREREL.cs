@@ -16,7 +16,7 @@ namespace Janus.Windows.CalendarCombo
         private string currentText = bh.a("");
         private int intValue = 0;
         public StringFormat textFormat = null;
-        public Rectangle bounds;
+        public Rectangle anw;
         private PortionType type;
         private DateTime currentDateValue;
         private bool isUpdated = false;
@@ -39,11 +39,11 @@ namespace Janus.Windows.CalendarCombo
             else
             {
                 formatPattern = text;
-                if (text.StartsWith(bh.a("")))
+                if (text.StartsWith(bh.a("\u0017\u0017\u0017\u0017")))
                 {
                     type = PortionType.MonthName;
                 }
-                else if (text.StartsWith(bh.a("")))
+                else if (text.StartsWith(bh.a("\u0017\u0017\u0017")))
                 {
                     type = PortionType.MonthAbbreviated;
                 }
@@ -114,9 +114,8 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is the value of the portion within the dates bounds
         /// </summary>
-        public bool ValueIsWithinBounds
+        public bool a()
         {
-            get
             {
                 switch (type)
                 {
@@ -190,7 +189,7 @@ namespace Janus.Windows.CalendarCombo
         public void Draw(Graphics e, Font f, int width, int height, int x, DateTime dt)
         {
             DrawString(e, f, width, height, x, dt);
-            bounds.X -= bounds.Width;
+            anw.X -= anw.Width;
         }
 
 
@@ -212,9 +211,8 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Should the cursor in the combo include this portion.
         /// </summary>
-        public bool CanBeHighlighted
+        public bool b()
         {
-            get
             {
                 switch(type)
                 {
@@ -237,7 +235,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="inc"></param>
         /// <param name="max"></param>
         /// <returns></returns>
-        public DateTime Increment(DateTime dt, JNSG inc, DateTime max)
+        public DateTime a(DateTime dt, JNSG inc, DateTime max)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -336,7 +334,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dec"></param>
         /// <param name="min"></param>
         /// <returns></returns>
-        public DateTime Decrement(DateTime dt, JNSG dec, DateTime min)
+        public DateTime b(DateTime dt, JNSG dec, DateTime min)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -467,15 +465,14 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is this portion the highlighted portion.
         /// </summary>
-        public bool IsHighlighted
+        public bool c()
         {
-            get
-            {
                 return literal;
-            }
-            set
-            {
-                if (!this.CanBeHighlighted)
+        }
+
+        public void a(bool value)
+        {
+                if (!this.b())
                 {
                     return;
                 }
@@ -485,7 +482,6 @@ namespace Janus.Windows.CalendarCombo
                     literal = value;
                     isUpdated = false;
                 }
-            }
         }
 
         /// <summary>
@@ -495,7 +491,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dt"></param>
         /// <param name="withMask"></param>
         /// <returns></returns>
-        public string ModifyDate(DateTime dt, bool withMask)
+        public string a(DateTime dt, bool withMask)
         {
             if (literal && isUpdated)
             {
@@ -532,7 +528,7 @@ namespace Janus.Windows.CalendarCombo
         /// Sets the value of the int value.
         /// </summary>
         /// <param name="dt"></param>
-        public void SetIntValue(DateTime dt)
+        public void a(DateTime dt)
         {
             currentText = bh.a("");
             switch (Type)
@@ -586,7 +582,7 @@ namespace Janus.Windows.CalendarCombo
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public DateTime ModifyValue(DateTime dt)
+        public DateTime gnk(DateTime dt)
         {
             if (!isUpdated)
             {
@@ -705,7 +701,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="letter"></param>
         /// <param name="startDate"></param>
         /// <returns></returns>
-        public bool CheckValidValueForDatePortion(char letter, DateTime startDate)
+        public bool a(char letter, DateTime startDate)
         {
             bool returnValue = false;
             switch (this.Type)

@@ -1,0 +1,19 @@
+using System;
+
+namespace Janus.Windows.CalendarCombo
+{
+	/// <summary>
+	/// A range of dates, ajx to b inclusive.
+	/// </summary>
+	internal class JNSC
+	{
+		internal DateTime ajx;
+		internal DateTime b;
+
+		internal JNSC(DateTime start, DateTime end)
+		{
+			this.ajx = start;
+			this.b = end;
+		}
+	}
+}

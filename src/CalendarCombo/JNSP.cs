@@ -1,0 +1,94 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace Janus.Windows.CalendarCombo
+{
+	/// <summary>
+	/// The Office 2003 colours of the buttons and borders, worked out from the system colours
+	/// (or from a base colour), and the painting of an Office 2003 button face.
+	/// </summary>
+	internal class JNSP
+	{
+		// Border.
+		internal Color apy;
+		// Hot face, top and bottom.
+		internal Color g;
+		internal Color h;
+		// Pressed face, top and bottom.
+		internal Color i;
+		internal Color j;
+		// Light end of the plain face.
+		internal Color l;
+
+		private Color baseColor;
+
+		internal JNSP(Color baseColor)
+		{
+			this.baseColor = baseColor.IsEmpty ? SystemColors.Control : baseColor;
+
+			this.apy = SystemColors.Highlight;
+			this.g = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
+			this.h = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.i = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.45f);
+			this.j = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.l = JNSM.a(this.baseColor, SystemColors.Window, 0.5f);
+		}
+
+		/// <summary>
+		/// Whether the themed paths run: Office 2003 is drawn from these colours and needs no theme
+		/// library; any other style would need the system theme, which is never active here.
+		/// </summary>
+		internal static bool a(bool office2003)
+		{
+			return office2003;
+		}
+
+		/// <summary>
+		/// Paints a button face in bounds (the whole button strip) for the button rect: pressed,
+		/// hot or plain (plain only when the surface is blended), and the separator line at its
+		/// left when drawSeparator holds and the box has a border.
+		/// </summary>
+		internal void a(Graphics gfx, Rectangle bounds, Rectangle rect, bool hot, bool pressed, bool enabled, bool drawSeparator, bool blendSurface, bool hasBorder)
+		{
+			Color top = Color.Empty;
+			Color bottom = Color.Empty;
+
+			if (enabled && pressed)
+			{
+				top = this.i;
+				bottom = this.j;
+			}
+			else if (enabled && hot)
+			{
+				top = this.g;
+				bottom = this.h;
+			}
+			else if (blendSurface)
+			{
+				top = this.l;
+				bottom = this.baseColor;
+			}
+
+			if (!top.IsEmpty && rect.Width > 0 && rect.Height > 0)
+			{
+				using (LinearGradientBrush brush = new LinearGradientBrush(rect, top, bottom, LinearGradientMode.Vertical))
+				{
+					gfx.FillRectangle(brush, rect);
+				}
+			}
+
+			if (drawSeparator && hasBorder && enabled && (hot || pressed))
+			{
+				using (Pen pen = new Pen(this.apy))
+				{
+					gfx.DrawLine(pen, bounds.Left, bounds.Top, bounds.Left, bounds.Bottom - 1);
+				}
+			}
+		}
+
+		internal void gns()
+		{
+		}
+	}
+}
