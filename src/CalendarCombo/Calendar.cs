@@ -750,6 +750,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			base.OnMouseMove(e);
 
+			if (this.layoutPending)
+			{
+				this.LayoutMonths();
+			}
+
 			int part = this.GetPartAt(e.X, e.Y);
 			if (part != this.hotPart)
 			{

@@ -2918,7 +2918,7 @@ namespace Janus.Windows.CalendarCombo
 			if (e.Cancel)
 				return;
 
-			this.DroppedDown = true;
+			this.droppedDown = true;
 			this.OnDropDown(EventArgs.Empty);
 			this.calendar.Drop(rect, this, this.dropDownColumns, this.dropDownRows);
 			JNSM.a(this.calendar, captureMouse);

@@ -630,7 +630,7 @@ namespace Janus.Windows.CalendarCombo
                         }
                         else
                         {
-                            returnDate = new DateTime(dt.Year, dt.Month, dt.Day, intValue, dt.Minute, dt.Second);
+                            returnDate = new DateTime(dt.Year, dt.Month, dt.Day, intValue % 12, dt.Minute, dt.Second);
                         }
                     }
                     break;
