@@ -2291,7 +2291,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					this.calendar.ahi.UnDrop(true);
 				}
-				this.calendar.UnDrop(true);
+				this.CloseDropDown(true);
 			}
 
 			this.Invalidate();

@@ -122,6 +122,17 @@ namespace Controls.Tests
                 combo.Down(Keys.Up);
                 Assert.Equal(new DateTime(2026, 3, 14, 9, 15, 0), combo.Value);
 
+                Combo spin = Masked(form, HoursMinutes, new DateTime(2026, 3, 14, 10, 0, 0));
+                spin.ShowUpDown = true;
+                spin.HourIncrement = 2;
+                Paint(spin);
+                int button = SystemInformation.VerticalScrollBarWidth, x = spin.ClientSize.Width - 2 - button - button / 2;
+                Click(spin, x, 5);
+                Assert.Equal(12, spin.Value.Hour);
+                Click(spin, x, spin.ClientSize.Height - 5);
+                Click(spin, x, spin.ClientSize.Height - 5);
+                Assert.Equal(8, spin.Value.Hour);
+
                 Combo twelve = Masked(form, "22`77", new DateTime(2026, 3, 14, 10, 0, 0));
                 twelve.Type("12");
                 Assert.Equal(0, twelve.Value.Hour);
@@ -261,7 +272,7 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void Click_outside_the_dropped_calendar_closes_it_unpicked()
+        public void Click_outside_or_focus_loss_closes_the_calendar_unpicked()
         {
             using (Form form = new Form())
             {
@@ -272,6 +283,17 @@ namespace Controls.Tests
                 Click(combo.DropDownCalendar, -5, -5);
                 Assert.False(combo.DroppedDown);
                 Assert.Equal(new DateTime(2026, 3, 14), combo.Value);
+
+                TextBox other = new TextBox();
+                form.Controls.Add(other);
+                combo.Focus();
+                combo.Key(Keys.F4);
+                int closed = 0;
+                combo.CloseUp += delegate { closed++; };
+                other.Focus();
+                Assert.False(combo.DroppedDown);
+                Assert.False(combo.DropDownCalendar.Visible);
+                Assert.Equal(1, closed);
             }
         }
 
