@@ -19,6 +19,9 @@ namespace Janus.Windows.CalendarCombo
 		{
 			this.calendarCombo = calendarCombo;
 			this.Visible = false;
+
+			// A window of its own has no parent to dispose it: it goes with its combo.
+			calendarCombo.Disposed += delegate { this.Dispose(); };
 		}
 
 		protected override CreateParams CreateParams
