@@ -85,7 +85,7 @@ namespace Janus.Windows.Common
             {
                 if (!(propertyValue is string))
                 {
-                    writer.AddValue(bi.a("\u000C;6/?\u000E#*?"), propertyValue.GetType().FullName);
+                    writer.AddValue(bi.a("\u000C;6/?\u000E#*?"), propertyValue.GetType().AssemblyQualifiedName);
                 }
                 writer.AddValue(bi.a("\u000C;6/?"), propertyValue);
             }

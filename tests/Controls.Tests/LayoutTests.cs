@@ -70,11 +70,11 @@ namespace Controls.Tests
             {
                 Number = 42, Ratio = 2.5, Text = "a <b> & c", Flag = true, When = new DateTime(2024, 2, 29, 13, 5, 0),
                 Kind = Kind.Second, Color = Color.FromArgb(10, 20, 30), Font = new Font(FontFamily.GenericSansSerif, 9.5f, FontStyle.Bold),
-                Child = new Sample { Number = 7, Text = "inner" }, Raw = new RawXML("<x a=\"1\"><y/></x>"),
+                Child = new Sample { Number = 7, Text = "inner" }, Raw = new RawXML("<x a=\"1\"><y /></x>"),
                 Picture = picture, Letter = 'q'
             };
             sample.Properties.Add(new JanusCustomProperty("Owner", "me"));
-            sample.Properties.Add(new JanusCustomProperty("Count", 3));
+            sample.Properties.Add(new JanusCustomProperty("Tint", Color.Red));
             return sample;
         }
 
@@ -98,6 +98,7 @@ namespace Controls.Tests
             Assert.Equal(2, actual.Properties.Count);
             Assert.Equal("me", actual.Properties[0].Value);
             Assert.Equal("Owner", actual.Properties[0].Name);
+            Assert.Equal(Color.Red, actual.Properties[1].Value);
         }
 
         [Fact]

@@ -304,11 +304,11 @@ namespace Janus.Windows.Common.Layouts
                         {
                             if (alphaStream.Length > 0L)
                             {
-                                writer.WriteStartElement(bi.a("\u000E(;4)*;(?49#\u001E;.;"));
+                                writer.WriteStartElement(XmlConvert.EncodeLocalName(bi.a("\u000E(;4)*;(?49#\u001E;.;")));
                                 writer.WriteBase64(alphaStream.ToArray(), 0, (int)alphaStream.Length);
                                 writer.WriteEndElement();
                             }
-                            writer.WriteStartElement(bi.a("\u00137;=?\u001E;.;"));
+                            writer.WriteStartElement(XmlConvert.EncodeLocalName(bi.a("\u00137;=?\u001E;.;")));
                             writer.WriteBase64(imageStream.ToArray(), 0, (int)imageStream.Length);
                             writer.WriteEndElement();
                             imageStream.Close();
