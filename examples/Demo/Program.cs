@@ -21,6 +21,7 @@ namespace Demo
             Controls.Add(parts);
             Controls.Add(status);
             AddCalendarCombo();
+            AddButtonBar();
         }
 
         internal void Report(string text)
