@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing.Imaging;
 using System.Drawing.Design;
 using System.Drawing.Text;
+using System.Security;
 using System.Security.Permissions;
 using Janus.Windows.ExplorerBar.Design;
 using Janus.Windows.UI.Tab;
@@ -118,7 +119,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					yo = value;
 					// Layout is refreshed for this value only when yw > 1.
-					if (yw > 1) UpdateScrollBar();
+					if (yw > 1) clearListBox();
 				}
 			}
 		}
@@ -139,7 +140,7 @@ namespace Janus.Windows.ExplorerBar
 				if (yp != value) 
 				{
 					yp = value;
-					UpdateScrollBar();
+					clearListBox();
 				}
 			}
 		}
@@ -159,7 +160,7 @@ namespace Janus.Windows.ExplorerBar
 				if (yq != value) 
 				{
 					yq = value; 
-					UpdateScrollBar();
+					clearListBox();
 				}
 			}
 		}
@@ -179,7 +180,7 @@ namespace Janus.Windows.ExplorerBar
 				if (yr != value) 
 				{ 
 					yr = value; 
-					UpdateScrollBar();
+					clearListBox();
 				}
 			}
 		}
@@ -199,7 +200,7 @@ namespace Janus.Windows.ExplorerBar
 				if (ys != value) 
 				{ 
 					ys = value; 
-					UpdateScrollBar();
+					clearListBox();
 				}
 			}
 		}
@@ -281,13 +282,13 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if (group.Visible)
 				{
-					Rectangle r = group.HeaderBounds;
+					Rectangle r = group.c();
 
 					r.Width += offset;
 
 					r.X += offset2;
 
-					group.SetHeaderBounds(r);
+					group.c(r);
 
 					foreach (ExplorerBarItem item in group.Items)
 					{
@@ -299,17 +300,17 @@ namespace Janus.Windows.ExplorerBar
 
 							r.X += offset2;
 
-							item.SetBounds(r);
+							item.Rectangle = r;
 						}
 					}
 
-					r = group.PanelBounds;
+					r = group.d();
 
 					r.Width += offset;
 
 					r.X += offset2;
 
-					group.SetPanelBounds(r);
+					group.d(r);
 				}
 			}
 			Invalidate(true);
@@ -327,19 +328,19 @@ namespace Janus.Windows.ExplorerBar
 			}
 
 			
-			Rectangle b = group.PanelBounds;
+			Rectangle b = group.d();
 			// A group can have empty panel bounds; its header then decides how far to scroll down.
 			if (b.IsEmpty)
 			{
-				b = group.HeaderBounds;
+				b = group.c();
 			}
 				
 			// Scrolls up in 8-pixel steps, the same unit vScroll_Scroll uses. A header 20 pixels
 			// above xn.Top takes 3 steps (24 pixels), so yz drops by 3. The top check wins over
 			// the bottom check when both apply.
-			if (group.HeaderBounds.Y < xn.Top && yz > 0) 
+			if (group.c().Y < xn.Top && yz > 0) 
 			{
-				int top = group.HeaderBounds.Y;
+				int top = group.c().Y;
 				// find how many pixels must be scrolled
 				int bounds = yz;
 				while (top < xn.Top  || yz == 0)
@@ -351,7 +352,7 @@ namespace Janus.Windows.ExplorerBar
 				// set bounds
 				yz = bounds;
 				//Update bounds and repaint control
-				UpdateScrollBar();
+				clearListBox();
 			} 
 			else if(b.Bottom > xn.Bottom)
 			{
@@ -369,7 +370,7 @@ namespace Janus.Windows.ExplorerBar
 				// set bounds
 				yz = bounds;
 				//Update bounds and repaint control
-				UpdateScrollBar();
+				clearListBox();
 			}
 		}
 
@@ -402,7 +403,7 @@ namespace Janus.Windows.ExplorerBar
 				// set bounds
 				yz = value;
 				//Update bounds and repaint control
-				UpdateScrollBar();
+				clearListBox();
 			} 
 			else if(item.Bounds.Bottom > xn.Bottom)
 			{
@@ -418,7 +419,7 @@ namespace Janus.Windows.ExplorerBar
 				// set bounds
 				yz = value;
 				//Update bounds and repaint control
-				UpdateScrollBar();
+				clearListBox();
 			}
 		}
 
@@ -479,11 +480,11 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if (group.Visible)
 				{
-					Rectangle r = group.HeaderBounds;
+					Rectangle r = group.c();
 
 					r.Y += delta;
 
-					group.SetHeaderBounds(r);
+					group.c(r);
 
 					foreach (ExplorerBarItem item in group.Items)
 					{
@@ -494,15 +495,15 @@ namespace Janus.Windows.ExplorerBar
 
 							r.Y += delta;
 
-							item.SetBounds(r);
+							item.Rectangle = r;
 						}
 					}
 
-					r = group.PanelBounds;
+					r = group.d();
 
 					r.Y += delta;
 
-					group.SetPanelBounds(r);
+					group.d(r);
 				}
 			}
 			Invalidate(true);
@@ -513,7 +514,7 @@ namespace Janus.Windows.ExplorerBar
 
 		internal void DrawGroupPadding(Graphics g, ExplorerBarGroup group)
 		{
-			g.FillRectangle(SystemBrushes.Control, group.PanelBounds);
+			g.FillRectangle(SystemBrushes.Control, group.d());
 		}
 
 		internal void SetItemContainerControl(ExplorerBarItem item)
@@ -532,19 +533,19 @@ namespace Janus.Windows.ExplorerBar
 				{
 					ExplorerBarContainerControl ec = new ExplorerBarContainerControl(this, item);
 					item.ContainerControl = ec;
-					ec.AutomaticLocation = false;
+					ec.AutoSizeHeight = false;
 					ec.Bounds = Rectangle.Empty;
-					ec.AutomaticLocation = true;
+					ec.AutoSizeHeight = true;
 					// When this control is sited, ec joins the same container so it is sited too.
 					// Controls.Add raises OnControlAdded, which hooks Enter and Leave.
 					if (Container != null)
 						Container.Add(ec);
 					Controls.Add(ec);
 				}
-				else if (item.ContainerControl.TheItem == null)
+				else if (item.ContainerControl.ownerItem == null)
 				{
-					item.ContainerControl.TheItem = item;
-					item.ContainerControl.Control = this;
+					item.ContainerControl.ownerItem = item;
+					item.ContainerControl.owner = this;
 				}
 			}
 		}
@@ -553,9 +554,9 @@ namespace Janus.Windows.ExplorerBar
 		{
 			ExplorerBarContainerControl ec = sender as ExplorerBarContainerControl;
 			if (ec.Item != null)
-				OnItemEnter(ec.Item);
+				HoveringItem_Set(ec.Item);
 			else if (ec.Group != null)
-				OnGroupEnter(ec.Group);
+				SelectedGroupField_Set(ec.Group);
 			this.xh = true;
 		}
 
@@ -567,12 +568,12 @@ namespace Janus.Windows.ExplorerBar
 				// Clears the selection only if the leaving container's item is still current, so a
 				// selection that has already moved is kept.
 				if (ec.Item == SelectedItem)
-					OnItemEnter(null);
+					HoveringItem_Set(null);
 			}
 			else if (ec.Group != null)
 			{
-				if (zs == ec.TheGroup)
-					OnGroupEnter(null);
+				if (zs == ec.ownerGroup)
+					SelectedGroupField_Set(null);
 			}
 		}
 
@@ -592,20 +593,20 @@ namespace Janus.Windows.ExplorerBar
 				{
 					ExplorerBarContainerControl ec = new ExplorerBarContainerControl(this, group);
 					group.ContainerControl = ec;
-					ec.AutomaticLocation = false;
+					ec.AutoSizeHeight = false;
 					ec.Bounds = Rectangle.Empty;
-					ec.AutomaticLocation = true;
+					ec.AutoSizeHeight = true;
 					if (Container != null)
 						Container.Add(ec);
 					Controls.Add(ec);
 				}
-				else if (group.ContainerControl.TheGroup == null)
+				else if (group.ContainerControl.ownerGroup == null)
 				{
-					group.ContainerControl.TheGroup = group;
-					group.ContainerControl.Control = this;
+					group.ContainerControl.ownerGroup = group;
+					group.ContainerControl.owner = this;
 				}
 			}				
-			UpdateScrollBar();
+			clearListBox();
 		}
 
 		private bool SelectPreviousControl(bool loop)
@@ -654,11 +655,11 @@ namespace Janus.Windows.ExplorerBar
 						ExplorerBarItem item = endGroup.Items[i];
 						// Only items of type Item or holding a container, and both enabled and
 						// visible, can take focus.
-						if ((item.ItemType == ExplorerBarItemType.Item) || item.Container)
+						if ((item.ItemType == ItemType.Item) || item.Container)
 						{
 							if (item.Enabled && item.Visible)
 							{
-								OnItemEnter(item);
+								HoveringItem_Set(item);
 								return true;
 							}
 						}
@@ -666,14 +667,14 @@ namespace Janus.Windows.ExplorerBar
 
 					if (zs == null)
 					{
-						OnGroupEnter(endGroup);
+						SelectedGroupField_Set(endGroup);
 						return true;
 					}
 				}
 
 				// Going back into an earlier group lands on its last focusable item when it is
 				// expanded, otherwise on its header.
-				for (int i = endGroup.groupControlIndex - 1 ; i >= 0 ; i--)
+				for (int i = endGroup.Index - 1 ; i >= 0 ; i--)
 				{
 					ExplorerBarGroup group = Groups[i];
 
@@ -684,18 +685,18 @@ namespace Janus.Windows.ExplorerBar
 							for (int j = group.Items.Count - 1 ; j >= 0 ; j--)
 							{
 								ExplorerBarItem item = group.Items[j];
-								if (item.Container || item.ItemType == ExplorerBarItemType.Item)
+								if (item.Container || item.ItemType == ItemType.Item)
 								{
 									
 									if (item.Enabled && item.Visible)
 									{
-										OnItemEnter(item);
+										HoveringItem_Set(item);
 										return true;
 									}
 								}
 							}
 						}
-						OnGroupEnter(group);
+						SelectedGroupField_Set(group);
 						return true;					
 					}
 				}
@@ -713,17 +714,17 @@ namespace Janus.Windows.ExplorerBar
                                 for (int j = group.Items.Count - 1; j >= 0; j--)
                                 {
                                     ExplorerBarItem item = group.Items[j];
-									if (item.Container || item.ItemType == ExplorerBarItemType.Item)
+									if (item.Container || item.ItemType == ItemType.Item)
 									{								
 										if (item.Enabled && item.Visible)
 										{
-											OnItemEnter(item);
+											HoveringItem_Set(item);
 											return true;
 										}
 									}
 								}
 							}
-							OnGroupEnter(group);
+							SelectedGroupField_Set(group);
 							return true;					
 						}
 					}
@@ -777,11 +778,11 @@ namespace Janus.Windows.ExplorerBar
 					for (int i = startIndex; i < startGroup.Items.Count; i++)
 					{
 						ExplorerBarItem item = startGroup.Items[i];
-						if (item.Container || item.ItemType == ExplorerBarItemType.Item )
+						if (item.Container || item.ItemType == ItemType.Item )
 						{
 							if (item.Enabled && item.Visible)
 							{
-								OnItemEnter(item);
+								HoveringItem_Set(item);
 								return true;
 							}
 						}
@@ -789,20 +790,20 @@ namespace Janus.Windows.ExplorerBar
 
 					if (zs == null)
 					{
-						OnGroupEnter(startGroup);
+						SelectedGroupField_Set(startGroup);
 						return true;
 					}
 				}
 					
 				// Forward moves land on the next visible, enabled group's header, never straight
 				// into its items.
-				for (int i = startGroup.groupControlIndex + 1 ; i < Groups.Count ; i++)
+				for (int i = startGroup.Index + 1 ; i < Groups.Count ; i++)
 				{
 					ExplorerBarGroup aGroup = Groups[i];
 
 					if (aGroup.Visible && aGroup.Enabled)
 					{
-						OnGroupEnter(aGroup);
+						SelectedGroupField_Set(aGroup);
 						return true;					
 					}
 				}
@@ -815,7 +816,7 @@ namespace Janus.Windows.ExplorerBar
 						
 						if (aGroup.Visible && aGroup.Enabled)
 						{
-							OnGroupEnter(aGroup);
+							SelectedGroupField_Set(aGroup);
 							return true;					
 						}
 					}
@@ -950,15 +951,15 @@ namespace Janus.Windows.ExplorerBar
 				ec.Leave -= new EventHandler(this.ContainerControl_Leave);
 				// The owner's Container flag is cleared so it no longer claims a container; a
 				// group is checked before an item.
-				if (ec.TheGroup != null && ec.TheGroup.Container)
+				if (ec.ownerGroup != null && ec.ownerGroup.Container)
 				{
-					ec.TheGroup.Container = false;
-					UpdateScrollBar();
+					ec.ownerGroup.Container = false;
+					clearListBox();
 				} 
-				else if (ec.TheItem != null && ec.TheItem.Container)
+				else if (ec.ownerItem != null && ec.ownerItem.Container)
 				{
-					ec.TheItem.Container = false;
-					UpdateScrollBar();
+					ec.ownerItem.Container = false;
+					clearListBox();
 				}
 			}
 		}
@@ -977,9 +978,9 @@ namespace Janus.Windows.ExplorerBar
 			// RightToLeftChanged, so handlers see the updated layout.
 			foreach (ExplorerBarGroup group in Groups)
 			{
-				group.SetHeaderBounds(Rectangle.Empty);
+				group.c(Rectangle.Empty);
 			}
-			UpdateScrollBar();
+			clearListBox();
 			base.OnRightToLeftChanged (e);
 		}
 

@@ -50,8 +50,8 @@ namespace Janus.Windows.ExplorerBar
             {
                 columnWidth = 0;
             }
-            ExplorerBarFormatStyle groupsStyle = baseStyle.a(this.yc);
-            ExplorerBarFormatStyle itemsStyle = groupsStyle.a(this.ye);
+            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.yc);
+            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.ye);
             this.yt = false;
             int[] columnBottoms = new int[columns];
             // yz is the value handed to SetScrollRange, counted in 8-pixel rows, so every group is
@@ -103,7 +103,7 @@ namespace Janus.Windows.ExplorerBar
                         // 61 with yo 10 moves it by 70.
                         left += (columnWidth + this.yo) * span - span;
                     }
-                    ExplorerBarFormatStyle groupStyle = groupsStyle.a(group.FormatStyle);
+                    ExplorerBarFormatStyle groupStyle = groupsStyle.Merge(group.FormatStyle);
                     // A ColumnSpan of 0 fills the rest of the row, and a larger span is clamped to
                     // the columns left. For example, with 3 columns, starting in column 2, a
                     // ColumnSpan of 5 gives a span of 2.
@@ -155,13 +155,13 @@ namespace Janus.Windows.ExplorerBar
                     }
                     if (headerHeight < 0)
                     {
-                        headerHeight = this.a(graphics, group, groupStyle);
+                        headerHeight = this.groupHeight(graphics, group, groupStyle);
                     }
                     // a() can hand back groupsStyle itself. Only a distinct derived style is
                     // released here, because groupsStyle is released once after the loop.
                     if (!ReferenceEquals(groupStyle, groupsStyle))
                     {
-                        groupStyle.gmc();
+                        groupStyle.Dispose();
                     }
                     System.Drawing.Rectangle headerBounds = new System.Drawing.Rectangle(left, top, columnWidth, headerHeight);
                     group.c(headerBounds);
@@ -172,15 +172,15 @@ namespace Janus.Windows.ExplorerBar
                         hasContent = true;
                         if (group.ContainerControl == null)
                         {
-                            this.c(group);
+                            this.SetGroupContainerControl(group);
                         }
                         ExplorerBarContainerControl containerControl = group.ContainerControl;
                         // The container is tied to this control and its group only the first time,
                         // while aaq is still null.
-                        if (containerControl.aaq == null)
+                        if (containerControl.owner == null)
                         {
-                            containerControl.aaq = this;
-                            containerControl.aar = group;
+                            containerControl.owner = this;
+                            containerControl.ownerGroup = group;
                         }
                         if (group.Expanded)
                         {
@@ -211,7 +211,7 @@ namespace Janus.Windows.ExplorerBar
                         {
                             if (item.Container)
                             {
-                                item.c(System.Drawing.Rectangle.Empty);
+                                item.Rectangle = (System.Drawing.Rectangle.Empty);
                                 if (item.ContainerControl != null)
                                 {
                                     item.ContainerControl.Visible = false;
@@ -231,7 +231,7 @@ namespace Janus.Windows.ExplorerBar
                         // pixels below, while other styles add 1 below.
                         if (this.IsGroupBorderVisible(group))
                         {
-                            VisualStyle visualStyle = this.b(ExplorerArea.Items);
+                            VisualStyle visualStyle = this.GetVisualStyleByArea(ExplorerArea.Items);
                             if (visualStyle == VisualStyle.Office2003)
                             {
                                 itemOffsetY = 1;
@@ -257,13 +257,13 @@ namespace Janus.Windows.ExplorerBar
                                     this.yt = true;
                                     if (item.ContainerControl == null)
                                     {
-                                        this.c(item);
+                                        this.SetItemContainerControl(item);
                                     }
                                     ExplorerBarContainerControl itemContainer = item.ContainerControl;
-                                    if (itemContainer.aaq == null)
+                                    if (itemContainer.owner == null)
                                     {
-                                        itemContainer.aaq = this;
-                                        itemContainer.d = item;
+                                        itemContainer.owner = this;
+                                        itemContainer.ownerItem = item;
                                     }
                                     int containerHeight = item.ContainerHeight;
                                     itemContainer.Visible = true;
@@ -273,7 +273,7 @@ namespace Janus.Windows.ExplorerBar
                                         item.ContainerHeight = 24;
                                     }
                                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(left + itemOffsetX, top + itemOffsetY, columnWidth - itemWidthReduction, containerHeight);
-                                    item.c(bounds);
+                                    item.Rectangle = (bounds);
                                     if (!itemContainer.Visible)
                                     {
                                         itemContainer.Visible = true;
@@ -286,26 +286,26 @@ namespace Janus.Windows.ExplorerBar
                                     // Items inherit from the control's items style, then the
                                     // group's style, then the item's own. The intermediate style
                                     // is released after each item.
-                                    ExplorerBarFormatStyle groupItemsStyle = itemsStyle.a(group.FormatStyle);
-                                    ExplorerBarFormatStyle itemStyle = groupItemsStyle.a(item.FormatStyle);
+                                    ExplorerBarFormatStyle groupItemsStyle = itemsStyle.Merge(group.FormatStyle);
+                                    ExplorerBarFormatStyle itemStyle = groupItemsStyle.Merge(item.FormatStyle);
                                     int itemHeight = item.Height;
                                     if (itemHeight < 0)
                                     {
                                         // A negative item Height means the height is measured at
                                         // the full group width, taking the border into account.
-                                        itemHeight = this.a(graphics, item, itemStyle, columnWidth, this.IsGroupBorderVisible(group));
+                                        itemHeight = this.getItemHeight(graphics, item, itemStyle, columnWidth, this.IsGroupBorderVisible(group));
                                     }
                                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(left + itemOffsetX, top + itemOffsetY, columnWidth - itemWidthReduction, itemHeight);
-                                    item.c(bounds);
+                                    item.Rectangle = (bounds);
                                     top += itemHeight;
-                                    groupItemsStyle.gmc();
+                                    groupItemsStyle.Dispose();
                                 }
                             }
                             else
                             {
                                 // Hidden items and the items of a collapsed group get empty
                                 // bounds, and their hosted controls are hidden.
-                                item.c(System.Drawing.Rectangle.Empty);
+                                item.Rectangle = (System.Drawing.Rectangle.Empty);
                                 if (item.ContainerControl != null)
                                 {
                                     item.ContainerControl.Visible = false;
@@ -351,7 +351,7 @@ namespace Janus.Windows.ExplorerBar
                     }
                     foreach (ExplorerBarItem item in group.Items)
                     {
-                        item.c(System.Drawing.Rectangle.Empty);
+                        item.Rectangle = (System.Drawing.Rectangle.Empty);
                         if (item.ContainerControl != null)
                         {
                             item.ContainerControl.Visible = false;
@@ -369,7 +369,7 @@ namespace Janus.Windows.ExplorerBar
                 }
             }
             this.xv = 30;
-            groupsStyle.gmc();
+            groupsStyle.Dispose();
             this.xu = true;
             // A yp gap follows every group, so the one after the last group is removed. The yz*8
             // scroll shift is then added back, so yv does not depend on the current scroll
@@ -406,7 +406,7 @@ namespace Janus.Windows.ExplorerBar
                 if (this.wy.Visible)
                 {
                     this.wy.Visible = false;
-                    this.h();
+                    this.clearListBox();
                 }
                 else
                 {
@@ -473,7 +473,7 @@ namespace Janus.Windows.ExplorerBar
             this.xw = false;
             this.zc = false;
             this.yt = false;
-            this.j();
+            this.updateClientRectangle();
             if (this.xa == null)
             {
                 this.xa = new JNSI(this);
@@ -519,15 +519,15 @@ namespace Janus.Windows.ExplorerBar
                 this.LayoutGroupsInColumns(graphics, baseStyle, width);
                 return;
             }
-            ExplorerBarFormatStyle groupsStyle = baseStyle.a(this.yc);
-            ExplorerBarFormatStyle itemsStyle = groupsStyle.a(this.ye);
+            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.yc);
+            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.ye);
             bool hasContent = false;
             foreach (ExplorerBarGroup group in this.xp)
             {
                 if (group.Visible)
                 {
                     hasContent = false;
-                    ExplorerBarFormatStyle groupStyle = groupsStyle.a(group.FormatStyle);
+                    ExplorerBarFormatStyle groupStyle = groupsStyle.Merge(group.FormatStyle);
                     int headerHeight = group.HeaderHeight;
                     if (!group.ShowGroupCaption)
                     {
@@ -535,11 +535,11 @@ namespace Janus.Windows.ExplorerBar
                     }
                     if (headerHeight < 0)
                     {
-                        headerHeight = this.a(graphics, group, groupStyle);
+                        headerHeight = this.groupHeight(graphics, group, groupStyle);
                     }
                     if (!ReferenceEquals(groupStyle, groupsStyle))
                     {
-                        groupStyle.gmc();
+                        groupStyle.Dispose();
                     }
                     System.Drawing.Rectangle headerBounds = new System.Drawing.Rectangle(left, top, width, headerHeight);
                     group.c(headerBounds);
@@ -554,13 +554,13 @@ namespace Janus.Windows.ExplorerBar
                         hasContent = true;
                         if (group.ContainerControl == null)
                         {
-                            this.c(group);
+                            this.SetGroupContainerControl(group);
                         }
                         ExplorerBarContainerControl containerControl = group.ContainerControl;
-                        if (containerControl.aaq == null)
+                        if (containerControl.owner == null)
                         {
-                            containerControl.aaq = this;
-                            containerControl.aar = group;
+                            containerControl.owner = this;
+                            containerControl.ownerGroup = group;
                         }
                         if (group.Expanded)
                         {
@@ -589,7 +589,7 @@ namespace Janus.Windows.ExplorerBar
                         {
                             if (item.Container)
                             {
-                                item.c(System.Drawing.Rectangle.Empty);
+                                item.Rectangle = (System.Drawing.Rectangle.Empty);
                                 if (item.ContainerControl != null)
                                 {
                                     item.ContainerControl.Visible = false;
@@ -605,7 +605,7 @@ namespace Janus.Windows.ExplorerBar
                         // pixels below, while other styles add 1.
                         if (this.IsGroupBorderVisible(group))
                         {
-                            VisualStyle visualStyle = this.b(ExplorerArea.Items);
+                            VisualStyle visualStyle = this.GetVisualStyleByArea(ExplorerArea.Items);
                             if (visualStyle == VisualStyle.Office2003)
                             {
                                 itemOffsetY = 1;
@@ -631,13 +631,13 @@ namespace Janus.Windows.ExplorerBar
                                     this.yt = true;
                                     if (item.ContainerControl == null)
                                     {
-                                        this.c(item);
+                                        this.SetItemContainerControl(item);
                                     }
                                     ExplorerBarContainerControl itemContainer = item.ContainerControl;
-                                    if (itemContainer.aaq == null)
+                                    if (itemContainer.owner == null)
                                     {
-                                        itemContainer.aaq = this;
-                                        itemContainer.d = item;
+                                        itemContainer.owner = this;
+                                        itemContainer.ownerItem = item;
                                     }
                                     int containerHeight = item.ContainerHeight;
                                     itemContainer.Visible = true;
@@ -647,7 +647,7 @@ namespace Janus.Windows.ExplorerBar
                                         item.ContainerHeight = 24;
                                     }
                                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(left + itemOffsetX, top + itemOffsetY, width - itemWidthReduction, containerHeight);
-                                    item.c(bounds);
+                                    item.Rectangle = (bounds);
                                     if (!itemContainer.Visible)
                                     {
                                         itemContainer.Visible = true;
@@ -657,22 +657,22 @@ namespace Janus.Windows.ExplorerBar
                                 }
                                 else
                                 {
-                                    ExplorerBarFormatStyle groupItemsStyle = itemsStyle.a(group.FormatStyle);
-                                    ExplorerBarFormatStyle itemStyle = groupItemsStyle.a(item.FormatStyle);
+                                    ExplorerBarFormatStyle groupItemsStyle = itemsStyle.Merge(group.FormatStyle);
+                                    ExplorerBarFormatStyle itemStyle = groupItemsStyle.Merge(item.FormatStyle);
                                     int itemHeight = item.Height;
                                     if (itemHeight < 0)
                                     {
-                                        itemHeight = this.a(graphics, item, itemStyle, width, this.IsGroupBorderVisible(group));
+                                        itemHeight = this.getItemHeight(graphics, item, itemStyle, width, this.IsGroupBorderVisible(group));
                                     }
                                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(left + itemOffsetX, top + itemOffsetY, width - itemWidthReduction, itemHeight);
-                                    item.c(bounds);
+                                    item.Rectangle = (bounds);
                                     top += itemHeight;
-                                    groupItemsStyle.gmc();
+                                    groupItemsStyle.Dispose();
                                 }
                             }
                             else
                             {
-                                item.c(System.Drawing.Rectangle.Empty);
+                                item.Rectangle = (System.Drawing.Rectangle.Empty);
                                 if (item.ContainerControl != null)
                                 {
                                     item.ContainerControl.Visible = false;
@@ -702,7 +702,7 @@ namespace Janus.Windows.ExplorerBar
                     group.d(System.Drawing.Rectangle.Empty);
                     foreach (ExplorerBarItem item in group.Items)
                     {
-                        item.c(System.Drawing.Rectangle.Empty);
+                        item.Rectangle = (System.Drawing.Rectangle.Empty);
                         if (item.ContainerControl != null)
                         {
                             item.ContainerControl.Visible = false;
@@ -715,7 +715,7 @@ namespace Janus.Windows.ExplorerBar
                 }
             }
             this.xv = 30;
-            groupsStyle.gmc();
+            groupsStyle.Dispose();
             this.xu = true;
             top -= this.yp;
             top += this.yz * 8;
@@ -748,7 +748,7 @@ namespace Janus.Windows.ExplorerBar
                 if (this.wy.Visible)
                 {
                     this.wy.Visible = false;
-                    this.h();
+                    this.clearListBox();
                 }
                 else
                 {
@@ -819,7 +819,7 @@ namespace Janus.Windows.ExplorerBar
                         throw new InvalidOperationException();
                     }
                     this.yw = value;
-                    this.h();
+                    this.clearListBox();
                 }
             }
         }
@@ -854,7 +854,7 @@ namespace Janus.Windows.ExplorerBar
                 if (this.yy != value)
                 {
                     this.yy = value;
-                    this.h();
+                    this.clearListBox();
                 }
             }
         }
@@ -888,7 +888,7 @@ namespace Janus.Windows.ExplorerBar
 		private ExplorerBarFormatStyle CreateControlFormatStyle()
 		{
 			ExplorerBarFormatStyle style = new ExplorerBarFormatStyle();
-            style.a(zz, x(), y());
+            style.a(zz, GetBackColorAlphaMode(), GetForeColorAlphaMode());
 			style.BackColor=BackColor;
 			style.ForeColor=ForeColor;
 			return style;
@@ -901,7 +901,7 @@ namespace Janus.Windows.ExplorerBar
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize (e);
-			this.h();
+			this.clearListBox();
 		}
 
 		/// <summary>
@@ -911,7 +911,7 @@ namespace Janus.Windows.ExplorerBar
 		protected override void OnFontChanged(EventArgs e)
 		{
 			base.OnFontChanged (e);
-			this.h();
+			this.clearListBox();
 		}
 
 		/// <summary>
@@ -921,7 +921,7 @@ namespace Janus.Windows.ExplorerBar
 		protected override void OnVisibleChanged(EventArgs e)
 		{
 			base.OnVisibleChanged (e);
-			this.h();
+			this.clearListBox();
 		}
 
 		/// <summary>
@@ -957,7 +957,7 @@ namespace Janus.Windows.ExplorerBar
 			}
 			this.DrawGroups(graphics, clipRectangle, baseStyle);
 			// A fresh base style is built for every paint and released once drawing is done.
-			baseStyle.gmc();		
+			baseStyle.Dispose();		
 		}
 		/// <summary>
 		/// The style chain is control, then items style, then the group's items style, then the
@@ -966,16 +966,16 @@ namespace Janus.Windows.ExplorerBar
 		/// </summary>
 		internal void ApplyContainerFormatStyle(ExplorerBarContainerControl container, ExplorerBarGroup group, ExplorerBarItem item)
 		{
-			this.s();			
-			bool themed = this.a(ThemedArea.Items); 
+			this.FigureRelatedThemeFunctions();			
+			bool themed = this.isThemedArea(ThemedArea.Items); 
 			ExplorerBarFormatStyle fs = this.CreateControlFormatStyle();			
-			ExplorerBarFormatStyle fs2 = fs.a(this.ye);
-			fs2=fs2.a(group.ItemsFormatStyle);			
+			ExplorerBarFormatStyle fs2 = fs.Merge(this.ye);
+			fs2=fs2.Merge(group.ItemsFormatStyle);			
 			if(item!=null)
 			{
-				fs2=fs2.a(item.FormatStyle);
+				fs2=fs2.Merge(item.FormatStyle);
 			}
-			container.b(fs2);
+			container.ActualStyle_Set(fs2);
 			if(themed)
 			{
 				if(fs2.BackgroundThemeStyle != BackgroundThemeStyle.None)
@@ -1006,9 +1006,9 @@ namespace Janus.Windows.ExplorerBar
 		private void DrawGroups(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipRectangle, ExplorerBarFormatStyle baseStyle)
 		{
 			ExplorerBarFormatStyle groupBaseStyle = null;
-			bool themed = this.a(ThemedArea.Items);			
+			bool themed = this.isThemedArea(ThemedArea.Items);			
 			System.Drawing.Color borderColor = System.Drawing.Color.Empty;
-			bool ownerDrawn = this.a(OwnerDrawnArea.GroupHeader);
+			bool ownerDrawn = this.isOwnerDrawnArea(OwnerDrawnArea.GroupHeader);
 			bool handled = false;			
 			if(zb==null)
 			{
@@ -1023,14 +1023,14 @@ namespace Janus.Windows.ExplorerBar
 				{
 					if(group.SpecialGroup)
 					{
-						groupBaseStyle = baseStyle.a(this.yd);
+						groupBaseStyle = baseStyle.Merge(this.yd);
 					}
 					else
 					{
-						groupBaseStyle = baseStyle.a(this.yc);
+						groupBaseStyle = baseStyle.Merge(this.yc);
 					}
 					System.Drawing.Rectangle rectangle = System.Drawing.Rectangle.Intersect(clipRectangle, group.c());										
-					ExplorerBarFormatStyle groupStyle = groupBaseStyle.a(group.FormatStyle);
+					ExplorerBarFormatStyle groupStyle = groupBaseStyle.Merge(group.FormatStyle);
 					borderColor = groupStyle.BackColor;
 					// When alpha is not 255, the border color takes the back color's alpha.
 					int alpha = groupStyle.a(groupStyle.Alpha, groupStyle.BackColorAlphaMode);
@@ -1048,9 +1048,9 @@ namespace Janus.Windows.ExplorerBar
 						}
 						if(!handled)
 						{
-							this.a(graphics, group, group.c(), groupStyle, true);
+							this.DrawGroup(graphics, group, group.c(), groupStyle, true);
 						}
-						groupStyle.gmc();
+						groupStyle.Dispose();
 					}
 					// The items area is painted only for an expanded group that has items and when
 					// abw is false.
@@ -1059,8 +1059,8 @@ namespace Janus.Windows.ExplorerBar
 						rectangle = System.Drawing.Rectangle.Intersect(clipRectangle, group.d());
 						if(!rectangle.IsEmpty)
 						{
-							ExplorerBarFormatStyle itemsStyle = baseStyle.a(this.ye);
-							itemsStyle=itemsStyle.a(group.ItemsFormatStyle);
+							ExplorerBarFormatStyle itemsStyle = baseStyle.Merge(this.ye);
+							itemsStyle=itemsStyle.Merge(group.ItemsFormatStyle);
 							if(ownerDrawn)
 							{
 								DrawExplorerBarAreaEventArgs itemsArgs = new DrawExplorerBarAreaEventArgs(graphics, this, ExplorerBarArea.Items, group.d(), group);
@@ -1071,11 +1071,11 @@ namespace Janus.Windows.ExplorerBar
 							{
 								if(!themed || itemsStyle.BackgroundThemeStyle == BackgroundThemeStyle.None)
 								{
-									this.a(graphics, group, group.d(), itemsStyle.b(group.d()), clipRectangle);
+									this.drawItemsBackground(graphics, group, group.d(), itemsStyle.BackBrush(group.d()), clipRectangle);
 								}
 								else
 								{
-									this.a(graphics, itemsStyle.BackgroundThemeStyle, group.d(), group.d(), ExplorerArea.Items, false, false, group.Enabled, false);
+									this.DrawBackground(graphics, itemsStyle.BackgroundThemeStyle, group.d(), group.d(), ExplorerArea.Items, false, false, group.Enabled, false);
 								}
 							}
 							// Under themed drawing the border is always white, whatever the
@@ -1084,8 +1084,8 @@ namespace Janus.Windows.ExplorerBar
 							{
 								borderColor = System.Drawing.Color.White;
 							}
-							this.a(graphics, group, clipRectangle, itemsStyle,borderColor);
-							group.WatermarkImage.a(graphics, group.d());
+							this.DrawBackground(graphics, group, clipRectangle, itemsStyle,borderColor);
+							group.WatermarkImage.Draw(graphics, group.d());
 						}
 					}
 					if(group.Expanded)
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.ExplorerBar
 			{
                 if (!ReferenceEquals(groupBaseStyle, baseStyle))
                 {
-					groupBaseStyle.gmc();
+					groupBaseStyle.Dispose();
 				}
 			}
 		}
@@ -1113,8 +1113,8 @@ namespace Janus.Windows.ExplorerBar
 			{
 				return;
 			}
-			bool themed = this.a(ThemedArea.Items);
-			VisualStyle visualStyle = this.b(ExplorerArea.Items);
+			bool themed = this.isThemedArea(ThemedArea.Items);
+			VisualStyle visualStyle = this.GetVisualStyleByArea(ExplorerArea.Items);
 			// Themed and Office2003 borders are always white. Other styles extend the area one
 			// pixel to the right.
 			if(themed || visualStyle == VisualStyle.Office2003)
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.ExplorerBar
                                 return group.DisabledImageIndex;
                             }
                         }
-                        else if (group.a() == ItemState.Focus || group.a() == ItemState.SelectedFocus)
+                        else if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus)
                         {
                             if (group.FocusImageIndex >= 0 && group.FocusImageIndex < ya.Images.Count)
                             {
@@ -1223,7 +1223,7 @@ namespace Janus.Windows.ExplorerBar
                             return ya.Images[group.DisabledImageIndex];
                         }
                     }
-                    else if (group.a() == ItemState.Focus || group.a() == ItemState.SelectedFocus)
+                    else if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus)
                     {
                         if (group.FocusImageIndex >= 0 && group.FocusImageIndex < ya.Images.Count)
                         {

@@ -45,12 +45,12 @@ namespace Janus.Windows.ExplorerBar
 		/// </summary>
 		private void DrawCloseButton(Graphics graphics, ExplorerBarGroup group, ExplorerBarFormatStyle style)
 		{
-			bool mouseDown = group.IsMouseDown();
+			bool mouseDown = group.MouseDown;
 			bool enabled = group.Enabled && base.Enabled;
 			if (group.ShowCloseButton && group.CloseButtonBounds != Rectangle.Empty)
 			{
-				bool visualStyle = IsThemedArea(ThemedArea.GroupHeader);
-				VisualStyle groupHeaderVisualStyle = GetAreaVisualStyle(ExplorerArea.GroupHeader);
+				bool visualStyle = isThemedArea(ThemedArea.GroupHeader);
+				VisualStyle groupHeaderVisualStyle = GetVisualStyleByArea(ExplorerArea.GroupHeader);
 				if (!visualStyle || groupHeaderVisualStyle == VisualStyle.Office2003)
 				{
 					if (groupHeaderVisualStyle == VisualStyle.Office2003)
@@ -70,7 +70,7 @@ namespace Janus.Windows.ExplorerBar
 						}
 					}
 					else
-						JNSL.a(graphics, group.CloseButtonBounds, mouseDown, style, group.CloseButtonBounds);
+						JNSL.a(graphics, group.CloseButtonBounds, mouseDown, style, false);
 
 
 					Image img = xq.Images[2];
@@ -148,8 +148,8 @@ namespace Janus.Windows.ExplorerBar
 				}
 				else
 				{
-					VisualStyle groupHeaderVisualStyle = GetAreaVisualStyle(ExplorerArea.GroupHeader);
-					bool visualStyle = IsThemedArea(ThemedArea.GroupHeader);
+					VisualStyle groupHeaderVisualStyle = GetVisualStyleByArea(ExplorerArea.GroupHeader);
+					bool visualStyle = isThemedArea(ThemedArea.GroupHeader);
 					if (!visualStyle || groupHeaderVisualStyle == VisualStyle.Office2003)
 					{
 						if (groupHeaderVisualStyle == VisualStyle.Office2003)
@@ -284,7 +284,7 @@ namespace Janus.Windows.ExplorerBar
 			if (bounds.Width <= 0 || bounds.Height <= 0) return;
 			Brush baseBrush = style.GetOutlookBarBackRectangle(bounds);
 
-			VisualStyle groupHeaderVisualStyle = GetAreaVisualStyle(ExplorerArea.GroupHeader);
+			VisualStyle groupHeaderVisualStyle = GetVisualStyleByArea(ExplorerArea.GroupHeader);
 			int r = 2;
 			if (groupHeaderVisualStyle == VisualStyle.Office2003)
 				r = 4;
@@ -346,13 +346,13 @@ namespace Janus.Windows.ExplorerBar
 			if (!group.ShowGroupCaption) return;
 			System.Drawing.Rectangle captionBounds = groupRect;
 			bool releaseGraphics = false;
-			bool visualStyle = IsThemedArea(ThemedArea.GroupHeader);
+			bool visualStyle = isThemedArea(ThemedArea.GroupHeader);
 			if (group.Expandable)
 			{
 				// The caption loses the width of each button. The close button takes an extra 4 px
 				// gap when both buttons are present. When the buttons are on the left, the caption
 				// also shifts right by the same amount.
-				if (group.CaptionBounds.Height > 0 && group.ExpandButtonBounds != Rectangle.Empty)
+				if (group.c().Height > 0 && group.ExpandButtonBounds != Rectangle.Empty)
 				{							
 					captionBounds.Width -= group.ExpandButtonBounds.Width;
 					if (group.ShowCloseButton)
@@ -401,24 +401,24 @@ namespace Janus.Windows.ExplorerBar
 			bool enabled = base.Enabled && group.Enabled;
 			bool groupSelected = false;
 				
-			ExplorerBarFormatStyle newStyle = style.CopyFrom(group.FormatStyle);
+			ExplorerBarFormatStyle newStyle = style.Merge(group.FormatStyle);
 			// A focused, enabled group swaps in the hot style, yn for special groups and ym for
 			// others. The themed Item foreground also gets underlined.
-			if (group.MouseState == ItemState.Focus || group.MouseState == ItemState.SelectedFocus)
+			if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus)
 			{
 				if (enabled)
 				{
 					groupSelected = true;
 					if (group.SpecialGroup)
-						newStyle = style.CopyFrom(yn);
+						newStyle = style.Merge(yn);
 					else
-						newStyle = style.CopyFrom(ym);
+						newStyle = style.Merge(ym);
 
 					if (newStyle.ForegroundThemeStyle  == ForegroundThemeStyle.Default)
 						newStyle.ForegroundThemeStyle = this.zj;
 
 					if (visualStyle && newStyle.ForegroundThemeStyle == ForegroundThemeStyle.Item)
-						newStyle.Underline = TriState.True;
+						newStyle.FontUnderline = TriState.True;
 				}
 			}
 
@@ -438,7 +438,7 @@ namespace Janus.Windows.ExplorerBar
 			System.Drawing.Rectangle imageRectangle = Rectangle.Empty;
 			if (currentImage != null || group.Icon != null)
 			{
-				System.Drawing.Size optimumImageSize = this.GetGroupImageSize(group);
+				System.Drawing.Size optimumImageSize = this.getItemImageSize(group);
 				// These locals are named crosswise: optimumImageWidth holds the size's height and
 				// optimumImageHeight its width. The rectangles below use them that way.
 				int optimumImageWidth = optimumImageSize.Height;
@@ -556,7 +556,7 @@ namespace Janus.Windows.ExplorerBar
 					else
 					{
 						captionBounds.Offset(1, 1);
-						this.DrawStringColorMode(graphics, newStyle.ForeColorAlphaMode, group.Text, font, textFormat, captionBounds, true);
+						this.DrawString(graphics, newStyle.ForeColorAlphaMode, group.Text, font, textFormat, captionBounds, true);
 					}
 				} 
 			}
@@ -566,7 +566,7 @@ namespace Janus.Windows.ExplorerBar
 				if (expanded)
 				{
 					if (newStyle.ForegroundThemeStyle != ForegroundThemeStyle.None)
-						this.DrawThemedString(graphics, group.Text, font, newStyle.ForegroundThemeStyle, captionBounds, ExplorerArea.GroupHeader, textFormat, groupSelected, enabled);
+						this.DrawStringCore(graphics, group.Text, font, newStyle.ForegroundThemeStyle, captionBounds, ExplorerArea.GroupHeader, textFormat, groupSelected, enabled);
 					else
 					{
 						if (enabled)
@@ -577,7 +577,7 @@ namespace Janus.Windows.ExplorerBar
 						else
 						{
 							captionBounds.Offset(1, 1);
-							this.DrawStringColorMode(graphics, newStyle.ForeColorAlphaMode, group.Text, font, textFormat, captionBounds, true);
+							this.DrawString(graphics, newStyle.ForeColorAlphaMode, group.Text, font, textFormat, captionBounds, true);
 						}
 					}
 				} 
@@ -650,7 +650,7 @@ namespace Janus.Windows.ExplorerBar
 			this.zd = true;
 			DateTime timeOfDay = DateTime.Now;
 			long begin = timeOfDay.Ticks;
-			ExplorerBarFormatStyle defaultFormatStyle = this.CalculateDefaultStyle();
+			ExplorerBarFormatStyle defaultFormatStyle = this.CreateControlFormatStyle();
 			this.BeginEffect();
 			System.Drawing.Bitmap backBuffer = null;
 			bool focusChange = false;
@@ -659,10 +659,10 @@ namespace Janus.Windows.ExplorerBar
 			// the caption width.
 			if (this.yw != 1)
 				invalidRect = 
-					new System.Drawing.Rectangle(group.CaptionBounds.Left, group.CaptionBounds.Bottom, group.CaptionBounds.Width, this.xn.Bottom + group.BodyBounds.Height);
+					new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.xn.Bottom + group.d().Height);
 			else
 				invalidRect = 
-					new System.Drawing.Rectangle(this.xn.Left, group.CaptionBounds.Bottom, this.xn.Width, this.xn.Bottom + group.BodyBounds.Height);
+					new System.Drawing.Rectangle(this.xn.Left, group.c().Bottom, this.xn.Width, this.xn.Bottom + group.d().Height);
 
 			System.Drawing.Region invalidRegion = new System.Drawing.Region(invalidRect);
 			Graphics bg = null;
@@ -683,15 +683,15 @@ namespace Janus.Windows.ExplorerBar
 			ExplorerBarFormatStyle groupBodyStyle;
 			if (group.SpecialGroup)
 			{
-				groupTextStyle = defaultFormatStyle.CopyFrom(yd);
-				groupBodyStyle = groupTextStyle.CopyFrom(yn);
+				groupTextStyle = defaultFormatStyle.Merge(yd);
+				groupBodyStyle = groupTextStyle.Merge(yn);
 			}
 			else
 			{
-				groupTextStyle = defaultFormatStyle.CopyFrom(yc);
-				groupBodyStyle = groupTextStyle.CopyFrom(ym);
+				groupTextStyle = defaultFormatStyle.Merge(yc);
+				groupBodyStyle = groupTextStyle.Merge(ym);
 			}
-			if (this.IsThemedArea(ThemedArea.Background))
+			if (this.isThemedArea(ThemedArea.Background))
 			{
 				if (this.zb == null)
 					this.zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
@@ -714,25 +714,25 @@ namespace Janus.Windows.ExplorerBar
 					group.IsBodyStillVisible = false;
 					return;
 				}
-				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.BodyBounds.Height, formGraphics);
-				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.BodyBounds.Height, formGraphics);
+				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Height, formGraphics);
+				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Height, formGraphics);
 				bg = System.Drawing.Graphics.FromImage(backBuffer);
 				pg = System.Drawing.Graphics.FromImage(paintBuffer);
-				System.Drawing.Rectangle fill = new System.Drawing.Rectangle(0, 0, this.xn.Width, this.xn.Bottom + group.BodyBounds.Height);
+				System.Drawing.Rectangle fill = new System.Drawing.Rectangle(0, 0, this.xn.Width, this.xn.Bottom + group.d().Height);
 				this.PrepareGraphics(pg, this.xn);
 				fore = new SolidBrush(System.Drawing.Color.Transparent);
 				bg.FillRectangle(fore, this.xn);
 				fore.Dispose();
 				fore = null;
 				bg.Clip = buffer;
-				this.DrawBackColor(bg, fill);
-				this.DrawBackColor(pg, fill);
+				this.drawBackground(bg, fill);
+				this.drawBackground(pg, fill);
 				if (this.zg == Effect.None)
-					this.DrawBorder(bg, group.BodyBounds, 190);
+					this.drawBackground(bg, group.d(), 190);
 	
 				formGraphics.Clip = invalidRegion;
 				pg.Clip = invalidRegion;
-				System.Drawing.Rectangle destRect = new System.Drawing.Rectangle(base.ClientRectangle.Left, group.CaptionBounds.Bottom, base.ClientRectangle.Width, backBuffer.Height);
+				System.Drawing.Rectangle destRect = new System.Drawing.Rectangle(base.ClientRectangle.Left, group.c().Bottom, base.ClientRectangle.Width, backBuffer.Height);
 				// This loop polls the clock and never yields, so the UI thread handles no messages
 				// until the slide ends. Each frame moves the buffer up 15 px. For a 100 px body,
 				// frames run at yDelta 0 through 90, which is 7 frames and about 245 ms
@@ -746,24 +746,24 @@ namespace Janus.Windows.ExplorerBar
 						destRect.Y -= 15;
 						// The last frame is pinned to the fully collapsed offset rather than the
 						// next 15 px step, so the body never overshoots.
-						if (yDelta + 15 >= group.BodyBounds.Height)
+						if (yDelta + 15 >= group.d().Height)
 						{
 							group.IsBodyStillVisible = false;
-							destRect.Y = group.CaptionBounds.Bottom - group.BodyBounds.Height + 1;
+							destRect.Y = group.c().Bottom - group.d().Height + 1;
 							repeat = false;
 						}
 						yDelta += 15;
 						this.PrepareGraphics(pg, bodyPaintRectangle);
-						pg.DrawImage(backBuffer, destRect, destRect.Left, group.CaptionBounds.Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
+						pg.DrawImage(backBuffer, destRect, destRect.Left, group.c().Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
 						backGraphics.DrawImageUnscaled(paintBuffer, 0, 0);
 					}
 				}
 				// xn has to lose the body height before PaintBody, which lays out the remaining
 				// area at its collapsed size.
-				this.xn.Height -= group.BodyBounds.Height;
+				this.xn.Height -= group.d().Height;
 				group.IsBodyStillVisible = false;
 				this.zd = false;
-				this.PaintBody(formGraphics, defaultFormatStyle);
+				this.LayoutGroups(formGraphics, defaultFormatStyle);
 				base.Invalidate(true);
 				base.Update();
 				
@@ -776,7 +776,7 @@ namespace Janus.Windows.ExplorerBar
 				// it newly appears, it stays hidden during the slide, and RefreshLayout runs
 				// afterwards so the layout takes it into account.
 				bool original = this.wy.Visible;
-				this.PaintBody(formGraphics, defaultFormatStyle);
+				this.LayoutGroups(formGraphics, defaultFormatStyle);
 				bool scrollVisible = this.wy.Visible;
 				if (scrollVisible != original && scrollVisible)
 				{
@@ -790,9 +790,9 @@ namespace Janus.Windows.ExplorerBar
 
 				System.Drawing.Rectangle bufferBounds;
 				if (this.yw == 1)
-					bufferBounds = new System.Drawing.Rectangle(0, group.CaptionBounds.Bottom, base.ClientRectangle.Width, this.xn.Height + group.BodyBounds.Bottom);
+					bufferBounds = new System.Drawing.Rectangle(0, group.c().Bottom, base.ClientRectangle.Width, this.xn.Height + group.d().Bottom);
 				else
-					bufferBounds = new System.Drawing.Rectangle(group.CaptionBounds.Left, group.CaptionBounds.Bottom, group.CaptionBounds.Width, this.xn.Height + group.BodyBounds.Bottom);
+					bufferBounds = new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.xn.Height + group.d().Bottom);
 				System.Drawing.Region bufferRegion = new System.Drawing.Region(bufferBounds);
 				if (this.xn.Width <= 0 && this.xn.Height <= 0)
 				{
@@ -800,21 +800,21 @@ namespace Janus.Windows.ExplorerBar
 				}
 				// The expand slide starts one body height above the caption bottom and moves down
 				// 15 px per frame until it reaches the caption bottom.
-				int startY = group.CaptionBounds.Bottom - group.BodyBounds.Height;
-				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.BodyBounds.Bottom, formGraphics);
+				int startY = group.c().Bottom - group.d().Height;
+				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Bottom, formGraphics);
 				bg = System.Drawing.Graphics.FromImage(backBuffer);
-				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.BodyBounds.Bottom, formGraphics);
+				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Bottom, formGraphics);
 				pg = System.Drawing.Graphics.FromImage(paintBuffer);
-				System.Drawing.Rectangle paintBounds = new System.Drawing.Rectangle(0, 0, base.ClientRectangle.Width, this.xn.Height + group.BodyBounds.Bottom);
+				System.Drawing.Rectangle paintBounds = new System.Drawing.Rectangle(0, 0, base.ClientRectangle.Width, this.xn.Height + group.d().Bottom);
 				bg.Clip = bufferRegion;
 				fore = new SolidBrush(System.Drawing.Color.Transparent);
 				bg.FillRectangle(fore, paintBounds);
-				this.DrawBackColor(bg, paintBounds);
-				this.DrawBackColor(pg, paintBounds);
+				this.drawBackground(bg, paintBounds);
+				this.drawBackground(pg, paintBounds);
 				fore.Dispose();
 				fore = null;
 				if (this.zg == Effect.None)
-					this.DrawBorder(bg, group.BodyBounds, 190);
+					this.drawBackground(bg, group.d(), 190);
 				
 				formGraphics.Clip = invalidRegion;
 				pg.Clip = invalidRegion;
@@ -826,23 +826,23 @@ namespace Janus.Windows.ExplorerBar
 						timeOfDay = DateTime.Now;
 						begin = timeOfDay.Ticks;
 						destRect.Y += 15;
-						if (yDelta + 15 >= group.BodyBounds.Height)
+						if (yDelta + 15 >= group.d().Height)
 						{
-							destRect.Y = startY + group.BodyBounds.Height;
+							destRect.Y = startY + group.d().Height;
 							repeat = false;
 						}
 						yDelta += 15;
 						this.PrepareGraphics(pg, bodyPaintRectangle);
-						pg.DrawImage(backBuffer, destRect, destRect.Left, group.CaptionBounds.Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
+						pg.DrawImage(backBuffer, destRect, destRect.Left, group.c().Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
 						backGraphics.DrawImageUnscaled(paintBuffer, 0, 0);
 					}
 				}
 				this.zd = false;
 				this.wy.Visible = scrollVisible;
-				this.xn.Height -= group.BodyBounds.Height;
+				this.xn.Height -= group.d().Height;
 				if (focusChange)
 				{
-					this.RefreshLayout();
+					this.clearListBox();
 				}
 				else
 					base.Invalidate(true);
@@ -911,7 +911,7 @@ namespace Janus.Windows.ExplorerBar
 					// When yt is set, a border change needs a full relayout. Otherwise a repaint
 					// is enough.
 					if (this.yt)
-						this.RefreshLayout();
+						this.clearListBox();
 					else
 						base.Invalidate(true);
 				}
@@ -942,7 +942,7 @@ namespace Janus.Windows.ExplorerBar
 				if (this.zh != value)
 				{
 					this.zh = value;
-					this.RefreshLayout();
+					this.clearListBox();
 				}
 			}
 		}
@@ -959,7 +959,7 @@ namespace Janus.Windows.ExplorerBar
 				if (this.zi != value)
 				{
 					this.zi = value;
-					this.RefreshLayout();
+					this.clearListBox();
 				}
 			}
 		}

@@ -216,7 +216,7 @@ namespace Janus.Windows.ExplorerBar {
 			int iconWidth = 0;
 			Size imageSize = Size.Empty;
 			bool isHover = false, isSelected = false;
-			bool useVisualStyles = IsThemed(ThemedArea.Items);
+			bool useVisualStyles = isThemedArea(ThemedArea.Items);
 			ExplorerBarFormatStyle itemStyle = style;
 
 			Image iconImage = GetIconImage(item);
@@ -224,12 +224,12 @@ namespace Janus.Windows.ExplorerBar {
 			bool itemEnabled = item.Enabled && base.Enabled && item.Group.Enabled;
 			int iconX = 0;
 			int imageX = bounds.X;
-			Alignment textAlign = GetAlignment(item.TextAlignment);
-			Alignment imageAlign = GetAlignment(item.ImageAlignment);
+			Alignment textAlign = CalculateAlignment(item.TextAlignment);
+			Alignment imageAlign = CalculateAlignment(item.ImageAlignment);
 
 			if (item.ItemType == ItemType.Item) {
 				if (iconImage != null || item.Icon != null) {
-					imageSize = GetIconImageSize(item);
+					imageSize = getItemImageSize(item);
 					iconHeight = imageSize.Height;
 					iconWidth = imageSize.Width;
 					int iconY = 0;
@@ -272,8 +272,8 @@ namespace Janus.Windows.ExplorerBar {
 
 						// A themed hover gets an underline unless the hover area uses Office2003
 						// or the style already sets Underline.
-						if (useVisualStyles && itemStyle.ForegroundThemeStyle == ForegroundThemeStyle.Item && GetVisualStyleByArea(ExplorerArea.HoverItem) != Janus.Windows.ExplorerBar.VisualStyle.Office2003 && itemStyle.Underline == TriState.Default)
-							itemStyle.Underline = TriState.True;
+						if (useVisualStyles && itemStyle.ForegroundThemeStyle == ForegroundThemeStyle.Item && GetVisualStyleByArea(ExplorerArea.HoverItem) != Janus.Windows.ExplorerBar.VisualStyle.Office2003 && itemStyle.FontUnderline == TriState.Empty)
+							itemStyle.FontUnderline = TriState.True;
 
 						isHover = true;
 					}
@@ -299,19 +299,19 @@ namespace Janus.Windows.ExplorerBar {
 				// Office2003 uses the whole group items area as brush bounds, so a gradient runs
 				// across the group instead of restarting per item.
 				if (itemsVisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
-					relativeBounds = item.Group.GetItemsBounds();
+					relativeBounds = item.Group.d();
 
 				if (itemStyle.BackBrush(bounds) != null) {
 					gfx.FillRectangle(itemStyle.BackBrush(relativeBounds), bounds);
 					if ((isHover || isSelected) && GetVisualStyleByArea(ExplorerArea.HoverItem) == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
-						Win32.DrawBorder(gfx, SystemPens.Highlight, bounds);
+						JNSL.a(gfx, SystemPens.Highlight, bounds);
 				}
 			} else {
 				Rectangle layoutRectangle = bounds;
 				// Themed item backgrounds are laid out against the group items area and clipped to
 				// the item's bounds.
 				if (itemStyle.BackgroundThemeStyle == BackgroundThemeStyle.Items)
-					layoutRectangle = item.Group.GetItemsBounds();
+					layoutRectangle = item.Group.d();
 				DrawBackground(gfx, itemStyle.BackgroundThemeStyle, layoutRectangle, bounds, ExplorerArea.Items, isHover, isSelected, itemEnabled, false);
 			}
 
@@ -369,7 +369,7 @@ namespace Janus.Windows.ExplorerBar {
 			int textSpacing = (int)(font.Size * 4.0f);
 			format.SetTabStops(0, new float[] { textSpacing });
 
-			if (!item.IsWordWrapEnabled())
+			if (!item.IsAutoSized())
 				format.FormatFlags |= StringFormatFlags.NoWrap;
 
 			if (item.ItemType != ItemType.Separator) {
@@ -379,7 +379,7 @@ namespace Janus.Windows.ExplorerBar {
 					if (itemEnabled) {
 						Brush brush = null;
 						if (!useVisualStyles || itemStyle.ForegroundThemeStyle == ForegroundThemeStyle.None) {
-							brush = itemStyle.TextBrush();
+							brush = itemStyle.GetForeBrush();
 							if (brush != null)
 								gfx.DrawString(item.Text, font, brush, rct, format);
 						} else {
@@ -422,7 +422,7 @@ namespace Janus.Windows.ExplorerBar {
 							// Shrinks by one pixel so the dotted border stays inside the item.
 							rectangle1.Inflate(-1, -1);
 							pen.DashStyle = DashStyle.Dot;
-							Win32.DrawBorder(gfx, pen, rectangle1);
+							JNSL.a(gfx, pen, rectangle1);
 							pen.Dispose();
 							pen = null;
 						}
@@ -446,7 +446,7 @@ namespace Janus.Windows.ExplorerBar {
 				gfx.DrawLine(SystemPens.ControlLightLight, ax, ay, ax + item.Bounds.Width - 16, ay);
 			}
 
-			itemStyle.Underline = oldUnderline;
+			itemStyle.FontUnderline = oldUnderline;
 			itemStyle.Dispose();
 			format.Dispose();
 			format = null;
@@ -457,7 +457,7 @@ namespace Janus.Windows.ExplorerBar {
 		}
 
 		private ExplorerBarFormatStyle GetFormatStyle(ExplorerArea area, object item) {
-			ExplorerBarFormatStyle parentStyle = GetParentFormatStyle();
+			ExplorerBarFormatStyle parentStyle = CreateControlFormatStyle();
 			ExplorerBarFormatStyle groupStyle;
 
 			// Header style merges, in order: parent, role (yd for special groups, yc otherwise),
@@ -473,7 +473,7 @@ namespace Janus.Windows.ExplorerBar {
 
 
 				bool groupEnabled = base.Enabled && group.Enabled;
-				if (group.GetItemState() == ItemState.Focus || group.GetItemState() == ItemState.SelectedFocus) {
+				if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus) {
 					if (groupEnabled) {
 						if (group.SpecialGroup)
 							groupStyle = groupStyle.Merge(yn);
@@ -521,7 +521,7 @@ namespace Janus.Windows.ExplorerBar {
 				ExplorerBarFormatStyle decoration = GetFormatStyle(area, item);
 				ExplorerBarGroup group = (ExplorerBarGroup)item;
 				if (decoration != null)
-					return decoration.CreateBackBrush(group.GetHeaderBounds());
+					return decoration.BackBrush(group.c());
 			} else {
 				ExplorerBarGroup itemGroup = null;
 				ExplorerBarItem explorerBarItem = null;
@@ -529,11 +529,11 @@ namespace Janus.Windows.ExplorerBar {
 				if (area == ExplorerArea.Items) {
 					explorerBarItem = ((ExplorerBarItem)item);
 					ExplorerBarFormatStyle decoration = GetFormatStyle(area, item);
-					return decoration.CreateBackBrush(explorerBarItem.Bounds);
+					return decoration.BackBrush(explorerBarItem.Bounds);
 				} else {
 					itemGroup = ((ExplorerBarGroup)item);
 					ExplorerBarFormatStyle decoration = GetFormatStyle(area, item);
-					return decoration.CreateBackBrush(itemGroup.GetItemsBounds());
+					return decoration.BackBrush(itemGroup.d());
 				}
 			}
 
@@ -567,7 +567,7 @@ namespace Janus.Windows.ExplorerBar {
 		}
 
 		internal System.Drawing.Brush BeginGradientBrush(ExplorerArea area, object item) {
-			ExplorerBarFormatStyle parentStyle = GetParentFormatStyle();
+			ExplorerBarFormatStyle parentStyle = CreateControlFormatStyle();
 			if (area == ExplorerArea.GroupHeader) {
 				ExplorerBarGroup group = (ExplorerBarGroup)item;
 				ExplorerBarFormatStyle decora = GetFormatStyle(area, item);
@@ -582,7 +582,7 @@ namespace Janus.Windows.ExplorerBar {
 		}
 
 		internal Color GetForeColor(ExplorerArea area, object item) {
-			ExplorerBarFormatStyle parentStyle = GetParentFormatStyle();
+			ExplorerBarFormatStyle parentStyle = CreateControlFormatStyle();
 			if (area == ExplorerArea.GroupHeader) {
 				ExplorerBarGroup group = (ExplorerBarGroup)item;
 				ExplorerBarFormatStyle decoration = GetFormatStyle(area, item);
@@ -598,9 +598,9 @@ namespace Janus.Windows.ExplorerBar {
 
 		internal void DrawArea(Graphics gfx, ExplorerArea area, object item) {
 			if (area == ExplorerArea.Background) {
-				DrawBackground(gfx, this.ClientRectangle, ClientRectangle, true);
+				drawBackground(gfx, this.ClientRectangle, ClientRectangle, true);
 			} else {
-				ExplorerBarFormatStyle parentStyle = GetParentFormatStyle();
+				ExplorerBarFormatStyle parentStyle = CreateControlFormatStyle();
 				ExplorerBarGroup itemGroup = null;
 				ExplorerBarItem explorerBarItem = null;
 
@@ -618,23 +618,23 @@ namespace Janus.Windows.ExplorerBar {
 					else
 						roleStyle = parentStyle.Merge(yc);
 					ExplorerBarFormatStyle groupStyle = roleStyle.Merge(itemGroup.FormatStyle);
-					DrawItem(gfx, itemGroup, itemGroup.GetHeaderBounds(), groupStyle, false);
+					DrawGroup(gfx, itemGroup, itemGroup.c(), groupStyle, false);
 					groupStyle.Dispose();
 					roleStyle.Dispose();
 				}	else {
 					ExplorerBarFormatStyle roleStyle = parentStyle.Merge(ye);
 					roleStyle = roleStyle.Merge(itemGroup.ItemsFormatStyle);
 					if (area == ExplorerArea.Items) {
-						if (!IsThemed(ThemedArea.Items))
-							DrawBackground(gfx, itemGroup, itemGroup.GetItemsBounds(), roleStyle.BackBrush(itemGroup.GetItemsBounds()), itemGroup.GetItemsBounds());
+						if (!isThemedArea(ThemedArea.Items))
+							drawItemsBackground(gfx, itemGroup, itemGroup.d(), roleStyle.BackBrush(itemGroup.d()), itemGroup.d());
 						else {
 							// zb may be null outside OnPaint, so it is created here on demand.
 							if (zb == null)
-								zb = new ControlGraphics(xq.Images[0], xq.Images[1], xq.Images[2]);
+								zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
 							
-              DrawBackground(gfx, itemGroup, itemGroup.GetItemsBounds(), zb.GetItemsBackBrush(), itemGroup.GetItemsBounds());
+              drawItemsBackground(gfx, itemGroup, itemGroup.d(), zb.GetItemsBackBrush(), itemGroup.d());
 						}
-						itemGroup.WatermarkImage.DrawBackground(gfx, itemGroup.GetItemsBounds());
+						itemGroup.WatermarkImage.Draw(gfx, itemGroup.d());
 					}	else {
 						ExplorerBarFormatStyle decoration = roleStyle.Merge(explorerBarItem.FormatStyle);
 						DrawItem(gfx, explorerBarItem, explorerBarItem.Bounds, decoration, false);
@@ -655,12 +655,12 @@ namespace Janus.Windows.ExplorerBar {
 			if (this.Groups.Count <= 0)
 				return;
 			bool handled = false;
-			Rectangle intersect = Rectangle.Intersect(bounds, itemGroup.GetItemsBounds());
-			bool doOwnerDraw = this.IsOwnerDrawn(OwnerDrawnArea.Item);
+			Rectangle intersect = Rectangle.Intersect(bounds, itemGroup.d());
+			bool doOwnerDraw = this.isOwnerDrawnArea(OwnerDrawnArea.Item);
 
 			Region oldClip = gfx.Clip;
 			
-			Region drawableRegion = new Region(itemGroup.GetItemsBounds());
+			Region drawableRegion = new Region(itemGroup.d());
 			gfx.Clip = drawableRegion;
 
 			foreach (ExplorerBarItem item in itemGroup.Items) {
@@ -694,7 +694,7 @@ namespace Janus.Windows.ExplorerBar {
 			// The brush is built on the first call and reused, so the alpha and color used then
 			// apply to every later call.
 			if (zn == null)
-				zn = Win32.GetGDIBrush(SystemColors.GrayText, zz, alpha);
+				zn = JNSL.GetGDIBrush(SystemColors.GrayText, zz, alpha);
 			
 			if (zn != null)
 				gfx.DrawString(text, font, zn, layout, format);
@@ -704,7 +704,7 @@ namespace Janus.Windows.ExplorerBar {
 
 		[DefaultValue(OwnerDrawnArea.None)]
 		[Description("Gets or sets a value specifying which area of a ExplorerBar control needs to be drawn manually.")]
-		[Editor(typeof(FlagsEnumEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor("Janus.Windows.CalendarCombo.FlagsEnumEditor", typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		public OwnerDrawnArea OwnerDrawnArea {
 			get { return zl; }
@@ -713,7 +713,7 @@ namespace Janus.Windows.ExplorerBar {
 
 		[DefaultValue(ThemedArea.All)]
 		[Description("Specifies which parts of the ExplorerBar will be drawn using Windows XP Visual Styles.")]
-		[Editor(typeof(FlagsEnumEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor("Janus.Windows.CalendarCombo.FlagsEnumEditor", typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		public ThemedArea ThemedAreas {
 			get { return zm; }
@@ -737,7 +737,7 @@ namespace Janus.Windows.ExplorerBar {
 				// Layout is refreshed only on an actual change.
 				if (zo != value) {
 					zo = value;
-					RefreshLayout();
+					clearListBox();
 				}
 			}
 		}
@@ -747,10 +747,10 @@ namespace Janus.Windows.ExplorerBar {
 		/// so it is neither clipped nor overdrawn.
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs e) {
-			ExplorerBarFormatStyle parentStyle = this.GetParentFormatStyle();
+			ExplorerBarFormatStyle parentStyle = this.CreateControlFormatStyle();
 			FigureRelatedThemeFunctions();
 			if (zb == null && zo)
-				zb = new ControlGraphics(xq.Images[0], xq.Images[1], xq.Images[2]);
+				zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
 			
 			Region clip = e.Graphics.Clip;
 			// xn is reset to the client area on each paint. DrawBorder later narrows it to the
@@ -759,20 +759,20 @@ namespace Janus.Windows.ExplorerBar {
 
 			// Draw Background
 			bool handled = false;
-			if (this.IsOwnerDrawn(OwnerDrawnArea.Background)) {
+			if (this.isOwnerDrawnArea(OwnerDrawnArea.Background)) {
 				DrawExplorerBarAreaEventArgs args = new DrawExplorerBarAreaEventArgs(e.Graphics, this, ExplorerBarArea.Background, xn, null);
 				OnDrawExplorerBarArea(args);
 				handled = args.Handled;
 			}
 
 			if (!handled)
-				DrawBackground(e.Graphics, xn, e.ClipRectangle, true);
+				drawBackground(e.Graphics, xn, e.ClipRectangle, true);
 
 			Region backgroundRegion = new Region(xn);
 			e.Graphics.Clip = backgroundRegion;
 
 			// Draw Groups
-			DrawGroups(e.Graphics, e.ClipRectangle);
+			PaintGroups(e.Graphics, e.ClipRectangle);
 
 			backgroundRegion.Dispose();
 			backgroundRegion = null;
@@ -792,30 +792,30 @@ namespace Janus.Windows.ExplorerBar {
 		}
 
 		internal void DrawBorder(Graphics gfx) {
-			if (GetBorderStyle() == BorderStyle.None)
+			if (GetBorderStyle == BorderStyle.None)
 				return;
 
-			ExplorerBarFormatStyle decora = GetParentFormatStyle();
+			ExplorerBarFormatStyle decora = CreateControlFormatStyle();
 
-			if (!IsThemed(ThemedArea.Border)) {
+			if (!isThemedArea(ThemedArea.Border)) {
 				Color paintColor = BackColor;
-				xn = Win32.DrawBorder(gfx, paintColor, xs, this.ClientRectangle, GetBorderStyle());
+				xn = JNSL.a(gfx, paintColor, xs, this.ClientRectangle, GetBorderStyle);
 			} else {
 				if (zb == null)
-					zb = new ControlGraphics(xq.Images[0], xq.Images[1], xq.Images[2]);
+					zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
 
 				// Office2003 applies when the border area says so, or when it is Default and the
 				// control is Office2003.
 				if (VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003 || (this.VisualStyleAreas.BorderStyle == VisualStyle.Default && this.VisualStyle == VisualStyle.Office2003)) {
 					Pen borderPen = new Pen(zb.Office2003_Border_Light);
-					xn = Win32.DrawBorder(gfx, borderPen, this.ClientRectangle);
+					xn = JNSL.a(gfx, borderPen, this.ClientRectangle);
 					borderPen.Dispose();
 					borderPen = null;
 				} else {
 					// Two passes: an outer theme-colored line, then a light line inside the
 					// rectangle the first pass returns.
-					xn = Win32.DrawBorder(gfx, zb.GetThemeColor(), this.ClientRectangle);
-					xn = Win32.DrawBorder(gfx, SystemPens.ControlLightLight, xn);
+					xn = JNSL.a(gfx, zb.GetThemeColor(), this.ClientRectangle);
+					xn = JNSL.a(gfx, SystemPens.ControlLightLight, xn);
 				}
 			}
 		}
@@ -823,7 +823,7 @@ namespace Janus.Windows.ExplorerBar {
 		private void FigureRelatedThemeFunctions() {
 			// Visual styles are used only when some area is themed and the platform reports them
 			// available.
-			if (zm != ThemedArea.None && ControlGraphics.VisualStylesAvailable(this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
+			if (zm != ThemedArea.None && JNSG.VisualStylesAvailable(this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
 				this.UseVisualStyles = true;
 			else
 				this.UseVisualStyles = false;
@@ -849,9 +849,9 @@ namespace Janus.Windows.ExplorerBar {
 				// Animation is skipped when no effect is set, in design mode, or when yt or zc is
 				// set. In those cases the layout is refreshed at once.
 				if (zg == Effect.None || this.DesignMode || yt || zc)
-					RefreshLayout();
+					clearListBox();
 				else if (group.Items.Count > 0)
-					ExpandCollapseEffect(group);
+					RenderExpandedEffect(group);
 
 				if (group.Expanded)
 					OnGroupExpanded(groupArgs);
@@ -864,7 +864,7 @@ namespace Janus.Windows.ExplorerBar {
 
 		#region Hit Testing
 
-		private ExplorerBarItem HitTest(int x, int y) {
+		private ExplorerBarItem ItemFromPoint(int x, int y) {
 			Point pt = new Point(x, y);
 			if (xp.Count > 0) {
 				// Groups and items are searched in collection order, and the first visible match
@@ -890,8 +890,8 @@ namespace Janus.Windows.ExplorerBar {
 			base.OnMouseLeave(e);
 
 			// Leaving the control clears the hot item so no hover state lingers.
-			SetHotItem(null);
-			SetFirstScrollGroup(null);
+			HoveringExplorerBarItemField_Set(null);
+			HoveringGroup_Set(null);
 		}
 	}
 }

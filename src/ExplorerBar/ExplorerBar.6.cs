@@ -78,7 +78,7 @@ namespace Janus.Windows.ExplorerBar
                         if (hoveringGroup.Expandable)
                         {
                             hoveringGroup.Expanded = !hoveringGroup.Expanded;
-                            this.Invalidate(hoveringGroup.CaptionBounds);
+                            this.Invalidate(hoveringGroup.c());
                         }
 
                         // After the click, the group drops from the pressed state back to Focus.
@@ -153,7 +153,7 @@ namespace Janus.Windows.ExplorerBar
                 // Items that are hidden, disabled, not buttons, containers, or in a disabled group
                 // are never pressed, so the mouse never raises ItemClick for them.
                 if (item != null && item.Visible == true &&
-                    item.ItemType == ExplorerBarItemType.Button &&
+                    item.ItemType == ItemType.LinkButton &&
                     item.Enabled == true &&
                     base.Enabled &&
                     item.Group.Enabled &&
@@ -171,15 +171,15 @@ namespace Janus.Windows.ExplorerBar
         /// </summary>
         private ExplorerBarFormatStyle GetStyle(ExplorerBarGroup expander)
         {
-            ExplorerBarFormatStyle stye1 = this.ControlStyle;
-            ExplorerBarFormatStyle style = stye1.Inherit(this.yc);
-            ExplorerBarFormatStyle style2 = style.Inherit(expander.FormatStyle);
+            ExplorerBarFormatStyle stye1 = this.CreateControlFormatStyle();
+            ExplorerBarFormatStyle style = stye1.Merge(this.yc);
+            ExplorerBarFormatStyle style2 = style.Merge(expander.FormatStyle);
 
             if (style != style2)
-                style.Release();
+                style.Dispose();
 
             if (stye1 != style2)
-                stye1.Release();
+                stye1.Dispose();
 
             return style2;
         }
@@ -208,7 +208,7 @@ namespace Janus.Windows.ExplorerBar
                     this.zq.MouseOver = false;
                     this.zq.State = ItemState.Normal;
 
-                    this.Invalidate(this.zq.CaptionBounds);
+                    this.Invalidate(this.zq.c());
                 }
 
                 this.zq = group;
@@ -222,7 +222,7 @@ namespace Janus.Windows.ExplorerBar
                         this.zq.State = ItemState.Focus;
                     }
 
-                    this.Invalidate(this.zq.CaptionBounds);
+                    this.Invalidate(this.zq.c());
                 }
             }
             else if (this.zq != null && this.zq.State != ItemState.SelectedFocus)
@@ -235,7 +235,7 @@ namespace Janus.Windows.ExplorerBar
                 else
                 {
                     this.zq.State = ItemState.Focus;
-                    this.Invalidate(this.zq.CaptionBounds);
+                    this.Invalidate(this.zq.c());
                 }
             }
         }
@@ -331,7 +331,7 @@ namespace Janus.Windows.ExplorerBar
             {
                 if (zt != null)
                 {
-                    zt.clickState = ItemState.Normal;
+                    zt.itemState = ItemState.Normal;
                     Invalidate(zt.Bounds);
                 }
 
@@ -339,8 +339,8 @@ namespace Janus.Windows.ExplorerBar
 
                 if (zt != null)
                 {
-                    if (zt.clickState != ItemState.SelectedFocus)
-                        zt.clickState = ItemState.Focus;
+                    if (zt.itemState != ItemState.SelectedFocus)
+                        zt.itemState = ItemState.Focus;
                     
                     Invalidate(zt.Bounds);
                 }
@@ -498,7 +498,7 @@ namespace Janus.Windows.ExplorerBar
         /// </summary>
         private void SetToolTip(string toolTip)
         {
-            if ((this.OwnerForm == null) || (this.OwnerForm.ContainsFocus))
+            if ((this.ParentForm == null) || (this.ParentForm.ContainsFocus))
             {
                 if (zv)
                 {
@@ -548,12 +548,12 @@ namespace Janus.Windows.ExplorerBar
             foreach (ExplorerBarGroup group in this.xp)
             {
                 // If the current's group caption was hit return the result.
-                if (group.CaptionBounds.Contains(pt))
+                if (group.c().Contains(pt))
                 {
                     return Janus.Windows.ExplorerBar.HitTest.ExplorerBarGroup;
                 }
                 // If the current's group inner items were hit return the result.
-                else if (group.ItemsBounds.Contains(pt))
+                else if (group.d().Contains(pt))
                 {
                     return Janus.Windows.ExplorerBar.HitTest.ExplorerBarItem;
                 }
@@ -622,7 +622,7 @@ namespace Janus.Windows.ExplorerBar
                     continue;
                 }
 
-                if (group.CaptionBounds.Contains(x, y))
+                if (group.c().Contains(x, y))
                 {
                     return group;
                 }

@@ -95,32 +95,32 @@ namespace Janus.Windows.ExplorerBar
 		{
 			this.initializing = false;
 			styleAreas = new ExplorerBarVisualStyleAreas(this);
-			this.groups = new ExplorerBarGroupCollection(this);
+			this.xp = new ExplorerBarGroupCollection(this);
 			this.borderStyle = Janus.Windows.ExplorerBar.BorderStyle.SunkenLight3D;
 			this.clearListBox();
 			this.BackColor = SystemColors.Window;
 			this.serializer = new ExplorerBarLayoutCollection(this);
-			this.backgroundFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.ControlBackground);
-			this.groupsFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Group);
-			this.groupItemFocusFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
-			this.hoverItemFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Hot);
-			this.selectedItemFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Selected);
-			this.hoverItemFormatStyle.FontUnderline = TriState.True;
-			this.itemsBackgroundFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.GroupBackground);
-			this.hoverGroupItemFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
-			this.specialGroupFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.SpecialGroup);
+			this.yb = new ExplorerBarFormatStyle(this, PredefinedStyle.ControlBackground);
+			this.yc = new ExplorerBarFormatStyle(this, PredefinedStyle.Group);
+			this.ym = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
+			this.yl = new ExplorerBarFormatStyle(this, PredefinedStyle.Hot);
+			this.yf = new ExplorerBarFormatStyle(this, PredefinedStyle.Selected);
+			this.yl.FontUnderline = TriState.True;
+			this.ye = new ExplorerBarFormatStyle(this, PredefinedStyle.GroupBackground);
+			this.yn = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
+			this.yd = new ExplorerBarFormatStyle(this, PredefinedStyle.SpecialGroup);
 
 			// Initialize the vertical scrollbar.
-			this.verticalScrollBar = new ScrollBar(ScrollBarType.Vertical);
-			this.verticalScrollBar.Visible = false;
+			this.wy = new ScrollBar(ScrollBarType.Vertical);
+			this.wy.Visible = false;
 
-			this.verticalScrollBar.ValueChanged += new EventHandler(verticalScrollBar_ValueChanged);
-			this.verticalScrollBar.VisibleChanged += new EventHandler(verticalScrollBar_VisibleChanged);
-			this.verticalScrollBar.MouseDown += new MouseEventHandler(verticalScrollBar_MouseDown);
-			this.verticalScrollBar.MouseMove += new MouseEventHandler(verticalScrollBar_MouseMove);
-			this.verticalScrollBar.MouseUp += new MouseEventHandler(verticalScrollBar_MouseUp);
+			this.wy.ValueChanged += new EventHandler(vScroll_Scroll);
+			this.wy.VisibleChanged += new EventHandler(VScrollBarEx_VisibleChanged);
+			this.wy.MouseDown += new MouseEventHandler(VScrollBarEx_MouseDown);
+			this.wy.MouseMove += new MouseEventHandler(VScrollBarEx_MouseMove);
+			this.wy.MouseUp += new MouseEventHandler(VScrollBarEx_MouseUp);
 
-			this.Controls.Add(verticalScrollBar);
+			this.Controls.Add(wy);
 		}
 
 		[
@@ -146,13 +146,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return headerRoundedCorners;
+				return xj;
 			}
 			set
 			{
-				if (headerRoundedCorners != value)
+				if (xj != value)
 				{
-					headerRoundedCorners = value;
+					xj = value;
 					this.Invalidate();
 				}
 			}
@@ -188,22 +188,22 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return selectable;
+				return xl;
 			}
 			set
 			{
-				if (selectable != value)
+				if (xl != value)
 				{
-					selectable = value;
-					if (!selectable)
+					xl = value;
+					if (!xl)
 					{
 						if (SelectedGroup != null)
 						{
-							this.SelectedGroup = null;
+							this.SelectedGroupField_Set(null);
 						}
-						if (FocusedItem != null)
+						if (HoveringItem != null)
 						{
-							this.FocusedItem = null;
+							this.HoveringItem_Set(null);
 						}
 					}
 				}
@@ -252,7 +252,7 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return verticalScrollBar.ScrollBarStyle;
+				return wy.ScrollBarStyle;
 			}
 		}
 		internal Janus.Windows.ExplorerBar.BorderStyle GetBorderStyle
@@ -310,7 +310,7 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return groups;
+				return xp;
 			}
 		}
 
@@ -357,21 +357,21 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.flatBorderColor;
+				return this.xs;
 			}
 			set
 			{
-				if (!this.flatBorderColor.Equals(value))
+				if (!this.xs.Equals(value))
 				{
-					this.flatBorderColor = value;
-					this.verticalScrollBar.ScrollBarStyle.ButtonsBorderColor = flatBorderColor;
+					this.xs = value;
+					this.wy.ScrollBarStyle.ButtonsBorderColor = xs;
 					this.Invalidate(true);
 				}
 			}
 		}
 		public bool ShouldSerializeFlatBorderColor()
 		{
-			return !this.flatBorderColor.Equals(SystemColors.ControlDark);
+			return !this.xs.Equals(SystemColors.ControlDark);
 		}
 		public void ResetFlatBorderColor()
 		{
@@ -429,7 +429,7 @@ namespace Janus.Windows.ExplorerBar
 		private void setFormatStyleVisualStyle(ExplorerBarFormatStyle formatStyle, VisualStyle visualStyle)
 		{
 			if (formatStyle.VisualStyle != visualStyle)
-				formatStyle.setVisualStyle(visualStyle);
+				formatStyle.a(visualStyle);
 		}
 
 		internal void setVisualStyleOfArea(ExplorerArea area)
@@ -441,7 +441,7 @@ namespace Janus.Windows.ExplorerBar
 				return;
 			}
 
-			VisualStyle visualStyle = this.getVisualStyleOfArea(area);
+			VisualStyle visualStyle = this.GetVisualStyleByArea(area);
 
 			// Set style for area.
 			switch (area)
@@ -469,32 +469,32 @@ namespace Janus.Windows.ExplorerBar
 
 		internal void clearListBox()
 		{
-			this.minimumWidthForWordWrap = 30;
-			this.updated = false;
-			this.setHotItem(null);
+			this.xv = 30;
+			this.xu = false;
+			this.HoveringExplorerBarItemField_Set(null);
 			this.Invalidate(true);
 		}
 
 		private void initImageList()
 		{
 			components = new System.ComponentModel.Container();
-			imageList = new ImageList(this.components);
-			imageList.ColorDepth = ColorDepth.Depth8Bit;
-			imageList.ImageSize = new Size(15, 15);
-			imageList.TransparentColor = Color.Magenta;
+			xq = new ImageList(this.components);
+			xq.ColorDepth = ColorDepth.Depth8Bit;
+			xq.ImageSize = new Size(15, 15);
+			xq.TransparentColor = Color.Magenta;
 		}
 
 		private int groupHeight(Graphics g, ExplorerBarGroup group, ExplorerBarFormatStyle style)
 		{
-			ExplorerBarFormatStyle tmpStyle = style.mergeWith(group.FormatStyle);
+			ExplorerBarFormatStyle tmpStyle = style.Merge(group.FormatStyle);
 
 			if ((group.State & ItemState.Focus) != 0)
-				tmpStyle = tmpStyle.mergeWith(this.groupItemFocusFormatStyle);
+				tmpStyle = tmpStyle.Merge(this.ym);
 
-			Font font = tmpStyle.getFont(this.Font);
+			Font font = tmpStyle.GetFont(this.Font);
 			int fontHeight = (int)font.GetHeight(g);
 
-			if (this.getVisualStyleOfArea(ExplorerArea.GroupHeader) == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
+			if (this.GetVisualStyleByArea(ExplorerArea.GroupHeader) == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
 				return fontHeight + 7;
 			else
 				return fontHeight + 12;
@@ -549,7 +549,7 @@ namespace Janus.Windows.ExplorerBar
 			Size isz = getItemImageSize(item);
 			int imageSizeHeight = isz.Height;
 
-			if (item.ImageAlignment != Alignment.Center && this.getItemImage(item) != null)
+			if (item.ImageAlignment != Alignment.Center && this.GetIconImage(item) != null)
 			{
 				clientRectangleWidth -= isz.Width;
 			}
@@ -558,27 +558,27 @@ namespace Janus.Windows.ExplorerBar
 			{
 				StringFormat format = new StringFormat();
 
-				if (this.useMnemonic)
+				if (this.yi)
 					format.HotkeyPrefix = HotkeyPrefix.Show;
 
 				format.LineAlignment = StringAlignment.Center;
 				format.FormatFlags |= StringFormatFlags.FitBlackBox;
 				format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-				Font font = style.getFont(this.Font);
+				Font font = style.GetFont(this.Font);
 
-				if (clientRectangleWidth < minimumWidthForWordWrap || item.WordWrap == false)
+				if (clientRectangleWidth < xv || item.WordWrap == false)
 				{
-					if (clientRectangleWidth < minimumWidthForWordWrap)
+					if (clientRectangleWidth < xv)
 					{
-						this.textToSmall = true;
+						this.xw = true;
 					}
-					item.setWordWrapState(false);
+					item.SetAutoSized(false);
 					format.FormatFlags |= StringFormatFlags.NoWrap;
 					h = (int)g.MeasureString(item.Text, font, 0, format).Height;
 				}
 				else
 				{
-					item.setWordWrapState(true);
+					item.SetAutoSized(true);
 					format.FormatFlags |= StringFormatFlags.FitBlackBox;
 					h = (int)g.MeasureString(item.Text, font, clientRectangleWidth, format).Height;
 				}
@@ -622,7 +622,7 @@ namespace Janus.Windows.ExplorerBar
 
 		internal bool isThemedArea(ThemedArea area)
 		{
-			if (useVisualStyles == true &&
+			if (zo == true &&
 				(ThemedAreas & area) != 0)
 			{
 				return true;
@@ -632,7 +632,7 @@ namespace Janus.Windows.ExplorerBar
 
 		internal bool isOwnerDrawnArea(OwnerDrawnArea area)
 		{
-			if ((ownerDrawnAreas & area) != 0)
+			if ((zl & area) != 0)
 			{
 				return true;
 			}
@@ -649,34 +649,34 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (vStyle == null)
+				if (zb == null)
 				{
-					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
-						imageList.Images[1] as Bitmap,
-						imageList.Images[2] as Bitmap);
+					zb = new JNSG(xq.Images[0] as Bitmap,
+						xq.Images[1] as Bitmap,
+						xq.Images[2] as Bitmap);
 				}
 
-				switch (backgroundThemeStyle)
+				switch (za)
 				{
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.GroupHeader:
-						vStyle.drawGroupBG(g, clientRectangle, drawingRectangle, false, alpha);
+						zb.drawGroupBG(g, xn, drawingRectangle, false, alpha);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.ControlBackground:
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(clientRectangle,
-							Color.FromArgb(alpha, vStyle.highLightColor),
-							Color.FromArgb(alpha, vStyle.lightColor),
+						brush = new System.Drawing.Drawing2D.LinearGradientBrush(xn,
+							Color.FromArgb(alpha, zb.highLightColor),
+							Color.FromArgb(alpha, zb.lightColor),
 							90.0f);
 						g.FillRectangle(brush, drawingRectangle);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.Items:
-						brush = new SolidBrush(Color.FromArgb(alpha, vStyle.getColor()));
+						brush = new SolidBrush(Color.FromArgb(alpha, zb.GetThemeColor()));
 						g.FillRectangle(brush, drawingRectangle);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.GroupHeaderInverted:
-						vStyle.drawInvertedGroupBG(g, clientRectangle, drawingRectangle, true, alpha);
+						zb.drawInvertedGroupBG(g, xn, drawingRectangle, true, alpha);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.SpecialGroupHeader:
-						vStyle.drawGroupBG(g, clientRectangle, drawingRectangle, true, alpha);
+						zb.drawGroupBG(g, xn, drawingRectangle, true, alpha);
 						break;
 				}
 			}
@@ -698,24 +698,24 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (vStyle == null)
+				if (zb == null)
 				{
-					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
-						imageList.Images[1] as Bitmap,
-						imageList.Images[2] as Bitmap);
+					zb = new JNSG(xq.Images[0] as Bitmap,
+						xq.Images[1] as Bitmap,
+						xq.Images[2] as Bitmap);
 				}
 
-				drawBackground(g, this.BackgroundThemeStyle, clientRectangle, drawingRectangle,
+				DrawBackground(g, this.BackgroundThemeStyle, xn, drawingRectangle,
 					ExplorerArea.Background, false, false, this.Enabled, false);
 			}
 			else
 			{
-				brush = backgroundFormatStyle.getBackgroundBrush(this.ClientRectangle);
+				brush = yb.BackBrush(this.ClientRectangle);
 
 				if (brush != null)
 				{
 					g.FillRectangle(brush, drawingRectangle);
-					backgroundFormatStyle.disposeBrush();
+					yb.Dispose();
 				}
 			}
 			if (BackgroundImage != null)
@@ -729,16 +729,16 @@ namespace Janus.Windows.ExplorerBar
 						this.drawBackgroundImageStretched(g, BackgroundImage, this.ClientRectangle, drawingRectangle);
 						break;
 					case ImageDrawMode.Tiled:
-						this.drawBackgroundImageTiled(g, BackgroundImage, clientRectangle, drawingRectangle);
+						this.drawBackgroundImageTiled(g, BackgroundImage, xn, drawingRectangle);
 						break;
 				}
 			}
-			WatermarkImage.draw(g, drawingRectangle);
+			WatermarkImage.Draw(g, drawingRectangle);
 		}
 
 		private void updateClientRectangle()
 		{
-			this.clientRectangle = this.ClientRectangle;
+			this.xn = this.ClientRectangle;
 
 			if (GetBorderStyle != Janus.Windows.ExplorerBar.BorderStyle.Default)
 			{
@@ -766,7 +766,7 @@ namespace Janus.Windows.ExplorerBar
 						this.borderWidth = -2;
 					}
 				}
-				this.clientRectangle.Inflate(this.borderWidth, this.borderWidth);
+				this.xn.Inflate(this.borderWidth, this.borderWidth);
 			}
 			else
 			{
@@ -786,24 +786,24 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (vStyle == null)
+				if (zb == null)
 				{
-					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
-						imageList.Images[1] as Bitmap,
-						imageList.Images[2] as Bitmap);
+					zb = new JNSG(xq.Images[0] as Bitmap,
+						xq.Images[1] as Bitmap,
+						xq.Images[2] as Bitmap);
 				}
 
-				drawBackground(g, this.BackgroundThemeStyle, this.clientRectangle, intersectedRectangle,
+				DrawBackground(g, this.BackgroundThemeStyle, this.xn, intersectedRectangle,
 					ExplorerArea.Background, false, false, this.Enabled, false);
 			}
 			else
 			{
-				brush = backgroundFormatStyle.getBackgroundBrush(this.ClientRectangle);
+				brush = yb.BackBrush(this.ClientRectangle);
 
 				if (brush != null)
 				{
 					g.FillRectangle(brush, intersectedRectangle);
-					backgroundFormatStyle.disposeBrush();
+					yb.Dispose();
 				}
 			}
 
@@ -831,7 +831,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					Color c = this.BackgroundFormatStyle.BackColor;
 
-					this.clientRectangle = BorderPainter.drawBorder(g,
+					this.xn = JNSL.a(g,
 						c,
 						this.FlatBorderColor,
 						this.ClientRectangle,
@@ -839,33 +839,33 @@ namespace Janus.Windows.ExplorerBar
 				}
 				else
 				{
-					if (vStyle == null)
+					if (zb == null)
 					{
-						vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
-							imageList.Images[1] as Bitmap,
-							imageList.Images[2] as Bitmap);
+						zb = new JNSG(xq.Images[0] as Bitmap,
+							xq.Images[1] as Bitmap,
+							xq.Images[2] as Bitmap);
 					}
 
 					if ((VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003) ||
 						(VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Default &&
 						this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
 					{
-						this.clientRectangle = BorderPainter.drawBorder(g,
+						this.xn = JNSL.a(g,
 							SystemPens.ControlLightLight,
 							this.ClientRectangle);
 					}
 					else
 					{
-						this.clientRectangle = BorderPainter.drawBorder(g, vStyle.getColor(),
+						this.xn = JNSL.a(g, zb.GetThemeColor(),
 							this.ClientRectangle);
 
-						this.clientRectangle = BorderPainter.drawBorder(g,
+						this.xn = JNSL.a(g,
 							SystemPens.ControlLightLight,
-							this.clientRectangle);
+							this.xn);
 					}
 				}
 			}
-			WatermarkImage.draw(g, this.clientRectangle);
+			WatermarkImage.Draw(g, this.xn);
 
 			if (brush != null)
 			{
@@ -1012,14 +1012,14 @@ namespace Janus.Windows.ExplorerBar
 		{
 			set
 			{
-				if (externalImageList != value)
+				if (ya != value)
 				{
-					externalImageList = value;
+					ya = value;
 				}
 			}
 			get
 			{
-				return externalImageList;
+				return ya;
 			}
 		}
 
@@ -1043,20 +1043,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return backgroundFormatStyle;
+				return yb;
 			}
 		}
 
 		public bool ShouldSerializeBackgroundFormatStyle()
 		{
-			return backgroundFormatStyle.ShouldSerialize();
+			return yb.ShouldSerialize();
 		}
 
 		public void ResetBackgroundFormatStyle()
 		{
-			if (backgroundFormatStyle.ShouldSerialize())
+			if (yb.ShouldSerialize())
 			{
-				backgroundFormatStyle.Reset();
+				yb.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1073,20 +1073,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return groupsFormatStyle;
+				return yc;
 			}
 		}
 
 		public bool ShouldSerializeGroupsFormatStyle()
 		{
-			return groupsFormatStyle.ShouldSerialize();
+			return yc.ShouldSerialize();
 		}
 
 		public void ResetGroupsFormatStyle()
 		{
-			if (groupsFormatStyle.ShouldSerialize())
+			if (yc.ShouldSerialize())
 			{
-				groupsFormatStyle.Reset();
+				yc.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1101,20 +1101,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return specialGroupFormatStyle;
+				return yd;
 			}
 		}
 
 		public bool ShouldSerializeSpecialGroupsFormatStyle()
 		{
-			return specialGroupFormatStyle.ShouldSerialize();
+			return yd.ShouldSerialize();
 		}
 
 		public void ResetSpecialGroupsFormatStyle()
 		{
-			if (specialGroupFormatStyle.ShouldSerialize())
+			if (yd.ShouldSerialize())
 			{
-				specialGroupFormatStyle.Reset();
+				yd.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1131,21 +1131,21 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return itemsBackgroundFormatStyle;
+				return ye;
 			}
 		}
 
 		public bool ShouldSerializeItemsFormatStyle()
 		{
-			return itemsBackgroundFormatStyle.ShouldSerialize();
+			return ye.ShouldSerialize();
 		}
 
 		public void ResetItemsFormatStyle()
 		{
-			if (itemsBackgroundFormatStyle.ShouldSerialize())
+			if (ye.ShouldSerialize())
 			{
-				itemsBackgroundFormatStyle.Reset();
-				itemsBackgroundFormatStyle.Blend = (float)0.55;
+				ye.Reset();
+				ye.Blend = (float)0.55;
 				this.clearListBox();
 			}
 		}
@@ -1162,17 +1162,17 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return selectedItemFormatStyle;
+				return yf;
 			}
 		}
 
 		private ExplorerBarItem hoverItem
 		{
-			get { return this.hoverItem_v; }
+			get { return this.zt; }
 		}
 		private void setHoverItem(ExplorerBarItem value)
 		{
-			this.hoverItem_v = value;
+			this.zt = value;
 			if (value != null)
 			{
 				this.Invalidate(value.Bounds);
@@ -1180,14 +1180,14 @@ namespace Janus.Windows.ExplorerBar
 		}
 		private ExplorerBarGroup hoverGroup
 		{
-			get { return this.hoverGroup_v; }
+			get { return this.zq; }
 		}
 		private void setHoverGroup(ExplorerBarGroup value)
 		{
-			this.hoverGroup_v = value;
+			this.zq = value;
 			if (value != null)
 			{
-				this.Invalidate(value.HeaderRectangle);
+				this.Invalidate(value.c());
 			}
 		}
 		/// <summary>
@@ -1201,13 +1201,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.useMnemonic;
+				return this.yi;
 			}
 			set
 			{
-				if (this.useMnemonic != value)
+				if (this.yi != value)
 				{
-					this.useMnemonic = value;
+					this.yi = value;
 					this.clearListBox();
 				}
 			}
@@ -1221,17 +1221,17 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.selectedItem;
+				return this.yj;
 			}
 			set
 			{
-				if (this.selectedItem != value)
+				if (this.yj != value)
 				{
-					if (selectedItem != null)
-						selectedItem.selected = false;
-					selectedItem = value;
-					if (selectedItem != null)
-						selectedItem.selected = true;
+					if (yj != null)
+						yj.selected = false;
+					yj = value;
+					if (yj != null)
+						yj.selected = true;
 					this.Invalidate();
 				}
 			}
@@ -1245,13 +1245,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.visuallySelectOnlyGroup;
+				return this.yk;
 			}
 			set
 			{
-				if (this.visuallySelectOnlyGroup != value)
+				if (this.yk != value)
 				{
-					this.visuallySelectOnlyGroup = value;
+					this.yk = value;
 					this.Invalidate();
 				}
 			}

@@ -129,7 +129,7 @@ namespace Janus.Windows.ExplorerBar
                     this.ownerGroup.ContainerHeight = this.Height + 1;
                 }                
 
-                this.owner.ApplyLayout();
+                this.owner.clearListBox();
             }
 
             base.Invalidate();
@@ -166,15 +166,15 @@ namespace Janus.Windows.ExplorerBar
 
             if (this.owner != null)
             {
-                this.owner.ApplyContainerStyle(this, this.Group, this.ownerItem);
+                this.owner.ApplyContainerFormatStyle(this, this.Group, this.ownerItem);
 
                 if (this.ownerGroup != null)
                 {
                     // Call override if necessary.
-                    if (this.owner.IsOwnerDrawn(OwnerDrawnArea.Item))
+                    if (this.owner.isOwnerDrawnArea(OwnerDrawnArea.Item))
                     {
-                        DrawExplorerBarAreaEventArgs e2 = new DrawExplorerBarAreaEventArgs(e.Graphics, this.owner, ExplorerBarArea.Items, this.ownerGroup.ItemsBounds, this.ownerGroup);
-                        this.owner.RaiseDrawExplorerBarArea(e2);
+                        DrawExplorerBarAreaEventArgs e2 = new DrawExplorerBarAreaEventArgs(e.Graphics, this.owner, ExplorerBarArea.Items, this.ownerGroup.d(), this.ownerGroup);
+                        this.owner.RaiseDrawExplorerBarAreaEvent(e2);
                         handled = e2.Handled;
                     }
 
@@ -185,15 +185,15 @@ namespace Janus.Windows.ExplorerBar
                         if (style.BackgroundThemeStyle == BackgroundThemeStyle.Inherit)
                             style.BackgroundThemeStyle = this.owner.BackgroundThemeStyle;
 
-                        if (this.owner.IsThemed(ThemedArea.Items) == false || style.BackgroundThemeStyle == BackgroundThemeStyle.None)
+                        if (this.owner.isThemedArea(ThemedArea.Items) == false || style.BackgroundThemeStyle == BackgroundThemeStyle.None)
                         {
                             style.BackColorAlphaMode = AlphaMode.Opaque;
-                            this.owner.DrawItemsArea(e.Graphics, this.ownerGroup, base.ClientRectangle, 
-                                style.GetBackground(base.ClientRectangle), e.ClipRectangle);
+                            this.owner.drawItemsBackground(e.Graphics, this.ownerGroup, base.ClientRectangle, 
+                                style.BackBrush(base.ClientRectangle), e.ClipRectangle);
                         }
                         else
                         {
-                            this.owner.DrawThemedBackground(e.Graphics, style.BackgroundThemeStyle, base.ClientRectangle, base.ClientRectangle, ExplorerArea.Items, false, false, enabled, false);
+                            this.owner.DrawBackground(e.Graphics, style.BackgroundThemeStyle, base.ClientRectangle, base.ClientRectangle, ExplorerArea.Items, false, false, enabled, false);
                         }
 
                         // Draw the items area watermark image of the ExplorerBarGroup.
@@ -202,10 +202,10 @@ namespace Janus.Windows.ExplorerBar
                 }
                 else if (this.ownerItem != null)
                 {
-                    if (this.owner.IsOwnerDrawn(OwnerDrawnArea.Item))
+                    if (this.owner.isOwnerDrawnArea(OwnerDrawnArea.Item))
                     {
-                        DrawExplorerBarAreaEventArgs e2 = new DrawExplorerBarAreaEventArgs(e.Graphics, this.owner, ExplorerBarArea.Items, this.Item.ContainerBounds, this.Group);
-                        this.owner.RaiseDrawExplorerBarArea(e2);
+                        DrawExplorerBarAreaEventArgs e2 = new DrawExplorerBarAreaEventArgs(e.Graphics, this.owner, ExplorerBarArea.Items, this.Item.Bounds, this.Group);
+                        this.owner.RaiseDrawExplorerBarAreaEvent(e2);
                         handled = e2.Handled;
                     }
 
@@ -216,21 +216,21 @@ namespace Janus.Windows.ExplorerBar
                         // The group's items area is shifted into this control's coordinates so the
                         // background lines up with the rest of the group. For example, an
                         // ItemsBounds.Y of 100 and an item Bounds.Y of 140 give -40.
-                        Rectangle itemsBounds = this.Group.ItemsBounds;
+                        Rectangle itemsBounds = this.Group.d();
                         itemsBounds.Y -= this.ownerItem.Bounds.Y;
                         itemsBounds.X = -1;
 
                         if (style.BackgroundThemeStyle == BackgroundThemeStyle.Inherit)
                             style.BackgroundThemeStyle = this.owner.BackgroundThemeStyle;
 
-                        if (this.owner.IsThemed(ThemedArea.Items) == false || style.BackgroundThemeStyle == BackgroundThemeStyle.None)
+                        if (this.owner.isThemedArea(ThemedArea.Items) == false || style.BackgroundThemeStyle == BackgroundThemeStyle.None)
                         {
                             style.BackColorAlphaMode = AlphaMode.Opaque;
-                            this.owner.DrawItemsArea(e.Graphics, this.Group, itemsBounds, style.GetBackground(itemsBounds), e.ClipRectangle);
+                            this.owner.drawItemsBackground(e.Graphics, this.Group, itemsBounds, style.BackBrush(itemsBounds), e.ClipRectangle);
                         }
                         else
                         {
-                            this.owner.DrawThemedBackground(e.Graphics, style.BackgroundThemeStyle, itemsBounds,  base.ClientRectangle, ExplorerArea.Items, false, false, enabled, false);                            
+                            this.owner.DrawBackground(e.Graphics, style.BackgroundThemeStyle, itemsBounds,  base.ClientRectangle, ExplorerArea.Items, false, false, enabled, false);                            
                         }
 
                         // Draw the items area watermark image of the ExplorerBarGroup.
@@ -242,12 +242,12 @@ namespace Janus.Windows.ExplorerBar
                 // later paint does not release it again.
                 if (this.style != null)
                 {
-                    this.style.Release();
+                    this.style.Dispose();
                 }
 
                 if (this.owner.paintStyle != null)
                 {
-                    this.owner.paintStyle.Release();
+                    this.owner.paintStyle.Dispose();
                     this.owner.paintStyle = null;
                 }
             }
@@ -261,7 +261,7 @@ namespace Janus.Windows.ExplorerBar
             {
                 this.ownerGroup.containerControl = null;
                 this.ownerGroup.Container = false;
-                this.owner.ScrollBarVisibility(this.ownerGroup);
+                this.owner.SetGroupContainerControl(this.ownerGroup);
                 this.owner.Update();
                 this.ownerGroup = null;
             }

@@ -250,7 +250,7 @@ namespace Janus.Windows.ExplorerBar
         private int imageIndex = -1;
 
         /*Let us know if we are in Animation mode!*/
-        internal ItemState animationMode = ItemState.Normal;
+        internal ItemState itemState = ItemState.Normal;
 
         /// <summary>
         /// Default Constructor.
@@ -796,7 +796,7 @@ namespace Janus.Windows.ExplorerBar
                     {
                         Rectangle containerBounds = value;
 
-                        if (this.ExplorerBar != null && this.ExplorerBar.IsInnerGroup(this.Group))
+                        if (this.ExplorerBar != null && this.ExplorerBar.IsGroupBorderVisible(this.Group))
                         {
                             containerBounds.X += 1;
                             containerBounds.Width -= 2;
@@ -899,8 +899,8 @@ namespace Janus.Windows.ExplorerBar
 
                 if (this.itemCollection != null && this.container != null)
                 {
-                    this.container.explorerBar = this.ExplorerBar;
-                    this.container.item = this;
+                    this.container.owner = this.ExplorerBar;
+                    this.container.ownerItem = this;
                 }
 
                 this.InvalidateItems();
@@ -946,7 +946,7 @@ namespace Janus.Windows.ExplorerBar
                 this.isContainer = value;
 
                 if (this.ExplorerBar != null)
-                    this.ExplorerBar.camera(this);
+                    this.ExplorerBar.SetItemContainerControl(this);
             }
         }
 
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.ExplorerBar
         {
             if (this.ExplorerBar != null)
             {
-                this.ExplorerBar.fireClick(this);
+                this.ExplorerBar.FireClickEvent(this);
             }
         }
 
