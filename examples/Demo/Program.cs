@@ -22,6 +22,7 @@ namespace Demo
             Controls.Add(status);
             AddCalendarCombo();
             AddButtonBar();
+            AddExplorerBar();
         }
 
         internal void Report(string text)
