@@ -21,6 +21,8 @@ namespace Demo
             Controls.Add(parts);
             Controls.Add(status);
             AddCalendarCombo();
+            AddButtonBar();
+            AddExplorerBar();
         }
 
         internal void Report(string text)
