@@ -36,12 +36,13 @@ namespace Janus.Windows.CalendarCombo
 		}
 
 		/// <summary>
-		/// Whether the themed paths run: Office 2003 is drawn from these colours and needs no theme
-		/// library; any other style would need the system theme, which is never active here.
+		/// Whether the system theme is active for the style (the Office 2003 scheme or the standard
+		/// one). There is no theme library here, so it answers "no theme", as Windows does with
+		/// themes off, and the classic drawing paths run.
 		/// </summary>
 		internal static bool a(bool office2003)
 		{
-			return office2003;
+			return false;
 		}
 
 		/// <summary>

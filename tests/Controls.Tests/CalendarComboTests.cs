@@ -303,12 +303,14 @@ namespace Controls.Tests
             using (Form form = new Form())
             {
                 Combo combo = Make(form);
-                combo.BorderStyle = Janus.Windows.CalendarCombo.BorderStyle.Flat;
                 combo.FlatBorderColor = Color.Lime;
+                Assert.NotEqual(Color.Lime.ToArgb(), Paint(combo).GetPixel(0, 0).ToArgb());    // sunken 3D
+                combo.BorderStyle = Janus.Windows.CalendarCombo.BorderStyle.Flat;
                 Assert.Equal(Color.Lime.ToArgb(), Paint(combo).GetPixel(0, 0).ToArgb());
 
-                combo.VisualStyle = VisualStyle.Office2003;
-                Assert.Equal(SystemColors.Highlight.ToArgb(), Paint(combo).GetPixel(0, 0).ToArgb());
+                combo.BorderStyle = Janus.Windows.CalendarCombo.BorderStyle.SunkenLight3D;
+                combo.VisualStyle = VisualStyle.Office2003;                                   // drawn flat
+                Assert.Equal(Color.Lime.ToArgb(), Paint(combo).GetPixel(0, 0).ToArgb());
 
                 combo.VisualStyle = VisualStyle.Standard;
                 combo.BorderStyle = Janus.Windows.CalendarCombo.BorderStyle.Standard;
