@@ -15,11 +15,11 @@ namespace Janus.Windows.UI
 	public class UIFormatStyle : IJanusXmlLayoutsSupport, IJanusFormatStyle
 	{
 		#region Internal members.
-		internal IFormatStyleOwner ownerControl;
+		internal IFormatStyleOwner gdj;
 
 		internal object Owner
 		{
-			get { return this.ownerControl; }
+			get { return this.gdj; }
 		}
 		#endregion
 
@@ -30,7 +30,7 @@ namespace Janus.Windows.UI
 
 		internal UIFormatStyle(IFormatStyleOwner owner)
 		{
-			this.ownerControl = owner;
+			this.gdj = owner;
 			this.Reset();
 		}
 		#endregion
@@ -64,7 +64,7 @@ namespace Janus.Windows.UI
 			this.fontBold = (TriState)JanusLayoutReader.GetPropertyValue(info, Key._FontBold, typeof(TriState), TriState.Empty);
 			this.fontItalic = (TriState)JanusLayoutReader.GetPropertyValue(info, Key._FontItalic, typeof(TriState), TriState.Empty);
 			this.fontName = (string)JanusLayoutReader.GetPropertyValue(info, Key._FontName, typeof(string), string.Empty);
-			this.fontSize = (int)JanusLayoutReader.GetPropertyValue(info, Key._FontSize, typeof(int), 0);
+			this.fontSize = (float)JanusLayoutReader.GetPropertyValue(info, Key._FontSize, typeof(float), 0f);
 			this.fontStrikeout = (TriState)JanusLayoutReader.GetPropertyValue(info, Key._FontStrikeout, typeof(TriState), TriState.Empty);
 			this.fontUnderline = (TriState)JanusLayoutReader.GetPropertyValue(info, Key._FontUnderline, typeof(TriState), TriState.Empty);
 			this.foreColor = (Color)JanusLayoutReader.GetPropertyValue(info, Key._ForeColor, typeof(Color), Color.Empty);
@@ -315,7 +315,7 @@ namespace Janus.Windows.UI
 		///    Returns a copy of this UIFormatStyle with the properties that are set
 		///    in the supplied UIFormatStyle applied over it.
 		/// </summary>
-		internal UIFormatStyle ResolveFromOthers(UIFormatStyle secondary, bool doNotResolveAlpha)
+		internal UIFormatStyle a(UIFormatStyle secondary, bool doNotResolveAlpha)
 		{
 			// An absent or empty secondary returns this same instance and not a copy, so callers
 			// must not mutate the result.
@@ -399,9 +399,9 @@ namespace Janus.Windows.UI
 			return resolved;
 		}
 
-		internal UIFormatStyle ResolveFromOthers(UIFormatStyle secondary)
+		internal UIFormatStyle a(UIFormatStyle secondary)
 		{
-			return this.ResolveFromOthers(secondary, false);
+			return this.a(secondary, false);
 		}
 
 		[DefaultValue(-1)]
@@ -446,7 +446,7 @@ namespace Janus.Windows.UI
 			}
 		}
 
-		internal Color ComputedBackColor()
+		internal Color a()
 		{
 			if (this.ComputedBlend() != 0f)
 			{
@@ -467,7 +467,7 @@ namespace Janus.Windows.UI
 		/// Unlike ComputedBackColor, an unset gradient color falls back to the Window system color
 		/// instead of Empty.
 		/// </summary>
-		internal Color ComputedBackColorGradient()
+		internal Color b()
 		{
 			if (this.ComputedBlendGradient() != 0f)
 			{
@@ -645,7 +645,7 @@ namespace Janus.Windows.UI
 		/// is cloned and the settings are applied over it. The result is cached in this.font, so
 		/// later calls return that font and ignore a different baseFont.
 		/// </summary>
-		internal Font MergeContext(Font baseFont)
+		internal Font hbi(Font baseFont)
 		{
 			if (this.font != null)
 				return this.font;
@@ -673,7 +673,7 @@ namespace Janus.Windows.UI
 		}
 
 		[DefaultValue(null)]
-		[Editor(typeof(ImageEditor), typeof(UITypeEditor))]
+		[Editor(typeof(Janus.Windows.UI.Design.ImageEditor), typeof(UITypeEditor))]
 		[Description("Represent the background image")]
 		public Image BackgroundImage
 		{
@@ -880,15 +880,15 @@ namespace Janus.Windows.UI
 			else if (this.isEmpty == false)
 				this.isEmpty = this.GetIsEmpty();
 
-			if (this.ownerControl != null)
-				this.ownerControl.PropertyChange();
+			if (this.gdj != null)
+				this.gdj.PropertyChange();
 		}
 
 		/// <summary>
 		/// Only fonts that were not assigned or loaded as whole Font objects are disposed. Those
 		/// are the ones built by MergeContext or ComputeFont.
 		/// </summary>
-		internal void Dispose()
+		internal void hbh()
 		{
 			if (this.lastBackgroundColor != null)
 			{
@@ -920,7 +920,7 @@ namespace Janus.Windows.UI
 			}
 		}
 
-		internal Brush ComputedBackgroundFillBrush(Rectangle bounds)
+		internal Brush a(Rectangle bounds)
 		{
 			// A solid brush is built once and reused until Dispose. A gradient brush depends on
 			// bounds, so it is rebuilt on every call. Once built, a solid brush does not follow
@@ -944,7 +944,7 @@ namespace Janus.Windows.UI
 					// A zero-sized area gets no new gradient brush, and lastBackgroundColor stays
 					// null after the earlier dispose, so the caller can receive null.
 					if ((bounds.Width > 0) && (bounds.Height > 0))
-						this.lastBackgroundColor = JanusColors.GetGradientBrush(
+						this.lastBackgroundColor = JNSCH.a(
 						this.GetBlendedColor(
 						this.ComputedWindowColor(),
 						BackColor,
@@ -966,7 +966,7 @@ namespace Janus.Windows.UI
 					{
 						if (!BackColor.IsEmpty)
 						{
-							this.lastBackgroundColor = JanusColors.GetSolidBrush(
+							this.lastBackgroundColor = JNSCH.a(
 								this.GetBlendedColor(
 								this.ComputedWindowColor(),
 								BackColor,
@@ -977,13 +977,13 @@ namespace Janus.Windows.UI
 						{
 							// BackColor is empty here, so blending would have nothing to mix. The
 							// empty color goes to the brush factory as it is.
-							this.lastBackgroundColor = JanusColors.GetSolidBrush(
+							this.lastBackgroundColor = JNSCH.a(
 								BackColor, Alpha, this.BackColorAlphaMode);
 						}
 					}
 					else
 					{
-						this.lastBackgroundColor = JanusColors.GetSolidBrush(
+						this.lastBackgroundColor = JNSCH.a(
 							BackColor, Alpha, this.BackColorAlphaMode);
 					}
 				}
@@ -1072,7 +1072,7 @@ namespace Janus.Windows.UI
 			{
 				if (this.lastForegroundColor == null)
 				{
-					this.lastForegroundColor = JanusColors.GetSolidBrush(
+					this.lastForegroundColor = JNSCH.a(
 						this.ForeColor,
 						this.alpha,
 						this.foreColorAlpha);
@@ -1093,26 +1093,26 @@ namespace Janus.Windows.UI
 
 			if (isReadOnly && accessibleSelector)
 			{
-				avgColor = JanusColors.BlendColors(SystemColors.Highlight, SystemColors.Window, .5f);
-				if (JanusColors.AreEqual(avgColor, BackColor))
+				avgColor = JNSCH.a(SystemColors.Highlight, SystemColors.Window, .5f);
+				if (JNSCH.a(avgColor, BackColor))
 					return SystemColors.Highlight;
 				return BackColor;
 			}
 
-			if (JanusColors.AreEqual(SystemColors.Highlight, BackColor))
+			if (JNSCH.a(SystemColors.Highlight, BackColor))
 				return BackColor;
 
 			if (accessibleSelector)
 			{
-				avgColor = JanusColors.BlendColors(SystemColors.Control, SystemColors.Highlight, .8f);
-				avgColor = JanusColors.BlendColors(avgColor, SystemColors.Window, .53f);
-				if (JanusColors.AreEqual(avgColor, BackColor))
+				avgColor = JNSCH.a(SystemColors.Control, SystemColors.Highlight, .8f);
+				avgColor = JNSCH.a(avgColor, SystemColors.Window, .53f);
+				if (JNSCH.a(avgColor, BackColor))
 					return SystemColors.Highlight;
 			}
 			else if (isReadOnly)
 			{
-				avgColor = JanusColors.BlendColors(SystemColors.Control, SystemColors.Highlight, .1f);
-				Color readOnlyColor = JanusColors.BlendColors(avgColor, SystemColors.Window, .33f);
+				avgColor = JNSCH.a(SystemColors.Control, SystemColors.Highlight, .1f);
+				Color readOnlyColor = JNSCH.a(avgColor, SystemColors.Window, .33f);
 
 				// This is the average channel brightness on a 0..1 scale. For example, RGB
 				// (240,240,240) gives 240/255, about 0.94, which is at or above 0.85, so the color
@@ -1125,13 +1125,13 @@ namespace Janus.Windows.UI
 					// 1 - factor = 0.51 goes to BlendColors as its weight for Black.
 					float factor = intensity - .45f;
 
-					readOnlyColor = JanusColors.BlendColors(
-						JanusColors.BlendColors(avgColor, Color.Black, 1f - factor),
+					readOnlyColor = JNSCH.a(
+						JNSCH.a(avgColor, Color.Black, 1f - factor),
 						SystemColors.Window,
 						.33f);
 				}
 
-				if (JanusColors.AreEqual(readOnlyColor, BackColor))
+				if (JNSCH.a(readOnlyColor, BackColor))
 					return SystemColors.Highlight;
 			}
 
@@ -1306,8 +1306,7 @@ namespace Janus.Windows.UI
 		}
 
 		/// <summary>
-		/// Reports which features this style accepts through the shared interface. The alignment
-		/// features return true even though their setters throw NotSupportedException.
+		/// Reports which features this style accepts through the shared interface.
 		/// </summary>
 		bool IJanusFormatStyle.Supports(FormatStyleSupportedFeature feature)
 		{
@@ -1317,8 +1316,6 @@ namespace Janus.Windows.UI
 				case FormatStyleSupportedFeature.FontName:
 				case FormatStyleSupportedFeature.FontSize:
 				case FormatStyleSupportedFeature.FontStyles:
-				case FormatStyleSupportedFeature.TextAlignment:
-				case FormatStyleSupportedFeature.LineAlignment:
 				case FormatStyleSupportedFeature.BackgroundImage:
 					return true;
 				default:

@@ -7,7 +7,7 @@ namespace Janus.Windows.UI.Internal
 	/// <summary>
 	/// Janus (enum) classes to .Net classes conversion.
 	/// </summary>
-	internal class JNSCJ
+	internal class StyleEnumConverter
 	{
 		/// <summary>
 		/// Each converter maps one enum to its counterpart member by member; any value without a
