@@ -20,6 +20,7 @@ namespace Demo
             status.Items.Add(statusText);
             Controls.Add(parts);
             Controls.Add(status);
+            AddUI();
         }
 
         internal void Report(string text)

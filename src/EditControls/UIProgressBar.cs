@@ -324,13 +324,13 @@ namespace Janus.Windows.EditControls
 			
 			if (VisualStyle == VisualStyle.Office2003)
 			{
-				backstyle.BackColor = ColorHelper.Blend(SystemColors.Control, SystemColors.Window, 0.25f);
+				backstyle.BackColor = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.25f);
 				backstyle.BackColorGradient = SystemColors.Control;
 				backstyle.BackgroundGradientMode = BackgroundGradientMode.Horizontal;
 			}
 			else
 				backstyle.BackColor = SystemColors.Control;
-			backstyle = backstyle.Merge(this.BackgroundFormatStyle);
+			backstyle = backstyle.a(this.BackgroundFormatStyle);
 			return backstyle;
 		}
 		private UIFormatStyle GetGradientStyle()
@@ -338,13 +338,13 @@ namespace Janus.Windows.EditControls
 			UIFormatStyle gradientstyle = new UIFormatStyle();
 			if (visualStyle == VisualStyle.OfficeXP || visualStyle == VisualStyle.Office2003)
 			{
-				Color boxBorder = ColorHelper.Blend(SystemColors.Control, SystemColors.Highlight, 0.1f);
-				Color backColor = ColorHelper.Blend(boxBorder, SystemColors.Window, 0.33f);
+				Color boxBorder = JNSCH.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
+				Color backColor = JNSCH.a(boxBorder, SystemColors.Window, 0.33f);
 				float gray = (backColor.R + backColor.G + backColor.B) / 3.0f / 255.0f;
 				if (gray >= 0.85f)
 				{
 					float BColorChecked = gray - 0.45f;
-					backColor = ColorHelper.Blend(ColorHelper.Blend(boxBorder, Color.Black, 1.0f - BColorChecked), SystemColors.Window, 0.33f);
+					backColor = JNSCH.a(JNSCH.a(boxBorder, Color.Black, 1.0f - BColorChecked), SystemColors.Window, 0.33f);
 				}
 				gradientstyle.BackColor = backColor;
 				gradientstyle.ForeColor = SystemColors.ControlText;
@@ -354,7 +354,7 @@ namespace Janus.Windows.EditControls
 				gradientstyle.BackColor = SystemColors.Highlight;
 				gradientstyle.ForeColor = SystemColors.HighlightText;
 			}
-			gradientstyle = gradientstyle.Merge(this.ProgressFormatStyle);
+			gradientstyle = gradientstyle.a(this.ProgressFormatStyle);
 			return gradientstyle;
 		}
 		protected override void OnPaint(PaintEventArgs e)
@@ -382,7 +382,7 @@ namespace Janus.Windows.EditControls
 					gRect.Inflate(-3, -3);
 					if (this.max - this.min > 0)
 					{
-						gRect.Width = gRect.Width * drawValue / (this.max - this.min);
+						gRect.Width = gRect.Width * (drawValue - this.min) / (this.max - this.min);
 					}
 					else
 					{
@@ -401,7 +401,7 @@ namespace Janus.Windows.EditControls
 					double percentage = 0;
 					if (this.Maximum - this.Minimum > 0)
 					{
-						percentage = drawValue / (float)(this.Maximum - this.Minimum) * 100.0;
+						percentage = (drawValue - this.Minimum) / (float)(this.Maximum - this.Minimum) * 100.0;
 					}
 					themeRenderer.haw(gph, this.ClientRectangle, (int)percentage);
 					visualStyle.ForeColor = SystemColors.ControlText;
@@ -413,40 +413,40 @@ namespace Janus.Windows.EditControls
 			{
 				UIFormatStyle boxStyle = GetBackGroundStyle();
 				
-				ColorHelper.FillRectangle(gph, boxStyle, e.ClipRectangle, this.ClientRectangle);
+				JNSCH.a(gph, boxStyle, e.ClipRectangle, this.ClientRectangle);
 				
 				Rectangle newRec = this.ClientRectangle;
 				if (this.BorderStyle != Janus.Windows.UI.BorderStyle.None)
 				{
 					if (this.visualStyle == VisualStyle.Standard)
 					{
-						newRec = ColorHelper.DrawBorder(gph, boxStyle.BackColor, this.borderColor, 
+						newRec = JNSCH.a(gph, boxStyle.BackColor, this.borderColor, 
 							this.ClientRectangle, this.BorderStyle);
 					}
 					else
 					{
-						newRec = ColorHelper.DrawBorder(gph, boxStyle.BackColor, this.borderColor, 
+						newRec = JNSCH.a(gph, boxStyle.BackColor, this.borderColor, 
 							this.ClientRectangle, Janus.Windows.UI.BorderStyle.Flat);
 					}
 				}
-				boxStyle.Dispose();
+				boxStyle.hbh();
 				
 				newRec.Inflate(-3, -3);
 				rec = newRec;
 				if (this.max - this.min > 0)
 				{
-					newRec.Width = newRec.Width * drawValue / (this.max - this.min);
+					newRec.Width = newRec.Width * (drawValue - this.min) / (this.max - this.min);
 				}
 				else
 				{
 					newRec.Width = 0;
 				}
 				
-				visualStyle.SetColors(newRec);
+				visualStyle.a(newRec);
 				
 				if (newRec.Width > 0)
 				{
-					Janus.Windows.UI.ColorHelper.FillRectangle(gph, visualStyle, e.ClipRectangle, newRec);
+					JNSCH.a(gph, visualStyle, e.ClipRectangle, newRec);
 					
 					if (this.visualStyle != VisualStyle.Standard)
 					{
@@ -469,7 +469,7 @@ namespace Janus.Windows.EditControls
 				int percentage = 0;
 				if (this.Maximum - this.Minimum > 0)
 				{
-					percentage = (int)((float)drawValue / (this.Maximum - this.Minimum) * 100);
+					percentage = (int)((float)(drawValue - this.Minimum) / (this.Maximum - this.Minimum) * 100);
 				}
 				String drawString = percentage.ToString() + "%";
 				StringFormat sf = new StringFormat();
@@ -481,8 +481,8 @@ namespace Janus.Windows.EditControls
 					sf.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
 				}
 
-				e.Graphics.DrawString(drawString, visualStyle.SetFont(this.Font),
-						  visualStyle.GetBrush(), rec, sf);
+				e.Graphics.DrawString(drawString, visualStyle.hbi(this.Font),
+						  visualStyle.ComputedForegroundBrush, rec, sf);
 				sf.Dispose();
 				sf = null;
 			}
@@ -493,7 +493,7 @@ namespace Janus.Windows.EditControls
 				themeRenderer = null;
 			}
 
-			visualStyle.Dispose();
+			visualStyle.hbh();
 			base.OnPaint (e);
 		}
 		#endregion

@@ -8,9 +8,6 @@ using Janus.Windows.UI.Internal;
 using System.Drawing.Drawing2D;
 using Janus.Windows.EditControls.Design;
 using Janus.Windows.EditControls;
-using Janus.Windows.UI.Dock;
-using Janus.Windows.UI.CommandBars;
-using Janus.Design;
 
 namespace Janus.Windows.EditControls
 {
@@ -70,7 +67,7 @@ namespace Janus.Windows.EditControls
 		
 		[Description("Represents the value that will be consider as the checked value."),
 		DefaultValue(null),
-		Editor(typeof(Janus.Windows.UI.Design.ObjectTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		Editor(typeof(Janus.Windows.Common.Design.ObjectTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public object CheckedValue
 		{
 			get {return this.checkedValue;}
@@ -146,7 +143,7 @@ namespace Janus.Windows.EditControls
 
 		private UIRadioButton GetActiveRadioControl()
 		{
-			Control c = EditorHelper.GetParentContainer(this);
+			Control c = JNSCH.b(this);
 			if (c != null)
 			{
 				foreach (Control ctl in c.Controls)
@@ -166,7 +163,7 @@ namespace Janus.Windows.EditControls
 
 		private void SetRadiosValue(object value)
 		{
-			Control c = EditorHelper.GetParentContainer(this);
+			Control c = JNSCH.b(this);
 			if (c != null)
 			{
 				foreach (Control ctl in c.Controls)
@@ -224,7 +221,7 @@ namespace Janus.Windows.EditControls
 
 		protected override AccessibleObject CreateAccessibilityInstance()
 		{
-			return new JNSQ(this);
+			return new UIRadioButtonAccessibleObject(this);
 		}
 
 		protected override bool ProcessDialogKey(Keys key)
@@ -233,7 +230,7 @@ namespace Janus.Windows.EditControls
 			{
 				case Keys.Left:
 				case Keys.Up:
-					Control container = EditorHelper.GetParentContainer(this);
+					Control container = JNSCH.b(this);
 					Control nextCtl = container.GetNextControl(this, false);
 					if (nextCtl != null && nextCtl is UIRadioButton && ((UIRadioButton)nextCtl).AutoCheck)
 					{
@@ -242,7 +239,7 @@ namespace Janus.Windows.EditControls
 					break;
 				case Keys.Right:
 				case Keys.Down:
-					container = EditorHelper.GetParentContainer(this);
+					container = JNSCH.b(this);
 					nextCtl = container.GetNextControl(this, true);
 					if (nextCtl != null && nextCtl is UIRadioButton && ((UIRadioButton)nextCtl).AutoCheck)
 					{
@@ -257,7 +254,7 @@ namespace Janus.Windows.EditControls
 		{
 			StringFormat textformatflags = GetStringFormat();
 			UIFormatStyle mergeStyle = GetFormatStyle();
-			mergeStyle = mergeStyle.Merge(this.FormatStyle);
+			mergeStyle = mergeStyle.a(this.FormatStyle);
 			
 			if (this.highlightFocus)
 			{
@@ -285,7 +282,7 @@ namespace Janus.Windows.EditControls
 				butonturi.har();
 				butonturi=null;
 			}
-			mergeStyle.Dispose();
+			mergeStyle.hbh();
 			textformatflags.Dispose();
 			base.OnPaint (e);
 		}
@@ -294,7 +291,7 @@ namespace Janus.Windows.EditControls
 		{
 			if (this.VisualStyle == VisualStyle.Office2003)
 			{
-				ColorHelper.FillRectangle(graph, style, clip, this.ClientRectangle);
+				JNSCH.a(graph, style, clip, this.ClientRectangle);
 
 				DrawRadioButtonO2003(graph);
 			}
@@ -304,7 +301,7 @@ namespace Janus.Windows.EditControls
 			}
 			else
 			{
-				ColorHelper.FillRectangle(graph, style, clip, this.ClientRectangle);
+				JNSCH.a(graph, style, clip, this.ClientRectangle);
 
 				// Draw Radio Button
 				ButtonState buttonState = ButtonState.Normal;
@@ -334,9 +331,9 @@ namespace Janus.Windows.EditControls
 					else if (this.IsHot)
 					{
 						if (this.IsPressed)
-							fillColor = new SolidBrush(colors.Pressed);
+							fillColor = new SolidBrush(colors.d);
 						else
-							fillColor = new SolidBrush(colors.Checked);
+							fillColor = new SolidBrush(colors.c);
 						borderColor = SystemPens.Highlight;
 					}
 					else
@@ -374,7 +371,7 @@ namespace Janus.Windows.EditControls
 			if (!this.Enabled)
 			{
 				fillColor = new SolidBrush(SystemColors.Window);
-				checkedColor = ColorHelper.Blend(Color.Black, SystemColors.Control, 0.14f);
+				checkedColor = JNSCH.a(Color.Black, SystemColors.Control, 0.14f);
 				borderColor = new Pen(checkedColor);
 			}
 			else   
@@ -411,9 +408,9 @@ namespace Janus.Windows.EditControls
 				else if (this.IsHot)
 				{
 					if (this.IsPressed)
-						fillColor = new SolidBrush(colors.Pressed);
+						fillColor = new SolidBrush(colors.d);
 					else
-						fillColor = new SolidBrush(colors.Checked);
+						fillColor = new SolidBrush(colors.c);
 					checkedColor = SystemColors.Highlight;
 					borderColor = new Pen(SystemColors.Highlight);
 				}
@@ -448,7 +445,7 @@ namespace Janus.Windows.EditControls
 			if (this.Enabled)
 			{
 				if (checkedColor.GetBrightness() > .4)
-					checkedColor = ColorHelper.Blend(checkedColor, Color.Black, 0.75f);
+					checkedColor = JNSCH.a(checkedColor, Color.Black, 0.75f);
 			}
 
 			if (this.Checked)

@@ -145,12 +145,12 @@ namespace Janus.Windows.UI
 
         /// <summary>
         /// Draws a border of the style just inside the bounds: Flat in the border colour, the 3D
-        /// ones in light and dark shades of the back colour.
+        /// ones in light and dark shades of the back colour. Returns the area inside the border.
         /// </summary>
-        internal static void a(Graphics graphics, Color backColor, Color borderColor, Rectangle bounds, BorderStyle borderStyle)
+        internal static Rectangle a(Graphics graphics, Color backColor, Color borderColor, Rectangle bounds, BorderStyle borderStyle)
         {
             if (bounds.Width <= 0 || bounds.Height <= 0)
-                return;
+                return bounds;
             Color back = backColor.IsEmpty || backColor.A < 255 ? SystemColors.Control : backColor;
             switch (borderStyle)
             {
@@ -159,20 +159,26 @@ namespace Janus.Windows.UI
                     {
                         a(graphics, pen, bounds);
                     }
+                    bounds.Inflate(-1, -1);
                     break;
                 case BorderStyle.Raised:
                     ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.Raised);
+                    bounds.Inflate(-2, -2);
                     break;
                 case BorderStyle.Sunken:
                     ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.Sunken);
+                    bounds.Inflate(-2, -2);
                     break;
                 case BorderStyle.RaisedLight3D:
                     a(graphics, bounds, ControlPaint.LightLight(back), ControlPaint.Dark(back));
+                    bounds.Inflate(-1, -1);
                     break;
                 case BorderStyle.SunkenLight3D:
                     a(graphics, bounds, ControlPaint.Dark(back), ControlPaint.LightLight(back));
+                    bounds.Inflate(-1, -1);
                     break;
             }
+            return bounds;
         }
 
         private static void a(Graphics graphics, Rectangle bounds, Color topLeft, Color bottomRight)

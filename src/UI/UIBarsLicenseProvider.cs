@@ -507,7 +507,8 @@ namespace Janus.Windows.UI
         }
 
         /// <summary>
-        /// The licence notice: a small modal form with the message and an OK button.
+        /// The licence notice: a small window with the message and an OK button. It is shown
+        /// without blocking, so the program goes on while it stays open until the user closes it.
         /// </summary>
         internal class Notice : System.Windows.Forms.Form
         {
@@ -525,13 +526,13 @@ namespace Janus.Windows.UI
                 label.SetBounds(12, 12, 336, 56);
                 System.Windows.Forms.Button ok = new System.Windows.Forms.Button();
                 ok.Text = "OK";
-                ok.DialogResult = System.Windows.Forms.DialogResult.OK;
+                ok.Click += delegate { this.Close(); };
                 ok.SetBounds(273, 76, 75, 24);
                 this.Controls.Add(label);
                 this.Controls.Add(ok);
                 this.AcceptButton = ok;
-                this.ShowDialog();
-                this.Dispose();
+                this.TopMost = true;
+                this.Show();
             }
         }
     }
