@@ -64,11 +64,11 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			if ((index >= 0) && (index < _commandBar.Items.Count))
 			{
-				return ((CommandBarItem)_commandBar.Items[index]).CreateAccessibilityInstance();
+				return _commandBar.Items.GetItemAt(index).AccessibilityObject;
 			}
 			else if ((index >= _commandBar.Items.Count) && (_commandBar.CustomizeItem != null))
 			{
-				return _commandBar.CustomizeItem.CreateAccessibilityInstance();
+				return _commandBar.CustomizeItem.AccessibilityObject;
 			}
 
 			return _commandBar.AccessibilityObject;
@@ -82,7 +82,7 @@ namespace Janus.Windows.UI.CommandBars
 	{
 		#region Constructors
 		private bool _secondInstance = true;
-		internal CommandBarsOwner _owner = null;
+		internal ICommandBarOwner _owner = null;
 		internal UICommandBarCollection _deFaultLayouts = null;
 
 		string IJanusXmlLayoutsSupport.Identifier
@@ -125,12 +125,12 @@ namespace Janus.Windows.UI.CommandBars
 				info.AddValue(StringDecoder.Decode("\u0017?(=?>\u0018;()"), _deFaultLayouts);
 		}
 
-		internal UICommandBarCollection(CommandBarsOwner owner, bool validateBars)
+		internal UICommandBarCollection(ICommandBarOwner owner, bool validateBars)
 		{
 			_secondInstance = validateBars;
 			_owner = owner;
 		}
-		internal UICommandBarCollection(CommandBarsOwner owner)
+		internal UICommandBarCollection(ICommandBarOwner owner)
 		{
 			_owner = owner;
 		}
@@ -422,11 +422,11 @@ namespace Janus.Windows.UI.CommandBars
 					if (childCommandBar != null)
 					{
 						childCommandBar.Visible = false;
-						sourceCommandBar.Commands.MergeWith(childCommandBar.Commands, commandMnager);
+						sourceCommandBar.Commands.Merge(childCommandBar.Commands, commandMnager);
 					}
 					else
 					{
-						sourceCommandBar.Commands.MergeWith(null, commandMnager);
+						sourceCommandBar.Commands.Merge(null, commandMnager);
 						if (sourceCommandBar.MergeRowOrder == -1)
 							sourceCommandBar.MergeRowOrder = sourceCommandBar.RowIndex;
 					}
@@ -521,7 +521,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		internal ArrayList GetSortedList(bool horizontal, bool vertical)
+		internal ArrayList SortedHorzVert(bool horizontal, bool vertical)
 		{
 			return GetSortedList(horizontal, vertical, false);
 		}

@@ -17,13 +17,11 @@ using System.Reflection;
 using System.Xml;
 
 using Janus.Windows.Common.Design;
-using Injection;
 using Janus.Windows.UI.Design;
 using System.IO;
 
 namespace Janus.Windows.UI.CommandBars
 {
-    using LayoutKey = Key;
 
     /// <summary>
     /// Defines a Layout for the UICommandManager Control Bars.
@@ -219,7 +217,7 @@ namespace Janus.Windows.UI.CommandBars
         }
 
         [DefaultValue(null)]
-        [Editor(typeof(ObjectTypeEditor), typeof(UITypeEditor))]
+        [Editor("Janus.Windows.UI.Design.ObjectTypeEditor", typeof(UITypeEditor))]
         public object Tag
         {
             get { return this.objectTag; }

@@ -10,7 +10,7 @@ namespace Janus.Windows.UI.CommandBars
     /// <summary>
     /// Represents a named category used to group commands.
     /// </summary>
-    [TypeConverter(typeof(UICommandCategoryConverter))]
+    [TypeConverter("Janus.Windows.UI.Design.UICommandCategoryConverter")]
     public class UICommandCategory : IJanusXmlLayoutsSupport
     {
         private string category = string.Empty;
@@ -55,7 +55,7 @@ namespace Janus.Windows.UI.CommandBars
         }
 
         [DefaultValue(null)]
-        [Editor(typeof(ObjectTypeEditor), typeof(UITypeEditor))]
+        [Editor("Janus.Windows.UI.Design.ObjectTypeEditor", typeof(UITypeEditor))]
         [Browsable(false)]
         public object Tag
         {

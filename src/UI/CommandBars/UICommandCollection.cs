@@ -104,7 +104,7 @@ namespace Janus.Windows.UI.CommandBars
                 i++;
                 p = reader[bm.a("\u0019577;4>") + i];
             }
-            JNSZ previousOwner = owner;
+            ICommandCollectionOwner previousOwner = owner;
             DetachAndReset();
             owner = previousOwner;
             foreach (UICommand command in arrayList)
@@ -148,15 +148,15 @@ namespace Janus.Windows.UI.CommandBars
 
         internal UICommandCollection savedCommands = null;
 
-        internal JNSZ owner = null;
+        internal ICommandCollectionOwner owner = null;
 
-        internal UICommandCollection(JNSZ owner, bool mergedCollection)
+        internal UICommandCollection(ICommandCollectionOwner owner, bool mergedCollection)
         {
             this.owner = owner;
             isMergedCollection = mergedCollection;
         }
 
-        internal UICommandCollection(JNSZ owner)
+        internal UICommandCollection(ICommandCollectionOwner owner)
         {
             this.owner = owner;
         }
@@ -381,7 +381,7 @@ namespace Janus.Windows.UI.CommandBars
         {
             foreach (UICommand cmd in List)
             {
-                if (cmd.B())
+                if (cmd.IsDefault)
                 {
                     return cmd;
                 }

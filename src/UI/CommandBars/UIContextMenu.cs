@@ -20,8 +20,8 @@ namespace Janus.Windows.UI.CommandBars
 	[DefaultProperty("VisualStyle")]
 	[DefaultEvent("CommandClick")]
 	[ToolboxItem(false)]
-	[TypeConverterAttribute(typeof(ContextMenuConverter))]
-	[Editor(typeof(ContextMenuEditor), typeof(UITypeEditor))]
+	[TypeConverterAttribute("Janus.Windows.UI.Design.ContextMenuConverter")]
+	[Editor("Janus.Windows.UI.Design.ContextMenuEditor", typeof(UITypeEditor))]
 	public class UIContextMenu : Component, ICommandCollectionOwner, IFormatStyleOwner, IContextMenuEditor, ISupportInitialize, IJanusXmlLayoutsSupport
 	{
 		#region Private members
@@ -45,7 +45,7 @@ namespace Janus.Windows.UI.CommandBars
 		private View _view = View.Default;
 		private InheritableBoolean useThemes = InheritableBoolean.Default;
 		private DropDownAnimation _animation = DropDownAnimation.Default;
-		private UIContextMenuPopup _mnuPopup = null;
+		private JNSCT _mnuPopup = null;
 		internal bool reuseMenu = false;
         internal int selectedItemIndex = -1;
 		private InheritableBoolean showToolTips;
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.CommandBars
 					PropertyValue commandValue = commandsLayoutReader[EncodedStrings.Decode("\u0019577;4>") + i];
 					while (commandValue != null)
 					{
-						PropertyValue commandPropertyValue = commandsLayoutReader[i];
+						PropertyValue commandPropertyValue = commandValue;
 						JanusLayoutReader commandReader = commandPropertyValue.GetLayoutReader();
 						string commandKey = (string)JanusLayoutReader.GetPropertyValue(commandReader, EncodedStrings.Decode("\u0014;7?"), typeof(string), "");
 						UICommand command = this.commands.FindByKey(commandKey);
@@ -100,22 +100,21 @@ namespace Janus.Windows.UI.CommandBars
 						commandPropertyValue.DeserializeObject(command);
 						
 						if (commandManager != null)
-							command.SetLayoutBehavior(commandValue, commandManager);
+							command.a(commandValue, commandManager);
 						
 						i++;
 						commandValue = commandsLayoutReader[EncodedStrings.Decode("\u0019577;4>") + i];
-						commands.AddFromLayout(command);
+						commands.AddWithoutRankUpdate(command);
 					}
-					this.commands.EndInit();
+					this.commands.DetachAndReset();
 					this.commands = commands;
-					this.commands.LoadLayout(commandsValue);
-					this.commands.Deserialize(commandsValue);
+					this.commands.LoadSavedCommands(commandsValue);
+					this.commands.LoadHiddenCommands(commandsValue);
 				}
-                this.commands.Deserialize(commandsValue);
             }
 			else
 			{
-                this.commands.EndInit();
+                this.commands.DetachAndReset();
                 this.commands = commands;
 			}
 			
@@ -128,7 +127,7 @@ namespace Janus.Windows.UI.CommandBars
 			
 			visualStyle = (VisualStyle)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\u000C3)/;6\t.#6?"), typeof(VisualStyle), VisualStyle.Default);
 			useThemes = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\u000F)?\u000E2?7?)"), typeof(InheritableBoolean), InheritableBoolean.Default);
-			_view = (View)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\u000C3?-"), typeof(string), View.Default);
+			_view = (View)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\u000C3?-"), typeof(View), View.Default);
 			showShadowUnderMenus = (Janus.Windows.UI.InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\t25-\t2;>5-\u000F4>?(\u0017?4/)"), typeof(InheritableBoolean), InheritableBoolean.Default);
 			showToolTips = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, EncodedStrings.Decode("\t25-\u000E556\u000E3*)"), typeof(InheritableBoolean), InheritableBoolean.Default);
 			
@@ -431,7 +430,7 @@ namespace Janus.Windows.UI.CommandBars
 				else if (commands[i].CommandType == CommandType.Separator)
 				{
 					if (commandManager != null)
-						commands[i].SetCommandBase(commandManager.Separator);
+						commands[i].a(commandManager.s());
 				}
 				else if (commands[i].Key.Length > 0 && commandManager != null)
 				{
@@ -439,7 +438,7 @@ namespace Janus.Windows.UI.CommandBars
 					{
 						UICommand command1 = commandManager.Commands[commands[i].Key];
 						if (command1 != null)
-							commands[i].SetCommandBase(command1);
+							commands[i].a(command1);
 					}
 					catch {}
 				}	
@@ -567,12 +566,12 @@ namespace Janus.Windows.UI.CommandBars
 			Show(sourceControl, Cursor.Position, 0);
 		}
 		
-		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
+		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
 		{
 			OnPropertyChange();
 		}
 		
-		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
+		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
 		{
 			OnPropertyChange();
 		}
@@ -644,7 +643,7 @@ namespace Janus.Windows.UI.CommandBars
 			get
 			{
 				if (SourceControl != null)
-					return UIHelper.GetForm(sourceControl);
+					return JNSCH.a(sourceControl);
 				else if (commandManager != null)
 					return commandManager.GetParentForm();
 				return null;
@@ -657,7 +656,7 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (sourceControl != null)
 				{
-					Control parentControl = UIHelper.GetForm(sourceControl);
+					Control parentControl = JNSCH.a(sourceControl);
 					if (parentControl != null)
 						return parentControl.Font;
 					else
@@ -686,7 +685,7 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			get
 			{
-				if (ThemeHelper.ApplyState(GetPopupVisualStyle() != VisualStyle.Office2003))
+				if (JNSCW.b(GetPopupVisualStyle() != VisualStyle.Office2003))
 				{
 					if (UseThemes == InheritableBoolean.Default && commandManager != null)
 						return commandManager.UseThemes;
@@ -767,7 +766,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 		
-		UIContextMenuPopup IContextMenuEditor.ChildMenu
+		JNSCT IContextMenuEditor.ChildMenu
 		{
 			get { return GetMenu(); }
 			set { SetMenu(value); }
@@ -804,7 +803,7 @@ namespace Janus.Windows.UI.CommandBars
 			if (commandManager != null)
 			{
 				tempSettings = commandManager.GetPopupSettings(GetPopupVisualStyle());
-				tempSettings = tempSettings.MergeWith(PopupSettings, null);
+				tempSettings = tempSettings.a(PopupSettings, null);
 			}
 			else
 			{
@@ -817,7 +816,7 @@ namespace Janus.Windows.UI.CommandBars
 				tempSettings.ImageAreaFormatStyle.BackColorGradient = cs.MenuImageBackgroundGradient;
 				tempSettings.InfrequentItemsFormatStyle.BackColor = cs.MenuInfrequentBackground;
 				tempSettings.InfrequentItemsFormatStyle.BackColorGradient = cs.MenuInfrequentBackgroundGradient;
-				tempSettings = tempSettings.MergeWith(PopupSettings, GetStateStyles(cs));
+				tempSettings = tempSettings.a(PopupSettings, GetStateStyles(cs));
 				if (GetPopupVisualStyle() == VisualStyle.Standard)
 				{
 					tempSettings.StateStyles.HotFormatStyle.BackColor = SystemColors.Highlight;
@@ -830,7 +829,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal UIStateStyles GetStateStyles(ColorScheme cs)
 		{
 			UIStateStyles stateStyles = new UIStateStyles();
-			stateStyles.DisabledFormatStyle.ForeColor = UIHelper.MergeColors(SystemColors.ControlDark, SystemColors.Window, 0.9f);
+			stateStyles.DisabledFormatStyle.ForeColor = JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.9f);
 			stateStyles.HotFormatStyle.BackColor = cs.MenuHotBackground;
 			stateStyles.PressedFormatStyle.BackColor = cs.MenuCheckBackgroundDark;
 			stateStyles.SelectedFormatStyle.BackColor = cs.MenuSelectedBackground;
@@ -864,19 +863,19 @@ namespace Janus.Windows.UI.CommandBars
 
 			reuseMenu = true;
 			UIPopupSettings popupSettings = GetCommandSettings();
-			UIContextMenuPopup childMenu = null;
+			JNSCT childMenu = null;
 			if (commands.Count == 1)
 			{
 				UICommand command1 = commands[0];
 				if (command1.CommandType == CommandType.ColorPickerCommand || command1.CommandType == CommandType.ControlPopup)
 				{
-					VirtualCommandBarItem virtualCommand = new VirtualCommandBarItem(command1, "");
-					childMenu = new UIContextMenuPopup(command1.Commands, virtualCommand, this, popupSettings, true);
+					JNSCL virtualCommand = new JNSCL(command1, "");
+					childMenu = new JNSCT(command1.Commands, virtualCommand, this, popupSettings, true);
 				}
 			}
 
 			if (childMenu == null)
-				childMenu = new UIContextMenuPopup(commands, null, this, popupSettings, true);
+				childMenu = new JNSCT(commands, null, this, popupSettings, true);
 			childMenu.itemIndexSelected = this.selectedItemIndex;
 			childMenu.layoutMode = excludeExpanded;
 			this.SetMenu(childMenu);
@@ -892,7 +891,7 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				UIPermission.RevertAssert();
 			}
-			childMenu.Show(pos);
+			childMenu.b(pos);
 			reuseMenu = false;
 		}
 		
@@ -1468,12 +1467,12 @@ namespace Janus.Windows.UI.CommandBars
 			return this.Animation;
 		}
 
-		internal UIContextMenuPopup GetMenu()
+		internal JNSCT GetMenu()
 		{
 			return _mnuPopup;
 		}
 		
-		internal void SetMenu(UIContextMenuPopup value)
+		internal void SetMenu(JNSCT value)
 		{
 			if (_mnuPopup != value)
 			{

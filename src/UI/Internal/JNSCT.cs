@@ -13,7 +13,7 @@ using View = Janus.Windows.UI.CommandBars.View;
 
 namespace Janus.Windows.UI.Internal
 {
-	internal partial class JNSCT : Control, JNSAD, JNSY
+	internal partial class JNSCT : Control, IContextMenuEditor, JNSY
 	{
 		#region Variables
 
@@ -97,7 +97,7 @@ namespace Janus.Windows.UI.Internal
 		internal JNSCM fty;
 		private UICommandCollection ftz;
 		private bool fua;
-		private JNSAD fub;
+		private IContextMenuEditor fub;
 		private JNSCT fuc;
 		private bool fud;
 		private bool fue;
@@ -134,9 +134,9 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		#region JNSAD Members
+		#region IContextMenuEditor Members
 
-		Point JNSAD.MousePoint 
+		Point IContextMenuEditor.MousePoint 
 		{
 			get
 			{
@@ -148,7 +148,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		Size JNSAD.LargeImageSize
+		Size IContextMenuEditor.LargeImageSize
 		{
 			get
 			{
@@ -163,7 +163,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		Size JNSAD.SmallImageSize
+		Size IContextMenuEditor.SmallImageSize
 		{
 			get
 			{
@@ -178,7 +178,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		bool JNSAD.UseSmallImages
+		bool IContextMenuEditor.UseSmallImages
 		{
 			get
 			{
@@ -186,7 +186,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		Form JNSAD.FindForm
+		Form IContextMenuEditor.FindForm
 		{
 			get
 			{
@@ -194,7 +194,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		UICommandManager JNSAD.CommandManagerOwner
+		UICommandManager IContextMenuEditor.CommandManagerOwner
 		{
 			get
 			{
@@ -202,7 +202,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		bool JNSAD.ShowToolTips
+		bool IContextMenuEditor.ShowToolTips
 		{
 			get
 			{
@@ -210,7 +210,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		bool JNSAD.ShowInfrequentItems
+		bool IContextMenuEditor.ShowInfrequentItems
 		{
 			get
 			{
@@ -1217,7 +1217,7 @@ namespace Janus.Windows.UI.Internal
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool j()
 		{
-			JNSAD owner = fub;
+			IContextMenuEditor owner = fub;
 			while (owner != null)
 			{
 				if (owner is UIContextMenu)
@@ -2420,13 +2420,13 @@ namespace Janus.Windows.UI.Internal
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
-		public JNSAD s()
+		public IContextMenuEditor s()
 		{
 			return fub;
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
-		public void a(JNSAD owner)
+		public void a(IContextMenuEditor owner)
 		{
 			fub = owner;
 		}

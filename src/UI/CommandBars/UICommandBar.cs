@@ -1,0 +1,964 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.UI.Internal;
+
+namespace Janus.Windows.UI.CommandBars
+{
+	/// <summary>
+	/// A menu bar or toolbar of a UICommandManager: it shows its commands as buttons, docked in a row of a UIRebar.
+	/// </summary>
+	[ToolboxItem(false)]
+	[DefaultEvent("CommandClick")]
+	public class UICommandBar : Control, ICommandCollectionOwner, IContextMenuEditor, JNSY, IJanusXmlLayoutsSupport
+	{
+		private const int GripWidth = 8;
+		private const int SeparatorWidth = 6;
+		private const int ItemPadding = 6;
+
+		private string key = "";
+		private CommandBarType commandBarType = CommandBarType.ToolBar;
+		private UICommandManager commandManager;
+		private UICommandCollection commands;
+		private JNSCM items;
+		private BarsDockStyle dockStyle = BarsDockStyle.Top;
+		private int rowIndex;
+		private Point dockLocation = Point.Empty;
+		private Point mergeLocation = Point.Empty;
+		private SubRow subRow;
+		private JNSCL hotItem;
+		private JNSCL pressedItem;
+		private JNSCT childMenu;
+		private Point mousePoint = Point.Empty;
+		private UICommand selectedCommand;
+		private bool showInfrequentItems = true;
+		private Guid parentId = Guid.Empty;
+		private int fullSize;
+		private int minSize;
+		private bool needsLayout = true;
+		private Point dragStart = Point.Empty;
+		private bool dragging;
+
+		internal int CollectionIndex = -1;
+		internal int CreationOrder = -1;
+		internal int MergeRowOrder = -1;
+		internal int initialRowIndex;
+		internal int rowHeight;
+		internal object ParentBand;
+		internal bool MarkDockChanged;
+		internal bool MergeResetProps;
+		internal bool forceFullShown;
+		internal bool pendingShowFull;
+		internal bool isAddingToRow;
+		internal object surrogateRowBreakItem;
+		internal UICommand OwnerCommand;
+		internal JNSCL CustomizeItem;
+		internal bool IsCustomized = true;
+		internal bool IsMdiContainer;
+		internal InheritableBoolean Wrappable = InheritableBoolean.Default;
+
+		public UICommandBar()
+		{
+			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
+			commands = new UICommandCollection(this);
+			items = new JNSCM(this);
+			Height = 24;
+		}
+
+		public UICommandBar(string key) : this()
+		{
+			this.key = key;
+			Text = key;
+		}
+
+		#region Properties
+
+		[DefaultValue("")]
+		public string Key
+		{
+			get { return key; }
+			set { key = value == null ? "" : value; }
+		}
+
+		[DefaultValue(CommandBarType.ToolBar)]
+		public CommandBarType CommandBarType
+		{
+			get { return commandBarType; }
+			set
+			{
+				commandBarType = value;
+				RecalcBounds();
+			}
+		}
+
+		[Browsable(false)]
+		public UICommandManager CommandManager
+		{
+			get { return commandManager; }
+			set
+			{
+				if (commandManager == value)
+					return;
+				commandManager = value;
+				ResolveCommands(commands);
+				if (commandManager != null && !commandManager.CommandBars.Contains(this))
+					commandManager.CommandBars.Add(this);
+				RecalcBounds();
+			}
+		}
+
+		/// <summary>
+		/// The commands shown as the buttons of the bar.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public UICommandCollection Commands
+		{
+			get { return commands; }
+		}
+
+		internal JNSCM Items
+		{
+			get { return items; }
+		}
+
+		[DefaultValue(BarsDockStyle.Top)]
+		public BarsDockStyle DockStyle
+		{
+			get { return dockStyle; }
+			set
+			{
+				if (dockStyle != value)
+					MarkDockChanged = true;
+				dockStyle = value;
+				if (MarkDockChanged && commandManager != null && !commandManager.IsLayoutSuspended)
+					commandManager.ArrangeCommandBars();
+			}
+		}
+
+		/// <summary>
+		/// The row of the rebar the bar is docked in.
+		/// </summary>
+		[DefaultValue(0)]
+		public int RowIndex
+		{
+			get { return rowIndex; }
+			set
+			{
+				if (rowIndex != value)
+				{
+					rowIndex = value;
+					MarkDockChanged = true;
+					if (commandManager != null && !commandManager.IsLayoutSuspended)
+						commandManager.ArrangeCommandBars();
+				}
+			}
+		}
+
+		internal Point BandLocation
+		{
+			get { return dockLocation; }
+		}
+
+		internal int PackRow
+		{
+			get { return rowIndex; }
+		}
+
+		internal Point MergeLocation
+		{
+			get { return mergeLocation; }
+		}
+
+		internal UIRebar DockPanel
+		{
+			get { return ParentBand as UIRebar; }
+		}
+
+		private bool IsVertical
+		{
+			get { return dockStyle == BarsDockStyle.Left || dockStyle == BarsDockStyle.Right; }
+		}
+
+		#endregion
+
+		#region Rows and docking
+
+		internal Point GetDockLocation()
+		{
+			return dockLocation;
+		}
+
+		internal void SetDockLocation(Point location)
+		{
+			dockLocation = location;
+		}
+
+		internal SubRow GetSubRow()
+		{
+			return subRow;
+		}
+
+		internal void SetSubRow(SubRow row)
+		{
+			subRow = row;
+		}
+
+		internal Form GetFloatingForm()
+		{
+			return null;
+		}
+
+		internal int GetOrder()
+		{
+			return CreationOrder;
+		}
+
+		internal bool IsStretched()
+		{
+			return commandBarType == CommandBarType.Menu;
+		}
+
+		internal bool NeedsLayout()
+		{
+			return needsLayout;
+		}
+
+		internal bool CanReturnToDock()
+		{
+			return !dragging;
+		}
+
+		/// <summary>Gets the length of the bar along its row with all its buttons shown.</summary>
+		internal int GetFullSize()
+		{
+			if (needsLayout)
+				RecalcBounds();
+			return fullSize;
+		}
+
+		/// <summary>Gets the smallest length of the bar along its row (its grip and first button).</summary>
+		internal int GetMinSize()
+		{
+			if (needsLayout)
+				RecalcBounds();
+			return minSize;
+		}
+
+		internal bool IsFullShown
+		{
+			get { return (IsVertical ? Height : Width) >= GetFullSize(); }
+		}
+
+		internal void ResetFullShown()
+		{
+			forceFullShown = false;
+			pendingShowFull = false;
+		}
+
+		internal void ShowFull(bool value)
+		{
+			pendingShowFull = false;
+			if (value && !IsStretched())
+			{
+				if (IsVertical)
+					Height = GetFullSize();
+				else
+					Width = GetFullSize();
+			}
+		}
+
+		internal void OnGetMinWidthAndHeight()
+		{
+			LayoutItems();
+		}
+
+		internal void SetLeft(int left)
+		{
+			Left = left;
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.Horizontal)
+				subRow.ArrangeHorizontal(this, 0);
+		}
+
+		internal void SetTop(int top)
+		{
+			Top = top;
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && !subRow.Horizontal)
+				subRow.ArrangeVertical(this, 0);
+		}
+
+		internal void SetJustifiedWidth(int x)
+		{
+			SetDockLocation(new Point(x, dockLocation.Y));
+		}
+
+		internal void SetJustifiedHeight(int y)
+		{
+			SetDockLocation(new Point(dockLocation.X, y));
+		}
+
+		internal void MoveToRow(int row)
+		{
+			RowIndex = row;
+		}
+
+		internal Guid GetParentId()
+		{
+			return parentId;
+		}
+
+		internal void SetParentId(Guid id)
+		{
+			parentId = id;
+		}
+
+		internal void SetMergeLocation(Point location)
+		{
+			mergeLocation = location;
+		}
+
+		internal void ApplyMergeLocation(bool dock)
+		{
+			if (!mergeLocation.IsEmpty)
+			{
+				SetDockLocation(mergeLocation);
+				Location = mergeLocation;
+			}
+		}
+
+		internal void CopyMergeLayout(UICommandBar source, UICommandManager manager)
+		{
+			dockStyle = source.dockStyle;
+			MergeRowOrder = source.MergeRowOrder;
+			mergeLocation = source.mergeLocation;
+			MarkDockChanged = true;
+			manager.ArrangeCommandBars();
+		}
+
+		/// <summary>Gives the bar back its own commands after an MDI merge.</summary>
+		internal void Unmerge()
+		{
+			UICommandCollection restored = commands.RevertMerge();
+			commands.DetachAndReset();
+			commands.owner = this;
+			foreach (UICommand command in restored)
+				commands.AddWithoutRankUpdate(command);
+			RecalcBounds();
+		}
+
+		/// <summary>Resolves the commands of the bar against the manager again.</summary>
+		internal void Initialize()
+		{
+			ResolveCommands(commands);
+			RecalcBounds();
+		}
+
+		private void ResolveCommands(UICommandCollection collection)
+		{
+			if (commandManager == null)
+				return;
+			foreach (UICommand command in collection)
+			{
+				if (command.BaseCommand == null)
+				{
+					if (command.CommandType == CommandType.Separator)
+						command.a(commandManager.s());
+					else if (command.Key.Length > 0)
+					{
+						UICommand baseCommand = commandManager.Commands.FindByKey(command.Key);
+						if (baseCommand != null && baseCommand != command)
+							command.a(baseCommand);
+					}
+				}
+				ResolveCommands(command.Commands);
+			}
+		}
+
+		#endregion
+
+		#region Layout of the buttons
+
+		private bool ShowsText(UICommand command)
+		{
+			return commandBarType == CommandBarType.Menu || GetImage(command) == null;
+		}
+
+		internal Image GetImage(UICommand command)
+		{
+			if (command.Image != null)
+				return command.Image;
+			ImageList list = ((IContextMenuEditor)this).ImageList(command);
+			if (list != null && command.ImageIndex >= 0 && command.ImageIndex < list.Images.Count)
+				return list.Images[command.ImageIndex];
+			return null;
+		}
+
+		private Size MeasureItem(Graphics graphics, UICommand command)
+		{
+			if (command.CommandType == CommandType.Separator)
+				return IsVertical ? new Size(Width, SeparatorWidth) : new Size(SeparatorWidth, 0);
+			int width = ItemPadding;
+			int height = Font.Height + 6;
+			Image image = GetImage(command);
+			if (image != null)
+			{
+				Size imageSize = ((IContextMenuEditor)this).SmallImageSize;
+				width += imageSize.Width + 2;
+				height = Math.Max(height, imageSize.Height + 6);
+			}
+			if (ShowsText(command))
+				width += TextRenderer.MeasureText(graphics, command.N(), Font).Width;
+			if (command.IsParent && commandBarType != CommandBarType.Menu)
+				width += 8;
+			return new Size(width, height);
+		}
+
+		/// <summary>
+		/// Recalculates the buttons of the bar and its full and minimum sizes.
+		/// </summary>
+		internal void RecalcBounds()
+		{
+			needsLayout = false;
+			items.Clear();
+			int grip = commandBarType == CommandBarType.Menu ? 2 : GripWidth;
+			int length = grip;
+			int thickness = 22;
+			int first = 0;
+			using (Graphics graphics = CreateGraphics())
+			{
+				foreach (UICommand command in commands)
+				{
+					if (!command.IsVisible)
+						continue;
+					JNSCL item = new JNSCL(command, command.Text);
+					item.CommandBar = this;
+					item.Enabled = command.IsEnabled;
+					item.IsChecked = command.IsChecked;
+					Size size = MeasureItem(graphics, command);
+					if (IsVertical)
+					{
+						item.Bounds = new Rectangle(1, length, Math.Max(size.Width, thickness), size.Height);
+						length += size.Height;
+						thickness = Math.Max(thickness, size.Width);
+					}
+					else
+					{
+						item.Bounds = new Rectangle(length, 1, size.Width, size.Height);
+						length += size.Width;
+						thickness = Math.Max(thickness, size.Height);
+					}
+					if (first == 0)
+						first = length;
+					items.Add(item);
+				}
+			}
+			fullSize = length + 2;
+			minSize = Math.Max(first, grip) + 2;
+			rowHeight = thickness + 2;
+			if (IsVertical)
+				Width = rowHeight;
+			else
+				Height = rowHeight;
+			if (!IsStretched() && (isAddingToRow || subRow == null))
+			{
+				if (IsVertical)
+					Height = fullSize;
+				else
+					Width = fullSize;
+			}
+			LayoutItems();
+			Invalidate();
+		}
+
+		private void LayoutItems()
+		{
+			foreach (JNSCL item in items)
+			{
+				Rectangle bounds = item.Bounds;
+				if (IsVertical)
+					bounds.Width = Width - 2;
+				else
+					bounds.Height = Height - 2;
+				item.Bounds = bounds;
+				item.Visible = IsVertical ? bounds.Bottom <= Height : bounds.Right <= Width;
+			}
+		}
+
+		#endregion
+
+		#region Painting
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Graphics graphics = e.Graphics;
+			graphics.Clear(SystemColors.Control);
+			if (commandBarType != CommandBarType.Menu)
+			{
+				for (int i = 3; i < (IsVertical ? Width : Height) - 3; i += 3)
+				{
+					Rectangle dot = IsVertical ? new Rectangle(i, 3, 1, 1) : new Rectangle(3, i, 1, 1);
+					graphics.FillRectangle(SystemBrushes.ControlDark, dot);
+				}
+			}
+			foreach (JNSCL item in items)
+			{
+				if (item.Visible)
+					PaintItem(graphics, item);
+			}
+		}
+
+		private void PaintItem(Graphics graphics, JNSCL item)
+		{
+			UICommand command = item.Command;
+			Rectangle bounds = item.Bounds;
+			if (command.CommandType == CommandType.Separator)
+			{
+				if (IsVertical)
+					graphics.DrawLine(SystemPens.ControlDark, bounds.Left + 2, bounds.Top + bounds.Height / 2, bounds.Right - 2, bounds.Top + bounds.Height / 2);
+				else
+					graphics.DrawLine(SystemPens.ControlDark, bounds.Left + bounds.Width / 2, bounds.Top + 2, bounds.Left + bounds.Width / 2, bounds.Bottom - 2);
+				return;
+			}
+			bool pressed = item == pressedItem || (childMenu != null && selectedCommand == command);
+			if (item.IsChecked || pressed)
+				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.SunkenOuter);
+			else if (item == hotItem && item.Enabled)
+				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.RaisedInner);
+			int x = bounds.Left + ItemPadding / 2;
+			Image image = GetImage(command);
+			if (image != null)
+			{
+				Size imageSize = ((IContextMenuEditor)this).SmallImageSize;
+				Rectangle imageBounds = new Rectangle(x, bounds.Top + (bounds.Height - imageSize.Height) / 2, imageSize.Width, imageSize.Height);
+				if (item.Enabled)
+					graphics.DrawImage(image, imageBounds);
+				else
+					ControlPaint.DrawImageDisabled(graphics, image, imageBounds.X, imageBounds.Y, BackColor);
+				item.ImageRectangle = imageBounds;
+				x += imageSize.Width + 2;
+			}
+			if (ShowsText(command))
+			{
+				Rectangle textBounds = new Rectangle(x, bounds.Top, bounds.Right - x, bounds.Height);
+				item.TextRectangle = textBounds;
+				TextRenderer.DrawText(graphics, command.Text, Font, textBounds, item.Enabled ? ForeColor : SystemColors.GrayText, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+			}
+			if (command.IsParent && commandBarType != CommandBarType.Menu)
+			{
+				int ax = bounds.Right - 7;
+				int ay = bounds.Top + bounds.Height / 2 - 1;
+				graphics.FillPolygon(SystemBrushes.ControlText, new Point[] { new Point(ax, ay), new Point(ax + 5, ay), new Point(ax + 2, ay + 3) });
+			}
+		}
+
+		#endregion
+
+		#region Mouse
+
+		/// <summary>Gets the button at a point of the bar.</summary>
+		internal JNSCL a(int x, int y)
+		{
+			foreach (JNSCL item in items)
+			{
+				if (item.Visible && item.Bounds.Contains(x, y) && item.Command.CommandType != CommandType.Separator)
+					return item;
+			}
+			return null;
+		}
+
+		private void SetHotItem(JNSCL item)
+		{
+			if (hotItem == item)
+				return;
+			if (hotItem != null)
+				hotItem.Command.OnMouseLeave();
+			hotItem = item;
+			if (hotItem != null)
+				hotItem.Command.OnMouseHover();
+			Invalidate();
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			mousePoint = new Point(e.X, e.Y);
+			if (dragging)
+			{
+				DragBar(e);
+				return;
+			}
+			JNSCL item = a(e.X, e.Y);
+			SetHotItem(item);
+			if (item != null && childMenu != null && item.Command.IsParent && selectedCommand != item.Command)
+				OpenMenu(item);
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			if (!dragging)
+				SetHotItem(null);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			if (e.Button != MouseButtons.Left)
+				return;
+			JNSCL item = a(e.X, e.Y);
+			if (item == null)
+			{
+				bool onGrip = IsVertical ? e.Y < GripWidth : e.X < GripWidth;
+				if (onGrip && commandBarType != CommandBarType.Menu)
+				{
+					dragging = true;
+					dragStart = new Point(e.X, e.Y);
+					Capture = true;
+				}
+				return;
+			}
+			if (!item.Enabled)
+				return;
+			if (item.Command.IsParent)
+			{
+				if (childMenu != null && selectedCommand == item.Command)
+					ChildMenu = null;
+				else
+					OpenMenu(item);
+				return;
+			}
+			pressedItem = item;
+			Invalidate();
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (dragging)
+			{
+				dragging = false;
+				Capture = false;
+				SetDockLocation(Location);
+				if (subRow != null)
+					subRow.FullDown(true);
+				return;
+			}
+			JNSCL item = pressedItem;
+			pressedItem = null;
+			Invalidate();
+			if (item != null && item == a(e.X, e.Y) && item.Enabled)
+				item.Command.PerformOnClick();
+		}
+
+		/// <summary>
+		/// Moves the bar with the mouse along its row, or to another row or rebar of the form.
+		/// </summary>
+		private void DragBar(MouseEventArgs e)
+		{
+			UIRebar rebar = DockPanel;
+			if (rebar == null)
+				return;
+			Point inRebar = rebar.PointToClient(PointToScreen(new Point(e.X, e.Y)));
+			int row = rebar.GetRowIndexAt(inRebar);
+			if (row != rowIndex)
+			{
+				Point location = new Point(Math.Max(0, inRebar.X - dragStart.X), Math.Max(0, inRebar.Y - dragStart.Y));
+				SetDockLocation(location);
+				Location = location;
+				RowIndex = row;
+				return;
+			}
+			if (IsVertical)
+				SetTop(Math.Max(0, inRebar.Y - dragStart.Y));
+			else
+				SetLeft(Math.Max(0, inRebar.X - dragStart.X));
+		}
+
+		/// <summary>
+		/// Opens the drop-down menu of a button under it.
+		/// </summary>
+		private void OpenMenu(JNSCL item)
+		{
+			ChildMenu = null;
+			UIPopupSettings settings = commandManager != null ? commandManager.GetPopupSettings(commandManager.VisualStyle) : new UIPopupSettings();
+			selectedCommand = item.Command;
+			item.Command.OnPopup();
+			JNSCT menu = new JNSCT(item.Command.Commands, item, this, settings, false);
+			childMenu = menu;
+			Invalidate();
+			Point location = IsVertical ? new Point(item.Bounds.Right, item.Bounds.Top) : new Point(item.Bounds.Left, item.Bounds.Bottom);
+			menu.b(PointToScreen(location));
+		}
+
+		protected override AccessibleObject CreateAccessibilityInstance()
+		{
+			return new UICommandBarAccessibleObject(this);
+		}
+
+		#endregion
+
+		#region ICommandCollectionOwner
+
+		UICommandManager ICommandCollectionOwner.GetCommandManager()
+		{
+			return commandManager;
+		}
+
+		bool ICommandCollectionOwner.IsInitializing
+		{
+			get { return commandManager == null || commandManager.IsInitializing; }
+		}
+
+		ISite ICommandCollectionOwner.OwnerSite
+		{
+			get
+			{
+				if (Site != null)
+					return Site;
+				return commandManager == null ? null : commandManager.Site;
+			}
+		}
+
+		ImageList ICommandCollectionOwner.GetImageList(bool smallIcons, UICommand cmd)
+		{
+			if (commandManager == null)
+				return null;
+			return smallIcons ? commandManager.ImageList : commandManager.LargeImageList;
+		}
+
+		void ICommandCollectionOwner.OnInvalidateCommand()
+		{
+			RecalcBounds();
+		}
+
+		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		{
+			if (e.ParentCommand == null && commandManager != null)
+				ResolveCommands(commands);
+			RecalcBounds();
+			if (subRow != null)
+				((ICommandBarOwner)subRow).Invalidate();
+		}
+
+		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		{
+			RecalcBounds();
+			if (subRow != null)
+				((ICommandBarOwner)subRow).Invalidate();
+		}
+
+		void ICommandCollectionOwner.OnCommandClicked(CommandEventArgs e)
+		{
+			// A click on a command of a drop-down menu closes the menus of the bar.
+			if (!e.Command.IsParent)
+				ChildMenu = null;
+		}
+
+		void ICommandCollectionOwner.OnCommandHover(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandMouseLeave(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandPopUp(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandCloseUp(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandExpanded(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandCollapsed(CommandEventArgs e)
+		{
+		}
+
+		void ICommandCollectionOwner.OnCommandControlValueChanged(CommandEventArgs e)
+		{
+		}
+
+		#endregion
+
+		#region IContextMenuEditor
+
+		Form IContextMenuEditor.FindForm
+		{
+			get { return FindForm(); }
+		}
+
+		Font IContextMenuEditor.Font
+		{
+			get { return Font; }
+		}
+
+		Point IContextMenuEditor.MousePoint
+		{
+			get { return mousePoint; }
+			set { mousePoint = value; }
+		}
+
+		bool IContextMenuEditor.ShowToolTips
+		{
+			get { return commandManager != null && commandManager.ShowToolTipOnMenus; }
+		}
+
+		bool IContextMenuEditor.CanUseThemes
+		{
+			get { return commandManager != null && commandManager.UseThemes && JNSCW.b(commandManager.VisualStyle != VisualStyle.Office2003); }
+		}
+
+		UICommandManager IContextMenuEditor.CommandManagerOwner
+		{
+			get { return commandManager; }
+		}
+
+		bool IContextMenuEditor.UseSmallImages
+		{
+			get { return commandManager == null || commandManager.View != View.LargeIcons || commandManager.LargeImageList == null; }
+		}
+
+		UICommandCollection IContextMenuEditor.Commands
+		{
+			get { return commands; }
+		}
+
+		Size IContextMenuEditor.LargeImageSize
+		{
+			get { return commandManager == null ? new Size(32, 32) : commandManager.LargeImageSize; }
+		}
+
+		Size IContextMenuEditor.SmallImageSize
+		{
+			get { return commandManager == null ? new Size(16, 16) : commandManager.SmallImageSize; }
+		}
+
+		VisualStyle IContextMenuEditor.RealStyle
+		{
+			get { return commandManager == null ? VisualStyle.Standard : commandManager.VisualStyle; }
+		}
+
+		DropDownAnimation IContextMenuEditor.RealAnimation
+		{
+			get
+			{
+				if (commandManager == null || commandManager.MenuAnimation == DropDownAnimation.Default)
+					return DropDownAnimation.System;
+				return commandManager.MenuAnimation;
+			}
+		}
+
+		ImageList IContextMenuEditor.ImageList(UICommand cmd)
+		{
+			return ((ICommandCollectionOwner)this).GetImageList(((IContextMenuEditor)this).UseSmallImages, cmd);
+		}
+
+		UICommand IContextMenuEditor.SelectedCommand
+		{
+			get { return selectedCommand; }
+			set
+			{
+				selectedCommand = value;
+				Invalidate();
+			}
+		}
+
+		JNSCT IContextMenuEditor.ChildMenu
+		{
+			get { return childMenu; }
+			set { ChildMenu = value; }
+		}
+
+		private JNSCT ChildMenu
+		{
+			set
+			{
+				if (childMenu == value)
+					return;
+				JNSCT old = childMenu;
+				childMenu = value;
+				if (old != null)
+				{
+					UICommand command = selectedCommand;
+					selectedCommand = null;
+					old.Dispose();
+					if (command != null)
+						command.OnCloseUp();
+				}
+				Invalidate();
+			}
+		}
+
+		bool IContextMenuEditor.ShowInfrequentItems
+		{
+			get { return showInfrequentItems || (commandManager != null && commandManager.AlwaysShowFullMenus); }
+			set { showInfrequentItems = value; }
+		}
+
+		#endregion
+
+		#region JNSY
+
+		Control JNSY.Control
+		{
+			get { return this; }
+		}
+
+		JNSCM JNSY.LayoutItems
+		{
+			get { return items; }
+		}
+
+		UICommand JNSY.SelectedCommand
+		{
+			get { return selectedCommand; }
+			set { selectedCommand = value; }
+		}
+
+		#endregion
+
+		#region IJanusXmlLayoutsSupport
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return key; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			writer.AddValue("Key", key);
+			writer.AddValue("DockStyle", dockStyle);
+			writer.AddValue("RowIndex", rowIndex);
+			writer.AddValue("Location", Location);
+			writer.AddValue("Visible", Visible);
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), key);
+			BarsDockStyle dock = (BarsDockStyle)JanusLayoutReader.GetPropertyValue(reader, "DockStyle", typeof(BarsDockStyle), dockStyle);
+			int row = (int)JanusLayoutReader.GetPropertyValue(reader, "RowIndex", typeof(int), rowIndex);
+			Point location = (Point)JanusLayoutReader.GetPropertyValue(reader, "Location", typeof(Point), Location);
+			Visible = (bool)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(bool), true);
+			if (dock != dockStyle || row != rowIndex)
+				MarkDockChanged = true;
+			dockStyle = dock;
+			rowIndex = row;
+			initialRowIndex = row;
+			SetDockLocation(location);
+			Location = location;
+		}
+
+		#endregion
+	}
+}
