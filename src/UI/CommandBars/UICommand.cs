@@ -633,9 +633,12 @@ namespace Janus.Windows.UI.CommandBars
 
 		protected override void Dispose(bool disposing)
 		{
-			CommandEventHandler eh = (CommandEventHandler)Events[RemoveRequestEvent];
-			if (eh != null)
-				eh(this, new CommandEventArgs(this));
+			if (disposing)
+			{
+				CommandEventHandler eh = (CommandEventHandler)Events[RemoveRequestEvent];
+				if (eh != null)
+					eh(this, new CommandEventArgs(this));
+			}
 			base.Dispose(disposing);
 		}
 

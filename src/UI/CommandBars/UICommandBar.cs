@@ -101,11 +101,9 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (commandManager == value)
 					return;
-				commandManager = value;
-				ResolveCommands(commands);
+				SetCommandManager(value);
 				if (commandManager != null && !commandManager.CommandBars.Contains(this))
 					commandManager.CommandBars.Add(this);
-				RecalcBounds();
 			}
 		}
 
@@ -116,6 +114,13 @@ namespace Janus.Windows.UI.CommandBars
 		public UICommandCollection Commands
 		{
 			get { return commands; }
+		}
+
+		internal void SetCommandManager(UICommandManager manager)
+		{
+			commandManager = manager;
+			ResolveCommands(commands);
+			RecalcBounds();
 		}
 
 		internal JNSCM Items
@@ -394,7 +399,7 @@ namespace Janus.Windows.UI.CommandBars
 			return null;
 		}
 
-		private Size MeasureItem(Graphics graphics, UICommand command)
+		private Size MeasureItem(UICommand command)
 		{
 			if (command.CommandType == CommandType.Separator)
 				return IsVertical ? new Size(Width, SeparatorWidth) : new Size(SeparatorWidth, 0);
@@ -408,7 +413,7 @@ namespace Janus.Windows.UI.CommandBars
 				height = Math.Max(height, imageSize.Height + 6);
 			}
 			if (ShowsText(command))
-				width += TextRenderer.MeasureText(graphics, command.N(), Font).Width;
+				width += TextRenderer.MeasureText(command.N(), Font).Width;
 			if (command.IsParent && commandBarType != CommandBarType.Menu)
 				width += 8;
 			return new Size(width, height);
@@ -419,13 +424,14 @@ namespace Janus.Windows.UI.CommandBars
 		/// </summary>
 		internal void RecalcBounds()
 		{
+			if (IsDisposed)
+				return;
 			needsLayout = false;
 			items.Clear();
 			int grip = commandBarType == CommandBarType.Menu ? 2 : GripWidth;
 			int length = grip;
 			int thickness = 22;
 			int first = 0;
-			using (Graphics graphics = CreateGraphics())
 			{
 				foreach (UICommand command in commands)
 				{
@@ -435,7 +441,7 @@ namespace Janus.Windows.UI.CommandBars
 					item.CommandBar = this;
 					item.Enabled = command.IsEnabled;
 					item.IsChecked = command.IsChecked;
-					Size size = MeasureItem(graphics, command);
+					Size size = MeasureItem(command);
 					if (IsVertical)
 					{
 						item.Bounds = new Rectangle(1, length, Math.Max(size.Width, thickness), size.Height);
@@ -460,12 +466,19 @@ namespace Janus.Windows.UI.CommandBars
 				Width = rowHeight;
 			else
 				Height = rowHeight;
-			if (!IsStretched() && (isAddingToRow || subRow == null))
+			if (!IsStretched())
 			{
 				if (IsVertical)
 					Height = fullSize;
 				else
 					Width = fullSize;
+			}
+			else if (subRow != null)
+			{
+				if (IsVertical)
+					Height = subRow.RowBounds.Height;
+				else
+					Width = subRow.RowBounds.Width;
 			}
 			LayoutItems();
 			Invalidate();

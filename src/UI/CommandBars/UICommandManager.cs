@@ -316,7 +316,8 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			if (commandBar.CommandManager != null && commandBar.CommandManager != this)
 				return false;
-			commandBar.CommandManager = this;
+			if (commandBar.CommandManager == null)
+				commandBar.SetCommandManager(this);
 			return true;
 		}
 
@@ -718,7 +719,8 @@ namespace Janus.Windows.UI.CommandBars
 
 		void ICommandCollectionOwner.OnInvalidateCommand()
 		{
-			InvalidateBars();
+			foreach (UICommandBar bar in commandBars)
+				bar.RecalcBounds();
 		}
 
 		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
