@@ -100,7 +100,7 @@ namespace Janus.Windows.UI.Internal
             get
             {
                 if (_tabAccessibilityObject == null)
-                    _tabAccessibilityObject = new JNSDC(this);
+                    _tabAccessibilityObject = new TabItemAccessibleObject(this);
                 return _tabAccessibilityObject;
             }
             

@@ -16,7 +16,7 @@ namespace Janus.Windows.UI.Tab
         {
             get
             {
-                if (tabItem.a() != null)
+                if (tabItem.Tab != null)
                 {
                     return AccessibleRole.PageTab;
                 }
@@ -29,13 +29,24 @@ namespace Janus.Windows.UI.Tab
             get { return AccessibleStates.Focused; }
         }
 
+        /// <summary>
+        /// The default action of a tab selects its page.
+        /// </summary>
+        public override void DoDefaultAction()
+        {
+            if (tabItem.Tab != null && tabItem.Tab.TabControl != null)
+            {
+                tabItem.Tab.TabControl.SelectedTab = tabItem.Tab;
+            }
+        }
+
         public override string Name
         {
             get
             {
                 if (tabItem != null)
                 {
-                    string text = tabItem.a().Text;
+                    string text = tabItem.Tab.Text;
                     text = text.Replace(bm.a("|"), bm.a(""));
                     return text;
                 }

@@ -71,7 +71,7 @@ namespace Janus.Windows.UI.Tab
             {
                 info.AddValue(bm.a("\u0011?#"), (object)key);
             }
-            if (panelFormatStyle != null && !panelFormatStyle.a())
+            if (panelFormatStyle != null && !panelFormatStyle.IsEmpty)
             {
                 info.AddValue(bm.a("\n;4?6\u001C5(7;.\t.#6?"), (object)panelFormatStyle);
             }
@@ -527,14 +527,14 @@ namespace Janus.Windows.UI.Tab
                     {
                         if (flag)
                         {
-                            backColor = JNSCX.a();
+                            backColor = JNSCX.b();
                         }
                         else
                         {
                             backColor = GetEffectiveBackColor();
                         }
                     }
-                    if (color != backColor && backgroundGradientMode == BackgroundGradientMode.None)
+                    if (color != backColor && backgroundGradientMode == BackgroundGradientMode.Empty)
                     {
                         switch (TabControl.TabStripAlignment)
                         {
