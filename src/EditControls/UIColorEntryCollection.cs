@@ -22,7 +22,7 @@ namespace Janus.Windows.EditControls
 		}
 		internal void NotifyEntriesChanged()
 		{
-			colorPicker.d();
+			colorPicker.RequestLayout();
 		}
 		///<summary>
 		///Adds the specified <see cref="UIColorEntry"/> to the <see cref="UIColorPicker"/> control.

@@ -789,7 +789,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		base.OnMouseUp(e);
 		if (this.automaticButton != null)
 		{
-			if (this.automaticButton.fqv.Contains(e.X, e.Y))
+			if (this.automaticButton.Bounds.Contains(e.X, e.Y))
 			{
 				this.automaticSelected = true;
 				this.OnAutomaticButtonClick(EventArgs.Empty);
@@ -799,7 +799,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		if (this.moreColorsButton != null)
 		{
-			if (this.moreColorsButton.fqv.Contains(e.X, e.Y))
+			if (this.moreColorsButton.Bounds.Contains(e.X, e.Y))
 			{
 				this.OnMoreColorsButtonClick(EventArgs.Empty);
 			}
@@ -827,7 +827,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (this.automaticButton != null)
 			{
-				if (this.automaticButton.fqv.Contains(e.X, e.Y))
+				if (this.automaticButton.Bounds.Contains(e.X, e.Y))
 				{
 					this.automaticButton.d(true);
 					this.automaticButton.c(true);
@@ -838,7 +838,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			}
 			if (this.moreColorsButton != null)
 			{
-				if (this.moreColorsButton.fqv.Contains(e.X, e.Y))
+				if (this.moreColorsButton.Bounds.Contains(e.X, e.Y))
 				{
 					this.moreColorsButton.d(true);
 					this.moreColorsButton.c(true);
@@ -855,7 +855,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		base.OnMouseMove(e);
 		if (this.automaticButton != null)
 		{
-			if (this.automaticButton.fqv.Contains(e.X, e.Y))
+			if (this.automaticButton.Bounds.Contains(e.X, e.Y))
 			{
 				if (e.Button == MouseButtons.Left)
 				{
@@ -872,7 +872,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		if (this.moreColorsButton != null)
 		{
-			if (this.moreColorsButton.fqv.Contains(e.X, e.Y))
+			if (this.moreColorsButton.Bounds.Contains(e.X, e.Y))
 			{
 				if (e.Button == MouseButtons.Left)
 				{
@@ -1065,7 +1065,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			System.Drawing.Brush brush2 = formatStyle.a(drawRectangle);
 			if (brush2 != null)
 			{
-				System.Drawing.Pen p = new System.Drawing.Pen(formatStyle.a(hot, selected));
+				System.Drawing.Pen p = new System.Drawing.Pen(formatStyle.GetAccessibilityColor(hot, selected));
 				Janus.Windows.UI.JNSCH.a(graphics, p, drawRectangle);
 				p.Dispose();
 				p = null;
@@ -1103,40 +1103,40 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			if (VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
 				int state2 = Janus.Windows.UI.JNSCH.b(true, buttonElements.c(), state);
-				this.theme.a(graphics, buttonElements.fqv, state2, false, System.Drawing.Rectangle.Empty);
+				this.theme.a(graphics, buttonElements.Bounds, state2, false, System.Drawing.Rectangle.Empty);
 			}
 			else
 			{
 				System.Drawing.Brush brush;
 				if ((brush = theme.a(true, state, buttonElements.c())) != null)
 				{
-					graphics.FillRectangle(brush, buttonElements.fqv);
+					graphics.FillRectangle(brush, buttonElements.Bounds);
 					System.Drawing.Pen p = theme.a();
-					graphics.DrawRectangle(p, buttonElements.fqv);
+					graphics.DrawRectangle(p, buttonElements.Bounds);
 				}
 			}
 		}
 		else
 		{
-			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, buttonElements.fqv);
-			this.DrawItemBorder(graphics, buttonElements.fqv, uIFormatStyle, buttonElements.c(), state);
+			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, buttonElements.Bounds);
+			this.DrawItemBorder(graphics, buttonElements.Bounds, uIFormatStyle, buttonElements.c(), state);
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)
 		{
 			uIFormatStyle.ForeColor = ForeColor;
 		}
 		System.Drawing.Brush brush2 = new System.Drawing.SolidBrush(this.automaticColor);
-		if (brush2 != null && !buttonElements.fqs.IsEmpty)
+		if (brush2 != null && !buttonElements.ImageRectangle.IsEmpty)
 		{
-			graphics.FillRectangle(brush2, buttonElements.fqs);
+			graphics.FillRectangle(brush2, buttonElements.ImageRectangle);
 			System.Drawing.Pen p2 = new System.Drawing.Pen(System.Drawing.Color.Gray);
-			Janus.Windows.UI.JNSCH.a(graphics, p2, buttonElements.fqs);
+			Janus.Windows.UI.JNSCH.a(graphics, p2, buttonElements.ImageRectangle);
 			p2.Dispose();
 			p2 = null;
 			brush2.Dispose();
 			brush2 = null;
 		}
-		graphics.DrawString(buttonElements.fqu, uIFormatStyle.hbi(this.Font), uIFormatStyle.a(), buttonElements.fqv, sTextFormat);
+		graphics.DrawString(buttonElements.Text, uIFormatStyle.hbi(this.Font), uIFormatStyle.ComputedForegroundBrush, buttonElements.Bounds, sTextFormat);
 		uIFormatStyle.hbh();
 	}
 	private
@@ -1162,35 +1162,35 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				uIFormatStyle = uIFormatStyle.a(uIStateStyles.HotFormatStyle);
 			}
 		}
-		uIFormatStyle.a(this.moreColorsButton.fqv);
+		uIFormatStyle.a(this.moreColorsButton.Bounds);
 		if (this.theme != null)
 		{
 			if (this.VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
 				int state = Janus.Windows.UI.JNSCH.b(true, buttonElements.c(), buttonElements.d());
-				this.theme.a(graphics, buttonElements.fqv, state, false, System.Drawing.Rectangle.Empty);
+				this.theme.a(graphics, buttonElements.Bounds, state, false, System.Drawing.Rectangle.Empty);
 			}
 			else
 			{
 				System.Drawing.Brush brush;
 				if ((brush = this.theme.a(true, buttonElements.d(), buttonElements.c())) != null)
 				{
-					graphics.FillRectangle(brush, buttonElements.fqv);
+					graphics.FillRectangle(brush, buttonElements.Bounds);
 					System.Drawing.Pen p = this.theme.a();
-					graphics.DrawRectangle(p, buttonElements.fqv);
+					graphics.DrawRectangle(p, buttonElements.Bounds);
 				}
 			}
 		}
 		else
 		{
-			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, this.moreColorsButton.fqv);
-			this.DrawItemBorder(graphics, this.moreColorsButton.fqv, uIFormatStyle, this.moreColorsButton.c(), this.moreColorsButton.d());
+			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, this.moreColorsButton.Bounds);
+			this.DrawItemBorder(graphics, this.moreColorsButton.Bounds, uIFormatStyle, this.moreColorsButton.c(), this.moreColorsButton.d());
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)
 		{
 			uIFormatStyle.ForeColor = ForeColor;
 		}
-		graphics.DrawString(this.moreColorsButton.fqu, uIFormatStyle.hbi(this.Font), uIFormatStyle.a(), this.moreColorsButton.fqv, sTextFormat);
+		graphics.DrawString(this.moreColorsButton.Text, uIFormatStyle.hbi(this.Font), uIFormatStyle.ComputedForegroundBrush, this.moreColorsButton.Bounds, sTextFormat);
 		uIFormatStyle.hbh();
 	}
 	public new

@@ -105,6 +105,20 @@ namespace Janus.Windows.UI
         }
 
         /// <summary>
+        /// A copy of these styles with the settings of the other ones applied over them.
+        /// </summary>
+        internal UIStateStyles a(UIStateStyles other)
+        {
+            UIStateStyles merged = new UIStateStyles(this.owner);
+            merged.formatStyle = this.formatStyle.a(other.formatStyle);
+            merged.hotFormatStyle = this.hotFormatStyle.a(other.hotFormatStyle);
+            merged.pressedFormatStyle = this.pressedFormatStyle.a(other.pressedFormatStyle);
+            merged.selectedFormatStyle = this.selectedFormatStyle.a(other.selectedFormatStyle);
+            merged.disabledFormatStyle = this.disabledFormatStyle.a(other.disabledFormatStyle);
+            return merged;
+        }
+
+        /// <summary>
         /// Releases the brushes and fonts the styles made.
         /// </summary>
         internal void a()
