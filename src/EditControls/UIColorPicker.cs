@@ -332,7 +332,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			this.automaticColor = value;
 			if (value != this.SelectedColor && this.automaticSelected)
 			{
-				this.selectedEntry = null;
+				this.SetSelectedEntry(null);
 				this.selectedColor = value;
 				this.OnSelectedColorChanged(EventArgs.Empty);
 			}

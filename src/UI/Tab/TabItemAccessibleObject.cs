@@ -30,6 +30,21 @@ namespace Janus.Windows.UI.Tab
         }
 
         /// <summary>
+        /// The tab on the screen.
+        /// </summary>
+        public override System.Drawing.Rectangle Bounds
+        {
+            get
+            {
+                if (tabItem.Collection != null && tabItem.Collection.Parent != null)
+                {
+                    return tabItem.Collection.Parent.RectangleToScreen(tabItem.Bounds);
+                }
+                return System.Drawing.Rectangle.Empty;
+            }
+        }
+
+        /// <summary>
         /// The default action of a tab selects its page.
         /// </summary>
         public override void DoDefaultAction()

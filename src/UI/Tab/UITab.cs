@@ -44,6 +44,7 @@ namespace Janus.Windows.UI.Tab
 		private bool canScrollForward = false;
 		private JNSCN hotItem = null;
 		private bool closeHot = false;
+		private bool showSelected = true;
 
 		public UITab()
 		{
@@ -133,6 +134,7 @@ namespace Janus.Windows.UI.Tab
 				this.selectedTab = value;
 				if (value != null)
 					value.selected = true;
+				this.showSelected = true;
 				this.f();
 				if (hadFocus)
 					this.Focus();
@@ -457,10 +459,11 @@ namespace Janus.Windows.UI.Tab
 				this.firstTab = 0;
 			this.firstTab = Math.Max(0, Math.Min(this.firstTab, this.items.Count - 1));
 
-			// The selected tab is scrolled into view.
+			// A newly selected tab is scrolled into view.
 			int selectedIndex = this.selectedTab == null ? -1 : this.items.IndexOf(this.items[this.selectedTab]);
-			if (selectedIndex >= 0)
+			if (selectedIndex >= 0 && this.showSelected)
 			{
+				this.showSelected = false;
 				if (selectedIndex < this.firstTab)
 					this.firstTab = selectedIndex;
 				while (this.firstTab < selectedIndex)
