@@ -46,6 +46,13 @@ namespace Janus.Windows.UI.Internal
 		}
 		internal void Draw(Graphics target, Rectangle clipRectangle, bool enabled)
 		{
+			// The icon has the priority here too, as in IsEmpty and Size.
+			if (icon!=null)
+			{
+				if (enabled) target.DrawIcon(icon,clipRectangle);
+				else ControlPaint.DrawImageDisabled(target,new Bitmap(icon.ToBitmap(),clipRectangle.Size),clipRectangle.X,clipRectangle.Y,SystemColors.Control);
+				return;
+			}
 			if (!enabled)
 			{
 				Image srcImage=null;

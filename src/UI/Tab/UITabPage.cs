@@ -46,7 +46,9 @@ namespace Janus.Windows.UI.Tab
             }
             tabVisible = (bool)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E;8\u000C3)386?"), typeof(bool), (object)true);
             this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E?\"."), typeof(string), bm.a(""));
-            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a(""), typeof(string), bm.a(""));
+            // The hidden name of this key was lost (empty), and no layout element can have an empty
+            // name: the property's own name stands for it here and in Serialize.
+            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, "ToolTipText", typeof(string), bm.a(""));
         }
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
@@ -89,7 +91,7 @@ namespace Janus.Windows.UI.Tab
             }
             if (toolTipText.Length > 0)
             {
-                info.AddValue(bm.a(""), (object)toolTipText);
+                info.AddValue("ToolTipText", (object)toolTipText);
             }
             if (this.Name.Length > 0)
             {
