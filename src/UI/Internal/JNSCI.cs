@@ -50,7 +50,7 @@ namespace Janus.Windows.UI.Internal
 			if (icon!=null)
 			{
 				if (enabled) target.DrawIcon(icon,clipRectangle);
-				else ControlPaint.DrawImageDisabled(target,new Bitmap(icon.ToBitmap(),clipRectangle.Size),clipRectangle.X,clipRectangle.Y,SystemColors.Control);
+				else using (Bitmap bmp=new Bitmap(icon.ToBitmap(),clipRectangle.Size)) ControlPaint.DrawImageDisabled(target,bmp,clipRectangle.X,clipRectangle.Y,SystemColors.Control);
 				return;
 			}
 			if (!enabled)
