@@ -23,6 +23,7 @@ namespace Demo
             AddCalendarCombo();
             AddButtonBar();
             AddExplorerBar();
+            AddUI();
         }
 
         internal void Report(string text)
