@@ -6,6 +6,14 @@ namespace Janus.Windows.UI.CommandBars
     internal partial class SubRow
     {
         /// <summary>
+        /// Gets the rebar of the row.
+        /// </summary>
+        internal UIRebar a()
+        {
+            return ownerRebar;
+        }
+
+        /// <summary>
         /// Moves the last bars of the row, in their sorted order, to the partner row until the minimum sizes of the
         /// bars left fit the row; a partner (child) row is made when there is none.
         /// </summary>

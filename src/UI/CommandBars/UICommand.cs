@@ -29,12 +29,16 @@ namespace Janus.Windows.UI.CommandBars
 		private Control control;
 		private object controlValue;
 		private Image image;
+		private Icon icon;
+		private Cursor cursor;
+		private UIStateStyles stateStyles;
+		private UIPopupSettings popupSettings;
 		private int imageIndex = -1;
 		private InheritableBoolean isChecked = InheritableBoolean.Default;
 		private InheritableBoolean enabled = InheritableBoolean.Default;
-		private InheritableBoolean visible = InheritableBoolean.Default;
+		internal InheritableBoolean eaq = InheritableBoolean.Default;
 		private Shortcut shortcut = Shortcut.None;
-		private CommandMergeType mergeType = CommandMergeType.Default;
+		internal CommandMergeType dzi = CommandMergeType.Default;
 		private int mergeOrder = -1;
 		private int position = -1;
 		private int visibleIndex = -1;
@@ -253,6 +257,37 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
+		[DefaultValue(null)]
+		public Icon Icon
+		{
+			get
+			{
+				if (icon == null && baseCommand != null)
+					return baseCommand.Icon;
+				return icon;
+			}
+			set
+			{
+				icon = value;
+				a();
+			}
+		}
+
+		/// <summary>
+		/// The cursor shown while the mouse is over the command in a menu.
+		/// </summary>
+		[DefaultValue(null)]
+		public Cursor Cursor
+		{
+			get
+			{
+				if (cursor == null && baseCommand != null)
+					return baseCommand.Cursor;
+				return cursor;
+			}
+			set { cursor = value; }
+		}
+
 		[DefaultValue(-1)]
 		public int ImageIndex
 		{
@@ -322,12 +357,12 @@ namespace Janus.Windows.UI.CommandBars
 		[DefaultValue(InheritableBoolean.Default)]
 		public InheritableBoolean Visible
 		{
-			get { return visible; }
+			get { return eaq; }
 			set
 			{
-				if (visible != value)
+				if (eaq != value)
 				{
-					visible = value;
+					eaq = value;
 					a();
 				}
 			}
@@ -340,9 +375,9 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (hiddenByMerge)
 					return false;
-				if (visible == InheritableBoolean.Default)
+				if (eaq == InheritableBoolean.Default)
 					return baseCommand == null || baseCommand.IsVisible;
-				return visible == InheritableBoolean.True;
+				return eaq == InheritableBoolean.True;
 			}
 		}
 
@@ -415,8 +450,8 @@ namespace Janus.Windows.UI.CommandBars
 		[DefaultValue(CommandMergeType.Default)]
 		public CommandMergeType MergeType
 		{
-			get { return mergeType; }
-			set { mergeType = value; }
+			get { return dzi; }
+			set { dzi = value; }
 		}
 
 		[DefaultValue(-1)]
@@ -457,6 +492,12 @@ namespace Janus.Windows.UI.CommandBars
 			baseCommand = command;
 			if (command != null && key.Length == 0)
 				key = command.Key;
+			// A command placed in a bar or menu shows the subcommands of the command it refers to.
+			if (command != null && commands.Count == 0)
+			{
+				foreach (UICommand child in command.Commands)
+					commands.Add(new UICommand(child.BaseCommand != null ? child.BaseCommand : child));
+			}
 			a();
 		}
 
@@ -499,7 +540,7 @@ namespace Janus.Windows.UI.CommandBars
 			return collectionIndex;
 		}
 
-		/// <summary>Sets the visible index of the command.</summary>
+		/// <summary>Sets the eaq index of the command.</summary>
 		internal void c(int value)
 		{
 			visibleIndex = value;
@@ -566,6 +607,94 @@ namespace Janus.Windows.UI.CommandBars
 
 		#endregion
 
+		/// <summary>Gets the icon drawn for the command.</summary>
+		internal Icon p()
+		{
+			return Icon;
+		}
+
+		/// <summary>Gets the image drawn for the command.</summary>
+		internal Image q()
+		{
+			return Image;
+		}
+
+		/// <summary>Gets the index of the command's image in the small image list.</summary>
+		internal int t()
+		{
+			return ImageIndex;
+		}
+
+		/// <summary>Gets the index of the command's image in the large image list.</summary>
+		internal int x()
+		{
+			return ImageIndex;
+		}
+
+		/// <summary>Gets the colour of the image that a colour picker command replaces with its value.</summary>
+		internal Color m()
+		{
+			return Color.Empty;
+		}
+
+		/// <summary>Gets the format styles of the command in each state.</summary>
+		internal UIStateStyles O()
+		{
+			if (stateStyles == null)
+				stateStyles = new UIStateStyles();
+			return stateStyles;
+		}
+
+		/// <summary>Gets the popup settings of the command's drop-down menu.</summary>
+		internal UIPopupSettings P()
+		{
+			if (popupSettings == null)
+				popupSettings = new UIPopupSettings();
+			return popupSettings;
+		}
+
+		/// <summary>Gets whether the command is an infrequent item of its menu.</summary>
+		internal bool V()
+		{
+			return false;
+		}
+
+		/// <summary>Gets whether the command shows (and answers its mnemonic) in a menu.</summary>
+		internal bool S()
+		{
+			return IsVisible;
+		}
+
+		/// <summary>Gets whether the command's hosted control takes the focus in a menu.</summary>
+		internal bool D()
+		{
+			return Control != null && CommandType != CommandType.ControlPopup && CommandType != CommandType.ColorPickerCommand;
+		}
+
+		/// <summary>Gets whether the command can be selected and clicked in a menu.</summary>
+		internal bool d()
+		{
+			return !R() && IsVisible;
+		}
+
+		/// <summary>The mouse entered the command in a menu.</summary>
+		internal void ad()
+		{
+			OnMouseHover();
+		}
+
+		/// <summary>The mouse left the command in a menu.</summary>
+		internal void ae()
+		{
+			OnMouseLeave();
+		}
+
+		/// <summary>The drop-down menu of the command closed.</summary>
+		internal void Y()
+		{
+			OnCloseUp();
+		}
+
 		#region Actions
 
 		/// <summary>
@@ -610,9 +739,9 @@ namespace Janus.Windows.UI.CommandBars
 			clone.imageIndex = imageIndex;
 			clone.isChecked = isChecked;
 			clone.enabled = enabled;
-			clone.visible = visible;
+			clone.eaq = eaq;
 			clone.shortcut = shortcut;
-			clone.mergeType = mergeType;
+			clone.dzi = dzi;
 			clone.mergeOrder = mergeOrder;
 			clone.position = position;
 			clone.isDefault = isDefault;
@@ -699,26 +828,35 @@ namespace Janus.Windows.UI.CommandBars
 			Raise(ControlValueChangedEvent, e);
 		}
 
+		// The events of a command placed in a bar or menu are also raised by the command it refers to.
 		internal void OnMouseHover()
 		{
 			Raise(MouseHoverEvent, new CommandEventArgs(this));
+			if (baseCommand != null)
+				baseCommand.OnMouseHover();
 		}
 
 		internal void OnMouseLeave()
 		{
 			Raise(MouseLeaveEvent, new CommandEventArgs(this));
+			if (baseCommand != null)
+				baseCommand.OnMouseLeave();
 		}
 
 		internal void OnPopup()
 		{
 			Raise(PopupEvent, new CommandEventArgs(this));
 			Raise(ExpandedEvent, new CommandEventArgs(this));
+			if (baseCommand != null)
+				baseCommand.OnPopup();
 		}
 
 		internal void OnCloseUp()
 		{
 			Raise(CloseUpEvent, new CommandEventArgs(this));
 			Raise(CollapsedEvent, new CommandEventArgs(this));
+			if (baseCommand != null)
+				baseCommand.OnCloseUp();
 		}
 
 		/// <summary>Raises the invalidated event: the command must be drawn again.</summary>
@@ -872,7 +1010,7 @@ namespace Janus.Windows.UI.CommandBars
 			commandType = (CommandType)JanusLayoutReader.GetPropertyValue(reader, "CommandType", typeof(CommandType), CommandType.Command);
 			isChecked = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Checked", typeof(InheritableBoolean), InheritableBoolean.Default);
 			enabled = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Enabled", typeof(InheritableBoolean), InheritableBoolean.Default);
-			visible = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(InheritableBoolean), InheritableBoolean.Default);
+			eaq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(InheritableBoolean), InheritableBoolean.Default);
 			reader.DeserializeObject("Commands", commands);
 		}
 
@@ -889,8 +1027,8 @@ namespace Janus.Windows.UI.CommandBars
 				writer.AddValue("Checked", isChecked);
 			if (enabled != InheritableBoolean.Default)
 				writer.AddValue("Enabled", enabled);
-			if (visible != InheritableBoolean.Default)
-				writer.AddValue("Visible", visible);
+			if (eaq != InheritableBoolean.Default)
+				writer.AddValue("Visible", eaq);
 			if (commands.Count > 0)
 				writer.AddValue("Commands", commands);
 		}

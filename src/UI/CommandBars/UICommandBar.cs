@@ -58,6 +58,21 @@ namespace Janus.Windows.UI.CommandBars
 		internal bool IsCustomized = true;
 		internal bool IsMdiContainer;
 		internal InheritableBoolean Wrappable = InheritableBoolean.Default;
+		// The buttons that do not fit the bar; the overflow popup shows them.
+		internal JNSCM efe;
+		// Set while a command clicked in a menu of the bar runs.
+		internal bool efm;
+		// Set while the bar's menus are opened from the keyboard.
+		internal bool ecf;
+		// Set when the bar is made to float by dragging it out of its row.
+		internal bool edi;
+		private JNSAH floatingForm;
+		private Point floatingLocation = Point.Empty;
+		private Size floatingSize = Size.Empty;
+		private UIStateStyles stateStyles;
+		private bool menuMode;
+		private bool pressed;
+		private BarsDockStyle lastDockStyle = BarsDockStyle.Top;
 
 		public UICommandBar()
 		{
@@ -135,7 +150,11 @@ namespace Janus.Windows.UI.CommandBars
 			set
 			{
 				if (dockStyle != value)
+				{
 					MarkDockChanged = true;
+					if (dockStyle != BarsDockStyle.Floating)
+						lastDockStyle = dockStyle;
+				}
 				dockStyle = value;
 				if (MarkDockChanged && commandManager != null && !commandManager.IsLayoutSuspended)
 					commandManager.ArrangeCommandBars();
@@ -212,7 +231,79 @@ namespace Janus.Windows.UI.CommandBars
 
 		internal Form GetFloatingForm()
 		{
-			return null;
+			return floatingForm;
+		}
+
+		/// <summary>Gets the window the bar floats in, or null while it is docked.</summary>
+		internal JNSAH B()
+		{
+			return floatingForm;
+		}
+
+		/// <summary>
+		/// Puts the bar in a floating window at FloatingLocation, or takes it out of the window when it docks again.
+		/// </summary>
+		internal void SetFloating(bool floating)
+		{
+			if (floating)
+			{
+				if (subRow != null)
+					subRow.BarsCollection.Remove(this);
+				if (floatingForm == null)
+				{
+					floatingForm = new JNSAH(this);
+					if (commandManager != null)
+						floatingForm.Owner = commandManager.GetParentForm();
+				}
+				ParentBand = null;
+				floatingForm.Place();
+				if (!floatingForm.Visible)
+					floatingForm.Show();
+			}
+			else if (floatingForm != null)
+			{
+				JNSAH form = floatingForm;
+				floatingForm = null;
+				form.Controls.Remove(this);
+				form.Close();
+				form.Dispose();
+			}
+		}
+
+		/// <summary>The edge the bar was docked to before it floated.</summary>
+		internal BarsDockStyle LastDockStyle
+		{
+			get { return lastDockStyle; }
+		}
+
+		/// <summary>
+		/// The screen location of the bar's floating window.
+		/// </summary>
+		[Browsable(false)]
+		public Point FloatingLocation
+		{
+			get { return floatingLocation; }
+			set
+			{
+				floatingLocation = value;
+				if (floatingForm != null)
+					floatingForm.Location = value;
+			}
+		}
+
+		/// <summary>
+		/// The size of the bar while it floats.
+		/// </summary>
+		[Browsable(false)]
+		public Size FloatingSize
+		{
+			get
+			{
+				if (floatingSize.IsEmpty)
+					return new Size(GetFullSize(), rowHeight);
+				return floatingSize;
+			}
+			set { floatingSize = value; }
 		}
 
 		internal int GetOrder()
@@ -486,6 +577,7 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void LayoutItems()
 		{
+			efe = null;
 			foreach (JNSCL item in items)
 			{
 				Rectangle bounds = item.Bounds;
@@ -495,6 +587,16 @@ namespace Janus.Windows.UI.CommandBars
 					bounds.Height = Height - 2;
 				item.Bounds = bounds;
 				item.Visible = IsVertical ? bounds.Bottom <= Height : bounds.Right <= Width;
+				if (!item.Visible)
+				{
+					if (efe == null)
+						efe = new JNSCM(this);
+					JNSCL hidden = new JNSCL(item.Command, item.Text);
+					hidden.CommandBar = this;
+					hidden.Enabled = item.Enabled;
+					hidden.IsChecked = item.IsChecked;
+					efe.Add(hidden);
+				}
 			}
 		}
 
@@ -536,7 +638,7 @@ namespace Janus.Windows.UI.CommandBars
 			bool pressed = item == pressedItem || (childMenu != null && selectedCommand == command);
 			if (item.IsChecked || pressed)
 				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.SunkenOuter);
-			else if (item == hotItem && item.Enabled)
+			else if ((item == hotItem || item.c()) && item.Enabled)
 				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.RaisedInner);
 			int x = bounds.Left + ItemPadding / 2;
 			Image image = GetImage(command);
@@ -696,17 +798,165 @@ namespace Janus.Windows.UI.CommandBars
 			ChildMenu = null;
 			UIPopupSettings settings = commandManager != null ? commandManager.GetPopupSettings(commandManager.VisualStyle) : new UIPopupSettings();
 			selectedCommand = item.Command;
-			item.Command.OnPopup();
-			JNSCT menu = new JNSCT(item.Command.Commands, item, this, settings, false);
+			JNSCT menu = new JNSCT(item.Command.Commands, item, this, settings, true);
 			childMenu = menu;
 			Invalidate();
-			Point location = IsVertical ? new Point(item.Bounds.Right, item.Bounds.Top) : new Point(item.Bounds.Left, item.Bounds.Bottom);
-			menu.b(PointToScreen(location));
+			if (IsVertical)
+				menu.fru = false;
+			menu.b(PointToScreen(item.Bounds.Location));
 		}
 
 		protected override AccessibleObject CreateAccessibilityInstance()
 		{
 			return new UICommandBarAccessibleObject(this);
+		}
+
+		#endregion
+
+		#region Menus
+
+		/// <summary>Gets the format styles of the bar's buttons.</summary>
+		internal UIStateStyles O()
+		{
+			if (stateStyles == null)
+				stateStyles = new UIStateStyles();
+			return stateStyles;
+		}
+
+		/// <summary>Gets the view the bar's menus draw their images with.</summary>
+		internal View u()
+		{
+			return commandManager == null ? View.SmallIcons : commandManager.View;
+		}
+
+		/// <summary>Gets whether moving from one menu of the bar to the next (left and right keys) applies.</summary>
+		internal bool z()
+		{
+			return commandBarType == CommandBarType.Menu || menuMode;
+		}
+
+		/// <summary>Gets whether the menus of the bar follow the mouse.</summary>
+		internal bool H()
+		{
+			return childMenu != null || menuMode;
+		}
+
+		/// <summary>Sets whether a button of the bar is held down.</summary>
+		internal void d(bool value)
+		{
+			pressed = value;
+			if (!value)
+				pressedItem = null;
+			Invalidate();
+		}
+
+		/// <summary>Sets whether the bar is in menu mode (a menu of it open or its buttons keyboard-selected).</summary>
+		internal void e(bool value)
+		{
+			menuMode = value;
+			if (!value)
+			{
+				ecf = false;
+				SetHotItem(null);
+			}
+			Invalidate();
+		}
+
+		/// <summary>Sets the menu open under a button of the bar (null closes it).</summary>
+		internal void a(JNSCT menu)
+		{
+			ChildMenu = menu;
+		}
+
+		/// <summary>Selects the button at an index (-1 selects none).</summary>
+		internal void g(int index)
+		{
+			SetHotItem(index >= 0 && index < items.Count ? items.GetItemAt(index) : null);
+		}
+
+		/// <summary>Selects the button of a command (null selects none).</summary>
+		internal void g(UICommand command)
+		{
+			SetHotItem(command == null ? null : items[command]);
+		}
+
+		/// <summary>
+		/// After the menu of <paramref name="item"/> closed from the keyboard: opens the menu of the next
+		/// (<paramref name="next"/>) or previous (<paramref name="previous"/>) button, or keeps the button selected.
+		/// </summary>
+		internal void a(JNSCL item, bool next, bool previous)
+		{
+			JNSCL current = item == null ? null : items[item.Command];
+			if (current == null || (!next && !previous))
+			{
+				e(current != null);
+				SetHotItem(current);
+				return;
+			}
+			int count = items.Count;
+			int index = items.IndexOf(current);
+			for (int i = 1; i < count; i++)
+			{
+				JNSCL candidate = items.GetItemAt(((next ? index + i : index - i) % count + count) % count);
+				if (candidate.Visible && candidate.Enabled && candidate.Command.CommandType != CommandType.Separator)
+				{
+					SetHotItem(candidate);
+					if (candidate.Command.IsParent)
+						OpenMenu(candidate);
+					return;
+				}
+			}
+		}
+
+		/// <summary>Makes the bar the floating bar of a command's torn-off menu.</summary>
+		internal void a(UICommand command)
+		{
+			OwnerCommand = command;
+			Text = command.N();
+			foreach (UICommand child in command.Commands)
+				commands.Add(new UICommand(child.BaseCommand != null ? child.BaseCommand : child));
+		}
+
+		/// <summary>
+		/// Lays out a button of the bar at (x, y), as the overflow popup shows it; returns its size.
+		/// </summary>
+		internal Size a(Graphics graphics, JNSCL item, int x, int y, StringFormat format, UIFormatStyle style, bool inPopup)
+		{
+			Size size = MeasureItem(item.Command);
+			if (item.Command.CommandType == CommandType.Separator)
+				size = new Size(SeparatorWidth, rowHeight - 2);
+			item.Bounds = new Rectangle(x, y, size.Width, size.Height);
+			Image image = GetImage(item.Command);
+			Size imageSize = ((IContextMenuEditor)this).SmallImageSize;
+			item.ImageRectangle = image == null ? Rectangle.Empty : new Rectangle(x + ItemPadding / 2, y + (size.Height - imageSize.Height) / 2, imageSize.Width, imageSize.Height);
+			int textLeft = image == null ? x + ItemPadding / 2 : item.ImageRectangle.Right + 2;
+			item.TextRectangle = new Rectangle(textLeft, y, Math.Max(0, item.Bounds.Right - textLeft), size.Height);
+			return size;
+		}
+
+		/// <summary>
+		/// Gives the buttons of a row the row's height, keeping their images and texts centred.
+		/// </summary>
+		internal static void a(int rowHeight, JNSCM row, TextAlign align)
+		{
+			foreach (JNSCK item in row)
+			{
+				int offset = (rowHeight - item.Bounds.Height) / 2;
+				item.Bounds.Height = rowHeight;
+				item.TextRectangle.Height = rowHeight;
+				item.TextRectangle.Y = item.Bounds.Y;
+				if (!item.ImageRectangle.IsEmpty)
+					item.ImageRectangle.Y += offset;
+			}
+		}
+
+		/// <summary>
+		/// Draws a button of the bar where a popup shows it.
+		/// </summary>
+		internal void a(Graphics graphics, JNSCX renderer, JNSCL item, UIStateStyles styles, StringFormat format, Rectangle clip)
+		{
+			if (!Rectangle.Intersect(clip, item.Bounds).IsEmpty)
+				PaintItem(graphics, item);
 		}
 
 		#endregion

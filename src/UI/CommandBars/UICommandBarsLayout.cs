@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.UI;
-using Janus.Windows.UI.Dock;
 using Janus.Windows.UI.Internal;
 using Janus.Windows.UI.Tab;
 using Janus.Windows.UI.CommandBars;

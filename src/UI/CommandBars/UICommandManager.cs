@@ -54,6 +54,10 @@ namespace Janus.Windows.UI.CommandBars
 		private bool showShadowUnderMenus = true;
 		private bool showToolTipOnMenus = false;
 		private bool alwaysShowFullMenus = true;
+		private bool useFontInFontNames = true;
+		private UICommandBar menuModeBar;
+		private JNSCT activeMenu;
+		private UICommand selectedMenuCommand;
 		private UIPopupSettings popupSettings;
 		private bool initializing;
 		private int layoutSuspended;
@@ -278,6 +282,15 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void PlaceBar(UICommandBar bar)
 		{
+			if (bar.DockStyle == BarsDockStyle.Floating)
+			{
+				bar.MarkDockChanged = false;
+				if (containerControl != null)
+					bar.SetFloating(true);
+				return;
+			}
+			if (bar.B() != null)
+				bar.SetFloating(false);
 			UIRebar rebar = GetRebar(bar.DockStyle);
 			if (rebar == null)
 				return;
@@ -428,6 +441,16 @@ namespace Janus.Windows.UI.CommandBars
 			set { alwaysShowFullMenus = value; }
 		}
 
+		/// <summary>
+		/// Specifies whether the font pickers hosted in menus draw each font name in its own font.
+		/// </summary>
+		[DefaultValue(true)]
+		public bool UseFontInFontNames
+		{
+			get { return useFontInFontNames; }
+			set { useFontInFontNames = value; }
+		}
+
 		[DefaultValue(null)]
 		public ImageList ImageList
 		{
@@ -554,6 +577,87 @@ namespace Janus.Windows.UI.CommandBars
 			UIContextMenu menu = GetContextMenu((Component)sender);
 			if (menu != null)
 				menu.Show((Control)sender, new Point(e.X, e.Y));
+		}
+
+		#endregion
+
+		#region Menu mode
+
+		/// <summary>
+		/// Starts menu mode on a bar (its menus follow the mouse and the keyboard), or ends it with null.
+		/// </summary>
+		internal void d(UICommandBar bar)
+		{
+			if (menuModeBar == bar)
+				return;
+			UICommandBar previous = menuModeBar;
+			menuModeBar = bar;
+			if (previous != null)
+			{
+				previous.a((JNSCT)null);
+				previous.e(false);
+			}
+			if (bar != null)
+				bar.e(true);
+			else
+			{
+				activeMenu = null;
+				selectedMenuCommand = null;
+			}
+		}
+
+		/// <summary>Ctrl+Tab in a menu: leaves the menu for the next bar of the form.</summary>
+		internal void G()
+		{
+			UICommandBar bar = menuModeBar;
+			d(null);
+			if (bar == null || commandBars.Count < 2)
+				return;
+			int index = commandBars.IndexOf(bar);
+			for (int i = 1; i < commandBars.Count; i++)
+			{
+				UICommandBar next = commandBars[(index + i) % commandBars.Count];
+				if (next.Visible && next.Items.Count > 0)
+				{
+					d(next);
+					next.g(0);
+					return;
+				}
+			}
+		}
+
+		/// <summary>Notes the menu in which a command was selected last.</summary>
+		internal void a(JNSCT menu)
+		{
+			activeMenu = menu;
+		}
+
+		/// <summary>Notes the command selected in the open menu (null when none).</summary>
+		internal void b(UICommand command)
+		{
+			selectedMenuCommand = command;
+		}
+
+		/// <summary>
+		/// Ends a drag of commands: hides the drop mark shown at a point of the bars (Point.Empty hides it).
+		/// </summary>
+		internal void a(Point point, int position)
+		{
+			foreach (UICommandBar bar in commandBars)
+				bar.Invalidate();
+		}
+
+		/// <summary>Gets a key for a new bar made from <paramref name="key"/> that no bar uses yet.</summary>
+		internal string a(string key)
+		{
+			string result = key;
+			int i = 1;
+			while (commandBars.Contains(result))
+			{
+				i++;
+				result = key + i.ToString();
+			}
+			return result;
 		}
 
 		#endregion
@@ -789,12 +893,14 @@ namespace Janus.Windows.UI.CommandBars
 			if (!initializing && containerControl != null)
 			{
 				PlaceBar(commandBar);
-				GetRebar(commandBar.DockStyle).RecalculateLayout();
+				if (commandBar.DockPanel != null)
+					commandBar.DockPanel.RecalculateLayout();
 			}
 		}
 
 		void ICommandBarOwner.OnBarRemoved(UICommandBar commandBar)
 		{
+			commandBar.SetFloating(false);
 			if (commandBar.GetSubRow() != null)
 				commandBar.GetSubRow().BarsCollection.Remove(commandBar);
 			if (commandBar.Parent != null)

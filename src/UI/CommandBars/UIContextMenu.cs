@@ -558,7 +558,7 @@ namespace Janus.Windows.UI.CommandBars
 		void ICommandCollectionOwner.OnCommandCollapsed(CommandEventArgs e)
 		{
 			if (GetMenu() != null)
-				GetMenu().OnCommandCollapsed(e.Command);
+				GetMenu().c(e.Command);
 		}
 		
 		void ICommandCollectionOwner.OnCommandExpanded(CommandEventArgs e)
@@ -876,16 +876,16 @@ namespace Janus.Windows.UI.CommandBars
 
 			if (childMenu == null)
 				childMenu = new JNSCT(commands, null, this, popupSettings, true);
-			childMenu.itemIndexSelected = this.selectedItemIndex;
-			childMenu.layoutMode = excludeExpanded;
+			childMenu.ftq = this.selectedItemIndex;
+			childMenu.ftm = excludeExpanded;
 			this.SetMenu(childMenu);
-			GetMenu().canDeactivate = true;
+			GetMenu().ftx = true;
 			UIPermission uiPerm = new UIPermission(UIPermissionWindow.AllWindows);
 			uiPerm.Assert();
 			try
 			{
 				if (Form.ActiveForm == null)
-					GetMenu().needsActivation = true;
+					GetMenu().fth = true;
 			}
 			finally
 			{
@@ -961,7 +961,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal void OnPropertyChange()
 		{
 			if (GetMenu() != null)
-				GetMenu().OnPropertyChange();
+				GetMenu().N();
 		}
 
 		internal void OnPopupInternal()

@@ -120,6 +120,28 @@ namespace Janus.Windows.UI.CommandBars
 			return last + 1;
 		}
 
+		/// <summary>
+		/// Gets the bars of a row, those of its partner rows included, in their order along the row.
+		/// </summary>
+		internal ArrayList a(int rowIndex, bool visibleOnly)
+		{
+			ArrayList result = new ArrayList();
+			foreach (SubRow row in subRows)
+			{
+				if (row.RowIndex != rowIndex)
+					continue;
+				for (SubRow part = row; part != null; part = part.NextRow)
+				{
+					foreach (UICommandBar bar in part.BarsCollection.SortedHorzVert(isHorizontal, false))
+					{
+						if (!visibleOnly || bar.Visible)
+							result.Add(bar);
+					}
+				}
+			}
+			return result;
+		}
+
 		internal void UpdateSubRowSize(SubRow row)
 		{
 			RecalculateLayout();

@@ -166,6 +166,54 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// For Control Selector... is expanded or not.
         /// </summary>
+		bool m_Pressed=false;
+
+		/// <summary>Gets whether the item is shown.</summary>
+		internal bool a()
+		{
+			return _visible;
+		}
+
+		/// <summary>Gets whether the item is enabled.</summary>
+		internal bool b()
+		{
+			return _enabled;
+		}
+
+		/// <summary>Gets whether the mouse is over the item.</summary>
+		internal bool c()
+		{
+			return IsHot;
+		}
+
+		/// <summary>Sets whether the mouse is over the item, repainting it when that changes.</summary>
+		internal void c(bool value)
+		{
+			if (IsHot!=value)
+			{
+				IsHot=value;
+				if (Collection!=null) Collection.InvalidateBounds(Bounds);
+				else if (Parent!=null) Parent.Invalidate(Bounds);
+			}
+		}
+
+		/// <summary>Gets whether the item is pressed (its button held down or its menu open).</summary>
+		internal bool d()
+		{
+			return m_Pressed;
+		}
+
+		/// <summary>Sets whether the item is pressed, repainting it when that changes.</summary>
+		internal void d(bool value)
+		{
+			if (m_Pressed!=value)
+			{
+				m_Pressed=value;
+				if (Collection!=null) Collection.InvalidateBounds(Bounds);
+				else if (Parent!=null) Parent.Invalidate(Bounds);
+			}
+		}
+
 		public bool Expand
 		{
 			get {return m_Expand;}

@@ -47,6 +47,10 @@ namespace Janus.Windows.UI.Internal
         public bool IsDropDown = false;
         public Rectangle DropDownControlRectangle = Rectangle.Empty;
         AccessibleObject m_AccessibilityObject = null;
+        // Set on the toolbar buttons a popup shows above its menu items.
+        public bool IsToolButton = false;
+        // The image rectangle mirrored for right-to-left popups.
+        internal Rectangle frd = Rectangle.Empty;
         #endregion
 
 
@@ -91,6 +95,17 @@ namespace Janus.Windows.UI.Internal
 		/// <summary>
 		/// Indicates if a command item is pressurable.
 		/// </summary>
+		/// <summary>
+		/// Gets the text of the command's shortcut, or an empty string.
+		/// </summary>
+		internal string a()
+		{
+			if (Command == null || Command.Shortcut == Shortcut.None)
+				return bm.a("");
+			Keys keys = (Keys)Command.Shortcut;
+			return System.ComponentModel.TypeDescriptor.GetConverter(typeof(Keys)).ConvertToString(keys);
+		}
+
 		public bool IsPressable
 		{
 			get

@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Drawing;
 using Janus.Windows.UI.CommandBars;
-using Janus.Windows.UI.Tab;
 
 namespace Janus.Windows.UI.Internal
 {
     /// <summary>
     /// Collection of items.
     /// </summary>
-    internal class JNSCM : CollectionBase
+    internal partial class JNSCM : CollectionBase
     {
         /// <summary>
         /// Every item in the collection repaints through this control, so it must be set before
@@ -105,22 +104,6 @@ namespace Janus.Windows.UI.Internal
                 // Every entry must be a command item with a command, or the loop throws.
                 foreach (JNSCL item in List)
                     if (item.Command.Equals(command))
-                        return item;
-                return null; 
-                
-            }
-        }
-        /// <summary>
-        /// Gets Item of specified tab page.
-        /// </summary>
-        public JNSCN this[UITabPage tabPage]
-        {
-
-            get
-            {
-                // Every entry must be a tab item with a tab, or the loop throws.
-                foreach (JNSCN item in List)
-                    if (item.Tab.Equals(tabPage))
                         return item;
                 return null; 
                 

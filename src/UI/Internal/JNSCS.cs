@@ -7,11 +7,73 @@ namespace Janus.Windows.UI.Internal
     /// <summary>
     /// The window-message calls of the popup menu loop. There is no user32 under Mono, so the work
     /// goes through Windows Forms: waiting for input runs the pending messages of the thread
-    /// (Application.DoEvents), which reach the controls' own handlers, and the queue then holds
-    /// no message for the loop to peek at or remove.
+    /// (Application.DoEvents); while a popup loop runs, a message filter keeps its keyboard and
+    /// mouse-button messages in a queue the loop peeks at, removes and dispatches.
     /// </summary>
     internal static class JNSCS
     {
+        // The keyboard and mouse-button messages taken from the thread's queue while a popup menu
+        // loop runs (see the filter below), waiting for the loop to peek at, remove or dispatch them.
+        private static readonly System.Collections.Generic.Queue<cu> queue = new System.Collections.Generic.Queue<cu>();
+        private static f filter;
+        private static int loops;
+
+        /// <summary>
+        /// Takes the input messages of the thread for the popup menu loop: the one place a window
+        /// message can be intercepted without user32.
+        /// </summary>
+        private class f : IMessageFilter
+        {
+            public bool PreFilterMessage(ref Message m)
+            {
+                switch (m.Msg)
+                {
+                    case 256: case 257: case 260: case 261:
+                    case 161: case 162: case 164: case 165: case 167: case 168: case 171: case 172:
+                    case 513: case 514: case 516: case 517: case 519: case 520: case 523: case 524:
+                        cu msg = new cu();
+                        msg.a = m.HWnd;
+                        msg.giu = m.Msg;
+                        msg.b = m.WParam;
+                        msg.c = m.LParam;
+                        msg.d = Environment.TickCount;
+                        msg.e.a = Cursor.Position.X;
+                        msg.e.b = Cursor.Position.Y;
+                        queue.Enqueue(msg);
+                        return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// A popup menu loop starts: from now on its input messages are queued for it.
+        /// </summary>
+        internal static void c()
+        {
+            if (loops++ == 0)
+            {
+                filter = new f();
+                Application.AddMessageFilter(filter);
+            }
+        }
+
+        /// <summary>
+        /// A popup menu loop ends; after the last one the queue is given back to the controls.
+        /// </summary>
+        internal static void e()
+        {
+            if (loops > 0 && --loops == 0)
+            {
+                Application.RemoveMessageFilter(filter);
+                filter = null;
+                while (queue.Count > 0)
+                {
+                    cu msg = queue.Dequeue();
+                    b(ref msg);
+                }
+            }
+        }
         /// <summary>
         /// A window message (MSG).
         /// </summary>
@@ -50,7 +112,10 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal static bool a(ref cu msg, int hwnd, int filterMin, int filterMax, int remove)
         {
-            return false;
+            if (queue.Count == 0)
+                return false;
+            msg = queue.Peek();
+            return true;
         }
 
         /// <summary>
@@ -58,7 +123,10 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal static bool a(ref cu msg, IntPtr hwnd, int filterMin, int filterMax)
         {
-            return false;
+            if (queue.Count == 0)
+                return false;
+            msg = queue.Dequeue();
+            return true;
         }
 
         /// <summary>
@@ -74,8 +142,19 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal static IntPtr b(ref cu msg)
         {
-            return IntPtr.Zero;
+            Control target = Control.FromHandle(msg.a);
+            if (target == null)
+                target = Control.FromChildHandle(msg.a);
+            if (target == null || target.IsDisposed)
+                return IntPtr.Zero;
+            Message m = Message.Create(msg.a, msg.giu, msg.b, msg.c);
+            object[] args = new object[] { m };
+            wndProc.Invoke(target, args);
+            return ((Message)args[0]).Result;
         }
+
+        private static readonly System.Reflection.MethodInfo wndProc = typeof(Control).GetMethod("WndProc",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(Message).MakeByRefType() }, null);
 
         /// <summary>
         /// Whether child is a window inside parent (IsChild).

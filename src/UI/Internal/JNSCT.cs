@@ -278,9 +278,9 @@ namespace Janus.Windows.UI.Internal
 			B();
 			ftr = true;
 			H();
-			if (frt != null && frt.fqy != null && u() != null && !u().eir)
+			if (frt != null && frt.Command != null && u() != null && !u().eir)
 			{
-				frt.fqy.Y();
+				frt.Command.Y();
 			}
 			if (ContainsFocus && u() != null && u().v() != null)
 			{
@@ -304,7 +304,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				((JNSCT) fub).a((JNSCL) null);
 			}
-			else if (frt != null && fub.SelectedCommand == frt.fqy)
+			else if (frt != null && fub.SelectedCommand == frt.Command)
 			{
 				fub.SelectedCommand = null;
 			}
@@ -420,17 +420,17 @@ namespace Janus.Windows.UI.Internal
 				}
 				style = style.a(fsm.InfrequentItemsFormatStyle, inherit);
 			}
-			if (!item.fqy.O().FormatStyle.a())
+			if (!item.Command.O().FormatStyle.IsEmpty)
 			{
-				style = style.a(item.fqy.O().FormatStyle, applyAll);
+				style = style.a(item.Command.O().FormatStyle, applyAll);
 			}
 			bool enabled = ((JNSCK) item).b() || (!fug && fui == VisualStyle.Standard);
 			if (!enabled)
 			{
 				style = style.a(fsm.StateStyles.DisabledFormatStyle, applyAll);
-				if (!item.fqy.O().DisabledFormatStyle.a())
+				if (!item.Command.O().DisabledFormatStyle.IsEmpty)
 				{
-					style = style.a(item.fqy.O().DisabledFormatStyle, applyAll);
+					style = style.a(item.Command.O().DisabledFormatStyle, applyAll);
 				}
 			}
 			else if (isChecked)
@@ -438,17 +438,17 @@ namespace Janus.Windows.UI.Internal
 				if (isHot || item == fuj)
 				{
 					style = style.a(fsm.StateStyles.PressedFormatStyle, applyAll);
-					if (!item.fqy.O().PressedFormatStyle.a())
+					if (!item.Command.O().PressedFormatStyle.IsEmpty)
 					{
-						style = style.a(item.fqy.O().PressedFormatStyle, applyAll);
+						style = style.a(item.Command.O().PressedFormatStyle, applyAll);
 					}
 				}
 				else
 				{
 					style = style.a(fsm.StateStyles.SelectedFormatStyle, applyAll);
-					if (!item.fqy.O().SelectedFormatStyle.a())
+					if (!item.Command.O().SelectedFormatStyle.IsEmpty)
 					{
-						style = style.a(item.fqy.O().SelectedFormatStyle, applyAll);
+						style = style.a(item.Command.O().SelectedFormatStyle, applyAll);
 					}
 				}
 			}
@@ -457,9 +457,9 @@ namespace Janus.Windows.UI.Internal
 				if (isDown || isHot)
 				{
 					style = style.a(fsm.StateStyles.HotFormatStyle, applyAll);
-					if (!item.fqy.O().HotFormatStyle.a())
+					if (!item.Command.O().HotFormatStyle.IsEmpty)
 					{
-						style = style.a(item.fqy.O().HotFormatStyle, applyAll);
+						style = style.a(item.Command.O().HotFormatStyle, applyAll);
 					}
 				}
 			}
@@ -528,8 +528,8 @@ namespace Janus.Windows.UI.Internal
 			int width = 0;
 			if (text.Length > 0)
 			{
-				UIFormatStyle style = a(item, baseStyle, item.d(), item.c(), item.fqy.V(), item.fqy.IsChecked, true);
-				if (item.fqy.B() && item.fqy.IsEnabled)
+				UIFormatStyle style = a(item, baseStyle, item.d(), item.c(), item.Command.V(), item.Command.IsChecked, true);
+				if (item.Command.IsDefault && item.Command.IsEnabled)
 				{
 					style.FontBold = TriState.True;
 				}
@@ -932,7 +932,7 @@ namespace Janus.Windows.UI.Internal
 		//     Returns true if is a selectable command found with the Up key.
 		private bool e()
 		{
-			if (ftc && fuk != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
 			{
 				JNSCS.cu message = default(JNSCS.cu);
 			    JNSCS.a(ref message, IntPtr.Zero, 0, 0);
@@ -952,7 +952,7 @@ namespace Janus.Windows.UI.Internal
 			int start = -1;
 			if (fuk != null)
 			{
-				start = fuk.fqq - 1;
+				start = fuk.ControlId - 1;
 			}
 			if (fsa.Count == 0)
 			{
@@ -965,8 +965,8 @@ namespace Janus.Windows.UI.Internal
 			int lastVisible = fsa.Count - 1 - fsx;
 			for (int index = start; index >= 0; index--)
 			{
-				JNSCL item = (JNSCL) fsa.a(index);
-				if (!item.fqy.R())
+				JNSCL item = (JNSCL) fsa[index];
+				if (!item.Command.R())
 				{
 					if (!((JNSCK) item).a())
 					{
@@ -1010,7 +1010,7 @@ namespace Janus.Windows.UI.Internal
 			int start = 0;
 			if (fuk != null)
 			{
-				start = fuk.fqq + 1;
+				start = fuk.ControlId + 1;
 			}
 			bool hasExpandButton = false;
 			int count = fsa.Count;
@@ -1018,8 +1018,8 @@ namespace Janus.Windows.UI.Internal
 			{
 				return false;
 			}
-			JNSCL lastItem = (JNSCL) fsa.a(count - 1);
-			if (lastItem.fqy.R())
+			JNSCL lastItem = (JNSCL) fsa[count - 1];
+			if (lastItem.Command.R())
 			{
 				count --;
 			}
@@ -1050,8 +1050,8 @@ namespace Janus.Windows.UI.Internal
 						return true;
 					}
 				}
-				JNSCL item = (JNSCL) fsa.a(index);
-				if (!item.fqy.R())
+				JNSCL item = (JNSCL) fsa[index];
+				if (!item.Command.R())
 				{
 					if (!((JNSCK) item).a())
 					{
@@ -1080,7 +1080,7 @@ namespace Janus.Windows.UI.Internal
 		
 		private bool h()
 		{
-			if (ftc && fuk != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
 			{
 				JNSCS.cu message = default(JNSCS.cu);
 				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
@@ -1106,7 +1106,7 @@ namespace Janus.Windows.UI.Internal
 					g();
 					return true;
 				}
-				if (F() != null && fuk.fqy.IsParent && ((JNSCK) fuk).b())
+				if (F() != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
 				{
 					a(fuk, true);
 					return true;
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			foreach (JNSCL item in fsa)
 			{
-				UICommand command = item.fqy;
+				UICommand command = item.Command;
 				if (command != null && command.D() && command.Control != null)
 				{
 					if (command.Control == control)
@@ -1265,7 +1265,7 @@ namespace Janus.Windows.UI.Internal
 								JNSCL hoverItem = this.a(clientPoint.X, clientPoint.Y);
 								if (hoverItem != null)
 								{
-									if (!((JNSCK) hoverItem).b() || hoverItem.fqy.R())
+									if (!((JNSCK) hoverItem).b() || hoverItem.Command.R())
 									{
 										hoverItem = null;
 									}
@@ -1353,7 +1353,7 @@ namespace Janus.Windows.UI.Internal
 								if (fse != null)
 								{
 									// Getting the grip area.
-									area = fse.fqv;
+									area = fse.Bounds;
 									area.Inflate(10, 10);
 									area.Location = PointToScreen(area.Location);
 									if (area.Contains(mousePosition))
@@ -1491,7 +1491,7 @@ namespace Janus.Windows.UI.Internal
 									clickedItem = this.a(popupPoint.X, popupPoint.Y);
 									if (clickedItem != null)
 									{
-										if (!((JNSCK) clickedItem).b() || clickedItem.fqy.R())
+										if (!((JNSCK) clickedItem).b() || clickedItem.Command.R())
 										{
 											clickedItem = null;
 										}
@@ -1503,7 +1503,7 @@ namespace Janus.Windows.UI.Internal
 									break;
 								}
 								// Clicking the focused control of the selected command closes the popup.
-								if (F() == null || F().fqy.Control == null || !F().fqy.Control.ContainsFocus)
+								if (F() == null || F().Command.Control == null || !F().Command.Control.ContainsFocus)
 								{
 									break;
 								}
@@ -1601,13 +1601,13 @@ namespace Janus.Windows.UI.Internal
                                         if (((JNSCK) F()).b())
                                         {
                                             // Moves the focus to the control of the command.
-                                            if ((F().fqy.Control != null && F().fqy.D()))
+                                            if ((F().Command.Control != null && F().Command.D()))
                                             {
-                                                JNSCH.gzu(F().fqy.Control);
+                                                JNSCH.gzu(F().Command.Control);
                                                 break;
                                             }
                                             // Navigates to a Parent command
-                                            if (ChildMenu == null && F().fqy.IsParent && ((JNSCK) F()).b() && !F().fqy.R())
+                                            if (ChildMenu == null && F().Command.IsParent && ((JNSCK) F()).b() && !F().Command.R())
                                             {
                                                 removed = new JNSCS.cu();
                                                 JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
@@ -1622,7 +1622,7 @@ namespace Janus.Windows.UI.Internal
                                             discard = false;
                                             handled = true;
                                             B();
-                                            F().fqy.ac();
+                                            F().Command.PerformOnClick();
                                             // Menu mode is over.
                                             if ((t() != null && t().CommandManager != null))
                                             {
@@ -1643,7 +1643,7 @@ namespace Janus.Windows.UI.Internal
                                             JNSCS.hap();
                                             UICommandBar tornOffBar = null;
                                             if (frt != null) {
-                                                tornOffBar = u().CommandBars.a(frt.fqy);
+                                                tornOffBar = u().CommandBars.FindByBaseCommand(frt.Command);
                                             }
                                             if (tornOffBar != null) {
                                                 u().CommandBars.Remove(tornOffBar);
@@ -1688,7 +1688,7 @@ namespace Janus.Windows.UI.Internal
 								if (F() != null)
 								{
 									B();
-									F().fqy.ac();
+									F().Command.PerformOnClick();
 								}
 								ftr = true;
 							}
@@ -1759,13 +1759,13 @@ namespace Janus.Windows.UI.Internal
 			{
 				for (int index = 0; index < fsa.Count; index++)
 				{
-					UICommand command = ((JNSCL) fsa.a(index)).fqy;
+					UICommand command = ((JNSCL) fsa[index]).Command;
 					if ((command.IsEnabled && command.S() && Enabled && (command.CommandType != CommandType.Separator)))
 					{
 						char commandMnemonic = char.ToLower(command.Mnemonic);
 						if (mnemonic == commandMnemonic)
 						{
-							b(fsa.a(command));
+							b(fsa[command]);
 							if (command.IsParent)
 							{
 								a(F(), true);
@@ -1774,7 +1774,7 @@ namespace Janus.Windows.UI.Internal
 							{
 								// Executing the command and closing the main menu and child popups.                         
 								B();
-								command.ac();
+								command.PerformOnClick();
 							}
 							break;
 						}
@@ -1812,7 +1812,7 @@ namespace Janus.Windows.UI.Internal
 		internal void a(UICommand command, Point screenPoint, UICommandCollection sourceCollection, bool copy)
 		{
             // Prevent dragging items on itself.
-			if (frt != null && frt.fqy == command)
+			if (frt != null && frt.Command == command)
 			{
 				return;
 			}
@@ -1822,7 +1822,7 @@ namespace Janus.Windows.UI.Internal
 			bool after = false;
 			if (target != null)
 			{
-				if (clientPoint.Y > target.fqv.Top + (target.fqv.Height / 2))
+				if (clientPoint.Y > target.Bounds.Top + (target.Bounds.Height / 2))
 				{
 					after = true;
 				}
@@ -1831,27 +1831,27 @@ namespace Janus.Windows.UI.Internal
 					after = false;
 				}
 				// Special case for separators.
-				if (target.fqy.R())
+				if (target.Command.R())
 				{
 					if (after)
 					{
-						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Bottom + 1));
+						clientPoint = PointToScreen(new Point(target.Bounds.X, target.Bounds.Bottom + 1));
 						a(command, clientPoint, sourceCollection, copy);
 						return;
 					}
 					else
 					{
-						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Top - 1));
+						clientPoint = PointToScreen(new Point(target.Bounds.X, target.Bounds.Top - 1));
 						a(command, clientPoint, sourceCollection, copy);
 						return;
 					}
 				}
 				else
 				{
-					index = target.fqq;
+					index = target.ControlId;
 				}
 			}
-			else if (fse != null && fse.fqv.Contains(clientPoint.X, clientPoint.Y))
+			else if (fse != null && fse.Bounds.Contains(clientPoint.X, clientPoint.Y))
 			{
 				index = 0;
 				after = false;
@@ -1881,16 +1881,16 @@ namespace Janus.Windows.UI.Internal
 			if (isOwnCommand && !copy)
 			{
 				// Getting the command position.
-				JNSCL existing = fsa.a(command);
+				JNSCL existing = fsa[command];
 				if (existing != null)
 				{
-					if (existing.fqq == index || (existing.fqq - 1 == index && after != false) || (existing.fqq + 1 == index && after == false))
+					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
 					{
 						a(-1);
 						ChildMenu = null;
 						return;
 					}
-					oldIndex = existing.fqq;
+					oldIndex = existing.ControlId;
 				}
 			}
 			if (sourceCollection != null && !copy)
@@ -1899,9 +1899,9 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (sourceCollection == ftz && index > 0)
 					{
-						if (ftz.egx != null && ftz.egx.Contains(command))
+						if (ftz.hiddenCommands != null && ftz.hiddenCommands.Contains(command))
 						{
-							ftz.egx.Remove(command);
+							ftz.hiddenCommands.Remove(command);
 						}
 						sourceCollection.Remove(command);
 					}
@@ -1988,28 +1988,28 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (target != null)
 			{
-                after = clientPoint.Y > target.fqv.Top + (target.fqv.Height/2);
-				if (target.fqy.R())
+                after = clientPoint.Y > target.Bounds.Top + (target.Bounds.Height/2);
+				if (target.Command.R())
 				{
 					if (after)
 					{
-						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Bottom + 1));
+						clientPoint = PointToScreen(new Point(target.Bounds.X, target.Bounds.Bottom + 1));
 						b(command, clientPoint, sourceCollection, copy);
 						return;
 					}
 					else
 					{
-						clientPoint = PointToScreen(new Point(target.fqv.X, target.fqv.Top - 1));
+						clientPoint = PointToScreen(new Point(target.Bounds.X, target.Bounds.Top - 1));
 						b(command, clientPoint, sourceCollection, copy);
 						return;
 					}
 				}
 				else
 				{
-					index = target.fqq;
+					index = target.ControlId;
 				}
 			}
-			else if (fse != null && fse.fqv.Contains(clientPoint.X, clientPoint.Y))
+			else if (fse != null && fse.Bounds.Contains(clientPoint.X, clientPoint.Y))
 			{
 				index = 0;
 				after = false;
@@ -2028,10 +2028,10 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (isOwnCommand && copy == false)
 			{
-				JNSCL existing = fsa.a(command);
+				JNSCL existing = fsa[command];
 				if (existing != null)
 				{
-					if (existing.fqq == index || (existing.fqq - 1 == index && after != false) || (existing.fqq + 1 == index && after == false))
+					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
 					{
 						index = -1;
 					}
@@ -2042,7 +2042,7 @@ namespace Janus.Windows.UI.Internal
 				}
 			}
 			this.a(index);
-			if (target != null && target.fqy.IsParent && command != target.fqy.BaseCommand && command.BaseCommand != target.fqy.BaseCommand)
+			if (target != null && target.Command.IsParent && command != target.Command.BaseCommand && command.BaseCommand != target.Command.BaseCommand)
 			{
 				this.a(target, false);
 				return;
@@ -2065,10 +2065,10 @@ namespace Janus.Windows.UI.Internal
 			}
 			Point clientPoint = PointToClient(screenPoint);
 			JNSCL item = b(clientPoint.Y);
-			if (item != null && !item.fqy.R())
+			if (item != null && !item.Command.R())
 			{
 				ftw = null;
-				b(item.fqy);
+				b(item.Command);
 				ChildMenu = null;
 				u().a(Point.Empty, 0);
 			}
@@ -2087,12 +2087,12 @@ namespace Janus.Windows.UI.Internal
 			}
 			Point clientPoint = PointToClient(screenPoint);
 			JNSCL item = b(clientPoint.Y);
-			if (item != null && !item.fqy.R())
+			if (item != null && !item.Command.R())
 			{
-				b(item.fqy);
-				Rectangle bounds = item.fqv;
+				b(item.Command);
+				Rectangle bounds = item.Bounds;
 				bounds.Location = PointToScreen(bounds.Location);
-				Janus.Windows.UI.CommandBars.JNSV dragger = new Janus.Windows.UI.CommandBars.JNSV(t().CommandManager, item.fqy, Commands, bounds);
+				Janus.Windows.UI.CommandBars.JNSV dragger = new Janus.Windows.UI.CommandBars.JNSV(t().CommandManager, item.Command, Commands, bounds);
 				dragger.gwz();
 				return item;
 			}
@@ -2158,7 +2158,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (ftw != null)
 			{
-				return fsa.a(ftw);
+				return fsa[ftw];
 			}
 			return null;
 		}
@@ -2170,14 +2170,14 @@ namespace Janus.Windows.UI.Internal
 			get
 			{
 				Point clientPoint = this.PointToClient(System.Windows.Forms.Cursor.Position);
-				if (fse != null && fse.fqv.Contains(clientPoint))
+				if (fse != null && fse.Bounds.Contains(clientPoint))
 				{
 					return Cursors.SizeAll;
 				}
 				JNSCL item = this.a(clientPoint.X, clientPoint.Y);
-				if (item != null && item.fqy != null && item.fqy.Cursor != null)
+				if (item != null && item.Command != null && item.Command.Cursor != null)
 				{
-					return item.fqy.Cursor;
+					return item.Command.Cursor;
 				}
 				return base.Cursor;
 			}
@@ -2191,7 +2191,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (frt != null)
 			{
-				if (frt.fqy == command)
+				if (frt.Command == command)
 				{
 					Dispose();
 					return;
@@ -2225,8 +2225,8 @@ namespace Janus.Windows.UI.Internal
 			if (fub is UIContextMenu)
 			{
 				UIContextMenu contextMenu = (UIContextMenu) fub;
-				contextMenu.a((JNSCT) null);
-				contextMenu.b(false);
+				contextMenu.SetMenu((JNSCT) null);
+				contextMenu.SetShowFullMenus(false);
 				return;
 			}
 			((UICommandBar) fub).a((JNSCT) null);
@@ -2246,9 +2246,9 @@ namespace Janus.Windows.UI.Internal
 		{
 			fty = new JNSCM(this);
 			ArrayList bars = new ArrayList();
-			if (t().C() != null)
+			if (t().GetSubRow() != null)
 			{
-				bars = t().C().a().a(t().C().e(), false);
+				bars = t().GetSubRow().a().a(t().GetSubRow().RowIndex, false);
 			}
 			else
 			{
@@ -2277,13 +2277,13 @@ namespace Janus.Windows.UI.Internal
 					itemStyle = null;
 					for (int index = 0; index < bar.efe.Count; index++)
 					{
-						JNSCL item = bar.efe.gzy(index);
+						JNSCL item = bar.efe.GetItemAt(index);
 						item.c(false);
-						item.fqx = bar;
+						item.CommandBar = bar;
 						itemStyle = barStyle;
-						if (!item.fqy.O().FormatStyle.a())
+						if (!item.Command.O().FormatStyle.IsEmpty)
 						{
-							itemStyle = itemStyle.a(item.fqy.O().FormatStyle);
+							itemStyle = itemStyle.a(item.Command.O().FormatStyle);
 						}
 						Size size = bar.a(graphics, item, x, y, format, itemStyle, true);
 						// Assures the popup width can fit all commands.
@@ -2314,15 +2314,15 @@ namespace Janus.Windows.UI.Internal
 							{
 								rowHeight = size.Height;
 							}
-							item.a(item.fqy.IsParent);
-							if (item.fqy.Control != null && !((JNSCK) item).a())
+							item.IsDropDown = item.Command.IsParent;
+							if (item.Command.Control != null && !((JNSCK) item).a())
 							{
 								/* Positioning the control in the middle of 
 								 * its available area.
 								 */
-								Control control = item.fqy.Control;
-								int controlX = item.fqv.X + (item.fqv.Width - control.Width) / 2;
-								int controlY = item.fqv.Y + (item.fqv.Height - control.Height) / 2;
+								Control control = item.Command.Control;
+								int controlX = item.Bounds.X + (item.Bounds.Width - control.Width) / 2;
+								int controlY = item.Bounds.Y + (item.Bounds.Height - control.Height) / 2;
 								Rectangle controlBounds = new Rectangle(controlX, controlY, control.Width, control.Height);
 								control.Enabled = ((JNSCK) item).b();
 								control.Font = Font;
@@ -2340,10 +2340,10 @@ namespace Janus.Windows.UI.Internal
 								control.Bounds = controlBounds;
 							}
 							// Adds the command to calculate the maximum height of the row.
-							row.a((JNSCK) item);
-							item.c = true;
-							fty.a((JNSCK) item);
-							fsa.a(position, (JNSCK) item);
+							row.Add((JNSCK) item);
+							item.IsToolButton = true;
+							fty.Add((JNSCK) item);
+							fsa.Insert(position, (JNSCK) item);
 							position ++;
 						}
 					}
@@ -2359,11 +2359,11 @@ namespace Janus.Windows.UI.Internal
 			 */
 			foreach (JNSCL popupItem in fsa)
 			{
-				if (!popupItem.c)
+				if (!popupItem.IsToolButton)
 				{
-					popupItem.fqv.Y += totalHeight;
-					popupItem.fqt.Y += totalHeight;
-					popupItem.fqs.Y += totalHeight;
+					popupItem.Bounds.Y += totalHeight;
+					popupItem.TextRectangle.Y += totalHeight;
+					popupItem.ImageRectangle.Y += totalHeight;
 				}
 			}
 			return totalHeight;
@@ -2460,7 +2460,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (fub is UIContextMenu)
 			{
-				return ((UIContextMenu) fub).k();
+				return ((UIContextMenu) fub).GetView();
 			}
 			return View.SmallIcons;
 		}
@@ -2509,7 +2509,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			foreach (JNSCL item in fsa)
 			{
-				if (((JNSCK) item).a() && item.fqv.Contains(x, y))
+				if (((JNSCK) item).a() && item.Bounds.Contains(x, y))
 				{
 					return item;
 				}
@@ -2518,7 +2518,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				foreach (JNSCL toolItem in fty)
 				{
-					if (toolItem.fqv.Contains(x, y))
+					if (toolItem.Bounds.Contains(x, y))
 					{
 						return toolItem;
 					}
@@ -2531,7 +2531,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			foreach (JNSCL item in fsa)
 			{
-				if (((JNSCK) item).a() && item.fqv.Contains(item.fqv.X, y))
+				if (((JNSCK) item).a() && item.Bounds.Contains(item.Bounds.X, y))
 				{
 					return item;
 				}
@@ -2541,19 +2541,19 @@ namespace Janus.Windows.UI.Internal
 		// Get the scroll button at the position.
 		private JNSCK b(int x, int y)
 		{
-			if (fsd != null && fsd.fqv.Contains(x, y))
+			if (fsd != null && fsd.Bounds.Contains(x, y))
 			{
 				return fsd;
 			}
-			else if (fsb != null && fsb.fqv.Contains(x, y))
+			else if (fsb != null && fsb.Bounds.Contains(x, y))
 			{
 				return fsb;
 			}
-			else if (fsc != null && fsc.fqv.Contains(x, y))
+			else if (fsc != null && fsc.Bounds.Contains(x, y))
 			{
 				return fsc;
 			}
-			else if (fse != null && fse.fqv.Contains(x, y))
+			else if (fse != null && fse.Bounds.Contains(x, y))
 			{
 				return fse;
 			}
@@ -2621,7 +2621,7 @@ namespace Janus.Windows.UI.Internal
 		// Tears the popup off into a floating command bar.
 		private void y()
 		{
-			UICommandBar commandBar = u().CommandBars.a(frt.fqy.BaseCommand);
+			UICommandBar commandBar = u().CommandBars.FindByBaseCommand(frt.Command.BaseCommand);
 			foreach (Control control in Controls)
 			{
 				control.Resize -= new EventHandler(a);
@@ -2630,9 +2630,9 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (commandBar == null)
 			{
-				string barKey = u().a(frt.fqy.Key);
+				string barKey = u().a(frt.Command.Key);
                 commandBar = new UICommandBar(barKey);
-				commandBar.a(frt.fqy.BaseCommand);
+				commandBar.a(frt.Command.BaseCommand);
 				u().CommandBars.Add(commandBar);
 			}
 			if (commandBar == null || !u().CommandBars.Contains(commandBar))
@@ -2649,7 +2649,7 @@ namespace Janus.Windows.UI.Internal
 					commandBar.DockStyle = BarsDockStyle.Floating;
 				}
 				{
-					Rectangle gripBounds = fse.fqv;
+					Rectangle gripBounds = fse.Bounds;
 					gripBounds.Inflate(10, 10);
 					gripBounds.Location = PointToScreen(gripBounds.Location);
 					Visible = false;
@@ -2692,7 +2692,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (frt != null)
 			{
-				fub.SelectedCommand = frt.fqy;
+				fub.SelectedCommand = frt.Command;
 			}
 			JNSCK scrollButton = b(e.X, e.Y);
 			a(scrollButton);
@@ -2704,14 +2704,14 @@ namespace Janus.Windows.UI.Internal
 				return;
 			}
 			JNSCL item = this.a(e.X, e.Y);
-			if (item != null && !item.fqy.d())
+			if (item != null && !item.Command.d())
 			{
 				item = null;
 			}
 			if (item != F())
 			{
 				b(item);
-				if (item != null && item.fqy != null && item.fqy.IsParent)
+				if (item != null && item.Command != null && item.Command.IsParent)
 				{
 					if ((ChildMenu == null || ChildMenu.frt != item))
 					{
@@ -2731,14 +2731,14 @@ namespace Janus.Windows.UI.Internal
 			base.OnDoubleClick(e);
 			Point clientPoint = PointToClient(System.Windows.Forms.Cursor.Position);
 			JNSCL item = this.a(clientPoint.X, clientPoint.Y);
-			if (item != null && ((JNSCK) item).b() && item.fqy.IsParent)
+			if (item != null && ((JNSCK) item).b() && item.Command.IsParent)
 			{
-				foreach (UICommand command in item.fqy.Commands)
+				foreach (UICommand command in item.Command.Commands)
 				{
-					if (command.IsEnabled && command.IsVisible && command.B())
+					if (command.IsEnabled && command.IsVisible && command.IsDefault)
 					{
 						B();
-						command.ac();
+						command.PerformOnClick();
 					}
 				}
 			}
@@ -2751,11 +2751,11 @@ namespace Janus.Windows.UI.Internal
 			if (e.Button == MouseButtons.Left && fsp)
 			{
 				JNSCL item = this.a(e.X, e.Y);
-				if (item != null && item.fqy.d())
+				if (item != null && item.Command.d())
 				{
-					if (!item.fqy.IsParent || (fty != null && fty.gzx(item)))
+					if (!item.Command.IsParent || (fty != null && fty.Contains(item)))
 					{
-						if (item.fqy.CommandManager != null)
+						if (item.Command.CommandManager != null)
 						{
 							if (t() != null)
 							{
@@ -2763,17 +2763,17 @@ namespace Janus.Windows.UI.Internal
 								t().CommandManager.d((UICommandBar) null);
 							}
 						}
-						else if (frt != null && frt.fqy.CommandType == CommandType.MdiList && t() != null)
+						else if (frt != null && frt.Command.CommandType == CommandType.MdiList && t() != null)
 						{
 							t().CommandManager.d((UICommandBar) null);
 						}
 						B();
-						item.fqy.ac();
+						item.Command.PerformOnClick();
 						if (t() != null)
 						{
 							t().efm = false;
 						}
-						if (item.fqy.IsParent)
+						if (item.Command.IsParent)
 						{
 							p();
 						}						
@@ -2784,7 +2784,7 @@ namespace Janus.Windows.UI.Internal
 		// Indicates whether the mouse has left the grip area far enough to tear the popup off.
 		internal bool c(int x, int y)
 		{
-            Rectangle gripArea = fse.fqv;
+            Rectangle gripArea = fse.Bounds;
 			gripArea.Inflate(10, 10);
 			if (!gripArea.Contains(x, y))
 			{
@@ -2822,8 +2822,8 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (fui == VisualStyle.Standard)
 				{
-					graphics.DrawLine(SystemPens.ControlDark, item.fqv.X + 13, item.fqv.Y + 5, item.fqv.Right - 13, item.fqv.Y + 5);
-					graphics.DrawLine(SystemPens.ControlLightLight, item.fqv.X + 13, item.fqv.Y + 6, item.fqv.Right - 13, item.fqv.Y + 6);
+					graphics.DrawLine(SystemPens.ControlDark, item.Bounds.X + 13, item.Bounds.Y + 5, item.Bounds.Right - 13, item.Bounds.Y + 5);
+					graphics.DrawLine(SystemPens.ControlLightLight, item.Bounds.X + 13, item.Bounds.Y + 6, item.Bounds.Right - 13, item.Bounds.Y + 6);
 				}
 				else
 				{
@@ -2836,7 +2836,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
 					}
-					graphics.DrawLine(pen, item.fqv.X + item.fqs.Width + 8, item.fqv.Y + 1, item.fqv.Right, item.fqv.Y + 1);
+					graphics.DrawLine(pen, item.Bounds.X + item.ImageRectangle.Width + 8, item.Bounds.Y + 1, item.Bounds.Right, item.Bounds.Y + 1);
 					pen.Dispose();
 					pen = null;
 				}
@@ -2844,7 +2844,7 @@ namespace Janus.Windows.UI.Internal
 			else
 			{
 				Pen pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
-				graphics.DrawLine(pen, item.fqv.X + 1, item.fqv.Y + 3, item.fqv.Right - 2, item.fqv.Y + 3);
+				graphics.DrawLine(pen, item.Bounds.X + 1, item.Bounds.Y + 3, item.Bounds.Right - 2, item.Bounds.Y + 3);
 				pen.Dispose();
 				pen = null;
 			}		
@@ -2854,7 +2854,7 @@ namespace Janus.Windows.UI.Internal
 		{
             UIFormatStyle backStyle = null;
 
-		    Rectangle bounds = item.fqv;
+		    Rectangle bounds = item.Bounds;
             bounds.Inflate(-2, -2);
             Brush brush = null;
 			Color borderColor = Color.Empty;
@@ -2946,14 +2946,14 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (!hasImageArea || item.c() || item.d())
 			{
-				Rectangle bounds = item.fqv;
+				Rectangle bounds = item.Bounds;
 				/* Identify that the popup has hidden items
 				 * and needs special drawing.
 				 */
-				if (item.fqz)
+				if (item.IsChecked)
 				{
 					Pen linePen;
-					if (item.fqy.V())
+					if (item.Command.V())
 					{
 						linePen = SystemPens.ControlDark;
 					}
@@ -2982,13 +2982,13 @@ namespace Janus.Windows.UI.Internal
 								view = View.SmallIcons;
 							}
 						}
-						Image image = JNSCH.gzv(ImageList(item.fqy), item, view);
+						Image image = JNSCH.gzv(ImageList(item.Command), item, view);
 						if (image != null)
 						{
 							bounds.X += fsn.Width - 1;
 							bounds.Width -= fsn.Width - 1;
 						}
-						else if (item.fqy.IsChecked)
+						else if (item.Command.IsChecked)
 						{
 							int checkWidth;
 							if (fue)
@@ -2997,7 +2997,7 @@ namespace Janus.Windows.UI.Internal
 							}
 							else
 							{
-								checkWidth = item.fqs.Width;
+								checkWidth = item.ImageRectangle.Width;
 							}
 							bounds.X += checkWidth - 1;
 							bounds.Width -= checkWidth - 1;
@@ -3019,7 +3019,7 @@ namespace Janus.Windows.UI.Internal
 				}
 				else
 				{
-					borderPen = new Pen(style.a(item.c() || item.d(), false));
+					borderPen = new Pen(style.GetAccessibilityColor(item.c() || item.d(), false));
 					JNSCH.a(graphics, style, fsq, bounds);
 				}
 				if (fui != VisualStyle.Standard)
@@ -3050,28 +3050,28 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (fuf == null)
 				{
-					Rectangle textArea = item.fqt;
-					textArea.Width += item.fqv.Right - item.fqt.Right;
+					Rectangle textArea = item.TextRectangle;
+					textArea.Width += item.Bounds.Right - item.TextRectangle.Right;
 					textArea.Inflate(-1, -1);
 					JNSCH.a(graphics, style, fsq, textArea);
-					if (item.fqy.V())
+					if (item.Command.V())
 					{
 						if (hasImageArea && fui != VisualStyle.Standard)
 						{
-							JNSCH.a(graphics, infrequentStyle, fsq, item.fqs);
+							JNSCH.a(graphics, infrequentStyle, fsq, item.ImageRectangle);
 						}
 					}
 				}
 				else
 				{
-					if (item.fqy.V())
+					if (item.Command.V())
 					{
 						if (hasImageArea)
 						{
-							Brush imageAreaBrush = fuf.b(item.fqs);
+							Brush imageAreaBrush = fuf.b(item.ImageRectangle);
 							if (imageAreaBrush != null)
 							{
-								graphics.FillRectangle(imageAreaBrush, item.fqs);
+								graphics.FillRectangle(imageAreaBrush, item.ImageRectangle);
 								imageAreaBrush.Dispose();
 								imageAreaBrush = null;
 							}
@@ -3143,22 +3143,22 @@ namespace Janus.Windows.UI.Internal
 			UIFormatStyle infrequentStyle = new UIFormatStyle(fsm.InfrequentItemsFormatStyle);
 			foreach (JNSCL item in fsa)
 			{
-				if (!item.c)
+				if (!item.IsToolButton)
 				{
 					if (((JNSCK) item).a())
 					{
 						// Infrequent items are hidden while they are being expanded.
-						if (!fsk || !item.fqy.V())
+						if (!fsk || !item.Command.V())
 						{
-							Rectangle visibleArea = Rectangle.Intersect(clip, item.fqv);
+							Rectangle visibleArea = Rectangle.Intersect(clip, item.Bounds);
 							if (!visibleArea.IsEmpty)
 							{
-								UIFormatStyle itemStyle = this.a(item, baseStyle, item.d(), item.c(), item.fqy.V(), false, false);
+								UIFormatStyle itemStyle = this.a(item, baseStyle, item.d(), item.c(), item.Command.V(), false, false);
 								if (ftc)
 								{
 									this.a(graphics, item, format, itemStyle, baseStyle);
 								}
-								else if (item.fqy.R())
+								else if (item.Command.R())
 								{
 									this.a(graphics, item);
 								}
@@ -3186,7 +3186,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (fse != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fse.fqv);
+				Rectangle visibleArea = Rectangle.Intersect(clip, fse.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					if (fuf != null)
@@ -3195,7 +3195,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else if (fui == VisualStyle.Standard)
 					{
-						Rectangle gripBounds = fse.fqv;
+						Rectangle gripBounds = fse.Bounds;
 						gripBounds.Inflate(-1, -1);
 						if (fse.c() || fse.d())
 						{
@@ -3230,12 +3230,12 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (fsd != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsd.fqv);
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsd.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					if (fuf != null)
 					{
-						Rectangle buttonBounds = fsd.fqv;
+						Rectangle buttonBounds = fsd.Bounds;
 						buttonBounds.Inflate(-1, -1);
 
 						Brush brush = fuf.a(true, fsd.d(), fsd.c());
@@ -3268,7 +3268,7 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the bottom scroll button.
 			if (fsc != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsc.fqv);
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsc.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
@@ -3277,7 +3277,7 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the top scroll button.
 			if (fsb != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsb.fqv);
+				Rectangle visibleArea = Rectangle.Intersect(clip, fsb.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
@@ -3297,11 +3297,11 @@ namespace Janus.Windows.UI.Internal
 				if (((JNSCK) item).a())
 				{
 					// Infrequent items are hidden while they are being expanded.
-					if (!fsk || !item.fqy.V())
+					if (!fsk || !item.Command.V())
 					{
-						if (!Rectangle.Intersect(clip, item.fqv).IsEmpty)
+						if (!Rectangle.Intersect(clip, item.Bounds).IsEmpty)
 						{
-							if (item.fqy.R())
+							if (item.Command.R())
 							{
 								itemStyle = a(item, baseStyle, false, false, false, false, true);
 								this.a(graphics, item);
@@ -3310,13 +3310,13 @@ namespace Janus.Windows.UI.Internal
 							{
 								if (item.c() || item.d())
 								{
-									Rectangle bounds = item.fqv;
+									Rectangle bounds = item.Bounds;
                                     graphics.FillRectangle(SystemBrushes.Highlight, bounds);
 									this.b(graphics, item, format, highlightStyle, highlightStyle);
 								}
 								else
 								{
-									itemStyle = a(item, baseStyle, item.d(), item.c(), item.fqy.V(), item.fqy.IsChecked, true);
+									itemStyle = a(item, baseStyle, item.d(), item.c(), item.Command.V(), item.Command.IsChecked, true);
 									this.b(graphics, item, format, itemStyle, baseStyle);
 								}
 							}
@@ -3331,7 +3331,7 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the expand button.
 			if (fsd != null)
 			{
-				if (!Rectangle.Intersect(clip, fsd.fqv).IsEmpty)
+				if (!Rectangle.Intersect(clip, fsd.Bounds).IsEmpty)
 				{
 					if (fsd.c())
 					{
@@ -3346,7 +3346,7 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the bottom scroll button.
 			if (fsc != null)
 			{
-				if (!Rectangle.Intersect(clip, fsc.fqv).IsEmpty)
+				if (!Rectangle.Intersect(clip, fsc.Bounds).IsEmpty)
 				{
 					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
 				}
@@ -3354,7 +3354,7 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the top scroll button.
 			if (fsb != null)
 			{
-				if (!Rectangle.Intersect(clip, fsb.fqv).IsEmpty)
+				if (!Rectangle.Intersect(clip, fsb.Bounds).IsEmpty)
 				{
 					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
 				}
@@ -3362,13 +3362,13 @@ namespace Janus.Windows.UI.Internal
 			// Drawing the grip.
 			if (fse != null)
 			{
-				Rectangle gripBounds = fse.fqv;
+				Rectangle gripBounds = fse.Bounds;
 				// Because its image size can be variable.
-				gripBounds.Inflate((40 - fse.fqv.Width) / 2, -1);
+				gripBounds.Inflate((40 - fse.Bounds.Width) / 2, -1);
 				gripBounds.Height -= 1;
 				if (fse.c() || fse.d())
 				{
-                    graphics.FillRectangle(SystemBrushes.Highlight, fse.fqv);					
+                    graphics.FillRectangle(SystemBrushes.Highlight, fse.Bounds);					
 				}
 				JNSCX.a(graphics, gripBounds, false);
 			}
@@ -3395,16 +3395,16 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (fse != null)
 				{
-					y += fse.fqv.Height;
+					y += fse.Bounds.Height;
 				}
 			}
 			else if (ftv >= fsa.Count)
 			{
-				item = (JNSCL) fsa.a(fsa.Count - 1);
+				item = (JNSCL) fsa[fsa.Count - 1];
 			}
 			else
 			{
-				item = (JNSCL) fsa.a(ftv);
+				item = (JNSCL) fsa[ftv];
 			}
 			JNSCL nextItem;
 			if (item != null)
@@ -3413,24 +3413,24 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (ftv < fsa.Count - 1)
 					{
-						nextItem = (JNSCL) fsa.a(ftv + 1);
-						if (!nextItem.fqy.R())
+						nextItem = (JNSCL) fsa[ftv + 1];
+						if (!nextItem.Command.R())
 						{
-							y = nextItem.fqv.Top;
+							y = nextItem.Bounds.Top;
 						}
 						else
 						{
-							y = item.fqv.Bottom - 6;
+							y = item.Bounds.Bottom - 6;
 						}
 					}
 					else
 					{
-						y = item.fqv.Bottom - 6;
+						y = item.Bounds.Bottom - 6;
 					}
 				}
 				else
 				{
-					y = item.fqv.Top;
+					y = item.Bounds.Top;
 				}
 			}
 			Rectangle clientArea = ClientRectangle;
@@ -3463,14 +3463,14 @@ namespace Janus.Windows.UI.Internal
 			if (frq)
 			{
 				UICommand selected = null;
-				if (F() != null && F().fqy != null)
+				if (F() != null && F().Command != null)
 				{
-					selected = fuk.fqy;
+					selected = fuk.Command;
 				}
 				this.a(e.Graphics, format);
 				if (selected != null)
 				{
-					this.b(fsa.a(selected));
+					this.b(fsa[selected]);
 				}
 			}
 			UIFormatStyle style = null;
@@ -3529,14 +3529,14 @@ namespace Janus.Windows.UI.Internal
 				{
 					foreach (JNSCL toolItem in fty)
 					{
-						toolItem.fqx.a(e.Graphics, fuf, toolItem, toolItem.fqx.O(), format, e.ClipRectangle);
+						toolItem.CommandBar.a(e.Graphics, fuf, toolItem, toolItem.CommandBar.O(), format, e.ClipRectangle);
 					}
 				}				
 			}		
 			// Internal Drag & Drop.			
 			if (o() != null)
 			{
-				this.b(e.Graphics, o().fqv);
+				this.b(e.Graphics, o().Bounds);
 			}
 			if (fuf != null)
 			{
@@ -3617,7 +3617,7 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 				// Child popup of a tool button popup.
-				else if (fub is JNSCT && fui == VisualStyle.OfficeXP && ((JNSCT) fub).ftc && !frt.c)
+				else if (fub is JNSCT && fui == VisualStyle.OfficeXP && ((JNSCT) fub).ftc && !frt.IsToolButton)
 				{
 					pen = new Pen(fsm.ImageAreaFormatStyle.a());
 					Point parentLocation = fsj.Location;	
@@ -3664,11 +3664,11 @@ namespace Janus.Windows.UI.Internal
 		
 		private void b(Graphics graphics, JNSCL item, StringFormat format, UIFormatStyle style, UIFormatStyle baseStyle)
 		{
-			if (item.fqy.B() && item.fqy.IsEnabled)
+			if (item.Command.IsDefault && item.Command.IsEnabled)
 			{
 				style.FontBold = TriState.True;
 			}
-            this.a(graphics, item, format, style.hbi(Font), style.a(), baseStyle, style.BackColor, style.ForeColor);
+            this.a(graphics, item, format, style.hbi(Font), style.ComputedForegroundBrush, baseStyle, style.BackColor, style.ForeColor);
 		}
 		
 		private void a(Graphics graphics, JNSCL item, Rectangle bounds, UIFormatStyle baseStyle, Color backColor)
@@ -3684,7 +3684,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (!fug || !ftf)
 					{
-						checkStyle = a(item, baseStyle, true, item.c(), item.fqy.V(), true, false);
+						checkStyle = a(item, baseStyle, true, item.c(), item.Command.V(), true, false);
 					}
 					JNSCH.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((JNSCK) item).b());
 				}
@@ -3716,14 +3716,14 @@ namespace Janus.Windows.UI.Internal
 		{
 			try
 			{
-				Rectangle imageBounds = item.fqs;
-				if (item.fqz)
+				Rectangle imageBounds = item.ImageRectangle;
+				if (item.IsChecked)
 				{
 					imageBounds.Y += 1;
 					imageBounds.Height -= 1;
 				}
 				Size imageSize = Size.Empty;
-				bool drawCheck = item.fqy.IsChecked;
+				bool drawCheck = item.Command.IsChecked;
 				if (backColor.IsEmpty)
 				{
 					backColor = SystemColors.Control;
@@ -3732,9 +3732,9 @@ namespace Janus.Windows.UI.Internal
 				ImageAttributes attributes;
 				ColorMap colorMap;
 				ColorMap[] colorMaps;
-				if (item.fqy.p() != null)
+				if (item.Command.p() != null)
 				{
-					imageSize = this.a(v(), item.fqy);
+					imageSize = this.a(v(), item.Command);
 					imageBounds.X += (imageBounds.Width - imageSize.Width) / 2;
 					imageBounds.Y += (imageBounds.Height - imageSize.Height) / 2;
 					imageBounds.Size = imageSize;
@@ -3743,22 +3743,22 @@ namespace Janus.Windows.UI.Internal
 						this.a(graphics, item, imageBounds, baseStyle, backColor);
 						drawCheck = false;
 					}
-					maskColor = item.fqy.m();
-					if (!(maskColor.IsEmpty) && item.fqy.CommandType == CommandType.ColorPickerCommand)
+					maskColor = item.Command.m();
+					if (!(maskColor.IsEmpty) && item.Command.CommandType == CommandType.ColorPickerCommand)
 					{
 						attributes = new ImageAttributes();
 						colorMap = new ColorMap();
-						colorMap.NewColor = (Color) item.fqy.ControlValue;
-						colorMap.OldColor = item.fqy.m();
+						colorMap.NewColor = (Color) item.Command.ControlValue;
+						colorMap.OldColor = item.Command.m();
 						colorMaps = new ColorMap[1];
 						colorMaps[0] = colorMap;
 						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
-						JNSCH.a(graphics, item.fqy.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
+						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
 						attributes.Dispose();
 					}
 					else
 					{
-						JNSCH.a(graphics, item.fqy.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
 					}
 				}
 				else
@@ -3771,12 +3771,12 @@ namespace Janus.Windows.UI.Internal
 							view = View.SmallIcons;
 						}
 					}
-					ImageList imageList = ImageList(item.fqy);
+					ImageList imageList = ImageList(item.Command);
 					Image image = JNSCH.gzv(imageList, item, view);
 					int imageIndex = JNSCH.a(imageList, item, view);
 					if (image != null)
 					{
-						imageSize = this.a(v(), item.fqy);
+						imageSize = this.a(v(), item.Command);
 						imageBounds.X += (imageBounds.Width - imageSize.Width) / 2;
 						imageBounds.Y += (imageBounds.Height - imageSize.Height) / 2;
 						imageBounds.Size = imageSize;
@@ -3799,13 +3799,13 @@ namespace Janus.Windows.UI.Internal
 								JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, frameBounds, BorderStyle.RaisedLight3D);
 							}
 						}
-						maskColor = item.fqy.m();
-						if (!(maskColor.IsEmpty) && item.fqy.CommandType == CommandType.ColorPickerCommand)
+						maskColor = item.Command.m();
+						if (!(maskColor.IsEmpty) && item.Command.CommandType == CommandType.ColorPickerCommand)
 						{
 							ImageAttributes remapAttributes = new ImageAttributes();
 							ColorMap remap = new ColorMap();
-							remap.NewColor = (Color) item.fqy.ControlValue;
-							remap.OldColor = item.fqy.m();
+							remap.NewColor = (Color) item.Command.ControlValue;
+							remap.OldColor = item.Command.m();
 							ColorMap[] remapTable = new ColorMap[1];
 							remapTable[0] = remap;
 							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
@@ -3823,11 +3823,11 @@ namespace Janus.Windows.UI.Internal
 					if (item.c() || item.d())
 					{
 						SolidBrush grayBrush = new SolidBrush(SystemColors.GrayText);
-						graphics.DrawString(item.fqu, font, grayBrush, item.fqt, format);
+						graphics.DrawString(item.Text, font, grayBrush, item.TextRectangle, format);
 						if (item.a() != bm.a(""))
 						{
 							format.Alignment = StringAlignment.Far;
-							graphics.DrawString(item.a(), font, grayBrush, item.fqt, format);
+							graphics.DrawString(item.a(), font, grayBrush, item.TextRectangle, format);
 							format.Alignment = StringAlignment.Near;
 						}
 						grayBrush.Dispose();
@@ -3835,24 +3835,24 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						ControlPaint.DrawStringDisabled(graphics, item.fqu, font, backColor, item.fqt, format);
+						ControlPaint.DrawStringDisabled(graphics, item.Text, font, backColor, item.TextRectangle, format);
 						if (item.a() != bm.a(""))
 						{
 							format.Alignment = StringAlignment.Far;
-							ControlPaint.DrawStringDisabled(graphics, item.a(), font, backColor, item.fqt, format);
+							ControlPaint.DrawStringDisabled(graphics, item.a(), font, backColor, item.TextRectangle, format);
 							format.Alignment = StringAlignment.Near;
 						}
 					}
 				}
 				else if (textBrush != null)
 				{
-					Rectangle textBounds = item.fqt;
-					if (item.fqz)
+					Rectangle textBounds = item.TextRectangle;
+					if (item.IsChecked)
 					{
 						textBounds.Y += 1;
 						textBounds.Height -= 1;
 					}
-					graphics.DrawString(item.fqu, font, textBrush, textBounds, format);
+					graphics.DrawString(item.Text, font, textBrush, textBounds, format);
 					if (item.a() != bm.a(""))
 					{
 						format.Alignment = StringAlignment.Far;
@@ -3861,7 +3861,7 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 				// Drawing the arrow.
-				if (item.fqy.IsParent)
+				if (item.Command.IsParent)
 				{
 					Rectangle arrowBounds;
 					if (ftc)
@@ -3879,11 +3879,11 @@ namespace Janus.Windows.UI.Internal
 						}
 						if (!fug || !ftf)
 						{
-							arrowBounds = new Rectangle(item.fqv.Right - 19, item.fqv.Y, 17, item.fqv.Height);
+							arrowBounds = new Rectangle(item.Bounds.Right - 19, item.Bounds.Y, 17, item.Bounds.Height);
 						}
 						else
 						{
-							arrowBounds = new Rectangle(item.fqv.Right - 17, item.fqv.Y, 17, item.fqv.Height);
+							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
 						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
 						{
@@ -3911,11 +3911,11 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (!fug || !ftf)
 						{
-							arrowBounds = new Rectangle(item.fqv.Right - 19, item.fqv.Y, 17, item.fqv.Height);
+							arrowBounds = new Rectangle(item.Bounds.Right - 19, item.Bounds.Y, 17, item.Bounds.Height);
 						}
 						else
 						{
-							arrowBounds = new Rectangle(item.fqv.Right - 17, item.fqv.Y, 17, item.fqv.Height);
+							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
 						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
 						{
@@ -3981,17 +3981,17 @@ namespace Janus.Windows.UI.Internal
 		
 		private void a(Graphics graphics, JNSCK button, UIFormatStyle style, bool hasImageArea)
 		{
-			Brush brush = style.a(button.fqv);
+			Brush brush = style.a(button.Bounds);
 			if (style.ForeColor.IsEmpty)
 			{
 				style.ForeColor = SystemColors.ControlText;
 			}
-			this.a(graphics, button, brush, style.BackColor, style.a(button.c() || button.d(), false), style.ForeColor, hasImageArea);
+			this.a(graphics, button, brush, style.BackColor, style.GetAccessibilityColor(button.c() || button.d(), false), style.ForeColor, hasImageArea);
 		}
 		
 		private void a(Graphics graphics, JNSCK button, Brush brush, Color backColor, Color borderColor, Color foreColor, bool hasImageArea)
 		{
-			Rectangle bounds = button.fqv;
+			Rectangle bounds = button.Bounds;
 			Pen pen;
 			if (brush != null)
 			{
@@ -4021,7 +4021,7 @@ namespace Janus.Windows.UI.Internal
 			}		
 			int lineCount;
 			int lineY;
-			if (button.fqu == bm.a("\u001C65;.34=\u0018;("))
+			if (button.Text == bm.a("\u001C65;.34=\u0018;("))
 			{
 				// Drawing 3 lines in the middle of the button.
 				lineCount = 3;
@@ -4053,7 +4053,7 @@ namespace Janus.Windows.UI.Internal
 				}
 			}
 			Image image = null;
-			if (button.fqu == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
+			if (button.Text == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
 			{
 				if (fui == VisualStyle.Standard)
 				{
@@ -4068,23 +4068,23 @@ namespace Janus.Windows.UI.Internal
 				image = JNSCH.a(bm.a(""));
 				if (fui == VisualStyle.Office2003)
 				{
-					Rectangle ballBounds = button.fqv;
+					Rectangle ballBounds = button.Bounds;
 					ballBounds.Inflate(0, -2);
 					this.a(graphics, ballBounds, button.c(), image);
 					return;
 				}
 			}		
-			else if (button.fqu == bm.a("\u00185..57\u0008?8;("))
+			else if (button.Text == bm.a("\u00185..57\u0008?8;("))
 			{
 				image = JNSCH.a(bm.a(""));
 			}
-			else if (button.fqu == bm.a("\u000E5*\u0008?8;("))
+			else if (button.Text == bm.a("\u000E5*\u0008?8;("))
 			{
 				image = JNSCH.a(bm.a("\u000F*\u001B((5-t87*"));
 			}
 			if (image != null)
 			{
-				bounds = button.fqv;
+				bounds = button.Bounds;
 				JNSCH.a(graphics, image, bounds, foreColor);
 			}
 		}
@@ -4137,7 +4137,7 @@ namespace Janus.Windows.UI.Internal
 			if (frv == null)
 			{
 				frv = new Timer();
-				if (fty != null && fty.gzx(fuk))
+				if (fty != null && fty.Contains(fuk))
 				{
 					frv.Interval = 600;
 				}
@@ -4305,13 +4305,13 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (E() != null)
 				{
-					return E().fqy;
+					return E().Command;
 				}
 				return null;
 			}
 			set
 			{
-				a(fsa.a(value));
+				a(fsa[value]);
 			}
 		}
 
@@ -4364,7 +4364,7 @@ namespace Janus.Windows.UI.Internal
 				if (fuk != null)
 				{
 					H();
-					if (fuk.fqy.Control != null && fuk.fqy.Control.ContainsFocus)
+					if (fuk.Command.Control != null && fuk.Command.Control.ContainsFocus)
 					{
 						return;
 					}
@@ -4373,21 +4373,21 @@ namespace Janus.Windows.UI.Internal
 					{
 						B();
                     }
-					fuk.fqy.ae();
+					fuk.Command.ae();
 				}
 				fuk = item;
 				if (fuk != null)
 				{
-					if (fuk.fqy.ToolTipText.Length > 0)
+					if (fuk.Command.ToolTipText.Length > 0)
 					{
-						this.a(fuk.fqy.ToolTipText);
+						this.a(fuk.Command.ToolTipText);
 					}
 					// Closing the child popup of another command after a delay.
 					if (ChildMenu != null && item != null)
 					{
 						if (ChildMenu.frt != item)
 						{
-							if (fuc.frt != null && fuc.frt.fqy != item.fqy)
+							if (fuc.frt != null && fuc.frt.Command != item.Command)
 							{
 								c(400);
 							}
@@ -4415,16 +4415,16 @@ namespace Janus.Windows.UI.Internal
 							a((JNSCL) null);
 						}
 					}
-					if (fuk.fqy != null)
+					if (fuk.Command != null)
 					{
-						fuk.fqy.ad();
+						fuk.Command.ad();
 					}
 					// Setting the selections in accessible mode.
 					fuk.c(true);
-					fuk.a(AccessibleRole.MenuItem);
+					fuk.AccessibleRole = AccessibleRole.MenuItem;
 					try
 					{
-						AccessibilityNotifyClients(AccessibleEvents.Focus, fuk.fqq);
+						AccessibilityNotifyClients(AccessibleEvents.Focus, fuk.ControlId);
 					}
 					catch
 					{
@@ -4512,7 +4512,7 @@ namespace Janus.Windows.UI.Internal
 				if (fun != null)
 				{
 					ftb = false;
-					if (fun.fqu != bm.a("\u001C65;.34=\u0018;("))
+					if (fun.Text != bm.a("\u001C65;.34=\u0018;("))
 					{
 						// Scroll buttons react quicker.
 						int delay = 100;
@@ -4584,17 +4584,17 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (fun != null)
 			{
-				if (fun.fqu == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
+				if (fun.Text == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
 				{
 					M();
 					return;
 				}
-				if (fun.fqu == bm.a("\u00185..57\u0008?8;("))
+				if (fun.Text == bm.a("\u00185..57\u0008?8;("))
 				{
 					K();
 					return;
 				}
-				if (fun.fqu == bm.a("\u000E5*\u0008?8;("))
+				if (fun.Text == bm.a("\u000E5*\u0008?8;("))
 				{
 					L();
 					return;
@@ -4642,7 +4642,7 @@ namespace Janus.Windows.UI.Internal
 		private void g(Object sender, System.EventArgs e)
 		{
 			B();
-			if (fuk != null && fuk.fqy.IsParent)
+			if (fuk != null && fuk.Command.IsParent)
 			{
 				a(fuk, false);
 				return;
@@ -4652,15 +4652,15 @@ namespace Janus.Windows.UI.Internal
 
 		internal void a(JNSCL item, bool selectFirst)
 		{
-			if (ChildMenu == null || ChildMenu.frt.fqy != item.fqy)
+			if (ChildMenu == null || ChildMenu.frt.Command != item.Command)
 			{
-				UIPopupSettings settings = fsm.a(item.fqy.P(), (UIStateStyles) null);
-				JNSCT popup = new JNSCT(item.fqy.Commands, item, this, settings, ftd);
+				UIPopupSettings settings = fsm.a(item.Command.P(), (UIStateStyles) null);
+				JNSCT popup = new JNSCT(item.Command.Commands, item, this, settings, ftd);
 				popup.fru = false;
 				popup.fsi = false;
 				ChildMenu = popup;
 				popup.frp = selectFirst;
-				popup.b(PointToScreen(item.fqv.Location));
+				popup.b(PointToScreen(item.Bounds.Location));
 			}
 		}
 		// Opens the popups down to the command passed.
@@ -4669,7 +4669,7 @@ namespace Janus.Windows.UI.Internal
 			ftd = false;
 			this.b(location);
 			// Testing if the popup has got the command.
-			JNSCL item = fsa.a(command);
+			JNSCL item = fsa[command];
 			if (item != null)
 			{
 				ftd = true;
@@ -4679,11 +4679,11 @@ namespace Janus.Windows.UI.Internal
 			// Testing parent commands.
 			foreach (JNSCL candidate in fsa)
 			{
-				if (candidate.fqy.R())
+				if (candidate.Command.R())
 				{
 					continue;
 				}
-				if (this.a(command.Key, candidate.fqy))
+				if (this.a(command.Key, candidate.Command))
 				{
 					item = candidate;
 					break;
@@ -4691,12 +4691,12 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (item != null)
 			{
-				UIPopupSettings settings = fsm.a(item.fqy.P(), (UIStateStyles) null);
-				JNSCT popup = new JNSCT(item.fqy.Commands, item, this, settings, ftd);
+				UIPopupSettings settings = fsm.a(item.Command.P(), (UIStateStyles) null);
+				JNSCT popup = new JNSCT(item.Command.Commands, item, this, settings, ftd);
 				popup.fru = false;
 				ChildMenu = popup;
 				popup.frp = true;
-				popup.a(command, PointToScreen(item.fqv.Location));
+				popup.a(command, PointToScreen(item.Bounds.Location));
 			}
 		}
 		// Tests the child commands for a matching Key.
@@ -4767,9 +4767,9 @@ namespace Janus.Windows.UI.Internal
 				else
 				{
 					// Keeps the command whose control has the focus.
-					if (fuk != null && fuk.fqy.Control != null && fuk.fqy.Control.ContainsFocus)
+					if (fuk != null && fuk.Command.Control != null && fuk.Command.Control.ContainsFocus)
 					{
-						fsv = fuk.fqy;
+						fsv = fuk.Command;
 						fuk = null;
 					}
 				}

@@ -11,7 +11,7 @@ namespace Janus.Windows.UI.Internal
     /// nothing, and the scheme colours are the classic ones made from the system colours. Callers
     /// make one only when JNSCW says a theme applies.
     /// </summary>
-    internal class JNSCX
+    internal partial class JNSCX
     {
         private readonly string className;
         private readonly bool office2003;
