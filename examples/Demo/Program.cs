@@ -24,6 +24,7 @@ namespace Demo
             AddButtonBar();
             AddExplorerBar();
             AddUI();
+            AddCommandBars();
         }
 
         internal void Report(string text)
