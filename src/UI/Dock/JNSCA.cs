@@ -16,7 +16,7 @@ namespace Janus.Windows.UI.Dock
         public override void DrawPanelCaptionBackground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle captionBounds, UIFormatStyle captionFormatStyle)
         {
             UIFormatStyle p = new UIFormatStyle();
-            if (panel.ContainsFocus && panel.d())
+            if (panel.ContainsFocus && panel.IsActive)
             {
                 p.BackColor = base.a().a(PanelColors.ActiveCaption);
                 p.BackColorGradient = base.a().a(PanelColors.ActiveCaptionGradient);

@@ -12,8 +12,8 @@ namespace Janus.Windows.UI.Dock
 	internal class TabbedDocumentGroupLayout : JNSBQ
 	{
 		// Variables for managing the tab strip
-		Janus.Windows.UI.Dock.Internal.JNSBM tabStrip;
-		Janus.Windows.UI.Dock.Internal.JNSBK pressedTab;
+		PanelButtonCollection tabStrip;
+		PanelButton pressedTab;
 		Rectangle pressedTabBounds;
 		UIPanelBase hotPanel;
 
@@ -51,28 +51,28 @@ namespace Janus.Windows.UI.Dock
 			{
 				// Generate the tabs for our panels
 				// Генерирует закладки для наших панелей
-				tabStrip = new Janus.Windows.UI.Dock.Internal.JNSBM();
+				tabStrip = new PanelButtonCollection();
 
                 for (int i = 0; i < ff().Count; i++)
 				{
-					Janus.Windows.UI.Dock.Internal.JNSBK tab;
+					PanelButton tab;
 
 					// The tab strip is rebuilt on every layout, copying hot and selected flags
 					// from the current state.
-					tab = new Janus.Windows.UI.Dock.Internal.JNSBK((UIPanelBase)ff()[i]);
-					if (tab.a() == hotPanel)
-						tab.fbz = true;
+					tab = new PanelButton((UIPanelBase)ff()[i]);
+					if (tab.Panel == hotPanel)
+						tab.hot = true;
 
-					if (tab.a() == feo.SelectedPanel)
-						tab.fca = true;
+					if (tab.Panel == feo.SelectedPanel)
+						tab.pressed = true;
 
-					tabStrip.a(tab);
+					tabStrip.Add(tab);
 				}
 
 				// Measure the tabs
 				// Измеряет закладки
 				Graphics graphics = this.feo.CreateGraphics();
-				Size size = tabStrip.a(graphics, this.feo.Font, 1);
+				Size size = tabStrip.Measure(graphics, this.feo.Font, 1);
 				graphics.Dispose();
                 // The extra pixel leaves a one-pixel gap above the tabs; the panels are shrunk by
                 // this full height below.
@@ -85,7 +85,7 @@ namespace Janus.Windows.UI.Dock
 				displayRectangle = DisplayRectangle;
 				displayRectangle.Y = displayRectangle.Bottom - height;
 				displayRectangle.Height = height;
-				tabStrip.a(displayRectangle);
+				tabStrip.Bounds = displayRectangle;
                 tabStrip.a(size, displayRectangle.Size);
             }
             else
@@ -129,14 +129,14 @@ namespace Janus.Windows.UI.Dock
 
 		// Attempt to locate a tab for a given point
 		// Попытка определить вкладку для которой указала точка 
-		internal Janus.Windows.UI.Dock.Internal.JNSBK GetTabAt(int x, int y)
+		internal PanelButton GetTabAt(int x, int y)
 		{
 			if (this.tabStrip != null)
 			{
-				foreach (Janus.Windows.UI.Dock.Internal.JNSBK tab in this.tabStrip)
+				foreach (PanelButton tab in this.tabStrip)
 				{
-					Rectangle tabRect = tab.a();
-					tabRect.Offset(this.tabStrip.a().Location);
+					Rectangle tabRect = tab.Bounds;
+					tabRect.Offset(this.tabStrip.Bounds.Location);
 
 					if (tabRect.Contains(x, y))
 					{
@@ -171,7 +171,7 @@ namespace Janus.Windows.UI.Dock
 				}
 
                 if (this.tabStrip != null)
-                    y += this.tabStrip.a().Height;
+                    y += this.tabStrip.Bounds.Height;
 
 				return new System.Drawing.Size(x, y);
 			}
@@ -201,7 +201,7 @@ namespace Janus.Windows.UI.Dock
 				}
 
                 if (y > 0 && this.tabStrip != null)
-                    y += this.tabStrip.a().Height;
+                    y += this.tabStrip.Bounds.Height;
 
 				return new System.Drawing.Size(x, y);
 			}
@@ -215,62 +215,62 @@ namespace Janus.Windows.UI.Dock
 			{
 				Point p = this.feo.PointToClient(screenPoint);
 
-				if (this.tabStrip.a().Contains(p))
+				if (this.tabStrip.Bounds.Contains(p))
 				{
 					Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
-					dropInfo.faz = false;
-					dropInfo.fau = this.feo;
-					dropInfo.fav = ((UIPanelBase)ff()[0]).Bounds;
-					dropInfo.fav.Location = this.feo.PointToScreen(dropInfo.fav.Location);
-					dropInfo.b = Rectangle.Empty;
+					dropInfo.dropInGroup = false;
+					dropInfo.targetPanel = this.feo;
+					dropInfo.bounds = ((UIPanelBase)ff()[0]).Bounds;
+					dropInfo.bounds.Location = this.feo.PointToScreen(dropInfo.bounds.Location);
+					dropInfo.previewBounds = Rectangle.Empty;
 
 					// A point at or left of b() is an insert before the first tab; the marker is
 					// shown over tab 0.
-					if (p.X <= this.tabStrip.b())
+					if (p.X <= this.tabStrip.Padding)
 					{
-						dropInfo.fay = 0;
-						dropInfo.b = this.tabStrip.a(0).a();
+						dropInfo.index = 0;
+						dropInfo.previewBounds = this.tabStrip[0].Bounds;
 					}
 					else
 					{
-						Janus.Windows.UI.Dock.Internal.JNSBK tab = this.GetTabAt(p.X, p.Y);
+						PanelButton tab = this.GetTabAt(p.X, p.Y);
 
 						if (tab != null)
 						{
-							dropInfo.fay = tab.a().x();
+							dropInfo.index = tab.Panel.x();
 
 							// When the panel is moved within the same group from a lower index,
 							// its removal shifts later indices down by one; the +1 makes up for
 							// that.
-							if (panel.ParentGroup == this.feo && panel.x() < dropInfo.fay)
-								dropInfo.fay += 1;
+							if (panel.ParentGroup == this.feo && panel.x() < dropInfo.index)
+								dropInfo.index += 1;
 
-							dropInfo.b = tab.a();
+							dropInfo.previewBounds = tab.Bounds;
 						}
 						else
 						{
 							// A point past the last tab appends the panel. For a foreign panel,
 							// the marker is moved just beyond the last tab.
-							dropInfo.fay = this.feo.Panels.Count;
+							dropInfo.index = this.feo.Panels.Count;
 
-							Rectangle rect = this.tabStrip.a(this.tabStrip.a() - 1).a();
+							Rectangle rect = this.tabStrip[this.tabStrip.Count - 1].Bounds;
 							if (panel.ParentGroup != this.feo)
 								rect.X = rect.Right;
 
-							dropInfo.b = rect;
+							dropInfo.previewBounds = rect;
 						}
 					}
 
-					dropInfo.b.Offset(this.tabStrip.a().Location);
-					dropInfo.b.Location = this.feo.PointToScreen(dropInfo.b.Location);
+					dropInfo.previewBounds.Offset(this.tabStrip.Bounds.Location);
+					dropInfo.previewBounds.Location = this.feo.PointToScreen(dropInfo.previewBounds.Location);
 
 					// The marker is clipped to the width of the panel area and pushed back inside
 					// its right edge.
-					if (dropInfo.b.Width > dropInfo.fav.Width)
-						dropInfo.b.Width = dropInfo.fav.Width;
+					if (dropInfo.previewBounds.Width > dropInfo.bounds.Width)
+						dropInfo.previewBounds.Width = dropInfo.bounds.Width;
 
-					if (dropInfo.b.Right > dropInfo.fav.Right)
-						dropInfo.b.X = dropInfo.fav.Right - dropInfo.b.Width;
+					if (dropInfo.previewBounds.Right > dropInfo.bounds.Right)
+						dropInfo.previewBounds.X = dropInfo.bounds.Right - dropInfo.previewBounds.Width;
 
 					return dropInfo;
 				}
@@ -285,18 +285,18 @@ namespace Janus.Windows.UI.Dock
         {
             if (this.tabStrip != null)
             {
-                Rectangle rect = this.tabStrip.a(this.tabStrip.a() - 1).a();
+                Rectangle rect = this.tabStrip[this.tabStrip.Count - 1].Bounds;
                 rect.X = rect.Right;
 
                 // When no room is left after the last tab, a half-width marker is placed flush
                 // with the strip's right edge.
-                if (rect.Right > this.tabStrip.a().Right)
+                if (rect.Right > this.tabStrip.Bounds.Right)
                 {
                     rect.Width /= 2;
-                    rect.X = this.tabStrip.a().Right - rect.Width;
+                    rect.X = this.tabStrip.Bounds.Right - rect.Width;
                 }
 
-                rect.Offset(this.tabStrip.a().Location);       
+                rect.Offset(this.tabStrip.Bounds.Location);       
 
                 if ((this.feo != null))
                     rect.Location = this.feo.PointToScreen(rect.Location);
@@ -313,16 +313,16 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (e.Button == MouseButtons.Left)
 			{
-				JNSBK tab = this.GetTabAt(e.X, e.Y);
+				PanelButton tab = this.GetTabAt(e.X, e.Y);
 
 				if (tab != null)
 				{
-					if (tab.a() != null)
-						if (tab.a().Enabled)
+					if (tab.Panel != null)
+						if (tab.Panel.Enabled)
 						{
 							// Activate the panel associated with the tab
 							// Активирует панель связанную с вкладкой
-							this.a(tab.a());
+							this.a(tab.Panel);
 							// Ensure that it is active
 							// Удостоверяется в том, что это активно
 							this.a().Activate();
@@ -337,8 +337,8 @@ namespace Janus.Windows.UI.Dock
 								// The pressed tab's bounds are kept in group coordinates. Leaving
 								// them with the button still held starts a panel drag in
 								// ProcessMouseMove.
-								this.pressedTabBounds = this.pressedTab.a();
-								this.pressedTabBounds.Offset(this.tabStrip.a().Location);
+								this.pressedTabBounds = this.pressedTab.Bounds;
+								this.pressedTabBounds.Offset(this.tabStrip.Bounds.Location);
 							}
 						}
 				}
@@ -359,7 +359,7 @@ namespace Janus.Windows.UI.Dock
 				{
 					// Notify the panel that the drag operation should start
 
-					UIPanelBase panel = this.pressedTab.a();
+					UIPanelBase panel = this.pressedTab.Panel;
 
                     // The press is cleared before the drag starts, so the drag can start only once
                     // per press.
@@ -373,7 +373,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				// Hover tracking runs only with no button held. The group repaints only when the
 				// hot panel actually changes.
-				JNSBK hoverTab = this.GetTabAt(e.X, e.Y);
+				PanelButton hoverTab = this.GetTabAt(e.X, e.Y);
 
 				if (hoverTab == null)
 				{
@@ -383,9 +383,9 @@ namespace Janus.Windows.UI.Dock
 						this.feo.S();
 					}
 				}
-				else if (this.hotPanel != hoverTab.a())
+				else if (this.hotPanel != hoverTab.Panel)
 				{
-					this.hotPanel = hoverTab.a();
+					this.hotPanel = hoverTab.Panel;
 					this.feo.S();
 				}
 			}
@@ -415,19 +415,19 @@ namespace Janus.Windows.UI.Dock
 		{
             if (this.tabStrip != null)
             {
-                Janus.Windows.UI.Dock.Internal.JNSBY painter;
+                JNSBY painter;
 
                 painter = feo.PanelManager.g();
 
 				// This dereferences SelectedPanel without a null check, so a tab strip is expected
 				// to exist only while a panel is selected.
-				painter.DrawTabStrip(e.Graphics, this.tabStrip.a(), this.feo.PanelManager.i(), this.feo.SelectedPanel.ac(), Janus.Windows.UI.Dock.PanelDockStyle.Bottom);
+				painter.DrawTabStrip(e.Graphics, this.tabStrip.Bounds, this.feo.PanelManager.i(), this.feo.SelectedPanel.ac(), Janus.Windows.UI.Dock.PanelDockStyle.Bottom);
 
-				Janus.Windows.UI.Dock.Internal.JNSBK tabActive = null;
+				PanelButton tabActive = null;
 
-                foreach (Janus.Windows.UI.Dock.Internal.JNSBK tab in this.tabStrip)
+                foreach (PanelButton tab in this.tabStrip)
 				{
-					if (this.a() == tab.a())
+					if (this.a() == tab.Panel)
 					{
 						tabActive = tab;
 					}
@@ -449,10 +449,10 @@ namespace Janus.Windows.UI.Dock
 
 		// Draws a tab
 		// Рисует вкладку
-		void DrawTab(Graphics g, JNSBY painter, Janus.Windows.UI.Dock.Internal.JNSBK tab)
+		void DrawTab(Graphics g, JNSBY painter, PanelButton tab)
 		{
-			Rectangle bounds = tab.a();
-			Rectangle bounds2 = this.tabStrip.a();
+			Rectangle bounds = tab.Bounds;
+			Rectangle bounds2 = this.tabStrip.Bounds;
 
 			bounds.Offset(bounds2.Location);
 
@@ -460,9 +460,9 @@ namespace Janus.Windows.UI.Dock
 			// Определяет состояние вкладки
 			ButtonState state = ButtonState.Normal;
 
-			if (this.a() == tab.a())
+			if (this.a() == tab.Panel)
 			{
-				if (tab.fbz)
+				if (tab.hot)
 				{
 				    state = ButtonState.Pressed;
 				}
@@ -471,22 +471,22 @@ namespace Janus.Windows.UI.Dock
 					state = ButtonState.Selected;
 				}
 			}
-			else if (tab.fbz)
+			else if (tab.hot)
 			{
 				state = ButtonState.Hot;
 			}
 
 			// Disabled overrides every other state, even for the active tab.
-			if (!tab.a().Enabled)
+			if (!tab.Panel.Enabled)
 			{
 				state = ButtonState.Disabled;
 			}
 
-			UIFormatStyle s = tab.a().a(state);
+			UIFormatStyle s = tab.Panel.a(state);
 
 			// Draw the tab
 			// Рисует вкладку
-			painter.DrawTabHorizontal(g, tab.a(), s, state, bounds);
+			painter.DrawTabHorizontal(g, tab.Panel, s, state, bounds);
 
 		}
 
@@ -520,17 +520,17 @@ namespace Janus.Windows.UI.Dock
 		// Проверяет что информация по drop операции была действительна
         internal override void ProcessChildDropInfo(PanelDropInfo dropInfo)
         {
-            if (dropInfo.faz == true)
+            if (dropInfo.dropInGroup == true)
             {
 				// Only vertical tiles and horizontal tabbed documents keep their nested style. Any
 				// other style is turned into a new tab appended at the end.
-				if (dropInfo.fax != PanelGroupStyle.VerticalTiles && (int)dropInfo.fax != (int)PanelGroupStyle.HorizontalTabbedDocuments)
+				if (dropInfo.groupStyle != PanelGroupStyle.VerticalTiles && (int)dropInfo.groupStyle != (int)PanelGroupStyle.HorizontalTabbedDocuments)
                 {
-                    dropInfo.faz = false;
-					dropInfo.fay = this.ff().Count;
+                    dropInfo.dropInGroup = false;
+					dropInfo.index = this.ff().Count;
                 }
 
-                dropInfo.fau = this.feo;
+                dropInfo.targetPanel = this.feo;
             }
         }
 
@@ -588,23 +588,23 @@ namespace Janus.Windows.UI.Dock
 			{
 				Point p = this.feo.PointToClient(Cursor.Position);
 
-				Janus.Windows.UI.Dock.Internal.JNSBK tab = this.GetTabAt(p.X, p.Y);
+				PanelButton tab = this.GetTabAt(p.X, p.Y);
 
 				if (tab != null)
 				{
-					if (tab.a() != null)
+					if (tab.Panel != null)
 					{
 						// A double click toggles the dock state only for panels set to
 						// ToggleDockState.
-						if (tab.a().k() == CaptionDoubleClickAction.ToggleDockState)
+						if (tab.Panel.k() == CaptionDoubleClickAction.ToggleDockState)
 						{
-							if (tab.a().E())
+							if (tab.Panel.E())
 							{
-								tab.a().DockPanel();
+								tab.Panel.DockPanel();
 							}
 							else
 							{
-								tab.a().UndockPanel();
+								tab.Panel.UndockPanel();
 							}
 						}
 					}

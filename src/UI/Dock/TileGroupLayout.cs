@@ -164,11 +164,11 @@ namespace Janus.Windows.UI.Dock
             // A drop whose style matches this group's own tiling is merged into this group instead
             // of nesting a new group. The insert index is shifted by the target panel's position
             // x(), so it counts within this group.
-            if (dropInfo.faz && dropInfo.fax == feo.GroupStyle)
+            if (dropInfo.dropInGroup && dropInfo.groupStyle == feo.GroupStyle)
             {
-                dropInfo.faz = false;
-				dropInfo.fay = dropInfo.fau.x() + dropInfo.fay;
-                dropInfo.fau = feo;
+                dropInfo.dropInGroup = false;
+				dropInfo.index = dropInfo.targetPanel.x() + dropInfo.index;
+                dropInfo.targetPanel = feo;
             }
         }
 
@@ -336,14 +336,14 @@ namespace Janus.Windows.UI.Dock
             // Apply the reverse change to an adjacent panel
 			// Выполняет обратное изменение смежной панели
 			int panelIndex = ff().IndexOf(panel);
-            // First a visible neighbour is looked for (ag() is taken to mean visible), falling
+            // First a sizable neighbour (IsSizable()) is looked for, falling
             // back to any neighbour. The neighbour takes the opposite change so only two panels
             // move.
-            UIPanelBase adjacentPanel = GetAdjacentPanel(panelIndex, true);
+            UIPanelBase adjacentPanel = GetAdjacentPanel(panelIndex, false);
 
             if (adjacentPanel == null)
             {
-                adjacentPanel = GetAdjacentPanel(panelIndex, false);
+                adjacentPanel = GetAdjacentPanel(panelIndex, true);
             }
 
             if (adjacentPanel == null)
@@ -371,6 +371,64 @@ namespace Janus.Windows.UI.Dock
             RefreshGroupLayout();
         }
 
+		// Places the tiles side by side (vertical) or one above the other (horizontal), each
+		// taking its stored share am() of the room left after the splitters, and records the
+		// splitters between neighbours.
+		internal override void RefreshGroupLayout()
+		{
+			System.Collections.ArrayList list = ff();
+			Rectangle rect = DisplayRectangle;
+			if (list.Count == 0 || rect.Width <= 0 || rect.Height <= 0)
+			{
+				splitters = null;
+				return;
+			}
+
+			int splitterSize = feo.h();
+			int available = (IsVertical() ? rect.Width : rect.Height) - splitterSize * (list.Count - 1);
+			if (available < 0)
+				available = 0;
+
+			int total = 0;
+			foreach (UIPanelBase p in list)
+			{
+				if (p.am() <= 0)
+					p.a(Math.Max(1, available / list.Count));
+				total += p.am();
+			}
+
+			SplitterInfo[] newSplitters = new SplitterInfo[list.Count - 1];
+			int position = IsVertical() ? rect.X : rect.Y;
+			int end = position + available + splitterSize * (list.Count - 1);
+			for (int i = 0; i < list.Count; i++)
+			{
+				UIPanelBase p = (UIPanelBase)list[i];
+				int size;
+				if (i == list.Count - 1)
+					size = end - position;
+				else
+					size = (int)((long)p.am() * available / total);
+
+				if (IsVertical())
+					p.Bounds = new Rectangle(position, rect.Y, size, rect.Height);
+				else
+					p.Bounds = new Rectangle(rect.X, position, rect.Width, size);
+				position += size;
+
+				if (i < list.Count - 1)
+				{
+					Rectangle bounds;
+					if (IsVertical())
+						bounds = new Rectangle(position, rect.Y, splitterSize, rect.Height);
+					else
+						bounds = new Rectangle(rect.X, position, rect.Width, splitterSize);
+					newSplitters[i] = new SplitterInfo(bounds, p, (UIPanelBase)list[i + 1]);
+					position += splitterSize;
+				}
+			}
+			splitters = newSplitters;
+		}
+
 		// Returns an adjacent panel in the group's panels collection
 		// Возвращает смежную панель в коллекции панелей группы
         UIPanelBase GetAdjacentPanel(int index, bool anyPanel)
@@ -378,12 +436,12 @@ namespace Janus.Windows.UI.Dock
            int found = -1;
 
             // Panels after index are searched first, then panels before it; the nearest match on
-            // either side wins. With anyPanel false, only panels whose ag() is true are counted.
+            // either side wins. With anyPanel false, only panels whose IsSizable() is true are counted.
             for (int i = (index + 1); i < this.ff().Count; i++)
             {
                 UIPanelBase uIPanelBase = (UIPanelBase)this.ff()[i];
 
-                if ((anyPanel || uIPanelBase.ag()))
+                if ((anyPanel || uIPanelBase.IsSizable()))
                 {
                     found = i;
                     break;
@@ -396,7 +454,7 @@ namespace Janus.Windows.UI.Dock
                 {
                     UIPanelBase uIPanelBase = (UIPanelBase)this.ff()[i];
                     
-					if ((anyPanel || uIPanelBase.ag()))
+					if ((anyPanel || uIPanelBase.IsSizable()))
                     {
                         found = i;
                         break;
@@ -551,9 +609,9 @@ namespace Janus.Windows.UI.Dock
                     if (!splitter.Bounds.Contains(x, y))
                         continue;
 
-                    // A splitter is hit-tested only if both of its neighbouring panels report ag()
+                    // A splitter is hit-tested only if both of its neighbouring panels report IsSizable()
                     // as true.
-                    if (splitter.Panel1.ag() == false || splitter.Panel2.ag() == false)
+                    if (splitter.Panel1.IsSizable() == false || splitter.Panel2.IsSizable() == false)
                         continue;
 
                     return i;

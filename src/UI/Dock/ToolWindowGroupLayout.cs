@@ -228,18 +228,18 @@ namespace Janus.Windows.UI.Dock
 
                 // Icon takes priority over Image, then the image list. The shared ImageList is
                 // overwritten per panel, so the last panel's list is the one kept.
-                if (imageInfo.fqj != null)
+                if (imageInfo.icon != null)
                 {
                     command.Icon = p.Icon;
                 }
-                else if (imageInfo.fqi != null)
+                else if (imageInfo.image != null)
                 {
                     command.Image = p.Image;
                 }
                 else 
                 {
-                    uICommandManager.ImageList = imageInfo.fqg;
-                    command.ImageIndex = imageInfo.fqh;
+                    uICommandManager.ImageList = imageInfo.imageList;
+                    command.ImageIndex = imageInfo.imageIndex;
                 }
 
 				if (p == this.a())
@@ -257,11 +257,11 @@ namespace Janus.Windows.UI.Dock
 
 		// Caption painting override
 		// Заголовок переопределения покраски
-		internal override bool PaintChildCaptionBar(Graphics g, JNSBG captionBar)
+		internal override bool PaintChildCaptionBar(Graphics g, PanelCaption captionBar)
 		{
 			if (this.captionButtonPressed)
 			{
-				captionBar.a(g, this.captionButtonPressed);
+				captionBar.Draw(g, this.captionButtonPressed);
 				return true;
 			}
 			else

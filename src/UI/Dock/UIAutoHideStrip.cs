@@ -189,7 +189,7 @@ namespace Janus.Windows.UI.Dock
 			panel = Normalize(panel);
 			if (autoHidePanel == null || autoHidePanel.AutoHidePanel != panel)
 			{
-				panelManager.CancelHover();
+				panelManager.w();
 			}
 
 			if (autoHidePanel == null)
@@ -353,7 +353,6 @@ namespace Janus.Windows.UI.Dock
 				if (pgrp == null || panel.ParentGroup == null || pgrp[0].Panel.ParentGroup != panel.ParentGroup)
 				{
 					pgrp = new PotionGroup();
-					pgrp.Add(0);
 					this.descriptors.Add(pgrp);
 				}
 				PotionDescriptor descriptor = new PotionDescriptor(panel);
@@ -439,7 +438,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			try
 			{
-				UIPanelRenderDefault renderer = panelManager.Renderer;
+				JNSBY renderer = panelManager.g();
 				if (panels2 == null || panels2.Count == 0)
 				{
 					renderer.DrawBackground(e.Graphics,ClientRectangle);
@@ -510,7 +509,7 @@ namespace Janus.Windows.UI.Dock
 			catch (Exception){}
 		}
 
-		private void DrawPotion(Graphics g, UIPanelRenderDefault renderer, PotionDescriptor descriptor)
+		private void DrawPotion(Graphics g, JNSBY renderer, PotionDescriptor descriptor)
 		{
 			// Size is recomputed on every paint, so tab bounds follow font and text changes.
 			descriptor.CalculateSize();
@@ -641,7 +640,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.panelManager != null)
 			{
-				panelManager.CalculateAutoHideStripLayout();
+				panelManager.z();
 			}
 			base.OnResize (e);
 		}
@@ -651,7 +650,7 @@ namespace Janus.Windows.UI.Dock
 			base.OnFontChanged (e);
 			if (this.panelManager != null)
 			{
-				panelManager.CalculateAutoHideStripLayout();
+				panelManager.z();
 			}
 		}
 

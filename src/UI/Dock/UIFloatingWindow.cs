@@ -42,7 +42,7 @@ namespace Janus.Windows.UI.Dock
             
             if (panelManager.ContainerControl != null)
             {
-               form = ControlHelper.GetForm(this.panelManager.ContainerControl);
+               form = Janus.Windows.UI.Internal.JNSCH.a(this.panelManager.ContainerControl);
                 if (form != null)
                 {
                     // For an MDI child, the owner becomes the MDI parent, and the floating window
@@ -116,7 +116,7 @@ namespace Janus.Windows.UI.Dock
         {
             // resizingValue is set while UpdateDockControl positions the panel, which prevents a
             // resize feedback loop between panel and window.
-            if (!resizingValue && sender == panel && this.panel.DockingState == PanelDockState.Floating)
+            if (!resizingValue && sender == panel && this.panel.DockState == PanelDockState.Floating)
             {
                 Rectangle rect = panel.Bounds;
                 rect.Inflate(3, 3);
@@ -153,7 +153,7 @@ namespace Janus.Windows.UI.Dock
                 if (this.ActiveControl == content ||
                     content.Contains(this.ActiveControl))
                 {
-                    ControlHelper.ResetActiveControl(this);
+                    Janus.Windows.UI.Internal.JNSCH.gzu(this);
                 }
             }
 
@@ -184,7 +184,7 @@ namespace Janus.Windows.UI.Dock
                 this.panel.FloatingLocation = this.Location;
 
                 this.panel.SetFloatingWindow(this);
-                this.panel.DockingState = PanelDockState.Floating;
+                this.panel.DockState = PanelDockState.Floating;
                 this.panel.SetFloatingContainer(this);
                 this.panel.PerformSmartResize();
             }
@@ -205,7 +205,7 @@ namespace Janus.Windows.UI.Dock
         {
             try
             {
-                this.panelManager.Renderer.DrawFloatingBorder(e.Graphics, this.panel, ClientRectangle);
+                this.panelManager.g().DrawFloatingBorder(e.Graphics, this.panel, ClientRectangle);
             }
             catch { }
             base.OnPaint(e);
@@ -219,7 +219,7 @@ namespace Janus.Windows.UI.Dock
             {
                 if (ControlHelper.GetFloatingForm(this.panel) == this)
                 {
-                    if (this.panel.DockingState == PanelDockState.Floating)
+                    if (this.panel.DockState == PanelDockState.Floating)
                     {
                         Size size = Size;
                         Rectangle rectangle3 = this.ClientRectangle;
@@ -461,7 +461,7 @@ namespace Janus.Windows.UI.Dock
             }
             m_resizing = false;
 
-            ControlHelper.SetMouseCapture(this, false);
+            Janus.Windows.UI.Internal.JNSCH.a(this, false);
 
             SecurityPermission permission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
             permission.Assert();

@@ -18,7 +18,7 @@ using Janus.Windows.UI.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	[DesignerSerializer(typeof(PanelManagerSerializer), typeof(CodeDomSerializer)), Designer(typeof(UIPanelManagerDesigner)), LicenseProvider(typeof(UIBarsLicenseProvider)), ToolboxItem(true)]
-	public class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, JNSBP
+	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, JNSBP
 	{
 		private static readonly object LicenseContextKey = new object();
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.UI.Dock
 
 		private UIBarsLicenseProvider.db license;
 
-		private JNSBH panelInfo;
+		private PanelLayoutStore panelInfo;
 
 		private bool allowPanelDrop;
 
@@ -146,7 +146,7 @@ namespace Janus.Windows.UI.Dock
 
 		private bool buildingPanelInfo;
 
-		private JNSBH newPanelInfo;
+		private PanelLayoutStore newPanelInfo;
 
 		private DesignerTransaction designerTransaction;
 
@@ -199,7 +199,7 @@ namespace Janus.Windows.UI.Dock
 
 		private void InitializeMembers()
 		{
-			this.panelInfo = new JNSBH(this);
+			this.panelInfo = new PanelLayoutStore(this);
 			this.panels = new UIPanelCollection(this, true);
 			this.useThemes = true;
 			this.tabbedMdiSettings = new TabbedMdiSettings(this);
@@ -263,11 +263,11 @@ namespace Janus.Windows.UI.Dock
 			}
 			set
 			{
-				if (value != null && value.PanelManager != this)
+				if (value != null && value.Manager != this)
 				{
 					throw new InvalidOperationException("Layout created for this object");
 				}
-				if (value != null && !value.IsValid)
+				if (value != null && !value.IsResolvable)
 				{
 					throw new InvalidOperationException("Layout is invalid");
 				}
@@ -281,13 +281,13 @@ namespace Janus.Windows.UI.Dock
 						{
 							if (this.currentLayout != null)
 							{
-								this.currentLayout.PanelManager = null;
-								this.currentLayout.IsProcessed = false;
+								this.currentLayout.Manager = null;
+								this.currentLayout.isCurrentLayout = false;
 							}
 							this.currentLayout = value;
 							if (this.currentLayout != null)
 							{
-								this.currentLayout.PanelManager = this;
+								this.currentLayout.Manager = this;
 							}
 							if (!this.initializing)
 							{
@@ -309,7 +309,7 @@ namespace Janus.Windows.UI.Dock
 			UIPanelLayout uIPanelLayout = null;
 			if (this.currentLayout != null)
 			{
-				uIPanelLayout = this.currentLayout.RootLayout;
+				uIPanelLayout = this.currentLayout.GetMergedLayout();
 			}
 			if (uIPanelLayout == null || uIPanelLayout.LayoutString == string.Empty)
 			{
@@ -491,11 +491,11 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.defaultPanelSettings.ImageSize.IsEmpty)
 			{
-				if (image.a())
+				if (image.IsEmpty)
 				{
 					return new Size(16, 16);
 				}
-				return image.a();
+				return image.Size;
 			}
 			return this.defaultPanelSettings.ImageSize;
 		}
@@ -685,7 +685,7 @@ namespace Janus.Windows.UI.Dock
 				if (value != null && value is UIPanelInnerContainer)
 				{
 					UIPanelInnerContainer uIPanelInnerContainer = (UIPanelInnerContainer)value;
-					if (uIPanelInnerContainer.a() != null && uIPanelInnerContainer.a().PanelManager == this)
+					if (uIPanelInnerContainer.Panel != null && uIPanelInnerContainer.Panel.PanelManager == this)
 					{
 						throw new InvalidOperationException();
 					}
@@ -1200,9 +1200,9 @@ namespace Janus.Windows.UI.Dock
 
 		public void NewMdiTabGroup()
 		{
-			if (this.mdiManager != null && this.mdiManager.a() != null && this.mdiManager.a().MdiTabs.Length > 1)
+			if (this.mdiManager != null && this.mdiManager.CurrentGroup != null && this.mdiManager.CurrentGroup.MdiTabs.Length > 1)
 			{
-				this.mdiManager.a(this.mdiManager.a().ActiveMdiChild);
+				this.mdiManager.a(this.mdiManager.MdiForm.ActiveMdiChild);
 			}
 		}
 
@@ -1579,9 +1579,9 @@ namespace Janus.Windows.UI.Dock
 			{
 				foreach (Control control in this.containerControl.Controls)
 				{
-					if (control is JNSBN)
+					if (control is UIAutoHidePanel)
 					{
-						((JNSBN)control).d();
+						((UIAutoHidePanel)control).InvokeDeactivate(false);
 						break;
 					}
 				}
@@ -1619,28 +1619,28 @@ namespace Janus.Windows.UI.Dock
 				switch (panel.DockStyle)
 				{
 				case PanelDockStyle.Top:
-					this.autoHideLeftStrip.e(panel);
-					this.autoHideRightStrip.e(panel);
-					this.autoHideBottomStrip.e(panel);
-					this.autoHideTopStrip.f(panel);
+					this.autoHideLeftStrip.RemovePanel(panel);
+					this.autoHideRightStrip.RemovePanel(panel);
+					this.autoHideBottomStrip.RemovePanel(panel);
+					this.autoHideTopStrip.AddPanel(panel);
 					return;
 				case PanelDockStyle.Bottom:
-					this.autoHideLeftStrip.e(panel);
-					this.autoHideTopStrip.e(panel);
-					this.autoHideRightStrip.e(panel);
-					this.autoHideBottomStrip.f(panel);
+					this.autoHideLeftStrip.RemovePanel(panel);
+					this.autoHideTopStrip.RemovePanel(panel);
+					this.autoHideRightStrip.RemovePanel(panel);
+					this.autoHideBottomStrip.AddPanel(panel);
 					return;
 				case PanelDockStyle.Left:
-					this.autoHideTopStrip.e(panel);
-					this.autoHideRightStrip.e(panel);
-					this.autoHideBottomStrip.e(panel);
-					this.autoHideLeftStrip.f(panel);
+					this.autoHideTopStrip.RemovePanel(panel);
+					this.autoHideRightStrip.RemovePanel(panel);
+					this.autoHideBottomStrip.RemovePanel(panel);
+					this.autoHideLeftStrip.AddPanel(panel);
 					return;
 				case PanelDockStyle.Right:
-					this.autoHideLeftStrip.e(panel);
-					this.autoHideTopStrip.e(panel);
-					this.autoHideBottomStrip.e(panel);
-					this.autoHideRightStrip.f(panel);
+					this.autoHideLeftStrip.RemovePanel(panel);
+					this.autoHideTopStrip.RemovePanel(panel);
+					this.autoHideBottomStrip.RemovePanel(panel);
+					this.autoHideRightStrip.AddPanel(panel);
 					return;
 				default:
 					return;
@@ -1648,10 +1648,10 @@ namespace Janus.Windows.UI.Dock
 			}
 			else
 			{
-				this.autoHideLeftStrip.e(panel);
-				this.autoHideTopStrip.e(panel);
-				this.autoHideRightStrip.e(panel);
-				this.autoHideBottomStrip.e(panel);
+				this.autoHideLeftStrip.RemovePanel(panel);
+				this.autoHideTopStrip.RemovePanel(panel);
+				this.autoHideRightStrip.RemovePanel(panel);
+				this.autoHideBottomStrip.RemovePanel(panel);
 			}
 		}
 
@@ -1663,22 +1663,22 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private PanelDragDropEventArgs CreateDragDropArgs(UIPanelBase panel, Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo)
+		internal PanelDragDropEventArgs CreateDragDropArgs(UIPanelBase panel, Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo)
 		{
 			PanelDropAction dropAction;
-			if (dropInfo.faz)
+			if (dropInfo.dropInGroup)
 			{
 				dropAction = PanelDropAction.CreateGroup;
 			}
 			else
 			{
-				if (dropInfo.fau is UIPanelGroup)
+				if (dropInfo.targetPanel is UIPanelGroup)
 				{
 					dropAction = PanelDropAction.InsertInGroup;
 				}
 				else
 				{
-					if (dropInfo.a == PanelDockState.Floating)
+					if (dropInfo.dockState == PanelDockState.Floating)
 					{
 						dropAction = PanelDropAction.FloatingReposition;
 					}
@@ -1688,11 +1688,11 @@ namespace Janus.Windows.UI.Dock
 					}
 				}
 			}
-			PanelDragDropEventArgs panelDragDropEventArgs = new PanelDragDropEventArgs(panel, dropInfo.a, dropInfo.faw, dropInfo.fau, dropInfo.fax, dropAction, dropInfo.fav.Size);
+			PanelDragDropEventArgs panelDragDropEventArgs = new PanelDragDropEventArgs(panel, dropInfo.dockState, dropInfo.dockStyle, dropInfo.targetPanel, dropInfo.groupStyle, dropAction, dropInfo.bounds.Size);
 			return panelDragDropEventArgs;
 		}
 
-		private Janus.Windows.UI.Dock.Internal.PanelDropInfo GetDropInfo(UIPanelBase panel, Point screenPoint)
+		internal Janus.Windows.UI.Dock.Internal.PanelDropInfo GetDropInfo(UIPanelBase panel, Point screenPoint)
 		{
 			if ((Control.ModifierKeys & Keys.Control) != Keys.None)
 			{
@@ -1759,43 +1759,43 @@ namespace Janus.Windows.UI.Dock
 
 		internal void w()
 		{
-			this.autoHideBottomStrip.d();
-			this.autoHideLeftStrip.d();
-			this.autoHideTopStrip.d();
-			this.autoHideRightStrip.d();
+			this.autoHideBottomStrip.HideActiveWindow();
+			this.autoHideLeftStrip.HideActiveWindow();
+			this.autoHideTopStrip.HideActiveWindow();
+			this.autoHideRightStrip.HideActiveWindow();
 		}
 
-		private void ApplyDrop(UIPanelBase panel, Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo)
+		internal void ApplyDrop(UIPanelBase panel, Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo)
 		{
 			this.y();
-			if (dropInfo.faz)
+			if (dropInfo.dropInGroup)
 			{
-				dropInfo.fau.a(dropInfo.fax, panel, dropInfo.fay);
+				dropInfo.targetPanel.a(dropInfo.groupStyle, panel, dropInfo.index);
 			}
 			else
 			{
-				if (dropInfo.fau == null)
+				if (dropInfo.targetPanel == null)
 				{
-					panel.a((UIPanelGroup)null, dropInfo.a, dropInfo.faw);
-					if (dropInfo.a == PanelDockState.Floating)
+					panel.a((UIPanelGroup)null, dropInfo.dockState, dropInfo.dockStyle);
+					if (dropInfo.dockState == PanelDockState.Floating)
 					{
-						panel.FloatingLocation = dropInfo.fav.Location;
+						panel.FloatingLocation = dropInfo.bounds.Location;
 					}
 					else
 					{
-						int num = dropInfo.fay;
+						int num = dropInfo.index;
 						if (num == -1)
 						{
 							num = this.panels.Count - 1;
 						}
 						this.panels.SetPanelIndex(panel, num);
 					}
-					panel.Size = dropInfo.fav.Size;
+					panel.Size = dropInfo.bounds.Size;
 				}
 				else
 				{
-					UIPanelGroup targetGroup = (UIPanelGroup)dropInfo.fau;
-					targetGroup.Panels.Insert(dropInfo.fay, panel);
+					UIPanelGroup targetGroup = (UIPanelGroup)dropInfo.targetPanel;
+					targetGroup.Panels.Insert(dropInfo.index, panel);
 				}
 			}
 			this.RemoveRedundantGroups();
@@ -1817,11 +1817,11 @@ namespace Janus.Windows.UI.Dock
 			screenPoint.Offset(offsetX, -dragOffset.Y);
 			bounds.Location = screenPoint;
 			Janus.Windows.UI.Dock.Internal.PanelDropInfo panelDropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
-			panelDropInfo.faz = false;
-			panelDropInfo.a = PanelDockState.Floating;
-			panelDropInfo.fav = bounds;
-			panelDropInfo.fay = -1;
-			panelDropInfo.fau = null;
+			panelDropInfo.dropInGroup = false;
+			panelDropInfo.dockState = PanelDockState.Floating;
+			panelDropInfo.bounds = bounds;
+			panelDropInfo.index = -1;
+			panelDropInfo.targetPanel = null;
 			return panelDropInfo;
 		}
 
@@ -1882,11 +1882,11 @@ namespace Janus.Windows.UI.Dock
 			}
 			bounds.Location = this.containerControl.PointToScreen(bounds.Location);
 			Janus.Windows.UI.Dock.Internal.PanelDropInfo panelDropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
-			panelDropInfo.faz = false;
-			panelDropInfo.faw = dockStyle;
-			panelDropInfo.fav = bounds;
-			panelDropInfo.fay = 0;
-			panelDropInfo.fau = null;
+			panelDropInfo.dropInGroup = false;
+			panelDropInfo.dockStyle = dockStyle;
+			panelDropInfo.bounds = bounds;
+			panelDropInfo.index = 0;
+			panelDropInfo.targetPanel = null;
 			return panelDropInfo;
 		}
 
@@ -1907,11 +1907,11 @@ namespace Janus.Windows.UI.Dock
 			}
 			bounds.Location = this.containerControl.PointToScreen(bounds.Location);
 			Janus.Windows.UI.Dock.Internal.PanelDropInfo panelDropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
-			panelDropInfo.faz = false;
-			panelDropInfo.faw = dockStyle;
-			panelDropInfo.fav = bounds;
-			panelDropInfo.fay = -1;
-			panelDropInfo.fau = null;
+			panelDropInfo.dropInGroup = false;
+			panelDropInfo.dockStyle = dockStyle;
+			panelDropInfo.bounds = bounds;
+			panelDropInfo.index = -1;
+			panelDropInfo.targetPanel = null;
 			return panelDropInfo;
 		}
 
@@ -1947,7 +1947,7 @@ namespace Janus.Windows.UI.Dock
 				uIPanelBase.Invalidate();
 				if (uIPanelBase.FloatingWindow != null)
 				{
-					uIPanelBase.fjc.Invalidate();
+					uIPanelBase.floatingWindow.Invalidate();
 				}
 				if (uIPanelBase is UIPanelGroup)
 				{
@@ -2076,10 +2076,10 @@ namespace Janus.Windows.UI.Dock
 
 		internal void z()
 		{
-			this.autoHideBottomStrip.g();
-			this.autoHideLeftStrip.g();
-			this.autoHideRightStrip.g();
-			this.autoHideTopStrip.g();
+			this.autoHideBottomStrip.CalculatePotionLayout();
+			this.autoHideLeftStrip.CalculatePotionLayout();
+			this.autoHideRightStrip.CalculatePotionLayout();
+			this.autoHideTopStrip.CalculatePotionLayout();
 		}
 
 		internal Rectangle a(AutoHideStripDock stripDock, UIPanelBase panel)
@@ -3066,23 +3066,23 @@ namespace Janus.Windows.UI.Dock
 		private void PrunePanelInfo()
 		{
 			ArrayList arrayList = this.E();
-			this.PrunePanelInfo(arrayList, this.newPanelInfo.a().a());
-			this.PrunePanelInfo(arrayList, this.newPanelInfo.b().a());
-			this.newPanelInfo.a().gyp();
-			this.newPanelInfo.b().gyp();
+			this.PrunePanelInfo(arrayList, this.newPanelInfo.DockedLayout.Panels);
+			this.PrunePanelInfo(arrayList, this.newPanelInfo.FloatingLayout.Panels);
+			this.newPanelInfo.DockedLayout.NormalizeChildren();
+			this.newPanelInfo.FloatingLayout.NormalizeChildren();
 		}
 
-		private void PrunePanelInfo(ArrayList panelList, JNSBJ infoCollection)
+		private void PrunePanelInfo(ArrayList panelList, PanelLayoutInfoCollection infoCollection)
 		{
-			for (int i = infoCollection.a() - 1; i >= 0; i--)
+			for (int i = infoCollection.Count - 1; i >= 0; i--)
 			{
-				JNSBI jNSBI = infoCollection.a(i);
+				PanelLayoutInfo jNSBI = infoCollection[i];
 				bool flag = false;
-				if (jNSBI.b())
+				if (jNSBI.Visible)
 				{
 					foreach (UIPanelBase uIPanelBase in panelList)
 					{
-						if (uIPanelBase.Id == jNSBI.a())
+						if (uIPanelBase.Id == jNSBI.Id)
 						{
 							flag = true;
 							break;
@@ -3095,11 +3095,11 @@ namespace Janus.Windows.UI.Dock
 				}
 				if (!flag)
 				{
-					infoCollection.b(jNSBI);
+					infoCollection.Remove(jNSBI);
 				}
 				else
 				{
-					this.PrunePanelInfo(panelList, jNSBI.a());
+					this.PrunePanelInfo(panelList, jNSBI.Panels);
 				}
 			}
 		}
@@ -3251,8 +3251,8 @@ namespace Janus.Windows.UI.Dock
 						this.designer.b();
 					}
 					this.SuspendPanelLayout();
-					this.RestorePanels(this.panelInfo.b(), PanelDockState.Floating);
-					this.RestorePanels(this.panelInfo.a(), PanelDockState.Docked);
+					this.RestorePanels(this.panelInfo.FloatingLayout, PanelDockState.Floating);
+					this.RestorePanels(this.panelInfo.DockedLayout, PanelDockState.Docked);
 					this.RemoveRedundantGroups();
 					this.UpdateAutoHideStrips();
 					this.ArrangeControls(false);
@@ -3265,17 +3265,17 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private void RestorePanels(JNSBI rootInfo, PanelDockState dockState)
+		private void RestorePanels(PanelLayoutInfo rootInfo, PanelDockState dockState)
 		{
 			int index = 0;
-			foreach (JNSBI info in rootInfo.a())
+			foreach (PanelLayoutInfo info in rootInfo.Panels)
 			{
 				UIPanelBase uIPanelBase = this.BuildPanel(info, dockState);
 				if (uIPanelBase != null)
 				{
 					uIPanelBase.flc = true;
-					uIPanelBase.a((UIPanelGroup)null, dockState, info.a());
-					uIPanelBase.Size = uIPanelBase.an().a().a();
+					uIPanelBase.a((UIPanelGroup)null, dockState, info.DockStyle);
+					uIPanelBase.Size = uIPanelBase.an().Root.Size;
 					uIPanelBase.Visible = !uIPanelBase.Closed;
 					this.panels.Insert(index, uIPanelBase);
 					uIPanelBase.fkm = null;
@@ -3296,8 +3296,8 @@ namespace Janus.Windows.UI.Dock
 			{
 				JNSCH.gzu(this.containerControl);
 			}
-			this.panelInfo.a().gyp();
-			this.panelInfo.b().gyp();
+			this.panelInfo.DockedLayout.NormalizeChildren();
+			this.panelInfo.FloatingLayout.NormalizeChildren();
 			for (int i = this.panels.Count - 1; i >= 0; i--)
 			{
 				UIPanelBase uIPanelBase = this.panels[i];
@@ -3376,7 +3376,7 @@ namespace Janus.Windows.UI.Dock
 						focusTarget = control;
 						break;
 					}
-					if (!(control is UIPanelBase) && !(control is UIAutoHideStrip) && !(control is JNSBN) && control.CanSelect && control.TabStop)
+					if (!(control is UIPanelBase) && !(control is UIAutoHideStrip) && !(control is UIAutoHidePanel) && control.CanSelect && control.TabStop)
 					{
 						if (focusTarget == null || control.TabIndex < focusTarget.TabIndex)
 						{
@@ -3393,13 +3393,13 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private UIPanelBase BuildPanel(JNSBI info, PanelDockState dockState)
+		private UIPanelBase BuildPanel(PanelLayoutInfo info, PanelDockState dockState)
 		{
-			UIPanelBase uIPanelBase = this.FindPanel(info.a(), dockState);
-			if (info.c())
+			UIPanelBase uIPanelBase = this.FindPanel(info.Id, dockState);
+			if (info.IsGroup)
 			{
 				ArrayList childPanels = new ArrayList();
-				foreach (JNSBI childInfo in info.a())
+				foreach (PanelLayoutInfo childInfo in info.Panels)
 				{
 					UIPanelBase childPanel = this.BuildPanel(childInfo, dockState);
 					if (childPanel != null)
@@ -3407,17 +3407,17 @@ namespace Janus.Windows.UI.Dock
 						childPanels.Add(childPanel);
 					}
 				}
-				if (childPanels.Count > 1 || (info.a() && info.b()))
+				if (childPanels.Count > 1 || (info.StaticGroup && info.Visible))
 				{
 					UIPanelGroup uIPanelGroup;
 					if (uIPanelBase == null)
 					{
-						uIPanelGroup = new UIPanelGroup(info.a());
+						uIPanelGroup = new UIPanelGroup(info.Id);
 						uIPanelGroup.fkm = this;
 						if (dockState == PanelDockState.Docked)
 						{
 							uIPanelGroup.fla = info;
-							JNSBI floatingInfo = this.panelInfo.b().a().a(info.a());
+							PanelLayoutInfo floatingInfo = this.panelInfo.FloatingLayout.Panels[info.Id];
 							if (floatingInfo != null)
 							{
 								uIPanelGroup.flb = floatingInfo;
@@ -3426,7 +3426,7 @@ namespace Janus.Windows.UI.Dock
 						else
 						{
 							uIPanelGroup.flb = info;
-							JNSBI dockedInfo = this.panelInfo.a().a().a(info.a());
+							PanelLayoutInfo dockedInfo = this.panelInfo.DockedLayout.Panels[info.Id];
 							if (dockedInfo != null)
 							{
 								uIPanelGroup.fla = dockedInfo;
@@ -3442,7 +3442,7 @@ namespace Janus.Windows.UI.Dock
 						uIPanelGroup = (UIPanelGroup)uIPanelBase;
 					}
 					uIPanelGroup.SuspendGroupLayout();
-					uIPanelGroup.GroupStyle = info.a();
+					uIPanelGroup.GroupStyle = info.GroupStyle;
 					for (int i = 0; i < childPanels.Count; i++)
 					{
 						UIPanelBase childPanel2 = (UIPanelBase)childPanels[i];
@@ -3453,7 +3453,7 @@ namespace Janus.Windows.UI.Dock
 					uIPanelGroup.ResumeGroupLayout();
 					return uIPanelGroup;
 				}
-				if (info.a())
+				if (info.StaticGroup)
 				{
 					return uIPanelBase;
 				}
@@ -3551,7 +3551,7 @@ namespace Janus.Windows.UI.Dock
 			UIPanelBase[] stripPanels = strip.Panels;
 			for (int i = stripPanels.Length - 1; i >= 0; i--)
 			{
-				strip.e(stripPanels[i]);
+				strip.RemovePanel(stripPanels[i]);
 			}
 		}
 
@@ -3572,7 +3572,7 @@ namespace Janus.Windows.UI.Dock
 				uIPanelBase.fkm = this;
 			}
 			PropertyValue propertyValue = reader[bm.a("\u001E591\u00134<5")];
-			this.panelInfo = new JNSBH(this);
+			this.panelInfo = new PanelLayoutStore(this);
 			if (propertyValue != null)
 			{
 				propertyValue.DeserializeObject(this.panelInfo);
@@ -3604,23 +3604,23 @@ namespace Janus.Windows.UI.Dock
 				}
 				panelValue.DeserializeObject(uIPanelBase2);
 				arrayList2.Add(uIPanelBase2);
-				JNSBI jNSBI = this.panelInfo.a().gyo(uIPanelBase2.Id);
+				PanelLayoutInfo jNSBI = this.panelInfo.DockedLayout.Find(uIPanelBase2.Id);
 				if (jNSBI != null)
 				{
 					UIPanelGroup uIPanelGroup = uIPanelBase2 as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						jNSBI.a(uIPanelGroup.StaticGroup);
+						jNSBI.StaticGroup = uIPanelGroup.StaticGroup;
 					}
 					uIPanelBase2.fla = jNSBI;
 				}
-				jNSBI = this.panelInfo.b().gyo(uIPanelBase2.Id);
+				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase2.Id);
 				if (jNSBI != null)
 				{
 					UIPanelGroup uIPanelGroup2 = uIPanelBase2 as UIPanelGroup;
 					if (uIPanelGroup2 != null)
 					{
-						jNSBI.a(uIPanelGroup2.StaticGroup);
+						jNSBI.StaticGroup = uIPanelGroup2.StaticGroup;
 					}
 					uIPanelBase2.flb = jNSBI;
 				}
@@ -3701,8 +3701,8 @@ namespace Janus.Windows.UI.Dock
 				}
 			}
 			this.panelListCache = arrayList;
-			this.RestorePanels(this.panelInfo.a(), PanelDockState.Docked);
-			this.RestorePanels(this.panelInfo.b(), PanelDockState.Floating);
+			this.RestorePanels(this.panelInfo.DockedLayout, PanelDockState.Docked);
+			this.RestorePanels(this.panelInfo.FloatingLayout, PanelDockState.Floating);
 			foreach (UIPanelBase uIPanelBase5 in this.panelListCache)
 			{
 				uIPanelBase5.M();
@@ -3743,11 +3743,11 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new ArgumentNullException();
 			}
-			if (!layout.IsValid)
+			if (!layout.IsResolvable)
 			{
 				throw new InvalidOperationException();
 			}
-			layout = layout.RootLayout;
+			layout = layout.GetMergedLayout();
 			JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromLayout(layout);
 			PropertyValue propertyValue = janusLayoutReader[bm.a("\u000F\u0013\n;4?6\u0017;4;=?(")];
 			if (propertyValue != null)
@@ -3774,7 +3774,7 @@ namespace Janus.Windows.UI.Dock
 				{
 					propertyValue.DeserializeObject(this.layouts);
 				}
-				UIPanelLayout panelLayout = this.layouts.b();
+				UIPanelLayout panelLayout = this.layouts.FindCurrentLayout();
 				if (panelLayout != null)
 				{
 					mode = PersistMode.TabbedMdiLayout;
@@ -4145,7 +4145,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				writer.AddValue(bm.a("\u000E;88?>\u0017>3\t?..34=)"), this.tabbedMdiSettings);
 			}
-			if (this.mdiManager != null && this.mdiManager.a().Count > 0)
+			if (this.mdiManager != null && this.mdiManager.Groups.Count > 0)
 			{
 				writer.AddValue(bm.a("\u0004dmX(\u0005"), this.mdiManager);
 			}
@@ -4193,7 +4193,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			RestoreMdiChildFormEventArgs restoreArgs = new RestoreMdiChildFormEventArgs(tab);
 			this.OnRestoreMdiChildForm(restoreArgs);
-			if (restoreArgs.Form != null && ((Control)this.mdiManager.a()).Contains(restoreArgs.Form))
+			if (restoreArgs.Form != null && ((Control)this.mdiManager.MdiForm).Contains(restoreArgs.Form))
 			{
 				tab.a(restoreArgs.Form);
 				return true;
@@ -4209,12 +4209,12 @@ namespace Janus.Windows.UI.Dock
 				int count = 0;
 				if (this.mdiManager != null)
 				{
-					count = this.mdiManager.a().Count;
+					count = this.mdiManager.Groups.Count;
 				}
 				UIMdiTabGroup[] array = new UIMdiTabGroup[count];
 				if (this.mdiManager != null)
 				{
-					this.mdiManager.a().CopyTo(array, 0);
+					this.mdiManager.Groups.CopyTo(array, 0);
 				}
 				return array;
 			}
@@ -4329,14 +4329,14 @@ namespace Janus.Windows.UI.Dock
 				for (int i = 0; i < dockedPanels.Length; i++)
 				{
 					UIPanelBase uIPanelBase = dockedPanels[i];
-					this.panelInfo.a().a(uIPanelBase.Id, i);
+					this.panelInfo.DockedLayout.Panels.SetVisibleIndex(uIPanelBase.Id, i);
 				}
 			}
 		}
 
-		JNSBI JNSBP.GetPanelInfo(PanelDockState dockState)
+		PanelLayoutInfo JNSBP.GetPanelInfo(PanelDockState dockState)
 		{
-			return this.panelInfo.a(dockState);
+			return this.panelInfo[dockState];
 		}
 
 		bool JNSBP.OnPanelAdd(UIPanelBase panel, int index)
@@ -4369,10 +4369,10 @@ namespace Janus.Windows.UI.Dock
 
 		void JNSBP.OnPanelRemoved(UIPanelBase panel)
 		{
-			this.autoHideBottomStrip.h();
-			this.autoHideLeftStrip.h();
-			this.autoHideRightStrip.h();
-			this.autoHideTopStrip.h();
+			this.autoHideBottomStrip.UpdatePanels();
+			this.autoHideLeftStrip.UpdatePanels();
+			this.autoHideRightStrip.UpdatePanels();
+			this.autoHideTopStrip.UpdatePanels();
 			this.ArrangeControls(true);
 		}
 
@@ -4540,8 +4540,8 @@ namespace Janus.Windows.UI.Dock
 
 		internal void a(Guid id, PanelDockState fromState, PanelDockState toState)
 		{
-			JNSBI sourceInfo = this.panelInfo.a(fromState).gyo(id);
-			JNSBI targetRoot = this.panelInfo.a(toState);
+			PanelLayoutInfo sourceInfo = this.panelInfo[fromState].Find(id);
+			PanelLayoutInfo targetRoot = this.panelInfo[toState];
 			if (sourceInfo == null || targetRoot == null)
 			{
 				return;
@@ -4549,23 +4549,23 @@ namespace Janus.Windows.UI.Dock
 			this.a(sourceInfo, targetRoot, toState, false);
 		}
 
-		internal JNSBI a(JNSBI sourceInfo, JNSBI targetRoot, PanelDockState dockState, bool makeCurrent)
+		internal PanelLayoutInfo a(PanelLayoutInfo sourceInfo, PanelLayoutInfo targetRoot, PanelDockState dockState, bool makeCurrent)
 		{
-			JNSBI jNSBI = targetRoot.gyo(sourceInfo.a());
+			PanelLayoutInfo jNSBI = targetRoot.Find(sourceInfo.Id);
 			if (jNSBI == null)
 			{
-				jNSBI = new JNSBI(sourceInfo.a());
+				jNSBI = new PanelLayoutInfo(sourceInfo.Id);
 			}
 			if (makeCurrent)
 			{
-				sourceInfo.a(jNSBI);
-				sourceInfo.b(false);
-				jNSBI.b(true);
+				sourceInfo.CopyTo(jNSBI);
+				sourceInfo.Visible = false;
+				jNSBI.Visible = true;
 			}
-			foreach (JNSBI childInfo in sourceInfo.a())
+			foreach (PanelLayoutInfo childInfo in sourceInfo.Panels)
 			{
-				JNSBI copiedInfo = this.a(childInfo, targetRoot, dockState, true);
-				copiedInfo.b(jNSBI);
+				PanelLayoutInfo copiedInfo = this.a(childInfo, targetRoot, dockState, true);
+				copiedInfo.Parent = jNSBI;
 			}
 			return jNSBI;
 		}
@@ -4573,7 +4573,7 @@ namespace Janus.Windows.UI.Dock
 		public void BeginPanelInfo()
 		{
 			this.buildingPanelInfo = true;
-			this.newPanelInfo = new JNSBH(this);
+			this.newPanelInfo = new PanelLayoutStore(this);
 		}
 
 		public void AddDockPanelInfo(Guid id, PanelDockStyle dockStyle, Size size, bool isCurrent)
@@ -4582,11 +4582,11 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI info = new JNSBI(id);
-			info.a(dockStyle);
-			info.a(size);
-			info.b(isCurrent);
-			info.b(this.newPanelInfo.a());
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.DockStyle = dockStyle;
+			info.Size = size;
+			info.Visible = isCurrent;
+			info.Parent = this.newPanelInfo.DockedLayout;
 		}
 
 		public void AddDockPanelInfo(Guid id, Guid parentId, int tileSize, bool isCurrent)
@@ -4595,15 +4595,15 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI parentInfo = this.newPanelInfo.a().gyo(parentId);
+			PanelLayoutInfo parentInfo = this.newPanelInfo.DockedLayout.Find(parentId);
 			if (parentInfo == null)
 			{
-				parentInfo = this.newPanelInfo.a();
+				parentInfo = this.newPanelInfo.DockedLayout;
 			}
-			JNSBI info = new JNSBI(id);
-			info.b(isCurrent);
-			info.a(tileSize);
-			info.b(parentInfo);
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.Visible = isCurrent;
+			info.RelativeSize = tileSize;
+			info.Parent = parentInfo;
 		}
 
 		public void AddDockPanelInfo(Guid id, PanelGroupStyle groupStyle, PanelDockStyle dockStyle, bool isStaticGroup, Size size, bool isCurrent)
@@ -4612,14 +4612,14 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI info = new JNSBI(id);
-			info.a(dockStyle);
-			info.a(size);
-			info.c(true);
-			info.a(isStaticGroup);
-			info.a(groupStyle);
-			info.b(isCurrent);
-			info.b(this.newPanelInfo.a());
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.DockStyle = dockStyle;
+			info.Size = size;
+			info.IsGroup = true;
+			info.StaticGroup = isStaticGroup;
+			info.GroupStyle = groupStyle;
+			info.Visible = isCurrent;
+			info.Parent = this.newPanelInfo.DockedLayout;
 		}
 
 		public void AddDockPanelInfo(Guid id, Guid parentId, PanelGroupStyle groupStyle, bool isStaticGroup, int tileSize, bool isCurrent)
@@ -4628,18 +4628,18 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI parentInfo = this.newPanelInfo.a().gyo(parentId);
+			PanelLayoutInfo parentInfo = this.newPanelInfo.DockedLayout.Find(parentId);
 			if (parentInfo == null)
 			{
-				parentInfo = this.newPanelInfo.a();
+				parentInfo = this.newPanelInfo.DockedLayout;
 			}
-			JNSBI info = new JNSBI(id);
-			info.c(true);
-			info.b(isCurrent);
-			info.a(groupStyle);
-			info.a(tileSize);
-			info.a(isStaticGroup);
-			info.b(parentInfo);
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.IsGroup = true;
+			info.Visible = isCurrent;
+			info.GroupStyle = groupStyle;
+			info.RelativeSize = tileSize;
+			info.StaticGroup = isStaticGroup;
+			info.Parent = parentInfo;
 		}
 
 		public void AddFloatingPanelInfo(Guid id, Point location, Size size, bool isCurrent)
@@ -4648,11 +4648,11 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI info = new JNSBI(id);
-			info.a(size);
-			info.a(location);
-			info.b(isCurrent);
-			info.b(this.newPanelInfo.b());
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.Size = size;
+			info.Location = location;
+			info.Visible = isCurrent;
+			info.Parent = this.newPanelInfo.FloatingLayout;
 		}
 
 		public void AddFloatingPanelInfo(Guid id, Guid parentId, int tileSize, bool isCurrent)
@@ -4661,15 +4661,15 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI parentInfo = this.newPanelInfo.b().gyo(parentId);
+			PanelLayoutInfo parentInfo = this.newPanelInfo.FloatingLayout.Find(parentId);
 			if (parentInfo == null)
 			{
-				parentInfo = this.newPanelInfo.b();
+				parentInfo = this.newPanelInfo.FloatingLayout;
 			}
-			JNSBI info = new JNSBI(id);
-			info.a(tileSize);
-			info.b(isCurrent);
-			info.b(parentInfo);
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.RelativeSize = tileSize;
+			info.Visible = isCurrent;
+			info.Parent = parentInfo;
 		}
 
 		public void AddFloatingPanelInfo(Guid id, PanelGroupStyle groupStyle, bool isStaticGroup, Point location, Size size, bool isCurrent)
@@ -4678,14 +4678,14 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI info = new JNSBI(id);
-			info.a(size);
-			info.a(location);
-			info.c(true);
-			info.a(isStaticGroup);
-			info.a(groupStyle);
-			info.b(isCurrent);
-			info.b(this.newPanelInfo.b());
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.Size = size;
+			info.Location = location;
+			info.IsGroup = true;
+			info.StaticGroup = isStaticGroup;
+			info.GroupStyle = groupStyle;
+			info.Visible = isCurrent;
+			info.Parent = this.newPanelInfo.FloatingLayout;
 		}
 
 		public void AddFloatingPanelInfo(Guid id, Guid parentId, PanelGroupStyle groupStyle, bool isStaticGroup, int tileSize, bool isCurrent)
@@ -4694,18 +4694,18 @@ namespace Janus.Windows.UI.Dock
 			{
 				throw new InvalidOperationException();
 			}
-			JNSBI parentInfo = this.newPanelInfo.b().gyo(parentId);
+			PanelLayoutInfo parentInfo = this.newPanelInfo.FloatingLayout.Find(parentId);
 			if (parentInfo == null)
 			{
-				parentInfo = this.newPanelInfo.b();
+				parentInfo = this.newPanelInfo.FloatingLayout;
 			}
-			JNSBI info = new JNSBI(id);
-			info.c(true);
-			info.a(isStaticGroup);
-			info.a(groupStyle);
-			info.a(tileSize);
-			info.b(isCurrent);
-			info.b(parentInfo);
+			PanelLayoutInfo info = new PanelLayoutInfo(id);
+			info.IsGroup = true;
+			info.StaticGroup = isStaticGroup;
+			info.GroupStyle = groupStyle;
+			info.RelativeSize = tileSize;
+			info.Visible = isCurrent;
+			info.Parent = parentInfo;
 		}
 
 		public void EndPanelInfo()
@@ -4719,36 +4719,36 @@ namespace Janus.Windows.UI.Dock
 			this.panelInfo = this.newPanelInfo;
 			foreach (UIPanelBase uIPanelBase in this.panelListCache)
 			{
-				JNSBI jNSBI = this.panelInfo.a().gyo(uIPanelBase.Id);
+				PanelLayoutInfo jNSBI = this.panelInfo.DockedLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
 					uIPanelBase.fla = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.fla.b(this.panelInfo.a());
-					uIPanelBase.fla.b(false);
+					uIPanelBase.fla.Parent = this.panelInfo.DockedLayout;
+					uIPanelBase.fla.Visible = false;
 				}
-				jNSBI = this.panelInfo.b().gyo(uIPanelBase.Id);
+				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
 					uIPanelBase.flb = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.flb.b(this.panelInfo.b());
+					uIPanelBase.flb.Parent = this.panelInfo.FloatingLayout;
 				}
-				if (!uIPanelBase.fla.b() && !uIPanelBase.flb.b())
+				if (!uIPanelBase.fla.Visible && !uIPanelBase.flb.Visible)
 				{
-					uIPanelBase.fla.b(true);
+					uIPanelBase.fla.Visible = true;
 				}
-				if (uIPanelBase.fla.b())
+				if (uIPanelBase.fla.Visible)
 				{
 					uIPanelBase.b(PanelDockState.Docked);
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.fla.a();
+						uIPanelGroup.StaticGroup = uIPanelBase.fla.StaticGroup;
 					}
 				}
 				else
@@ -4757,7 +4757,7 @@ namespace Janus.Windows.UI.Dock
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.flb.a();
+						uIPanelGroup.StaticGroup = uIPanelBase.flb.StaticGroup;
 					}
 				}
 			}
@@ -4767,8 +4767,8 @@ namespace Janus.Windows.UI.Dock
 			}
 			this.SuspendPanelLayout();
 			this.panelListCache = this.E();
-			this.RestorePanels(this.panelInfo.b(), PanelDockState.Floating);
-			this.RestorePanels(this.panelInfo.a(), PanelDockState.Docked);
+			this.RestorePanels(this.panelInfo.FloatingLayout, PanelDockState.Floating);
+			this.RestorePanels(this.panelInfo.DockedLayout, PanelDockState.Docked);
 			this.RemoveRedundantGroups();
 			this.panelListCache = null;
 			this.UpdateAutoHideStrips();
@@ -4777,7 +4777,7 @@ namespace Janus.Windows.UI.Dock
 			this.newPanelInfo = null;
 		}
 
-		internal JNSBH Q()
+		internal PanelLayoutStore Q()
 		{
 			return this.panelInfo;
 		}

@@ -60,13 +60,13 @@ namespace Janus.Windows.UI.Dock.Internal {
             // The start X is read before the removal, so the strip keeps its start even when the
             // moved tab was the first one.
             if (this.Count > 0) {
-                startX = ((JNSBA)items[0]).a().X;
+                startX = ((JNSBA)items[0]).Bounds.X;
             }
             items.Remove(item);
             int i = items.IndexOf(target);
             // If item started left of target it goes after target, otherwise before it, so a tab
             // dragged right lands past the tab it was dropped on.
-            if (item.a().X < target.a().X) {
+            if (item.Bounds.X < target.Bounds.X) {
                 i++;
             }
 
@@ -74,8 +74,8 @@ namespace Janus.Windows.UI.Dock.Internal {
             // Each X is the previous X plus width plus the spacing from a(). For example, start 4,
             // width 80 and spacing 2 put the next tab at 86.
             foreach (JNSBA handler in items) {
-                handler.a(new Point(startX, handler.a().Y));
-                startX += handler.a().Width + handler.a();
+                handler.a(new Point(startX, handler.Bounds.Y));
+                startX += handler.Bounds.Width + handler.Spacing;
             }
         }
 
@@ -175,9 +175,9 @@ namespace Janus.Windows.UI.Dock.Internal {
 
             Rectangle r;
             if (contentBounds) {
-                r = this[index].b();
+                r = this[index].ContentBounds;
             } else {
-                r = this[index].a();
+                r = this[index].Bounds;
             }
             int dx = ScrollOffset;
             r.Offset(-dx, 0);
@@ -213,7 +213,7 @@ namespace Janus.Windows.UI.Dock.Internal {
                     // area alone becomes first itself.
                     int sum = 0;
                     for (int i = index; i >= 0; i--) {
-                        sum += this[i].a().Width;
+                        sum += this[i].Bounds.Width;
                         if (sum > tabsArea.Width) {
                             if (i == index) {
                                 this.FirstVisibleIndex = index;
@@ -238,7 +238,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             get {
                 int sum = 0;
                 for (int i = this.Count - 1; i >= 0; i--) {
-                    sum += this[i].a().Width;
+                    sum += this[i].Bounds.Width;
                     if (sum > tabsArea.Width) {
                         if (i == this.Count - 1) {
                             return i;
@@ -257,7 +257,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         internal int ScrollOffset {
             get {
                 if (this.FirstVisibleIndex >= 0) {
-                    return this[firstVisibleIndex].a().X - this.margin;
+                    return this[firstVisibleIndex].Bounds.X - this.margin;
                 }
                 return 0;
             }
@@ -275,7 +275,7 @@ namespace Janus.Windows.UI.Dock.Internal {
                 y = fixedHeight;
             } else {
                 foreach (JNSBA item in items) {
-                    int m = item.a(graphics, this.office2003Style, tabGroup.a(item.a(), item.a(), false), font, option, this.orientation);
+                    int m = item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation);
                     if (m > y) {
                         y = m;
                     }
@@ -283,13 +283,13 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
             foreach (JNSBA item in items) {
                 item.a(new Point(w, 0));
-                item.a(item.a(graphics, this.office2003Style, tabGroup.a(item.a(), item.a(), false), font, option, this.orientation, y));
+                item.a(item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation, y));
                 // A MaxTabSize of zero or less means tabs are not capped.
-                if ((k > 0) && (item.a().Width > k)) {
-                    item.a(new Size(k, item.a().Height));
+                if ((k > 0) && (item.Bounds.Width > k)) {
+                    item.a(new Size(k, item.Bounds.Height));
                 }
 
-                w += (item.a().Width + item.a());
+                w += (item.Bounds.Width + item.Spacing);
             }
 
             w += this.margin;
@@ -313,7 +313,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             u = 11;
             // In Auto mode the test runs after the close button has taken its space. Scroll
             // buttons appear only when what is left is narrower than the strip.
-            if (scrollButtons == TabScrollButtons.Always || (scrollButtons == TabScrollButtons.Auto && x < w)) {
+            if (scrollButtons == TabScrollButtons.Always || (scrollButtons == TabScrollButtons.Automatic && x < w)) {
                 x -= u;
                 this.scrollRightButton = new JNSBA(TabButtonType.ScrollRight, null);
                 this.scrollRightButton.a(new Point(x, 1 + area.Y + (y - v) / 2));
@@ -412,7 +412,7 @@ namespace Janus.Windows.UI.Dock.Internal {
 
         internal JNSBA FindItem(Form form) {
             foreach (JNSBA item in items) {
-                if (item.a().Form == form) {
+                if (item.Tab.Form == form) {
                     return item;
                 }
             }
@@ -421,7 +421,7 @@ namespace Janus.Windows.UI.Dock.Internal {
 
         internal int IndexOf(Form form) {
             for (int i = 0; i < items.Count; i++) {
-                if (this[i].a().Form == form) {
+                if (this[i].Tab.Form == form) {
                     return i;
                 }
             }

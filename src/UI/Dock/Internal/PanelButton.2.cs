@@ -181,7 +181,7 @@ namespace Janus.Windows.UI.Dock.Internal
 				// The call below that gives a fallback image size is only used when there is no
 				// text, so a button never ends up with zero size.
 				if (!this.Panel.a())
-					imageSize					= panel.PanelManager.a(this.Panel);
+					imageSize					= panel.PanelManager.a(this.Panel.aj());
 				else if (!hasText)
 					imageSize					= panel.PanelManager.G();
 			}

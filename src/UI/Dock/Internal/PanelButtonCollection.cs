@@ -124,6 +124,30 @@ namespace Janus.Windows.UI.Dock.Internal
 			return new Size(maxValue, x);
 		}
 
+		/// <summary>
+		/// Fits the measured strip into the room it has: when the buttons are wider, each one
+		/// shrinks in proportion; every button is placed at its new offset.
+		/// </summary>
+		internal void a(Size measured, Size available)
+		{
+			if (orientation != ItemOrientation.Horizontal || measured.Width <= available.Width || measured.Width <= 0)
+				return;
+
+			int room					= available.Width - 2 * padding;
+			int total					= measured.Width - 2 * padding;
+			if (room <= 0 || total <= 0)
+				return;
+
+			int x						= padding;
+			foreach (PanelButton cell in buttons)
+			{
+				int width				= cell.Size.Width * room / total;
+				cell.Location			= new Point(x, cell.Location.Y);
+				cell.Size				= new Size(width, cell.Size.Height);
+				x						+= width;
+			}
+		}
+
 		System.Collections.IEnumerator IEnumerable.GetEnumerator()
 		{
 			return buttons.GetEnumerator();

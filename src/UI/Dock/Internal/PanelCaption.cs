@@ -211,7 +211,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             this.captionStyle = this.panel.e();
 
             UIFormatStyle infoStyle = panel.a(panel.ContainsFocus, panel.D(), panel.Enabled);
-            Font font = panel.a(infoStyle);
+            Font font = panel.GetFont(infoStyle);
 
             JNSBY pm = this.panel.PanelManager.g();
 

@@ -12,21 +12,21 @@ namespace Janus.Windows.UI.Dock.Internal {
     internal class PanelLayoutStore : IJanusXmlLayoutsSupport {
         private UIPanelManager manager;
 
-        private JNSBI dockedLayout;
-        private JNSBI floatingLayout;
+        private PanelLayoutInfo dockedLayout;
+        private PanelLayoutInfo floatingLayout;
 
         internal PanelLayoutStore(UIPanelManager manager) {
             this.manager = manager;
-            this.dockedLayout = new JNSBI(Guid.Empty);
-            this.dockedLayout.fbe = PanelDockState.Docked;
-            this.floatingLayout = new JNSBI(Guid.Empty);
-            this.floatingLayout.fbe = PanelDockState.Floating;
+            this.dockedLayout = new PanelLayoutInfo(Guid.Empty);
+            this.dockedLayout.dockState = PanelDockState.Docked;
+            this.floatingLayout = new PanelLayoutInfo(Guid.Empty);
+            this.floatingLayout.dockState = PanelDockState.Floating;
         }
 
         /// <summary>
         /// Any state other than Docked maps to the floating layout.
         /// </summary>
-        internal JNSBI this[PanelDockState state] {
+        internal PanelLayoutInfo this[PanelDockState state] {
             get {
                 if (state == PanelDockState.Docked) {
                     return dockedLayout;
@@ -35,13 +35,13 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
         }
 
-        internal JNSBI DockedLayout {
+        internal PanelLayoutInfo DockedLayout {
             get {
                 return this.dockedLayout;
             }
         }
 
-        internal JNSBI FloatingLayout {
+        internal PanelLayoutInfo FloatingLayout {
             get {
                 return this.floatingLayout;
             }
@@ -53,7 +53,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// </summary>
         internal Stream LayoutStream {
             get {
-                if (dockedLayout.a().a() == 0 && floatingLayout.a().a() == 0) {
+                if (dockedLayout.Panels.Count == 0 && floatingLayout.Panels.Count == 0) {
                     return null;
                 }
 
@@ -68,10 +68,10 @@ namespace Janus.Windows.UI.Dock.Internal {
             set {
                 // A null stream resets both layouts to empty.
                 if (value == null) {
-                    this.dockedLayout = new JNSBI(Guid.Empty);
-                    this.dockedLayout.fbe = PanelDockState.Docked;
-                    this.floatingLayout = new JNSBI(Guid.Empty);
-                    this.floatingLayout.fbe = PanelDockState.Floating;
+                    this.dockedLayout = new PanelLayoutInfo(Guid.Empty);
+                    this.dockedLayout.dockState = PanelDockState.Docked;
+                    this.floatingLayout = new PanelLayoutInfo(Guid.Empty);
+                    this.floatingLayout.dockState = PanelDockState.Floating;
                 } else {
                     JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromStream(value);
                     janusLayoutReader[bm.a("\u001E591\t.;.?")].DeserializeObject(this);
@@ -94,19 +94,19 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// empty layout rather than the previous one.
         /// </summary>
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader) {
-            this.dockedLayout = new JNSBI(Guid.Empty);
-            this.dockedLayout.fbe = PanelDockState.Docked;
-            this.floatingLayout = new JNSBI(Guid.Empty);
-            this.floatingLayout.fbe = PanelDockState.Floating;
+            this.dockedLayout = new PanelLayoutInfo(Guid.Empty);
+            this.dockedLayout.dockState = PanelDockState.Docked;
+            this.floatingLayout = new PanelLayoutInfo(Guid.Empty);
+            this.floatingLayout.dockState = PanelDockState.Floating;
 
             PropertyValue dockPanelsValue = reader[bm.a("\u001E591?>\n;4?6)")];
             if (dockPanelsValue != null) {
-                dockPanelsValue.DeserializeObject(dockedLayout.a());
+                dockPanelsValue.DeserializeObject(dockedLayout.Panels);
             }
 
             dockPanelsValue = reader[bm.a("\u001C65;.34=\n;4?6)")];
             if (dockPanelsValue != null) {
-                dockPanelsValue.DeserializeObject(floatingLayout.a());
+                dockPanelsValue.DeserializeObject(floatingLayout.Panels);
             }
         }
 
@@ -115,12 +115,12 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// both are zero.
         /// </summary>
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info) {
-            if (dockedLayout.a().a() > 0) {
-                info.AddValue(bm.a("\u001E591?>\n;4?6)"), dockedLayout.a());
+            if (dockedLayout.Panels.Count > 0) {
+                info.AddValue(bm.a("\u001E591?>\n;4?6)"), dockedLayout.Panels);
             }
 
-            if (floatingLayout.a().a() > 0) {
-                info.AddValue(bm.a("\u001C65;.34=\n;4?6)"), floatingLayout.a());
+            if (floatingLayout.Panels.Count > 0) {
+                info.AddValue(bm.a("\u001C65;.34=\n;4?6)"), floatingLayout.Panels);
             }
         }
 

@@ -1,0 +1,401 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.UI.Dock.Internal;
+
+namespace Janus.Windows.UI.Dock
+{
+	/// <summary>
+	/// A group of panels shown as tiles or tabs; its layout (JNSBQ) follows GroupStyle.
+	/// </summary>
+	[ToolboxItem(false), DesignTimeVisible(false)]
+	public class UIPanelGroup : UIPanelBase, JNSBP
+	{
+		private UIPanelCollection panels;
+
+		private bool staticGroup;
+
+		private PanelGroupStyle groupStyle = PanelGroupStyle.HorizontalTiles;
+
+		private JNSBQ layout;
+
+		private int layoutSuspendCount;
+
+		public UIPanelGroup()
+		{
+			this.panels = new UIPanelCollection(this, false);
+			this.layout = this.CreateLayout();
+			this.Size = new Size(200, 200);
+		}
+
+		public UIPanelGroup(Guid id) : this()
+		{
+			this.Id = id;
+		}
+
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public UIPanelCollection Panels
+		{
+			get
+			{
+				return this.panels;
+			}
+		}
+
+		[DefaultValue(false)]
+		public bool StaticGroup
+		{
+			get
+			{
+				return this.staticGroup;
+			}
+			set
+			{
+				this.staticGroup = value;
+				this.fla.StaticGroup = value;
+				this.flb.StaticGroup = value;
+			}
+		}
+
+		[DefaultValue(PanelGroupStyle.HorizontalTiles)]
+		public PanelGroupStyle GroupStyle
+		{
+			get
+			{
+				return this.groupStyle;
+			}
+			set
+			{
+				if (!Enum.IsDefined(typeof(PanelGroupStyle), value))
+				{
+					throw new InvalidEnumArgumentException();
+				}
+				this.fla.GroupStyle = value;
+				this.flb.GroupStyle = value;
+				if (this.groupStyle != value)
+				{
+					UIPanelBase selected = this.SelectedPanel;
+					this.groupStyle = value;
+					this.layout = this.CreateLayout();
+					if (selected != null)
+					{
+						this.layout.a(selected);
+					}
+					this.S();
+				}
+			}
+		}
+
+		private JNSBQ CreateLayout()
+		{
+			switch (this.groupStyle)
+			{
+			case PanelGroupStyle.HorizontalTiles:
+				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Horizontal);
+			case PanelGroupStyle.VerticalTiles:
+				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Vertical);
+			case PanelGroupStyle.ToolWindow:
+				return new ToolWindowGroupLayout(this);
+			}
+			return new TabbedDocumentGroupLayout(this);
+		}
+
+		internal JNSBQ ah()
+		{
+			return this.layout;
+		}
+
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public UIPanelBase SelectedPanel
+		{
+			get
+			{
+				return this.layout.a();
+			}
+			set
+			{
+				if (value != null && !this.panels.Contains(value))
+				{
+					throw new ArgumentException();
+				}
+				this.layout.a(value);
+				this.S();
+			}
+		}
+
+		/// <summary>
+		/// The tab of the selected panel (the first one when none is selected).
+		/// </summary>
+		internal PanelButton ActiveTab
+		{
+			get
+			{
+				UIPanelBase panel = this.SelectedPanel;
+				if (panel == null && this.panels.Count > 0)
+				{
+					panel = this.panels[0];
+				}
+				if (panel == null)
+				{
+					return null;
+				}
+				return new PanelButton(panel);
+			}
+		}
+
+		public void SuspendGroupLayout()
+		{
+			this.layoutSuspendCount++;
+		}
+
+		public void ResumeGroupLayout()
+		{
+			if (this.layoutSuspendCount > 0)
+			{
+				this.layoutSuspendCount--;
+			}
+			if (this.layoutSuspendCount == 0)
+			{
+				this.S();
+			}
+		}
+
+		internal override string CaptionText
+		{
+			get
+			{
+				if (this.layout.IsTab && this.SelectedPanel != null)
+				{
+					return this.SelectedPanel.Text;
+				}
+				return this.Text;
+			}
+		}
+
+		internal override bool D()
+		{
+			return this.CaptionVisible && this.layout != null && this.layout.IsTab;
+		}
+
+		internal override bool HasOwnCaption()
+		{
+			return this.layout != null && this.layout.HasCaption;
+		}
+
+		internal override Size GetMinimumSize()
+		{
+			Size size = this.layout.MinimumSize;
+			int extra = this.HasOwnCaption() ? this.d() : 0;
+			return new Size(Math.Max(size.Width, 20), Math.Max(size.Height, 20) + extra);
+		}
+
+		internal override Size GetMaximumSize()
+		{
+			return this.layout.MaximumSize;
+		}
+
+		internal override void LayoutContent()
+		{
+			if (this.layoutSuspendCount == 0 && this.layout != null)
+			{
+				this.layout.c();
+				try
+				{
+					this.layout.RefreshGroupLayout();
+				}
+				finally
+				{
+					this.layout.b();
+				}
+			}
+		}
+
+		internal override void PaintContent(PaintEventArgs e, JNSBY painter)
+		{
+			this.layout.ProcessPaint(e);
+		}
+
+		internal override void OnContentMouseDown(MouseEventArgs e)
+		{
+			this.layout.ProcessMouseDown(e);
+		}
+
+		internal override void OnContentMouseMove(MouseEventArgs e)
+		{
+			this.layout.ProcessMouseMove(e);
+		}
+
+		internal override void OnContentMouseUp(MouseEventArgs e)
+		{
+			this.layout.ProcessMouseUp(e);
+		}
+
+		internal override Cursor GetContentCursor(Point pt)
+		{
+			return this.layout.GetCursor(pt);
+		}
+
+		protected override void OnDoubleClick(EventArgs e)
+		{
+			if (this.layout.ProcessDoubleClick())
+			{
+				base.OnDoubleClick(e);
+			}
+		}
+
+		internal override PanelDropInfo GetDropInfo(UIPanelBase panel, Point screenPoint)
+		{
+			PanelDropInfo dropInfo = this.layout.GetDropInfo(panel, screenPoint);
+			if (dropInfo != null)
+			{
+				return dropInfo;
+			}
+			foreach (UIPanelBase child in this.layout.ff())
+			{
+				Rectangle bounds = child.ClientRectangle;
+				bounds.Location = child.PointToScreen(bounds.Location);
+				if (bounds.Contains(screenPoint) && child.Visible)
+				{
+					return child.GetDropInfo(panel, screenPoint);
+				}
+			}
+			return base.GetDropInfo(panel, screenPoint);
+		}
+
+		internal override void SerializeMore(JanusLayoutWriter writer)
+		{
+			writer.AddValue(bm.a("\u001D(5/*\t.#6?"), this.groupStyle);
+			if (this.staticGroup)
+			{
+				writer.AddValue("StaticGroup", this.staticGroup);
+			}
+		}
+
+		internal override void DeserializeMore(JanusLayoutReader reader)
+		{
+			this.GroupStyle = (PanelGroupStyle)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u001D(5/*\t.#6?"), typeof(PanelGroupStyle), PanelGroupStyle.HorizontalTiles);
+			this.StaticGroup = (bool)JanusLayoutReader.GetPropertyValue(reader, "StaticGroup", typeof(bool), false);
+		}
+
+		#region JNSBP
+
+		PanelLayoutInfo JNSBP.GetPanelInfo(PanelDockState dockState)
+		{
+			if (dockState == PanelDockState.Floating)
+			{
+				return this.flb;
+			}
+			return this.fla;
+		}
+
+		bool JNSBP.OnPanelAdd(UIPanelBase panel, int index)
+		{
+			return panel != this;
+		}
+
+		void JNSBP.OnPanelAdded(UIPanelBase panel)
+		{
+			bool moving = panel.flc;
+			panel.flc = true;
+			panel.b(this.g());
+			panel.flc = moving;
+			if (panel.AutoHide && !this.AutoHide)
+			{
+				panel.flc = true;
+				panel.AutoHide = false;
+				panel.flc = moving;
+			}
+			if (this.SelectedPanel == null)
+			{
+				this.layout.a(panel);
+			}
+			if (panel.am() <= 0)
+			{
+				panel.a(this.layout.ff().Count > 0 ? Math.Max(1, this.GetTileTotal() / this.layout.ff().Count) : 100);
+			}
+			if (this.PanelManager != null)
+			{
+				this.PanelManager.z();
+			}
+			this.S();
+		}
+
+		private int GetTileTotal()
+		{
+			int total = 0;
+			foreach (UIPanelBase panel in this.layout.ff())
+			{
+				if (panel.am() > 0)
+				{
+					total += panel.am();
+				}
+			}
+			if (total == 0)
+			{
+				total = 100;
+			}
+			return total;
+		}
+
+		bool JNSBP.OnPanelMove(UIPanelBase panel, int index)
+		{
+			return true;
+		}
+
+		void JNSBP.OnPanelMoved(UIPanelBase panel)
+		{
+			this.S();
+		}
+
+		bool JNSBP.OnPanelRemove(UIPanelBase panel)
+		{
+			return true;
+		}
+
+		void JNSBP.OnPanelRemoved(UIPanelBase panel)
+		{
+			if (this.SelectedPanel == panel)
+			{
+				this.layout.a(this.layout.ff().Count > 0 ? (UIPanelBase)this.layout.ff()[0] : null);
+			}
+			if (this.PanelManager != null)
+			{
+				this.PanelManager.z();
+			}
+			this.S();
+		}
+
+		UIPanelManager JNSBP.PanelManager
+		{
+			get
+			{
+				return this.PanelManager;
+			}
+		}
+
+		UIPanelCollection JNSBP.Panels
+		{
+			get
+			{
+				return this.panels;
+			}
+		}
+
+		Guid JNSBP.Id
+		{
+			get
+			{
+				return this.Id;
+			}
+		}
+
+		void JNSBP.InvalidateLayout()
+		{
+			this.S();
+		}
+
+		#endregion
+	}
+}
