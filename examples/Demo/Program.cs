@@ -21,6 +21,7 @@ namespace Demo
             Controls.Add(parts);
             Controls.Add(status);
             AddUI();
+            AddDock();
         }
 
         internal void Report(string text)

@@ -180,7 +180,7 @@ namespace Janus.Windows.UI.Dock
 
 		public bool ShouldSerialize()
 		{
-			return !this.imageSize.IsEmpty || !this.largeImageSize.IsEmpty || this.closeButtonImage != null || this.pinButtonImage != null || this.unpinButtonImage != null || this.tabStateStyles.ShouldSerialize() || !this.captionFormatStyle.a() || !this.activeCaptionFormatStyle.a() || !this.darkCaptionFormatStyle.a() || !this.lightCaptionFormatStyle.a() || !this.innerContainerFormatStyle.a();
+			return !this.imageSize.IsEmpty || !this.largeImageSize.IsEmpty || this.closeButtonImage != null || this.pinButtonImage != null || this.unpinButtonImage != null || this.tabStateStyles.ShouldSerialize() || !this.captionFormatStyle.IsEmpty || !this.activeCaptionFormatStyle.IsEmpty || !this.darkCaptionFormatStyle.IsEmpty || !this.lightCaptionFormatStyle.IsEmpty || !this.innerContainerFormatStyle.IsEmpty;
 		}
 
 		public void Reset()
@@ -277,7 +277,7 @@ namespace Janus.Windows.UI.Dock
 
 		private void WriteStyle(JanusLayoutWriter writer, string key, UIFormatStyle style)
 		{
-			if (!style.a())
+			if (!style.IsEmpty)
 			{
 				writer.AddValue(key, style);
 			}

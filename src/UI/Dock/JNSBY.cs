@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Janus.Windows.UI.Dock.Internal;
+using Janus.Windows.UI.Internal;
 
 namespace Janus.Windows.UI.Dock
 {

@@ -169,7 +169,7 @@ namespace Janus.Windows.UI.Dock
             {
                 return true;
             }
-            if (!this.tabStripFormatStyle.a())
+            if (!this.tabStripFormatStyle.IsEmpty)
             {
                 return true;
             }
@@ -498,7 +498,7 @@ namespace Janus.Windows.UI.Dock
             {
                 info.AddValue(bm.a("\u000E;8\t.;.?\t.#6?)"), this.tabStateStyles);
             }
-            if (!this.tabStripFormatStyle.a())
+            if (!this.tabStripFormatStyle.IsEmpty)
             {
                 info.AddValue(bm.a("\u000E;8\t.(3*\u001C5(7;.\t.#6?"), this.tabStripFormatStyle);
             }

@@ -96,8 +96,6 @@ namespace Janus.Windows.UI.Dock
 				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Horizontal);
 			case PanelGroupStyle.VerticalTiles:
 				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Vertical);
-			case PanelGroupStyle.ToolWindow:
-				return new ToolWindowGroupLayout(this);
 			}
 			return new TabbedDocumentGroupLayout(this);
 		}

@@ -7,6 +7,7 @@ using System.Xml;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.UI.Design;
+using Janus.Windows.Common.Design;
 namespace Janus.Windows.UI.Dock {
 	[TypeConverter(typeof(UIPanelLayoutConverter))]
 	public class UIPanelLayout : ICloneable, IJanusLayout, IJanusXmlLayoutsSupport {

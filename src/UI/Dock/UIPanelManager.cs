@@ -17,7 +17,7 @@ using Janus.Windows.UI.Internal;
 
 namespace Janus.Windows.UI.Dock
 {
-	[DesignerSerializer(typeof(PanelManagerSerializer), typeof(CodeDomSerializer)), Designer(typeof(UIPanelManagerDesigner)), LicenseProvider(typeof(UIBarsLicenseProvider)), ToolboxItem(true)]
+	[DesignerSerializer("Janus.Windows.UI.Design.PanelManagerSerializer", typeof(CodeDomSerializer)), Designer(typeof(UIPanelManagerDesigner)), LicenseProvider(typeof(UIBarsLicenseProvider)), ToolboxItem(true)]
 	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, JNSBP
 	{
 		private static readonly object LicenseContextKey = new object();
@@ -3872,7 +3872,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				writer.AddValue(bm.a("\t*63..?(\t3 ?"), this.splitterSize);
 			}
-			if (!this.tabStripFormatStyle.a())
+			if (!this.tabStripFormatStyle.IsEmpty)
 			{
 				writer.AddValue(bm.a("\u001C5(7;.\t.#6?\u000E;8\t.(3*"), this.tabStripFormatStyle);
 			}
