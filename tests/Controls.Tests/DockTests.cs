@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -9,6 +10,40 @@ namespace Controls.Tests
 {
     public class DockTests
     {
+        // A panel and a group whose mouse handlers a test can reach, as a user's mouse would.
+        private class TestPanel : UIPanel
+        {
+            public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
+            public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public void Click(int x, int y) { Down(x, y); Up(x, y); }
+            public void Drag(Point from, Point to) { Down(from.X, from.Y); MoveTo(from.X + 10, from.Y + 10); MoveTo(to.X, to.Y); Up(to.X, to.Y); }
+        }
+
+        private class TestGroup : UIPanelGroup
+        {
+            public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
+            public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+        }
+
+        private static void Pump()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        private static Form NewForm()
+        {
+            Form form = new Form();
+            form.Size = new Size(800, 600);
+            form.Controls.Add(new TextBox { Multiline = true, Dock = DockStyle.Fill });
+            return form;
+        }
+
         private static UIPanelManager NewManager(Control container)
         {
             UIPanelManager manager = Notices.Dismissing(() => new UIPanelManager());
@@ -16,52 +51,345 @@ namespace Controls.Tests
             return manager;
         }
 
-        private static UIPanel NewPanel(string text, PanelDockStyle dock)
+        private static T NewPanel<T>(string text, PanelDockStyle dock) where T : UIPanel, new()
         {
-            UIPanel panel = new UIPanel();
+            T panel = new T();
             panel.Text = text;
             panel.DockStyle = dock;
-            panel.InnerContainer.Controls.Add(new TextBox { Dock = DockStyle.Fill, Text = text });
+            panel.InnerContainer.Controls.Add(new ListBox { Dock = DockStyle.Fill });
             return panel;
         }
 
-        [Fact]
-        public void Scratch()
+        // The pin (auto-hide) button sits left of the close button at the right end of the caption.
+        private static Point PinButton(UIPanelBase panel, int splitter)
         {
-            using (Form form = new Form())
+            return new Point(panel.Width - splitter - 2 - 16 - 1 - 8, 10);
+        }
+
+        [Fact]
+        public void PanelsDockOnEachSideAndHostTheirControls()
+        {
+            using (Form form = NewForm())
             {
-                form.Size = new Size(800, 600);
-                TextBox main = new TextBox { Multiline = true, Dock = DockStyle.Fill };
-                form.Controls.Add(main);
                 UIPanelManager manager = NewManager(form);
-                UIPanel left = NewPanel("Left", PanelDockStyle.Left);
-                UIPanel right = NewPanel("Right", PanelDockStyle.Right);
-                UIPanel bottom = NewPanel("Bottom", PanelDockStyle.Bottom);
-                UIPanel a = NewPanel("A", PanelDockStyle.Top);
-                UIPanel b = NewPanel("B", PanelDockStyle.Top);
-                UIPanelGroup group = new UIPanelGroup();
-                group.GroupStyle = PanelGroupStyle.Tab;
-                group.DockStyle = PanelDockStyle.Top;
-                group.Panels.Add(a);
-                group.Panels.Add(b);
+                UIPanel left = NewPanel<UIPanel>("Left", PanelDockStyle.Left);
+                UIPanel top = NewPanel<UIPanel>("Top", PanelDockStyle.Top);
+                UIPanel right = NewPanel<UIPanel>("Right", PanelDockStyle.Right);
+                UIPanel bottom = NewPanel<UIPanel>("Bottom", PanelDockStyle.Bottom);
                 manager.Panels.Add(left);
+                manager.Panels.Add(top);
                 manager.Panels.Add(right);
                 manager.Panels.Add(bottom);
-                manager.Panels.Add(group);
-                Console.WriteLine("after add parent=" + left.Parent + " " + group.Parent);
                 form.Show();
-                Console.WriteLine("after show parent=" + left.Parent + " " + group.Parent);
-                form.Show();
-                for (int i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
-                foreach (Control c in form.Controls) Console.WriteLine("C " + c.GetType().Name + " " + c.Text + " " + c.Bounds + " dock=" + c.Dock + " vis=" + c.Visible);
-                foreach (UIPanelBase p in manager.Panels) Console.WriteLine("P " + p.Text + " " + p.Bounds + " parent=" + (p.Parent == null ? "null" : p.Parent.GetType().Name) + " state=" + p.DockState);
-                Console.WriteLine("inner left " + left.InnerContainer.Bounds + " a=" + a.Bounds + " b=" + b.Bounds + " sel=" + group.SelectedPanel.Text);
-                using (Bitmap bmp = new Bitmap(form.ClientSize.Width, form.ClientSize.Height))
+                Pump();
+
+                Assert.Equal(new[] { DockStyle.Left, DockStyle.Top, DockStyle.Right, DockStyle.Bottom }, new[] { left.Dock, top.Dock, right.Dock, bottom.Dock });
+                foreach (UIPanel panel in new[] { left, top, right, bottom })
                 {
-                    using (Graphics g = Graphics.FromImage(bmp)) g.CopyFromScreen(form.PointToScreen(Point.Empty), Point.Empty, form.ClientSize);
-                    bmp.Save("/tmp/dock1.png");
+                    Assert.Same(form, panel.Parent);
+                    Assert.True(panel.InnerContainer.Top >= 20, "the caption stands above the content");
+                    Assert.Equal(DockStyle.Fill, panel.InnerContainer.Controls[0].Dock);
+                    Assert.True(panel.ClientRectangle.Contains(panel.InnerContainer.Bounds));
                 }
+                Assert.Equal(0, left.Left);
+                Assert.Equal(form.ClientSize.Width, right.Right);
+                Assert.Equal(form.ClientSize.Height, bottom.Bottom);
+                Assert.Same(left, manager.FindPanel(left.Name));
+                Assert.Equal(4, manager.DockedPanels.Length);
             }
+        }
+
+        [Fact]
+        public void TabGroupSelectsThePanelOfTheClickedTabAndRaisesTheGroupEvents()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestGroup group = new TestGroup { GroupStyle = PanelGroupStyle.Tab, DockStyle = PanelDockStyle.Bottom };
+                UIPanel a = NewPanel<UIPanel>("Alpha", PanelDockStyle.Left);
+                UIPanel b = NewPanel<UIPanel>("Beta", PanelDockStyle.Left);
+                group.Panels.Add(a);
+                group.Panels.Add(b);
+                manager.Panels.Add(group);
+                string log = "";
+                bool cancel = true;
+                manager.GroupSelectedPanelChanging += (s, e) => { log += "changing " + e.Panel.Text + ";"; e.Cancel = cancel; };
+                manager.GroupSelectedPanelChanged += (s, e) => log += "changed " + e.Panel.Text + ";";
+                form.Show();
+                Pump();
+                Assert.Same(a, group.SelectedPanel);
+
+                // The tabs run along the bottom of the group: click along them until Beta's tab is hit.
+                int y = group.Height - 6;
+                for (int x = 4; x < group.Width && log.Length == 0; x += 4)
+                {
+                    group.Down(x, y);
+                    group.Up(x, y);
+                }
+                Assert.Equal("changing Beta;", log);
+                Assert.Same(a, group.SelectedPanel);
+
+                cancel = false;
+                log = "";
+                for (int x = 4; x < group.Width && group.SelectedPanel != b; x += 4)
+                {
+                    group.Down(x, y);
+                    group.Up(x, y);
+                }
+                Assert.Same(b, group.SelectedPanel);
+                Assert.Equal("changing Beta;changed Beta;", log);
+                Assert.Equal(b.Bounds, a.Bounds);
+                Assert.True(b.Bottom < group.Height - 10, "the tab strip stays below the panels");
+            }
+        }
+
+        [Fact]
+        public void TileSplitterDragMovesTheBorderBetweenTwoTiles()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestGroup group = new TestGroup { GroupStyle = PanelGroupStyle.VerticalTiles, DockStyle = PanelDockStyle.Top };
+                group.Height = 200;
+                UIPanel a = NewPanel<UIPanel>("Alpha", PanelDockStyle.Left);
+                UIPanel b = NewPanel<UIPanel>("Beta", PanelDockStyle.Left);
+                group.Panels.Add(a);
+                group.Panels.Add(b);
+                manager.Panels.Add(group);
+                form.Show();
+                Pump();
+
+                Assert.Equal(a.Top, b.Top);
+                Assert.True(b.Left > a.Right, "a splitter lies between the tiles");
+                int widthA = a.Width, widthB = b.Width;
+                int x = a.Right + manager.SplitterSize / 2;
+                group.Down(x, 50);
+                group.MoveTo(x + 30, 50);
+                group.Up(x + 30, 50);
+                Pump();
+                Assert.Equal(widthA + 30, a.Width);
+                Assert.Equal(widthB - 30, b.Width);
+            }
+        }
+
+        [Fact]
+        public void PinButtonAutoHidesThePanelAndShowingAndPinningBringItBack()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel left = NewPanel<TestPanel>("Left", PanelDockStyle.Left);
+                manager.Panels.Add(left);
+                string log = "";
+                manager.PanelAutoHideChanged += (s, e) => log += "autohide " + e.Panel.AutoHide + ";";
+                manager.PanelAutoHideActiveChanged += (s, e) => log += "shown " + (e.Panel.Parent != null) + ";";
+                form.Show();
+                Pump();
+
+                left.Click(PinButton(left, manager.SplitterSize).X, 10);
+                Pump();
+                Assert.True(left.AutoHide);
+                Assert.NotSame(form, left.Parent);
+                Assert.Equal(new UIPanelBase[] { left }, manager.AutoHideLeftStrip.Panels);
+                Assert.True(manager.AutoHideLeftStrip.Width > 0);
+
+                left.Activate();
+                Pump();
+                Assert.True(left.Visible && left.Parent != null && left.Parent != form, "shown in the auto-hide window");
+                Assert.Equal(manager.AutoHideLeftStrip.Right, left.Parent.Left);
+
+                left.Click(PinButton(left, 0).X, 10);
+                Pump();
+                Assert.False(left.AutoHide);
+                Assert.Same(form, left.Parent);
+                Assert.Empty(manager.AutoHideLeftStrip.Panels);
+                Assert.Equal(0, manager.AutoHideLeftStrip.Width);
+                Assert.Equal("autohide True;shown True;autohide False;", log);
+            }
+        }
+
+        [Fact]
+        public void DraggingTheCaptionFloatsThePanelAndDroppingOnAnEdgeDocksIt()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel panel = NewPanel<TestPanel>("Tools", PanelDockStyle.Left);
+                manager.Panels.Add(panel);
+                string log = "";
+                manager.DraggingPanel += (s, e) => log += "dragging " + e.DockState + ";";
+                manager.PanelDrop += (s, e) => log += "drop " + e.DropAction + " " + e.DockStyle + ";";
+                form.Show();
+                Pump();
+
+                Point middle = panel.PointToClient(form.PointToScreen(new Point(450, 300)));
+                panel.Drag(new Point(50, 8), middle);
+                Pump();
+                Assert.Equal(PanelDockState.Floating, panel.DockState);
+                Assert.NotNull(panel.FloatingWindow);
+                Assert.True(panel.FloatingWindow.Visible);
+                Assert.Same(panel.FloatingWindow, panel.Parent);
+                Assert.Equal(new UIPanelBase[] { panel }, manager.FloatingPanels);
+                Assert.EndsWith("dragging Floating;drop FloatingReposition Left;", log);
+
+                log = "";
+                Point rightEdge = panel.PointToClient(form.PointToScreen(new Point(form.ClientSize.Width - 4, 300)));
+                panel.Drag(new Point(50, 8), rightEdge);
+                Pump();
+                Assert.Equal(PanelDockState.Docked, panel.DockState);
+                Assert.Equal(PanelDockStyle.Right, panel.DockStyle);
+                Assert.Same(form, panel.Parent);
+                Assert.Equal(form.ClientSize.Width, panel.Right);
+                Assert.Null(panel.FloatingWindow);
+                Assert.EndsWith("drop DockedReposition Right;", log);
+            }
+        }
+
+        [Fact]
+        public void ClosingAPanelHidesItAndCanBeRefused()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel panel = NewPanel<TestPanel>("Tools", PanelDockStyle.Left);
+                manager.Panels.Add(panel);
+                string log = "";
+                bool refuse = true;
+                manager.PanelClosedChanging += (s, e) => e.Cancel = refuse;
+                manager.PanelClosedChanged += (s, e) => log += "closed " + e.Panel.Closed + ";";
+                form.Show();
+                Pump();
+
+                Point close = new Point(panel.Width - manager.SplitterSize - 2 - 8, 10);
+                panel.Click(close.X, close.Y);
+                Assert.False(panel.Closed);
+                refuse = false;
+                panel.Click(close.X, close.Y);
+                Assert.True(panel.Closed);
+                Assert.False(panel.Visible);
+                panel.Closed = false;
+                Assert.True(panel.Visible);
+                Assert.Equal("closed True;closed False;", log);
+            }
+        }
+
+        [Fact]
+        public void DockedSplitterDragResizesThePanel()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel left = NewPanel<TestPanel>("Left", PanelDockStyle.Left);
+                TestPanel bottom = NewPanel<TestPanel>("Bottom", PanelDockStyle.Bottom);
+                manager.Panels.Add(left);
+                manager.Panels.Add(bottom);
+                form.Show();
+                Pump();
+
+                int width = left.Width;
+                left.Down(width - 2, 100);
+                left.MoveTo(width + 38, 100);
+                left.Up(width + 38, 100);
+                Assert.Equal(width + 40, left.Width);
+
+                int height = bottom.Height;
+                bottom.Down(50, 1);
+                bottom.MoveTo(50, -29);
+                bottom.Up(50, -29);
+                Assert.Equal(height + 30, bottom.Height);
+            }
+        }
+
+        [Fact]
+        public void TabbedMdiShowsChildrenAsTabsInGroups()
+        {
+            using (Form form = new Form { IsMdiContainer = true, Size = new Size(800, 600) })
+            {
+                UIPanelManager manager = NewManager(form);
+                string log = "";
+                manager.MdiTabCreated += (s, e) => log += "created " + e.Tab.Text + ";";
+                manager.MdiTabGroupCreated += (s, e) => log += "group " + e.Tab.Text + ";";
+                manager.MdiTabClosing += (s, e) => log += "closing " + e.Tab.Text + ";";
+                manager.MdiTabClosed += (s, e) => log += "closed " + e.Tab.Text + ";";
+                manager.MdiTabGroupDestroyed += (s, e) => log += "destroyed;";
+                manager.TabbedMdi = true;
+                form.Show();
+                Form one = new Form { MdiParent = form, Text = "One" };
+                Form two = new Form { MdiParent = form, Text = "Two" };
+                one.Show();
+                two.Show();
+                Pump();
+
+                Assert.Single(manager.MdiTabGroups);
+                Assert.Equal(new[] { "One", "Two" }, Array.ConvertAll(manager.MdiTabGroups[0].MdiTabs, t => t.Text));
+                Assert.Equal("created One;created Two;", log);
+
+                log = "";
+                manager.NewMdiTabGroup(manager.FindMdiTab(two));
+                Assert.Equal(2, manager.MdiTabGroups.Length);
+                Assert.Same(two, manager.MdiTabGroups[1].MdiTabs[0].Form);
+                Assert.Equal("group Two;", log);
+
+                log = "";
+                manager.FindMdiTab(two).Select();
+                Assert.Same(two, form.ActiveMdiChild);
+                UIMdiTabGroup second = manager.MdiTabGroups[1];
+                // The close button stands at the right end of the strip.
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, second.Width - 3 - 8, second.Height / 2, 0);
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(second, new object[] { press });
+                Pump();
+                Assert.True(two.IsDisposed);
+                Assert.Equal("closing Two;destroyed;closed Two;", log);
+                Assert.Single(manager.MdiTabGroups);
+            }
+        }
+
+        [Fact]
+        public void SavedLayoutLoadsBackToTheSameDocking()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                UIPanel left = NewPanel<UIPanel>("Left", PanelDockStyle.Left);
+                UIPanel right = NewPanel<UIPanel>("Right", PanelDockStyle.Right);
+                manager.Panels.Add(left);
+                manager.Panels.Add(right);
+                form.Show();
+                Pump();
+                left.Width = 150;
+                MemoryStream stream = new MemoryStream();
+                manager.SaveLayoutFile(stream);
+
+                left.DockStyle = PanelDockStyle.Bottom;
+                right.Closed = true;
+                Assert.Equal(DockStyle.Bottom, left.Dock);
+                Pump();
+                stream.Position = 0;
+                manager.LoadLayoutFile(stream);
+                Pump();
+
+                Assert.Equal(PanelDockStyle.Left, left.DockStyle);
+                Assert.Equal(DockStyle.Left, left.Dock);
+                Assert.Equal(150, left.Width);
+                Assert.False(right.Closed);
+                Assert.Same(form, right.Parent);
+
+                UIPanelLayout layout = manager.GetLayout();
+                layout.Key = "Saved";
+                manager.Layouts.Add(layout);
+                left.DockStyle = PanelDockStyle.Top;
+                manager.LoadLayout(layout);
+                Assert.Equal(PanelDockStyle.Left, left.DockStyle);
+            }
+        }
+
+        [Fact]
+        public void ManagerLicenceCheckGivesATrialLicence()
+        {
+            License license = Notices.Dismissing(() => LicenseManager.Validate(typeof(UIPanelManager), this));
+            Assert.NotNull(license);
+            Assert.Equal("", license.LicenseKey);
+            Assert.NotNull(Notices.Dismissing(() => new UIPanelManager()));
         }
     }
 }

@@ -318,11 +318,7 @@ namespace Janus.Windows.UI.Dock
 			else
 			{
 				JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromLayout(uIPanelLayout);
-				PropertyValue propertyValue = janusLayoutReader[bm.a("\u000F\u0013\n;4?6\u0017;4;=?(")];
-				if (propertyValue != null)
-				{
-					propertyValue.DeserializeObject(this);
-				}
+				((IJanusXmlLayoutsSupport)this).Deserialize(janusLayoutReader);
 				if (!this.initializing)
 				{
 					this.OnLayoutLoad(EventArgs.Empty);
@@ -3749,11 +3745,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			layout = layout.GetMergedLayout();
 			JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromLayout(layout);
-			PropertyValue propertyValue = janusLayoutReader[bm.a("\u000F\u0013\n;4?6\u0017;4;=?(")];
-			if (propertyValue != null)
-			{
-				propertyValue.DeserializeObject(this);
-			}
+			((IJanusXmlLayoutsSupport)this).Deserialize(janusLayoutReader);
 		}
 
 		public void LoadLayoutFile(Stream stream)
