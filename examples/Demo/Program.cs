@@ -25,6 +25,7 @@ namespace Demo
             AddExplorerBar();
             AddUI();
             AddCommandBars();
+            AddDock();
         }
 
         internal void Report(string text)
