@@ -633,7 +633,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (cgr != View.Table && row.Internal.IsDataBoundRow == false)
+                    if (cgr != View.TableView && row.Internal.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -1333,7 +1333,7 @@ set{this.cjc = value ;}
                     case RowType.Record:
                         if (this.UpdateData())
                         {
-                            if (this.cgr == View.Table )
+                            if (this.cgr == View.TableView )
                             {
                                 InvalidateRowInternal(true);
                                 this.Update();

@@ -46,10 +46,10 @@ namespace Janus.Windows.GridEX
 		/// Use the <see cref="IsFieldChooserVisible"/> method to determine whether the FieldChooser control is visible.
 		/// You can hide the FieldChooser control either by closing it or calling <see cref="HideFieldChooser"/>.
 		/// </remarks>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser()
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			// One chooser instance is reused across calls until DestroyFieldChooser clears it.
@@ -63,10 +63,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		/// <param name="owner">Dialog box that will own the FieldChooser control.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner)
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -81,10 +81,10 @@ namespace Janus.Windows.GridEX
 		/// <param name="owner">Dialog box that will own the FieldChooser control.</param>
 		/// <param name="caption">Text to be displayed in the title bar of the dialog box.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner, string caption)
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -102,7 +102,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="table">Table based the FieldChooser columns on. Null to let GridEX pick up the best one.</param>
 		/// <param name="showTableList"><b>True</b> to display a table list.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		/// <exception cref="ArgumentException">The table does not belong to this GridEX.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner, string caption, GridEXTable table, bool showTableList)
 		{
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX
 			// ArgumentException even outside DetailsView.
 			if (table != null && table.GridEX != this)
 				throw new ArgumentException();
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX
 		{
 			// Auto-sizing acts only in DetailsView with ColumnAutoResize on. Turning the option
 			// off leaves column widths as they are.
-			if (this.cgr == View.DetailsView && this.ckb)
+			if (this.cgr == View.TableView && this.ckb)
 			{
 				foreach (GridEXTable table in this.civ)
 				{

@@ -167,7 +167,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		[DefaultValue(ImageSource.InternalImageList)]
+		[DefaultValue(ImageSource.Internal)]
 		[Category("Behavior")]
 		[Description("Indicates whether an external or the internal image list should be used.")]
 		public ImageSource ImageSource
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cis != null)
 			{
-				if (this.cit == column && this.EditMode == EditMode.CellEdit && column != null && column.EditType != EditType.NoEdit)
+				if (this.cit == column && this.EditMode == EditMode.EditOn && column != null && column.EditType != EditType.NoEdit)
 				{
 					return this.ciy.Value;
 				}
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
 					this.cis.RowType == RowType.NewRecord ||
 					this.cis.RowType == RowType.FilterRow)
 				{
-					if (this.cit == column && this.EditMode == EditMode.CellEdit && column.EditType != EditType.NoEdit)
+					if (this.cit == column && this.EditMode == EditMode.EditOn && column.EditType != EditType.NoEdit)
 					{
 						this.ciy.Value = value;
 						return;
@@ -436,7 +436,7 @@ namespace Janus.Windows.GridEX
 						}
 					}
 
-					if (this.cit == column && this.EditMode == EditMode.CellEdit && this.cit.EditType == EditType.NoEdit)
+					if (this.cit == column && this.EditMode == EditMode.EditOn && this.cit.EditType == EditType.NoEdit)
 					{
 						this.ciy.Value = this.cis.Cells[column].Text;
 					}
@@ -723,7 +723,7 @@ namespace Janus.Windows.GridEX
 							}
 						}
 					}
-					if (column.GetCommandButtonStyle() != CommandButtonStyle.NoButton)
+					if (column.GetCommandButtonStyle() != ButtonStyle.NoButton)
 					{
 						sizeW += SystemInformation.VerticalScrollBarWidth;
 					}
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX
 				
 				string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
 				
-				if (column.ColumnType == ColumnType.DataBound || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
+				if (column.ColumnType == ColumnType.Text || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
 				{
 					caption = row.Cells[column.CellIndex].Text;
 				}

@@ -87,7 +87,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default AlphaMode used in format styles with AlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.GradientVertical)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Opaque)]
         [Description("Determines the default AlphaMode used in format styles with AlphaMode empty.")]
         public AlphaMode DefaultAlphaMode
         {
@@ -100,7 +100,7 @@ namespace Janus.Windows.GridEX
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value == AlphaMode.Inherit)
+                if (value == AlphaMode.Empty)
                     throw new InvalidOperationException("AlphaMode.Inherit is not a valid value for Grid.DefaultAlphaMode");
 
                 if (value != this.defaultAlphaMode)
@@ -114,7 +114,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default BackColorAlphaMode used in format styles with BackColorAlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.Inherit)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Empty)]
         [Description("Determines the default BackColorAlphaMode used in format styles with BackColorAlphaMode empty.")]
         public AlphaMode DefaultBackColorAlphaMode
         {
@@ -138,7 +138,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default ForeColorAlphaMode used in format styles with ForeColorAlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.Inherit)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Empty)]
         [Description("Determines the default ForeColorAlphaMode used in format styles with ForeColorAlphaMode empty.")]
         public AlphaMode DefaultForeColorAlphaMode
         {
@@ -161,14 +161,14 @@ namespace Janus.Windows.GridEX
 
         internal AlphaMode GetEffectiveBackColorAlphaMode()
         {
-            if (this.defaultBackColorAlphaMode == AlphaMode.Inherit)
+            if (this.defaultBackColorAlphaMode == AlphaMode.Empty)
                 return this.defaultAlphaMode;
             return this.defaultBackColorAlphaMode;
         }
 
         internal AlphaMode GetEffectiveForeColorAlphaMode()
         {
-            if (this.defaultForeColorAlphaMode == AlphaMode.Inherit)
+            if (this.defaultForeColorAlphaMode == AlphaMode.Empty)
                 return this.defaultAlphaMode;
             return this.defaultForeColorAlphaMode;
         }

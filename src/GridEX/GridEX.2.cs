@@ -366,7 +366,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (!isPrint && (drawArea & GridEXOwnerDrawnArea.Background) != 0)
 			{
-				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, OwnerDrawnArea.ControlBackground);
+				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, GridEXOwnerDrawnArea.Background);
 				OnDrawGridArea(e);
 				if (e.Handled)
 					return;

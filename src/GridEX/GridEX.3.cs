@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle selStyle = null;
                 if (layoutRow.Record.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
                 // holds more than one entry or cit is null. Otherwise selStyle stays null.
                 if (layoutRow.Record.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1042,7 +1042,7 @@ namespace Janus.Windows.GridEX
                 // applied to each cell depends on Record.Selected.
                 if (layoutRow.GridEXRow.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1204,7 +1204,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle loStyleResolved2 = null;
                 if (layoutRow.Record.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }

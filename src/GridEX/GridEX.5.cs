@@ -629,7 +629,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.bzu.c() && this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							if (this.chx.buk.bzu.c() && this.chx.buk.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
 								this.chx.buk.bzu.Visible = false;
 								droppedOnFieldChooser = true;
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
 										}
 										this.chx.buk.cag.Visible = true;
 									}
-									else if (this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize && (this.chx.bui != this.chx.buk.bzu.crh || !this.chx.buk.bzu.Visible))
+									else if (this.chx.buk.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.bzu.crh || !this.chx.buk.bzu.Visible))
 									{
 										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.bzu, this.chx.bui);
 										this.OnMovingColumn(moveArgs);
@@ -989,7 +989,7 @@ namespace Janus.Windows.GridEX
 						// rather than directly to the column.
 						if (this.ckb)
 						{
-							if (this.chu.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							if (this.chu.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
 								GridEXTable table = this.chu.bzu.Table;
 								table.a(this.chu.bzu, columnArgs.ProposedWidth);

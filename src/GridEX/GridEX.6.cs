@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
         public int RowPositionFromPoint(int x, int y)
         {
             // List view resolves through rows, and every other view through cards.
-            if (cgr == View.List)
+            if (cgr == View.TableView)
             {
                 JNSCJ row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
@@ -797,7 +797,7 @@ namespace Janus.Windows.GridEX
             }
             switch (cgr)
             {
-                case View.List:
+                case View.TableView:
                     switch (item.cad)
                     {
                         case LayoutItemType.Cell:
@@ -896,7 +896,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private JNSCK GetColumnAtPoint(int x, int y)
         {
-            if ((cgr == View.List) && (cgy != null))
+            if ((cgr == View.TableView) && (cgy != null))
             {
                 foreach (JNSCJ de in cgy)
                 {
@@ -934,7 +934,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr == View.List) && (cgx != null))
+            if ((cgr == View.TableView) && (cgx != null))
             {
                 foreach (JNSCJ de in cgx)
                 {
@@ -965,7 +965,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr != View.List) && (cgw != null))
+            if ((cgr != View.TableView) && (cgw != null))
             {
                 foreach (JNSCH de in cgw)
                 {

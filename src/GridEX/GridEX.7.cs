@@ -756,7 +756,7 @@ namespace Janus.Windows.GridEX
 		#region Expand / Collapse row
 		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
 		{
-			if (cgr == View.Table)
+			if (cgr == View.TableView)
 			{
 				if (by.c() != @do)
 					this.d(by);

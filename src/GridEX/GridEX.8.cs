@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				// becomes Up.
 				if (RightToLeft == System.Windows.Forms.RightToLeft.Yes)
 				{
-					if (this.cgr == View.GridView)
+					if (this.cgr == View.TableView)
 					{
 						if (keyCode == Keys.Left)
 						{
@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX
 						e.Handled = true;
 						return;
 					case Keys.Right:
-						if (cgr == View.GridView)
+						if (cgr == View.TableView)
 						{
 							if (cis != null)
 							{
@@ -116,7 +116,7 @@ namespace Janus.Windows.GridEX
 
 						break;
 					case Keys.Left:
-						if (cgr == View.GridView)
+						if (cgr == View.TableView)
 						{
 							if (cis != null)
 							{
@@ -548,7 +548,7 @@ namespace Janus.Windows.GridEX
 						else if (e.KeyChar == '-')
 							cis.Expanded = false;
 					}
-					else if (cgr != View.GridView)
+					else if (cgr != View.TableView)
 					{
 						if (cit == null)
 						{
@@ -914,7 +914,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveDown()
 		{
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -1006,7 +1006,7 @@ namespace Janus.Windows.GridEX
 		}
 		private void MoveUp()
 		{
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -1117,7 +1117,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (Row != cge - 1)
 				{
-					if (cgr == View.GridView)
+					if (cgr == View.TableView)
 						this.SetHorizontalScroll(0);
 					else
 						this.SetCardScroll(0);
@@ -1215,7 +1215,7 @@ namespace Janus.Windows.GridEX
 
 			if (this.Row == 0)
 			{
-				if (this.cgr == View.GridView)
+				if (this.cgr == View.TableView)
 				{
 					if (this.HasInvisibleRow())
 					{
@@ -1275,7 +1275,7 @@ namespace Janus.Windows.GridEX
 		public int LastVisibleRow(bool includePartialRows)
 		{
 			int lastRow = FirstRow;
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (cgx != null)
 				{
@@ -1634,7 +1634,7 @@ namespace Janus.Windows.GridEX
 			if (this.ciu)
 				return;
 
-			if (this.cgr == View.GridView)
+			if (this.cgr == View.TableView)
 			{
 				this.MoveCell(rowPosition, column);
 				return;

@@ -232,7 +232,7 @@ namespace Janus.Windows.GridEX
 				{
 					throw new InvalidEnumArgumentException();
 				}
-				if (value == FormatMode.Default)
+				if (value == FormatMode.UseDefault)
 				{
 					value = FormatMode.UseIFormattable;
 				}

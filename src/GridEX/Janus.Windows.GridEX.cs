@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
                     obj = JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u0019?66") + num, typeof(string), (object)null);
                     if (obj != null)
                     {
-                        if (cir.Cells[num].Column.Type != null && (int)cir.Cells[num].Column.CompareTarget == (int)CompareTarget.Value)
+                        if (cir.Cells[num].Column.Type != null && (int)cir.Cells[num].Column.CompareTarget == (int)ColumnCompareTarget.Value)
                         {
                             obj = PropertyValue.ConvertValue((string)obj, cir.Cells[num].Column.Type);
                         }

@@ -512,7 +512,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.Brush CreateBrush(System.Drawing.Color color, int alpha, AlphaMode alphaMode) {
             System.Drawing.Color brushColor = color;
 
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 
@@ -540,7 +540,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         public static System.Drawing.Brush CreateGradientBrush(System.Drawing.Color firstColor, System.Drawing.Color secondColor, System.Drawing.Rectangle bounds,
             BackgroundGradientMode gradientMode, int alpha, AlphaMode alphaMode) {
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 

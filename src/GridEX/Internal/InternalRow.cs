@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX.Internal
 							// can't
 							SortKeyValues[i] = System.DBNull.Value;
 						}
-						else if (col.CompareTarget == RowCompareTarget.Value)
+						else if (col.CompareTarget == ColumnCompareTarget.Value)
 						{
 							if (!col.Bound)
 							{
