@@ -177,14 +177,14 @@ namespace Janus.Windows.GridEX
                 if (this.ciw.Count > 0)
                 {
                 int pos = this.Row;
-                InternalRow current = null;
+                JNSBF current = null;
                 if (cis != null)
                     current = cis.Internal.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
-                    if (i.InternalRow.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
-                        al.Add(i.InternalRow);
+                    if (i.JNSBF.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
+                        al.Add(i.JNSBF);
                 }
 				if (al.Count == 0) return;
                 CancelEventArgs cea = new CancelEventArgs(false);
@@ -213,7 +213,7 @@ namespace Janus.Windows.GridEX
 
 					for(int i = 0; i < al.Count; i++)
 					{
-					     InternalRow selRow = (InternalRow)al[i];
+					     JNSBF selRow = (JNSBF)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
 						int position = selRow.DataIndex;
@@ -707,7 +707,7 @@ set{this.cjc = value ;}
 
                 if (this.cga != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.Internal;
+                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.Internal;
                     int newPosition = internalRow.PositionInternal;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
@@ -1401,7 +1401,7 @@ set{this.cjc = value ;}
 
                                     if (sender != null && sender.CurrentItem != null)
                                     {
-                                        InternalRow bfile = RootConfiguration().FindRecord(sender.CurrentItem);
+                                        JNSBF bfile = RootConfiguration().FindRecord(sender.CurrentItem);
                                         if (bfile != null)
                                         {
                                             bfile.InvalidateExpansionInfo();

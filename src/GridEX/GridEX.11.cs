@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Export;
 using System.Drawing.Design;
 
 namespace Janus.Windows.GridEX
@@ -323,7 +322,7 @@ namespace Janus.Windows.GridEX
                                 dataRow = row.DataRow;
                             }
                             CancelEventArgs e = new CancelEventArgs(false);
-                            JNSCS newRowList = null;
+                            ChildTableRows newRowList = null;
                             if (row.RowType == RowType.NewRecord)
                             {
                                 // Outside CellUpdate mode, b() supplies the new data row and

@@ -185,12 +185,12 @@ namespace Janus.Windows.GridEX
 				{
 					this.ckb = value;
 
-					this.AutoSizeColumns();
+					this.ApplyColumnAutoResize();
 				}
 			}
 		}
 
-		private void AutoSizeColumns()
+		private void ApplyColumnAutoResize()
 		{
 			// Auto-sizing acts only in DetailsView with ColumnAutoResize on. Turning the option
 			// off leaves column widths as they are.
@@ -202,11 +202,6 @@ namespace Janus.Windows.GridEX
 				}
 				this.RecalcLayout();
 			}
-		}
-
-		internal Janus.Windows.GridEX.Internal.JNSCU GetLayout()
-		{
-			return this.cgx.a();
 		}
 
 		/// <summary>

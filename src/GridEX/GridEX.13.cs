@@ -16,6 +16,7 @@ namespace Janus.Windows.GridEX
 	using Janus.Windows.GridEX.Design;
 	using Janus.Windows.GridEX.EditControls;
 	using Janus.Windows.GridEX.Internal;
+	using Janus.Windows.CalendarCombo;
 
 	#region GridEX
 
@@ -427,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							JNSCS filterManager = this.cis.GetRowManager().GetFilterManager();
+							ChildTableRows filterManager = this.cis.GetRowManager().GetFilterManager();
 							filterManager.ReconstructManager();
 						}
 						if (this.cis.RowType != RowType.FilterRow)

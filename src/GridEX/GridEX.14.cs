@@ -15,12 +15,7 @@ using Janus.Windows.GridEX.EditControls;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.GridEX.Design;
-using Janus.Windows.UI.Tab;
 using Janus.Windows.CalendarCombo;
-using Janus.Windows.UI;
-using Janus.Windows.FormattedTextBox;
-using Janus.Design.Collections;
-using Janus.Windows.UI.CommandBars;
 
 using Convert = System.Convert;
 
@@ -603,7 +598,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal IList ExecuteGetChildList(RowBuilder rowBuilder, GridEXTable table)
+        internal IList ExecuteGetChildList(JNSBF rowBuilder, GridEXTable table)
         {
             GridEXRow currentRow = this.GetRow(rowBuilder);
             GetChildListEventArgs args = new GetChildListEventArgs(currentRow, table);

@@ -14,9 +14,7 @@ using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.GridEX.Design;
 using Janus.Windows.GridEX.EditControls;
-using Janus.Windows.GridEX.Export;
 using Janus.Windows.GridEX.Internal;
-using Janus.Windows.GridEX.Internal.Layout;
 namespace Janus.Windows.GridEX
 {
 	public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner

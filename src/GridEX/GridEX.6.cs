@@ -4,12 +4,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Data;
-using Janus.Windows.GridEX.Editors;
 using Janus.Windows.GridEX.Internal;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.Common;
 
-using Janus.Windows.GridEX.Internal.Export;
 
 namespace Janus.Windows.GridEX
 {

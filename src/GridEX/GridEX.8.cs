@@ -1649,27 +1649,6 @@ namespace Janus.Windows.GridEX
 			this.FirstRow = rowPosition;
 		}
 
-		/// <summary>
-		/// Rightmost right edge of the frozen cells, or 0 with no frozen columns.
-		/// </summary>
-		private int GetFrozenCellsRight(Janus.Windows.GridEX.Internal.JNSCJ rowInfo)
-		{
-			int right = 0;
-			if (this.GetFrozenColumnCount() != 0)
-			{
-				foreach (Janus.Windows.GridEX.Internal.JNSCK cell in rowInfo.Cells)
-				{
-					if (this.IsFrozenCell(cell))
-					{
-						Rectangle r = this.GetCellRectangle(cell.GetBounds(), cell.Section);
-						if (r.Right > right)
-							right = r.Right;
-					}
-				}
-			}
-
-			return right;
-		}
 
 		#endregion
 

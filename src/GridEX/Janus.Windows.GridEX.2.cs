@@ -50,7 +50,7 @@ namespace Janus.Windows.GridEX
             this.grid = grid;
             this.logicalRow = logicalRow;
             this.cells = new GridEXCellCollection(this);
-            this.rowType = LogicalRow.ToRowType(logicalRow.RowType);
+            this.rowType = JNSBA.ToRowType(logicalRow.RowType);
             if (this.Table != null)
             {
                 if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.DataItem != null)))
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = LogicalRow.ToText(obj);
+                        this.inCellEditText = JNSBA.ToText(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!LogicalRow.IsNull(obj3))
+                    else if (!JNSBA.IsNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, LogicalRow.GetFormatProvider());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetFormatProvider());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = LogicalRow.ToText(obj3);
+                                this.groupCaption = JNSBA.ToText(obj3);
                             }
                         }
                     }
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!LogicalRow.IsNull(obj2))
+                            if (!JNSBA.IsNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, LogicalRow.GetFormatProvider());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetFormatProvider());
                                     }
                                     else
                                     {
-                                        str2 = LogicalRow.ToText(obj2);
+                                        str2 = JNSBA.ToText(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = LogicalRow.ToText(obj2);
+                                    str2 = JNSBA.ToText(obj2);
                                 }
                             }
                             else
@@ -273,7 +273,7 @@ namespace Janus.Windows.GridEX
                 this.disposed = true;
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
-                this.InternalRow = null;
+                this.JNSBF = null;
                 this.cells.Clear();
                 this.rowStyle = null;
             }
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
         public object GetSubTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
         {
             ArrayList childRecordsForTable = this.logicalRow.GetChildRecordsForTable(column.Table);
-            return LogicalRow.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
+            return JNSBA.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
         }
 
         internal void CalculateTotalsForRow()
@@ -542,7 +542,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
                             object obj4 = column.GetRowValue(jsnbf3);
-                            if (!LogicalRow.IsNull(obj4))
+                            if (!JNSBA.IsNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
@@ -564,7 +564,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf4 in childRecordsForTable)
                         {
                             object obj5 = column.GetRowValue(jsnbf4);
-                            if (LogicalRow.IsNumeric(obj5))
+                            if (JNSBA.IsNumeric(obj5))
                             {
                                 num += Convert.ToDouble(obj5);
                                 num2++;
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf5 in childRecordsForTable)
                         {
                             object obj6 = column.GetRowValue(jsnbf5);
-                            if (LogicalRow.IsNumeric(obj6))
+                            if (JNSBA.IsNumeric(obj6))
                             {
                                 num3 += Convert.ToDouble(obj6);
                                 num4++;
@@ -601,7 +601,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
                             object obj7 = column.GetRowValue(jsnbf6);
-                            if (!LogicalRow.IsNull(obj7))
+                            if (!JNSBA.IsNull(obj7))
                             {
                                 num5++;
                             }
@@ -617,7 +617,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf7 in childRecordsForTable)
                         {
                             object obj9 = column.GetRowValue(jsnbf7);
-                            if (LogicalRow.IsNumeric(obj9))
+                            if (JNSBA.IsNumeric(obj9))
                             {
                                 double num8 = Convert.ToDouble(obj9);
                                 num6 += num8;
@@ -684,7 +684,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal JNSBF InternalRow
+        internal JNSBF JNSBF
         {
             get
             {
@@ -701,7 +701,7 @@ namespace Janus.Windows.GridEX
 
         private void OnLogicalRowDisposed(object sender, EventArgs e)
         {
-            this.InternalRow = null;
+            this.JNSBF = null;
         }
 
         public GridEXTable Table

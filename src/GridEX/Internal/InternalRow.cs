@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Janus;
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class InternalRow : IInternalRow
+	internal class JNSBF : IInternalRow
 	{
 		internal Object[]   SortKeyValues, GroupValues;
 		internal GridEXRow  FormattingRow;
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// The flags must be set before RowType is assigned, because the RowType setter XORs
 		/// against the type already stored in flags.
 		/// </summary>
-		public InternalRow(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
+		public JNSBF(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
 		{
 			flags = DefaultFlags;
             listIndex = index;
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FirstRecord
-		private InternalRow FirstRecord
+		private JNSBF FirstRecord
 		{
 			get 
 			{
@@ -204,7 +204,7 @@ namespace Janus.Windows.GridEX.Internal
 				// empty list at any level gives null.
 				if (RowType == InternalRowType.GroupHeaderRow)
 				{
-                    InternalRowList list = (InternalRowList)recordHelper;
+                    JNSCT list = (JNSCT)recordHelper;
 					if (list.Group == null)
 					{
 						if (list.Count > 0)
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX.Internal
 						// Group header and total rows report the list index of their first record,
 						// so they sort and navigate together with that record. If the group is
 						// empty, the index is -1.
-						InternalRow first = FirstRecord;
+						JNSBF first = FirstRecord;
 						if (first != null)
 							return first.listIndex;
 						return -1;
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="rowIndex"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildList(int rowIndex)
+		public JNSBF GetRowChildList(int rowIndex)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="child"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildListByCount(int child)
+		public JNSBF GetRowChildListByCount(int child)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -290,7 +290,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="item"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildList(object item)
+		public JNSBF GetRowChildList(object item)
 		{
 			if ((recordHelper != null) && RowType == InternalRowType.Root)
 			{
@@ -303,11 +303,11 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Returns first child row list which is also the first root child..
 		/// </summary>
-		public InternalRow FirstChildRowList
+		public JNSBF FirstChildRowList
 		{
 			get
 			{ 
-				InternalRow list;
+				JNSBF list;
 				if (RowType == InternalRowType.Root)
 				{
 					try
@@ -325,13 +325,13 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FindFirstRow
-        private InternalRow FindFirstRow()
+        private JNSBF FindFirstRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
 				// This follows the first child of each nested group down to a record. It assumes
 				// every group list it passes through is non-empty.
-				return ((InternalRowList)recordHelper).GetRow(0).FindFirstRow();
+				return ((JNSCT)recordHelper).GetRow(0).FindFirstRow();
             }
             else if (RowType == InternalRowType.Record)
             {
@@ -342,11 +342,11 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindRowAfterGroup
-        private InternalRow FindRowAfterGroup()
+        private JNSBF FindRowAfterGroup()
         {
             // The record after a group is the record after the deepest last record of the parent
             // group.
-            InternalRow group = ParentRow.FindLastGroupRow();
+            JNSBF group = ParentRow.FindLastGroupRow();
             if (group != null)
             {
             	return group.GetNextRow();
@@ -355,11 +355,11 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindLastGroupRow
-        private InternalRow FindLastGroupRow()
+        private JNSBF FindLastGroupRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                InternalRowList list = (InternalRowList)recordHelper;
+                JNSCT list = (JNSCT)recordHelper;
             	// This follows the last child of each nested group down to a record. It assumes
             	// every group list it passes through is non-empty.
             	return list.GetRow(list.Count - 1).FindLastGroupRow();
@@ -372,7 +372,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
 		#region GetNextRow
-		public InternalRow GetNextRow()
+		public JNSBF GetNextRow()
 		{
 			// A bound index of -1 means this is not a plain record. Header and total rows then
 			// move relative to the records of their group.
@@ -395,7 +395,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region GetPreviousRow
-		public InternalRow GetPreviousRow()
+		public JNSBF GetPreviousRow()
 		{
 			int rowIndex = BoundIndex;
 			if (rowIndex == -1)
@@ -476,8 +476,8 @@ namespace Janus.Windows.GridEX.Internal
 		public string GetGroupCaption()
 		{
 			// A null or DBNull group value gets a resource caption. Strings are shown as they are,
-			// and other values go through ValueHelper formatting.
-			if (ValueHelper.IsNull(GroupValue))
+			// and other values go through JNSBA formatting.
+			if (JNSBA.IsNull(GroupValue))
 			{   
 				return JRes.GetString("");
 			}
@@ -486,7 +486,7 @@ namespace Janus.Windows.GridEX.Internal
 				return (String)GroupValue;
 			}
 			else
-				return ValueHelper.FormatValue(GroupValue);
+				return JNSBA.FormatValue(GroupValue);
 		} 
 		#endregion
 		#region GetNewRow
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX.Internal
 					return null;
 
 				// The type of recordHelper depends on RowType. It is a ChildTableRowsCollection
-				// for records, a ChildTableRows for the root, and an InternalRowList for group
+				// for records, a ChildTableRows for the root, and an JNSCT for group
 				// headers. Any cast failure is caught and turned into null.
 				switch (RowType)
 				{
@@ -537,7 +537,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="table"></param>
 		/// <returns></returns>
-		public InternalRowList GetInnerList(GridEXTable table)
+		public JNSCT GetInnerList(GridEXTable table)
 		{
 			try
 			{
@@ -547,7 +547,7 @@ namespace Janus.Windows.GridEX.Internal
 						// A group header holds rows of its own table only, so a request for any
 						// other table gets null.
 						if (Table == table)
-							return (InternalRowList)recordHelper;
+							return (JNSCT)recordHelper;
 						return null;
 					
 					case InternalRowType.Record:
@@ -565,7 +565,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region GetInnerList
-		public InternalRowList GetInnerList(int child)
+		public JNSCT GetInnerList(int child)
 		{
 			try
 			{
@@ -574,7 +574,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-						return (InternalRowList)recordHelper;
+						return (JNSCT)recordHelper;
 
 					case InternalRowType.Record:
 						// The child table at this position may not have been created yet. In that
@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// The owner of the list that holds this row is reached through the row that
 					// owns that parent list.
-					InternalRowList list = RowsOwner.ParentList;
+					JNSCT list = RowsOwner.ParentList;
 					if (list != null)
 						return list.OwnerRow.RowChildrenOwner;
 					return null;
@@ -641,12 +641,12 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region SetRowList
-        void IInternalRow.SetRowList(InternalRowList list)
+        void IInternalRow.SetRowList(JNSCT list)
         {
             this.SetRowList(list);
         }
 
-        internal void SetRowList(InternalRowList list)
+        internal void SetRowList(JNSCT list)
         {
             // Only group headers take a prebuilt row list. Taking it makes this row the list's
             // owner and marks the children as loaded, so EnsureRecordHelper will not load them
@@ -706,7 +706,7 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.RowChildrenOwner; }
         }
 
-        InternalRow IInternalRow.RowListOwnerParentRow
+        JNSBF IInternalRow.RowListOwnerParentRow
         {
             get { return this; }
         }
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						for (int i = 0; i < RowTablesCount; i++)
 						{
-							InternalRowList list = GetInnerList(i);
+							JNSCT list = GetInnerList(i);
 							if (list.Count != 0 || list.NewRecordRow != null)
 								return true;
 						}
@@ -980,7 +980,7 @@ namespace Janus.Windows.GridEX.Internal
 				return;
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                recordHelper = new InternalRowList(this, null);
+                recordHelper = new JNSCT(this, null);
                 return;
             }
             if (RowType == InternalRowType.Record)
@@ -1016,8 +1016,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseRows(table);
 					}
@@ -1027,8 +1027,8 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (RowType == InternalRowType.Root)
 			{
-				InternalRowList list = GetInnerList(0);
-                foreach (InternalRow row in list)
+				JNSCT list = GetInnerList(0);
+                foreach (JNSBF row in list)
 				{
 					row.CollapseRows(table);
 				}
@@ -1049,10 +1049,10 @@ namespace Janus.Windows.GridEX.Internal
 						GridEXTable nextInnerTable = table.GetChildTableInPath(table);
 						if (nextInnerTable != null)
 						{
-							InternalRowList nextlist = GetInnerList(nextInnerTable);
+							JNSCT nextlist = GetInnerList(nextInnerTable);
 							if (nextlist != null)
 							{
-								foreach (InternalRow row in nextlist)
+								foreach (JNSBF row in nextlist)
 								{
                                     row.CollapseRows(table);
 								}
@@ -1073,8 +1073,8 @@ namespace Janus.Windows.GridEX.Internal
 				Expanded = true;
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
 						row.ExpandRows(table);
 					}
@@ -1084,8 +1084,8 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
 			{
 				Expanded = true;
-				InternalRowList list = GetInnerList(0);
-				foreach (InternalRow row in list)
+				JNSCT list = GetInnerList(0);
+				foreach (JNSBF row in list)
 				{
 					row.ExpandRows(table);
 				}
@@ -1098,10 +1098,10 @@ namespace Janus.Windows.GridEX.Internal
 				GridEXTable nextInnerTable = Table.GetChildTableInPath(table);
 				if (nextInnerTable != null && nextInnerTable != Table)
 				{
-					InternalRowList nextlist = GetInnerList(nextInnerTable);
+					JNSCT nextlist = GetInnerList(nextInnerTable);
 					if (nextlist != null)
 					{
-						foreach (InternalRow row in nextlist)
+						foreach (JNSBF row in nextlist)
 						{
 							row.ExpandRows(table);
 						}
@@ -1121,8 +1121,8 @@ namespace Janus.Windows.GridEX.Internal
 					// that depth or shallower, so the path down to that depth is opened.
 					if (level == -1 || Group.Level <= level)
 						Expanded = true;
-					InternalRowList list = GetInnerList(0);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(0);
+					foreach (JNSBF row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1131,8 +1131,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						InternalRowList list = GetInnerList(i);
-						foreach (InternalRow row in list)
+						JNSCT list = GetInnerList(i);
+						foreach (JNSBF row in list)
 						{
                             row.ExpandGroupRows(table, level);
 						}
@@ -1143,8 +1143,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1163,8 +1163,8 @@ namespace Janus.Windows.GridEX.Internal
 					// headers at exactly that depth.
 					if (level == -1 || Group.Level == level)
 						Expanded = false;
-					InternalRowList list = GetInnerList(0);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(0);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1173,8 +1173,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						InternalRowList list = GetInnerList(i);
-						foreach (InternalRow row in list)
+						JNSCT list = GetInnerList(i);
+						foreach (JNSBF row in list)
 						{
                             row.CollapseGroupRows(table, level);
 						}
@@ -1186,8 +1186,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1229,7 +1229,7 @@ namespace Janus.Windows.GridEX.Internal
 					}
 					if (table.SortKeys.Count > 0)
 					{
-						InternalRowList r = GetInnerList(table);
+						JNSCT r = GetInnerList(table);
 						r.Expand();
 						owner.SetExpandableValues();
 					}
@@ -1238,12 +1238,12 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				InternalRowList list = GetInnerList(i);
+				JNSCT list = GetInnerList(i);
 				if (list != null)
 				{
 					if (list.Table == table || list.Table.IsParentOf(table))
 					{
-						foreach (InternalRow row in list)
+						foreach (JNSBF row in list)
 						{
                             row.ResetChildRecords(table);
 						}
@@ -1263,7 +1263,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (table.ParentTable == Table)
 			{
 				ArrayList lists = GetParentRows(table);
-				foreach (InternalRowList list in lists)
+				foreach (JNSCT list in lists)
 				{
 					list.Expand();
 				}
@@ -1281,10 +1281,10 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-                InternalRowList list = GetInnerList(i);
+                JNSCT list = GetInnerList(i);
 				if (list.Table.IsParentOf(table))
 				{
-					foreach (InternalRow row in list)
+					foreach (JNSBF row in list)
 					{
                         row.ExpandChildLists(table);
 					}
@@ -1303,7 +1303,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-                        ((InternalRowList)recordHelper).Close();
+                        ((JNSCT)recordHelper).Close();
 						break;
 					case InternalRowType.Record:
                         ((ChildTableRowsCollection)recordHelper).Close();
@@ -1329,7 +1329,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                InternalRowList list = GetInnerList(0);
+                JNSCT list = GetInnerList(0);
                 // Nested group lists drop their extra rows before the plain rows are cleared.
                 if (list.Group != null)
                 {
@@ -1435,8 +1435,8 @@ namespace Janus.Windows.GridEX.Internal
 				// already been ensured by the parent row.
 				if (tbn != table)
 				{
-					InternalRowList cl = GetInnerList(tbn);
-					foreach (InternalRow row in cl)
+					JNSCT cl = GetInnerList(tbn);
+					foreach (JNSBF row in cl)
 					{
 						row.EnsureRecordHelpers(table);
 					}
@@ -1449,7 +1449,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Gets the parent row for this Row.
 		/// </summary>
-		public InternalRow ParentRow
+		public JNSBF ParentRow
 		{
 			get
 			{
@@ -1472,7 +1472,7 @@ namespace Janus.Windows.GridEX.Internal
 				parents = new ArrayList();
 			else
 			{
-				InternalRow prow = ParentRow;
+				JNSBF prow = ParentRow;
 				parents = prow.GetParentRows();
 				// A record under a group header is left out unless it can expand. The group
 				// headers themselves are still part of the chain.
@@ -1492,9 +1492,9 @@ namespace Janus.Windows.GridEX.Internal
 
             ArrayList parentRows = new ArrayList();
 
-            foreach (InternalRowList list in parents)
+            foreach (JNSCT list in parents)
             {
-                foreach (InternalRow row in list)
+                foreach (JNSBF row in list)
                 {
                     parentRows.Add(row);
                 }
@@ -1519,7 +1519,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (ChildrenLoaded == false)
 				return;
 
-			InternalRowList result = GetInnerList(table);
+			JNSCT result = GetInnerList(table);
 
 			if (result != null)
 			{
@@ -1530,7 +1530,7 @@ namespace Janus.Windows.GridEX.Internal
 					list.Add(result);
 					return;
 				}
-				foreach (InternalRow row in result)
+				foreach (JNSBF row in result)
 				{
 					row.GetParentRows(list, table);
 				}
@@ -1539,7 +1539,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
                 // When this row has no list for the table, the search goes down the root or group
                 // list, or down the child table on the path.
-                InternalRowList r;
+                JNSCT r;
                 
 				if (RowType == InternalRowType.Root)
 				{
@@ -1556,7 +1556,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (r != null)
                 {
-                    foreach (InternalRow row in r)
+                    foreach (JNSBF row in r)
                     {
                         row.GetParentRows(list, table);
                     }
@@ -1575,7 +1575,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-				if (RowsOwner is InternalRowList)
+				if (RowsOwner is JNSCT)
 				{
 					// A group total row reports the group of its header, not the group of the list
 					// it sits in.
@@ -1583,7 +1583,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						return ParentRow.Group;
 					}
-					return ((InternalRowList)RowsOwner).Group;
+					return ((JNSCT)RowsOwner).Group;
 				}
 				return null;
 			}
@@ -1594,8 +1594,8 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                // A row outside an InternalRowList is always treated as first.
-                return !(RowsOwner is InternalRowList) || (((InternalRowList)RowsOwner).FirstRow == this);
+                // A row outside an JNSCT is always treated as first.
+                return !(RowsOwner is JNSCT) || (((JNSCT)RowsOwner).FirstRow == this);
 			}
 		} 
 		#endregion
@@ -1604,22 +1604,22 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                if (RowsOwner is InternalRowList)
+                if (RowsOwner is JNSCT)
 				{
 					if (RowType == InternalRowType.NewRecord)
 					{
 						// A new-record row is last when it sits at the bottom, or when its list
 						// holds no records.
 						return RowsOwner.NewRowPosition == NewRowPosition.BottomRow ||
-							((InternalRowList)RowsOwner).Count == 0;
+							((JNSCT)RowsOwner).Count == 0;
 					}
 					else if (RowType == InternalRowType.TotalRow)
 					{
 						return true;
 					}
-					else if (((InternalRowList)RowsOwner).LastRow == this)
+					else if (((JNSCT)RowsOwner).LastRow == this)
 					{
-						InternalRowList list = (InternalRowList)RowsOwner;
+						JNSCT list = (JNSCT)RowsOwner;
 						// With the new-record row at the bottom, the last record is last only when
 						// there is no new-record row, or when the table is grouped.
 						if (list.Table.NewRowPosition == NewRowPosition.BottomRow)
@@ -1653,7 +1653,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSetRow
-		public InternalRow NextSetRow
+		public JNSBF NextSetRow
 		{
 			get
 			{
@@ -1671,15 +1671,15 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region GetNextChild
-		internal InternalRow GetNextChild(InternalRow child)
+		internal JNSBF GetNextChild(JNSBF child)
 		{
 			// Siblings are searched across all inner lists in order. The row after the match is
 			// returned, even if it sits in the next list.
 			bool gotIt = false;
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				InternalRowList innerList = GetInnerList(i);
-				foreach (InternalRow row in innerList)
+				JNSCT innerList = GetInnerList(i);
+				foreach (JNSBF row in innerList)
 				{
 					if (gotIt)
 						return row;
@@ -1692,7 +1692,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSiblingRow
-		public InternalRow NextSiblingRow
+		public JNSBF NextSiblingRow
 		{
 			get
 			{
@@ -1702,7 +1702,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region IsChildrenOf
-		public bool IsChildrenOf(InternalRow leaf)
+		public bool IsChildrenOf(JNSBF leaf)
 		{
 			if (ParentRow == null)
 			{
@@ -1726,7 +1726,7 @@ namespace Janus.Windows.GridEX.Internal
 			Object result = null;
 			// Values that cannot be converted to a date are given null, so they fall into the null
 			// group, and the conversion error is discarded.
-			if (!ValueHelper.IsNull(value) && !(value is DateTime))
+			if (!JNSBA.IsNull(value) && !(value is DateTime))
 			{
 				try
 				{
@@ -1864,7 +1864,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region RemoveRow
 		public void RemoveRow(bool removeData)
 		{
-			if (RowsOwner is InternalRowList)
+			if (RowsOwner is JNSCT)
 			{
 				// A record inside a group is removed through its header, so an emptied group can
 				// remove itself.
@@ -1874,7 +1874,7 @@ namespace Janus.Windows.GridEX.Internal
 				}
 				else
 				{
-                    InternalRowList list = (InternalRowList)RowsOwner;
+                    JNSCT list = (JNSCT)RowsOwner;
 					list.RemoveRow(this);
 					if (removeData)
 					{
@@ -1885,9 +1885,9 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region RemoveRow
-		public void RemoveRow(InternalRow childRow, bool removeData)
+		public void RemoveRow(JNSBF childRow, bool removeData)
 		{
-			InternalRowList list = GetInnerList(0);
+			JNSCT list = GetInnerList(0);
 			// Removing the only child of a group header removes the header instead, which in turn
 			// may remove its own empty parent group.
 			if (list.Count == 1 && list.GetRow(0) == childRow)
@@ -1927,7 +1927,7 @@ namespace Janus.Windows.GridEX.Internal
             return ParentRow.MatchesGroup(this);
         }
 
-        public bool MatchesGroup(InternalRow row)
+        public bool MatchesGroup(JNSBF row)
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
@@ -1943,13 +1943,13 @@ namespace Janus.Windows.GridEX.Internal
         #region InsertSortRow
         public bool InsertSortRow()
         {
-            InternalRowList rowList = (InternalRowList)RowsOwner;
+            JNSCT rowList = (JNSCT)RowsOwner;
 
             if (rowList.IsSorted)
 			{
                 IComparer comparer = new RowComparer(Table);
 
-                InternalRow prevRow = null, nextRow = null;
+                JNSBF prevRow = null, nextRow = null;
 
                 // Only the direct neighbours are compared. If the row is still in order against
                 // both of them, it stays where it is. A lone row never moves.
@@ -2014,7 +2014,7 @@ namespace Janus.Windows.GridEX.Internal
 		public void RemoveFromParentList()
 		{
 			RowChildrenOwner.OnRowRemoved();
-            InternalRowList rowList = RowsOwner.ParentList;
+            JNSCT rowList = RowsOwner.ParentList;
 			if (rowList != null)
 			{
 				rowList.RemoveRow(this);
@@ -2049,8 +2049,8 @@ namespace Janus.Windows.GridEX.Internal
                         }
                         else
                         {
-                            InternalRowList tRecordHelper = childRows.RecordHelper;
-                            foreach (InternalRow row in tRecordHelper)
+                            JNSCT tRecordHelper = childRows.RecordHelper;
+                            foreach (JNSBF row in tRecordHelper)
                             {
                                 row.UpdateRow(updateTable);
                             }
@@ -2068,16 +2068,16 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.Update(updateTable.FilterApplied);
                         break;
                     }
-                    InternalRowList rootRecordHelper = owner1.RecordHelper;
+                    JNSCT rootRecordHelper = owner1.RecordHelper;
                     
-                    foreach (InternalRow row1 in rootRecordHelper)
+                    foreach (JNSBF row1 in rootRecordHelper)
                     {
                         row1.UpdateRow(updateTable);
                     }
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.UpdateRow(updateTable);
                     }
@@ -2104,8 +2104,8 @@ namespace Janus.Windows.GridEX.Internal
                             childRows.ChangeListParent(tableNew);
                             continue;
                         }
-                        InternalRowList tRecordHelper = childRows.RecordHelper;
-                        foreach (InternalRow row in tRecordHelper)
+                        JNSCT tRecordHelper = childRows.RecordHelper;
+                        foreach (JNSBF row in tRecordHelper)
                         {
                             row.ChangeTable(oldTable, tableNew);
                         }
@@ -2118,15 +2118,15 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.ChangeListParent(tableNew);
                         return;
                     }
-                    InternalRowList rootRecordHelper = owner1.RecordHelper;
-                    foreach (InternalRow row1 in rootRecordHelper)
+                    JNSCT rootRecordHelper = owner1.RecordHelper;
+                    foreach (JNSBF row1 in rootRecordHelper)
                     {
                         row1.ChangeTable(oldTable, tableNew);
                     }
                     return;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.ChangeTable(oldTable, tableNew);
                     }
@@ -2159,8 +2159,8 @@ namespace Janus.Windows.GridEX.Internal
                     ((ChildTableRows)recordHelper).PrepareForChange();
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.PrepareForChange();
                     }
@@ -2205,7 +2205,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         // A group counts the records of its own table in all of its subgroups. For
                         // example, subgroups of 3 and 4 records give 7.
@@ -2241,11 +2241,11 @@ namespace Janus.Windows.GridEX.Internal
         public int GetRecordCount(GridEXTable table)
         {
             int rowCount = 0;
-            InternalRowList innerList;
+            JNSCT innerList;
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in ((InternalRowList)recordHelper))
+                    foreach (JNSBF row in ((JNSCT)recordHelper))
                     {
                         rowCount += row.GetRecordCount(Table);
                     }
@@ -2255,7 +2255,7 @@ namespace Janus.Windows.GridEX.Internal
                     return ParentRow.GetRecordCount(table);
                 case InternalRowType.Root:
                     innerList = GetInnerList(0);
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         rowCount += row.GetRecordCount(table);
                     }
@@ -2271,7 +2271,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         innerList = GetInnerList(table);
-                        foreach (InternalRow row in innerList)
+                        foreach (JNSBF row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2284,7 +2284,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable parentTable = Table.GetChildTableInPath(table);
                         innerList = GetInnerList(parentTable);
-                        foreach (InternalRow row in innerList)
+                        foreach (JNSBF row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2313,7 +2313,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (type)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         row.AddToRowSet(list, Table);
                     }
@@ -2326,8 +2326,8 @@ namespace Janus.Windows.GridEX.Internal
                     EnsureRecordHelper();
                     for (int i = 0; i < RowTablesCount; i++)
 					{
-                        InternalRowList rowList  = GetInnerList(i);
-                        foreach (InternalRow row in rowList)
+                        JNSCT rowList  = GetInnerList(i);
+                        foreach (JNSBF row in rowList)
                         {
                             // Each child is collected for its own table, so the set holds the
                             // direct children of this row across all of its child tables.
@@ -2354,7 +2354,7 @@ namespace Janus.Windows.GridEX.Internal
         private void AddToRowSet(ArrayList list, GridEXTable table)
         {
             InternalRowType type = RowType;
-            InternalRowList rowList;
+            JNSCT rowList;
             switch (type)
             {
                 case InternalRowType.GroupTotalRow:
@@ -2362,14 +2362,14 @@ namespace Janus.Windows.GridEX.Internal
                     ParentRow.AddToRowSet(list, table);
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         row.AddToRowSet(list, table);
                     }
                     break;
                 case InternalRowType.Root:
                     rowList = GetInnerList(0);
-                    foreach (InternalRow row in rowList)
+                    foreach (JNSBF row in rowList)
                     {
                         row.AddToRowSet(list, table);
                     }
@@ -2381,7 +2381,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         rowList = GetInnerList(table);
-                        foreach (InternalRow row in rowList)
+                        foreach (JNSBF row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2391,7 +2391,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable innerTable = Table.GetChildTableInPath(table);
                         rowList = GetInnerList(innerTable);
-                        foreach (InternalRow row in rowList)
+                        foreach (JNSBF row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2402,7 +2402,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region Find First and Last HelperRows
-        internal InternalRow GetNewRowAtTop(GridEXTable table)
+        internal JNSBF GetNewRowAtTop(GridEXTable table)
         {
 			// A top new-record row exists only for tables that allow adding rows and place the new
 			// row at the top.
@@ -2422,7 +2422,7 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
 
-        internal InternalRow GetNewRowAtBottom(GridEXTable table)
+        internal JNSBF GetNewRowAtBottom(GridEXTable table)
         {
             if (table.HasAddNewOption == false || table.NewRowPosition != NewRowPosition.BottomRow)
                 return null;
@@ -2440,7 +2440,7 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
 
-        internal InternalRow GetGroupTotal(GridEXTable table)
+        internal JNSBF GetGroupTotal(GridEXTable table)
         {
             if (RowType != InternalRowType.GroupHeaderRow)
                 return null;
@@ -2451,7 +2451,7 @@ namespace Janus.Windows.GridEX.Internal
             return GetInnerList(0).SummaryRow;
         }
 
-        internal InternalRow GetFilterHeaderRow(GridEXTable table)
+        internal JNSBF GetFilterHeaderRow(GridEXTable table)
         {
             if (table.ExpandableFilterRow == false)
                 return null;
@@ -2470,9 +2470,9 @@ namespace Janus.Windows.GridEX.Internal
         #endregion
 
         #region FindNext
-        public InternalRow FindNextRow(GridEXFilterCondition condition, int direction, InternalRow rowStart)
+        public JNSBF FindNextRow(GridEXFilterCondition condition, int direction, JNSBF rowStart)
         {
-            InternalRowList rowList = null;
+            JNSCT rowList = null;
 
             if (RowType == InternalRowType.Root || RowType == InternalRowType.GroupHeaderRow)
             {
@@ -2558,9 +2558,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					InternalRowList innerList = GetInnerList(i);
+					JNSCT innerList = GetInnerList(i);
 					
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         row.GetRecordsInLimit(list);
                     }
@@ -2577,9 +2577,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					InternalRowList innerList = GetInnerList(i);
+					JNSCT innerList = GetInnerList(i);
 					
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         row.GetRecordsNotInLimit(list);
                     }

@@ -7,10 +7,10 @@ namespace Janus.Windows.GridEX.Internal
     /// A list of rows with one owner. When groupBy is set, its rows are group header rows and the
     /// records sit in each header's first owner list. Otherwise its rows are records or child rows.
     /// </summary>
-    internal class JNSCT : ICollection, IEnumerable, JNSBG
+    internal class JNSCT : ICollection, IEnumerable, InternalRowOwner
     {
         private ArrayList rows;
-        internal JNSBE owner;
+        internal IInternalRow owner;
         internal GridEXGroup groupBy;
         private JNSBF totalsRow;
         internal bool isSorted;
@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX.Internal
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
         /// </summary>
-        public JNSCT(JNSBE owner, IList sourceList)
+        public JNSCT(IInternalRow owner, IList sourceList)
         {
             if (owner == null)
             {            	
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCS RowChildrenOwner
+        public ChildTableRows RowChildrenOwner
         {
             get
             {
@@ -78,6 +78,39 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 return null;
             }
+        }
+
+        public bool HasChildren
+        {
+            get
+            {
+                return this.Table != null && this.Table.ChildTables.Count > 0;
+            }
+        }
+
+        public bool HasIndexedRows
+        {
+            get
+            {
+                return this.groupBy == null;
+            }
+        }
+
+        public NewRowPosition NewRowPosition
+        {
+            get
+            {
+                if (this.Table != null)
+                {
+                    return this.Table.NewRowPosition;
+                }
+                return NewRowPosition.Default;
+            }
+        }
+
+        public object GetDataRow(JNSBF row)
+        {
+            return row.Data;
         }
 
         public int Count
@@ -286,7 +319,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetNewRow(this);
@@ -442,7 +475,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetFilterRow(this);
@@ -455,7 +488,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 return ((childrenOwner != null) && childrenOwner.IsLastOwner(this));
             }
         }

@@ -11,7 +11,7 @@ namespace Janus.Windows.GridEX.Internal
     /// Flattens the row tree into displayRows, the order shown on screen, and tracks the current
     /// row. The root row is hidden and given display index -2.
     /// </summary>
-    internal class JNSCU : JNSBG
+    internal class JNSCU : InternalRowOwner
     {
         private ArrayList displayRows;
         private JNSAX dataManager;
@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCS RowChildrenOwner
+        public ChildTableRows RowChildrenOwner
         {
             get
             {
@@ -62,6 +62,35 @@ namespace Janus.Windows.GridEX.Internal
             {
                 return null;
             }
+        }
+
+        public bool HasChildren
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public bool HasIndexedRows
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public NewRowPosition NewRowPosition
+        {
+            get
+            {
+                return NewRowPosition.Default;
+            }
+        }
+
+        public object GetDataRow(JNSBF row)
+        {
+            return null;
         }
 
         public JNSAX DataManager

@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Utility class to maintain information about GridEX Layout items
 	/// </summary>
-	internal class LayoutItem
+	internal class JNSCK
     {
         #region Internal fields
 
@@ -19,13 +19,13 @@ namespace Janus.Windows.GridEX.Internal
 
         private bool hasCustomSize = false;
 
-        internal LayoutItem[] ChildItems = null;
-        internal LayoutItem ParentItem = null;
+        internal JNSCK[] ChildItems = null;
+        internal JNSCK ParentItem = null;
         private Size customSize;
         internal bool IsHot;
         internal bool IsPressed;
         internal GridEXGroup Group;
-        internal LayoutRowBase Owner;
+        internal JNSCJ Owner;
         internal int ItemIndex = 0;
         internal GridEXColumn Column;
         internal Rectangle Bounds;
@@ -48,12 +48,12 @@ namespace Janus.Windows.GridEX.Internal
 
         #region Constructors
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column)
             : this(type, owner, column, Rectangle.Empty)
 		{
 		}
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column, Rectangle rect)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column, Rectangle rect)
 		{
             this.Column = column;
             this.Owner = owner;
@@ -128,10 +128,10 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal LayoutItem GetDropDownButton()
+        internal JNSCK GetDropDownButton()
         {
             if (ChildItems != null)
-                foreach (LayoutItem item in ChildItems)
+                foreach (JNSCK item in ChildItems)
                 {
                     if (item.ItemType == LayoutItemType.CellDropDownButton)
                         return item;
@@ -227,14 +227,14 @@ namespace Janus.Windows.GridEX.Internal
 
             if (count == 0) return;
 
-            this.ChildItems = new LayoutItem[count];
+            this.ChildItems = new JNSCK[count];
             count--;
 
             Rectangle rect = this.Bounds;
             if (this.HasRightBorder)
                 rect.Width -= 1;
 
-            LayoutItem temp;
+            JNSCK temp;
             if (hasButtonBase)
             {
                 temp = CreateButton(ref rect, layoutStyle, buttonStyle, image, text, font, g);
@@ -256,25 +256,25 @@ namespace Janus.Windows.GridEX.Internal
 
             if (isSpinner)
             {
-                LayoutItem spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
+                JNSCK spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
                 spinnerBackButton.ItemType = LayoutItemType.CellUpDownBackground;
                 this.ChildItems[count] = spinnerBackButton;
                 count--;
 
                 Rectangle tempRect = spinnerBackButton.Bounds;
                 tempRect.Height = tempRect.Height / 2;
-                temp = new LayoutItem(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
 
                 tempRect = Rectangle.FromLTRB(spinnerBackButton.Bounds.X, tempRect.Bottom, spinnerBackButton.Bounds.Right, spinnerBackButton.Bounds.Bottom);
-                temp = new LayoutItem(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
             }
         }
 
-        private LayoutItem CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
+        private JNSCK CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
         {
             int width = SystemInformation.VerticalScrollBarWidth;
             if (buttonStyle == ButtonStyle.ButtonCell)
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX.Internal
 
             rect.Width -= width;
 
-            LayoutItem temp = new LayoutItem(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
+            JNSCK temp = new JNSCK(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
             temp.IsEnabled = this.IsEnabled;
             if (buttonStyle == ButtonStyle.ButtonCell)
                 temp.ParentItem = this;
@@ -334,9 +334,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal static LayoutItem EmptyItem
+        internal static JNSCK EmptyItem
         {
-            get { return new LayoutItem(LayoutItemType.EmptyItem, null, null); }
+            get { return new JNSCK(LayoutItemType.EmptyItem, null, null); }
         }
 
         internal bool IsColumnHeaderItem
@@ -611,7 +611,7 @@ namespace Janus.Windows.GridEX.Internal
                     if (this.ChildItems != null)
                     {
                         int extraWidth = 0;
-                        foreach (LayoutItem temp in this.ChildItems)
+                        foreach (JNSCK temp in this.ChildItems)
                         {
                             if (temp.Visible == true && temp.ItemType != LayoutItemType.CellUpButton && temp.ItemType != LayoutItemType.CellDownButton)
                                 extraWidth += temp.Bounds.Width;

@@ -1,0 +1,10 @@
+using System;
+using System.ComponentModel;
+using System.Drawing.Design;
+
+namespace Janus.Windows.GridEX.Design
+{
+	internal class ColumnEditor : UITypeEditor
+	{
+	}
+}
