@@ -82,7 +82,7 @@ namespace Janus.Windows.GridEX
                                 int position = Row;
                                 cis.a().a().grh();
                                 k(position);
-                                o();
+                                InvalidateRecords();
                                 cje = false;
                             }
                             else
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
                             int position = Row;
                             cis.a().a().grh();
                             k(position);
-                            o();
+                            InvalidateRecords();
                             cje = false;
                         }
                         else if (cis.DataRow != null)
@@ -133,7 +133,7 @@ namespace Janus.Windows.GridEX
                             int position = Row;
                             cis.a().a().grh();
                             k(position);
-                            o();
+                            InvalidateRecords();
                             cje = false;
                         }
                         // DataChanged is cleared on both restore paths before RowEditCanceled is
@@ -488,7 +488,7 @@ namespace Janus.Windows.GridEX
                                     OnRecordAdded(EventArgs.Empty);
                                 }
                             }
-                            o();
+                            InvalidateRecords();
                             row.dbi = true;
                             aL();
                             ciq.d();
@@ -640,7 +640,7 @@ namespace Janus.Windows.GridEX
                 if (value != cji)
                 {
                     cji = value;
-                    if (View == View.CardView) o();
+                    if (View == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -660,7 +660,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjj)
                 {
                     cjj = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -679,7 +679,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjk)
                 {
                     cjk = value;
-                    if (cgr != View.TableView) o();
+                    if (cgr != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -717,7 +717,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjm)
                 {
                     cjm = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -754,7 +754,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjo)
                 {
                     cjo = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -776,7 +776,7 @@ namespace Janus.Windows.GridEX
                     // Turning expandable cards off expands every card first, so no card is left
                     // collapsed when cards can no longer be expanded.
                     if (!cjq) ExpandCards();
-                    if (cgr != View.TableView) o();
+                    if (cgr != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -795,7 +795,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjr)
                 {
                     cjr = value;
-                    if (cgr != View.SingleCard) o();
+                    if (cgr != View.SingleCard) InvalidateRecords();
                 }
             }
         }
@@ -812,7 +812,7 @@ namespace Janus.Windows.GridEX
                     card.b(false);
                 }
             }
-            o();
+            InvalidateRecords();
         }
 
         public void ExpandCards()
@@ -825,7 +825,7 @@ namespace Janus.Windows.GridEX
                     card.b(true);
                 }
             }
-            o();
+            InvalidateRecords();
         }
 
         [Description("Indicates how selected items will be displayed when the GridEX control is not focused.")]
@@ -879,7 +879,7 @@ namespace Janus.Windows.GridEX
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            o();
+            InvalidateRecords();
         }
 
         [Description("Indicates whether the control should paint every other row using the AlternatingRowFormatStyle settings")]
@@ -896,7 +896,7 @@ namespace Janus.Windows.GridEX
                 if (value != cju)
                 {
                     cju = value;
-                    o();
+                    InvalidateRecords();
                 }
             }
         }
@@ -947,7 +947,7 @@ namespace Janus.Windows.GridEX
             }
             finally
             {
-                o();
+                InvalidateRecords();
             }
         }
         /// <summary>
@@ -1030,7 +1030,7 @@ namespace Janus.Windows.GridEX
                 }
                 cgg.a().gsc();
                 cgi.gvy();
-                o();
+                InvalidateRecords();
                 aq();
                 // A failure to move to the first row is ignored, and the layout still runs.
                 try
@@ -1040,7 +1040,7 @@ namespace Janus.Windows.GridEX
                 catch
                 {
                 }
-                o();
+                InvalidateRecords();
             }
         }
         /// <summary>
@@ -1177,7 +1177,7 @@ namespace Janus.Windows.GridEX
                     cgi.ApplyFilter(condition);
                     d(cir);
                     Row = -2;
-                    t();
+                    RecalcRowCount();
                 }
                 else
                 {
@@ -1234,7 +1234,7 @@ namespace Janus.Windows.GridEX
                     }
                     cjz = value;
                     if (cjz == FilterMode.None) RemoveFilters();
-                    o();
+                    InvalidateRecords();
                 }
             }
         }
@@ -1322,7 +1322,7 @@ namespace Janus.Windows.GridEX
             if (row == null) throw new ArgumentOutOfRangeException();
             row.gpm();
 
-            t(row.bwe);
+            RecalcRowCount(row.bwe);
             af();
         }
         /// <summary>
@@ -1340,7 +1340,7 @@ namespace Janus.Windows.GridEX
                 if (row.GridEX == this)
                 {
                     row.a().gpm();
-                    t(row.Position);
+                    RecalcRowCount(row.Position);
                     af();
                 }
                 else
@@ -1381,7 +1381,7 @@ namespace Janus.Windows.GridEX
             {
                 row.gpm();
                 // af() runs only when t accepts the new position.
-                if (t(row.bwe))
+                if (RecalcRowCount(row.bwe))
                 {
                     af();
                 }
@@ -1422,7 +1422,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.bwe))
                 {
                     af();
                 }
@@ -1456,7 +1456,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.bwe))
                 {
                     af();
                 }
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.bwe))
                 {
                     af();
                 }

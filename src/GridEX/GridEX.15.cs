@@ -785,7 +785,7 @@ namespace Janus.Windows.GridEX
 				}
 
 				GridEXLayoutManager.GetInstance().Refresh();
-				InvalidateLayout();
+				InvalidateRecords();
 			}
 		}
 
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
 
 		void IFormatStyleOwner.InvalidateFormatStyleLayout()
 		{
-			InvalidateLayout();
+			InvalidateRecords();
 		}
 
 		GridEX IFormatStyleOwner.GridEX
@@ -951,7 +951,7 @@ namespace Janus.Windows.GridEX
 
 				if (!ecb.IsEmpty())
 				{
-					InvalidateLayout();
+					InvalidateRecords();
 				}
 			}
 		}

@@ -167,7 +167,7 @@ namespace Janus.Windows.GridEX
 				if (value != cpi)
 				{
 					cpi = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -208,7 +208,7 @@ namespace Janus.Windows.GridEX
 				if (cpj != value)
 				{
 					cpj = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
 		public Rectangle GetCardBounds(int rowPosition)
 		{
 			while (!cgv)
-				t();
+				RecalcRowCount();
 
 			if (cgr != View.TableView)
 			{
@@ -546,7 +546,7 @@ namespace Janus.Windows.GridEX
 				if (value != cpl)
 				{
 					cpl = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
 			cmh.gtu();
 			cmc.gtu();
 			clt.gtu();
-			o();
+			InvalidateRecords();
 		}
 
 		#endregion

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 		/// <returns></returns>
 		public GridEXLayout FindLayout(string key)
 		{
-			return FindLayout(layouts, key);
+			return FindLayout(cgm, key);
 		}
 
 		/// <summary>
@@ -178,22 +178,22 @@ namespace Janus.Windows.GridEX
 		{
 			if (layoutReferenceProvider != null)
 				layoutReferenceProvider.Update();
-			if (layoutRoot != null)
+			if (cgi != null)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.TableStructure) == 0)
 					return true;
 			}
-			if (formatStyles.Count > 0)
+			if (cgj.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.FormatStyles) == 0)
 					return true;
 			}
-			if (rootDropDown.Count > 0)
+			if (clb.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.DropDowns) == 0)
 					return true;
 			}
-			if (layoutReferenceProvider == null && internalImageList != null && internalImageList.Images.Count > 0)
+			if (layoutReferenceProvider == null && cli != null && cli.Images.Count > 0)
 				return true;
 
 			return false;
@@ -208,33 +208,33 @@ namespace Janus.Windows.GridEX
 				return;
 			if (FilterMode != FilterMode.Manual)
 				manualFilterItems = null;
-			if (rowsCache != null)
-				rowsCache.Clear();
+			if (ciq != null)
+				ciq.Clear();
 			if (clipboardManager != null)
 				clipboardManager.Reset();
 			if (sortManager != null)
 				sortManager.Reset();
-			if (cards != null)
-				cards.Clear();
+			if (cgw != null)
+				cgw.Clear();
 
 			resettingRows = true;
 			if (lastFindRecords != null)
 				lastFindRecords.Clear();
 
 			nullValues = null;
-			GridEXRow lastCurrentRow = currentRow;
+			GridEXRow lastCurrentRow = cis;
 			SetCurrentRow(null);
 			resettingRows = false;
-			if (recordSource != null)
+			if (cgg != null)
 			{
-				recordSource.Dispose();
-				recordSource = null;
+				cgg.Dispose();
+				cgg = null;
 			}
 
-			recordSource = new JNSAX(this, DesignMode);
-			recordSource.BindingDataSource = currencyManager;
-			recordSource.Bind();
-			SetRecordCount(recordSource.Table.GetRecordCount());
+			cgg = new JNSAX(this, DesignMode);
+			cgg.BindingDataSource = cga;
+			cgg.Bind();
+			SetRecordCount(cgg.Table.GetRecordCount());
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
@@ -243,19 +243,19 @@ namespace Janus.Windows.GridEX
 
 			// Restore Filter Conditions
 			bool filterApplied = false;
-			foreach (GridEXTable table in layoutTables)
+			foreach (GridEXTable table in civ)
 				if (table.FilterCondition != null)
 					filterApplied = true;
 			if (filterApplied)
 				ApplyFilter();
 
-			firstRow = 0;
-			if (currencyManager != null && currencyManager.Count > 0)
+			cgt = 0;
+			if (cga != null && cga.Count > 0)
 			{
-				if (currencyManager.Position == -1)
-					currencyManager.Refresh();
+				if (cga.Position == -1)
+					cga.Refresh();
 
-				GridEXRow r = GetRow(currencyManager.Current);
+				GridEXRow r = GetRow(cga.Current);
 				if (r != null && r.IsVisible)
 					this.Row = r.Position;
 				else
@@ -276,7 +276,7 @@ namespace Janus.Windows.GridEX
 
 		internal void InvalidateRecords()
 		{
-			layoutCalculated = false;
+			cgv = false;
 			base.Invalidate();
 		}
 
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX
 			paintArgs.LayoutBounds = ClientRectangle;
 			paintArgs.DropTargetColumn =dropTargetColumn;
 			paintArgs.DropTargetGroup = dropTargetGroup;
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 				paintArgs.GroupByBoxAlignment = TextAlignment.Center;
 			else
 				paintArgs.GroupByBoxAlignment = TextAlignment.Near;
@@ -332,11 +332,11 @@ namespace Janus.Windows.GridEX
 		{
 			painting = true;
 			Graphics g = e.Graphics;
-			paintClipRectangle = e.ClipRectangle;
+			cgn = e.ClipRectangle;
 
 			SetUpPaintEventArgs();
-			DrawBackground(g, this.ClientRectangle, paintClipRectangle, false, true);
-			if (layoutRoot == null)
+			DrawBackground(g, this.ClientRectangle, cgn, false, true);
+			if (cgi == null)
 			{
 				HScrollBar = false;
 				VScrollBar = false;
@@ -364,7 +364,7 @@ namespace Janus.Windows.GridEX
 
 		internal void DrawBackground(Graphics graphics, Rectangle totalArea, Rectangle clipArea, bool isPrint, bool paintBack)
 		{
-			if (!isPrint && (drawArea & GridEXOwnerDrawnArea.Background) != 0)
+			if (!isPrint && (clm & GridEXOwnerDrawnArea.Background) != 0)
 			{
 				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, GridEXOwnerDrawnArea.Background);
 				OnDrawGridArea(e);
@@ -381,7 +381,7 @@ namespace Janus.Windows.GridEX
 			backBrush.Dispose();
 			backBrush = null;
 			
-			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, backgroundImageLayout, totalArea, clipArea, 255, AlphaMode.Opaque);
+			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
 			if (this.waterMarkImage.Image != null)
 				this.waterMarkImage.Draw(graphics, this.ClientRectangle);
 		}
@@ -429,29 +429,29 @@ namespace Janus.Windows.GridEX
 		[Description("Determines how GridEX control presents the records.")]
 		public View View
 		{
-			get { return viewType; }
+			get { return cgr; }
 			set
 			{
 				if (!Enum.IsDefined(typeof(View), value))
 					throw new ArgumentOutOfRangeException();
-				if (value != viewType)
+				if (value != cgr)
 				{
 					UpdateData();
 					if (value != View.TableView)
 					{
 						this.HideFieldChooser();
-						if (layoutRoot != null)
-							layoutRoot.Groups.Clear();
+						if (cgi != null)
+							cgi.Groups.Clear();
 					}
-					viewType = value;
-					horizontalFirstRow = 0;
+					cgr = value;
+					cgs = 0;
 					verticalDocumentHeightOffset = 0;
-					if (layoutRoot != null)
+					if (cgi != null)
 						RootTable.ColumnSets.ResetBounds();
 					AdjustTableLayout();
 					this.SetScrollBarValues();
 					InvalidateRecords();
-					if (viewType != View.TableView && currentRow != null && currentRow.Table != layoutRoot)
+					if (cgr != View.TableView && cis != null && cis.Table != cgi)
 						this.Row = 0;
 					this.EnsureVisible();
 				}
@@ -467,14 +467,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					return DocumentX;
 				else
 					return FirstRow;
 			}
 			set
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					this.SetDocumentX(value);
 				else
 					this.FirstRow = value;
@@ -490,14 +490,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					return FirstRow;
 				else
 					return DocumentY;
 			}
 			set
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					this.FirstRow = value;
 				else
 					this.SetDocumentY(value);
@@ -506,24 +506,24 @@ namespace Janus.Windows.GridEX
 
 		private int DocumentX
 		{
-			get { return horizontalFirstRow; }
+			get { return cgs; }
 		}
 
 		private void SetDocumentX(int documentX)
 		{
 			if (documentX < 0)
 				documentX = 0;
-			if (documentX != horizontalFirstRow)
+			if (documentX != cgs)
 			{
-				if (!layoutCalculated)
+				if (!cgv)
 					RecalcRowCount();
 				if (documentX + ClientRectangle.Width > horizontalDocumentWidth)
 					documentX = horizontalDocumentWidth - ClientRectangle.Width;
 				if (documentX < 0)
 					documentX = 0;
 				this.SuspendLayout();
-				horizontalFirstRow = documentX;
-				base.DocumentX = horizontalFirstRow;
+				cgs = documentX;
+				base.DocumentX = cgs;
 				base.Invalidate();
 				UpdateClippingBoundsValue();
 				this.ResumeLayout(true);
@@ -538,21 +538,21 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public int FirstRow
 		{
-			get { return firstRow; }
+			get { return cgt; }
 			set
 			{
-				if (value > totalRows - 1)
-					value = totalRows - 1;
+				if (value > cge - 1)
+					value = cge - 1;
 				if (value < 0)
 					value = 0;
-				if (value != firstRow)
+				if (value != cgt)
 				{
 					RecreatePositionFirstRow();
-					firstRow = value;
-					if (viewType == View.SingleCard)
+					cgt = value;
+					if (cgr == View.SingleCard)
 					{
-						this.SetRow(firstRow);
-						firstRow = Row;
+						this.SetRow(cgt);
+						cgt = Row;
 					}
 					InvalidateRecords();
 					RecalcRowCount();
@@ -565,10 +565,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (RightToLeft == RightToLeft.No)
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 				{
 					if (applyVScroll)
-						rect.Offset(-horizontalFirstRow, 0);
+						rect.Offset(-cgs, 0);
 				}
 				else
 				{
@@ -578,11 +578,11 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 				{
 					rect.X = rect.X - ClientRectangle.Left;
 					if (applyVScroll)
-						rect.Offset(-horizontalFirstRow, 0);
+						rect.Offset(-cgs, 0);
 				}
 				else
 				{
@@ -596,10 +596,10 @@ namespace Janus.Windows.GridEX
 
 		private Rectangle CalcBounds(Rectangle rect, bool applyOffset)
 		{
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 			{
 				if (applyOffset)
-					rect.Offset(-horizontalFirstRow, 0);
+					rect.Offset(-cgs, 0);
 			}
 			else
 			{
@@ -612,12 +612,12 @@ namespace Janus.Windows.GridEX
 		{
 			if (!initialized)
 			{
-				layoutCalculated = true;
+				cgv = true;
 				return;
 			}
 			if (IsDisposed || Disposing)
 			{
-				layoutCalculated = true;
+				cgv = true;
 				return;
 			}
 			Graphics graphics = CreateGraphics();
@@ -629,28 +629,28 @@ namespace Janus.Windows.GridEX
 		private void RecalcRowCount(Graphics graphics)
 		{
 
-			if (recordSource == null)
+			if (cgg == null)
 				SetRecordCount(0);
 			else
-				SetRecordCount(recordSource.Table.GetRecordCount());
-			if (viewType == View.TableView)
+				SetRecordCount(cgg.Table.GetRecordCount());
+			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
-			else if (viewType == View.CardView)
+			else if (cgr == View.CardView)
 				CalculateCardBounds(graphics);
 			else
 				CalculateSingleCardBounds(graphics);
 			
 			rowsWithFilter = null;
 			MeasureItems(clipboardManager, graphics);
-			MeasureItems(cards, graphics);
+			MeasureItems(cgw, graphics);
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
-			if (recordSource != null)
-				navigator.SetRecordCount(recordSource.Table.GetVisibleRecordCount());
+			if (cgg != null)
+				awr.SetRecordCount(cgg.Table.GetVisibleRecordCount());
 			else
-				navigator.SetRecordCount(0);
+				awr.SetRecordCount(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				navigator.SetRecordCount(true);
+				awr.SetRecordCount(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)
@@ -670,34 +670,34 @@ namespace Janus.Windows.GridEX
 
 		private void CalculateCardBounds(Graphics graphics)
 		{
-			layoutCalculated = true;
-			if (cards == null)
-				cards = new JNSCF();
-			cards.Clear();
+			cgv = true;
+			if (cgw == null)
+				cgw = new JNSCF();
+			cgw.Clear();
 			UpdateCardWidth(CardWidth);
-			if (recordSource == null || layoutRoot == null)
+			if (cgg == null || cgi == null)
 				return;
 
 			Rectangle clientArea = ClientRectangle;
-			rowsCache.BeginRefresh();
+			ciq.BeginRefresh();
 			int visibleCards = 0;
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = recordSource.Table;
-			Point location = new Point(cardSpacing, cardSpacing);
-			table.MoveTo(firstRow);
+			JNSCU table = cgg.Table;
+			Point location = new Point(cjk, cjk);
+			table.MoveTo(cgt);
 			while (table.Current != null)
 			{
 				GridEXRow row = GetRowFromRecord(table.Current);
 				FormatRow(row, false);
 				row.NeedsUpdate = false;
 				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(layoutRoot, row.Record.RowIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.Record.RowIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Free();
 				cardStyle.Free();
-				if (location.Y == cardSpacing)
+				if (location.Y == cjk)
 				{
 					card.Location = location;
 				}
@@ -705,11 +705,11 @@ namespace Janus.Windows.GridEX
 				{
 					if (location.Y + card.Height > clientArea.Bottom)
 					{
-						location.X += CardWidth + cardSpacing;
+						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
 							break;
 						column++;
-						location.Y = cardSpacing;
+						location.Y = cjk;
 					}
 					card.Location = location;
 				}
@@ -718,15 +718,15 @@ namespace Janus.Windows.GridEX
 				card.Column = column;
 				if (column == 0)
 					firstColumnCards++;
-				cards.Add(card);
-				location.Y += card.Height + cardSpacing;
+				cgw.Add(card);
+				location.Y += card.Height + cjk;
 				table.Position = table.Position + 1;
 			}
-			cards.VisibleCount = visibleCards;
-			rowsCache.Refresh();
+			cgw.VisibleCount = visibleCards;
+			ciq.Refresh();
 
 			cardsHeight = 0;
-			foreach (JNSCH card in cards)
+			foreach (JNSCH card in cgw)
 			{
 				Rectangle cardBounds = card.GetBounds();
 				int right = ClientRectangle.Right;
@@ -736,10 +736,10 @@ namespace Janus.Windows.GridEX
 					cardsHeight = card.Height;
 			}
 
-			if (cardsHeight + cardSpacing > ClientRectangle.Height)
+			if (cardsHeight + cjk > ClientRectangle.Height)
 			{
 				VScrollBar = true;
-				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, verticalDocumentHeightOffset);
+				SetVerticalScrollValues(0, cardsHeight + cjk * 2, ClientRectangle.Height, verticalDocumentHeightOffset);
 				VerticalScrollSmallChange = 4;
 			}
 			else
@@ -748,9 +748,9 @@ namespace Janus.Windows.GridEX
 				VScrollBar = false;
 			}
 
-			if (visibleCards < totalRows)
+			if (visibleCards < cge)
 			{
-				SetHorizontalScrollValues(0, totalRows - 1, visibleCards, firstRow);
+				SetHorizontalScrollValues(0, cge - 1, visibleCards, cgt);
 				HorizontalScrollSmallChange = firstColumnCards;
 				HScrollBar = true;
 			}
@@ -767,9 +767,9 @@ namespace Janus.Windows.GridEX
 
 		private void SetDocumentY(int documentY)
 		{
-			if (viewType != View.TableView && !layoutCalculated)
+			if (cgr != View.TableView && !cgv)
 				RecalcRowCount();
-			int documentHeight = cardsHeight + cardSpacing * 2;
+			int documentHeight = cardsHeight + cjk * 2;
 			if (documentY + ClientRectangle.Height > documentHeight)
 				documentY = documentHeight - ClientRectangle.Height;
 			if (documentY < 0)
@@ -787,13 +787,13 @@ namespace Janus.Windows.GridEX
 
 		internal JNSCH CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
-			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cardSpacing;
+			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cjk;
 			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
 		}
 
 		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
-			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cardColumnWidth);
+			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cji);
 		}
 
 		private int GetImageHeight(Graphics graphics, object image)
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateCurrentRow(GridEXRow row)
 		{
-			currentRow = row;
+			cis = row;
 			InvalidateRecords();
 		}
 
@@ -833,7 +833,7 @@ namespace Janus.Windows.GridEX
 			if (row.IsFormatted && !force)
 				return;
 
-			if (showErrors)
+			if (cpi)
 			{
 				if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
 				{
@@ -918,9 +918,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -936,14 +936,14 @@ namespace Janus.Windows.GridEX
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 
 			bool currentRemoved = false;
 			if (record.IsSelected)
 				RemoveSelection(record.Position);
-			if (currentRow != null && currentRow.Record == record)
+			if (cis != null && cis.Record == record)
 			{
 				EndEditing(false);
 				currentRemoved = true;
@@ -954,14 +954,14 @@ namespace Janus.Windows.GridEX
 			{
 				if (currentRemoved)
 				{
-					if (record.Position < totalRows)
+					if (record.Position < cge)
 						SetRow(record.Position);
 					else
 						SetRow(record.Position - 1);
 				}
-				else if (currentRow != null)
+				else if (cis != null)
 				{
-					SetRow(currentRow.Position);
+					SetRow(cis.Position);
 				}
 			}
 			catch
@@ -974,9 +974,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -992,7 +992,7 @@ namespace Janus.Windows.GridEX
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 			InvalidateRecords();
@@ -1009,15 +1009,15 @@ namespace Janus.Windows.GridEX
 
 		internal void OnRecordChanged(JNSBF record)
 		{
-			if (currentRow != null && currentRow.Record == record && currentRow.IsEditing)
+			if (cis != null && cis.Record == record && cis.IsEditing)
 			{
-				currentRow.Format();
+				cis.Format();
 				return;
 			}
 
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -1032,38 +1032,38 @@ namespace Janus.Windows.GridEX
 			}
 
 			bool refreshCurrent = false;
-			if (currentRow != null)
+			if (cis != null)
 			{
-				if (currentRow.Record == record)
-					recordRow = currentRow;
-				else if (currentRow.RowType == RowType.TotalRow || currentRow.RowType == RowType.GroupFooter || currentRow.RowType == RowType.GroupHeader)
+				if (cis.Record == record)
+					recordRow = cis;
+				else if (cis.RowType == RowType.TotalRow || cis.RowType == RowType.GroupFooter || cis.RowType == RowType.GroupHeader)
 					refreshCurrent = true;
 			}
 			if (recordRow != null)
 			{
 				recordRow.NeedsUpdate = true;
 				needsRefresh = true;
-				if (recordRow == currentRow)
+				if (recordRow == cis)
 					refreshCurrent = true;
 			}
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 			if (refreshCurrent)
 			{
 				if (this.EditMode == EditMode.EditOff)
 					EndEditing(false);
-				if (!currentRow.IsLoaded)
+				if (!cis.IsLoaded)
 				{
 					SetCurrentRow(null);
 					SetCurrentRow(GetRowFromRecord(record));
 					return;
 				}
-				foreach (GridEXCell cell in currentRow.Cells)
+				foreach (GridEXCell cell in cis.Cells)
 					cell.IsFormatted = false;
-				FormatRow(currentRow, true);
+				FormatRow(cis, true);
 			}
 		}
 
@@ -1074,9 +1074,9 @@ namespace Janus.Windows.GridEX
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
 			ArrayList rows;
-			if (printDocument.PrintHierarchical && viewType == View.TableView && Hierarchical)
+			if (printDocument.PrintHierarchical && cgr == View.TableView && Hierarchical)
 				rows = list.GetHierarchicalRows(printDocument.PrintCollapsedRows, selectionOnly);
-			else if (viewType == View.TableView)
+			else if (cgr == View.TableView)
 				rows = list.GetRows(printDocument.PrintCollapsedRows, selectionOnly);
 			else
 				rows = list.GetRows(false, selectionOnly);
@@ -1087,24 +1087,24 @@ namespace Janus.Windows.GridEX
 		{
 			int height = 0;
 			int top = ClientRectangle.Top;
-			if (!GroupByBoxVisible || layoutRoot == null)
+			if (!GroupByBoxVisible || cgi == null)
 			{
-				groupByBoxHeight = 0;
+				chc = 0;
 				return height;
 			}
-			height = MeasureGroupByBox(info, graphics, layoutRoot, groupByBoxState, top);
-			groupByBoxHeight = height;
+			height = MeasureGroupByBox(info, graphics, cgi, groupByBoxState, top);
+			chc = height;
 			return height;
 		}
 
 		private void DrawContent(Graphics graphics)
 		{
-			while (!layoutCalculated)
+			while (!cgv)
 			{
 				RecalcRowCount(graphics);
 			}
 			SetUpPaintEventArgs();
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 				DrawTableView(graphics);
 			else
 				DrawCardView(graphics);
@@ -1113,8 +1113,8 @@ namespace Janus.Windows.GridEX
 				DrawDropIndicator(graphics);
 
 			base.DrawHeader(graphics);
-			if (layoutRoot != null)
-                layoutRoot.OnPaint();
+			if (cgi != null)
+                cgi.OnPaint();
 		}
 
 		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.GridEX
 		#region CreateAlternatingRowFormatStyle
 		internal GridEXFormatStyle CreateAlternatingRowFormatStyle(GridEXTable table, int rowPosition)
 		{
-			if (!alternatingColors)
+			if (!cju)
 				return CreateNormalRowFormatStyle(table);
 
 			GridEXFormatStyle newStyle = null;

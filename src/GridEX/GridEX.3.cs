@@ -827,7 +827,7 @@ namespace Janus.Windows.GridEX
 
                     if ((!IsRowSelector(jnsck)) && (jnsck != jnsckPreview))
                     {
-                        Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                         if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
                         {
                             if (r.X < ClientRectangle.X)
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
                             if (jnsck0.LayoutItemType == LayoutItemType.PreviewRow)
                             {
                                 if (r.X < ClientRectangle.X)
@@ -1112,7 +1112,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
                                 if (jnsck.GridEXColumn != null)
@@ -1264,7 +1264,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
                                 if (jnsck.GridEXColumn != null)

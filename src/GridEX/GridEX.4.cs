@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
             GridEXFormatStyle fo5 = fo1.CombineWith(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.CombineWith(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+            Rectangle rowRect = CalcBounds(element.Bounds, true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+            rowRect = CalcBounds(element.ClientBounds, true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+                    Rectangle headerCaptionRect = CalcBounds(element.Bounds, true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+                    rowRect = CalcBounds(element.ClientBounds, true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
@@ -414,12 +414,12 @@ namespace Janus.Windows.GridEX
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
-                            Rectangle childElementRect1 = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect1 = CalcBounds(child.Position, child.Size);
                             PaintElement(g, child, childElementRect1, Rectangle.Empty);
                             break;
                         case LayoutItemType.GroupByBoxTableHeader:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
-                            Rectangle childElementRect = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect = CalcBounds(child.Position, child.Size);
                             PaintElement(g, child, fo);
                             fo.Dispose();
                             break;
@@ -521,7 +521,7 @@ namespace Janus.Windows.GridEX
 
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
-            Rectangle elementRect = ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+            Rectangle elementRect = CalcBounds(element.Position, element.Size);
 
             PaintBackgroundElement(g, element, fo, elementRect);
         }
@@ -770,7 +770,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(chy.Position, chy.Size);
+            Rectangle rect = CalcBounds(chy.Position, chy.Size);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -804,7 +804,7 @@ namespace Janus.Windows.GridEX
             // when cit has an element in this row, so both can appear.
             if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.LayoutRowType == LayoutRowType.GroupHeaderRow)
             {
-                rect = ConvertRelativeCoordinatesToAbsolute(element.RowBounds, FilterRowCount == 0);
+                rect = CalcBounds(element.RowBounds, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX
 
                 if (columnElement != null)
                 {
-                    rect = ConvertRelativeCoordinatesToAbsolute(columnElement.Position, columnElement.Size);
+                    rect = CalcBounds(columnElement.Position, columnElement.Size);
 
                     if (columnElement.NoRightGridLine())
                     {
@@ -912,7 +912,7 @@ namespace Janus.Windows.GridEX
                 graphics = CreateGraphics();
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(element.Position, true);
+            Rectangle rect = CalcBounds(element.Position, true);
 
             if (rect.Left < ClientRectangle.Left)
             {
@@ -1101,7 +1101,7 @@ namespace Janus.Windows.GridEX
             // MouseDownElement must not be null here. The release counts only when the mouse comes
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
-            if (ConvertRelativeCoordinatesToAbsolute(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
+            if (CalcBounds(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
                  && MouseDownElement.Enabled)
             {
                 MouseDownElement.Pressed = false;

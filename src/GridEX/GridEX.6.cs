@@ -155,7 +155,7 @@ namespace Janus.Windows.GridEX
                         chx.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
-                            best = CalcPlaceInfo(de.gqt(), de.bzq);
+                            best = CalcBounds(de.gqt(), de.bzq);
                             if (chx.buk.cad == LayoutItemType.ColumnHeader
                                 || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
                             {
@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
                                                         rrr.X = rowInfo.a(bb());
-                                                        rrr = CalcPlaceInfo(rrr, false);
+                                                        rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.bui = -1;
@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
                                                         rrr.X = rowInfo.a(bb());
-                                                        rrr = CalcPlaceInfo(rrr, false);
+                                                        rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.bui = -1;
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (chx.bui != -1)
                         {
-                            Rectangle drawingRectangle = CalcPlaceInfo(chx.buk.gqt(), chx.buk.bzq);
+                            Rectangle drawingRectangle = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -442,7 +442,7 @@ namespace Janus.Windows.GridEX
                             // right half after it (Index + 1).
                             if (RightToLeft != RightToLeft.Yes)
                             {
-                                drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
+                                drawingRectangle = CalcBounds(de.gqt(), de.bzq);
                                 if (drawingRectangle.Right <= mousePosision.X || de.cad != LayoutItemType.GroupByBoxHeader)
                                 {
                                     continue;
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                             // Right-to-left: the first group header starting left of the pointer
                             // decides. Its left half means after it (Index + 1), its right half
                             // before it (Index).
-                            drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
+                            drawingRectangle = CalcBounds(de.gqt(), de.bzq);
                             if (drawingRectangle.X < mousePosision.X && de.cad == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
@@ -518,7 +518,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (de.cad == lit && de.bzp == lc)
                                 {
-                                    drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
+                                    drawingRectangle = CalcBounds(de.gqt(), de.bzq);
                                     if (lc == null)
                                     {
                                         drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
                                 // of those would keep the current order.
                                 if (chx.buk.a() == chx.buj.byy && chx.buk.bzp.Index != chx.bui && chx.buk.bzp.Index + 1 != chx.bui)
                                 {
-                                    Rectangle drawingRectangle2 = CalcPlaceInfo(chx.buk.gqt(), chx.buk.bzq);
+                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -909,7 +909,7 @@ namespace Janus.Windows.GridEX
                             // Only items whose caa is true take part in hit testing.
                             if (fe.caa)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
                                 if (fd.Contains(x, y))
                                 {
                                     // A nested item in bzi that contains the point wins over its
@@ -920,7 +920,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (item.caa)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.gqt(), item.bzq);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -943,7 +943,7 @@ namespace Janus.Windows.GridEX
                             JNSCK fe = (JNSCK)de.byx[i];
                             if (fe.caa)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.bzi != null)
@@ -951,7 +951,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (item.caa)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.gqt(), item.bzq);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -967,7 +967,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (JNSCH de in cgw)
                 {
-                    Rectangle crd = CalcPlaceInfo(de.gqm(), false);
+                    Rectangle crd = CalcBounds(de.gqm(), false);
                     if (crd.Contains(x, y))
                     {
                         // Card items are scanned from last to first, so a later item wins where
@@ -977,7 +977,7 @@ namespace Janus.Windows.GridEX
                             JNSCK fe = (JNSCK)de.byk[i];
                             if (fe.caa)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.bzi != null)
@@ -985,7 +985,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (item.caa)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.gqt(), item.bzq);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }

@@ -164,7 +164,7 @@ namespace Janus.Windows.GridEX
 						}
 
 					case Keys.Home:
-						SetHorizontalScroll(0);
+						SetDocumentX(0);
 						Col = 0;
 						e.Handled = true;
 						return;
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
 								return;
 							}
 
-							MoveToFirstCell();
+							af();
 							this.Update();
 							e.Handled = true;
 							return;
@@ -371,7 +371,7 @@ namespace Janus.Windows.GridEX
 								return;
 							}
 
-							MoveToFirstCell();
+							af();
 							this.Update();
 							e.Handled = true;
 							return;
@@ -387,7 +387,7 @@ namespace Janus.Windows.GridEX
 							// Runs only when no column is current after MoveToFirstCell. For each
 							// visible ActAsSelector column, IsChecked is flipped and
 							// CellValueChanged raised for that column.
-							MoveToFirstCell();
+							af();
 							if (cit == null)
 							{
 								if (this.cis != null && (this.cis.RowType == RowType.NewRecord || this.cis.RowType == RowType.Record) && this.cis.Table != null)
@@ -995,7 +995,7 @@ namespace Janus.Windows.GridEX
 					else
 					{
 						this.EnsureCurrentColumn(this.Row + 1, null);
-						MoveToFirstCell();
+						af();
 					}
 				}
 				else
@@ -1100,13 +1100,13 @@ namespace Janus.Windows.GridEX
 			if (this.cis == null)
 			{
 				FindNextVisibleCell(0, 0);
-				MoveToFirstCell();
+				af();
 				return;
 			}
 
 			if (cis.RowType == RowType.GroupHeader)
 			{
-				SetHorizontalScroll(0);
+				SetDocumentX(0);
 				FindNextVisibleCell(Row + 1, 0);
 				this.MoveToFirstCell();
 				return;
@@ -1123,7 +1123,7 @@ namespace Janus.Windows.GridEX
 						this.SetCardScroll(0);
 
 					this.FindNextVisibleCell(this.Row + 1, 0);
-					MoveToFirstCell();
+					af();
 				}
 				else
 				{
@@ -1727,12 +1727,12 @@ namespace Janus.Windows.GridEX
 						{
 							if (col.Position == 0)
 							{
-								SetHorizontalScroll(0);
+								SetDocumentX(0);
 								break;
 							}
 							
 							r = gci.GetBounds();
-							SetHorizontalScroll(r.Left - ( right - ClientRectangle.Left ));
+							SetDocumentX(r.Left - ( right - ClientRectangle.Left ));
 							break;
 						}
 
@@ -1754,7 +1754,7 @@ namespace Janus.Windows.GridEX
 								newValue = r.Left - right;
 							}
 
-							SetHorizontalScroll(newValue);
+							SetDocumentX(newValue);
 							break;
 						}
 						break;

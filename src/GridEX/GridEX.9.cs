@@ -19,7 +19,7 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 while (!cgv) {
-                    t();
+                    RecalcRowCount();
                 }
                 if (!IsRowVisible_TableView(rowIndex)) {
                     if (rowIndex < cgt) {
@@ -135,7 +135,7 @@ namespace Janus.Windows.GridEX
                     d((GridEXRow)null);
                     d(g(currentData));
                 }
-                o();
+                InvalidateRecords();
                 g();
             }
             internal void refreshTable(GridEXTable table) {
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
                     cka.b();
                 }
                 aj();
-                o();
+                InvalidateRecords();
             }
             internal void refreshData() {
                 if (cgg.a() != null) {
@@ -155,7 +155,7 @@ namespace Janus.Windows.GridEX
                 if (cgi != null && awr != null) {
                     awr.a(cgi.i());
                 }
-                o();
+                InvalidateRecords();
             }
 		#endregion
 		#region Private
@@ -192,7 +192,7 @@ namespace Janus.Windows.GridEX
                             return  0;
                         }
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         #region check if rowIndex is already visible
                         {
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
                             return  true;
                         }
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         if (rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
                             return  true;
@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
                     }
                     private bool IsRowVisible_TableView(int rowIndex) {
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         if (cgw != null && rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
                             return true;
@@ -447,7 +447,7 @@ namespace Janus.Windows.GridEX
                     civ.a(cgi);
                 }
                 g();
-                o();
+                InvalidateRecords();
             }
             #region · Selection ·
             internal GridEXSelectedItem addItemToSelection(int position) {
@@ -501,7 +501,7 @@ namespace Janus.Windows.GridEX
             }
             public void ExpandRecords() {
                 cgg.a().c((GridEXTable)null);
-                o();
+                InvalidateRecords();
             }
 
             public void ExpandRecords(GridEXTable table) {
@@ -509,12 +509,12 @@ namespace Janus.Windows.GridEX
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
                 cgg.a().c(table);
-                o();
+                InvalidateRecords();
             }
 
             public void CollapseRecords() {
                 cgg.a().d((GridEXTable)null);
-                o();
+                InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
             {
@@ -523,7 +523,7 @@ namespace Janus.Windows.GridEX
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
                 cgg.a().d(table);
-                o();
+                InvalidateRecords();
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
@@ -892,7 +892,7 @@ namespace Janus.Windows.GridEX
                 EnsureVisible(); // bring it into view
                 if (!cgv) {
                     try {
-                        t();
+                        RecalcRowCount();
                     }
                     catch { }
                 }

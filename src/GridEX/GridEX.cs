@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
 						this.MoveToNewRecord();
 						return;
 					}
-					this.Row = this.emptyCurrentRow;
+					this.Row = emptyCurrentRow;
 					return;
 				}
 				else
