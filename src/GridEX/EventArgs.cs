@@ -780,7 +780,7 @@ namespace Janus.Windows.GridEX
 
 		public GridEXColumn Column
 		{
-			get { return this.element == null ? null : this.element.bzu; }
+			get { return this.element == null ? null : this.element.Column; }
 		}
 
 		public bool Handled

@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.b(cell.bzv, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.b(cell.b(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();

@@ -289,7 +289,7 @@ namespace Janus.Windows.GridEX
 
 			GridEXRow currRow = this.GetRow(rowPosition);
 			JNSCK cell = this.GetCell(currRow, column);
-			if (cell != null && cell.cad != LayoutItemType.EmptyItem)
+			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.gqt();
 				bounds = this.OffsetRectangle(bounds, cell.bzq);
@@ -361,7 +361,7 @@ namespace Janus.Windows.GridEX
 
 			JNSCK cell = this.GetCell(row, column);
 
-			if (cell != null && cell.cad != LayoutItemType.EmptyItem)
+			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.gqt();
 				bounds = this.OffsetRectangle(bounds, cell.bzq);
@@ -414,7 +414,7 @@ namespace Janus.Windows.GridEX
 			// client area. If no cell matches, the method returns true.
 			foreach (JNSCK cell in layout.byx)
 			{
-				if (cell.bzu == column)
+				if (cell.Column == column)
 				{
 					Rectangle r = this.OffsetRectangle(cell.gqt(), cell.bzq);
 					if (this.ClientRectangle.Contains(r))

@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsContentItem(JNSCK item)
 		{
-			return !item.bzq && item.cad != LayoutItemType.PreviewRow;
+			return !item.bzq && item.ItemType != LayoutItemType.PreviewRow;
 		}
 
 		private int GetFrozenCellsRight(JNSCJ column)
@@ -831,7 +831,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsItemSelected(JNSCK item)
 		{
-			switch (item.cad)
+			switch (item.ItemType)
 			{
 				case LayoutItemType.Cell:
 				case LayoutItemType.GroupHeaderRow:
@@ -854,12 +854,12 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK button in cell.bzi)
 				{
-					if (cell.cad == LayoutItemType.FilterRowCell)
+					if (cell.ItemType == LayoutItemType.FilterRowCell)
 						button.caa = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
-					else if (button.cad == LayoutItemType.CellColumnButton)
-						button.caa = IsCellButtonVisible(button, button.bzu.ButtonDisplayMode);
+					else if (button.ItemType == LayoutItemType.CellColumnButton)
+						button.caa = IsCellButtonVisible(button, button.Column.ButtonDisplayMode);
 					else if (button.d())
-						button.caa = IsCellButtonVisible(button, button.bzu.EditButtonDisplayMode);
+						button.caa = IsCellButtonVisible(button, button.Column.EditButtonDisplayMode);
 				}
 			}
 		}
@@ -877,11 +877,11 @@ namespace Janus.Windows.GridEX
 					return item.bzt.GridEXRow.RowType != RowType.FilterRow || item.bzt.GridEXRow == cis;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.bzt.GridEXRow == cis && item.bzu == cit;
+						return item.bzt.GridEXRow == cis && item.Column == cit;
 
-					return cit != null && cit.EditType == EditType.NoEdit && item.bzt.GridEXRow == cis && item.bzu == cit;
+					return cit != null && cit.EditType == EditType.NoEdit && item.bzt.GridEXRow == cis && item.Column == cit;
 				default:
-					return item.bzt.GridEXRow == cis && item.bzu == cit;
+					return item.bzt.GridEXRow == cis && item.Column == cit;
 			}
 		}
 

@@ -94,8 +94,8 @@ namespace Janus.Windows.GridEX
                     {
                         foreach (JNSCK jnsck in jnsch._cells)
                         {
-                            if (jnsck.LayoutItemType == LayoutItemType.CardCell
-                                && jnsck.GridEXColumn == this.cit)
+                            if (jnsck.ItemType == LayoutItemType.CardCell
+                                && jnsck.Column == this.cit)
                             {
                                 this.DrawLayoutItem(gfx, jnsck);
                                 break;
@@ -207,10 +207,10 @@ namespace Janus.Windows.GridEX
                 JNSCK jnsckLoc = null;
                 foreach (JNSCK jncsk in layoutRow._items)
                 {
-                    if ((jncsk.LayoutItemType == LayoutItemType.Cell) && (jncsk.GridEXColumn.EditType != EditType.NoEdit))
+                    if ((jncsk.ItemType == LayoutItemType.Cell) && (jncsk.Column.EditType != EditType.NoEdit))
                     {
-                        if ((jncsk.GridEXColumn.ColumnType == ColumnType.Text) ||
-                            (jncsk.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        if ((jncsk.Column.ColumnType == ColumnType.Text) ||
+                            (jncsk.Column.ColumnType == ColumnType.ImageAndText))
                         {
                             jnsckLoc = jncsk;
                             break;
@@ -249,10 +249,10 @@ namespace Janus.Windows.GridEX
                 JNSCK jnsckLoc = null;
                 foreach (JNSCK jnsck in layoutRow._items)
                 {
-                    if ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) && (jnsck.GridEXColumn.EditType != EditType.NoEdit))
+                    if ((jnsck.ItemType == LayoutItemType.FilterRowCell) && (jnsck.Column.EditType != EditType.NoEdit))
                     {
-                        if ((jnsck.GridEXColumn.ColumnType == ColumnType.Text) ||
-                            (jnsck.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        if ((jnsck.Column.ColumnType == ColumnType.Text) ||
+                            (jnsck.Column.ColumnType == ColumnType.ImageAndText))
                         {
                             jnsckLoc = jnsck;
                             break;
@@ -434,12 +434,12 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle iStyle1 = loRowStyle;
                             GridEXFormatStyle style4;
                             // Column part of the format style
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
                                 // Apply the Column Style if any.
-                                if (jnsck.GridEXColumn.CellStyle != null)
-                                    iStyle1 = loRowStyle.Combine(jnsck.GridEXColumn.CellStyle);
-                                style4 = iStyle1.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                if (jnsck.Column.CellStyle != null)
+                                    iStyle1 = loRowStyle.Combine(jnsck.Column.CellStyle);
+                                style4 = iStyle1.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -448,11 +448,11 @@ namespace Janus.Windows.GridEX
 
                             GridEXFormatStyle style = null;
                             if ((layoutRow.Record.Selected) &&
-                                ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                                ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                             {
                                 if (layoutRow.Record == this.cis)
                                 {
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
                                         style = style4.Combine(selStyle);
                                     }
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
                             // Each layer is released only when it is a different object from the
                             // layer beneath it. Where a layer was skipped, the same object is
                             // shared, and releasing it here would also release the one below.
-                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            if (jnsck.Column != null && (jnsck.ItemType != LayoutItemType.PreviewRow))
                             {
                                 if (style != style4)
                                 {
@@ -508,9 +508,9 @@ namespace Janus.Windows.GridEX
                             if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
                             {
                                 GridEXFormatStyle style7;
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    style7 = loRowStyle.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                    style7 = loRowStyle.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
                                 }
                                 else
                                 {
@@ -519,11 +519,11 @@ namespace Janus.Windows.GridEX
 
                                 GridEXFormatStyle style2;
                                 if ((layoutRow.Record.Selected) &&
-                                    ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                                    ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                                 {
                                     if (layoutRow.Record == this.cis)
                                     {
-                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
                                             style2 = style7.Combine(selStyle);
                                         }
@@ -542,8 +542,8 @@ namespace Janus.Windows.GridEX
                                     style2 = style7;
                                 }
                                 this.DrawLayoutItem(gfx, jnsck, style2);
-                                if (jnsck.GridEXColumn != null &&
-                                    (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                                if (jnsck.Column != null &&
+                                    (jnsck.ItemType != LayoutItemType.PreviewRow))
                                 {
                                     if (style2 != style7)
                                     {
@@ -820,7 +820,7 @@ namespace Janus.Windows.GridEX
                 {
                     // Preview items are caught here before the test below, so the main pass never
                     // draws them; only the last one met is kept for the final step.
-                    if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                    if (jnsck.ItemType == LayoutItemType.PreviewRow)
                     {
                         jnsckPreview = jnsck;
                     }
@@ -828,16 +828,16 @@ namespace Janus.Windows.GridEX
                     if ((!IsRowSelector(jnsck)) && (jnsck != jnsckPreview))
                     {
                         Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
-                        if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                        if (jnsck.ItemType == LayoutItemType.PreviewRow)
                         {
                             if (r.X < ClientRectangle.X)
                                 r.X = ClientRectangle.X;
                         }
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            if (jnsck.Column != null && (jnsck.ItemType != LayoutItemType.PreviewRow))
                             {
-                                if (jnsck.GridEXColumn.ColumnType == ColumnType.Link)
+                                if (jnsck.Column.ColumnType == ColumnType.Link)
                                 {
                                     styleAux = style3.Combine(this.cls);
                                 }
@@ -845,9 +845,9 @@ namespace Janus.Windows.GridEX
                                 {
                                     styleAux = style3;
                                 }
-                                styleCell = styleAux.Combine(jnsck.GridEXColumn.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].GetFormatStyle());
-                                styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                styleCell = styleAux.Combine(jnsck.Column.CellStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck.Column.Index].GetFormatStyle());
+                                styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -868,7 +868,7 @@ namespace Janus.Windows.GridEX
                                 style2 = styleResolved;
                             }
 
-                            if ((layoutRow.Record.Selected) && ((jnsck.LayoutItemType == LayoutItemType.Cell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                            if ((layoutRow.Record.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Rows match cis by data row index, not by reference, so a
                                 // different row object over the same data row still counts as
@@ -878,7 +878,7 @@ namespace Janus.Windows.GridEX
                                     // In the current row the cit cell gets clt instead of the
                                     // selection layer, but only while the control holds focus.
                                     // Without focus it is drawn like any other selected cell.
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit) || (false == this.ContainsFocus))
                                     {
                                         drawStyle = style2.Combine(selStyle);
                                     }
@@ -917,17 +917,17 @@ namespace Janus.Windows.GridEX
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
                             Rectangle r = CalcBounds(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
-                            if (jnsck0.LayoutItemType == LayoutItemType.PreviewRow)
+                            if (jnsck0.ItemType == LayoutItemType.PreviewRow)
                             {
                                 if (r.X < ClientRectangle.X)
                                     r.X = ClientRectangle.X;
                             }
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck0.GridEXColumn != null && (jnsck0.LayoutItemType != LayoutItemType.PreviewRow))
+                                if (jnsck0.Column != null && (jnsck0.ItemType != LayoutItemType.PreviewRow))
                                 {
 
-                                    if (jnsck0.GridEXColumn.ColumnType == ColumnType.Link)
+                                    if (jnsck0.Column.ColumnType == ColumnType.Link)
                                     {
                                         styleAux = style3.Combine(this.cls);
                                     }
@@ -935,9 +935,9 @@ namespace Janus.Windows.GridEX
                                     {
                                         styleAux = style3;
                                     }
-                                    styleCell = styleAux.Combine(jnsck0.GridEXColumn.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].GetFormatStyle());
-                                    styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].FormatStyle);
+                                    styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck0.Column.Index].GetFormatStyle());
+                                    styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }
                                 else
@@ -958,11 +958,11 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style7;
-                                if ((layoutRow.Record.Selected) && ((jnsck0.LayoutItemType == LayoutItemType.Cell) || (jnsck0.LayoutItemType == LayoutItemType.EmptyCell)))
+                                if ((layoutRow.Record.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
                                 {
                                     if (this.IsCurrentRow(layoutRow.Record, this.cis))
                                     {
-                                        if ((this.cit == null) || (jnsck0.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                        if ((this.cit == null) || (jnsck0.Column != this.cit) || (false == this.ContainsFocus))
                                         {
                                             style7 = style5.Combine(selStyle);
                                         }
@@ -1007,9 +1007,9 @@ namespace Janus.Windows.GridEX
             {
                 defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
-                if (jnsckPreview.GetTable() != null && jnsckPreview.GetTable().PreviewRowFormatStyle != null)
+                if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
-                    previewRowStyle = previewRowStyle.Combine(jnsckPreview.GetTable().PreviewRowFormatStyle);
+                    previewRowStyle = previewRowStyle.Combine(jnsckPreview.Table.PreviewRowFormatStyle);
                 }
                 previewRowStyle = previewRowStyle.Combine(layoutRow.Record.GetPreviewFormatStyle());
 
@@ -1064,9 +1064,9 @@ namespace Janus.Windows.GridEX
                         Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
-                                loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                loRowStyle = defStyle.Combine(jnsck.Column.CellStyle);
                             }
                             else
                             {
@@ -1074,13 +1074,13 @@ namespace Janus.Windows.GridEX
                             }
 
                             if ((layoutRow.Record.Selected) &&
-                                ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                                ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Here cis is compared to the GridEXRow by reference, not by data
                                 // row index as in DrawRecord.
                                 if (this.cis == layoutRow.GridEXRow)
                                 {
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
                                         style4 = loRowStyle.Combine(selStyle);
                                     }
@@ -1115,9 +1115,9 @@ namespace Janus.Windows.GridEX
                             Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                    loRowStyle = defStyle.Combine(jnsck.Column.CellStyle);
                                 }
                                 else
                                 {
@@ -1125,11 +1125,11 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 if ((layoutRow.Record.Selected) &&
-                                    ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                                    ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                                 {
                                     if (this.cis == layoutRow.GridEXRow)
                                     {
-                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
                                             style4 = loRowStyle.Combine(selStyle);
                                         }
@@ -1228,9 +1228,9 @@ namespace Janus.Windows.GridEX
                         Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
-                                loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
 
                             }
                             else
@@ -1240,7 +1240,7 @@ namespace Janus.Windows.GridEX
 
                             if (layoutRow.Record.Selected)
                             {
-                                if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                 {
                                     loStyleResolved2 = loRowStyle.Combine(selStyle);
                                 }
@@ -1267,9 +1267,9 @@ namespace Janus.Windows.GridEX
                             Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                    loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
 
                                 }
                                 else
@@ -1278,7 +1278,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 if (layoutRow.Record.Selected)
                                 {
-                                    if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                    if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                     {
                                         loStyleResolved2 = loRowStyle.Combine(selStyle);
                                     }

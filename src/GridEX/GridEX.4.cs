@@ -51,12 +51,12 @@ namespace Janus.Windows.GridEX
 
                 // A table header gets its own style. Column and group headers layer their
                 // HeaderStyle over fo1, and anything else uses fo1 unchanged.
-                if (element.LayoutItemType == LayoutItemType.TableHeader)
+                if (element.ItemType == LayoutItemType.TableHeader)
                     fo2 = CalcTableHeaderStyle(element.Table);
                 else if (element.Column != null)
                     fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                else if (element.GridEXGroup != null)
-                    fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                else if (element.Group != null)
+                    fo2 = fo1.CombineWith(element.Group.HeaderStyle);
                 else
                     fo2 = fo1;
 
@@ -75,12 +75,12 @@ namespace Janus.Windows.GridEX
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
 
-                    if (element.LayoutItemType == LayoutItemType.TableHeader)
+                    if (element.ItemType == LayoutItemType.TableHeader)
                         fo2 = CalcTableHeaderStyle(element.Table);
                     else if (element.Column != null)
                         fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                    else if (element.GridEXGroup != null)
-                        fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                    else if (element.Group != null)
+                        fo2 = fo1.CombineWith(element.Group.HeaderStyle);
                     else
                         fo2 = fo1;
 
@@ -126,7 +126,7 @@ namespace Janus.Windows.GridEX
             graphics.Clip = r;
             foreach (JNSCK rowElement in element.Elements)
             {
-                switch (rowElement.LayoutItemType)
+                switch (rowElement.ItemType)
                 {
                     case LayoutItemType.CardHeader:
                         GridEXFormatStyle fo6 = fo4.CombineWith(rowElement.Column.HeaderStyle);
@@ -402,7 +402,7 @@ namespace Janus.Windows.GridEX
                 foreach (JNSCK child in element.Children)
                 {
                     GridEXFormatStyle fo;
-                    switch (child.LayoutItemType)
+                    switch (child.ItemType)
                     {
                         case LayoutItemType.GroupByBoxInfo:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
@@ -565,7 +565,7 @@ namespace Janus.Windows.GridEX
             {
                 // Row headers, separators and group indents replace the combined style entirely
                 // with the print document's selected or group style. Connectors keep it.
-                switch (element.LayoutItemType)
+                switch (element.ItemType)
                 {
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.NewRowSeparator:
@@ -637,7 +637,7 @@ namespace Janus.Windows.GridEX
             // column's OwnerDrawnMode and need a column. Cells and CardCell are tested for all of
             // their bits, the others for any bit. Group-by box headers share the ColumnHeader
             // flag.
-            switch (element.LayoutItemType)
+            switch (element.ItemType)
             {
                 case LayoutItemType.CardCaption:
                     return (clm & GridEXOwnerDrawnArea.CardCaption) != 0;
@@ -718,15 +718,15 @@ namespace Janus.Windows.GridEX
                 {
                     if (chi != null)
                     {
-                        chi.Pressed = false;
+                        chi.IsPressed = false;
                         InvalidateElement(chi);
                     }
                     chi = value;
                     if (chi != null)
                     {
-                        chi.Pressed = true;
+                        chi.IsPressed = true;
                         InvalidateElement(chi);
-                        switch (chi.LayoutItemType)
+                        switch (chi.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
                                 if (ciy != null)
@@ -743,7 +743,7 @@ namespace Janus.Windows.GridEX
                                     EditControls.UpDownBase udb = ciy.UpDownControl;
                                     if (udb != null)
                                     {
-                                        if (chi.LayoutItemType == LayoutItemType.CellDownButton)
+                                        if (chi.ItemType == LayoutItemType.CellDownButton)
                                             udb.ButtonDownPressed();
                                         else
                                             udb.ButtonUpPressed();
@@ -764,7 +764,7 @@ namespace Janus.Windows.GridEX
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
             if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
-                this.chy.Pressed = true;
+                this.chy.IsPressed = true;
                 InvalidateElement(chy);
                 Update();
                 return;
@@ -1102,12 +1102,12 @@ namespace Janus.Windows.GridEX
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
             if (CalcBounds(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
-                 && MouseDownElement.Enabled)
+                 && MouseDownElement.IsEnabled)
             {
-                MouseDownElement.Pressed = false;
+                MouseDownElement.IsPressed = false;
                 chi.IsOver = false;
-                if (chi.LayoutItemType == LayoutItemType.CellDownButton
-                    || chi.LayoutItemType == LayoutItemType.CellUpButton)
+                if (chi.ItemType == LayoutItemType.CellDownButton
+                    || chi.ItemType == LayoutItemType.CellUpButton)
                 {
                     // The up-down control is told about the release only when the mouse is
                     // released over its button.

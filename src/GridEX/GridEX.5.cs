@@ -61,9 +61,9 @@ namespace Janus.Windows.GridEX
 				// was pressed.
 				if (this.a(this.chy.gqt(), this.chy.bzq).Contains(args.X, args.Y))
 				{
-					if (this.chy.cad == LayoutItemType.ColumnHeader)
+					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
 					{
-						if (this.chy.bzu.ActAsSelector && this.chy.bzu.UseHeaderSelector)
+						if (this.chy.Column.ActAsSelector && this.chy.Column.UseHeaderSelector)
 						{
 							bool allChecked = false;
 							if (this.chy.a() == null)
@@ -90,21 +90,21 @@ namespace Janus.Windows.GridEX
 									this.chy.a().a().grp();
 								}
 							}
-							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.bzu));
+							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
 						}
 						else
 						{
-							this.a(this.chy.bzu);
+							this.a(this.chy.Column);
 						}
 					}
-					else if (this.chy.cad == LayoutItemType.GroupByBoxHeader)
+					else if (this.chy.ItemType == LayoutItemType.GroupByBoxHeader)
 					{
-						this.a(this.chy.bzp);
+						this.a(this.chy.Group);
 					}
 				}
 				// The pressed state is cleared and the grid repainted whether or not the release
 				// landed on the header.
-				this.chy.bzn = false;
+				this.chy.IsPressed = false;
 				this.chy = null;
 				this.h(null);
 				base.Invalidate();
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
-				if (this.chw.cad == item.cad && this.chw.bzt.GridEXRow == item.bzt.GridEXRow && this.chw.bzu == item.bzu)
+				if (this.chw.ItemType == item.ItemType && this.chw.bzt.GridEXRow == item.bzt.GridEXRow && this.chw.Column == item.Column)
 				{
 					this.SelectItem(item, MouseButtons.Left, true);
 				}
@@ -136,9 +136,9 @@ namespace Janus.Windows.GridEX
 			base.OnMouseUp(args);
 			// The card selector toggles after MouseUp has been raised, and only the selector's own
 			// area is repainted.
-			if (this.chs != null && this.chs.cad == LayoutItemType.CardSelector)
+			if (this.chs != null && this.chs.ItemType == LayoutItemType.CardSelector)
 			{
-				this.chs.bzn = false;
+				this.chs.IsPressed = false;
 				Rectangle selectorBounds = this.a(this.chs.gqt(), this.chs.bzq);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
 				// A link fires only when press and release hit the same item object.
 				if (linkItem == this.chm)
 				{
-					this.OnLinkClicked(new ColumnActionEventArgs(linkItem.bzu));
+					this.OnLinkClicked(new ColumnActionEventArgs(linkItem.Column));
 				}
 				this.chm = null;
 			}
@@ -312,27 +312,27 @@ namespace Janus.Windows.GridEX
 				this.chu = item;
 				this.chl.d = -1;
 				this.chv = true;
-				if (item.cad == LayoutItemType.ColumnHeader)
+				if (item.ItemType == LayoutItemType.ColumnHeader)
 				{
 					if (this.RightToLeft == RightToLeft.No)
 					{
 						// This is the lowest x the resize line may reach. With the header's right
 						// edge at 300 and a width of 100, the limit is 208, and EndColumnResize
 						// then gives a width of 100 + (208 - 300 + 1) = 9.
-						this.chl.b = bounds.Right - item.bzu.Width + 8;
+						this.chl.b = bounds.Right - item.Column.Width + 8;
 					}
 					else
 					{
-						this.chl.b = bounds.Left + item.bzu.Width - 8;
+						this.chl.b = bounds.Left + item.Column.Width - 8;
 					}
 				}
 				else if (this.RightToLeft == RightToLeft.No)
 				{
-					this.chl.b = bounds.Right - item.cag.Width + 8;
+					this.chl.b = bounds.Right - item.ColumnSet.Width + 8;
 				}
 				else
 				{
-					this.chl.b = bounds.Left + item.cag.Width - 8;
+					this.chl.b = bounds.Left + item.ColumnSet.Width - 8;
 				}
 				return true;
 			}
@@ -352,9 +352,9 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			bool ensureVisible = false;
-			if (item.cad == LayoutItemType.None || item.cad == LayoutItemType.CardCell || item.cad == LayoutItemType.FilterRowCell || item.cad == LayoutItemType.GroupTotalCell || item.cad == LayoutItemType.TotalRowCell)
+			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.c(item.bzt.GridEXRow, item.bzu))
+				if (!this.c(item.bzt.GridEXRow, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -380,9 +380,9 @@ namespace Janus.Windows.GridEX
 				if (this.a(item, true))
 				{
 					this.af();
-					if (item.bzu == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(!(item.cad == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.a(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
 					}
 				}
 				break;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.chj = this.Row;
 					this.af();
-					if (item.bzu == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
 						this.a(true, '\0', this.cpa && !item.c());
 					}
@@ -474,7 +474,7 @@ namespace Janus.Windows.GridEX
 					{
 						this.chj = this.Row;
 						this.af();
-						if (item.bzu == this.cit && button == MouseButtons.Left)
+						if (item.Column == this.cit && button == MouseButtons.Left)
 						{
 							this.a(true, '\0', this.cpa && !item.c());
 						}
@@ -504,33 +504,33 @@ namespace Janus.Windows.GridEX
 			bool cancel = false;
 			// Column drags require ckv. Group-box headers are always draggable, and the handler
 			// can cancel any of them.
-			if (this.ckv && item.cad == LayoutItemType.ColumnHeader)
+			if (this.ckv && item.ItemType == LayoutItemType.ColumnHeader)
 			{
-				canDrag = item.bzu.AllowDrag;
+				canDrag = item.Column.AllowDrag;
 				if (canDrag)
 				{
-					ColumnActionCancelEventArgs columnArgs = new ColumnActionCancelEventArgs(item.bzu, false);
+					ColumnActionCancelEventArgs columnArgs = new ColumnActionCancelEventArgs(item.Column, false);
 					this.OnDraggingColumn(columnArgs);
 					cancel = columnArgs.Cancel;
 				}
 			}
-			else if (item.cad == LayoutItemType.ColumnSetHeader)
+			else if (item.ItemType == LayoutItemType.ColumnSetHeader)
 			{
-				canDrag = item.cag.AllowDrag;
+				canDrag = item.ColumnSet.AllowDrag;
 				if (this.ckv)
 				{
 					if (canDrag)
 					{
-						ColumnSetActionCancelEventArgs columnSetArgs = new ColumnSetActionCancelEventArgs(item.cag, false);
+						ColumnSetActionCancelEventArgs columnSetArgs = new ColumnSetActionCancelEventArgs(item.ColumnSet, false);
 						this.OnDraggingColumnSet(columnSetArgs);
 						cancel = columnSetArgs.Cancel;
 					}
 				}
 			}
-			else if (item.cad == LayoutItemType.GroupByBoxHeader)
+			else if (item.ItemType == LayoutItemType.GroupByBoxHeader)
 			{
 				canDrag = true;
-				GroupActionCancelEventArgs groupArgs = new GroupActionCancelEventArgs(item.bzp, false);
+				GroupActionCancelEventArgs groupArgs = new GroupActionCancelEventArgs(item.Group, false);
 				this.OnDraggingGroup(groupArgs);
 				cancel = groupArgs.Cancel;
 			}
@@ -613,7 +613,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.chy != null)
 				{
-					this.chy.bzn = false;
+					this.chy.IsPressed = false;
 					this.chy = null;
 				}
 				this.chx.EraseArrows();
@@ -966,20 +966,20 @@ namespace Janus.Windows.GridEX
 			}
 			if (!cancel)
 			{
-				if (this.chu.cad == LayoutItemType.ColumnHeader)
+				if (this.chu.ItemType == LayoutItemType.ColumnHeader)
 				{
 					int columnWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
 						// Example: width 100, header right edge 300, release at x = 350 gives 100
 						// + 51 = 151.
-						columnWidth = this.chu.bzu.Width + (x - headerBounds.Right + 1);
+						columnWidth = this.chu.Column.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnWidth = this.chu.bzu.csn + (headerBounds.Left - x + 1);
+						columnWidth = this.chu.Column.csn + (headerBounds.Left - x + 1);
 					}
-					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.bzu, columnWidth, false);
+					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.Column, columnWidth, false);
 					this.OnSizingColumn(columnArgs);
 					if (!columnArgs.Cancel)
 					{
@@ -987,38 +987,38 @@ namespace Janus.Windows.GridEX
 						// rather than directly to the column.
 						if (this.ckb)
 						{
-							if (this.chu.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
+							if (this.chu.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
-								GridEXTable table = this.chu.bzu.Table;
-								table.a(this.chu.bzu, columnArgs.ProposedWidth);
+								GridEXTable table = this.chu.Column.Table;
+								table.a(this.chu.Column, columnArgs.ProposedWidth);
 							}
 							else
 							{
-								this.chu.bzu.Width = columnArgs.ProposedWidth;
+								this.chu.Column.Width = columnArgs.ProposedWidth;
 							}
 						}
 						else
 						{
-							this.chu.bzu.Width = columnArgs.ProposedWidth;
+							this.chu.Column.Width = columnArgs.ProposedWidth;
 						}
 					}
 				}
-				else if (this.chu.cad == LayoutItemType.ColumnSetHeader)
+				else if (this.chu.ItemType == LayoutItemType.ColumnSetHeader)
 				{
 					int columnSetWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
-						columnSetWidth = this.chu.cag.Width + (x - headerBounds.Right + 1);
+						columnSetWidth = this.chu.ColumnSet.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnSetWidth = this.chu.cag.Width + (headerBounds.Left - x + 1);
+						columnSetWidth = this.chu.ColumnSet.Width + (headerBounds.Left - x + 1);
 					}
-					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.cag, columnSetWidth, false);
+					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.ColumnSet, columnSetWidth, false);
 					this.OnSizingColumnSet(columnSetArgs);
 					if (!columnSetArgs.Cancel)
 					{
-						this.chu.cag.Width = columnSetArgs.ProposedWidth;
+						this.chu.ColumnSet.Width = columnSetArgs.ProposedWidth;
 					}
 				}
 				this.ao();

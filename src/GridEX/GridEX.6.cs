@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX
                             if (chx.buk.cad == LayoutItemType.ColumnHeader
                                 || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
                             {
-                                if (de.cad == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
+                                if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
                                     // Hovering over the dragged header itself leaves bui at -1, so
                                     // the arrows are erased unless the fallback below applies.
@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.bzu.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh + 1;
+                                                chx.bui = de.Column.crh + 1;
                                                 // An index below bb() is refused.
                                                 if (chx.bui < bb())
                                                 {
@@ -202,7 +202,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.bzu.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh;
+                                                chx.bui = de.Column.crh;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.bzu.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh + 1;
+                                                chx.bui = de.Column.crh + 1;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.bzu.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh;
+                                                chx.bui = de.Column.crh;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -303,7 +303,7 @@ namespace Janus.Windows.GridEX
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
                                 // from cag.Position.
-                                if (de.cad == LayoutItemType.ColumnSetHeader
+                                if (de.ItemType == LayoutItemType.ColumnSetHeader
                                     && best.Contains(mousePosision))
                                 {
                                     if (de != chx.buk)
@@ -313,12 +313,12 @@ namespace Janus.Windows.GridEX
                                             if (mousePosision.X - best.X > best.Right - mousePosision.X)
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position + 1;
+                                                chx.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position;
+                                                chx.bui = de.ColumnSet.Position;
                                             }
                                         }
                                         else
@@ -326,12 +326,12 @@ namespace Janus.Windows.GridEX
                                             if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position + 1;
+                                                chx.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position;
+                                                chx.bui = de.ColumnSet.Position;
                                             }
                                         }
                                     }
@@ -443,7 +443,7 @@ namespace Janus.Windows.GridEX
                             if (RightToLeft != RightToLeft.Yes)
                             {
                                 drawingRectangle = CalcBounds(de.gqt(), de.bzq);
-                                if (drawingRectangle.Right <= mousePosision.X || de.cad != LayoutItemType.GroupByBoxHeader)
+                                if (drawingRectangle.Right <= mousePosision.X || de.ItemType != LayoutItemType.GroupByBoxHeader)
                                 {
                                     continue;
                                 }
@@ -451,9 +451,9 @@ namespace Janus.Windows.GridEX
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    if (de.cad == LayoutItemType.GroupByBoxHeader)
+                                    if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.bzp.Index;
+                                        chx.bui = de.Group.Index;
                                     }
                                     else
                                     {
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.bzp.Index + 1;
+                                    chx.bui = de.Group.Index + 1;
                                 }
                                 break;
                             }
@@ -472,14 +472,14 @@ namespace Janus.Windows.GridEX
                             // decides. Its left half means after it (Index + 1), its right half
                             // before it (Index).
                             drawingRectangle = CalcBounds(de.gqt(), de.bzq);
-                            if (drawingRectangle.X < mousePosision.X && de.cad == LayoutItemType.GroupByBoxHeader)
+                            if (drawingRectangle.X < mousePosision.X && de.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    if (de.cad == LayoutItemType.GroupByBoxHeader)
+                                    if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.bzp.Index + 1;
+                                        chx.bui = de.Group.Index + 1;
                                     }
                                     else
                                     {
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.bzp.Index;
+                                    chx.bui = de.Group.Index;
                                 }
                                 break;
                             }
@@ -516,7 +516,7 @@ namespace Janus.Windows.GridEX
 
                             foreach (JNSCK de in rowInfo.byx)
                             {
-                                if (de.cad == lit && de.bzp == lc)
+                                if (de.ItemType == lit && de.Group == lc)
                                 {
                                     drawingRectangle = CalcBounds(de.gqt(), de.bzq);
                                     if (lc == null)
@@ -642,7 +642,7 @@ namespace Janus.Windows.GridEX
             // Every item kind tied to a column, including the buttons inside a cell, maps to that
             // item's column bzu.
             JNSCK snc = GetColumnAtPoint(x, y);
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnHeader:
                 case LayoutItemType.Cell:
@@ -655,7 +655,7 @@ namespace Janus.Windows.GridEX
                 case LayoutItemType.CellDownButton:
                 case LayoutItemType.CellUpButton:
                 case LayoutItemType.CellDropDownButton:
-                    return snc.bzu;
+                    return snc.Column;
                 default:
                     return null;
             }
@@ -683,10 +683,10 @@ namespace Janus.Windows.GridEX
         {
             JNSCK snc = GetColumnAtPoint(x, y);
             // Only a column set header yields a column set. Every other item gives null.
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnSetHeader:
-                    return snc.cag;
+                    return snc.ColumnSet;
             }
             return null;
         }
@@ -701,10 +701,10 @@ namespace Janus.Windows.GridEX
         {
             JNSCK snc = GetColumnAtPoint(x, y);
             // Only a group-by box header yields a group. Every other item gives null.
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.GroupByBoxHeader:
-                    return snc.bzp;
+                    return snc.Group;
             }
             return null;
         }
@@ -786,7 +786,7 @@ namespace Janus.Windows.GridEX
             JNSCK item = GetColumnAtPoint(x, y);
             // With no item, or only an EmptyItem, the point is GroupByBox when it lies inside the
             // rectangle from this.y(), and BackGround otherwise.
-            if (item == null || item.cad == LayoutItemType.EmptyItem)
+            if (item == null || item.ItemType == LayoutItemType.EmptyItem)
             {
                 Rectangle r = this.y();
                 if (r.Contains(x, y))
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
             switch (cgr)
             {
                 case View.TableView:
-                    switch (item.cad)
+                    switch (item.ItemType)
                     {
                         case LayoutItemType.Cell:
                         case LayoutItemType.EmptyCell:
@@ -858,7 +858,7 @@ namespace Janus.Windows.GridEX
                     }
                 // Every view other than List uses the card mapping.
                 default:
-                    switch (item.cad)
+                    switch (item.ItemType)
                     {
                         case LayoutItemType.CardCaption:
                             return GridArea.CardCaption;

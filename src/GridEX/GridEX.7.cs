@@ -373,7 +373,7 @@ namespace Janus.Windows.GridEX
                 Point point = Point.Empty;
                 cic.a(false);
                 cic.a(new Size(0, 0));
-                switch (by.cad)
+                switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
@@ -384,17 +384,17 @@ namespace Janus.Windows.GridEX
                             this.J();
                             return;
                         }
-                        if (by.bzt.GridEXRow.Cells[by.bzu].b().Length > 0)
-                            txt = by.bzt.GridEXRow.Cells[by.bzu].b();
-                        else if (by.bzu != null)
+                        if (by.bzt.GridEXRow.Cells[by.Column].b().Length > 0)
+                            txt = by.bzt.GridEXRow.Cells[by.Column].b();
+                        else if (by.Column != null)
                         {
-                            switch (by.bzu.a())
+                            switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.bzt.GridEXRow.Cells[by.bzu].a();
+                                    txt = by.bzt.GridEXRow.Cells[by.Column].a();
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
-                                    txt = by.bzu.HeaderToolTip;
+                                    txt = by.Column.HeaderToolTip;
                                     break;
                                 case CellToolTip.TruncatedText:
                                     Rectangle rectangle = by.gqt();
@@ -405,7 +405,7 @@ namespace Janus.Windows.GridEX
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
                                         txt = by.a();
-                                        if (by.bzu.WordWrap)
+                                        if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
                                             cic.a(new Size(size.Width, 0));
@@ -418,10 +418,10 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.ColumnHeader:
                     case LayoutItemType.CardHeader:
-                        txt = by.bzu.HeaderToolTip;
+                        txt = by.Column.HeaderToolTip;
                         break;
                     case LayoutItemType.ColumnSetHeader:
-                        txt = by.cag.HeaderToolTip;
+                        txt = by.ColumnSet.HeaderToolTip;
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
@@ -570,10 +570,10 @@ namespace Janus.Windows.GridEX
             {
                 if (this.a(this.B().gqt(), this.B().bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
-                    if (!this.chi.bzn)
+                    if (!this.chi.IsPressed)
                     {
                         this.B().bzn = true;
-                        if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                        if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
                                 this.ciy.j().w();
@@ -581,10 +581,10 @@ namespace Janus.Windows.GridEX
                         this.e(this.chi);
                     }
                 }
-                else if (this.chi.bzn)
+                else if (this.chi.IsPressed)
                 {
                     this.B().bzn = false;
-                    if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                    if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)
                             this.ciy.j().v();
@@ -599,7 +599,7 @@ namespace Janus.Windows.GridEX
             this.HitTest(by, @do);
 			JNSCK checkElement = c(by, @do);
 			
-			switch (checkElement.cad)
+			switch (checkElement.ItemType)
             {
                 case LayoutItemType.RowHeader:
                 case LayoutItemType.GroupIndent:
@@ -630,15 +630,15 @@ namespace Janus.Windows.GridEX
             JNSCK jnsck = this.c(by, @do);
             if (jnsck != null)
             {
-                if (jnsck.cad == LayoutItemType.Cell || jnsck.cad == LayoutItemType.CardCell)
+                if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
                 {
-                    if (jnsck.bzu != null && jnsck.bzu.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
+                    if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
                         if (jnsck.a() != null && jnsck.a().Length > 0)
                             return jnsck;
                         if (jnsck.bzt != null && jnsck.bzt.GridEXRow != null)
                         {
-                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.bzu];
+                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.Column];
                             if (jnsck.gqu() >= 0 || jnsck.a(this.O()) != null)
                                 return jnsck;
                         }
@@ -660,7 +660,7 @@ namespace Janus.Windows.GridEX
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
 					Rectangle resizeRectangle = this.a(jnsck.gqt(), jnsck.bzq);
-					if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
 						if (RightToLeft == RightToLeft.No)
@@ -672,17 +672,17 @@ namespace Janus.Windows.GridEX
 
 						if (nonClientRectangle.Contains(point))
 						{
-							if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
+							if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
 							{
-								allowSize = jnsck.bzu.AllowSize;
+								allowSize = jnsck.Column.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
 									break;
 							}
-							else if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+							else if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 							{
-								allowSize = jnsck.cag.AllowSize;
+								allowSize = jnsck.ColumnSet.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
@@ -721,7 +721,7 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					if (jnsck.cad == LayoutItemType.ExpandBox || jnsck.cad == LayoutItemType.GroupExpandBox)
+					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
 						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
 						if (nonClientRectangle.Contains(by, @do))
@@ -741,7 +741,7 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnsch.byk)
 				{
-					if (jnsck.cad == LayoutItemType.CardExpandBox)
+					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
 						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
 						if (nonClientRectangle.Contains(by, @do))

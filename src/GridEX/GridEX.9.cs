@@ -37,7 +37,7 @@ namespace Janus.Windows.GridEX
                     foreach (JNSCH headerSpace in cgw){
                         if (headerSpace.a() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
-                                if (cell.cad == LayoutItemType.CardCell && cell.bzu == column) {
+                                if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
                                     Rectangle cellBounds = a(cell.gqt(), cell.bzq);
                                     // already fully visible
                                     if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
@@ -739,7 +739,7 @@ namespace Janus.Windows.GridEX
                             foreach (JNSCJ line in cgy) {
                                 if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
                                     foreach (JNSCK cell in line.byx) {
-                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                        if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
                                     }
@@ -751,7 +751,7 @@ namespace Janus.Windows.GridEX
                             foreach (JNSCJ line in cgx) {
                                 if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
                                     foreach (JNSCK cell in line.byx) {
-                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                        if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
                                     }
@@ -765,7 +765,7 @@ namespace Janus.Windows.GridEX
                             foreach (JNSCH headerSpace in cgw) {
                                 if (headerSpace.bys == row) {
                                     foreach (JNSCK header in headerSpace.byk) {
-                                        if (header.bzu == column && header.cad == LayoutItemType.CardCell) {
+                                        if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
                                         }
                                     }
@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSCJ line in cgy) {
                             if (line.bze == row) {
                                 foreach (JNSCK cell in line.byx) {
-                                    if (cell.bzu == column && cell.cad == LayoutItemType.FilterRowCell) {
+                                    if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {
                                         return cell;
                                     }
                                 }
@@ -808,9 +808,9 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.a(row.RowStyle);
                     GridEXFormatStyle style2 = style.a(row.a());
 
-                    GridEXFormatStyle style3 = style2.a(editCell.bzu.CellStyle);
-                    GridEXFormatStyle style4 = style3.a(row.Cells[editCell.bzu.cqv].a());
-                    GridEXFormatStyle style5 = style4.a(row.Cells[editCell.bzu.cqv].FormatStyle);
+                    GridEXFormatStyle style3 = style2.a(editCell.Column.CellStyle);
+                    GridEXFormatStyle style4 = style3.a(row.Cells[editCell.Column.cqv].a());
+                    GridEXFormatStyle style5 = style4.a(row.Cells[editCell.Column.cqv].FormatStyle);
 
                     GridEXFormatStyle style6;
                     if (b(editCell.bzt.GridEXRow)) {
@@ -873,13 +873,13 @@ namespace Janus.Windows.GridEX
                     if (cell.bzt == null || cell.bzt.GridEXRow == null) {
                         return false;
                     }
-                    if (cell.bzu.ColumnType == ColumnType.Link || cell.bzu.ButtonStyle == ButtonStyle.ButtonCell) {
+                    if (cell.Column.ColumnType == ColumnType.Link || cell.Column.ButtonStyle == ButtonStyle.ButtonCell) {
                         return false;
                     }
                     if (cell.bzt.GridEXRow.RowType == RowType.NewRecord) {
-                        return cell.bzu.EditType != EditType.NoEdit && cell.a().i();
+                        return cell.Column.EditType != EditType.NoEdit && cell.a().i();
                     }
-                    return cell.bzu.EditType != EditType.NoEdit && cell.a().j();
+                    return cell.Column.EditType != EditType.NoEdit && cell.a().j();
                 }
                 return false;
             }
@@ -900,14 +900,14 @@ namespace Janus.Windows.GridEX
                 JNSCK editCell = calcEditCell(cis, cit);
 
                 if (canStartEditing2(editCell)) {
-                    cjh = editCell.bzt.GridEXRow.Cells[editCell.bzu].DataChanged;
+                    cjh = editCell.bzt.GridEXRow.Cells[editCell.Column].DataChanged;
                     activateCurrentCell();
                     bool cancel = false;
                     object val = editCell.Data;
-                    if (editCell.bzu.EditTarget == EditTarget.Text &&
-                        (editCell.bzu.HasValueList == false || editCell.bzu.ValueList.ReplaceValues == false) &&
-                         (editCell.bzu.DropDown == null || editCell.bzu.DropDown.ReplaceValues == false) &&
-                         (editCell.bzu.EditType != EditType.CheckBox))
+                    if (editCell.Column.EditTarget == EditTarget.Text &&
+                        (editCell.Column.HasValueList == false || editCell.Column.ValueList.ReplaceValues == false) &&
+                         (editCell.Column.DropDown == null || editCell.Column.DropDown.ReplaceValues == false) &&
+                         (editCell.Column.EditType != EditType.CheckBox))
                         val = editCell.Text;
                     if(cit != null)
                     {
@@ -920,7 +920,7 @@ namespace Janus.Windows.GridEX
                         J();
                         cja.n();
                         ciy = cja;
-                        ciy.RightToLeft = editCell.bzu.RightToLeft;
+                        ciy.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
                             ciy.a(EditorsControlStyle);
@@ -930,7 +930,7 @@ namespace Janus.Windows.GridEX
                             Controls.Add((Control)ciy);
                         }
                         h(false);
-                        if (editCell.bzu.EditType == EditType.Custom) {
+                        if (editCell.Column.EditType == EditType.Custom) {
                             beginCustomEditEvent(editCell, val, keyChar);                            
                         }
                         else {
@@ -942,8 +942,8 @@ namespace Janus.Windows.GridEX
                                     img = O().Images[imgIndex];
                                 }
                             }
-                            ciy.a(this, editCell.bzu, style2, val, img, displayImmediately, (Control)null);
-                            ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
+                            ciy.b(editCell.b(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         ak();
 
@@ -957,12 +957,12 @@ namespace Janus.Windows.GridEX
                 }
                 else {
                     editCell = calcEditFilterCell(cis, cit);
-                    if (editCell != null && editCell.bzu.FilterEditType != FilterEditType.NoEdit) {
-                        if (editCell.bzu.FilterEditType != FilterEditType.SameAsEditType ||
-                            editCell.bzu.EditType != EditType.NoEdit) {
+                    if (editCell != null && editCell.Column.FilterEditType != FilterEditType.NoEdit) {
+                        if (editCell.Column.FilterEditType != FilterEditType.SameAsEditType ||
+                            editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
                             if (ciy != null) {
-                                ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                                ciy.b(editCell.b(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
@@ -994,12 +994,12 @@ namespace Janus.Windows.GridEX
                 if (style2.Font == null) {
                     style2.Font = (Font)style2.gtw(Font).Clone();
                 }
-                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style2, initialValue, keyChar);
+                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.a(this, cell.bzu, style2, initialValue, cell.a(O()), false, e.EditControl);
+                ciy.a(this, cell.Column, style2, initialValue, cell.a(O()), false, e.EditControl);
             }
             private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
-                if (cell.bzu.ActAsSelector) {
+                if (cell.Column.ActAsSelector) {
                     return;
                 }
                 ciy = cja;
@@ -1009,24 +1009,24 @@ namespace Janus.Windows.GridEX
                     ciy.a(axc);
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = b((GridEXTable)null);
-                GridEXFormatStyle style2 = style.a(cell.bzu.CellStyle);
+                GridEXFormatStyle style2 = style.a(cell.Column.CellStyle);
                 object val = cell.Data;
-                if (cell.bzu.EditTarget == EditTarget.Text) {
+                if (cell.Column.EditTarget == EditTarget.Text) {
                     val = cell.Text;
                 }
-                if (cell.bzu.FilterEditType == FilterEditType.SameAsEditType && cell.bzu.EditType == EditType.Custom) {
+                if (cell.Column.FilterEditType == FilterEditType.SameAsEditType && cell.Column.EditType == EditType.Custom) {
                     GridEXFormatStyle style3 = calcEditCellStyle(cell);
                     if (style3.Font == null) {
                         style3.Font = (Font)style3.gtw(Font).Clone();
                     }
-                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style3, val, keyChar);
+                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.a(this, cell.bzu, style3, val, cjz, false, e.EditControl);
+                    ciy.a(this, cell.Column, style3, val, cjz, false, e.EditControl);
                 }
                 else {
-                    ciy.a(this, cell.bzu, style2, val, cjz, displayImmediately, (Control)null);
+                    ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
-                ciy.b(cell.b(cell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ciy.b(cell.b(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 ak();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();

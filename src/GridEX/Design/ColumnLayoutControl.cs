@@ -68,8 +68,8 @@ namespace Janus.Windows.GridEX.Design
           
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				if (jnsck.bzv.Right > this.layoutWidth)
-					this.layoutWidth = jnsck.bzv.Right;
+				if (jnsck.Bounds.Right > this.layoutWidth)
+					this.layoutWidth = jnsck.Bounds.Right;
 			}
           
 			UpdateSelectionBounds();
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				foreach (JNSCK jnsck in headerRow.byx)
 				{
-					if (jnsck.cag == selectedObject || (jnsck.bzu != null && jnsck.bzu.ColumnSet == selectedObject))
+					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
 						if (selectionBounds.IsEmpty)
 							selectionBounds = jnsck.gqt();
@@ -174,7 +174,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				foreach (JNSCK jnsck in headerRow.byx)
 				{
-					if (jnsck.bzu == selectedObject)
+					if (jnsck.Column == selectedObject)
 					{
 						selectionBounds = jnsck.gqt();
 						break;
@@ -213,10 +213,10 @@ namespace Janus.Windows.GridEX.Design
 					this.resizedItem = jnsck;
 					this.resizeInfo.d = -1;
 					this.resizing = true;
-					if (jnsck.cad == LayoutItemType.ColumnHeader)
-						this.resizeInfo.b = rectangle.Right - jnsck.bzu.Width + 8;
+					if (jnsck.ItemType == LayoutItemType.ColumnHeader)
+						this.resizeInfo.b = rectangle.Right - jnsck.Column.Width + 8;
 					else
-						this.resizeInfo.b = rectangle.Right - jnsck.cag.Width + 8; 
+						this.resizeInfo.b = rectangle.Right - jnsck.ColumnSet.Width + 8; 
 					this.DoDragDrop(this, DragDropEffects.None);
 					return;
 				}
@@ -227,13 +227,13 @@ namespace Janus.Windows.GridEX.Design
 				{
 					if (this.GetDisplayRectangle(jnsck2.gqt(), jnsck2.bzq).Contains(e.X, e.Y))
 					{
-						if (jnsck2.cad == LayoutItemType.ColumnHeader)
+						if (jnsck2.ItemType == LayoutItemType.ColumnHeader)
 						{
-							obj = jnsck2.bzu;
+							obj = jnsck2.Column;
 						}
-						else if (jnsck2.cad == LayoutItemType.ColumnSetHeader)
+						else if (jnsck2.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							obj = jnsck2.cag;
+							obj = jnsck2.ColumnSet;
 						}
                       
 						jnsck = jnsck2;
@@ -285,7 +285,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
                 
-				if (jnsck.cad == LayoutItemType.EmptyHeader)
+				if (jnsck.ItemType == LayoutItemType.EmptyHeader)
 				{
 					this.DrawEmptyHeader(e.Graphics, rectangle);
 				}
@@ -380,10 +380,10 @@ namespace Janus.Windows.GridEX.Design
           
 			if (!cancelled)
 			{
-				if (this.resizedItem.cad == LayoutItemType.ColumnHeader)
-					this.resizedItem.bzu.Width += x - rectangle.Right + 1;
-				else if (this.resizedItem.cad == LayoutItemType.ColumnSetHeader)
-					this.resizedItem.cag.Width += x - rectangle.Right + 1;
+				if (this.resizedItem.ItemType == LayoutItemType.ColumnHeader)
+					this.resizedItem.Column.Width += x - rectangle.Right + 1;
+				else if (this.resizedItem.ItemType == LayoutItemType.ColumnSetHeader)
+					this.resizedItem.ColumnSet.Width += x - rectangle.Right + 1;
               
 				UpdateLayout();
 			}
@@ -500,7 +500,7 @@ namespace Janus.Windows.GridEX.Design
                           
 							if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
 							{
-								if (jnsck.cad == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
+								if (jnsck.ItemType == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
 								{
 									if (jnsck == dragHeader.buk)
 										break;
@@ -522,7 +522,7 @@ namespace Janus.Windows.GridEX.Design
 							}
 							else if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
 							{
-								if (jnsck.cad == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
+								if (jnsck.ItemType == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
 								{
 									if (jnsck == dragHeader.buk)
 										break;
@@ -532,13 +532,13 @@ namespace Janus.Windows.GridEX.Design
 									  
 										targetRectangle = new Rectangle(targetRectangle.Right,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.cag.Position + 1;
+										dragHeader.bui = jnsck.ColumnSet.Position + 1;
 									}
 									else
 									{
 										targetRectangle = new Rectangle(targetRectangle.Left,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.cag.Position;
+										dragHeader.bui = jnsck.ColumnSet.Position;
 									}
                                   
 									break;
@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX.Design
 								}
 								else if (targetEmptyHeader != null)
 								{
-									targetEmptyHeader.cag.Add(dragHeader.buk.bzu, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
+									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.bzu, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
 									this.SetSelectedObject(dragHeader.buk.bzu);
 								}
 							}
@@ -734,13 +734,13 @@ namespace Janus.Windows.GridEX.Design
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
 
-				if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+				if (jnsck.ItemType == LayoutItemType.ColumnHeader || jnsck.ItemType == LayoutItemType.ColumnSetHeader)
 				{
 					Rectangle rectangle2 = new Rectangle(rectangle.Right - 3, rectangle.Top, 5, rectangle.Height);
 
 					if (rectangle2.Contains(point))
 					{
-						if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+						if (jnsck.ItemType == LayoutItemType.ColumnHeader || jnsck.ItemType == LayoutItemType.ColumnSetHeader)
 						{
 							return jnsck;
 						}
