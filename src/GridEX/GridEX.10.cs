@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
 
 						int position = selRow.DataIndex;
 						
-						GridEXRow row = CreateNewGridEXRow(selRow);
+						GridEXRow row = g(selRow);
 						RowActionCancelEventArgs args = new RowActionCancelEventArgs(row);
                         OnDeletingRecord(args);
                         if (args.Cancel)
@@ -465,7 +465,7 @@ set{this.cjc = value ;}
                 if (position > (cge - 1))
                     row = null;
                 else
-                    row = CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(position));
+                    row = g(cgg.ConfigurationInternal.GetRecord(position));
 
             if (row != null && column >= 0 && column < row.Table.Columns.Count)
             {
@@ -549,11 +549,11 @@ set{this.cjc = value ;}
                 if (recordIndex == -2 && this.cjz != FilterMode.None)
                     return GetFilterRow();
                 if (recordIndex == -1 && IsNewRowVisible())
-                    return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(-1));
+                    return g(cgg.ConfigurationInternal.GetRecord(-1));
                 return null;
             }
             if (recordIndex <= cge - 1)
-                return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(recordIndex));
+                return g(cgg.ConfigurationInternal.GetRecord(recordIndex));
             return null;
         }
 
@@ -772,7 +772,7 @@ set{this.cjc = value ;}
                 // With AutoEdit on, the editor is reopened unless loseFocus was requested and the
                 // current column equals the one asked for.
                 if (cit != column || !loseFocus)
-                    EditControlInternal(false, '\0', false);
+                    startEditing(false, '\0', false);
 
             }
             OnCurrentCellChanged (EventArgs.Empty);
@@ -1306,7 +1306,7 @@ set{this.cjc = value ;}
                     // off leaves any open editor as it is.
                     if (cjg && ciy == null)
                     {
-                        EditControlInternal(false, '\0' ,false);
+                        startEditing(false, '\0' ,false);
                     }
                 }
             }

@@ -287,7 +287,7 @@ namespace Janus.Windows.GridEX
             try
             {
                 // A false result from aj() stops the commit before any event is raised.
-                if (!aj()) return false;
+                if (!AcceptEdit()) return false;
 
                 isChecked = row.IsChecked;
                 // In CellUpdate mode the row has already been written cell by cell. An unchanged
@@ -1230,7 +1230,7 @@ namespace Janus.Windows.GridEX
                     // Switching to None also removes all filters.
                     if (cis != null && cis.RowType == RowType.FilterRow)
                     {
-                        aj();
+                        AcceptEdit();
                     }
                     cjz = value;
                     if (cjz == FilterMode.None) RemoveFilters();

@@ -200,7 +200,7 @@ namespace Janus.Windows.GridEX
 				{
 					table.NeedsToAutoResizeColumns = true;
 				}
-				this.RecalcLayout();
+				this.InvalidateRecords();
 			}
 		}
 
@@ -285,14 +285,14 @@ namespace Janus.Windows.GridEX
 		{
 			// Rows are built before any cell lookup, and this loops until cgv is set.
 			while (!this.cgv)
-				this.EnsureRows();
+				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
 			JNSCK cell = this.GetCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.gqt();
-				bounds = this.OffsetRectangle(bounds, cell.bzq);
+				bounds = this.CalcBounds(bounds, cell.bzq);
 				Rectangle rc = this.ClientRectangle;
 				// Only the horizontal extent is compared with the client area. A cell that
 				// overlaps it on the left or right counts as visible.
@@ -330,7 +330,7 @@ namespace Janus.Windows.GridEX
 		public Rectangle GetCellBounds(int rowPosition, GridEXColumn column)
 		{
 			while (!this.cgv)
-				this.EnsureRows();
+				this.RecalcRowCount();
 
 			GridEXRow row = this.GetRow(rowPosition);
 
@@ -355,7 +355,7 @@ namespace Janus.Windows.GridEX
 				}
 
 				Rectangle cellRect = selectorCell.gqq();
-				cellRect = this.OffsetRectangle(cellRect, true);
+				cellRect = this.CalcBounds(cellRect, true);
 				return cellRect;
 			}
 
@@ -364,7 +364,7 @@ namespace Janus.Windows.GridEX
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.gqt();
-				bounds = this.OffsetRectangle(bounds, cell.bzq);
+				bounds = this.CalcBounds(bounds, cell.bzq);
 				Rectangle rc = this.ClientRectangle;
 				if (bounds.Left > rc.Right || bounds.Right < rc.Left)
 				{
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (cell.Column == column)
 				{
-					Rectangle r = this.OffsetRectangle(cell.gqt(), cell.bzq);
+					Rectangle r = this.CalcBounds(cell.gqt(), cell.bzq);
 					if (this.ClientRectangle.Contains(r))
 						break;
 					else
@@ -455,7 +455,7 @@ namespace Janus.Windows.GridEX
 
 				this.ckc = value;
 
-				this.RecalcLayout();
+				this.InvalidateRecords();
 			}
 		}
 
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
 						}
 					}
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -727,7 +727,7 @@ namespace Janus.Windows.GridEX
 				if (this.cki != value)
 				{
 					this.cki = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -765,7 +765,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckj != value)
 				{
 					this.ckj = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -880,7 +880,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.ckm = value;
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -977,7 +977,7 @@ namespace Janus.Windows.GridEX
 					// already in its new place.
 					this.ckp = value;
 					this.RefreshRows();
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1011,7 +1011,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckq != value)
 				{
 					this.ckq = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1072,7 +1072,7 @@ namespace Janus.Windows.GridEX
 					row._needRawRow = false;
 				}
 			}
-			this.RecalcLayout();
+			this.InvalidateRecords();
 		}
 
 		internal void RestoreGroupRows()
@@ -1105,7 +1105,7 @@ namespace Janus.Windows.GridEX
 			}
 			this.ciq.EndUpdate();
 			if (recalc)
-				this.RecalcLayout();
+				this.InvalidateRecords();
 		}
 
 		/// <summary>
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.GridEX
 								this.cis.GetTable().AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
-								this.RecalcLayout();
+								this.InvalidateRecords();
 								this.cje = false;
 							}
 							else
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.GridEX
 								this.cis.GetTable().AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
-								this.RecalcLayout();
+								this.InvalidateRecords();
 								this.cje = false;
 							}
 
@@ -1337,7 +1337,7 @@ namespace Janus.Windows.GridEX
 			if (this.cpo != null)
 				this.SetRecordNavigatorText(this.cpo[GridEXBuiltInText.RecordNavigator]);
 
-			this.RecalcLayout();
+			this.InvalidateRecords();
 		}
 
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -1404,7 +1404,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.cku = value;
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1445,7 +1445,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckw != value)
 				{
 					this.ckw = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}

@@ -213,7 +213,7 @@ namespace Janus.Windows.GridEX
 					this.clj = value;
 					if (this.cgr == Janus.Windows.GridEX.View.SingleCard)
 					{
-						this.RebuildLayoutStyle();
+						this.InvalidateRecords();
 					}
 				}
 			}
@@ -287,7 +287,7 @@ namespace Janus.Windows.GridEX
 				if (this.clk != value)
 				{
 					this.clk = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -528,7 +528,7 @@ namespace Janus.Windows.GridEX
 				if (this.cll != value)
 				{
 					this.cll = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -558,7 +558,7 @@ namespace Janus.Windows.GridEX
 				if (this.clm != value)
 				{
 					this.clm = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}

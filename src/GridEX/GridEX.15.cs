@@ -893,7 +893,7 @@ namespace Janus.Windows.GridEX
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = ConvertRow((JNSBF) rows[i]);
+				checkedRows[i] = g((JNSBF) rows[i]);
 			}
 
 			return checkedRows;
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = ConvertRow((JNSBF) rows[i]);
+				checkedRows[i] = g((JNSBF) rows[i]);
 			}
 
 			return checkedRows;
@@ -920,7 +920,7 @@ namespace Janus.Windows.GridEX
 			{
 				return true;
 			}
-			GridEXRow row = ConvertRow(ecb);
+			GridEXRow row = g(ecb);
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(row);
 			OnExpandingRow(e);
 
@@ -934,7 +934,7 @@ namespace Janus.Windows.GridEX
 				return true;
 			}
 
-			GridEXRow row = ConvertRow(ecb);
+			GridEXRow row = g(ecb);
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(row);
 			OnCollapsingRow(e);
 
@@ -945,7 +945,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ecb.GetRowType() != InternalRowType.Root)
 			{
-				GridEXRow row = ConvertRow(ecb);
+				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);
 				OnRowExpanded(e);
 
@@ -960,7 +960,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ecb.GetRowType() != InternalRowType.Root)
 			{
-				GridEXRow row = ConvertRow(ecb);
+				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);
 				OnRowCollapsed(e);
 			}

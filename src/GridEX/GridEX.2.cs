@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 				if (r != null && r.IsVisible)
 					this.Row = r.Position;
 				else
-					this.SetRow(0);
+					this.SetRowInRange(0);
 			}
 			else if (RootTable != null && RootTable.NewRecordVisible)
 			{
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 					cgt = value;
 					if (cgr == View.SingleCard)
 					{
-						this.SetRow(cgt);
+						this.SetRowInRange(cgt);
 						cgt = Row;
 					}
 					InvalidateRecords();
@@ -689,7 +689,7 @@ namespace Janus.Windows.GridEX
 			table.MoveTo(cgt);
 			while (table.Current != null)
 			{
-				GridEXRow row = GetRowFromRecord(table.Current);
+				GridEXRow row = g(table.Current);
 				FormatRow(row, false);
 				row.NeedsUpdate = false;
 				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
@@ -955,13 +955,13 @@ namespace Janus.Windows.GridEX
 				if (currentRemoved)
 				{
 					if (record.Position < cge)
-						SetRow(record.Position);
+						SetRowInRange(record.Position);
 					else
-						SetRow(record.Position - 1);
+						SetRowInRange(record.Position - 1);
 				}
 				else if (cis != null)
 				{
-					SetRow(cis.Position);
+					SetRowInRange(cis.Position);
 				}
 			}
 			catch
@@ -1058,7 +1058,7 @@ namespace Janus.Windows.GridEX
 				if (!cis.IsLoaded)
 				{
 					SetCurrentRow(null);
-					SetCurrentRow(GetRowFromRecord(record));
+					SetCurrentRow(g(record));
 					return;
 				}
 				foreach (GridEXCell cell in cis.Cells)
@@ -1258,7 +1258,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle baseStyle = CreateGroupRowFormatStyle(table);
 			GridEXFormatStyle newStyle = baseStyle;
 		
-			newStyle = baseStyle.AddCascadeStyle(groupTotalRowFormatStyle);
+			newStyle = baseStyle.AddCascadeStyle(cly);
 			
 
 			if (table != null && table.GroupTotalRowFormatStyle != null)

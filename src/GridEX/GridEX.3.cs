@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetCurrentNewRecordStyle(GridEXTable table)
         {
 
-            GridEXFormatStyle defStyle = this.GetAlternatingStyle(table);
+            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table);
             GridEXFormatStyle style2 = defStyle.Combine(this.cme);
             if (table != null && table.NewRowFormatStyle != null)
             {
@@ -71,7 +71,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         internal GridEXFormatStyle GetRowStyle(int rowIndex)
         {
-            GridEXFormatStyle style = this.GetAlternatingStyle(this.cgi, rowIndex);
+            GridEXFormatStyle style = this.CreateAlternatingRowFormatStyle(this.cgi, rowIndex);
             GridEXFormatStyle style2 = style.Combine(this.cmj);
             style.Release();
             return style2;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 Brush brush = new SolidBrush(PaintResources.GetInstance().GetTheme().GetColorTable().GetColor(GridColors.Gridline));
                 foreach (Rectangle rectangle in this.cjp)
                 {
-                    gfx.FillRectangle(brush, this.AdjustLayoutRectangle(
+                    gfx.FillRectangle(brush, this.CalcBounds(
                         rectangle, false));
                 }
                 brush.Dispose();
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                     stringFormat.Alignment = StringAlignment.Center;
-                    GridEXFormatStyle groupHeaderStyle = this.GetAlternatingStyle(this.cgi);
+                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi);
 
 
                     gfx.DrawString(BuiltInTexts[GridEXBuiltInText.EmptyGridInfo],
@@ -222,7 +222,7 @@ namespace Janus.Windows.GridEX
                     Rectangle clientBounds = jnsckLoc.GetClientBounds();
                     Rectangle rectangle2 = layoutRow.GetBoundsRect();
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
-                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+                    clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
                     // The brush comes from PaintResources and is not disposed here. Only the
                     // StringFormat created here is.
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX
                     Rectangle clientBounds = jnsckLoc.GetClientBounds();
                     Rectangle rectangle2 = layoutRow.GetBoundsRect();
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
-                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+                    clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
                     Brush textBrush = PaintResources.GetInfoTextBrush();
                     StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle rectangle2 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                        Rectangle rectangle2 = this.CalcBounds(jnsck.GetClientBounds(),
                                                                           jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, rectangle2).IsEmpty)
                         {
@@ -503,7 +503,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle rectangle3 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                            Rectangle rectangle3 = this.CalcBounds(jnsck.GetClientBounds(),
                                                                               jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
                             {
@@ -771,7 +771,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
                     defStyle = defStyle.Combine(this.cme);
                     if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
                     {
@@ -782,11 +782,11 @@ namespace Janus.Windows.GridEX
             else if (layoutRow.LayoutRowType == LayoutRowType.EmptyRow)
             {
                 // Empty rows have no real record index, so the layout row supplies its own.
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.GetDataRowIndex());
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GetDataRowIndex());
             }
             else
             {
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
             }
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
@@ -1005,7 +1005,7 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
@@ -1061,7 +1061,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
                             if (jnsck.Column != null)
@@ -1225,7 +1225,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
                             if (jnsck.Column != null)

@@ -28,7 +28,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CalcHeaderFormatStyle(aom.Table);
+            fo1 = CreateHeaderFormatStyle(aom.Table);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
@@ -44,7 +44,7 @@ namespace Janus.Windows.GridEX
                 if (IsFilteredOut(element))
                     continue;
 
-                Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
 
                 if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                     continue;
@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX
                 // A table header gets its own style. Column and group headers layer their
                 // HeaderStyle over fo1, and anything else uses fo1 unchanged.
                 if (element.ItemType == LayoutItemType.TableHeader)
-                    fo2 = CalcTableHeaderStyle(element.Table);
+                    fo2 = CreateTableHeaderFormatStyle(element.Table);
                 else if (element.Column != null)
                     fo2 = fo1.CombineWith(element.Column.HeaderStyle);
                 else if (element.Group != null)
@@ -70,13 +70,13 @@ namespace Janus.Windows.GridEX
                     if (!IsFilteredOut(element))
                         continue;
 
-                    Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                    Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
 
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
 
                     if (element.ItemType == LayoutItemType.TableHeader)
-                        fo2 = CalcTableHeaderStyle(element.Table);
+                        fo2 = CreateTableHeaderFormatStyle(element.Table);
                     else if (element.Column != null)
                         fo2 = fo1.CombineWith(element.Column.HeaderStyle);
                     else if (element.Group != null)
@@ -409,7 +409,7 @@ namespace Janus.Windows.GridEX
                             PaintElement(g, child, fo);
                             break;
                         case LayoutItemType.GroupByBoxHeader:
-                            fo = CalcHeaderFormatStyle(child.Table);
+                            fo = CreateHeaderFormatStyle(child.Table);
                             GridEXFormatStyle f1 = fo.CombineWith(child.Group.Column.HeaderStyle);
                             PaintElement(g, child, f1);
                             break;
@@ -719,13 +719,13 @@ namespace Janus.Windows.GridEX
                     if (chi != null)
                     {
                         chi.IsPressed = false;
-                        InvalidateElement(chi);
+                        invalidateRow(chi);
                     }
                     chi = value;
                     if (chi != null)
                     {
                         chi.IsPressed = true;
-                        InvalidateElement(chi);
+                        invalidateRow(chi);
                         switch (chi.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
@@ -765,7 +765,7 @@ namespace Janus.Windows.GridEX
             // at once, instead of by a reversible fill.
             if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
                 this.chy.IsPressed = true;
-                InvalidateElement(chy);
+                invalidateRow(chy);
                 Update();
                 return;
             }
@@ -1116,7 +1116,7 @@ namespace Janus.Windows.GridEX
                         ciy.UpDownControl.OnMouseButtonReleased();
                     }
                 }
-                RedrawElement(MouseDownElement);
+                invalidateRow(MouseDownElement);
             }
             this.MouseDownElement = null;
         }

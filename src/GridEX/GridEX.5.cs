@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX
 									this.CheckAllRecords();
 								}
 							}
-							else if (this.aj())
+							else if (this.AcceptEdit())
 							{
 								allChecked = this.chy.a().a().d();
 								if (allChecked)
@@ -277,7 +277,7 @@ namespace Janus.Windows.GridEX
 				this.a(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
-					this.t(position);
+					this.RecalcRowCount(position);
 				}
 				if (scrolling)
 				{
@@ -539,7 +539,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			// If aj() fails, the press is dropped before chy is stored.
-			if (!this.aj())
+			if (!this.AcceptEdit())
 			{
 				return;
 			}

@@ -29,14 +29,14 @@ namespace Janus.Windows.GridEX
 
         internal void k(GridEXTable by)
         {
-            this.aj();
+            this.AcceptEdit();
             if (this.cis != null && this.cis.b()) 
                 UpdateData();
             
 			this.cgg.a().a(by);
             by.gvs();
             EnsureVisible(Row);
-            this.o();
+            this.InvalidateRecords();
         }
         internal void l(GridEXTable by)
         {
@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
-				this.aj();
+				this.AcceptEdit();
 
 				if (this.cis != null && this.cis.b()) UpdateData();
 
@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (ry != null && ry.m())
                     {
-                        this.t(ry.bwe);
+                        this.RecalcRowCount(ry.bwe);
                         this.af();
                     }
                     else
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 			{}
             finally
             {
-                this.o();
+                this.InvalidateRecords();
                 this.ciq.c();
                 this.av();
             }
@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX
         internal void m(GridEXTable by)
         {
             this.aq();
-            this.o();
+            this.InvalidateRecords();
         }
 
         internal void Q()
@@ -127,7 +127,7 @@ namespace Janus.Windows.GridEX
                     this.d(this.GetRow(position));
                 }
             }
-            this.o();
+            this.InvalidateRecords();
         }
         #endregion
 
@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
             set
             {
                 this.cij = value;
-                this.o();
+                this.InvalidateRecords();
             }
         }
 		#endregion
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cik)
 				{
 					this.cik = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cil)
 				{
 					this.cil = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -272,7 +272,7 @@ namespace Janus.Windows.GridEX
 					if (this.cgg != null)
 					{
 						this.cgg.a().gsc();
-						this.o();
+						this.InvalidateRecords();
 					}
  
 					if (this.cka != null) 
@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cip)
 				{					
 					this.cip = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -773,7 +773,7 @@ namespace Janus.Windows.GridEX
 			if (by.a().q() || by.a() == InternalRowType.Record)
 			{
 				by.a(! by.c());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         
@@ -782,7 +782,7 @@ namespace Janus.Windows.GridEX
 			if (cjq)
 			{
 				by.b(! by.d());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		#endregion
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cie)
                 {
                     this.cie = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -845,7 +845,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cif)
                 {
                     this.cif = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -868,7 +868,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cig)
                 {
                     this.cig = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -964,7 +964,7 @@ namespace Janus.Windows.GridEX
 			{
 				by.dbi = true;
 				this.ciq.d();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         

@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX
 				// drop-down in either layout direction. It returns without setting Handled.
 				if (e.KeyCode == System.Windows.Forms.Keys.Down && e.Alt)
 				{
-					this.BeginEdit(false, '\0', false);
+					this.startEditing(false, '\0', false);
 					if (this.ciy != null)
 					{
 						this.ciy.ShowDropDown();
@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
 								{
 									if (!cis.Expanded)
 									{
-										this.SetHorizontalScroll(0);
+										this.SetDocumentX(0);
 										this.ToggleGroupExpanded(this.cis.GetInternalRow());
 										e.Handled = true;
 										return;
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
 								{
 									if (cis.Expanded)
 									{
-										this.SetHorizontalScroll(0);
+										this.SetDocumentX(0);
 										this.ToggleGroupExpanded(this.cis.GetInternalRow());
 										e.Handled = true;
 										return;
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 						e.Handled = true;
 						return;
 					case Keys.F2:
-						this.BeginEdit(false, '\0', false);
+						this.startEditing(false, '\0', false);
 						e.Handled = true;
 						return;
 					case Keys.F4:
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
 						// as Alt+F4, returns unhandled so other handlers still see it.
 						if (e.KeyCode == e.KeyData)
 						{
-							this.BeginEdit(false, '\0', false);
+							this.startEditing(false, '\0', false);
 							if (this.ciy != null)
 							{
 								this.ciy.ShowDropDown();
@@ -563,7 +563,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (!char.IsControl(e.KeyChar))
 					{
-						this.BeginEdit(false, e.KeyChar, false);
+						this.startEditing(false, e.KeyChar, false);
 						if (ciy != null)
 						{
 							if (!char.IsControl(e.KeyChar))
@@ -1118,9 +1118,9 @@ namespace Janus.Windows.GridEX
 				if (Row != cge - 1)
 				{
 					if (cgr == View.TableView)
-						this.SetHorizontalScroll(0);
+						this.SetDocumentX(0);
 					else
-						this.SetCardScroll(0);
+						this.SetDocumentY(0);
 
 					this.FindNextVisibleCell(this.Row + 1, 0);
 					af();
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.GetGridEXRow(this.cgg.GetRows().GetItem(row));
+			GridEXRow gridRow = this.g(this.cgg.GetRows().GetItem(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1282,7 +1282,7 @@ namespace Janus.Windows.GridEX
 					for (int i = cgx.GetCount() - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
-						Rectangle r = GetRectangle(fg.GetBounds(), true);
+						Rectangle r = CalcBounds(fg.GetBounds(), true);
 						if (includePartialRows)
 						{
 							if (r.Top < ClientRectangle.Bottom)
@@ -1307,7 +1307,7 @@ namespace Janus.Windows.GridEX
 				for(int i = cgw.GetCount()-1; i>=0; i--)
 				{
 					Janus.Windows.GridEX.Internal.JNSCH card = cgw.GetItem(i);
-					Rectangle r = GetRectangle(card.GetBounds(), true);
+					Rectangle r = CalcBounds(card.GetBounds(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)
@@ -1599,14 +1599,14 @@ namespace Janus.Windows.GridEX
 					if (args.Cancel)
 						return;
 
-					if (!this.CommitCurrentCell())
+					if (!this.AcceptEdit())
 						return;
 
 					this.cit = value;
 					if (this.cis != null && this.cis.RowType != RowType.GroupHeader)
 						this.EnsureVisible();
 
-					this.InvalidateRow(this.cis);
+					this.invalidateRow(this.cis);
 					this.OnCurrentCellChanged(EventArgs.Empty);
 				}
 			}
@@ -1672,7 +1672,7 @@ namespace Janus.Windows.GridEX
 			// Layout is recalculated until cgv is set, so the bounds measured below are current.
 			while (!this.cgv)
 			{
-				this.RecalculateLayout();
+				this.RecalcRowCount();
 			}
 
 			// Rows -1 and -2 are never scrolled vertically. Rows at or above cgt become FirstRow.

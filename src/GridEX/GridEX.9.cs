@@ -118,7 +118,7 @@ namespace Janus.Windows.GridEX
                 if (cka != null) {
                     cka.b();
                 }
-                aj();
+                AcceptEdit();
                 cir = null;
                 if (ciq == null) {
                     return;
@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX
                 if (cka != null) {
                     cka.b();
                 }
-                aj();
+                AcceptEdit();
                 InvalidateRecords();
             }
             internal void refreshData() {
@@ -1049,7 +1049,7 @@ namespace Janus.Windows.GridEX
                         OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
                     }
                     else {
-                        aj();
+                        AcceptEdit();
                         @as();
                         startEditing(false, '\0', false);
                     }

@@ -123,7 +123,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (disposing)
 			{
-				this.aj();
+				this.AcceptEdit();
 				if (this.cfx != null)
 				{
 					this.cfx.Dispose();
@@ -318,7 +318,7 @@ namespace Janus.Windows.GridEX
 					if (row != null)
 					{
 						row.a().gpm();
-						this.t(row.Position);
+						this.RecalcRowCount(row.Position);
 						this.af();
 					}
 				}
@@ -418,7 +418,7 @@ namespace Janus.Windows.GridEX
 					this.g();
 					this.n();
 				}
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		protected override void OnBindingContextChanged(EventArgs e)
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.a(this.cgf, this.cgb, false);
 			}
-			this.o();
+			this.InvalidateRecords();
 		}
 		internal int j()
 		{
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
 				this.OnRowCountChanged(EventArgs.Empty);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		[RefreshProperties(RefreshProperties.Repaint), TypeConverter("System.Windows.Forms.Design.DataSourceConverter, System.Design"), Category("Data"), DefaultValue(null), Description("The source of data for the GridEX control.")]
@@ -535,7 +535,7 @@ namespace Janus.Windows.GridEX
 		public void SetDataBinding(object dataSource, string dataMember)
 		{
 			this.a(dataSource, dataMember, true);
-			this.o();
+			this.InvalidateRecords();
 		}
 		public void ClearStructure()
 		{
@@ -621,7 +621,7 @@ namespace Janus.Windows.GridEX
 					this.cgi.a(this);
 				}
 				this.l();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		internal void l()
@@ -635,7 +635,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.ShowFieldChooser();
 			}
-			this.o();
+			this.InvalidateRecords();
 			this.OnRootTableChanged();
 		}
 		protected internal virtual void OnRootTableChanged()
@@ -664,7 +664,7 @@ namespace Janus.Windows.GridEX
 			JanusLayoutReader reader = new JanusLayoutReader();
 			this.a(reader, PersistenceMode.None);
 			this.SetDataBinding(null, bk.a(""));
-			this.o();
+			this.InvalidateRecords();
 		}
 		[DefaultValue(null), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXLayout CurrentLayout
@@ -771,7 +771,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.a(value.GetLayoutReader(), layout.a());
 				this.a(this.cgf, this.cgb, true);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 	}

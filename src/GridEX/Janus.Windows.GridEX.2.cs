@@ -1336,7 +1336,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1375,7 +1375,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1416,7 +1416,7 @@ namespace Janus.Windows.GridEX
                 this.ResetCellChanges();
                 if (this.GridEX != null)
                 {
-                    this.GridEX.InvalidateRow(this, true);
+                    this.GridEX.invalidateRow(this, true);
                 }
                 this.IsEditing = false;
             }
@@ -1443,7 +1443,7 @@ namespace Janus.Windows.GridEX
         {
             if (this.GridEX != null)
             {
-                this.GridEX.InvalidateRow(this, true);
+                this.GridEX.invalidateRow(this, true);
                 this.GridEX.LayoutChanged();
             }
             else

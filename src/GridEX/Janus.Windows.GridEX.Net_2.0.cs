@@ -711,7 +711,7 @@ namespace Janus.Windows.GridEX {
 		}
 		void Janus.Windows.GridEX.Internal.IFormatStyleOwner.InvalidateFormatStyleLayout() {
 			if ((object)ParentGridEX != null) {
-				ParentGridEX.o();
+				ParentGridEX.InvalidateRecords();
 			}
 		}
 		GridEX Janus.Windows.GridEX.Internal.IFormatStyleOwner.GridEX {
