@@ -424,7 +424,7 @@ namespace Janus.Windows.GridEX
 				}
 			}
 
-			headerStyle.gty();
+			headerStyle.Release();
 
 			return true;
 		}

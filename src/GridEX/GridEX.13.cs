@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
 			
 			GridEXFormatStyle formatF = this.GetFormatStyle(column.Table);
 			
-			GridEXFormatStyle colStyle = formatF.Merge(column.HeaderStyle);
+			GridEXFormatStyle colStyle = formatF.Combine(column.HeaderStyle);
 			Image im = null;
 			if (column.HeaderImageIndex != -1)
 			{
@@ -652,9 +652,9 @@ namespace Janus.Windows.GridEX
 				// Si tiene el icono de ascendente/descendente suma 12.
 				sizeW += 12;
 			}
-			colStyle.Free();
+			colStyle.Release();
 			colStyle = null;
-			formatF.Free();
+			formatF.Release();
 			formatF = null;
 			
 			if (this.cgg != null)
@@ -747,9 +747,9 @@ namespace Janus.Windows.GridEX
 		}
 		private int TestGroupRowSize(Graphics g, GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
-			GridEXFormatStyle groupHeaderRowStyle = rowStyle.Merge(row.Group.Column.GroupRowStyle);
-			GridEXFormatStyle rowLevelStyle = groupHeaderRowStyle.Merge(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Merge(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle groupHeaderRowStyle = rowStyle.Combine(row.Group.Column.GroupRowStyle);
+			GridEXFormatStyle rowLevelStyle = groupHeaderRowStyle.Combine(row.RowStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.CellIndex].FormatStyle);
 			
 			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
@@ -758,16 +758,16 @@ namespace Janus.Windows.GridEX
 			
 			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
 			
-			cellLevelStyle.Free();
-			rowLevelStyle.Free();
-			groupHeaderRowStyle.Free();
+			cellLevelStyle.Release();
+			rowLevelStyle.Release();
+			groupHeaderRowStyle.Release();
 			return width1;
 		}
 		
 		private int TestRowTotalSize(Graphics g, GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
-			GridEXFormatStyle rowLevelStyle = rowStyle.Merge(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Merge(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle rowLevelStyle = rowStyle.Combine(row.RowStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.CellIndex].FormatStyle);
 			
 			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
@@ -775,8 +775,8 @@ namespace Janus.Windows.GridEX
 			
 			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
 			
-			cellLevelStyle.Free();
-			rowLevelStyle.Free();
+			cellLevelStyle.Release();
+			rowLevelStyle.Release();
 
 			return width1;
 		}
@@ -815,21 +815,21 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				GridEXFormatStyle rowStyleLevel = rowStyle.Merge(row.RowStyle);
-				GridEXFormatStyle altRowStyleLevel = rowStyleLevel.Merge(row.GetAlternateRowStyle());
+				GridEXFormatStyle rowStyleLevel = rowStyle.Combine(row.RowStyle);
+				GridEXFormatStyle altRowStyleLevel = rowStyleLevel.Combine(row.GetAlternateRowStyle());
 				GridEXFormatStyle linkFormatStyleAux = null;
 				
 				if (column.ColumnType == ColumnType.Link)
 				{
-					linkFormatStyleAux = altRowStyleLevel.Merge(this.cls);
+					linkFormatStyleAux = altRowStyleLevel.Combine(this.cls);
 				}
 				else
 				{
 					linkFormatStyleAux = altRowStyleLevel;
 				}
-				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Merge(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Merge(row.Cells[column.CellIndex].GetFormatStyle());
-				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Merge(row.Cells[column.CellIndex].FormatStyle);
+				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.CellIndex].GetFormatStyle());
+				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.CellIndex].FormatStyle);
 				
 				Image formValue = null;
 				
@@ -849,27 +849,27 @@ namespace Janus.Windows.GridEX
 				
 				if (cellLevelStyle != conditionStyleLevel)
 				{
-					cellLevelStyle.Free();
+					cellLevelStyle.Release();
 				}
 				if (conditionStyleLevel != columnStyleLevel)
 				{
-					conditionStyleLevel.Free();
+					conditionStyleLevel.Release();
 				}
 				if (columnStyleLevel != linkFormatStyleAux)
 				{
-					columnStyleLevel.Free();
+					columnStyleLevel.Release();
 				}
 				if (linkFormatStyleAux != altRowStyleLevel)
 				{
-					linkFormatStyleAux.Free();
+					linkFormatStyleAux.Release();
 				}
 				if (altRowStyleLevel != rowStyleLevel)
 				{
-					altRowStyleLevel.Free();
+					altRowStyleLevel.Release();
 				}
 				if (rowStyleLevel != rowStyle)
 				{
-					rowStyleLevel.Free();
+					rowStyleLevel.Release();
 				}
 				return width1;
 			}

@@ -695,8 +695,8 @@ namespace Janus.Windows.GridEX
 				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
 				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.Record.RowIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
-				rowStyle.Free();
-				cardStyle.Free();
+				rowStyle.Release();
+				cardStyle.Release();
 				if (location.Y == cjk)
 				{
 					card.Location = location;
@@ -1121,8 +1121,8 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			GridEXFormatStyle newStyle = null;
-			newStyle = baseStyle.AddCascadeStyle(cascadedRowFormatStyle);
-			baseStyle.Free();
+			newStyle = baseStyle.Combine(cascadedRowFormatStyle);
+			baseStyle.Release();
 			return newStyle;
 		}
 
@@ -1132,8 +1132,8 @@ namespace Janus.Windows.GridEX
 			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
-                GridEXFormatStyle s = newStyle.AddCascadeStyle(table.HeaderFormatStyle);
-                newStyle.Free();
+                GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
+                newStyle.Release();
                 newStyle = s;
             }
             return newStyle;
@@ -1142,16 +1142,16 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
         {
             GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
-            GridEXFormatStyle newStyle = baseStyle.AddCascadeStyle(tableHeaderFormatStyle);
+            GridEXFormatStyle newStyle = baseStyle.Combine(tableHeaderFormatStyle);
             if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
             {
-                GridEXFormatStyle s = baseStyle.AddCascadeStyle(table.TableHeaderFormatStyle);
+                GridEXFormatStyle s = baseStyle.Combine(table.TableHeaderFormatStyle);
                 if (s != newStyle)
-                    newStyle.Free();
+                    newStyle.Release();
                 newStyle = s;
             }
             if (newStyle != baseStyle)
-                baseStyle.Free();
+                baseStyle.Release();
             return newStyle;
         }
 		
@@ -1163,10 +1163,10 @@ namespace Janus.Windows.GridEX
 			newStyle = normalRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.RowFormatStyle);
+				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
 				if (s != newStyle)
 				{
-					newStyle.Free();
+					newStyle.Release();
 					newStyle = s;
 				}
 			}
@@ -1189,18 +1189,18 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
-				newStyle = baseStyle.AddCascadeStyle(alternatingRowStyle);
+				newStyle = baseStyle.Combine(alternatingRowStyle);
 				if (table != null && table.AlternatingRowFormatStyle != null)
 				{
-					GridEXFormatStyle s = newStyle.AddCascadeStyle(table.AlternatingRowFormatStyle);
+					GridEXFormatStyle s = newStyle.Combine(table.AlternatingRowFormatStyle);
 					if (s != newStyle)
 					{
-						newStyle.Free();
+						newStyle.Release();
 						newStyle = s;
 					}
 				}
 				if (newStyle != baseStyle)
-					baseStyle.Free();
+					baseStyle.Release();
 			}
 
 			return newStyle;
@@ -1213,16 +1213,16 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle newStyle = null;
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			
-			newStyle = baseStyle.AddCascadeStyle(totalRowFormatStyle);
+			newStyle = baseStyle.Combine(totalRowFormatStyle);
 
 			if (table != null && table.TotalRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.TotalRowFormatStyle);
-				newStyle.Free();
+				GridEXFormatStyle s = newStyle.Combine(table.TotalRowFormatStyle);
+				newStyle.Release();
 				newStyle = s;
 			}
 
-			baseStyle.Free();
+			baseStyle.Release();
 
 			return newStyle;
 		}
@@ -1238,10 +1238,10 @@ namespace Janus.Windows.GridEX
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupRowFormatStyle);
+				GridEXFormatStyle s = newStyle.Combine(table.GroupRowFormatStyle);
 				if (s != newStyle)
 				{
-					newStyle.Free();
+					newStyle.Release();
 					newStyle = s;
 				}
 			}
@@ -1258,17 +1258,17 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle baseStyle = CreateGroupRowFormatStyle(table);
 			GridEXFormatStyle newStyle = baseStyle;
 		
-			newStyle = baseStyle.AddCascadeStyle(cly);
+			newStyle = baseStyle.Combine(cly);
 			
 
 			if (table != null && table.GroupTotalRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupTotalRowFormatStyle);
-				newStyle.Free();
+				GridEXFormatStyle s = newStyle.Combine(table.GroupTotalRowFormatStyle);
+				newStyle.Release();
 				newStyle = s;
 			}
 
-			baseStyle.Free();
+			baseStyle.Release();
 
 			return newStyle;
 		}

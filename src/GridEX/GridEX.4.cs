@@ -54,9 +54,9 @@ namespace Janus.Windows.GridEX
                 if (element.ItemType == LayoutItemType.TableHeader)
                     fo2 = CreateTableHeaderFormatStyle(element.Table);
                 else if (element.Column != null)
-                    fo2 = fo1.CombineWith(element.Column.HeaderStyle);
+                    fo2 = fo1.Combine(element.Column.HeaderStyle);
                 else if (element.Group != null)
-                    fo2 = fo1.CombineWith(element.Group.HeaderStyle);
+                    fo2 = fo1.Combine(element.Group.HeaderStyle);
                 else
                     fo2 = fo1;
 
@@ -78,9 +78,9 @@ namespace Janus.Windows.GridEX
                     if (element.ItemType == LayoutItemType.TableHeader)
                         fo2 = CreateTableHeaderFormatStyle(element.Table);
                     else if (element.Column != null)
-                        fo2 = fo1.CombineWith(element.Column.HeaderStyle);
+                        fo2 = fo1.Combine(element.Column.HeaderStyle);
                     else if (element.Group != null)
-                        fo2 = fo1.CombineWith(element.Group.HeaderStyle);
+                        fo2 = fo1.Combine(element.Group.HeaderStyle);
                     else
                         fo2 = fo1;
 
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo3;
             if (element.GridEXRow.Selected)
             {
-                fo3 = fo2.CombineWith(SelectedFormatStyle);
+                fo3 = fo2.Combine(SelectedFormatStyle);
             }
             else
             {
@@ -103,8 +103,8 @@ namespace Janus.Windows.GridEX
 
             GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.LayoutRow.Owner.Table);
             GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo5 = fo1.CombineWith(element.GridEXRow.RowStyle);
-            GridEXFormatStyle rowFormatStyle = fo5.CombineWith(element.GridEXRow.GetFormatStyle());
+            GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
+            GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
             Rectangle rowRect = CalcBounds(element.Bounds, true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
@@ -129,7 +129,7 @@ namespace Janus.Windows.GridEX
                 switch (rowElement.ItemType)
                 {
                     case LayoutItemType.CardHeader:
-                        GridEXFormatStyle fo6 = fo4.CombineWith(rowElement.Column.HeaderStyle);
+                        GridEXFormatStyle fo6 = fo4.Combine(rowElement.Column.HeaderStyle);
                         // When neither HeaderFormatStyle nor the column's header style sets a line
                         // alignment, the alignment is reset to Empty. This drops any value carried
                         // in from the table's column header style.
@@ -152,11 +152,11 @@ namespace Janus.Windows.GridEX
                             // link columns, the column CellStyle, the cell's computed style, the
                             // cell's FormatStyle, and last clr when the layout row is filtered.
                             // Disposal runs in reverse order.
-                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.CombineWith(this.cls) : rowFormatStyle;
-                            GridEXFormatStyle fo6a = fo5a.CombineWith(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].GetFormatStyle());
-                            GridEXFormatStyle fo8 = fo7.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.CombineWith(this.clr) : fo8;
+                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
+                            GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.CellIndex].GetFormatStyle());
+                            GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.CellIndex].FormatStyle);
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
                         }
                     case LayoutItemType.CardCaption:
                         {
-                            GridEXFormatStyle f = fo3.CombineWith(element.GridEXRow.GetFormatStyle());
+                            GridEXFormatStyle f = fo3.Combine(element.GridEXRow.GetFormatStyle());
                             this.PaintElement(graphics, rowElement, f);
                             break;
                         }
@@ -410,7 +410,7 @@ namespace Janus.Windows.GridEX
                             break;
                         case LayoutItemType.GroupByBoxHeader:
                             fo = CreateHeaderFormatStyle(child.Table);
-                            GridEXFormatStyle f1 = fo.CombineWith(child.Group.Column.HeaderStyle);
+                            GridEXFormatStyle f1 = fo.Combine(child.Group.Column.HeaderStyle);
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
@@ -555,7 +555,7 @@ namespace Janus.Windows.GridEX
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
-            GridEXFormatStyle fo2 = fo.CombineWith(gridEXPrintDocument);
+            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument);
 
             JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;

@@ -571,7 +571,7 @@ namespace Janus.Windows.GridEX
 			}
 			GridEXFormatStyle style = this.c(this.cgi);
 			int height = this.cgi.gvo(graphics, style);
-			style.gty();
+			style.Release();
 			return height;
 		}
 		internal int GetRowHeight(Graphics graphics)
@@ -599,7 +599,7 @@ namespace Janus.Windows.GridEX
 				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.bb());
 				int height = rowLayout.bza;
 				rowLayout.gqr();
-				style.gty();
+				style.Release();
 				return height;
 			}
 			return this.cgi.RowHeight;

@@ -238,8 +238,8 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle rowStyle = g(row.a().bwc);
                             GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.a().bwc);
                             JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
-                            cellsInheritBaseStyle.gty();
-                            rowStyle.gty();
+                            cellsInheritBaseStyle.Release();
+                            rowStyle.Release();
                             #region new header space placement
                             if (xy.Y == cjk) { // first on the current column
                                 currentHeaderSpace.byr = xy; // relative to client
@@ -312,7 +312,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 headerHeight += currentTable.a(paintGraphics);
                                             }
-                                            tableEmptyRowFormatting.gty();
+                                            tableEmptyRowFormatting.Release();
 
                                             maxHeightForRowOnEachTable += headerHeight;
                                             tableTotalHeight += headerHeight;
@@ -334,7 +334,7 @@ namespace Janus.Windows.GridEX
                                                 formatting = g(currentTable);
                                                 rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
                                                     formatting, bb());
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.NewRecord:
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, bb());
                                                 }
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.GroupFooter:
@@ -356,7 +356,7 @@ namespace Janus.Windows.GridEX
                                                 rowBounds = currentTable.d(paintGraphics,
                                                     rowMore, lastRow, formatting, bb());
 
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.TotalRow:
@@ -371,14 +371,14 @@ namespace Janus.Windows.GridEX
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, lastRow,
                                                         formatting, bb());
                                                 }
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             default:
                                                 formatting = a(currentTable, lister.e().bwc);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, bb());
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
                                         }
                                         rowBounds.bze = rowMore;
@@ -805,45 +805,45 @@ namespace Janus.Windows.GridEX
                     else {
                         inheritableRowCellBaseStyle = a(editCell.a(), row.a().bwc);
                     }
-                    GridEXFormatStyle style = inheritableRowCellBaseStyle.a(row.RowStyle);
-                    GridEXFormatStyle style2 = style.a(row.a());
+                    GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
+                    GridEXFormatStyle style2 = style.Combine(row.a());
 
-                    GridEXFormatStyle style3 = style2.a(editCell.Column.CellStyle);
-                    GridEXFormatStyle style4 = style3.a(row.Cells[editCell.Column.cqv].a());
-                    GridEXFormatStyle style5 = style4.a(row.Cells[editCell.Column.cqv].FormatStyle);
+                    GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
+                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.cqv].a());
+                    GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.cqv].FormatStyle);
 
                     GridEXFormatStyle style6;
                     if (b(editCell.bzt.GridEXRow)) {
-                        style6 = style5.a(clr);
+                        style6 = style5.Combine(clr);
                     }
                     else {
                         style6 = style5;
                     }
                     GridEXFormatStyle style7;
                     if (ContainsFocus) {
-                        style7 = style6.a(clt);
+                        style7 = style6.Combine(clt);
                     }
                     else {
                         style7 = style6;
                     }
 
                     if (inheritableRowCellBaseStyle != style) {
-                        inheritableRowCellBaseStyle.gty();
+                        inheritableRowCellBaseStyle.Release();
                     }
                     if (style2 != style) {
-                        style2.gty();
+                        style2.Release();
                     }
                     if (style3 != style2) {
-                        style3.gty();
+                        style3.Release();
                     }
                     if (style4 != style3) {
-                        style4.gty();
+                        style4.Release();
                     }
                     if (style5 != style4) {
-                        style5.gty();
+                        style5.Release();
                     }
                     if (style6 != style7) {
-                        style6.gty();
+                        style6.Release();
                     }
 
                     return style7;
@@ -992,7 +992,7 @@ namespace Janus.Windows.GridEX
             private void beginCustomEditEvent(JNSCK cell, object initialValue, char keyChar) {
                 GridEXFormatStyle style2 = calcEditCellStyle(cell);
                 if (style2.Font == null) {
-                    style2.Font = (Font)style2.gtw(Font).Clone();
+                    style2.Font = (Font)style2.GetFont(Font).Clone();
                 }
                 InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
@@ -1009,7 +1009,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(axc);
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = b((GridEXTable)null);
-                GridEXFormatStyle style2 = style.a(cell.Column.CellStyle);
+                GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
                 object val = cell.Data;
                 if (cell.Column.EditTarget == EditTarget.Text) {
                     val = cell.Text;
@@ -1017,7 +1017,7 @@ namespace Janus.Windows.GridEX
                 if (cell.Column.FilterEditType == FilterEditType.SameAsEditType && cell.Column.EditType == EditType.Custom) {
                     GridEXFormatStyle style3 = calcEditCellStyle(cell);
                     if (style3.Font == null) {
-                        style3.Font = (Font)style3.gtw(Font).Clone();
+                        style3.Font = (Font)style3.GetFont(Font).Clone();
                     }
                     InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);

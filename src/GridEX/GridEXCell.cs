@@ -382,8 +382,8 @@ namespace Janus.Windows.GridEX {
             } else {
 
                 GridEXFormatStyle temp = appliedFormatStyle;
-                appliedFormatStyle = appliedFormatStyle.a(style);
-                temp.gty();
+                appliedFormatStyle = appliedFormatStyle.Combine(style);
+                temp.Release();
             }
         }
 

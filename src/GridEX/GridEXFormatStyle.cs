@@ -9,7 +9,246 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX
 {
+	/// <summary>
+	/// The look of a grid element. Values left empty are taken from the styles beneath it when
+	/// styles are combined; the style a builder returns is released by its caller.
+	/// </summary>
 	public class GridEXFormatStyle : Component
 	{
+		internal IFormatStyleOwner cxh;
+		private PredefinedStyle predefinedStyle;
+		private string key = "";
+		private Color backColor = Color.Empty;
+		private Color foreColor = Color.Empty;
+		private Font font;
+		private TriState fontBold = TriState.Empty;
+		private TextAlignment textAlignment = TextAlignment.Empty;
+		private TextAlignment lineAlignment = TextAlignment.Empty;
+		private ImageHorizontalAlignment imageHorizontalAlignment = ImageHorizontalAlignment.Empty;
+		private Appearance appearance = Appearance.Empty;
+		private Brush backBrush;
+		private Brush foreBrush;
+		private Font boldFont;
+
+		public GridEXFormatStyle()
+		{
+		}
+
+		public GridEXFormatStyle(GridEXFormatStyle formatStyle)
+		{
+			this.CopyFrom(formatStyle, true);
+		}
+
+		internal GridEXFormatStyle(IFormatStyleOwner owner, PredefinedStyle predefinedStyle)
+		{
+			this.cxh = owner;
+			this.predefinedStyle = predefinedStyle;
+		}
+
+		public string Key
+		{
+			get { return this.key; }
+			set { this.key = value == null ? "" : value; }
+		}
+
+		[Browsable(false)]
+		public GridEX GridEX
+		{
+			get { return this.cxh == null ? null : this.cxh.GridEX; }
+		}
+
+		[Browsable(false)]
+		public PredefinedStyle PredefinedStyle
+		{
+			get { return this.predefinedStyle; }
+		}
+
+		public Color BackColor
+		{
+			get { return this.backColor; }
+			set { this.backColor = value; this.Changed(); }
+		}
+
+		public Color ForeColor
+		{
+			get { return this.foreColor; }
+			set { this.foreColor = value; this.Changed(); }
+		}
+
+		public Font Font
+		{
+			get { return this.font; }
+			set { this.font = value; this.Changed(); }
+		}
+
+		public TriState FontBold
+		{
+			get { return this.fontBold; }
+			set { this.fontBold = value; this.Changed(); }
+		}
+
+		public TextAlignment TextAlignment
+		{
+			get { return this.textAlignment; }
+			set { this.textAlignment = value; this.Changed(); }
+		}
+
+		public TextAlignment LineAlignment
+		{
+			get { return this.lineAlignment; }
+			set { this.lineAlignment = value; this.Changed(); }
+		}
+
+		public ImageHorizontalAlignment ImageHorizontalAlignment
+		{
+			get { return this.imageHorizontalAlignment; }
+			set { this.imageHorizontalAlignment = value; this.Changed(); }
+		}
+
+		public Appearance Appearance
+		{
+			get { return this.appearance; }
+			set { this.appearance = value; this.Changed(); }
+		}
+
+		/// <summary>
+		/// A new style holding this style's values with the set values of formatStyle over them.
+		/// </summary>
+		internal GridEXFormatStyle Combine(GridEXFormatStyle formatStyle)
+		{
+			GridEXFormatStyle style = new GridEXFormatStyle(this);
+			style.cxh = this.cxh;
+			if (formatStyle != null)
+			{
+				style.CopyFrom(formatStyle, false);
+			}
+			return style;
+		}
+
+		/// <summary>
+		/// This style for an element drawn with the given appearance, alpha and blend colour: the
+		/// appearance is taken where the style leaves it empty.
+		/// </summary>
+		internal GridEXFormatStyle CalcRestoredStyleEvent(int alpha, Appearance appearance, Appearance borderAppearance, Color blendColor)
+		{
+			GridEXFormatStyle style = this.Combine(null);
+			if (style.appearance == Appearance.Empty)
+			{
+				style.appearance = appearance;
+			}
+			return style;
+		}
+
+		internal Font GetFont(Font defaultFont)
+		{
+			Font baseFont = this.font != null ? this.font : defaultFont;
+			if (this.fontBold == TriState.Empty || baseFont == null || baseFont.Bold == (this.fontBold == TriState.True))
+			{
+				return baseFont;
+			}
+			if (this.boldFont == null)
+			{
+				FontStyle fs = this.fontBold == TriState.True ? (baseFont.Style | FontStyle.Bold) : (baseFont.Style & ~FontStyle.Bold);
+				this.boldFont = new Font(baseFont, fs);
+			}
+			return this.boldFont;
+		}
+
+		internal Brush GetForeBrush()
+		{
+			if (this.foreBrush == null)
+			{
+				this.foreBrush = new SolidBrush(this.foreColor.IsEmpty ? SystemColors.WindowText : this.foreColor);
+			}
+			return this.foreBrush;
+		}
+
+		internal Brush GetBackBrush(Rectangle bounds)
+		{
+			if (this.backBrush == null)
+			{
+				this.backBrush = new SolidBrush(this.backColor.IsEmpty ? SystemColors.Window : this.backColor);
+			}
+			return this.backBrush;
+		}
+
+		public void Reset()
+		{
+			this.backColor = Color.Empty;
+			this.foreColor = Color.Empty;
+			this.font = null;
+			this.fontBold = TriState.Empty;
+			this.textAlignment = TextAlignment.Empty;
+			this.lineAlignment = TextAlignment.Empty;
+			this.imageHorizontalAlignment = ImageHorizontalAlignment.Empty;
+			this.appearance = Appearance.Empty;
+			this.Changed();
+		}
+
+		/// <summary>
+		/// Drops the brushes and fonts made for drawing (after a theme or colour change).
+		/// </summary>
+		internal void gtu()
+		{
+			this.Release();
+		}
+
+		internal void Release()
+		{
+			if (this.backBrush != null)
+			{
+				this.backBrush.Dispose();
+				this.backBrush = null;
+			}
+			if (this.foreBrush != null)
+			{
+				this.foreBrush.Dispose();
+				this.foreBrush = null;
+			}
+			if (this.boldFont != null)
+			{
+				this.boldFont.Dispose();
+				this.boldFont = null;
+			}
+		}
+
+		private void CopyFrom(GridEXFormatStyle source, bool all)
+		{
+			if (source == null)
+			{
+				return;
+			}
+			if (all || !source.backColor.IsEmpty) this.backColor = source.backColor;
+			if (all || !source.foreColor.IsEmpty) this.foreColor = source.foreColor;
+			if (all || source.font != null) this.font = source.font;
+			if (all || source.fontBold != TriState.Empty) this.fontBold = source.fontBold;
+			if (all || source.textAlignment != TextAlignment.Empty) this.textAlignment = source.textAlignment;
+			if (all || source.lineAlignment != TextAlignment.Empty) this.lineAlignment = source.lineAlignment;
+			if (all || source.imageHorizontalAlignment != ImageHorizontalAlignment.Empty) this.imageHorizontalAlignment = source.imageHorizontalAlignment;
+			if (all || source.appearance != Appearance.Empty) this.appearance = source.appearance;
+			if (all)
+			{
+				this.key = source.key;
+				this.predefinedStyle = source.predefinedStyle;
+			}
+		}
+
+		private void Changed()
+		{
+			this.Release();
+			if (this.cxh != null)
+			{
+				this.cxh.InvalidateFormatStyleLayout();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				this.Release();
+			}
+			base.Dispose(disposing);
+		}
 	}
 }

@@ -972,7 +972,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle defaultFormatStyle = this.defaultFormatStyle;
-                this.defaultFormatStyle = this.defaultFormatStyle.Merge(formatStyle);
+                this.defaultFormatStyle = this.defaultFormatStyle.Combine(formatStyle);
                 defaultFormatStyle.Release();
             }
         }
@@ -986,7 +986,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle rootFormatStyle = this.rootFormatStyle;
-                this.rootFormatStyle = this.rootFormatStyle.Merge(formatStyle);
+                this.rootFormatStyle = this.rootFormatStyle.Combine(formatStyle);
                 rootFormatStyle.Release();
             }
         }

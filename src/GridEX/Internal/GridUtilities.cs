@@ -1432,12 +1432,12 @@ namespace Janus.Windows.GridEX.Internal {
                                                                                 else {
                                                                                     if (component is GridEXFormatStyle) {
                                                                                         GridEXFormatStyle style = (GridEXFormatStyle)component;
-                                                                                        if (style.a() == grid) {
+                                                                                        if (style.Combine() == grid) {
                                                                                             path = style.PredefinedStyle.ToString();
                                                                                         }
                                                                                         else {
-                                                                                            if (style.a() is GridEXFormatStyleCollection) {
-                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.a()).IndexOf(style) + bk.a("\u0007");
+                                                                                            if (style.Combine() is GridEXFormatStyleCollection) {
+                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.Combine()).IndexOf(style) + bk.a("\u0007");
                                                                                                 if (style.Key.Length > 0) {
                                                                                                     path = path + bk.a("zwz}") + style.Key + bk.a("}");
                                                                                                 }
