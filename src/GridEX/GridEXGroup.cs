@@ -9,7 +9,125 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX
 {
-	public class GridEXGroup : Component
+	/// <summary>
+	/// A grouping of a table's rows by the values of one column.
+	/// </summary>
+	public class GridEXGroup : Component, IJanusGroup
 	{
+		internal GridEXGroupCollection collection;
+		internal int index = -1;
+		private GridEXColumn column;
+		private SortOrder sortOrder = SortOrder.Ascending;
+		private GroupInterval groupInterval = GroupInterval.Default;
+		private string groupFormatString = "";
+		private FormatMode groupFormatMode = FormatMode.UseDefault;
+		private string groupPrefix = "";
+		private string headerCaption = "";
+		private GridEXFormatStyle headerStyle;
+		private object captionProvider;
+
+		public GridEXGroup()
+		{
+		}
+
+		public GridEXGroup(GridEXColumn column)
+		{
+			this.column = column;
+		}
+
+		public GridEXGroup(GridEXColumn column, SortOrder sortOrder)
+		{
+			this.column = column;
+			this.sortOrder = sortOrder;
+		}
+
+		public GridEXColumn Column
+		{
+			get { return this.column; }
+			set { this.column = value; this.Refresh(); }
+		}
+
+		public SortOrder SortOrder
+		{
+			get { return this.sortOrder; }
+			set { this.sortOrder = value; this.Refresh(); }
+		}
+
+		public GroupInterval GroupInterval
+		{
+			get { return this.groupInterval; }
+			set { this.groupInterval = value; this.Refresh(); }
+		}
+
+		public string GroupFormatString
+		{
+			get { return this.groupFormatString; }
+			set { this.groupFormatString = value; }
+		}
+
+		public FormatMode GroupFormatMode
+		{
+			get { return this.groupFormatMode; }
+			set { this.groupFormatMode = value; }
+		}
+
+		public string GroupPrefix
+		{
+			get { return this.groupPrefix; }
+			set { this.groupPrefix = value; }
+		}
+
+		public string HeaderCaption
+		{
+			get { return this.headerCaption; }
+			set { this.headerCaption = value; }
+		}
+
+		public GridEXFormatStyle HeaderStyle
+		{
+			get { return this.headerStyle; }
+			set { this.headerStyle = value; }
+		}
+
+		[Browsable(false)]
+		public object CaptionProvider
+		{
+			get { return this.captionProvider; }
+			set { this.captionProvider = value; }
+		}
+
+		[Browsable(false)]
+		public int Index
+		{
+			get { return this.index; }
+		}
+
+		[Browsable(false)]
+		public int Level
+		{
+			get { return this.index; }
+		}
+
+		[Browsable(false)]
+		public GridEXTable Table
+		{
+			get { return this.collection == null ? null : this.collection.czc; }
+		}
+
+		internal GridEXGroupCollection a()
+		{
+			return this.collection;
+		}
+
+		/// <summary>
+		/// Regroups the table's rows after a change of this group.
+		/// </summary>
+		internal void Refresh()
+		{
+			if (this.collection != null)
+			{
+				this.collection.NotifyGroupsChanged();
+			}
+		}
 	}
 }
