@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			if (base.EditControl is MaskEdit)
 			{
-				((MaskEdit)base.EditControl).comboDroppedDown = true;
+				((MaskEdit)base.EditControl).suppressNavigationKeys = true;
 			}
 			this.droppedDown = true;
 		}
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX.EditControls
 			this.droppedDown = false;
 			if (base.EditControl is MaskEdit)
 			{
-				((MaskEdit)base.EditControl).comboDroppedDown = false;
+				((MaskEdit)base.EditControl).suppressNavigationKeys = false;
 			}
 			base.Invalidate();
 		}

@@ -380,7 +380,7 @@ namespace Janus.Windows.GridEX.EditControls
 					LicenseContext currentContext = LicenseManager.CurrentContext;
 					try
 					{
-						LicenseManager.CurrentContext = new JNSDD();
+						LicenseManager.CurrentContext = new Janus.Windows.UI.JNSDD();
 						LicenseManager.LockContext(MaskEdit.licenseContextLock);
 						this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(MaskEdit), this);
 					}

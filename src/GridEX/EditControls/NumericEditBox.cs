@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX.EditControls
         }
 
         [Description("Indicates wheter user can enter parentheses for negative nuumbers.")]
-        [DefaultValue(TriState.False)]
+        [DefaultValue(TriState.Empty)]
         public TriState AllowParentheses
         {
             get { return EditControl.AllowParentheses;}
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX.EditControls
         }
 
         [Description("Determines whether the control should strip the format from the value when the control is being edited.")]
-        [DefaultValue(NumericEditMode.Normal)]
+        [DefaultValue(NumericEditMode.FormattedText)]
         public NumericEditMode EditMode
         {
             get { return EditControl.EditMode;}
@@ -76,7 +76,7 @@ namespace Janus.Windows.GridEX.EditControls
         }
 
         [Description("Determines which mask for numeric data is used in the control.")]
-        [DefaultValue(NumericEditFormatMask.CurrentCulture_Number)]
+        [DefaultValue(NumericEditFormatMask.Number)]
         public NumericEditFormatMask FormatMask
         {
             get { return EditControl.FormatMask; }
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.EditControls
         }
 
         [Description("Determines whether the control allows null values.")]
-        [DefaultValue(NumericEditNullBehavior.NullAndEmptyStringAllowed)]
+        [DefaultValue(NumericEditNullBehavior.NoNulls)]
 		public NumericEditNullBehavior NullBehavior
         {
             get { return EditControl.NullBehavior;}
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX.EditControls
         }
 
         [Description("Determines the Type of the Value property.")]
-        [DefaultValue(NumericEditValueType.Int32)]
+        [DefaultValue(NumericEditValueType.Decimal)]
         public NumericEditValueType ValueType
         {
             get { return EditControl.ValueType; }
