@@ -1353,6 +1353,10 @@ namespace Janus.Windows.GridEX.EditControls
 				this.Paste();
 				return;
 			case 769:
+				if (this.CopySelection())
+				{
+					return;
+				}
 				if (this.isMasked)
 				{
 					if (this.includeLiterals)
