@@ -1,8 +1,8 @@
 namespace Janus.Windows.GridEX.Internal
 {
-    internal struct HitRegion
+    internal struct BaseExpression
     {
-        public System.Drawing.Rectangle Bounds;
+        public System.Drawing.Rectangle ButtonRectangle;
         public bool Visible;
         public bool Enabled;
         public bool Hot;
@@ -14,7 +14,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         public bool Contains(int x, int y)
         {
-            return Bounds.Contains(x, y);
+            return ButtonRectangle.Contains(x, y);
         }
     }
 
