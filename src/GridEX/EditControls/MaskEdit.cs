@@ -380,7 +380,7 @@ namespace Janus.Windows.GridEX.EditControls
 					LicenseContext currentContext = LicenseManager.CurrentContext;
 					try
 					{
-						LicenseManager.CurrentContext = new JNSDD();
+						LicenseManager.CurrentContext = new Janus.Windows.UI.JNSDD();
 						LicenseManager.LockContext(MaskEdit.licenseContextLock);
 						this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(MaskEdit), this);
 					}
@@ -1353,6 +1353,10 @@ namespace Janus.Windows.GridEX.EditControls
 				this.Paste();
 				return;
 			case 769:
+				if (this.CopySelection())
+				{
+					return;
+				}
 				if (this.isMasked)
 				{
 					if (this.includeLiterals)
