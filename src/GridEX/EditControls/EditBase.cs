@@ -22,7 +22,7 @@ namespace Janus.Windows.GridEX.EditControls
 	/// Base of the edit boxes: a bordered control that hosts a text box (the edit control) and,
 	/// depending on ButtonType, a button at its right side.
 	/// </summary>
-	public class EditBase : Control
+	public class EditBase : UserControl
 	{
 		private TextBox editControl;
 
@@ -35,6 +35,10 @@ namespace Janus.Windows.GridEX.EditControls
 		private ControlThemedAreas controlThemedAreas = ControlThemedAreas.All;
 
 		private bool readOnly;
+
+		private TextAlignment textAlignment;
+
+		private BorderStyle borderStyle = BorderStyle.Sunken;
 
 		private bool treatControlAreaAsButton;
 
@@ -50,6 +54,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.DoubleBuffer, true);
 			this.BackColor = SystemColors.Window;
+			this.textAlignment = this.DefaultTextAlignment;
 			this.EditControl = this.DefaultEditControl;
 			this.Size = new Size(100, this.PreferredHeight);
 		}
@@ -138,20 +143,64 @@ namespace Janus.Windows.GridEX.EditControls
 				if (this.editControl != null)
 				{
 					this.editControl.BorderStyle = System.Windows.Forms.BorderStyle.None;
-					switch (this.DefaultTextAlignment)
-					{
-					case TextAlignment.Center:
-						this.editControl.TextAlign = HorizontalAlignment.Center;
-						break;
-					case TextAlignment.Far:
-						this.editControl.TextAlign = HorizontalAlignment.Right;
-						break;
-					}
+					this.ApplyTextAlignment();
 					this.editControl.ReadOnly = this.readOnly;
 					this.editControl.TextChanged += new EventHandler(this.EditControl_TextChanged);
 					base.Controls.Add(this.editControl);
 					base.Text = this.editControl.Text;
 				}
+				this.LayoutControls();
+				base.Invalidate();
+			}
+		}
+
+		private void ApplyTextAlignment()
+		{
+			switch (this.textAlignment)
+			{
+			case TextAlignment.Center:
+				this.editControl.TextAlign = HorizontalAlignment.Center;
+				break;
+			case TextAlignment.Far:
+				this.editControl.TextAlign = HorizontalAlignment.Right;
+				break;
+			case TextAlignment.Near:
+				this.editControl.TextAlign = HorizontalAlignment.Left;
+				break;
+			}
+		}
+
+		/// <summary>
+		/// The alignment of the text; it starts as DefaultTextAlignment.
+		/// </summary>
+		[Description("Determines the alignment of the text.")]
+		public TextAlignment TextAlignment
+		{
+			get
+			{
+				return this.textAlignment;
+			}
+			set
+			{
+				this.textAlignment = value;
+				if (this.editControl != null)
+				{
+					this.ApplyTextAlignment();
+				}
+			}
+		}
+
+		[DefaultValue(BorderStyle.Sunken)]
+		[Description("Determines the border of the control.")]
+		public new BorderStyle BorderStyle
+		{
+			get
+			{
+				return this.borderStyle;
+			}
+			set
+			{
+				this.borderStyle = value;
 				this.LayoutControls();
 				base.Invalidate();
 			}
@@ -331,7 +380,10 @@ namespace Janus.Windows.GridEX.EditControls
 		private void LayoutControls()
 		{
 			Rectangle client = base.ClientRectangle;
-			client.Inflate(-2, -2);
+			if (this.borderStyle != BorderStyle.None)
+			{
+				client.Inflate(-2, -2);
+			}
 			if (this.ButtonVisible)
 			{
 				int width = SystemInformation.VerticalScrollBarWidth;
@@ -458,13 +510,29 @@ namespace Janus.Windows.GridEX.EditControls
 				textBounds.Width -= this.button.Bounds.Width;
 				TextRenderer.DrawText(graphics, this.Text, this.Font, textBounds, this.Enabled ? this.ForeColor : SystemColors.GrayText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
 			}
-			if (this.hoverMode == HoverMode.Highlight && this.hot)
+			if (this.borderStyle == BorderStyle.None)
 			{
-				ControlPaint.DrawBorder(graphics, base.ClientRectangle, SystemColors.Highlight, ButtonBorderStyle.Solid);
+			}
+			else if (this.borderStyle == BorderStyle.Flat || (this.hoverMode == HoverMode.Highlight && this.hot))
+			{
+				ControlPaint.DrawBorder(graphics, base.ClientRectangle, this.hot && this.hoverMode == HoverMode.Highlight ? SystemColors.Highlight : SystemColors.ControlDark, ButtonBorderStyle.Solid);
 			}
 			else
 			{
-				ControlPaint.DrawBorder3D(graphics, base.ClientRectangle, Border3DStyle.Sunken);
+				Border3DStyle style = Border3DStyle.Sunken;
+				switch (this.borderStyle)
+				{
+				case BorderStyle.Raised:
+					style = Border3DStyle.Raised;
+					break;
+				case BorderStyle.RaisedLight3D:
+					style = Border3DStyle.RaisedInner;
+					break;
+				case BorderStyle.SunkenLight3D:
+					style = Border3DStyle.SunkenOuter;
+					break;
+				}
+				ControlPaint.DrawBorder3D(graphics, base.ClientRectangle, style);
 			}
 			if (this.ButtonVisible && !this.button.Bounds.IsEmpty)
 			{

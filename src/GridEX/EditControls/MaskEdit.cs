@@ -305,7 +305,7 @@ namespace Janus.Windows.GridEX.EditControls
 			{
 				for (Control control = JNSBA.b(this); control != null; control = JNSBA.b(control))
 				{
-					if (control is JNSAE)
+					if (control is EditControlHost)
 					{
 						return true;
 					}

@@ -557,7 +557,7 @@ namespace Janus.Windows.GridEX.EditControls {
         private bool IsInsideHost () {
             Control ctrl = JNSBA.b(this);
             while (ctrl != null) {
-                if (ctrl is JNSAE) {
+                if (ctrl is EditControlHost) {
                     return true;
                 }
                 ctrl = JNSBA.b(ctrl);
