@@ -625,17 +625,17 @@ namespace Janus.Windows.GridEX
 					// its table uses FitSize layout. Column sets are always hidden.
 					if (this.cka != null && this.cka.Visible && this.cka.e())
 					{
-						if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.bzu.c() && this.chx.buk.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
+							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
-								this.chx.buk.bzu.Visible = false;
+								this.chx.buk.Column.Visible = false;
 								droppedOnFieldChooser = true;
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							this.chx.buk.cag.Visible = false;
+							this.chx.buk.ColumnSet.Visible = false;
 							droppedOnFieldChooser = true;
 						}
 					}
@@ -647,34 +647,34 @@ namespace Janus.Windows.GridEX
 							{
 								if (this.chx.buj.bzc == LayoutRowType.ColumnHeader)
 								{
-									if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.a(), GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.a(), GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.chx.buk.a().Groups.Remove(this.chx.buk.bzp);
+											this.chx.buk.a().Groups.Remove(this.chx.buk.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
-									if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
 									{
 										// A drop slot past the set's current position counts the
 										// set's own slot. Moving position 2 to slot 5 therefore
 										// stores 4.
-										if (this.chx.bui <= this.chx.buk.cag.Position)
+										if (this.chx.bui <= this.chx.buk.ColumnSet.Position)
 										{
-											this.chx.buk.cag.Position = this.chx.bui;
+											this.chx.buk.ColumnSet.Position = this.chx.bui;
 										}
 										else
 										{
-											this.chx.buk.cag.Position = this.chx.bui - 1;
+											this.chx.buk.ColumnSet.Position = this.chx.bui - 1;
 										}
-										this.chx.buk.cag.Visible = true;
+										this.chx.buk.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.bzu.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.bzu.crh || !this.chx.buk.bzu.Visible))
+									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.Column.crh || !this.chx.buk.Column.Visible))
 									{
-										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.bzu, this.chx.bui);
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
 										this.OnMovingColumn(moveArgs);
 										if (!moveArgs.Cancel)
 										{
@@ -682,27 +682,27 @@ namespace Janus.Windows.GridEX
 											// and one beyond crh is reduced by one. Anything in
 											// between leaves the position unchanged but still
 											// makes the column visible.
-											if (moveArgs.ProposedPosition < this.chx.buk.bzu.Position)
+											if (moveArgs.ProposedPosition < this.chx.buk.Column.Position)
 											{
-												this.chx.buk.bzu.Position = moveArgs.ProposedPosition;
+												this.chx.buk.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.chx.buk.bzu.crh)
+											else if (moveArgs.ProposedPosition > this.chx.buk.Column.crh)
 											{
-												this.chx.buk.bzu.Position = moveArgs.ProposedPosition - 1;
+												this.chx.buk.Column.Position = moveArgs.ProposedPosition - 1;
 											}
-											this.chx.buk.bzu.Visible = true;
-											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.bzu));
+											this.chx.buk.Column.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.Column));
 										}
 									}
 								}
 								else if (this.chx.buj.bzc == LayoutRowType.GroupByBoxHeader)
 								{
-									if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 									{
-										GridEXGroup group = new GridEXGroup(this.chx.buk.bzu);
-										if (this.chx.buk.bzu.SortOrder != SortOrder.None)
+										GridEXGroup group = new GridEXGroup(this.chx.buk.Column);
+										if (this.chx.buk.Column.SortOrder != SortOrder.None)
 										{
-											group.SortOrder = this.chx.buk.bzu.SortOrder;
+											group.SortOrder = this.chx.buk.Column.SortOrder;
 										}
 										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.bui);
 										this.OnGroupsChanging(addArgs);
@@ -712,7 +712,7 @@ namespace Janus.Windows.GridEX
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
-									else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
 										// A group dragged within its own table is moved. A group
 										// dragged into another table is removed and re-added, and
@@ -720,11 +720,11 @@ namespace Janus.Windows.GridEX
 										// cancelled separately.
 										if (this.chx.buk.a() == this.chx.buj.byy)
 										{
-											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
 											this.OnGroupsChanging(moveGroupArgs);
 											if (!moveGroupArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.bzp);
+												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
 											}
 										}
@@ -732,12 +732,12 @@ namespace Janus.Windows.GridEX
 										{
 											// The new group is built before the removal so it
 											// keeps the old group's column and sort order.
-											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.bzu, this.chx.buk.bzp.SortOrder);
-											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.a().czc, GroupChangeAction.Remove, -1);
+											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.Column, this.chx.buk.Group.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.a().czc, GroupChangeAction.Remove, -1);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+												this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
 											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.buj.byy, GroupChangeAction.Add, this.chx.bui);
@@ -751,59 +751,59 @@ namespace Janus.Windows.GridEX
 									}
 								}
 							}
-							else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+							else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 							{
-								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 								this.OnGroupsChanging(removeArgs);
 								if (!removeArgs.Cancel)
 								{
-									this.chx.buk.bzu.Visible = true;
-									this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+									this.chx.buk.Column.Visible = true;
+									this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
 								}
 							}
-							else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 							{
-								this.chx.buk.bzu.Visible = false;
+								this.chx.buk.Column.Visible = false;
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 						{
-							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 							this.OnGroupsChanging(removeOutsideArgs);
 							if (!removeOutsideArgs.Cancel)
 							{
-								if (!this.chx.buk.bzu.c())
+								if (!this.chx.buk.Column.c())
 								{
-									this.chx.buk.bzu.Visible = true;
+									this.chx.buk.Column.Visible = true;
 								}
-								this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+								this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 						{
-							this.chx.buk.bzu.Visible = false;
+							this.chx.buk.Column.Visible = false;
 						}
 					}
 				}
-				else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+				else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 				{
-					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 					this.OnGroupsChanging(cancelRemoveArgs);
 					if (!cancelRemoveArgs.Cancel)
 					{
-						if (!this.chx.buk.bzu.c())
+						if (!this.chx.buk.Column.c())
 						{
-							this.chx.buk.bzu.Visible = true;
+							this.chx.buk.Column.Visible = true;
 						}
-						this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+						this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
 					}
 				}
-				else if (this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				else if (this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 				{
-					this.chx.buk.bzu.Visible = false;
+					this.chx.buk.Column.Visible = false;
 				}
 				if (this.chx != null)
 				{

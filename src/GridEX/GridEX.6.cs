@@ -42,20 +42,20 @@ namespace Janus.Windows.GridEX
                 LayoutRowType lrt = rowInfo.bzc;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                        chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
-                    else if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                    else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.bzu.Position < bb())
-                            chx.a(!chx.buk.bzu.Visible);
+                        if (chx.buk.Column.Position < bb())
+                            chx.a(!chx.buk.Column.Visible);
                         else
-                            chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                            chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.byy == chx.buk.cag.Table);
+                        chx.a(rowInfo.byy == chx.buk.ColumnSet.Table);
                     }
 
                     if (chx.a())
@@ -156,8 +156,8 @@ namespace Janus.Windows.GridEX
                         foreach (JNSCK de in rowInfo.byx)
                         {
                             best = CalcBounds(de.gqt(), de.bzq);
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader
-                                || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                                || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
@@ -179,7 +179,7 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.crh + 1;
@@ -199,7 +199,7 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.crh;
@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.crh + 1;
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.crh;
@@ -298,7 +298,7 @@ namespace Janus.Windows.GridEX
                                     break;
                                 }
                             }
-                            else if (chx.buk.cad == LayoutItemType.ColumnSetHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
@@ -354,7 +354,7 @@ namespace Janus.Windows.GridEX
                             {
                                 chx.bui = 0;
                                 best = chx.buj.gqq();
-                                best.Height = chx.buk.bzv.Height;
+                                best.Height = chx.buk.Bounds.Height;
                             }
                         }
                         if (chx.bui != -1)
@@ -393,14 +393,14 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (chx.buk.cad == LayoutItemType.ColumnHeader
-                        || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                        || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
                         chx.a(chx.buk.a().AllowGroup);
-                        if (chx.buk.cad == LayoutItemType.ColumnHeader &&
-                            !chx.buk.bzu.AllowGroup)
+                        if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
+                            !chx.buk.Column.AllowGroup)
                         {
                             chx.a(false);
                         }
@@ -543,7 +543,7 @@ namespace Janus.Windows.GridEX
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -554,12 +554,12 @@ namespace Janus.Windows.GridEX
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
                                 chx.DrawArrows(drawingRectangle);
                             }
-                            else if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.a() == chx.buj.byy && chx.buk.bzp.Index != chx.bui && chx.buk.bzp.Index + 1 != chx.bui)
+                                if (chx.buk.a() == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
                                 {
                                     Rectangle drawingRectangle2 = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))

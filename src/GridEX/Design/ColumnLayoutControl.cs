@@ -448,10 +448,10 @@ namespace Janus.Windows.GridEX.Design
               
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
-					if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
-						dragHeader.a(rowRoot.byy == dragHeader.buk.bzu.Table);
+					if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+						dragHeader.a(rowRoot.byy == dragHeader.buk.Column.Table);
 					else
-						dragHeader.a(rowRoot.byy == dragHeader.buk.cag.Table);
+						dragHeader.a(rowRoot.byy == dragHeader.buk.ColumnSet.Table);
                   
 					if (dragHeader.a())
 					{
@@ -498,7 +498,7 @@ namespace Janus.Windows.GridEX.Design
 						{
 							targetRectangle = GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
                           
-							if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
+							if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
 								{
@@ -520,7 +520,7 @@ namespace Janus.Windows.GridEX.Design
 									break;
 								}
 							}
-							else if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+							else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
 								{
@@ -619,19 +619,19 @@ namespace Janus.Windows.GridEX.Design
 						{
 							if (dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
 							{
-								if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+								if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 								{
-									if (dragHeader.bui <= dragHeader.buk.cag.Position)
-										dragHeader.buk.cag.Position = dragHeader.bui;
+									if (dragHeader.bui <= dragHeader.buk.ColumnSet.Position)
+										dragHeader.buk.ColumnSet.Position = dragHeader.bui;
 									else
-										dragHeader.buk.cag.Position = dragHeader.bui - 1;
+										dragHeader.buk.ColumnSet.Position = dragHeader.bui - 1;
 
-									dragHeader.buk.cag.Visible = true;
+									dragHeader.buk.ColumnSet.Visible = true;
 								}
 								else if (targetEmptyHeader != null)
 								{
-									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.bzu, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
-									this.SetSelectedObject(dragHeader.buk.bzu);
+									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.Column, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
+									this.SetSelectedObject(dragHeader.buk.Column);
 								}
 							}
 						}
