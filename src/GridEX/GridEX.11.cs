@@ -181,21 +181,21 @@ namespace Janus.Windows.GridEX
                 }
                 if (cell != null)
                 {
-                    if (cell.bzi != null)
+                    if (cell.ChildItems != null)
                     {
                         k(cell);
                         e(cell);
                     }
-                    Rectangle bounds = a(cell.gqt(), cell.bzq);
+                    Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
                     bounds = cell.a(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
                     // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
                     // gives a clip of X 119, width 380. In right-to-left layout the clip instead
                     // starts at the client's left edge.
-                    if (bb() != 0 && cell.bzq)
+                    if (bb() != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = a((JNSCJ)cell.bzt);
+                        int frozenWidth = a((JNSCJ)cell.Owner);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);

@@ -291,8 +291,8 @@ namespace Janus.Windows.GridEX
 			JNSCK cell = this.GetCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
-				Rectangle bounds = cell.gqt();
-				bounds = this.CalcBounds(bounds, cell.bzq);
+				Rectangle bounds = cell.Bounds;
+				bounds = this.CalcBounds(bounds, cell.ExtendsOverColumns);
 				Rectangle rc = this.ClientRectangle;
 				// Only the horizontal extent is compared with the client area. A cell that
 				// overlaps it on the left or right counts as visible.
@@ -363,8 +363,8 @@ namespace Janus.Windows.GridEX
 
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
-				Rectangle bounds = cell.gqt();
-				bounds = this.CalcBounds(bounds, cell.bzq);
+				Rectangle bounds = cell.Bounds;
+				bounds = this.CalcBounds(bounds, cell.ExtendsOverColumns);
 				Rectangle rc = this.ClientRectangle;
 				if (bounds.Left > rc.Right || bounds.Right < rc.Left)
 				{
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (cell.Column == column)
 				{
-					Rectangle r = this.CalcBounds(cell.gqt(), cell.bzq);
+					Rectangle r = this.CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
 					if (this.ClientRectangle.Contains(r))
 						break;
 					else

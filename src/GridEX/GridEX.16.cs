@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsContentItem(JNSCK item)
 		{
-			return !item.bzq && item.ItemType != LayoutItemType.PreviewRow;
+			return !item.ExtendsOverColumns && item.ItemType != LayoutItemType.PreviewRow;
 		}
 
 		private int GetFrozenCellsRight(JNSCJ column)
@@ -589,9 +589,9 @@ namespace Janus.Windows.GridEX
 					int right = 0;
 					foreach (JNSCK cell in column.byx)
 					{
-						if (!cell.bzq)
+						if (!cell.ExtendsOverColumns)
 						{
-							Rectangle bounds = cell.gqt();
+							Rectangle bounds = cell.Bounds;
 							if (bounds.Right > right)
 								right = bounds.Right;
 						}
@@ -839,8 +839,8 @@ namespace Janus.Windows.GridEX
 				case LayoutItemType.GroupExpandBox:
 				case LayoutItemType.CardCaption:
 				case LayoutItemType.CardExpandBox:
-					if (item.bzt != null && item.bzt.GridEXRow != null)
-						return item.bzt.GridEXRow.Selected;
+					if (item.Owner != null && item.Owner.bze != null)
+						return item.Owner.bze.Selected;
 
 					return false;
 				default:
@@ -850,16 +850,16 @@ namespace Janus.Windows.GridEX
 
 		private void UpdateCellButtonsVisibility(JNSCK cell)
 		{
-			if (cell.bzi != null)
+			if (cell.ChildItems != null)
 			{
-				foreach (JNSCK button in cell.bzi)
+				foreach (JNSCK button in cell.ChildItems)
 				{
 					if (cell.ItemType == LayoutItemType.FilterRowCell)
-						button.caa = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
+						button.Visible = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
 					else if (button.ItemType == LayoutItemType.CellColumnButton)
-						button.caa = IsCellButtonVisible(button, button.Column.ButtonDisplayMode);
+						button.Visible = IsCellButtonVisible(button, button.Column.ButtonDisplayMode);
 					else if (button.d())
-						button.caa = IsCellButtonVisible(button, button.Column.EditButtonDisplayMode);
+						button.Visible = IsCellButtonVisible(button, button.Column.EditButtonDisplayMode);
 				}
 			}
 		}
@@ -869,19 +869,19 @@ namespace Janus.Windows.GridEX
 			switch (displayMode)
 			{
 				case CellButtonDisplayMode.CurrentRow:
-					return item.bzt.GridEXRow == cis;
+					return item.Owner.bze == cis;
 				case CellButtonDisplayMode.Always:
-					if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
-						return item.bzt.GridEXRow == cis;
+					if (item.Owner.bze.RowType == RowType.NewRecord)
+						return item.Owner.bze == cis;
 
-					return item.bzt.GridEXRow.RowType != RowType.FilterRow || item.bzt.GridEXRow == cis;
+					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == cis;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.bzt.GridEXRow == cis && item.Column == cit;
+						return item.Owner.bze == cis && item.Column == cit;
 
-					return cit != null && cit.EditType == EditType.NoEdit && item.bzt.GridEXRow == cis && item.Column == cit;
+					return cit != null && cit.EditType == EditType.NoEdit && item.Owner.bze == cis && item.Column == cit;
 				default:
-					return item.bzt.GridEXRow == cis && item.Column == cit;
+					return item.Owner.bze == cis && item.Column == cit;
 			}
 		}
 

@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < this.cgx.GetCount(); i++)
                 {
                     JNSCJ jncsj2 = this.cgx.GetRow(i);
-                    if (jncsj2.LayoutRowType == LayoutRowType.Space)
+                    if (jncsj2.bzc == LayoutRowType.Space)
                     {
                         // A space row is drawn with the row that follows it. The last row in cgx
                         // gets null.
@@ -171,7 +171,7 @@ namespace Janus.Windows.GridEX
                 if (this.cgy != null)
                 {
                     JNSCJ iRow = this.cgy.GetRow(this.cgy.GetCount() - 1);
-                    y = ((iRow.RowBounds.Y + iRow.Height) + 1);
+                    y = ((iRow.bzd.Y + iRow.bza) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and
                     // width, so the text is centred across the width and hangs from y.
@@ -202,10 +202,10 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawNewRowInfoText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow != this.cis) && (layoutRow.Table.NewRowInfoText != null) && (layoutRow.Table.NewRowInfoText.Length > 0))
+            if ((layoutRow.bze != this.cis) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
             {
                 JNSCK jnsckLoc = null;
-                foreach (JNSCK jncsk in layoutRow._items)
+                foreach (JNSCK jncsk in layoutRow.byx)
                 {
                     if ((jncsk.ItemType == LayoutItemType.Cell) && (jncsk.Column.EditType != EditType.NoEdit))
                     {
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
                 if (jnsckLoc != null)
                 {
                     Rectangle clientBounds = jnsckLoc.GetClientBounds();
-                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
@@ -232,7 +232,7 @@ namespace Janus.Windows.GridEX
                     format.Alignment = StringAlignment.Near;
                     format.Trimming = StringTrimming.EllipsisCharacter;
                     format.LineAlignment = StringAlignment.Center;
-                    gfx.DrawString(layoutRow.Table.NewRowInfoText, Font, textBrush, clientBounds, format);
+                    gfx.DrawString(layoutRow.byy.NewRowInfoText, Font, textBrush, clientBounds, format);
                     format.Dispose();
                 }
             }
@@ -244,10 +244,10 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawFilterRowText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow != null) && (layoutRow.GridEXRow != this.cis) && this.cjy && (this.clk.Length > 0))
+            if ((layoutRow.bze != null) && (layoutRow.bze != this.cis) && this.cjy && (this.clk.Length > 0))
             {
                 JNSCK jnsckLoc = null;
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if ((jnsck.ItemType == LayoutItemType.FilterRowCell) && (jnsck.Column.EditType != EditType.NoEdit))
                     {
@@ -262,7 +262,7 @@ namespace Janus.Windows.GridEX
                 if (jnsckLoc != null)
                 {
                     Rectangle clientBounds = jnsckLoc.GetClientBounds();
-                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
@@ -286,25 +286,25 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow == null) || ((layoutRow.GridEXRow != null) && !layoutRow.GridEXRow.IsVisible()))
+            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible()))
             {
                 return;
             }
 
             // New records are checked again on every paint while cpi is set, because their values
             // change as the user types.
-            if ((layoutRow.Record != null) && (layoutRow.Record.RowType == RowType.NewRecord) && this.cpi)
+            if ((layoutRow.bze != null) && (layoutRow.bze.RowType == RowType.NewRecord) && this.cpi)
             {
-                if (layoutRow.Record.DataRow != null)
+                if (layoutRow.bze.DataRow != null)
                 {
                     // The flag is cleared so DoRowValidation reads the error from the data row
                     // again instead of reusing the message stored earlier.
-                    layoutRow.Record._errorCheckCompleted = false;
+                    layoutRow.bze._errorCheckCompleted = false;
 
-                    this.DoRowValidation(layoutRow.Record);
-                    if (layoutRow.Record.DataRow is IDataErrorInfo || layoutRow.Record.DataRow is DataRow)
+                    this.DoRowValidation(layoutRow.bze);
+                    if (layoutRow.bze.DataRow is IDataErrorInfo || layoutRow.bze.DataRow is DataRow)
                     {
-                        foreach (GridEXCell layoutCell in layoutRow.Record.Cells)
+                        foreach (GridEXCell layoutCell in layoutRow.bze.Cells)
                         {
                             this.DoCellValidation(layoutCell);
                         }
@@ -312,8 +312,8 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    layoutRow.Record.SetErrorMessage(String.Empty);
-                    foreach (GridEXCell cell in layoutRow.Record.Cells)
+                    layoutRow.bze.SetErrorMessage(String.Empty);
+                    foreach (GridEXCell cell in layoutRow.bze.Cells)
                     {
                         cell.SetErrorMessage(String.Empty);
                         if (cell.HasError())
@@ -325,7 +325,7 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            switch (layoutRow.LayoutRowType)
+            switch (layoutRow.bzc)
             {
                 case LayoutRowType.GroupByBox:
                     this.DrawRowGroupByBox(gfx, layoutRow);
@@ -362,7 +362,7 @@ namespace Janus.Windows.GridEX
 
             // The border goes on after the cells so it is painted over them. It is only drawn for
             // the record held in cis.
-            if (layoutRow.Record == this.cis)
+            if (layoutRow.bze == this.cis)
             {
                 this.DrawRecordRowBorder(gfx, layoutRow);
             }
@@ -375,12 +375,12 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawColumnHeaderSpace(Graphics gfx, JNSCJ iRow, JNSCJ ijnsck)
         {
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.RowBounds.Y, this.ClientRectangle.Width,
-                                                iRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.bzd.Y, this.ClientRectangle.Width,
+                                                iRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
-                foreach (JNSCK jnsck in iRow._items)
+                foreach (JNSCK jnsck in iRow.byx)
                 {
                     this.DrawLayoutItem(gfx, jnsck, emptySpaceStyle);
                 }
@@ -394,17 +394,17 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.RowBounds.Y, ClientRectangle.Width,
-                                                layoutRow.Height);
+            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.bzd.Y, ClientRectangle.Width,
+                                                layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
-                GridEXFormatStyle defStyle = this.GetTotalStyle(layoutRow.Table);
+                GridEXFormatStyle defStyle = this.GetTotalStyle(layoutRow.byy);
                 // Common part of the format style.
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
 
                 // Selected related part of the format style.
                 GridEXFormatStyle selStyle = null;
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                                 // Apply the Column Style if any.
                                 if (jnsck.Column.CellStyle != null)
                                     iStyle1 = loRowStyle.Combine(jnsck.Column.CellStyle);
-                                style4 = iStyle1.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
+                                style4 = iStyle1.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -447,10 +447,10 @@ namespace Janus.Windows.GridEX
                             }
 
                             GridEXFormatStyle style = null;
-                            if ((layoutRow.Record.Selected) &&
+                            if ((layoutRow.bze.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                             {
-                                if (layoutRow.Record == this.cis)
+                                if (layoutRow.bze == this.cis)
                                 {
                                     if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                 // layer and take only the cell FormatStyle.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -510,7 +510,7 @@ namespace Janus.Windows.GridEX
                                 GridEXFormatStyle style7;
                                 if (jnsck.Column != null)
                                 {
-                                    style7 = loRowStyle.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
+                                    style7 = loRowStyle.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                                 }
                                 else
                                 {
@@ -518,10 +518,10 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style2;
-                                if ((layoutRow.Record.Selected) &&
+                                if ((layoutRow.bze.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                                 {
-                                    if (layoutRow.Record == this.cis)
+                                    if (layoutRow.bze == this.cis)
                                     {
                                         if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
@@ -573,17 +573,17 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupHeader(Graphics gfx, JNSCJ layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetGroupRowStyle(layoutRow.Table);
-            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.GridEXRow.Group.Column.GroupRowStyle);
-            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.Record.RowStyle);
-            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.Record.GetFormatStyle());
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            GridEXFormatStyle defStyle = this.GetGroupRowStyle(layoutRow.byy);
+            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
+            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.bze.RowStyle);
+            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.bze.GetFormatStyle());
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle;
                 GridEXFormatStyle subHBeginStyle;
 
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     selStyle = this.GetSelectedStyle();
                     subHBeginStyle = loStyleResolved.Combine(selStyle);
@@ -593,7 +593,7 @@ namespace Janus.Windows.GridEX
                     subHBeginStyle = loStyleResolved;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     this.DrawLayoutItem(gfx, jnsck, subHBeginStyle);
                 }
@@ -760,41 +760,41 @@ namespace Janus.Windows.GridEX
         {
             JNSCK jnsckPreview = null;
             GridEXFormatStyle defStyle;
-            if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+            if (layoutRow.bzc == LayoutRowType.NewRow)
             {
                 // A new row at the top uses the shared new-record style. Anywhere else it takes
                 // the alternating colour for its own data row index first, then the same cme and
                 // NewRowFormatStyle layers.
-                if (layoutRow.Table.GetNewRowPosition() == NewRowPosition.TopRow)
+                if (layoutRow.byy.GetNewRowPosition() == NewRowPosition.TopRow)
                 {
-                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.Table);
+                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.byy);
                 }
                 else
                 {
-                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
                     defStyle = defStyle.Combine(this.cme);
-                    if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
+                    if (layoutRow.byy != null && layoutRow.byy.NewRowFormatStyle != null)
                     {
-                        defStyle = defStyle.Combine(layoutRow.Table.NewRowFormatStyle);
+                        defStyle = defStyle.Combine(layoutRow.byy.NewRowFormatStyle);
                     }
                 }
             }
-            else if (layoutRow.LayoutRowType == LayoutRowType.EmptyRow)
+            else if (layoutRow.bzc == LayoutRowType.EmptyRow)
             {
                 // Empty rows have no real record index, so the layout row supplies its own.
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GetDataRowIndex());
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.e);
             }
             else
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Outside RowSelect mode a selected row only gets the selection layer when ciw
                 // holds more than one entry or cit is null. Otherwise selStyle stays null.
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -808,15 +808,15 @@ namespace Janus.Windows.GridEX
                         }
                     }
                 }
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
-                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.Record.GetFormatStyle());
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
+                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.bze.GetFormatStyle());
                 GridEXFormatStyle styleCell = null;
                 GridEXFormatStyle styleColumnCell = null;
                 GridEXFormatStyle styleResolved = null;
                 GridEXFormatStyle drawStyle = null;
                 GridEXFormatStyle styleAux = null;
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     // Preview items are caught here before the test below, so the main pass never
                     // draws them; only the last one met is kept for the final step.
@@ -846,8 +846,8 @@ namespace Janus.Windows.GridEX
                                     styleAux = style3;
                                 }
                                 styleCell = styleAux.Combine(jnsck.Column.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck.Column.Index].GetFormatStyle());
-                                styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].GetFormatStyle());
+                                styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -856,9 +856,9 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle style2;
                             // The row error layer clr is only added for data rows. New and empty
                             // rows never get it, even if their record carries an error message.
-                            if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                            if (layoutRow.bzc == LayoutRowType.DataRow)
                             {
-                                if (DoRowValidation(layoutRow.Record))
+                                if (DoRowValidation(layoutRow.bze))
                                     style2 = styleResolved.Combine(this.clr);
                                 else
                                     style2 = styleResolved;
@@ -868,12 +868,12 @@ namespace Janus.Windows.GridEX
                                 style2 = styleResolved;
                             }
 
-                            if ((layoutRow.Record.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
+                            if ((layoutRow.bze.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Rows match cis by data row index, not by reference, so a
                                 // different row object over the same data row still counts as
                                 // current.
-                                if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                if (this.IsCurrentRow(layoutRow.bze, this.cis))
                                 {
                                     // In the current row the cit cell gets clt instead of the
                                     // selection layer, but only while the control holds focus.
@@ -912,7 +912,7 @@ namespace Janus.Windows.GridEX
                 // Draw the checkmark if any.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck0 in layoutRow._items)
+                    foreach (JNSCK jnsck0 in layoutRow.byx)
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
@@ -936,8 +936,8 @@ namespace Janus.Windows.GridEX
                                         styleAux = style3;
                                     }
                                     styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck0.Column.Index].GetFormatStyle());
-                                    styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck0.Column.Index].FormatStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].GetFormatStyle());
+                                    styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }
                                 else
@@ -945,9 +945,9 @@ namespace Janus.Windows.GridEX
                                     styleResolved = style3;
                                 }
                                 GridEXFormatStyle style5;
-                                if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                                if (layoutRow.bzc == LayoutRowType.DataRow)
                                 {
-                                    if (DoRowValidation(layoutRow.Record))
+                                    if (DoRowValidation(layoutRow.bze))
                                         style5 = styleResolved.Combine(this.clr);
                                     else
                                         style5 = styleResolved;
@@ -958,9 +958,9 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style7;
-                                if ((layoutRow.Record.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
+                                if ((layoutRow.bze.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                    if (this.IsCurrentRow(layoutRow.bze, this.cis))
                                     {
                                         if ((this.cit == null) || (jnsck0.Column != this.cit) || (false == this.ContainsFocus))
                                         {
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 // Draw the new row info text.
-                if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+                if (layoutRow.bzc == LayoutRowType.NewRow)
                 {
                     DrawNewRowInfoText(gfx, layoutRow);
                 }
@@ -1005,16 +1005,16 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
                     previewRowStyle = previewRowStyle.Combine(jnsckPreview.Table.PreviewRowFormatStyle);
                 }
-                previewRowStyle = previewRowStyle.Combine(layoutRow.Record.GetPreviewFormatStyle());
+                previewRowStyle = previewRowStyle.Combine(layoutRow.bze.GetPreviewFormatStyle());
 
                 GridEXFormatStyle style9;
-                if (layoutRow.GridEXRow.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     style9 = previewRowStyle.Combine(this.GetSelectedStyle());
                 }
@@ -1033,14 +1033,14 @@ namespace Janus.Windows.GridEX
         /// <param name="layoutRow"></param>
         private void DrawRowFilterRow(Graphics gfx, JNSCJ layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.Table);
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.byy);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Whether a selection style exists depends on GridEXRow.Selected. Whether it is
                 // applied to each cell depends on Record.Selected.
-                if (layoutRow.GridEXRow.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -1057,7 +1057,7 @@ namespace Janus.Windows.GridEX
 
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle style4 = null;
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1073,12 +1073,12 @@ namespace Janus.Windows.GridEX
                                 loRowStyle = defStyle;
                             }
 
-                            if ((layoutRow.Record.Selected) &&
+                            if ((layoutRow.bze.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Here cis is compared to the GridEXRow by reference, not by data
                                 // row index as in DrawRecord.
-                                if (this.cis == layoutRow.GridEXRow)
+                                if (this.cis == layoutRow.bze)
                                 {
                                     if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.GridEX
                 // row kinds test GetRowHeaderWidth() instead.
                 if (this.cpl != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -1124,10 +1124,10 @@ namespace Janus.Windows.GridEX
                                     loRowStyle = defStyle;
                                 }
 
-                                if ((layoutRow.Record.Selected) &&
+                                if ((layoutRow.bze.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.cis == layoutRow.GridEXRow)
+                                    if (this.cis == layoutRow.bze)
                                     {
                                         if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
@@ -1185,24 +1185,24 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow == null) || (layoutRow.GridEXRow.GetGroupValue() == null) ||
-                (layoutRow.GridEXRow.Group == null) || (layoutRow.GridEXRow.Group.Column == null))
+            if ((layoutRow.bze == null) || (layoutRow.bze.GetGroupValue() == null) ||
+                (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
             {
                 return;
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 // Layers: group total row style, the group column's GroupRowStyle,
                 // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
                 // GroupTotalCell items take the selection layer.
-                GridEXFormatStyle defStyle = this.GetGroupTotalRowStyle(layoutRow.Table);
-                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.Record.Group.Column.GroupRowStyle);
-                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle defStyle = this.GetGroupTotalRowStyle(layoutRow.byy);
+                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
+                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.bze.RowStyle);
                 GridEXFormatStyle selStyle = null;
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle loStyleResolved2 = null;
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -1221,7 +1221,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1230,7 +1230,7 @@ namespace Janus.Windows.GridEX
                         {
                             if (jnsck.Column != null)
                             {
-                                loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
+                                loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
 
                             }
                             else
@@ -1238,7 +1238,7 @@ namespace Janus.Windows.GridEX
                                 loRowStyle = loStyleResolved;
                             }
 
-                            if (layoutRow.Record.Selected)
+                            if (layoutRow.bze.Selected)
                             {
                                 if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                 {
@@ -1260,7 +1260,7 @@ namespace Janus.Windows.GridEX
                 // Row selectors are drawn after the cells so they sit on top.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -1269,14 +1269,14 @@ namespace Janus.Windows.GridEX
                             {
                                 if (jnsck.Column != null)
                                 {
-                                    loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.Column.Index].FormatStyle);
+                                    loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
 
                                 }
                                 else
                                 {
                                     loRowStyle = loStyleResolved;
                                 }
-                                if (layoutRow.Record.Selected)
+                                if (layoutRow.bze.Selected)
                                 {
                                     if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                     {

@@ -28,18 +28,18 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CreateHeaderFormatStyle(aom.Table);
+            fo1 = CreateHeaderFormatStyle(aom.byy);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
-            Rectangle renderRect = new Rectangle(aom.Position.X, aom.Position.Y, ClientRectangle.Width, aom.Height);
+            Rectangle renderRect = new Rectangle(aom.bzd.X, aom.bzd.Y, ClientRectangle.Width, aom.bza);
 
             Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (JNSCK element in aom.Children)
+            foreach (JNSCK element in aom.byx)
             {
                 if (IsFilteredOut(element))
                     continue;
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (JNSCK element in aom.Children)
+                foreach (JNSCK element in aom.byx)
                 {
                     if (!IsFilteredOut(element))
                         continue;
@@ -392,14 +392,14 @@ namespace Janus.Windows.GridEX
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
-            rect.Height = element.Height;
-            rect.Y = element.Position.Y;
+            rect.Height = element.bza;
+            rect.Y = element.bzd.Y;
 
             if (Rectangle.Intersect(cgn, rect).IsEmpty)
                 return;
 
             {
-                foreach (JNSCK child in element.Children)
+                foreach (JNSCK child in element.byx)
                 {
                     GridEXFormatStyle fo;
                     switch (child.ItemType)
@@ -451,7 +451,7 @@ namespace Janus.Windows.GridEX
 
             // Left and right lines stop at Left - 1 and start at Right, so the two never share a
             // pixel. In right-to-left mode the left and right connectors swap sides.
-            if ((element.BorderStyle & BorderFlags.ConnectorLeft) != 0)
+            if ((element.Borders & BorderFlags.ConnectorLeft) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                 }
 
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorTop) != 0)
+            if ((element.Borders & BorderFlags.ConnectorTop) != 0)
             {
                 // The top connector starts LineSeparation pixels below the top of childrenRect.
                 g.DrawLine(pen,
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX
                     rect.Left + rect.Width / 2,
                     rect.Top - 1);
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorRight) != 0)
+            if ((element.Borders & BorderFlags.ConnectorRight) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                         rect.Top + rect.Height / 2);
                 }
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorBottom) != 0)
+            if ((element.Borders & BorderFlags.ConnectorBottom) != 0)
             {
                 g.DrawLine(pen,
                     rect.Left + rect.Width / 2,
@@ -802,9 +802,9 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when cit is null, when ciw
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when cit has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.LayoutRowType == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
-                rect = CalcBounds(element.RowBounds, FilterRowCount == 0);
+                rect = CalcBounds(element.bzd, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -819,14 +819,14 @@ namespace Janus.Windows.GridEX
 
                     // Height loses a pixel for Both, Horizontal and RowOutline gridlines. Width
                     // loses one for None, Horizontal and RowOutline.
-                    if (element.Table.GetGridLines() == GridLines.Both ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.Both ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Height = rect.Height - 1;
 
-                    if (element.Table.GetGridLines() == GridLines.None ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.None ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Width = rect.Width - 1;
 
                     PaintFocusRect(graphics, rect, ckz, false);

@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX
 			{
 				// A header counts as clicked only if the button is released inside the header that
 				// was pressed.
-				if (this.a(this.chy.gqt(), this.chy.bzq).Contains(args.X, args.Y))
+				if (this.a(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
 				{
 					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
 					{
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
-				if (this.chw.ItemType == item.ItemType && this.chw.bzt.GridEXRow == item.bzt.GridEXRow && this.chw.Column == item.Column)
+				if (this.chw.ItemType == item.ItemType && this.chw.Owner.bze == item.Owner.bze && this.chw.Column == item.Column)
 				{
 					this.SelectItem(item, MouseButtons.Left, true);
 				}
@@ -139,10 +139,10 @@ namespace Janus.Windows.GridEX
 			if (this.chs != null && this.chs.ItemType == LayoutItemType.CardSelector)
 			{
 				this.chs.IsPressed = false;
-				Rectangle selectorBounds = this.a(this.chs.gqt(), this.chs.bzq);
+				Rectangle selectorBounds = this.a(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
-					this.chs.bzt.GridEXRow.IsChecked = !this.chs.bzt.GridEXRow.IsChecked;
+					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
 				}
 				this.chs = null;
 				base.Invalidate(selectorBounds);
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX
 			JNSCK item = this.f(args.X, args.Y);
 			if (item != null)
 			{
-				Rectangle bounds = this.a(item.gqt(), item.bzq);
+				Rectangle bounds = this.a(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
 				this.chl.d = -1;
 				this.chv = true;
@@ -347,14 +347,14 @@ namespace Janus.Windows.GridEX
 		private void SelectItem(JNSCK item, MouseButtons button, bool force)
 		{
 			// A right click on a row that is already selected leaves the selection unchanged.
-			if (item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && button == MouseButtons.Right)
+			if (item.Owner.bze != null && item.Owner.bze.Selected && button == MouseButtons.Right)
 			{
 				return;
 			}
 			bool ensureVisible = false;
 			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.c(item.bzt.GridEXRow, item.Column))
+				if (!this.c(item.Owner.bze, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -371,7 +371,7 @@ namespace Janus.Windows.GridEX
 			switch (this.cii)
 			{
 			case SelectionMode.SingleSelection:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -387,7 +387,7 @@ namespace Janus.Windows.GridEX
 				}
 				break;
 			case SelectionMode.MultipleSelectionSameTable:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.bzt.GridEXRow.a().g())
+						if (item.Owner.bze.a().g())
 						{
 							this.s(this.Row);
 						}
@@ -446,7 +446,7 @@ namespace Janus.Windows.GridEX
 				}
 				break;
 			case SelectionMode.MultipleSelection:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && !item.d())
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected && !item.d())
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -461,7 +461,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.bzt.GridEXRow.a().g())
+						if (item.Owner.bze.a().g())
 						{
 							this.s(this.Row);
 						}
@@ -917,7 +917,7 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			Point start;
 			Rectangle clientBounds;
 			Point end;
@@ -955,7 +955,7 @@ namespace Janus.Windows.GridEX
 			{
 				x = this.chl.b;
 			}
-			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			if (this.chl.d != -1)
 			{
 				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));

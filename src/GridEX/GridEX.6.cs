@@ -155,7 +155,7 @@ namespace Janus.Windows.GridEX
                         chx.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
-                            best = CalcBounds(de.gqt(), de.bzq);
+                            best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                             if (chx.buk.ItemType == LayoutItemType.ColumnHeader
                                 || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
@@ -350,7 +350,7 @@ namespace Janus.Windows.GridEX
                         // with its height taken from the dragged item's bzv.
                         if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.AutoArrange)
                         {
-                            if (chx.buj.Table.Columns.a() == null)
+                            if (chx.buj.byy.Columns.a() == null)
                             {
                                 chx.bui = 0;
                                 best = chx.buj.gqq();
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (chx.bui != -1)
                         {
-                            Rectangle drawingRectangle = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
+                            Rectangle drawingRectangle = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -409,7 +409,7 @@ namespace Janus.Windows.GridEX
                         // cgi when a() returns null.
                         if (chx.buk.a().s() || chx.buk.a().t())
                         {
-                            if (rowInfo.Table != chx.buk.a())
+                            if (rowInfo.byy != chx.buk.a())
                                 chx.a(false);
                         }
                         else
@@ -418,7 +418,7 @@ namespace Janus.Windows.GridEX
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
-                                rowInfo.Table)
+                                rowInfo.byy)
                             {
                                 chx.a(false);
                             }
@@ -442,7 +442,7 @@ namespace Janus.Windows.GridEX
                             // right half after it (Index + 1).
                             if (RightToLeft != RightToLeft.Yes)
                             {
-                                drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                                drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                                 if (drawingRectangle.Right <= mousePosision.X || de.ItemType != LayoutItemType.GroupByBoxHeader)
                                 {
                                     continue;
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                             // Right-to-left: the first group header starting left of the pointer
                             // decides. Its left half means after it (Index + 1), its right half
                             // before it (Index).
-                            drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                            drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                             if (drawingRectangle.X < mousePosision.X && de.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
@@ -518,7 +518,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (de.ItemType == lit && de.Group == lc)
                                 {
-                                    drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                                    drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                                     if (lc == null)
                                     {
                                         drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
                                 // of those would keep the current order.
                                 if (chx.buk.a() == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
                                 {
-                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
+                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
                             // is reported as Cell.
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((JNSCJ)item.bzt).bzc == LayoutRowType.GroupByBox)
+                            if (((JNSCJ)item.Owner).bzc == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }
@@ -870,7 +870,7 @@ namespace Janus.Windows.GridEX
                         case LayoutItemType.CellDownButton:
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -907,20 +907,20 @@ namespace Janus.Windows.GridEX
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
                             // Only items whose caa is true take part in hit testing.
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     // A nested item in bzi that contains the point wins over its
                                     // parent. The parent is returned only when no visible child
                                     // contains the point.
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -941,17 +941,17 @@ namespace Janus.Windows.GridEX
                         for (int i = 0; i < de.byx.Count; i++)
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -975,17 +975,17 @@ namespace Janus.Windows.GridEX
                         for (int i = de.byk.Count - 1; i >= 0; i--)
                         {
                             JNSCK fe = (JNSCK)de.byk[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }

@@ -379,29 +379,29 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
-                        if (by.bzt == null || by.bzt.GridEXRow == null)
+                        if (by.Owner == null || by.Owner.bze == null)
                         {
                             this.J();
                             return;
                         }
-                        if (by.bzt.GridEXRow.Cells[by.Column].b().Length > 0)
-                            txt = by.bzt.GridEXRow.Cells[by.Column].b();
+                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.bze.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
                             switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.bzt.GridEXRow.Cells[by.Column].a();
+                                    txt = by.Owner.bze.Cells[by.Column].a();
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
                                     txt = by.Column.HeaderToolTip;
                                     break;
                                 case CellToolTip.TruncatedText:
-                                    Rectangle rectangle = by.gqt();
+                                    Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
                                     if ((by.a().Width > size.Width || by.a().Height > size.Height))
                                     {
-                                        rectangle = this.a(by.gqt(), by.bzq);
+                                        rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
                                         txt = by.a();
@@ -425,8 +425,8 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
-                        if (by.bzt != null && by.bzt.GridEXRow != null)
-                            txt = by.bzt.GridEXRow.b();
+                        if (by.Owner != null && by.Owner.bze != null)
+                            txt = by.Owner.bze.b();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                 }
                 cic.bya = point;
                 cic.a(bk.a(""));
-                Rectangle nonClientRectangle = this.a(this.cib.gqt(), this.cib.bzq);
+                Rectangle nonClientRectangle = this.a(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.bxj = nonClientRectangle;
                 cic.a(txt);
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.cid != null)
                     {
-                        this.cid.bzm = false;
+                        this.cid.IsHot = false;
                         this.e(this.cid);
                     }
                     if (by != null)
@@ -472,7 +472,7 @@ namespace Janus.Windows.GridEX
                         if (by.a(this.axc.a()))
                         {
                             this.cid = by;
-                            this.cid.bzm = true;
+                            this.cid.IsHot = true;
                             this.e(this.cid);
                         }
                         else
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.bzt.GridEXRow != null)
+					if (7 - (by + cgs) > 0 && checkElement.Owner.bze != null)
 						return true;
 
 					return false;
@@ -636,10 +636,10 @@ namespace Janus.Windows.GridEX
                     {
                         if (jnsck.a() != null && jnsck.a().Length > 0)
                             return jnsck;
-                        if (jnsck.bzt != null && jnsck.bzt.GridEXRow != null)
+                        if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
-                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.Column];
-                            if (jnsck.gqu() >= 0 || jnsck.a(this.O()) != null)
+                            object cell = jnsck.Owner.bze.Cells[jnsck.Column];
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.a(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -659,7 +659,7 @@ namespace Janus.Windows.GridEX
 				bool allowSize = false;
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					Rectangle resizeRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+					Rectangle resizeRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
@@ -723,7 +723,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnscj.e;
 					}
@@ -743,7 +743,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnsch.a();
 					}

@@ -1282,12 +1282,12 @@ namespace Janus.Windows.GridEX
 					for (int i = cgx.GetCount() - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
-						Rectangle r = CalcBounds(fg.GetBounds(), true);
+						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{
 							if (r.Top < ClientRectangle.Bottom)
 							{
-								lastRow = fg.GridEXRow.Position;
+								lastRow = fg.bze.Position;
 								break;
 							}
 						}
@@ -1295,7 +1295,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (r.Bottom <= ClientRectangle.Bottom)
 							{
-								lastRow = fg.GridEXRow.Position;
+								lastRow = fg.bze.Position;
 								break;
 							}
 						}
@@ -1704,7 +1704,7 @@ namespace Janus.Windows.GridEX
 				Graphics g = this.CreateGraphics();
 				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.GetRowInfo(g, null, null, style2, this.GetFrozenColumnCount());				
 			
-				int frozenWidth = fg.GetFrozenColumnsWidth( this.GetFrozenColumnCount() );
+				int frozenWidth = fg.a( this.GetFrozenColumnCount() );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.
@@ -1714,14 +1714,14 @@ namespace Janus.Windows.GridEX
 
 				if (!col.Table.IsAdjustColumnHeaderWidth())
 				{
-					fg.Bounds.X = col.Table.GetPositionAfterColumnHeader(true);
+					fg.bzd.X = col.Table.GetPositionAfterColumnHeader(true);
 				}
 
-				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.Cells)
+				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.byx)
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{
-						Rectangle r = GetCellRectangle(gci.GetBounds(), gci.Section);
+						Rectangle r = GetCellRectangle(gci.Bounds, gci.Section);
 
 						if (r.Left <= right)
 						{
@@ -1731,7 +1731,7 @@ namespace Janus.Windows.GridEX
 								break;
 							}
 							
-							r = gci.GetBounds();
+							r = gci.Bounds;
 							SetDocumentX(r.Left - ( right - ClientRectangle.Left ));
 							break;
 						}
@@ -1742,7 +1742,7 @@ namespace Janus.Windows.GridEX
 						// edge 100 gives 400, then 300-400 < 100, so 200 is used.
 						if (r.Right > ClientRectangle.Right - ClientRectangle.Left)
 						{
-							r = gci.GetBounds();
+							r = gci.Bounds;
 							int newValue = r.Right - ClientRectangle.Width;
 							if (newValue <= 0)
 							{

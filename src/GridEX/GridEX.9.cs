@@ -38,12 +38,12 @@ namespace Janus.Windows.GridEX
                         if (headerSpace.a() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
-                                    Rectangle cellBounds = a(cell.gqt(), cell.bzq);
+                                    Rectangle cellBounds = a(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
                                     if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
                                         break;
                                     }
-                                    cellBounds = cell.gqt();
+                                    cellBounds = cell.Bounds;
                                     //cell is above the upper border
                                     if (cellBounds.Top - u() < 0){
                                         e(cellBounds.Top - 4);
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
                 if (line == null) {
                     return;
                 }
-                Rectangle rectangle = a(line.gqt(), line.bzq);
+                Rectangle rectangle = a(line.Bounds, line.ExtendsOverColumns);
                 rectangle.Inflate(1, 1);
                 Invalidate(rectangle);
             }
@@ -737,7 +737,7 @@ namespace Janus.Windows.GridEX
                     if (cgr == View.TableView) {
                         if (cgy != null) {
                             foreach (JNSCJ line in cgy) {
-                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                if (line.bze != null && line.bze.a() == row.a()) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -749,7 +749,7 @@ namespace Janus.Windows.GridEX
 
                         if (cgx != null) {
                             foreach (JNSCJ line in cgx) {
-                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                if (line.bze != null && line.bze.a() == row.a()) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 private GridEXFormatStyle calcEditCellStyle(JNSCK editCell) {
-                    GridEXRow row = editCell.bzt.GridEXRow;
+                    GridEXRow row = editCell.Owner.bze;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
                     if (editCell.a().NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
@@ -813,7 +813,7 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.cqv].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (b(editCell.bzt.GridEXRow)) {
+                    if (b(editCell.Owner.bze)) {
                         style6 = style5.Combine(clr);
                     }
                     else {
@@ -870,13 +870,13 @@ namespace Janus.Windows.GridEX
             // Make sure that this is a record row or an editable filter row.
             private bool canStartEditing2(JNSCK cell) {
                 if (cell != null) {
-                    if (cell.bzt == null || cell.bzt.GridEXRow == null) {
+                    if (cell.Owner == null || cell.Owner.bze == null) {
                         return false;
                     }
                     if (cell.Column.ColumnType == ColumnType.Link || cell.Column.ButtonStyle == ButtonStyle.ButtonCell) {
                         return false;
                     }
-                    if (cell.bzt.GridEXRow.RowType == RowType.NewRecord) {
+                    if (cell.Owner.bze.RowType == RowType.NewRecord) {
                         return cell.Column.EditType != EditType.NoEdit && cell.a().i();
                     }
                     return cell.Column.EditType != EditType.NoEdit && cell.a().j();
@@ -900,10 +900,10 @@ namespace Janus.Windows.GridEX
                 JNSCK editCell = calcEditCell(cis, cit);
 
                 if (canStartEditing2(editCell)) {
-                    cjh = editCell.bzt.GridEXRow.Cells[editCell.Column].DataChanged;
+                    cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
                     activateCurrentCell();
                     bool cancel = false;
-                    object val = editCell.Data;
+                    object val = editCell.Value;
                     if (editCell.Column.EditTarget == EditTarget.Text &&
                         (editCell.Column.HasValueList == false || editCell.Column.ValueList.ReplaceValues == false) &&
                          (editCell.Column.DropDown == null || editCell.Column.DropDown.ReplaceValues == false) &&
@@ -937,7 +937,7 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle style2 = calcEditCellStyle(editCell);
                             Image img = editCell.a(O());
                             if (img == null) {
-                                int imgIndex = editCell.gqu();
+                                int imgIndex = editCell.GetImageIndex();
                                 if (imgIndex >= 0 && O() != null && imgIndex < O().Images.Count) {
                                     img = O().Images[imgIndex];
                                 }
@@ -1010,7 +1010,7 @@ namespace Janus.Windows.GridEX
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = b((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
-                object val = cell.Data;
+                object val = cell.Value;
                 if (cell.Column.EditTarget == EditTarget.Text) {
                     val = cell.Text;
                 }

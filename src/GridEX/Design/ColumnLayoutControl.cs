@@ -164,9 +164,9 @@ namespace Janus.Windows.GridEX.Design
 					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
 						if (selectionBounds.IsEmpty)
-							selectionBounds = jnsck.gqt();
+							selectionBounds = jnsck.Bounds;
 						else
-							selectionBounds = Rectangle.Union(selectionBounds, jnsck.gqt());
+							selectionBounds = Rectangle.Union(selectionBounds, jnsck.Bounds);
 					}
 				}
 			}
@@ -176,7 +176,7 @@ namespace Janus.Windows.GridEX.Design
 				{
 					if (jnsck.Column == selectedObject)
 					{
-						selectionBounds = jnsck.gqt();
+						selectionBounds = jnsck.Bounds;
 						break;
 					}
 				}
@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX.Design
               
 				if (jnsck != null)
 				{
-					Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+					Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					this.resizedItem = jnsck;
 					this.resizeInfo.d = -1;
 					this.resizing = true;
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX.Design
               
 				foreach (JNSCK jnsck2 in this.headerRow.byx)
 				{
-					if (this.GetDisplayRectangle(jnsck2.gqt(), jnsck2.bzq).Contains(e.X, e.Y))
+					if (this.GetDisplayRectangle(jnsck2.Bounds, jnsck2.ExtendsOverColumns).Contains(e.X, e.Y))
 					{
 						if (jnsck2.ItemType == LayoutItemType.ColumnHeader)
 						{
@@ -283,7 +283,7 @@ namespace Janus.Windows.GridEX.Design
             
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                 
 				if (jnsck.ItemType == LayoutItemType.EmptyHeader)
 				{
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX.Design
 				return;
 			}
 
-			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
 			if (this.resizeInfo.d != -1)
 			{
@@ -369,7 +369,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				x = this.resizeInfo.b;
 			}
-			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
 			if (this.resizeInfo.d != -1)
 			{
@@ -496,7 +496,7 @@ namespace Janus.Windows.GridEX.Design
                       
 						foreach (JNSCK jnsck in rowRoot.byx)
 						{
-							targetRectangle = GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+							targetRectangle = GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                           
 							if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
 							{
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX.Design
 									if (jnsck != targetEmptyHeader)
 									{
 										targetEmptyHeader = jnsck;
-										this.selectionBounds = jnsck.gqt();
+										this.selectionBounds = jnsck.Bounds;
 										dragHeader.EraseHeader();
                                   
 										Invalidate();
@@ -548,7 +548,7 @@ namespace Janus.Windows.GridEX.Design
                       
 						if (dragHeader.bui != -1)
 						{
-							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.gqt(), dragHeader.buk.bzq);
+							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
 							if ((targetRectangle.X != r.X && targetRectangle.X != r.Right) || targetRectangle.Y != r.Y)
 							{
 								if (targetRectangle.X < 0)
@@ -732,7 +732,7 @@ namespace Janus.Windows.GridEX.Design
 
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 
 				if (jnsck.ItemType == LayoutItemType.ColumnHeader || jnsck.ItemType == LayoutItemType.ColumnSetHeader)
 				{

@@ -1,15 +1,88 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
+	/// <summary>
+	/// One laid-out row of the grid: byx holds its items (JNSCK) in drawing order, bzd its bounds,
+	/// bza its height, byy its table, bze the grid row it shows, bzc its kind and e its row
+	/// position.
+	/// </summary>
 	internal class JNSCJ
 	{
+		internal ArrayList byx = new ArrayList();
+		internal GridEXTable byy;
+		internal LayoutRowType bzc;
+		internal Rectangle bzd;
+		internal int bza;
+		internal GridEXRow bze;
+		internal int e = GridEX.emptyCurrentRow;
+
+		internal JNSCJ(GridEXTable table, LayoutRowType type)
+		{
+			this.byy = table;
+			this.bzc = type;
+		}
+
+		/// <summary>
+		/// The right edge of the first frozenColumns cells, measured from the row's left.
+		/// </summary>
+		internal int a(int frozenColumns)
+		{
+			int right = this.bzd.X;
+			int count = 0;
+			foreach (JNSCK item in this.byx)
+			{
+				if (count >= frozenColumns)
+					break;
+				if (item.Column != null && item.Column.Visible)
+				{
+					right = Math.Max(right, item.Bounds.Right);
+					count++;
+				}
+			}
+			return right;
+		}
+
+		/// <summary>
+		/// The rectangle of the row's cells area (the row bounds less its row header).
+		/// </summary>
+		internal Rectangle gqq()
+		{
+			Rectangle r = this.bzd;
+			foreach (JNSCK item in this.byx)
+			{
+				if (item.ItemType == LayoutItemType.RowHeader)
+				{
+					r.Width -= item.Bounds.Right - r.X;
+					r.X = item.Bounds.Right;
+					break;
+				}
+			}
+			return r;
+		}
+
+		internal JNSCK GetColumnElement(GridEXColumn column)
+		{
+			foreach (JNSCK item in this.byx)
+			{
+				if (item.Column == column && (item.ItemType == LayoutItemType.Cell || item.ItemType == LayoutItemType.ColumnHeader || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.TotalRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.CardCell))
+					return item;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Releases the items' references once the layout is no longer needed.
+		/// </summary>
+		internal void gqr()
+		{
+			foreach (JNSCK item in this.byx)
+				item.ReleaseReferences();
+			this.byx.Clear();
+			this.bze = null;
+		}
 	}
 }

@@ -44,6 +44,7 @@ namespace Janus.Windows.GridEX.Internal
         private LayoutFormat format;
         internal bool IsEditable = true;
         internal GridEXColumnSet ColumnSet;
+        internal bool ExtendsOverColumns;
         #endregion
 
         #region Constructors
@@ -653,19 +654,19 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
                     case LayoutItemType.CardSelector:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Value;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Value;
                         return null;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         return null;
                     case LayoutItemType.ColumnHeader:
                         if (this.Column != null && this.Column.ActAsSelector && this.Column.UseHeaderSelector)
                         {
-                            if (this.Owner != null && this.Owner.Table != null && this.Owner.Table.GridEX != null)
+                            if (this.Owner != null && this.Owner.byy != null && this.Owner.byy.GridEX != null)
                             {
-                                GridEX gridEX = this.Owner.Table.GridEX;
+                                GridEX gridEX = this.Owner.byy.GridEX;
                                 if (this.Table == null)
                                     return gridEX.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
                                 return this.Table.HeaderSelector.IsChecked();
@@ -695,12 +696,12 @@ namespace Janus.Windows.GridEX.Internal
             else if (this.ItemType == LayoutItemType.TableHeader || this.ItemType == LayoutItemType.GroupByBoxTableHeader)
                 return this.Table.ImageIndex;
             else
-                if (this.Owner.GridEXRow != null)
+                if (this.Owner.bze != null)
                 {
-                    if (this.Owner.GridEXRow.RowType == RowType.NewRecord && this.Owner.GridEXRow.DataRow == null)
+                    if (this.Owner.bze.RowType == RowType.NewRecord && this.Owner.bze.DataRow == null)
                         return -1;
                     if(this.Column != null)
-                        return this.Owner.GridEXRow.Cells[this.Column.Index].ImageIndex;
+                        return this.Owner.bze.Cells[this.Column.Index].ImageIndex;
                 }
             return -1;
         }
@@ -730,13 +731,13 @@ namespace Janus.Windows.GridEX.Internal
                             return this.Column.ButtonText;
                         return EncodedText.Decode("");
                     case LayoutItemType.GroupHeaderRow:
-                        return this.Owner.GridEXRow.GroupCaption;
+                        return this.Owner.bze.GroupCaption;
                     case LayoutItemType.TableHeader:
                     case LayoutItemType.GroupByBoxTableHeader:
                         return this.Table.Caption;
                     case LayoutItemType.CardCaption:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.CardCaptionText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.CardCaptionText;
                         break;
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
@@ -750,12 +751,12 @@ namespace Janus.Windows.GridEX.Internal
                                 return EncodedText.Decode("");
                         }
                         
-                        if (this.Owner.GridEXRow != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Text;
+                        if (this.Owner.bze != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
+                            return this.Owner.bze.Cells[this.Column.Index].Text;
                         break;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         break;
                     case LayoutItemType.GroupByBoxHeader:
                         if (this.Group != null)
@@ -776,7 +777,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.Table.GridEX.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.byy.GridEX.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
@@ -798,8 +799,8 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Image;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Image;
                         break;
                     case LayoutItemType.CardCaption:
                         return this.CaptionImage;
@@ -977,7 +978,7 @@ namespace Janus.Windows.GridEX.Internal
 
                     case LayoutItemType.GroupExpandBox:
                         // Nodes boxes only draw a bottom border if it's not expanded
-                        return (!this.Owner.GridEXRow.Expanded && 
+                        return (!this.Owner.bze.Expanded && 
                                 (this.Format.GridLines == GridLines.Both ||
                                  this.Format.GridLines == GridLines.Horizontal ||
                                  this.Format.GridLines == GridLines.RowOutline));
@@ -1029,7 +1030,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXTable Table
         {
-            get { return this.Owner.Table; }
+            get { return this.Owner.byy; }
         }
 
         /// <summary>
