@@ -571,4 +571,10 @@ namespace Janus.Windows.GridEX
 		EditControls = 4,
 		All = ControlBorder | ScrollBars | EditControls
 	}
+
+	public enum EditTarget
+	{
+		Value = 0,
+		Text = 1
+	}
 }

@@ -621,9 +621,9 @@ set{this.cjc = value ;}
                     if (MoveToColumn(row, gexcolumnToMove) == false)
                     {
                         if(column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
-                            return NextVisibleCell(position, gexcolumnToMove.VisiblePositionInternal);
+                            return NextVisibleCell(position, gexcolumnToMove.Position);
                         else
-                            return NextVisibleCell(position, gexcolumnToMove.ColumnSetPositionInternal );
+                            return NextVisibleCell(position, gexcolumnToMove.Position );
                     }
                 }
                 else
@@ -1079,13 +1079,13 @@ set{this.cjc = value ;}
                                             // source stored. The row then re-reads its bound
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
-                                            cis.Cells[column.IndexInternal].SetValueInternal(cis.Cells[column].Value);
+                                            cis.Cells[column.Index].SetValueInternal(cis.Cells[column].Value);
                                              cis.SyncValuesFromDataBound ();
-                                             cis.Cells[column.IndexInternal].CommitData();
+                                             cis.Cells[column.Index].CommitData();
                                         }
                                         else
                                         {
-                                            cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+                                            cis.Cells[column.Index].SetValueInternal(args.Value);
                                         }
                                     }
                                     catch (System.Exception e)
@@ -1169,7 +1169,7 @@ set{this.cjc = value ;}
                                     if (UpdateToMissmatch == false || 
                                         (cis.RowType == RowType.FilterRow && 
                                         cjz == Janus.Windows.GridEX.FilterMode.Manual) )
-									    cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+									    cis.Cells[column.Index].SetValueInternal(args.Value);
                                 }
                                 if (cis.RowType != RowType.FilterRow)
                                 {

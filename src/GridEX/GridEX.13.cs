@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			{
 				im = column.HeaderImage;
 			}
-			sizeW = this.GetColumnNecessaryWidth(g, column.Caption, colStyle, column.HeaderColumnStringFormat(colStyle), im, null) + 3;
+			sizeW = this.GetColumnNecessaryWidth(g, column.Caption, colStyle, column.GetHeaderFormat(colStyle), im, null) + 3;
 			if (column.SortOrder != SortOrder.None)
 			{
 				// Si tiene el icono de ascendente/descendente suma 12.
@@ -749,14 +749,14 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle groupHeaderRowStyle = rowStyle.Combine(row.Group.Column.GroupRowStyle);
 			GridEXFormatStyle rowLevelStyle = groupHeaderRowStyle.Combine(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
-			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
 			
-			caption = row.Cells[column.CellIndex].Text;
+			caption = row.Cells[column.Index].Text;
 			
-			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 			
 			cellLevelStyle.Release();
 			rowLevelStyle.Release();
@@ -767,13 +767,13 @@ namespace Janus.Windows.GridEX
 		private int TestRowTotalSize(Graphics g, GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
 			GridEXFormatStyle rowLevelStyle = rowStyle.Combine(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
-			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
-			caption = row.Cells[column.CellIndex].Text;
+			caption = row.Cells[column.Index].Text;
 			
-			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 			
 			cellLevelStyle.Release();
 			rowLevelStyle.Release();
@@ -793,7 +793,7 @@ namespace Janus.Windows.GridEX
 				{
 					try
 					{
-						Image formValue = (Image) row.Cells[column.CellIndex].Value;
+						Image formValue = (Image) row.Cells[column.Index].Value;
 						if (formValue != null)
 						{
 							return formValue.Width + column.LeftMargin + column.RightMargin + 2;
@@ -828,24 +828,24 @@ namespace Janus.Windows.GridEX
 					linkFormatStyleAux = altRowStyleLevel;
 				}
 				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.CellIndex].GetFormatStyle());
-				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.CellIndex].FormatStyle);
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].GetFormatStyle());
+				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				
 				Image formValue = null;
 				
 				if (column.ColumnType == ColumnType.Image || column.ColumnType == ColumnType.ImageAndText)
 				{
-					formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+					formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 				}
 				
 				string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
 				
 				if (column.ColumnType == ColumnType.Text || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
 				{
-					caption = row.Cells[column.CellIndex].Text;
+					caption = row.Cells[column.Index].Text;
 				}
 				
-				int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+				int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 				
 				if (cellLevelStyle != conditionStyleLevel)
 				{

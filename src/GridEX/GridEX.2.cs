@@ -811,7 +811,7 @@ namespace Janus.Windows.GridEX
 			int height = lineHeight;
 			if (column.WordWrap)
 			{
-				height = (int)graphics.MeasureString(text, font, width, column.GetStringFormat(style)).Height;
+				height = (int)graphics.MeasureString(text, font, width, column.GetCellFormat(style)).Height;
 				if (column.MinLines > 0 && lineHeight * column.MinLines > height)
 					height = lineHeight * column.MinLines;
 				if (column.MaxLines > 0 && height > lineHeight * column.MaxLines)

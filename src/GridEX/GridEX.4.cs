@@ -154,8 +154,8 @@ namespace Janus.Windows.GridEX
                             // Disposal runs in reverse order.
                             GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
                             GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.CellIndex].GetFormatStyle());
-                            GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.CellIndex].FormatStyle);
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].GetFormatStyle());
+                            GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
                             GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 

@@ -672,7 +672,7 @@ namespace Janus.Windows.GridEX
 										}
 										this.chx.buk.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.Column.crh || !this.chx.buk.Column.Visible))
+									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
 									{
 										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
 										this.OnMovingColumn(moveArgs);
@@ -686,7 +686,7 @@ namespace Janus.Windows.GridEX
 											{
 												this.chx.buk.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.chx.buk.Column.crh)
+											else if (moveArgs.ProposedPosition > this.chx.buk.Column.Position)
 											{
 												this.chx.buk.Column.Position = moveArgs.ProposedPosition - 1;
 											}
@@ -977,7 +977,7 @@ namespace Janus.Windows.GridEX
 					}
 					else
 					{
-						columnWidth = this.chu.Column.csn + (headerBounds.Left - x + 1);
+						columnWidth = this.chu.Column.Width + (headerBounds.Left - x + 1);
 					}
 					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.Column, columnWidth, false);
 					this.OnSizingColumn(columnArgs);

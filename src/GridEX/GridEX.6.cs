@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh + 1;
+                                                chx.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
                                                 if (chx.bui < bb())
                                                 {
@@ -202,7 +202,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh;
+                                                chx.bui = de.Column.Position;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh + 1;
+                                                chx.bui = de.Column.Position + 1;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX
                                             if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh;
+                                                chx.bui = de.Column.Position;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;

@@ -934,9 +934,9 @@ namespace Janus.Windows.GridEX
 
 						// look for a column below the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRowIndex + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
+                        for (int row = this.cit.ColumnSetRow + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex]; 
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn]; 
 							// The same column can fill more than one slot, so slots holding cit
 							// are skipped.
 							if (col != null && col != this.cit)
@@ -956,7 +956,7 @@ namespace Janus.Windows.GridEX
 							// search for the topmost cell of the column set in the next row
 							for (int row = 0; row < this.CurrentTable.ColumnSetRowCount; row ++)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break
@@ -1026,9 +1026,9 @@ namespace Janus.Windows.GridEX
 
 						// look for a column above the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRowIndex - 1; row >= 0; row--)
+                        for (int row = this.cit.ColumnSetRow - 1; row >= 0; row--)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 							if (col != null && col != this.cit)
 								break;
 
@@ -1047,7 +1047,7 @@ namespace Janus.Windows.GridEX
 								 row >= 0;
 								 row--)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break

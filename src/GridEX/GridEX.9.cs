@@ -809,8 +809,8 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle style2 = style.Combine(row.a());
 
                     GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
-                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.cqv].a());
-                    GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.cqv].FormatStyle);
+                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].a());
+                    GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
                     if (b(editCell.Owner.bze)) {

@@ -43,7 +43,7 @@ namespace Janus.Windows.GridEX {
             get {
                 if (row != null) {
                     GridEXColumn column = row.Table.Columns[columnKey];
-                    return this[column.cqv];
+                    return this[column.Index];
                 } else
                     throw new InvalidOperationException();
             }
@@ -51,7 +51,7 @@ namespace Janus.Windows.GridEX {
         public GridEXCell this[GridEXColumn column] {
             get {
                 if (row.Table == column.Table)
-                    return this[column.cqv];
+                    return this[column.Index];
                 else
                     return null;
             }
@@ -82,8 +82,8 @@ namespace Janus.Windows.GridEX {
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
             if (row != null && row.Table != null) {
                 foreach (GridEXColumn column in row.Table.Columns) {
-                    if (cells[column.cqv] == null)
-                        cells[column.cqv] = new GridEXCell(row, column);
+                    if (cells[column.Index] == null)
+                        cells[column.Index] = new GridEXCell(row, column);
                 }
             }
             return cells.GetEnumerator();

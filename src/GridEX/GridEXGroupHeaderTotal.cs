@@ -60,9 +60,9 @@ namespace Janus.Windows.GridEX
 		
 		void IJanusXmlLayoutsSupport.Serialize(Janus.Windows.Common.Layouts.JanusLayoutWriter info)
 		{
-			if (this.column != null && this.column.cqv != -1)
+			if (this.column != null && this.column.Index != -1)
 			{
-				info.AddValue(bk.a("\u001956\u00134>?\""), this.column.cqv);
+				info.AddValue(bk.a("\u001956\u00134>?\""), this.column.Index);
 			}
 			if (this.aggregateFunction != AggregateFunction.None)
 			{

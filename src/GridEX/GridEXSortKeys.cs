@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
         {
             if (this.column != null)
-                info.AddValue(bk.a("\u001956\u00134>?\""), this.column.cqv);
+                info.AddValue(bk.a("\u001956\u00134>?\""), this.column.Index);
             if (this.sortOrder != SortOrder.Ascending)
                 info.AddValue(bk.a("\t5(.\u0015(>?("), this.sortOrder);
         }

@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (jsnbf != null)
                             {
-                                this.cells[column.Index].FormattedValue = column.GetRowValue(jsnbf);
+                                this.cells[column.Index].FormattedValue = column.a(jsnbf);
                             }
                         }
                         break;
@@ -541,14 +541,14 @@ namespace Janus.Windows.GridEX
                         object obj3 = null;
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
-                            object obj4 = column.GetRowValue(jsnbf3);
+                            object obj4 = column.a(jsnbf3);
                             if (!JNSBA.IsNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
                                     obj3 = obj4;
                                 }
-                                else if (column.CompareValues(obj3, obj4) > 0)
+                                else if (column.a(obj3, obj4) > 0)
                                 {
                                     obj3 = obj4;
                                 }
@@ -563,7 +563,7 @@ namespace Janus.Windows.GridEX
                         int num2 = 0;
                         foreach (JNSBF jsnbf4 in childRecordsForTable)
                         {
-                            object obj5 = column.GetRowValue(jsnbf4);
+                            object obj5 = column.a(jsnbf4);
                             if (JNSBA.IsNumeric(obj5))
                             {
                                 num += Convert.ToDouble(obj5);
@@ -582,7 +582,7 @@ namespace Janus.Windows.GridEX
                         int num4 = 0;
                         foreach (JNSBF jsnbf5 in childRecordsForTable)
                         {
-                            object obj6 = column.GetRowValue(jsnbf5);
+                            object obj6 = column.a(jsnbf5);
                             if (JNSBA.IsNumeric(obj6))
                             {
                                 num3 += Convert.ToDouble(obj6);
@@ -600,7 +600,7 @@ namespace Janus.Windows.GridEX
                         int num5 = 0;
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
-                            object obj7 = column.GetRowValue(jsnbf6);
+                            object obj7 = column.a(jsnbf6);
                             if (!JNSBA.IsNull(obj7))
                             {
                                 num5++;
@@ -616,7 +616,7 @@ namespace Janus.Windows.GridEX
                         int num7 = 0;
                         foreach (JNSBF jsnbf7 in childRecordsForTable)
                         {
-                            object obj9 = column.GetRowValue(jsnbf7);
+                            object obj9 = column.a(jsnbf7);
                             if (JNSBA.IsNumeric(obj9))
                             {
                                 double num8 = Convert.ToDouble(obj9);
@@ -812,7 +812,7 @@ namespace Janus.Windows.GridEX
                 {
                     return null;
                 }
-                return column.GetRowValue(this.logicalRow);
+                return column.a(this.logicalRow);
             }
             if (this.DataRow == null)
             {
@@ -823,7 +823,7 @@ namespace Janus.Windows.GridEX
             {
                 return column.DefaultValue;
             }
-            return column.GetRowValue(this.logicalRow);
+            return column.a(this.logicalRow);
         }
 
         internal void SetDataChanged(bool value)
@@ -1306,7 +1306,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.GridEX.UpdateMode == UpdateMode.CellUpdate)
                         {
-                            cell.Column.SetRowValue(this.logicalRow, cell.Column.DefaultValue);
+                            cell.Column.a(this.logicalRow, cell.Column.DefaultValue);
                         }
                         cell.SetValue(cell.Column.DefaultValue);
                     }

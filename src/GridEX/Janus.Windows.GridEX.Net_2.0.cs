@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX {
 		}
 		void Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport.Serialize(Janus.Windows.Common.Layouts.JanusLayoutWriter info) {
 			if (column != null) {
-				info.AddValue(bk.a("\u001956\u00134>?\""), (object)column.cqv);
+				info.AddValue(bk.a("\u001956\u00134>?\""), (object)column.Index);
 			}
 			if (conditionOperator != default(ConditionOperator)) {
 				info.AddValue(bk.a("\u001954>3.354\u0015*?(;.5("), (object)conditionOperator);
@@ -268,7 +268,7 @@ namespace Janus.Windows.GridEX {
 				}
 			}
 			if (targetColumn != null) {
-				info.AddValue(bk.a("\u000E;(=?.\u001956\u00134>?\""), (object)targetColumn.cqv);
+				info.AddValue(bk.a("\u000E;(=?.\u001956\u00134>?\""), (object)targetColumn.Index);
 			}
 			if (!enabled) {
 				info.AddValue(bk.a("\u001F4;86?>"), (object)enabled);
@@ -591,11 +591,11 @@ namespace Janus.Windows.GridEX {
 					cellValue = Column.a(row);
 				} else {
 					valueRow = ParentGridEX.g(row);
-					cellValue = valueRow.Cells[column.cqv].Value;
+					cellValue = valueRow.Cells[column.Index].Value;
 				}
 			} else {
 				textRow = ParentGridEX.g(row);
-				cellValue = textRow.Cells[column.cqv].Text;
+				cellValue = textRow.Cells[column.Index].Text;
 			}
 			if (!Janus.Windows.GridEX.Internal.JNSBA.gou(value1) && !Janus.Windows.GridEX.Internal.JNSBA.gou(cellValue)) {
 				try {

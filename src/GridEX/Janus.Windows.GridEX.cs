@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (item.Value != null && item.Text.Length > 0)
                     {
-                        writer.AddValue(bk.a("\u001C36.?(\u0019?66") + item.Column.cqv, item.Value);
+                        writer.AddValue(bk.a("\u001C36.?(\u0019?66") + item.Column.Index, item.Value);
                     }
                 }
             }

@@ -93,11 +93,11 @@ namespace Janus.Windows.GridEX.Internal
 								}
 								if (row != null)
 								{
-                                    SortKeyValues[i] = row.Cells[col.CellIndex].Value;
+                                    SortKeyValues[i] = row.Cells[col.Index].Value;
 								}
 							}
 							else
-								SortKeyValues[i] = col.GetCellValue(this);
+								SortKeyValues[i] = col.a(this);
 						}
 						else
 						{
@@ -107,7 +107,7 @@ namespace Janus.Windows.GridEX.Internal
 							}
 							if (row != null)
 							{
-                                SortKeyValues[i] = row.Cells[col.CellIndex].Text;
+                                SortKeyValues[i] = row.Cells[col.Index].Text;
 							}
 						}					
 					}
@@ -141,19 +141,19 @@ namespace Janus.Windows.GridEX.Internal
 							{
 								row = table.GridEX.GetGridEXRow(this);
 							}
-							GroupValues[i] = row.Cells[col.CellIndex].Text;
+							GroupValues[i] = row.Cells[col.Index].Text;
 						}
 						else 
 						{
 							if (col.Bound)
-								GroupValues[i] = col.GetCellValue(this);
+								GroupValues[i] = col.a(this);
 							else
 							{
 								if (row == null)
 								{
 									row = table.GridEX.GetGridEXRow(this);
 								}
-								GroupValues[i] = row.Cells[col.CellIndex].Value;
+								GroupValues[i] = row.Cells[col.Index].Value;
 							}
 						}					
 					}
@@ -1749,7 +1749,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				FormattingRow = Table.DataManager.RowsHelper.GetFormatingGridEXRow(this);
 			}
-			return FormattingRow.Cells[gridEXGroup.Column.CellIndex].Value;
+			return FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 		}
 		#endregion
 		#region GetGroupDisplayValue
@@ -1770,16 +1770,16 @@ namespace Janus.Windows.GridEX.Internal
 			if (FormattingRow != null)
 				result = FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 			else
-				result = gridEXGroup.Column.GetCellValue(this);
+				result = gridEXGroup.Column.a(this);
 			switch (gridEXGroup.GroupInterval)
 			{
 				case GroupInterval.Text:
-					return FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text;
+					return FormattingRow.Cells[gridEXGroup.Column.Index].Text;
                     
 				case GroupInterval.Alphabetical:
-					if (FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text.Length > 0)
+					if (FormattingRow.Cells[gridEXGroup.Column.Index].Text.Length > 0)
 					{
-						string stR = FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text;
+						string stR = FormattingRow.Cells[gridEXGroup.Column.Index].Text;
                         // Alphabetical grouping uses only the first character of the display text,
                         // so "Apple" and "Axe" share the group "A". Empty text gets a resource
                         // caption instead.
@@ -1931,7 +1931,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                bool matches = Group.Column.Compare(Group, row.GetGroupDisplayValue(Group), GroupValue, true) == 0;
+                bool matches = Group.Column.CompareCellValues(Group, row.GetGroupDisplayValue(Group), GroupValue, true) == 0;
                 // A row matches only if its group value equals the value of every group header up
                 // to the root.
                 return matches & ParentRow.MatchesGroup(row);

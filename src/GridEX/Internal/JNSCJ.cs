@@ -64,6 +64,14 @@ namespace Janus.Windows.GridEX.Internal
 			return r;
 		}
 
+		/// <summary>
+		/// Item bounds are kept in the row's own coordinates already.
+		/// </summary>
+		internal Rectangle GetItemRect(Rectangle bounds)
+		{
+			return bounds;
+		}
+
 		internal JNSCK GetColumnElement(GridEXColumn column)
 		{
 			foreach (JNSCK item in this.byx)

@@ -683,7 +683,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     foreach (JNSBF row3 in list2)
                     {
-                        items.Add(column.GetValue(row3));
+                        items.Add(column.a(row3));
                     }
                 }
             }
@@ -704,7 +704,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (cellValue != null)
                 {
-                    valueListItems.Add(new GridEXValueListItem(cellValue, column.GetCellText(cellValue, true), -1));
+                    valueListItems.Add(new GridEXValueListItem(cellValue, column.a(cellValue, true), -1));
                 }
             }
             if (column.CompareTarget == ColumnCompareTarget.Text)

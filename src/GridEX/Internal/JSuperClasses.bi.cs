@@ -651,7 +651,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				// Columns are placed by crh rather than in enumeration order. Only columns that
 				// print count toward the allocated width.
-				columns[column.crh] = column;
+				columns[column.Position] = column;
 				if ((column.PrintMode == ColumnPrintMode.ColumnVisibility && column.Visible) || column.PrintMode == ColumnPrintMode.PrintAlways)
 					columnCount++;
 			}
@@ -667,7 +667,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 				
 					TableCell cell = new TableCell(column, 0, position);
-					columnWidths[position] = column.csn;
+					columnWidths[position] = column.Width;
 					AddCell(cell);
 					position++;
 				}
