@@ -2,14 +2,54 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX
 {
-	public class GridEXValueListItem
+	/// <summary>
+	/// A value of a column's value list with the text (and image) shown for it.
+	/// </summary>
+	public class GridEXValueListItem : IComparable
 	{
+		private object value;
+		private string text;
+		private int imageIndex;
+		private Image image;
+
+		public GridEXValueListItem(object value, string text, int imageIndex)
+		{
+			this.value = value;
+			this.text = text;
+			this.imageIndex = imageIndex;
+		}
+
+		public object Value
+		{
+			get { return this.value; }
+			set { this.value = value; }
+		}
+
+		public string Text
+		{
+			get { return this.text; }
+			set { this.text = value; }
+		}
+
+		public int ImageIndex
+		{
+			get { return this.imageIndex; }
+			set { this.imageIndex = value; }
+		}
+
+		public Image Image
+		{
+			get { return this.image; }
+			set { this.image = value; }
+		}
+
+		int IComparable.CompareTo(object obj)
+		{
+			GridEXValueListItem other = obj as GridEXValueListItem;
+			return string.Compare(this.text, other == null ? null : other.text, true);
+		}
 	}
 }
