@@ -42,20 +42,20 @@ namespace Janus.Windows.GridEX
                 LayoutRowType lrt = rowInfo.bzc;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                        chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
-                    else if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                    else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.bzu.Position < bb())
-                            chx.a(!chx.buk.bzu.Visible);
+                        if (chx.buk.Column.Position < bb())
+                            chx.a(!chx.buk.Column.Visible);
                         else
-                            chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                            chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.byy == chx.buk.cag.Table);
+                        chx.a(rowInfo.byy == chx.buk.ColumnSet.Table);
                     }
 
                     if (chx.a())
@@ -155,9 +155,9 @@ namespace Janus.Windows.GridEX
                         chx.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
-                            best = CalcBounds(de.gqt(), de.bzq);
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader
-                                || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                                || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
@@ -179,10 +179,10 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh + 1;
+                                                chx.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
                                                 if (chx.bui < bb())
                                                 {
@@ -199,10 +199,10 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh;
+                                                chx.bui = de.Column.Position;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -242,10 +242,10 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh + 1;
+                                                chx.bui = de.Column.Position + 1;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -261,10 +261,10 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.Column.crh;
+                                                chx.bui = de.Column.Position;
                                                 if (chx.bui < bb())
                                                 {
                                                     chx.bui = -1;
@@ -298,7 +298,7 @@ namespace Janus.Windows.GridEX
                                     break;
                                 }
                             }
-                            else if (chx.buk.cad == LayoutItemType.ColumnSetHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
@@ -350,16 +350,16 @@ namespace Janus.Windows.GridEX
                         // with its height taken from the dragged item's bzv.
                         if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.AutoArrange)
                         {
-                            if (chx.buj.Table.Columns.a() == null)
+                            if (chx.buj.byy.Columns.a() == null)
                             {
                                 chx.bui = 0;
                                 best = chx.buj.gqq();
-                                best.Height = chx.buk.bzv.Height;
+                                best.Height = chx.buk.Bounds.Height;
                             }
                         }
                         if (chx.bui != -1)
                         {
-                            Rectangle drawingRectangle = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
+                            Rectangle drawingRectangle = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -393,14 +393,14 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (chx.buk.cad == LayoutItemType.ColumnHeader
-                        || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                        || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
                         chx.a(chx.buk.a().AllowGroup);
-                        if (chx.buk.cad == LayoutItemType.ColumnHeader &&
-                            !chx.buk.bzu.AllowGroup)
+                        if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
+                            !chx.buk.Column.AllowGroup)
                         {
                             chx.a(false);
                         }
@@ -409,7 +409,7 @@ namespace Janus.Windows.GridEX
                         // cgi when a() returns null.
                         if (chx.buk.a().s() || chx.buk.a().t())
                         {
-                            if (rowInfo.Table != chx.buk.a())
+                            if (rowInfo.byy != chx.buk.a())
                                 chx.a(false);
                         }
                         else
@@ -418,7 +418,7 @@ namespace Janus.Windows.GridEX
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
-                                rowInfo.Table)
+                                rowInfo.byy)
                             {
                                 chx.a(false);
                             }
@@ -442,7 +442,7 @@ namespace Janus.Windows.GridEX
                             // right half after it (Index + 1).
                             if (RightToLeft != RightToLeft.Yes)
                             {
-                                drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                                drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                                 if (drawingRectangle.Right <= mousePosision.X || de.ItemType != LayoutItemType.GroupByBoxHeader)
                                 {
                                     continue;
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                             // Right-to-left: the first group header starting left of the pointer
                             // decides. Its left half means after it (Index + 1), its right half
                             // before it (Index).
-                            drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                            drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                             if (drawingRectangle.X < mousePosision.X && de.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
@@ -518,7 +518,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (de.ItemType == lit && de.Group == lc)
                                 {
-                                    drawingRectangle = CalcBounds(de.gqt(), de.bzq);
+                                    drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                                     if (lc == null)
                                     {
                                         drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
@@ -543,7 +543,7 @@ namespace Janus.Windows.GridEX
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -554,14 +554,14 @@ namespace Janus.Windows.GridEX
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
                                 chx.DrawArrows(drawingRectangle);
                             }
-                            else if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.a() == chx.buj.byy && chx.buk.bzp.Index != chx.bui && chx.buk.bzp.Index + 1 != chx.bui)
+                                if (chx.buk.a() == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
                                 {
-                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.gqt(), chx.buk.bzq);
+                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
                             // is reported as Cell.
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((JNSCJ)item.bzt).bzc == LayoutRowType.GroupByBox)
+                            if (((JNSCJ)item.Owner).bzc == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }
@@ -870,7 +870,7 @@ namespace Janus.Windows.GridEX
                         case LayoutItemType.CellDownButton:
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -907,20 +907,20 @@ namespace Janus.Windows.GridEX
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
                             // Only items whose caa is true take part in hit testing.
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     // A nested item in bzi that contains the point wins over its
                                     // parent. The parent is returned only when no visible child
                                     // contains the point.
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -941,17 +941,17 @@ namespace Janus.Windows.GridEX
                         for (int i = 0; i < de.byx.Count; i++)
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -975,17 +975,17 @@ namespace Janus.Windows.GridEX
                         for (int i = de.byk.Count - 1; i >= 0; i--)
                         {
                             JNSCK fe = (JNSCK)de.byk[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcBounds(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcBounds(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
