@@ -338,7 +338,7 @@ namespace Janus.Windows.GridEX
                                 isNewRecord = true;
                                 // For a bottom new row, the row list is remembered. It is
                                 // refreshed later and used to locate the added record.
-                                if (row.Table.a() == NewRowPosition.BottomRow)
+                                if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
                                     newRowList = row.a().a();
                                 }
@@ -467,7 +467,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     OnRecordUpdated(EventArgs.Empty);
                                 }
-                                else if (row.Table.a() == NewRowPosition.TopRow)
+                                else if (row.Table.GetNewRowPosition() == NewRowPosition.TopRow)
                                 {
                                     OnRecordAdded(EventArgs.Empty);
                                     if (row.a() != null)
@@ -1406,7 +1406,7 @@ namespace Janus.Windows.GridEX
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
-                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.a() == NewRowPosition.BottomRow)
+                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
                     row = cgg.a().gsi(cga.Count - 1);
                 }

@@ -1146,7 +1146,7 @@ namespace Janus.Windows.GridEX
 							// A bottom-row new record only cancels its data item. A top-row new
 							// record also cancels the row's own edit and clears its buddy with
 							// SetNewBuddy(null).
-							if (this.cis.Table.dqz == Janus.Windows.GridEX.NewRowPosition.BottomRow)
+							if (this.cis.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 							{
 								this.cje = true;
 								this.cis.SetDataRowChanged(false);

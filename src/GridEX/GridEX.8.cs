@@ -1702,7 +1702,7 @@ namespace Janus.Windows.GridEX
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.GetRowInfo(g, null, null, style2, this.GetFrozenColumnCount());				
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.GetFrozenColumnCount());				
 			
 				int frozenWidth = fg.a( this.GetFrozenColumnCount() );
 				Rectangle rect = ClientRectangle;

@@ -17,11 +17,11 @@ namespace Janus.Windows.GridEX
 	{
 		private bool cfz;
 		private bool cgd;
-		private CurrencyManager cga;
+		internal CurrencyManager cga;
 		private object cgf;
 		private string cgb;
 		private bool cgc;
-		private JNSAX cgg;
+		internal JNSAX cgg;
 		private int cge;
 		private GridEXTable cgi;
 		private GridEXTableCollection civ;
