@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.oo().a();
+				JNSBF list = this.cgg.a().a();
 				// A rebind happens only when the bound list passes Indexable.
 				if (list != null && Indexable(list.bwe))
 				{
@@ -1257,8 +1257,8 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				// Without a binding manager the count is 0.
-				if (this.cgg != null)
-					return ((BindingManagerBase)cgg).Count;
+				if (this.cga != null)
+					return this.cga.Count;
 
 				return 0;
 			}

@@ -670,7 +670,7 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.GetRows();
+					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
 					if (pos + MAX_ROWS > rows.GetCount())
 					{
 						pos = rows.GetCount() - MAX_ROWS;
@@ -1031,15 +1031,15 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.cgg.GetRows().Find(condition, start, direction);
+			JNSBF row = this.cgg.a().Find(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.GetRows().PositionRowsEnabled = false;
+					this.cgg.a().PositionRowsEnabled = false;
 					row.ProceedWithExpansionPlus();
-					this.cgg.GetRows().PositionRowsEnabled = true;
-					this.cgg.GetRows().AutoPositionRows();
+					this.cgg.a().PositionRowsEnabled = true;
+					this.cgg.a().AutoPositionRows();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1092,18 +1092,18 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.GetRows().Find(condition, -1 , 1);
+			JNSBF r = this.cgg.a().Find(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.GetRows().PositionRowsEnabled = false;
+					this.cgg.a().PositionRowsEnabled = false;
 					r.ProceedWithExpansionPlus();
-					this.cgg.GetRows().PositionRowsEnabled = true;
-					this.cgg.GetRows().AutoPositionRows();
+					this.cgg.a().PositionRowsEnabled = true;
+					this.cgg.a().AutoPositionRows();
 				}
 				al.Add(r);
-				r = this.cgg.GetRows().Find(condition, r.Position, 1);
+				r = this.cgg.a().Find(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1146,7 +1146,7 @@ namespace Janus.Windows.GridEX
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			JNSCU man = this.cgg.GetRows();
+			JNSCU man = this.cgg.a();
 			if (this.ciw.Count == 0)
 			{
 				return StringValue.Empty;

@@ -234,7 +234,7 @@ namespace Janus.Windows.GridEX
 			cgg = new JNSAX(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
-			SetRecordCount(cgg.Table.GetRecordCount());
+			SetRecordCount(cgg.a().GetRecordCount());
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				SetRecordCount(0);
 			else
-				SetRecordCount(cgg.Table.GetRecordCount());
+				SetRecordCount(cgg.a().GetRecordCount());
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.SetRecordCount(cgg.Table.GetVisibleRecordCount());
+				awr.SetRecordCount(cgg.a().GetVisibleRecordCount());
 			else
 				awr.SetRecordCount(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
@@ -684,7 +684,7 @@ namespace Janus.Windows.GridEX
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = cgg.Table;
+			JNSCU table = cgg.a();
 			Point location = new Point(cjk, cjk);
 			table.MoveTo(cgt);
 			while (table.Current != null)

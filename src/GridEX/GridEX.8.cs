@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.GetRows().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.cgg.a().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -449,7 +449,7 @@ namespace Janus.Windows.GridEX
 			if (n > cge - 1)
 				n = cge - 1;
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
 				if (rows.GetItem(i).GetTable() == currentTable)
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
 				if (rows.GetItem(i).GetTable() == currentTable)
@@ -504,7 +504,7 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = cgg.GetRows();
+				JNSCU rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
 					if (rows.GetItem(i).GetTable() == this.cis.Table)
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.cgg.GetRows().GetItem(row));
+			GridEXRow gridRow = this.g(this.cgg.a().GetItem(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1427,7 +1427,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.GetRows().GetNewRecord() == null && cge > 0)
+			if (row == -1 && cgg.a().GetNewRecord() == null && cge > 0)
 			{
 				row = 0;
 			}
@@ -1480,9 +1480,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (rowPosition == -1)
 				return;
-			this.cgg.GetRows().UpdateSelection(rowPosition);
-			if (this.cgg.GetRows().GetSelectedItems() != null)
-				this.cgg.GetRows().GetSelectedItems().OnSelectedItemsChanged(select);
+			this.cgg.a().UpdateSelection(rowPosition);
+			if (this.cgg.a().GetSelectedItems() != null)
+				this.cgg.a().GetSelectedItems().OnSelectedItemsChanged(select);
 		}
 
 		#endregion SelectRow

@@ -386,12 +386,12 @@ namespace Janus.Windows.GridEX.Internal
 				// A new-record row placed at the top comes before the first bound row, so the row
 				// after it is row 0.
 				if (RowType == InternalRowType.NewRecord && Table.NewRowPosition == NewRowPosition.TopRow)
-					return Table.DataManager.RowsHelper.GetRowAt(0);
+					return Table.DataManager.a().GetRowAt(0);
 				return null;
 			}
 			// The row helper is asked for the next bound index; asking past the end is left to
 			// GetRowAt.
-			return Table.DataManager.RowsHelper.GetRowAt(rowIndex + 1);
+			return Table.DataManager.a().GetRowAt(rowIndex + 1);
 		} 
 		#endregion
 		#region GetPreviousRow
@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX.Internal
 					return FindRowAfterGroup().GetPreviousRow();
 				return null;
 			}
-			return Table.DataManager.RowsHelper.GetRowAt(rowIndex - 1);
+			return Table.DataManager.a().GetRowAt(rowIndex - 1);
 		} 
 		#endregion
         #region ExpandParentRows
@@ -840,7 +840,7 @@ namespace Janus.Windows.GridEX.Internal
 				if (Table != null)
 				{
 					if (Table.DataManager != null)
-						return Table.DataManager.GridEX;
+						return Table.DataManager.GridEXInternal;
 					return null;
 				}
 				return null;
@@ -1747,7 +1747,7 @@ namespace Janus.Windows.GridEX.Internal
 			// The cached formatting row is rebuilt when it belongs to another row.
 			if (FormattingRow == null || FormattingRow.Parent != this)
 			{
-				FormattingRow = Table.DataManager.RowsHelper.GetFormatingGridEXRow(this);
+				FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 			}
 			return FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 		}
@@ -1763,7 +1763,7 @@ namespace Janus.Windows.GridEX.Internal
 					gridEXGroup.GroupInterval == GroupInterval.Text ||
 					gridEXGroup.GroupInterval == GroupInterval.Alphabetical)
 				{
-					FormattingRow = Table.DataManager.RowsHelper.GetFormatingGridEXRow(this);
+					FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 				}
 			}
 			Object result = null;

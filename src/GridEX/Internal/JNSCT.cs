@@ -614,9 +614,9 @@ namespace Janus.Windows.GridEX.Internal
         public void AddSortedGroup(JNSBF record)
         {
             JNSBF groupRow;
-            if ((this.DataManager != null) && (this.DataManager.GetRowManager() != null))
+            if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
-                this.DataManager.GetRowManager().OnAdd(record);
+                this.DataManager.a().OnAdd(record);
                 record.bvt = null;
             }
             if (this.groupBy == null)
