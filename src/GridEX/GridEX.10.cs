@@ -115,12 +115,12 @@ namespace Janus.Windows.GridEX
                     
                     this.EnsureVisible();
                     
-                    if (!cis.IsDataChanged())
+                    if (!cis.DataChanged)
                     {
                         if (cis.RowType == RowType.NewRecord && 
                             cis.Table.NewRowPosition == NewRowPosition.BottomRow )
                         {
-                            RowConfiguration config = cis.Internal.ConfigurationInternal;
+                            RowConfiguration config = cis.JNSBF.ConfigurationInternal;
                             config.NewCurrencyManager();
                         }
                         if (cis.RowType != RowType.FilterRow)
@@ -179,7 +179,7 @@ namespace Janus.Windows.GridEX
                 int pos = this.Row;
                 JNSBF current = null;
                 if (cis != null)
-                    current = cis.Internal.GetRecordInternal();
+                    current = cis.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
@@ -633,7 +633,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (cgr != View.TableView && row.Internal.IsDataBoundRow == false)
+                    if (cgr != View.TableView && row.JNSBF.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -707,7 +707,7 @@ set{this.cjc = value ;}
 
                 if (this.cga != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.Internal;
+                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
                     int newPosition = internalRow.PositionInternal;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
@@ -743,20 +743,20 @@ set{this.cjc = value ;}
                         {
                             this.RowNavigator.SetTopRow(-1);
                         }
-                        else if (row.Internal.RowIndex == -1)
+                        else if (row.JNSBF.RowIndex == -1)
                         {
                             this.RowNavigator.SetTopRow(Row);
                         }
                         else
                         {
-                           this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                           this.RowNavigator.SetTopRow(row.JNSBF.RowIndex);
                         }
                         this.RowNavigator .IndividualRowMovement= true;
                     }
                     else
                     {
                         this.RowNavigator.IndividualRowMovement = false;
-                        this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                        this.RowNavigator.SetTopRow(row.JNSBF.RowIndex);
                     }
                 }
             }
@@ -801,7 +801,7 @@ set{this.cjc = value ;}
                 // once. Every path that keeps the editor open puts locale back into ciy.
                 ciy = null;
                 
-                if (cis != null && cis.Internal != null && cit != null)
+                if (cis != null && cis.JNSBF != null && cit != null)
                 {
                     GridEXColumn column = cit;
                     object value = null;
@@ -935,7 +935,7 @@ set{this.cjc = value ;}
                             Type colType ; 
                             try
                             {
-                                colType = locale.Column.GetTypeForDataSource(cis.Internal.CurrencyManager);
+                                colType = locale.Column.GetTypeForDataSource(cis.JNSBF.CurrencyManager);
 
                                 if (cis.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
                                     colType = typeof(System.String);
@@ -1425,7 +1425,7 @@ set{this.cjc = value ;}
 
                         break;
                     case RowType.GroupHeader:
-                        ExpandInternalGroup(cis.Internal);
+                        ExpandInternalGroup(cis.JNSBF);
                         return;
                 }
 

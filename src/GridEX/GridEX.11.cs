@@ -71,16 +71,16 @@ namespace Janus.Windows.GridEX
                                 cis.Cells[cit].DataChanged = cjh;
                             }
                             cis.guq();
-                            if (!cis.b())
+                            if (!cis.DataChanged)
                             {
                                 // cje stays true for the whole restore and is cleared afterwards.
                                 // Row is read before the list call so that the same position can
                                 // be passed to k afterwards.
                                 cje = true;
-                                cis.b(false);
+                                cis.SetDataChanged(false);
                                 cis.CancelEdit();
                                 int position = Row;
-                                cis.a().a().grh();
+                                cis.JNSBF.a().grh();
                                 k(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -107,13 +107,13 @@ namespace Janus.Windows.GridEX
                         // through its own CancelEdit. Otherwise the bound object gets
                         // IEditableObject.CancelEdit, and a new record also has its pending data
                         // row cleared.
-                        if (cis.dbw)
+                        if (cis.IsEditing)
                         {
                             cje = true;
-                            cis.b(false);
+                            cis.SetDataChanged(false);
                             cis.CancelEdit();
                             int position = Row;
-                            cis.a().a().grh();
+                            cis.JNSBF.a().grh();
                             k(position);
                             InvalidateRecords();
                             cje = false;
@@ -121,17 +121,17 @@ namespace Janus.Windows.GridEX
                         else if (cis.DataRow != null)
                         {
                             cje = true;
-                            cis.b(false);
+                            cis.SetDataChanged(false);
                             if (cis.DataRow is IEditableObject)
                             {
                                 ((IEditableObject)cis.DataRow).CancelEdit();
                             }
                             if (cis.RowType == RowType.NewRecord)
                             {
-                                cis.a().gpq(null);
+                                cis.JNSBF.gpq(null);
                             }
                             int position = Row;
-                            cis.a().a().grh();
+                            cis.JNSBF.a().grh();
                             k(position);
                             InvalidateRecords();
                             cje = false;
@@ -246,7 +246,7 @@ namespace Janus.Windows.GridEX
         {
             if (row != null)
             {
-                if (row.b())
+                if (row.DataChanged)
                 {
                     CancelEventArgs e = new CancelEventArgs(false);
                     if (row.RowType == RowType.NewRecord)
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
             object dataRow = null;
             bool isChecked = false;
             GridEXRow row = cis;
-            if (row == null || row.a() == null || row.a().a() == null || !row.a().o())
+            if (row == null || row.JNSBF == null || row.JNSBF.a() == null || !row.JNSBF.o())
             {
                 return true;
             }
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX
                 // row only has its edit cancelled and returns here.
                 if (cph == UpdateMode.CellUpdate && row.RowType != RowType.FilterRow)
                 {
-                    if (row.b())
+                    if (row.DataChanged)
                     {
                         if (!h(row)) return false;
                     }
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
                     {
-                        if (row.b())
+                        if (row.DataChanged)
                         {
                             GridEXColumn column = cit;
                             int position = Row;
@@ -340,15 +340,15 @@ namespace Janus.Windows.GridEX
                                 // refreshed later and used to locate the added record.
                                 if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
-                                    newRowList = row.a().a();
+                                    newRowList = row.JNSBF.a();
                                 }
-                                row.a().d();
+                                row.JNSBF.d();
                             }
                             if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
                             {
                                 if (dataRow != null)
                                 {
-                                    row.a().bvt = row;
+                                    row.JNSBF.bvt = row;
                                     // BeginEdit opens the object before any cell value is written,
                                     // so that EndEdit commits them together.
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.b(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.a().a(), c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.a(), c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -393,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // paired even when EndEdit throws.
                                         if (isNewRecord)
                                         {
-                                            row.a().a().h();
+                                            row.JNSBF.a().h();
                                         }
                                         try
                                         {
@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
                                                 // reports the error through a(ex, true).
-                                                row.a(true);
+                                                row.GetCellValue(true);
                                                 throw ex;
                                             }
                                         }
@@ -414,13 +414,13 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (isNewRecord)
                                             {
-                                                row.a().a().i();
+                                                row.JNSBF.a().i();
                                             }
                                         }
                                     }
                                 }
-                                row.a(false);
-                                if (row != null && row.a() != null && row.a().a() != null)
+                                row.GetCellValue(false);
+                                if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
                                     // handler, so it is added through a(row.DataRow). Objects the
@@ -429,27 +429,27 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.a().a().d(row.a().d());
+                                            row.JNSBF.a().d(row.JNSBF.d());
                                         }
                                         else
                                         {
                                             if (dataRow == null)
                                             {
-                                                dataRow = row.a().b();
+                                                dataRow = row.JNSBF.b();
                                             }
-                                            row.a().a().b(dataRow);
+                                            row.JNSBF.a().b(dataRow);
                                         }
                                     }
                                     else
                                     {
-                                        row.a().a().a(row.DataRow);
+                                        row.JNSBF.a().a(row.DataRow);
                                     }
                                 }
                                 // The check state read before the commit is moved to the row found
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.a().a().gro(row.DataRow);
+                                    JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.g(isChecked);
@@ -470,9 +470,9 @@ namespace Janus.Windows.GridEX
                                 else if (row.Table.GetNewRowPosition() == NewRowPosition.TopRow)
                                 {
                                     OnRecordAdded(EventArgs.Empty);
-                                    if (row.a() != null)
+                                    if (row.JNSBF != null)
                                     {
-                                        row.a().gpq(null);
+                                        row.JNSBF.gpq(null);
                                     }
                                 }
                                 else
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 }
                             }
                             InvalidateRecords();
-                            row.dbi = true;
+                            row.IsDirty = true;
                             aL();
                             ciq.d();
 
@@ -512,9 +512,9 @@ namespace Janus.Windows.GridEX
                                     newPosition = Row;
                                 }
                             }
-                            if (isNewRecord && row.a() != null)
+                            if (isNewRecord && row.JNSBF != null)
                             {
-                                row.a().gpq(null);
+                                row.JNSBF.gpq(null);
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -524,7 +524,7 @@ namespace Janus.Windows.GridEX
                             column = cit;
                             cit = null;
                             d((GridEXRow)null);
-                            b(row.a());
+                            b(row.JNSBF);
                             ciu = true;
                             k(newPosition);
                             cit = column;
@@ -536,7 +536,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 // A changed filter row is committed by applying its filter.
-                if (row != null && row.RowType == RowType.FilterRow && row.b())
+                if (row != null && row.RowType == RowType.FilterRow && row.DataChanged)
                 {
                     return @as();
                 }
@@ -564,7 +564,7 @@ namespace Janus.Windows.GridEX
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
             object newRow;
-            if (row.a().b() == null)
+            if (row.JNSBF.b() == null)
             {
                 args = new GetNewRowEventArgs();
                 // A GetNewRow handler may supply the object, and row.j records that it did.
@@ -572,14 +572,14 @@ namespace Janus.Windows.GridEX
                 OnGetNewRow(args);
                 if (args.NewRow == null)
                 {
-                    manager = row.a().a().a();
+                    manager = row.JNSBF.a().a();
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     cga.PositionChanged -= new EventHandler(a);
-                    newRow = row.a().gpa();
+                    newRow = row.JNSBF.gpa();
                     int position = manager.Position;
-                    row.a().a(position);
+                    row.JNSBF.a(position);
                     cga.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
@@ -591,13 +591,13 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                newRow = row.a().b();
+                newRow = row.JNSBF.b();
             }
             if (newRow is IEditableObject)
             {
                 ((IEditableObject)newRow).BeginEdit();
             }
-            row.a().gpq(newRow);
+            row.JNSBF.gpq(newRow);
             if (raiseAddingRecord)
             {
                 CancelEventArgs e = new CancelEventArgs();
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
                         ((IEditableObject)newRow).CancelEdit();
                         cga.PositionChanged += new EventHandler(a);
                     }
-                    row.a().gpq(null);
+                    row.JNSBF.gpq(null);
                     return false;
                 }
             }
@@ -1076,7 +1076,7 @@ namespace Janus.Windows.GridEX
             // cjx keeps ApplyingFilter from being raised again while a handler is still running.
             if (!cjx)
             {
-                if (cis != null && cis.RowType == RowType.FilterRow && cis.b())
+                if (cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
                 {
                     cjx = true;
                     CancelEventArgs e = new CancelEventArgs(false);
@@ -1086,7 +1086,7 @@ namespace Janus.Windows.GridEX
                     if (e.Cancel) return false;
                 }
             }
-            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.b())
+            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
             {
                 GridEXFilterCondition condition = new GridEXFilterCondition();
 
@@ -1265,7 +1265,7 @@ namespace Janus.Windows.GridEX
             {
                 if (cis != null)
                 {
-                    awr.b(cis.a().bwb);
+                    awr.b(cis.JNSBF.bwb);
                 }
                 else
                 {
@@ -1339,7 +1339,7 @@ namespace Janus.Windows.GridEX
             {
                 if (row.GridEX == this)
                 {
-                    row.a().gpm();
+                    row.JNSBF.gpm();
                     RecalcRowCount(row.Position);
                     af();
                 }
@@ -1364,7 +1364,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
             {
                 return;
             }
@@ -1396,7 +1396,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
             {
                 return;
             }
@@ -1412,7 +1412,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    row = cis.a().gpz();
+                    row = cis.JNSBF.gpz();
                 }
             }
             else
@@ -1439,7 +1439,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // This check does not depend on cis.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (cis != null && cis.a().bwb == cga.Count - 1)
+            if (cis != null && cis.JNSBF.bwb == cga.Count - 1)
             {
                 return;
             }
@@ -1447,7 +1447,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = null;
             if (cis != null)
             {
-                row = cis.a().gpw();
+                row = cis.JNSBF.gpw();
             }
             else
             {
@@ -1472,7 +1472,7 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.a().bwb == cga.Count - 1)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == cga.Count - 1)
             {
                 return;
             }

@@ -1117,11 +1117,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cis != null && this.cis.RowType != RowType.FilterRow && this.cis.IsDataRowChanged();
+				return this.cis != null && this.cis.RowType != RowType.FilterRow && this.cis.DataChanged;
 			}
 			set
 			{
-				if (this.cis != null && value != this.cis.IsDataRowChanged())
+				if (this.cis != null && value != this.cis.DataChanged)
 				{
 					if (this.ciy != null)
 						this.ciy.ChangeDelayed(false);
@@ -1132,7 +1132,7 @@ namespace Janus.Windows.GridEX
 					// Clearing the flag can be vetoed by OnWatchForUpdateData and then nothing
 					// changes, but setting it to true always goes ahead. The editor's delayed
 					// change is settled first so it cannot re-raise the flag afterwards.
-					this.cis.SetDataRowChanged(value);
+					this.cis.SetDataChanged(value);
 
 					if (!value)
 					{
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 							if (this.cis.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 							{
 								this.cje = true;
-								this.cis.SetDataRowChanged(false);
+								this.cis.SetDataChanged(false);
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
 								if (this.cga.Count > 0)
@@ -1158,7 +1158,7 @@ namespace Janus.Windows.GridEX
 								// The position is read before cis is cleared, so the grid returns
 								// to the same row index once the new-record row is gone.
 								int position = this.Row;
-								this.cis.GetTable().AddRowTable = null;
+								this.cis.Table.AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();
@@ -1167,15 +1167,15 @@ namespace Janus.Windows.GridEX
 							else
 							{
 								this.cje = true;
-								this.cis.SetDataRowChanged(false);
+								this.cis.SetDataChanged(false);
 								this.cis.CancelEdit();
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
 								if (this.cga.Count > 0)
 									this.cga.Position = 0;
-								this.cis.GetTable().SetNewBuddy(null);
+								this.cis.Table.SetNewBuddy(null);
 								int position = this.Row;
-								this.cis.GetTable().AddRowTable = null;
+								this.cis.Table.AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();

@@ -380,7 +380,7 @@ namespace Janus.Windows.GridEX
 					bool dataChanged = this.DataChanged;
 					if (this.cph == UpdateMode.CellUpdate)
 					{
-						if (!this.cis.isEditingRow)
+						if (!this.cis.IsEditing)
 						{
 							if (this.cis.RowType == RowType.Record)
 							{

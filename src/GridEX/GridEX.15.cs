@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateEditControls(GridEXRow row)
 		{
-			if (cis != null && row.RowObject == cis.RowObject && cit != null && cit.ActAsSelector &&
+			if (cis != null && row.DataRow == cis.DataRow && cit != null && cit.ActAsSelector &&
 				ciy != null)
 			{
 				ciy.SetValue(row.IsChecked);

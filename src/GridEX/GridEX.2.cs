@@ -691,9 +691,9 @@ namespace Janus.Windows.GridEX
 			{
 				GridEXRow row = g(table.Current);
 				FormatRow(row, false);
-				row.NeedsUpdate = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.Record.RowIndex);
+				row.IsDirty = false;
+				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.RowIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.RowIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
@@ -828,7 +828,7 @@ namespace Janus.Windows.GridEX
 
 		internal void FormatRow(GridEXRow row, bool force)
 		{
-			if (row == null || row.Record.DataItem == null)
+			if (row == null || row.JNSBF.DataItem == null)
 				return;
 			if (row.IsFormatted && !force)
 				return;
@@ -856,7 +856,7 @@ namespace Janus.Windows.GridEX
 				{
 					foreach (GridEXFormatCondition condition in row.Table.FormatConditions)
 					{
-						if (condition.Enabled && condition.Evaluate(row.Record))
+						if (condition.Enabled && condition.Evaluate(row.JNSBF))
 						{
 							if (condition.TargetColumn == null)
 								row.ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
@@ -869,7 +869,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (row.RowType == RowType.GroupHeader)
 			{
-				ArrayList groupRecords = row.Record.GetGroupChildren(row.Table);
+				ArrayList groupRecords = row.JNSBF.GetGroupChildren(row.Table);
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
@@ -925,12 +925,12 @@ namespace Janus.Windows.GridEX
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 			needsRefresh |= recordRow != null;
@@ -943,7 +943,7 @@ namespace Janus.Windows.GridEX
 			bool currentRemoved = false;
 			if (record.IsSelected)
 				RemoveSelection(record.Position);
-			if (cis != null && cis.Record == record)
+			if (cis != null && cis.JNSBF == record)
 			{
 				EndEditing(false);
 				currentRemoved = true;
@@ -981,12 +981,12 @@ namespace Janus.Windows.GridEX
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 			needsRefresh |= recordRow != null;
@@ -1009,7 +1009,7 @@ namespace Janus.Windows.GridEX
 
 		internal void OnRecordChanged(JNSBF record)
 		{
-			if (cis != null && cis.Record == record && cis.IsEditing)
+			if (cis != null && cis.JNSBF == record && cis.IsEditing)
 			{
 				cis.Format();
 				return;
@@ -1022,26 +1022,26 @@ namespace Janus.Windows.GridEX
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 
 			bool refreshCurrent = false;
 			if (cis != null)
 			{
-				if (cis.Record == record)
+				if (cis.JNSBF == record)
 					recordRow = cis;
 				else if (cis.RowType == RowType.TotalRow || cis.RowType == RowType.GroupFooter || cis.RowType == RowType.GroupHeader)
 					refreshCurrent = true;
 			}
 			if (recordRow != null)
 			{
-				recordRow.NeedsUpdate = true;
+				recordRow.IsDirty = true;
 				needsRefresh = true;
 				if (recordRow == cis)
 					refreshCurrent = true;

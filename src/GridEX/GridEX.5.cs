@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.a().g())
+						if (item.Owner.bze.JNSBF.g())
 						{
 							this.s(this.Row);
 						}
@@ -461,7 +461,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.a().g())
+						if (item.Owner.bze.JNSBF.g())
 						{
 							this.s(this.Row);
 						}

@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX
         internal void k(GridEXTable by)
         {
             this.AcceptEdit();
-            if (this.cis != null && this.cis.b()) 
+            if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
 			this.cgg.a().a(by);
@@ -47,14 +47,14 @@ namespace Janus.Windows.GridEX
                 long st1 = currentDateTime.Ticks;
                 JNSBF ry = null;
                 if (this.cis != null) 
-                    ry = this.cis.a();
+                    ry = this.cis.JNSBF;
 
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
 				this.AcceptEdit();
 
-				if (this.cis != null && this.cis.b()) UpdateData();
+				if (this.cis != null && this.cis.DataChanged) UpdateData();
 
 				cih = true;
 				this.d((GridEXRow) null);
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
-                    cachedRow.dbi = true;
+                    cachedRow.IsDirty = true;
             }
             this.ciq.d();
             if (this.cis != null)
@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
                         if (by.Owner != null && by.Owner.bze != null)
-                            txt = by.Owner.bze.b();
+                            txt = by.Owner.bze.DataChanged;
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -959,10 +959,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.a(by.a());
+			GridEXRow row = this.ciq.a(by.JNSBF);
 			if (row == by)
 			{
-				by.dbi = true;
+				by.IsDirty = true;
 				this.ciq.d();
 				this.InvalidateRecords();
 			}
@@ -970,7 +970,7 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow f(JNSBF by)
         {
-            if (this.cis != null && by == this.cis.a())
+            if (this.cis != null && by == this.cis.JNSBF)
                 return this.cis;
             if (by == null)
                 return null;
@@ -983,7 +983,7 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow g(JNSBF by)
         {
-			if (this.cis != null && by == this.cis.a())
+			if (this.cis != null && by == this.cis.JNSBF)
 				return this.cis;
 			if (by == null)
 				return null;
@@ -993,7 +993,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (by.a() == InternalRowType.FilterRow)
 					row = R();
-				else if (this.cis != null && by == this.cis.a())
+				else if (this.cis != null && by == this.cis.JNSBF)
 					row = this.cis;
 				else
 				{

@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
 									if (!cis.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 									if (cis.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
 						if (cit == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleCardExpanded(cis.GetInternalRow());
+								this.ToggleCardExpanded(cis.JNSBF);
 						}
 					}
 				}
@@ -618,8 +618,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandable() && cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -628,8 +628,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && !cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandable() && !cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -988,7 +988,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (this.cit == null)
 				{
-					if (cis.GetInternalRow().IsExpanded())
+					if (cis.JNSBF.IsExpanded())
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}

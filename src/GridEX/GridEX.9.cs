@@ -126,12 +126,12 @@ namespace Janus.Windows.GridEX
                 aq();
                 foreach (GridEXRow row in ciq) {
                     if (row.Table == table) {
-                        row.dbi = true;
+                        row.IsDirty = true;
                     }
                 }
                 ciq.d();
                 if (cis != null) {
-                    JNSBF currentData = cis.a();
+                    JNSBF currentData = cis.JNSBF;
                     d((GridEXRow)null);
                     d(g(currentData));
                 }
@@ -234,9 +234,9 @@ namespace Janus.Windows.GridEX
                         while (rowLister.e() != null) {
                             GridEXRow row = g(rowLister.e());
                             a(row, false);
-                            row.dbi = false;
-                            GridEXFormatStyle rowStyle = g(row.a().bwc);
-                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.a().bwc);
+                            row.IsDirty = false;
+                            GridEXFormatStyle rowStyle = g(row.JNSBF.bwc);
+                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.bwc);
                             JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
@@ -323,7 +323,7 @@ namespace Janus.Windows.GridEX
                                         GridEXRow rowMore = g(lister.e());
 
                                         a(rowMore, false);
-                                        rowMore.dbi = false;
+                                        rowMore.IsDirty = false;
 
                                         RowType type = rowMore.RowType;
                                         GridEXFormatStyle formatting;
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
-                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (JNSCJ tempLine in cgy) {
-                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -737,7 +737,7 @@ namespace Janus.Windows.GridEX
                     if (cgr == View.TableView) {
                         if (cgy != null) {
                             foreach (JNSCJ line in cgy) {
-                                if (line.bze != null && line.bze.a() == row.a()) {
+                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -749,7 +749,7 @@ namespace Janus.Windows.GridEX
 
                         if (cgx != null) {
                             foreach (JNSCJ line in cgx) {
-                                if (line.bze != null && line.bze.a() == row.a()) {
+                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -803,10 +803,10 @@ namespace Janus.Windows.GridEX
                         inheritableRowCellBaseStyle = i(editCell.a());
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.a(), row.a().bwc);
+                        inheritableRowCellBaseStyle = a(editCell.a(), row.JNSBF.bwc);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
-                    GridEXFormatStyle style2 = style.Combine(row.a());
+                    GridEXFormatStyle style2 = style.Combine(row.JNSBF);
 
                     GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
                     GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].a());
@@ -979,12 +979,12 @@ namespace Janus.Windows.GridEX
             private void activateCurrentCell() {
                 if (this.UpdateMode == UpdateMode.CellUpdate && cis != null) {
                     if (cis.RowType == RowType.Record) {
-                        if (cis.dbw == false) {
+                        if (cis.IsEditing == false) {
                             cis.BeginEdit();
                         }
                     }
                     else if (cis.RowType == RowType.NewRecord) {
-                        cis.g();
+                        cis.BeginNewRecordEdit();
                         invalidateRow(cis);
                     }
                 }

@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.aw().c());
+					this.cir.GetCellValue(this.aw().c());
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.cga.Current);
 					if (row != null)
 					{
-						row.a().gpm();
+						row.JNSBF.gpm();
 						this.RecalcRowCount(row.Position);
 						this.af();
 					}
@@ -475,7 +475,7 @@ namespace Janus.Windows.GridEX
 				if (this.awr != null)
 				{
 					this.awr.a(this.cgg.a().a());
-					if (this.cis != null && this.cis.a() != null && this.cis.a().a() != null)
+					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
 						{
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.a().b() == -1)
+								if (this.cis.JNSBF.b() == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.a().b());
+									this.awr.b(this.cis.JNSBF.b());
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.a().b());
+							this.awr.b(this.cis.JNSBF.b());
 						}
 					}
 					else

@@ -101,29 +101,29 @@ namespace Janus.Windows.GridEX {
 
                 } else {
 
-                    return this.row.a(this.column);
+                    return this.row.GetCellValue(this.column);
                 }
             }
             set {
-                if (!this.row.dbw && this.row.GridEX != null && this.row.GridEX.UpdateMode == GridEXUpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
+                if (!this.row.IsEditing && this.row.GridEX != null && this.row.GridEX.UpdateMode == GridEXUpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
                     this.row.GridEX.SetValue(this.column, value);
                     return;
                 }
 
-                if (!(this.row.dbn | this.row.dbw)) {
+                if (!(this.row.FormattingRow | this.row.IsEditing)) {
                     throw new System.InvalidOperationException(bk.a(""));
                 }
                 if (this.row.RowType == RowType.Record || this.row.RowType == RowType.NewRecord) {
-                    if (this.column.Bound && !this.row.dbw) {
+                    if (this.column.Bound && !this.row.IsEditing) {
                         throw new System.InvalidOperationException();
                     }
                 } else if (this.row.RowType == RowType.GroupHeader) {
                     throw new System.InvalidOperationException();
                 }
 
-                if (this.row.dbw && this.column.Bound && this.row.DataRow != null) {
-                    this.column.a(this.row.a(), value);
-                    value = this.row.a(this.column);
+                if (this.row.IsEditing && this.column.Bound && this.row.DataRow != null) {
+                    this.column.a(this.row.JNSBF, value);
+                    value = this.row.GetCellValue(this.column);
                 }
 
                 cellValue = value;
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX {
 
                     if (row != null) {
                         if (dataChanged) {
-                            row.b(true);
+                            row.SetDataChanged(true);
                         } else if (column.Bound) {
                             this.hasOwnValue = false;
 

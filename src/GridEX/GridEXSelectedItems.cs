@@ -19,14 +19,14 @@ namespace Janus.Windows.GridEX
         internal void MarkAll()
         {
             foreach (GridEXRow row in this.rows.Values)
-                row.dbi = true;
+                row.IsDirty = true;
         }
 
         internal void Add(GridEXRow row)
         {
-            if (this.rows.Contains(row.a()))
-                this.rows.Remove(row.a());
-            this.rows.Add(row.a(), row);
+            if (this.rows.Contains(row.JNSBF))
+                this.rows.Remove(row.JNSBF);
+            this.rows.Add(row.JNSBF, row);
         }
 
         internal GridEXRow this[JNSBF data]
@@ -62,7 +62,7 @@ namespace Janus.Windows.GridEX
             foreach (object key in this.rows.Keys)
             {
                 GridEXRow row = (GridEXRow)this.rows[key];
-                if (row.dbi)
+                if (row.IsDirty)
                     removeKeys.Add(key);
             }
             foreach (object key in removeKeys)
