@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
 									if (!cis.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 									if (cis.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.GetRows().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.cgg.a().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -449,7 +449,7 @@ namespace Janus.Windows.GridEX
 			if (n > cge - 1)
 				n = cge - 1;
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
 				if (rows.GetItem(i).GetTable() == currentTable)
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
 				if (rows.GetItem(i).GetTable() == currentTable)
@@ -504,7 +504,7 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = cgg.GetRows();
+				JNSCU rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
 					if (rows.GetItem(i).GetTable() == this.cis.Table)
@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
 						if (cit == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleCardExpanded(cis.GetInternalRow());
+								this.ToggleCardExpanded(cis.JNSBF);
 						}
 					}
 				}
@@ -618,8 +618,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandable() && cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -628,8 +628,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && !cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandable() && !cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -988,7 +988,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (this.cit == null)
 				{
-					if (cis.GetInternalRow().IsExpanded())
+					if (cis.JNSBF.IsExpanded())
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.cgg.GetRows().GetItem(row));
+			GridEXRow gridRow = this.g(this.cgg.a().GetItem(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1427,7 +1427,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.GetRows().GetNewRecord() == null && cge > 0)
+			if (row == -1 && cgg.a().GetNewRecord() == null && cge > 0)
 			{
 				row = 0;
 			}
@@ -1480,9 +1480,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (rowPosition == -1)
 				return;
-			this.cgg.GetRows().UpdateSelection(rowPosition);
-			if (this.cgg.GetRows().GetSelectedItems() != null)
-				this.cgg.GetRows().GetSelectedItems().OnSelectedItemsChanged(select);
+			this.cgg.a().UpdateSelection(rowPosition);
+			if (this.cgg.a().GetSelectedItems() != null)
+				this.cgg.a().GetSelectedItems().OnSelectedItemsChanged(select);
 		}
 
 		#endregion SelectRow
@@ -1702,7 +1702,7 @@ namespace Janus.Windows.GridEX
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.GetRowInfo(g, null, null, style2, this.GetFrozenColumnCount());				
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.GetFrozenColumnCount());				
 			
 				int frozenWidth = fg.a( this.GetFrozenColumnCount() );
 				Rectangle rect = ClientRectangle;
