@@ -303,7 +303,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			get
 			{
-				for (Control control = JNSBA.b(this); control != null; control = JNSBA.b(control))
+				for (Control control = JNSBA.GetParent(this); control != null; control = JNSBA.GetParent(control))
 				{
 					if (control is EditControlHost)
 					{
@@ -805,19 +805,19 @@ namespace Janus.Windows.GridEX.EditControls
 									break;
 								case 10:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.a().NumberFormat.NumberDecimalSeparator;
+									this.positions[num2].Value = JNSBA.GetCurrentCulture().NumberFormat.NumberDecimalSeparator;
 									break;
 								case 11:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.a().NumberFormat.NumberGroupSeparator;
+									this.positions[num2].Value = JNSBA.GetCurrentCulture().NumberFormat.NumberGroupSeparator;
 									break;
 								case 12:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.a().DateTimeFormat.TimeSeparator;
+									this.positions[num2].Value = JNSBA.GetCurrentCulture().DateTimeFormat.TimeSeparator;
 									break;
 								case 13:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.a().DateTimeFormat.DateSeparator;
+									this.positions[num2].Value = JNSBA.GetCurrentCulture().DateTimeFormat.DateSeparator;
 									break;
 								default:
 									isLiteral = true;
@@ -914,14 +914,14 @@ namespace Janus.Windows.GridEX.EditControls
 					}
 					if (this.IsCharAllowed(position, character, false))
 					{
-						string text = character.ToString(JNSBA.a());
+						string text = character.ToString(JNSBA.GetCurrentCulture());
 						switch (base.CharacterCasing)
 						{
 						case CharacterCasing.Upper:
-							text = text.ToUpper(JNSBA.a());
+							text = text.ToUpper(JNSBA.GetCurrentCulture());
 							break;
 						case CharacterCasing.Lower:
-							text = text.ToLower(JNSBA.a());
+							text = text.ToLower(JNSBA.GetCurrentCulture());
 							break;
 						}
 						this.positions[position].Value = text;
@@ -966,7 +966,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private bool IsCharAllowed(int position, char character, bool allowSeparatorEnd)
 		{
-			return this.positions[position].AnyChar || (this.positions[position].Digit && char.GetUnicodeCategory(character) == UnicodeCategory.DecimalDigitNumber) || (this.positions[position].Letter && (char.GetUnicodeCategory(character) == UnicodeCategory.LowercaseLetter || char.GetUnicodeCategory(character) == UnicodeCategory.UppercaseLetter)) || (this.positions[position].Space && char.GetUnicodeCategory(character) == UnicodeCategory.SpaceSeparator) || (this.positions[position].Sign && (character.ToString(JNSBA.a()) == bk.a("q") || character.ToString(JNSBA.a()) == bk.a("w")));
+			return this.positions[position].AnyChar || (this.positions[position].Digit && char.GetUnicodeCategory(character) == UnicodeCategory.DecimalDigitNumber) || (this.positions[position].Letter && (char.GetUnicodeCategory(character) == UnicodeCategory.LowercaseLetter || char.GetUnicodeCategory(character) == UnicodeCategory.UppercaseLetter)) || (this.positions[position].Space && char.GetUnicodeCategory(character) == UnicodeCategory.SpaceSeparator) || (this.positions[position].Sign && (character.ToString(JNSBA.GetCurrentCulture()) == bk.a("q") || character.ToString(JNSBA.GetCurrentCulture()) == bk.a("w")));
 		}
 
 		/// <summary>
@@ -1309,10 +1309,10 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private GridEX FindParentGrid()
 		{
-			Control control = JNSBA.b(this);
+			Control control = JNSBA.GetParent(this);
 			while (control != null && !(control is GridEX))
 			{
-				control = JNSBA.b(control);
+				control = JNSBA.GetParent(control);
 			}
 			return (GridEX)control;
 		}

@@ -211,7 +211,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 // Refreshes currentValue from the text before comparing, so the change test runs
                 // against what is displayed.
                 this.currentValue = this.Value;
-                if (JNSBA.a(value, this.currentValue, null, true) != 0) {
+                if (JNSBA.CompareValues(value, this.currentValue, null, true) != 0) {
                     this.currentValue = value;
                     this.RefreshText();
                     // Setting a value from code counts as unmodified. OnLostFocus restores the
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX.EditControls {
                     base.Text = ((System.IFormattable)this.currentValue).ToString(format, this.GetNumberFormat());
                 }
                 catch {
-                    base.Text = JNSBA.a(this.currentValue);
+                    base.Text = JNSBA.ToStringOrEmpty(this.currentValue);
                 }
             }
             else {
@@ -545,7 +545,7 @@ namespace Janus.Windows.GridEX.EditControls {
                         base.Text = "";
                     }
                     else {
-                        base.Text = JNSBA.a(this.Value);
+                        base.Text = JNSBA.ToStringOrEmpty(this.Value);
                     }
                     this.showingRawValue = false;
                 }
@@ -555,12 +555,12 @@ namespace Janus.Windows.GridEX.EditControls {
 
         [SpecialName]
         private bool IsInsideHost () {
-            Control ctrl = JNSBA.b(this);
+            Control ctrl = JNSBA.GetParent(this);
             while (ctrl != null) {
                 if (ctrl is EditControlHost) {
                     return true;
                 }
-                ctrl = JNSBA.b(ctrl);
+                ctrl = JNSBA.GetParent(ctrl);
             }
             return false;
         }
@@ -643,7 +643,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 if (!this.formatting) {
                     try {
                         object temp = this.ParseValue(Text);
-                        if (Janus.Windows.GridEX.Internal.JNSBA.a(temp, this.currentValue, null, true) != 0) {
+                        if (Janus.Windows.GridEX.Internal.JNSBA.CompareValues(temp, this.currentValue, null, true) != 0) {
                             this.OnValueChanged(EventArgs.Empty);
                         }
                     }
