@@ -9,11 +9,11 @@ namespace Janus.Windows.GridEX.EditControls
 	/// <summary>
 	/// The editor of the grid's current cell. It is placed over the cell and holds the edit
 	/// control that fits the column's edit type: a MaskEdit for text (with the column's input
-	/// mask), a check box, an IntegerUpDown, or the control a custom edit supplies. It reports the
-	/// edited value, whether the user changed it, and the keys, mouse and changes of its control
-	/// to the grid. An edit control placed in the host leaves the selection and the navigation
-	/// keys to it. The drop-down editors (value lists, calendar, multi-column lists) are not
-	/// hosted yet: their edit types are edited as text.
+	/// mask), the value list drop-down for combos, a check box,
+	/// an IntegerUpDown, or the control a custom edit supplies. It reports the edited value,
+	/// whether the user changed it, and the keys, mouse, drop-downs and changes of its control to
+	/// the grid. An edit control placed in the host leaves the selection and the navigation keys
+	/// to it. Dates and multi-column drop-downs are edited as text.
 	/// </summary>
 	internal class EditControlHost : Control
 	{
@@ -32,6 +32,8 @@ namespace Janus.Windows.GridEX.EditControls
 		private CheckBox checkEditor;
 
 		private IntegerUpDown upDownEditor;
+
+		private JNSAG listEditor;
 
 		private ControlStyle controlStyle;
 
@@ -56,6 +58,10 @@ namespace Janus.Windows.GridEX.EditControls
 		private EventHandler valueListSelectedValueChanged;
 
 		private EventHandler valueChanged;
+
+		internal event EventHandler DropDown;
+
+		internal event EventHandler<JNSAM> DropDownHide;
 
 		internal EditControlHost()
 		{
@@ -162,6 +168,10 @@ namespace Janus.Windows.GridEX.EditControls
 				{
 					return this.textEditor.Text;
 				}
+				if (this.editControl == this.listEditor)
+				{
+					return this.listEditor.NullableValue;
+				}
 				return null;
 			}
 		}
@@ -188,12 +198,19 @@ namespace Janus.Windows.GridEX.EditControls
 		}
 
 		/// <summary>
-		/// True when the typed text is missing from the column's list; the hosted editors have no
-		/// list.
+		/// True when the typed text is missing from the column's value list.
 		/// </summary>
 		internal bool NotInListEventUsed()
 		{
-			return false;
+			return this.editControl == this.listEditor && this.listEditor != null && this.listEditor.HasUnmatchedText;
+		}
+
+		private JNSV DropDownEditor
+		{
+			get
+			{
+				return this.editControl as JNSV;
+			}
 		}
 
 		/// <summary>
@@ -239,6 +256,10 @@ namespace Janus.Windows.GridEX.EditControls
 					}
 					this.upDownEditor.Value = number;
 				}
+				else if (this.editControl == this.listEditor && this.listEditor != null)
+				{
+					this.listEditor.SetValue(value == DBNull.Value ? null : value);
+				}
 				else if (this.editControl == this.textEditor && this.textEditor != null)
 				{
 					this.textEditor.Text = value == null || value == DBNull.Value ? "" : Convert.ToString(value, CultureInfo.CurrentCulture);
@@ -266,6 +287,10 @@ namespace Janus.Windows.GridEX.EditControls
 		internal void a(ControlStyle style)
 		{
 			this.controlStyle = style;
+			if (this.DropDownEditor != null)
+			{
+				this.DropDownEditor.SetColorScheme(style);
+			}
 		}
 
 		/// <summary>
@@ -325,6 +350,23 @@ namespace Janus.Windows.GridEX.EditControls
 					this.checkEditor.CheckedChanged += new EventHandler(this.OnEditorChanged);
 				}
 				editor = this.checkEditor;
+				break;
+			case EditType.Combo:
+			case EditType.DropDownList:
+			case EditType.ValueListUpDown:
+			case EditType.ValueListUpDownCombo:
+				if (this.listEditor == null)
+				{
+					this.listEditor = new JNSAG();
+					this.listEditor.Change += new EventHandler(this.OnEditorChanged);
+					this.listEditor.SelectedItemChanged += new EventHandler(this.ListEditor_SelectedItemChanged);
+					this.HookDropDown(this.listEditor);
+				}
+				this.listEditor.DropDownStyle = type == EditType.Combo || type == EditType.ValueListUpDownCombo ? EditStyle.Combo : EditStyle.DropDownList;
+				this.listEditor.ValueListItems = column.ValueList;
+				this.listEditor.SetColorScheme(this.controlStyle);
+				this.listEditor.SetUseThemes(this.useThemes);
+				editor = this.listEditor;
 				break;
 			case EditType.IntegerUpDown:
 			case EditType.IntegerUpDownCombo:
@@ -407,6 +449,36 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
+		private void HookDropDown(JNSV editor)
+		{
+			editor.DropDown += new EventHandler(this.Editor_DropDown);
+			editor.DropDownHide += new EventHandler<JNSAM>(this.Editor_DropDownHide);
+		}
+
+		private void Editor_DropDown(object sender, EventArgs e)
+		{
+			if (this.DropDown != null)
+			{
+				this.DropDown(this, e);
+			}
+		}
+
+		private void Editor_DropDownHide(object sender, JNSAM e)
+		{
+			if (this.DropDownHide != null)
+			{
+				this.DropDownHide(this, e);
+			}
+		}
+
+		private void ListEditor_SelectedItemChanged(object sender, EventArgs e)
+		{
+			if (!this.loading && this.valueListSelectedValueChanged != null)
+			{
+				this.valueListSelectedValueChanged(this, e);
+			}
+		}
+
 		private void Hook(Control editor)
 		{
 			editor.KeyDown += new KeyEventHandler(this.Editor_KeyDown);
@@ -461,13 +533,18 @@ namespace Janus.Windows.GridEX.EditControls
 		}
 
 		/// <summary>
-		/// Called when the edit starts at once (a click on the cell): a check box turns.
+		/// Called when the edit starts at once (a click on the cell): a check box turns, a
+		/// drop-down opens.
 		/// </summary>
 		internal void k()
 		{
 			if (this.editControl == this.checkEditor && this.checkEditor != null)
 			{
 				this.checkEditor.Checked = !this.checkEditor.Checked;
+			}
+			else
+			{
+				this.ShowDropDown();
 			}
 		}
 
@@ -500,27 +577,27 @@ namespace Janus.Windows.GridEX.EditControls
 		}
 
 		/// <summary>
-		/// Whether a drop-down of the editor is open; the hosted editors have none.
+		/// Whether the drop-down of the editor is open.
 		/// </summary>
 		internal bool s()
 		{
-			return false;
+			return this.DropDownEditor != null && this.DropDownEditor.IsDroppedDown;
 		}
 
 		internal void c(bool droppedDown)
 		{
-			if (droppedDown)
+			if (this.DropDownEditor != null)
 			{
-				this.ShowDropDown();
+				this.DropDownEditor.DroppedDown = droppedDown;
 			}
 		}
 
 		/// <summary>
-		/// The open drop-down control; the hosted editors have none.
+		/// The open drop-down control, or null.
 		/// </summary>
 		internal Control t()
 		{
-			return null;
+			return this.s() ? this.DropDownEditor.GetDropControl() : null;
 		}
 
 		/// <summary>
@@ -532,13 +609,18 @@ namespace Janus.Windows.GridEX.EditControls
 			{
 				((TextBoxBase)this.editControl).SelectAll();
 			}
+			else if (this.DropDownEditor != null)
+			{
+				this.DropDownEditor.SetSelection(0, this.DropDownEditor.Text.Length);
+			}
 		}
 
 		/// <summary>
-		/// Opens the drop-down of the editor; the hosted editors have none.
+		/// Opens the drop-down of the editor, if it has one.
 		/// </summary>
 		internal void ShowDropDown()
 		{
+			this.c(true);
 		}
 
 		/// <summary>
@@ -589,6 +671,11 @@ namespace Janus.Windows.GridEX.EditControls
 					this.textEditor.SelectedText = keyChar.ToString();
 				}
 			}
+			else if (this.DropDownEditor != null && this.DropDownEditor.DropDownStyle == EditStyle.Combo)
+			{
+				this.DropDownEditor.Text = keyChar.ToString();
+				this.DropDownEditor.SetSelection(1, 1);
+			}
 			else if (this.editControl == this.checkEditor && this.checkEditor != null && keyChar == ' ')
 			{
 				this.checkEditor.Checked = !this.checkEditor.Checked;
@@ -604,6 +691,10 @@ namespace Janus.Windows.GridEX.EditControls
 			if (this.upDownEditor != null)
 			{
 				this.upDownEditor.ControlThemedAreas = useThemes ? ControlThemedAreas.All : ControlThemedAreas.None;
+			}
+			if (this.listEditor != null)
+			{
+				this.listEditor.SetUseThemes(useThemes);
 			}
 		}
 

@@ -90,7 +90,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 			this.dropDownList.ShowDropDown(rectangle, this);
 			this.Cursor = Cursors.Arrow;
-			JNSBA.SetControlVisible(this.dropDownList, setCapture);
+			JNSBA.SetCapture(this.dropDownList, setCapture);
 		}
 
 		protected internal override Control GetDropControl()
@@ -135,7 +135,7 @@ namespace Janus.Windows.GridEX.EditControls
 				if (this.innerEditBox != null)
 				{
 					this.SetSelection(this.Text.Length, 0);
-					JNSBA.gos(this.innerEditBox);
+					JNSBA.FocusControl(this.innerEditBox);
 				}
 			}
 			this.Cursor = Cursors.Default;
@@ -147,7 +147,7 @@ namespace Janus.Windows.GridEX.EditControls
 			base.OnMouseUp(me);
 			if (base.IsDroppedDown)
 			{
-				JNSBA.SetControlVisible(this.dropDownList, true);
+				JNSBA.SetCapture(this.dropDownList, true);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX.EditControls
 				Point mousePosition = Control.MousePosition;
 				if (this.dropDownList.Bounds.Contains(mousePosition.X, mousePosition.Y))
 				{
-					JNSBA.SetControlVisible(this.dropDownList, true);
+					JNSBA.SetCapture(this.dropDownList, true);
 				}
 			}
 		}
@@ -417,7 +417,7 @@ namespace Janus.Windows.GridEX.EditControls
 							value = "";
 						}
 						string text = "";
-						text = JNSBA.ActiveXToString(value);
+						text = JNSBA.ToStringOrEmpty(value);
 						((NumericEdit)this.innerEditBox).Text = text;
 						this.Text = this.innerEditBox.Text;
 					}
@@ -448,12 +448,12 @@ namespace Janus.Windows.GridEX.EditControls
 							}
 							if (this.SelectedItem == null)
 							{
-								this.Text = JNSBA.ActiveXToString(value);
+								this.Text = JNSBA.ToStringOrEmpty(value);
 							}
 						}
 						else
 						{
-							this.Text = JNSBA.ActiveXToString(value);
+							this.Text = JNSBA.ToStringOrEmpty(value);
 						}
 					}
 					if (!this.settingValue)
@@ -503,7 +503,7 @@ namespace Janus.Windows.GridEX.EditControls
 				// A value with no matching item still shows as text so it is not lost from view.
 				if (this.selectedItem == null && value != null)
 				{
-					this.Text = JNSBA.ActiveXToString(value);
+					this.Text = JNSBA.ToStringOrEmpty(value);
 				}
 			}
 			else if (this.innerEditBox is NumericEdit)
@@ -520,7 +520,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else
 				{
-					base.Text = JNSBA.ActiveXToString(this.currentValue);
+					base.Text = JNSBA.ToStringOrEmpty(this.currentValue);
 				}
 			}
 			else
@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else
 				{
-					this.innerEditBox.Text = JNSBA.ActiveXToString(this.currentValue);
+					this.innerEditBox.Text = JNSBA.ToStringOrEmpty(this.currentValue);
 					((TextBoxBase)this.innerEditBox).SelectAll();
 				}
 				base.Text = this.innerEditBox.Text;

@@ -37,5 +37,47 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			return IntPtr.Zero;
 		}
+
+		/// <summary>
+		/// SetParent: moves the window of hWnd under hWndNewParent, or makes it a window of its
+		/// own when that is zero. Returns the handle of the former parent.
+		/// </summary>
+		internal static IntPtr gwb(IntPtr hWnd, IntPtr hWndNewParent)
+		{
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+			{
+				return IntPtr.Zero;
+			}
+			IntPtr previous = control.Parent != null ? control.Parent.Handle : IntPtr.Zero;
+			control.Parent = hWndNewParent == IntPtr.Zero ? null : Control.FromHandle(hWndNewParent);
+			return previous;
+		}
+
+		/// <summary>
+		/// SetWindowPos. Flag 1 keeps the size, 2 the place; -1 as hWndInsertAfter puts the window
+		/// on top, which a window of its own is when shown.
+		/// </summary>
+		internal static bool a(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags)
+		{
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+			{
+				return false;
+			}
+			if ((flags & 2) == 0)
+			{
+				control.Location = new System.Drawing.Point(x, y);
+			}
+			if ((flags & 1) == 0)
+			{
+				control.Size = new System.Drawing.Size(cx, cy);
+			}
+			if (hWndInsertAfter == new IntPtr(-1))
+			{
+				control.BringToFront();
+			}
+			return true;
+		}
 	}
 }

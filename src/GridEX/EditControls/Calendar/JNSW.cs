@@ -24,17 +24,17 @@ internal class JNSW : JNSV
 
 	public JNSW()
 	{
-		this.formatProvider = JNSBA.a();
+		this.formatProvider = JNSBA.GetCurrentCulture();
 		this.SetStyle(ControlStyles.DoubleBuffer, true);
 		this.InitializeCalendar();
-		this.a(EditStyle.Combo);
+		this.DropDownStyle = EditStyle.Combo;
 	}
 	
 	private void InitializeCalendar(){
 		this.calendar = this.CreateCalendar();
 		this.calendar.a("");
 		this.calendar.b("");
-		this.calendar.bfz = this.D();
+		this.calendar.bfz = this.GetColorScheme();
 		this.calendar.Visible = false;
 	}
 	
@@ -79,7 +79,7 @@ internal class JNSW : JNSV
 	/// </summary>
 	protected override void OnDropHide(bool cancel)
 	{
-		JNSBA.gos(this);
+		JNSBA.FocusControl(this);
 		if (!cancel){
 			if (this.calendar.y() == null){
 				this.SelectedDate = null;
@@ -93,7 +93,7 @@ internal class JNSW : JNSV
 					date = date.Add(((DateTime)this.selectedValue).TimeOfDay);
 				this.SelectedDate = date;
 					
-				this.a(Text.Length, 0);
+				this.SetSelection(Text.Length, 0);
 				// The event carries the bare calendar date, without the time kept in SelectedDate.
 				this.OnDateSelected(new JNSAC((DateTime)this.calendar.y()));
 			}
@@ -114,7 +114,7 @@ internal class JNSW : JNSV
 	protected override void DropListControl(bool setCapture)
 	{
 		base.DropListControl(setCapture);
-		Rectangle rectangle = this.E();
+		Rectangle rectangle = this.GetDropDownBounds();
 		rectangle.Location = this.PointToScreen(rectangle.Location);
 
 		// The DateTime cast throws if the stored value is not a DateTime, so the calendar falls
@@ -131,13 +131,13 @@ internal class JNSW : JNSV
 		}
 		this.calendar.a(this.bfp);
 		this.calendar.a(rectangle, this);
-		JNSBA.a(this.calendar, setCapture);
+		JNSBA.SetCapture(this.calendar, setCapture);
 	}
 	
 	protected override void OnMouseUp(MouseEventArgs me) {
 		base.OnMouseUp (me);
-		if (i())
-			JNSBA.a(this.calendar, true);
+		if (IsDroppedDown)
+			JNSBA.SetCapture(this.calendar, true);
 	}
 	
 	
@@ -164,7 +164,7 @@ internal class JNSW : JNSV
 	{
 		// While the calendar is open it takes every dialog key except Tab, so Tab can still move
 		// focus out.
-		if (this.i() && keyData != Keys.Tab)
+		if (this.IsDroppedDown && keyData != Keys.Tab)
 			return this.calendar.a(keyData);
 		return base.ProcessDialogKey (keyData);
 	}
@@ -233,7 +233,7 @@ internal class JNSW : JNSV
 		// Stops OnTextChanged from raising OnChange for a display-only reformat. modified is still
 		// set.
 		this.reformatting = true;
-		if (JNSBA.gou(this.selectedValue))
+		if (JNSBA.IsNullOrDBNull(this.selectedValue))
 			base.Text = "";
 		else if (this.formatString.Length > 0)
 			base.Text = ((DateTime)this.selectedValue).ToString(this.formatString, this.formatProvider);
@@ -328,9 +328,9 @@ internal class JNSW : JNSV
 	protected override void OnControlStyleChanged()
 	{
 		if (this.calendar != null){
-			this.calendar.bfz = this.D();
-			if (this.D() != null && this.D().ccn is Control)
-				calendar.Font = ((Control)this.D().ccn).Font;
+			this.calendar.bfz = this.GetColorScheme();
+			if (this.GetColorScheme() != null && this.GetColorScheme().ccn is Control)
+				calendar.Font = ((Control)this.GetColorScheme().ccn).Font;
 		}
 	}
 }
