@@ -5,66 +5,68 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal struct DateCoverage
+    internal struct JNSY
     {
         private object _Start;
         private object _End;
 
-        public DateCoverage(object Start, object End)
+        public JNSY(object Start, object End)
         {
             _Start = Start;
             _End = End;
         }
 
-        public object Start
+        public object a()
         {
-            get { return _Start; }
-            set
-            {
+            return _Start;
+        }
+
+        public void a(object value)
+        {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
                 _Start = value;
-            }
         }
 
-        public object End
+        public object b()
         {
-            get { return _End; }
-            set
-            {
+            return _End;
+        }
+
+        public void b(object value)
+        {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
                 _End = value;
-            }
         }
     }
 
-    internal class MonthCoverage
+    internal class JNSZ
     {
-        private DateCoverage _coverage;
+        private JNSY _coverage;
         private DateTime _month;
         private int _year;
         private int _month_number;
         private int _offset;
-        private GridEXCalendarAppearance _appearance;
-        private DayRepresentation[] _weeksbars;
-        private DayRepresentation[,] _days;
+        private JNSBB _appearance;
+        private JNSAA[] _weeksbars;
+        private JNSAA[,] _days;
         private Size _dayAreaSize;
         private Size _dayAreaSize2;
 
-        internal MonthCoverage()
+        internal JNSZ()
         {
-            this._weeksbars = new DayRepresentation[7];
-            this._days = new DayRepresentation[6, 7];
+            this._weeksbars = new JNSAA[7];
+            this._days = new JNSAA[6, 7];
 
             for (int j = 0; j < 7; j++)
             {
-                this._weeksbars[j] = new DayRepresentation();
+                this._weeksbars[j] = new JNSAA();
                 for (int i = 0; i < 6; i++)
-                    this._days[i, j] = new DayRepresentation();
+                    this._days[i, j] = new JNSAA();
             }
-            this._appearance.Visible = true;
-            this._appearance.Enabled = true;
+            this._appearance.c = true;
+            this._appearance.d = true;
         }
 
         internal int Year
@@ -94,23 +96,23 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        internal GridEXCalendarAppearance Appearance
+        internal JNSBB Appearance
         {
             get { return _appearance; }
         }
 
         internal Rectangle Bounds
         {
-            get { return _appearance.DefaultBounds; }
-            set { _appearance.DefaultBounds = value; }
+            get { return _appearance.bvn; }
+            set { _appearance.bvn = value; }
         }
 
-        internal DayRepresentation GetWeekBar(int index)
+        internal JNSAA GetWeekBar(int index)
         {
             return _weeksbars[index];
         }
 
-        internal DayRepresentation GetDay(int row, int column)
+        internal JNSAA GetDay(int row, int column)
         {
             return this._days[row, column];
         }
@@ -129,19 +131,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (date == null)
                 return false;
-            if (GridEXCulture.Compare(date, _coverage.Start) > 0 && GridEXCulture.Compare(date, _coverage.End) < 0)
+            if (JNSBA.CompareDates(date, _coverage.a()) > 0 && JNSBA.CompareDates(date, _coverage.b()) < 0)
                 return true;
             return false;
         }
 
-        internal DateCoverage Coverage
+        internal JNSY Coverage
         {
             get { return _coverage; }
         }
 
-        internal DayRepresentation GetDay(object date)
+        internal JNSAA GetDay(object date)
         {
-            if (date is DateTime && (GridEXCulture.Compare(date, _coverage.Start) >= 0 && GridEXCulture.Compare(date, _coverage.End) <= 0))
+            if (date is DateTime && (JNSBA.CompareDates(date, _coverage.a()) >= 0 && JNSBA.CompareDates(date, _coverage.b()) <= 0))
             {
                 DateTime day = (DateTime)date;
                 int row;
@@ -158,10 +160,69 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return null;
         }
 
-        internal DayRepresentation HitTest(int x, int y)
+        /// <summary>
+        /// Lays the month out from origin: under the header (Bounds) a row of day names, then six
+        /// weeks of day cells, then room for the Today and None buttons. Both side margins are
+        /// marginWidth wide.
+        /// </summary>
+        internal void a(int dayWidth, int dayHeight, int marginWidth, Point origin)
         {
-            DayRepresentation firstDay = this._days[0, 0];
-            DayRepresentation lastDay = this._days[5, 6];
+            int left = origin.X + marginWidth + 1;
+            int top = this.Bounds.Bottom + 2;
+            for (int j = 0; j < 7; j++)
+            {
+                this._weeksbars[j].Bounds = new Rectangle(left + j * dayWidth, top, dayWidth, dayHeight);
+                this._weeksbars[j].DayBar = true;
+                for (int i = 0; i < 6; i++)
+                    this._days[i, j].Bounds = new Rectangle(left + j * dayWidth, top + (i + 1) * dayHeight, dayWidth, dayHeight);
+            }
+            this._dayAreaSize2 = new Size(dayWidth, dayHeight);
+            int bottom = top + 7 * dayHeight + 4 + dayHeight + 8;
+            this._dayAreaSize = new Size(marginWidth * 2 + dayWidth * 7 + 2, bottom - origin.Y);
+        }
+
+        /// <summary>
+        /// Shows the month of date, its weeks starting on firstDayOfWeek: the days of the month and
+        /// the trailing days of the months around it that fill the six weeks.
+        /// </summary>
+        internal void a(DateTime date, DayOfWeek firstDayOfWeek)
+        {
+            this._year = date.Year;
+            this._month_number = date.Month;
+            DateTime first = new DateTime(date.Year, date.Month, 1);
+            int lead = ((int)first.DayOfWeek - (int)firstDayOfWeek + 7) % 7;
+            // The first day shown is a whole week before when the month starts the week, so
+            // trailing days show on both sides.
+            if (lead == 0 && first > DateTime.MinValue.AddDays(7))
+                lead = 7;
+            DateTime day = first >= DateTime.MinValue.AddDays(lead) ? first.AddDays(-lead) : first;
+            this._month = day;
+            for (int i = 0; i < 6; i++)
+            {
+                for (int j = 0; j < 7; j++)
+                {
+                    JNSAA cell = this._days[i, j];
+                    cell.Date = day;
+                    cell.Text = day.Day.ToString(GridEXCulture.Calendar);
+                    cell.Trailing = day.Month != this._month_number;
+                    cell.Visible = true;
+                    cell.Selected = false;
+                    cell.Bold = false;
+                    if (i < 5 || j < 6)
+                    {
+                        if (day >= DateTime.MaxValue.AddDays(-1))
+                            break;
+                        day = day.AddDays(1);
+                    }
+                }
+            }
+            this._coverage = new JNSY(this._days[0, 0].Date, this._days[5, 6].Date);
+        }
+
+        internal JNSAA HitTest(int x, int y)
+        {
+            JNSAA firstDay = this._days[0, 0];
+            JNSAA lastDay = this._days[5, 6];
 
             if (y < firstDay.Bounds.Top || y > lastDay.Bounds.Bottom)
                 return null;
@@ -176,7 +237,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class DayRepresentation
+    internal class JNSAA
     {
         private DateTime _Date;
         private bool _dayBar;
@@ -185,8 +246,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private string _text;
         private bool _visible;
         private bool _selected;
+        private bool _trailing;
+        private bool _bold;
 
-        internal DayRepresentation()
+        internal JNSAA()
         {
         }
 
@@ -231,21 +294,39 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             get { return _selected; }
             set { _selected = value; }
         }
+
+        /// <summary>
+        /// The day belongs to the month before or after the shown one.
+        /// </summary>
+        internal bool Trailing
+        {
+            get { return _trailing; }
+            set { _trailing = value; }
+        }
+
+        /// <summary>
+        /// The day is a marked date, drawn bold.
+        /// </summary>
+        internal bool Bold
+        {
+            get { return _bold; }
+            set { _bold = value; }
+        }
     }
 
-    internal class MonthsCalendarWindow : Control
+    internal class JNSAB : Control
     {
         private Timer _tick;
-        internal GridEXCalendarForm _dropDown;
+        internal JNSX bip;
         private int delta;
         protected int monthHeight;
-        internal Color CoverageBackColor;
-        internal Color CoverageForeColor;
+        internal Color bis;
+        internal Color bit;
         private object _selection;
         private DateTime _month;
         private IntPtr parenzt;
 
-        public MonthsCalendarWindow()
+        public JNSAB()
         {
             SetStyle(ControlStyles.DoubleBuffer, true);
             this.InitComponent();
@@ -338,11 +419,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     && currentMonth.Month == ((DateTime)this._selection).Month
                     && currentMonth.Year == ((DateTime)this._selection).Year)
                 {
-                    Brush selectBackBrush = new SolidBrush(this.CoverageBackColor);
+                    Brush selectBackBrush = new SolidBrush(this.bis);
                     e.Graphics.FillRectangle(selectBackBrush, itemRect);
                     selectBackBrush.Dispose();
 
-                    Brush selectForeBrush = new SolidBrush(CoverageForeColor);
+                    Brush selectForeBrush = new SolidBrush(bit);
                     e.Graphics.DrawString(currentMonth.ToString(GridEXCulture.MonthNameColumnFormat, System.Windows.Forms.Application.CurrentCulture), this.Font, selectForeBrush, itemRect, format);
                     selectForeBrush.Dispose();
                 }
@@ -357,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             backBrush.Dispose();
             backBrush = null;
 
-            GridEXCulture.RenderRectangle(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
+            JNSBA.DrawFlatBorder(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
         }
 
         /// <summary>
@@ -442,10 +523,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Month = month.AddMonths(-3);
 
             // Show window.
-            this.parenzt = NativeMethods.SetParent(this.Handle, IntPtr.Zero);
+            this.parenzt = JNSDJ.gwb(this.Handle, IntPtr.Zero);
             this.Location = location;
-            NativeMethods.SetWindowPos(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
-            GridEXCulture.SetCapture(this, true);
+            JNSDJ.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
+            JNSBA.SetCapture(this, true);
         }
 
         /// <summary>
@@ -453,18 +534,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         internal void PerformClose(bool cancel)
         {
-            NativeMethods.SetParent(this.Handle, this.parenzt);
+            JNSDJ.gwb(this.Handle, this.parenzt);
             this.parenzt = IntPtr.Zero;
-            this._dropDown.PerformConfirm(this.Selection);
+            this.bip.a(this.Selection);
         }
         #endregion
     }
 
-    internal class EditControlEventArgs : EventArgs
+    internal class JNSAC : EventArgs
     {
         private DateTime _selectedValue;
 
-        public EditControlEventArgs(DateTime date)
+        public JNSAC(DateTime date)
         {
             this._selectedValue = date;
         }

@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else
                     {
-                        JNSBA.a(this, true);
+                        JNSBA.SetCapture(this, true);
                     }
                     todayButtonCaptured = false;
                     // Focus is restored through a short timer, so it happens after the current
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     {
                         // During a drag, the range always runs from the fixed anchor to the day
                         // under the cursor. a(JNSY) reorders and clamps it.
-                        a(new JNSY(rangeAnchor, day.a()));
+                        a(new JNSY(rangeAnchor, day.Date));
                     }
                     return;
                 }
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     bounds = ClientRectangle;
                     if (!bounds.Contains(e.X, e.Y))
                     {
-                        JNSBA.a(this, false);
+                        JNSBA.SetCapture(this, false);
                         g(true);
                         return;
                     }
@@ -302,8 +302,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // The month offset is kept for a(object), which subtracts it in months. With
                     // offset 2 and April picked, the first displayed month becomes February, so
                     // April lands in the panel that was clicked.
-                    pickerMonthOffset = month.a();
-                    JNSBB header = month.a();
+                    pickerMonthOffset = month.Offset;
+                    JNSBB header = month.Appearance;
                     Rectangle pickerBounds = header.bvn;
                     // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
                     // covers exactly the area that opened it.
@@ -313,7 +313,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     monthPicker.BackColor = bfz.WindowColor;
                     monthPicker.ForeColor = bfz.WindowTextColor;
                     monthPicker.Font = Font;
-                    monthPicker.a(new DateTime(month.c(), month.b(), 1));
+                    monthPicker.Month = new DateTime(month.Year, month.Month, 1);
                     monthPicker.bis = SystemColors.Highlight;
                     monthPicker.bit = SystemColors.HighlightText;
                     // A selection back color that is empty or fully transparent falls back to
@@ -335,7 +335,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         }
                         else monthPicker.bit = SystemColors.WindowText;
                     }
-                    monthPicker.a(pickerLocation, pickerBounds.Size, (DateTime)monthPicker.b());
+                    monthPicker.PerformShow(pickerLocation, pickerBounds.Size, monthPicker.Month);
                     return;
                 }
                 JNSAA day = GetDayAt(e.X, e.Y);
@@ -348,11 +348,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         case SelectionStyleEnum.Free:
                             break;
                         case SelectionStyleEnum.Single:
-                            c(day.a());
+                            c(day.Date);
                             break;
                         case SelectionStyleEnum.Range:
-                            rangeAnchor = day.a();
-                            a(new JNSY(day.a(), day.a()));
+                            rangeAnchor = day.Date;
+                            a(new JNSY(day.Date, day.Date));
                             selectingRange = true;
                             break;
                         default:
@@ -387,13 +387,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 // The panel is found by dividing by the panel size. With 180 px panels, x 400 is
                 // column 2, which is past a two-column grid and gives null.
-                int row = (y / monthLayout.a().Height);
-                int column = (x / monthLayout.a().Width);
+                int row = (y / monthLayout.DayAreaSize.Height);
+                int column = (x / monthLayout.DayAreaSize.Width);
                 // validate
                 if (row > monthRows - 1 || column > monthColumns - 1)
                     return null;
                 JNSZ month = months[row, column];
-                return month.b(x, y);
+                return month.HitTest(x, y);
             }
             catch
             {
@@ -414,18 +414,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (settings != null && settings.bwo == VisualStyle.Office2003)
             {
                 Pen borderPen = new Pen(settings.a().a(GridColors.ControlBorder));
-                bounds = JNSBA.a(graphics, borderPen, bounds);
+                bounds = JNSBA.DrawFlatBorder(graphics, borderPen, bounds);
                 borderPen.Dispose();
                 return;
             }
             if (settings != null && settings.bwp)
             {
                 Pen themedPen = new Pen(settings.a().a(GridColors.ControlBorder));
-                JNSBA.a(graphics, themedPen, bounds);
+                JNSBA.DrawFlatBorder(graphics, themedPen, bounds);
                 themedPen.Dispose();
                 return;
             }
-            JNSBA.a(graphics, bfz, bounds, BorderStyle.Flat);
+            JNSBA.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
         }
 
         private void PaintCalendar(Graphics graphics)
@@ -440,11 +440,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 PaintDays(graphics, month);
                 // The separator runs 2 px below the sixth week row, from its first cell to its
                 // seventh.
-                Rectangle cell = month.a(5, 0).a();
+                Rectangle cell = month.GetDay(5, 0).Bounds;
                 int lineY = cell.Bottom + 2;
-                cell = month.a(5, 0).a();
+                cell = month.GetDay(5, 0).Bounds;
                 int left = cell.X;
-                cell = month.a(5, 6).a();
+                cell = month.GetDay(5, 6).Bounds;
                 int right = cell.Right;
                 if (visualSettings.bwp)
                 {
@@ -516,7 +516,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 graphics.FillRectangle(background, button.bvn);
                 background.Dispose();
                 Pen borderPen = new Pen(visualSettings.a().a(GridColors.ControlBorder));
-                JNSBA.a(graphics, borderPen, button.bvn);
+                JNSBA.DrawFlatBorder(graphics, borderPen, button.bvn);
                 borderPen.Dispose();
                 DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
             }
@@ -524,7 +524,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintMonthHeader(Graphics graphics, JNSZ month)
         {
-            JNSBB header = month.a();
+            JNSBB header = month.Appearance;
             Rectangle bounds = header.bvn;
             if (visualSettings.bwo == VisualStyle.Office2003)
             {
@@ -532,25 +532,25 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 graphics.FillRectangle(brush, bounds);
                 brush.Dispose();
                 brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderText));
-                DrawText(graphics, month.a(), Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
+                DrawText(graphics, month.Title, Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
                 brush.Dispose();
             }
             else if (visualSettings.bwp)
             {
-                PaintThemedMonthHeader(graphics, month, month.a());
+                PaintThemedMonthHeader(graphics, month, month.Bounds);
             }
             else
             {
-                header = month.a();
+                header = month.Appearance;
                 bfz.a(graphics, bounds, header.b, header.bvo);
-                DrawText(graphics, month.a(), Font, bfz.b(), bounds, StringAlignment.Center, StringAlignment.Center, false);
+                DrawText(graphics, month.Title, Font, bfz.b(), bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
             // Scroll arrows are squares as tall as the header, one at each end.
             Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
-            header = month.a();
+            header = month.Appearance;
             bfz.b(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
             arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
-            header = month.a();
+            header = month.Appearance;
             bfz.b(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
         }
 
@@ -603,7 +603,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     JNSZ month = months[row, column];
-                    JNSBB header = month.a();
+                    JNSBB header = month.Appearance;
                     Rectangle bounds = header.bvn;
                     // The header is inset 12 px at each side and 1 px top and bottom before hit
                     // testing, trimming the ends where the arrows are drawn.
@@ -638,8 +638,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Rectangle dayBounds;
             while (index < 7)
             {
-                day = month.gnx(index);
-                dayBounds = day.a();
+                day = month.GetWeekBar(index);
+                dayBounds = day.Bounds;
                 dayBounds.Height--;
                 graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
                 graphics.DrawString(dayNames[index], base.Font, bfz.g(), dayBounds, format);
@@ -674,14 +674,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int column = 0; column < 7; column++)
                 {
-                    day = month.a(index, column);
-                    dayBounds = day.a();
+                    day = month.GetDay(index, column);
+                    dayBounds = day.Bounds;
                     bool selected;
                     // Single style compares each cell with selectedDate. Other styles use the flag
                     // set by a(JNSY).
                     if (selectionStyle == SelectionStyleEnum.Single)
                     {
-                        if (day.a() == selectedDate)
+                        if (day.Date == selectedDate)
                         {
                             selected = true;
                         }
@@ -691,16 +691,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         }
                     }
                     else 
-                        selected = day.d();
+                        selected = day.Selected;
                     Brush textBrush;
-                    // Highlight and text appear only where day.b() is true; other cells stay
+                    // Highlight and text appear only where day.Visible is true; other cells stay
                     // blank.
-                    if (selected && day.b())
+                    if (selected && day.Visible)
                     {
                         graphics.FillRectangle(selectedBackBrush, dayBounds);
                         textBrush = selectedTextBrush;
                     }
-                    else if (day.a())
+                    else if (day.Trailing)
                     {
                         textBrush = bfz.e();
                     }
@@ -713,10 +713,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     {
                         textBrush = bfz.g();
                     }
-                    if (day.b())
+                    if (day.Visible)
                     {
                         Font font;
-                        if (day.c())
+                        if (day.Bold)
                         {
                             font = boldFont;
                         }
@@ -724,8 +724,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         {
                             font = base.Font;
                         }
-                        graphics.DrawString(day.a(), font, textBrush, dayBounds, format);
-                        if (showTodayBorder && day.a() == DateTime.Today)
+                        graphics.DrawString(day.Text, font, textBrush, dayBounds, format);
+                        if (showTodayBorder && day.Date == DateTime.Today)
                         {
                             Pen todayPen = new Pen(todayBorderColor);
                             graphics.DrawRectangle(todayPen, dayBounds);
@@ -752,12 +752,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void PaintThemedMonthHeader(Graphics graphics, JNSZ month, Rectangle bounds)
         {
             GridEXColumn column = new GridEXColumn();
-            column.Caption = month.a();
+            column.Caption = month.Title;
             JNSCK item = new JNSCK(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
-            JNSBB header = month.a();
-            item.bzm = header.b;
-            header = month.a();
-            item.bzn = header.bvo;
+            JNSBB header = month.Appearance;
+            item.IsHot = header.b;
+            header = month.Appearance;
+            item.IsPressed = header.bvo;
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
             style.ForeColor = visualSettings.a().a(GridColors.HeaderText);
@@ -841,7 +841,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     headerBounds.Height -= 4;
                     headerBounds.Inflate(-4, 0);
                 }
-                monthLayout.a(headerBounds);
+                monthLayout.Bounds = headerBounds;
                 monthLayout.a(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
                 graphics.Dispose();
                 graphics = null;
@@ -853,7 +853,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void UpdateDayNames()
         {
-            System.Globalization.DateTimeFormatInfo format = JNSBA.a().DateTimeFormat;
+            System.Globalization.DateTimeFormatInfo format = JNSBA.GetCurrentCulture().DateTimeFormat;
             int day;
             if (firstDayOfWeek == DaysOfWeekEnum.Default)
             {
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         protected internal void m()
         {
             Rectangle bounds = ClientRectangle;
-            System.Drawing.Size monthSize = monthLayout.a();
+            System.Drawing.Size monthSize = monthLayout.DayAreaSize;
             int oldRows = monthRows;
             int oldColumns = monthColumns;
             monthColumns = bounds.Width / monthSize.Width;
@@ -944,7 +944,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         private void SetMonthGrid(int rows, int columns)
         {
-            System.Drawing.Size monthSize = monthLayout.a();
+            System.Drawing.Size monthSize = monthLayout.DayAreaSize;
             int oldRows = monthRows;
             int oldColumns = monthColumns;
             monthColumns = columns;
@@ -1064,7 +1064,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 a(((DateTime)date).AddMonths(-pickerMonthOffset));
             }
-            JNSBA.a(this, true);
+            JNSBA.SetCapture(this, true);
         }
 
         public DateTime[] v()
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
 
         /// <summary>
-        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.a results
+        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.CompareDates results
         /// are used only by their sign.
         /// </summary>
         private JNSZ GetMonthForDate(object date)
@@ -1101,7 +1101,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
@@ -1110,9 +1110,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     JNSZ month = months[row, column];
-                    if (JNSBA.a(date, month.a().a()) >= 0)
+                    if (JNSBA.CompareDates(date, month.Coverage.a()) >= 0)
                     {
-                        if (JNSBA.a(date, month.a().b()) <= 0)
+                        if (JNSBA.CompareDates(date, month.Coverage.b()) <= 0)
                         {
                             return month;
                         }
@@ -1181,14 +1181,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
             JNSZ month = GetMonthForDate(date);
             if (month != null)
             {
-                return month.gny(date);
+                return month.GetDay(date);
             }
             return null;
         }
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             JNSAA day = GetDayForDate(date);
             if (day != null)
             {
-                InvalidateRectangle(day.a());
+                InvalidateRectangle(day.Bounds);
             }
         }
 
@@ -1278,7 +1278,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             JNSY newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
-            if (JNSBA.a(newRange.a(), newRange.b()) > 0)
+            if (JNSBA.CompareDates(newRange.a(), newRange.b()) > 0)
             {
                 DateTime start = (DateTime)newRange.a();
                 newRange.a(newRange.b());
@@ -1297,7 +1297,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     anchor = (DateTime)newRange.a();
                     newRange.b(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (JNSBA.a(rangeAnchor, newRange.a()) < 0)
+                else if (JNSBA.CompareDates(rangeAnchor, newRange.a()) < 0)
                 {
                     anchor = (DateTime)rangeAnchor;
                     newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
@@ -1319,13 +1319,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     JNSAA day = GetDayForDate(date);
                     if (day != null)
                     {
-                        day.d(false);
-                        region.Union(day.a());
+                        day.Selected = false;
+                        region.Union(day.Bounds);
                         day = null;
                     }
                     date = date.AddDays(1);
@@ -1345,13 +1345,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     JNSAA day = GetDayForDate(date);
                     if (day != null)
                     {
-                        day.d(true);
-                        region.Union(day.a());
+                        day.Selected = true;
+                        region.Union(day.Bounds);
                         day = null;
                     }
                     date = date.AddDays(1);
@@ -1532,7 +1532,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (Visible)
             {
-                JNSBA.a(this, true);
+                JNSBA.SetCapture(this, true);
             }
             if (focusTimer != null)
             {
@@ -1623,7 +1623,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             bgg = false;
             Hide();
             JNSDJ.gwb(Handle, previousParent);
-            JNSBA.a(this, false);
+            JNSBA.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }
 

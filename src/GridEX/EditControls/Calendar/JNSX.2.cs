@@ -1,0 +1,151 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.GridEX.Internal;
+
+namespace Janus.Windows.GridEX.EditControls.Calendar
+{
+    internal partial class JNSX
+    {
+        public JNSX()
+        {
+            SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
+            dayNames = new string[7];
+            scrollButtons = new Rectangle[2];
+            months = new JNSZ[0, 0];
+            firstDayOfWeek = DaysOfWeekEnum.Default;
+            selectionStyle = SelectionStyleEnum.Single;
+            maxSelectionCount = 7;
+            scrollMonths = 1;
+            todayText = "";
+            noneText = "";
+            showTodayBorder = true;
+            todayBorderColor = Color.Red;
+            selectedDate = DateTime.Today;
+            InitializeComponent();
+            InitializeDefaults();
+            firstMonth = new DateTime(firstMonth.Year, firstMonth.Month, 1);
+            Controls.Add(monthPicker);
+            i();
+            m();
+            r();
+        }
+
+        /// <summary>
+        /// Shows from the month of date on: the first panel takes that month.
+        /// </summary>
+        public void a(DateTime date)
+        {
+            firstMonth = new DateTime(date.Year, date.Month, 1);
+            r();
+        }
+
+        /// <summary>
+        /// Lays out the month panels from firstMonth, each panel one month on, with the scroll
+        /// arrows at the ends of the headers and the Today and None buttons (shown when they have
+        /// a text) under the days. The selection and the marked dates are put on the new days.
+        /// </summary>
+        protected internal void r()
+        {
+            int rows = Math.Max(1, monthRows);
+            int columns = Math.Max(1, monthColumns);
+            Size monthSize = monthLayout.DayAreaSize;
+            DayOfWeek firstDay = firstDayOfWeek == DaysOfWeekEnum.Default ? JNSBA.GetCurrentCulture().DateTimeFormat.FirstDayOfWeek : (DayOfWeek)firstDayOfWeek;
+            months = new JNSZ[rows, columns];
+            for (int row = 0; row < rows; row++)
+            {
+                for (int column = 0; column < columns; column++)
+                {
+                    JNSZ month = new JNSZ();
+                    Point origin = new Point(column * monthSize.Width, row * monthSize.Height);
+                    Rectangle header = monthLayout.Bounds;
+                    header.Offset(origin);
+                    month.Bounds = header;
+                    month.a(dayWidth, dayHeight, marginWidth, origin);
+                    month.Offset = row * columns + column;
+                    month.a(firstMonth.AddMonths(month.Offset), firstDay);
+                    months[row, column] = month;
+                }
+            }
+            Rectangle firstHeader = months[0, 0].Bounds;
+            Rectangle lastHeader = months[0, columns - 1].Bounds;
+            scrollButtons[0] = new Rectangle(firstHeader.Left, firstHeader.Top, firstHeader.Height, firstHeader.Height);
+            scrollButtons[1] = new Rectangle(lastHeader.Right - lastHeader.Height, lastHeader.Top, lastHeader.Height, lastHeader.Height);
+            displayRange = new JNSY(months[0, 0].Coverage.a(), months[rows - 1, columns - 1].Coverage.b());
+
+            // The buttons sit side by side, centred under the days of the first panel.
+            Rectangle lastWeek = months[0, 0].GetDay(5, 0).Bounds;
+            int top = lastWeek.Bottom + 5;
+            int height = dayHeight + 4;
+            int todayWidth = todayText.Length > 0 ? TextRenderer.MeasureText(todayText, bgd).Width + 12 : 0;
+            int noneWidth = noneText.Length > 0 ? TextRenderer.MeasureText(noneText, bgd).Width + 12 : 0;
+            int gap = todayWidth > 0 && noneWidth > 0 ? 6 : 0;
+            int left = (monthSize.Width - todayWidth - gap - noneWidth) / 2;
+            todayButton.bvn = new Rectangle(left, top, todayWidth, height);
+            todayButton.c = todayWidth > 0;
+            todayButton.d = true;
+            noneButton.bvn = new Rectangle(left + todayWidth + gap, top, noneWidth, height);
+            noneButton.c = noneWidth > 0;
+            noneButton.d = true;
+
+            if (selectionRange.a() != null && selectionRange.b() != null)
+            {
+                for (DateTime date = (DateTime)selectionRange.a(); JNSBA.CompareDates(date, selectionRange.b()) <= 0; date = date.AddDays(1))
+                {
+                    JNSAA day = GetDayForDate(date);
+                    if (day != null)
+                    {
+                        day.Selected = true;
+                    }
+                }
+            }
+            x();
+            InvalidateAll();
+        }
+
+        /// <summary>
+        /// Marks the days of the marked dates, primary and secondary, bold.
+        /// </summary>
+        protected internal void x()
+        {
+            foreach (JNSZ month in months)
+            {
+                for (int row = 0; row < 6; row++)
+                {
+                    for (int column = 0; column < 7; column++)
+                    {
+                        JNSAA day = month.GetDay(row, column);
+                        day.Bold = IsMarked(markedDates, day.Date) || IsMarked(secondaryMarkedDates, day.Date);
+                    }
+                }
+            }
+        }
+
+        private static bool IsMarked(DateTime[] dates, DateTime day)
+        {
+            if (dates != null)
+            {
+                foreach (DateTime date in dates)
+                {
+                    if (date.Date == day.Date)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Lays the panels out again when force is set or when their count no longer fits the
+        /// size of the calendar.
+        /// </summary>
+        private void e(bool force)
+        {
+            if (force || months.GetLength(0) != Math.Max(1, monthRows) || months.GetLength(1) != Math.Max(1, monthColumns))
+            {
+                r();
+            }
+        }
+    }
+}
