@@ -433,7 +433,7 @@ namespace Janus.Windows.GridEX.EditControls
 				this.SetBaseText(this.GetDisplayText(true));
 				if (selectionStart >= 0 && selectionLength <= this.Text.Length - selectionStart)
 				{
-					this.SetSelection(selectionStart, selectionLength);
+					this.SetSelection(selectionStart, selectionStart + selectionLength);
 				}
 				this.settingText = false;
 				this.raiseTextChanged = true;
