@@ -1129,7 +1129,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
@@ -1142,7 +1142,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
         {
             GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
-            GridEXFormatStyle newStyle = baseStyle.Combine(tableHeaderFormatStyle);
+            GridEXFormatStyle newStyle = baseStyle.Combine(cmk);
             if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = baseStyle.Combine(table.TableHeaderFormatStyle);
@@ -1213,7 +1213,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle newStyle = null;
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			
-			newStyle = baseStyle.Combine(totalRowFormatStyle);
+			newStyle = baseStyle.Combine(clx);
 
 			if (table != null && table.TotalRowFormatStyle != null)
 			{

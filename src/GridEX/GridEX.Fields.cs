@@ -188,7 +188,6 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle cma;
 		private GridEXFormatStyle cmb;
 		private GridEXFormatStyle cmc;
-		private GridEXFormatStyle cmd;
 		private GridEXFormatStyle cme;
 		private GridEXFormatStyle cmf;
 		private GridEXFormatStyle cmg;
