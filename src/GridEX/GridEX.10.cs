@@ -735,35 +735,35 @@ set{this.cjc = value ;}
                 if (position >= RowCount)
 					return MoveToColumn(RowCount - 1, column,false);
                 row = GetRow(position);
-                if (this.RowNavigator != null)
+                if (this.awr != null)
                 {
                     if (cis.Table.NewRecordVisible && cis.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {
-                            this.RowNavigator.SetTopRow(-1);
+                            this.awr.SetTopRow(-1);
                         }
                         else if (row.JNSBF.RowIndex == -1)
                         {
-                            this.RowNavigator.SetTopRow(Row);
+                            this.awr.SetTopRow(Row);
                         }
                         else
                         {
-                           this.RowNavigator.SetTopRow(row.JNSBF.RowIndex);
+                           this.awr.SetTopRow(row.JNSBF.RowIndex);
                         }
-                        this.RowNavigator .IndividualRowMovement= true;
+                        this.awr .IndividualRowMovement= true;
                     }
                     else
                     {
-                        this.RowNavigator.IndividualRowMovement = false;
-                        this.RowNavigator.SetTopRow(row.JNSBF.RowIndex);
+                        this.awr.IndividualRowMovement = false;
+                        this.awr.SetTopRow(row.JNSBF.RowIndex);
                     }
                 }
             }
             else
             {
-                if(this.RowNavigator != null)
-                    this.RowNavigator.SetTopRow(-1);
+                if(this.awr != null)
+                    this.awr.SetTopRow(-1);
             }
             EnsureVisible();
 

@@ -1298,8 +1298,8 @@ namespace Janus.Windows.GridEX
 
 		private string GetRecordNavigatorText()
 		{
-			if (this.recordNav != null)
-				return this.recordNav.RecordText + Janus.Windows.GridEX.GridEXLocalize.Text("&") + this.recordNav.RecordSetText;
+			if (this.awr != null)
+				return this.awr.RecordText + Janus.Windows.GridEX.GridEXLocalize.Text("&") + this.awr.RecordSetText;
 			return string.Empty;
 		}
 
@@ -1323,10 +1323,10 @@ namespace Janus.Windows.GridEX
 				text2 = value.Substring(pos + 1);
 
 			// Without a record navigator the value is still checked and split, then dropped.
-			if (this.recordNav != null)
+			if (this.awr != null)
 			{
-				this.recordNav.RecordText = text1;
-				this.recordNav.RecordSetText = text2;
+				this.awr.RecordText = text1;
+				this.awr.RecordSetText = text2;
 			}
 		}
 

@@ -707,7 +707,7 @@ namespace Janus.Windows.GridEX
 											sizeWAux = this.TestGroupRowSize(g, row, format, column);
 											break;
 										case RowType.TotalRow:
-											format = this.GetTotalRowFormatStyle(row.Table);
+											format = this.CreateTotalRowFormatStyle(row.Table);
 											sizeWAux = this.TestRowTotalSize(g, row, format, column);
 											break;
 									}								
@@ -889,7 +889,7 @@ namespace Janus.Windows.GridEX
  			if (this.cho == MouseButtons.Left)
  			{
  				pClient = this.PointToClient(Control.MousePosition);
- 				preHitTest = this.PreHitTest(pClient.X, pClient.Y);
+ 				preHitTest = this.GetColumnAtPoint(pClient.X, pClient.Y);
  				
  				if (preHitTest != null && preHitTest.HeaderButton != null)
  				{

@@ -32,29 +32,29 @@ namespace Janus.Windows.GridEX
 
         private void InitPredefinedStyles()
         {
-            this.rowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
-            this.headerFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
-            this.alternatingRowsFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
+            this.clu = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
+            this.clv = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
+            this.cmj = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
 
-            this.groupByBoxFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
-            this.groupByBoxInfoFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
-            this.groupRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
-            this.groupTotalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
-            this.totalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
+            this.cmi = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
+            this.clw = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
+            this.clz = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
+            this.cly = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
+            this.clx = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
 
-            this.newRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
-            this.previewRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
-            this.selectedFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
-            this.selectedInactiveFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
+            this.cme = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
+            this.cmf = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
+            this.cmg = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
+            this.cmh = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
 
-            this.cardCaptionFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
-            this.cardColumnHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
-            this.filterRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
+            this.cma = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
+            this.cmb = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
+            this.cmc = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
 
-            this.linkFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
-            this.rowWithErrorsFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
-            this.tableHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
-            this.focusCellFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
+            this.cls = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
+            this.clr = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
+            this.cmk = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
+            this.clt = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
         }
 
         /// <summary>
@@ -66,14 +66,14 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.defaultAlphaLevel;
+                return this.cln;
             }
             set
             {
                 if ((value < -1) || (value > 255)) throw new ArgumentOutOfRangeException();
-                if (value != this.defaultAlphaLevel)
+                if (value != this.cln)
                 {
-                    this.defaultAlphaLevel = value;
+                    this.cln = value;
                     this.Invalidate();
                 }
             }
@@ -88,7 +88,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.defaultAlphaMode;
+                return this.clo;
             }
             set
             {
@@ -98,9 +98,9 @@ namespace Janus.Windows.GridEX
                 if (value == AlphaMode.Empty)
                     throw new InvalidOperationException("AlphaMode.Inherit is not a valid value for Grid.DefaultAlphaMode");
 
-                if (value != this.defaultAlphaMode)
+                if (value != this.clo)
                 {
-                    this.defaultAlphaMode = value;
+                    this.clo = value;
                     this.Invalidate();
                 }
             }
@@ -115,16 +115,16 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.defaultBackColorAlphaMode;
+                return this.clp;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.defaultBackColorAlphaMode)
+                if (value != this.clp)
                 {
-                    this.defaultBackColorAlphaMode = value;
+                    this.clp = value;
                     this.Invalidate();
                 }
             }
@@ -139,16 +139,16 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.defaultForeColorAlphaMode;
+                return this.clq;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.defaultForeColorAlphaMode)
+                if (value != this.clq)
                 {
-                    this.defaultForeColorAlphaMode = value;
+                    this.clq = value;
                     this.Invalidate();
                 }
             }
@@ -156,16 +156,16 @@ namespace Janus.Windows.GridEX
 
         internal AlphaMode GetEffectiveBackColorAlphaMode()
         {
-            if (this.defaultBackColorAlphaMode == AlphaMode.Empty)
-                return this.defaultAlphaMode;
-            return this.defaultBackColorAlphaMode;
+            if (this.clp == AlphaMode.Empty)
+                return this.clo;
+            return this.clp;
         }
 
         internal AlphaMode GetEffectiveForeColorAlphaMode()
         {
-            if (this.defaultForeColorAlphaMode == AlphaMode.Empty)
-                return this.defaultAlphaMode;
-            return this.defaultForeColorAlphaMode;
+            if (this.clq == AlphaMode.Empty)
+                return this.clo;
+            return this.clq;
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowWithErrorsFormatStyle
         {
-            get { return this.rowWithErrorsFormatStyle; }
+            get { return this.clr; }
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle LinkFormatStyle
         {
-            get { return this.linkFormatStyle; }
+            get { return this.cls; }
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FocusCellFormatStyle
         {
-            get { return this.focusCellFormatStyle; }
+            get { return this.clt; }
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowFormatStyle
         {
-            get { return this.rowFormatStyle; }
+            get { return this.clu; }
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle HeaderFormatStyle
         {
-            get { return this.headerFormatStyle; }
+            get { return this.clv; }
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TableHeaderFormatStyle
         {
-            get { return this.tableHeaderFormatStyle; }
+            get { return this.cmk; }
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle AlternatingRowFormatStyle
         {
-            get { return this.alternatingRowsFormatStyle; }
+            get { return this.cmj; }
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxFormatStyle
         {
-            get { return this.groupByBoxFormatStyle; }
+            get { return this.cmi; }
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxInfoFormatStyle
         {
-            get { return this.groupByBoxInfoFormatStyle; }
+            get { return this.clw; }
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupRowFormatStyle
         {
-            get { return this.groupRowFormatStyle; }
+            get { return this.clz; }
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupTotalRowFormatStyle
         {
-            get { return this.groupTotalRowFormatStyle; }
+            get { return this.cly; }
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TotalRowFormatStyle
         {
-            get { return this.totalRowFormatStyle; }
+            get { return this.clx; }
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle NewRowFormatStyle
         {
-            get { return this.newRowFormatStyle; }
+            get { return this.cme; }
         }
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle PreviewRowFormatStyle
         {
-            get { return this.previewRowFormatStyle; }
+            get { return this.cmf; }
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedFormatStyle
         {
-            get { return this.selectedFormatStyle; }
+            get { return this.cmg; }
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedInactiveFormatStyle
         {
-            get { return this.selectedInactiveFormatStyle; }
+            get { return this.cmh; }
         }
 
         /// <summary>
@@ -352,7 +352,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardCaptionFormatStyle
         {
-            get { return this.cardCaptionFormatStyle; }
+            get { return this.cma; }
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardColumnHeaderFormatStyle
         {
-            get { return this.cardColumnHeaderFormatStyle; }
+            get { return this.cmb; }
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FilterRowFormatStyle
         {
-            get { return this.filterRowFormatStyle; }
+            get { return this.cmc; }
         }
 
         #endregion

@@ -382,8 +382,8 @@ namespace Janus.Windows.GridEX
 			backBrush = null;
 			
 			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
-			if (this.waterMarkImage.Image != null)
-				this.waterMarkImage.Draw(graphics, this.ClientRectangle);
+			if (this.cgq.Image != null)
+				this.cgq.Draw(graphics, this.ClientRectangle);
 		}
 
 		#region GridWatermarkImage
@@ -396,15 +396,15 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.waterMarkImage;
+				return this.cgq;
 			}
 		}
 
 		private void CreateWatermarkImage()
 		{
-			if (this.waterMarkImage != null)
-				this.waterMarkImage.Dispose();
-			this.waterMarkImage = new GridEXWatermarkImage(this);				
+			if (this.cgq != null)
+				this.cgq.Dispose();
+			this.cgq = new GridEXWatermarkImage(this);				
 		}
 		#endregion
 

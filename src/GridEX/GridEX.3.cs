@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
                                                 layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
-                GridEXFormatStyle defStyle = this.GetTotalStyle(layoutRow.byy);
+                GridEXFormatStyle defStyle = this.CreateTotalRowFormatStyle(layoutRow.byy);
                 // Common part of the format style.
                 GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
 
@@ -573,7 +573,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupHeader(Graphics gfx, JNSCJ layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetGroupRowStyle(layoutRow.byy);
+            GridEXFormatStyle defStyle = this.CreateGroupRowFormatStyle(layoutRow.byy);
             GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
             GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.bze.RowStyle);
             GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.bze.GetFormatStyle());
@@ -1196,7 +1196,7 @@ namespace Janus.Windows.GridEX
                 // Layers: group total row style, the group column's GroupRowStyle,
                 // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
                 // GroupTotalCell items take the selection layer.
-                GridEXFormatStyle defStyle = this.GetGroupTotalRowStyle(layoutRow.byy);
+                GridEXFormatStyle defStyle = this.CreateGroupTotalRowFormatStyle(layoutRow.byy);
                 GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
                 GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.bze.RowStyle);
                 GridEXFormatStyle selStyle = null;

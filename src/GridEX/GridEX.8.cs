@@ -740,7 +740,7 @@ namespace Janus.Windows.GridEX
 					if (!e.Handled)
 					{
 						if (this.cis.Selected)
-							this.UnSelectRow(Row);
+							this.removeSelectionPosition(Row);
 						else
 							this.SelectRow(Row);
 					}
@@ -1677,7 +1677,7 @@ namespace Janus.Windows.GridEX
 
 			// Rows -1 and -2 are never scrolled vertically. Rows at or above cgt become FirstRow.
 			// Later rows scroll down.
-			if (row != -1 && row != -2 && !this.IsRowVisible(row))
+			if (row != -1 && row != -2 && !this.IsRowVisible_TableView(row))
 			{
 				// Scroll the table to bring the row into view.
 				if (row <= cgt)
@@ -1702,9 +1702,9 @@ namespace Janus.Windows.GridEX
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.GetFrozenColumnCount());				
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.bb());				
 			
-				int frozenWidth = fg.a( this.GetFrozenColumnCount() );
+				int frozenWidth = fg.a( this.bb() );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.

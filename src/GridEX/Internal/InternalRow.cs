@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX.Internal
 							{
 								if (row == null)
 								{
-									row = table.GridEX.GetGridEXRow(this);
+									row = table.GridEX.g(this);
 								}
 								if (row != null)
 								{
@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX.Internal
 						{
 							if (row == null)
 							{
-								row = table.GridEX.GetGridEXRow(this);
+								row = table.GridEX.g(this);
 							}
 							if (row != null)
 							{
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX.Internal
 						{
 							if (row == null)
 							{
-								row = table.GridEX.GetGridEXRow(this);
+								row = table.GridEX.g(this);
 							}
 							GroupValues[i] = row.Cells[col.Index].Text;
 						}
@@ -151,7 +151,7 @@ namespace Janus.Windows.GridEX.Internal
 							{
 								if (row == null)
 								{
-									row = table.GridEX.GetGridEXRow(this);
+									row = table.GridEX.g(this);
 								}
 								GroupValues[i] = row.Cells[col.Index].Value;
 							}
