@@ -741,29 +741,29 @@ set{this.cjc = value ;}
                     {
                         if (Row == -1)
                         {
-                            this.awr.SetTopRow(-1);
+                            this.awr.b(-1);
                         }
                         else if (row.JNSBF.RowIndex == -1)
                         {
-                            this.awr.SetTopRow(Row);
+                            this.awr.b(Row);
                         }
                         else
                         {
-                           this.awr.SetTopRow(row.JNSBF.RowIndex);
+                           this.awr.b(row.JNSBF.RowIndex);
                         }
-                        this.awr .IndividualRowMovement= true;
+                        this.awr.b(true);
                     }
                     else
                     {
-                        this.awr.IndividualRowMovement = false;
-                        this.awr.SetTopRow(row.JNSBF.RowIndex);
+                        this.awr.b(false);
+                        this.awr.b(row.JNSBF.RowIndex);
                     }
                 }
             }
             else
             {
                 if(this.awr != null)
-                    this.awr.SetTopRow(-1);
+                    this.awr.b(-1);
             }
             EnsureVisible();
 

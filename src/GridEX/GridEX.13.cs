@@ -257,11 +257,11 @@ namespace Janus.Windows.GridEX
 					{
 						if (e.Delta < 0)
 						{
-							this.VerticalScroll.Value += this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value += this.vScrollBar.LargeChange;
 						}
 						else if (e.Delta > 0)
 						{
-							this.VerticalScroll.Value -= this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value -= this.vScrollBar.LargeChange;
 						}
 					}
 					base.OnMouseWheel(e);

@@ -234,7 +234,7 @@ namespace Janus.Windows.GridEX
 			cgg = new JNSAX(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
-			SetRecordCount(cgg.a().GetRecordCount());
+			awr.a(cgg.a().GetRecordCount());
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
@@ -630,9 +630,9 @@ namespace Janus.Windows.GridEX
 		{
 
 			if (cgg == null)
-				SetRecordCount(0);
+				awr.a(0);
 			else
-				SetRecordCount(cgg.a().GetRecordCount());
+				awr.a(cgg.a().GetRecordCount());
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -646,11 +646,11 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.SetRecordCount(cgg.a().GetVisibleRecordCount());
+				awr.a(cgg.a().GetVisibleRecordCount());
 			else
-				awr.SetRecordCount(0);
+				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				awr.SetRecordCount(true);
+				awr.a(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)

@@ -1033,9 +1033,9 @@ namespace Janus.Windows.GridEX
         [System.Runtime.CompilerServices.SpecialName]
         private int S()
         {
-            if (base.i().c() <= 0)
+            if (base.vScrollBar.LargeChange <= 0)
                 return 1;
-            return base.i().c();
+            return base.vScrollBar.LargeChange;
 		}
 
         #region NET Methods

@@ -76,14 +76,14 @@ namespace Janus.Windows.GridEX.Design
           
 			if (this.layoutWidth > this.ClientRectangle.Width)
 			{
-				this.h().e(6);
-				this.a(0, this.layoutWidth, this.ClientRectangle.Width, this.scrollOffset);
+				this.HorizontalScrollSmallChange = 6;
+				this.SetHorizontalScrollValues(0, this.layoutWidth, this.ClientRectangle.Width, this.scrollOffset);
               
-				this.b(true);
+				this.HScrollBar = true;
 			}
 			else
 			{
-				this.b(false);
+				this.HScrollBar = false;
 				this.scrollOffset = 0;
 			}
           
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX.Design
 			if (this.scrollOffset != value)
 			{
 				this.scrollOffset = value;
-				this.h().d(this.scrollOffset);
+				this.DocumentX = this.scrollOffset;
 				this.Invalidate();
 			}
 		}
@@ -193,7 +193,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				case 2:
 				case 3:
-					this.SetScrollOffset(this.h().f());
+					this.SetScrollOffset(this.hScrollBar.Value);
 					break;
 			}
 		}
@@ -683,7 +683,7 @@ namespace Janus.Windows.GridEX.Design
 					num = ClientRectangle.Width;
 				} 
 				rectangle = new Rectangle();
-				rectangle.X = num + ClientRectangle.Left  - bounds.Right + aww;
+				rectangle.X = num + ClientRectangle.Left  - bounds.Right + DocumentX;
                 
 				if( scrolled )
 				{

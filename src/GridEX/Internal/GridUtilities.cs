@@ -1119,7 +1119,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             System.Drawing.Pen pen = null;
             if (borderStyle == BorderStyle.Flat) {
-                return DrawFlatBorder(graphics, style.a(), bounds);
+                return DrawFlatBorder(graphics, style.GetBorderPen(), bounds);
             }
 
             switch (borderStyle) {
