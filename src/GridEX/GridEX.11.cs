@@ -193,7 +193,7 @@ namespace Janus.Windows.GridEX
                     // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
                     // gives a clip of X 119, width 380. In right-to-left layout the clip instead
                     // starts at the client's left edge.
-                    if (bb() != 0 && cell.ExtendsOverColumns)
+                    if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
                         int frozenWidth = a((JNSCJ)cell.Owner);
                         if (frozenWidth != 0)
@@ -806,9 +806,9 @@ namespace Janus.Windows.GridEX
             // runs even when cgg is null.
             if (cgg != null && cgr != View.TableView)
             {
-                for (int i = 0; i < aw().b(); i++)
+                for (int i = 0; i < cgg.a().b(); i++)
                 {
-                    JNSBF card = aw().a(i);
+                    JNSBF card = cgg.a().a(i);
                     card.b(false);
                 }
             }
@@ -819,9 +819,9 @@ namespace Janus.Windows.GridEX
         {
             if (cgg != null)
             {
-                for (int i = 0; i < aw().b(); i++)
+                for (int i = 0; i < cgg.a().b(); i++)
                 {
-                    JNSBF card = aw().a(i);
+                    JNSBF card = cgg.a().a(i);
                     card.b(true);
                 }
             }
@@ -1271,7 +1271,7 @@ namespace Janus.Windows.GridEX
                 {
                     awr.b(-1);
                 }
-                var g = new System.Exception(BuiltInTexts[GridEXBuiltInText.RecordNavigatorError]);
+                var g = new System.Exception(cpo[GridEXBuiltInText.RecordNavigatorError]);
                 this.a(g, true);
             }
 

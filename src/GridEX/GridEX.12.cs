@@ -399,7 +399,7 @@ namespace Janus.Windows.GridEX
 			if (column.Table.GridEX != this)
 				throw new InvalidOperationException();
 
-			GridEXFormatStyle headerStyle = GetFormatStyle(column.Table);
+			GridEXFormatStyle headerStyle = CreateHeaderFormatStyle(column.Table);
 
 			// The Graphics is needed only to build the column's layout and is released right
 			// after.
@@ -1203,8 +1203,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarNoneText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarNoneButton) instead.")]
 		public string CalendarNoneText
 		{
-			get { return this.BuiltInTexts[GridEXBuiltInText.CalendarNoneButton]; }
-			set { this.BuiltInTexts[GridEXBuiltInText.CalendarNoneButton] = value; }
+			get { return this.cpo[GridEXBuiltInText.CalendarNoneButton]; }
+			set { this.cpo[GridEXBuiltInText.CalendarNoneButton] = value; }
 		}
 
 		/// <summary>
@@ -1217,8 +1217,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarTodayText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarTodayButton) instead.")]
 		public string CalendarTodayText
 		{
-			get { return this.BuiltInTexts[GridEXBuiltInText.CalendarTodayButton]; }
-			set { this.BuiltInTexts[GridEXBuiltInText.CalendarTodayButton] = value; }
+			get { return this.cpo[GridEXBuiltInText.CalendarTodayButton]; }
+			set { this.cpo[GridEXBuiltInText.CalendarTodayButton] = value; }
 		}
 
 		/// <summary>

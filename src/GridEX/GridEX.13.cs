@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX
 			int sizeW = 0, sizeWAux = 0;
 			Graphics g = this.CreateGraphics();
 			
-			GridEXFormatStyle formatF = this.GetFormatStyle(column.Table);
+			GridEXFormatStyle formatF = this.CreateHeaderFormatStyle(column.Table);
 			
 			GridEXFormatStyle colStyle = formatF.Combine(column.HeaderStyle);
 			Image im = null;
@@ -699,7 +699,7 @@ namespace Janus.Windows.GridEX
 									switch (row.RowType)
 									{
 										case RowType.Record :
-											format = this.GetFormatStyle(row.Table, row.Position);
+											format = this.CreateHeaderFormatStyle(row.Table, row.Position);
 											sizeWAux = this.TestRowSize(g, row, format, column);
 											break;
 										case RowType.GroupFooter :

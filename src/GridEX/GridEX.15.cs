@@ -872,7 +872,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				GetDInfo().Rows.CheckAll(null);
+				cgg.a().Rows.CheckAll(null);
 				Refresh();
 			}
 		}
@@ -881,14 +881,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				GetDInfo().Rows.UncheckAll(null);
+				cgg.a().Rows.UncheckAll(null);
 				Refresh();
 			}
 		}
 
 		public GridEXRow[] GetCheckedRows()
 		{
-			ArrayList rows = GetDInfo().GetCheckedRowList();
+			ArrayList rows = cgg.a().GetCheckedRowList();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
@@ -901,7 +901,7 @@ namespace Janus.Windows.GridEX
 
 		public GridEXRow[] GetUncheckedRows()
 		{
-			ArrayList rows = GetDInfo().GetUncheckedRowList();
+			ArrayList rows = cgg.a().GetUncheckedRowList();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)

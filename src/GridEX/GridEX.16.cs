@@ -102,7 +102,7 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != cgi)
 				throw new ArgumentException();
 
-			ArrayList rows = aw().cbz.gqb(cgi);
+			ArrayList rows = cgg.a().cbz.gqb(cgi);
 			return JNSBA.a(this, column, aggregateFunction, filterCondition, rows);
 		}
 

@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (JNSCH jnsch in this.cgw)
                 {
-                    this.DrawLayoutItem(gfx, jnsch, style);
+                    this.PaintElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
                         foreach (JNSCK jnsck in jnsch._cells)
@@ -97,7 +97,7 @@ namespace Janus.Windows.GridEX
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)
                             {
-                                this.DrawLayoutItem(gfx, jnsck);
+                                this.PaintElement(gfx, jnsck);
                                 break;
                             }
                         }
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX
 
             // Empty
             if (this.RowCount == 0 && this.cgi != null &&
-                BuiltInTexts[GridEXBuiltInText.EmptyGridInfo].Length > 0)
+                cpo[GridEXBuiltInText.EmptyGridInfo].Length > 0)
             {
                 int y = 0;
                 if (this.cgy != null)
@@ -184,7 +184,7 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi);
 
 
-                    gfx.DrawString(BuiltInTexts[GridEXBuiltInText.EmptyGridInfo],
+                    gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
                         groupHeaderStyle.GetFont(Font),
                         groupHeaderStyle.GetForeBrush(),
                         textRectangle, stringFormat);
@@ -382,7 +382,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
                 foreach (JNSCK jnsck in iRow.byx)
                 {
-                    this.DrawLayoutItem(gfx, jnsck, emptySpaceStyle);
+                    this.PaintElement(gfx, jnsck, emptySpaceStyle);
                 }
             }
         }
@@ -470,7 +470,7 @@ namespace Janus.Windows.GridEX
                             {
                                 style = style4;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, style);
+                            this.PaintElement(gfx, jnsck, style);
 
 
                             // Each layer is released only when it is a different object from the
@@ -541,7 +541,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     style2 = style7;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, style2);
+                                this.PaintElement(gfx, jnsck, style2);
                                 if (jnsck.Column != null &&
                                     (jnsck.ItemType != LayoutItemType.PreviewRow))
                                 {
@@ -595,7 +595,7 @@ namespace Janus.Windows.GridEX
 
                 foreach (JNSCK jnsck in layoutRow.byx)
                 {
-                    this.DrawLayoutItem(gfx, jnsck, subHBeginStyle);
+                    this.PaintElement(gfx, jnsck, subHBeginStyle);
                 }
             }
         }
@@ -904,7 +904,7 @@ namespace Janus.Windows.GridEX
                                 drawStyle = style2;
                             }
 
-                             DrawLayoutItem(gfx, jnsck, drawStyle);
+                             PaintElement(gfx, jnsck, drawStyle);
                         }
                     }
                 }
@@ -987,7 +987,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     style7 = style5;
                                 }
-                                DrawLayoutItem(gfx, jnsck0, style7);
+                                PaintElement(gfx, jnsck0, style7);
                             }
                         }
                     }
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
                 {
                     style9 = previewRowStyle;
                 }
-                this.DrawLayoutItem(gfx, jnsckPreview, style9);
+                this.PaintElement(gfx, jnsckPreview, style9);
             }
         }
 
@@ -1098,7 +1098,7 @@ namespace Janus.Windows.GridEX
                             {
                                 style4 = loRowStyle;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, style4);
+                            this.PaintElement(gfx, jnsck, style4);
                         }
                     }
                 }
@@ -1147,7 +1147,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     style4 = loRowStyle;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, style4);
+                                this.PaintElement(gfx, jnsck, style4);
                             }
                         }
                     }
@@ -1253,7 +1253,7 @@ namespace Janus.Windows.GridEX
                             {
                                 loStyleResolved2 = loRowStyle;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                            this.PaintElement(gfx, jnsck, loStyleResolved2);
                         }
                     }
                 }
@@ -1291,7 +1291,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     loStyleResolved2 = loRowStyle;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                                this.PaintElement(gfx, jnsck, loStyleResolved2);
                             }
                         }
                     }

@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
 		{
 			this.cht = Rectangle.Empty;
 			JNSBA.a(this, false);
-			if (this.B() != null)
+			if (this.MouseDownElement != null)
 			{
 				this.a(args);
 			}
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX
 							bool allChecked = false;
 							if (this.chy.a() == null)
 							{
-								allChecked = this.aw().a();
+								allChecked = this.cgg.a().a();
 								if (allChecked)
 								{
 									this.UnCheckAllRecords();
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (y > this.ClientRectangle.Bottom)
 			{
-				if (!this.n(this.cge - 1))
+				if (!this.IsRowVisible_TableView(this.cge - 1))
 				{
 					this.FirstRow = this.cgt + 1;
 				}
@@ -596,7 +596,7 @@ namespace Janus.Windows.GridEX
 				{
 					row = this.GetRow(0);
 				}
-				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.bb());
+				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
 				int height = rowLayout.bza;
 				rowLayout.gqr();
 				style.Release();

@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX
                     }
                     else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.Column.Position < bb())
+                        if (chx.buk.Column.Position < FrozenColumnsDrawingArea)
                             chx.a(!chx.buk.Column.Visible);
                         else
                             chx.a(rowInfo.byy == chx.buk.Column.Table);
@@ -65,8 +65,8 @@ namespace Janus.Windows.GridEX
                         // Sets the left scroll zone. With rowInfo.a(bb()) = 120, x = 112, and
                         // scrolling back starts while X < 120. With bb() = 0, x stays 0 and the
                         // zone is X < 8.
-                        if (bb() != 0)
-                            x = rowInfo.a(bb()) - 8;
+                        if (FrozenColumnsDrawingArea != 0)
+                            x = rowInfo.a(FrozenColumnsDrawingArea) - 8;
                         bool canScroll = false;
 
                         if (RightToLeft != RightToLeft.Yes)
@@ -184,7 +184,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 chx.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
-                                                if (chx.bui < bb())
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -203,7 +203,7 @@ namespace Janus.Windows.GridEX
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.Position;
-                                                if (chx.bui < bb())
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -214,10 +214,10 @@ namespace Janus.Windows.GridEX
                                                     // also refuses a marker lying left of
                                                     // rowInfo.a(bb()) after that point is passed through
                                                     // CalcPlaceInfo like the header rectangles.
-                                                    if (bb() != 0)
+                                                    if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(bb());
+                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
@@ -246,7 +246,7 @@ namespace Janus.Windows.GridEX
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.Position + 1;
-                                                if (chx.bui < bb())
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX
                                                 CellLayoutMode.AutoArrange)
                                             {
                                                 chx.bui = de.Column.Position;
-                                                if (chx.bui < bb())
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -275,10 +275,10 @@ namespace Janus.Windows.GridEX
                                                     // Same extra check as the left-to-right branch,
                                                     // applied to the marker that means "before the
                                                     // target".
-                                                    if (bb() != 0)
+                                                    if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(bb());
+                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {

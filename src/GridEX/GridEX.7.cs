@@ -498,7 +498,7 @@ namespace Janus.Windows.GridEX
             }
             if (e.Button != MouseButtons.None)
             {
-                if (this.B() != null)
+                if (this.MouseDownElement != null)
                     this.g(e);
 
                 if (this.chp != -1)
@@ -566,13 +566,13 @@ namespace Janus.Windows.GridEX
 
         private void g(MouseEventArgs mouseEventArgs)
         {
-            if (this.B().d())
+            if (this.MouseDownElement.d())
             {
-                if (this.a(this.B().gqt(), this.B().bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.a(this.MouseDownElement.gqt(), this.MouseDownElement.bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
                     if (!this.chi.IsPressed)
                     {
-                        this.B().bzn = true;
+                        this.MouseDownElement.bzn = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                 }
                 else if (this.chi.IsPressed)
                 {
-                    this.B().bzn = false;
+                    this.MouseDownElement.bzn = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)
@@ -797,11 +797,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                return this.cpo[GridEXBuiltInText.GroupByBoxInfo];
             }
             set
             {
-                this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo] = value;
+                this.cpo[GridEXBuiltInText.GroupByBoxInfo] = value;
             }
         }
 

@@ -101,7 +101,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.FindNextVisibleCell(0, 0))
 							{
-								this.MoveToFirstCell();
+								this.af();
 								e.Handled = true;
 								return;
 							}
@@ -948,7 +948,7 @@ namespace Janus.Windows.GridEX
 						if (col != null)
 						{
 							this.EnsureCurrentColumn(col);
-                            this.MoveToFirstCell();
+                            this.af();
                             this.Update();
 						}
 						else
@@ -963,7 +963,7 @@ namespace Janus.Windows.GridEX
 									if (this.Row < cge - 1)
 									{
 										this.EnsureCurrentColumn(this.Row + 1, col);
-										this.MoveToFirstCell();
+										this.af();
 										this.Update();
 									}
 									break;
@@ -983,7 +983,7 @@ namespace Janus.Windows.GridEX
 				if (this.cis == null)
 				{
 					this.FindNextVisibleCell(0, 0);
-					this.MoveToFirstCell();
+					this.af();
 					this.Update();
 				}
 				else if (this.cit == null)
@@ -1037,7 +1037,7 @@ namespace Janus.Windows.GridEX
 						if (col != null)
 						{
 							this.EnsureCurrentColumn(col);
-                            this.MoveToFirstCell();
+                            this.af();
                             this.Update();
 						}
 						else
@@ -1056,14 +1056,14 @@ namespace Janus.Windows.GridEX
 										if(this.HasInvisibleRow())
 										{
 											this.EnsureCurrentColumn(-1, col);
-											this.MoveToFirstCell();
+											this.af();
 											this.Update();
 										}
 									}
 									else if (this.Row > 0)
 									{
 										this.EnsureCurrentColumn(this.Row - 1, col);
-										this.MoveToFirstCell();
+										this.af();
 										this.Update();
 									}
 									break;
@@ -1083,7 +1083,7 @@ namespace Janus.Windows.GridEX
 				if (this.cis == null)
 				{
 					FindNextVisibleCell(0, 0);
-					this.MoveToFirstCell();
+					this.af();
 					this.Update();
 				}
 				else
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.GridEX
 			{
 				SetDocumentX(0);
 				FindNextVisibleCell(Row + 1, 0);
-				this.MoveToFirstCell();
+				this.af();
 				return;
 			}
 
@@ -1137,7 +1137,7 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				this.FindNextVisibleCell(this.Row, this.Col + 1);
-				this.MoveToFirstCell();
+				this.af();
 			}
 		}
 
@@ -1153,13 +1153,13 @@ namespace Janus.Windows.GridEX
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
-				this.MoveToFirstCell();
+				this.af();
 				return;
 			}
 
 			GridEXColumn lastColumn = this.GetLastVisibleColumn(gridRow);
 			this.EnsureCurrentColumn(row, lastColumn);
-			this.MoveToFirstCell();
+			this.af();
 		}
 
 		/// <summary>
@@ -1175,7 +1175,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.MoveToRow(0);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 			else if (this.Row < cge - 1)
 			{
@@ -1185,7 +1185,7 @@ namespace Janus.Windows.GridEX
 					this.MoveToRow(this.Row + 1);
 
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 		}
 
@@ -1221,13 +1221,13 @@ namespace Janus.Windows.GridEX
 					{
 						this.MoveToRow(-1);
 						if (updateCell)
-							this.MoveToFirstCell();
+							this.af();
 					}
 					else if (this.cjz != Janus.Windows.GridEX.FilterMode.None)
 					{
 						this.MoveToRow(filterRowPosition);
 						if (updateCell)
-							this.MoveToFirstCell();
+							this.af();
 					}
 				}
 			}
@@ -1235,13 +1235,13 @@ namespace Janus.Windows.GridEX
 			{
 				this.MoveToRow(this.Row - 1);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 			else if (this.Row == -1 && this.cjz != Janus.Windows.GridEX.FilterMode.None)
 			{
 				this.MoveToRow(-2);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 		}
 
@@ -1448,7 +1448,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row) && row != -3)
 				row = -3;
 			this.MoveToRow(row);
-			this.MoveToFirstCell();
+			this.af();
 		}
 		#endregion
 
@@ -1505,7 +1505,7 @@ namespace Janus.Windows.GridEX
 				if (!this.CanMoveToRow(value) && value != -3)
 					throw new ArgumentOutOfRangeException();
 				this.MoveToRow(value);
-				this.MoveToFirstCell();
+				this.af();
 			}
 		}
 		#endregion
@@ -1697,14 +1697,14 @@ namespace Janus.Windows.GridEX
 					return;
 				}
 
-				GridEXFormatStyle style2 = this.GetFormatStyle(col.Table);
+				GridEXFormatStyle style2 = this.CreateHeaderFormatStyle(col.Table);
 
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.bb());				
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
 			
-				int frozenWidth = fg.a( this.bb() );
+				int frozenWidth = fg.a( this.FrozenColumnsDrawingArea );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.

@@ -150,7 +150,7 @@ namespace Janus.Windows.GridEX
                     cgg.a().gsc();
                 }
                 else if (DesignMode) {
-                    n();
+                    BindInternal();
                 }
                 if (cgi != null && awr != null) {
                     awr.a(cgi.i());
@@ -333,7 +333,7 @@ namespace Janus.Windows.GridEX
                                             case RowType.GroupHeader:
                                                 formatting = g(currentTable);
                                                 rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
-                                                    formatting, bb());
+                                                    formatting, FrozenColumnsDrawingArea);
                                                 formatting.Release();
                                                 break;
 
@@ -341,12 +341,12 @@ namespace Janus.Windows.GridEX
                                                 if (currentTable.NewRowPosition == NewRowPosition.TopRow) {
                                                     formatting = i(currentTable);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                        lastRow, formatting, bb());
+                                                        lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
                                                     formatting = a(currentTable, lister.e().bwc);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                        lastRow, formatting, ClientRectangle.Width, bb());
+                                                        lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
                                                 formatting.Release();
                                                 break;
@@ -354,7 +354,7 @@ namespace Janus.Windows.GridEX
                                             case RowType.GroupFooter:
                                                 formatting = h(currentTable);
                                                 rowBounds = currentTable.d(paintGraphics,
-                                                    rowMore, lastRow, formatting, bb());
+                                                    rowMore, lastRow, formatting, FrozenColumnsDrawingArea);
 
                                                 formatting.Release();
                                                 break;
@@ -364,12 +364,12 @@ namespace Janus.Windows.GridEX
                                                 if (currentTable.IsRootTable)
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
-                                                        formatting, bb());
+                                                        formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, lastRow,
-                                                        formatting, bb());
+                                                        formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 formatting.Release();
                                                 break;
@@ -377,7 +377,7 @@ namespace Janus.Windows.GridEX
                                             default:
                                                 formatting = a(currentTable, lister.e().bwc);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                    lastRow, formatting, ClientRectangle.Width, bb());
+                                                    lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();
                                                 break;
                                         }

@@ -82,7 +82,7 @@ namespace Janus.Windows.GridEX
 			PropertyValue builtInTexts = reader[bk.a("")];
 			if (builtInTexts != null)
 			{
-				builtInTexts.DeserializeObject(this.BuiltInTexts);
+				builtInTexts.DeserializeObject(this.cpo);
 			}
 			else
 			{
@@ -116,7 +116,7 @@ namespace Janus.Windows.GridEX
 				}
 				this.aS();
 				this.OnLayoutLoad(EventArgs.Empty);
-				this.n();
+				this.BindInternal();
 			}
 		}
 		protected override void Dispose(bool disposing)
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.GetCellValue(this.aw().c());
+					this.cir.GetCellValue(this.cgg.a().c());
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(manager);
 					this.g();
-					this.n();
+					this.BindInternal();
 				}
 				this.InvalidateRecords();
 			}
@@ -628,7 +628,7 @@ namespace Janus.Windows.GridEX
 		{
 			this.ac();
 			this.g();
-			this.n();
+			this.BindInternal();
 			this.cgs = 0;
 			this.cgz = 0;
 			if (this.cka != null)

@@ -247,7 +247,7 @@ namespace Janus.Windows.GridEX.Internal
 					break;
 			}
 			
-			return grid.BuiltInTexts[text];
+			return grid.cpo[text];
 		}
 
 		#endregion

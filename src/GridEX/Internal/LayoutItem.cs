@@ -777,7 +777,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.byy.GridEX.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.byy.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
