@@ -257,11 +257,11 @@ namespace Janus.Windows.GridEX
 					{
 						if (e.Delta < 0)
 						{
-							this.VerticalScroll.Value += this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value += this.vScrollBar.LargeChange;
 						}
 						else if (e.Delta > 0)
 						{
-							this.VerticalScroll.Value -= this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value -= this.vScrollBar.LargeChange;
 						}
 					}
 					base.OnMouseWheel(e);
@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX
 			int sizeW = 0, sizeWAux = 0;
 			Graphics g = this.CreateGraphics();
 			
-			GridEXFormatStyle formatF = this.GetFormatStyle(column.Table);
+			GridEXFormatStyle formatF = this.CreateHeaderFormatStyle(column.Table);
 			
 			GridEXFormatStyle colStyle = formatF.Combine(column.HeaderStyle);
 			Image im = null;
@@ -699,7 +699,7 @@ namespace Janus.Windows.GridEX
 									switch (row.RowType)
 									{
 										case RowType.Record :
-											format = this.GetFormatStyle(row.Table, row.Position);
+											format = this.CreateHeaderFormatStyle(row.Table, row.Position);
 											sizeWAux = this.TestRowSize(g, row, format, column);
 											break;
 										case RowType.GroupFooter :
@@ -707,7 +707,7 @@ namespace Janus.Windows.GridEX
 											sizeWAux = this.TestGroupRowSize(g, row, format, column);
 											break;
 										case RowType.TotalRow:
-											format = this.GetTotalRowFormatStyle(row.Table);
+											format = this.CreateTotalRowFormatStyle(row.Table);
 											sizeWAux = this.TestRowTotalSize(g, row, format, column);
 											break;
 									}								
@@ -889,7 +889,7 @@ namespace Janus.Windows.GridEX
  			if (this.cho == MouseButtons.Left)
  			{
  				pClient = this.PointToClient(Control.MousePosition);
- 				preHitTest = this.PreHitTest(pClient.X, pClient.Y);
+ 				preHitTest = this.GetColumnAtPoint(pClient.X, pClient.Y);
  				
  				if (preHitTest != null && preHitTest.HeaderButton != null)
  				{

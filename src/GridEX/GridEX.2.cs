@@ -234,7 +234,7 @@ namespace Janus.Windows.GridEX
 			cgg = new JNSAX(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
-			SetRecordCount(cgg.a().GetRecordCount());
+			awr.a(cgg.a().GetRecordCount());
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
@@ -382,8 +382,8 @@ namespace Janus.Windows.GridEX
 			backBrush = null;
 			
 			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
-			if (this.waterMarkImage.Image != null)
-				this.waterMarkImage.Draw(graphics, this.ClientRectangle);
+			if (this.cgq.Image != null)
+				this.cgq.Draw(graphics, this.ClientRectangle);
 		}
 
 		#region GridWatermarkImage
@@ -396,15 +396,15 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.waterMarkImage;
+				return this.cgq;
 			}
 		}
 
 		private void CreateWatermarkImage()
 		{
-			if (this.waterMarkImage != null)
-				this.waterMarkImage.Dispose();
-			this.waterMarkImage = new GridEXWatermarkImage(this);				
+			if (this.cgq != null)
+				this.cgq.Dispose();
+			this.cgq = new GridEXWatermarkImage(this);				
 		}
 		#endregion
 
@@ -630,9 +630,9 @@ namespace Janus.Windows.GridEX
 		{
 
 			if (cgg == null)
-				SetRecordCount(0);
+				awr.a(0);
 			else
-				SetRecordCount(cgg.a().GetRecordCount());
+				awr.a(cgg.a().GetRecordCount());
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -646,11 +646,11 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.SetRecordCount(cgg.a().GetVisibleRecordCount());
+				awr.a(cgg.a().GetVisibleRecordCount());
 			else
-				awr.SetRecordCount(0);
+				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				awr.SetRecordCount(true);
+				awr.a(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)
@@ -1129,7 +1129,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
@@ -1142,7 +1142,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
         {
             GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
-            GridEXFormatStyle newStyle = baseStyle.Combine(tableHeaderFormatStyle);
+            GridEXFormatStyle newStyle = baseStyle.Combine(cmk);
             if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = baseStyle.Combine(table.TableHeaderFormatStyle);
@@ -1213,7 +1213,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle newStyle = null;
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			
-			newStyle = baseStyle.Combine(totalRowFormatStyle);
+			newStyle = baseStyle.Combine(clx);
 
 			if (table != null && table.TotalRowFormatStyle != null)
 			{
