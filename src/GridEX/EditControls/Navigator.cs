@@ -548,12 +548,12 @@ namespace Janus.Windows.GridEX.EditControls
                             border = BorderStyle.SunkenLight3D;
                             break;
                     }
-                    Painter.InternalPaintBorder(g, controlStyle, borderrect, border);
+                    JNSBA.DrawBorder(g, controlStyle, borderrect, border);
                 }
                 else
                 {
                     Pen pen = new Pen(vsi.VSM.GetColor(GridColors.ControlBorder));
-                    Painter.InternalPaintBorder(g, pen, borderrect);
+                    JNSBA.DrawFlatBorder(g, pen, borderrect);
                     pen.Dispose();
                 }
             }
@@ -621,10 +621,10 @@ namespace Janus.Windows.GridEX.EditControls
             {
                 if (buttons[button].Enabled && (buttons[button].Hot || buttons[button].Pressed))
                 {
-                    EditButtonVisualStyle style = new EditButtonVisualStyle(LayoutItemType.FreeButton, null, null);
+                    JNSCK style = new JNSCK(LayoutItemType.FreeButton, null, null);
                     style.IsHot = buttons[button].Hot;
                     style.IsPressed = buttons[button].Pressed;
-                    IButtonPainter painter = controlStyle.VisualStyleManager.CreatePainter(style);
+                    JNSBJ painter = controlStyle.VisualStyleManager.CreatePainter(style);
 
                     painter.PaintBackground(g, style, null,
                                             buttons[button].ButtonRectangle, false, false);
@@ -757,7 +757,7 @@ namespace Janus.Windows.GridEX.EditControls
                     name += Transformer.Decode("");
                 }
             }
-            Image image = Painter.CreateImage(name, Color.Magenta);
+            Image image = JNSBA.GetTransparentResourceImage(name, Color.Magenta);
 
             r.Inflate(-2, -2);
             Rectangle imagerect;

@@ -503,6 +503,16 @@ namespace Janus.Windows.GridEX.EditControls {
         }
 
         [SpecialName]
+        internal void SetReadOnly (bool p) {
+            base.ReadOnly = p;
+        }
+
+        [SpecialName]
+        internal void SetAutoSelect (bool p) {
+            this.autoSelect = p;
+        }
+
+        [SpecialName]
         internal bool GetUserFlag () {
             return this.userFlag;
         }
@@ -532,7 +542,7 @@ namespace Janus.Windows.GridEX.EditControls {
         /// </summary>
         protected override void OnGotFocus (EventArgs e) {
             base.OnGotFocus(e);
-            if (MouseButtons != MouseButtons.None) {
+            if (this.autoSelect && MouseButtons != MouseButtons.None) {
                 this.selectOnMouseDown = true;
             }
             if (!this.IsInsideHost()) {
@@ -549,7 +559,9 @@ namespace Janus.Windows.GridEX.EditControls {
                     }
                     this.showingRawValue = false;
                 }
-                this.SelectAll();
+                if (this.autoSelect) {
+                    this.SelectAll();
+                }
             }
         }
 
@@ -1177,6 +1189,7 @@ namespace Janus.Windows.GridEX.EditControls {
         private bool userFlag = false;
         private bool decimalKeyPressed = false;
         private bool selectOnMouseDown = false;
+        private bool autoSelect = true;
         private bool showingRawValue;
         internal bool validateOnLostFocus = true;
         private string lastValidText = "";

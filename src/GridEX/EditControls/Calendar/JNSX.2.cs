@@ -136,6 +136,27 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return false;
         }
 
+        private Brush trailingBrush;
+
+        /// <summary>
+        /// The brush of the days of the months around the shown one, in the colour e() gives.
+        /// </summary>
+        private Brush TrailingBrush
+        {
+            get
+            {
+                if (trailingBrush == null || ((SolidBrush)trailingBrush).Color != bge)
+                {
+                    if (trailingBrush != null)
+                    {
+                        trailingBrush.Dispose();
+                    }
+                    trailingBrush = new SolidBrush(bge);
+                }
+                return trailingBrush;
+            }
+        }
+
         /// <summary>
         /// Lays the panels out again when force is set or when their count no longer fits the
         /// size of the calendar.

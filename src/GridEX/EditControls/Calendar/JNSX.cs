@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal Color bge;
         private bool selectingRange;
         protected bool bgg;
-        private JNSBH visualSettings;
+        private VisualStyleInfo visualSettings;
         private int headerHeight;
         private int dayWidth;
         private int dayHeight;
@@ -319,7 +319,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
-                    Color color = selectedFormatStyle.i();
+                    Color color = selectedFormatStyle.BackColor;
                     monthPicker.bis = color;
                     if (color.IsEmpty || color.A == 0)
                     {
@@ -409,18 +409,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintBorder(Graphics graphics)
         {
-            JNSBH settings = visualSettings;
+            VisualStyleInfo settings = visualSettings;
             Rectangle bounds = ClientRectangle;
-            if (settings != null && settings.bwo == VisualStyle.Office2003)
+            if (settings != null && settings.VisualStyle == VisualStyle.Office2003)
             {
-                Pen borderPen = new Pen(settings.a().a(GridColors.ControlBorder));
+                Pen borderPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
                 bounds = JNSBA.DrawFlatBorder(graphics, borderPen, bounds);
                 borderPen.Dispose();
                 return;
             }
-            if (settings != null && settings.bwp)
+            if (settings != null && settings.UseVisualStyle)
             {
-                Pen themedPen = new Pen(settings.a().a(GridColors.ControlBorder));
+                Pen themedPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
                 JNSBA.DrawFlatBorder(graphics, themedPen, bounds);
                 themedPen.Dispose();
                 return;
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             e(false);
             Rectangle bounds = ClientRectangle;
-            graphics.FillRectangle(bfz.f(), bounds);
+            graphics.FillRectangle(bfz.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
             {
                 JNSZ month = months[0, 0];
@@ -446,21 +446,21 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 int left = cell.X;
                 cell = month.GetDay(5, 6).Bounds;
                 int right = cell.Right;
-                if (visualSettings.bwp)
+                if (visualSettings.UseVisualStyle)
                 {
-                    Pen linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+                    Pen linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
                     graphics.DrawLine(linePen, left, lineY, right, lineY);
                     linePen.Dispose();
                 }
                 else 
-                    graphics.DrawLine(bfz.g(), left, lineY, right, lineY);
+                    graphics.DrawLine(bfz.GetBorderPen(), left, lineY, right, lineY);
             }
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
                 PaintOfficeButton(graphics, todayButton, G());
                 PaintOfficeButton(graphics, noneButton, H());
             }
-            else if (visualSettings.bwp)
+            else if (visualSettings.UseVisualStyle)
             {
                 PaintThemedTodayButton(graphics);
                 PaintThemedNoneButton(graphics);
@@ -497,25 +497,25 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 Color startColor, endColor;
                 if (button.bvo)
                 {
-                    startColor = visualSettings.a().a(GridColors.PressedElement);
-                    endColor = visualSettings.a().a(GridColors.PressedElementGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.PressedElement);
+                    endColor = visualSettings.VSM.GetColor(GridColors.PressedElementGradient);
                 }
                 else if (button.b)
                 {
-                    startColor = visualSettings.a().a(GridColors.HotElement);
-                    endColor = visualSettings.a().a(GridColors.HotElementGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.HotElement);
+                    endColor = visualSettings.VSM.GetColor(GridColors.HotElementGradient);
                 }
                 else
                 {
-                    startColor = visualSettings.a().a(GridColors.Button);
-                    endColor = visualSettings.a().a(GridColors.ButtonGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.Button);
+                    endColor = visualSettings.VSM.GetColor(GridColors.ButtonGradient);
                 }
                 // The brush rectangle is a pixel larger than the fill. This keeps the filled area
                 // away from the gradient edges, where GDI+ can show the opposite color.
                 Brush background = new LinearGradientBrush(Rectangle.Inflate(button.bvn, 1, 1), startColor, endColor, 90f);
                 graphics.FillRectangle(background, button.bvn);
                 background.Dispose();
-                Pen borderPen = new Pen(visualSettings.a().a(GridColors.ControlBorder));
+                Pen borderPen = new Pen(visualSettings.VSM.GetColor(GridColors.ControlBorder));
                 JNSBA.DrawFlatBorder(graphics, borderPen, button.bvn);
                 borderPen.Dispose();
                 DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
@@ -526,32 +526,32 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             JNSBB header = month.Appearance;
             Rectangle bounds = header.bvn;
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
-                Brush brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderGradient));
+                Brush brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderGradient));
                 graphics.FillRectangle(brush, bounds);
                 brush.Dispose();
-                brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderText));
+                brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderText));
                 DrawText(graphics, month.Title, Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
                 brush.Dispose();
             }
-            else if (visualSettings.bwp)
+            else if (visualSettings.UseVisualStyle)
             {
                 PaintThemedMonthHeader(graphics, month, month.Bounds);
             }
             else
             {
                 header = month.Appearance;
-                bfz.a(graphics, bounds, header.b, header.bvo);
-                DrawText(graphics, month.Title, Font, bfz.b(), bounds, StringAlignment.Center, StringAlignment.Center, false);
+                bfz.PaintButton(graphics, bounds, header.b, header.bvo);
+                DrawText(graphics, month.Title, Font, bfz.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
             // Scroll arrows are squares as tall as the header, one at each end.
             Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.b(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
+            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
             arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.b(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
+            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
         }
 
         private void PaintTodayButton(Graphics graphics)
@@ -559,19 +559,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (todayButton.c)
             {
                 Rectangle textBounds = todayButton.bvn;
-                bfz.a(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
+                bfz.PaintButton(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                // Pressed text shifts one pixel only when bfz.b() is true.
-                if (todayButton.bvo && bfz.b())
+                // Pressed text shifts one pixel only on regular (3D) buttons.
+                if (todayButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(todayText, d(), bfz.b(), textBounds, format);
+                graphics.DrawString(todayText, d(), bfz.ForeBrush, textBounds, format);
                 format.Dispose();
             }
         }
@@ -581,18 +581,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (noneButton.c)
             {
                 Rectangle textBounds = noneButton.bvn;
-                bfz.a(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
+                bfz.PaintButton(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                if (noneButton.bvo && bfz.b())
+                if (noneButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(noneText, d(), bfz.b(), textBounds, format);
+                graphics.DrawString(noneText, d(), bfz.ForeBrush, textBounds, format);
             }
         }
 
@@ -625,13 +625,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             format.LineAlignment = StringAlignment.Center;
             format.FormatFlags = StringFormatFlags.NoWrap;
             Pen linePen;
-            if (visualSettings.bwo == VisualStyle.Standard && !visualSettings.bwp)
+            if (visualSettings.VisualStyle == VisualStyle.Standard && !visualSettings.UseVisualStyle)
             {
                 linePen = bfz.e();
             }
             else
             {
-                linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+                linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
             }
             int index = 0;
             JNSAA day;
@@ -642,7 +642,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 dayBounds = day.Bounds;
                 dayBounds.Height--;
                 graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
-                graphics.DrawString(dayNames[index], base.Font, bfz.g(), dayBounds, format);
+                graphics.DrawString(dayNames[index], base.Font, bfz.ForeBrush, dayBounds, format);
                 index++;
             }
             // Pens from bfz are not disposed here; only a pen created above is.
@@ -652,14 +652,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
             // Both branches create new brushes, so both are disposed at the end.
             Brush selectedBackBrush, selectedTextBrush;
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
-                selectedBackBrush = new SolidBrush(visualSettings.a().a(GridColors.PressedElementGradient));
-                selectedTextBrush = new SolidBrush(visualSettings.a().a(GridColors.ButtonText));
+                selectedBackBrush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.PressedElementGradient));
+                selectedTextBrush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.ButtonText));
             }
             else
             {
-                selectedBackBrush = new SolidBrush(I().i());
+                selectedBackBrush = new SolidBrush(I().BackColor);
                 if (I().ForeColor.IsEmpty)
                 {
                     selectedTextBrush = new SolidBrush(bfz.WindowTextColor);
@@ -702,16 +702,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else if (day.Trailing)
                     {
-                        textBrush = bfz.e();
+                        textBrush = TrailingBrush;
                     }
                     else
                     {
-                        textBrush = bfz.g();
+                        textBrush = bfz.ForeBrush;
                     }
-                    // Falls back to bfz.g() when bfz returns no brush.
+                    // Falls back to the fore brush when there is no brush.
                     if (textBrush == null)
                     {
-                        textBrush = bfz.g();
+                        textBrush = bfz.ForeBrush;
                     }
                     if (day.Visible)
                     {
@@ -760,8 +760,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             item.IsPressed = header.bvo;
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
-            style.ForeColor = visualSettings.a().a(GridColors.HeaderText);
-            JNSBJ painter = bfz.a().a(item);
+            style.ForeColor = visualSettings.VSM.GetColor(GridColors.HeaderText);
+            JNSBJ painter = bfz.VisualStyleManager.CreatePainter(item);
             painter.PaintBackground(graphics, item, style, bounds, false, false);
             painter.PaintAddornments(graphics, item, style, bounds);
             painter.PaintForeground(graphics, item, style, bounds, false, false);
@@ -798,7 +798,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 if (bfz != null)
                 {
-                    visualSettings = bfz.a().d();
+                    visualSettings = bfz.VisualStyleManager.GetVisualStyleInfo();
                 }
                 monthLayout = new JNSZ();
                 Graphics graphics = base.CreateGraphics();
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // Header height is the measured height of the bk.a sample in bgd, plus 8 px in
                 // Office2003 style and 6 px otherwise.
                 headerHeight = (int)size.Height;
-                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
                 {
                     headerHeight += 8;
                 }
@@ -835,7 +835,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 Rectangle headerBounds = new Rectangle(1, 1, marginWidth * 2 + dayWidth * 7, headerHeight);
                 // Office2003 headers start 4 px lower, are 4 px shorter, and are inset 4 px on
                 // each side.
-                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
                 {
                     headerBounds.Y += 4;
                     headerBounds.Height -= 4;
