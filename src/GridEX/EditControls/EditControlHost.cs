@@ -3,17 +3,18 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
+using Janus.Windows.GridEX.EditControls.Calendar;
 
 namespace Janus.Windows.GridEX.EditControls
 {
 	/// <summary>
 	/// The editor of the grid's current cell. It is placed over the cell and holds the edit
 	/// control that fits the column's edit type: a MaskEdit for text (with the column's input
-	/// mask), the value list drop-down for combos, a check box,
+	/// mask), the value list drop-down for combos, the calendar drop-down for dates, a check box,
 	/// an IntegerUpDown, or the control a custom edit supplies. It reports the edited value,
 	/// whether the user changed it, and the keys, mouse, drop-downs and changes of its control to
 	/// the grid. An edit control placed in the host leaves the selection and the navigation keys
-	/// to it. Dates and multi-column drop-downs are edited as text.
+	/// to it. Multi-column drop-downs are edited as text.
 	/// </summary>
 	internal class EditControlHost : Control
 	{
@@ -34,6 +35,8 @@ namespace Janus.Windows.GridEX.EditControls
 		private IntegerUpDown upDownEditor;
 
 		private JNSAG listEditor;
+
+		private JNSW calendarEditor;
 
 		private ControlStyle controlStyle;
 
@@ -172,6 +175,10 @@ namespace Janus.Windows.GridEX.EditControls
 				{
 					return this.listEditor.NullableValue;
 				}
+				if (this.editControl == this.calendarEditor)
+				{
+					return this.calendarEditor.SelectedDate;
+				}
 				return null;
 			}
 		}
@@ -259,6 +266,10 @@ namespace Janus.Windows.GridEX.EditControls
 				else if (this.editControl == this.listEditor && this.listEditor != null)
 				{
 					this.listEditor.SetValue(value == DBNull.Value ? null : value);
+				}
+				else if (this.editControl == this.calendarEditor && this.calendarEditor != null)
+				{
+					this.calendarEditor.b(value == DBNull.Value ? null : value);
 				}
 				else if (this.editControl == this.textEditor && this.textEditor != null)
 				{
@@ -367,6 +378,20 @@ namespace Janus.Windows.GridEX.EditControls
 				this.listEditor.SetColorScheme(this.controlStyle);
 				this.listEditor.SetUseThemes(this.useThemes);
 				editor = this.listEditor;
+				break;
+			case EditType.CalendarCombo:
+			case EditType.CalendarDropDown:
+				if (this.calendarEditor == null)
+				{
+					this.calendarEditor = new JNSW();
+					this.calendarEditor.Change += new EventHandler(this.OnEditorChanged);
+					this.HookDropDown(this.calendarEditor);
+				}
+				this.calendarEditor.DropDownStyle = type == EditType.CalendarCombo ? EditStyle.Combo : EditStyle.DropDownList;
+				this.calendarEditor.FormatString = column.FormatString;
+				this.calendarEditor.SetColorScheme(this.controlStyle);
+				this.calendarEditor.SetUseThemes(this.useThemes);
+				editor = this.calendarEditor;
 				break;
 			case EditType.IntegerUpDown:
 			case EditType.IntegerUpDownCombo:
@@ -695,6 +720,10 @@ namespace Janus.Windows.GridEX.EditControls
 			if (this.listEditor != null)
 			{
 				this.listEditor.SetUseThemes(useThemes);
+			}
+			if (this.calendarEditor != null)
+			{
+				this.calendarEditor.SetUseThemes(useThemes);
 			}
 		}
 
