@@ -55,8 +55,8 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// SetWindowPos. Flag 1 keeps the size, 2 the place; -1 as hWndInsertAfter puts the window
-		/// on top, which a window of its own is when shown.
+		/// SetWindowPos. Flag 1 keeps the size, 2 the place, 0x40 shows the window and 0x80 hides
+		/// it; -1 as hWndInsertAfter puts the window on top.
 		/// </summary>
 		internal static bool a(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags)
 		{
@@ -76,6 +76,14 @@ namespace Janus.Windows.GridEX.Internal
 			if (hWndInsertAfter == new IntPtr(-1))
 			{
 				control.BringToFront();
+			}
+			if ((flags & 0x40) != 0)
+			{
+				control.Visible = true;
+			}
+			else if ((flags & 0x80) != 0)
+			{
+				control.Visible = false;
 			}
 			return true;
 		}

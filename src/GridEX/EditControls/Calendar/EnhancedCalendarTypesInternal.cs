@@ -534,6 +534,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         internal void PerformClose(bool cancel)
         {
+            this.Hide();
             JNSDJ.gwb(this.Handle, this.parenzt);
             this.parenzt = IntPtr.Zero;
             this.bip.a(this.Selection);

@@ -319,13 +319,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
-                    Color color = selectedFormatStyle.BackColor;
+                    Color color = I().BackColor;
                     monthPicker.bis = color;
                     if (color.IsEmpty || color.A == 0)
                     {
                         monthPicker.bis = SystemColors.Highlight;
                     }
-                    color = selectedFormatStyle.ForeColor;
+                    color = I().ForeColor;
                     monthPicker.bit = color;
                     if (color.IsEmpty)
                     {
