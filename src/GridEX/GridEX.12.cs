@@ -815,9 +815,9 @@ namespace Janus.Windows.GridEX
 		{
 			// When the active visual style supplies colors, its grid-line color overrides
 			// GridLineColor.
-			if (this._visualStyleManager.s().gqr)
+			if (this.axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 			{
-				return this._visualStyleManager.s().b().a(GridColors.Gridline);
+				return this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 			}
 
 			return this.ckl;

@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public GridEXLayoutCollection Layouts
 		{
-			get { return this.layouts; }
+			get { return this.cgm; }
 		}
 		#endregion
 
@@ -238,7 +238,7 @@ namespace Janus.Windows.GridEX
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
-				manualFilterItems.SetSource(RootList.Items);
+				manualFilterItems.SetSource(cgg.a().Items);
 			}
 
 			// Restore Filter Conditions
@@ -445,7 +445,7 @@ namespace Janus.Windows.GridEX
 					}
 					cgr = value;
 					cgs = 0;
-					verticalDocumentHeightOffset = 0;
+					cgz = 0;
 					if (cgi != null)
 						RootTable.ColumnSets.ResetBounds();
 					AdjustTableLayout();
@@ -573,7 +573,7 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+						rect.Offset(ClientRectangle.Left, -cgz);
 				}
 			}
 			else
@@ -587,7 +587,7 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(scrollableWidth, -verticalDocumentHeightOffset);
+						rect.Offset(scrollableWidth, -cgz);
 				}
 				rect.X = ClientRectangle.Right - rect.Left - rect.Width;
 			}
@@ -603,14 +603,14 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-                rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+                rect.Offset(ClientRectangle.Left, -cgz);
 			}
 			return rect;
 		}
 
 		internal void RecalcRowCount()
 		{
-			if (!initialized)
+			if (cfz)
 			{
 				cgv = true;
 				return;
@@ -739,12 +739,12 @@ namespace Janus.Windows.GridEX
 			if (cardsHeight + cjk > ClientRectangle.Height)
 			{
 				VScrollBar = true;
-				SetVerticalScrollValues(0, cardsHeight + cjk * 2, ClientRectangle.Height, verticalDocumentHeightOffset);
+				SetVerticalScrollValues(0, cardsHeight + cjk * 2, ClientRectangle.Height, cgz);
 				VerticalScrollSmallChange = 4;
 			}
 			else
 			{
-				verticalDocumentHeightOffset = 0;
+				cgz = 0;
 				VScrollBar = false;
 			}
 
@@ -762,7 +762,7 @@ namespace Janus.Windows.GridEX
 
 		private int DocumentY
 		{
-			get { return verticalDocumentHeightOffset; }
+			get { return cgz; }
 		}
 
 		private void SetDocumentY(int documentY)
@@ -774,11 +774,11 @@ namespace Janus.Windows.GridEX
 				documentY = documentHeight - ClientRectangle.Height;
 			if (documentY < 0)
 				documentY = 0;
-			if (documentY != verticalDocumentHeightOffset)
+			if (documentY != cgz)
 			{
 				RecreatePositionFirstRow();
-				verticalDocumentHeightOffset = documentY;
-				base.DocumentY = verticalDocumentHeightOffset;
+				cgz = documentY;
+				base.DocumentY = cgz;
 				Invalidate();
 				UpdateClippingBoundsValue();
 				OnScroll(EventArgs.Empty);
@@ -1069,7 +1069,7 @@ namespace Janus.Windows.GridEX
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			JNSCU list = RootList;
+			JNSCU list = cgg.a();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
@@ -1160,7 +1160,7 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = normalRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
 				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
@@ -1189,7 +1189,7 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
-				newStyle = baseStyle.Combine(alternatingRowStyle);
+				newStyle = baseStyle.Combine(cmj);
 				if (table != null && table.AlternatingRowFormatStyle != null)
 				{
 					GridEXFormatStyle s = newStyle.Combine(table.AlternatingRowFormatStyle);
@@ -1234,7 +1234,7 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle newStyle = null;
 
-			newStyle = groupRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{

@@ -196,6 +196,32 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle cmj;
 		private GridEXFormatStyle cmk;
 
+		// State that only the readable parts name.
+		private GridPaintArgs paintArgs;
+		private object renderer;
+		private bool useRenderer;
+		private DropIndicator dropIndicator;
+		private GridEXColumn dropTargetColumn;
+		private GridEXGroup dropTargetGroup;
+		private ItemGroupCollection sortManager;
+		private ItemGroupCollection clipboardManager;
+		private GridEXLayout layoutReferenceProvider;
+		private Hashtable nullValues;
+		private ArrayList lastFindRecords;
+		private ArrayList rowsWithFilter;
+		private ArrayList images = new ArrayList();
+		private bool resettingRows;
+		private bool painting;
+		private bool disposed;
+		private bool supportsCustomContextMenus;
+		private int cardsHeight;
+		private int horizontalDocumentWidth;
+		private int scrollableWidth;
+		private object groupByBoxState;
+		private GridEXFormatStyle headerStyle;
+		private GridEXFormatStyle cascadedRowFormatStyle;
+		private const int alphaEmpty = -1;
+
 		private static readonly object cmx = new object();
 		private static readonly object cmy = new object();
 		private static readonly object cmz = new object();
