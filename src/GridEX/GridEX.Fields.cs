@@ -13,8 +13,55 @@ namespace Janus.Windows.GridEX
 	/// The instance state of the grid (the field map of the other GridEX files), its constructor and
 	/// the layout entry points of IJanusXmlLayoutsSupport.
 	/// </summary>
+	[LicenseProvider(typeof(GridEXLicenseProvider))]
 	public partial class GridEX
 	{
+		private static readonly object licenseContextLock = new object();
+		private GridEXLicenseProvider.ci license;
+
+		/// <summary>
+		/// Checks the licence, then builds the grid's state (k), its size (f) and its predefined
+		/// format styles.
+		/// </summary>
+		public GridEX()
+		{
+			this.ValidateLicense();
+			this.paintArgs = new GridPaintArgs(this);
+			this.k();
+			this.f();
+			this.InitPredefinedStyles();
+		}
+
+		/// <summary>
+		/// At run time, validation runs under a lock with a temporary LicenseContext. The original
+		/// context is always restored in the finally block, even if Validate throws.
+		/// </summary>
+		private void ValidateLicense()
+		{
+			if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
+			{
+				lock (typeof(LicenseManager))
+				{
+					LicenseContext currentContext = LicenseManager.CurrentContext;
+					try
+					{
+						LicenseManager.CurrentContext = new Janus.Windows.UI.JNSDD();
+						LicenseManager.LockContext(GridEX.licenseContextLock);
+						this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(GridEX), this);
+					}
+					finally
+					{
+						LicenseManager.UnlockContext(GridEX.licenseContextLock);
+						LicenseManager.CurrentContext = currentContext;
+					}
+				}
+			}
+			else
+			{
+				this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(GridEX), this);
+			}
+		}
+
 		private bool cfz;
 		private bool cgd;
 		internal CurrencyManager cga;
