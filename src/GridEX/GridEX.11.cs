@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
                                                 // reports the error through a(ex, true).
-                                                row.a(true);
+                                                row.GetCellValue(true);
                                                 throw ex;
                                             }
                                         }
@@ -419,7 +419,7 @@ namespace Janus.Windows.GridEX
                                         }
                                     }
                                 }
-                                row.a(false);
+                                row.GetCellValue(false);
                                 if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
@@ -1322,7 +1322,7 @@ namespace Janus.Windows.GridEX
             if (row == null) throw new ArgumentOutOfRangeException();
             row.gpm();
 
-            RecalcRowCount(row.bwe);
+            RecalcRowCount(row.Position);
             af();
         }
         /// <summary>
@@ -1381,7 +1381,7 @@ namespace Janus.Windows.GridEX
             {
                 row.gpm();
                 // af() runs only when t accepts the new position.
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1422,7 +1422,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1456,7 +1456,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }

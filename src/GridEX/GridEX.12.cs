@@ -31,7 +31,7 @@ namespace Janus.Windows.GridEX
 			{
 				JNSBF list = this.cgg.a().a();
 				// A rebind happens only when the bound list passes Indexable.
-				if (list != null && Indexable(list.bwe))
+				if (list != null && Indexable(list.Position))
 				{
 					this.Rebind();
 				}

@@ -686,11 +686,11 @@ namespace Janus.Windows.GridEX
 							Janus.Windows.GridEX.Internal.JNSBF irow = rows.ItemAt(pos);
 							GridEXRow row = null;
 							
-							if (irow.GetTable() == column.Table)
+							if (irow.Table == column.Table)
 							{
-								if (irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
+								if (irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
 								{
 									row = this.GetRow(irow);
 									this.PrepareRowCells(row, false);
@@ -1156,13 +1156,13 @@ namespace Janus.Windows.GridEX
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
 				JNSBF irController = man.ItemAt(selItem.Position);
-				if (irController.GetRowType() != InternalRowType.FilterRow && 
-					irController.GetRowType() != InternalRowType.NewRecord)
+				if (irController.RowType != InternalRowType.FilterRow && 
+					irController.RowType != InternalRowType.NewRecord)
 				{
 					if (includeParentRows)
 					{
 						JNSBF parent;
-						for (parent = irController.GetParent(); parent.GetRowType() != InternalRowType.Root; parent = parent.GetParent())
+						for (parent = irController.ParentRow; parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
 						{
 							if (!parent.inNoneGroupArea() && !selectedRowsMan.Contains(parent))
 							{
@@ -1189,10 +1189,10 @@ namespace Janus.Windows.GridEX
 				}
 				if (includeHeaders)
 				{
-					if (irController.GetTable() != lastTable)
+					if (irController.Table != lastTable)
 					{
-						lastTable = irController.GetTable();
-						if (irController.GetTable().AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
+						lastTable = irController.Table;
+						if (irController.Table.AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
 						{
 							sb.Append(rowDelimeter);
 						}

@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
 
 		internal bool fExpandingRow(JNSBF ecb)
 		{
-			if (ecb.GetRowType() == InternalRowType.Root)
+			if (ecb.RowType == InternalRowType.Root)
 			{
 				return true;
 			}
@@ -929,7 +929,7 @@ namespace Janus.Windows.GridEX
 
 		internal bool fCollapsingRow(JNSBF ecb)
 		{
-			if (ecb.GetRowType() == InternalRowType.Root)
+			if (ecb.RowType == InternalRowType.Root)
 			{
 				return true;
 			}
@@ -943,7 +943,7 @@ namespace Janus.Windows.GridEX
 
 		internal void fRowExpanded(JNSBF ecb)
 		{
-			if (ecb.GetRowType() != InternalRowType.Root)
+			if (ecb.RowType != InternalRowType.Root)
 			{
 				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);
@@ -958,7 +958,7 @@ namespace Janus.Windows.GridEX
 
 		internal void fRowCollapsed(JNSBF ecb)
 		{
-			if (ecb.GetRowType() != InternalRowType.Root)
+			if (ecb.RowType != InternalRowType.Root)
 			{
 				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);

@@ -828,7 +828,7 @@ namespace Janus.Windows.GridEX
 
 		internal void FormatRow(GridEXRow row, bool force)
 		{
-			if (row == null || row.JNSBF.DataItem == null)
+			if (row == null || row.JNSBF.Data == null)
 				return;
 			if (row.IsFormatted && !force)
 				return;

@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (ry != null && ry.m())
                     {
-                        this.RecalcRowCount(ry.bwe);
+                        this.RecalcRowCount(ry.Position);
                         this.af();
                     }
                     else
@@ -568,11 +568,11 @@ namespace Janus.Windows.GridEX
         {
             if (this.MouseDownElement.d())
             {
-                if (this.a(this.MouseDownElement.gqt(), this.MouseDownElement.bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.a(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
                     if (!this.chi.IsPressed)
                     {
-                        this.MouseDownElement.bzn = true;
+                        this.MouseDownElement.IsPressed = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                 }
                 else if (this.chi.IsPressed)
                 {
-                    this.MouseDownElement.bzn = false;
+                    this.MouseDownElement.IsPressed = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)

@@ -618,7 +618,7 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.JNSBF.IsExpandable() && cis.Expanded)
+						if (cis != null && cis.JNSBF.IsExpandableRow && cis.Expanded)
 							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
@@ -628,7 +628,7 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.JNSBF.IsExpandable() && !cis.Expanded)
+						if (cis != null && cis.JNSBF.IsExpandableRow && !cis.Expanded)
 							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
@@ -988,7 +988,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (this.cit == null)
 				{
-					if (cis.JNSBF.IsExpanded())
+					if (cis.JNSBF.Expanded)
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}

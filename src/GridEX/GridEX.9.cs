@@ -235,8 +235,8 @@ namespace Janus.Windows.GridEX
                             GridEXRow row = g(rowLister.e());
                             a(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = g(row.JNSBF.bwc);
-                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.bwc);
+                            GridEXFormatStyle rowStyle = g(row.JNSBF.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
@@ -803,7 +803,7 @@ namespace Janus.Windows.GridEX
                         inheritableRowCellBaseStyle = i(editCell.a());
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.a(), row.JNSBF.bwc);
+                        inheritableRowCellBaseStyle = a(editCell.a(), row.JNSBF.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
                     GridEXFormatStyle style2 = style.Combine(row.JNSBF);

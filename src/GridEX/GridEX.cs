@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.cgg.a().c());
+					this.cir.GetCellValue(this.cgg.a().c());
 				}
 				foreach (GridEXTable table in this.civ)
 				{

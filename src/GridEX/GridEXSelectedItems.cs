@@ -154,7 +154,7 @@ namespace Janus.Windows.GridEX
             {
                 CheckValid();
                 if (this.rowData.m())
-                    return this.rowData.bwe;
+                    return this.rowData.Position;
                 else
                     return -4;
             }

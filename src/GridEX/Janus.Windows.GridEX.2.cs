@@ -53,12 +53,12 @@ namespace Janus.Windows.GridEX
             this.rowType = JNSBA.ToRowType(logicalRow.RowType);
             if (this.Table != null)
             {
-                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.DataItem != null)))
+                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.Data != null)))
                 {
                     object obj = null;
                     try
                     {
-                        obj = logicalRow.Table.PreviewColumn.a(logicalRow.DataItem);
+                        obj = logicalRow.Table.PreviewColumn.a(logicalRow.Data);
                     }
                     catch
                     {
@@ -342,9 +342,9 @@ namespace Janus.Windows.GridEX
                 }
                 this.logicalRow.LoadChildren();
                 int num = 0;
-                for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+                for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
-                    JNSCT jnsct = this.logicalRow.GetChildList(i);
+                    JNSCT jnsct = this.logicalRow.GetInnerList(i);
                     if (jnsct != null)
                     {
                         num += jnsct.Count;
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
             {
                 if (((this.rowType == RowType.Record) || (this.rowType == RowType.NewRecord)) && (this.logicalRow != null))
                 {
-                    return this.logicalRow.DataItem;
+                    return this.logicalRow.Data;
                 }
                 return null;
             }
@@ -415,10 +415,10 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows()
         {
             this.logicalRow.LoadChildren();
-            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.ChildTableCount];
-            for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
+            for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
-                jnsctArray[i] = this.logicalRow.GetChildList(i);
+                jnsctArray[i] = this.logicalRow.GetInnerList(i);
             }
             int num3 = 0;
             foreach (JNSCT jnsct in jnsctArray)
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
             this.logicalRow.LoadChildren(table);
-            JNSCT jsnct = this.logicalRow.GetChildList(table);
+            JNSCT jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {
                 return new GridEXRow[0];
@@ -808,7 +808,7 @@ namespace Janus.Windows.GridEX
             }
             if (this.rowType != RowType.NewRecord)
             {
-                if ((this.logicalRow.DataItem == null) || (column == null))
+                if ((this.logicalRow.Data == null) || (column == null))
                 {
                     return null;
                 }
@@ -1411,7 +1411,7 @@ namespace Janus.Windows.GridEX
                 }
                 if ((this.rowType == RowType.NewRecord) && (this.logicalRow != null))
                 {
-                    this.logicalRow.SetDataItem(null);
+                    this.logicalRow.SetDataRow(null);
                 }
                 this.ResetCellChanges();
                 if (this.GridEX != null)
@@ -1464,7 +1464,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetChildList(0).GroupRow != null));
+                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).GroupRow != null));
             }
         }
     }

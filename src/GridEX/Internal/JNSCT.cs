@@ -167,7 +167,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             // Sets the row's position before appending, so bwc equals its index with no
             // renumbering pass. Insert and Remove shift later rows, so they renumber instead.
-            row.bwc = this.rows.Count;
+            row.ListIndex = this.rows.Count;
             this.rows.Add(row);
             row.SetOwner(this);            
         }
@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                InternalRowType parentType = this.ParentRow.GetRowType();
+                InternalRowType parentType = this.ParentRow.RowType;
                 InternalRowType totalType;
                 switch (parentType)
                 {
@@ -420,7 +420,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     started = true;
                 }
-                if (parentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+                if (parentRow.RowType == InternalRowType.GroupHeaderRow)
                 {
                     if (fromRow == parentRow.GetGroupHeaderRow(fromRow.TreeLevel))
                     {
@@ -631,7 +631,7 @@ namespace Janus.Windows.GridEX.Internal
                     found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
                     if (found)
                     {
-                        JNSCT ownerList = row.GetOwnerList(0);
+                        JNSCT ownerList = row.GetInnerList(0);
                         ownerList.AddSortedGroup(record);
                         break;
                     }
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX.Internal
                     groupRow = this.CreateGroupHeader(record, this.groupBy);
                     if (this.groupBy.Index < (this.Table.Groups.Count - 1))
                     {
-                        groupRow.GetOwnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
+                        groupRow.GetInnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
                     }
                     int comparison = 0;
                     bool inserted = false;
@@ -679,7 +679,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         this.Add(groupRow);
                     }
-                    groupRow.GetOwnerList(0).AddSortedGroup(record);
+                    groupRow.GetInnerList(0).AddSortedGroup(record);
                 }
             }
             return;
@@ -702,7 +702,7 @@ namespace Janus.Windows.GridEX.Internal
             int index = 0;
             foreach (JNSBF row in this.rows)
             {
-                row.bwc = index;
+                row.ListIndex = index;
                 row.SetOwner(this);
                 index++;
             }
@@ -776,7 +776,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     header = this.CreateGroupHeader(row2, group);
                     ctbl.Add(header);
-                    currentList = header.GetOwnerList(0);
+                    currentList = header.GetInnerList(0);
                 }
                 if (currentList != null)
                 {
@@ -819,7 +819,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
             row.bwh = referenceRecord.GetGroupText(group);
-            row.bwi = referenceRecord.GetGroupValue(group);
+            row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
             row.SetOwnerList(ctbl);
@@ -842,7 +842,7 @@ namespace Janus.Windows.GridEX.Internal
                 JNSBF row = (JNSBF) this.rows[i];
                 if (row.Owner == this)
                 {
-                    row.bwc = i;
+                    row.ListIndex = i;
                 }
             }
         }
@@ -860,9 +860,9 @@ namespace Janus.Windows.GridEX.Internal
                 ctbl.groupBy = this.groupBy;
                 foreach (JNSBF row in this.rows)
                 {
-                    JNSCT ownerList = row.GetOwnerList(0);
+                    JNSCT ownerList = row.GetInnerList(0);
                     ownerList.RemoveEmptyLists();
-                    if (row.GetOwnerList(0).Count > 0)
+                    if (row.GetInnerList(0).Count > 0)
                     {
                         ctbl.Add(row);
                     }
@@ -879,7 +879,7 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT ctbl = new JNSCT(this.owner, null);
             foreach (JNSBF bf in this.rows)
             {
-                JNSCT ownerList = bf.GetOwnerList(table);
+                JNSCT ownerList = bf.GetInnerList(table);
                 if ((ownerList == null) || (ownerList.Count > 0))
                 {
                     ctbl.Add(bf);

@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             this.dataManager = owner;
             this.rootRow = new JNSBF(this, -1, InternalRowType.Root, true, null);
-            this.rootRow.bwe = -2;
+            this.rootRow.Position = -2;
             this.rootRow.Visible = false;
             this.displayRows = new ArrayList();
         }
@@ -145,7 +145,7 @@ namespace Janus.Windows.GridEX.Internal
                 this.displayRows.Clear();
                 this.displayRows = null;
                 this.displayRows = new ArrayList();                
-                this.NumerateRows(this.rootRow.GetOwnerList(0));
+                this.NumerateRows(this.rootRow.GetInnerList(0));
                 this.UpdateIndices();
                 this.GridEX.FormatAllRowsFast(this.ListDisplayCount);
             }
@@ -169,7 +169,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.NewRow;
@@ -190,7 +190,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.FilterRow;
@@ -203,7 +203,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 return ownerList.TotalsRow;
             }
         }
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             GridEXTable table = list.Table;
             bool addGroupTotals = false;
-            if ((table != null) && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow))
+            if ((table != null) && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow))
             {
                 if (!table.IsCardView || (table.NewRowPosition == NewRowPosition.BottomRow))
                 {
@@ -255,20 +255,20 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.displayRows.Add(row);
                 count++;
-                if (row.IsVisible && (this.GridEX.View == View.TableView))
+                if (row.Visible && (this.GridEX.View == View.TableView))
                 {
-                    if (this.GridEX.Hierarchical || (row.GetRowType() == InternalRowType.GroupHeaderRow))
+                    if (this.GridEX.Hierarchical || (row.RowType == InternalRowType.GroupHeaderRow))
                     {
-                        int listCount = row.GetOwnerListCount();
+                        int listCount = row.RowTablesCount;
                         for (int i = 0; i < listCount; i++)
                         {
-                            count += this.NumerateRows(row.GetOwnerList(i));
+                            count += this.NumerateRows(row.GetInnerList(i));
                         }
                     }
                 }
                 if (addGroupTotals)
                 {
-                    this.displayRows.Add(row.GetOwnerList(0).TotalsRow);
+                    this.displayRows.Add(row.GetInnerList(0).TotalsRow);
                     count++;
                 }
             }
@@ -281,28 +281,28 @@ namespace Janus.Windows.GridEX.Internal
                 // own.
                 if (row2.LastRow != null)
                 {
-                    if (row2.IsVisible && (this.GridEX.View == View.TableView))
+                    if (row2.Visible && (this.GridEX.View == View.TableView))
                     {
                         if (this.GridEX.Hierarchical)
                         {
-                            int listCount = row2.GetOwnerListCount();
+                            int listCount = row2.RowTablesCount;
                             for (int j = 0; j < listCount; j++)
                             {
-                                count += this.NumerateRows(row2.GetOwnerList(j));
+                                count += this.NumerateRows(row2.GetInnerList(j));
                             }
                         }
                     }
                     if (addGroupTotals)
                     {
-                        this.displayRows.Add(row2.GetOwnerList(0).TotalsRow);
+                        this.displayRows.Add(row2.GetInnerList(0).TotalsRow);
                         count++;
                     }
                 }
             }
             addGroupTotals = false;
-            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = list.ParentRow.IsVisible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = list.ParentRow.Visible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals)
                 {
                     this.displayRows.Add(list.TotalsRow);
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 return count;
             }
-            if (((list.Table != null) && list.Table.HasTotalRow) && ((list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0)))
+            if (((list.Table != null) && list.Table.HasTotalRow) && ((list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0)))
             {
                 if (this.GridEX.View == View.TableView)
                 {
@@ -330,11 +330,11 @@ namespace Janus.Windows.GridEX.Internal
             int index = 0;
             if (this.NewRow != null)
             {
-                this.NewRow.bwe = -1;
+                this.NewRow.Position = -1;
             }
             foreach (JNSBF row in this.displayRows)
             {
-                row.bwe = index;
+                row.Position = index;
                 index++;
             }
         }
@@ -399,7 +399,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     return -1;
                 }
-                return this.currentRow.bwe;
+                return this.currentRow.Position;
             }
             set
             {
@@ -564,14 +564,14 @@ namespace Janus.Windows.GridEX.Internal
         public ArrayList GetRows(bool expandRows, bool checkedOnly)
         {
             ArrayList rows = new ArrayList();
-            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, null, checkedOnly);
+            this.AddRows(rows, this.rootRow.GetInnerList(0), expandRows, null, checkedOnly);
             return rows;
         }
 
         public ArrayList GetRootTableRows(bool expandRows, bool checkedOnly)
         {
             ArrayList rows = new ArrayList();
-            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, this.GridEX.RootTable, checkedOnly);
+            this.AddRows(rows, this.rootRow.GetInnerList(0), expandRows, this.GridEX.RootTable, checkedOnly);
             return rows;
         }
 
@@ -600,16 +600,16 @@ namespace Janus.Windows.GridEX.Internal
                     rows.Add(row);
                     count++;
                 }
-                if (row.IsVisible || expandRows)
+                if (row.Visible || expandRows)
                 {
                     if (expandRows)
                     {
                         row.Expand();
                     }
-                    int listCount = row.GetOwnerListCount();
+                    int listCount = row.RowTablesCount;
                     for (int i = 0; i < listCount; i++)
                     {
-                        JNSCT childList = row.GetOwnerList(i);
+                        JNSCT childList = row.GetInnerList(i);
                         if ((table == null) || (childList.Table == table))
                         {
                             count += this.AddRows(rows, childList, expandRows, table, checkedOnly);
@@ -618,24 +618,24 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (addGroupTotals)
                 {
-                    if (!checkedOnly || row.GetOwnerList(0).TotalsRow.IsChecked())
+                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.IsChecked())
                     {
-                        rows.Add(row.GetOwnerList(0).TotalsRow);
+                        rows.Add(row.GetInnerList(0).TotalsRow);
                         count++;
                     }
                 }
             }
             addGroupTotals = false;
-            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = (list.ParentRow.IsVisible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = (list.ParentRow.Visible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals && (!checkedOnly || list.TotalsRow.IsChecked()))
                 {
                     rows.Add(list.TotalsRow);
                     count++;
                 }
             }
-            else if (list.Table.HasTotalRow && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0))
+            else if (list.Table.HasTotalRow && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0))
             {
                 if (!checkedOnly || list.TotalsRow.IsChecked())
                 {
@@ -717,7 +717,7 @@ namespace Janus.Windows.GridEX.Internal
         
         internal JNSCT GetInternalListDataSource()
         {
-            return this.rootRow.GetOwnerList(0);
+            return this.rootRow.GetInnerList(0);
         }
 
         internal JNSBF GetRowAtParentIndex(int parentIndex)

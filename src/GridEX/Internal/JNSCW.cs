@@ -34,14 +34,14 @@ namespace Janus.Windows.GridEX.Internal
                 GridEXGroup group = this.table.Groups[i];
                 if (group.GroupInterval == GroupInterval.Text || group.GroupInterval == GroupInterval.Alphabetical || group.GroupInterval == GroupInterval.Value)
                 {
-                    result = group.Column.CompareCellValues(group, row.bvs[i], row2.bvs[i], false);
+                    result = group.Column.CompareCellValues(group, row.GroupValues[i], row2.GroupValues[i], false);
                 }
                 else
                 {
-                    result = group.Column.CompareCellValues(group, row.bvs[i], row2.bvs[i], true);
+                    result = group.Column.CompareCellValues(group, row.GroupValues[i], row2.GroupValues[i], true);
                     if ((result == 0) && (valueResult == 0))
                     {
-                        valueResult = group.Column.CompareCellValues(group, row.bvs[i], row2.bvs[i], false);
+                        valueResult = group.Column.CompareCellValues(group, row.GroupValues[i], row2.GroupValues[i], false);
                     }
                 }
                 if (result != 0)

@@ -902,8 +902,8 @@ namespace Janus.Windows.GridEX.Internal
 			
 			if (result == 0)
 			{
-				first = ((JNSBF)x).bwe;
-				second = ((JNSBF)y).bwe;
+				first = ((JNSBF)x).Position;
+				second = ((JNSBF)y).Position;
 				return first.CompareTo(second);
 			}
 			else
