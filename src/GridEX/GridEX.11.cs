@@ -1023,12 +1023,12 @@ namespace Janus.Windows.GridEX
                 cgi.gvx();
                 ciw.Clear();
 
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 if (cgi != null)
                 {
                     cgi.gvu();
                 }
-                cgg.a().gsc();
+                cgg.a().MakeList();
                 cgi.gvy();
                 InvalidateRecords();
                 aq();
@@ -1059,7 +1059,7 @@ namespace Janus.Windows.GridEX
             }
             if (cgg != null)
             {
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 aq();
             }
             if (cgi != null)
@@ -1317,7 +1317,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(recordPosition);
+                row = cgg.a().a(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.gpm();
@@ -1376,7 +1376,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().gsi(0);
+            JNSBF row = cgg.a().a(0);
             if (row != null)
             {
                 row.gpm();
@@ -1408,7 +1408,7 @@ namespace Janus.Windows.GridEX
                 // same applies when there is no current row.
                 if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().gsi(cga.Count - 1);
+                    row = cgg.a().a(cga.Count - 1);
                 }
                 else
                 {
@@ -1417,7 +1417,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(cga.Count - 1);
+                row = cgg.a().a(cga.Count - 1);
             }
             if (row != null)
             {
@@ -1451,7 +1451,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(0);
+                row = cgg.a().a(0);
             }
             if (row != null)
             {
@@ -1478,7 +1478,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().gsi(awr.c() - 1);
+            JNSBF row = cgg.a().a(awr.c() - 1);
             if (row != null)
             {
                 row.gpm();

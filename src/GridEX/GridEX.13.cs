@@ -671,9 +671,9 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
-					if (pos + MAX_ROWS > rows.GetCount())
+					if (pos + MAX_ROWS > rows.b())
 					{
-						pos = rows.GetCount() - MAX_ROWS;
+						pos = rows.b() - MAX_ROWS;
 					}
 					if (pos < 0)
 					{
@@ -681,9 +681,9 @@ namespace Janus.Windows.GridEX
 					}
 					if (rows != null)
 					{
-						for (; pos != -1 && pos < rows.GetCount(); pos++)
+						for (; pos != -1 && pos < rows.b(); pos++)
 						{
-							Janus.Windows.GridEX.Internal.JNSBF irow = rows.ItemAt(pos);
+							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
 							GridEXRow row = null;
 							
 							if (irow.Table == column.Table)
@@ -1031,7 +1031,7 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.cgg.a().Find(condition, start, direction);
+			JNSBF row = this.cgg.a().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.a().Find(condition, -1 , 1);
+			JNSBF r = this.cgg.a().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.GridEX
 					this.cgg.a().AutoPositionRows();
 				}
 				al.Add(r);
-				r = this.cgg.a().Find(condition, r.Position, 1);
+				r = this.cgg.a().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1155,7 +1155,7 @@ namespace Janus.Windows.GridEX
 			this.ciw.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				JNSBF irController = man.ItemAt(selItem.Position);
+				JNSBF irController = man.a(selItem.Position);
 				if (irController.RowType != InternalRowType.FilterRow && 
 					irController.RowType != InternalRowType.NewRecord)
 				{

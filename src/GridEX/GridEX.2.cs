@@ -234,7 +234,7 @@ namespace Janus.Windows.GridEX
 			cgg = new JNSAX(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
-			awr.a(cgg.a().GetRecordCount());
+			awr.a(cgg.a().RootListDisplayCount);
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				awr.a(cgg.a().GetRecordCount());
+				awr.a(cgg.a().RootListDisplayCount);
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.a(cgg.a().GetVisibleRecordCount());
+				awr.a(cgg.a().b());
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
@@ -687,9 +687,9 @@ namespace Janus.Windows.GridEX
 			JNSCU table = cgg.a();
 			Point location = new Point(cjk, cjk);
 			table.MoveTo(cgt);
-			while (table.Current != null)
+			while (table.CurrentRow != null)
 			{
-				GridEXRow row = g(table.Current);
+				GridEXRow row = g(table.CurrentRow);
 				FormatRow(row, false);
 				row.IsDirty = false;
 				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.RowIndex);

@@ -111,7 +111,7 @@ namespace Janus.Windows.GridEX
             if (this.cgg == null)
                 return;
 
-            this.cgg.a().gsc();
+            this.cgg.a().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
@@ -271,7 +271,7 @@ namespace Janus.Windows.GridEX
 					this.cio = value;
 					if (this.cgg != null)
 					{
-						this.cgg.a().gsc();
+						this.cgg.a().MakeList();
 						this.InvalidateRecords();
 					}
  
@@ -940,7 +940,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				JNSBF record = this.cgg.a().d();
+				JNSBF record = this.cgg.a().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -1013,7 +1013,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().c(), this);
+                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
             return this.cir;
         }
         /// <summary>

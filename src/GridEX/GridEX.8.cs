@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.a().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.cgg.a().NewRow != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -452,8 +452,8 @@ namespace Janus.Windows.GridEX
 			JNSCU rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
-				if (rows.GetItem(i).GetTable() == currentTable)
-					return rows.GetItem(i);
+				if (rows.a(i).GetTable() == currentTable)
+					return rows.a(i);
 
 			return null;
 		}
@@ -479,8 +479,8 @@ namespace Janus.Windows.GridEX
 			JNSCU rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
-				if (rows.GetItem(i).GetTable() == currentTable)
-					return rows.GetItem(i);
+				if (rows.a(i).GetTable() == currentTable)
+					return rows.a(i);
 
 			return null;
 		}
@@ -507,7 +507,7 @@ namespace Janus.Windows.GridEX
 				JNSCU rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.GetItem(i).GetTable() == this.cis.Table)
+					if (rows.a(i).GetTable() == this.cis.Table)
 					{
 						this.SelectRow(i);
 					}
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.cgg.a().GetItem(row));
+			GridEXRow gridRow = this.g(this.cgg.a().a(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1427,7 +1427,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.a().GetNewRecord() == null && cge > 0)
+			if (row == -1 && cgg.a().NewRow == null && cge > 0)
 			{
 				row = 0;
 			}

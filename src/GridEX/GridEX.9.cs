@@ -147,7 +147,7 @@ namespace Janus.Windows.GridEX
             }
             internal void refreshData() {
                 if (cgg.a() != null) {
-                    cgg.a().gsc();
+                    cgg.a().MakeList();
                 }
                 else if (DesignMode) {
                     BindInternal();
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = a(currentTable, lister.e().bwc);
+                                                    formatting = a(currentTable, lister.e().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
@@ -375,7 +375,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             default:
-                                                formatting = a(currentTable, lister.e().bwc);
+                                                formatting = a(currentTable, lister.e().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();

@@ -371,6 +371,50 @@ namespace Janus.Windows.GridEX.Internal
         /// An index outside the list clears the current row instead of throwing. Because of that,
         /// CurrentItemIndex reads back as -1.
         /// </summary>
+        #region Row cursor
+        // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
+        // the row under it (null past the end), c() its index and b() the number of rows.
+        private int cursor;
+
+        internal void gsg(int index)
+        {
+            this.cursor = index;
+        }
+
+        internal void b(int index)
+        {
+            this.cursor = index;
+        }
+
+        internal int c()
+        {
+            return this.cursor;
+        }
+
+        internal JNSBF e()
+        {
+            if (this.cursor < 0 || this.cursor >= this.displayRows.Count)
+            {
+                return null;
+            }
+            return (JNSBF) this.displayRows[this.cursor];
+        }
+
+        internal int b()
+        {
+            return this.displayRows.Count;
+        }
+
+        internal JNSBF a(int index)
+        {
+            if (index < -2 || index >= this.displayRows.Count)
+            {
+                return null;
+            }
+            return this[index];
+        }
+        #endregion
+
         public void VerifyCurrentItemIndex(int newCurrent)
         {
             if ((newCurrent < 0) || (newCurrent >= this.displayRows.Count))
