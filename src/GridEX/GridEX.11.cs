@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
                                                 // reports the error through a(ex, true).
-                                                row.GetCellValue(true);
+                                                row.a(true);
                                                 throw ex;
                                             }
                                         }
@@ -419,7 +419,7 @@ namespace Janus.Windows.GridEX
                                         }
                                     }
                                 }
-                                row.GetCellValue(false);
+                                row.a(false);
                                 if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow

@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.GetCellValue(this.cgg.a().c());
+					this.cir.a(this.cgg.a().FilterRow);
 				}
 				foreach (GridEXTable table in this.civ)
 				{
