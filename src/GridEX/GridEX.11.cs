@@ -187,7 +187,7 @@ namespace Janus.Windows.GridEX
                         e(cell);
                     }
                     Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
-                    bounds = cell.a(bounds, RightToLeft == RightToLeft.Yes);
+                    bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
                     // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.b(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();

@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
                 }
                 if (jnsckLoc != null)
                 {
-                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
+                    Rectangle clientBounds = jnsckLoc.Bounds;
                     Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX
                 }
                 if (jnsckLoc != null)
                 {
-                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
+                    Rectangle clientBounds = jnsckLoc.Bounds;
                     Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle rectangle2 = this.CalcBounds(jnsck.GetClientBounds(),
+                        Rectangle rectangle2 = this.CalcBounds(jnsck.Bounds,
                                                                           jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, rectangle2).IsEmpty)
                         {
@@ -503,7 +503,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle rectangle3 = this.CalcBounds(jnsck.GetClientBounds(),
+                            Rectangle rectangle3 = this.CalcBounds(jnsck.Bounds,
                                                                               jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
                             {
@@ -827,7 +827,7 @@ namespace Janus.Windows.GridEX
 
                     if ((!IsRowSelector(jnsck)) && (jnsck != jnsckPreview))
                     {
-                        Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                         if (jnsck.ItemType == LayoutItemType.PreviewRow)
                         {
                             if (r.X < ClientRectangle.X)
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
-                            Rectangle r = CalcBounds(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck0.Bounds, jnsck0.ExtendsOverColumns);
                             if (jnsck0.ItemType == LayoutItemType.PreviewRow)
                             {
                                 if (r.X < ClientRectangle.X)
@@ -1061,7 +1061,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
                             if (jnsck.Column != null)
@@ -1112,7 +1112,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
                                 if (jnsck.Column != null)
@@ -1225,7 +1225,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
                             if (jnsck.Column != null)
@@ -1264,7 +1264,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = CalcBounds(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
                                 if (jnsck.Column != null)

@@ -1105,7 +1105,7 @@ namespace Janus.Windows.GridEX
                  && MouseDownElement.IsEnabled)
             {
                 MouseDownElement.IsPressed = false;
-                chi.IsOver = false;
+                chi.IsHot = false;
                 if (chi.ItemType == LayoutItemType.CellDownButton
                     || chi.ItemType == LayoutItemType.CellUpButton)
                 {

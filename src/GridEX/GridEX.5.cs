@@ -66,7 +66,7 @@ namespace Janus.Windows.GridEX
 						if (this.chy.Column.ActAsSelector && this.chy.Column.UseHeaderSelector)
 						{
 							bool allChecked = false;
-							if (this.chy.a() == null)
+							if (this.chy.Table == null)
 							{
 								allChecked = this.cgg.a().a();
 								if (allChecked)
@@ -80,14 +80,14 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.AcceptEdit())
 							{
-								allChecked = this.chy.a().a().d();
+								allChecked = this.chy.Table.a().d();
 								if (allChecked)
 								{
-									this.chy.a().a().grq();
+									this.chy.Table.a().grq();
 								}
 								else
 								{
-									this.chy.a().a().grp();
+									this.chy.Table.a().grp();
 								}
 							}
 							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
@@ -337,7 +337,7 @@ namespace Janus.Windows.GridEX
 				return true;
 			}
 			item = this.c(args.X, args.Y);
-			if (item.b())
+			if (item.IsButton)
 			{
 				this.BeginHeaderPress(args, item);
 				return true;
@@ -399,7 +399,7 @@ namespace Janus.Windows.GridEX
 				{
 					// Shift and Control in same-table mode ignore rows from any table other than
 					// the current one.
-					if (item.a() != this.CurrentTable)
+					if (item.Table != this.CurrentTable)
 					{
 						this.ciu = false;
 						return;
@@ -417,7 +417,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (Control.ModifierKeys == Keys.Control)
 				{
-					if (item.a() != this.CurrentTable)
+					if (item.Table != this.CurrentTable)
 					{
 						this.ciu = false;
 						return;
@@ -649,11 +649,11 @@ namespace Janus.Windows.GridEX
 								{
 									if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.a(), GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Table, GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.chx.buk.a().Groups.Remove(this.chx.buk.Group);
+											this.chx.buk.Table.Groups.Remove(this.chx.buk.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
@@ -708,7 +708,7 @@ namespace Janus.Windows.GridEX
 										this.OnGroupsChanging(addArgs);
 										if (!addArgs.Cancel)
 										{
-											this.chx.buk.a().Groups.Insert(addArgs.ProposedPosition, group);
+											this.chx.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
@@ -718,7 +718,7 @@ namespace Janus.Windows.GridEX
 										// dragged into another table is removed and re-added, and
 										// each step raises its own GroupsChanging that can be
 										// cancelled separately.
-										if (this.chx.buk.a() == this.chx.buj.byy)
+										if (this.chx.buk.Table == this.chx.buj.byy)
 										{
 											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
 											this.OnGroupsChanging(moveGroupArgs);

@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.a().AllowGroup);
+                        chx.a(chx.buk.Table.AllowGroup);
                         if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
                             !chx.buk.Column.AllowGroup)
                         {
@@ -407,14 +407,14 @@ namespace Janus.Windows.GridEX
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // cgi when a() returns null.
-                        if (chx.buk.a().s() || chx.buk.a().t())
+                        if (chx.buk.Table.s() || chx.buk.Table.t())
                         {
-                            if (rowInfo.byy != chx.buk.a())
+                            if (rowInfo.byy != chx.buk.Table)
                                 chx.a(false);
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.a().a();
+                            GridEXTable tst = chx.buk.Table.a();
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
@@ -559,7 +559,7 @@ namespace Janus.Windows.GridEX
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.a() == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
+                                if (chx.buk.Table == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
                                 {
                                     Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                                     // A group header from another table is always shown its
                                     // insertion point. The remaining same-table case, where the
                                     // index equals Index or Index + 1, erases the arrows.
-                                    if (chx.buk.a() != chx.buj.byy)
+                                    if (chx.buk.Table != chx.buj.byy)
                                     {
                                         if (drawingRectangle.X < 0)
                                         {

@@ -399,12 +399,12 @@ namespace Janus.Windows.GridEX
                                 case CellToolTip.TruncatedText:
                                     Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.a().Width > size.Width || by.a().Height > size.Height))
+                                    if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
                                     {
                                         rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.a();
+                                        txt = by.Table;
                                         if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.a(this.axc.a()))
+                        if (by.GetDisplayRect(this.axc.a()))
                         {
                             this.cid = by;
                             this.cid.IsHot = true;
@@ -634,12 +634,12 @@ namespace Janus.Windows.GridEX
                 {
                     if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.a() != null && jnsck.a().Length > 0)
+                        if (jnsck.Table != null && jnsck.Table.Length > 0)
                             return jnsck;
                         if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
                             object cell = jnsck.Owner.bze.Cells[jnsck.Column];
-                            if (jnsck.GetImageIndex() >= 0 || jnsck.a(this.O()) != null)
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetDisplayRect(this.O()) != null)
                                 return jnsck;
                         }
                     }

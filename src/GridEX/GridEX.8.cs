@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX
 			JNSCU rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
-				if (rows.a(i).GetTable() == currentTable)
+				if (rows.a(i).Table == currentTable)
 					return rows.a(i);
 
 			return null;
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
 			JNSCU rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
-				if (rows.a(i).GetTable() == currentTable)
+				if (rows.a(i).Table == currentTable)
 					return rows.a(i);
 
 			return null;
@@ -507,7 +507,7 @@ namespace Janus.Windows.GridEX
 				JNSCU rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.a(i).GetTable() == this.cis.Table)
+					if (rows.a(i).Table == this.cis.Table)
 					{
 						this.SelectRow(i);
 					}

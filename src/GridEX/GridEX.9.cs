@@ -799,11 +799,11 @@ namespace Janus.Windows.GridEX
                     GridEXRow row = editCell.Owner.bze;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
-                    if (editCell.a().NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
-                        inheritableRowCellBaseStyle = i(editCell.a());
+                    if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
+                        inheritableRowCellBaseStyle = i(editCell.Table);
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.a(), row.JNSBF.ListIndex);
+                        inheritableRowCellBaseStyle = a(editCell.Table, row.JNSBF.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
                     GridEXFormatStyle style2 = style.Combine(row.JNSBF);
@@ -877,9 +877,9 @@ namespace Janus.Windows.GridEX
                         return false;
                     }
                     if (cell.Owner.bze.RowType == RowType.NewRecord) {
-                        return cell.Column.EditType != EditType.NoEdit && cell.a().i();
+                        return cell.Column.EditType != EditType.NoEdit && cell.Table.i();
                     }
-                    return cell.Column.EditType != EditType.NoEdit && cell.a().j();
+                    return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
                 }
                 return false;
             }
@@ -935,7 +935,7 @@ namespace Janus.Windows.GridEX
                         }
                         else {
                             GridEXFormatStyle style2 = calcEditCellStyle(editCell);
-                            Image img = editCell.a(O());
+                            Image img = editCell.GetIcon(O());
                             if (img == null) {
                                 int imgIndex = editCell.GetImageIndex();
                                 if (imgIndex >= 0 && O() != null && imgIndex < O().Images.Count) {
@@ -943,7 +943,7 @@ namespace Janus.Windows.GridEX
                                 }
                             }
                             ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
-                            ciy.b(editCell.b(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         ak();
 
@@ -962,7 +962,7 @@ namespace Janus.Windows.GridEX
                             editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
                             if (ciy != null) {
-                                ciy.b(editCell.b(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                                ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
@@ -996,7 +996,7 @@ namespace Janus.Windows.GridEX
                 }
                 InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.a(this, cell.Column, style2, initialValue, cell.a(O()), false, e.EditControl);
+                ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
             private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
                 if (cell.Column.ActAsSelector) {
@@ -1026,7 +1026,7 @@ namespace Janus.Windows.GridEX
                 else {
                     ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
-                ciy.b(cell.b(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 ak();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
