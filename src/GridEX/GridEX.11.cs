@@ -187,7 +187,7 @@ namespace Janus.Windows.GridEX
                         e(cell);
                     }
                     Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
-                    bounds = cell.a(bounds, RightToLeft == RightToLeft.Yes);
+                    bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
                     // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.b(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();
@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
                                                 // reports the error through a(ex, true).
-                                                row.GetCellValue(true);
+                                                row.a(true);
                                                 throw ex;
                                             }
                                         }
@@ -419,7 +419,7 @@ namespace Janus.Windows.GridEX
                                         }
                                     }
                                 }
-                                row.GetCellValue(false);
+                                row.a(false);
                                 if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
@@ -1023,12 +1023,12 @@ namespace Janus.Windows.GridEX
                 cgi.gvx();
                 ciw.Clear();
 
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 if (cgi != null)
                 {
                     cgi.gvu();
                 }
-                cgg.a().gsc();
+                cgg.a().MakeList();
                 cgi.gvy();
                 InvalidateRecords();
                 aq();
@@ -1059,7 +1059,7 @@ namespace Janus.Windows.GridEX
             }
             if (cgg != null)
             {
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 aq();
             }
             if (cgi != null)
@@ -1317,12 +1317,12 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(recordPosition);
+                row = cgg.a().a(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.gpm();
 
-            RecalcRowCount(row.bwe);
+            RecalcRowCount(row.Position);
             af();
         }
         /// <summary>
@@ -1376,12 +1376,12 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().gsi(0);
+            JNSBF row = cgg.a().a(0);
             if (row != null)
             {
                 row.gpm();
                 // af() runs only when t accepts the new position.
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1408,7 +1408,7 @@ namespace Janus.Windows.GridEX
                 // same applies when there is no current row.
                 if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().gsi(cga.Count - 1);
+                    row = cgg.a().a(cga.Count - 1);
                 }
                 else
                 {
@@ -1417,12 +1417,12 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(cga.Count - 1);
+                row = cgg.a().a(cga.Count - 1);
             }
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1451,12 +1451,12 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(0);
+                row = cgg.a().a(0);
             }
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1478,11 +1478,11 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().gsi(awr.c() - 1);
+            JNSBF row = cgg.a().a(awr.c() - 1);
             if (row != null)
             {
                 row.gpm();
-                if (RecalcRowCount(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }

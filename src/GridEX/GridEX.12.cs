@@ -31,7 +31,7 @@ namespace Janus.Windows.GridEX
 			{
 				JNSBF list = this.cgg.a().a();
 				// A rebind happens only when the bound list passes Indexable.
-				if (list != null && Indexable(list.bwe))
+				if (list != null && Indexable(list.Position))
 				{
 					this.Rebind();
 				}
@@ -815,9 +815,9 @@ namespace Janus.Windows.GridEX
 		{
 			// When the active visual style supplies colors, its grid-line color overrides
 			// GridLineColor.
-			if (this._visualStyleManager.s().gqr)
+			if (this.axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 			{
-				return this._visualStyleManager.s().b().a(GridColors.Gridline);
+				return this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 			}
 
 			return this.ckl;

@@ -671,9 +671,9 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
-					if (pos + MAX_ROWS > rows.GetCount())
+					if (pos + MAX_ROWS > rows.b())
 					{
-						pos = rows.GetCount() - MAX_ROWS;
+						pos = rows.b() - MAX_ROWS;
 					}
 					if (pos < 0)
 					{
@@ -681,16 +681,16 @@ namespace Janus.Windows.GridEX
 					}
 					if (rows != null)
 					{
-						for (; pos != -1 && pos < rows.GetCount(); pos++)
+						for (; pos != -1 && pos < rows.b(); pos++)
 						{
-							Janus.Windows.GridEX.Internal.JNSBF irow = rows.ItemAt(pos);
+							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
 							GridEXRow row = null;
 							
-							if (irow.GetTable() == column.Table)
+							if (irow.Table == column.Table)
 							{
-								if (irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
+								if (irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
 								{
 									row = this.GetRow(irow);
 									this.PrepareRowCells(row, false);
@@ -1031,7 +1031,7 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.cgg.a().Find(condition, start, direction);
+			JNSBF row = this.cgg.a().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.a().Find(condition, -1 , 1);
+			JNSBF r = this.cgg.a().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.GridEX
 					this.cgg.a().AutoPositionRows();
 				}
 				al.Add(r);
-				r = this.cgg.a().Find(condition, r.Position, 1);
+				r = this.cgg.a().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1155,14 +1155,14 @@ namespace Janus.Windows.GridEX
 			this.ciw.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				JNSBF irController = man.ItemAt(selItem.Position);
-				if (irController.GetRowType() != InternalRowType.FilterRow && 
-					irController.GetRowType() != InternalRowType.NewRecord)
+				JNSBF irController = man.a(selItem.Position);
+				if (irController.RowType != InternalRowType.FilterRow && 
+					irController.RowType != InternalRowType.NewRecord)
 				{
 					if (includeParentRows)
 					{
 						JNSBF parent;
-						for (parent = irController.GetParent(); parent.GetRowType() != InternalRowType.Root; parent = parent.GetParent())
+						for (parent = irController.ParentRow; parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
 						{
 							if (!parent.inNoneGroupArea() && !selectedRowsMan.Contains(parent))
 							{
@@ -1189,10 +1189,10 @@ namespace Janus.Windows.GridEX
 				}
 				if (includeHeaders)
 				{
-					if (irController.GetTable() != lastTable)
+					if (irController.Table != lastTable)
 					{
-						lastTable = irController.GetTable();
-						if (irController.GetTable().AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
+						lastTable = irController.Table;
+						if (irController.Table.AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
 						{
 							sb.Append(rowDelimeter);
 						}

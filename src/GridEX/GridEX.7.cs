@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (ry != null && ry.m())
                     {
-                        this.RecalcRowCount(ry.bwe);
+                        this.RecalcRowCount(ry.Position);
                         this.af();
                     }
                     else
@@ -111,7 +111,7 @@ namespace Janus.Windows.GridEX
             if (this.cgg == null)
                 return;
 
-            this.cgg.a().gsc();
+            this.cgg.a().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
@@ -271,7 +271,7 @@ namespace Janus.Windows.GridEX
 					this.cio = value;
 					if (this.cgg != null)
 					{
-						this.cgg.a().gsc();
+						this.cgg.a().MakeList();
 						this.InvalidateRecords();
 					}
  
@@ -399,12 +399,12 @@ namespace Janus.Windows.GridEX
                                 case CellToolTip.TruncatedText:
                                     Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.a().Width > size.Width || by.a().Height > size.Height))
+                                    if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
                                     {
                                         rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.a();
+                                        txt = by.Table;
                                         if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.a(this.axc.a()))
+                        if (by.GetDisplayRect(this.axc.a()))
                         {
                             this.cid = by;
                             this.cid.IsHot = true;
@@ -568,11 +568,11 @@ namespace Janus.Windows.GridEX
         {
             if (this.MouseDownElement.d())
             {
-                if (this.a(this.MouseDownElement.gqt(), this.MouseDownElement.bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.a(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
                     if (!this.chi.IsPressed)
                     {
-                        this.MouseDownElement.bzn = true;
+                        this.MouseDownElement.IsPressed = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                 }
                 else if (this.chi.IsPressed)
                 {
-                    this.MouseDownElement.bzn = false;
+                    this.MouseDownElement.IsPressed = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)
@@ -634,12 +634,12 @@ namespace Janus.Windows.GridEX
                 {
                     if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.a() != null && jnsck.a().Length > 0)
+                        if (jnsck.Table != null && jnsck.Table.Length > 0)
                             return jnsck;
                         if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
                             object cell = jnsck.Owner.bze.Cells[jnsck.Column];
-                            if (jnsck.GetImageIndex() >= 0 || jnsck.a(this.O()) != null)
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetDisplayRect(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -940,7 +940,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				JNSBF record = this.cgg.a().d();
+				JNSBF record = this.cgg.a().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -1013,7 +1013,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().c(), this);
+                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
             return this.cir;
         }
         /// <summary>
