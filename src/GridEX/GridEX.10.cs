@@ -115,12 +115,12 @@ namespace Janus.Windows.GridEX
                     
                     this.EnsureVisible();
                     
-                    if (!cis.IsDataChanged())
+                    if (!cis.DataChanged)
                     {
                         if (cis.RowType == RowType.NewRecord && 
                             cis.Table.NewRowPosition == NewRowPosition.BottomRow )
                         {
-                            RowConfiguration config = cis.Internal.ConfigurationInternal;
+                            RowConfiguration config = cis.JNSBF.ConfigurationInternal;
                             config.NewCurrencyManager();
                         }
                         if (cis.RowType != RowType.FilterRow)
@@ -177,14 +177,14 @@ namespace Janus.Windows.GridEX
                 if (this.ciw.Count > 0)
                 {
                 int pos = this.Row;
-                InternalRow current = null;
+                JNSBF current = null;
                 if (cis != null)
-                    current = cis.Internal.GetRecordInternal();
+                    current = cis.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
-                    if (i.InternalRow.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
-                        al.Add(i.InternalRow);
+                    if (i.JNSBF.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
+                        al.Add(i.JNSBF);
                 }
 				if (al.Count == 0) return;
                 CancelEventArgs cea = new CancelEventArgs(false);
@@ -213,12 +213,12 @@ namespace Janus.Windows.GridEX
 
 					for(int i = 0; i < al.Count; i++)
 					{
-					     InternalRow selRow = (InternalRow)al[i];
+					     JNSBF selRow = (JNSBF)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
 						int position = selRow.DataIndex;
 						
-						GridEXRow row = CreateNewGridEXRow(selRow);
+						GridEXRow row = g(selRow);
 						RowActionCancelEventArgs args = new RowActionCancelEventArgs(row);
                         OnDeletingRecord(args);
                         if (args.Cancel)
@@ -465,7 +465,7 @@ set{this.cjc = value ;}
                 if (position > (cge - 1))
                     row = null;
                 else
-                    row = CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(position));
+                    row = g(cgg.ConfigurationInternal.GetRecord(position));
 
             if (row != null && column >= 0 && column < row.Table.Columns.Count)
             {
@@ -549,11 +549,11 @@ set{this.cjc = value ;}
                 if (recordIndex == -2 && this.cjz != FilterMode.None)
                     return GetFilterRow();
                 if (recordIndex == -1 && IsNewRowVisible())
-                    return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(-1));
+                    return g(cgg.ConfigurationInternal.GetRecord(-1));
                 return null;
             }
             if (recordIndex <= cge - 1)
-                return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(recordIndex));
+                return g(cgg.ConfigurationInternal.GetRecord(recordIndex));
             return null;
         }
 
@@ -621,9 +621,9 @@ set{this.cjc = value ;}
                     if (MoveToColumn(row, gexcolumnToMove) == false)
                     {
                         if(column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
-                            return NextVisibleCell(position, gexcolumnToMove.VisiblePositionInternal);
+                            return NextVisibleCell(position, gexcolumnToMove.Position);
                         else
-                            return NextVisibleCell(position, gexcolumnToMove.ColumnSetPositionInternal );
+                            return NextVisibleCell(position, gexcolumnToMove.Position );
                     }
                 }
                 else
@@ -633,7 +633,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (cgr != View.Table && row.Internal.IsDataBoundRow == false)
+                    if (cgr != View.TableView && row.JNSBF.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -707,7 +707,7 @@ set{this.cjc = value ;}
 
                 if (this.cga != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.Internal;
+                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
                     int newPosition = internalRow.PositionInternal;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
@@ -735,35 +735,35 @@ set{this.cjc = value ;}
                 if (position >= RowCount)
 					return MoveToColumn(RowCount - 1, column,false);
                 row = GetRow(position);
-                if (this.RowNavigator != null)
+                if (this.awr != null)
                 {
                     if (cis.Table.NewRecordVisible && cis.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {
-                            this.RowNavigator.SetTopRow(-1);
+                            this.awr.b(-1);
                         }
-                        else if (row.Internal.RowIndex == -1)
+                        else if (row.JNSBF.RowIndex == -1)
                         {
-                            this.RowNavigator.SetTopRow(Row);
+                            this.awr.b(Row);
                         }
                         else
                         {
-                           this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                           this.awr.b(row.JNSBF.RowIndex);
                         }
-                        this.RowNavigator .IndividualRowMovement= true;
+                        this.awr.b(true);
                     }
                     else
                     {
-                        this.RowNavigator.IndividualRowMovement = false;
-                        this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                        this.awr.b(false);
+                        this.awr.b(row.JNSBF.RowIndex);
                     }
                 }
             }
             else
             {
-                if(this.RowNavigator != null)
-                    this.RowNavigator.SetTopRow(-1);
+                if(this.awr != null)
+                    this.awr.b(-1);
             }
             EnsureVisible();
 
@@ -772,7 +772,7 @@ set{this.cjc = value ;}
                 // With AutoEdit on, the editor is reopened unless loseFocus was requested and the
                 // current column equals the one asked for.
                 if (cit != column || !loseFocus)
-                    EditControlInternal(false, '\0', false);
+                    startEditing(false, '\0', false);
 
             }
             OnCurrentCellChanged (EventArgs.Empty);
@@ -801,7 +801,7 @@ set{this.cjc = value ;}
                 // once. Every path that keeps the editor open puts locale back into ciy.
                 ciy = null;
                 
-                if (cis != null && cis.Internal != null && cit != null)
+                if (cis != null && cis.JNSBF != null && cit != null)
                 {
                     GridEXColumn column = cit;
                     object value = null;
@@ -935,7 +935,7 @@ set{this.cjc = value ;}
                             Type colType ; 
                             try
                             {
-                                colType = locale.Column.GetTypeForDataSource(cis.Internal.CurrencyManager);
+                                colType = locale.Column.GetTypeForDataSource(cis.JNSBF.CurrencyManager);
 
                                 if (cis.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
                                     colType = typeof(System.String);
@@ -1079,13 +1079,13 @@ set{this.cjc = value ;}
                                             // source stored. The row then re-reads its bound
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
-                                            cis.Cells[column.IndexInternal].SetValueInternal(cis.Cells[column].Value);
+                                            cis.Cells[column.Index].SetValueInternal(cis.Cells[column].Value);
                                              cis.SyncValuesFromDataBound ();
-                                             cis.Cells[column.IndexInternal].CommitData();
+                                             cis.Cells[column.Index].CommitData();
                                         }
                                         else
                                         {
-                                            cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+                                            cis.Cells[column.Index].SetValueInternal(args.Value);
                                         }
                                     }
                                     catch (System.Exception e)
@@ -1169,7 +1169,7 @@ set{this.cjc = value ;}
                                     if (UpdateToMissmatch == false || 
                                         (cis.RowType == RowType.FilterRow && 
                                         cjz == Janus.Windows.GridEX.FilterMode.Manual) )
-									    cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+									    cis.Cells[column.Index].SetValueInternal(args.Value);
                                 }
                                 if (cis.RowType != RowType.FilterRow)
                                 {
@@ -1306,7 +1306,7 @@ set{this.cjc = value ;}
                     // off leaves any open editor as it is.
                     if (cjg && ciy == null)
                     {
-                        EditControlInternal(false, '\0' ,false);
+                        startEditing(false, '\0' ,false);
                     }
                 }
             }
@@ -1333,7 +1333,7 @@ set{this.cjc = value ;}
                     case RowType.Record:
                         if (this.UpdateData())
                         {
-                            if (this.cgr == View.Table )
+                            if (this.cgr == View.TableView )
                             {
                                 InvalidateRowInternal(true);
                                 this.Update();
@@ -1401,7 +1401,7 @@ set{this.cjc = value ;}
 
                                     if (sender != null && sender.CurrentItem != null)
                                     {
-                                        InternalRow bfile = RootConfiguration().FindRecord(sender.CurrentItem);
+                                        JNSBF bfile = RootConfiguration().FindRecord(sender.CurrentItem);
                                         if (bfile != null)
                                         {
                                             bfile.InvalidateExpansionInfo();
@@ -1425,7 +1425,7 @@ set{this.cjc = value ;}
 
                         break;
                     case RowType.GroupHeader:
-                        ExpandInternalGroup(cis.Internal);
+                        ExpandInternalGroup(cis.JNSBF);
                         return;
                 }
 

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Export;
 using System.Drawing.Design;
 
 namespace Janus.Windows.GridEX
@@ -72,18 +71,18 @@ namespace Janus.Windows.GridEX
                                 cis.Cells[cit].DataChanged = cjh;
                             }
                             cis.guq();
-                            if (!cis.b())
+                            if (!cis.DataChanged)
                             {
                                 // cje stays true for the whole restore and is cleared afterwards.
                                 // Row is read before the list call so that the same position can
                                 // be passed to k afterwards.
                                 cje = true;
-                                cis.b(false);
+                                cis.SetDataChanged(false);
                                 cis.CancelEdit();
                                 int position = Row;
-                                cis.a().a().grh();
+                                cis.JNSBF.a().grh();
                                 k(position);
-                                o();
+                                InvalidateRecords();
                                 cje = false;
                             }
                             else
@@ -108,33 +107,33 @@ namespace Janus.Windows.GridEX
                         // through its own CancelEdit. Otherwise the bound object gets
                         // IEditableObject.CancelEdit, and a new record also has its pending data
                         // row cleared.
-                        if (cis.dbw)
+                        if (cis.IsEditing)
                         {
                             cje = true;
-                            cis.b(false);
+                            cis.SetDataChanged(false);
                             cis.CancelEdit();
                             int position = Row;
-                            cis.a().a().grh();
+                            cis.JNSBF.a().grh();
                             k(position);
-                            o();
+                            InvalidateRecords();
                             cje = false;
                         }
                         else if (cis.DataRow != null)
                         {
                             cje = true;
-                            cis.b(false);
+                            cis.SetDataChanged(false);
                             if (cis.DataRow is IEditableObject)
                             {
                                 ((IEditableObject)cis.DataRow).CancelEdit();
                             }
                             if (cis.RowType == RowType.NewRecord)
                             {
-                                cis.a().gpq(null);
+                                cis.JNSBF.gpq(null);
                             }
                             int position = Row;
-                            cis.a().a().grh();
+                            cis.JNSBF.a().grh();
                             k(position);
-                            o();
+                            InvalidateRecords();
                             cje = false;
                         }
                         // DataChanged is cleared on both restore paths before RowEditCanceled is
@@ -182,21 +181,21 @@ namespace Janus.Windows.GridEX
                 }
                 if (cell != null)
                 {
-                    if (cell.bzi != null)
+                    if (cell.ChildItems != null)
                     {
                         k(cell);
                         e(cell);
                     }
-                    Rectangle bounds = a(cell.gqt(), cell.bzq);
-                    bounds = cell.a(bounds, RightToLeft == RightToLeft.Yes);
+                    Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
+                    bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
                     // area. For example, a client rectangle 0,0,500,300 with a frozen width of 120
                     // gives a clip of X 119, width 380. In right-to-left layout the clip instead
                     // starts at the client's left edge.
-                    if (bb() != 0 && cell.bzq)
+                    if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = a((JNSCJ)cell.bzt);
+                        int frozenWidth = a((JNSCJ)cell.Owner);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);
@@ -210,7 +209,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.b(cell.bzv, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();
@@ -247,7 +246,7 @@ namespace Janus.Windows.GridEX
         {
             if (row != null)
             {
-                if (row.b())
+                if (row.DataChanged)
                 {
                     CancelEventArgs e = new CancelEventArgs(false);
                     if (row.RowType == RowType.NewRecord)
@@ -281,21 +280,21 @@ namespace Janus.Windows.GridEX
             object dataRow = null;
             bool isChecked = false;
             GridEXRow row = cis;
-            if (row == null || row.a() == null || row.a().a() == null || !row.a().o())
+            if (row == null || row.JNSBF == null || row.JNSBF.a() == null || !row.JNSBF.o())
             {
                 return true;
             }
             try
             {
                 // A false result from aj() stops the commit before any event is raised.
-                if (!aj()) return false;
+                if (!AcceptEdit()) return false;
 
                 isChecked = row.IsChecked;
                 // In CellUpdate mode the row has already been written cell by cell. An unchanged
                 // row only has its edit cancelled and returns here.
                 if (cph == UpdateMode.CellUpdate && row.RowType != RowType.FilterRow)
                 {
-                    if (row.b())
+                    if (row.DataChanged)
                     {
                         if (!h(row)) return false;
                     }
@@ -311,7 +310,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
                     {
-                        if (row.b())
+                        if (row.DataChanged)
                         {
                             GridEXColumn column = cit;
                             int position = Row;
@@ -323,7 +322,7 @@ namespace Janus.Windows.GridEX
                                 dataRow = row.DataRow;
                             }
                             CancelEventArgs e = new CancelEventArgs(false);
-                            JNSCS newRowList = null;
+                            ChildTableRows newRowList = null;
                             if (row.RowType == RowType.NewRecord)
                             {
                                 // Outside CellUpdate mode, b() supplies the new data row and
@@ -339,17 +338,17 @@ namespace Janus.Windows.GridEX
                                 isNewRecord = true;
                                 // For a bottom new row, the row list is remembered. It is
                                 // refreshed later and used to locate the added record.
-                                if (row.Table.a() == NewRowPosition.BottomRow)
+                                if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
-                                    newRowList = row.a().a();
+                                    newRowList = row.JNSBF.a();
                                 }
-                                row.a().d();
+                                row.JNSBF.d();
                             }
                             if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
                             {
                                 if (dataRow != null)
                                 {
-                                    row.a().bvt = row;
+                                    row.JNSBF.bvt = row;
                                     // BeginEdit opens the object before any cell value is written,
                                     // so that EndEdit commits them together.
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -384,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.b(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.a().a(), c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.a(), c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -394,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // paired even when EndEdit throws.
                                         if (isNewRecord)
                                         {
-                                            row.a().a().h();
+                                            row.JNSBF.a().h();
                                         }
                                         try
                                         {
@@ -415,13 +414,13 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (isNewRecord)
                                             {
-                                                row.a().a().i();
+                                                row.JNSBF.a().i();
                                             }
                                         }
                                     }
                                 }
                                 row.a(false);
-                                if (row != null && row.a() != null && row.a().a() != null)
+                                if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
                                     // handler, so it is added through a(row.DataRow). Objects the
@@ -430,27 +429,27 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.a().a().d(row.a().d());
+                                            row.JNSBF.a().d(row.JNSBF.d());
                                         }
                                         else
                                         {
                                             if (dataRow == null)
                                             {
-                                                dataRow = row.a().b();
+                                                dataRow = row.JNSBF.b();
                                             }
-                                            row.a().a().b(dataRow);
+                                            row.JNSBF.a().b(dataRow);
                                         }
                                     }
                                     else
                                     {
-                                        row.a().a().a(row.DataRow);
+                                        row.JNSBF.a().a(row.DataRow);
                                     }
                                 }
                                 // The check state read before the commit is moved to the row found
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.a().a().gro(row.DataRow);
+                                    JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.g(isChecked);
@@ -468,12 +467,12 @@ namespace Janus.Windows.GridEX
                                 {
                                     OnRecordUpdated(EventArgs.Empty);
                                 }
-                                else if (row.Table.a() == NewRowPosition.TopRow)
+                                else if (row.Table.GetNewRowPosition() == NewRowPosition.TopRow)
                                 {
                                     OnRecordAdded(EventArgs.Empty);
-                                    if (row.a() != null)
+                                    if (row.JNSBF != null)
                                     {
-                                        row.a().gpq(null);
+                                        row.JNSBF.gpq(null);
                                     }
                                 }
                                 else
@@ -489,8 +488,8 @@ namespace Janus.Windows.GridEX
                                     OnRecordAdded(EventArgs.Empty);
                                 }
                             }
-                            o();
-                            row.dbi = true;
+                            InvalidateRecords();
+                            row.IsDirty = true;
                             aL();
                             ciq.d();
 
@@ -513,9 +512,9 @@ namespace Janus.Windows.GridEX
                                     newPosition = Row;
                                 }
                             }
-                            if (isNewRecord && row.a() != null)
+                            if (isNewRecord && row.JNSBF != null)
                             {
-                                row.a().gpq(null);
+                                row.JNSBF.gpq(null);
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -525,7 +524,7 @@ namespace Janus.Windows.GridEX
                             column = cit;
                             cit = null;
                             d((GridEXRow)null);
-                            b(row.a());
+                            b(row.JNSBF);
                             ciu = true;
                             k(newPosition);
                             cit = column;
@@ -537,7 +536,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 // A changed filter row is committed by applying its filter.
-                if (row != null && row.RowType == RowType.FilterRow && row.b())
+                if (row != null && row.RowType == RowType.FilterRow && row.DataChanged)
                 {
                     return @as();
                 }
@@ -565,7 +564,7 @@ namespace Janus.Windows.GridEX
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
             object newRow;
-            if (row.a().b() == null)
+            if (row.JNSBF.b() == null)
             {
                 args = new GetNewRowEventArgs();
                 // A GetNewRow handler may supply the object, and row.j records that it did.
@@ -573,14 +572,14 @@ namespace Janus.Windows.GridEX
                 OnGetNewRow(args);
                 if (args.NewRow == null)
                 {
-                    manager = row.a().a().a();
+                    manager = row.JNSBF.a().a();
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     cga.PositionChanged -= new EventHandler(a);
-                    newRow = row.a().gpa();
+                    newRow = row.JNSBF.gpa();
                     int position = manager.Position;
-                    row.a().a(position);
+                    row.JNSBF.a(position);
                     cga.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
@@ -592,13 +591,13 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                newRow = row.a().b();
+                newRow = row.JNSBF.b();
             }
             if (newRow is IEditableObject)
             {
                 ((IEditableObject)newRow).BeginEdit();
             }
-            row.a().gpq(newRow);
+            row.JNSBF.gpq(newRow);
             if (raiseAddingRecord)
             {
                 CancelEventArgs e = new CancelEventArgs();
@@ -613,7 +612,7 @@ namespace Janus.Windows.GridEX
                         ((IEditableObject)newRow).CancelEdit();
                         cga.PositionChanged += new EventHandler(a);
                     }
-                    row.a().gpq(null);
+                    row.JNSBF.gpq(null);
                     return false;
                 }
             }
@@ -641,7 +640,7 @@ namespace Janus.Windows.GridEX
                 if (value != cji)
                 {
                     cji = value;
-                    if (View == View.CardView) o();
+                    if (View == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -661,7 +660,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjj)
                 {
                     cjj = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -680,7 +679,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjk)
                 {
                     cjk = value;
-                    if (cgr != View.TableView) o();
+                    if (cgr != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -718,7 +717,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjm)
                 {
                     cjm = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -755,7 +754,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjo)
                 {
                     cjo = value;
-                    if (cgr == View.CardView) o();
+                    if (cgr == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -777,7 +776,7 @@ namespace Janus.Windows.GridEX
                     // Turning expandable cards off expands every card first, so no card is left
                     // collapsed when cards can no longer be expanded.
                     if (!cjq) ExpandCards();
-                    if (cgr != View.TableView) o();
+                    if (cgr != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -796,7 +795,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjr)
                 {
                     cjr = value;
-                    if (cgr != View.SingleCard) o();
+                    if (cgr != View.SingleCard) InvalidateRecords();
                 }
             }
         }
@@ -807,26 +806,26 @@ namespace Janus.Windows.GridEX
             // runs even when cgg is null.
             if (cgg != null && cgr != View.TableView)
             {
-                for (int i = 0; i < aw().b(); i++)
+                for (int i = 0; i < cgg.a().b(); i++)
                 {
-                    JNSBF card = aw().a(i);
+                    JNSBF card = cgg.a().a(i);
                     card.b(false);
                 }
             }
-            o();
+            InvalidateRecords();
         }
 
         public void ExpandCards()
         {
             if (cgg != null)
             {
-                for (int i = 0; i < aw().b(); i++)
+                for (int i = 0; i < cgg.a().b(); i++)
                 {
-                    JNSBF card = aw().a(i);
+                    JNSBF card = cgg.a().a(i);
                     card.b(true);
                 }
             }
-            o();
+            InvalidateRecords();
         }
 
         [Description("Indicates how selected items will be displayed when the GridEX control is not focused.")]
@@ -880,7 +879,7 @@ namespace Janus.Windows.GridEX
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            o();
+            InvalidateRecords();
         }
 
         [Description("Indicates whether the control should paint every other row using the AlternatingRowFormatStyle settings")]
@@ -897,7 +896,7 @@ namespace Janus.Windows.GridEX
                 if (value != cju)
                 {
                     cju = value;
-                    o();
+                    InvalidateRecords();
                 }
             }
         }
@@ -948,7 +947,7 @@ namespace Janus.Windows.GridEX
             }
             finally
             {
-                o();
+                InvalidateRecords();
             }
         }
         /// <summary>
@@ -1024,14 +1023,14 @@ namespace Janus.Windows.GridEX
                 cgi.gvx();
                 ciw.Clear();
 
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 if (cgi != null)
                 {
                     cgi.gvu();
                 }
-                cgg.a().gsc();
+                cgg.a().MakeList();
                 cgi.gvy();
-                o();
+                InvalidateRecords();
                 aq();
                 // A failure to move to the first row is ignored, and the layout still runs.
                 try
@@ -1041,7 +1040,7 @@ namespace Janus.Windows.GridEX
                 catch
                 {
                 }
-                o();
+                InvalidateRecords();
             }
         }
         /// <summary>
@@ -1060,7 +1059,7 @@ namespace Janus.Windows.GridEX
             }
             if (cgg != null)
             {
-                cgg.a().g();
+                cgg.a().RedisplayUnfilteredRows();
                 aq();
             }
             if (cgi != null)
@@ -1077,7 +1076,7 @@ namespace Janus.Windows.GridEX
             // cjx keeps ApplyingFilter from being raised again while a handler is still running.
             if (!cjx)
             {
-                if (cis != null && cis.RowType == RowType.FilterRow && cis.b())
+                if (cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
                 {
                     cjx = true;
                     CancelEventArgs e = new CancelEventArgs(false);
@@ -1087,7 +1086,7 @@ namespace Janus.Windows.GridEX
                     if (e.Cancel) return false;
                 }
             }
-            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.b())
+            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
             {
                 GridEXFilterCondition condition = new GridEXFilterCondition();
 
@@ -1178,7 +1177,7 @@ namespace Janus.Windows.GridEX
                     cgi.ApplyFilter(condition);
                     d(cir);
                     Row = -2;
-                    t();
+                    RecalcRowCount();
                 }
                 else
                 {
@@ -1231,11 +1230,11 @@ namespace Janus.Windows.GridEX
                     // Switching to None also removes all filters.
                     if (cis != null && cis.RowType == RowType.FilterRow)
                     {
-                        aj();
+                        AcceptEdit();
                     }
                     cjz = value;
                     if (cjz == FilterMode.None) RemoveFilters();
-                    o();
+                    InvalidateRecords();
                 }
             }
         }
@@ -1266,13 +1265,13 @@ namespace Janus.Windows.GridEX
             {
                 if (cis != null)
                 {
-                    awr.b(cis.a().bwb);
+                    awr.b(cis.JNSBF.bwb);
                 }
                 else
                 {
                     awr.b(-1);
                 }
-                var g = new System.Exception(BuiltInTexts[GridEXBuiltInText.RecordNavigatorError]);
+                var g = new System.Exception(cpo[GridEXBuiltInText.RecordNavigatorError]);
                 this.a(g, true);
             }
 
@@ -1318,12 +1317,12 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().gsi(recordPosition);
+                row = cgg.a().a(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.gpm();
 
-            t(row.bwe);
+            RecalcRowCount(row.Position);
             af();
         }
         /// <summary>
@@ -1340,8 +1339,8 @@ namespace Janus.Windows.GridEX
             {
                 if (row.GridEX == this)
                 {
-                    row.a().gpm();
-                    t(row.Position);
+                    row.JNSBF.gpm();
+                    RecalcRowCount(row.Position);
                     af();
                 }
                 else
@@ -1365,7 +1364,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
             {
                 return;
             }
@@ -1377,12 +1376,12 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().gsi(0);
+            JNSBF row = cgg.a().a(0);
             if (row != null)
             {
                 row.gpm();
                 // af() runs only when t accepts the new position.
-                if (t(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1397,7 +1396,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.a().bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
             {
                 return;
             }
@@ -1407,23 +1406,23 @@ namespace Janus.Windows.GridEX
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
-                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.a() == NewRowPosition.BottomRow)
+                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().gsi(cga.Count - 1);
+                    row = cgg.a().a(cga.Count - 1);
                 }
                 else
                 {
-                    row = cis.a().gpz();
+                    row = cis.JNSBF.gpz();
                 }
             }
             else
             {
-                row = cgg.a().gsi(cga.Count - 1);
+                row = cgg.a().a(cga.Count - 1);
             }
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1440,7 +1439,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // This check does not depend on cis.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (cis != null && cis.a().bwb == cga.Count - 1)
+            if (cis != null && cis.JNSBF.bwb == cga.Count - 1)
             {
                 return;
             }
@@ -1448,16 +1447,16 @@ namespace Janus.Windows.GridEX
             JNSBF row = null;
             if (cis != null)
             {
-                row = cis.a().gpw();
+                row = cis.JNSBF.gpw();
             }
             else
             {
-                row = cgg.a().gsi(0);
+                row = cgg.a().a(0);
             }
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }
@@ -1473,17 +1472,17 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.a().bwb == cga.Count - 1)
+            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == cga.Count - 1)
             {
                 return;
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().gsi(awr.c() - 1);
+            JNSBF row = cgg.a().a(awr.c() - 1);
             if (row != null)
             {
                 row.gpm();
-                if (t(row.bwe))
+                if (RecalcRowCount(row.Position))
                 {
                     af();
                 }

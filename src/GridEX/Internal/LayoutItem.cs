@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Utility class to maintain information about GridEX Layout items
 	/// </summary>
-	internal class LayoutItem
+	internal class JNSCK
     {
         #region Internal fields
 
@@ -19,13 +19,13 @@ namespace Janus.Windows.GridEX.Internal
 
         private bool hasCustomSize = false;
 
-        internal LayoutItem[] ChildItems = null;
-        internal LayoutItem ParentItem = null;
+        internal JNSCK[] ChildItems = null;
+        internal JNSCK ParentItem = null;
         private Size customSize;
         internal bool IsHot;
         internal bool IsPressed;
         internal GridEXGroup Group;
-        internal LayoutRowBase Owner;
+        internal JNSCJ Owner;
         internal int ItemIndex = 0;
         internal GridEXColumn Column;
         internal Rectangle Bounds;
@@ -44,16 +44,17 @@ namespace Janus.Windows.GridEX.Internal
         private LayoutFormat format;
         internal bool IsEditable = true;
         internal GridEXColumnSet ColumnSet;
+        internal bool ExtendsOverColumns;
         #endregion
 
         #region Constructors
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column)
             : this(type, owner, column, Rectangle.Empty)
 		{
 		}
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column, Rectangle rect)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column, Rectangle rect)
 		{
             this.Column = column;
             this.Owner = owner;
@@ -128,10 +129,10 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal LayoutItem GetDropDownButton()
+        internal JNSCK GetDropDownButton()
         {
             if (ChildItems != null)
-                foreach (LayoutItem item in ChildItems)
+                foreach (JNSCK item in ChildItems)
                 {
                     if (item.ItemType == LayoutItemType.CellDropDownButton)
                         return item;
@@ -227,14 +228,14 @@ namespace Janus.Windows.GridEX.Internal
 
             if (count == 0) return;
 
-            this.ChildItems = new LayoutItem[count];
+            this.ChildItems = new JNSCK[count];
             count--;
 
             Rectangle rect = this.Bounds;
             if (this.HasRightBorder)
                 rect.Width -= 1;
 
-            LayoutItem temp;
+            JNSCK temp;
             if (hasButtonBase)
             {
                 temp = CreateButton(ref rect, layoutStyle, buttonStyle, image, text, font, g);
@@ -256,25 +257,25 @@ namespace Janus.Windows.GridEX.Internal
 
             if (isSpinner)
             {
-                LayoutItem spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
+                JNSCK spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
                 spinnerBackButton.ItemType = LayoutItemType.CellUpDownBackground;
                 this.ChildItems[count] = spinnerBackButton;
                 count--;
 
                 Rectangle tempRect = spinnerBackButton.Bounds;
                 tempRect.Height = tempRect.Height / 2;
-                temp = new LayoutItem(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
 
                 tempRect = Rectangle.FromLTRB(spinnerBackButton.Bounds.X, tempRect.Bottom, spinnerBackButton.Bounds.Right, spinnerBackButton.Bounds.Bottom);
-                temp = new LayoutItem(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
             }
         }
 
-        private LayoutItem CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
+        private JNSCK CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
         {
             int width = SystemInformation.VerticalScrollBarWidth;
             if (buttonStyle == ButtonStyle.ButtonCell)
@@ -308,7 +309,7 @@ namespace Janus.Windows.GridEX.Internal
 
             rect.Width -= width;
 
-            LayoutItem temp = new LayoutItem(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
+            JNSCK temp = new JNSCK(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
             temp.IsEnabled = this.IsEnabled;
             if (buttonStyle == ButtonStyle.ButtonCell)
                 temp.ParentItem = this;
@@ -334,9 +335,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal static LayoutItem EmptyItem
+        internal static JNSCK EmptyItem
         {
-            get { return new LayoutItem(LayoutItemType.EmptyItem, null, null); }
+            get { return new JNSCK(LayoutItemType.EmptyItem, null, null); }
         }
 
         internal bool IsColumnHeaderItem
@@ -611,7 +612,7 @@ namespace Janus.Windows.GridEX.Internal
                     if (this.ChildItems != null)
                     {
                         int extraWidth = 0;
-                        foreach (LayoutItem temp in this.ChildItems)
+                        foreach (JNSCK temp in this.ChildItems)
                         {
                             if (temp.Visible == true && temp.ItemType != LayoutItemType.CellUpButton && temp.ItemType != LayoutItemType.CellDownButton)
                                 extraWidth += temp.Bounds.Width;
@@ -653,19 +654,19 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
                     case LayoutItemType.CardSelector:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Value;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Value;
                         return null;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         return null;
                     case LayoutItemType.ColumnHeader:
                         if (this.Column != null && this.Column.ActAsSelector && this.Column.UseHeaderSelector)
                         {
-                            if (this.Owner != null && this.Owner.Table != null && this.Owner.Table.GridEX != null)
+                            if (this.Owner != null && this.Owner.byy != null && this.Owner.byy.GridEX != null)
                             {
-                                GridEX gridEX = this.Owner.Table.GridEX;
+                                GridEX gridEX = this.Owner.byy.GridEX;
                                 if (this.Table == null)
                                     return gridEX.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
                                 return this.Table.HeaderSelector.IsChecked();
@@ -695,12 +696,12 @@ namespace Janus.Windows.GridEX.Internal
             else if (this.ItemType == LayoutItemType.TableHeader || this.ItemType == LayoutItemType.GroupByBoxTableHeader)
                 return this.Table.ImageIndex;
             else
-                if (this.Owner.GridEXRow != null)
+                if (this.Owner.bze != null)
                 {
-                    if (this.Owner.GridEXRow.RowType == RowType.NewRecord && this.Owner.GridEXRow.DataRow == null)
+                    if (this.Owner.bze.RowType == RowType.NewRecord && this.Owner.bze.DataRow == null)
                         return -1;
                     if(this.Column != null)
-                        return this.Owner.GridEXRow.Cells[this.Column.Index].ImageIndex;
+                        return this.Owner.bze.Cells[this.Column.Index].ImageIndex;
                 }
             return -1;
         }
@@ -730,13 +731,13 @@ namespace Janus.Windows.GridEX.Internal
                             return this.Column.ButtonText;
                         return EncodedText.Decode("");
                     case LayoutItemType.GroupHeaderRow:
-                        return this.Owner.GridEXRow.GroupCaption;
+                        return this.Owner.bze.GroupCaption;
                     case LayoutItemType.TableHeader:
                     case LayoutItemType.GroupByBoxTableHeader:
                         return this.Table.Caption;
                     case LayoutItemType.CardCaption:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.CardCaptionText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.CardCaptionText;
                         break;
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
@@ -750,12 +751,12 @@ namespace Janus.Windows.GridEX.Internal
                                 return EncodedText.Decode("");
                         }
                         
-                        if (this.Owner.GridEXRow != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Text;
+                        if (this.Owner.bze != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
+                            return this.Owner.bze.Cells[this.Column.Index].Text;
                         break;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         break;
                     case LayoutItemType.GroupByBoxHeader:
                         if (this.Group != null)
@@ -776,7 +777,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.Table.GridEX.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.byy.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
@@ -798,8 +799,8 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Image;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Image;
                         break;
                     case LayoutItemType.CardCaption:
                         return this.CaptionImage;
@@ -977,7 +978,7 @@ namespace Janus.Windows.GridEX.Internal
 
                     case LayoutItemType.GroupExpandBox:
                         // Nodes boxes only draw a bottom border if it's not expanded
-                        return (!this.Owner.GridEXRow.Expanded && 
+                        return (!this.Owner.bze.Expanded && 
                                 (this.Format.GridLines == GridLines.Both ||
                                  this.Format.GridLines == GridLines.Horizontal ||
                                  this.Format.GridLines == GridLines.RowOutline));
@@ -1029,7 +1030,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXTable Table
         {
-            get { return this.Owner.Table; }
+            get { return this.Owner.byy; }
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal Color bge;
         private bool selectingRange;
         protected bool bgg;
-        private JNSBH visualSettings;
+        private VisualStyleInfo visualSettings;
         private int headerHeight;
         private int dayWidth;
         private int dayHeight;
@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else
                     {
-                        JNSBA.a(this, true);
+                        JNSBA.SetCapture(this, true);
                     }
                     todayButtonCaptured = false;
                     // Focus is restored through a short timer, so it happens after the current
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     {
                         // During a drag, the range always runs from the fixed anchor to the day
                         // under the cursor. a(JNSY) reorders and clamps it.
-                        a(new JNSY(rangeAnchor, day.a()));
+                        a(new JNSY(rangeAnchor, day.Date));
                     }
                     return;
                 }
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     bounds = ClientRectangle;
                     if (!bounds.Contains(e.X, e.Y))
                     {
-                        JNSBA.a(this, false);
+                        JNSBA.SetCapture(this, false);
                         g(true);
                         return;
                     }
@@ -302,8 +302,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // The month offset is kept for a(object), which subtracts it in months. With
                     // offset 2 and April picked, the first displayed month becomes February, so
                     // April lands in the panel that was clicked.
-                    pickerMonthOffset = month.a();
-                    JNSBB header = month.a();
+                    pickerMonthOffset = month.Offset;
+                    JNSBB header = month.Appearance;
                     Rectangle pickerBounds = header.bvn;
                     // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
                     // covers exactly the area that opened it.
@@ -313,19 +313,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     monthPicker.BackColor = bfz.WindowColor;
                     monthPicker.ForeColor = bfz.WindowTextColor;
                     monthPicker.Font = Font;
-                    monthPicker.a(new DateTime(month.c(), month.b(), 1));
+                    monthPicker.Month = new DateTime(month.Year, month.Month, 1);
                     monthPicker.bis = SystemColors.Highlight;
                     monthPicker.bit = SystemColors.HighlightText;
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
-                    Color color = selectedFormatStyle.i();
+                    Color color = I().BackColor;
                     monthPicker.bis = color;
                     if (color.IsEmpty || color.A == 0)
                     {
                         monthPicker.bis = SystemColors.Highlight;
                     }
-                    color = selectedFormatStyle.ForeColor;
+                    color = I().ForeColor;
                     monthPicker.bit = color;
                     if (color.IsEmpty)
                     {
@@ -335,7 +335,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         }
                         else monthPicker.bit = SystemColors.WindowText;
                     }
-                    monthPicker.a(pickerLocation, pickerBounds.Size, (DateTime)monthPicker.b());
+                    monthPicker.PerformShow(pickerLocation, pickerBounds.Size, monthPicker.Month);
                     return;
                 }
                 JNSAA day = GetDayAt(e.X, e.Y);
@@ -348,11 +348,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         case SelectionStyleEnum.Free:
                             break;
                         case SelectionStyleEnum.Single:
-                            c(day.a());
+                            c(day.Date);
                             break;
                         case SelectionStyleEnum.Range:
-                            rangeAnchor = day.a();
-                            a(new JNSY(day.a(), day.a()));
+                            rangeAnchor = day.Date;
+                            a(new JNSY(day.Date, day.Date));
                             selectingRange = true;
                             break;
                         default:
@@ -387,13 +387,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 // The panel is found by dividing by the panel size. With 180 px panels, x 400 is
                 // column 2, which is past a two-column grid and gives null.
-                int row = (y / monthLayout.a().Height);
-                int column = (x / monthLayout.a().Width);
+                int row = (y / monthLayout.DayAreaSize.Height);
+                int column = (x / monthLayout.DayAreaSize.Width);
                 // validate
                 if (row > monthRows - 1 || column > monthColumns - 1)
                     return null;
                 JNSZ month = months[row, column];
-                return month.b(x, y);
+                return month.HitTest(x, y);
             }
             catch
             {
@@ -409,30 +409,30 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintBorder(Graphics graphics)
         {
-            JNSBH settings = visualSettings;
+            VisualStyleInfo settings = visualSettings;
             Rectangle bounds = ClientRectangle;
-            if (settings != null && settings.bwo == VisualStyle.Office2003)
+            if (settings != null && settings.VisualStyle == VisualStyle.Office2003)
             {
-                Pen borderPen = new Pen(settings.a().a(GridColors.ControlBorder));
-                bounds = JNSBA.a(graphics, borderPen, bounds);
+                Pen borderPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
+                bounds = JNSBA.DrawFlatBorder(graphics, borderPen, bounds);
                 borderPen.Dispose();
                 return;
             }
-            if (settings != null && settings.bwp)
+            if (settings != null && settings.UseVisualStyle)
             {
-                Pen themedPen = new Pen(settings.a().a(GridColors.ControlBorder));
-                JNSBA.a(graphics, themedPen, bounds);
+                Pen themedPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
+                JNSBA.DrawFlatBorder(graphics, themedPen, bounds);
                 themedPen.Dispose();
                 return;
             }
-            JNSBA.a(graphics, bfz, bounds, BorderStyle.Flat);
+            JNSBA.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
         }
 
         private void PaintCalendar(Graphics graphics)
         {
             e(false);
             Rectangle bounds = ClientRectangle;
-            graphics.FillRectangle(bfz.f(), bounds);
+            graphics.FillRectangle(bfz.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
             {
                 JNSZ month = months[0, 0];
@@ -440,27 +440,27 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 PaintDays(graphics, month);
                 // The separator runs 2 px below the sixth week row, from its first cell to its
                 // seventh.
-                Rectangle cell = month.a(5, 0).a();
+                Rectangle cell = month.GetDay(5, 0).Bounds;
                 int lineY = cell.Bottom + 2;
-                cell = month.a(5, 0).a();
+                cell = month.GetDay(5, 0).Bounds;
                 int left = cell.X;
-                cell = month.a(5, 6).a();
+                cell = month.GetDay(5, 6).Bounds;
                 int right = cell.Right;
-                if (visualSettings.bwp)
+                if (visualSettings.UseVisualStyle)
                 {
-                    Pen linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+                    Pen linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
                     graphics.DrawLine(linePen, left, lineY, right, lineY);
                     linePen.Dispose();
                 }
                 else 
-                    graphics.DrawLine(bfz.g(), left, lineY, right, lineY);
+                    graphics.DrawLine(bfz.GetBorderPen(), left, lineY, right, lineY);
             }
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
                 PaintOfficeButton(graphics, todayButton, G());
                 PaintOfficeButton(graphics, noneButton, H());
             }
-            else if (visualSettings.bwp)
+            else if (visualSettings.UseVisualStyle)
             {
                 PaintThemedTodayButton(graphics);
                 PaintThemedNoneButton(graphics);
@@ -497,26 +497,26 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 Color startColor, endColor;
                 if (button.bvo)
                 {
-                    startColor = visualSettings.a().a(GridColors.PressedElement);
-                    endColor = visualSettings.a().a(GridColors.PressedElementGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.PressedElement);
+                    endColor = visualSettings.VSM.GetColor(GridColors.PressedElementGradient);
                 }
                 else if (button.b)
                 {
-                    startColor = visualSettings.a().a(GridColors.HotElement);
-                    endColor = visualSettings.a().a(GridColors.HotElementGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.HotElement);
+                    endColor = visualSettings.VSM.GetColor(GridColors.HotElementGradient);
                 }
                 else
                 {
-                    startColor = visualSettings.a().a(GridColors.Button);
-                    endColor = visualSettings.a().a(GridColors.ButtonGradient);
+                    startColor = visualSettings.VSM.GetColor(GridColors.Button);
+                    endColor = visualSettings.VSM.GetColor(GridColors.ButtonGradient);
                 }
                 // The brush rectangle is a pixel larger than the fill. This keeps the filled area
                 // away from the gradient edges, where GDI+ can show the opposite color.
                 Brush background = new LinearGradientBrush(Rectangle.Inflate(button.bvn, 1, 1), startColor, endColor, 90f);
                 graphics.FillRectangle(background, button.bvn);
                 background.Dispose();
-                Pen borderPen = new Pen(visualSettings.a().a(GridColors.ControlBorder));
-                JNSBA.a(graphics, borderPen, button.bvn);
+                Pen borderPen = new Pen(visualSettings.VSM.GetColor(GridColors.ControlBorder));
+                JNSBA.DrawFlatBorder(graphics, borderPen, button.bvn);
                 borderPen.Dispose();
                 DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
             }
@@ -524,34 +524,34 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintMonthHeader(Graphics graphics, JNSZ month)
         {
-            JNSBB header = month.a();
+            JNSBB header = month.Appearance;
             Rectangle bounds = header.bvn;
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
-                Brush brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderGradient));
+                Brush brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderGradient));
                 graphics.FillRectangle(brush, bounds);
                 brush.Dispose();
-                brush = new SolidBrush(visualSettings.a().a(GridColors.HeaderText));
-                DrawText(graphics, month.a(), Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
+                brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderText));
+                DrawText(graphics, month.Title, Font, brush, bounds, StringAlignment.Center, StringAlignment.Center, false);
                 brush.Dispose();
             }
-            else if (visualSettings.bwp)
+            else if (visualSettings.UseVisualStyle)
             {
-                PaintThemedMonthHeader(graphics, month, month.a());
+                PaintThemedMonthHeader(graphics, month, month.Bounds);
             }
             else
             {
-                header = month.a();
-                bfz.a(graphics, bounds, header.b, header.bvo);
-                DrawText(graphics, month.a(), Font, bfz.b(), bounds, StringAlignment.Center, StringAlignment.Center, false);
+                header = month.Appearance;
+                bfz.PaintButton(graphics, bounds, header.b, header.bvo);
+                DrawText(graphics, month.Title, Font, bfz.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
             // Scroll arrows are squares as tall as the header, one at each end.
             Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
-            header = month.a();
-            bfz.b(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
+            header = month.Appearance;
+            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
             arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
-            header = month.a();
-            bfz.b(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
+            header = month.Appearance;
+            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
         }
 
         private void PaintTodayButton(Graphics graphics)
@@ -559,19 +559,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (todayButton.c)
             {
                 Rectangle textBounds = todayButton.bvn;
-                bfz.a(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
+                bfz.PaintButton(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                // Pressed text shifts one pixel only when bfz.b() is true.
-                if (todayButton.bvo && bfz.b())
+                // Pressed text shifts one pixel only on regular (3D) buttons.
+                if (todayButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(todayText, d(), bfz.b(), textBounds, format);
+                graphics.DrawString(todayText, d(), bfz.ForeBrush, textBounds, format);
                 format.Dispose();
             }
         }
@@ -581,18 +581,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (noneButton.c)
             {
                 Rectangle textBounds = noneButton.bvn;
-                bfz.a(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
+                bfz.PaintButton(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                if (noneButton.bvo && bfz.b())
+                if (noneButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(noneText, d(), bfz.b(), textBounds, format);
+                graphics.DrawString(noneText, d(), bfz.ForeBrush, textBounds, format);
             }
         }
 
@@ -603,7 +603,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     JNSZ month = months[row, column];
-                    JNSBB header = month.a();
+                    JNSBB header = month.Appearance;
                     Rectangle bounds = header.bvn;
                     // The header is inset 12 px at each side and 1 px top and bottom before hit
                     // testing, trimming the ends where the arrows are drawn.
@@ -625,24 +625,24 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             format.LineAlignment = StringAlignment.Center;
             format.FormatFlags = StringFormatFlags.NoWrap;
             Pen linePen;
-            if (visualSettings.bwo == VisualStyle.Standard && !visualSettings.bwp)
+            if (visualSettings.VisualStyle == VisualStyle.Standard && !visualSettings.UseVisualStyle)
             {
                 linePen = bfz.e();
             }
             else
             {
-                linePen = new Pen(visualSettings.a().a(GridColors.Gridline));
+                linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
             }
             int index = 0;
             JNSAA day;
             Rectangle dayBounds;
             while (index < 7)
             {
-                day = month.gnx(index);
-                dayBounds = day.a();
+                day = month.GetWeekBar(index);
+                dayBounds = day.Bounds;
                 dayBounds.Height--;
                 graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
-                graphics.DrawString(dayNames[index], base.Font, bfz.g(), dayBounds, format);
+                graphics.DrawString(dayNames[index], base.Font, bfz.ForeBrush, dayBounds, format);
                 index++;
             }
             // Pens from bfz are not disposed here; only a pen created above is.
@@ -652,14 +652,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
             // Both branches create new brushes, so both are disposed at the end.
             Brush selectedBackBrush, selectedTextBrush;
-            if (visualSettings.bwo == VisualStyle.Office2003)
+            if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
-                selectedBackBrush = new SolidBrush(visualSettings.a().a(GridColors.PressedElementGradient));
-                selectedTextBrush = new SolidBrush(visualSettings.a().a(GridColors.ButtonText));
+                selectedBackBrush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.PressedElementGradient));
+                selectedTextBrush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.ButtonText));
             }
             else
             {
-                selectedBackBrush = new SolidBrush(I().i());
+                selectedBackBrush = new SolidBrush(I().BackColor);
                 if (I().ForeColor.IsEmpty)
                 {
                     selectedTextBrush = new SolidBrush(bfz.WindowTextColor);
@@ -674,14 +674,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int column = 0; column < 7; column++)
                 {
-                    day = month.a(index, column);
-                    dayBounds = day.a();
+                    day = month.GetDay(index, column);
+                    dayBounds = day.Bounds;
                     bool selected;
                     // Single style compares each cell with selectedDate. Other styles use the flag
                     // set by a(JNSY).
                     if (selectionStyle == SelectionStyleEnum.Single)
                     {
-                        if (day.a() == selectedDate)
+                        if (day.Date == selectedDate)
                         {
                             selected = true;
                         }
@@ -691,32 +691,32 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         }
                     }
                     else 
-                        selected = day.d();
+                        selected = day.Selected;
                     Brush textBrush;
-                    // Highlight and text appear only where day.b() is true; other cells stay
+                    // Highlight and text appear only where day.Visible is true; other cells stay
                     // blank.
-                    if (selected && day.b())
+                    if (selected && day.Visible)
                     {
                         graphics.FillRectangle(selectedBackBrush, dayBounds);
                         textBrush = selectedTextBrush;
                     }
-                    else if (day.a())
+                    else if (day.Trailing)
                     {
-                        textBrush = bfz.e();
+                        textBrush = TrailingBrush;
                     }
                     else
                     {
-                        textBrush = bfz.g();
+                        textBrush = bfz.ForeBrush;
                     }
-                    // Falls back to bfz.g() when bfz returns no brush.
+                    // Falls back to the fore brush when there is no brush.
                     if (textBrush == null)
                     {
-                        textBrush = bfz.g();
+                        textBrush = bfz.ForeBrush;
                     }
-                    if (day.b())
+                    if (day.Visible)
                     {
                         Font font;
-                        if (day.c())
+                        if (day.Bold)
                         {
                             font = boldFont;
                         }
@@ -724,8 +724,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         {
                             font = base.Font;
                         }
-                        graphics.DrawString(day.a(), font, textBrush, dayBounds, format);
-                        if (showTodayBorder && day.a() == DateTime.Today)
+                        graphics.DrawString(day.Text, font, textBrush, dayBounds, format);
+                        if (showTodayBorder && day.Date == DateTime.Today)
                         {
                             Pen todayPen = new Pen(todayBorderColor);
                             graphics.DrawRectangle(todayPen, dayBounds);
@@ -752,16 +752,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void PaintThemedMonthHeader(Graphics graphics, JNSZ month, Rectangle bounds)
         {
             GridEXColumn column = new GridEXColumn();
-            column.Caption = month.a();
+            column.Caption = month.Title;
             JNSCK item = new JNSCK(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
-            JNSBB header = month.a();
-            item.bzm = header.b;
-            header = month.a();
-            item.bzn = header.bvo;
+            JNSBB header = month.Appearance;
+            item.IsHot = header.b;
+            header = month.Appearance;
+            item.IsPressed = header.bvo;
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
-            style.ForeColor = visualSettings.a().a(GridColors.HeaderText);
-            JNSBJ painter = bfz.a().a(item);
+            style.ForeColor = visualSettings.VSM.GetColor(GridColors.HeaderText);
+            JNSBJ painter = bfz.VisualStyleManager.CreatePainter(item);
             painter.PaintBackground(graphics, item, style, bounds, false, false);
             painter.PaintAddornments(graphics, item, style, bounds);
             painter.PaintForeground(graphics, item, style, bounds, false, false);
@@ -798,7 +798,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 if (bfz != null)
                 {
-                    visualSettings = bfz.a().d();
+                    visualSettings = bfz.VisualStyleManager.GetVisualStyleInfo();
                 }
                 monthLayout = new JNSZ();
                 Graphics graphics = base.CreateGraphics();
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // Header height is the measured height of the bk.a sample in bgd, plus 8 px in
                 // Office2003 style and 6 px otherwise.
                 headerHeight = (int)size.Height;
-                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
                 {
                     headerHeight += 8;
                 }
@@ -835,13 +835,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 Rectangle headerBounds = new Rectangle(1, 1, marginWidth * 2 + dayWidth * 7, headerHeight);
                 // Office2003 headers start 4 px lower, are 4 px shorter, and are inset 4 px on
                 // each side.
-                if (visualSettings != null && visualSettings.bwo == VisualStyle.Office2003)
+                if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
                 {
                     headerBounds.Y += 4;
                     headerBounds.Height -= 4;
                     headerBounds.Inflate(-4, 0);
                 }
-                monthLayout.a(headerBounds);
+                monthLayout.Bounds = headerBounds;
                 monthLayout.a(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
                 graphics.Dispose();
                 graphics = null;
@@ -853,7 +853,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void UpdateDayNames()
         {
-            System.Globalization.DateTimeFormatInfo format = JNSBA.a().DateTimeFormat;
+            System.Globalization.DateTimeFormatInfo format = JNSBA.GetCurrentCulture().DateTimeFormat;
             int day;
             if (firstDayOfWeek == DaysOfWeekEnum.Default)
             {
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         protected internal void m()
         {
             Rectangle bounds = ClientRectangle;
-            System.Drawing.Size monthSize = monthLayout.a();
+            System.Drawing.Size monthSize = monthLayout.DayAreaSize;
             int oldRows = monthRows;
             int oldColumns = monthColumns;
             monthColumns = bounds.Width / monthSize.Width;
@@ -944,7 +944,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         private void SetMonthGrid(int rows, int columns)
         {
-            System.Drawing.Size monthSize = monthLayout.a();
+            System.Drawing.Size monthSize = monthLayout.DayAreaSize;
             int oldRows = monthRows;
             int oldColumns = monthColumns;
             monthColumns = columns;
@@ -1064,7 +1064,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 a(((DateTime)date).AddMonths(-pickerMonthOffset));
             }
-            JNSBA.a(this, true);
+            JNSBA.SetCapture(this, true);
         }
 
         public DateTime[] v()
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
 
         /// <summary>
-        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.a results
+        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.CompareDates results
         /// are used only by their sign.
         /// </summary>
         private JNSZ GetMonthForDate(object date)
@@ -1101,7 +1101,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
@@ -1110,9 +1110,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     JNSZ month = months[row, column];
-                    if (JNSBA.a(date, month.a().a()) >= 0)
+                    if (JNSBA.CompareDates(date, month.Coverage.a()) >= 0)
                     {
-                        if (JNSBA.a(date, month.a().b()) <= 0)
+                        if (JNSBA.CompareDates(date, month.Coverage.b()) <= 0)
                         {
                             return month;
                         }
@@ -1181,14 +1181,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.a(date, displayRange.a()) < 0 || JNSBA.a(date, displayRange.b()) > 0)
+            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
             JNSZ month = GetMonthForDate(date);
             if (month != null)
             {
-                return month.gny(date);
+                return month.GetDay(date);
             }
             return null;
         }
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             JNSAA day = GetDayForDate(date);
             if (day != null)
             {
-                InvalidateRectangle(day.a());
+                InvalidateRectangle(day.Bounds);
             }
         }
 
@@ -1278,7 +1278,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             JNSY newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
-            if (JNSBA.a(newRange.a(), newRange.b()) > 0)
+            if (JNSBA.CompareDates(newRange.a(), newRange.b()) > 0)
             {
                 DateTime start = (DateTime)newRange.a();
                 newRange.a(newRange.b());
@@ -1297,7 +1297,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     anchor = (DateTime)newRange.a();
                     newRange.b(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (JNSBA.a(rangeAnchor, newRange.a()) < 0)
+                else if (JNSBA.CompareDates(rangeAnchor, newRange.a()) < 0)
                 {
                     anchor = (DateTime)rangeAnchor;
                     newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
@@ -1319,13 +1319,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     JNSAA day = GetDayForDate(date);
                     if (day != null)
                     {
-                        day.d(false);
-                        region.Union(day.a());
+                        day.Selected = false;
+                        region.Union(day.Bounds);
                         day = null;
                     }
                     date = date.AddDays(1);
@@ -1345,13 +1345,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.a(date, selectionRange.b()) <= 0)
+                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     JNSAA day = GetDayForDate(date);
                     if (day != null)
                     {
-                        day.d(true);
-                        region.Union(day.a());
+                        day.Selected = true;
+                        region.Union(day.Bounds);
                         day = null;
                     }
                     date = date.AddDays(1);
@@ -1532,7 +1532,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (Visible)
             {
-                JNSBA.a(this, true);
+                JNSBA.SetCapture(this, true);
             }
             if (focusTimer != null)
             {
@@ -1623,7 +1623,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             bgg = false;
             Hide();
             JNSDJ.gwb(Handle, previousParent);
-            JNSBA.a(this, false);
+            JNSBA.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }
 
