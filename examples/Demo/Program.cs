@@ -20,7 +20,12 @@ namespace Demo
             status.Items.Add(statusText);
             Controls.Add(parts);
             Controls.Add(status);
+            AddCalendarCombo();
             AddButtonBar();
+            AddExplorerBar();
+            AddUI();
+            AddCommandBars();
+            AddDock();
         }
 
         internal void Report(string text)

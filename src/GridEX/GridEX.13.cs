@@ -16,6 +16,7 @@ namespace Janus.Windows.GridEX
 	using Janus.Windows.GridEX.Design;
 	using Janus.Windows.GridEX.EditControls;
 	using Janus.Windows.GridEX.Internal;
+	using Janus.Windows.CalendarCombo;
 
 	#region GridEX
 
@@ -167,7 +168,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		[DefaultValue(ImageSource.InternalImageList)]
+		[DefaultValue(ImageSource.Internal)]
 		[Category("Behavior")]
 		[Description("Indicates whether an external or the internal image list should be used.")]
 		public ImageSource ImageSource
@@ -212,7 +213,7 @@ namespace Janus.Windows.GridEX
 					this.clj = value;
 					if (this.cgr == Janus.Windows.GridEX.View.SingleCard)
 					{
-						this.RebuildLayoutStyle();
+						this.InvalidateRecords();
 					}
 				}
 			}
@@ -256,11 +257,11 @@ namespace Janus.Windows.GridEX
 					{
 						if (e.Delta < 0)
 						{
-							this.VerticalScroll.Value += this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value += this.vScrollBar.LargeChange;
 						}
 						else if (e.Delta > 0)
 						{
-							this.VerticalScroll.Value -= this.VerticalScroll.LargeChange;
+							this.vScrollBar.Value -= this.vScrollBar.LargeChange;
 						}
 					}
 					base.OnMouseWheel(e);
@@ -286,7 +287,7 @@ namespace Janus.Windows.GridEX
 				if (this.clk != value)
 				{
 					this.clk = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -310,7 +311,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cis != null)
 			{
-				if (this.cit == column && this.EditMode == EditMode.CellEdit && column != null && column.EditType != EditType.NoEdit)
+				if (this.cit == column && this.EditMode == EditMode.EditOn && column != null && column.EditType != EditType.NoEdit)
 				{
 					return this.ciy.Value;
 				}
@@ -360,7 +361,7 @@ namespace Janus.Windows.GridEX
 					this.cis.RowType == RowType.NewRecord ||
 					this.cis.RowType == RowType.FilterRow)
 				{
-					if (this.cit == column && this.EditMode == EditMode.CellEdit && column.EditType != EditType.NoEdit)
+					if (this.cit == column && this.EditMode == EditMode.EditOn && column.EditType != EditType.NoEdit)
 					{
 						this.ciy.Value = value;
 						return;
@@ -379,7 +380,7 @@ namespace Janus.Windows.GridEX
 					bool dataChanged = this.DataChanged;
 					if (this.cph == UpdateMode.CellUpdate)
 					{
-						if (!this.cis.isEditingRow)
+						if (!this.cis.IsEditing)
 						{
 							if (this.cis.RowType == RowType.Record)
 							{
@@ -427,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							JNSCS filterManager = this.cis.GetRowManager().GetFilterManager();
+							ChildTableRows filterManager = this.cis.GetRowManager().GetFilterManager();
 							filterManager.ReconstructManager();
 						}
 						if (this.cis.RowType != RowType.FilterRow)
@@ -436,7 +437,7 @@ namespace Janus.Windows.GridEX
 						}
 					}
 
-					if (this.cit == column && this.EditMode == EditMode.CellEdit && this.cit.EditType == EditType.NoEdit)
+					if (this.cit == column && this.EditMode == EditMode.EditOn && this.cit.EditType == EditType.NoEdit)
 					{
 						this.ciy.Value = this.cis.Cells[column].Text;
 					}
@@ -527,7 +528,7 @@ namespace Janus.Windows.GridEX
 				if (this.cll != value)
 				{
 					this.cll = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -557,7 +558,7 @@ namespace Janus.Windows.GridEX
 				if (this.clm != value)
 				{
 					this.clm = value;
-					this.RebuildLayoutStyle();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -629,9 +630,9 @@ namespace Janus.Windows.GridEX
 			int sizeW = 0, sizeWAux = 0;
 			Graphics g = this.CreateGraphics();
 			
-			GridEXFormatStyle formatF = this.GetFormatStyle(column.Table);
+			GridEXFormatStyle formatF = this.CreateHeaderFormatStyle(column.Table);
 			
-			GridEXFormatStyle colStyle = formatF.Merge(column.HeaderStyle);
+			GridEXFormatStyle colStyle = formatF.Combine(column.HeaderStyle);
 			Image im = null;
 			if (column.HeaderImageIndex != -1)
 			{
@@ -645,15 +646,15 @@ namespace Janus.Windows.GridEX
 			{
 				im = column.HeaderImage;
 			}
-			sizeW = this.GetColumnNecessaryWidth(g, column.Caption, colStyle, column.HeaderColumnStringFormat(colStyle), im, null) + 3;
+			sizeW = this.GetColumnNecessaryWidth(g, column.Caption, colStyle, column.GetHeaderFormat(colStyle), im, null) + 3;
 			if (column.SortOrder != SortOrder.None)
 			{
 				// Si tiene el icono de ascendente/descendente suma 12.
 				sizeW += 12;
 			}
-			colStyle.Free();
+			colStyle.Release();
 			colStyle = null;
-			formatF.Free();
+			formatF.Release();
 			formatF = null;
 			
 			if (this.cgg != null)
@@ -669,10 +670,10 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.GetRows();
-					if (pos + MAX_ROWS > rows.GetCount())
+					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
+					if (pos + MAX_ROWS > rows.b())
 					{
-						pos = rows.GetCount() - MAX_ROWS;
+						pos = rows.b() - MAX_ROWS;
 					}
 					if (pos < 0)
 					{
@@ -680,16 +681,16 @@ namespace Janus.Windows.GridEX
 					}
 					if (rows != null)
 					{
-						for (; pos != -1 && pos < rows.GetCount(); pos++)
+						for (; pos != -1 && pos < rows.b(); pos++)
 						{
-							Janus.Windows.GridEX.Internal.JNSBF irow = rows.ItemAt(pos);
+							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
 							GridEXRow row = null;
 							
-							if (irow.GetTable() == column.Table)
+							if (irow.Table == column.Table)
 							{
-								if (irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
-									irow.GetRowType() == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
+								if (irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.Record ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.GroupTotalRow ||
+									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
 								{
 									row = this.GetRow(irow);
 									this.PrepareRowCells(row, false);
@@ -698,7 +699,7 @@ namespace Janus.Windows.GridEX
 									switch (row.RowType)
 									{
 										case RowType.Record :
-											format = this.GetFormatStyle(row.Table, row.Position);
+											format = this.CreateHeaderFormatStyle(row.Table, row.Position);
 											sizeWAux = this.TestRowSize(g, row, format, column);
 											break;
 										case RowType.GroupFooter :
@@ -706,7 +707,7 @@ namespace Janus.Windows.GridEX
 											sizeWAux = this.TestGroupRowSize(g, row, format, column);
 											break;
 										case RowType.TotalRow:
-											format = this.GetTotalRowFormatStyle(row.Table);
+											format = this.CreateTotalRowFormatStyle(row.Table);
 											sizeWAux = this.TestRowTotalSize(g, row, format, column);
 											break;
 									}								
@@ -723,7 +724,7 @@ namespace Janus.Windows.GridEX
 							}
 						}
 					}
-					if (column.GetCommandButtonStyle() != CommandButtonStyle.NoButton)
+					if (column.GetCommandButtonStyle() != ButtonStyle.NoButton)
 					{
 						sizeW += SystemInformation.VerticalScrollBarWidth;
 					}
@@ -746,36 +747,36 @@ namespace Janus.Windows.GridEX
 		}
 		private int TestGroupRowSize(Graphics g, GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
-			GridEXFormatStyle groupHeaderRowStyle = rowStyle.Merge(row.Group.Column.GroupRowStyle);
-			GridEXFormatStyle rowLevelStyle = groupHeaderRowStyle.Merge(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Merge(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle groupHeaderRowStyle = rowStyle.Combine(row.Group.Column.GroupRowStyle);
+			GridEXFormatStyle rowLevelStyle = groupHeaderRowStyle.Combine(row.RowStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
-			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
 			
-			caption = row.Cells[column.CellIndex].Text;
+			caption = row.Cells[column.Index].Text;
 			
-			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 			
-			cellLevelStyle.Free();
-			rowLevelStyle.Free();
-			groupHeaderRowStyle.Free();
+			cellLevelStyle.Release();
+			rowLevelStyle.Release();
+			groupHeaderRowStyle.Release();
 			return width1;
 		}
 		
 		private int TestRowTotalSize(Graphics g, GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
-			GridEXFormatStyle rowLevelStyle = rowStyle.Merge(row.RowStyle);
-			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Merge(row.Cells[column.CellIndex].FormatStyle);
+			GridEXFormatStyle rowLevelStyle = rowStyle.Combine(row.RowStyle);
+			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
-			Image formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
-			caption = row.Cells[column.CellIndex].Text;
+			caption = row.Cells[column.Index].Text;
 			
-			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 			
-			cellLevelStyle.Free();
-			rowLevelStyle.Free();
+			cellLevelStyle.Release();
+			rowLevelStyle.Release();
 
 			return width1;
 		}
@@ -792,7 +793,7 @@ namespace Janus.Windows.GridEX
 				{
 					try
 					{
-						Image formValue = (Image) row.Cells[column.CellIndex].Value;
+						Image formValue = (Image) row.Cells[column.Index].Value;
 						if (formValue != null)
 						{
 							return formValue.Width + column.LeftMargin + column.RightMargin + 2;
@@ -814,61 +815,61 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				GridEXFormatStyle rowStyleLevel = rowStyle.Merge(row.RowStyle);
-				GridEXFormatStyle altRowStyleLevel = rowStyleLevel.Merge(row.GetAlternateRowStyle());
+				GridEXFormatStyle rowStyleLevel = rowStyle.Combine(row.RowStyle);
+				GridEXFormatStyle altRowStyleLevel = rowStyleLevel.Combine(row.GetAlternateRowStyle());
 				GridEXFormatStyle linkFormatStyleAux = null;
 				
 				if (column.ColumnType == ColumnType.Link)
 				{
-					linkFormatStyleAux = altRowStyleLevel.Merge(this.cls);
+					linkFormatStyleAux = altRowStyleLevel.Combine(this.cls);
 				}
 				else
 				{
 					linkFormatStyleAux = altRowStyleLevel;
 				}
-				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Merge(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Merge(row.Cells[column.CellIndex].GetFormatStyle());
-				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Merge(row.Cells[column.CellIndex].FormatStyle);
+				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].GetFormatStyle());
+				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				
 				Image formValue = null;
 				
 				if (column.ColumnType == ColumnType.Image || column.ColumnType == ColumnType.ImageAndText)
 				{
-					formValue = row.Cells[column.CellIndex].GetImage(this.GetBoundImages());
+					formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 				}
 				
 				string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
 				
-				if (column.ColumnType == ColumnType.DataBound || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
+				if (column.ColumnType == ColumnType.Text || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
 				{
-					caption = row.Cells[column.CellIndex].Text;
+					caption = row.Cells[column.Index].Text;
 				}
 				
-				int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.CellStringFormat(cellLevelStyle), formValue, column);
+				int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
 				
 				if (cellLevelStyle != conditionStyleLevel)
 				{
-					cellLevelStyle.Free();
+					cellLevelStyle.Release();
 				}
 				if (conditionStyleLevel != columnStyleLevel)
 				{
-					conditionStyleLevel.Free();
+					conditionStyleLevel.Release();
 				}
 				if (columnStyleLevel != linkFormatStyleAux)
 				{
-					columnStyleLevel.Free();
+					columnStyleLevel.Release();
 				}
 				if (linkFormatStyleAux != altRowStyleLevel)
 				{
-					linkFormatStyleAux.Free();
+					linkFormatStyleAux.Release();
 				}
 				if (altRowStyleLevel != rowStyleLevel)
 				{
-					altRowStyleLevel.Free();
+					altRowStyleLevel.Release();
 				}
 				if (rowStyleLevel != rowStyle)
 				{
-					rowStyleLevel.Free();
+					rowStyleLevel.Release();
 				}
 				return width1;
 			}
@@ -888,7 +889,7 @@ namespace Janus.Windows.GridEX
  			if (this.cho == MouseButtons.Left)
  			{
  				pClient = this.PointToClient(Control.MousePosition);
- 				preHitTest = this.PreHitTest(pClient.X, pClient.Y);
+ 				preHitTest = this.GetColumnAtPoint(pClient.X, pClient.Y);
  				
  				if (preHitTest != null && preHitTest.HeaderButton != null)
  				{
@@ -1030,15 +1031,15 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.cgg.GetRows().Find(condition, start, direction);
+			JNSBF row = this.cgg.a().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.GetRows().PositionRowsEnabled = false;
+					this.cgg.a().PositionRowsEnabled = false;
 					row.ProceedWithExpansionPlus();
-					this.cgg.GetRows().PositionRowsEnabled = true;
-					this.cgg.GetRows().AutoPositionRows();
+					this.cgg.a().PositionRowsEnabled = true;
+					this.cgg.a().AutoPositionRows();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1091,18 +1092,18 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.GetRows().Find(condition, -1 , 1);
+			JNSBF r = this.cgg.a().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.GetRows().PositionRowsEnabled = false;
+					this.cgg.a().PositionRowsEnabled = false;
 					r.ProceedWithExpansionPlus();
-					this.cgg.GetRows().PositionRowsEnabled = true;
-					this.cgg.GetRows().AutoPositionRows();
+					this.cgg.a().PositionRowsEnabled = true;
+					this.cgg.a().AutoPositionRows();
 				}
 				al.Add(r);
-				r = this.cgg.GetRows().Find(condition, r.Position, 1);
+				r = this.cgg.a().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1145,7 +1146,7 @@ namespace Janus.Windows.GridEX
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			JNSCU man = this.cgg.GetRows();
+			JNSCU man = this.cgg.a();
 			if (this.ciw.Count == 0)
 			{
 				return StringValue.Empty;
@@ -1154,14 +1155,14 @@ namespace Janus.Windows.GridEX
 			this.ciw.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				JNSBF irController = man.ItemAt(selItem.Position);
-				if (irController.GetRowType() != InternalRowType.FilterRow && 
-					irController.GetRowType() != InternalRowType.NewRecord)
+				JNSBF irController = man.a(selItem.Position);
+				if (irController.RowType != InternalRowType.FilterRow && 
+					irController.RowType != InternalRowType.NewRecord)
 				{
 					if (includeParentRows)
 					{
 						JNSBF parent;
-						for (parent = irController.GetParent(); parent.GetRowType() != InternalRowType.Root; parent = parent.GetParent())
+						for (parent = irController.ParentRow; parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
 						{
 							if (!parent.inNoneGroupArea() && !selectedRowsMan.Contains(parent))
 							{
@@ -1188,10 +1189,10 @@ namespace Janus.Windows.GridEX
 				}
 				if (includeHeaders)
 				{
-					if (irController.GetTable() != lastTable)
+					if (irController.Table != lastTable)
 					{
-						lastTable = irController.GetTable();
-						if (irController.GetTable().AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
+						lastTable = irController.Table;
+						if (irController.Table.AppendHeaderClipString(sb, columnDelimeter, rowDelimeter))
 						{
 							sb.Append(rowDelimeter);
 						}

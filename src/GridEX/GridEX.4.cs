@@ -28,35 +28,35 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CalcHeaderFormatStyle(aom.Table);
+            fo1 = CreateHeaderFormatStyle(aom.byy);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
-            Rectangle renderRect = new Rectangle(aom.Position.X, aom.Position.Y, ClientRectangle.Width, aom.Height);
+            Rectangle renderRect = new Rectangle(aom.bzd.X, aom.bzd.Y, ClientRectangle.Width, aom.bza);
 
             Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (JNSCK element in aom.Children)
+            foreach (JNSCK element in aom.byx)
             {
                 if (IsFilteredOut(element))
                     continue;
 
-                Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
 
                 if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                     continue;
 
                 // A table header gets its own style. Column and group headers layer their
                 // HeaderStyle over fo1, and anything else uses fo1 unchanged.
-                if (element.LayoutItemType == LayoutItemType.TableHeader)
-                    fo2 = CalcTableHeaderStyle(element.Table);
+                if (element.ItemType == LayoutItemType.TableHeader)
+                    fo2 = CreateTableHeaderFormatStyle(element.Table);
                 else if (element.Column != null)
-                    fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                else if (element.GridEXGroup != null)
-                    fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                    fo2 = fo1.Combine(element.Column.HeaderStyle);
+                else if (element.Group != null)
+                    fo2 = fo1.Combine(element.Group.HeaderStyle);
                 else
                     fo2 = fo1;
 
@@ -65,22 +65,22 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (JNSCK element in aom.Children)
+                foreach (JNSCK element in aom.byx)
                 {
                     if (!IsFilteredOut(element))
                         continue;
 
-                    Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                    Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
 
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
 
-                    if (element.LayoutItemType == LayoutItemType.TableHeader)
-                        fo2 = CalcTableHeaderStyle(element.Table);
+                    if (element.ItemType == LayoutItemType.TableHeader)
+                        fo2 = CreateTableHeaderFormatStyle(element.Table);
                     else if (element.Column != null)
-                        fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                    else if (element.GridEXGroup != null)
-                        fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                        fo2 = fo1.Combine(element.Column.HeaderStyle);
+                    else if (element.Group != null)
+                        fo2 = fo1.Combine(element.Group.HeaderStyle);
                     else
                         fo2 = fo1;
 
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo3;
             if (element.GridEXRow.Selected)
             {
-                fo3 = fo2.CombineWith(SelectedFormatStyle);
+                fo3 = fo2.Combine(SelectedFormatStyle);
             }
             else
             {
@@ -103,9 +103,9 @@ namespace Janus.Windows.GridEX
 
             GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.LayoutRow.Owner.Table);
             GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo5 = fo1.CombineWith(element.GridEXRow.RowStyle);
-            GridEXFormatStyle rowFormatStyle = fo5.CombineWith(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+            GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
+            GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
+            Rectangle rowRect = CalcBounds(element.Bounds, true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+            rowRect = CalcBounds(element.ClientBounds, true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -126,10 +126,10 @@ namespace Janus.Windows.GridEX
             graphics.Clip = r;
             foreach (JNSCK rowElement in element.Elements)
             {
-                switch (rowElement.LayoutItemType)
+                switch (rowElement.ItemType)
                 {
                     case LayoutItemType.CardHeader:
-                        GridEXFormatStyle fo6 = fo4.CombineWith(rowElement.Column.HeaderStyle);
+                        GridEXFormatStyle fo6 = fo4.Combine(rowElement.Column.HeaderStyle);
                         // When neither HeaderFormatStyle nor the column's header style sets a line
                         // alignment, the alignment is reset to Empty. This drops any value carried
                         // in from the table's column header style.
@@ -152,11 +152,11 @@ namespace Janus.Windows.GridEX
                             // link columns, the column CellStyle, the cell's computed style, the
                             // cell's FormatStyle, and last clr when the layout row is filtered.
                             // Disposal runs in reverse order.
-                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.CombineWith(this.cls) : rowFormatStyle;
-                            GridEXFormatStyle fo6a = fo5a.CombineWith(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].GetFormatStyle());
-                            GridEXFormatStyle fo8 = fo7.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.CombineWith(this.clr) : fo8;
+                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
+                            GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].GetFormatStyle());
+                            GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
                         }
                     case LayoutItemType.CardCaption:
                         {
-                            GridEXFormatStyle f = fo3.CombineWith(element.GridEXRow.GetFormatStyle());
+                            GridEXFormatStyle f = fo3.Combine(element.GridEXRow.GetFormatStyle());
                             this.PaintElement(graphics, rowElement, f);
                             break;
                         }
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+                    Rectangle headerCaptionRect = CalcBounds(element.Bounds, true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+                    rowRect = CalcBounds(element.ClientBounds, true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
@@ -392,34 +392,34 @@ namespace Janus.Windows.GridEX
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
-            rect.Height = element.Height;
-            rect.Y = element.Position.Y;
+            rect.Height = element.bza;
+            rect.Y = element.bzd.Y;
 
             if (Rectangle.Intersect(cgn, rect).IsEmpty)
                 return;
 
             {
-                foreach (JNSCK child in element.Children)
+                foreach (JNSCK child in element.byx)
                 {
                     GridEXFormatStyle fo;
-                    switch (child.LayoutItemType)
+                    switch (child.ItemType)
                     {
                         case LayoutItemType.GroupByBoxInfo:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
                             PaintElement(g, child, fo);
                             break;
                         case LayoutItemType.GroupByBoxHeader:
-                            fo = CalcHeaderFormatStyle(child.Table);
-                            GridEXFormatStyle f1 = fo.CombineWith(child.Group.Column.HeaderStyle);
+                            fo = CreateHeaderFormatStyle(child.Table);
+                            GridEXFormatStyle f1 = fo.Combine(child.Group.Column.HeaderStyle);
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
-                            Rectangle childElementRect1 = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect1 = CalcBounds(child.Position, child.Size);
                             PaintElement(g, child, childElementRect1, Rectangle.Empty);
                             break;
                         case LayoutItemType.GroupByBoxTableHeader:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
-                            Rectangle childElementRect = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect = CalcBounds(child.Position, child.Size);
                             PaintElement(g, child, fo);
                             fo.Dispose();
                             break;
@@ -451,7 +451,7 @@ namespace Janus.Windows.GridEX
 
             // Left and right lines stop at Left - 1 and start at Right, so the two never share a
             // pixel. In right-to-left mode the left and right connectors swap sides.
-            if ((element.BorderStyle & BorderFlags.ConnectorLeft) != 0)
+            if ((element.Borders & BorderFlags.ConnectorLeft) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                 }
 
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorTop) != 0)
+            if ((element.Borders & BorderFlags.ConnectorTop) != 0)
             {
                 // The top connector starts LineSeparation pixels below the top of childrenRect.
                 g.DrawLine(pen,
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX
                     rect.Left + rect.Width / 2,
                     rect.Top - 1);
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorRight) != 0)
+            if ((element.Borders & BorderFlags.ConnectorRight) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                         rect.Top + rect.Height / 2);
                 }
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorBottom) != 0)
+            if ((element.Borders & BorderFlags.ConnectorBottom) != 0)
             {
                 g.DrawLine(pen,
                     rect.Left + rect.Width / 2,
@@ -521,7 +521,7 @@ namespace Janus.Windows.GridEX
 
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
-            Rectangle elementRect = ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+            Rectangle elementRect = CalcBounds(element.Position, element.Size);
 
             PaintBackgroundElement(g, element, fo, elementRect);
         }
@@ -555,7 +555,7 @@ namespace Janus.Windows.GridEX
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
-            GridEXFormatStyle fo2 = fo.CombineWith(gridEXPrintDocument);
+            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument);
 
             JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
@@ -565,7 +565,7 @@ namespace Janus.Windows.GridEX
             {
                 // Row headers, separators and group indents replace the combined style entirely
                 // with the print document's selected or group style. Connectors keep it.
-                switch (element.LayoutItemType)
+                switch (element.ItemType)
                 {
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.NewRowSeparator:
@@ -637,7 +637,7 @@ namespace Janus.Windows.GridEX
             // column's OwnerDrawnMode and need a column. Cells and CardCell are tested for all of
             // their bits, the others for any bit. Group-by box headers share the ColumnHeader
             // flag.
-            switch (element.LayoutItemType)
+            switch (element.ItemType)
             {
                 case LayoutItemType.CardCaption:
                     return (clm & GridEXOwnerDrawnArea.CardCaption) != 0;
@@ -718,15 +718,15 @@ namespace Janus.Windows.GridEX
                 {
                     if (chi != null)
                     {
-                        chi.Pressed = false;
-                        InvalidateElement(chi);
+                        chi.IsPressed = false;
+                        invalidateRow(chi);
                     }
                     chi = value;
                     if (chi != null)
                     {
-                        chi.Pressed = true;
-                        InvalidateElement(chi);
-                        switch (chi.LayoutItemType)
+                        chi.IsPressed = true;
+                        invalidateRow(chi);
+                        switch (chi.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
                                 if (ciy != null)
@@ -743,7 +743,7 @@ namespace Janus.Windows.GridEX
                                     EditControls.UpDownBase udb = ciy.UpDownControl;
                                     if (udb != null)
                                     {
-                                        if (chi.LayoutItemType == LayoutItemType.CellDownButton)
+                                        if (chi.ItemType == LayoutItemType.CellDownButton)
                                             udb.ButtonDownPressed();
                                         else
                                             udb.ButtonUpPressed();
@@ -764,13 +764,13 @@ namespace Janus.Windows.GridEX
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
             if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
-                this.chy.Pressed = true;
-                InvalidateElement(chy);
+                this.chy.IsPressed = true;
+                invalidateRow(chy);
                 Update();
                 return;
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(chy.Position, chy.Size);
+            Rectangle rect = CalcBounds(chy.Position, chy.Size);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -802,9 +802,9 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when cit is null, when ciw
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when cit has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.LayoutRowType == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
-                rect = ConvertRelativeCoordinatesToAbsolute(element.RowBounds, FilterRowCount == 0);
+                rect = CalcBounds(element.bzd, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -819,14 +819,14 @@ namespace Janus.Windows.GridEX
 
                     // Height loses a pixel for Both, Horizontal and RowOutline gridlines. Width
                     // loses one for None, Horizontal and RowOutline.
-                    if (element.Table.GetGridLines() == GridLines.Both ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.Both ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Height = rect.Height - 1;
 
-                    if (element.Table.GetGridLines() == GridLines.None ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.None ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Width = rect.Width - 1;
 
                     PaintFocusRect(graphics, rect, ckz, false);
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX
 
                 if (columnElement != null)
                 {
-                    rect = ConvertRelativeCoordinatesToAbsolute(columnElement.Position, columnElement.Size);
+                    rect = CalcBounds(columnElement.Position, columnElement.Size);
 
                     if (columnElement.NoRightGridLine())
                     {
@@ -912,7 +912,7 @@ namespace Janus.Windows.GridEX
                 graphics = CreateGraphics();
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(element.Position, true);
+            Rectangle rect = CalcBounds(element.Position, true);
 
             if (rect.Left < ClientRectangle.Left)
             {
@@ -1101,13 +1101,13 @@ namespace Janus.Windows.GridEX
             // MouseDownElement must not be null here. The release counts only when the mouse comes
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
-            if (ConvertRelativeCoordinatesToAbsolute(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
-                 && MouseDownElement.Enabled)
+            if (CalcBounds(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
+                 && MouseDownElement.IsEnabled)
             {
-                MouseDownElement.Pressed = false;
-                chi.IsOver = false;
-                if (chi.LayoutItemType == LayoutItemType.CellDownButton
-                    || chi.LayoutItemType == LayoutItemType.CellUpButton)
+                MouseDownElement.IsPressed = false;
+                chi.IsHot = false;
+                if (chi.ItemType == LayoutItemType.CellDownButton
+                    || chi.ItemType == LayoutItemType.CellUpButton)
                 {
                     // The up-down control is told about the release only when the mouse is
                     // released over its button.
@@ -1116,7 +1116,7 @@ namespace Janus.Windows.GridEX
                         ciy.UpDownControl.OnMouseButtonReleased();
                     }
                 }
-                RedrawElement(MouseDownElement);
+                invalidateRow(MouseDownElement);
             }
             this.MouseDownElement = null;
         }

@@ -29,14 +29,14 @@ namespace Janus.Windows.GridEX
 
         internal void k(GridEXTable by)
         {
-            this.aj();
-            if (this.cis != null && this.cis.b()) 
+            this.AcceptEdit();
+            if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
 			this.cgg.a().a(by);
             by.gvs();
             EnsureVisible(Row);
-            this.o();
+            this.InvalidateRecords();
         }
         internal void l(GridEXTable by)
         {
@@ -47,14 +47,14 @@ namespace Janus.Windows.GridEX
                 long st1 = currentDateTime.Ticks;
                 JNSBF ry = null;
                 if (this.cis != null) 
-                    ry = this.cis.a();
+                    ry = this.cis.JNSBF;
 
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
-				this.aj();
+				this.AcceptEdit();
 
-				if (this.cis != null && this.cis.b()) UpdateData();
+				if (this.cis != null && this.cis.DataChanged) UpdateData();
 
 				cih = true;
 				this.d((GridEXRow) null);
@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (ry != null && ry.m())
                     {
-                        this.t(ry.bwe);
+                        this.RecalcRowCount(ry.Position);
                         this.af();
                     }
                     else
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 			{}
             finally
             {
-                this.o();
+                this.InvalidateRecords();
                 this.ciq.c();
                 this.av();
             }
@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX
         internal void m(GridEXTable by)
         {
             this.aq();
-            this.o();
+            this.InvalidateRecords();
         }
 
         internal void Q()
@@ -111,11 +111,11 @@ namespace Janus.Windows.GridEX
             if (this.cgg == null)
                 return;
 
-            this.cgg.a().gsc();
+            this.cgg.a().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
-                    cachedRow.dbi = true;
+                    cachedRow.IsDirty = true;
             }
             this.ciq.d();
             if (this.cis != null)
@@ -127,7 +127,7 @@ namespace Janus.Windows.GridEX
                     this.d(this.GetRow(position));
                 }
             }
-            this.o();
+            this.InvalidateRecords();
         }
         #endregion
 
@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
             set
             {
                 this.cij = value;
-                this.o();
+                this.InvalidateRecords();
             }
         }
 		#endregion
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cik)
 				{
 					this.cik = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cil)
 				{
 					this.cil = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -271,8 +271,8 @@ namespace Janus.Windows.GridEX
 					this.cio = value;
 					if (this.cgg != null)
 					{
-						this.cgg.a().gsc();
-						this.o();
+						this.cgg.a().MakeList();
+						this.InvalidateRecords();
 					}
  
 					if (this.cka != null) 
@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cip)
 				{					
 					this.cip = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -373,39 +373,39 @@ namespace Janus.Windows.GridEX
                 Point point = Point.Empty;
                 cic.a(false);
                 cic.a(new Size(0, 0));
-                switch (by.cad)
+                switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
-                        if (by.bzt == null || by.bzt.GridEXRow == null)
+                        if (by.Owner == null || by.Owner.bze == null)
                         {
                             this.J();
                             return;
                         }
-                        if (by.bzt.GridEXRow.Cells[by.bzu].b().Length > 0)
-                            txt = by.bzt.GridEXRow.Cells[by.bzu].b();
-                        else if (by.bzu != null)
+                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.bze.Cells[by.Column].b();
+                        else if (by.Column != null)
                         {
-                            switch (by.bzu.a())
+                            switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.bzt.GridEXRow.Cells[by.bzu].a();
+                                    txt = by.Owner.bze.Cells[by.Column].a();
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
-                                    txt = by.bzu.HeaderToolTip;
+                                    txt = by.Column.HeaderToolTip;
                                     break;
                                 case CellToolTip.TruncatedText:
-                                    Rectangle rectangle = by.gqt();
+                                    Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.a().Width > size.Width || by.a().Height > size.Height))
+                                    if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
                                     {
-                                        rectangle = this.a(by.gqt(), by.bzq);
+                                        rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.a();
-                                        if (by.bzu.WordWrap)
+                                        txt = by.Table;
+                                        if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
                                             cic.a(new Size(size.Width, 0));
@@ -418,15 +418,15 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.ColumnHeader:
                     case LayoutItemType.CardHeader:
-                        txt = by.bzu.HeaderToolTip;
+                        txt = by.Column.HeaderToolTip;
                         break;
                     case LayoutItemType.ColumnSetHeader:
-                        txt = by.cag.HeaderToolTip;
+                        txt = by.ColumnSet.HeaderToolTip;
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
-                        if (by.bzt != null && by.bzt.GridEXRow != null)
-                            txt = by.bzt.GridEXRow.b();
+                        if (by.Owner != null && by.Owner.bze != null)
+                            txt = by.Owner.bze.DataChanged;
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                 }
                 cic.bya = point;
                 cic.a(bk.a(""));
-                Rectangle nonClientRectangle = this.a(this.cib.gqt(), this.cib.bzq);
+                Rectangle nonClientRectangle = this.a(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.bxj = nonClientRectangle;
                 cic.a(txt);
@@ -463,16 +463,16 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.cid != null)
                     {
-                        this.cid.bzm = false;
+                        this.cid.IsHot = false;
                         this.e(this.cid);
                     }
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.a(this.axc.a()))
+                        if (by.GetDisplayRect(this.axc.a()))
                         {
                             this.cid = by;
-                            this.cid.bzm = true;
+                            this.cid.IsHot = true;
                             this.e(this.cid);
                         }
                         else
@@ -498,7 +498,7 @@ namespace Janus.Windows.GridEX
             }
             if (e.Button != MouseButtons.None)
             {
-                if (this.B() != null)
+                if (this.MouseDownElement != null)
                     this.g(e);
 
                 if (this.chp != -1)
@@ -566,14 +566,14 @@ namespace Janus.Windows.GridEX
 
         private void g(MouseEventArgs mouseEventArgs)
         {
-            if (this.B().d())
+            if (this.MouseDownElement.d())
             {
-                if (this.a(this.B().gqt(), this.B().bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.a(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
-                    if (!this.chi.bzn)
+                    if (!this.chi.IsPressed)
                     {
-                        this.B().bzn = true;
-                        if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                        this.MouseDownElement.IsPressed = true;
+                        if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
                                 this.ciy.j().w();
@@ -581,10 +581,10 @@ namespace Janus.Windows.GridEX
                         this.e(this.chi);
                     }
                 }
-                else if (this.chi.bzn)
+                else if (this.chi.IsPressed)
                 {
-                    this.B().bzn = false;
-                    if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                    this.MouseDownElement.IsPressed = false;
+                    if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)
                             this.ciy.j().v();
@@ -599,7 +599,7 @@ namespace Janus.Windows.GridEX
             this.HitTest(by, @do);
 			JNSCK checkElement = c(by, @do);
 			
-			switch (checkElement.cad)
+			switch (checkElement.ItemType)
             {
                 case LayoutItemType.RowHeader:
                 case LayoutItemType.GroupIndent:
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.bzt.GridEXRow != null)
+					if (7 - (by + cgs) > 0 && checkElement.Owner.bze != null)
 						return true;
 
 					return false;
@@ -630,16 +630,16 @@ namespace Janus.Windows.GridEX
             JNSCK jnsck = this.c(by, @do);
             if (jnsck != null)
             {
-                if (jnsck.cad == LayoutItemType.Cell || jnsck.cad == LayoutItemType.CardCell)
+                if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
                 {
-                    if (jnsck.bzu != null && jnsck.bzu.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
+                    if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.a() != null && jnsck.a().Length > 0)
+                        if (jnsck.Table != null && jnsck.Table.Length > 0)
                             return jnsck;
-                        if (jnsck.bzt != null && jnsck.bzt.GridEXRow != null)
+                        if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
-                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.bzu];
-                            if (jnsck.gqu() >= 0 || jnsck.a(this.O()) != null)
+                            object cell = jnsck.Owner.bze.Cells[jnsck.Column];
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetDisplayRect(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -659,8 +659,8 @@ namespace Janus.Windows.GridEX
 				bool allowSize = false;
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					Rectangle resizeRectangle = this.a(jnsck.gqt(), jnsck.bzq);
-					if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+					Rectangle resizeRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
 						if (RightToLeft == RightToLeft.No)
@@ -672,17 +672,17 @@ namespace Janus.Windows.GridEX
 
 						if (nonClientRectangle.Contains(point))
 						{
-							if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
+							if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
 							{
-								allowSize = jnsck.bzu.AllowSize;
+								allowSize = jnsck.Column.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
 									break;
 							}
-							else if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+							else if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 							{
-								allowSize = jnsck.cag.AllowSize;
+								allowSize = jnsck.ColumnSet.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
@@ -721,9 +721,9 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					if (jnsck.cad == LayoutItemType.ExpandBox || jnsck.cad == LayoutItemType.GroupExpandBox)
+					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnscj.e;
 					}
@@ -741,9 +741,9 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnsch.byk)
 				{
-					if (jnsck.cad == LayoutItemType.CardExpandBox)
+					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnsch.a();
 					}
@@ -756,7 +756,7 @@ namespace Janus.Windows.GridEX
 		#region Expand / Collapse row
 		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
 		{
-			if (cgr == View.Table)
+			if (cgr == View.TableView)
 			{
 				if (by.c() != @do)
 					this.d(by);
@@ -773,7 +773,7 @@ namespace Janus.Windows.GridEX
 			if (by.a().q() || by.a() == InternalRowType.Record)
 			{
 				by.a(! by.c());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         
@@ -782,7 +782,7 @@ namespace Janus.Windows.GridEX
 			if (cjq)
 			{
 				by.b(! by.d());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		#endregion
@@ -797,11 +797,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                return this.cpo[GridEXBuiltInText.GroupByBoxInfo];
             }
             set
             {
-                this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo] = value;
+                this.cpo[GridEXBuiltInText.GroupByBoxInfo] = value;
             }
         }
 
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cie)
                 {
                     this.cie = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -845,7 +845,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cif)
                 {
                     this.cif = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -868,7 +868,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cig)
                 {
                     this.cig = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -940,7 +940,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				JNSBF record = this.cgg.a().d();
+				JNSBF record = this.cgg.a().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -959,18 +959,18 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.a(by.a());
+			GridEXRow row = this.ciq.a(by.JNSBF);
 			if (row == by)
 			{
-				by.dbi = true;
+				by.IsDirty = true;
 				this.ciq.d();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         
         internal GridEXRow f(JNSBF by)
         {
-            if (this.cis != null && by == this.cis.a())
+            if (this.cis != null && by == this.cis.JNSBF)
                 return this.cis;
             if (by == null)
                 return null;
@@ -983,7 +983,7 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow g(JNSBF by)
         {
-			if (this.cis != null && by == this.cis.a())
+			if (this.cis != null && by == this.cis.JNSBF)
 				return this.cis;
 			if (by == null)
 				return null;
@@ -993,7 +993,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (by.a() == InternalRowType.FilterRow)
 					row = R();
-				else if (this.cis != null && by == this.cis.a())
+				else if (this.cis != null && by == this.cis.JNSBF)
 					row = this.cis;
 				else
 				{
@@ -1013,7 +1013,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().c(), this);
+                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
             return this.cir;
         }
         /// <summary>
@@ -1033,9 +1033,9 @@ namespace Janus.Windows.GridEX
         [System.Runtime.CompilerServices.SpecialName]
         private int S()
         {
-            if (base.i().c() <= 0)
+            if (base.vScrollBar.LargeChange <= 0)
                 return 1;
-            return base.i().c();
+            return base.vScrollBar.LargeChange;
 		}
 
         #region NET Methods

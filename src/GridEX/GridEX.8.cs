@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				// becomes Up.
 				if (RightToLeft == System.Windows.Forms.RightToLeft.Yes)
 				{
-					if (this.cgr == View.GridView)
+					if (this.cgr == View.TableView)
 					{
 						if (keyCode == Keys.Left)
 						{
@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX
 				// drop-down in either layout direction. It returns without setting Handled.
 				if (e.KeyCode == System.Windows.Forms.Keys.Down && e.Alt)
 				{
-					this.BeginEdit(false, '\0', false);
+					this.startEditing(false, '\0', false);
 					if (this.ciy != null)
 					{
 						this.ciy.ShowDropDown();
@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX
 						e.Handled = true;
 						return;
 					case Keys.Right:
-						if (cgr == View.GridView)
+						if (cgr == View.TableView)
 						{
 							if (cis != null)
 							{
@@ -80,8 +80,8 @@ namespace Janus.Windows.GridEX
 								{
 									if (!cis.Expanded)
 									{
-										this.SetHorizontalScroll(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.SetDocumentX(0);
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -101,7 +101,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.FindNextVisibleCell(0, 0))
 							{
-								this.MoveToFirstCell();
+								this.af();
 								e.Handled = true;
 								return;
 							}
@@ -116,7 +116,7 @@ namespace Janus.Windows.GridEX
 
 						break;
 					case Keys.Left:
-						if (cgr == View.GridView)
+						if (cgr == View.TableView)
 						{
 							if (cis != null)
 							{
@@ -124,8 +124,8 @@ namespace Janus.Windows.GridEX
 								{
 									if (cis.Expanded)
 									{
-										this.SetHorizontalScroll(0);
-										this.ToggleGroupExpanded(this.cis.GetInternalRow());
+										this.SetDocumentX(0);
+										this.ToggleGroupExpanded(this.cis.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -164,7 +164,7 @@ namespace Janus.Windows.GridEX
 						}
 
 					case Keys.Home:
-						SetHorizontalScroll(0);
+						SetDocumentX(0);
 						Col = 0;
 						e.Handled = true;
 						return;
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 						e.Handled = true;
 						return;
 					case Keys.F2:
-						this.BeginEdit(false, '\0', false);
+						this.startEditing(false, '\0', false);
 						e.Handled = true;
 						return;
 					case Keys.F4:
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
 						// as Alt+F4, returns unhandled so other handlers still see it.
 						if (e.KeyCode == e.KeyData)
 						{
-							this.BeginEdit(false, '\0', false);
+							this.startEditing(false, '\0', false);
 							if (this.ciy != null)
 							{
 								this.ciy.ShowDropDown();
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
 								return;
 							}
 
-							MoveToFirstCell();
+							af();
 							this.Update();
 							e.Handled = true;
 							return;
@@ -371,7 +371,7 @@ namespace Janus.Windows.GridEX
 								return;
 							}
 
-							MoveToFirstCell();
+							af();
 							this.Update();
 							e.Handled = true;
 							return;
@@ -387,7 +387,7 @@ namespace Janus.Windows.GridEX
 							// Runs only when no column is current after MoveToFirstCell. For each
 							// visible ActAsSelector column, IsChecked is flipped and
 							// CellValueChanged raised for that column.
-							MoveToFirstCell();
+							af();
 							if (cit == null)
 							{
 								if (this.cis != null && (this.cis.RowType == RowType.NewRecord || this.cis.RowType == RowType.Record) && this.cis.Table != null)
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.GetRows().GetNewRecord() != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.cgg.a().NewRow != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -449,11 +449,11 @@ namespace Janus.Windows.GridEX
 			if (n > cge - 1)
 				n = cge - 1;
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
-				if (rows.GetItem(i).GetTable() == currentTable)
-					return rows.GetItem(i);
+				if (rows.a(i).Table == currentTable)
+					return rows.a(i);
 
 			return null;
 		}
@@ -476,11 +476,11 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = cgg.GetRows();
+			JNSCU rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
-				if (rows.GetItem(i).GetTable() == currentTable)
-					return rows.GetItem(i);
+				if (rows.a(i).Table == currentTable)
+					return rows.a(i);
 
 			return null;
 		}
@@ -504,10 +504,10 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = cgg.GetRows();
+				JNSCU rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.GetItem(i).GetTable() == this.cis.Table)
+					if (rows.a(i).Table == this.cis.Table)
 					{
 						this.SelectRow(i);
 					}
@@ -548,12 +548,12 @@ namespace Janus.Windows.GridEX
 						else if (e.KeyChar == '-')
 							cis.Expanded = false;
 					}
-					else if (cgr != View.GridView)
+					else if (cgr != View.TableView)
 					{
 						if (cit == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleCardExpanded(cis.GetInternalRow());
+								this.ToggleCardExpanded(cis.JNSBF);
 						}
 					}
 				}
@@ -563,7 +563,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (!char.IsControl(e.KeyChar))
 					{
-						this.BeginEdit(false, e.KeyChar, false);
+						this.startEditing(false, e.KeyChar, false);
 						if (ciy != null)
 						{
 							if (!char.IsControl(e.KeyChar))
@@ -618,8 +618,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandableRow && cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -628,8 +628,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.GetInternalRow().IsExpandable() && !cis.Expanded)
-							this.ToggleGroupExpanded(cis.GetInternalRow());
+						if (cis != null && cis.JNSBF.IsExpandableRow && !cis.Expanded)
+							this.ToggleGroupExpanded(cis.JNSBF);
 					}
 					return true;
 				}
@@ -740,7 +740,7 @@ namespace Janus.Windows.GridEX
 					if (!e.Handled)
 					{
 						if (this.cis.Selected)
-							this.UnSelectRow(Row);
+							this.removeSelectionPosition(Row);
 						else
 							this.SelectRow(Row);
 					}
@@ -914,7 +914,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveDown()
 		{
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -934,9 +934,9 @@ namespace Janus.Windows.GridEX
 
 						// look for a column below the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRowIndex + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
+                        for (int row = this.cit.ColumnSetRow + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex]; 
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn]; 
 							// The same column can fill more than one slot, so slots holding cit
 							// are skipped.
 							if (col != null && col != this.cit)
@@ -948,7 +948,7 @@ namespace Janus.Windows.GridEX
 						if (col != null)
 						{
 							this.EnsureCurrentColumn(col);
-                            this.MoveToFirstCell();
+                            this.af();
                             this.Update();
 						}
 						else
@@ -956,14 +956,14 @@ namespace Janus.Windows.GridEX
 							// search for the topmost cell of the column set in the next row
 							for (int row = 0; row < this.CurrentTable.ColumnSetRowCount; row ++)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break
 									if (this.Row < cge - 1)
 									{
 										this.EnsureCurrentColumn(this.Row + 1, col);
-										this.MoveToFirstCell();
+										this.af();
 										this.Update();
 									}
 									break;
@@ -983,19 +983,19 @@ namespace Janus.Windows.GridEX
 				if (this.cis == null)
 				{
 					this.FindNextVisibleCell(0, 0);
-					this.MoveToFirstCell();
+					this.af();
 					this.Update();
 				}
 				else if (this.cit == null)
 				{
-					if (cis.GetInternalRow().IsExpanded())
+					if (cis.JNSBF.Expanded)
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}
 					else
 					{
 						this.EnsureCurrentColumn(this.Row + 1, null);
-						MoveToFirstCell();
+						af();
 					}
 				}
 				else
@@ -1006,7 +1006,7 @@ namespace Janus.Windows.GridEX
 		}
 		private void MoveUp()
 		{
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -1026,9 +1026,9 @@ namespace Janus.Windows.GridEX
 
 						// look for a column above the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRowIndex - 1; row >= 0; row--)
+                        for (int row = this.cit.ColumnSetRow - 1; row >= 0; row--)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 							if (col != null && col != this.cit)
 								break;
 
@@ -1037,7 +1037,7 @@ namespace Janus.Windows.GridEX
 						if (col != null)
 						{
 							this.EnsureCurrentColumn(col);
-                            this.MoveToFirstCell();
+                            this.af();
                             this.Update();
 						}
 						else
@@ -1047,7 +1047,7 @@ namespace Janus.Windows.GridEX
 								 row >= 0;
 								 row--)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnIndex];
+                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break
@@ -1056,14 +1056,14 @@ namespace Janus.Windows.GridEX
 										if(this.HasInvisibleRow())
 										{
 											this.EnsureCurrentColumn(-1, col);
-											this.MoveToFirstCell();
+											this.af();
 											this.Update();
 										}
 									}
 									else if (this.Row > 0)
 									{
 										this.EnsureCurrentColumn(this.Row - 1, col);
-										this.MoveToFirstCell();
+										this.af();
 										this.Update();
 									}
 									break;
@@ -1083,7 +1083,7 @@ namespace Janus.Windows.GridEX
 				if (this.cis == null)
 				{
 					FindNextVisibleCell(0, 0);
-					this.MoveToFirstCell();
+					this.af();
 					this.Update();
 				}
 				else
@@ -1100,15 +1100,15 @@ namespace Janus.Windows.GridEX
 			if (this.cis == null)
 			{
 				FindNextVisibleCell(0, 0);
-				MoveToFirstCell();
+				af();
 				return;
 			}
 
 			if (cis.RowType == RowType.GroupHeader)
 			{
-				SetHorizontalScroll(0);
+				SetDocumentX(0);
 				FindNextVisibleCell(Row + 1, 0);
-				this.MoveToFirstCell();
+				this.af();
 				return;
 			}
 
@@ -1117,13 +1117,13 @@ namespace Janus.Windows.GridEX
 			{
 				if (Row != cge - 1)
 				{
-					if (cgr == View.GridView)
-						this.SetHorizontalScroll(0);
+					if (cgr == View.TableView)
+						this.SetDocumentX(0);
 					else
-						this.SetCardScroll(0);
+						this.SetDocumentY(0);
 
 					this.FindNextVisibleCell(this.Row + 1, 0);
-					MoveToFirstCell();
+					af();
 				}
 				else
 				{
@@ -1137,7 +1137,7 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				this.FindNextVisibleCell(this.Row, this.Col + 1);
-				this.MoveToFirstCell();
+				this.af();
 			}
 		}
 
@@ -1149,17 +1149,17 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.GetGridEXRow(this.cgg.GetRows().GetItem(row));
+			GridEXRow gridRow = this.g(this.cgg.a().a(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
-				this.MoveToFirstCell();
+				this.af();
 				return;
 			}
 
 			GridEXColumn lastColumn = this.GetLastVisibleColumn(gridRow);
 			this.EnsureCurrentColumn(row, lastColumn);
-			this.MoveToFirstCell();
+			this.af();
 		}
 
 		/// <summary>
@@ -1175,7 +1175,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.MoveToRow(0);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 			else if (this.Row < cge - 1)
 			{
@@ -1185,7 +1185,7 @@ namespace Janus.Windows.GridEX
 					this.MoveToRow(this.Row + 1);
 
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 		}
 
@@ -1215,19 +1215,19 @@ namespace Janus.Windows.GridEX
 
 			if (this.Row == 0)
 			{
-				if (this.cgr == View.GridView)
+				if (this.cgr == View.TableView)
 				{
 					if (this.HasInvisibleRow())
 					{
 						this.MoveToRow(-1);
 						if (updateCell)
-							this.MoveToFirstCell();
+							this.af();
 					}
 					else if (this.cjz != Janus.Windows.GridEX.FilterMode.None)
 					{
 						this.MoveToRow(filterRowPosition);
 						if (updateCell)
-							this.MoveToFirstCell();
+							this.af();
 					}
 				}
 			}
@@ -1235,13 +1235,13 @@ namespace Janus.Windows.GridEX
 			{
 				this.MoveToRow(this.Row - 1);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 			else if (this.Row == -1 && this.cjz != Janus.Windows.GridEX.FilterMode.None)
 			{
 				this.MoveToRow(-2);
 				if (updateCell)
-					this.MoveToFirstCell();
+					this.af();
 			}
 		}
 
@@ -1275,19 +1275,19 @@ namespace Janus.Windows.GridEX
 		public int LastVisibleRow(bool includePartialRows)
 		{
 			int lastRow = FirstRow;
-			if (cgr == View.GridView)
+			if (cgr == View.TableView)
 			{
 				if (cgx != null)
 				{
 					for (int i = cgx.GetCount() - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
-						Rectangle r = GetRectangle(fg.GetBounds(), true);
+						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{
 							if (r.Top < ClientRectangle.Bottom)
 							{
-								lastRow = fg.GridEXRow.Position;
+								lastRow = fg.bze.Position;
 								break;
 							}
 						}
@@ -1295,7 +1295,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (r.Bottom <= ClientRectangle.Bottom)
 							{
-								lastRow = fg.GridEXRow.Position;
+								lastRow = fg.bze.Position;
 								break;
 							}
 						}
@@ -1307,7 +1307,7 @@ namespace Janus.Windows.GridEX
 				for(int i = cgw.GetCount()-1; i>=0; i--)
 				{
 					Janus.Windows.GridEX.Internal.JNSCH card = cgw.GetItem(i);
-					Rectangle r = GetRectangle(card.GetBounds(), true);
+					Rectangle r = CalcBounds(card.GetBounds(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)
@@ -1427,7 +1427,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.GetRows().GetNewRecord() == null && cge > 0)
+			if (row == -1 && cgg.a().NewRow == null && cge > 0)
 			{
 				row = 0;
 			}
@@ -1448,7 +1448,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row) && row != -3)
 				row = -3;
 			this.MoveToRow(row);
-			this.MoveToFirstCell();
+			this.af();
 		}
 		#endregion
 
@@ -1480,9 +1480,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (rowPosition == -1)
 				return;
-			this.cgg.GetRows().UpdateSelection(rowPosition);
-			if (this.cgg.GetRows().GetSelectedItems() != null)
-				this.cgg.GetRows().GetSelectedItems().OnSelectedItemsChanged(select);
+			this.cgg.a().UpdateSelection(rowPosition);
+			if (this.cgg.a().GetSelectedItems() != null)
+				this.cgg.a().GetSelectedItems().OnSelectedItemsChanged(select);
 		}
 
 		#endregion SelectRow
@@ -1505,7 +1505,7 @@ namespace Janus.Windows.GridEX
 				if (!this.CanMoveToRow(value) && value != -3)
 					throw new ArgumentOutOfRangeException();
 				this.MoveToRow(value);
-				this.MoveToFirstCell();
+				this.af();
 			}
 		}
 		#endregion
@@ -1599,14 +1599,14 @@ namespace Janus.Windows.GridEX
 					if (args.Cancel)
 						return;
 
-					if (!this.CommitCurrentCell())
+					if (!this.AcceptEdit())
 						return;
 
 					this.cit = value;
 					if (this.cis != null && this.cis.RowType != RowType.GroupHeader)
 						this.EnsureVisible();
 
-					this.InvalidateRow(this.cis);
+					this.invalidateRow(this.cis);
 					this.OnCurrentCellChanged(EventArgs.Empty);
 				}
 			}
@@ -1634,7 +1634,7 @@ namespace Janus.Windows.GridEX
 			if (this.ciu)
 				return;
 
-			if (this.cgr == View.GridView)
+			if (this.cgr == View.TableView)
 			{
 				this.MoveCell(rowPosition, column);
 				return;
@@ -1649,27 +1649,6 @@ namespace Janus.Windows.GridEX
 			this.FirstRow = rowPosition;
 		}
 
-		/// <summary>
-		/// Rightmost right edge of the frozen cells, or 0 with no frozen columns.
-		/// </summary>
-		private int GetFrozenCellsRight(Janus.Windows.GridEX.Internal.JNSCJ rowInfo)
-		{
-			int right = 0;
-			if (this.GetFrozenColumnCount() != 0)
-			{
-				foreach (Janus.Windows.GridEX.Internal.JNSCK cell in rowInfo.Cells)
-				{
-					if (this.IsFrozenCell(cell))
-					{
-						Rectangle r = this.GetCellRectangle(cell.GetBounds(), cell.Section);
-						if (r.Right > right)
-							right = r.Right;
-					}
-				}
-			}
-
-			return right;
-		}
 
 		#endregion
 
@@ -1693,12 +1672,12 @@ namespace Janus.Windows.GridEX
 			// Layout is recalculated until cgv is set, so the bounds measured below are current.
 			while (!this.cgv)
 			{
-				this.RecalculateLayout();
+				this.RecalcRowCount();
 			}
 
 			// Rows -1 and -2 are never scrolled vertically. Rows at or above cgt become FirstRow.
 			// Later rows scroll down.
-			if (row != -1 && row != -2 && !this.IsRowVisible(row))
+			if (row != -1 && row != -2 && !this.IsRowVisible_TableView(row))
 			{
 				// Scroll the table to bring the row into view.
 				if (row <= cgt)
@@ -1718,14 +1697,14 @@ namespace Janus.Windows.GridEX
 					return;
 				}
 
-				GridEXFormatStyle style2 = this.GetFormatStyle(col.Table);
+				GridEXFormatStyle style2 = this.CreateHeaderFormatStyle(col.Table);
 
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.GetRowInfo(g, null, null, style2, this.GetFrozenColumnCount());				
+				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
 			
-				int frozenWidth = fg.GetFrozenColumnsWidth( this.GetFrozenColumnCount() );
+				int frozenWidth = fg.a( this.FrozenColumnsDrawingArea );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.
@@ -1735,25 +1714,25 @@ namespace Janus.Windows.GridEX
 
 				if (!col.Table.IsAdjustColumnHeaderWidth())
 				{
-					fg.Bounds.X = col.Table.GetPositionAfterColumnHeader(true);
+					fg.bzd.X = col.Table.GetPositionAfterColumnHeader(true);
 				}
 
-				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.Cells)
+				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.byx)
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{
-						Rectangle r = GetCellRectangle(gci.GetBounds(), gci.Section);
+						Rectangle r = GetCellRectangle(gci.Bounds, gci.Section);
 
 						if (r.Left <= right)
 						{
 							if (col.Position == 0)
 							{
-								SetHorizontalScroll(0);
+								SetDocumentX(0);
 								break;
 							}
 							
-							r = gci.GetBounds();
-							SetHorizontalScroll(r.Left - ( right - ClientRectangle.Left ));
+							r = gci.Bounds;
+							SetDocumentX(r.Left - ( right - ClientRectangle.Left ));
 							break;
 						}
 
@@ -1763,7 +1742,7 @@ namespace Janus.Windows.GridEX
 						// edge 100 gives 400, then 300-400 < 100, so 200 is used.
 						if (r.Right > ClientRectangle.Right - ClientRectangle.Left)
 						{
-							r = gci.GetBounds();
+							r = gci.Bounds;
 							int newValue = r.Right - ClientRectangle.Width;
 							if (newValue <= 0)
 							{
@@ -1775,7 +1754,7 @@ namespace Janus.Windows.GridEX
 								newValue = r.Left - right;
 							}
 
-							SetHorizontalScroll(newValue);
+							SetDocumentX(newValue);
 							break;
 						}
 						break;

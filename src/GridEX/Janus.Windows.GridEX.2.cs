@@ -50,15 +50,15 @@ namespace Janus.Windows.GridEX
             this.grid = grid;
             this.logicalRow = logicalRow;
             this.cells = new GridEXCellCollection(this);
-            this.rowType = LogicalRow.ToRowType(logicalRow.RowType);
+            this.rowType = JNSBA.ToRowType(logicalRow.RowType);
             if (this.Table != null)
             {
-                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.DataItem != null)))
+                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.Data != null)))
                 {
                     object obj = null;
                     try
                     {
-                        obj = logicalRow.Table.PreviewColumn.GetValue(logicalRow.DataItem);
+                        obj = logicalRow.Table.PreviewColumn.a(logicalRow.Data);
                     }
                     catch
                     {
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = LogicalRow.ToText(obj);
+                        this.inCellEditText = JNSBA.ToText(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!LogicalRow.IsNull(obj3))
+                    else if (!JNSBA.IsNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, LogicalRow.GetFormatProvider());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetFormatProvider());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = LogicalRow.ToText(obj3);
+                                this.groupCaption = JNSBA.ToText(obj3);
                             }
                         }
                     }
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!LogicalRow.IsNull(obj2))
+                            if (!JNSBA.IsNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, LogicalRow.GetFormatProvider());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetFormatProvider());
                                     }
                                     else
                                     {
-                                        str2 = LogicalRow.ToText(obj2);
+                                        str2 = JNSBA.ToText(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = LogicalRow.ToText(obj2);
+                                    str2 = JNSBA.ToText(obj2);
                                 }
                             }
                             else
@@ -273,7 +273,7 @@ namespace Janus.Windows.GridEX
                 this.disposed = true;
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
-                this.InternalRow = null;
+                this.JNSBF = null;
                 this.cells.Clear();
                 this.rowStyle = null;
             }
@@ -342,9 +342,9 @@ namespace Janus.Windows.GridEX
                 }
                 this.logicalRow.LoadChildren();
                 int num = 0;
-                for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+                for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
-                    JNSCT jnsct = this.logicalRow.GetChildList(i);
+                    JNSCT jnsct = this.logicalRow.GetInnerList(i);
                     if (jnsct != null)
                     {
                         num += jnsct.Count;
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
             {
                 if (((this.rowType == RowType.Record) || (this.rowType == RowType.NewRecord)) && (this.logicalRow != null))
                 {
-                    return this.logicalRow.DataItem;
+                    return this.logicalRow.Data;
                 }
                 return null;
             }
@@ -415,10 +415,10 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows()
         {
             this.logicalRow.LoadChildren();
-            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.ChildTableCount];
-            for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
+            for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
-                jnsctArray[i] = this.logicalRow.GetChildList(i);
+                jnsctArray[i] = this.logicalRow.GetInnerList(i);
             }
             int num3 = 0;
             foreach (JNSCT jnsct in jnsctArray)
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
             this.logicalRow.LoadChildren(table);
-            JNSCT jsnct = this.logicalRow.GetChildList(table);
+            JNSCT jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {
                 return new GridEXRow[0];
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
         public object GetSubTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
         {
             ArrayList childRecordsForTable = this.logicalRow.GetChildRecordsForTable(column.Table);
-            return LogicalRow.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
+            return JNSBA.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
         }
 
         internal void CalculateTotalsForRow()
@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (jsnbf != null)
                             {
-                                this.cells[column.Index].FormattedValue = column.GetRowValue(jsnbf);
+                                this.cells[column.Index].FormattedValue = column.a(jsnbf);
                             }
                         }
                         break;
@@ -541,14 +541,14 @@ namespace Janus.Windows.GridEX
                         object obj3 = null;
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
-                            object obj4 = column.GetRowValue(jsnbf3);
-                            if (!LogicalRow.IsNull(obj4))
+                            object obj4 = column.a(jsnbf3);
+                            if (!JNSBA.IsNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
                                     obj3 = obj4;
                                 }
-                                else if (column.CompareValues(obj3, obj4) > 0)
+                                else if (column.a(obj3, obj4) > 0)
                                 {
                                     obj3 = obj4;
                                 }
@@ -563,8 +563,8 @@ namespace Janus.Windows.GridEX
                         int num2 = 0;
                         foreach (JNSBF jsnbf4 in childRecordsForTable)
                         {
-                            object obj5 = column.GetRowValue(jsnbf4);
-                            if (LogicalRow.IsNumeric(obj5))
+                            object obj5 = column.a(jsnbf4);
+                            if (JNSBA.IsNumeric(obj5))
                             {
                                 num += Convert.ToDouble(obj5);
                                 num2++;
@@ -582,8 +582,8 @@ namespace Janus.Windows.GridEX
                         int num4 = 0;
                         foreach (JNSBF jsnbf5 in childRecordsForTable)
                         {
-                            object obj6 = column.GetRowValue(jsnbf5);
-                            if (LogicalRow.IsNumeric(obj6))
+                            object obj6 = column.a(jsnbf5);
+                            if (JNSBA.IsNumeric(obj6))
                             {
                                 num3 += Convert.ToDouble(obj6);
                                 num4++;
@@ -600,8 +600,8 @@ namespace Janus.Windows.GridEX
                         int num5 = 0;
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
-                            object obj7 = column.GetRowValue(jsnbf6);
-                            if (!LogicalRow.IsNull(obj7))
+                            object obj7 = column.a(jsnbf6);
+                            if (!JNSBA.IsNull(obj7))
                             {
                                 num5++;
                             }
@@ -616,8 +616,8 @@ namespace Janus.Windows.GridEX
                         int num7 = 0;
                         foreach (JNSBF jsnbf7 in childRecordsForTable)
                         {
-                            object obj9 = column.GetRowValue(jsnbf7);
-                            if (LogicalRow.IsNumeric(obj9))
+                            object obj9 = column.a(jsnbf7);
+                            if (JNSBA.IsNumeric(obj9))
                             {
                                 double num8 = Convert.ToDouble(obj9);
                                 num6 += num8;
@@ -684,7 +684,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal JNSBF InternalRow
+        internal JNSBF JNSBF
         {
             get
             {
@@ -701,7 +701,7 @@ namespace Janus.Windows.GridEX
 
         private void OnLogicalRowDisposed(object sender, EventArgs e)
         {
-            this.InternalRow = null;
+            this.JNSBF = null;
         }
 
         public GridEXTable Table
@@ -808,11 +808,11 @@ namespace Janus.Windows.GridEX
             }
             if (this.rowType != RowType.NewRecord)
             {
-                if ((this.logicalRow.DataItem == null) || (column == null))
+                if ((this.logicalRow.Data == null) || (column == null))
                 {
                     return null;
                 }
-                return column.GetRowValue(this.logicalRow);
+                return column.a(this.logicalRow);
             }
             if (this.DataRow == null)
             {
@@ -823,7 +823,7 @@ namespace Janus.Windows.GridEX
             {
                 return column.DefaultValue;
             }
-            return column.GetRowValue(this.logicalRow);
+            return column.a(this.logicalRow);
         }
 
         internal void SetDataChanged(bool value)
@@ -972,7 +972,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle defaultFormatStyle = this.defaultFormatStyle;
-                this.defaultFormatStyle = this.defaultFormatStyle.Merge(formatStyle);
+                this.defaultFormatStyle = this.defaultFormatStyle.Combine(formatStyle);
                 defaultFormatStyle.Release();
             }
         }
@@ -986,7 +986,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle rootFormatStyle = this.rootFormatStyle;
-                this.rootFormatStyle = this.rootFormatStyle.Merge(formatStyle);
+                this.rootFormatStyle = this.rootFormatStyle.Combine(formatStyle);
                 rootFormatStyle.Release();
             }
         }
@@ -1306,7 +1306,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.GridEX.UpdateMode == UpdateMode.CellUpdate)
                         {
-                            cell.Column.SetRowValue(this.logicalRow, cell.Column.DefaultValue);
+                            cell.Column.a(this.logicalRow, cell.Column.DefaultValue);
                         }
                         cell.SetValue(cell.Column.DefaultValue);
                     }
@@ -1336,7 +1336,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1375,7 +1375,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1411,12 +1411,12 @@ namespace Janus.Windows.GridEX
                 }
                 if ((this.rowType == RowType.NewRecord) && (this.logicalRow != null))
                 {
-                    this.logicalRow.SetDataItem(null);
+                    this.logicalRow.SetDataRow(null);
                 }
                 this.ResetCellChanges();
                 if (this.GridEX != null)
                 {
-                    this.GridEX.InvalidateRow(this, true);
+                    this.GridEX.invalidateRow(this, true);
                 }
                 this.IsEditing = false;
             }
@@ -1443,7 +1443,7 @@ namespace Janus.Windows.GridEX
         {
             if (this.GridEX != null)
             {
-                this.GridEX.InvalidateRow(this, true);
+                this.GridEX.invalidateRow(this, true);
                 this.GridEX.LayoutChanged();
             }
             else
@@ -1464,7 +1464,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetChildList(0).GroupRow != null));
+                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).GroupRow != null));
             }
         }
     }

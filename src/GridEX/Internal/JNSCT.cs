@@ -7,10 +7,10 @@ namespace Janus.Windows.GridEX.Internal
     /// A list of rows with one owner. When groupBy is set, its rows are group header rows and the
     /// records sit in each header's first owner list. Otherwise its rows are records or child rows.
     /// </summary>
-    internal class JNSCT : ICollection, IEnumerable, JNSBG
+    internal class JNSCT : ICollection, IEnumerable, InternalRowOwner
     {
         private ArrayList rows;
-        internal JNSBE owner;
+        internal IInternalRow owner;
         internal GridEXGroup groupBy;
         private JNSBF totalsRow;
         internal bool isSorted;
@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX.Internal
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
         /// </summary>
-        public JNSCT(JNSBE owner, IList sourceList)
+        public JNSCT(IInternalRow owner, IList sourceList)
         {
             if (owner == null)
             {            	
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCS RowChildrenOwner
+        public ChildTableRows RowChildrenOwner
         {
             get
             {
@@ -78,6 +78,39 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 return null;
             }
+        }
+
+        public bool HasChildren
+        {
+            get
+            {
+                return this.Table != null && this.Table.ChildTables.Count > 0;
+            }
+        }
+
+        public bool HasIndexedRows
+        {
+            get
+            {
+                return this.groupBy == null;
+            }
+        }
+
+        public NewRowPosition NewRowPosition
+        {
+            get
+            {
+                if (this.Table != null)
+                {
+                    return this.Table.NewRowPosition;
+                }
+                return NewRowPosition.Default;
+            }
+        }
+
+        public object GetDataRow(JNSBF row)
+        {
+            return row.Data;
         }
 
         public int Count
@@ -134,7 +167,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             // Sets the row's position before appending, so bwc equals its index with no
             // renumbering pass. Insert and Remove shift later rows, so they renumber instead.
-            row.bwc = this.rows.Count;
+            row.ListIndex = this.rows.Count;
             this.rows.Add(row);
             row.SetOwner(this);            
         }
@@ -246,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                InternalRowType parentType = this.ParentRow.GetRowType();
+                InternalRowType parentType = this.ParentRow.RowType;
                 InternalRowType totalType;
                 switch (parentType)
                 {
@@ -286,7 +319,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetNewRow(this);
@@ -387,7 +420,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     started = true;
                 }
-                if (parentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+                if (parentRow.RowType == InternalRowType.GroupHeaderRow)
                 {
                     if (fromRow == parentRow.GetGroupHeaderRow(fromRow.TreeLevel))
                     {
@@ -442,7 +475,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetFilterRow(this);
@@ -455,7 +488,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 return ((childrenOwner != null) && childrenOwner.IsLastOwner(this));
             }
         }
@@ -581,9 +614,9 @@ namespace Janus.Windows.GridEX.Internal
         public void AddSortedGroup(JNSBF record)
         {
             JNSBF groupRow;
-            if ((this.DataManager != null) && (this.DataManager.GetRowManager() != null))
+            if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
-                this.DataManager.GetRowManager().OnAdd(record);
+                this.DataManager.a().OnAdd(record);
                 record.bvt = null;
             }
             if (this.groupBy == null)
@@ -598,7 +631,7 @@ namespace Janus.Windows.GridEX.Internal
                     found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
                     if (found)
                     {
-                        JNSCT ownerList = row.GetOwnerList(0);
+                        JNSCT ownerList = row.GetInnerList(0);
                         ownerList.AddSortedGroup(record);
                         break;
                     }
@@ -608,7 +641,7 @@ namespace Janus.Windows.GridEX.Internal
                     groupRow = this.CreateGroupHeader(record, this.groupBy);
                     if (this.groupBy.Index < (this.Table.Groups.Count - 1))
                     {
-                        groupRow.GetOwnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
+                        groupRow.GetInnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
                     }
                     int comparison = 0;
                     bool inserted = false;
@@ -646,7 +679,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         this.Add(groupRow);
                     }
-                    groupRow.GetOwnerList(0).AddSortedGroup(record);
+                    groupRow.GetInnerList(0).AddSortedGroup(record);
                 }
             }
             return;
@@ -669,7 +702,7 @@ namespace Janus.Windows.GridEX.Internal
             int index = 0;
             foreach (JNSBF row in this.rows)
             {
-                row.bwc = index;
+                row.ListIndex = index;
                 row.SetOwner(this);
                 index++;
             }
@@ -743,7 +776,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     header = this.CreateGroupHeader(row2, group);
                     ctbl.Add(header);
-                    currentList = header.GetOwnerList(0);
+                    currentList = header.GetInnerList(0);
                 }
                 if (currentList != null)
                 {
@@ -786,7 +819,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
             row.bwh = referenceRecord.GetGroupText(group);
-            row.bwi = referenceRecord.GetGroupValue(group);
+            row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
             row.SetOwnerList(ctbl);
@@ -809,7 +842,7 @@ namespace Janus.Windows.GridEX.Internal
                 JNSBF row = (JNSBF) this.rows[i];
                 if (row.Owner == this)
                 {
-                    row.bwc = i;
+                    row.ListIndex = i;
                 }
             }
         }
@@ -827,9 +860,9 @@ namespace Janus.Windows.GridEX.Internal
                 ctbl.groupBy = this.groupBy;
                 foreach (JNSBF row in this.rows)
                 {
-                    JNSCT ownerList = row.GetOwnerList(0);
+                    JNSCT ownerList = row.GetInnerList(0);
                     ownerList.RemoveEmptyLists();
-                    if (row.GetOwnerList(0).Count > 0)
+                    if (row.GetInnerList(0).Count > 0)
                     {
                         ctbl.Add(row);
                     }
@@ -846,7 +879,7 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT ctbl = new JNSCT(this.owner, null);
             foreach (JNSBF bf in this.rows)
             {
-                JNSCT ownerList = bf.GetOwnerList(table);
+                JNSCT ownerList = bf.GetInnerList(table);
                 if ((ownerList == null) || (ownerList.Count > 0))
                 {
                     ctbl.Add(bf);
