@@ -9,7 +9,217 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX
 {
-	public class GridEXFilterCondition : Component
+	/// <summary>
+	/// A condition on a column's values (column, operator, one or two values), joined with the
+	/// conditions in Conditions by their logical operators. A row is included when the whole
+	/// expression holds.
+	/// </summary>
+	public class GridEXFilterCondition : Component, IFilterCondition, ICloneable
 	{
+		internal JNSDC cwd;
+		internal GridEXFilterConditionCollection cwc;
+		private GridEXColumn column;
+		private ConditionOperator conditionOperator = ConditionOperator.Equal;
+		private object value1;
+		private object value2;
+		private LogicalOperator logicalOperator = LogicalOperator.None;
+		private GridEXFilterConditionCollection conditions;
+
+		public GridEXFilterCondition()
+		{
+			this.conditions = new GridEXFilterConditionCollection(this);
+		}
+
+		public GridEXFilterCondition(GridEXColumn column, ConditionOperator conditionOperator, object value1) : this()
+		{
+			this.column = column;
+			this.conditionOperator = conditionOperator;
+			this.value1 = value1;
+		}
+
+		public GridEXFilterCondition(GridEXColumn column, ConditionOperator conditionOperator, object value1, object value2) : this(column, conditionOperator, value1)
+		{
+			this.value2 = value2;
+		}
+
+		public GridEXColumn Column
+		{
+			get { return this.column; }
+			set { this.column = value; }
+		}
+
+		public ConditionOperator ConditionOperator
+		{
+			get { return this.conditionOperator; }
+			set { this.conditionOperator = value; }
+		}
+
+		public object Value1
+		{
+			get { return this.value1; }
+			set { this.value1 = value; }
+		}
+
+		public object Value2
+		{
+			get { return this.value2; }
+			set { this.value2 = value; }
+		}
+
+		public LogicalOperator LogicalOperator
+		{
+			get { return this.logicalOperator; }
+			set { this.logicalOperator = value; }
+		}
+
+		public GridEXFilterConditionCollection Conditions
+		{
+			get { return this.conditions; }
+		}
+
+		/// <summary>
+		/// The table the condition filters: its column's, or the first column found in the nested
+		/// conditions.
+		/// </summary>
+		[Browsable(false)]
+		public GridEXTable Table
+		{
+			get
+			{
+				GridEXColumn c = this.GetColumn();
+				if (c != null)
+					return c.Table;
+				return this.cwd == null ? null : this.cwd.Table;
+			}
+		}
+
+		internal GridEXColumn GetColumn()
+		{
+			if (this.column != null)
+				return this.column;
+			foreach (GridEXFilterCondition condition in this.conditions)
+			{
+				GridEXColumn c = condition.GetColumn();
+				if (c != null)
+					return c;
+			}
+			return null;
+		}
+
+		public void AddCondition(LogicalOperator logicalOperator, GridEXFilterCondition condition)
+		{
+			condition.LogicalOperator = logicalOperator;
+			this.conditions.Add(condition);
+		}
+
+		/// <summary>
+		/// Whether every column the condition names belongs to table.
+		/// </summary>
+		internal bool a(GridEXTable table)
+		{
+			if (this.column != null && this.column.Table != table)
+				return false;
+			foreach (GridEXFilterCondition condition in this.conditions)
+			{
+				if (!condition.a(table))
+					return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Whether row meets the condition and its nested conditions.
+		/// </summary>
+		internal bool a(JNSBF row)
+		{
+			bool result = this.column == null ? true : this.Matches(row);
+			bool first = this.column == null;
+			foreach (GridEXFilterCondition condition in this.conditions)
+			{
+				bool value = condition.a(row);
+				if (first)
+				{
+					result = value;
+					first = false;
+					continue;
+				}
+				switch (condition.LogicalOperator)
+				{
+					case LogicalOperator.Or:
+						result = result || value;
+						break;
+					case LogicalOperator.Xor:
+						result = result ^ value;
+						break;
+					default:
+						result = result && value;
+						break;
+				}
+			}
+			return result;
+		}
+
+		internal bool IsRowIncluded(JNSBF row)
+		{
+			return this.a(row);
+		}
+
+		private bool Matches(JNSBF row)
+		{
+			object cellValue = this.column.a(row);
+			if (this.column.CompareTarget == ColumnCompareTarget.Text)
+				cellValue = this.column.a(cellValue, true);
+			bool ignoreCase = this.column.CompareIgnoreCase;
+			bool isNull = JNSBA.IsNullOrDBNull(cellValue);
+			switch (this.conditionOperator)
+			{
+				case ConditionOperator.IsNull:
+					return isNull;
+				case ConditionOperator.NotIsNull:
+					return !isNull;
+				case ConditionOperator.IsEmpty:
+					return isNull || (cellValue is string && ((string)cellValue).Length == 0);
+				case ConditionOperator.NotIsEmpty:
+					return !(isNull || (cellValue is string && ((string)cellValue).Length == 0));
+				case ConditionOperator.Contains:
+					return JNSBA.ContainsText(cellValue, this.value1, ignoreCase);
+				case ConditionOperator.NotContains:
+					return !JNSBA.ContainsText(cellValue, this.value1, ignoreCase);
+				case ConditionOperator.BeginsWith:
+					return JNSBA.StartsWithText(cellValue, this.value1, ignoreCase);
+				case ConditionOperator.EndsWith:
+					return JNSBA.EndsWithText(cellValue, this.value1, ignoreCase);
+			}
+			int c1 = JNSBA.CompareValuesWithConversion(cellValue, this.value1, null, ignoreCase);
+			switch (this.conditionOperator)
+			{
+				case ConditionOperator.Equal:
+					return c1 == 0;
+				case ConditionOperator.NotEqual:
+					return c1 != 0;
+				case ConditionOperator.GreaterThan:
+					return c1 > 0;
+				case ConditionOperator.GreaterThanOrEqualTo:
+					return c1 >= 0;
+				case ConditionOperator.LessThan:
+					return c1 < 0;
+				case ConditionOperator.LessThanOrEqualTo:
+					return c1 <= 0;
+				case ConditionOperator.Between:
+					return c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, this.value2, null, ignoreCase) <= 0;
+				case ConditionOperator.NotBetween:
+					return !(c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, this.value2, null, ignoreCase) <= 0);
+			}
+			return false;
+		}
+
+		public object Clone()
+		{
+			GridEXFilterCondition copy = new GridEXFilterCondition(this.column, this.conditionOperator, this.value1, this.value2);
+			copy.logicalOperator = this.logicalOperator;
+			foreach (GridEXFilterCondition condition in this.conditions)
+				copy.conditions.Add((GridEXFilterCondition)condition.Clone());
+			return copy;
+		}
 	}
 }
