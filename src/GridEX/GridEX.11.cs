@@ -1252,7 +1252,7 @@ namespace Janus.Windows.GridEX
                 case 3: MoveLast(); break;
                 case 4: MoveToNewRecord(); break;
             }
-            JNSBA.gos(this);
+            JNSBA.FocusControl(this);
         }
 
         protected internal override void OnNavigatorMoveToRow(int row)
@@ -1275,7 +1275,7 @@ namespace Janus.Windows.GridEX
                 this.a(g, true);
             }
 
-            JNSBA.gos(this);
+            JNSBA.FocusControl(this);
         }
 
         /// <summary>

@@ -300,7 +300,7 @@ namespace Janus.Windows.GridEX
                     if (!ciy.Focused)
                     {
                         chg = true;
-                        JNSBA.WinControlSetFocus(ciy);
+                        JNSBA.FocusControl(ciy);
                         chg = false;
                     }
                 }
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX
             if (ciy != null && ciy.Visible)
             {
                 chg = true;
-                JNSBA.WinControlSetFocus(ciy);
+                JNSBA.FocusControl(ciy);
                 chg = false;
             }
         }

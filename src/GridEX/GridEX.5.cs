@@ -22,7 +22,7 @@ namespace Janus.Windows.GridEX
 		private void ProcessMouseUp(MouseEventArgs args)
 		{
 			this.cht = Rectangle.Empty;
-			JNSBA.a(this, false);
+			JNSBA.SetCapture(this, false);
 			if (this.MouseDownElement != null)
 			{
 				this.a(args);
@@ -32,7 +32,7 @@ namespace Janus.Windows.GridEX
 				Control dropDown = this.ciy.t();
 				if (dropDown != null && !dropDown.Capture)
 				{
-					JNSBA.a(dropDown, true);
+					JNSBA.SetCapture(dropDown, true);
 				}
 			}
 			// Resetting chp to -1 makes the next drag selection set a new anchor instead of

@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX {
                         cachedImage = null;
                         if (column.ValueList != null && column.ValueList.ReplaceValues) {
                             object val = Value;
-                            if (!JNSBA.gou(val)) {
+                            if (!JNSBA.IsNullOrDBNull(val)) {
                                 GridEXValueListItem item = column.ValueList[val];
                                 if (item == null) {
                                     cachedImage = column.Image;

@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return JNSBA.a(this.rowData.a());
+                return JNSBA.ToRowType(this.rowData.a());
             }
         }
 

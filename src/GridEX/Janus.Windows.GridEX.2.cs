@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = JNSBA.ToText(obj);
+                        this.inCellEditText = JNSBA.ToStringOrEmpty(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!JNSBA.IsNull(obj3))
+                    else if (!JNSBA.IsNullOrDBNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetFormatProvider());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetCurrentCulture());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = JNSBA.ToText(obj3);
+                                this.groupCaption = JNSBA.ToStringOrEmpty(obj3);
                             }
                         }
                     }
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!JNSBA.IsNull(obj2))
+                            if (!JNSBA.IsNullOrDBNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetFormatProvider());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetCurrentCulture());
                                     }
                                     else
                                     {
-                                        str2 = JNSBA.ToText(obj2);
+                                        str2 = JNSBA.ToStringOrEmpty(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = JNSBA.ToText(obj2);
+                                    str2 = JNSBA.ToStringOrEmpty(obj2);
                                 }
                             }
                             else
@@ -542,7 +542,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
                             object obj4 = column.a(jsnbf3);
-                            if (!JNSBA.IsNull(obj4))
+                            if (!JNSBA.IsNullOrDBNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
@@ -601,7 +601,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
                             object obj7 = column.a(jsnbf6);
-                            if (!JNSBA.IsNull(obj7))
+                            if (!JNSBA.IsNullOrDBNull(obj7))
                             {
                                 num5++;
                             }

@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			// A null or DBNull group value gets a resource caption. Strings are shown as they are,
 			// and other values go through JNSBA formatting.
-			if (JNSBA.IsNull(GroupValue))
+			if (JNSBA.IsNullOrDBNull(GroupValue))
 			{   
 				return JRes.GetString("");
 			}
@@ -486,7 +486,7 @@ namespace Janus.Windows.GridEX.Internal
 				return (String)GroupValue;
 			}
 			else
-				return JNSBA.FormatValue(GroupValue);
+				return JNSBA.ToStringOrEmpty(GroupValue);
 		} 
 		#endregion
 		#region GetNewRow
@@ -1726,7 +1726,7 @@ namespace Janus.Windows.GridEX.Internal
 			Object result = null;
 			// Values that cannot be converted to a date are given null, so they fall into the null
 			// group, and the conversion error is discarded.
-			if (!JNSBA.IsNull(value) && !(value is DateTime))
+			if (!JNSBA.IsNullOrDBNull(value) && !(value is DateTime))
 			{
 				try
 				{

@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX.Internal
 		// Places the input object in the sorted position
 		internal void InsertSorted(object value)
 		{
-			if (JNSBA.gou(value))
+			if (JNSBA.IsNullOrDBNull(value))
 				return;
 			
 			// -1 means an equal item is already present, so duplicates under the current comparer
@@ -128,7 +128,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			// The descending flag is applied inside the shared comparison, so the search and
 			// insert logic never reverses anything itself.
-			return JNSBA.a(x, y, comparer, descending);
+			return JNSBA.CompareValues(x, y, comparer, descending);
 		}
 		
 		///////////// Reverse Sort ////////////
