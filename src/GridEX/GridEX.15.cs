@@ -766,8 +766,8 @@ namespace Janus.Windows.GridEX
 				GridEXLayout layout = cgm.GetCurrentLayout();
 				if (layout != null)
 				{
-					layout.ControlProvider = cgf;
-					layout.layoutKey = cgb;
+					layout.DataSource = cgf;
+					layout.DataMember = cgb;
 					CurrentLayout = layout;
 					FillLayout(reader);
 					if (RowCount > 0)

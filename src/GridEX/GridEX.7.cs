@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.a(this.axc.a()))
+                        if (by.GetDisplayRect(this.axc.a()))
                         {
                             this.cid = by;
                             this.cid.IsHot = true;

@@ -339,8 +339,8 @@ namespace Janus.Windows.GridEX
 					this.a(this.cgf, value, false);
 					if (this.cgk != null)
 					{
-						this.cgk.czt = this.cgf;
-						this.cgk.c = this.cgb;
+						this.cgk.DataSource = this.cgf;
+						this.cgk.DataMember = this.cgb;
 					}
 				}
 				catch (Exception)
@@ -527,8 +527,8 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cgk != null)
 				{
-					this.cgk.czt = this.cgf;
-					this.cgk.c = this.cgb;
+					this.cgk.DataSource = this.cgf;
+					this.cgk.DataMember = this.cgb;
 				}
 			}
 		}
@@ -769,7 +769,7 @@ namespace Janus.Windows.GridEX
 			PropertyValue value = reader[bk.a("")];
 			if (value != null)
 			{
-				this.a(value.GetLayoutReader(), layout.a());
+				this.a(value.GetLayoutReader(), layout.LayoutProvider);
 				this.a(this.cgf, this.cgb, true);
 				this.InvalidateRecords();
 			}
