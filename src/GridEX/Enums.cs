@@ -276,7 +276,8 @@ namespace Janus.Windows.GridEX
 	{
 		RowUpdate = 0,
 		CellUpdate = 1,
-		ImmediateUpdate = 2
+		ImmediateUpdate = 2,
+		EditTextBox = 3
 	}
 
 	public enum TabKeyBehavior

@@ -1079,13 +1079,13 @@ set{this.cjc = value ;}
                                             // source stored. The row then re-reads its bound
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
-                                            cis.Cells[column.Index].SetValueInternal(cis.Cells[column].Value);
+                                            cis.Cells[column.Index].InitValue(cis.Cells[column].Value);
                                              cis.SyncValuesFromDataBound ();
                                              cis.Cells[column.Index].CommitData();
                                         }
                                         else
                                         {
-                                            cis.Cells[column.Index].SetValueInternal(args.Value);
+                                            cis.Cells[column.Index].InitValue(args.Value);
                                         }
                                     }
                                     catch (System.Exception e)
@@ -1169,7 +1169,7 @@ set{this.cjc = value ;}
                                     if (UpdateToMissmatch == false || 
                                         (cis.RowType == RowType.FilterRow && 
                                         cjz == Janus.Windows.GridEX.FilterMode.Manual) )
-									    cis.Cells[column.Index].SetValueInternal(args.Value);
+									    cis.Cells[column.Index].InitValue(args.Value);
                                 }
                                 if (cis.RowType != RowType.FilterRow)
                                 {

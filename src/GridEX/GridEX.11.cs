@@ -381,7 +381,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (!c.DataChanged)
                                             {
-                                                c.b(c.Column.DefaultValue);
+                                                c.ChangeValue(c.Column.DefaultValue);
                                             }
                                             c.Column.a(dataRow, row.JNSBF.a(), c.Value);
                                         }
@@ -1164,7 +1164,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (c.DataChanged)
                         {
-                            c.a(false);
+                            c.DataChanged = false;
                         }
                     }
                     cir.c(false);
@@ -1193,7 +1193,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (c.DataChanged)
                     {
-                        c.a(false);
+                        c.DataChanged = false;
                     }
                 }
                 cir.c(false);

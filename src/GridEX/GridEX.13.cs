@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 							c.Value = value;
 						}
 					}
-					this.cis.Cells[column].OnValueChangeFromCode((object) value);
+					this.cis.Cells[column].ChangeValue((object) value);
 					if (!dataChanged)
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
@@ -503,7 +503,7 @@ namespace Janus.Windows.GridEX
 					this.cir = this.GetNewRow();
 					foreach (GridEXCell c in this.cir.Cells)
 					{
-						c.OnValueChangeFromCode(oldUnchangedRow.Cells[c.Column].Value);
+						c.ChangeValue(oldUnchangedRow.Cells[c.Column].Value);
 					}
 				}
 			}
@@ -828,7 +828,7 @@ namespace Janus.Windows.GridEX
 					linkFormatStyleAux = altRowStyleLevel;
 				}
 				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].GetFormatStyle());
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				
 				Image formValue = null;

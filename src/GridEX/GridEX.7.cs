@@ -384,8 +384,8 @@ namespace Janus.Windows.GridEX
                             this.J();
                             return;
                         }
-                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
-                            txt = by.Owner.bze.Cells[by.Column].b();
+                        if (by.Owner.bze.Cells[by.Column].ChangeValue().Length > 0)
+                            txt = by.Owner.bze.Cells[by.Column].ChangeValue();
                         else if (by.Column != null)
                         {
                             switch (by.Column.a())

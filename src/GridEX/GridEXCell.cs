@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX {
                 }
             }
             set {
-                if (!this.row.IsEditing && this.row.GridEX != null && this.row.GridEX.UpdateMode == GridEXUpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
+                if (!this.row.IsEditing && this.row.GridEX != null && this.row.GridEX.UpdateMode == UpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
                     this.row.GridEX.SetValue(this.column, value);
                     return;
                 }
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX {
                         cellText = (bk.a(""));
                     } else if (row != null && row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter) {
 
-                        cellText = column.gtg(Value);
+                        cellText = column.a(Value, true);
                     } else {
                         cellText = column.a(Value, true);
                     }
@@ -396,6 +396,43 @@ namespace Janus.Windows.GridEX {
                     formatStyle = value;
                 }
             }
+        }
+    
+        // Validation state of the cell (ShowErrors, IDataErrorInfo).
+        bool hasError;
+        string errorMessage = "";
+        internal bool _cellContentChanged;
+        internal bool Unbound;
+        internal bool IsFormatted;
+
+        internal void SetHasError(bool value) {
+            this.hasError = value;
+        }
+
+        internal bool HasError() {
+            return this.hasError;
+        }
+
+        internal void SetErrorMessage(string message) {
+            this.errorMessage = message == null ? "" : message;
+            this.hasError = this.errorMessage.Length > 0;
+        }
+
+        internal string GetErrorMessage() {
+            return this.errorMessage;
+        }
+
+        /// <summary>
+        /// The edited value is now the data source's: the cell keeps no value of its own.
+        /// </summary>
+        internal void CommitData() {
+            this.originalValueSaved = false;
+            this.originalValue = null;
+            if (this.column != null && this.column.Bound) {
+                this.hasOwnValue = false;
+            }
+            this.isTextCached = false;
+            this.isImageCached = false;
         }
     }
 }

@@ -23,6 +23,22 @@ namespace Janus.Windows.GridEX
 			get { return (GridEXValueListItem)InnerList[index]; }
 		}
 
+		/// <summary>
+		/// The item for value, or null.
+		/// </summary>
+		public GridEXValueListItem this[object value]
+		{
+			get
+			{
+				foreach (GridEXValueListItem item in InnerList)
+				{
+					if (object.Equals(item.Value, value))
+						return item;
+				}
+				return null;
+			}
+		}
+
 		public int Add(GridEXValueListItem item)
 		{
 			return InnerList.Add(item);

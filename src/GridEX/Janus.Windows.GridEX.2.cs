@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
                 switch (column.AggregateFunction)
                 {
                     case AggregateFunction.Count:
-                        this.cells[column.Index].FormattedValue = childRecordsForTable.Count;
+                        this.cells[column.Index].InitValue(childRecordsForTable.Count);
                         break;
 
                     case AggregateFunction.Max:
@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (jsnbf != null)
                             {
-                                this.cells[column.Index].FormattedValue = column.a(jsnbf);
+                                this.cells[column.Index].InitValue(column.a(jsnbf));
                             }
                         }
                         break;
@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
                                     obj3 = obj4;
                                 }
                             }
-                            this.cells[column.Index].FormattedValue = obj3;
+                            this.cells[column.Index].InitValue(obj3);
                         }
                         break;
                     }
@@ -572,7 +572,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num2 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num / ((double) num2);
+                            this.cells[column.Index].InitValue(num / ((double) num2));
                         }
                         break;
                     }
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num4 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num3;
+                            this.cells[column.Index].InitValue(num3);
                         }
                         break;
                     }
@@ -606,7 +606,7 @@ namespace Janus.Windows.GridEX
                                 num5++;
                             }
                         }
-                        this.cells[column.Index].FormattedValue = num5;
+                        this.cells[column.Index].InitValue(num5);
                         break;
                     }
                     case AggregateFunction.StdDeviation:
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num7 > 1)
                         {
-                            this.cells[column.Index].FormattedValue = Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1)));
+                            this.cells[column.Index].InitValue(Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1))));
                         }
                         break;
                     }
@@ -959,7 +959,7 @@ namespace Janus.Windows.GridEX
             this.defaultFormatStyle = null;
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ResetFormatStyle();
+                cell.ClearAppliedFormatStyle();
             }
         }
 
@@ -1308,7 +1308,7 @@ namespace Janus.Windows.GridEX
                         {
                             cell.Column.a(this.logicalRow, cell.Column.DefaultValue);
                         }
-                        cell.SetValue(cell.Column.DefaultValue);
+                        cell.ChangeValue(cell.Column.DefaultValue);
                     }
                 }
             }
@@ -1456,7 +1456,7 @@ namespace Janus.Windows.GridEX
         {
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ClearCache();
+                cell.InvalidateCache();
             }
         }
 

@@ -96,7 +96,7 @@ namespace Janus.Windows.GridEX
                         {
                             obj = PropertyValue.ConvertValue((string)obj, cir.Cells[num].Column.Type);
                         }
-                        cir.Cells[num].b(obj);
+                        cir.Cells[num].ChangeValue(obj);
                         this.cjy = false;
                     }
                     num++;
