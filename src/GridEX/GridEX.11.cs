@@ -70,7 +70,7 @@ namespace Janus.Windows.GridEX
                                 // the editor text is dropped.
                                 cis.Cells[cit].DataChanged = cjh;
                             }
-                            cis.guq();
+                            cis.UpdateDataChanged();
                             if (!cis.DataChanged)
                             {
                                 // cje stays true for the whole restore and is cleared afterwards.
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX
                     if (!DataChanged) return true;
 
                     cje = true;
-                    row.h();
+                    row.EndEditInternal();
                     cje = false;
                 }
                 else
@@ -1167,7 +1167,7 @@ namespace Janus.Windows.GridEX
                             c.DataChanged = false;
                         }
                     }
-                    cir.c(false);
+                    cir.SetDataChanged(false);
                 }
                 // An empty condition removes the filter and sets cjy. Applying a filter sets Row
                 // to −2.
@@ -1196,7 +1196,7 @@ namespace Janus.Windows.GridEX
                         c.DataChanged = false;
                     }
                 }
-                cir.c(false);
+                cir.SetDataChanged(false);
             }
 
             return true;

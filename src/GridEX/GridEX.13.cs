@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.cis.RowType == RowType.NewRecord)
 							{
-								this.cis.StartNewRow();
+								this.cis.BeginNewRecordEdit();
 							}
 						}
 						GridEXCell c = this.cis.Cells[column];

@@ -859,7 +859,7 @@ namespace Janus.Windows.GridEX
 						if (condition.Enabled && condition.Evaluate(row.JNSBF))
 						{
 							if (condition.TargetColumn == null)
-								row.ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
+								row.MergeDefaultFormatStyle(condition.FormatStyle, condition.AllowMerge);
 							else
 								row.Cells[condition.TargetColumn.Index].ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
 							row.ApplyPreviewFormatStyle(condition.PreviewRowFormatStyle, condition.AllowMerge);
@@ -883,7 +883,7 @@ namespace Janus.Windows.GridEX
 					}
 					row.GroupConditionCount = count;
 					if (count > 0)
-						row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+						row.MergeDefaultFormatStyle(row.Table.GroupCondition.FormatStyle, false);
 				}
 				else if (row.Table.UseGroupCondition)
 				{
@@ -895,7 +895,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 							{
-								row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+								row.MergeDefaultFormatStyle(row.Table.GroupCondition.FormatStyle, false);
 								found = true;
 								break;
 							}

@@ -771,7 +771,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
                     defStyle = defStyle.Combine(this.cme);
                     if (layoutRow.byy != null && layoutRow.byy.NewRowFormatStyle != null)
                     {
@@ -786,7 +786,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
             }
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
@@ -1005,7 +1005,7 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
@@ -1185,7 +1185,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.bze == null) || (layoutRow.bze.GetGroupValue() == null) ||
+            if ((layoutRow.bze == null) || (layoutRow.bze.GroupValue == null) ||
                 (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
             {
                 return;

@@ -154,6 +154,22 @@ namespace Janus.Windows.GridEX
 			return result;
 		}
 
+		/// <summary>
+		/// The column at row, column of the set, or null.
+		/// </summary>
+		public GridEXColumn this[int row, int column]
+		{
+			get
+			{
+				foreach (GridEXColumn c in this.cells)
+				{
+					if (c.columnSetRow == row && c.columnSetColumn == column)
+						return c;
+				}
+				return null;
+			}
+		}
+
 		internal StringFormat GetHeaderFormat(GridEXFormatStyle style)
 		{
 			StringFormat format = new StringFormat();

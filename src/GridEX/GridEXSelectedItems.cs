@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX
             this.rows.Values.CopyTo(rows, 0);
 
             foreach (GridEXRow row in rows)
-                row.gum();
+                row.Release();
 
             this.rows.Clear();
         }

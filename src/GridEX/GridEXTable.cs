@@ -745,7 +745,7 @@ namespace Janus.Windows.GridEX
 				grid.InvalidateRecords();
 		}
 
-		internal bool AppendHeaderClipString(StringBuilder builder, string columnDelimiter, string rowDelimiter)
+		internal bool AppendHeaderClipString(StringBuilder builder, char columnDelimiter, char rowDelimiter)
 		{
 			bool first = true;
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())

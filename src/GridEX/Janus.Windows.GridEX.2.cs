@@ -1467,5 +1467,133 @@ namespace Janus.Windows.GridEX
                 return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).GroupRow != null));
             }
         }
+    
+        #region State the grid keeps on its rows
+
+        private string errorMessage = string.Empty;
+        private GridEXFormatStyle previewFormatStyle;
+        internal bool _errorCheckCompleted;
+        internal bool ErrorUpdated;
+        internal bool HadValidationErrors;
+        internal bool HasChanged;
+        internal bool UpdatingValues;
+        internal bool IsFormatted;
+        internal bool ExpandGroupRow;
+        internal bool _needRawRow;
+        internal bool hasErrors;
+
+        /// <summary>
+        /// j is set when the data object of a new row came from a GetNewRow handler.
+        /// </summary>
+        internal bool j;
+
+        internal bool IsLoaded
+        {
+            get { return this.logicalRow != null && this.logicalRow.Data != null; }
+        }
+
+        internal bool IsBoundInternal
+        {
+            get { return this.DataRow != null; }
+        }
+
+        internal void SetErrorMessage(string message)
+        {
+            this.errorMessage = message == null ? string.Empty : message;
+        }
+
+        internal string GetErrorMessage()
+        {
+            return this.errorMessage;
+        }
+
+        /// <summary>
+        /// Marks the row as failing (or passing) the update of its data.
+        /// </summary>
+        internal void a(bool hasErrors)
+        {
+            this.hasErrors = hasErrors;
+        }
+
+        /// <summary>
+        /// The index of the row among the records of its list, for alternating colours.
+        /// </summary>
+        internal int GetDataRowIndex()
+        {
+            return this.logicalRow == null ? -1 : this.logicalRow.ListIndex;
+        }
+
+        internal GridEXFormatStyle GetFormatStyle()
+        {
+            return this.DefaultFormatStyle;
+        }
+
+        internal void ApplyPreviewFormatStyle(GridEXFormatStyle formatStyle, bool merge)
+        {
+            if (this.previewFormatStyle == null || !merge)
+            {
+                this.previewFormatStyle = new GridEXFormatStyle(formatStyle);
+            }
+            else
+            {
+                GridEXFormatStyle old = this.previewFormatStyle;
+                this.previewFormatStyle = old.Combine(formatStyle);
+                old.Release();
+            }
+        }
+
+        internal GridEXFormatStyle GetPreviewFormatStyle()
+        {
+            return this.previewFormatStyle;
+        }
+
+        /// <summary>
+        /// The table's alternating row style for odd rows, null otherwise.
+        /// </summary>
+        internal GridEXFormatStyle GetAlternateRowStyle()
+        {
+            if (this.Table == null || this.grid == null || !this.grid.AlternatingColors || this.GetDataRowIndex() % 2 == 0)
+                return null;
+            return this.Table.AlternatingRowFormatStyle;
+        }
+
+        /// <summary>
+        /// Ends the edit; false when the data source refused it.
+        /// </summary>
+        internal bool TryEndEdit()
+        {
+            try
+            {
+                this.EndEdit();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The cells read their values from the data source again.
+        /// </summary>
+        internal void SyncValuesFromDataBound()
+        {
+            this.ClearCellCaches();
+        }
+
+        /// <summary>
+        /// A group footer or total row returns to the group caption it stood for.
+        /// </summary>
+        internal void RestoreGroupCaptionRow()
+        {
+            this.ResetFormatStyles();
+        }
+
+        internal void _RemoveEmptyRows()
+        {
+            this.ClearCellCaches();
+        }
+
+        #endregion
     }
 }

@@ -1316,7 +1316,7 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (FormattingRow != null)
 			{
-				FormattingRow.Destroy();
+				FormattingRow.Release();
 				FormattingRow = null;
 			}
 			GroupValue = null;
