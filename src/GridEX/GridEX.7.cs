@@ -927,7 +927,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow[] rows = new GridEXRow[recordList.Count];
 			for (int i = 0; i < recordList.Count; i++)
 			{
-				rows[i] = g(recordList.a(i));
+				rows[i] = g(recordList[i]);
 			}
 
 			return rows;

@@ -424,11 +424,11 @@ namespace Janus.Windows.GridEX
             foreach (JNSCT jnsct in jnsctArray)
             {
                 int count = jnsct.Count;
-                if ((count > 0) && (jnsct.GetRow(count - 1).RowType == InternalRowType.NewRecord))
+                if ((count > 0) && (jnsct[count - 1].RowType == InternalRowType.NewRecord))
                 {
                     count--;
                 }
-                if (jnsct.GroupRow != null)
+                if (jnsct.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
@@ -456,19 +456,19 @@ namespace Janus.Windows.GridEX
                         index++;
                     }
                 }
-                if (jnsct2.GroupRow != null)
+                if (jnsct2.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
                         if (this.Table.TotalRow != GroupTotals.Never)
                         {
-                            rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                            rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                             index++;
                         }
                     }
                     else if ((this.rowType == RowType.Record) && jnsct2.Table.ShowChildTotals)
                     {
-                        rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                        rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                         index++;
                     }
                 }
@@ -1464,7 +1464,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).GroupRow != null));
+                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).OwnerRow != null));
             }
         }
     

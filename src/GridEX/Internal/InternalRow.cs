@@ -205,16 +205,16 @@ namespace Janus.Windows.GridEX.Internal
 				if (RowType == InternalRowType.GroupHeaderRow)
 				{
                     JNSCT list = (JNSCT)recordHelper;
-					if (list.Group == null)
+					if (list.groupBy == null)
 					{
 						if (list.Count > 0)
-							return list.GetRow(0);
+							return list[0];
 						return null;
 					}
 					else
 					{
 						if (list.Count > 0)
-							return list.GetRow(0).FirstRecord;
+							return list[0].FirstRecord;
 						return null;
 					}
 				}
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX.Internal
             {
 				// This follows the first child of each nested group down to a record. It assumes
 				// every group list it passes through is non-empty.
-				return ((JNSCT)recordHelper).GetRow(0).FindFirstRow();
+				return ((JNSCT)recordHelper)[0].FindFirstRow();
             }
             else if (RowType == InternalRowType.Record)
             {
@@ -362,7 +362,7 @@ namespace Janus.Windows.GridEX.Internal
                 JNSCT list = (JNSCT)recordHelper;
             	// This follows the last child of each nested group down to a record. It assumes
             	// every group list it passes through is non-empty.
-            	return list.GetRow(list.Count - 1).FindLastGroupRow();
+            	return list[list.Count - 1].FindLastGroupRow();
 			}
 			else if (RowType == InternalRowType.Record)
 			{       
@@ -764,7 +764,7 @@ namespace Janus.Windows.GridEX.Internal
 						for (int i = 0; i < RowTablesCount; i++)
 						{
 							JNSCT list = GetInnerList(i);
-							if (list.Count != 0 || list.NewRecordRow != null)
+							if (list.Count != 0 || list.NewRow != null)
 								return true;
 						}
 						return false;
@@ -1303,7 +1303,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-                        ((JNSCT)recordHelper).Close();
+                        ((JNSCT)recordHelper).Clear();
 						break;
 					case InternalRowType.Record:
                         ((ChildTableRowsCollection)recordHelper).Close();
@@ -1331,11 +1331,11 @@ namespace Janus.Windows.GridEX.Internal
             {
                 JNSCT list = GetInnerList(0);
                 // Nested group lists drop their extra rows before the plain rows are cleared.
-                if (list.Group != null)
+                if (list.groupBy != null)
                 {
-                    list.ClearOtherRows();
+                    list.ClearNoReleaseProperties();
                 }
-                list.ClearRows();
+                list.ClearSimple();
                 
                     recordHelper = null;
                     FormattingRow = null;
@@ -1525,7 +1525,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				// A list with no Group holds the records of the table and is collected. Grouped
 				// lists are searched through their headers.
-				if (result.Group == null)
+				if (result.groupBy == null)
 				{
 					list.Add(result);
 					return;
@@ -1583,7 +1583,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						return ParentRow.Group;
 					}
-					return ((JNSCT)RowsOwner).Group;
+					return ((JNSCT)RowsOwner).groupBy;
 				}
 				return null;
 			}
@@ -1626,7 +1626,7 @@ namespace Janus.Windows.GridEX.Internal
 						{
 							bool b;
 							if (list.Table.HasAddNewOption)
-								b = list.NewRecordRow == null;
+								b = list.NewRow == null;
 							else
 								b = true;
 							
@@ -1875,7 +1875,7 @@ namespace Janus.Windows.GridEX.Internal
 				else
 				{
                     JNSCT list = (JNSCT)RowsOwner;
-					list.RemoveRow(this);
+					list.Remove(this);
 					if (removeData)
 					{
 						Close();
@@ -1890,13 +1890,13 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCT list = GetInnerList(0);
 			// Removing the only child of a group header removes the header instead, which in turn
 			// may remove its own empty parent group.
-			if (list.Count == 1 && list.GetRow(0) == childRow)
+			if (list.Count == 1 && list[0] == childRow)
 			{
 				RemoveRow(removeData);
 			}
 			else
 			{
-				list.RemoveRow(childRow);
+				list.Remove(childRow);
 				if (removeData)
 				{
 					childRow.Close();
@@ -1945,7 +1945,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSCT rowList = (JNSCT)RowsOwner;
 
-            if (rowList.IsSorted)
+            if (rowList.isSorted)
 			{
                 IComparer comparer = new RowComparer(Table);
 
@@ -1955,12 +1955,12 @@ namespace Janus.Windows.GridEX.Internal
                 // both of them, it stays where it is. A lone row never moves.
                 if (SortIndex > 0)
 				{
-                    prevRow = rowList.GetRow(SortIndex - 1);
+                    prevRow = rowList[SortIndex - 1];
 				}
 
 				if (SortIndex < rowList.Count - 1)
 				{
-                    nextRow = rowList.GetRow(SortIndex + 1);
+                    nextRow = rowList[SortIndex + 1];
 				}
                 if (prevRow == null && nextRow == null)
                 {
@@ -1990,8 +1990,8 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     // A row that is out of order is taken out and reinserted by binary search,
                     // which relies on the rest of the list already being sorted.
-                    rowList.RemoveRow(this);
-                    rowList.BinaryInsertionSortRow(this);
+                    rowList.Remove(this);
+                    rowList.InsertSorted(this);
                 }
 
                 ClearSortValues();
@@ -2017,7 +2017,7 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT rowList = RowsOwner.ParentList;
 			if (rowList != null)
 			{
-				rowList.RemoveRow(this);
+				rowList.Remove(this);
 				// A list that becomes empty removes its parent row as well, and this repeats up
 				// the tree.
 				if (rowList.Count == 0)
@@ -2136,7 +2136,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         break;
                     }
-                    RowsOwner.ParentList.RemoveRow(this);
+                    RowsOwner.ParentList.Remove(this);
                     return;
             }
 		} 
@@ -2412,12 +2412,12 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             return null;
         }
@@ -2429,13 +2429,13 @@ namespace Janus.Windows.GridEX.Internal
             if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 // Grouped tables have no bottom new-record row under a parent record.
                 if ((Table == table.ParentTable) && table.Groups.Count == 0)
-                    return this.GetInnerList(0).NewRecordRow;
+                    return this.GetInnerList(0).NewRow;
             }
             return null;
         }
@@ -2448,7 +2448,7 @@ namespace Janus.Windows.GridEX.Internal
                 return null;
             if (table.GroupTotals == GroupTotals.Never)
                 return null;
-            return GetInnerList(0).SummaryRow;
+            return GetInnerList(0).TotalsRow;
         }
 
         internal JNSBF GetFilterHeaderRow(GridEXTable table)
@@ -2458,12 +2458,12 @@ namespace Janus.Windows.GridEX.Internal
             if (RowType == InternalRowType.Root)
             {
                 if (table.ExpandFilterRow)
-                    return GetInnerList(0).SummaryRow;
+                    return GetInnerList(0).TotalsRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(table).SummaryRow;
+                    return GetInnerList(table).TotalsRow;
             }
             return null;
         }
@@ -2499,9 +2499,9 @@ namespace Janus.Windows.GridEX.Internal
             // Direction 1 searches forward, and any other value searches backward.
             if (direction == 1)
             {
-                return rowList.FindNextRow(condition, rowStart);
+                return rowList.GetNextMatch(condition, rowStart);
             }
-            return rowList.FindPreviousRow(condition, rowStart);
+            return rowList.GetPreviousMatch(condition, rowStart);
         }
 
         #endregion

@@ -16,6 +16,12 @@ namespace Janus.Windows.GridEX.Internal
         internal bool isSorted;
 
         /// <summary>
+        /// The row whose list this is: a group header for the lists of a group, or the parent
+        /// record for a child table's list.
+        /// </summary>
+        internal JNSBF OwnerRow;
+
+        /// <summary>
         /// Wraps every item of sourceList in a record row whose position is its index in the
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
@@ -825,6 +831,17 @@ namespace Janus.Windows.GridEX.Internal
             row.SetOwnerList(ctbl);
             row.SetTables(this.Table.GetDisplayedChildTables());
             return row;
+        }
+
+        /// <summary>
+        /// Expands every row of the list.
+        /// </summary>
+        internal void Expand()
+        {
+            foreach (JNSBF row in this.rows)
+            {
+                row.Expanded = true;
+            }
         }
 
         public void TrimExcess()
