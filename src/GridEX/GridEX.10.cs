@@ -708,19 +708,19 @@ set{this.cjc = value ;}
                 if (this.cga != null && cjd)
                 {
                     Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
-                    int newPosition = internalRow.PositionInternal;
+                    int newPosition = internalRow.BoundIndex;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
                     // the error is reported and OnPositionChanged is called directly with cje
                     // cleared.
-                    if (newPosition != -1 && this.cga.Position != internalRow.PositionInternal)
+                    if (newPosition != -1 && this.cga.Position != internalRow.BoundIndex)
                     {
                         cje = true;
                         if (internalRow.CurrencyManager != null)
                         {
                             try
                             {
-                                cga.Position = internalRow.PositionInternal;
+                                cga.Position = internalRow.BoundIndex;
                             }
                             catch (System.Exception e)
                             {
@@ -743,20 +743,20 @@ set{this.cjc = value ;}
                         {
                             this.awr.b(-1);
                         }
-                        else if (row.JNSBF.RowIndex == -1)
+                        else if (row.JNSBF.BoundIndex == -1)
                         {
                             this.awr.b(Row);
                         }
                         else
                         {
-                           this.awr.b(row.JNSBF.RowIndex);
+                           this.awr.b(row.JNSBF.BoundIndex);
                         }
                         this.awr.b(true);
                     }
                     else
                     {
                         this.awr.b(false);
-                        this.awr.b(row.JNSBF.RowIndex);
+                        this.awr.b(row.JNSBF.BoundIndex);
                     }
                 }
             }

@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (dataRow != null)
                                 {
-                                    row.JNSBF.bvt = row;
+                                    row.JNSBF.FormattingRow = row;
                                     // BeginEdit opens the object before any cell value is written,
                                     // so that EndEdit commits them together.
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -435,7 +435,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (dataRow == null)
                                             {
-                                                dataRow = row.JNSBF.b();
+                                                dataRow = row.JNSBF.Data;
                                             }
                                             row.JNSBF.a().b(dataRow);
                                         }
@@ -564,7 +564,7 @@ namespace Janus.Windows.GridEX
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
             object newRow;
-            if (row.JNSBF.b() == null)
+            if (row.JNSBF.Data == null)
             {
                 args = new GetNewRowEventArgs();
                 // A GetNewRow handler may supply the object, and row.j records that it did.
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                newRow = row.JNSBF.b();
+                newRow = row.JNSBF.Data;
             }
             if (newRow is IEditableObject)
             {
@@ -809,7 +809,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.a().b(); i++)
                 {
                     JNSBF card = cgg.a().a(i);
-                    card.b(false);
+                    card.Data(false);
                 }
             }
             InvalidateRecords();
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.a().b(); i++)
                 {
                     JNSBF card = cgg.a().a(i);
-                    card.b(true);
+                    card.Data(true);
                 }
             }
             InvalidateRecords();
@@ -1265,7 +1265,7 @@ namespace Janus.Windows.GridEX
             {
                 if (cis != null)
                 {
-                    awr.b(cis.JNSBF.bwb);
+                    awr.b(cis.JNSBF.BoundIndex);
                 }
                 else
                 {
@@ -1320,7 +1320,7 @@ namespace Janus.Windows.GridEX
                 row = cgg.a().a(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
-            row.gpm();
+            row.ExpandParentRows();
 
             RecalcRowCount(row.Position);
             af();
@@ -1339,7 +1339,7 @@ namespace Janus.Windows.GridEX
             {
                 if (row.GridEX == this)
                 {
-                    row.JNSBF.gpm();
+                    row.JNSBF.ExpandParentRows();
                     RecalcRowCount(row.Position);
                     af();
                 }
@@ -1364,7 +1364,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1379,7 +1379,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = cgg.a().a(0);
             if (row != null)
             {
-                row.gpm();
+                row.ExpandParentRows();
                 // af() runs only when t accepts the new position.
                 if (RecalcRowCount(row.Position))
                 {
@@ -1396,7 +1396,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1421,7 +1421,7 @@ namespace Janus.Windows.GridEX
             }
             if (row != null)
             {
-                row.gpm();
+                row.ExpandParentRows();
                 if (RecalcRowCount(row.Position))
                 {
                     af();
@@ -1439,7 +1439,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // This check does not depend on cis.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (cis != null && cis.JNSBF.bwb == cga.Count - 1)
+            if (cis != null && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }
@@ -1455,7 +1455,7 @@ namespace Janus.Windows.GridEX
             }
             if (row != null)
             {
-                row.gpm();
+                row.ExpandParentRows();
                 if (RecalcRowCount(row.Position))
                 {
                     af();
@@ -1472,7 +1472,7 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == cga.Count - 1)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }
@@ -1481,7 +1481,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = cgg.a().a(awr.c() - 1);
             if (row != null)
             {
-                row.gpm();
+                row.ExpandParentRows();
                 if (RecalcRowCount(row.Position))
                 {
                     af();

@@ -692,8 +692,8 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = g(table.CurrentRow);
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.RowIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.RowIndex);
+				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();

@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX
                 this.cit = hf;
                 if (this.cge > 0)
                 {
-                    if (ry != null && ry.m())
+                    if (ry != null && ry.Visible)
                     {
                         this.RecalcRowCount(ry.Position);
                         this.af();
@@ -781,7 +781,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (cjq)
 			{
-				by.b(! by.d());
+				by.Data(! by.d());
 				this.InvalidateRecords();
 			}
 		}
@@ -999,7 +999,7 @@ namespace Janus.Windows.GridEX
 				{
 					row = new GridEXRow(by, this);
 
-					if (by.a() != InternalRowType.NewRecord)
+					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
                     this.ciq.a(row);

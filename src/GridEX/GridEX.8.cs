@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 								// search at the page-end row itself. Example: a page end of 20
 								// scans 20, 21 and onward for a row of CurrentTable.
 								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -252,7 +252,7 @@ namespace Janus.Windows.GridEX
 							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
 								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
 								}
 
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
 								}
 
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -676,7 +676,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetPrevVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.SelectRows(Row, chj, true);
 								this.Update();
@@ -691,7 +691,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetNextVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.SelectRows(Row, chj, true);
 								this.Update();
@@ -781,7 +781,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetPrevVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.Update();
 							}
@@ -795,7 +795,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							JNSBF value2 = this.GetNextVisibleRow(Row, CurrentTable);
-							if (value2 != null && this.MoveToRow(value2.RowPosition))
+							if (value2 != null && this.MoveToRow(value2.Position))
 							{
 								this.Update();
 							}

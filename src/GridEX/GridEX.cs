@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.cga.Current);
 					if (row != null)
 					{
-						row.JNSBF.gpm();
+						row.JNSBF.ExpandParentRows();
 						this.RecalcRowCount(row.Position);
 						this.af();
 					}
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.JNSBF.b() == -1)
+								if (this.cis.JNSBF.Data == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.JNSBF.b());
+									this.awr.b(this.cis.JNSBF.Data);
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.JNSBF.b());
+							this.awr.b(this.cis.JNSBF.Data);
 						}
 					}
 					else

@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                if (this.rowData.m())
+                if (this.rowData.Visible)
                     return this.rowData.Position;
                 else
                     return -4;

@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX
                 {
                     return 0;
                 }
-                this.logicalRow.LoadChildren();
+                this.logicalRow.EnsureRecordHelper();
                 int num = 0;
                 for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
@@ -414,7 +414,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows()
         {
-            this.logicalRow.LoadChildren();
+            this.logicalRow.EnsureRecordHelper();
             JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
             for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
@@ -478,7 +478,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
-            this.logicalRow.LoadChildren(table);
+            this.logicalRow.EnsureRecordHelpers(table);
             JNSCT jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {

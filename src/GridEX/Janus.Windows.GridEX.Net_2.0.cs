@@ -581,7 +581,7 @@ namespace Janus.Windows.GridEX {
 			if (filterCondition != null) {
 				return filterCondition.a(row);
 			}
-			if (row == null || Column == null || row.b() == null) {
+			if (row == null || Column == null || row.Data == null) {
 				return false;
 			}
 			object cellValue = null;

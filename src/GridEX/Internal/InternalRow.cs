@@ -2623,5 +2623,73 @@ namespace Janus.Windows.GridEX.Internal
                 Table.GetRowManager().Invalidate();
             }
         }
-	}
+	
+        #region Members the row lists and the grid call
+
+        private bool isChecked;
+
+        /// <summary>
+        /// The list the row is in.
+        /// </summary>
+        internal JNSCT a()
+        {
+            return rowsOwner as JNSCT;
+        }
+
+        internal void SetOwner(InternalRowOwner owner)
+        {
+            rowsOwner = owner;
+        }
+
+        /// <summary>
+        /// How deep the row sits under the root (0 for rows of the root list).
+        /// </summary>
+        internal int TreeLevel
+        {
+            get
+            {
+                int level = 0;
+                for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+                    level++;
+                return level;
+            }
+        }
+
+        /// <summary>
+        /// Drops the values and the grid row cached for sorting, grouping and formatting.
+        /// </summary>
+        internal void ReleaseExtraData()
+        {
+            SortKeyValues = null;
+            GroupValues = null;
+            FormattingRow = null;
+        }
+
+        /// <summary>
+        /// Fixes the sort and group values of the row while a list is sorted or grouped.
+        /// </summary>
+        internal void LockSortValues(GridEXTable table)
+        {
+            SetSortKeyValues(table);
+            SetGroupValues(table);
+        }
+
+        internal void UnlockSortValues()
+        {
+            ClearSortValues();
+            ClearGroupValues();
+        }
+
+        internal bool Checked
+        {
+            get { return isChecked; }
+        }
+
+        internal void SetCheckState(bool value)
+        {
+            isChecked = value;
+        }
+
+        #endregion
+    }
 }

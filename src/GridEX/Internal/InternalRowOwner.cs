@@ -26,5 +26,9 @@ namespace Janus.Windows.GridEX.Internal
 		NewRowPosition NewRowPosition { get; }
 
 		object GetDataRow(JNSBF row);
+
+		JNSAX DataManager { get; }
+
+		JNSCU GetRowManager();
 	}
 }

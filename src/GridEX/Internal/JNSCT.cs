@@ -216,7 +216,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 foreach (JNSBF item in this.rows)
                 {
-                    if (item.Owner == this)
+                    if (item.RowsOwner == this)
                     {
                         item.SetOwner(null);
                     }
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
-                        JNSBF match = row.GetNextMatch(condition, 1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, 1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -461,7 +461,7 @@ namespace Janus.Windows.GridEX.Internal
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
                         // Direction -1 makes the child search run backwards too.
-                        JNSBF match = row.GetNextMatch(condition, -1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, -1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -505,7 +505,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (this.ParentRow != null)
                 {
-                    return this.ParentRow.Owner.DataManager;
+                    return this.ParentRow.RowsOwner.DataManager;
                 }
                 return null;
             }
@@ -523,7 +523,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                return this.ParentRow.Owner.GetRowManager();
+                return this.ParentRow.RowsOwner.GetRowManager();
             }
             return null;
         }
@@ -566,14 +566,14 @@ namespace Janus.Windows.GridEX.Internal
                 GridEXTable table = this.Table;
                 foreach (JNSBF row in this.rows)
                 {
-                    row.SyncListPositionAndSortValues(table);
+                    row.SetSortKeyValues(table);
                 }
                 this.rows.Sort(comparer);
                 this.RenumberRows();
                 foreach (JNSBF row2 in this.rows)
                 {
-                    row2.bvt = null;
-                    row2.RestoreListPosition();
+                    row2.FormattingRow = null;
+                    row2.ClearSortValues();
                 }
             }
             this.isSorted = this.Table.SortKeys.Count > 0;
@@ -588,21 +588,21 @@ namespace Janus.Windows.GridEX.Internal
         {
             newRow.SetOwner(this);
             IComparer comparer = new JNSCV(this.Table);
-            newRow.SyncListPositionAndSortValues(this.Table);
+            newRow.SetSortKeyValues(this.Table);
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF existingRow = (JNSBF) this.rows[i];
-                existingRow.SyncListPositionAndSortValues(this.Table);
+                existingRow.SetSortKeyValues(this.Table);
                 if (comparer.Compare(newRow, existingRow) <= 0)
                 {
                     this.Insert(i, newRow);
-                    newRow.RestoreListPosition();
-                    existingRow.RestoreListPosition();
+                    newRow.ClearSortValues();
+                    existingRow.ClearSortValues();
                     return;
                 }
-                existingRow.RestoreListPosition();
+                existingRow.ClearSortValues();
             }
-            newRow.RestoreListPosition();
+            newRow.ClearSortValues();
             this.Add(newRow);
         }
         
@@ -623,7 +623,7 @@ namespace Janus.Windows.GridEX.Internal
             if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
                 this.DataManager.a().OnAdd(record);
-                record.bvt = null;
+                record.FormattingRow = null;
             }
             if (this.groupBy == null)
             {
@@ -634,7 +634,7 @@ namespace Janus.Windows.GridEX.Internal
                 bool found = false;
                 foreach (JNSBF row in this.rows)
                 {
-                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
+                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), row.GroupValue, true) == 0;
                     if (found)
                     {
                         JNSCT ownerList = row.GetInnerList(0);
@@ -654,7 +654,7 @@ namespace Janus.Windows.GridEX.Internal
                     int count = this.rows.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), this[i].bwh, true);
+                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), this[i].GroupValue, true);
                         if (this.groupBy.SortOrder == SortOrder.Ascending)
                         {
                             if (comparison <= 0)
@@ -695,7 +695,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             foreach (JNSBF row in this.rows)
             {
-                if (row.GetBaseLineIndex() == parentIndex)
+                if (row.BoundIndex == parentIndex)
                 {
                     return row;
                 }
@@ -750,7 +750,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             foreach (JNSBF row2 in this.rows)
             {
-                row2.bvt = null;
+                row2.FormattingRow = null;
                 row2.UnlockSortValues();
             }
         }
@@ -772,7 +772,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (header != null)
                 {
-                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupText(group), header.bwh, true) == 0);
+                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupDisplayValue(group), header.GroupValue, true) == 0);
                 }
                 if (newGroup)
                 {
@@ -806,12 +806,12 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (fac.IsRowIncluded(r))
                 {
-                    r.bwm = false;
+                    r.Marked = false;
                     ctbl.Add(r);
                 }
                 else
                 {
-                    r.bwm = true;
+                    r.Marked = true;
                 }
             }
             this.owner.SetRowList(ctbl);
@@ -824,7 +824,7 @@ namespace Janus.Windows.GridEX.Internal
         private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
-            row.bwh = referenceRecord.GetGroupText(group);
+            row.GroupValue = referenceRecord.GetGroupDisplayValue(group);
             row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
@@ -857,7 +857,7 @@ namespace Janus.Windows.GridEX.Internal
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF row = (JNSBF) this.rows[i];
-                if (row.Owner == this)
+                if (row.RowsOwner == this)
                 {
                     row.ListIndex = i;
                 }

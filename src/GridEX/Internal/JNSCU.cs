@@ -579,7 +579,7 @@ namespace Janus.Windows.GridEX.Internal
                     return null;
                 }
             }
-            return this.rootRow.GetNextMatch(condition, direction, fromRow);
+            return this.rootRow.FindNextRow(condition, direction, fromRow);
         }
 
         public void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
@@ -639,7 +639,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             foreach (JNSBF row in list)
             {
-                if (!checkedOnly || row.IsChecked())
+                if (!checkedOnly || row.Checked)
                 {
                     rows.Add(row);
                     count++;
@@ -662,7 +662,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (addGroupTotals)
                 {
-                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.IsChecked())
+                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.Checked)
                     {
                         rows.Add(row.GetInnerList(0).TotalsRow);
                         count++;
@@ -673,7 +673,7 @@ namespace Janus.Windows.GridEX.Internal
             if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
                 addGroupTotals = (list.ParentRow.Visible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
-                if (addGroupTotals && (!checkedOnly || list.TotalsRow.IsChecked()))
+                if (addGroupTotals && (!checkedOnly || list.TotalsRow.Checked))
                 {
                     rows.Add(list.TotalsRow);
                     count++;
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             else if (list.Table.HasTotalRow && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0))
             {
-                if (!checkedOnly || list.TotalsRow.IsChecked())
+                if (!checkedOnly || list.TotalsRow.Checked)
                 {
                     rows.Add(list.TotalsRow);
                     count++;

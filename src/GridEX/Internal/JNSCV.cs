@@ -31,8 +31,8 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (this.table.SortKeys.Count == 0)
                 {
-                    IComparable value = ((JNSBF) x).GetBaseLineIndex();
-                    IComparable other = ((JNSBF) y).GetBaseLineIndex();
+                    IComparable value = ((JNSBF) x).BoundIndex;
+                    IComparable other = ((JNSBF) y).BoundIndex;
                     return value.CompareTo(other);
                 }
                 JNSBF row = (JNSBF) x;

@@ -57,8 +57,8 @@ namespace Janus.Windows.GridEX.Internal
             {
                 return valueResult;
             }
-            IComparable value = row.GetBaseLineIndex();
-            IComparable other = row2.GetBaseLineIndex();
+            IComparable value = row.BoundIndex;
+            IComparable other = row2.BoundIndex;
             return value.CompareTo(other);
         }
     }
