@@ -848,7 +848,7 @@ namespace Janus.Windows.GridEX
                     cjs = value;
                     // The setting affects only the unfocused display, so ae() is called only while
                     // the control does not contain focus.
-                    if (!ContainsFocus) ae();
+                    if (!ContainsFocus) invalidateAllSelection();
                 }
             }
         }

@@ -427,11 +427,11 @@ namespace Janus.Windows.GridEX
 						this.chj = this.Row;
 						if (item.Owner.bze.JNSBF.g())
 						{
-							this.s(this.Row);
+							this.removeSelectionPosition(this.Row);
 						}
 						else
 						{
-							this.r(this.Row);
+							this.selectPosition(this.Row);
 						}
 					}
 				}
@@ -463,11 +463,11 @@ namespace Janus.Windows.GridEX
 						this.chj = this.Row;
 						if (item.Owner.bze.JNSBF.g())
 						{
-							this.s(this.Row);
+							this.removeSelectionPosition(this.Row);
 						}
 						else
 						{
-							this.r(this.Row);
+							this.selectPosition(this.Row);
 						}
 					}
 					else

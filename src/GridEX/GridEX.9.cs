@@ -945,7 +945,7 @@ namespace Janus.Windows.GridEX
                             ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
                             ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
-                        ak();
+                        BindEditControl();
 
                         if (displayImmediately && startTimer) {
                             createDropDownTimer();
@@ -1027,7 +1027,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
                 ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
-                ak();
+                BindEditControl();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
                 }

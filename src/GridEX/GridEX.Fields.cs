@@ -193,7 +193,7 @@ namespace Janus.Windows.GridEX
 		private GroupMode cks;
 		private bool ckt;
 		private bool cku;
-		private InheritableBoolean ckv;
+		private bool ckv;
 		private float ckx;
 		private Color cky;
 		private FocusStyle ckz;

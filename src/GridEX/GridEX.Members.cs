@@ -131,5 +131,118 @@ namespace Janus.Windows.GridEX
 			gridRow.Expanded = !gridRow.Expanded;
 			this.InvalidateRecords();
 		}
+	
+		/// <summary>
+		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// </summary>
+		private bool FindNextVisibleCell(int row, int column)
+		{
+			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
+				return false;
+			this.cit = null;
+			this.af();
+			return this.cit != null;
+		}
+
+		private void EnsureCurrentColumn(GridEXColumn column)
+		{
+			if (column != null && this.cis != null && column.Table == this.cis.Table && column.Visible)
+				this.CurrentColumn = column;
+			else
+				this.af();
+		}
+
+		private void EnsureCurrentColumn(int row, GridEXColumn column)
+		{
+			if (this.CanMoveToRow(row) && this.MoveToRow(row))
+				this.EnsureCurrentColumn(column);
+		}
+
+		/// <summary>
+		/// Keeps the painted area in step with the scroll position.
+		/// </summary>
+		private void UpdateClippingBoundsValue()
+		{
+			this.cgn = this.ClientRectangle;
+		}
+
+		/// <summary>
+		/// Whether a theme is forced on the styles: no theme is open, so never.
+		/// </summary>
+		private bool IsThemeForced()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// The name of the theme colour scheme: empty, as no theme is open.
+		/// </summary>
+		private string GetColorScheme()
+		{
+			return "";
+		}
+
+		private Appearance GetGroupByBoxAppearance()
+		{
+			return Appearance.Flat;
+		}
+
+		private Appearance GetGroupByBoxBorderAppearance()
+		{
+			return Appearance.Flat;
+		}
+
+		private int GetRowHeaderWidth()
+		{
+			return this.IsDrawingRowHeaders() ? 16 : 0;
+		}
+
+		/// <summary>
+		/// Whether rows show check boxes: a column of the current table acts as row selector.
+		/// </summary>
+		private bool ShowCheckBoxes()
+		{
+			GridEXTable table = this.cgi;
+			if (table == null)
+				return false;
+			foreach (GridEXColumn column in table.Columns)
+			{
+				if (column.ActAsSelector && column.Visible)
+					return true;
+			}
+			return false;
+		}
+
+		private bool IsNewRowVisible()
+		{
+			return this.cgi != null && this.cgi.i();
+		}
+
+		/// <summary>
+		/// The number of filter rows shown (one when filtering is on).
+		/// </summary>
+		private int FilterRowCount
+		{
+			get { return this.cjz != FilterMode.None && this.cgi != null ? 1 : 0; }
+		}
+
+		/// <summary>
+		/// Saves the grid's settings (options and filter row values) into writer.
+		/// </summary>
+		private void storeSetting(JanusLayoutWriter writer)
+		{
+			this.h(writer);
+			this.g(writer);
+		}
+
+		/// <summary>
+		/// Reads the grid's settings back (options, predefined styles, filter row values).
+		/// </summary>
+		private void LoadSetting(JanusLayoutReader reader, PersistenceMode mode)
+		{
+			this.d(reader);
+			this.b(reader);
+			this.c(reader);
+		}
 	}
 }

@@ -578,7 +578,7 @@ namespace Janus.Windows.GridEX
 			this.ciw = new GridEXSelectedItemCollection(this);
 			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
-			this.ac();
+			this.resetTablesCollection();
 			this.cgj = new GridEXFormatStyleCollection(this);
 			this.clb = new GridEXDropDownCollection(this);
 			this.cgm = new GridEXLayoutCollection(this);
@@ -626,7 +626,7 @@ namespace Janus.Windows.GridEX
 		}
 		internal void l()
 		{
-			this.ac();
+			this.resetTablesCollection();
 			this.g();
 			this.BindInternal();
 			this.cgs = 0;

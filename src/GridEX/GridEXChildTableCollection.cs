@@ -49,7 +49,7 @@ namespace Janus.Windows.GridEX {
         void NotifyGridEX() {
             GridEX gridEX = GridEX;
             if (gridEX != null)
-                gridEX.ac();
+                gridEX.resetTablesCollection();
         }
 
         public void Add(GridEXTable table) {
