@@ -86,7 +86,7 @@ namespace Janus.Windows.GridEX
                         {
                             // Steps back 80 pixels. This happens only while the pointer X is above
                             // 0 and s() is positive.
-                            if (mousePosision.X > 0 && removeSelectionPosition() > 0)
+                            if (mousePosision.X > 0 && DocumentX > 0)
                             {
                                 // The arrows are erased before scrolling because their screen
                                 // position no longer matches once the grid moves.
