@@ -441,7 +441,7 @@ namespace Janus.Windows.GridEX
                     return civ;
                 }
             }
-            private void resetTablesCollection() {
+            internal void resetTablesCollection() {
                 civ = new GridEXTableCollection();
                 if (cgi != null) {
                     civ.a(cgi);

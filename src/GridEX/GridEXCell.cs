@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX {
                             }
                         } else if (column.DropDown != null && column.DropDown.ReplaceValues && column.DropDown.ImageColumn != null) {
                             object val = Value;
-                            cachedImage = column.DropDown.c(val);
+                            cachedImage = column.DropDown.GetImage(val);
                         }
                         if (cachedImage != null) {
                             isImageCached = true;

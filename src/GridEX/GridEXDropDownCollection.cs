@@ -1,15 +1,29 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX
 {
+	/// <summary>
+	/// The drop-down lists of a grid that columns show for their values.
+	/// </summary>
 	public class GridEXDropDownCollection : CollectionBase
 	{
+		private GridEX gridEX;
+
+		internal GridEXDropDownCollection(GridEX gridEX)
+		{
+			this.gridEX = gridEX;
+		}
+
+		public GridEXDropDown this[int index]
+		{
+			get { return (GridEXDropDown)InnerList[index]; }
+		}
+
+		public int Add(GridEXDropDown dropDown)
+		{
+			dropDown.DropDownCollection = this;
+			return InnerList.Add(dropDown);
+		}
 	}
 }
