@@ -244,5 +244,25 @@ namespace Janus.Windows.GridEX
 			this.b(reader);
 			this.c(reader);
 		}
+	
+		/// <summary>
+		/// The built-in texts as layout XML, the form the designer saves them in.
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public string BuiltInTextsData
+		{
+			get
+			{
+				JanusLayoutWriter writer = new JanusLayoutWriter();
+				((IJanusXmlLayoutsSupport)this.cpo).Serialize(writer);
+				return writer.ToString();
+			}
+			set
+			{
+				this.cpo.Reset();
+				if (value != null && value.Length > 0)
+					((IJanusXmlLayoutsSupport)this.cpo).Deserialize(JanusLayoutReader.FromString("<BuiltInTexts>" + value + "</BuiltInTexts>"));
+			}
+		}
 	}
 }

@@ -1,15 +1,60 @@
 using System;
-using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class JNSCE
+	/// <summary>
+	/// The grid's tool tip for cells and headers: bya is the place asked for, bxj the bounds of the
+	/// item it tells about.
+	/// </summary>
+	internal class JNSCE : IDisposable
 	{
+		private GridEX gridEX;
+		private ToolTip toolTip = new ToolTip();
+		internal Point bya;
+		internal Rectangle bxj;
+		private bool multiline;
+		private Size maximumSize;
+
+		internal JNSCE(GridEX gridEX)
+		{
+			this.gridEX = gridEX;
+		}
+
+		internal void a(bool multiline)
+		{
+			this.multiline = multiline;
+		}
+
+		internal void a(Size maximumSize)
+		{
+			this.maximumSize = maximumSize;
+		}
+
+		/// <summary>
+		/// Shows text beside the item (an empty text hides the tip).
+		/// </summary>
+		internal void a(string text)
+		{
+			if (text == null || text.Length == 0)
+			{
+				this.d();
+				return;
+			}
+			Point p = this.bya.IsEmpty ? new Point(this.bxj.Left, this.bxj.Bottom) : this.bya;
+			p = this.gridEX.PointToClient(p);
+			this.toolTip.Show(text, this.gridEX, p);
+		}
+
+		internal void d()
+		{
+			this.toolTip.Hide(this.gridEX);
+		}
+
+		public void Dispose()
+		{
+			this.toolTip.Dispose();
+		}
 	}
 }

@@ -1,15 +1,131 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class JNSDE
+	/// <summary>
+	/// The grid's cache of GridEXRow objects by their internal row, so a row keeps its cells,
+	/// styles and state while it is shown. A refresh drops the rows no longer in the list.
+	/// </summary>
+	internal class JNSDE : IEnumerable
 	{
+		private GridEX gridEX;
+		private Hashtable rows = new Hashtable();
+		private int updating;
+
+		internal JNSDE(GridEX gridEX)
+		{
+			this.gridEX = gridEX;
+		}
+
+		internal int Count
+		{
+			get { return this.rows.Count; }
+		}
+
+		/// <summary>
+		/// The cached grid row of record, or null.
+		/// </summary>
+		internal GridEXRow a(JNSBF record)
+		{
+			return record == null ? null : (GridEXRow)this.rows[record];
+		}
+
+		/// <summary>
+		/// Caches row under its internal row.
+		/// </summary>
+		internal void a(GridEXRow row)
+		{
+			if (row != null && row.JNSBF != null)
+				this.rows[row.JNSBF] = row;
+		}
+
+		internal GridEXRow FindRow(JNSBF record)
+		{
+			return this.a(record);
+		}
+
+		internal void Clear()
+		{
+			foreach (GridEXRow row in this.rows.Values)
+			{
+				if (row != this.gridEX.GetRow())
+					row.Release();
+			}
+			this.rows.Clear();
+		}
+
+		internal void BeginRefresh()
+		{
+			this.updating++;
+		}
+
+		internal void EndUpdate()
+		{
+			if (this.updating > 0)
+				this.updating--;
+			if (this.updating == 0)
+				this.Refresh();
+		}
+
+		/// <summary>
+		/// Drops the cached rows whose internal row left the grid's lists.
+		/// </summary>
+		internal void Refresh()
+		{
+			if (this.updating > 0)
+				return;
+			ArrayList gone = new ArrayList();
+			foreach (DictionaryEntry entry in this.rows)
+			{
+				JNSBF record = (JNSBF)entry.Key;
+				if (record.RowsOwner == null)
+					gone.Add(record);
+			}
+			foreach (JNSBF record in gone)
+				this.rows.Remove(record);
+		}
+
+		/// <summary>
+		/// Marks every cached row for formatting again.
+		/// </summary>
+		internal void d()
+		{
+			foreach (GridEXRow row in this.rows.Values)
+				row.IsFormatted = false;
+		}
+
+		/// <summary>
+		/// Clears the cells' cached texts and images.
+		/// </summary>
+		internal void c()
+		{
+			foreach (GridEXRow row in this.rows.Values)
+				row.ClearCellCaches();
+		}
+
+		/// <summary>
+		/// Releases every cached row (the grid is being disposed).
+		/// </summary>
+		internal void b()
+		{
+			foreach (GridEXRow row in this.rows.Values)
+				row.Release();
+			this.rows.Clear();
+		}
+
+		/// <summary>
+		/// Clears the formatting of the rows before a new layout.
+		/// </summary>
+		internal void gus()
+		{
+			foreach (GridEXRow row in this.rows.Values)
+				row.ResetFormatStyles();
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return new ArrayList(this.rows.Values).GetEnumerator();
+		}
 	}
 }
