@@ -770,7 +770,7 @@ namespace Janus.Windows.GridEX
         
 		internal void d(JNSBF by)
 		{
-			if (by.a().q() || by.a() == InternalRowType.Record)
+			if (by.a().q() || by.RowType == InternalRowType.Record)
 			{
 				by.a(! by.c());
 				this.InvalidateRecords();
@@ -975,7 +975,7 @@ namespace Janus.Windows.GridEX
             if (by == null)
                 return null;
             GridEXRow row = new GridEXRow(by, this);
-            if (by.a() != InternalRowType.NewRecord)
+            if (by.RowType != InternalRowType.NewRecord)
                 OnLoadingRow(new RowLoadEventArgs(row));
             this.a(row, false);
             return row;
@@ -991,7 +991,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow row = ciq.a(by);
 			if (row == null)
 			{
-				if (by.a() == InternalRowType.FilterRow)
+				if (by.RowType == InternalRowType.FilterRow)
 					row = R();
 				else if (this.cis != null && by == this.cis.JNSBF)
 					row = this.cis;
