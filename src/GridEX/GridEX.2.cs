@@ -699,11 +699,11 @@ namespace Janus.Windows.GridEX
 				cardStyle.Release();
 				if (location.Y == cjk)
 				{
-					card.Location = location;
+					card.byr = location;
 				}
 				else
 				{
-					if (location.Y + card.Height > clientArea.Bottom)
+					if (location.Y + card.b > clientArea.Bottom)
 					{
 						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
@@ -711,15 +711,15 @@ namespace Janus.Windows.GridEX
 						column++;
 						location.Y = cjk;
 					}
-					card.Location = location;
+					card.byr = location;
 				}
-				if (location.X == CardSpacing || location.X + card.Width < clientArea.Right)
+				if (location.X == CardSpacing || location.X + card.c < clientArea.Right)
 					visibleCards++;
 				card.Column = column;
 				if (column == 0)
 					firstColumnCards++;
-				cgw.Add(card);
-				location.Y += card.Height + cjk;
+				cgw.a(card);
+				location.Y += card.b + cjk;
 				table.Position = table.Position + 1;
 			}
 			cgw.VisibleCount = visibleCards;
@@ -728,12 +728,12 @@ namespace Janus.Windows.GridEX
 			cardsHeight = 0;
 			foreach (JNSCH card in cgw)
 			{
-				Rectangle cardBounds = card.GetBounds();
+				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
 				if (!IsVerticalScrollBarShown())
 					right -= SystemInformation.VerticalScrollBarWidth;
-				if (cardBounds.Left < right && card.Height > cardsHeight)
-					cardsHeight = card.Height;
+				if (cardBounds.Left < right && card.b > cardsHeight)
+					cardsHeight = card.b;
 			}
 
 			if (cardsHeight + cjk > ClientRectangle.Height)

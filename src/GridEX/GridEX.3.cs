@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
                     this.PaintElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
-                        foreach (JNSCK jnsck in jnsch._cells)
+                        foreach (JNSCK jnsck in jnsch.byk)
                         {
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)

@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = CalcBounds(element.Bounds, true);
+            Rectangle rowRect = CalcBounds(element.gqm(), true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (JNSCK rowElement in element.Elements)
+            foreach (JNSCK rowElement in element.byk)
             {
                 switch (rowElement.ItemType)
                 {
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = CalcBounds(element.Bounds, true);
+                    Rectangle headerCaptionRect = CalcBounds(element.gqm(), true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40

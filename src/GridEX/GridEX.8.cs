@@ -1304,10 +1304,10 @@ namespace Janus.Windows.GridEX
 			}
 			else if (cgr == View.CardView && cgw != null)
 			{
-				for(int i = cgw.GetCount()-1; i>=0; i--)
+				for(int i = cgw.b()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.JNSCH card = cgw.GetItem(i);
-					Rectangle r = CalcBounds(card.GetBounds(), true);
+					Janus.Windows.GridEX.Internal.JNSCH card = cgw.a(i);
+					Rectangle r = CalcBounds(card.gqm(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)

@@ -527,9 +527,9 @@ namespace Janus.Windows.GridEX
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
-                item.dcc.e(false);
-                item.dcb = false;
-                invalidateRow(item.dcc);
+                item.rowData.e(false);
+                item.isValid = false;
+                invalidateRow(item.rowData);
 
                 if (cix == false) {
                     OnSelectionChanged(EventArgs.Empty);
@@ -540,9 +540,9 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 foreach (GridEXSelectedItem item in ciw) {
-                    item.dcc.e(false);
-                    invalidateRow(item.dcc);
-                    item.dcb = false;
+                    item.rowData.e(false);
+                    invalidateRow(item.rowData);
+                    item.isValid = false;
                 }
                 ciw.guu();
                 if (cix == false) {

@@ -1,15 +1,51 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class JNSCF
+	/// <summary>
+	/// The cards laid out for the card view, in display order.
+	/// </summary>
+	internal class JNSCF : IEnumerable
 	{
+		private ArrayList cards = new ArrayList();
+		internal int VisibleCount;
+
+		internal void a(JNSCH card)
+		{
+			this.cards.Add(card);
+		}
+
+		/// <summary>
+		/// The number of cards laid out.
+		/// </summary>
+		internal int b()
+		{
+			return this.cards.Count;
+		}
+
+		internal JNSCH a(int index)
+		{
+			return (JNSCH)this.cards[index];
+		}
+
+		internal void Clear()
+		{
+			this.cards.Clear();
+			this.VisibleCount = 0;
+		}
+
+		/// <summary>
+		/// Clears the cards before a new layout.
+		/// </summary>
+		internal void gql()
+		{
+			this.Clear();
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return this.cards.GetEnumerator();
+		}
 	}
 }

@@ -1,15 +1,55 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
+	/// <summary>
+	/// A card of the card view: bys is the record it shows, byk its items (caption and one cell
+	/// per visible column), byr its location, byo the card column it sits in; b() and c() give its
+	/// height and width.
+	/// </summary>
 	internal class JNSCH
 	{
+		internal JNSBF bys;
+		internal ArrayList byk = new ArrayList();
+		internal Point byr;
+		internal int byo;
+		internal int Column;
+		private Size size;
+
+		internal JNSCH(JNSBF record, Size size)
+		{
+			this.bys = record;
+			this.size = size;
+		}
+
+		/// <summary>
+		/// The record the card shows.
+		/// </summary>
+		internal JNSBF a()
+		{
+			return this.bys;
+		}
+
+		internal int b()
+		{
+			return this.size.Height;
+		}
+
+		internal int c()
+		{
+			return this.size.Width;
+		}
+
+		internal Rectangle gqm()
+		{
+			return new Rectangle(this.byr, this.size);
+		}
+
+		internal int GetRowIndex()
+		{
+			return this.bys == null ? GridEX.emptyCurrentRow : this.bys.Position;
+		}
 	}
 }
