@@ -703,7 +703,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					if (location.Y + card.b > clientArea.Bottom)
+					if (location.Y + card.b() > clientArea.Bottom)
 					{
 						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
@@ -713,13 +713,13 @@ namespace Janus.Windows.GridEX
 					}
 					card.byr = location;
 				}
-				if (location.X == CardSpacing || location.X + card.c < clientArea.Right)
+				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
 					visibleCards++;
 				card.Column = column;
 				if (column == 0)
 					firstColumnCards++;
 				cgw.a(card);
-				location.Y += card.b + cjk;
+				location.Y += card.b() + cjk;
 				table.Position = table.Position + 1;
 			}
 			cgw.VisibleCount = visibleCards;
@@ -732,8 +732,8 @@ namespace Janus.Windows.GridEX
 				int right = ClientRectangle.Right;
 				if (!IsVerticalScrollBarShown())
 					right -= SystemInformation.VerticalScrollBarWidth;
-				if (cardBounds.Left < right && card.b > cardsHeight)
-					cardsHeight = card.b;
+				if (cardBounds.Left < right && card.b() > cardsHeight)
+					cardsHeight = card.b();
 			}
 
 			if (cardsHeight + cjk > ClientRectangle.Height)
