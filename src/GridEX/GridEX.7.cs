@@ -384,14 +384,14 @@ namespace Janus.Windows.GridEX
                             this.J();
                             return;
                         }
-                        if (by.Owner.bze.Cells[by.Column].ChangeValue().Length > 0)
-                            txt = by.Owner.bze.Cells[by.Column].ChangeValue();
+                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.bze.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
                             switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.Owner.bze.Cells[by.Column].a();
+                                    txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
                                     txt = by.Column.HeaderToolTip;

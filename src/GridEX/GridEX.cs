@@ -474,7 +474,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.cgg.a().a());
+					this.awr.a(this.cgg.a().RootListDisplayCount);
 					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)

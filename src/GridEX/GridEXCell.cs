@@ -405,6 +405,13 @@ namespace Janus.Windows.GridEX {
         internal bool Unbound;
         internal bool IsFormatted;
 
+        /// <summary>
+        /// The tool tip text set for the cell, empty when none was set.
+        /// </summary>
+        internal string b() {
+            return this.toolTipText == null ? "" : this.toolTipText;
+        }
+
         internal void SetHasError(bool value) {
             this.hasError = value;
         }

@@ -114,6 +114,14 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// A new style holding this style's values with the set values of formatStyle over them.
 		/// </summary>
+		/// <summary>
+		/// What owns the style: the grid for a predefined style, a collection for a named one.
+		/// </summary>
+		internal object a()
+		{
+			return this.cxh;
+		}
+
 		internal GridEXFormatStyle Combine(GridEXFormatStyle formatStyle)
 		{
 			GridEXFormatStyle style = new GridEXFormatStyle(this);

@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)formatStyle) {
-					if (value.Combine()) {
+					if (value.a()) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}
@@ -534,7 +534,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)previewRowFormatStyle) {
-					if (value.Combine()) {
+					if (value.a()) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}

@@ -1432,12 +1432,12 @@ namespace Janus.Windows.GridEX.Internal {
                                                                                 else {
                                                                                     if (component is GridEXFormatStyle) {
                                                                                         GridEXFormatStyle style = (GridEXFormatStyle)component;
-                                                                                        if (style.Combine() == grid) {
+                                                                                        if (style.a() == grid) {
                                                                                             path = style.PredefinedStyle.ToString();
                                                                                         }
                                                                                         else {
-                                                                                            if (style.Combine() is GridEXFormatStyleCollection) {
-                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.Combine()).IndexOf(style) + bk.a("\u0007");
+                                                                                            if (style.a() is GridEXFormatStyleCollection) {
+                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.a()).IndexOf(style) + bk.a("\u0007");
                                                                                                 if (style.Key.Length > 0) {
                                                                                                     path = path + bk.a("zwz}") + style.Key + bk.a("}");
                                                                                                 }
