@@ -1272,7 +1272,7 @@ namespace Janus.Windows.GridEX
                     awr.b(-1);
                 }
                 var g = new System.Exception(cpo[GridEXBuiltInText.RecordNavigatorError]);
-                this.a(g, true);
+                this.HandleError(g, true);
             }
 
             JNSBA.FocusControl(this);

@@ -244,7 +244,7 @@ namespace Janus.Windows.GridEX
 		public void SelectCurrentCellText()
 		{
 			if (this.EditMode != EditMode.EditOff)
-				this.a(false, '\0', false);
+				this.startEditing(false, '\0', false);
 
 			if (ciy != null)
 				ciy.u();
@@ -619,7 +619,7 @@ namespace Janus.Windows.GridEX
 				if (CurrentCellDroppedDown != value)
 				{
 					EnsureVisible();
-					this.a(false, '\0', false);
+					this.startEditing(false, '\0', false);
 					if (ciy != null)
 					{
 						ciy.c(value);

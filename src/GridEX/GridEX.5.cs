@@ -25,7 +25,7 @@ namespace Janus.Windows.GridEX
 			JNSBA.SetCapture(this, false);
 			if (this.MouseDownElement != null)
 			{
-				this.a(args);
+				this.RaiseButtonClickEvents(args);
 			}
 			if (this.CurrentCellDroppedDown)
 			{
@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX
 			{
 				// A header counts as clicked only if the button is released inside the header that
 				// was pressed.
-				if (this.a(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
+				if (this.CalcBounds(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
 				{
 					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
 					{
@@ -94,12 +94,12 @@ namespace Janus.Windows.GridEX
 						}
 						else
 						{
-							this.a(this.chy.Column);
+							this.CellHeaderClick(this.chy.Column);
 						}
 					}
 					else if (this.chy.ItemType == LayoutItemType.GroupByBoxHeader)
 					{
-						this.a(this.chy.Group);
+						this.GroupByBoxCellButtonClick(this.chy.Group);
 					}
 				}
 				// The pressed state is cleared and the grid repainted whether or not the release
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
 			if (this.chs != null && this.chs.ItemType == LayoutItemType.CardSelector)
 			{
 				this.chs.IsPressed = false;
-				Rectangle selectorBounds = this.a(this.chs.Bounds, this.chs.ExtendsOverColumns);
+				Rectangle selectorBounds = this.CalcBounds(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
 					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
@@ -274,7 +274,7 @@ namespace Janus.Windows.GridEX
 			if (this.cii != SelectionMode.SingleSelection && this.chq != position)
 			{
 				this.chq = position;
-				this.a(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
+				this.SelectRows(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
 					this.RecalcRowCount(position);
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX
 			JNSCK item = this.f(args.X, args.Y);
 			if (item != null)
 			{
-				Rectangle bounds = this.a(item.Bounds, item.ExtendsOverColumns);
+				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
 				this.chl.d = -1;
 				this.chv = true;
@@ -412,7 +412,7 @@ namespace Janus.Windows.GridEX
 						{
 							this.chj = this.Row;
 						}
-						this.a(this.chj, this.Row, true);
+						this.SelectRows(this.chj, this.Row, true);
 					}
 				}
 				else if (Control.ModifierKeys == Keys.Control)
@@ -456,7 +456,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (Control.ModifierKeys == Keys.Shift)
 					{
-						this.a(this.chj, this.Row, false);
+						this.SelectRows(this.chj, this.Row, false);
 					}
 					else if (Control.ModifierKeys == Keys.Control)
 					{
@@ -917,7 +917,7 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			Point start;
 			Rectangle clientBounds;
 			Point end;
@@ -955,7 +955,7 @@ namespace Janus.Windows.GridEX
 			{
 				x = this.chl.b;
 			}
-			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			if (this.chl.d != -1)
 			{
 				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));

@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
             if (this.cib != by)
             {
                 this.cib = by;
-                if (this.cib == null || (this.cib == this.a(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
+                if (this.cib == null || (this.cib == this.calcEditCell(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
                 {
                     this.J();
                     return;
@@ -401,7 +401,7 @@ namespace Janus.Windows.GridEX
                                     Size size = rectangle.Size;
                                     if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
                                     {
-                                        rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
+                                        rectangle = this.CalcBounds(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
                                         txt = by.Table;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                 }
                 cic.bya = point;
                 cic.a(bk.a(""));
-                Rectangle nonClientRectangle = this.a(this.cib.Bounds, this.cib.ExtendsOverColumns);
+                Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.bxj = nonClientRectangle;
                 cic.a(txt);
@@ -568,7 +568,7 @@ namespace Janus.Windows.GridEX
         {
             if (this.MouseDownElement.d())
             {
-                if (this.a(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.CalcBounds(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
                     if (!this.chi.IsPressed)
                     {
@@ -659,7 +659,7 @@ namespace Janus.Windows.GridEX
 				bool allowSize = false;
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					Rectangle resizeRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
@@ -704,7 +704,7 @@ namespace Janus.Windows.GridEX
 			{
 				for (int i = 0; i < cjp.Length; i++)
 				{
-					if (this.a(cjp[i], false).Contains(by, @do))
+					if (this.CalcBounds(cjp[i], false).Contains(by, @do))
 						return i;
 				}
 			}
@@ -723,7 +723,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnscj.e;
 					}
@@ -743,7 +743,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnsch.a();
 					}
@@ -977,7 +977,7 @@ namespace Janus.Windows.GridEX
             GridEXRow row = new GridEXRow(by, this);
             if (by.RowType != InternalRowType.NewRecord)
                 OnLoadingRow(new RowLoadEventArgs(row));
-            this.a(row, false);
+            this.FormatRow(row, false);
             return row;
         }
         
@@ -1003,7 +1003,7 @@ namespace Janus.Windows.GridEX
 						OnLoadingRow(new RowLoadEventArgs(row));
 
                     this.ciq.a(row);
-					this.a(row, false);
+					this.FormatRow(row, false);
 				}
 			}
 

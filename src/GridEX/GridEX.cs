@@ -60,7 +60,7 @@ namespace Janus.Windows.GridEX
 			this.cio = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123?(;(9239;6"), typeof(bool), false);
 			this.cif = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134>?4."), typeof(int), 18);
 			this.ckp = (NewRowPosition)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0014?-\u00085-\n5)3.354"), typeof(NewRowPosition), NewRowPosition.TopRow);
-			this.a((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
+			this.SetRecordNavigatorText((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
 			this.ckq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?*?;.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
 			this.ckf = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00085-\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.cii = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
@@ -400,7 +400,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (base.DesignMode)
 						{
-							this.a(new Exception(bk.a("") + ex.Message, ex), true);
+							this.HandleError(new Exception(bk.a("") + ex.Message, ex), true);
 						}
 						else
 						{
@@ -662,7 +662,7 @@ namespace Janus.Windows.GridEX
 		public void Reset()
 		{
 			JanusLayoutReader reader = new JanusLayoutReader();
-			this.a(reader, PersistenceMode.None);
+			this.LoadSetting(reader, PersistenceMode.None);
 			this.SetDataBinding(null, bk.a(""));
 			this.InvalidateRecords();
 		}
@@ -731,7 +731,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(layout.DataSource, layout.DataMember, true);
 				}
-				this.a(new JanusLayoutReader(), PersistenceMode.All);
+				this.LoadSetting(new JanusLayoutReader(), PersistenceMode.All);
 			}
 			else
 			{
@@ -769,7 +769,7 @@ namespace Janus.Windows.GridEX
 			PropertyValue value = reader[bk.a("")];
 			if (value != null)
 			{
-				this.a(value.GetLayoutReader(), layout.LayoutProvider);
+				this.LoadSetting(value.GetLayoutReader(), layout.LayoutProvider);
 				this.a(this.cgf, this.cgb, true);
 				this.InvalidateRecords();
 			}
