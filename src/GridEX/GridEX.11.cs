@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
                                 cis.CancelEdit();
                                 int position = Row;
                                 cis.JNSBF.a().grh();
-                                k(position);
+                                SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
                             }
@@ -114,7 +114,7 @@ namespace Janus.Windows.GridEX
                             cis.CancelEdit();
                             int position = Row;
                             cis.JNSBF.a().grh();
-                            k(position);
+                            SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
                         }
@@ -132,7 +132,7 @@ namespace Janus.Windows.GridEX
                             }
                             int position = Row;
                             cis.JNSBF.a().grh();
-                            k(position);
+                            SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
                         }
@@ -177,7 +177,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    cell = a(cis, cit);
+                    cell = calcEditCell(cis, cit);
                 }
                 if (cell != null)
                 {
@@ -186,7 +186,7 @@ namespace Janus.Windows.GridEX
                         k(cell);
                         e(cell);
                     }
-                    Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
+                    Rectangle bounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                     bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
@@ -405,7 +405,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
-                                                // reports the error through a(ex, true).
+                                                // reports the error through HandleError(ex, true).
                                                 row.a(true);
                                                 throw ex;
                                             }
@@ -518,7 +518,7 @@ namespace Janus.Windows.GridEX
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
-                            // cleared while k(newPosition) runs with ciu set, and is put back
+                            // cleared while SetRowInRange(newPosition) runs with ciu set, and is put back
                             // afterwards.
                             EditMode editMode = EditMode;
                             column = cit;
@@ -526,7 +526,7 @@ namespace Janus.Windows.GridEX
                             d((GridEXRow)null);
                             b(row.JNSBF);
                             ciu = true;
-                            k(newPosition);
+                            SetRowInRange(newPosition);
                             cit = column;
                             ciu = false;
                             aL();
@@ -547,7 +547,7 @@ namespace Janus.Windows.GridEX
                 // reported rather than thrown.
                 ciu = false;
                 cje = false;
-                a(ex, true);
+                HandleError(ex, true);
                 return false;
             }
             return true;
@@ -939,7 +939,7 @@ namespace Janus.Windows.GridEX
                 {
                     int position = Row;
                     cis = null;
-                    k(position);
+                    SetRowInRange(position);
                 }
             }
             catch
@@ -978,7 +978,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    k(0);
+                    SetRowInRange(0);
                 }
             }
             else if (cgi != null && cgi.i())
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
                 // A failure to move to the first row is ignored, and the layout still runs.
                 try
                 {
-                    k(0);
+                    SetRowInRange(0);
                 }
                 catch
                 {

@@ -227,7 +227,7 @@ namespace Janus.Windows.GridEX
 				foreach (JNSCH tableDrawing in cgw)
 				{
 					if (tableDrawing.bys.Position == rowPosition)
-						return a(tableDrawing.gqm(), true);
+						return CalcBounds(tableDrawing.gqm(), true);
 				}
 			}
 

@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
                         this.Row = 0;
                 }
                 else
-                    this.k(-1);
+                    this.SetRowInRange(-1);
 
 				this.p();
 

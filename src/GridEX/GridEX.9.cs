@@ -38,7 +38,7 @@ namespace Janus.Windows.GridEX
                         if (headerSpace.a() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
-                                    Rectangle cellBounds = a(cell.Bounds, cell.ExtendsOverColumns);
+                                    Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
                                     if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
                                         break;
@@ -233,10 +233,10 @@ namespace Janus.Windows.GridEX
                         rowLister.gsg(rowIndex);
                         while (rowLister.e() != null) {
                             GridEXRow row = g(rowLister.e());
-                            a(row, false);
+                            FormatRow(row, false);
                             row.IsDirty = false;
                             GridEXFormatStyle rowStyle = g(row.JNSBF.ListIndex);
-                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
@@ -306,7 +306,7 @@ namespace Janus.Windows.GridEX
                                         }
                                         if (currentTable.l() || lister.e().i() || lastRow == null) {
                                             // calculate table Header Height
-                                            GridEXFormatStyle tableEmptyRowFormatting = c(currentTable);
+                                            GridEXFormatStyle tableEmptyRowFormatting = CreateHeaderFormatStyle(currentTable);
                                             headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
                                             if (currentTable.r())
                                             {
@@ -322,7 +322,7 @@ namespace Janus.Windows.GridEX
                                     if (heights[lister.c()] == -1) {// use the row height if already calculated
                                         GridEXRow rowMore = g(lister.e());
 
-                                        a(rowMore, false);
+                                        FormatRow(rowMore, false);
                                         rowMore.IsDirty = false;
 
                                         RowType type = rowMore.RowType;
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = a(currentTable, lister.e().ListIndex);
+                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
@@ -375,7 +375,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             default:
-                                                formatting = a(currentTable, lister.e().ListIndex);
+                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
                 if (line == null) {
                     return;
                 }
-                Rectangle rectangle = a(line.Bounds, line.ExtendsOverColumns);
+                Rectangle rectangle = CalcBounds(line.Bounds, line.ExtendsOverColumns);
                 rectangle.Inflate(1, 1);
                 Invalidate(rectangle);
             }
@@ -803,7 +803,7 @@ namespace Janus.Windows.GridEX
                         inheritableRowCellBaseStyle = i(editCell.Table);
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.Table, row.JNSBF.ListIndex);
+                        inheritableRowCellBaseStyle = CreateAlternatingRowFormatStyle(editCell.Table, row.JNSBF.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
                     GridEXFormatStyle style2 = style.Combine(row.JNSBF);
