@@ -21,7 +21,7 @@ namespace Janus.Windows.GridEX
     public partial class GridEX : ScrollableBase, System.ComponentModel.ISupportInitialize, Janus.Windows.GridEX.Internal.IFormatStyleOwner, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl, Janus.Windows.Common.ITextBoxOwner
     {
         /// <summary>
-        /// Cancels the pending edit on the current row. A filter row goes straight to g(false) and
+        /// Cancels the pending edit on the current row. A filter row goes straight to AcceptEdit(false) and
         /// skips the cancel events and record restore below.
         /// </summary>
         private void am()
@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX
             {
                 if (cis.RowType == RowType.FilterRow)
                 {
-                    g(false);
+                    AcceptEdit(false);
                     return;
                 }
                 if (cis.RowType == RowType.Record || cis.RowType == RowType.NewRecord)
@@ -62,7 +62,7 @@ namespace Janus.Windows.GridEX
                             OnCancelingRowEdit(rowArgs);
                             if (rowArgs.Cancel) return;
                         }
-                        if (g(false))
+                        if (AcceptEdit(false))
                         {
                             if (cis != null && cit != null)
                             {
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
                 JNSCK cell;
                 if (cis.RowType == RowType.FilterRow)
                 {
-                    cell = b(cis, cit);
+                    cell = calcEditFilterCell(cis, cit);
                 }
                 else
                 {
@@ -523,7 +523,7 @@ namespace Janus.Windows.GridEX
                             EditMode editMode = EditMode;
                             column = cit;
                             cit = null;
-                            d((GridEXRow)null);
+                            SetCurrentRow(null);
                             b(row.JNSBF);
                             ciu = true;
                             SetRowInRange(newPosition);
@@ -1175,7 +1175,7 @@ namespace Janus.Windows.GridEX
                 {
                     cjy = false;
                     cgi.ApplyFilter(condition);
-                    d(cir);
+                    SetCurrentRow(cir);
                     Row = -2;
                     RecalcRowCount();
                 }
@@ -1322,7 +1322,7 @@ namespace Janus.Windows.GridEX
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
 
-            RecalcRowCount(row.Position);
+            MoveToRow(row.Position);
             af();
         }
         /// <summary>
@@ -1340,7 +1340,7 @@ namespace Janus.Windows.GridEX
                 if (row.GridEX == this)
                 {
                     row.JNSBF.ExpandParentRows();
-                    RecalcRowCount(row.Position);
+                    MoveToRow(row.Position);
                     af();
                 }
                 else
@@ -1381,7 +1381,7 @@ namespace Janus.Windows.GridEX
             {
                 row.ExpandParentRows();
                 // af() runs only when t accepts the new position.
-                if (RecalcRowCount(row.Position))
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1422,7 +1422,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.ExpandParentRows();
-                if (RecalcRowCount(row.Position))
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1456,7 +1456,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.ExpandParentRows();
-                if (RecalcRowCount(row.Position))
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             if (row != null)
             {
                 row.ExpandParentRows();
-                if (RecalcRowCount(row.Position))
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }

@@ -277,7 +277,7 @@ namespace Janus.Windows.GridEX
 				this.SelectRows(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
-					this.RecalcRowCount(position);
+					this.MoveToRow(position);
 				}
 				if (scrolling)
 				{
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX
 			{
 				return 0;
 			}
-			GridEXFormatStyle style = this.c(this.cgi);
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
 			int height = this.cgi.gvo(graphics, style);
 			style.Release();
 			return height;
@@ -586,7 +586,7 @@ namespace Janus.Windows.GridEX
 			// used, or a row from g when there are no records.
 			if (this.cgi.RowHeight == -1)
 			{
-				GridEXFormatStyle style = this.e(this.cgi);
+				GridEXFormatStyle style = this.CreateNormalRowFormatStyle(this.cgi);
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{

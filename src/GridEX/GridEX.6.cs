@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 
                                 chx.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
-                                d(cgs - 80);
+                                SetDocumentX(cgs - 80);
 
                                 // Update() paints the scrolled area now, so chx.Move() below draws
                                 // over a finished paint rather than being painted over later.
@@ -140,7 +140,7 @@ namespace Janus.Windows.GridEX
                                         newPos = gc - ClientRectangle.Width;
                                     }
 
-                                    d(newPos);
+                                    SetDocumentX(newPos);
 
                                     Update();
 

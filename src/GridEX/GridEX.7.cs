@@ -57,7 +57,7 @@ namespace Janus.Windows.GridEX
 				if (this.cis != null && this.cis.DataChanged) UpdateData();
 
 				cih = true;
-				this.d((GridEXRow) null);
+				this.SetCurrentRow(null);
                 this.cit = null;
                 this.cix = true;
                 this.SelectedItems.Clear();
@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (ry != null && ry.Visible)
                     {
-                        this.RecalcRowCount(ry.Position);
+                        this.MoveToRow(ry.Position);
                         this.af();
                     }
                     else
@@ -123,8 +123,8 @@ namespace Janus.Windows.GridEX
                 if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
                 {
                     int position = this.Row;
-                    this.d((GridEXRow) null);
-                    this.d(this.GetRow(position));
+                    this.SetCurrentRow(null);
+                    this.SetCurrentRow(this.GetRow(position));
                 }
             }
             this.InvalidateRecords();
@@ -464,7 +464,7 @@ namespace Janus.Windows.GridEX
                     if (this.cid != null)
                     {
                         this.cid.IsHot = false;
-                        this.e(this.cid);
+                        this.invalidateRow(this.cid);
                     }
                     if (by != null)
                     {
@@ -473,7 +473,7 @@ namespace Janus.Windows.GridEX
                         {
                             this.cid = by;
                             this.cid.IsHot = true;
-                            this.e(this.cid);
+                            this.invalidateRow(this.cid);
                         }
                         else
                             this.cid = null;
@@ -507,7 +507,7 @@ namespace Janus.Windows.GridEX
                     if ((x < this.ClientRectangle.X || x > this.ClientRectangle.Right))
                         x = this.ClientRectangle.X + 1;
 
-                    this.b(x, e.Y);
+                    this.UpdateDragSelection(x, e.Y);
                 }
                 else if (!this.cht.IsEmpty && !this.cht.Contains(e.X, e.Y))
                 {
@@ -578,7 +578,7 @@ namespace Janus.Windows.GridEX
                             if (this.ciy != null && this.ciy.j() != null)
                                 this.ciy.j().w();
                         }
-                        this.e(this.chi);
+                        this.invalidateRow(this.chi);
                     }
                 }
                 else if (this.chi.IsPressed)
@@ -589,7 +589,7 @@ namespace Janus.Windows.GridEX
                         if (this.ciy != null && this.ciy.j() != null)
                             this.ciy.j().v();
                     }
-                    this.e(this.chi);
+                    this.invalidateRow(this.chi);
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace Janus.Windows.GridEX
         private JNSCK f(int by, int @do)
 		{
 			Point point = new Point(by, @do);
-			JNSCJ jnscj = this.b(point);
+			JNSCJ jnscj = this.GetRowAtPoint(point);
 
 			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{

@@ -132,8 +132,8 @@ namespace Janus.Windows.GridEX
                 ciq.d();
                 if (cis != null) {
                     JNSBF currentData = cis.JNSBF;
-                    d((GridEXRow)null);
-                    d(g(currentData));
+                    SetCurrentRow(null);
+                    SetCurrentRow(g(currentData));
                 }
                 InvalidateRecords();
                 g();
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX
 
                                         switch (type) {
                                             case RowType.GroupHeader:
-                                                formatting = g(currentTable);
+                                                formatting = CreateGroupRowFormatStyle(currentTable);
                                                 rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
                                                     formatting, FrozenColumnsDrawingArea);
                                                 formatting.Release();
@@ -339,7 +339,7 @@ namespace Janus.Windows.GridEX
 
                                             case RowType.NewRecord:
                                                 if (currentTable.NewRowPosition == NewRowPosition.TopRow) {
-                                                    formatting = i(currentTable);
+                                                    formatting = GetCurrentNewRecordStyle(currentTable);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
@@ -352,7 +352,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             case RowType.GroupFooter:
-                                                formatting = h(currentTable);
+                                                formatting = CreateGroupTotalRowFormatStyle(currentTable);
                                                 rowBounds = currentTable.d(paintGraphics,
                                                     rowMore, lastRow, formatting, FrozenColumnsDrawingArea);
 
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             case RowType.TotalRow:
-                                                formatting = f(currentTable);
+                                                formatting = CreateTotalRowFormatStyle(currentTable);
                                                 if (currentTable.IsRootTable)
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,

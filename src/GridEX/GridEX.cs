@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 		}
 		internal Image a(int imageIndex)
 		{
-			return this.c(imageIndex);
+			return this.h(imageIndex);
 		}
 		internal void g()
 		{
@@ -318,7 +318,7 @@ namespace Janus.Windows.GridEX
 					if (row != null)
 					{
 						row.JNSBF.ExpandParentRows();
-						this.RecalcRowCount(row.Position);
+						this.MoveToRow(row.Position);
 						this.af();
 					}
 				}
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cge == 0)
 				{
-					this.d((GridEXRow)null);
+					this.SetCurrentRow(null);
 					if (this.cgi != null && this.cgi.i())
 					{
 						this.MoveToNewRecord();
