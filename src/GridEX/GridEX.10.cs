@@ -84,7 +84,7 @@ namespace Janus.Windows.GridEX
 					AcceptEdit();
                     this.Row = GridEX.filterRowPosition ;
                     this.cis .Cells [click.Column].SetValueInternal(null);
-                    ApplyColumnFilter();
+                    @as();
 					SetDataChangedInternal(this.cir);
                     try
                     {
@@ -202,7 +202,7 @@ namespace Janus.Windows.GridEX
 
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
-                    cga.PositionChanged -= new EventHandler(OnPositionChanged);
+                    cga.PositionChanged -= new EventHandler(a);
 
 					InternalRowComparer c = new InternalRowComparer() ;
 	                // Rows are removed by DataIndex, and each removal can shift the indices of the
@@ -257,7 +257,7 @@ namespace Janus.Windows.GridEX
 				finally
 				{
 
-                cga.PositionChanged += new EventHandler(OnPositionChanged);
+                cga.PositionChanged += new EventHandler(a);
                 this.cix = false;
                 
 				cgg.ConfigurationInternal.InitRows();
@@ -401,7 +401,7 @@ namespace Janus.Windows.GridEX
                     MessageBox.Show(ea.ErrorMessage);
                     if (focusIn)
                     {
-                        InternalUtils.FocusControl(this);
+                        JNSBA.FocusControl(this);
                     }
                 }
 
@@ -899,7 +899,7 @@ set{this.cjc = value ;}
                                 string text = "";
                                 if (locale.ConvertedValue != null)
                                 {
-                                    text = InternalUtils.ConvertToString(locale.ConvertedValue );
+                                    text = JNSBA.ConvertToString(locale.ConvertedValue );
                                 }
 
                                 // ciy is restored before NotInList so that a cancel leaves the
@@ -1328,7 +1328,7 @@ set{this.cjc = value ;}
                         return;
                     case RowType.FilterRow:
                         AcceptEdit();
-                        ApplyColumnFilter();
+                        @as();
                         return ;
                     case RowType.Record:
                         if (this.UpdateData())

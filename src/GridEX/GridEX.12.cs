@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX
 				// A rebind happens only when the bound list passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
-					this.Rebind();
+					this.BindInternal();
 				}
 			}
 		}
@@ -288,7 +288,7 @@ namespace Janus.Windows.GridEX
 				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
-			JNSCK cell = this.GetCell(currRow, column);
+			JNSCK cell = this.calcEditCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.Bounds;
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
 				return cellRect;
 			}
 
-			JNSCK cell = this.GetCell(row, column);
+			JNSCK cell = this.calcEditCell(row, column);
 
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{

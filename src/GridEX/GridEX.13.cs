@@ -481,7 +481,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public override void Refresh()
 		{
-			this.Rebind();
+			this.BindInternal();
 		}
 
 		/// <summary>
@@ -693,7 +693,7 @@ namespace Janus.Windows.GridEX
 									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
 								{
 									row = this.GetRow(irow);
-									this.PrepareRowCells(row, false);
+									this.FormatRow(row, false);
 									
 									GridEXFormatStyle format = null;
 									switch (row.RowType)
@@ -1199,7 +1199,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
  				GridEXRow tRow = this.GetRow(irController);
-				this.PrepareRowCells(tRow, false);
+				this.FormatRow(tRow, false);
  				tRow.AppendClipString(sb, columnDelimeter, rowDelimeter);
 			}
 

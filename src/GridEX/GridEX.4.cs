@@ -337,10 +337,10 @@ namespace Janus.Windows.GridEX
             // The timers stop on every LostFocus. chh is cleared and the base event raised only
             // when focus has left this control and all its children.
             if (chv)
-                EndUpDownButtonsTimer(true);
+                EndColumnResize(true);
 
             if (cia)
-                EndDropDownTimer(true);
+                EndHeaderDrag(true);
 
             if (!ContainsFocus)
             {
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
-                PaintBackgroundElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
+                PaintElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
             }
         }
 
@@ -523,12 +523,12 @@ namespace Janus.Windows.GridEX
         {
             Rectangle elementRect = CalcBounds(element.Position, element.Size);
 
-            PaintBackgroundElement(g, element, fo, elementRect);
+            PaintElement(g, element, fo, elementRect);
         }
 
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
-            PaintBackgroundElement(g, element, fo, elementRect);
+            PaintElement(g, element, fo, elementRect);
         }
 
         internal Rectangle AdjustElementRectangle(GridEXPrintDocument gridEXPrintDocument, Rectangle r)

@@ -788,7 +788,7 @@ namespace Janus.Windows.GridEX
             // rectangle from this.y(), and BackGround otherwise.
             if (item == null || item.ItemType == LayoutItemType.EmptyItem)
             {
-                Rectangle r = this.y();
+                Rectangle r = this.gridEXVisibleRenderRect;
                 if (r.Contains(x, y))
                     return GridArea.GroupByBox;
                 return GridArea.BackGround;

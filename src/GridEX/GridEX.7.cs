@@ -521,17 +521,17 @@ namespace Janus.Windows.GridEX
 
 			if (chv)
 			{
-				this.H();
+				this.TrackColumnResize();
 				return true;
 			}
             else if (chk)
             {
-                this.G();
+                this.TrackCardResize();
 				return true;
             }
             else if (cia)
             {
-                this.I();
+                this.ProcessDragMovements();
                 return true;
             }
 			else if (chd && !che.Contains(e.X, e.Y))

@@ -877,16 +877,16 @@ namespace Janus.Windows.GridEX
 					// continues, then clg decides whether Escape() runs.
 					if (chv)
 					{
-						this.CancelUpdateData(true);
+						this.EndColumnResize(true);
 						return true;
 					}
 					else if (chk == true)
 					{
-						this.CancelCurrentEdit(true);
+						this.EndCardResize(true);
 						return true;
 					}
 					else if (cia == true)
-						this.CancelPendingAction(true);
+						this.EndHeaderDrag(true);
 
 					if (clg)
 					{
@@ -1388,7 +1388,7 @@ namespace Janus.Windows.GridEX
 			for (i = 0; i < CurrentTable.Columns.Count; i++)
 			{
 				firstColumn = this.CurrentTable.Columns.GetColumnInPosition(i);
-				if (IsCellSelectable(this.cis, firstColumn))
+				if (MoveToColumn(this.cis, firstColumn))
 				{
 					break;
 				}
@@ -1401,7 +1401,7 @@ namespace Janus.Windows.GridEX
 				for (int j = this.Col - 1; j >= 0; j--)
 				{
 					GridEXColumn column2 = this.CurrentTable.Columns.GetColumnInPosition(j);
-					if (IsCellSelectable(this.cis, column2))
+					if (MoveToColumn(this.cis, column2))
 					{
 						col = column2;
 						break;
@@ -1548,7 +1548,7 @@ namespace Janus.Windows.GridEX
 					if (value < lastCol.Position)
 					{
 						GridEXColumn column = this.CurrentTable.Columns.GetColumnInPosition(value);
-						if (IsCellSelectable(this.cis, column))
+						if (MoveToColumn(this.cis, column))
 							this.CurrentColumn = column;
 						else
 							this.Col = value + 1;							

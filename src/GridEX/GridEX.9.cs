@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 if (column != null && column.Visible) {
-                    if (column == getFirstEditableColumn(cis) && u() != 0)
+                    if (column == getFirstEditableColumn(cis) && DocumentY != 0)
                         e(0);
                     if (column.Table.GridEX != this)
                         return;
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX
                                     }
                                     cellBounds = cell.Bounds;
                                     //cell is above the upper border
-                                    if (cellBounds.Top - u() < 0){
+                                    if (cellBounds.Top - DocumentY < 0){
                                         e(cellBounds.Top - 4);
                                         break;
                                     }

@@ -264,5 +264,148 @@ namespace Janus.Windows.GridEX
 					((IJanusXmlLayoutsSupport)this.cpo).Deserialize(JanusLayoutReader.FromString("<BuiltInTexts>" + value + "</BuiltInTexts>"));
 			}
 		}
+	
+		/// <summary>
+		/// Attaches the handler that follows the currency manager's position.
+		/// </summary>
+		private void SetUpdateFocusDataBinding()
+		{
+			if (this.cga != null)
+			{
+				this.cga.PositionChanged -= new EventHandler(a);
+				this.cga.PositionChanged += new EventHandler(a);
+			}
+		}
+
+		/// <summary>
+		/// Rebuilds the displayed rows from the row lists.
+		/// </summary>
+		private void RefreshRows()
+		{
+			if (this.cgg != null && this.cgg.a() != null)
+				this.cgg.a().MakeList();
+			this.InvalidateRecords();
+		}
+
+		private void RefreshFocusRect()
+		{
+			if (this.cis != null)
+				this.invalidateRow(this.cis);
+		}
+
+		private void InvalidateRowInternal(bool all)
+		{
+			if (all || this.cis == null)
+				this.Invalidate();
+			else
+				this.invalidateRow(this.cis);
+		}
+
+		/// <summary>
+		/// Keeps the first row shown within the rows.
+		/// </summary>
+		private void RecreatePositionFirstRow()
+		{
+			if (this.cgt >= this.cge)
+				this.cgt = this.cge - 1;
+			if (this.cgt < 0)
+				this.cgt = 0;
+		}
+
+		private void ScrollToRow(int row)
+		{
+			this.FirstRow = row;
+		}
+
+		/// <summary>
+		/// Sets the scroll bars from the layout.
+		/// </summary>
+		private void SetScrollBarValues()
+		{
+			if (!this.IsHandleCreated || this.cgi == null)
+				return;
+			using (Graphics graphics = this.CreateGraphics())
+				this.CalculateScrollBars(graphics);
+		}
+
+		/// <summary>
+		/// How many rows fit below the headers.
+		/// </summary>
+		private int ComputeAvailableVisibleRows()
+		{
+			using (Graphics graphics = this.CreateGraphics())
+			{
+				int rowHeight = Math.Max(1, this.GetRowHeight(graphics));
+				return Math.Max(1, (this.ClientRectangle.Bottom - this.chb) / rowHeight);
+			}
+		}
+
+		/// <summary>
+		/// Whether element belongs to a row its table's filter leaves out.
+		/// </summary>
+		private bool IsFilteredOut(JNSCK element)
+		{
+			if (element == null || element.Owner == null || element.Owner.bze == null)
+				return false;
+			GridEXRow row = element.Owner.bze;
+			if (row.RowType != RowType.Record || row.Table == null || row.Table.FilterCondition == null)
+				return false;
+			return !row.Table.FilterCondition.a(row.JNSBF);
+		}
+
+		/// <summary>
+		/// Images of the grid's glyph strip (expand boxes, filter button...). Missing art: a blank
+		/// placeholder of the glyph size.
+		/// </summary>
+		private Image GetImageFromList(int index)
+		{
+			return new Bitmap(16, 16);
+		}
+
+		private GridEXFormatStyle CalcGroupByBoxInfoFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle header = this.CreateHeaderFormatStyle(table);
+			GridEXFormatStyle style = header.Combine(this.clw);
+			header.Release();
+			return style;
+		}
+
+		/// <summary>
+		/// Asks the ExpandingRow handlers whether row may expand.
+		/// </summary>
+		internal bool OnRowExpanding(JNSBF row)
+		{
+			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
+			this.OnExpandingRow(e);
+			return !e.Cancel;
+		}
+
+		internal bool OnRowCollapsing(JNSBF row)
+		{
+			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
+			this.OnCollapsingRow(e);
+			return !e.Cancel;
+		}
+
+		/// <summary>
+		/// The column incremental search looks in: SearchColumn, else the current column.
+		/// </summary>
+		private GridEXColumn aZ()
+		{
+			if (this.cpe != null)
+				return this.cpe;
+			return this.cit;
+		}
+
+		/// <summary>
+		/// Clears the selection.
+		/// </summary>
+		internal void ad()
+		{
+			this.ciw.ClearInternal();
+			this.invalidateAllSelection();
+			if (!this.cix)
+				this.OnSelectionChanged(EventArgs.Empty);
+		}
 	}
 }

@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
                     this.inCellEditVisible = value;
                     if (this.GridEX != null)
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
@@ -931,7 +931,7 @@ namespace Janus.Windows.GridEX
                     this.rowStyle = value;
                     if (!this.FormattingRow && (this.GridEX != null))
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
@@ -1444,7 +1444,7 @@ namespace Janus.Windows.GridEX
             if (this.GridEX != null)
             {
                 this.GridEX.invalidateRow(this, true);
-                this.GridEX.LayoutChanged();
+                this.GridEX.InvalidateRecords();
             }
             else
             {
