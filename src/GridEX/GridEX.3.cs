@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX
             // SingleCard view.
             if (this.cgr != View.SingleCard)
             {
-                Brush brush = new SolidBrush(PaintResources.GetInstance().GetTheme().GetColorTable().GetColor(GridColors.Gridline));
+                Brush brush = new SolidBrush(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline));
                 foreach (Rectangle rectangle in this.cjp)
                 {
                     gfx.FillRectangle(brush, this.CalcBounds(

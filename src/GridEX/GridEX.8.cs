@@ -1281,7 +1281,7 @@ namespace Janus.Windows.GridEX
 				{
 					for (int i = cgx.GetCount() - 1; i >= 0; i--)
 					{
-						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
+						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{

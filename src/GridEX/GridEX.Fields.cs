@@ -112,8 +112,8 @@ namespace Janus.Windows.GridEX
 		private int cgz;
 		private int chb;
 		private int chc;
-		private ArrayList cgx;
-		private ArrayList cgy;
+		private JNSCI cgx;
+		private JNSCI cgy;
 		private JNSCF cgw;
 		private Rectangle[] cjp;
 		private JNSDE ciq;

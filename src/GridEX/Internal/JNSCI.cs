@@ -1,15 +1,29 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class JNSCI
+	/// <summary>
+	/// A list of laid-out rows (JNSCJ) in display order.
+	/// </summary>
+	internal class JNSCI : ArrayList
 	{
+		internal int GetCount()
+		{
+			return this.Count;
+		}
+
+		internal JNSCJ GetRow(int index)
+		{
+			return (JNSCJ)this[index];
+		}
+
+		/// <summary>
+		/// The number of rows laid out.
+		/// </summary>
+		internal int c()
+		{
+			return this.Count;
+		}
 	}
 }

@@ -65,6 +65,19 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
+		/// Places the row (and its items) with its top at y.
+		/// </summary>
+		internal void SetTop(int y)
+		{
+			int dy = y - this.bzd.Y;
+			if (dy == 0)
+				return;
+			this.bzd.Y += dy;
+			foreach (JNSCK item in this.byx)
+				item.Bounds.Y += dy;
+		}
+
+		/// <summary>
 		/// Item bounds are kept in the row's own coordinates already.
 		/// </summary>
 		internal Rectangle GetItemRect(Rectangle bounds)

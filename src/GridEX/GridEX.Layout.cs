@@ -1,0 +1,157 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.Common;
+using Janus.Windows.GridEX.Internal;
+
+namespace Janus.Windows.GridEX
+{
+	/// <summary>
+	/// The table view's layout pass (header rows in cgy, the rows shown in cgx, the scroll bars)
+	/// and the draw entry points the paint code calls.
+	/// </summary>
+	public partial class GridEX
+	{
+		/// <summary>
+		/// Lays out the table view from the first row shown: the group-by box and the column
+		/// headers on top, then as many rows as fit, and sets the scroll bars.
+		/// </summary>
+		private void CalculateScrollBars(Graphics graphics)
+		{
+			this.cgv = true;
+			this.cgy = new JNSCI();
+			this.cgx = new JNSCI();
+			this.cjp = new Rectangle[0];
+			Rectangle client = this.ClientRectangle;
+			int y = client.Top;
+			if (this.cgi == null || this.cgg == null || this.cgg.a() == null)
+			{
+				this.cge = 0;
+				this.chb = y;
+				this.HScrollBar = false;
+				this.VScrollBar = false;
+				return;
+			}
+			JNSCU rows = this.cgg.a();
+			this.cge = rows.b();
+
+			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
+			if (groupByBoxHeight > 0)
+			{
+				JNSCJ groupByBox = new JNSCJ(this.cgi, LayoutRowType.GroupByBox);
+				groupByBox.bza = groupByBoxHeight;
+				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
+				this.cgy.Add(groupByBox);
+				y += groupByBoxHeight;
+			}
+
+			GridEXFormatStyle headerStyle = this.CreateHeaderFormatStyle(this.cgi);
+			if (this.cgi.gvo(graphics, headerStyle) > 0)
+			{
+				JNSCJ header = this.cgi.a(graphics, headerStyle);
+				header.SetTop(y);
+				this.cgy.Add(header);
+				y += header.bza;
+			}
+			headerStyle.Release();
+			this.chb = y;
+
+			int first = Math.Max(0, Math.Min(this.cgt, this.cge - 1));
+			int frozen = this.FrozenColumnsDrawingArea;
+			int shown = 0;
+			for (int i = first; i < this.cge && y < client.Bottom; i++)
+			{
+				JNSBF record = rows.a(i);
+				if (record == null)
+					continue;
+				GridEXRow row = this.g(record);
+				GridEXTable table = row.Table != null ? row.Table : this.cgi;
+				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
+				layout.e = i;
+				layout.SetTop(y);
+				this.cgx.Add(layout);
+				y += layout.bza;
+				if (y <= client.Bottom)
+					shown++;
+			}
+
+			this.horizontalDocumentWidth = this.cgi.gvd();
+			bool needV = first > 0 || shown < this.cge - first;
+			this.VScrollBar = needV;
+			if (needV)
+				this.SetVerticalScrollValues(0, Math.Max(0, this.cge - 1), Math.Max(1, shown), first);
+			bool needH = this.horizontalDocumentWidth > client.Width;
+			this.HScrollBar = needH;
+			if (needH)
+				this.SetHorizontalScrollValues(0, this.horizontalDocumentWidth, Math.Max(1, client.Width), this.cgs);
+		}
+
+		/// <summary>
+		/// The layout of one row by its kind, with the row's style.
+		/// </summary>
+		private JNSCJ LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, JNSBF record, int frozen)
+		{
+			GridEXFormatStyle style;
+			JNSCJ layout;
+			switch (row.RowType)
+			{
+				case RowType.GroupHeader:
+					style = this.CreateGroupRowFormatStyle(table);
+					layout = table.e(graphics, row, null, style, frozen);
+					break;
+				case RowType.GroupFooter:
+					style = this.CreateGroupTotalRowFormatStyle(table);
+					layout = table.d(graphics, row, null, style, frozen);
+					break;
+				case RowType.TotalRow:
+					style = this.CreateTotalRowFormatStyle(table);
+					layout = table.b(graphics, row, null, style, frozen);
+					break;
+				default:
+					style = this.CreateAlternatingRowFormatStyle(table, record.ListIndex);
+					layout = table.a(graphics, row, null, style, this.ClientRectangle.Width, frozen);
+					break;
+			}
+			style.Release();
+			layout.bze = row;
+			return layout;
+		}
+
+		private void DrawTableView(Graphics graphics)
+		{
+			this.DrawColumnHeaders(graphics);
+		}
+
+		private void DrawCardView(Graphics graphics)
+		{
+			this.DrawAllLayoutItems(graphics);
+		}
+
+		private void DrawDropIndicator(Graphics graphics)
+		{
+			this.PaintDropTargetIndicatorRect(graphics);
+		}
+
+		/// <summary>
+		/// The editor paints itself; the cell under it needs nothing more.
+		/// </summary>
+		private void DrawEditControlBackground()
+		{
+		}
+
+		/// <summary>
+		/// The height of the group-by box: one line of its info text (or of its group headers)
+		/// with a margin.
+		/// </summary>
+		private int MeasureGroupByBox(JNSCI info, Graphics graphics, GridEXTable table, object state, int top)
+		{
+			GridEXFormatStyle style = this.CalcGroupByBoxInfoFormatStyle(table);
+			Font font = style.GetFont(this.Font);
+			int height = (int)Math.Ceiling(font.GetHeight(graphics)) + 5;
+			style.Release();
+			return height + 16;
+		}
+	}
+}
