@@ -216,7 +216,7 @@ namespace Janus.Windows.GridEX
 					     JNSBF selRow = (JNSBF)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
-						int position = selRow.DataIndex;
+						int position = selRow.BoundIndex;
 						
 						GridEXRow row = g(selRow);
 						RowActionCancelEventArgs args = new RowActionCancelEventArgs(row);
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX
                 // after deleting two of ten rows, Row becomes 7.
                 if (current != null && current.HasChanges)
                 {
-                    this.Row = current.GridEXRowPosition;
+                    this.Row = current.Position;
                     this.SetUpdateFocusDataBinding();
                 }
                 else if (pos < RowCount )
@@ -823,7 +823,7 @@ set{this.cjc = value ;}
                         if (args.CancelUpdate && throwOnParseErrors)
                         {
                             ciy =locale;
-                            Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                            JNSBA.FocusControl(ciy);
                             return false;
                         }
 						
@@ -851,7 +851,7 @@ set{this.cjc = value ;}
                                                 ciy = locale;
                                                 // Se vuelve a poner el focus en edit control
                                                 // que perdio en el InputMaskError
-                                                Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                                JNSBA.FocusControl(ciy);
                                                 return false;
                                             case InputMaskErrorAction.DiscardChanges:
                                                 // DiscardChanges clears throwOnParseErrors. The
@@ -911,7 +911,7 @@ set{this.cjc = value ;}
                                 OnNotInList(notInListArgs);
                                 if (notInListArgs.Cancel)
                                 {
-                                    Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                    JNSBA.FocusControl(ciy);
                                     return false;
                                 }
                                 ciy = null;
@@ -972,7 +972,7 @@ set{this.cjc = value ;}
 												}
 											}
 											else
-											convertedValue = Janus.Windows.GridEX.Internal.InternalUtils.ParseValue((string) value,colType , Janus.Windows.GridEX.Internal.InternalUtils.GetFormatProvider());
+											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetFormatProvider());
 										}
 									}
 									else
@@ -982,7 +982,7 @@ set{this.cjc = value ;}
 									}
 									else
 									{
-										convertedValue = Janus.Windows.GridEX.Internal.InternalUtils.ConvertValue(value, colType);
+										convertedValue = JNSBA.ConvertValue(value, colType);
 										if (convertedValue == null)
 										{
 											// Convert.ChangeType throws for pairs it cannot
@@ -1155,7 +1155,7 @@ set{this.cjc = value ;}
                                             }
                                             catch { }
                                             ciy = locale;
-                                            Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                            JNSBA.FocusControl(ciy);
                                             return false;
                                         }
                                         // Both Discard variants leave the cell unchanged, except
@@ -1188,7 +1188,7 @@ set{this.cjc = value ;}
                                     }
                                     catch { }
                                     ciy = locale;
-                                    Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                    JNSBA.FocusControl(ciy);
                                     return false;
                                 }
                             }
@@ -1406,7 +1406,7 @@ set{this.cjc = value ;}
                                         {
                                             bfile.InvalidateExpansionInfo();
                                             bfile.InvalidateRowInternal(true);
-                                            this.EnsureVisible(bfile.GridEXRowPosition);
+                                            this.EnsureVisible(bfile.Position);
                                             Invalidate();
                                             Update();
                                             bfile.InvalidateRowInternal(false);

@@ -407,5 +407,10 @@ namespace Janus.Windows.GridEX
 			if (!this.cix)
 				this.OnSelectionChanged(EventArgs.Empty);
 		}
+	
+		private RowConfiguration RootConfiguration()
+		{
+			return this.cgg == null ? null : this.cgg.ConfigurationInternal;
+		}
 	}
 }

@@ -2636,6 +2636,15 @@ namespace Janus.Windows.GridEX.Internal
             return rowsOwner as JNSCT;
         }
 
+        internal RowConfiguration ConfigurationInternal
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.ConfigurationInternal;
+            }
+        }
+
         internal void SetOwner(InternalRowOwner owner)
         {
             rowsOwner = owner;

@@ -15,6 +15,7 @@ namespace Janus.Windows.GridEX.Internal
 		private bool designMode;
 		private CurrencyManager bindingDataSource;
 		private JNSCU rows;
+		private RowConfiguration configuration;
 
 		internal JNSAX(GridEX gridEX, bool designMode)
 		{
@@ -31,6 +32,16 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get { return this.bindingDataSource; }
 			set { this.bindingDataSource = value; }
+		}
+
+		internal RowConfiguration ConfigurationInternal
+		{
+			get
+			{
+				if (this.configuration == null)
+					this.configuration = new RowConfiguration(this);
+				return this.configuration;
+			}
 		}
 
 		/// <summary>
