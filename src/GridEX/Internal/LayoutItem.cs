@@ -45,6 +45,14 @@ namespace Janus.Windows.GridEX.Internal
         internal bool IsEditable = true;
         internal GridEXColumnSet ColumnSet;
         internal bool ExtendsOverColumns;
+
+        /// <summary>
+        /// The grid row the item belongs to (its layout row's row).
+        /// </summary>
+        internal GridEXRow GridEXRow
+        {
+            get { return this.Owner == null ? null : this.Owner.bze; }
+        }
         #endregion
 
         #region Constructors

@@ -1,15 +1,27 @@
 using System;
-using System.Collections;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
+	/// <summary>
+	/// What a click landed on: the layout item, its column and its kind.
+	/// </summary>
 	internal class LayoutItemHit
 	{
+		internal JNSCK Item;
+
+		internal LayoutItemHit(JNSCK item)
+		{
+			this.Item = item;
+		}
+
+		internal GridEXColumn Column
+		{
+			get { return this.Item == null ? null : this.Item.Column; }
+		}
+
+		internal LayoutItemType ItemType
+		{
+			get { return this.Item == null ? LayoutItemType.None : this.Item.ItemType; }
+		}
 	}
 }
