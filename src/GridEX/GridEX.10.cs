@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
 					// set again, and any error from that is ignored.
 					AcceptEdit();
                     this.Row = GridEX.filterRowPosition ;
-                    this.cis .Cells [click.Column].SetValueInternal(null);
+                    this.cis .Cells [click.Column].InitValue(null);
                     @as();
 					SetDataChangedInternal(this.cir);
                     try
@@ -511,9 +511,9 @@ set{this.cjc = value ;}
         /// </summary>
         private bool HandleEditControlClicked(LayoutItemHit click, bool loseFocus)
         {
-            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.Internal != null )
+            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF != null )
             {
-                if (click.Item.GridEXRow != null && click.Item.GridEXRow.Internal.InternalRowType == InternalRowType.FilterRow)
+                if (click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF.InternalRowType == InternalRowType.FilterRow)
 				{
 					return MoveToColumn(-2,click.Column, loseFocus);
 				}else
@@ -1253,10 +1253,10 @@ set{this.cjc = value ;}
                 editControl.KeyPress -= new KeyPressEventHandler(EditControl_KeyPress);
                 editControl.KeyDown -= new KeyEventHandler(EditControl_KeyDown);
                 editControl.KeyUp -= new KeyEventHandler(EditControl_KeyUp);
-                editControl.MouseDown -= new MouseEventHandler(EditControl_MouseDown) ;
-                editControl.MouseUp -= new MouseEventHandler(EditControl_MouseUp);
-                editControl.MouseMove -= new MouseEventHandler(EditControl_MouseMove);
-                editControl.Click -= new EventHandler(EditControl_Click);
+                editControl.MouseDown -= new MouseEventHandler(onMouseDown) ;
+                editControl.MouseUp -= new MouseEventHandler(onMouseUp);
+                editControl.MouseMove -= new MouseEventHandler(onMouseMove);
+                editControl.Click -= new EventHandler(onClick);
 	            editControl.DoubleClick -= new EventHandler(EditControl_DoubleClick);
             }
         }
@@ -1281,9 +1281,9 @@ set{this.cjc = value ;}
                 ciy.KeyPress += new KeyPressEventHandler(EditControl_KeyPress);
                 ciy.KeyDown += new KeyEventHandler(EditControl_KeyDown);
                 ciy.KeyUp += new KeyEventHandler(EditControl_KeyUp);
-                ciy.MouseDown += new MouseEventHandler(EditControl_MouseDown);
-                ciy.MouseUp += new MouseEventHandler(EditControl_MouseUp);
-                ciy.MouseMove += new MouseEventHandler(EditControl_MouseMove);
+                ciy.MouseDown += new MouseEventHandler(onMouseDown);
+                ciy.MouseUp += new MouseEventHandler(onMouseUp);
+                ciy.MouseMove += new MouseEventHandler(onMouseMove);
 
                 ciy.Click += new EventHandler(this.EditControl_Click);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);

@@ -412,5 +412,38 @@ namespace Janus.Windows.GridEX
 		{
 			return this.cgg == null ? null : this.cgg.ConfigurationInternal;
 		}
+	
+		/// <summary>
+		/// The wheel over an editor scrolls the grid.
+		/// </summary>
+		private void EditControl_MouseWheel(object sender, MouseEventArgs e)
+		{
+			this.OnMouseWheel(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+		}
+
+		/// <summary>
+		/// A key in the editor hides the cell tool tip.
+		/// </summary>
+		private void EditControl_OnKeyDown(object sender, EventArgs e)
+		{
+			this.J();
+		}
+
+		/// <summary>
+		/// Refuses a text that is not in the current column's value list when the column is
+		/// limited to it.
+		/// </summary>
+		private void EditControl_ValidateString(object sender, Janus.Windows.GridEX.EditControls.ValidateStringEventArgs e)
+		{
+			GridEXColumn column = this.cit;
+			if (column == null || !column.HasValueList || !column.LimitToList || e.Text == null || e.Text.Length == 0)
+				return;
+			foreach (GridEXValueListItem item in column.ValueList)
+			{
+				if (string.Compare(item.Text, e.Text, true) == 0)
+					return;
+			}
+			e.Cancel = true;
+		}
 	}
 }

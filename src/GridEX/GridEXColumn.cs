@@ -526,6 +526,14 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
+		private bool limitToList;
+
+		public bool LimitToList
+		{
+			get { return this.limitToList; }
+			set { this.limitToList = value; }
+		}
+
 		public GridEXValueListItemCollection ValueList
 		{
 			get
