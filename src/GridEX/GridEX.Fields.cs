@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX
 		private GridEXLayout cgk;
 		private GridEXLayout cgl;
 		private GridEXWatermarkImage cgq;
-		private GridEXBuiltInTextList cpo;
+		internal GridEXBuiltInTextList cpo;
 		private ControlStyle cld;
 		private ArrayList cfy;
 		private IDisposable cfx;

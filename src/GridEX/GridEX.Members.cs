@@ -445,5 +445,14 @@ namespace Janus.Windows.GridEX
 			}
 			e.Cancel = true;
 		}
+	
+		private GridEXLayoutManager layoutManager;
+
+		internal GridEXLayoutManager GetLayoutManager()
+		{
+			if (this.layoutManager == null)
+				this.layoutManager = new GridEXLayoutManager(this);
+			return this.layoutManager;
+		}
 	}
 }

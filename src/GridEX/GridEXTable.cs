@@ -205,6 +205,21 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether table is this table or one of its descendants.
 		/// </summary>
+		private HeaderSelector headerSelector;
+
+		/// <summary>
+		/// The check box over the table's selector column header.
+		/// </summary>
+		internal HeaderSelector HeaderSelector
+		{
+			get
+			{
+				if (this.headerSelector == null)
+					this.headerSelector = new HeaderSelector(this.GridEX, this);
+				return this.headerSelector;
+			}
+		}
+
 		internal bool gva(GridEXTable table)
 		{
 			return table == this || this.IsParentOf(table);
@@ -917,6 +932,7 @@ namespace Janus.Windows.GridEX
 					continue;
 				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
 				item.SetMargins(column);
+				item.Format = new LayoutFormat(this.GetGridLines());
 				layout.byx.Add(item);
 				x += column.Width;
 			}

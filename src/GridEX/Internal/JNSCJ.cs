@@ -20,6 +20,21 @@ namespace Janus.Windows.GridEX.Internal
 		internal GridEXRow bze;
 		internal int e = GridEX.emptyCurrentRow;
 
+		/// <summary>
+		/// Whether the row draws a top border (the first row under the headers).
+		/// </summary>
+		internal bool DrawTopBorder;
+
+		internal LayoutRowType RowType
+		{
+			get { return this.bzc; }
+		}
+
+		internal Rectangle GetRowRect()
+		{
+			return this.bzd;
+		}
+
 		internal JNSCJ(GridEXTable table, LayoutRowType type)
 		{
 			this.byy = table;

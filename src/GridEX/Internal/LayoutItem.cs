@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX.Internal
                     StringFormat sf = this.Column.GetCellFormat(appearance, this.Column.HeaderAlignment);
                     if (this.Column.WordWrap || this.Column.ColumnType == ColumnType.BoundImage)
                     {
-                        if (appearance.LineAlignment == StringAlignment.Near)
+                        if (appearance.LineAlignment == TextAlignment.Near)
                             sf.LineAlignment = StringAlignment.Near;
                     }
                     return sf;
@@ -752,9 +752,9 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner is LayoutRow)
+                        if (this.Owner is JNSCJ)
                         {
-                            LayoutRow owner = (LayoutRow)this.Owner;
+                            JNSCJ owner = (JNSCJ)this.Owner;
                             if (owner.RowType == LayoutRowType.EmptyRow)
                                 return EncodedText.Decode("");
                         }
@@ -828,9 +828,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                if (this.Owner is LayoutRow)
+                if (this.Owner is JNSCJ)
                 {
-                    LayoutRow owner = (LayoutRow)this.Owner;
+                    JNSCJ owner = (JNSCJ)this.Owner;
                     if (owner.DrawTopBorder == true && this.Bounds.Y == 0)
                     {
                         switch (this.ItemType)
@@ -890,9 +890,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -916,9 +916,9 @@ namespace Janus.Windows.GridEX.Internal
                                 return true;
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -970,9 +970,9 @@ namespace Janus.Windows.GridEX.Internal
                         {
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1003,9 +1003,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1076,13 +1076,13 @@ namespace Janus.Windows.GridEX.Internal
                 switch (this.ItemType)
                 {
                     case LayoutItemType.RowHeader:
-                        if (this.Owner is LayoutRow)
-                            if (((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow || ((LayoutRow)this.Owner).RowType == LayoutRowType.ColumnHeader)
+                        if (this.Owner is JNSCJ)
+                            if (((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow || ((JNSCJ)this.Owner).RowType == LayoutRowType.ColumnHeader)
                                 return false;
                         return true;
                     case LayoutItemType.Cell:
                     case LayoutItemType.EmptyCell:
-                        if (this.Owner is LayoutRow && ((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow)
+                        if (this.Owner is JNSCJ && ((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow)
                             return false;
                         return true;
                     case LayoutItemType.PreviewRow:
