@@ -1,15 +1,325 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class ChildTableRows
+	/// <summary>
+	/// The rows of one table under one parent row (the root row for the root table): the list of
+	/// records (RecordHelper) over the data source, and the new and filter rows of that list.
+	/// </summary>
+	internal class ChildTableRows : IInternalRow
 	{
+		private JNSBF parentRow;
+		private GridEXTable table;
+		private IList dataSource;
+		private JNSCT recordHelper;
+		private JNSBF newRow;
+		private JNSBF filterRow;
+		private int updating;
+		internal bool ResetRecords;
+
+		internal ChildTableRows(JNSBF parentRow, GridEXTable table, IList dataSource)
+		{
+			this.parentRow = parentRow;
+			this.table = table;
+			this.dataSource = dataSource;
+		}
+
+		public GridEXTable Table
+		{
+			get { return this.table; }
+		}
+
+		internal IList DataSource
+		{
+			get { return this.dataSource; }
+		}
+
+		/// <summary>
+		/// The list of records, made from the data source the first time it is asked for.
+		/// </summary>
+		internal JNSCT RecordHelper
+		{
+			get
+			{
+				if (this.recordHelper == null)
+				{
+					this.recordHelper = new JNSCT(this, this.dataSource);
+					if (this.table != null && this.table.SortKeys.Count > 0)
+						this.recordHelper.SortRows();
+				}
+				return this.recordHelper;
+			}
+		}
+
+		internal JNSCT FirstList
+		{
+			get { return this.RecordHelper; }
+		}
+
+		internal int RecordCount
+		{
+			get { return this.dataSource == null ? 0 : this.dataSource.Count; }
+		}
+
+		ChildTableRows IInternalRow.RowChildrenOwner
+		{
+			get { return this; }
+		}
+
+		JNSBF IInternalRow.RowListOwnerParentRow
+		{
+			get { return this.parentRow; }
+		}
+
+		void IInternalRow.SetRowList(JNSCT list)
+		{
+			this.recordHelper = list;
+		}
+
+		/// <summary>
+		/// The record at index of the list.
+		/// </summary>
+		internal JNSBF GetList(int index)
+		{
+			JNSCT list = this.RecordHelper;
+			return index >= 0 && index < list.Count ? list[index] : null;
+		}
+
+		internal JNSBF GetListByCount(int count)
+		{
+			return this.GetList(count - 1);
+		}
+
+		/// <summary>
+		/// The record whose data item is item.
+		/// </summary>
+		internal JNSBF GetListByItem(object item)
+		{
+			foreach (JNSBF row in this.RecordHelper)
+			{
+				if (object.Equals(row.Data, item))
+					return row;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The new-record row of list, made when the table shows one.
+		/// </summary>
+		internal JNSBF GetNewRow(JNSCT list)
+		{
+			if (this.table == null || !this.table.HasAddNewOption)
+				return null;
+			if (this.newRow == null)
+				this.newRow = new JNSBF(list, -1, InternalRowType.NewRecord, false, null);
+			return this.newRow;
+		}
+
+		/// <summary>
+		/// The filter row of the root list when the grid filters.
+		/// </summary>
+		internal JNSBF GetFilterRow(JNSCT list)
+		{
+			GridEX grid = this.table == null ? null : this.table.GridEX;
+			if (grid == null || grid.FilterMode == FilterMode.None || !this.table.IsRootTable)
+				return null;
+			if (this.filterRow == null)
+				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+			return this.filterRow;
+		}
+
+		/// <summary>
+		/// Whether list is the last list of its parent (the last group or the only list).
+		/// </summary>
+		internal bool IsLastOwner(JNSCT list)
+		{
+			return list == this.recordHelper;
+		}
+
+		/// <summary>
+		/// Adds a new item to the data source and gives its record.
+		/// </summary>
+		internal object NewItem()
+		{
+			IBindingList bindingList = this.dataSource as IBindingList;
+			if (bindingList != null && bindingList.AllowNew)
+				return bindingList.AddNew();
+			return null;
+		}
+
+		/// <summary>
+		/// Builds the list again from the data source (after a filter change, a sort or an edit).
+		/// </summary>
+		internal void Update(bool filterApplied)
+		{
+			if (this.updating > 0)
+				return;
+			this.Close();
+		}
+
+		internal void SetExpandableValues()
+		{
+			if (this.recordHelper != null)
+				this.recordHelper.Expand();
+		}
+
+		internal void PrepareForChange()
+		{
+			this.newRow = null;
+		}
+
+		internal void ChangeListParent(GridEXTable table)
+		{
+			this.table = table;
+			this.Close();
+		}
+
+		internal void UpdateLimit()
+		{
+		}
+
+		internal void ResetRecordsCount()
+		{
+			this.ResetRecords = false;
+		}
+
+		internal void ResetGroupRecordsCount()
+		{
+			this.ResetRecords = false;
+		}
+
+		internal void OnRowRemoved()
+		{
+			this.ResetRecords = true;
+		}
+
+		internal void BeginUpdate()
+		{
+			this.updating++;
+		}
+
+		internal void EndUpdate()
+		{
+			if (this.updating > 0)
+				this.updating--;
+		}
+
+		/// <summary>
+		/// Drops the list; it is made again when asked for.
+		/// </summary>
+		internal void Close()
+		{
+			if (this.recordHelper != null)
+				this.recordHelper.Clear();
+			this.recordHelper = null;
+		}
+
+		/// <summary>
+		/// Builds the list again after a record was added to the data source.
+		/// </summary>
+		internal void grh()
+		{
+			this.Close();
+		}
+
+		/// <summary>
+		/// The record of dataRow in the list.
+		/// </summary>
+		internal JNSBF gro(object dataRow)
+		{
+			return this.GetListByItem(dataRow);
+		}
+
+		internal void ReconstructManager()
+		{
+			this.Close();
+		}
+	}
+
+	/// <summary>
+	/// The child table rows of a record: one ChildTableRows per child table of its table, made
+	/// over the record's related lists.
+	/// </summary>
+	internal class ChildTableRowsCollection : IEnumerable
+	{
+		private JNSBF row;
+		private ChildTableRows[] tables;
+		private GridEXChildTableCollection childTables;
+
+		internal ChildTableRowsCollection(JNSBF row, GridEXChildTableCollection childTables)
+		{
+			this.row = row;
+			this.childTables = childTables;
+			this.tables = new ChildTableRows[childTables.Count];
+		}
+
+		internal int Count
+		{
+			get { return this.tables.Length; }
+		}
+
+		internal ChildTableRows GetTable(int index)
+		{
+			if (index < 0 || index >= this.tables.Length)
+				return null;
+			if (this.tables[index] == null)
+			{
+				GridEXTable table = this.childTables[index];
+				this.tables[index] = new ChildTableRows(this.row, table, this.GetChildList(table));
+			}
+			return this.tables[index];
+		}
+
+		internal ChildTableRows GetTable(GridEXTable table)
+		{
+			for (int i = 0; i < this.tables.Length; i++)
+			{
+				if (this.childTables[i] == table)
+					return this.GetTable(i);
+			}
+			return null;
+		}
+
+		internal void SetAt(int index, ChildTableRows rows)
+		{
+			this.tables[index] = rows;
+		}
+
+		internal void Close()
+		{
+			foreach (ChildTableRows rows in this.tables)
+			{
+				if (rows != null)
+					rows.Close();
+			}
+		}
+
+		/// <summary>
+		/// The related list of the record for table: the property named by the table's data
+		/// member on the record's data item.
+		/// </summary>
+		private IList GetChildList(GridEXTable table)
+		{
+			object data = this.row.Data;
+			if (data == null || table == null)
+				return null;
+			PropertyDescriptor property = TypeDescriptor.GetProperties(data).Find(table.DataMember, true);
+			if (property == null)
+				return null;
+			object value = property.GetValue(data);
+			if (value is IListSource)
+				return ((IListSource)value).GetList();
+			return value as IList;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			for (int i = 0; i < this.tables.Length; i++)
+				this.GetTable(i);
+			return this.tables.GetEnumerator();
+		}
 	}
 }

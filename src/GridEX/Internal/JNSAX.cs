@@ -60,6 +60,9 @@ namespace Janus.Windows.GridEX.Internal
 			if (this.rows != null)
 				this.rows.Release();
 			this.rows = new JNSCU(this);
+			GridEXTable root = this.gridEX == null ? null : this.gridEX.RootTable;
+			IList list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
+			this.rows.rootRow.SetParentRowOwner(new ChildTableRows(this.rows.rootRow, root, list));
 			if (this.bindingDataSource != null)
 				this.rows.MakeList(this.bindingDataSource);
 			else
@@ -81,14 +84,11 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// Adds a new item to the bound list for a new-record row and gives the row its data.
+		/// Loads the child lists of row. They are made from the row's related lists the first
+		/// time a child table asks for them, so nothing needs reading here.
 		/// </summary>
 		internal void InsertListItem(JNSBF row)
 		{
-			if (this.bindingDataSource == null)
-				return;
-			this.bindingDataSource.AddNew();
-			row.SetDataRow(this.bindingDataSource.Current);
 		}
 
 		public void Dispose()
