@@ -44,7 +44,7 @@ namespace Janus.Windows.GridEX
                 if (IsFilteredOut(element))
                     continue;
 
-                Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
+                Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                 if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                     continue;
@@ -70,7 +70,7 @@ namespace Janus.Windows.GridEX
                     if (!IsFilteredOut(element))
                         continue;
 
-                    Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
+                    Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
@@ -215,7 +215,7 @@ namespace Janus.Windows.GridEX
 
             if (cjl)
             {
-                if (AppearanceManager.Instance.Painter.IsOffice2003)
+                if ((this.VisualStyle == VisualStyle.Office2003))
                 {
                     Color c = AppearanceManager.Instance.Painter.ColorTable.GetColor(GridColors.Gridline);
 
@@ -305,7 +305,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
 
-                Refresh(cis);
+                invalidateRow(cis);
                 RefreshFocusRect();
                 
                 return;
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 
                 base.OnLostFocus(e);
 
-                Refresh(cis);
+                invalidateRow(cis);
 
                 RefreshFocusRect();
             }
@@ -414,12 +414,12 @@ namespace Janus.Windows.GridEX
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
-                            Rectangle childElementRect1 = CalcBounds(child.Position, child.Size);
+                            Rectangle childElementRect1 = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, childElementRect1, Rectangle.Empty);
                             break;
                         case LayoutItemType.GroupByBoxTableHeader:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
-                            Rectangle childElementRect = CalcBounds(child.Position, child.Size);
+                            Rectangle childElementRect = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, fo);
                             fo.Dispose();
                             break;
@@ -521,14 +521,36 @@ namespace Janus.Windows.GridEX
 
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
-            Rectangle elementRect = CalcBounds(element.Position, element.Size);
+            Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
             PaintElement(g, element, fo, elementRect);
         }
 
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
-            PaintElement(g, element, fo, elementRect);
+            // The screen's painting: the same order as the print painting below, with the
+            // screen's colours (it called itself here and never painted).
+            JNSAZ colors = this.GetScreenColorScheme();
+            JNSBJ element2 = colors.GetCellPainter(element);
+            bool customDraw = false;
+            if (RaiseDrawGridAreaEvent(element))
+            {
+                Font localFont = (Font)element2.GetFont(fo).Clone();
+                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element2.GetStringFormat(element, fo), element, this);
+                e.Painter = element2;
+                OnDrawGridArea(e);
+                localFont.Dispose();
+                if (e.Handled)
+                    customDraw = true;
+            }
+            if (!customDraw)
+                element2.PaintBackground(g, element, fo, elementRect, element.IsHot, element.IsPressed);
+            Rectangle innerRect = element2.GetForegroundRect(elementRect, element, fo);
+            if (!customDraw)
+                element2.PaintForeground(g, element, fo, innerRect, element.IsHot, element.IsPressed);
+            element2.PaintAddornments(g, element, fo, elementRect);
+            element2.LineStyle = colors.LineStyle;
+            element2.PaintGridlines(g, element, elementRect);
         }
 
         internal Rectangle AdjustElementRectangle(GridEXPrintDocument gridEXPrintDocument, Rectangle r)
@@ -770,7 +792,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            Rectangle rect = CalcBounds(chy.Position, chy.Size);
+            Rectangle rect = CalcBounds(chy.Bounds, chy.ExtendsOverColumns);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -839,7 +861,7 @@ namespace Janus.Windows.GridEX
 
                 if (columnElement != null)
                 {
-                    rect = CalcBounds(columnElement.Position, columnElement.Size);
+                    rect = CalcBounds(columnElement.Bounds, columnElement.ExtendsOverColumns);
 
                     if (columnElement.NoRightGridLine())
                     {
@@ -882,7 +904,7 @@ namespace Janus.Windows.GridEX
             {
                 System.Drawing.Pen pen;
 
-                if (AppearanceManager.Instance.ActivePainter.VisualStyle == VisualStyle.Office2003)
+                if (this.VisualStyle == VisualStyle.Office2003)
                     pen = new System.Drawing.Pen(AppearanceManager.Instance.ActivePainter.ColorTable.GetColor(GridColors.HotElementBorder));
                 else
                     pen = new System.Drawing.Pen(cmg.BackColor);
@@ -1101,7 +1123,7 @@ namespace Janus.Windows.GridEX
             // MouseDownElement must not be null here. The release counts only when the mouse comes
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
-            if (CalcBounds(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
+            if (CalcBounds(MouseDownElement.Bounds, MouseDownElement.ExtendsOverColumns).Contains(e.X, e.Y)
                  && MouseDownElement.IsEnabled)
             {
                 MouseDownElement.IsPressed = false;

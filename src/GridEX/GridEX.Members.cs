@@ -454,5 +454,21 @@ namespace Janus.Windows.GridEX
 				this.layoutManager = new GridEXLayoutManager(this);
 			return this.layoutManager;
 		}
+	
+		private JNSAZ screenColors;
+
+		/// <summary>
+		/// The colours items are painted with on screen: the grid's font, grid line colour and
+		/// line style.
+		/// </summary>
+		private JNSAZ GetScreenColorScheme()
+		{
+			if (this.screenColors == null)
+				this.screenColors = new JNSAZ();
+			this.screenColors.Font = this.Font;
+			this.screenColors.GridLineColor = this.ckl.IsEmpty ? SystemColors.ControlDark : this.ckl;
+			this.screenColors.LineStyle = this.ckn == GridLineStyle.Default ? GridLineStyle.Solid : this.ckn;
+			return this.screenColors;
+		}
 	}
 }

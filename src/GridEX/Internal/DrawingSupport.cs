@@ -17,6 +17,11 @@ namespace Janus.Windows.GridEX.Internal
 			image.MakeTransparent();
 			return image;
 		}
+
+		internal static StringFormat GetStringFormat(GridEXFormatStyle style)
+		{
+			return JNSBA.CreateStringFormat(style);
+		}
 	}
 
 	/// <summary>

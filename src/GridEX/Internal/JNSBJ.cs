@@ -1,15 +1,151 @@
 using System;
-using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Janus.Windows.Common;
-using Janus.Windows.Common.Layouts;
-using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.Internal
 {
+	/// <summary>
+	/// Paints one layout item in the classic look: its background from the style, its text or
+	/// check box or image, its adornments (the sort glyph of a header, the buttons of a cell) and
+	/// its grid lines.
+	/// </summary>
 	internal class JNSBJ
 	{
+		internal GridLineStyle LineStyle = GridLineStyle.Solid;
+		private JNSAZ scheme;
+
+		internal JNSBJ(JNSAZ scheme)
+		{
+			this.scheme = scheme;
+		}
+
+		private static bool IsHeader(JNSCK element)
+		{
+			switch (element.ItemType)
+			{
+				case LayoutItemType.ColumnHeader:
+				case LayoutItemType.ColumnSetHeader:
+				case LayoutItemType.EmptyHeader:
+				case LayoutItemType.RowHeader:
+				case LayoutItemType.GroupByBoxHeader:
+				case LayoutItemType.TableHeader:
+				case LayoutItemType.CardHeader:
+				case LayoutItemType.CardCaption:
+					return true;
+			}
+			return false;
+		}
+
+		internal Font GetFont(GridEXFormatStyle style)
+		{
+			return style.GetFont(this.scheme.Font);
+		}
+
+		internal StringFormat GetStringFormat(JNSCK element, GridEXFormatStyle style)
+		{
+			return element.GetStringFormat(style);
+		}
+
+		/// <summary>
+		/// The rectangle the content is drawn in: the item less its margins and borders.
+		/// </summary>
+		internal Rectangle GetForegroundRect(Rectangle rect, JNSCK element, GridEXFormatStyle style)
+		{
+			Rectangle r = element.ApplyMarginsAndBorders(rect, false);
+			r.Inflate(-2, 0);
+			return r;
+		}
+
+		internal void PaintBackground(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
+		{
+			if (rect.Width <= 0 || rect.Height <= 0)
+				return;
+			if (IsHeader(element) || element.ItemType == LayoutItemType.GroupByBoxBackground)
+			{
+				Color back = style.BackColor.IsEmpty ? SystemColors.Control : style.BackColor;
+				using (Brush brush = new SolidBrush(back))
+					g.FillRectangle(brush, rect);
+				if (element.ItemType != LayoutItemType.GroupByBoxBackground)
+					ControlPaint.DrawBorder3D(g, rect, element.IsPressed ? Border3DStyle.SunkenOuter : Border3DStyle.RaisedInner);
+				return;
+			}
+			g.FillRectangle(style.GetBackBrush(rect), rect);
+		}
+
+		internal void PaintForeground(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
+		{
+			if (rect.Width <= 0 || rect.Height <= 0)
+				return;
+			if (element.Column != null && element.Column.ColumnType == ColumnType.CheckBox && element.ItemType == LayoutItemType.Cell)
+			{
+				element.DrawCheckBox(g, rect, false);
+				return;
+			}
+			string text = element.Text;
+			if (text == null || text.Length == 0)
+				return;
+			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
+			using (StringFormat format = this.GetStringFormat(element, style))
+				g.DrawString(text, this.GetFont(style), brush, rect, format);
+		}
+
+		/// <summary>
+		/// Draws the sort glyph of a sorted column's header.
+		/// </summary>
+		internal void PaintAddornments(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect)
+		{
+			if (element.ItemType != LayoutItemType.ColumnHeader || element.Column == null || element.Column.SortOrder == SortOrder.None)
+				return;
+			int size = 4;
+			int cx = rect.Right - 10;
+			int cy = rect.Top + rect.Height / 2;
+			if (cx - size < rect.Left)
+				return;
+			Point[] glyph = element.Column.SortOrder == SortOrder.Ascending
+				? new Point[] { new Point(cx - size, cy + size / 2), new Point(cx + size, cy + size / 2), new Point(cx, cy - size / 2) }
+				: new Point[] { new Point(cx - size, cy - size / 2), new Point(cx + size, cy - size / 2), new Point(cx, cy + size / 2) };
+			g.FillPolygon(SystemBrushes.ControlDark, glyph);
+		}
+
+		/// <summary>
+		/// Draws the right and bottom grid lines of a cell as the item's borders allow.
+		/// </summary>
+		internal void PaintGridlines(Graphics g, JNSCK element, Rectangle rect)
+		{
+			if (IsHeader(element) || rect.Width <= 0 || rect.Height <= 0)
+				return;
+			using (Pen pen = new Pen(this.scheme.GridLineColor))
+			{
+				if (this.LineStyle == GridLineStyle.SmallDots)
+					pen.DashStyle = DashStyle.Dot;
+				if (element.HasRightBorder)
+					g.DrawLine(pen, rect.Right - 1, rect.Top, rect.Right - 1, rect.Bottom - 1);
+				if (element.HasBottomBorder)
+					g.DrawLine(pen, rect.Left, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The colours and painters items are drawn with (the screen's, or a print document's).
+	/// </summary>
+	internal class JNSAZ
+	{
+		private JNSBJ painter;
+		internal bool UseFilterRowBackColor;
+		internal GridLineStyle LineStyle = GridLineStyle.Solid;
+		internal Font Font = Control.DefaultFont;
+		internal Color GridLineColor = SystemColors.ControlDark;
+
+		internal JNSAZ()
+		{
+			this.painter = new JNSBJ(this);
+		}
+
+		internal JNSBJ GetCellPainter(JNSCK element)
+		{
+			return this.painter;
+		}
 	}
 }
