@@ -945,7 +945,7 @@ namespace Janus.Windows.GridEX
 				RemoveSelection(record.Position);
 			if (cis != null && cis.JNSBF == record)
 			{
-				EndEditing(false);
+				AcceptEdit(false);
 				currentRemoved = true;
 				SetCurrentRow(null);
 				nullValues = null;
@@ -1054,7 +1054,7 @@ namespace Janus.Windows.GridEX
 			if (refreshCurrent)
 			{
 				if (this.EditMode == EditMode.EditOff)
-					EndEditing(false);
+					AcceptEdit(false);
 				if (!cis.IsLoaded)
 				{
 					SetCurrentRow(null);
@@ -1129,7 +1129,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
@@ -1160,7 +1160,7 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
 				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
@@ -1234,7 +1234,7 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle newStyle = null;
 
-			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{

@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
-            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument);
+            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument.FormatStyle);
 
             JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
@@ -592,10 +592,10 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.NewRowSeparator:
                     case LayoutItemType.TotalRowSeparator:
-                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.GroupIndent:
-                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.Connector:
                     case LayoutItemType.GroupByBoxConnector:

@@ -112,6 +112,32 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
+		/// Whether no value of the style is set.
+		/// </summary>
+		[Browsable(false)]
+		public bool IsEmpty
+		{
+			get
+			{
+				return this.backColor.IsEmpty && this.foreColor.IsEmpty && this.font == null && this.fontBold == TriState.Empty
+					&& this.textAlignment == TextAlignment.Empty && this.lineAlignment == TextAlignment.Empty
+					&& this.imageHorizontalAlignment == ImageHorizontalAlignment.Empty && this.appearance == Appearance.Empty;
+			}
+		}
+
+		/// <summary>
+		/// This style over parent for the given look; without a theme the look adds nothing.
+		/// </summary>
+		internal GridEXFormatStyle CreateGradientFormatStyle(GridEXFormatStyle parent, bool themeForced, string colorScheme, VisualStyle visualStyle)
+		{
+			if (parent == null)
+				return this.Combine(null);
+			GridEXFormatStyle style = parent.Combine(this);
+			style.cxh = this.cxh;
+			return style;
+		}
+
+		/// <summary>
 		/// A new style holding this style's values with the set values of formatStyle over them.
 		/// </summary>
 		/// <summary>
