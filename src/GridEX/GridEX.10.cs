@@ -513,7 +513,7 @@ set{this.cjc = value ;}
         {
             if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF != null )
             {
-                if (click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF.InternalRowType == InternalRowType.FilterRow)
+                if (click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF.RowType == InternalRowType.FilterRow)
 				{
 					return MoveToColumn(-2,click.Column, loseFocus);
 				}else

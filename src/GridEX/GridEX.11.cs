@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX
                                     JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
                                     if (addedRow != null)
                                     {
-                                        addedRow.g(isChecked);
+                                        addedRow.SetCheckState(isChecked);
                                     }
                                 }
                                 cje = false;
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     cga.PositionChanged -= new EventHandler(a);
-                    newRow = row.JNSBF.gpa();
+                    newRow = row.JNSBF.GetNewRow();
                     int position = manager.Position;
                     row.JNSBF.a(position);
                     cga.PositionChanged += new EventHandler(a);
@@ -1412,7 +1412,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    row = cis.JNSBF.gpz();
+                    row = cis.JNSBF.GetNextRow();
                 }
             }
             else
@@ -1447,7 +1447,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = null;
             if (cis != null)
             {
-                row = cis.JNSBF.gpw();
+                row = cis.JNSBF.GetPreviousRow();
             }
             else
             {

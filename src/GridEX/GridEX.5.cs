@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.g())
+						if (item.Owner.bze.JNSBF.Checked)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -461,7 +461,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.g())
+						if (item.Owner.bze.JNSBF.Checked)
 						{
 							this.removeSelectionPosition(this.Row);
 						}

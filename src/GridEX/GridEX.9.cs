@@ -467,7 +467,7 @@ namespace Janus.Windows.GridEX
 
                 GridEXSelectedItem item = null;
 
-                if (row.g() == false) {
+                if (row.Checked == false) {
                     item = new GridEXSelectedItem(this, row);
                     row.e(true);
 

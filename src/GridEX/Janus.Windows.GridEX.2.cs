@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
                         }
                         if ((column.ValueList != null) && column.ValueList.ReplaceValues)
                         {
-                            GridEXValueListItem item = column.ValueList[logicalRow.RawGroupValue];
+                            GridEXValueListItem item = column.ValueList[logicalRow.GroupValue];
                             if (item != null)
                             {
                                 if (item.Image != null)
@@ -201,7 +201,7 @@ namespace Janus.Windows.GridEX
                         }
                         else if ((column.DropDown != null) && column.DropDown.ReplaceValues)
                         {
-                            this.groupImage = column.DropDown.GetImage(logicalRow.RawGroupValue);
+                            this.groupImage = column.DropDown.GetImage(logicalRow.GroupValue);
                         }
                     }
                 }
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
             {
                 if (this.rowType == RowType.Record)
                 {
-                    return (this.logicalRow.LogicalIndex + 1);
+                    return (this.logicalRow.ListIndex + 1);
                 }
                 return -1;
             }
@@ -752,7 +752,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.IsVisible)
                     {
-                        return this.logicalRow.ExpandablePosition;
+                        return this.logicalRow.Position;
                     }
                     return -1;
                 }
@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                return this.logicalRow.HierarchicalExpanded;
+                return this.logicalRow.Expanded;
             }
             set
             {

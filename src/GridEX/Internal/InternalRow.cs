@@ -2636,6 +2636,326 @@ namespace Janus.Windows.GridEX.Internal
             return rowsOwner as JNSCT;
         }
 
+        #region Tree operations the row manager runs from the root
+
+        internal bool IsSelected;
+        internal object AggregateCache;
+        private GridEXTable[] displayedTables;
+
+        /// <summary>
+        /// Groups the rows of table's lists under this row by the table's groups.
+        /// </summary>
+        internal void AddGroupHeaders(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null && table.Groups.Count > 0)
+                list.SortRowsByParent();
+        }
+
+        internal void RemoveUnfilteredRows(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+                list.RemoveUnfilteredRows();
+        }
+
+        /// <summary>
+        /// Takes out of the lists under this row the records the table's filter leaves out.
+        /// </summary>
+        internal void HideFilteredRows(GridEXTable table, int level)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list == null || list.Table == null)
+                return;
+            GridEXFilterCondition condition = list.Table.FilterCondition;
+            if (condition == null)
+                return;
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                JNSBF row = list[i];
+                if (row.RowType == InternalRowType.Record && !condition.a(row))
+                    list.RemoveAt(i);
+            }
+        }
+
+        /// <summary>
+        /// Builds the lists under this row again from their data and filters them anew.
+        /// </summary>
+        internal void RedisplayUnfilteredRows(GridEXTable table, int level)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+            JNSCT list = GetInnerList(0);
+            if (list != null && list.Table != null && list.Table.Groups.Count > 0)
+                list.SortRowsByParent();
+            HideFilteredRows(table, level);
+        }
+
+        internal void RemoveEmptyLists(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.RemoveEmptyLists();
+        }
+
+        internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.PruneParentsWithoutChildrenOfThisTable(table);
+        }
+
+        internal JNSBF SearchRow(int parentIndex)
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? null : list.SearchRow(parentIndex);
+        }
+
+        internal JNSBF GetRowAtParentIndex(int parentIndex)
+        {
+            return SearchRow(parentIndex);
+        }
+
+        /// <summary>
+        /// The number of rows in the root list.
+        /// </summary>
+        internal int GetDisplayedChildRowCount()
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? 0 : list.Count;
+        }
+
+        internal void OnSortValueChanged()
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+            {
+                if (list.Table != null && list.Table.Groups.Count > 0)
+                    list.SortRowsByParent();
+                else
+                    list.SortRows();
+            }
+        }
+
+        internal void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+        }
+
+        /// <summary>
+        /// Adds the rows under this row, depth first, with their children.
+        /// </summary>
+        internal void PopulateHierarchicalArrayList(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables)
+                    row.PopulateHierarchicalArrayList(list);
+            }
+        }
+
+        /// <summary>
+        /// Adds the rows shown: the rows under this row, and under each expanded row its rows.
+        /// </summary>
+        internal void PopulateExpandedItems(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.Expanded && (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables))
+                    row.PopulateExpandedItems(list);
+            }
+        }
+
+        internal object GetSharedListDataSource(object view)
+        {
+            return GetRowChildList(view);
+        }
+
+        internal CurrencyManager GetBindingManager(GridEXTable table)
+        {
+            return CurrencyManager;
+        }
+
+        internal CurrencyManager CurrencyManager
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.BindingDataSource;
+            }
+        }
+
+        internal JNSBF LastRow
+        {
+            get
+            {
+                JNSCT list = GetInnerList(0);
+                return list == null || list.Count == 0 ? null : list[list.Count - 1];
+            }
+        }
+
+        internal void ShowChildTableRows(GridEXTable table)
+        {
+            ExpandRows(table);
+        }
+
+        internal void HideChildTableRows(GridEXTable table)
+        {
+            CollapseRows(table);
+        }
+
+        internal void Expand()
+        {
+            Expanded = true;
+        }
+
+        internal void SetOwnerList(JNSCT list)
+        {
+            SetRowList(list);
+        }
+
+        internal void SetTables(GridEXTable[] tables)
+        {
+            displayedTables = tables;
+        }
+
+        internal void ReleaseGroupData()
+        {
+            GroupValue = null;
+            GroupValues = null;
+        }
+
+        /// <summary>
+        /// Whether the row is shown: no collapsed row above it.
+        /// </summary>
+        internal bool inTopGroupArea()
+        {
+            for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+            {
+                if (!parent.Expanded)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Whether the row is not a group row (so it is selected with its records).
+        /// </summary>
+        internal bool inNoneGroupArea()
+        {
+            return RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.GroupTotalRow;
+        }
+
+        internal void ProceedWithExpansionPlus()
+        {
+            ExpandParentRows();
+        }
+
+        internal bool IsDataBoundRow
+        {
+            get { return Data != null; }
+        }
+
+        internal JNSBF GetRecordInternal()
+        {
+            return RowType == InternalRowType.Record || RowType == InternalRowType.NewRecord ? this : null;
+        }
+
+        internal void InvalidateExpansionInfo()
+        {
+        }
+
+        internal void InvalidateRowInternal(bool all)
+        {
+            GridEX grid = Table == null ? null : Table.GridEX;
+            if (grid != null)
+                grid.InvalidateRecords();
+        }
+
+        internal ArrayList GetChildRecords()
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetChildRecordsForTable(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        internal ArrayList GetRecordsForTotals(InternalRowType rowType)
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetGroupChildren(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        /// <summary>
+        /// The rows under this row for each tree level are found in its lists; these per-level
+        /// rows are not kept, so there is none.
+        /// </summary>
+        internal JNSBF GetTotalRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupTotalsRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupHeaderRow(int level)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// All lists of table under this row.
+        /// </summary>
+        internal ArrayList GetAllOwnerLists(GridEXTable table)
+        {
+            ArrayList lists = new ArrayList();
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+            {
+                lists.Add(list);
+                foreach (JNSBF row in list)
+                {
+                    if (row.RowType == InternalRowType.GroupHeaderRow)
+                        lists.AddRange(row.GetAllOwnerLists(table));
+                }
+            }
+            return lists;
+        }
+
+        /// <summary>
+        /// Whether a change of row concerns this row: it is the row or one of its parents.
+        /// </summary>
+        internal bool Affects(JNSBF row)
+        {
+            return row == this || (row != null && row.IsChildrenOf(this));
+        }
+
+        internal bool IsEmpty()
+        {
+            return Data == null;
+        }
+
+        #endregion
+
         internal RowConfiguration ConfigurationInternal
         {
             get

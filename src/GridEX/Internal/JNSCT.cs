@@ -377,7 +377,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
@@ -453,7 +453,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
