@@ -470,5 +470,15 @@ namespace Janus.Windows.GridEX
 			this.screenColors.LineStyle = this.ckn == GridLineStyle.Default ? GridLineStyle.Solid : this.ckn;
 			return this.screenColors;
 		}
+	
+		internal void OnRowExpanded(JNSBF row)
+		{
+			this.OnRowExpanded(new RowActionEventArgs(this.g(row)));
+		}
+
+		internal void OnRowCollapsed(JNSBF row)
+		{
+			this.OnRowCollapsed(new RowActionEventArgs(this.g(row)));
+		}
 	}
 }

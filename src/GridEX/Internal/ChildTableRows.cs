@@ -54,9 +54,12 @@ namespace Janus.Windows.GridEX.Internal
 			}
 		}
 
-		internal JNSCT FirstList
+		/// <summary>
+		/// The first row of the list.
+		/// </summary>
+		internal JNSBF FirstList
 		{
-			get { return this.RecordHelper; }
+			get { return this.GetList(0); }
 		}
 
 		internal int RecordCount

@@ -177,4 +177,16 @@ namespace Janus.Windows.GridEX.Internal
 			this.HeaderSelectors = new HeaderSelectorCollection(null);
 		}
 	}
+
+	/// <summary>
+	/// Orders rows for deletion: the highest data index first, so removing a row leaves the
+	/// indices of the rows still to remove unchanged.
+	/// </summary>
+	internal class InternalRowComparer : IComparer
+	{
+		public int Compare(object x, object y)
+		{
+			return ((JNSBF)y).BoundIndex.CompareTo(((JNSBF)x).BoundIndex);
+		}
+	}
 }

@@ -1662,10 +1662,10 @@ namespace Janus.Windows.GridEX.Internal
 				int rowIndex = Position;
 				if (rowIndex == -1)
 					return null;
-				RowManager helper = Table.GetRowManager();
-				if (rowIndex >= helper.Count - 1)
+				JNSCU helper = Table.GetRowManager();
+				if (rowIndex >= helper.b() - 1)
 					return null;
-				return helper.GetRow(rowIndex + 1);
+				return helper.a(rowIndex + 1);
 			}
 		} 
 		#endregion
@@ -1745,7 +1745,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal Object GetGroupValue(GridEXGroup	gridEXGroup)
 		{
 			// The cached formatting row is rebuilt when it belongs to another row.
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
 				FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 			}
@@ -1755,7 +1755,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region GetGroupDisplayValue
 		internal Object GetGroupDisplayValue(GridEXGroup gridEXGroup)
 		{
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
 				// A formatting row is needed only for unbound columns and for text-based
 				// intervals. Bound columns read their value straight from the data.
@@ -1947,7 +1947,7 @@ namespace Janus.Windows.GridEX.Internal
 
             if (rowList.isSorted)
 			{
-                IComparer comparer = new RowComparer(Table);
+                IComparer comparer = new JNSCV(Table);
 
                 JNSBF prevRow = null, nextRow = null;
 

@@ -371,6 +371,27 @@ namespace Janus.Windows.GridEX.Internal
         /// An index outside the list clears the current row instead of throwing. Because of that,
         /// CurrentItemIndex reads back as -1.
         /// </summary>
+        /// <summary>
+        /// The grid row a record is formatted with.
+        /// </summary>
+        internal GridEXRow GetFormatingGridEXRow(JNSBF row)
+        {
+            return this.GridEX.g(row);
+        }
+
+        /// <summary>
+        /// Lays the displayed rows out again after row changed (expanded or collapsed).
+        /// </summary>
+        internal void Refresh(JNSBF row)
+        {
+            this.MakeList();
+        }
+
+        internal void Invalidate()
+        {
+            this.GridEX.InvalidateRecords();
+        }
+
         #region Row cursor
         // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
         // the row under it (null past the end), c() its index and b() the number of rows.
