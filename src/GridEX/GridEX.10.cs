@@ -183,8 +183,8 @@ namespace Janus.Windows.GridEX
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
-                    if (i.JNSBF.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
-                        al.Add(i.JNSBF);
+                    if (i.rowData.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
+                        al.Add(i.rowData);
                 }
 				if (al.Count == 0) return;
                 CancelEventArgs cea = new CancelEventArgs(false);
@@ -297,7 +297,7 @@ namespace Janus.Windows.GridEX
                     }
                     this.SetUpdateFocusDataBinding();
                 }
-                this.SetDataChanged();
+                this.DataChanged = true;
 					this.EndUpdate ();
 
                  
@@ -547,7 +547,7 @@ set{this.cjc = value ;}
             if (recordIndex < 0)
             {
                 if (recordIndex == -2 && this.cjz != FilterMode.None)
-                    return GetFilterRow();
+                    return R();
                 if (recordIndex == -1 && IsNewRowVisible())
                     return g(cgg.ConfigurationInternal.GetRecord(-1));
                 return null;
@@ -668,7 +668,7 @@ set{this.cjc = value ;}
                 }
 
                 // A position where the new row cannot go is moved to the last record, cge-1.
-                if (!CanMoveAddNewRow(position) 
+                if (!CanMoveToRow(position) 
                     && position != GridEX.emptyCurrentRow )
 					position = this.cge - 1;
 				
@@ -726,7 +726,7 @@ set{this.cjc = value ;}
                             {
                                 HandleError(e, true);
                                 cje = false;
-                                this.OnPositionChanged(cga, EventArgs.Empty);
+                                this.a(cga, EventArgs.Empty);
                             }
                         }
                         cje = false;
@@ -899,7 +899,7 @@ set{this.cjc = value ;}
                                 string text = "";
                                 if (locale.ConvertedValue != null)
                                 {
-                                    text = JNSBA.ConvertToString(locale.ConvertedValue );
+                                    text = JNSBA.ToStringOrEmpty(locale.ConvertedValue );
                                 }
 
                                 // ciy is restored before NotInList so that a cancel leaves the
@@ -972,7 +972,7 @@ set{this.cjc = value ;}
 												}
 											}
 											else
-											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetFormatProvider());
+											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetCurrentCulture());
 										}
 									}
 									else
@@ -982,7 +982,7 @@ set{this.cjc = value ;}
 									}
 									else
 									{
-										convertedValue = JNSBA.ConvertValue(value, colType);
+										convertedValue = JNSBA.ConvertWithTypeConverter(value, colType);
 										if (convertedValue == null)
 										{
 											// Convert.ChangeType throws for pairs it cannot
@@ -1011,7 +1011,7 @@ set{this.cjc = value ;}
                                 {
                                     try
                                     {
-                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, Internal.InternalUtils.GetFormatProvider());
+                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, JNSBA.GetCurrentCulture());
                                         parseException = null;
                                     }
                                     catch { }
@@ -1176,7 +1176,7 @@ set{this.cjc = value ;}
                                     OnCellUpdated(
                                         new ColumnActionEventArgs(locale.Column));
                                 }
-                                this.SetDataChanged();
+                                this.DataChanged = true;
                             }
                             else
                             {
@@ -1214,7 +1214,7 @@ set{this.cjc = value ;}
         {
             ciy = null;
             if (base.ContainsFocus)
-                FocusGrid();
+                Focus();
             if (locale.Column.EditType == EditType.Custom)
             {
                 locale.RaiseCloseEditing();
@@ -1285,7 +1285,7 @@ set{this.cjc = value ;}
                 ciy.MouseUp += new MouseEventHandler(onMouseUp);
                 ciy.MouseMove += new MouseEventHandler(onMouseMove);
 
-                ciy.Click += new EventHandler(this.EditControl_Click);
+                ciy.Click += new EventHandler(this.onClick);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
             }
         }

@@ -480,5 +480,64 @@ namespace Janus.Windows.GridEX
 		{
 			this.OnRowCollapsed(new RowActionEventArgs(this.g(row)));
 		}
+	
+		private void MoveToFirstRecord(int position)
+		{
+			if (this.MoveToRow(position))
+				this.af();
+		}
+
+		/// <summary>
+		/// Expands the group row so its records show.
+		/// </summary>
+		private void ExpandInternalGroup(JNSBF row)
+		{
+			if (row == null)
+				return;
+			row.Expanded = true;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// A value picked from the editor's value list goes into the cell at once.
+		/// </summary>
+		private void ApplyValueListSelection()
+		{
+			this.AcceptEdit();
+		}
+
+		/// <summary>
+		/// The column to move to on row: the first visible selectable column of its table.
+		/// </summary>
+		private GridEXColumn GetDefaultColumnForRow(GridEXRow row)
+		{
+			if (row == null || row.Table == null)
+				return null;
+			foreach (GridEXColumn column in row.Table.Columns.GetColumnsInPosition())
+			{
+				if (column.Visible && column.Selectable)
+					return column;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The current column when it belongs to row's table, else the row's default column.
+		/// </summary>
+		private GridEXColumn GetCurrentColumnForRow(GridEXRow row)
+		{
+			if (this.cit != null && row != null && this.cit.Table == row.Table)
+				return this.cit;
+			return this.GetDefaultColumnForRow(row);
+		}
+
+		/// <summary>
+		/// A row that is not current shows the values its data source now holds.
+		/// </summary>
+		private void SetNonCurrentDataBound(GridEXRow row)
+		{
+			if (row != null && row != this.cis)
+				row.ClearCellCaches();
+		}
 	}
 }

@@ -659,6 +659,15 @@ namespace Janus.Windows.GridEX
 			descriptor.SetValue(dataRow, value);
 		}
 
+		/// <summary>
+		/// The type of the column's values in the data source (its property's type).
+		/// </summary>
+		internal Type GetTypeForDataSource(CurrencyManager currencyManager)
+		{
+			PropertyDescriptor descriptor = this.GetPropertyDescriptor();
+			return descriptor == null ? this.type : descriptor.PropertyType;
+		}
+
 		internal object GetEditValue(object dataRow)
 		{
 			PropertyDescriptor descriptor = this.GetPropertyDescriptor();

@@ -2862,6 +2862,14 @@ namespace Janus.Windows.GridEX.Internal
             ExpandParentRows();
         }
 
+        /// <summary>
+        /// Whether the record's grid row holds edits not yet written to the data source.
+        /// </summary>
+        internal bool HasChanges
+        {
+            get { return FormattingRow != null && FormattingRow.DataChanged; }
+        }
+
         internal bool IsDataBoundRow
         {
             get { return Data != null; }
