@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX
 							bool allChecked = false;
 							if (this.chy.Table == null)
 							{
-								allChecked = this.cgg.a().a();
+								allChecked = this.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
 								if (allChecked)
 								{
 									this.UnCheckAllRecords();
@@ -80,14 +80,14 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.AcceptEdit())
 							{
-								allChecked = this.chy.Table.a().d();
+								allChecked = this.chy.Table.HeaderSelector.IsChecked();
 								if (allChecked)
 								{
-									this.chy.Table.a().grq();
+									this.UnCheckAllRecords();
 								}
 								else
 								{
-									this.chy.Table.a().grp();
+									this.CheckAllRecords();
 								}
 							}
 							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
@@ -106,12 +106,12 @@ namespace Janus.Windows.GridEX
 				// landed on the header.
 				this.chy.IsPressed = false;
 				this.chy = null;
-				this.h(null);
+				this.MouseDownElement = null;
 				base.Invalidate();
 			}
 			if (this.chw != null)
 			{
-				JNSCK item = this.c(args.X, args.Y);
+				JNSCK item = this.GetColumnAtPoint(args.X, args.Y);
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
@@ -336,7 +336,7 @@ namespace Janus.Windows.GridEX
 				}
 				return true;
 			}
-			item = this.c(args.X, args.Y);
+			item = this.GetColumnAtPoint(args.X, args.Y);
 			if (item.IsButton)
 			{
 				this.BeginHeaderPress(args, item);
@@ -354,7 +354,7 @@ namespace Janus.Windows.GridEX
 			bool ensureVisible = false;
 			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.c(item.Owner.bze, item.Column))
+				if (!this.MoveToColumn(item.Owner.bze, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -382,7 +382,7 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
 					}
 				}
 				break;
@@ -441,7 +441,7 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(true, '\0', this.cpa && !item.c());
+						this.startEditing(true, '\0', this.cpa && !item.c());
 					}
 				}
 				break;
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
 						this.af();
 						if (item.Column == this.cit && button == MouseButtons.Left)
 						{
-							this.a(true, '\0', this.cpa && !item.c());
+							this.startEditing(true, '\0', this.cpa && !item.c());
 						}
 					}
 				}
@@ -544,7 +544,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			this.chy = item;
-			this.h(null);
+			this.MouseDownElement = null;
 			if (canDrag)
 			{
 				this.chz = 1;
@@ -836,7 +836,7 @@ namespace Janus.Windows.GridEX
 				// limit, and the same computed offset, passed through a(..., false), becomes the
 				// upper limit.
 				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2, 0, 0, 0);
-				this.chl.c = this.a(limit, false).Right;
+				this.chl.c = this.CalcBounds(limit, false).Right;
 			}
 			this.chl.d = -1;
 		}
@@ -864,7 +864,7 @@ namespace Janus.Windows.GridEX
 				Rectangle[] oldLines = this.cjp;
 				foreach (Rectangle line in oldLines)
 				{
-					Rectangle lineBounds = this.a(line, false);
+					Rectangle lineBounds = this.CalcBounds(line, false);
 					Point start = base.PointToScreen(lineBounds.Location);
 					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 					// DrawReversibleLine inverts pixels, so drawing the same line twice removes
@@ -886,12 +886,12 @@ namespace Janus.Windows.GridEX
 				// = 237, using integer division.
 				cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
 			}
-			this.f(cardWidth);
+			this.UpdateCardWidth(cardWidth);
 			this.chl.d = x;
 			Rectangle[] newLines = this.cjp;
 			foreach (Rectangle line in newLines)
 			{
-				Rectangle lineBounds = this.a(line, false);
+				Rectangle lineBounds = this.CalcBounds(line, false);
 				Point start = base.PointToScreen(lineBounds.Location);
 				Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -1042,7 +1042,7 @@ namespace Janus.Windows.GridEX
 				Rectangle[] lines = this.cjp;
 				foreach (Rectangle line in lines)
 				{
-					Rectangle lineBounds = this.a(line, false);
+					Rectangle lineBounds = this.CalcBounds(line, false);
 					Point start = base.PointToScreen(lineBounds.Location);
 					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 					ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -1074,7 +1074,7 @@ namespace Janus.Windows.GridEX
 			{
 				// On cancel, the card width goes back to cji instead of the width reached while
 				// dragging.
-				this.f(this.cji);
+				this.UpdateCardWidth(this.cji);
 			}
 			// chl.a is reset to -1, the value TryBeginCardResize treats as no resize.
 			this.chl.a = -1;

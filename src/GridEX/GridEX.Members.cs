@@ -539,5 +539,35 @@ namespace Janus.Windows.GridEX
 			if (row != null && row != this.cis)
 				row.ClearCellCaches();
 		}
+	
+		/// <summary>
+		/// Makes item's row current (and selected when select is set). False when the row could
+		/// not become current.
+		/// </summary>
+		private bool a(JNSCK item, bool select)
+		{
+			if (item == null || item.Owner == null)
+				return false;
+			int position = item.Owner.e;
+			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
+				return false;
+			if (select && position >= 0)
+			{
+				this.cix = true;
+				this.ciw.ClearInternal();
+				this.cix = false;
+				this.selectPosition(position);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Sets the card width and lays the cards out again.
+		/// </summary>
+		private void UpdateCardWidth(int width)
+		{
+			this.cji = Math.Max(1, width);
+			this.InvalidateRecords();
+		}
 	}
 }

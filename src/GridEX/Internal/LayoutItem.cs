@@ -49,6 +49,23 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// The grid row the item belongs to (its layout row's row).
         /// </summary>
+        /// <summary>
+        /// Whether the item is a check box cell (a click toggles it instead of starting an edit
+        /// later).
+        /// </summary>
+        internal bool c()
+        {
+            return this.Column != null && this.Column.ColumnType == ColumnType.CheckBox;
+        }
+
+        /// <summary>
+        /// Whether the item is a row selector cell (a click on it always changes the selection).
+        /// </summary>
+        internal bool d()
+        {
+            return this.Column != null && this.Column.ActAsSelector;
+        }
+
         internal GridEXRow GridEXRow
         {
             get { return this.Owner == null ? null : this.Owner.bze; }
