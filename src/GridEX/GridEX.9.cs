@@ -295,7 +295,7 @@ namespace Janus.Windows.GridEX
                                 lister.gsg(droppedRows);
                                 JNSBF lastRow = null;
                                 while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
-                                    GridEXTable currentTable = lister.e().a();
+                                    GridEXTable currentTable = lister.e().Table;
                                     int headerHeight = 0;
                                     if (lastTable != currentTable) {
                                         // When switching to a child table add the header height to 
@@ -461,7 +461,7 @@ namespace Janus.Windows.GridEX
 
                 JNSBF row = cgg.a().a(position);
                 if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
-                    row.a() != CurrentTable) {
+                    row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
                 }
 

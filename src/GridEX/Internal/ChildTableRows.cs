@@ -236,6 +236,51 @@ namespace Janus.Windows.GridEX.Internal
 			return this.GetListByItem(dataRow);
 		}
 
+		/// <summary>
+		/// The currency manager of the list the rows show.
+		/// </summary>
+		internal CurrencyManager a()
+		{
+			JNSAX manager = this.table == null ? null : this.table.DataManager;
+			return manager == null ? null : manager.BindingDataSource;
+		}
+
+		/// <summary>
+		/// Adds item (a new object a GetNewRow handler made) to the data source.
+		/// </summary>
+		internal void a(object item)
+		{
+			if (this.dataSource != null && !this.dataSource.Contains(item))
+				this.dataSource.Add(item);
+			this.Close();
+		}
+
+		/// <summary>
+		/// The data source added item itself; the list is made again with it.
+		/// </summary>
+		internal void b(object item)
+		{
+			this.Close();
+		}
+
+		/// <summary>
+		/// The item at index changed; the list is made again (its place may change).
+		/// </summary>
+		internal void d(int index)
+		{
+			this.Close();
+		}
+
+		internal void h()
+		{
+			this.BeginUpdate();
+		}
+
+		internal void i()
+		{
+			this.EndUpdate();
+		}
+
 		internal void ReconstructManager()
 		{
 			this.Close();

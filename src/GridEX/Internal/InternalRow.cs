@@ -2629,11 +2629,35 @@ namespace Janus.Windows.GridEX.Internal
         private bool isChecked;
 
         /// <summary>
-        /// The list the row is in.
+        /// The rows of the table the row is in (the owner of its list).
         /// </summary>
-        internal JNSCT a()
+        internal ChildTableRows a()
         {
-            return rowsOwner as JNSCT;
+            return rowsOwner == null ? null : rowsOwner.RowChildrenOwner;
+        }
+
+        /// <summary>
+        /// Sets the index of the row's item in the data source (a new record once added).
+        /// </summary>
+        internal void a(int boundIndex)
+        {
+            BoundRowIndex = boundIndex;
+        }
+
+        /// <summary>
+        /// The index of the row's item in the data source.
+        /// </summary>
+        internal int d()
+        {
+            return BoundIndex;
+        }
+
+        /// <summary>
+        /// Gives the row its data item (the object of a new record).
+        /// </summary>
+        internal void gpq(object dataItem)
+        {
+            SetDataRow(dataItem);
         }
 
         #region Tree operations the row manager runs from the root
