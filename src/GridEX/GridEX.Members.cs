@@ -569,5 +569,15 @@ namespace Janus.Windows.GridEX
 			this.cji = Math.Max(1, width);
 			this.InvalidateRecords();
 		}
+	
+		/// <summary>
+		/// Reads the predefined style kept under key into style.
+		/// </summary>
+		private void a(JanusLayoutReader reader, string key, GridEXFormatStyle style)
+		{
+			PropertyValue value = reader[key];
+			if (value != null && style != null)
+				value.DeserializeObject(style);
+		}
 	}
 }

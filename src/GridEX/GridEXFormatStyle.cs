@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX
 	/// The look of a grid element. Values left empty are taken from the styles beneath it when
 	/// styles are combined; the style a builder returns is released by its caller.
 	/// </summary>
-	public class GridEXFormatStyle : Component
+	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport
 	{
 		internal IFormatStyleOwner cxh;
 		private PredefinedStyle predefinedStyle;
@@ -274,6 +274,49 @@ namespace Janus.Windows.GridEX
 			{
 				this.cxh.InvalidateFormatStyleLayout();
 			}
+		}
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
+			this.backColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "BackColor", typeof(Color), Color.Empty);
+			this.foreColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "ForeColor", typeof(Color), Color.Empty);
+			this.fontBold = (TriState)JanusLayoutReader.GetPropertyValue(reader, "FontBold", typeof(TriState), TriState.Empty);
+			this.textAlignment = (TextAlignment)JanusLayoutReader.GetPropertyValue(reader, "TextAlignment", typeof(TextAlignment), TextAlignment.Empty);
+			this.lineAlignment = (TextAlignment)JanusLayoutReader.GetPropertyValue(reader, "LineAlignment", typeof(TextAlignment), TextAlignment.Empty);
+			this.imageHorizontalAlignment = (ImageHorizontalAlignment)JanusLayoutReader.GetPropertyValue(reader, "ImageHorizontalAlignment", typeof(ImageHorizontalAlignment), ImageHorizontalAlignment.Empty);
+			this.appearance = (Appearance)JanusLayoutReader.GetPropertyValue(reader, "Appearance", typeof(Appearance), Appearance.Empty);
+			this.Changed();
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			if (this.key.Length > 0)
+				writer.AddValue("Key", this.key);
+			if (!this.backColor.IsEmpty)
+				writer.AddValue("BackColor", this.backColor);
+			if (!this.foreColor.IsEmpty)
+				writer.AddValue("ForeColor", this.foreColor);
+			if (this.fontBold != TriState.Empty)
+				writer.AddValue("FontBold", this.fontBold);
+			if (this.textAlignment != TextAlignment.Empty)
+				writer.AddValue("TextAlignment", this.textAlignment);
+			if (this.lineAlignment != TextAlignment.Empty)
+				writer.AddValue("LineAlignment", this.lineAlignment);
+			if (this.imageHorizontalAlignment != ImageHorizontalAlignment.Empty)
+				writer.AddValue("ImageHorizontalAlignment", this.imageHorizontalAlignment);
+			if (this.appearance != Appearance.Empty)
+				writer.AddValue("Appearance", this.appearance);
 		}
 
 		protected override void Dispose(bool disposing)
