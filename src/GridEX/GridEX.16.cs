@@ -745,19 +745,19 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBox);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBox);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfo);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfo);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.Header);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Header);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRow);
 				case PredefinedStyle.AlternatingRowFormatStyle:
-					return axc.a().i().a().a(GridColors.AlternatingRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.AlternatingRow);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaption);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaption);
 				case PredefinedStyle.SelectedInactiveFormatStyle:
-					return axc.a().i().a().a(GridColors.SelectedInactive);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.SelectedInactive);
 				default:
 					return Color.Empty;
 			}
@@ -768,15 +768,15 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxGradient);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoGradient);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderGradient);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRowGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowGradient);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionGradient);
 				default:
 					return Color.Empty;
 			}
@@ -787,22 +787,22 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoText);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderText);
 				case PredefinedStyle.GroupRowFormatStyle:
 					if (this.GroupRowVisualStyle == GroupRowVisualStyle.Outlook2003)
 					{
-						if (axc.a().c().bwp)
+						if (axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 							return SystemColors.Highlight;
 
 						return SystemColors.ControlDark;
 					}
-					return axc.a().c().a().a(GridColors.GroupRowText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowText);
 				case PredefinedStyle.RowFormatStyle:
 					return ForeColor;
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionText);
 				default:
 					return Color.Empty;
 			}
