@@ -36,8 +36,8 @@ namespace Janus.Windows.GridEX
 				// The item is added straight to the inner list, so it gets none of the checks in
 				// Add. The grid is refreshed once after the loop rather than once per item.
 				InnerList.Add(col);
-                col.Initialize(this);
-				col.ConditionIndex = index;
+                col.Collection = this;
+				col.index = index;
 				index++;
 				prop.DeserializeObject(col);
 				prop = info[Strings.Format + index.ToString()];
@@ -93,8 +93,8 @@ namespace Janus.Windows.GridEX
                     InnerList.Add(conditions[i]);
                     // Count - 1 is the position just taken, so ConditionIndex equals the item's
                     // index in the list.
-                    conditions[i].ConditionIndex = Count - 1;
-                    conditions[i].Initialize(this);                    
+                    conditions[i].index = Count - 1;
+                    conditions[i].Collection = this;                    
                 }
             }
             ProcessFormatConditions();
@@ -107,14 +107,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (condition == null)
 				throw new ArgumentNullException();
-			if (condition.Parent != null)
+			if (condition.Collection != null)
 				throw new InvalidOperationException();
-            if (!condition.CheckApplyTo(table))
+            if (!condition.BelongsTo(table))
 				throw new ArgumentException();
             
             InnerList.Add(condition);
-			condition.ConditionIndex = Count - 1;
-			condition.Initialize(this);
+			condition.index = Count - 1;
+			condition.Collection = this;
             ProcessFormatConditions();
 		}
 
@@ -133,7 +133,7 @@ namespace Janus.Windows.GridEX
 			if (condition == null)
 				throw new ArgumentNullException();
 			InnerList.Remove(condition);
-			condition.Initialize(null);
+			condition.Collection = null;
 			// Later items shift down after a removal, so every index is renumbered to stay equal
 			// to its position.
 			_RefreshIndices();
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
 		void _RefreshIndices()
 		{
 			for (int i = 0; i < Count;i ++)
-				this[i].ConditionIndex = i;
+				this[i].index = i;
 		}
 
 		protected  override void OnClear()
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
 			// detached from the collection.
 			foreach (GridEXFormatCondition col in this)
 			{
-				col.Initialize(null);
+				col.Collection = null;
 			}		
 		}
 
