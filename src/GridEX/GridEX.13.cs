@@ -1036,10 +1036,10 @@ namespace Janus.Windows.GridEX
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.a().PositionRowsEnabled = false;
+					this.cgg.a().listUpdatesEnabled = false;
 					row.ProceedWithExpansionPlus();
-					this.cgg.a().PositionRowsEnabled = true;
-					this.cgg.a().AutoPositionRows();
+					this.cgg.a().listUpdatesEnabled = true;
+					this.cgg.a().MakeList();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1097,10 +1097,10 @@ namespace Janus.Windows.GridEX
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.a().PositionRowsEnabled = false;
+					this.cgg.a().listUpdatesEnabled = false;
 					r.ProceedWithExpansionPlus();
-					this.cgg.a().PositionRowsEnabled = true;
-					this.cgg.a().AutoPositionRows();
+					this.cgg.a().listUpdatesEnabled = true;
+					this.cgg.a().MakeList();
 				}
 				al.Add(r);
 				r = this.cgg.a().GetMatch(condition, r.Position, 1);

@@ -872,7 +872,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().Rows.CheckAll(null);
+				cgg.a().CheckAll(true);
 				Refresh();
 			}
 		}
@@ -881,14 +881,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().Rows.UncheckAll(null);
+				cgg.a().CheckAll(false);
 				Refresh();
 			}
 		}
 
 		public GridEXRow[] GetCheckedRows()
 		{
-			ArrayList rows = cgg.a().GetCheckedRowList();
+			ArrayList rows = cgg.a().GetCheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
@@ -901,7 +901,7 @@ namespace Janus.Windows.GridEX
 
 		public GridEXRow[] GetUncheckedRows()
 		{
-			ArrayList rows = cgg.a().GetUncheckedRowList();
+			ArrayList rows = cgg.a().GetUncheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)

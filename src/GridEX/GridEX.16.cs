@@ -102,7 +102,7 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != cgi)
 				throw new ArgumentException();
 
-			ArrayList rows = cgg.a().cbz.gqb(cgi);
+			ArrayList rows = cgg.a().GetRows(true, false);
 			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 

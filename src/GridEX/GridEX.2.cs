@@ -686,10 +686,10 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
 			JNSCU table = cgg.a();
 			Point location = new Point(cjk, cjk);
-			table.MoveTo(cgt);
-			while (table.CurrentRow != null)
+			table.gsg(cgt);
+			while (table.e() != null)
 			{
-				GridEXRow row = g(table.CurrentRow);
+				GridEXRow row = g(table.e());
 				FormatRow(row, false);
 				row.IsDirty = false;
 				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.BoundIndex);
@@ -720,7 +720,7 @@ namespace Janus.Windows.GridEX
 					firstColumnCards++;
 				cgw.a(card);
 				location.Y += card.b() + cjk;
-				table.Position = table.Position + 1;
+				table.b(table.c() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
 			ciq.Refresh();

@@ -1480,9 +1480,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (rowPosition == -1)
 				return;
-			this.cgg.a().UpdateSelection(rowPosition);
-			if (this.cgg.a().GetSelectedItems() != null)
-				this.cgg.a().GetSelectedItems().OnSelectedItemsChanged(select);
+			if (select)
+				this.selectPosition(rowPosition);
+			else
+				this.removeSelectionPosition(rowPosition);
 		}
 
 		#endregion SelectRow

@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
             }
 
             public void CollapseRecords() {
-                cgg.a().d((GridEXTable)null);
+                cgg.a().OnCollscaleAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
@@ -522,7 +522,7 @@ namespace Janus.Windows.GridEX
                 {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().d(table);
+                cgg.a().OnCollscaleAllRows(table);
                 InvalidateRecords();
             }
 

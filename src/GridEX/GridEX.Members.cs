@@ -579,5 +579,32 @@ namespace Janus.Windows.GridEX
 			if (value != null && style != null)
 				value.DeserializeObject(style);
 		}
+	
+		/// <summary>
+		/// The rows were rebuilt from the data source: the layout is made again.
+		/// </summary>
+		internal void NotifyReset()
+		{
+			this.cgv = false;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// The rows' formatting is redone when they are next shown.
+		/// </summary>
+		internal void FormatAllRowsFast(int count)
+		{
+			if (this.ciq != null)
+				this.ciq.d();
+		}
+
+		/// <summary>
+		/// Makes the row at the currency manager's position current.
+		/// </summary>
+		internal void UpdateCurrentRow(CurrencyManager currencyManager)
+		{
+			if (currencyManager != null && currencyManager == this.cga)
+				this.a(currencyManager, EventArgs.Empty);
+		}
 	}
 }

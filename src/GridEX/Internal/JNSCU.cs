@@ -229,7 +229,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (!table.IsCardView || (table.NewRowPosition == NewRowPosition.BottomRow))
                 {
-                    if (table.AllowAddNew)
+                    if (table.HasAddNewOption)
                     {
                         if (table.NewRowPosition == NewRowPosition.TopRow)
                         {
@@ -390,6 +390,61 @@ namespace Janus.Windows.GridEX.Internal
         internal void Invalidate()
         {
             this.GridEX.InvalidateRecords();
+        }
+
+        /// <summary>
+        /// Checks (or unchecks) every record.
+        /// </summary>
+        internal void CheckAll(bool check)
+        {
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.Record)
+                {
+                    row.SetCheckState(check);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The root list of records.
+        /// </summary>
+        internal ArrayList GetCheckedRows()
+        {
+            return this.GetRows(true, true);
+        }
+
+        internal ArrayList GetUncheckedRows()
+        {
+            ArrayList rows = new ArrayList();
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.Record && !row.Checked)
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        internal ArrayList GetHierarchicalRows(bool includeCollapsed, bool selectionOnly)
+        {
+            return this.GetRows(includeCollapsed, false);
+        }
+
+        internal JNSCT gsa()
+        {
+            return this.rootRow.GetInnerList(0);
+        }
+
+        internal void gsh()
+        {
+            this.OnExpandAllRows(null);
+        }
+
+        internal void f()
+        {
+            this.OnCollscaleAllRows(null);
         }
 
         #region Row cursor
