@@ -183,7 +183,7 @@ namespace Janus.Windows.GridEX
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
-                    if (i.rowData.RowType == InternalRowType.Record && i.Table.AllowDelete)
+                    if (i.rowData.RowType == InternalRowType.Record && i.Table.AllowDelete != InheritableBoolean.False)
                         al.Add(i.rowData);
                 }
 				if (al.Count == 0) return;

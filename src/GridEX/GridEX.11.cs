@@ -183,8 +183,8 @@ namespace Janus.Windows.GridEX
                 {
                     if (cell.ChildItems != null)
                     {
-                        k(cell);
-                        e(cell);
+                        UpdateCellButtonsVisibility(cell);
+                        invalidateRow(cell);
                     }
                     Rectangle bounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                     bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
                     // starts at the client's left edge.
                     if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = a((JNSCJ)cell.Owner);
+                        int frozenWidth = ((JNSCJ)cell.Owner).a(FrozenColumnsDrawingArea);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);

@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().a();
+				JNSBF list = this.cgg.a().CurrentRow;
 				// A rebind happens only when the bound list passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{

@@ -472,7 +472,7 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				return this.cgi.GetItemProperties(table, this.cga, filtered);
+				return table.GetItemProperties();
 			}
 		}
 
@@ -494,13 +494,13 @@ namespace Janus.Windows.GridEX
 			// Keeps the original row.
 			GridEXRow oldUnchangedRow = this.cir;
 			// causes the rebind.
-			this.InternalEnableDataBinding(this.cgf, this.cgb, true);
+			this.a(this.cgf, this.cgb, true);
 			
 			try
 			{
 				if (oldUnchangedRow != null && this.cjz == FilterMode.Automatic)
 				{
-					this.cir = this.GetNewRow();
+					this.cir = this.R();
 					foreach (GridEXCell c in this.cir.Cells)
 					{
 						c.ChangeValue(oldUnchangedRow.Cells[c.Column].Value);
@@ -699,11 +699,11 @@ namespace Janus.Windows.GridEX
 									switch (row.RowType)
 									{
 										case RowType.Record :
-											format = this.CreateHeaderFormatStyle(row.Table, row.Position);
+											format = this.CreateAlternatingRowFormatStyle(row.Table, row.Position);
 											sizeWAux = this.TestRowSize(g, row, format, column);
 											break;
 										case RowType.GroupFooter :
-											format = this.GetGroupHeaderFormatStyle(row.Table);
+											format = this.CreateGroupRowFormatStyle(row.Table);
 											sizeWAux = this.TestGroupRowSize(g, row, format, column);
 											break;
 										case RowType.TotalRow:
@@ -752,7 +752,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
 			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
-			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+			string caption = string.Empty;
 			
 			caption = row.Cells[column.Index].Text;
 			
@@ -770,7 +770,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
 			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
-			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+			string caption = string.Empty;
 			caption = row.Cells[column.Index].Text;
 			
 			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
@@ -838,7 +838,7 @@ namespace Janus.Windows.GridEX
 					formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 				}
 				
-				string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+				string caption = string.Empty;
 				
 				if (column.ColumnType == ColumnType.Text || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
 				{
@@ -1117,7 +1117,7 @@ namespace Janus.Windows.GridEX
 				for (int i=1; i < al.Count; i++)
 				{//Obviamos el primer item
 					JNSBF rwA = (JNSBF) al[i];
-					this.SelectItem(rwA.Position);
+					this.selectPosition(rwA.Position);
 				}
 			}
 			return this.SelectedItems.Count;
@@ -1142,14 +1142,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgg == null)
 			{
-				return StringValue.Empty;
+				return string.Empty;
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
 			JNSCU man = this.cgg.a();
 			if (this.ciw.Count == 0)
 			{
-				return StringValue.Empty;
+				return string.Empty;
 			}
 			
 			this.ciw.Sort();

@@ -791,7 +791,7 @@ namespace Janus.Windows.GridEX
 				case PredefinedStyle.HeaderFormatStyle:
 					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderText);
 				case PredefinedStyle.GroupRowFormatStyle:
-					if (this.GroupRowVisualStyle == GroupRowVisualStyle.Outlook2003)
+					if (this.cpn == GroupRowVisualStyle.Outlook2003)
 					{
 						if (axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 							return SystemColors.Highlight;

@@ -1002,8 +1002,8 @@ namespace Janus.Windows.GridEX
 		{
 			foreach (GridEXSelectedItem item in SelectedItems)
 			{
-				if (item.Record == oldRecord)
-					item.Record = newRecord;
+				if (item.rowData == oldRecord)
+					item.rowData = newRecord;
 			}
 		}
 

@@ -606,5 +606,132 @@ namespace Janus.Windows.GridEX
 			if (currencyManager != null && currencyManager == this.cga)
 				this.a(currencyManager, EventArgs.Empty);
 		}
+	
+		/// <summary>
+		/// An editor inside the grid asks it to commit the cell being edited.
+		/// </summary>
+		internal void U()
+		{
+			this.AcceptEdit();
+		}
+
+		/// <summary>
+		/// Repaints the current row after its edit ended.
+		/// </summary>
+		private void aL()
+		{
+			this.RefreshFocusRect();
+		}
+
+		private void EndUpdate()
+		{
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// Whether the current row's changed flag may change to value: it always may.
+		/// </summary>
+		private bool OnWatchForUpdateData(bool value)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Leaves edit mode, committing the cell.
+		/// </summary>
+		private void EndEdit(bool displayImmediately, char keyChar, bool startTimer)
+		{
+			this.AcceptEdit();
+		}
+
+		private void BeginEditMode()
+		{
+			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+				this.startEditing(false, '\0', false);
+		}
+
+		/// <summary>
+		/// Whether position is a row of the list (so the list can be rebound to it).
+		/// </summary>
+		private bool Indexable(int position)
+		{
+			return position >= 0 && position < this.cge;
+		}
+
+		/// <summary>
+		/// Takes row out of the grid's rows.
+		/// </summary>
+		private void RemoveRow(GridEXRow row, bool release)
+		{
+			if (row != null && release && row != this.cis)
+				row.Release();
+		}
+
+		internal bool IsRightToLeft()
+		{
+			return this.RightToLeft == RightToLeft.Yes;
+		}
+
+		/// <summary>
+		/// Gives each group without a header caption its column's caption.
+		/// </summary>
+		private void EnsureGroupsHaveCaptions()
+		{
+			foreach (GridEXTable table in this.civ)
+			{
+				foreach (GridEXGroup group in table.Groups)
+				{
+					if (group.HeaderCaption.Length == 0 && group.Column != null)
+						group.HeaderCaption = group.Column.Caption;
+				}
+			}
+		}
+
+		private bool NeedVerticalScroll()
+		{
+			return this.VScrollBar;
+		}
+
+		private void AddRowsCollectionIfNeeded()
+		{
+			if (this.ciq == null)
+				this.ciq = new JNSDE(this);
+		}
+
+		private void OnCurrentEditRowChanged(GridEXRow row, bool refresh)
+		{
+			if (refresh && row != null)
+				this.invalidateRow(row);
+		}
+
+		/// <summary>
+		/// The text box of the cell editor, when it shows one.
+		/// </summary>
+		private Control EditTextBox
+		{
+			get { return this.ciy == null ? null : this.ciy.EditControl; }
+		}
+
+		/// <summary>
+		/// Saves the grid's structure and settings for a layout.
+		/// </summary>
+		private void store(JanusLayoutWriter writer, GridEXLayout layout)
+		{
+			layout.LayoutProvider = PersistenceMode.All;
+		}
+
+		private void SaveLayoutInternal(JanusLayoutWriter writer, PersistenceMode mode)
+		{
+			this.storeSetting(writer);
+		}
+
+		/// <summary>
+		/// Applies the settings of a loaded layout.
+		/// </summary>
+		private void FillLayout(JanusLayoutReader reader)
+		{
+			this.LoadSetting(reader, PersistenceMode.All);
+			this.InvalidateRecords();
+		}
 	}
 }

@@ -21,6 +21,28 @@ namespace Janus.Windows.GridEX
 			get { return (GridEXColumnSet)InnerList[index]; }
 		}
 
+		/// <summary>
+		/// A set is shown when any of its columns is.
+		/// </summary>
+		internal void UpdateColumnSetsVisibility()
+		{
+			foreach (GridEXColumnSet set in InnerList)
+			{
+				GridEXColumn[,] cells = set.GetCells();
+				bool visible = false;
+				foreach (GridEXColumn column in cells)
+				{
+					if (column != null && column.Visible)
+						visible = true;
+				}
+				set.Visible = visible;
+			}
+		}
+
+		internal void ResetBounds()
+		{
+		}
+
 		public int Add(GridEXColumnSet columnSet)
 		{
 			columnSet.table = this.table;

@@ -208,6 +208,19 @@ namespace Janus.Windows.GridEX
 		private HeaderSelector headerSelector;
 
 		/// <summary>
+		/// The row a new record is being added through (null when none).
+		/// </summary>
+		internal object AddRowTable;
+
+		/// <summary>
+		/// Pairs the new-record row with the row it adds next to.
+		/// </summary>
+		internal void SetNewBuddy(GridEXRow row)
+		{
+			this.AddRowTable = row;
+		}
+
+		/// <summary>
 		/// The check box over the table's selector column header.
 		/// </summary>
 		internal HeaderSelector HeaderSelector

@@ -654,10 +654,10 @@ namespace Janus.Windows.GridEX.Design
                 StringDecryptor.Decrypt("\u000E?\".z\u0017;)1)")));
 			dataTypeColumn.ValueList.Add(
                 new GridEXValueListItem((object)StringDecryptor.Decrypt("\u0019"), 
-                StringDecryptor.Decrypt("\u001E;.?\u000E37?z\u0017;)1)")));
+                StringDecryptor.Decrypt("\u001E;.?\u000E37?z\u0017;)1)"), -1));
 			dataTypeColumn.ValueList.Add(
                 new GridEXValueListItem((object)StringDecryptor.Decrypt("\u0018"), 
-                StringDecryptor.Decrypt("")));
+                StringDecryptor.Decrypt(""), -1));
 
 			if (this.allowNumericFormats)
 				this.masks = new string[11][];
