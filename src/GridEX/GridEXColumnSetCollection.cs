@@ -39,6 +39,14 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
+		/// <summary>
+		/// The number of column sets.
+		/// </summary>
+		internal int a()
+		{
+			return InnerList.Count;
+		}
+
 		internal void ResetBounds()
 		{
 		}

@@ -1477,5 +1477,40 @@ namespace Janus.Windows.GridEX.Internal {
         internal static bool IsWithinMaxLength(string text) { return text == null || text.Length < 32768; }
 
         internal static string TruncateToMaxLength(string text) { return text.Substring(0, 32767); }
+    
+        internal static void DrawStyledRect(System.Drawing.Graphics graphics, System.Drawing.Pen pen, System.Drawing.Rectangle rect) {
+            graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+        }
+
+        /// <summary>
+        /// Whether text can be measured as it is (an empty text measures as no line).
+        /// </summary>
+        internal static bool IsMeasurable(string text) { return text != null && text.Length > 0; }
+
+        internal static string MakeMeasurable(string text) { return text == null || text.Length == 0 ? " " : text; }
+
+        /// <summary>
+        /// Whether text holds no control characters, so it can be shown as it is.
+        /// </summary>
+        internal static bool IsDisplayableString(string text) {
+            foreach (char c in text) {
+                if (char.IsControl(c))
+                    return false;
+            }
+            return true;
+        }
+
+        internal static string PasswordModeString(string text) { return new string('*', text.Length); }
+
+        /// <summary>
+        /// The image with maskColor made transparent (the image itself when no colour is given).
+        /// </summary>
+        internal static System.Drawing.Image SetMaskColor(System.Drawing.Image image, System.Drawing.Color maskColor) {
+            if (image == null || maskColor.IsEmpty)
+                return image;
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image);
+            bitmap.MakeTransparent(maskColor);
+            return bitmap;
+        }
     }
 }
