@@ -64,6 +64,15 @@ namespace Janus.Windows.Common.Layouts
             writer.Flush();
         }
 
+        /// <summary>
+        /// The writer a control's own settings are added to: this one, so they are stored with
+        /// the rest of the layout.
+        /// </summary>
+        internal JanusLayoutWriter juk()
+        {
+            return this;
+        }
+
         public void FillStream(Stream stream)
         {
             XmlWriterSettings settings = Settings(true);
