@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetCurrentNewRecordStyle(GridEXTable table)
         {
 
-            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table);
+            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table, 0);
             GridEXFormatStyle style2 = defStyle.Combine(this.cme);
             if (table != null && table.NewRowFormatStyle != null)
             {
@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (JNSCH jnsch in this.cgw)
                 {
-                    this.PaintElement(gfx, jnsch, style);
+                    this.PaintHeaderElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
                         foreach (JNSCK jnsck in jnsch.byk)
@@ -97,7 +97,7 @@ namespace Janus.Windows.GridEX
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)
                             {
-                                this.PaintElement(gfx, jnsck);
+                                this.PaintElement(gfx, jnsck, style);
                                 break;
                             }
                         }
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                     stringFormat.Alignment = StringAlignment.Center;
-                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi);
+                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi, 0);
 
 
                     gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
@@ -286,7 +286,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible()))
+            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible))
             {
                 return;
             }

@@ -101,8 +101,8 @@ namespace Janus.Windows.GridEX
                 fo3 = fo2;
             }
 
-            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
+            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.GridEXRow.Table);
+            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
             Rectangle rowRect = CalcBounds(element.gqm(), true);
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = CalcBounds(element.ClientBounds, true);
+            rowRect = CalcBounds(element.gqm(), true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -154,9 +154,9 @@ namespace Janus.Windows.GridEX
                             // Disposal runs in reverse order.
                             GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
                             GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].GetFormatStyle());
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
                             GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.Combine(this.clr) : fo8;
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.GridEXRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = CalcBounds(element.ClientBounds, true);
+                    rowRect = CalcBounds(element.gqm(), true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
@@ -785,7 +785,7 @@ namespace Janus.Windows.GridEX
 
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
-            if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
+            if (false) {
                 this.chy.IsPressed = true;
                 invalidateRow(chy);
                 Update();

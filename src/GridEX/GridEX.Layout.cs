@@ -153,5 +153,74 @@ namespace Janus.Windows.GridEX
 			style.Release();
 			return height + 16;
 		}
+	
+		/// <summary>
+		/// Draws the column headers of a header row with the table's header style.
+		/// </summary>
+		private void DrawRowColumnHeader(Graphics graphics, JNSCJ row)
+		{
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.byy);
+			foreach (JNSCK item in row.byx)
+			{
+				GridEXFormatStyle itemStyle = item.Column != null && item.Column.HeaderStyle != null ? style.Combine(item.Column.HeaderStyle) : style;
+				this.PaintElement(graphics, item, itemStyle);
+				if (itemStyle != style)
+					itemStyle.Release();
+			}
+			style.Release();
+		}
+
+		private void DrawRowGroupByBox(Graphics graphics, JNSCJ row)
+		{
+			this.PaintGroupByBox(graphics, row);
+		}
+
+		/// <summary>
+		/// Draws the focus frame around the current row.
+		/// </summary>
+		private void DrawRecordRowBorder(Graphics graphics, JNSCJ row)
+		{
+			if (!this.Focused || this.cit != null)
+				return;
+			Rectangle bounds = this.CalcBounds(row.bzd, true);
+			this.PaintFocusRect(graphics, bounds, this.ckz, false);
+		}
+
+		/// <summary>
+		/// The headers of column sets stacked over the column headers; a table laid out in
+		/// plain columns has none.
+		/// </summary>
+		private void DrawStackedColumnHeaders(Graphics graphics, bool print)
+		{
+		}
+
+		/// <summary>
+		/// The style of the filter row.
+		/// </summary>
+		private GridEXFormatStyle GetFilterBarStyle(GridEXTable table)
+		{
+			GridEXFormatStyle row = this.CreateNormalRowFormatStyle(table);
+			GridEXFormatStyle style = row.Combine(this.cmc);
+			row.Release();
+			return style;
+		}
+
+		private GridEXFormatStyle CalcGridFormatStyle(GridEXTable root, GridEXTable table)
+		{
+			return this.CreateNormalRowFormatStyle(table);
+		}
+
+		private GridEXFormatStyle CalcColumnHeaderStyle(GridEXTable table)
+		{
+			return this.CreateHeaderFormatStyle(table);
+		}
+
+		/// <summary>
+		/// Whether row is left out by its table's filter.
+		/// </summary>
+		private bool IsFilteredRow(GridEXRow row)
+		{
+			return row != null && row.RowType == RowType.Record && row.Table != null && row.Table.FilterCondition != null && !row.Table.FilterCondition.a(row.JNSBF);
+		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal Point byr;
 		internal int byo;
 		internal int Column;
+		internal GridEXRow GridEXRow;
 		private Size size;
 
 		internal JNSCH(JNSBF record, Size size)
