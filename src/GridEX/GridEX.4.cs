@@ -217,7 +217,7 @@ namespace Janus.Windows.GridEX
             {
                 if ((this.VisualStyle == VisualStyle.Office2003))
                 {
-                    Color c = AppearanceManager.Instance.Painter.ColorTable.GetColor(GridColors.Gridline);
+                    Color c = this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
@@ -905,7 +905,7 @@ namespace Janus.Windows.GridEX
                 System.Drawing.Pen pen;
 
                 if (this.VisualStyle == VisualStyle.Office2003)
-                    pen = new System.Drawing.Pen(AppearanceManager.Instance.ActivePainter.ColorTable.GetColor(GridColors.HotElementBorder));
+                    pen = new System.Drawing.Pen(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HotElementBorder));
                 else
                     pen = new System.Drawing.Pen(cmg.BackColor);
                 Graphics g1 = g;
