@@ -96,7 +96,7 @@ namespace Janus.Windows.GridEX
             {
                 this.InvalidateRecords();
                 this.ciq.c();
-                this.av();
+                this.SetScrollBarValues();
             }
         }
 
@@ -278,7 +278,7 @@ namespace Janus.Windows.GridEX
 					if (this.cka != null) 
 						this.ShowFieldChooser();
 
-                    this.av();
+                    this.SetScrollBarValues();
 				}
 			}
 		}

@@ -20,8 +20,8 @@ namespace Janus.Windows.GridEX
 		private GridEXLicenseProvider.ci license;
 
 		/// <summary>
-		/// Checks the licence, then builds the grid's state (k), its size (f) and its predefined
-		/// format styles.
+		/// Checks the licence, then builds the grid's state (k, which makes the predefined format
+		/// styles through aW, InitPredefinedStyles) and its size (f).
 		/// </summary>
 		public GridEX()
 		{
@@ -29,7 +29,6 @@ namespace Janus.Windows.GridEX
 			this.paintArgs = new GridPaintArgs(this);
 			this.k();
 			this.f();
-			this.InitPredefinedStyles();
 		}
 
 		/// <summary>

@@ -733,5 +733,13 @@ namespace Janus.Windows.GridEX
 			this.LoadSetting(reader, PersistenceMode.All);
 			this.InvalidateRecords();
 		}
+	
+		/// <summary>
+		/// Lays the grid out again once initialization ended.
+		/// </summary>
+		private void aS()
+		{
+			this.InvalidateRecords();
+		}
 	}
 }

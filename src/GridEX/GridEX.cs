@@ -88,7 +88,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.cpo.Reset();
 			}
-			this.aO();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		internal bool d()
 		{
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.cgg.a().FilterRow);
+					this.cir.JNSBF = this.cgg.a().FilterRow;
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cga.Position == -1)
 				{
-					if (this.az())
+					if (this.IsNewRowVisible())
 					{
 						this.MoveToNewRecord();
 						return;
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.JNSBF.Data == -1)
+								if (this.cis.JNSBF.BoundIndex == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.JNSBF.Data);
+									this.awr.b(this.cis.JNSBF.BoundIndex);
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.JNSBF.Data);
+							this.awr.b(this.cis.JNSBF.BoundIndex);
 						}
 					}
 					else
@@ -583,8 +583,8 @@ namespace Janus.Windows.GridEX
 			this.clb = new GridEXDropDownCollection(this);
 			this.cgm = new GridEXLayoutCollection(this);
 			this.cgq = new GridEXWatermarkImage(this);
-			this.aW();
-			this.aO();
+			this.InitPredefinedStyles();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXTable RootTable
