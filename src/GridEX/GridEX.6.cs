@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.Table.AllowGroup);
+                        chx.a(chx.buk.Table.AllowGroup != InheritableBoolean.False);
                         if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
                             !chx.buk.Column.AllowGroup)
                         {
@@ -414,7 +414,7 @@ namespace Janus.Windows.GridEX
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.Table.a();
+                            GridEXTable tst = chx.buk.Table.ParentTable;
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=

@@ -399,12 +399,12 @@ namespace Janus.Windows.GridEX
                                 case CellToolTip.TruncatedText:
                                     Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
+                                    if ((by.Bounds.Width > size.Width || by.Bounds.Height > size.Height))
                                     {
                                         rectangle = this.CalcBounds(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.Table;
+                                        txt = by.Text;
                                         if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
                         if (by.Owner != null && by.Owner.bze != null)
-                            txt = by.Owner.bze.DataChanged;
+                            txt = by.Owner.bze.GetErrorMessage();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -634,7 +634,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.Table != null && jnsck.Table.Length > 0)
+                        if (jnsck.Text != null && jnsck.Text.Length > 0)
                             return jnsck;
                         if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {

@@ -292,6 +292,22 @@ namespace Janus.Windows.GridEX
 			return null;
 		}
 
+		/// <summary>
+		/// Whether the table is grouped.
+		/// </summary>
+		internal bool s()
+		{
+			return this.groups.Count > 0;
+		}
+
+		/// <summary>
+		/// Whether the table is the grid's root table.
+		/// </summary>
+		internal bool t()
+		{
+			return this.isRoot;
+		}
+
 		internal bool HasCollapsibleGroups()
 		{
 			return this.groups.Count > 0;
