@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				awr.a(true);
+				awr.b(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)
@@ -881,13 +881,13 @@ namespace Janus.Windows.GridEX
 								count++;
 						}
 					}
-					row.GroupConditionCount = count;
+					row.groupConditionCount = count;
 					if (count > 0)
 						row.MergeDefaultFormatStyle(row.Table.GroupCondition.FormatStyle, false);
 				}
 				else if (row.Table.UseGroupCondition)
 				{
-					row.GroupConditionCount = 0;
+					row.groupConditionCount = 0;
 					bool found = false;
 					foreach (JNSCT group in groupRecords)
 					{
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					row.GroupConditionCount = 0;
+					row.groupConditionCount = 0;
 				}
 			}
 

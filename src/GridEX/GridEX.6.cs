@@ -999,7 +999,7 @@ namespace Janus.Windows.GridEX
             }
             // A miss returns JNSCK.a() rather than null. Callers read cad from the result
             // directly.
-            return JNSCK.a();
+            return JNSCK.EmptyItem;
         }
 
         /// <summary>

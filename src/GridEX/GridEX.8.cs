@@ -1722,7 +1722,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{
-						Rectangle r = GetCellRectangle(gci.Bounds, gci.Section);
+						Rectangle r = CalcBounds(gci.Bounds, gci.ExtendsOverColumns);
 
 						if (r.Left <= right)
 						{

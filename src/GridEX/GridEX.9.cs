@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
             #endregion
             #endregion
             #region · Some Invalidate Methods ·
-            private void invalidateRow(JNSBF row) {
+            internal void invalidateRow(JNSBF row) {
                 if (row == null) {
                     return;
                 }

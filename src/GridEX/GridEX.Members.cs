@@ -741,5 +741,187 @@ namespace Janus.Windows.GridEX
 		{
 			this.InvalidateRecords();
 		}
+	
+		/// <summary>
+		/// The conditions of table changed: its rows are formatted again.
+		/// </summary>
+		internal void ApplyFormatConditions(GridEXTable table)
+		{
+			if (this.ciq != null)
+				this.ciq.d();
+			this.InvalidateRecords();
+		}
+
+		internal void OnRowCheckStateChanged(GridEXRow row)
+		{
+			this.invalidateRow(row);
+		}
+
+		/// <summary>
+		/// Starts a new record on the new-record row: its list makes the object it will add.
+		/// </summary>
+		internal void BeginNewRecord(GridEXRow row, bool fromCode)
+		{
+			if (row == null || row.JNSBF == null || row.JNSBF.Data != null)
+				return;
+			ChildTableRows rows = row.JNSBF.a();
+			if (rows != null)
+				row.JNSBF.SetDataRow(rows.NewItem());
+		}
+
+		/// <summary>
+		/// Takes a released row out of the row cache.
+		/// </summary>
+		internal void ReleaseRow(GridEXRow row)
+		{
+			if (this.ciq != null)
+				this.ciq.Remove(row);
+		}
+
+		private void Escape()
+		{
+			this.CancelCurrentEdit();
+		}
+
+		private void CommitEdit()
+		{
+			this.AcceptEdit();
+		}
+
+		private void MoveToFirstCellOrNextRow()
+		{
+			this.af();
+		}
+
+		/// <summary>
+		/// Whether a typed character starts or continues an incremental search.
+		/// </summary>
+		private bool IsSearchKey(char key)
+		{
+			return !char.IsControl(key);
+		}
+
+		private void ToggleCardExpanded(JNSBF record)
+		{
+			this.ToggleGroupExpanded(record);
+		}
+
+		private void EnsureCardVisible(int rowPosition, GridEXColumn column)
+		{
+			if (rowPosition >= 0)
+				this.FirstRow = rowPosition;
+		}
+
+		private void ScrollDownToRow(int row)
+		{
+			this.FirstRow = row;
+		}
+
+		/// <summary>
+		/// Whether cell belongs to a frozen column.
+		/// </summary>
+		private bool IsFrozenCell(JNSCK cell)
+		{
+			return cell != null && cell.Column != null && cell.Column.Position < this.FrozenColumnsDrawingArea;
+		}
+
+		/// <summary>
+		/// Filters the rows again with the tables' conditions.
+		/// </summary>
+		private void ApplyFilter()
+		{
+			if (this.cgi != null)
+				this.cgi.ApplyFilter(this.cgi.FilterCondition);
+		}
+
+		private void AdjustTableLayout()
+		{
+			if (this.cgi != null)
+				this.cgi.AdjustAutomaticLayout();
+		}
+
+		/// <summary>
+		/// The grid's settings as layout XML.
+		/// </summary>
+		private string SerializeLayout(PersistenceMode mode)
+		{
+			JanusLayoutWriter writer = new JanusLayoutWriter();
+			this.SaveLayoutInternal(writer, mode);
+			return writer.ToString();
+		}
+
+		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)
+		{
+			this.LoadSetting(reader, mode);
+		}
+
+		private void UpdateRowError(GridEXRow row)
+		{
+			this.DoRowValidation(row);
+		}
+
+		private void UpdateCellError(GridEXCell cell)
+		{
+			this.DoCellValidation(cell);
+		}
+
+		private void RemoveSelection(int position)
+		{
+			this.removeSelectionPosition(position);
+		}
+
+		private bool IsVerticalScrollBarShown()
+		{
+			return this.VScrollBar;
+		}
+
+		private void CalculateSingleCardBounds(Graphics graphics)
+		{
+			this.CalculateCardBounds(graphics);
+		}
+
+		private GridEXFormatStyle CreateCardCaptionFormatStyle()
+		{
+			GridEXFormatStyle header = this.CreateHeaderFormatStyle(this.cgi);
+			GridEXFormatStyle style = header.Combine(this.cma);
+			header.Release();
+			return style;
+		}
+
+		private GridEXFormatStyle CreateCardFormatStyle(int position)
+		{
+			return this.CreateAlternatingRowFormatStyle(this.cgi, position);
+		}
+
+		/// <summary>
+		/// A card of row: its caption and a cell per visible column, one under the other.
+		/// </summary>
+		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
+		{
+			GridEXTable table = row.Table != null ? row.Table : this.cgi;
+			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
+			int captionWidth = Math.Max(1, width / 3);
+			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
+			owner.bze = row;
+			int y = 0;
+			JNSCK caption = new JNSCK(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
+			owner.byx.Add(caption);
+			y += lineHeight;
+			foreach (GridEXColumn column in table.Columns.GetColumnsInPosition())
+			{
+				if (!column.Visible)
+					continue;
+				owner.byx.Add(new JNSCK(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
+				owner.byx.Add(new JNSCK(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
+				y += lineHeight;
+			}
+			owner.bza = y;
+			owner.bzd = new Rectangle(0, 0, width, y);
+			JNSCH card = new JNSCH(row.JNSBF, new Size(width, y));
+			card.GridEXRow = row;
+			foreach (JNSCK item in owner.byx)
+				card.byk.Add(item);
+			return card;
+		}
 	}
 }

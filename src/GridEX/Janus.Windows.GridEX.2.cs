@@ -215,7 +215,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (GridEXGroupHeaderTotal headertotal in this.Table.GroupHeaderTotals)
                 {
-                    if (headertotal.IsClientAggregate(this.Table))
+                    if (headertotal.IsValidFor(this.Table))
                     {
                         GridEXColumn column = headertotal.Column;
                         if ((column == null) && (this.Table.Columns.Count > 0))
@@ -274,7 +274,7 @@ namespace Janus.Windows.GridEX
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
                 this.JNSBF = null;
-                this.cells.Clear();
+                this.cells.Release();
                 this.rowStyle = null;
             }
         }
@@ -377,7 +377,7 @@ namespace Janus.Windows.GridEX
 
         public int GetRecordCount()
         {
-            return this.logicalRow.GetRecordCount();
+            return this.logicalRow.GetChildRecordCount();
         }
 
         public int GetRecordCount(GridEXTable table)

@@ -40,6 +40,12 @@ namespace Janus.Windows.GridEX.Internal
 				this.rows[row.JNSBF] = row;
 		}
 
+		internal void Remove(GridEXRow row)
+		{
+			if (row != null && row.JNSBF != null && this.rows[row.JNSBF] == row)
+				this.rows.Remove(row.JNSBF);
+		}
+
 		internal GridEXRow FindRow(JNSBF record)
 		{
 			return this.a(record);
