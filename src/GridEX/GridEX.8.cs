@@ -509,14 +509,14 @@ namespace Janus.Windows.GridEX
 				{
 					if (rows.a(i).Table == this.cis.Table)
 					{
-						this.SelectRow(i);
+						this.SelectRow(i, true);
 					}
 				}
 			}
 			else
 			{
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
-					this.SelectRow(i);
+					this.SelectRow(i, true);
 
 			}
 			cix = false;
@@ -742,7 +742,7 @@ namespace Janus.Windows.GridEX
 						if (this.cis.Selected)
 							this.removeSelectionPosition(Row);
 						else
-							this.SelectRow(Row);
+							this.SelectRow(Row, true);
 					}
 					return true;
 				}

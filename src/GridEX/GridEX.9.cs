@@ -31,11 +31,11 @@ namespace Janus.Windows.GridEX
                 }
                 if (column != null && column.Visible) {
                     if (column == getFirstEditableColumn(cis) && DocumentY != 0)
-                        e(0);
+                        SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
                     foreach (JNSCH headerSpace in cgw){
-                        if (headerSpace.a() == rowIndex){
+                        if (headerSpace.GetRowIndex() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
                                     Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
@@ -46,13 +46,13 @@ namespace Janus.Windows.GridEX
                                     cellBounds = cell.Bounds;
                                     //cell is above the upper border
                                     if (cellBounds.Top - DocumentY < 0){
-                                        e(cellBounds.Top - 4);
+                                        SetDocumentY(cellBounds.Top - 4);
                                         break;
                                     }
                                     if (cellBounds.Bottom <= ClientRectangle.Bottom){
                                         break;
                                     }
-                                    e(cellBounds.Bottom + 4 - ClientRectangle.Bottom);
+                                    SetDocumentY(cellBounds.Bottom + 4 - ClientRectangle.Bottom);
                                     break;
                                 }
                             }
@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
                 }
                 for (int c = count - 1; c >= 0; c--) {
                     GridEXColumn column = t.Columns.GetColumnInPosition(c);
-                    if (this.c(row, column)) {
+                    if (this.MoveToColumn(row, column)) {
                         return column;
                     }
                 }
@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 foreach (GridEXColumn c in columns) {
-                    if (this.c(row, c)) {
+                    if (this.MoveToColumn(row, c)) {
                         return c;
                     }
                 }
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
                     BindInternal();
                 }
                 if (cgi != null && awr != null) {
-                    awr.a(cgi.i());
+                    awr.b(cgi.i());
                 }
                 InvalidateRecords();
             }
@@ -198,7 +198,7 @@ namespace Janus.Windows.GridEX
                         {
                             JNSCH headerSpace = null;
                             foreach (JNSCH hs in cgw) {
-                                if (hs.a() == rowIndex) {
+                                if (hs.GetRowIndex() == rowIndex) {
                                     headerSpace = hs;
                                     break;
                                 }
@@ -210,7 +210,7 @@ namespace Janus.Windows.GridEX
                                 else {
                                     foreach (JNSCH hs in cgw) {
                                         if (hs.byo == 1 && hs.byr.Y == cjk) {
-                                            return hs.a();
+                                            return hs.GetRowIndex();
                                         }
                                     }
                                 }
@@ -226,7 +226,7 @@ namespace Janus.Windows.GridEX
                         Rectangle viewableConstraints = ClientRectangle;
                         ciq.gus();
                         int headerSpacesCount = 0;
-                        GridEXFormatStyle emptyRowFormatting = w();
+                        GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
                         JNSCU rowLister = cgg.a();
                         Point xy = new Point(cjk, cjk);
@@ -235,9 +235,9 @@ namespace Janus.Windows.GridEX
                             GridEXRow row = g(rowLister.e());
                             FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = g(row.JNSBF.ListIndex);
+                            GridEXFormatStyle rowStyle = CreateCardFormatStyle(row.JNSBF.ListIndex);
                             GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
-                            JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
+                            JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
                             #region new header space placement
@@ -472,7 +472,7 @@ namespace Janus.Windows.GridEX
                     row.e(true);
 
                     invalidateRow(row);
-                    ciw.a(item);
+                    ciw.AddInternal(item);
                 }
 
                 if (cix == false) {
@@ -500,7 +500,7 @@ namespace Janus.Windows.GridEX
                 cgg.a().f();
             }
             public void ExpandRecords() {
-                cgg.a().c((GridEXTable)null);
+                cgg.a().OnExpandAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
 
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX
                 if (table != null && table.GridEX != this) {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().c(table);
+                cgg.a().OnExpandAllRows(table);
                 InvalidateRecords();
             }
 
@@ -544,7 +544,7 @@ namespace Janus.Windows.GridEX
                     invalidateRow(item.rowData);
                     item.isValid = false;
                 }
-                ciw.guu();
+                ciw.RemoveInvalid();
                 if (cix == false) {
                     OnSelectionChanged(EventArgs.Empty);
                 }
@@ -594,7 +594,7 @@ namespace Janus.Windows.GridEX
                     JNSCH matchingHeaderSpace = null;
                     if (cgw != null) {
                         foreach (JNSCH headerSpace in cgw) {
-                            if (headerSpace.bys != null && headerSpace.bys.a() == row) {
+                            if (headerSpace.bys != null && headerSpace.bys == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
                             }
@@ -624,7 +624,7 @@ namespace Janus.Windows.GridEX
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
-                            if (a(tempLine.bze, row)) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (JNSCJ tempLine in cgy) {
-                            if (a(tempLine.bze, row)) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX
                     else {
                         if (cgw != null) {
                             foreach (JNSCH headerSpace in cgw) {
-                                if (headerSpace.bys == row) {
+                                if (headerSpace.bys == row.JNSBF) {
                                     foreach (JNSCK header in headerSpace.byk) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
@@ -800,20 +800,20 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
                     if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
-                        inheritableRowCellBaseStyle = i(editCell.Table);
+                        inheritableRowCellBaseStyle = GetCurrentNewRecordStyle(editCell.Table);
                     }
                     else {
                         inheritableRowCellBaseStyle = CreateAlternatingRowFormatStyle(editCell.Table, row.JNSBF.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
-                    GridEXFormatStyle style2 = style.Combine(row.JNSBF);
+                    GridEXFormatStyle style2 = style.Combine(row.GetFormatStyle());
 
                     GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
-                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].a());
+                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].FormatStyle);
                     GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (b(editCell.Owner.bze)) {
+                    if (editCell.Owner.bze != null && editCell.Owner.bze.Selected) {
                         style6 = style5.Combine(clr);
                     }
                     else {
@@ -1008,7 +1008,7 @@ namespace Janus.Windows.GridEX
                 else
                     ciy.a(axc);
                 Controls.Add((Control)ciy);
-                GridEXFormatStyle style = b((GridEXTable)null);
+                GridEXFormatStyle style = GetFilterBarStyle((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
                 object val = cell.Value;
                 if (cell.Column.EditTarget == EditTarget.Text) {
@@ -1039,12 +1039,12 @@ namespace Janus.Windows.GridEX
                 if (column.Table != cgi) {
                     return null;
                 }
-                return cgg.a().a(column.Table, column);
+                return cgg.a().GetValueList(column.Table, column);
             }
             #region Delegates
             private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
                 if (sender == ciy) {
-                    b((JNSCK)null);
+                    MouseDownElement = null;
                     if (cis.RowType != RowType.FilterRow) {
                         OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
                     }

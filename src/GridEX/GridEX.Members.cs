@@ -923,5 +923,19 @@ namespace Janus.Windows.GridEX
 				card.byk.Add(item);
 			return card;
 		}
+	
+		/// <summary>
+		/// Selects the row at position and gives its selected item.
+		/// </summary>
+		internal GridEXSelectedItem p(int position)
+		{
+			this.selectPosition(position);
+			foreach (GridEXSelectedItem item in this.ciw)
+			{
+				if (item.rowData != null && item.rowData.Position == position)
+					return item;
+			}
+			return null;
+		}
 	}
 }

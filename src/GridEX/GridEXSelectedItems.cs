@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return JNSBA.ToRowType(this.rowData.a());
+                return JNSBA.ToRowType(this.rowData.RowType);
             }
         }
 
@@ -168,7 +168,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return this.rowData.a();
+                return this.rowData.Table;
             }
         }
 
@@ -228,7 +228,7 @@ namespace Janus.Windows.GridEX
         public void Remove(GridEXSelectedItem item)
         {
             this.items.Remove(item);
-            this.gridEX.a(item);
+            this.gridEX.RemoveSelectedItemFromSelection(item);
         }
 
         /// <summary>

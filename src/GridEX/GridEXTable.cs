@@ -295,6 +295,14 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether the table is grouped.
 		/// </summary>
+		/// <summary>
+		/// Whether the table's cells may be edited.
+		/// </summary>
+		internal bool j()
+		{
+			return this.GridEX != null && this.GridEX.AllowEdit != InheritableBoolean.False;
+		}
+
 		internal bool s()
 		{
 			return this.groups.Count > 0;

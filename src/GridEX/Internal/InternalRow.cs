@@ -2894,6 +2894,22 @@ namespace Janus.Windows.GridEX.Internal
             get { return FormattingRow != null && FormattingRow.DataChanged; }
         }
 
+        /// <summary>
+        /// Whether the row starts its list (the first row after its list's header).
+        /// </summary>
+        internal bool i()
+        {
+            return ListIndex == 0;
+        }
+
+        /// <summary>
+        /// Marks the row selected or not.
+        /// </summary>
+        internal void e(bool selected)
+        {
+            IsSelected = selected;
+        }
+
         internal bool IsDataBoundRow
         {
             get { return Data != null; }

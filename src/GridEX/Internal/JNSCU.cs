@@ -432,6 +432,34 @@ namespace Janus.Windows.GridEX.Internal
             return this.GetRows(includeCollapsed, false);
         }
 
+        /// <summary>
+        /// Expands the group rows of group.
+        /// </summary>
+        internal void a(GridEXGroup group)
+        {
+            this.SetGroupExpanded(group, true);
+        }
+
+        /// <summary>
+        /// Collapses the group rows of group.
+        /// </summary>
+        internal void b(GridEXGroup group)
+        {
+            this.SetGroupExpanded(group, false);
+        }
+
+        private void SetGroupExpanded(GridEXGroup group, bool expanded)
+        {
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
+                {
+                    row.Expanded = expanded;
+                }
+            }
+            this.MakeList();
+        }
+
         internal JNSCT gsa()
         {
             return this.rootRow.GetInnerList(0);
