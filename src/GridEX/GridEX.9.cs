@@ -484,14 +484,14 @@ namespace Janus.Windows.GridEX
                 cgg.a().gsh();
             }
             internal void expandGroup(GridEXGroup group) {
-                if (group.a() != this) {
+                if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
                 cgg.a().a(group);
 
             }
             internal void collapseGroup(GridEXGroup group) {
-                if (group.a() != this) {
+                if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
                 cgg.a().b(group);
@@ -624,7 +624,7 @@ namespace Janus.Windows.GridEX
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                            if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (JNSCJ tempLine in cgy) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                            if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
