@@ -87,9 +87,9 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                g(cis);
+                                invalidateRow(cis);
                             }
-                            g(cis);
+                            invalidateRow(cis);
                         }
                         OnCellEditCanceled(new ColumnActionEventArgs(cit));
                         if (onlyCurrentCellChanged)
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.ChangeValue(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.JNSBF.a(), c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.a() == null ? null : row.JNSBF.a().DataSource, c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -429,7 +429,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().d(row.JNSBF.d());
+                                            row.JNSBF.a().d(row.JNSBF.BoundIndex);
                                         }
                                         else
                                         {
@@ -524,7 +524,7 @@ namespace Janus.Windows.GridEX
                             column = cit;
                             cit = null;
                             SetCurrentRow(null);
-                            b(row.JNSBF);
+                            invalidateRow(row.JNSBF);
                             ciu = true;
                             SetRowInRange(newPosition);
                             cit = column;
@@ -809,7 +809,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.a().b(); i++)
                 {
                     JNSBF card = cgg.a().a(i);
-                    card.Data(false);
+                    card.b(false);
                 }
             }
             InvalidateRecords();
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.a().b(); i++)
                 {
                     JNSBF card = cgg.a().a(i);
-                    card.Data(true);
+                    card.b(true);
                 }
             }
             InvalidateRecords();
@@ -1203,11 +1203,11 @@ namespace Janus.Windows.GridEX
         }
         internal void p(GridEXTable q)
         {
-            cgg.a().e(q);
+            cgg.a().OnTableColumnsChanged(q);
         }
         internal void a(GridEXTable q, GridEXTable r)
         {
-            cgg.a().a(q, r);
+            cgg.a().OnChildTablesChanged(q, r);
         }
 
         /// <summary>
@@ -1313,7 +1313,7 @@ namespace Janus.Windows.GridEX
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
             {
-                row = cgg.a().a();
+                row = cgg.a().CurrentRow;
             }
             else
             {

@@ -781,7 +781,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (cjq)
 			{
-				by.Data(! by.d());
+				by.b(! by.d());
 				this.InvalidateRecords();
 			}
 		}

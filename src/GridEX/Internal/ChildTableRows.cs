@@ -271,6 +271,14 @@ namespace Janus.Windows.GridEX.Internal
 			this.Close();
 		}
 
+		/// <summary>
+		/// Whether the rows can expand (the table has child tables).
+		/// </summary>
+		internal bool q()
+		{
+			return this.table != null && this.table.ChildTables.Count > 0;
+		}
+
 		internal void h()
 		{
 			this.BeginUpdate();

@@ -2644,12 +2644,40 @@ namespace Janus.Windows.GridEX.Internal
             BoundRowIndex = boundIndex;
         }
 
+        private bool cardExpanded = true;
+
         /// <summary>
-        /// The index of the row's item in the data source.
+        /// Whether the row's children show (table view).
         /// </summary>
-        internal int d()
+        internal bool c()
         {
-            return BoundIndex;
+            return Expanded;
+        }
+
+        internal void a(bool expanded)
+        {
+            Expanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row's card shows its fields (card view).
+        /// </summary>
+        internal bool d()
+        {
+            return cardExpanded;
+        }
+
+        internal void b(bool expanded)
+        {
+            cardExpanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row is still in a list.
+        /// </summary>
+        internal bool o()
+        {
+            return rowsOwner != null;
         }
 
         /// <summary>
