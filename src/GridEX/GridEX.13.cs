@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.cis.GetRowManager().GetFilterManager();
+							ChildTableRows filterManager = this.cis.JNSBF.a();
 							filterManager.ReconstructManager();
 						}
 						if (this.cis.RowType != RowType.FilterRow)
@@ -472,7 +472,11 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				return table.GetItemProperties();
+				PropertyDescriptorCollection properties = table.GetItemProperties();
+				PropertyDescriptor[] result = new PropertyDescriptor[properties == null ? 0 : properties.Count];
+				if (properties != null)
+					properties.CopyTo(result, 0);
+				return result;
 			}
 		}
 
@@ -902,11 +906,11 @@ namespace Janus.Windows.GridEX
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.PerformProcessGroupRowDoubleClick(this.cis.GetRowManager());
+ 						this.PerformProcessGroupRowDoubleClick(this.cis.JNSBF);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{
- 						this.ProcessCardCaption(this.cis.GetRowManager());
+ 						this.ProcessCardCaption(this.cis.JNSBF);
  					}
  				}
  			}

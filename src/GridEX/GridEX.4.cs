@@ -934,7 +934,7 @@ namespace Janus.Windows.GridEX
                 graphics = CreateGraphics();
             }
 
-            Rectangle rect = CalcBounds(element.Position, true);
+            Rectangle rect = CalcBounds(element.Bounds, true);
 
             if (rect.Left < ClientRectangle.Left)
             {
@@ -992,7 +992,7 @@ namespace Janus.Windows.GridEX
                         break;
                     case ScrollEventType.SmallDecrement:
                     case ScrollEventType.SmallIncrement:
-                        EnsureRowVisible(hScrollBar.Value);
+                        EnsureVisible(hScrollBar.Value);
                         Update();
                         break;
                 }

@@ -590,7 +590,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{
-					row = this.g(this.cgg.a().b());
+					row = this.g(this.cgg.a().NewRow);
 				}
 				else
 				{

@@ -754,7 +754,7 @@ namespace Janus.Windows.GridEX
             {
                 JNSCH row = GetCardAtPoint(new Point(x, y));
                 if (row != null)
-                    return row.a();
+                    return row.GetRowIndex();
             }
             return emptyCurrentRow;
         }

@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX
             if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
-			this.cgg.a().a(by);
+			this.cgg.a().OnSortValueChanged();
             by.gvs();
             EnsureVisible(Row);
             this.InvalidateRecords();
@@ -63,7 +63,7 @@ namespace Janus.Windows.GridEX
                 this.SelectedItems.Clear();
                 this.cix = false;
                 if (this.cgg != null && this.cgg.a() != null) 
-                    this.cgg.a().b(by);
+                    this.cgg.a().OnGroupsChanged(by);
 
 				by.gvs();
 
@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
                 else
                     this.SetRowInRange(-1);
 
-				this.p();
+				this.p(this.cgi);
 
 				Cursor.Current = c;
 				
@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.GetDisplayRect(this.axc.a()))
+                        if (by.UsesVisualStyle(new LayoutContext()))
                         {
                             this.cid = by;
                             this.cid.IsHot = true;
@@ -517,7 +517,7 @@ namespace Janus.Windows.GridEX
                 }
 			}
 			else
-				this.b((JNSCK)null);
+				this.MouseDownElement = null;
 
 			if (chv)
 			{
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 
             if (e.Button == MouseButtons.None)
             {
-                JNSCK jnsck = this.c(e.X, e.Y);
+                JNSCK jnsck = this.GetColumnAtPoint(e.X, e.Y);
                 this.d(jnsck);
             }
 
@@ -639,7 +639,7 @@ namespace Janus.Windows.GridEX
                         if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
                             object cell = jnsck.Owner.bze.Cells[jnsck.Column];
-                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetDisplayRect(this.O()) != null)
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetIcon(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -745,7 +745,7 @@ namespace Janus.Windows.GridEX
 					{
 						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
-							return jnsch.a();
+							return jnsch.GetRowIndex();
 					}
 				}
 			}
@@ -908,7 +908,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
 		public GridEXRow GetRow(object dataRow)
 		{
-			JNSBF record = this.cgg.a().a(dataRow);
+			JNSBF record = this.RootConfiguration().FindRecord(dataRow);
 			if (record == null)
 				return null;
 

@@ -589,7 +589,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal bool EndEditing()
 		{
-			this.CommitEdit(true);
+			this.AcceptEdit(true);
 			if (this.TopLevelControl != null)
 			{
 				this.TopLevelControl.SelectNextControl(this, true, true, true, true);

@@ -937,5 +937,94 @@ namespace Janus.Windows.GridEX
 			}
 			return null;
 		}
+	
+		/// <summary>
+		/// The mouse went down: a card edge or header starts a resize or a header press (sort,
+		/// drag); a cell selects its row and becomes current.
+		/// </summary>
+		private void c(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			if (!this.Focused)
+				this.Focus();
+			this.cho = e.Button;
+			if (e.Button != MouseButtons.Left && e.Button != MouseButtons.Right)
+				return;
+			if (this.TryBeginCardResize(e))
+				return;
+			if (this.TryBeginHeaderMouseDown(e))
+				return;
+			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
+			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
+				return;
+			this.SelectItem(item, e.Button, false);
+		}
+
+		/// <summary>
+		/// A header press that may become a drag: the drag starts once the mouse leaves the
+		/// drag box around (x, y).
+		/// </summary>
+		private void a(int x, int y)
+		{
+			Size size = SystemInformation.DragSize;
+			this.chd = true;
+			this.che = new Rectangle(x - size.Width / 2, y - size.Height / 2, size.Width, size.Height);
+		}
+
+		/// <summary>
+		/// Starts dragging the pressed header once the mouse left the drag box.
+		/// </summary>
+		private void a(Point point)
+		{
+			if (!this.chd || this.chy == null || this.che.Contains(point))
+				return;
+			this.chd = false;
+			using (Graphics graphics = this.CreateGraphics())
+				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
+			this.cia = true;
+			this.chx.Move();
+		}
+
+		/// <summary>
+		/// Formats the record's row before it is handed out.
+		/// </summary>
+		private void a(JNSBF record)
+		{
+			GridEXRow row = this.g(record);
+			if (row != null)
+				this.FormatRow(row, false);
+		}
+
+		/// <summary>
+		/// Presses or releases a header button (header buttons are not laid out here).
+		/// </summary>
+		private void HandleHeaderButtons(JNSCK button, bool pressed)
+		{
+			if (button != null)
+			{
+				button.IsPressed = pressed;
+				this.invalidateRow(button);
+			}
+		}
+
+		/// <summary>
+		/// A double click on a group row expands or collapses it.
+		/// </summary>
+		private void PerformProcessGroupRowDoubleClick(JNSBF row)
+		{
+			this.ToggleGroupExpanded(row);
+		}
+
+		/// <summary>
+		/// A double click on a card caption expands or collapses the card.
+		/// </summary>
+		private void ProcessCardCaption(JNSBF row)
+		{
+			if (row != null && this.cjq)
+			{
+				row.b(!row.d());
+				this.InvalidateRecords();
+			}
+		}
 	}
 }

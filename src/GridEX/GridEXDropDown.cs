@@ -10,7 +10,7 @@ namespace Janus.Windows.GridEX
 	/// A list a column drops down for its values: the value member, the text shown for a value and
 	/// the image column.
 	/// </summary>
-	public class GridEXDropDown : Component
+	public class GridEXDropDown : GridEX
 	{
 		internal GridEXDropDownCollection DropDownCollection;
 		private string key = "";

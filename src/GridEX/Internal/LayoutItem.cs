@@ -47,6 +47,35 @@ namespace Janus.Windows.GridEX.Internal
         internal bool ExtendsOverColumns;
 
         /// <summary>
+        /// The header button of a column header (none is laid out) and the space between the
+        /// lines of a multi-line item.
+        /// </summary>
+        internal JNSCK HeaderButton;
+        internal int LineSeparation;
+
+        internal bool NoRightGridLine()
+        {
+            return !this.HasRightBorder;
+        }
+
+        internal bool DontPaintTopLine()
+        {
+            return !this.HasTopBorder;
+        }
+
+        /// <summary>
+        /// Sizes the item to its text in font.
+        /// </summary>
+        internal void Measure(GridEXFormatStyle style, bool rightToLeft, Graphics graphics, Font font)
+        {
+            Font f = style == null ? font : style.GetFont(font);
+            string text = this.Text;
+            SizeF size = graphics.MeasureString(text == null || text.Length == 0 ? " " : text, f);
+            this.Bounds.Width = (int)Math.Ceiling(size.Width) + 16;
+            this.Bounds.Height = (int)Math.Ceiling(size.Height) + 6;
+        }
+
+        /// <summary>
         /// The grid row the item belongs to (its layout row's row).
         /// </summary>
         /// <summary>
