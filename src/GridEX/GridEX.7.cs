@@ -597,7 +597,7 @@ namespace Janus.Windows.GridEX
         private bool d(int by, int @do)
         {
             this.HitTest(by, @do);
-			JNSCK checkElement = c(by, @do);
+			JNSCK checkElement = GetColumnAtPoint(by, @do);
 			
 			switch (checkElement.ItemType)
             {
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
         
         private JNSCK e(int by, int @do)
         {
-            JNSCK jnsck = this.c(by, @do);
+            JNSCK jnsck = this.GetColumnAtPoint(by, @do);
             if (jnsck != null)
             {
                 if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)

@@ -1026,5 +1026,40 @@ namespace Janus.Windows.GridEX
 				this.InvalidateRecords();
 			}
 		}
+	
+		internal void invalidateRow(GridEXRow row, bool all)
+		{
+			if (all)
+				this.InvalidateRecords();
+			else
+				this.invalidateRow(row);
+		}
+
+		internal void SetExpanded(JNSBF row, bool expanded)
+		{
+			if (row == null)
+				return;
+			row.Expanded = expanded;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// Repaints after the predefined styles were read.
+		/// </summary>
+		private void r()
+		{
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// The control the grid's default font comes from (its parent).
+		/// </summary>
+		private Control c()
+		{
+			return this.Parent;
+		}
+
+		private GridEXPopupMenu gridEXPopupMenu;
+		private ManualFilterItems manualFilterItems;
 	}
 }

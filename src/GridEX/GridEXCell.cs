@@ -55,7 +55,7 @@ namespace Janus.Windows.GridEX {
                     return toolTipText;
                 }
                 if (Column != null) {
-                    return column.a();
+                    return column.HeaderToolTip;
                 }
                 return bk.a("");
             }

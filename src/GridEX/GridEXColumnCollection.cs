@@ -22,6 +22,17 @@ namespace Janus.Windows.GridEX
 			this.table = table;
 		}
 
+		/// <summary>
+		/// The column whose value is the caption of each card.
+		/// </summary>
+		public GridEXColumn CardCaptionColumn
+		{
+			get { return this.cardCaptionColumn; }
+			set { this.cardCaptionColumn = value; }
+		}
+
+		private GridEXColumn cardCaptionColumn;
+
 		internal GridEXTable Table
 		{
 			get { return this.table; }

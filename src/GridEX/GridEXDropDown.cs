@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX
 		private bool replaceValues = true;
 		private GridEXColumn imageColumn;
 		private GridEXValueListItemCollection items = new GridEXValueListItemCollection();
-		internal object cvl;
+		internal GridEXColumn cvl;
 
 		public string Key
 		{

@@ -20,6 +20,11 @@ namespace Janus.Windows.GridEX
 			get { return (GridEXDropDown)InnerList[index]; }
 		}
 
+		public int IndexOf(GridEXDropDown dropDown)
+		{
+			return InnerList.IndexOf(dropDown);
+		}
+
 		public int Add(GridEXDropDown dropDown)
 		{
 			dropDown.DropDownCollection = this;

@@ -14,8 +14,12 @@ namespace Janus.Windows.GridEX
 	/// conditions in Conditions by their logical operators. A row is included when the whole
 	/// expression holds.
 	/// </summary>
-	public class GridEXFilterCondition : Component, IFilterCondition, ICloneable
+	public class GridEXFilterCondition : Component, IFilterCondition, IJanusFilterCondition, ICloneable
 	{
+		/// <summary>
+		/// The message of the error of adding a condition that belongs elsewhere.
+		/// </summary>
+		internal static readonly string cwb = bk.a("");
 		internal JNSDC cwd;
 		internal GridEXFilterConditionCollection cwc;
 		private GridEXColumn column;
@@ -211,6 +215,19 @@ namespace Janus.Windows.GridEX
 					return !(c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, this.value2, null, ignoreCase) <= 0);
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Converts the values to the column's type (text typed in a filter row).
+		/// </summary>
+		internal void gto()
+		{
+			if (this.column == null || this.column.Type == null || this.column.Type == typeof(string))
+				return;
+			if (this.value1 is string)
+				this.value1 = PropertyValue.ConvertValue((string)this.value1, this.column.Type);
+			if (this.value2 is string)
+				this.value2 = PropertyValue.ConvertValue((string)this.value2, this.column.Type);
 		}
 
 		public object Clone()

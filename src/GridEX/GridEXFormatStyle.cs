@@ -148,6 +148,14 @@ namespace Janus.Windows.GridEX
 			return this.cxh;
 		}
 
+		/// <summary>
+		/// Whether the style is a named one kept by the grid (so it is shared, not released).
+		/// </summary>
+		internal bool b()
+		{
+			return this.key.Length > 0;
+		}
+
 		internal GridEXFormatStyle Combine(GridEXFormatStyle formatStyle)
 		{
 			GridEXFormatStyle style = new GridEXFormatStyle(this);

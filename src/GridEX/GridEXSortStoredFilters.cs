@@ -356,7 +356,7 @@ namespace Janus.Windows.GridEX
             bool filterRemoved = false;
             foreach (GridEXStoredFilter item in this)
             {
-                if (item.IsApplied && this.Table.FilterCondition == item)
+                if (item.IsApplied && this.Table.FilterCondition == item.FilterCondition)
                     filterRemoved = true;
                 item.Collection = null;
             }
@@ -367,7 +367,7 @@ namespace Janus.Windows.GridEX
         protected override void OnRemoveComplete(int index, object value)
         {
             GridEXStoredFilter filter = (GridEXStoredFilter)value;
-            if (filter.IsApplied && this.Table.FilterCondition == filter)
+            if (filter.IsApplied && this.Table.FilterCondition == filter.FilterCondition)
                 this.Table.FilterCondition = null;
             filter.Collection = null;
         }

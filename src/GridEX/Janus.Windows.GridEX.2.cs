@@ -58,7 +58,7 @@ namespace Janus.Windows.GridEX
                     object obj = null;
                     try
                     {
-                        obj = logicalRow.Table.PreviewColumn.a(logicalRow.Data);
+                        obj = logicalRow.Table.PreviewColumn.a(logicalRow);
                     }
                     catch
                     {

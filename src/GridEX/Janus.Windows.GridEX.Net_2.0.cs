@@ -376,7 +376,7 @@ namespace Janus.Windows.GridEX {
 					return table.GridEX;
 				}
 				if ((object)collection != null) {
-					return collection.a();
+					return collection.GridEX;
 				}
 				return null;
 			}
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX {
 				if ((object)collection == null) {
 					return table;
 				}
-				return collection.cxf;
+				return collection.table;
 			}
 		}
 		internal bool BelongsTo(GridEXTable gridTable) {
@@ -457,7 +457,7 @@ namespace Janus.Windows.GridEX {
 		}
 		internal void NotifyCollectionChanged() {
 			if ((object)collection != null) {
-				collection.c();
+				collection.RefreshConditions();
 			}
 		}
 		[
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)formatStyle) {
-					if (value.a()) {
+					if (value.a() != null) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}
@@ -534,7 +534,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)previewRowFormatStyle) {
-					if (value.a()) {
+					if (value.a() != null) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}
@@ -750,7 +750,7 @@ namespace Janus.Windows.GridEX {
 		}
 		Janus.Windows.Common.IJanusFormatStyle Janus.Windows.Common.IJanusFormatCondition.FormatStyle {
 			get {
-				return formatStyle;
+				return formatStyle as Janus.Windows.Common.IJanusFormatStyle;
 			}
 			set {
 				if (value != null && !((object)value is GridEXFormatStyle)) {

@@ -158,6 +158,17 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
+		private VisualStyleAreaList visualStyleAreas = new VisualStyleAreaList();
+
+		/// <summary>
+		/// The visual style chosen for each area of the control.
+		/// </summary>
+		[Browsable(false)]
+		internal VisualStyleAreaList VisualStyleAreas
+		{
+			get { return this.visualStyleAreas; }
+		}
+
 		internal bool HScrollBar
 		{
 			get { return this.showHScrollBar; }
@@ -463,6 +474,42 @@ namespace Janus.Windows.GridEX
 		private void ButtonClick(object sender, NavigatorButtonEventArgs e)
 		{
 			this.owner.OnNavigatorButtonClick((int)e.Button);
+		}
+	}
+
+	/// <summary>
+	/// The visual styles set per area of a control (none: every area follows the control's
+	/// VisualStyle).
+	/// </summary>
+	internal class VisualStyleAreaList : IJanusXmlLayoutsSupport
+	{
+		private System.Collections.Hashtable areas = new System.Collections.Hashtable();
+
+		/// <summary>
+		/// Clears the styles set per area.
+		/// </summary>
+		internal void gsv()
+		{
+			this.areas.Clear();
+		}
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.areas.Clear();
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
 		}
 	}
 }

@@ -651,7 +651,7 @@ namespace Janus.Windows.GridEX.Design
 			dataTypeColumn.HasValueList = true;
 			dataTypeColumn.ValueList.Add(
                 new GridEXValueListItem((object)StringDecryptor.Decrypt("\u001B"), 
-                StringDecryptor.Decrypt("\u000E?\".z\u0017;)1)")));
+                StringDecryptor.Decrypt("\u000E?\".z\u0017;)1)"), -1));
 			dataTypeColumn.ValueList.Add(
                 new GridEXValueListItem((object)StringDecryptor.Decrypt("\u0019"), 
                 StringDecryptor.Decrypt("\u001E;.?\u000E37?z\u0017;)1)"), -1));

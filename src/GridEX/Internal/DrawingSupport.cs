@@ -189,4 +189,40 @@ namespace Janus.Windows.GridEX.Internal
 			return ((JNSBF)y).BoundIndex.CompareTo(((JNSBF)x).BoundIndex);
 		}
 	}
+
+	/// <summary>
+	/// A set of the distinct values found in a column.
+	/// </summary>
+	internal class JNSCL : ArrayList
+	{
+		public override int Add(object value)
+		{
+			int index = this.IndexOf(value);
+			return index >= 0 ? index : base.Add(value);
+		}
+	}
+
+	/// <summary>
+	/// Gives the caption of a group row for a group value.
+	/// </summary>
+	internal interface JNSCM
+	{
+		string GetCaption(object groupValue);
+	}
+
+	/// <summary>
+	/// Whether a numeric format string is given (standard numeric letters or a custom
+	/// digit pattern).
+	/// </summary>
+	internal static class FormatHelper
+	{
+		internal static bool IsNumericFormat(string format)
+		{
+			if (format == null || format.Length == 0)
+				return false;
+			if (format.Length <= 3 && "CcDdEeFfGgNnPpXx".IndexOf(format[0]) >= 0)
+				return true;
+			return format.IndexOfAny(new char[] { '0', '#' }) >= 0;
+		}
+	}
 }

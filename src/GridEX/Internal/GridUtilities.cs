@@ -1344,7 +1344,7 @@ namespace Janus.Windows.GridEX.Internal {
                                     else {
                                         if (component is GridEXGroupHeaderTotal) {
                                             GridEXGroupHeaderTotal total = (GridEXGroupHeaderTotal)component;
-                                            path = bk.a("\u0001") + total.a().IndexOf(total) + bk.a("\u0007");
+                                            path = bk.a("\u0001") + total.Collection.IndexOf(total) + bk.a("\u0007");
                                             if (total.Key.Length > 0) {
                                                 path = path + bk.a("zwz}") + total.Key + bk.a("}");
                                             }

@@ -253,6 +253,10 @@ namespace Janus.Windows.GridEX.Internal
 					return ParentRow.ListIndex;
 				return -1;
 			}
+			set
+			{
+				listIndex = value;
+			}
 		} 
 		#endregion
 		#region GetRowChildList
@@ -2829,7 +2833,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal object GetSharedListDataSource(object view)
+        internal JNSBF GetSharedListDataSource(object view)
         {
             return GetRowChildList(view);
         }
@@ -2936,6 +2940,14 @@ namespace Janus.Windows.GridEX.Internal
         internal void e(bool selected)
         {
             IsSelected = selected;
+        }
+
+        /// <summary>
+        /// The new-record row of the list at a tree level; the lists keep their own (JNSCT.NewRow).
+        /// </summary>
+        internal JNSBF GetNewRow(int level)
+        {
+            return null;
         }
 
         internal bool IsDataBoundRow

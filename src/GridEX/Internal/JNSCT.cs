@@ -801,7 +801,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSCT ctbl = new JNSCT(this.owner, null);
             ctbl.isSorted = this.isSorted;
-            GridEXFilterCondition fac = this.Table.FilterApplied;
+            GridEXFilterCondition fac = this.Table.FilterCondition;
             foreach (JNSBF r in this.rows)
             {
                 if (fac.IsRowIncluded(r))

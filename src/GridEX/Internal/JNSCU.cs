@@ -460,6 +460,14 @@ namespace Janus.Windows.GridEX.Internal
             this.MakeList();
         }
 
+        /// <summary>
+        /// The records shown.
+        /// </summary>
+        internal IList Items
+        {
+            get { return this.GetRows(false, false); }
+        }
+
         internal JNSCT gsa()
         {
             return this.rootRow.GetInnerList(0);
