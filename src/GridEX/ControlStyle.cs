@@ -16,7 +16,7 @@ namespace Janus.Windows.GridEX
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class ControlStyle : Component
 	{
-		private Control owner;
+		internal Control ccn;
 		private ButtonAppearance buttonAppearance = ButtonAppearance.Regular;
 		private VisualStyle visualStyle = VisualStyle.Standard;
 		private VisualStyleManager visualStyleManager;
@@ -35,7 +35,7 @@ namespace Janus.Windows.GridEX
 
 		internal ControlStyle(Control owner) : this()
 		{
-			this.owner = owner;
+			this.ccn = owner;
 		}
 
 		public ButtonAppearance ButtonAppearance
@@ -161,8 +161,8 @@ namespace Janus.Windows.GridEX
 		private void Changed()
 		{
 			this.gsk();
-			if (this.owner != null)
-				this.owner.Invalidate();
+			if (this.ccn != null)
+				this.ccn.Invalidate();
 		}
 
 		internal void PaintButton(Graphics g, Rectangle r, bool hot, bool pressed)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace Janus.Windows.GridEX
 {
@@ -44,6 +45,18 @@ namespace Janus.Windows.GridEX
 		{
 			get { return this.image; }
 			set { this.image = value; }
+		}
+
+		/// <summary>
+		/// The item's image: its own, else the one at ImageIndex of imageList.
+		/// </summary>
+		internal Image GetImage(ImageList imageList)
+		{
+			if (this.image != null)
+				return this.image;
+			if (imageList != null && this.imageIndex >= 0 && this.imageIndex < imageList.Images.Count)
+				return imageList.Images[this.imageIndex];
+			return null;
 		}
 
 		int IComparable.CompareTo(object obj)

@@ -44,6 +44,37 @@ namespace Janus.Windows.GridEX
 			return InnerList.Add(item);
 		}
 
+		public int IndexOf(GridEXValueListItem item)
+		{
+			return InnerList.IndexOf(item);
+		}
+
+		/// <summary>
+		/// The first item whose text starts with text (case ignored).
+		/// </summary>
+		internal GridEXValueListItem FindByStartText(string text)
+		{
+			return this.FindByStartText(-1, text);
+		}
+
+		/// <summary>
+		/// The first item after startIndex whose text starts with text, searching round to the
+		/// start.
+		/// </summary>
+		internal GridEXValueListItem FindByStartText(int startIndex, string text)
+		{
+			if (text == null)
+				return null;
+			int count = InnerList.Count;
+			for (int n = 1; n <= count; n++)
+			{
+				GridEXValueListItem item = (GridEXValueListItem)InnerList[(startIndex + n + count) % count];
+				if (item.Text != null && item.Text.StartsWith(text, StringComparison.CurrentCultureIgnoreCase))
+					return item;
+			}
+			return null;
+		}
+
 		public void Sort()
 		{
 			InnerList.Sort();

@@ -19,6 +19,14 @@ namespace Janus.Windows.GridEX
 			this.owner = owner;
 		}
 
+		/// <summary>
+		/// The painter of a button or header item in the classic look.
+		/// </summary>
+		internal JNSBJ CreatePainter(JNSCK item)
+		{
+			return new JNSAZ().GetCellPainter(item);
+		}
+
 		internal VisualStyleInfo GetVisualStyleInfo()
 		{
 			if (this.info == null)
