@@ -20,6 +20,9 @@ namespace Demo
             status.Items.Add(statusText);
             Controls.Add(parts);
             Controls.Add(status);
+            AddCalendarCombo();
+            AddButtonBar();
+            AddExplorerBar();
         }
 
         internal void Report(string text)
