@@ -23,6 +23,7 @@ namespace Demo
             AddCalendarCombo();
             AddButtonBar();
             AddExplorerBar();
+            AddGrid();
         }
 
         internal void Report(string text)

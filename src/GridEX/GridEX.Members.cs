@@ -27,7 +27,8 @@ namespace Janus.Windows.GridEX
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
 				return this.cgi != null && this.cgi.i();
-			return position >= 0 && position < this.cge;
+			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().b() : this.cge;
+			return position >= 0 && position < count;
 		}
 
 		/// <summary>

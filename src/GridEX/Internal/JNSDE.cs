@@ -53,12 +53,13 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal void Clear()
 		{
-			foreach (GridEXRow row in this.rows.Values)
+			ArrayList rows = new ArrayList(this.rows.Values);
+			this.rows.Clear();
+			foreach (GridEXRow row in rows)
 			{
 				if (row != this.gridEX.GetRow())
 					row.Release();
 			}
-			this.rows.Clear();
 		}
 
 		internal void BeginRefresh()
@@ -115,9 +116,10 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void b()
 		{
-			foreach (GridEXRow row in this.rows.Values)
-				row.Release();
+			ArrayList rows = new ArrayList(this.rows.Values);
 			this.rows.Clear();
+			foreach (GridEXRow row in rows)
+				row.Release();
 		}
 
 		/// <summary>
