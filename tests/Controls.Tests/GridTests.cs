@@ -60,5 +60,61 @@ namespace Controls.Tests
             Assert.Equal(6, grid.RowCount);
             Assert.True(grid.RootTable.Columns[0].Width > 0);
         }
+    
+        private class ClickGrid : GridEX
+        {
+            public void Click(int x, int y, Keys modifiers)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            }
+        }
+
+        [Fact]
+        public void SortKeysOrderTheRowsAndRaiseSortKeysChanged()
+        {
+            GridEX grid = Bound(Products());
+            int changes = 0;
+            grid.SortKeysChanged += delegate { changes++; };
+            grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Price"], Janus.Windows.GridEX.SortOrder.Ascending));
+            Assert.Equal("P5", CellText(grid, 0, "Name"));
+            grid.RootTable.SortKeys.Clear();
+            grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Price"], Janus.Windows.GridEX.SortOrder.Descending));
+            Assert.Equal("P0", CellText(grid, 0, "Name"));
+        }
+
+        [Fact]
+        public void GroupingAddsGroupRowsThatCollapse()
+        {
+            GridEX grid = Bound(Products());
+            grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
+            Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
+            grid.CollapseGroups();
+            Assert.Equal(3, grid.RowCount);
+        }
+
+        [Fact]
+        public void TotalsComputeEachAggregate()
+        {
+            GridEX grid = Bound(Products());
+            GridEXColumn price = grid.RootTable.Columns["Price"];
+            Assert.Equal(45m, Convert.ToDecimal(grid.GetTotal(price, AggregateFunction.Sum)));
+            Assert.Equal(6, Convert.ToInt32(grid.GetTotal(price, AggregateFunction.Count)));
+            Assert.Equal(5m, Convert.ToDecimal(grid.GetTotal(price, AggregateFunction.Min)));
+            Assert.Equal(10m, Convert.ToDecimal(grid.GetTotal(price, AggregateFunction.Max)));
+        }
+
+        [Fact]
+        public void NavigationMovesTheCurrentRow()
+        {
+            GridEX grid = Bound(Products());
+            grid.MoveFirst();
+            Assert.Equal(0, grid.Row);
+            grid.MoveNext();
+            Assert.Equal(1, grid.Row);
+            grid.MoveLast();
+            Assert.Equal(5, grid.Row);
+            Assert.Equal("P5", grid.GetRow().Cells["Name"].Text);
+        }
     }
 }

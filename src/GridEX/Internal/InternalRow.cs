@@ -1395,11 +1395,11 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			// ChildrenLoaded is set before InsertListItem is called, so if that call reaches this
 			// method again it will not load the children twice. Group headers get their rows
-			// through SetRowList instead.
+			// through SetRowList instead, the root through SetParentRowOwner.
 			if (ChildrenLoaded == false)
 			{
 				ChildrenLoaded = true;
-				if (RowType != InternalRowType.GroupHeaderRow)
+				if (RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.Root)
 					Table.DataManager.InsertListItem(this);
 			}
 		} 

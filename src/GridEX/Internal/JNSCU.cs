@@ -475,12 +475,12 @@ namespace Janus.Windows.GridEX.Internal
 
         internal void gsh()
         {
-            this.OnExpandAllRows(null);
+            this.SetGroupExpanded(null, true);
         }
 
         internal void f()
         {
-            this.OnCollscaleAllRows(null);
+            this.SetGroupExpanded(null, false);
         }
 
         #region Row cursor
