@@ -1412,7 +1412,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    row = cis.JNSBF.GetNextRow();
+                    row = cis.JNSBF.GetPreviousRow();
                 }
             }
             else
@@ -1447,7 +1447,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = null;
             if (cis != null)
             {
-                row = cis.JNSBF.GetPreviousRow();
+                row = cis.JNSBF.GetNextRow();
             }
             else
             {

@@ -1272,6 +1272,9 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
+				// A layout left invalid (by a group or sort change) is worked out again first.
+				if (!this.cgv && !this.cfz && this.cgg != null && !this.IsDisposed)
+					this.RecalcRowCount();
 				return this.cge;
 			}
 		}

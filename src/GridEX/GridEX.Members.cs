@@ -1040,7 +1040,16 @@ namespace Janus.Windows.GridEX
 		{
 			if (row == null)
 				return;
-			row.Expanded = expanded;
+			// Group headers show their rows through the Visible flag, records their child
+			// tables through Expanded.
+			if (row.RowType == InternalRowType.GroupHeaderRow)
+			{
+				row.Visible = expanded;
+				if (this.cgg != null && this.cgg.a() != null)
+					this.cgg.a().MakeList();
+			}
+			else
+				row.Expanded = expanded;
 			this.InvalidateRecords();
 		}
 

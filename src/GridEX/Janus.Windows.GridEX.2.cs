@@ -784,6 +784,8 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
+                if (this.logicalRow.RowType == InternalRowType.GroupHeaderRow)
+                    return this.logicalRow.Visible;
                 return this.logicalRow.Expanded;
             }
             set

@@ -40,7 +40,9 @@ namespace Janus.Windows.GridEX.Internal
                 for (int i = 0; i < count; i++)
                 {
                     // The row can carry child lists only when the table has child tables.
-                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);                    
+                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);
+                    // The row's place in the source list is its bound index.
+                    item.a(i);
                     this.Add(item);
                 }
             }

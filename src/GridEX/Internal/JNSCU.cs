@@ -454,10 +454,12 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
                 {
-                    row.Expanded = expanded;
+                    // A group header shows its rows while its Visible flag is set (see NumerateRows).
+                    row.Visible = expanded;
                 }
             }
             this.MakeList();
+            this.GridEX.InvalidateRecords();
         }
 
         /// <summary>
