@@ -24,6 +24,7 @@ namespace Demo
             AddButtonBar();
             AddExplorerBar();
             AddGrid();
+            AddGridEdit();
         }
 
         internal void Report(string text)
