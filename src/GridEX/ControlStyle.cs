@@ -187,11 +187,11 @@ namespace Janus.Windows.GridEX
 			Brush brush = enabled ? SystemBrushes.ControlText : SystemBrushes.GrayText;
 			int cx = r.Left + r.Width / 2;
 			int cy = r.Top + r.Height / 2;
-			Point[] arrow = direction > 0
+			Point[] arrow = direction < 0
 				? new Point[] { new Point(cx + 2, cy - 4), new Point(cx + 2, cy + 4), new Point(cx - 2, cy) }
 				: new Point[] { new Point(cx - 2, cy - 4), new Point(cx - 2, cy + 4), new Point(cx + 2, cy) };
 			g.FillPolygon(brush, arrow);
-			int bar = direction > 0 ? cx - 4 : cx + 3;
+			int bar = direction < 0 ? cx - 4 : cx + 3;
 			g.FillRectangle(brush, bar, cy - 4, 2, 9);
 		}
 
@@ -204,7 +204,7 @@ namespace Janus.Windows.GridEX
 			Brush brush = enabled ? SystemBrushes.ControlText : SystemBrushes.GrayText;
 			int cx = r.Left + r.Width / 2;
 			int cy = r.Top + r.Height / 2;
-			Point[] arrow = direction > 0
+			Point[] arrow = direction < 0
 				? new Point[] { new Point(cx + 2, cy - 4), new Point(cx + 2, cy + 4), new Point(cx - 2, cy) }
 				: new Point[] { new Point(cx - 2, cy - 4), new Point(cx - 2, cy + 4), new Point(cx + 2, cy) };
 			g.FillPolygon(brush, arrow);

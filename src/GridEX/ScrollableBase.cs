@@ -395,6 +395,7 @@ namespace Janus.Windows.GridEX
 				if (this.navigator == null)
 				{
 					this.navigator = new NavigatorCtrl();
+					this.navigator.SetControlStyle(this.owner.axc);
 					this.navigator.Visible = false;
 					this.navigator.AddButtonClickHandler(new NavigatorButtonEventHandler(this.ButtonClick));
 					this.owner.Controls.Add(this.navigator);

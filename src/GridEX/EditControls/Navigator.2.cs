@@ -24,7 +24,6 @@ namespace Janus.Windows.GridEX.EditControls
         /// Lays out, from the reading side: the first text, the first and previous buttons, the
         /// position box, the next and last buttons, the last text, the row count and, when
         /// EnableMoveTo is set, the new record button. Buttons are square, as high as the control.
-        /// The control takes the width of the whole row.
         /// </summary>
         private void CalculateRectangles()
         {
@@ -69,10 +68,6 @@ namespace Janus.Windows.GridEX.EditControls
             if (currentPositionBox != null)
             {
                 currentPositionBox.Bounds = boxRectangle;
-            }
-            if (this.Width != x)
-            {
-                this.Width = x;
             }
             Invalidate();
         }
