@@ -1,9 +1,12 @@
 using System;
 using System.ComponentModel;
+using System.Data;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Janus.Windows.GridEX;
 using Janus.Windows.GridEX.EditControls;
 using Xunit;
 
@@ -24,7 +27,7 @@ namespace Controls.Tests
                 }
             }
 
-            public void Enter() { OnGotFocus(EventArgs.Empty); }
+            public void EnterBox() { OnGotFocus(EventArgs.Empty); }
 
             public void Send(int msg)
             {
@@ -51,7 +54,7 @@ namespace Controls.Tests
 
         private class ClickableBox : NumericEditBox
         {
-            public void Click(int x, int y)
+            public void ClickAt(int x, int y)
             {
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
@@ -94,7 +97,7 @@ namespace Controls.Tests
             edit.Mask = Phone;
             edit.Type("555");
             edit.Select(1, 3);
-            edit.Enter();
+            edit.EnterBox();
             Assert.Equal("(555) ___-____", edit.Text);
             Assert.Equal(1, edit.SelectionStart);
             Assert.Equal(3, edit.SelectionLength);
@@ -211,11 +214,11 @@ namespace Controls.Tests
                 Assert.Equal(5000, reported);
                 Assert.Equal("5,000", box.Text);
 
-                box.Click(box.Width - 3, box.Height / 2);
+                box.ClickAt(box.Width - 3, box.Height / 2);
                 Assert.Equal(0, clicks); // no button yet
                 box.ButtonType = EditButtonType.SingleButton;
-                box.Click(box.Width - 3, box.Height / 2);
-                box.Click(3, box.Height / 2);
+                box.ClickAt(box.Width - 3, box.Height / 2);
+                box.ClickAt(3, box.Height / 2);
                 Assert.Equal(1, clicks);
                 box.Dispose();
             });
@@ -285,6 +288,105 @@ namespace Controls.Tests
             Assert.True(combo.DroppedDown);
             Assert.Throws<InvalidEnumArgumentException>(() => combo.ComboStyle = (ComboStyle)7);
             combo.Dispose();
+        }
+
+        // Internal parts of the grid reached the way the grid reaches them: by their real mouse and key handlers.
+        private static object Call(object target, string method, params object[] args)
+        {
+            foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+            {
+                if (m.Name == method && m.GetParameters().Length == args.Length
+                    && m.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok))
+                {
+                    return m.Invoke(target, args);
+                }
+            }
+            throw new MissingMethodException(method);
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static void Press(Control control, Rectangle r)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, r.X + 2, r.Y + 2, 0);
+            Call(control, "OnMouseDown", e);
+            Call(control, "OnMouseUp", e);
+        }
+
+        [Fact]
+        public void RecordNavigatorButtonsMoveTheGrid()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("Name");
+            for (int i = 0; i < 6; i++)
+                table.Rows.Add("R" + i);
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(480, 300);
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            grid.RecordNavigator = true;
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+            Control navigator = grid.Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorCtrl");
+            using (Bitmap bitmap = new Bitmap(navigator.Width, navigator.Height))
+                navigator.DrawToBitmap(bitmap, new Rectangle(0, 0, navigator.Width, navigator.Height));
+            Array buttons = (Array)Field(navigator, "buttons");
+            Func<int, Rectangle> bounds = i => (Rectangle)buttons.GetValue(i).GetType().GetField("ButtonRectangle").GetValue(buttons.GetValue(i));
+            Press(navigator, bounds(3));
+            Assert.Equal(5, grid.Row);
+            Press(navigator, bounds(1));
+            Assert.Equal(4, grid.Row);
+            Press(navigator, bounds(0));
+            Assert.Equal(0, grid.Row);
+            Press(navigator, bounds(2));
+            Assert.Equal(1, grid.Row);
+            grid.Dispose();
+        }
+
+        [Fact]
+        public void CalendarDropDownPicksDaysMonthsAndToday()
+        {
+            InCulture("en-US", () =>
+            {
+                Type comboType = typeof(EditBase).Assembly.GetType("Janus.Windows.GridEX.EditControls.Calendar.JNSW");
+                Control combo = (Control)Activator.CreateInstance(comboType, true);
+                using (Form form = new Form())
+                {
+                    form.Controls.Add(combo);
+                    Call(combo, "SetColorScheme", new ControlStyle());
+                    comboType.GetProperty("FormatString").SetValue(combo, "d", null);
+                    Call(combo, "b", (object)new DateTime(2026, 4, 15));
+                    comboType.GetProperty("ShortDayOfWeekFormat").SetValue(combo, "Today", null);
+                    comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
+                    Control calendar = (Control)Call(combo, "GetDropControl");
+                    Assert.True(calendar.Visible);
+
+                    // The first panel shows April 2026 from the Sunday before the 1st; a click picks the 20th.
+                    object month = ((Array)Field(calendar, "months")).GetValue(0, 0);
+                    Assert.Equal(new DateTime(2026, 3, 29), Call(Call(month, "GetDay", 0, 0), "get_Date"));
+                    object day = Call(month, "GetDay", (object)new DateTime(2026, 4, 20));
+                    Call(calendar, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, ((Rectangle)Call(day, "get_Bounds")).X + 2, ((Rectangle)Call(day, "get_Bounds")).Y + 2, 0));
+                    Call(calendar, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, ((Rectangle)Call(day, "get_Bounds")).X + 2, ((Rectangle)Call(day, "get_Bounds")).Y + 2, 0));
+                    Assert.Equal(new DateTime(2026, 4, 20), comboType.GetProperty("SelectedDate").GetValue(combo, null));
+                    Assert.Equal("4/20/2026", combo.Text);
+                    Assert.False(calendar.Visible);
+
+                    // Keys move the day and the month; the scroll arrow turns the month; Today picks today.
+                    comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
+                    Call(calendar, "ProcessDialogKey", Keys.Right);
+                    Call(calendar, "ProcessDialogKey", Keys.PageDown);
+                    Assert.Equal(new DateTime(2026, 5, 21), Call(calendar, "y"));
+                    Rectangle[] arrows = (Rectangle[])Field(calendar, "scrollButtons");
+                    Press(calendar, arrows[1]);
+                    Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "s"));
+                    object today = Field(calendar, "todayButton");
+                    Press(calendar, (Rectangle)today.GetType().GetField("bvn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
+                    Assert.Equal(DateTime.Today, comboType.GetProperty("SelectedDate").GetValue(combo, null));
+                }
+            });
         }
 
         [Fact]
