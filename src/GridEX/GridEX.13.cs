@@ -1116,7 +1116,7 @@ namespace Janus.Windows.GridEX
 			}
 			this.Row = ((JNSBF) al[0]).Position;
 
-			if (this.cii != SelectionMode.SingleSelection)
+			if (!this.IsSingleSelection)
 			{
 				for (int i=1; i < al.Count; i++)
 				{//Obviamos el primer item

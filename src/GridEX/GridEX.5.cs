@@ -271,7 +271,7 @@ namespace Janus.Windows.GridEX
 			}
 			// The range is recalculated only when the end row changes. Single selection never
 			// selects a range.
-			if (this.cii != SelectionMode.SingleSelection && this.chq != position)
+			if (!this.IsSingleSelection && this.chq != position)
 			{
 				this.chq = position;
 				this.SelectRows(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
@@ -370,6 +370,7 @@ namespace Janus.Windows.GridEX
 			}
 			switch (this.cii)
 			{
+			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
 				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
@@ -425,7 +426,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.Checked)
+						if (item.Owner.bze.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -461,7 +462,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.Checked)
+						if (item.Owner.bze.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}

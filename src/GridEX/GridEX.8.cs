@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
 					}
 					return true;
 				}
-				else if (keyData == (Keys.Space | Keys.Shift) && this.cii != Janus.Windows.GridEX.SelectionMode.SingleSelection && this.cis != null)
+				else if (keyData == (Keys.Space | Keys.Shift) && !this.IsSingleSelection && this.cis != null)
 				{
 					// Invert row selection on shift+space
 					base.OnKeyDown(e);

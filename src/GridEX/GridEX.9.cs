@@ -451,7 +451,7 @@ namespace Janus.Windows.GridEX
             }
             #region · Selection ·
             internal GridEXSelectedItem addItemToSelection(int position) {
-                if (cii == SelectionMode.SingleSelection &&
+                if (IsSingleSelection &&
                     ciw.Count > 0) {
                     throw new System.InvalidOperationException();
                 }
@@ -467,7 +467,7 @@ namespace Janus.Windows.GridEX
 
                 GridEXSelectedItem item = null;
 
-                if (row.Checked == false) {
+                if (row.IsSelected == false) {
                     item = new GridEXSelectedItem(this, row);
                     row.e(true);
 
@@ -918,6 +918,9 @@ namespace Janus.Windows.GridEX
                     }
                     if (cancel == false) {
                         J();
+                        // The cached editor is made the first time a cell is edited.
+                        if (cja == null)
+                            cja = new EditControls.EditControlHost();
                         cja.n();
                         ciy = cja;
                         ciy.RightToLeft = editCell.Column.RightToLeft;

@@ -401,8 +401,19 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Clears the selection.
 		/// </summary>
+		/// <summary>
+		/// SelectionMode.Default selects one row at a time, like SingleSelection.
+		/// </summary>
+		private bool IsSingleSelection
+		{
+			get { return this.cii == SelectionMode.Default || this.cii == SelectionMode.SingleSelection; }
+		}
+
 		internal void ad()
 		{
+			foreach (GridEXSelectedItem item in this.ciw)
+				if (item.rowData != null)
+					item.rowData.e(false);
 			this.ciw.ClearInternal();
 			this.invalidateAllSelection();
 			if (!this.cix)
@@ -555,7 +566,7 @@ namespace Janus.Windows.GridEX
 			if (select && position >= 0)
 			{
 				this.cix = true;
-				this.ciw.ClearInternal();
+				this.ad();
 				this.cix = false;
 				this.selectPosition(position);
 			}
@@ -930,7 +941,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal GridEXSelectedItem p(int position)
 		{
-			this.selectPosition(position);
+			GridEXSelectedItem added = this.addItemToSelection(position);
+			if (added != null)
+				return added;
 			foreach (GridEXSelectedItem item in this.ciw)
 			{
 				if (item.rowData != null && item.rowData.Position == position)

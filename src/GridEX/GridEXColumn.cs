@@ -180,19 +180,19 @@ namespace Janus.Windows.GridEX
 
 		public GridEXFormatStyle CellStyle
 		{
-			get { return this.cellStyle; }
+			get { if (this.cellStyle == null) this.cellStyle = new GridEXFormatStyle(); return this.cellStyle; }
 			set { this.cellStyle = value; this.Changed(); }
 		}
 
 		public GridEXFormatStyle HeaderStyle
 		{
-			get { return this.headerStyle; }
+			get { if (this.headerStyle == null) this.headerStyle = new GridEXFormatStyle(); return this.headerStyle; }
 			set { this.headerStyle = value; this.Changed(); }
 		}
 
 		public GridEXFormatStyle GroupRowStyle
 		{
-			get { return this.groupRowStyle; }
+			get { if (this.groupRowStyle == null) this.groupRowStyle = new GridEXFormatStyle(); return this.groupRowStyle; }
 			set { this.groupRowStyle = value; this.Changed(); }
 		}
 

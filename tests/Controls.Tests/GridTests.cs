@@ -61,6 +61,17 @@ namespace Controls.Tests
             Assert.True(grid.RootTable.Columns[0].Width > 0);
         }
     
+        private static ClickGrid Painted()
+        {
+            ClickGrid grid = Notices.Dismissing(() => new ClickGrid());
+            grid.Size = new Size(400, 300);
+            grid.SetDataBinding(Products(), "");
+            grid.RetrieveStructure();
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+            return grid;
+        }
+
         private class ClickGrid : GridEX
         {
             public void Click(int x, int y, Keys modifiers)
@@ -81,6 +92,22 @@ namespace Controls.Tests
             grid.RootTable.SortKeys.Clear();
             grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Price"], Janus.Windows.GridEX.SortOrder.Descending));
             Assert.Equal("P0", CellText(grid, 0, "Name"));
+        }
+
+        [Fact]
+        public void ClickingAHeaderSortsAndRaisesSortKeysChanged()
+        {
+            ClickGrid grid = Painted();
+            int changes = 0;
+            grid.SortKeysChanged += delegate { changes++; };
+            int y = 0;
+            while (y < grid.Height && grid.HitTest(20, y) != GridArea.ColumnHeader)
+                y++;
+            int x = grid.RootTable.Columns[0].Width + grid.RootTable.Columns[1].Width + 20;
+            grid.Click(x, y + 2, Keys.None);
+            Assert.Equal(1, changes);
+            Assert.Equal(1, grid.RootTable.SortKeys.Count);
+            Assert.Equal("P5", CellText(grid, 0, "Name"));
         }
 
         [Fact]
@@ -115,6 +142,49 @@ namespace Controls.Tests
             grid.MoveLast();
             Assert.Equal(5, grid.Row);
             Assert.Equal("P5", grid.GetRow().Cells["Name"].Text);
+        }
+
+        [Fact]
+        public void AGroupRowCollapsesOnItsOwn()
+        {
+            GridEX grid = Bound(Products());
+            grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
+            Assert.Equal(9, grid.RowCount);
+            grid.GetRow(0).Expanded = false;
+            Assert.Equal(7, grid.RowCount);
+            Assert.False(grid.GetRow(0).Expanded);
+        }
+
+        [Fact]
+        public void ClickingARowMakesItCurrentAndSelected()
+        {
+            ClickGrid grid = Painted();
+            int y = 0;
+            while (y < grid.Height && grid.HitTest(60, y) != GridArea.Cell)
+                y++;
+            Assert.True(y < grid.Height);
+            // The first cell row starts at y; the click lands in the second row.
+            grid.Click(60, y + 20, Keys.None);
+            Assert.Equal(1, grid.Row);
+            Assert.Equal(1, grid.SelectedItems.Count);
+        }
+
+        [Fact]
+        public void AutoSizeColumnsWidensANarrowColumn()
+        {
+            GridEX grid = Bound(Products());
+            GridEXColumn name = grid.RootTable.Columns["Name"];
+            name.Width = 3;
+            grid.AutoSizeColumns();
+            Assert.True(name.Width > 3);
+        }
+
+        [Fact]
+        public void ConstructionRunsTheLicenceCheck()
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            object license = typeof(GridEX).GetField("license", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
+            Assert.NotNull(license);
         }
     }
 }
