@@ -337,7 +337,7 @@ namespace Janus.Windows.GridEX
 				return true;
 			}
 			item = this.GetColumnAtPoint(args.X, args.Y);
-			if (item.IsButton)
+			if (item != null && item.IsColumnHeaderItem)
 			{
 				this.BeginHeaderPress(args, item);
 				return true;

@@ -902,6 +902,12 @@ namespace Janus.Windows.GridEX
 			return this.g(record);
 		}
 
+		internal GridEXRow GetRow(JNSBF record)
+		{
+			// The row of an internal record (not a data row to look up).
+			return this.g(record);
+		}
+
 		/// <summary>
 		/// Gets a GridEXRow object that represents the data row specified.
 		/// </summary>
