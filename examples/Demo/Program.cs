@@ -26,6 +26,8 @@ namespace Demo
             AddUI();
             AddCommandBars();
             AddDock();
+            AddGrid();
+            AddGridEdit();
         }
 
         internal void Report(string text)

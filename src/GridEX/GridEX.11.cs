@@ -21,7 +21,7 @@ namespace Janus.Windows.GridEX
     public partial class GridEX : ScrollableBase, System.ComponentModel.ISupportInitialize, Janus.Windows.GridEX.Internal.IFormatStyleOwner, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl, Janus.Windows.Common.ITextBoxOwner
     {
         /// <summary>
-        /// Cancels the pending edit on the current row. A filter row goes straight to g(false) and
+        /// Cancels the pending edit on the current row. A filter row goes straight to AcceptEdit(false) and
         /// skips the cancel events and record restore below.
         /// </summary>
         private void am()
@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX
             {
                 if (cis.RowType == RowType.FilterRow)
                 {
-                    g(false);
+                    AcceptEdit(false);
                     return;
                 }
                 if (cis.RowType == RowType.Record || cis.RowType == RowType.NewRecord)
@@ -62,7 +62,7 @@ namespace Janus.Windows.GridEX
                             OnCancelingRowEdit(rowArgs);
                             if (rowArgs.Cancel) return;
                         }
-                        if (g(false))
+                        if (AcceptEdit(false))
                         {
                             if (cis != null && cit != null)
                             {
@@ -70,7 +70,7 @@ namespace Janus.Windows.GridEX
                                 // the editor text is dropped.
                                 cis.Cells[cit].DataChanged = cjh;
                             }
-                            cis.guq();
+                            cis.UpdateDataChanged();
                             if (!cis.DataChanged)
                             {
                                 // cje stays true for the whole restore and is cleared afterwards.
@@ -81,15 +81,15 @@ namespace Janus.Windows.GridEX
                                 cis.CancelEdit();
                                 int position = Row;
                                 cis.JNSBF.a().grh();
-                                k(position);
+                                SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
                             }
                             else
                             {
-                                g(cis);
+                                invalidateRow(cis);
                             }
-                            g(cis);
+                            invalidateRow(cis);
                         }
                         OnCellEditCanceled(new ColumnActionEventArgs(cit));
                         if (onlyCurrentCellChanged)
@@ -114,7 +114,7 @@ namespace Janus.Windows.GridEX
                             cis.CancelEdit();
                             int position = Row;
                             cis.JNSBF.a().grh();
-                            k(position);
+                            SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
                         }
@@ -132,7 +132,7 @@ namespace Janus.Windows.GridEX
                             }
                             int position = Row;
                             cis.JNSBF.a().grh();
-                            k(position);
+                            SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
                         }
@@ -173,20 +173,20 @@ namespace Janus.Windows.GridEX
                 JNSCK cell;
                 if (cis.RowType == RowType.FilterRow)
                 {
-                    cell = b(cis, cit);
+                    cell = calcEditFilterCell(cis, cit);
                 }
                 else
                 {
-                    cell = a(cis, cit);
+                    cell = calcEditCell(cis, cit);
                 }
                 if (cell != null)
                 {
                     if (cell.ChildItems != null)
                     {
-                        k(cell);
-                        e(cell);
+                        UpdateCellButtonsVisibility(cell);
+                        invalidateRow(cell);
                     }
-                    Rectangle bounds = a(cell.Bounds, cell.ExtendsOverColumns);
+                    Rectangle bounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                     bounds = cell.GetDisplayRect(bounds, RightToLeft == RightToLeft.Yes);
                     Rectangle clip = ClientRectangle;
                     // With frozen columns, the editor clip starts one pixel inside the frozen
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
                     // starts at the client's left edge.
                     if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = a((JNSCJ)cell.Owner);
+                        int frozenWidth = ((JNSCJ)cell.Owner).a(FrozenColumnsDrawingArea);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX
                     if (!DataChanged) return true;
 
                     cje = true;
-                    row.h();
+                    row.EndEditInternal();
                     cje = false;
                 }
                 else
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (dataRow != null)
                                 {
-                                    row.JNSBF.bvt = row;
+                                    row.JNSBF.FormattingRow = row;
                                     // BeginEdit opens the object before any cell value is written,
                                     // so that EndEdit commits them together.
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -381,9 +381,9 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (!c.DataChanged)
                                             {
-                                                c.b(c.Column.DefaultValue);
+                                                c.ChangeValue(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.JNSBF.a(), c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.a() == null ? null : row.JNSBF.a().DataSource, c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -405,7 +405,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 // The row is flagged before the exception goes on to
                                                 // the outer catch. That catch resets ciu and cje and
-                                                // reports the error through a(ex, true).
+                                                // reports the error through HandleError(ex, true).
                                                 row.a(true);
                                                 throw ex;
                                             }
@@ -429,13 +429,13 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().d(row.JNSBF.d());
+                                            row.JNSBF.a().d(row.JNSBF.BoundIndex);
                                         }
                                         else
                                         {
                                             if (dataRow == null)
                                             {
-                                                dataRow = row.JNSBF.b();
+                                                dataRow = row.JNSBF.Data;
                                             }
                                             row.JNSBF.a().b(dataRow);
                                         }
@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX
                                     JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
                                     if (addedRow != null)
                                     {
-                                        addedRow.g(isChecked);
+                                        addedRow.SetCheckState(isChecked);
                                     }
                                 }
                                 cje = false;
@@ -518,15 +518,15 @@ namespace Janus.Windows.GridEX
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
-                            // cleared while k(newPosition) runs with ciu set, and is put back
+                            // cleared while SetRowInRange(newPosition) runs with ciu set, and is put back
                             // afterwards.
                             EditMode editMode = EditMode;
                             column = cit;
                             cit = null;
-                            d((GridEXRow)null);
-                            b(row.JNSBF);
+                            SetCurrentRow(null);
+                            invalidateRow(row.JNSBF);
                             ciu = true;
-                            k(newPosition);
+                            SetRowInRange(newPosition);
                             cit = column;
                             ciu = false;
                             aL();
@@ -547,7 +547,7 @@ namespace Janus.Windows.GridEX
                 // reported rather than thrown.
                 ciu = false;
                 cje = false;
-                a(ex, true);
+                HandleError(ex, true);
                 return false;
             }
             return true;
@@ -564,7 +564,7 @@ namespace Janus.Windows.GridEX
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
             object newRow;
-            if (row.JNSBF.b() == null)
+            if (row.JNSBF.Data == null)
             {
                 args = new GetNewRowEventArgs();
                 // A GetNewRow handler may supply the object, and row.j records that it did.
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     cga.PositionChanged -= new EventHandler(a);
-                    newRow = row.JNSBF.gpa();
+                    newRow = row.JNSBF.GetNewRow();
                     int position = manager.Position;
                     row.JNSBF.a(position);
                     cga.PositionChanged += new EventHandler(a);
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                newRow = row.JNSBF.b();
+                newRow = row.JNSBF.Data;
             }
             if (newRow is IEditableObject)
             {
@@ -848,7 +848,7 @@ namespace Janus.Windows.GridEX
                     cjs = value;
                     // The setting affects only the unfocused display, so ae() is called only while
                     // the control does not contain focus.
-                    if (!ContainsFocus) ae();
+                    if (!ContainsFocus) invalidateAllSelection();
                 }
             }
         }
@@ -939,7 +939,7 @@ namespace Janus.Windows.GridEX
                 {
                     int position = Row;
                     cis = null;
-                    k(position);
+                    SetRowInRange(position);
                 }
             }
             catch
@@ -978,7 +978,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    k(0);
+                    SetRowInRange(0);
                 }
             }
             else if (cgi != null && cgi.i())
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
                 // A failure to move to the first row is ignored, and the layout still runs.
                 try
                 {
-                    k(0);
+                    SetRowInRange(0);
                 }
                 catch
                 {
@@ -1164,10 +1164,10 @@ namespace Janus.Windows.GridEX
                     {
                         if (c.DataChanged)
                         {
-                            c.a(false);
+                            c.DataChanged = false;
                         }
                     }
-                    cir.c(false);
+                    cir.SetDataChanged(false);
                 }
                 // An empty condition removes the filter and sets cjy. Applying a filter sets Row
                 // to −2.
@@ -1175,7 +1175,7 @@ namespace Janus.Windows.GridEX
                 {
                     cjy = false;
                     cgi.ApplyFilter(condition);
-                    d(cir);
+                    SetCurrentRow(cir);
                     Row = -2;
                     RecalcRowCount();
                 }
@@ -1193,21 +1193,21 @@ namespace Janus.Windows.GridEX
                 {
                     if (c.DataChanged)
                     {
-                        c.a(false);
+                        c.DataChanged = false;
                     }
                 }
-                cir.c(false);
+                cir.SetDataChanged(false);
             }
 
             return true;
         }
         internal void p(GridEXTable q)
         {
-            cgg.a().e(q);
+            cgg.a().OnTableColumnsChanged(q);
         }
         internal void a(GridEXTable q, GridEXTable r)
         {
-            cgg.a().a(q, r);
+            cgg.a().OnChildTablesChanged(q, r);
         }
 
         /// <summary>
@@ -1252,7 +1252,7 @@ namespace Janus.Windows.GridEX
                 case 3: MoveLast(); break;
                 case 4: MoveToNewRecord(); break;
             }
-            JNSBA.gos(this);
+            JNSBA.FocusControl(this);
         }
 
         protected internal override void OnNavigatorMoveToRow(int row)
@@ -1265,17 +1265,17 @@ namespace Janus.Windows.GridEX
             {
                 if (cis != null)
                 {
-                    awr.b(cis.JNSBF.bwb);
+                    awr.b(cis.JNSBF.BoundIndex);
                 }
                 else
                 {
                     awr.b(-1);
                 }
                 var g = new System.Exception(cpo[GridEXBuiltInText.RecordNavigatorError]);
-                this.a(g, true);
+                this.HandleError(g, true);
             }
 
-            JNSBA.gos(this);
+            JNSBA.FocusControl(this);
         }
 
         /// <summary>
@@ -1313,16 +1313,16 @@ namespace Janus.Windows.GridEX
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
             {
-                row = cgg.a().a();
+                row = cgg.a().CurrentRow;
             }
             else
             {
                 row = cgg.a().a(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
-            row.gpm();
+            row.ExpandParentRows();
 
-            RecalcRowCount(row.Position);
+            MoveToRow(row.Position);
             af();
         }
         /// <summary>
@@ -1339,8 +1339,8 @@ namespace Janus.Windows.GridEX
             {
                 if (row.GridEX == this)
                 {
-                    row.JNSBF.gpm();
-                    RecalcRowCount(row.Position);
+                    row.JNSBF.ExpandParentRows();
+                    MoveToRow(row.Position);
                     af();
                 }
                 else
@@ -1364,7 +1364,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1379,9 +1379,9 @@ namespace Janus.Windows.GridEX
             JNSBF row = cgg.a().a(0);
             if (row != null)
             {
-                row.gpm();
+                row.ExpandParentRows();
                 // af() runs only when t accepts the new position.
-                if (RecalcRowCount(row.Position))
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1396,7 +1396,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == 0)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1412,7 +1412,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    row = cis.JNSBF.gpz();
+                    row = cis.JNSBF.GetPreviousRow();
                 }
             }
             else
@@ -1421,8 +1421,8 @@ namespace Janus.Windows.GridEX
             }
             if (row != null)
             {
-                row.gpm();
-                if (RecalcRowCount(row.Position))
+                row.ExpandParentRows();
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1439,7 +1439,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // This check does not depend on cis.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (cis != null && cis.JNSBF.bwb == cga.Count - 1)
+            if (cis != null && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }
@@ -1447,7 +1447,7 @@ namespace Janus.Windows.GridEX
             JNSBF row = null;
             if (cis != null)
             {
-                row = cis.JNSBF.gpw();
+                row = cis.JNSBF.GetNextRow();
             }
             else
             {
@@ -1455,8 +1455,8 @@ namespace Janus.Windows.GridEX
             }
             if (row != null)
             {
-                row.gpm();
-                if (RecalcRowCount(row.Position))
+                row.ExpandParentRows();
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }
@@ -1472,7 +1472,7 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.JNSBF.bwb == cga.Count - 1)
+            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }
@@ -1481,8 +1481,8 @@ namespace Janus.Windows.GridEX
             JNSBF row = cgg.a().a(awr.c() - 1);
             if (row != null)
             {
-                row.gpm();
-                if (RecalcRowCount(row.Position))
+                row.ExpandParentRows();
+                if (MoveToRow(row.Position))
                 {
                     af();
                 }

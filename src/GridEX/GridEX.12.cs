@@ -29,11 +29,11 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().a();
+				JNSBF list = this.cgg.a().CurrentRow;
 				// A rebind happens only when the bound list passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
-					this.Rebind();
+					this.BindInternal();
 				}
 			}
 		}
@@ -288,7 +288,7 @@ namespace Janus.Windows.GridEX
 				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
-			JNSCK cell = this.GetCell(currRow, column);
+			JNSCK cell = this.calcEditCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.Bounds;
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
 				return cellRect;
 			}
 
-			JNSCK cell = this.GetCell(row, column);
+			JNSCK cell = this.calcEditCell(row, column);
 
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
@@ -1272,6 +1272,9 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
+				// A layout left invalid (by a group or sort change) is worked out again first.
+				if (!this.cgv && !this.cfz && this.cgg != null && !this.IsDisposed)
+					this.RecalcRowCount();
 				return this.cge;
 			}
 		}

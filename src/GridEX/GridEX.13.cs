@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.cis.RowType == RowType.NewRecord)
 							{
-								this.cis.StartNewRow();
+								this.cis.BeginNewRecordEdit();
 							}
 						}
 						GridEXCell c = this.cis.Cells[column];
@@ -423,12 +423,12 @@ namespace Janus.Windows.GridEX
 							c.Value = value;
 						}
 					}
-					this.cis.Cells[column].OnValueChangeFromCode((object) value);
+					this.cis.Cells[column].ChangeValue((object) value);
 					if (!dataChanged)
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.cis.GetRowManager().GetFilterManager();
+							ChildTableRows filterManager = this.cis.JNSBF.a();
 							filterManager.ReconstructManager();
 						}
 						if (this.cis.RowType != RowType.FilterRow)
@@ -472,7 +472,11 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				return this.cgi.GetItemProperties(table, this.cga, filtered);
+				PropertyDescriptorCollection properties = table.GetItemProperties();
+				PropertyDescriptor[] result = new PropertyDescriptor[properties == null ? 0 : properties.Count];
+				if (properties != null)
+					properties.CopyTo(result, 0);
+				return result;
 			}
 		}
 
@@ -481,7 +485,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public override void Refresh()
 		{
-			this.Rebind();
+			this.BindInternal();
 		}
 
 		/// <summary>
@@ -494,16 +498,16 @@ namespace Janus.Windows.GridEX
 			// Keeps the original row.
 			GridEXRow oldUnchangedRow = this.cir;
 			// causes the rebind.
-			this.InternalEnableDataBinding(this.cgf, this.cgb, true);
+			this.a(this.cgf, this.cgb, true);
 			
 			try
 			{
 				if (oldUnchangedRow != null && this.cjz == FilterMode.Automatic)
 				{
-					this.cir = this.GetNewRow();
+					this.cir = this.R();
 					foreach (GridEXCell c in this.cir.Cells)
 					{
-						c.OnValueChangeFromCode(oldUnchangedRow.Cells[c.Column].Value);
+						c.ChangeValue(oldUnchangedRow.Cells[c.Column].Value);
 					}
 				}
 			}
@@ -693,17 +697,17 @@ namespace Janus.Windows.GridEX
 									irow.RowType == Janus.Windows.GridEX.Internal.InternalRowType.TotalRow)
 								{
 									row = this.GetRow(irow);
-									this.PrepareRowCells(row, false);
+									this.FormatRow(row, false);
 									
 									GridEXFormatStyle format = null;
 									switch (row.RowType)
 									{
 										case RowType.Record :
-											format = this.CreateHeaderFormatStyle(row.Table, row.Position);
+											format = this.CreateAlternatingRowFormatStyle(row.Table, row.Position);
 											sizeWAux = this.TestRowSize(g, row, format, column);
 											break;
 										case RowType.GroupFooter :
-											format = this.GetGroupHeaderFormatStyle(row.Table);
+											format = this.CreateGroupRowFormatStyle(row.Table);
 											sizeWAux = this.TestGroupRowSize(g, row, format, column);
 											break;
 										case RowType.TotalRow:
@@ -752,7 +756,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
 			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
-			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+			string caption = string.Empty;
 			
 			caption = row.Cells[column.Index].Text;
 			
@@ -770,7 +774,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle cellLevelStyle = rowLevelStyle.Combine(row.Cells[column.Index].FormatStyle);
 			
 			Image formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
-			string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+			string caption = string.Empty;
 			caption = row.Cells[column.Index].Text;
 			
 			int width1 = this.GetColumnNecessaryWidth(g, caption, cellLevelStyle, column.GetCellFormat(cellLevelStyle), formValue, column);
@@ -828,7 +832,7 @@ namespace Janus.Windows.GridEX
 					linkFormatStyleAux = altRowStyleLevel;
 				}
 				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].GetFormatStyle());
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				
 				Image formValue = null;
@@ -838,7 +842,7 @@ namespace Janus.Windows.GridEX
 					formValue = row.Cells[column.Index].GetImage(this.GetBoundImages());
 				}
 				
-				string caption = Janus.Windows.Common.Layouts.StringValue.Empty;
+				string caption = string.Empty;
 				
 				if (column.ColumnType == ColumnType.Text || column.ColumnType == ColumnType.ImageAndText || column.ColumnType == ColumnType.Link)
 				{
@@ -902,11 +906,11 @@ namespace Janus.Windows.GridEX
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.PerformProcessGroupRowDoubleClick(this.cis.GetRowManager());
+ 						this.PerformProcessGroupRowDoubleClick(this.cis.JNSBF);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{
- 						this.ProcessCardCaption(this.cis.GetRowManager());
+ 						this.ProcessCardCaption(this.cis.JNSBF);
  					}
  				}
  			}
@@ -1036,10 +1040,10 @@ namespace Janus.Windows.GridEX
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.a().PositionRowsEnabled = false;
+					this.cgg.a().listUpdatesEnabled = false;
 					row.ProceedWithExpansionPlus();
-					this.cgg.a().PositionRowsEnabled = true;
-					this.cgg.a().AutoPositionRows();
+					this.cgg.a().listUpdatesEnabled = true;
+					this.cgg.a().MakeList();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1097,10 +1101,10 @@ namespace Janus.Windows.GridEX
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.a().PositionRowsEnabled = false;
+					this.cgg.a().listUpdatesEnabled = false;
 					r.ProceedWithExpansionPlus();
-					this.cgg.a().PositionRowsEnabled = true;
-					this.cgg.a().AutoPositionRows();
+					this.cgg.a().listUpdatesEnabled = true;
+					this.cgg.a().MakeList();
 				}
 				al.Add(r);
 				r = this.cgg.a().GetMatch(condition, r.Position, 1);
@@ -1112,12 +1116,12 @@ namespace Janus.Windows.GridEX
 			}
 			this.Row = ((JNSBF) al[0]).Position;
 
-			if (this.cii != SelectionMode.SingleSelection)
+			if (!this.IsSingleSelection)
 			{
 				for (int i=1; i < al.Count; i++)
 				{//Obviamos el primer item
 					JNSBF rwA = (JNSBF) al[i];
-					this.SelectItem(rwA.Position);
+					this.selectPosition(rwA.Position);
 				}
 			}
 			return this.SelectedItems.Count;
@@ -1142,14 +1146,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgg == null)
 			{
-				return StringValue.Empty;
+				return string.Empty;
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
 			JNSCU man = this.cgg.a();
 			if (this.ciw.Count == 0)
 			{
-				return StringValue.Empty;
+				return string.Empty;
 			}
 			
 			this.ciw.Sort();
@@ -1199,7 +1203,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
  				GridEXRow tRow = this.GetRow(irController);
-				this.PrepareRowCells(tRow, false);
+				this.FormatRow(tRow, false);
  				tRow.AppendClipString(sb, columnDelimeter, rowDelimeter);
 			}
 

@@ -102,8 +102,8 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != cgi)
 				throw new ArgumentException();
 
-			ArrayList rows = cgg.a().cbz.gqb(cgi);
-			return JNSBA.a(this, column, aggregateFunction, filterCondition, rows);
+			ArrayList rows = cgg.a().GetRows(true, false);
+			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
 		#endregion
@@ -227,7 +227,7 @@ namespace Janus.Windows.GridEX
 				foreach (JNSCH tableDrawing in cgw)
 				{
 					if (tableDrawing.bys.Position == rowPosition)
-						return a(tableDrawing.gqm(), true);
+						return CalcBounds(tableDrawing.gqm(), true);
 				}
 			}
 
@@ -244,7 +244,7 @@ namespace Janus.Windows.GridEX
 		public void SelectCurrentCellText()
 		{
 			if (this.EditMode != EditMode.EditOff)
-				this.a(false, '\0', false);
+				this.startEditing(false, '\0', false);
 
 			if (ciy != null)
 				ciy.u();
@@ -619,7 +619,7 @@ namespace Janus.Windows.GridEX
 				if (CurrentCellDroppedDown != value)
 				{
 					EnsureVisible();
-					this.a(false, '\0', false);
+					this.startEditing(false, '\0', false);
 					if (ciy != null)
 					{
 						ciy.c(value);
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
 						{
 							Control editControl = ciy.t();
 							if (editControl != null && !editControl.Capture)
-								JNSBA.a(editControl, true);
+								JNSBA.SetCapture(editControl, true);
 						}
 					}
 				}
@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			if (cgr == View.TableView)
 			{
 				if (d(point.X, point.Y))
-					cursor = JNSBA.got();
+					cursor = JNSBA.GetCachedCursor();
 
 				JNSCK divider = f(point.X, point.Y);
 				if (divider != null)
@@ -745,19 +745,19 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBox);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBox);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfo);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfo);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.Header);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Header);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRow);
 				case PredefinedStyle.AlternatingRowFormatStyle:
-					return axc.a().i().a().a(GridColors.AlternatingRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.AlternatingRow);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaption);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaption);
 				case PredefinedStyle.SelectedInactiveFormatStyle:
-					return axc.a().i().a().a(GridColors.SelectedInactive);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.SelectedInactive);
 				default:
 					return Color.Empty;
 			}
@@ -768,15 +768,15 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxGradient);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoGradient);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderGradient);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRowGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowGradient);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionGradient);
 				default:
 					return Color.Empty;
 			}
@@ -787,22 +787,22 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoText);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderText);
 				case PredefinedStyle.GroupRowFormatStyle:
-					if (this.GroupRowVisualStyle == GroupRowVisualStyle.Outlook2003)
+					if (this.cpn == GroupRowVisualStyle.Outlook2003)
 					{
-						if (axc.a().c().bwp)
+						if (axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 							return SystemColors.Highlight;
 
 						return SystemColors.ControlDark;
 					}
-					return axc.a().c().a().a(GridColors.GroupRowText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowText);
 				case PredefinedStyle.RowFormatStyle:
 					return ForeColor;
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionText);
 				default:
 					return Color.Empty;
 			}

@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				awr.a(true);
+				awr.b(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)
@@ -686,24 +686,24 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
 			JNSCU table = cgg.a();
 			Point location = new Point(cjk, cjk);
-			table.MoveTo(cgt);
-			while (table.CurrentRow != null)
+			table.gsg(cgt);
+			while (table.e() != null)
 			{
-				GridEXRow row = g(table.CurrentRow);
+				GridEXRow row = g(table.e());
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.RowIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.RowIndex);
+				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
 				if (location.Y == cjk)
 				{
-					card.Location = location;
+					card.byr = location;
 				}
 				else
 				{
-					if (location.Y + card.Height > clientArea.Bottom)
+					if (location.Y + card.b() > clientArea.Bottom)
 					{
 						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
@@ -711,16 +711,16 @@ namespace Janus.Windows.GridEX
 						column++;
 						location.Y = cjk;
 					}
-					card.Location = location;
+					card.byr = location;
 				}
-				if (location.X == CardSpacing || location.X + card.Width < clientArea.Right)
+				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
 					visibleCards++;
 				card.Column = column;
 				if (column == 0)
 					firstColumnCards++;
-				cgw.Add(card);
-				location.Y += card.Height + cjk;
-				table.Position = table.Position + 1;
+				cgw.a(card);
+				location.Y += card.b() + cjk;
+				table.b(table.c() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
 			ciq.Refresh();
@@ -728,12 +728,12 @@ namespace Janus.Windows.GridEX
 			cardsHeight = 0;
 			foreach (JNSCH card in cgw)
 			{
-				Rectangle cardBounds = card.GetBounds();
+				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
 				if (!IsVerticalScrollBarShown())
 					right -= SystemInformation.VerticalScrollBarWidth;
-				if (cardBounds.Left < right && card.Height > cardsHeight)
-					cardsHeight = card.Height;
+				if (cardBounds.Left < right && card.b() > cardsHeight)
+					cardsHeight = card.b();
 			}
 
 			if (cardsHeight + cjk > ClientRectangle.Height)
@@ -859,7 +859,7 @@ namespace Janus.Windows.GridEX
 						if (condition.Enabled && condition.Evaluate(row.JNSBF))
 						{
 							if (condition.TargetColumn == null)
-								row.ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
+								row.MergeDefaultFormatStyle(condition.FormatStyle, condition.AllowMerge);
 							else
 								row.Cells[condition.TargetColumn.Index].ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
 							row.ApplyPreviewFormatStyle(condition.PreviewRowFormatStyle, condition.AllowMerge);
@@ -881,13 +881,13 @@ namespace Janus.Windows.GridEX
 								count++;
 						}
 					}
-					row.GroupConditionCount = count;
+					row.groupConditionCount = count;
 					if (count > 0)
-						row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+						row.MergeDefaultFormatStyle(row.Table.GroupCondition.FormatStyle, false);
 				}
 				else if (row.Table.UseGroupCondition)
 				{
-					row.GroupConditionCount = 0;
+					row.groupConditionCount = 0;
 					bool found = false;
 					foreach (JNSCT group in groupRecords)
 					{
@@ -895,7 +895,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 							{
-								row.ApplyFormatStyle(row.Table.GroupCondition.FormatStyle, false);
+								row.MergeDefaultFormatStyle(row.Table.GroupCondition.FormatStyle, false);
 								found = true;
 								break;
 							}
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					row.GroupConditionCount = 0;
+					row.groupConditionCount = 0;
 				}
 			}
 
@@ -945,7 +945,7 @@ namespace Janus.Windows.GridEX
 				RemoveSelection(record.Position);
 			if (cis != null && cis.JNSBF == record)
 			{
-				EndEditing(false);
+				AcceptEdit(false);
 				currentRemoved = true;
 				SetCurrentRow(null);
 				nullValues = null;
@@ -1002,8 +1002,8 @@ namespace Janus.Windows.GridEX
 		{
 			foreach (GridEXSelectedItem item in SelectedItems)
 			{
-				if (item.Record == oldRecord)
-					item.Record = newRecord;
+				if (item.rowData == oldRecord)
+					item.rowData = newRecord;
 			}
 		}
 
@@ -1054,7 +1054,7 @@ namespace Janus.Windows.GridEX
 			if (refreshCurrent)
 			{
 				if (this.EditMode == EditMode.EditOff)
-					EndEditing(false);
+					AcceptEdit(false);
 				if (!cis.IsLoaded)
 				{
 					SetCurrentRow(null);
@@ -1129,7 +1129,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
@@ -1160,7 +1160,7 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
 				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
@@ -1234,7 +1234,7 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle newStyle = null;
 
-			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{

@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetCurrentNewRecordStyle(GridEXTable table)
         {
 
-            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table);
+            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table, 0);
             GridEXFormatStyle style2 = defStyle.Combine(this.cme);
             if (table != null && table.NewRowFormatStyle != null)
             {
@@ -89,15 +89,15 @@ namespace Janus.Windows.GridEX
             {
                 foreach (JNSCH jnsch in this.cgw)
                 {
-                    this.PaintElement(gfx, jnsch, style);
+                    this.PaintHeaderElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
-                        foreach (JNSCK jnsck in jnsch._cells)
+                        foreach (JNSCK jnsck in jnsch.byk)
                         {
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)
                             {
-                                this.PaintElement(gfx, jnsck);
+                                this.PaintElement(gfx, jnsck, style);
                                 break;
                             }
                         }
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX
             // SingleCard view.
             if (this.cgr != View.SingleCard)
             {
-                Brush brush = new SolidBrush(PaintResources.GetInstance().GetTheme().GetColorTable().GetColor(GridColors.Gridline));
+                Brush brush = new SolidBrush(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline));
                 foreach (Rectangle rectangle in this.cjp)
                 {
                     gfx.FillRectangle(brush, this.CalcBounds(
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                     stringFormat.Alignment = StringAlignment.Center;
-                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi);
+                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi, 0);
 
 
                     gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
@@ -286,7 +286,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible()))
+            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible))
             {
                 return;
             }
@@ -771,7 +771,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
                     defStyle = defStyle.Combine(this.cme);
                     if (layoutRow.byy != null && layoutRow.byy.NewRowFormatStyle != null)
                     {
@@ -786,7 +786,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
             }
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
@@ -846,7 +846,7 @@ namespace Janus.Windows.GridEX
                                     styleAux = style3;
                                 }
                                 styleCell = styleAux.Combine(jnsck.Column.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].GetFormatStyle());
+                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                                 styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
@@ -936,7 +936,7 @@ namespace Janus.Windows.GridEX
                                         styleAux = style3;
                                     }
                                     styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].GetFormatStyle());
+                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
                                     styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }
@@ -1005,7 +1005,7 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
@@ -1185,7 +1185,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.bze == null) || (layoutRow.bze.GetGroupValue() == null) ||
+            if ((layoutRow.bze == null) || (layoutRow.bze.GroupValue == null) ||
                 (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
             {
                 return;

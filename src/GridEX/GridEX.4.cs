@@ -44,7 +44,7 @@ namespace Janus.Windows.GridEX
                 if (IsFilteredOut(element))
                     continue;
 
-                Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
+                Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                 if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                     continue;
@@ -70,7 +70,7 @@ namespace Janus.Windows.GridEX
                     if (!IsFilteredOut(element))
                         continue;
 
-                    Rectangle elementRect = this.CalcBounds(element.Position, element.Size);
+                    Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
@@ -101,11 +101,11 @@ namespace Janus.Windows.GridEX
                 fo3 = fo2;
             }
 
-            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
+            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.GridEXRow.Table);
+            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = CalcBounds(element.Bounds, true);
+            Rectangle rowRect = CalcBounds(element.gqm(), true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = CalcBounds(element.ClientBounds, true);
+            rowRect = CalcBounds(element.gqm(), true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (JNSCK rowElement in element.Elements)
+            foreach (JNSCK rowElement in element.byk)
             {
                 switch (rowElement.ItemType)
                 {
@@ -154,9 +154,9 @@ namespace Janus.Windows.GridEX
                             // Disposal runs in reverse order.
                             GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
                             GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].GetFormatStyle());
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
                             GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.Combine(this.clr) : fo8;
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.GridEXRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -215,13 +215,13 @@ namespace Janus.Windows.GridEX
 
             if (cjl)
             {
-                if (AppearanceManager.Instance.Painter.IsOffice2003)
+                if ((this.VisualStyle == VisualStyle.Office2003))
                 {
-                    Color c = AppearanceManager.Instance.Painter.ColorTable.GetColor(GridColors.Gridline);
+                    Color c = this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = CalcBounds(element.Bounds, true);
+                    Rectangle headerCaptionRect = CalcBounds(element.gqm(), true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = CalcBounds(element.ClientBounds, true);
+                    rowRect = CalcBounds(element.gqm(), true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
@@ -300,12 +300,12 @@ namespace Janus.Windows.GridEX
                     if (!ciy.Focused)
                     {
                         chg = true;
-                        JNSBA.WinControlSetFocus(ciy);
+                        JNSBA.FocusControl(ciy);
                         chg = false;
                     }
                 }
 
-                Refresh(cis);
+                invalidateRow(cis);
                 RefreshFocusRect();
                 
                 return;
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX
             if (ciy != null && ciy.Visible)
             {
                 chg = true;
-                JNSBA.WinControlSetFocus(ciy);
+                JNSBA.FocusControl(ciy);
                 chg = false;
             }
         }
@@ -337,10 +337,10 @@ namespace Janus.Windows.GridEX
             // The timers stop on every LostFocus. chh is cleared and the base event raised only
             // when focus has left this control and all its children.
             if (chv)
-                EndUpDownButtonsTimer(true);
+                EndColumnResize(true);
 
             if (cia)
-                EndDropDownTimer(true);
+                EndHeaderDrag(true);
 
             if (!ContainsFocus)
             {
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 
                 base.OnLostFocus(e);
 
-                Refresh(cis);
+                invalidateRow(cis);
 
                 RefreshFocusRect();
             }
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
-                PaintBackgroundElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
+                PaintElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
             }
         }
 
@@ -414,12 +414,12 @@ namespace Janus.Windows.GridEX
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
-                            Rectangle childElementRect1 = CalcBounds(child.Position, child.Size);
+                            Rectangle childElementRect1 = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, childElementRect1, Rectangle.Empty);
                             break;
                         case LayoutItemType.GroupByBoxTableHeader:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
-                            Rectangle childElementRect = CalcBounds(child.Position, child.Size);
+                            Rectangle childElementRect = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, fo);
                             fo.Dispose();
                             break;
@@ -521,14 +521,36 @@ namespace Janus.Windows.GridEX
 
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
-            Rectangle elementRect = CalcBounds(element.Position, element.Size);
+            Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
-            PaintBackgroundElement(g, element, fo, elementRect);
+            PaintElement(g, element, fo, elementRect);
         }
 
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
-            PaintBackgroundElement(g, element, fo, elementRect);
+            // The screen's painting: the same order as the print painting below, with the
+            // screen's colours (it called itself here and never painted).
+            JNSAZ colors = this.GetScreenColorScheme();
+            JNSBJ element2 = colors.GetCellPainter(element);
+            bool customDraw = false;
+            if (RaiseDrawGridAreaEvent(element))
+            {
+                Font localFont = (Font)element2.GetFont(fo).Clone();
+                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element2.GetStringFormat(element, fo), element, this);
+                e.Painter = element2;
+                OnDrawGridArea(e);
+                localFont.Dispose();
+                if (e.Handled)
+                    customDraw = true;
+            }
+            if (!customDraw)
+                element2.PaintBackground(g, element, fo, elementRect, element.IsHot, element.IsPressed);
+            Rectangle innerRect = element2.GetForegroundRect(elementRect, element, fo);
+            if (!customDraw)
+                element2.PaintForeground(g, element, fo, innerRect, element.IsHot, element.IsPressed);
+            element2.PaintAddornments(g, element, fo, elementRect);
+            element2.LineStyle = colors.LineStyle;
+            element2.PaintGridlines(g, element, elementRect);
         }
 
         internal Rectangle AdjustElementRectangle(GridEXPrintDocument gridEXPrintDocument, Rectangle r)
@@ -555,7 +577,7 @@ namespace Janus.Windows.GridEX
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
-            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument);
+            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument.FormatStyle);
 
             JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
@@ -570,10 +592,10 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.NewRowSeparator:
                     case LayoutItemType.TotalRowSeparator:
-                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.GroupIndent:
-                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.Connector:
                     case LayoutItemType.GroupByBoxConnector:
@@ -763,14 +785,14 @@ namespace Janus.Windows.GridEX
 
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
-            if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
+            if (false) {
                 this.chy.IsPressed = true;
                 invalidateRow(chy);
                 Update();
                 return;
             }
 
-            Rectangle rect = CalcBounds(chy.Position, chy.Size);
+            Rectangle rect = CalcBounds(chy.Bounds, chy.ExtendsOverColumns);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -839,7 +861,7 @@ namespace Janus.Windows.GridEX
 
                 if (columnElement != null)
                 {
-                    rect = CalcBounds(columnElement.Position, columnElement.Size);
+                    rect = CalcBounds(columnElement.Bounds, columnElement.ExtendsOverColumns);
 
                     if (columnElement.NoRightGridLine())
                     {
@@ -882,8 +904,8 @@ namespace Janus.Windows.GridEX
             {
                 System.Drawing.Pen pen;
 
-                if (AppearanceManager.Instance.ActivePainter.VisualStyle == VisualStyle.Office2003)
-                    pen = new System.Drawing.Pen(AppearanceManager.Instance.ActivePainter.ColorTable.GetColor(GridColors.HotElementBorder));
+                if (this.VisualStyle == VisualStyle.Office2003)
+                    pen = new System.Drawing.Pen(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HotElementBorder));
                 else
                     pen = new System.Drawing.Pen(cmg.BackColor);
                 Graphics g1 = g;
@@ -912,7 +934,7 @@ namespace Janus.Windows.GridEX
                 graphics = CreateGraphics();
             }
 
-            Rectangle rect = CalcBounds(element.Position, true);
+            Rectangle rect = CalcBounds(element.Bounds, true);
 
             if (rect.Left < ClientRectangle.Left)
             {
@@ -970,7 +992,7 @@ namespace Janus.Windows.GridEX
                         break;
                     case ScrollEventType.SmallDecrement:
                     case ScrollEventType.SmallIncrement:
-                        EnsureRowVisible(hScrollBar.Value);
+                        EnsureVisible(hScrollBar.Value);
                         Update();
                         break;
                 }
@@ -1101,7 +1123,7 @@ namespace Janus.Windows.GridEX
             // MouseDownElement must not be null here. The release counts only when the mouse comes
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
-            if (CalcBounds(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
+            if (CalcBounds(MouseDownElement.Bounds, MouseDownElement.ExtendsOverColumns).Contains(e.X, e.Y)
                  && MouseDownElement.IsEnabled)
             {
                 MouseDownElement.IsPressed = false;

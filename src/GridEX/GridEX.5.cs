@@ -22,17 +22,17 @@ namespace Janus.Windows.GridEX
 		private void ProcessMouseUp(MouseEventArgs args)
 		{
 			this.cht = Rectangle.Empty;
-			JNSBA.a(this, false);
+			JNSBA.SetCapture(this, false);
 			if (this.MouseDownElement != null)
 			{
-				this.a(args);
+				this.RaiseButtonClickEvents(args);
 			}
 			if (this.CurrentCellDroppedDown)
 			{
 				Control dropDown = this.ciy.t();
 				if (dropDown != null && !dropDown.Capture)
 				{
-					JNSBA.a(dropDown, true);
+					JNSBA.SetCapture(dropDown, true);
 				}
 			}
 			// Resetting chp to -1 makes the next drag selection set a new anchor instead of
@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX
 			{
 				// A header counts as clicked only if the button is released inside the header that
 				// was pressed.
-				if (this.a(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
+				if (this.CalcBounds(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
 				{
 					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
 					{
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX
 							bool allChecked = false;
 							if (this.chy.Table == null)
 							{
-								allChecked = this.cgg.a().a();
+								allChecked = this.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
 								if (allChecked)
 								{
 									this.UnCheckAllRecords();
@@ -80,38 +80,38 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.AcceptEdit())
 							{
-								allChecked = this.chy.Table.a().d();
+								allChecked = this.chy.Table.HeaderSelector.IsChecked();
 								if (allChecked)
 								{
-									this.chy.Table.a().grq();
+									this.UnCheckAllRecords();
 								}
 								else
 								{
-									this.chy.Table.a().grp();
+									this.CheckAllRecords();
 								}
 							}
 							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
 						}
 						else
 						{
-							this.a(this.chy.Column);
+							this.CellHeaderClick(this.chy.Column);
 						}
 					}
 					else if (this.chy.ItemType == LayoutItemType.GroupByBoxHeader)
 					{
-						this.a(this.chy.Group);
+						this.GroupByBoxCellButtonClick(this.chy.Group);
 					}
 				}
 				// The pressed state is cleared and the grid repainted whether or not the release
 				// landed on the header.
 				this.chy.IsPressed = false;
 				this.chy = null;
-				this.h(null);
+				this.MouseDownElement = null;
 				base.Invalidate();
 			}
 			if (this.chw != null)
 			{
-				JNSCK item = this.c(args.X, args.Y);
+				JNSCK item = this.GetColumnAtPoint(args.X, args.Y);
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
 			if (this.chs != null && this.chs.ItemType == LayoutItemType.CardSelector)
 			{
 				this.chs.IsPressed = false;
-				Rectangle selectorBounds = this.a(this.chs.Bounds, this.chs.ExtendsOverColumns);
+				Rectangle selectorBounds = this.CalcBounds(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
 					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
@@ -271,13 +271,13 @@ namespace Janus.Windows.GridEX
 			}
 			// The range is recalculated only when the end row changes. Single selection never
 			// selects a range.
-			if (this.cii != SelectionMode.SingleSelection && this.chq != position)
+			if (!this.IsSingleSelection && this.chq != position)
 			{
 				this.chq = position;
-				this.a(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
+				this.SelectRows(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
-					this.RecalcRowCount(position);
+					this.MoveToRow(position);
 				}
 				if (scrolling)
 				{
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX
 			JNSCK item = this.f(args.X, args.Y);
 			if (item != null)
 			{
-				Rectangle bounds = this.a(item.Bounds, item.ExtendsOverColumns);
+				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
 				this.chl.d = -1;
 				this.chv = true;
@@ -336,8 +336,8 @@ namespace Janus.Windows.GridEX
 				}
 				return true;
 			}
-			item = this.c(args.X, args.Y);
-			if (item.IsButton)
+			item = this.GetColumnAtPoint(args.X, args.Y);
+			if (item != null && item.IsColumnHeaderItem)
 			{
 				this.BeginHeaderPress(args, item);
 				return true;
@@ -354,7 +354,7 @@ namespace Janus.Windows.GridEX
 			bool ensureVisible = false;
 			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.c(item.Owner.bze, item.Column))
+				if (!this.MoveToColumn(item.Owner.bze, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -370,6 +370,7 @@ namespace Janus.Windows.GridEX
 			}
 			switch (this.cii)
 			{
+			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
 				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
@@ -382,7 +383,7 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
 					}
 				}
 				break;
@@ -412,7 +413,7 @@ namespace Janus.Windows.GridEX
 						{
 							this.chj = this.Row;
 						}
-						this.a(this.chj, this.Row, true);
+						this.SelectRows(this.chj, this.Row, true);
 					}
 				}
 				else if (Control.ModifierKeys == Keys.Control)
@@ -425,13 +426,13 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.g())
+						if (item.Owner.bze.JNSBF.IsSelected)
 						{
-							this.s(this.Row);
+							this.removeSelectionPosition(this.Row);
 						}
 						else
 						{
-							this.r(this.Row);
+							this.selectPosition(this.Row);
 						}
 					}
 				}
@@ -441,7 +442,7 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(true, '\0', this.cpa && !item.c());
+						this.startEditing(true, '\0', this.cpa && !item.c());
 					}
 				}
 				break;
@@ -456,18 +457,18 @@ namespace Janus.Windows.GridEX
 				{
 					if (Control.ModifierKeys == Keys.Shift)
 					{
-						this.a(this.chj, this.Row, false);
+						this.SelectRows(this.chj, this.Row, false);
 					}
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.g())
+						if (item.Owner.bze.JNSBF.IsSelected)
 						{
-							this.s(this.Row);
+							this.removeSelectionPosition(this.Row);
 						}
 						else
 						{
-							this.r(this.Row);
+							this.selectPosition(this.Row);
 						}
 					}
 					else
@@ -476,7 +477,7 @@ namespace Janus.Windows.GridEX
 						this.af();
 						if (item.Column == this.cit && button == MouseButtons.Left)
 						{
-							this.a(true, '\0', this.cpa && !item.c());
+							this.startEditing(true, '\0', this.cpa && !item.c());
 						}
 					}
 				}
@@ -544,7 +545,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			this.chy = item;
-			this.h(null);
+			this.MouseDownElement = null;
 			if (canDrag)
 			{
 				this.chz = 1;
@@ -569,7 +570,7 @@ namespace Janus.Windows.GridEX
 			{
 				return 0;
 			}
-			GridEXFormatStyle style = this.c(this.cgi);
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
 			int height = this.cgi.gvo(graphics, style);
 			style.Release();
 			return height;
@@ -586,11 +587,11 @@ namespace Janus.Windows.GridEX
 			// used, or a row from g when there are no records.
 			if (this.cgi.RowHeight == -1)
 			{
-				GridEXFormatStyle style = this.e(this.cgi);
+				GridEXFormatStyle style = this.CreateNormalRowFormatStyle(this.cgi);
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{
-					row = this.g(this.cgg.a().b());
+					row = this.g(this.cgg.a().NewRow);
 				}
 				else
 				{
@@ -836,7 +837,7 @@ namespace Janus.Windows.GridEX
 				// limit, and the same computed offset, passed through a(..., false), becomes the
 				// upper limit.
 				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2, 0, 0, 0);
-				this.chl.c = this.a(limit, false).Right;
+				this.chl.c = this.CalcBounds(limit, false).Right;
 			}
 			this.chl.d = -1;
 		}
@@ -864,7 +865,7 @@ namespace Janus.Windows.GridEX
 				Rectangle[] oldLines = this.cjp;
 				foreach (Rectangle line in oldLines)
 				{
-					Rectangle lineBounds = this.a(line, false);
+					Rectangle lineBounds = this.CalcBounds(line, false);
 					Point start = base.PointToScreen(lineBounds.Location);
 					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 					// DrawReversibleLine inverts pixels, so drawing the same line twice removes
@@ -886,12 +887,12 @@ namespace Janus.Windows.GridEX
 				// = 237, using integer division.
 				cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
 			}
-			this.f(cardWidth);
+			this.UpdateCardWidth(cardWidth);
 			this.chl.d = x;
 			Rectangle[] newLines = this.cjp;
 			foreach (Rectangle line in newLines)
 			{
-				Rectangle lineBounds = this.a(line, false);
+				Rectangle lineBounds = this.CalcBounds(line, false);
 				Point start = base.PointToScreen(lineBounds.Location);
 				Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -917,7 +918,7 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			Point start;
 			Rectangle clientBounds;
 			Point end;
@@ -955,7 +956,7 @@ namespace Janus.Windows.GridEX
 			{
 				x = this.chl.b;
 			}
-			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			if (this.chl.d != -1)
 			{
 				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
@@ -1042,7 +1043,7 @@ namespace Janus.Windows.GridEX
 				Rectangle[] lines = this.cjp;
 				foreach (Rectangle line in lines)
 				{
-					Rectangle lineBounds = this.a(line, false);
+					Rectangle lineBounds = this.CalcBounds(line, false);
 					Point start = base.PointToScreen(lineBounds.Location);
 					Point end = base.PointToScreen(new Point(lineBounds.Left, lineBounds.Bottom));
 					ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -1074,7 +1075,7 @@ namespace Janus.Windows.GridEX
 			{
 				// On cancel, the card width goes back to cji instead of the width reached while
 				// dragging.
-				this.f(this.cji);
+				this.UpdateCardWidth(this.cji);
 			}
 			// chl.a is reset to -1, the value TryBeginCardResize treats as no resize.
 			this.chl.a = -1;

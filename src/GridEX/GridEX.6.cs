@@ -86,7 +86,7 @@ namespace Janus.Windows.GridEX
                         {
                             // Steps back 80 pixels. This happens only while the pointer X is above
                             // 0 and s() is positive.
-                            if (mousePosision.X > 0 && s() > 0)
+                            if (mousePosision.X > 0 && DocumentX > 0)
                             {
                                 // The arrows are erased before scrolling because their screen
                                 // position no longer matches once the grid moves.
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 
                                 chx.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
-                                d(cgs - 80);
+                                SetDocumentX(cgs - 80);
 
                                 // Update() paints the scrolled area now, so chx.Move() below draws
                                 // over a finished paint rather than being painted over later.
@@ -140,7 +140,7 @@ namespace Janus.Windows.GridEX
                                         newPos = gc - ClientRectangle.Width;
                                     }
 
-                                    d(newPos);
+                                    SetDocumentX(newPos);
 
                                     Update();
 
@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.Table.AllowGroup);
+                        chx.a(chx.buk.Table.AllowGroup != InheritableBoolean.False);
                         if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
                             !chx.buk.Column.AllowGroup)
                         {
@@ -414,7 +414,7 @@ namespace Janus.Windows.GridEX
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.Table.a();
+                            GridEXTable tst = chx.buk.Table.ParentTable;
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
@@ -754,7 +754,7 @@ namespace Janus.Windows.GridEX
             {
                 JNSCH row = GetCardAtPoint(new Point(x, y));
                 if (row != null)
-                    return row.a();
+                    return row.GetRowIndex();
             }
             return emptyCurrentRow;
         }
@@ -788,7 +788,7 @@ namespace Janus.Windows.GridEX
             // rectangle from this.y(), and BackGround otherwise.
             if (item == null || item.ItemType == LayoutItemType.EmptyItem)
             {
-                Rectangle r = this.y();
+                Rectangle r = this.gridEXVisibleRenderRect;
                 if (r.Contains(x, y))
                     return GridArea.GroupByBox;
                 return GridArea.BackGround;
@@ -999,7 +999,7 @@ namespace Janus.Windows.GridEX
             }
             // A miss returns JNSCK.a() rather than null. Callers read cad from the result
             // directly.
-            return JNSCK.a();
+            return JNSCK.EmptyItem;
         }
 
         /// <summary>

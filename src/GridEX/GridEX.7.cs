@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX
             if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
-			this.cgg.a().a(by);
+			this.cgg.a().OnSortValueChanged();
             by.gvs();
             EnsureVisible(Row);
             this.InvalidateRecords();
@@ -57,13 +57,13 @@ namespace Janus.Windows.GridEX
 				if (this.cis != null && this.cis.DataChanged) UpdateData();
 
 				cih = true;
-				this.d((GridEXRow) null);
+				this.SetCurrentRow(null);
                 this.cit = null;
                 this.cix = true;
                 this.SelectedItems.Clear();
                 this.cix = false;
                 if (this.cgg != null && this.cgg.a() != null) 
-                    this.cgg.a().b(by);
+                    this.cgg.a().OnGroupsChanged(by);
 
 				by.gvs();
 
@@ -72,18 +72,18 @@ namespace Janus.Windows.GridEX
                 this.cit = hf;
                 if (this.cge > 0)
                 {
-                    if (ry != null && ry.m())
+                    if (ry != null && ry.Visible)
                     {
-                        this.RecalcRowCount(ry.Position);
+                        this.MoveToRow(ry.Position);
                         this.af();
                     }
                     else
                         this.Row = 0;
                 }
                 else
-                    this.k(-1);
+                    this.SetRowInRange(-1);
 
-				this.p();
+				this.p(this.cgi);
 
 				Cursor.Current = c;
 				
@@ -96,7 +96,7 @@ namespace Janus.Windows.GridEX
             {
                 this.InvalidateRecords();
                 this.ciq.c();
-                this.av();
+                this.SetScrollBarValues();
             }
         }
 
@@ -123,8 +123,8 @@ namespace Janus.Windows.GridEX
                 if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
                 {
                     int position = this.Row;
-                    this.d((GridEXRow) null);
-                    this.d(this.GetRow(position));
+                    this.SetCurrentRow(null);
+                    this.SetCurrentRow(this.GetRow(position));
                 }
             }
             this.InvalidateRecords();
@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         private Pen M()
         {
             if (this.cin == null)
-                this.cin = JNSBA.a(this.cil, Color.Empty);
+                this.cin = JNSBA.CreateHatchPen(this.cil, Color.Empty);
             return this.cin;
         }
 
@@ -278,7 +278,7 @@ namespace Janus.Windows.GridEX
 					if (this.cka != null) 
 						this.ShowFieldChooser();
 
-                    this.av();
+                    this.SetScrollBarValues();
 				}
 			}
 		}
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
             if (this.cib != by)
             {
                 this.cib = by;
-                if (this.cib == null || (this.cib == this.a(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
+                if (this.cib == null || (this.cib == this.calcEditCell(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
                 {
                     this.J();
                     return;
@@ -391,7 +391,7 @@ namespace Janus.Windows.GridEX
                             switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.Owner.bze.Cells[by.Column].a();
+                                    txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
                                     txt = by.Column.HeaderToolTip;
@@ -399,12 +399,12 @@ namespace Janus.Windows.GridEX
                                 case CellToolTip.TruncatedText:
                                     Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.Table.Width > size.Width || by.Table.Height > size.Height))
+                                    if ((by.Bounds.Width > size.Width || by.Bounds.Height > size.Height))
                                     {
-                                        rectangle = this.a(by.Bounds, by.ExtendsOverColumns);
+                                        rectangle = this.CalcBounds(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.Table;
+                                        txt = by.Text;
                                         if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
                         if (by.Owner != null && by.Owner.bze != null)
-                            txt = by.Owner.bze.DataChanged;
+                            txt = by.Owner.bze.GetErrorMessage();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                 }
                 cic.bya = point;
                 cic.a(bk.a(""));
-                Rectangle nonClientRectangle = this.a(this.cib.Bounds, this.cib.ExtendsOverColumns);
+                Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.bxj = nonClientRectangle;
                 cic.a(txt);
@@ -464,16 +464,16 @@ namespace Janus.Windows.GridEX
                     if (this.cid != null)
                     {
                         this.cid.IsHot = false;
-                        this.e(this.cid);
+                        this.invalidateRow(this.cid);
                     }
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.GetDisplayRect(this.axc.a()))
+                        if (by.UsesVisualStyle(new LayoutContext()))
                         {
                             this.cid = by;
                             this.cid.IsHot = true;
-                            this.e(this.cid);
+                            this.invalidateRow(this.cid);
                         }
                         else
                             this.cid = null;
@@ -507,7 +507,7 @@ namespace Janus.Windows.GridEX
                     if ((x < this.ClientRectangle.X || x > this.ClientRectangle.Right))
                         x = this.ClientRectangle.X + 1;
 
-                    this.b(x, e.Y);
+                    this.UpdateDragSelection(x, e.Y);
                 }
                 else if (!this.cht.IsEmpty && !this.cht.Contains(e.X, e.Y))
                 {
@@ -517,21 +517,21 @@ namespace Janus.Windows.GridEX
                 }
 			}
 			else
-				this.b((JNSCK)null);
+				this.MouseDownElement = null;
 
 			if (chv)
 			{
-				this.H();
+				this.TrackColumnResize();
 				return true;
 			}
             else if (chk)
             {
-                this.G();
+                this.TrackCardResize();
 				return true;
             }
             else if (cia)
             {
-                this.I();
+                this.ProcessDragMovements();
                 return true;
             }
 			else if (chd && !che.Contains(e.X, e.Y))
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 
             if (e.Button == MouseButtons.None)
             {
-                JNSCK jnsck = this.c(e.X, e.Y);
+                JNSCK jnsck = this.GetColumnAtPoint(e.X, e.Y);
                 this.d(jnsck);
             }
 
@@ -568,7 +568,7 @@ namespace Janus.Windows.GridEX
         {
             if (this.MouseDownElement.d())
             {
-                if (this.a(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.CalcBounds(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
                     if (!this.chi.IsPressed)
                     {
@@ -578,7 +578,7 @@ namespace Janus.Windows.GridEX
                             if (this.ciy != null && this.ciy.j() != null)
                                 this.ciy.j().w();
                         }
-                        this.e(this.chi);
+                        this.invalidateRow(this.chi);
                     }
                 }
                 else if (this.chi.IsPressed)
@@ -589,7 +589,7 @@ namespace Janus.Windows.GridEX
                         if (this.ciy != null && this.ciy.j() != null)
                             this.ciy.j().v();
                     }
-                    this.e(this.chi);
+                    this.invalidateRow(this.chi);
                 }
             }
         }
@@ -597,7 +597,7 @@ namespace Janus.Windows.GridEX
         private bool d(int by, int @do)
         {
             this.HitTest(by, @do);
-			JNSCK checkElement = c(by, @do);
+			JNSCK checkElement = GetColumnAtPoint(by, @do);
 			
 			switch (checkElement.ItemType)
             {
@@ -627,19 +627,19 @@ namespace Janus.Windows.GridEX
         
         private JNSCK e(int by, int @do)
         {
-            JNSCK jnsck = this.c(by, @do);
+            JNSCK jnsck = this.GetColumnAtPoint(by, @do);
             if (jnsck != null)
             {
                 if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
                 {
                     if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.Table != null && jnsck.Table.Length > 0)
+                        if (jnsck.Text != null && jnsck.Text.Length > 0)
                             return jnsck;
                         if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
                             object cell = jnsck.Owner.bze.Cells[jnsck.Column];
-                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetDisplayRect(this.O()) != null)
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetIcon(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -652,14 +652,14 @@ namespace Janus.Windows.GridEX
         private JNSCK f(int by, int @do)
 		{
 			Point point = new Point(by, @do);
-			JNSCJ jnscj = this.b(point);
+			JNSCJ jnscj = this.GetRowAtPoint(point);
 
 			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					Rectangle resizeRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
@@ -704,7 +704,7 @@ namespace Janus.Windows.GridEX
 			{
 				for (int i = 0; i < cjp.Length; i++)
 				{
-					if (this.a(cjp[i], false).Contains(by, @do))
+					if (this.CalcBounds(cjp[i], false).Contains(by, @do))
 						return i;
 				}
 			}
@@ -723,7 +723,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnscj.e;
 					}
@@ -743,9 +743,9 @@ namespace Janus.Windows.GridEX
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.Bounds, jnsck.ExtendsOverColumns);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
-							return jnsch.a();
+							return jnsch.GetRowIndex();
 					}
 				}
 			}
@@ -770,7 +770,7 @@ namespace Janus.Windows.GridEX
         
 		internal void d(JNSBF by)
 		{
-			if (by.a().q() || by.a() == InternalRowType.Record)
+			if (by.a().q() || by.RowType == InternalRowType.Record)
 			{
 				by.a(! by.c());
 				this.InvalidateRecords();
@@ -902,13 +902,19 @@ namespace Janus.Windows.GridEX
 			return this.g(record);
 		}
 
+		internal GridEXRow GetRow(JNSBF record)
+		{
+			// The row of an internal record (not a data row to look up).
+			return this.g(record);
+		}
+
 		/// <summary>
 		/// Gets a GridEXRow object that represents the data row specified.
 		/// </summary>
 		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
 		public GridEXRow GetRow(object dataRow)
 		{
-			JNSBF record = this.cgg.a().a(dataRow);
+			JNSBF record = this.RootConfiguration().FindRecord(dataRow);
 			if (record == null)
 				return null;
 
@@ -927,7 +933,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow[] rows = new GridEXRow[recordList.Count];
 			for (int i = 0; i < recordList.Count; i++)
 			{
-				rows[i] = g(recordList.a(i));
+				rows[i] = g(recordList[i]);
 			}
 
 			return rows;
@@ -975,9 +981,9 @@ namespace Janus.Windows.GridEX
             if (by == null)
                 return null;
             GridEXRow row = new GridEXRow(by, this);
-            if (by.a() != InternalRowType.NewRecord)
+            if (by.RowType != InternalRowType.NewRecord)
                 OnLoadingRow(new RowLoadEventArgs(row));
-            this.a(row, false);
+            this.FormatRow(row, false);
             return row;
         }
         
@@ -991,7 +997,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow row = ciq.a(by);
 			if (row == null)
 			{
-				if (by.a() == InternalRowType.FilterRow)
+				if (by.RowType == InternalRowType.FilterRow)
 					row = R();
 				else if (this.cis != null && by == this.cis.JNSBF)
 					row = this.cis;
@@ -999,11 +1005,11 @@ namespace Janus.Windows.GridEX
 				{
 					row = new GridEXRow(by, this);
 
-					if (by.a() != InternalRowType.NewRecord)
+					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
                     this.ciq.a(row);
-					this.a(row, false);
+					this.FormatRow(row, false);
 				}
 			}
 

@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 								// search at the page-end row itself. Example: a page end of 20
 								// scans 20, 21 and onward for a row of CurrentTable.
 								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -252,7 +252,7 @@ namespace Janus.Windows.GridEX
 							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
 								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
 								}
 
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
 								}
 
-								if (value == null || !MoveToRow(value.RowPosition))
+								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
 									return;
@@ -509,14 +509,14 @@ namespace Janus.Windows.GridEX
 				{
 					if (rows.a(i).Table == this.cis.Table)
 					{
-						this.SelectRow(i);
+						this.SelectRow(i, true);
 					}
 				}
 			}
 			else
 			{
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
-					this.SelectRow(i);
+					this.SelectRow(i, true);
 
 			}
 			cix = false;
@@ -589,7 +589,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal bool EndEditing()
 		{
-			this.CommitEdit(true);
+			this.AcceptEdit(true);
 			if (this.TopLevelControl != null)
 			{
 				this.TopLevelControl.SelectNextControl(this, true, true, true, true);
@@ -676,7 +676,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetPrevVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.SelectRows(Row, chj, true);
 								this.Update();
@@ -691,7 +691,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetNextVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.SelectRows(Row, chj, true);
 								this.Update();
@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
 					}
 					return true;
 				}
-				else if (keyData == (Keys.Space | Keys.Shift) && this.cii != Janus.Windows.GridEX.SelectionMode.SingleSelection && this.cis != null)
+				else if (keyData == (Keys.Space | Keys.Shift) && !this.IsSingleSelection && this.cis != null)
 				{
 					// Invert row selection on shift+space
 					base.OnKeyDown(e);
@@ -742,7 +742,7 @@ namespace Janus.Windows.GridEX
 						if (this.cis.Selected)
 							this.removeSelectionPosition(Row);
 						else
-							this.SelectRow(Row);
+							this.SelectRow(Row, true);
 					}
 					return true;
 				}
@@ -781,7 +781,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							value = this.GetPrevVisibleRow(Row, CurrentTable);
-							if (value != null && this.MoveToRow(value.RowPosition))
+							if (value != null && this.MoveToRow(value.Position))
 							{
 								this.Update();
 							}
@@ -795,7 +795,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							JNSBF value2 = this.GetNextVisibleRow(Row, CurrentTable);
-							if (value2 != null && this.MoveToRow(value2.RowPosition))
+							if (value2 != null && this.MoveToRow(value2.Position))
 							{
 								this.Update();
 							}
@@ -877,16 +877,16 @@ namespace Janus.Windows.GridEX
 					// continues, then clg decides whether Escape() runs.
 					if (chv)
 					{
-						this.CancelUpdateData(true);
+						this.EndColumnResize(true);
 						return true;
 					}
 					else if (chk == true)
 					{
-						this.CancelCurrentEdit(true);
+						this.EndCardResize(true);
 						return true;
 					}
 					else if (cia == true)
-						this.CancelPendingAction(true);
+						this.EndHeaderDrag(true);
 
 					if (clg)
 					{
@@ -1281,7 +1281,7 @@ namespace Janus.Windows.GridEX
 				{
 					for (int i = cgx.GetCount() - 1; i >= 0; i--)
 					{
-						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetItem(i);
+						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{
@@ -1304,10 +1304,10 @@ namespace Janus.Windows.GridEX
 			}
 			else if (cgr == View.CardView && cgw != null)
 			{
-				for(int i = cgw.GetCount()-1; i>=0; i--)
+				for(int i = cgw.b()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.JNSCH card = cgw.GetItem(i);
-					Rectangle r = CalcBounds(card.GetBounds(), true);
+					Janus.Windows.GridEX.Internal.JNSCH card = cgw.a(i);
+					Rectangle r = CalcBounds(card.gqm(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)
@@ -1388,7 +1388,7 @@ namespace Janus.Windows.GridEX
 			for (i = 0; i < CurrentTable.Columns.Count; i++)
 			{
 				firstColumn = this.CurrentTable.Columns.GetColumnInPosition(i);
-				if (IsCellSelectable(this.cis, firstColumn))
+				if (MoveToColumn(this.cis, firstColumn))
 				{
 					break;
 				}
@@ -1401,7 +1401,7 @@ namespace Janus.Windows.GridEX
 				for (int j = this.Col - 1; j >= 0; j--)
 				{
 					GridEXColumn column2 = this.CurrentTable.Columns.GetColumnInPosition(j);
-					if (IsCellSelectable(this.cis, column2))
+					if (MoveToColumn(this.cis, column2))
 					{
 						col = column2;
 						break;
@@ -1480,9 +1480,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (rowPosition == -1)
 				return;
-			this.cgg.a().UpdateSelection(rowPosition);
-			if (this.cgg.a().GetSelectedItems() != null)
-				this.cgg.a().GetSelectedItems().OnSelectedItemsChanged(select);
+			if (select)
+				this.selectPosition(rowPosition);
+			else
+				this.removeSelectionPosition(rowPosition);
 		}
 
 		#endregion SelectRow
@@ -1548,7 +1549,7 @@ namespace Janus.Windows.GridEX
 					if (value < lastCol.Position)
 					{
 						GridEXColumn column = this.CurrentTable.Columns.GetColumnInPosition(value);
-						if (IsCellSelectable(this.cis, column))
+						if (MoveToColumn(this.cis, column))
 							this.CurrentColumn = column;
 						else
 							this.Col = value + 1;							
@@ -1721,7 +1722,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{
-						Rectangle r = GetCellRectangle(gci.Bounds, gci.Section);
+						Rectangle r = CalcBounds(gci.Bounds, gci.ExtendsOverColumns);
 
 						if (r.Left <= right)
 						{

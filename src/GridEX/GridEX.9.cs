@@ -30,29 +30,29 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 if (column != null && column.Visible) {
-                    if (column == getFirstEditableColumn(cis) && u() != 0)
-                        e(0);
+                    if (column == getFirstEditableColumn(cis) && DocumentY != 0)
+                        SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
                     foreach (JNSCH headerSpace in cgw){
-                        if (headerSpace.a() == rowIndex){
+                        if (headerSpace.GetRowIndex() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
-                                    Rectangle cellBounds = a(cell.Bounds, cell.ExtendsOverColumns);
+                                    Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
                                     if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
                                         break;
                                     }
                                     cellBounds = cell.Bounds;
                                     //cell is above the upper border
-                                    if (cellBounds.Top - u() < 0){
-                                        e(cellBounds.Top - 4);
+                                    if (cellBounds.Top - DocumentY < 0){
+                                        SetDocumentY(cellBounds.Top - 4);
                                         break;
                                     }
                                     if (cellBounds.Bottom <= ClientRectangle.Bottom){
                                         break;
                                     }
-                                    e(cellBounds.Bottom + 4 - ClientRectangle.Bottom);
+                                    SetDocumentY(cellBounds.Bottom + 4 - ClientRectangle.Bottom);
                                     break;
                                 }
                             }
@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
                 }
                 for (int c = count - 1; c >= 0; c--) {
                     GridEXColumn column = t.Columns.GetColumnInPosition(c);
-                    if (this.c(row, column)) {
+                    if (this.MoveToColumn(row, column)) {
                         return column;
                     }
                 }
@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 foreach (GridEXColumn c in columns) {
-                    if (this.c(row, c)) {
+                    if (this.MoveToColumn(row, c)) {
                         return c;
                     }
                 }
@@ -132,8 +132,8 @@ namespace Janus.Windows.GridEX
                 ciq.d();
                 if (cis != null) {
                     JNSBF currentData = cis.JNSBF;
-                    d((GridEXRow)null);
-                    d(g(currentData));
+                    SetCurrentRow(null);
+                    SetCurrentRow(g(currentData));
                 }
                 InvalidateRecords();
                 g();
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
                     BindInternal();
                 }
                 if (cgi != null && awr != null) {
-                    awr.a(cgi.i());
+                    awr.b(cgi.i());
                 }
                 InvalidateRecords();
             }
@@ -198,7 +198,7 @@ namespace Janus.Windows.GridEX
                         {
                             JNSCH headerSpace = null;
                             foreach (JNSCH hs in cgw) {
-                                if (hs.a() == rowIndex) {
+                                if (hs.GetRowIndex() == rowIndex) {
                                     headerSpace = hs;
                                     break;
                                 }
@@ -210,7 +210,7 @@ namespace Janus.Windows.GridEX
                                 else {
                                     foreach (JNSCH hs in cgw) {
                                         if (hs.byo == 1 && hs.byr.Y == cjk) {
-                                            return hs.a();
+                                            return hs.GetRowIndex();
                                         }
                                     }
                                 }
@@ -226,18 +226,18 @@ namespace Janus.Windows.GridEX
                         Rectangle viewableConstraints = ClientRectangle;
                         ciq.gus();
                         int headerSpacesCount = 0;
-                        GridEXFormatStyle emptyRowFormatting = w();
+                        GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
                         JNSCU rowLister = cgg.a();
                         Point xy = new Point(cjk, cjk);
                         rowLister.gsg(rowIndex);
                         while (rowLister.e() != null) {
                             GridEXRow row = g(rowLister.e());
-                            a(row, false);
+                            FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = g(row.JNSBF.ListIndex);
-                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.ListIndex);
-                            JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
+                            GridEXFormatStyle rowStyle = CreateCardFormatStyle(row.JNSBF.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
+                            JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
                             #region new header space placement
@@ -295,7 +295,7 @@ namespace Janus.Windows.GridEX
                                 lister.gsg(droppedRows);
                                 JNSBF lastRow = null;
                                 while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
-                                    GridEXTable currentTable = lister.e().a();
+                                    GridEXTable currentTable = lister.e().Table;
                                     int headerHeight = 0;
                                     if (lastTable != currentTable) {
                                         // When switching to a child table add the header height to 
@@ -306,7 +306,7 @@ namespace Janus.Windows.GridEX
                                         }
                                         if (currentTable.l() || lister.e().i() || lastRow == null) {
                                             // calculate table Header Height
-                                            GridEXFormatStyle tableEmptyRowFormatting = c(currentTable);
+                                            GridEXFormatStyle tableEmptyRowFormatting = CreateHeaderFormatStyle(currentTable);
                                             headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
                                             if (currentTable.r())
                                             {
@@ -322,7 +322,7 @@ namespace Janus.Windows.GridEX
                                     if (heights[lister.c()] == -1) {// use the row height if already calculated
                                         GridEXRow rowMore = g(lister.e());
 
-                                        a(rowMore, false);
+                                        FormatRow(rowMore, false);
                                         rowMore.IsDirty = false;
 
                                         RowType type = rowMore.RowType;
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX
 
                                         switch (type) {
                                             case RowType.GroupHeader:
-                                                formatting = g(currentTable);
+                                                formatting = CreateGroupRowFormatStyle(currentTable);
                                                 rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
                                                     formatting, FrozenColumnsDrawingArea);
                                                 formatting.Release();
@@ -339,12 +339,12 @@ namespace Janus.Windows.GridEX
 
                                             case RowType.NewRecord:
                                                 if (currentTable.NewRowPosition == NewRowPosition.TopRow) {
-                                                    formatting = i(currentTable);
+                                                    formatting = GetCurrentNewRecordStyle(currentTable);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = a(currentTable, lister.e().ListIndex);
+                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
@@ -352,7 +352,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             case RowType.GroupFooter:
-                                                formatting = h(currentTable);
+                                                formatting = CreateGroupTotalRowFormatStyle(currentTable);
                                                 rowBounds = currentTable.d(paintGraphics,
                                                     rowMore, lastRow, formatting, FrozenColumnsDrawingArea);
 
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             case RowType.TotalRow:
-                                                formatting = f(currentTable);
+                                                formatting = CreateTotalRowFormatStyle(currentTable);
                                                 if (currentTable.IsRootTable)
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
@@ -375,7 +375,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             default:
-                                                formatting = a(currentTable, lister.e().ListIndex);
+                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();
@@ -441,7 +441,7 @@ namespace Janus.Windows.GridEX
                     return civ;
                 }
             }
-            private void resetTablesCollection() {
+            internal void resetTablesCollection() {
                 civ = new GridEXTableCollection();
                 if (cgi != null) {
                     civ.a(cgi);
@@ -451,7 +451,7 @@ namespace Janus.Windows.GridEX
             }
             #region · Selection ·
             internal GridEXSelectedItem addItemToSelection(int position) {
-                if (cii == SelectionMode.SingleSelection &&
+                if (IsSingleSelection &&
                     ciw.Count > 0) {
                     throw new System.InvalidOperationException();
                 }
@@ -461,18 +461,18 @@ namespace Janus.Windows.GridEX
 
                 JNSBF row = cgg.a().a(position);
                 if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
-                    row.a() != CurrentTable) {
+                    row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
                 }
 
                 GridEXSelectedItem item = null;
 
-                if (row.g() == false) {
+                if (row.IsSelected == false) {
                     item = new GridEXSelectedItem(this, row);
                     row.e(true);
 
                     invalidateRow(row);
-                    ciw.a(item);
+                    ciw.AddInternal(item);
                 }
 
                 if (cix == false) {
@@ -484,14 +484,14 @@ namespace Janus.Windows.GridEX
                 cgg.a().gsh();
             }
             internal void expandGroup(GridEXGroup group) {
-                if (group.a() != this) {
+                if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
                 cgg.a().a(group);
 
             }
             internal void collapseGroup(GridEXGroup group) {
-                if (group.a() != this) {
+                if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
                 cgg.a().b(group);
@@ -500,7 +500,7 @@ namespace Janus.Windows.GridEX
                 cgg.a().f();
             }
             public void ExpandRecords() {
-                cgg.a().c((GridEXTable)null);
+                cgg.a().OnExpandAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
 
@@ -508,12 +508,12 @@ namespace Janus.Windows.GridEX
                 if (table != null && table.GridEX != this) {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().c(table);
+                cgg.a().OnExpandAllRows(table);
                 InvalidateRecords();
             }
 
             public void CollapseRecords() {
-                cgg.a().d((GridEXTable)null);
+                cgg.a().OnCollscaleAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
@@ -522,14 +522,14 @@ namespace Janus.Windows.GridEX
                 {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().d(table);
+                cgg.a().OnCollscaleAllRows(table);
                 InvalidateRecords();
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
-                item.dcc.e(false);
-                item.dcb = false;
-                invalidateRow(item.dcc);
+                item.rowData.e(false);
+                item.isValid = false;
+                invalidateRow(item.rowData);
 
                 if (cix == false) {
                     OnSelectionChanged(EventArgs.Empty);
@@ -540,11 +540,11 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 foreach (GridEXSelectedItem item in ciw) {
-                    item.dcc.e(false);
-                    invalidateRow(item.dcc);
-                    item.dcb = false;
+                    item.rowData.e(false);
+                    invalidateRow(item.rowData);
+                    item.isValid = false;
                 }
-                ciw.guu();
+                ciw.RemoveInvalid();
                 if (cix == false) {
                     OnSelectionChanged(EventArgs.Empty);
                 }
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
             #endregion
             #endregion
             #region · Some Invalidate Methods ·
-            private void invalidateRow(JNSBF row) {
+            internal void invalidateRow(JNSBF row) {
                 if (row == null) {
                     return;
                 }
@@ -594,7 +594,7 @@ namespace Janus.Windows.GridEX
                     JNSCH matchingHeaderSpace = null;
                     if (cgw != null) {
                         foreach (JNSCH headerSpace in cgw) {
-                            if (headerSpace.bys != null && headerSpace.bys.a() == row) {
+                            if (headerSpace.bys != null && headerSpace.bys == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
                             }
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
                 if (line == null) {
                     return;
                 }
-                Rectangle rectangle = a(line.Bounds, line.ExtendsOverColumns);
+                Rectangle rectangle = CalcBounds(line.Bounds, line.ExtendsOverColumns);
                 rectangle.Inflate(1, 1);
                 Invalidate(rectangle);
             }
@@ -624,7 +624,7 @@ namespace Janus.Windows.GridEX
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
-                            if (a(tempLine.bze, row)) {
+                            if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (JNSCJ tempLine in cgy) {
-                            if (a(tempLine.bze, row)) {
+                            if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX
                     else {
                         if (cgw != null) {
                             foreach (JNSCH headerSpace in cgw) {
-                                if (headerSpace.bys == row) {
+                                if (headerSpace.bys == row.JNSBF) {
                                     foreach (JNSCK header in headerSpace.byk) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
@@ -800,20 +800,20 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
                     if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
-                        inheritableRowCellBaseStyle = i(editCell.Table);
+                        inheritableRowCellBaseStyle = GetCurrentNewRecordStyle(editCell.Table);
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.Table, row.JNSBF.ListIndex);
+                        inheritableRowCellBaseStyle = CreateAlternatingRowFormatStyle(editCell.Table, row.JNSBF.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
-                    GridEXFormatStyle style2 = style.Combine(row.JNSBF);
+                    GridEXFormatStyle style2 = style.Combine(row.GetFormatStyle());
 
                     GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
-                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].a());
+                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].FormatStyle);
                     GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (b(editCell.Owner.bze)) {
+                    if (editCell.Owner.bze != null && editCell.Owner.bze.Selected) {
                         style6 = style5.Combine(clr);
                     }
                     else {
@@ -918,6 +918,9 @@ namespace Janus.Windows.GridEX
                     }
                     if (cancel == false) {
                         J();
+                        // The cached editor is made the first time a cell is edited.
+                        if (cja == null)
+                            cja = new EditControls.EditControlHost();
                         cja.n();
                         ciy = cja;
                         ciy.RightToLeft = editCell.Column.RightToLeft;
@@ -945,7 +948,7 @@ namespace Janus.Windows.GridEX
                             ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
                             ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
-                        ak();
+                        BindEditControl();
 
                         if (displayImmediately && startTimer) {
                             createDropDownTimer();
@@ -1008,7 +1011,7 @@ namespace Janus.Windows.GridEX
                 else
                     ciy.a(axc);
                 Controls.Add((Control)ciy);
-                GridEXFormatStyle style = b((GridEXTable)null);
+                GridEXFormatStyle style = GetFilterBarStyle((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
                 object val = cell.Value;
                 if (cell.Column.EditTarget == EditTarget.Text) {
@@ -1027,7 +1030,7 @@ namespace Janus.Windows.GridEX
                     ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
                 ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
-                ak();
+                BindEditControl();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
                 }
@@ -1039,12 +1042,12 @@ namespace Janus.Windows.GridEX
                 if (column.Table != cgi) {
                     return null;
                 }
-                return cgg.a().a(column.Table, column);
+                return cgg.a().GetValueList(column.Table, column);
             }
             #region Delegates
             private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
                 if (sender == ciy) {
-                    b((JNSCK)null);
+                    MouseDownElement = null;
                     if (cis.RowType != RowType.FilterRow) {
                         OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
                     }
@@ -1057,13 +1060,13 @@ namespace Janus.Windows.GridEX
             }
             #region Events Adapters
             private void onMouseDown(object sender, MouseEventArgs e) {
-                base.OnMouseDown(JNSBA.a((Control)sender, this, e));
+                base.OnMouseDown(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseUp(object sender, MouseEventArgs e) {
-                base.OnMouseUp(JNSBA.a((Control)sender, this, e));
+                base.OnMouseUp(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseMove(object sender, MouseEventArgs e) {
-                base.OnMouseMove(JNSBA.a((Control)sender, this, e));
+                base.OnMouseMove(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onClick(object sender, EventArgs e) {
                 base.OnClick(e);

@@ -20,8 +20,8 @@ namespace Janus.Windows.GridEX
 		private GridEXLicenseProvider.ci license;
 
 		/// <summary>
-		/// Checks the licence, then builds the grid's state (k), its size (f) and its predefined
-		/// format styles.
+		/// Checks the licence, then builds the grid's state (k, which makes the predefined format
+		/// styles through aW, InitPredefinedStyles) and its size (f).
 		/// </summary>
 		public GridEX()
 		{
@@ -29,7 +29,6 @@ namespace Janus.Windows.GridEX
 			this.paintArgs = new GridPaintArgs(this);
 			this.k();
 			this.f();
-			this.InitPredefinedStyles();
 		}
 
 		/// <summary>
@@ -78,7 +77,7 @@ namespace Janus.Windows.GridEX
 		private GridEXLayout cgk;
 		private GridEXLayout cgl;
 		private GridEXWatermarkImage cgq;
-		private GridEXBuiltInTextList cpo;
+		internal GridEXBuiltInTextList cpo;
 		private ControlStyle cld;
 		private ArrayList cfy;
 		private IDisposable cfx;
@@ -104,7 +103,7 @@ namespace Janus.Windows.GridEX
 		private bool cjx;
 		private bool cjy;
 		private EventHandler cjw;
-		private View cgr;
+		private View cgr = View.TableView;
 		private bool cgv;
 		private Rectangle cgn;
 		private int cgt;
@@ -112,8 +111,8 @@ namespace Janus.Windows.GridEX
 		private int cgz;
 		private int chb;
 		private int chc;
-		private ArrayList cgx;
-		private ArrayList cgy;
+		private JNSCI cgx;
+		private JNSCI cgy;
 		private JNSCF cgw;
 		private Rectangle[] cjp;
 		private JNSDE ciq;
@@ -145,83 +144,83 @@ namespace Janus.Windows.GridEX
 		private JNSCE cic;
 		private string cpf;
 		private Timer cpg;
-		private bool cie;
+		private bool cie = true;
 		private int cif = 18;
 		private int cig = 16;
-		private SelectionMode cii;
-		private CellSelectionMode cij;
-		private bool cik;
+		private SelectionMode cii = SelectionMode.Default;
+		private CellSelectionMode cij = CellSelectionMode.HighlightOnlyCell;
+		private bool cik = true;
 		private Color cil;
-		private bool cio;
+		private bool cio = false;
 		private ImageList cip;
 		private bool cjc;
 		private bool cjg;
 		private int cji = 250;
-		private string cjj;
+		private string cjj = "";
 		private int cjk = 12;
-		private bool cjl;
-		private bool cjm;
-		private bool cjn;
-		private bool cjo;
-		private bool cjq;
-		private bool cjr;
-		private HideSelection cjs;
-		private BackgroundImageDrawMode cjt;
-		private bool cju;
+		private bool cjl = true;
+		private bool cjm = true;
+		private bool cjn = true;
+		private bool cjo = true;
+		private bool cjq = true;
+		private bool cjr = true;
+		private HideSelection cjs = HideSelection.Highlight;
+		private BackgroundImageDrawMode cjt = BackgroundImageDrawMode.TiledCenter;
+		private bool cju = false;
 		private int cjv = 4;
-		private FilterMode cjz;
+		private FilterMode cjz = FilterMode.None;
 		private GridEXFieldChooser cka;
-		private bool ckb;
-		private InheritableBoolean ckc;
-		private InheritableBoolean ckd;
-		private InheritableBoolean cke;
-		private InheritableBoolean ckf;
-		private InheritableBoolean ckg;
-		private InheritableBoolean ckh;
-		private InheritableBoolean cki;
-		private InheritableBoolean ckj;
-		private InheritableBoolean ckq;
-		private InheritableBoolean ckr;
-		private InheritableBoolean ckw;
-		private InheritableBoolean cll;
+		private bool ckb = false;
+		private InheritableBoolean ckc = InheritableBoolean.False;
+		private InheritableBoolean ckd = InheritableBoolean.False;
+		private InheritableBoolean cke = InheritableBoolean.False;
+		private InheritableBoolean ckf = InheritableBoolean.False;
+		private InheritableBoolean ckg = InheritableBoolean.False;
+		private InheritableBoolean ckh = InheritableBoolean.True;
+		private InheritableBoolean cki = InheritableBoolean.True;
+		private InheritableBoolean ckj = InheritableBoolean.True;
+		private InheritableBoolean ckq = InheritableBoolean.True;
+		private InheritableBoolean ckr = InheritableBoolean.False;
+		private InheritableBoolean ckw = InheritableBoolean.True;
+		private InheritableBoolean cll = InheritableBoolean.Default;
 		private ColumnSetNavigation ckk;
 		private Color ckl;
-		private GridLines ckm;
-		private GridLineStyle ckn;
-		private GroupTotals cko;
-		private NewRowPosition ckp;
-		private GroupMode cks;
-		private bool ckt;
-		private bool cku;
-		private InheritableBoolean ckv;
-		private float ckx;
+		private GridLines ckm = Janus.Windows.GridEX.GridLines.Both;
+		private GridLineStyle ckn = Janus.Windows.GridEX.GridLineStyle.SmallDots;
+		private GroupTotals cko = Janus.Windows.GridEX.GroupTotals.UseTableSettings;
+		private NewRowPosition ckp = Janus.Windows.GridEX.NewRowPosition.TopRow;
+		private GroupMode cks = Janus.Windows.GridEX.GroupMode.Expanded;
+		private bool ckt = true;
+		private bool cku = false;
+		private bool ckv = true;
+		private float ckx = 0.0f;
 		private Color cky;
-		private FocusStyle ckz;
-		private bool cla;
-		private bool clc;
-		private TabKeyBehavior cle;
-		private EnterKeyBehavior clf;
-		private bool clg;
-		private ImageSource clh;
+		private FocusStyle ckz = FocusStyle.Solid;
+		private bool cla = true;
+		private bool clc = false;
+		private TabKeyBehavior cle = TabKeyBehavior.ControlNavigation;
+		private EnterKeyBehavior clf = EnterKeyBehavior.None;
+		private bool clg = true;
+		private ImageSource clh = ImageSource.Internal;
 		private ImageList cli;
-		private bool clj;
-		private string clk;
-		private GridEXOwnerDrawnArea clm;
+		private bool clj = true;
+		private string clk = "";
+		private GridEXOwnerDrawnArea clm = GridEXOwnerDrawnArea.None;
 		private int cln;
 		private AlphaMode clo;
 		private AlphaMode clp;
 		private AlphaMode clq;
-		private bool coz;
+		private bool coz = true;
 		private bool cpa;
-		private string cpb;
+		private string cpb = "";
 		private CellToolTip cpc;
-		private IncrementalSearchMode cpd;
+		private IncrementalSearchMode cpd = IncrementalSearchMode.None;
 		private GridEXColumn cpe;
-		private UpdateMode cph;
-		private bool cpi;
+		private UpdateMode cph = UpdateMode.RowUpdate;
+		private bool cpi = true;
 		private int cpj = -2;
-		private InvalidValueAction cpk;
-		private int cpl;
+		private InvalidValueAction cpk = InvalidValueAction.DiscardChanges;
+		private int cpl = 0;
 		private GroupRowVisualStyle cpn;
 		private GridEXFormatStyle clr;
 		private GridEXFormatStyle cls;

@@ -27,7 +27,8 @@ namespace Janus.Windows.GridEX
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
 				return this.cgi != null && this.cgi.i();
-			return position >= 0 && position < this.cge;
+			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().b() : this.cge;
+			return position >= 0 && position < count;
 		}
 
 		/// <summary>
@@ -131,5 +132,957 @@ namespace Janus.Windows.GridEX
 			gridRow.Expanded = !gridRow.Expanded;
 			this.InvalidateRecords();
 		}
+	
+		/// <summary>
+		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// </summary>
+		private bool FindNextVisibleCell(int row, int column)
+		{
+			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
+				return false;
+			this.cit = null;
+			this.af();
+			return this.cit != null;
+		}
+
+		private void EnsureCurrentColumn(GridEXColumn column)
+		{
+			if (column != null && this.cis != null && column.Table == this.cis.Table && column.Visible)
+				this.CurrentColumn = column;
+			else
+				this.af();
+		}
+
+		private void EnsureCurrentColumn(int row, GridEXColumn column)
+		{
+			if (this.CanMoveToRow(row) && this.MoveToRow(row))
+				this.EnsureCurrentColumn(column);
+		}
+
+		/// <summary>
+		/// Keeps the painted area in step with the scroll position.
+		/// </summary>
+		private void UpdateClippingBoundsValue()
+		{
+			this.cgn = this.ClientRectangle;
+		}
+
+		/// <summary>
+		/// Whether a theme is forced on the styles: no theme is open, so never.
+		/// </summary>
+		private bool IsThemeForced()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// The name of the theme colour scheme: empty, as no theme is open.
+		/// </summary>
+		private string GetColorScheme()
+		{
+			return "";
+		}
+
+		private Appearance GetGroupByBoxAppearance()
+		{
+			return Appearance.Flat;
+		}
+
+		private Appearance GetGroupByBoxBorderAppearance()
+		{
+			return Appearance.Flat;
+		}
+
+		private int GetRowHeaderWidth()
+		{
+			return this.IsDrawingRowHeaders() ? 16 : 0;
+		}
+
+		/// <summary>
+		/// Whether rows show check boxes: a column of the current table acts as row selector.
+		/// </summary>
+		private bool ShowCheckBoxes()
+		{
+			GridEXTable table = this.cgi;
+			if (table == null)
+				return false;
+			foreach (GridEXColumn column in table.Columns)
+			{
+				if (column.ActAsSelector && column.Visible)
+					return true;
+			}
+			return false;
+		}
+
+		private bool IsNewRowVisible()
+		{
+			return this.cgi != null && this.cgi.i();
+		}
+
+		/// <summary>
+		/// The number of filter rows shown (one when filtering is on).
+		/// </summary>
+		private int FilterRowCount
+		{
+			get { return this.cjz != FilterMode.None && this.cgi != null ? 1 : 0; }
+		}
+
+		/// <summary>
+		/// Saves the grid's settings (options and filter row values) into writer.
+		/// </summary>
+		private void storeSetting(JanusLayoutWriter writer)
+		{
+			this.h(writer);
+			this.g(writer);
+		}
+
+		/// <summary>
+		/// Reads the grid's settings back (options, predefined styles, filter row values).
+		/// </summary>
+		private void LoadSetting(JanusLayoutReader reader, PersistenceMode mode)
+		{
+			this.d(reader);
+			this.b(reader);
+			this.c(reader);
+		}
+	
+		/// <summary>
+		/// The built-in texts as layout XML, the form the designer saves them in.
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public string BuiltInTextsData
+		{
+			get
+			{
+				JanusLayoutWriter writer = new JanusLayoutWriter();
+				((IJanusXmlLayoutsSupport)this.cpo).Serialize(writer);
+				return writer.ToString();
+			}
+			set
+			{
+				this.cpo.Reset();
+				if (value != null && value.Length > 0)
+					((IJanusXmlLayoutsSupport)this.cpo).Deserialize(JanusLayoutReader.FromString("<BuiltInTexts>" + value + "</BuiltInTexts>"));
+			}
+		}
+	
+		/// <summary>
+		/// Attaches the handler that follows the currency manager's position.
+		/// </summary>
+		private void SetUpdateFocusDataBinding()
+		{
+			if (this.cga != null)
+			{
+				this.cga.PositionChanged -= new EventHandler(a);
+				this.cga.PositionChanged += new EventHandler(a);
+			}
+		}
+
+		/// <summary>
+		/// Rebuilds the displayed rows from the row lists.
+		/// </summary>
+		private void RefreshRows()
+		{
+			if (this.cgg != null && this.cgg.a() != null)
+				this.cgg.a().MakeList();
+			this.InvalidateRecords();
+		}
+
+		private void RefreshFocusRect()
+		{
+			if (this.cis != null)
+				this.invalidateRow(this.cis);
+		}
+
+		private void InvalidateRowInternal(bool all)
+		{
+			if (all || this.cis == null)
+				this.Invalidate();
+			else
+				this.invalidateRow(this.cis);
+		}
+
+		/// <summary>
+		/// Keeps the first row shown within the rows.
+		/// </summary>
+		private void RecreatePositionFirstRow()
+		{
+			if (this.cgt >= this.cge)
+				this.cgt = this.cge - 1;
+			if (this.cgt < 0)
+				this.cgt = 0;
+		}
+
+		private void ScrollToRow(int row)
+		{
+			this.FirstRow = row;
+		}
+
+		/// <summary>
+		/// Sets the scroll bars from the layout.
+		/// </summary>
+		private void SetScrollBarValues()
+		{
+			if (!this.IsHandleCreated || this.cgi == null)
+				return;
+			using (Graphics graphics = this.CreateGraphics())
+				this.CalculateScrollBars(graphics);
+		}
+
+		/// <summary>
+		/// How many rows fit below the headers.
+		/// </summary>
+		private int ComputeAvailableVisibleRows()
+		{
+			using (Graphics graphics = this.CreateGraphics())
+			{
+				int rowHeight = Math.Max(1, this.GetRowHeight(graphics));
+				return Math.Max(1, (this.ClientRectangle.Bottom - this.chb) / rowHeight);
+			}
+		}
+
+		/// <summary>
+		/// Whether element belongs to a row its table's filter leaves out.
+		/// </summary>
+		private bool IsFilteredOut(JNSCK element)
+		{
+			if (element == null || element.Owner == null || element.Owner.bze == null)
+				return false;
+			GridEXRow row = element.Owner.bze;
+			if (row.RowType != RowType.Record || row.Table == null || row.Table.FilterCondition == null)
+				return false;
+			return !row.Table.FilterCondition.a(row.JNSBF);
+		}
+
+		/// <summary>
+		/// Images of the grid's glyph strip (expand boxes, filter button...). Missing art: a blank
+		/// placeholder of the glyph size.
+		/// </summary>
+		private Image GetImageFromList(int index)
+		{
+			return new Bitmap(16, 16);
+		}
+
+		private GridEXFormatStyle CalcGroupByBoxInfoFormatStyle(GridEXTable table)
+		{
+			GridEXFormatStyle header = this.CreateHeaderFormatStyle(table);
+			GridEXFormatStyle style = header.Combine(this.clw);
+			header.Release();
+			return style;
+		}
+
+		/// <summary>
+		/// Asks the ExpandingRow handlers whether row may expand.
+		/// </summary>
+		internal bool OnRowExpanding(JNSBF row)
+		{
+			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
+			this.OnExpandingRow(e);
+			return !e.Cancel;
+		}
+
+		internal bool OnRowCollapsing(JNSBF row)
+		{
+			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
+			this.OnCollapsingRow(e);
+			return !e.Cancel;
+		}
+
+		/// <summary>
+		/// The column incremental search looks in: SearchColumn, else the current column.
+		/// </summary>
+		private GridEXColumn aZ()
+		{
+			if (this.cpe != null)
+				return this.cpe;
+			return this.cit;
+		}
+
+		/// <summary>
+		/// Clears the selection.
+		/// </summary>
+		/// <summary>
+		/// SelectionMode.Default selects one row at a time, like SingleSelection.
+		/// </summary>
+		private bool IsSingleSelection
+		{
+			get { return this.cii == SelectionMode.Default || this.cii == SelectionMode.SingleSelection; }
+		}
+
+		internal void ad()
+		{
+			foreach (GridEXSelectedItem item in this.ciw)
+				if (item.rowData != null)
+					item.rowData.e(false);
+			this.ciw.ClearInternal();
+			this.invalidateAllSelection();
+			if (!this.cix)
+				this.OnSelectionChanged(EventArgs.Empty);
+		}
+	
+		private RowConfiguration RootConfiguration()
+		{
+			return this.cgg == null ? null : this.cgg.ConfigurationInternal;
+		}
+	
+		/// <summary>
+		/// The wheel over an editor scrolls the grid.
+		/// </summary>
+		private void EditControl_MouseWheel(object sender, MouseEventArgs e)
+		{
+			this.OnMouseWheel(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+		}
+
+		/// <summary>
+		/// A key in the editor hides the cell tool tip.
+		/// </summary>
+		private void EditControl_OnKeyDown(object sender, EventArgs e)
+		{
+			this.J();
+		}
+
+		/// <summary>
+		/// Refuses a text that is not in the current column's value list when the column is
+		/// limited to it.
+		/// </summary>
+		private void EditControl_ValidateString(object sender, Janus.Windows.GridEX.EditControls.ValidateStringEventArgs e)
+		{
+			GridEXColumn column = this.cit;
+			if (column == null || !column.HasValueList || !column.LimitToList || e.Text == null || e.Text.Length == 0)
+				return;
+			foreach (GridEXValueListItem item in column.ValueList)
+			{
+				if (string.Compare(item.Text, e.Text, true) == 0)
+					return;
+			}
+			e.Cancel = true;
+		}
+	
+		private GridEXLayoutManager layoutManager;
+
+		internal GridEXLayoutManager GetLayoutManager()
+		{
+			if (this.layoutManager == null)
+				this.layoutManager = new GridEXLayoutManager(this);
+			return this.layoutManager;
+		}
+	
+		private JNSAZ screenColors;
+
+		/// <summary>
+		/// The colours items are painted with on screen: the grid's font, grid line colour and
+		/// line style.
+		/// </summary>
+		private JNSAZ GetScreenColorScheme()
+		{
+			if (this.screenColors == null)
+				this.screenColors = new JNSAZ();
+			this.screenColors.Font = this.Font;
+			this.screenColors.GridLineColor = this.ckl.IsEmpty ? SystemColors.ControlDark : this.ckl;
+			this.screenColors.LineStyle = this.ckn == GridLineStyle.Default ? GridLineStyle.Solid : this.ckn;
+			return this.screenColors;
+		}
+	
+		internal void OnRowExpanded(JNSBF row)
+		{
+			this.OnRowExpanded(new RowActionEventArgs(this.g(row)));
+		}
+
+		internal void OnRowCollapsed(JNSBF row)
+		{
+			this.OnRowCollapsed(new RowActionEventArgs(this.g(row)));
+		}
+	
+		private void MoveToFirstRecord(int position)
+		{
+			if (this.MoveToRow(position))
+				this.af();
+		}
+
+		/// <summary>
+		/// Expands the group row so its records show.
+		/// </summary>
+		private void ExpandInternalGroup(JNSBF row)
+		{
+			if (row == null)
+				return;
+			row.Expanded = true;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// A value picked from the editor's value list goes into the cell at once.
+		/// </summary>
+		private void ApplyValueListSelection()
+		{
+			this.AcceptEdit();
+		}
+
+		/// <summary>
+		/// The column to move to on row: the first visible selectable column of its table.
+		/// </summary>
+		private GridEXColumn GetDefaultColumnForRow(GridEXRow row)
+		{
+			if (row == null || row.Table == null)
+				return null;
+			foreach (GridEXColumn column in row.Table.Columns.GetColumnsInPosition())
+			{
+				if (column.Visible && column.Selectable)
+					return column;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The current column when it belongs to row's table, else the row's default column.
+		/// </summary>
+		private GridEXColumn GetCurrentColumnForRow(GridEXRow row)
+		{
+			if (this.cit != null && row != null && this.cit.Table == row.Table)
+				return this.cit;
+			return this.GetDefaultColumnForRow(row);
+		}
+
+		/// <summary>
+		/// A row that is not current shows the values its data source now holds.
+		/// </summary>
+		private void SetNonCurrentDataBound(GridEXRow row)
+		{
+			if (row != null && row != this.cis)
+				row.ClearCellCaches();
+		}
+	
+		/// <summary>
+		/// Makes item's row current (and selected when select is set). False when the row could
+		/// not become current.
+		/// </summary>
+		private bool a(JNSCK item, bool select)
+		{
+			if (item == null || item.Owner == null)
+				return false;
+			int position = item.Owner.e;
+			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
+				return false;
+			if (select && position >= 0)
+			{
+				this.cix = true;
+				this.ad();
+				this.cix = false;
+				this.selectPosition(position);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Sets the card width and lays the cards out again.
+		/// </summary>
+		private void UpdateCardWidth(int width)
+		{
+			this.cji = Math.Max(1, width);
+			this.InvalidateRecords();
+		}
+	
+		/// <summary>
+		/// Reads the predefined style kept under key into style.
+		/// </summary>
+		private void a(JanusLayoutReader reader, string key, GridEXFormatStyle style)
+		{
+			PropertyValue value = reader[key];
+			if (value != null && style != null)
+				value.DeserializeObject(style);
+		}
+	
+		/// <summary>
+		/// The rows were rebuilt from the data source: the layout is made again.
+		/// </summary>
+		internal void NotifyReset()
+		{
+			this.cgv = false;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// The rows' formatting is redone when they are next shown.
+		/// </summary>
+		internal void FormatAllRowsFast(int count)
+		{
+			if (this.ciq != null)
+				this.ciq.d();
+		}
+
+		/// <summary>
+		/// Makes the row at the currency manager's position current.
+		/// </summary>
+		internal void UpdateCurrentRow(CurrencyManager currencyManager)
+		{
+			if (currencyManager != null && currencyManager == this.cga)
+				this.a(currencyManager, EventArgs.Empty);
+		}
+	
+		/// <summary>
+		/// An editor inside the grid asks it to commit the cell being edited.
+		/// </summary>
+		internal void U()
+		{
+			this.AcceptEdit();
+		}
+
+		/// <summary>
+		/// Repaints the current row after its edit ended.
+		/// </summary>
+		private void aL()
+		{
+			this.RefreshFocusRect();
+		}
+
+		private void EndUpdate()
+		{
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// Whether the current row's changed flag may change to value: it always may.
+		/// </summary>
+		private bool OnWatchForUpdateData(bool value)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Leaves edit mode, committing the cell.
+		/// </summary>
+		private void EndEdit(bool displayImmediately, char keyChar, bool startTimer)
+		{
+			this.AcceptEdit();
+		}
+
+		private void BeginEditMode()
+		{
+			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+				this.startEditing(false, '\0', false);
+		}
+
+		/// <summary>
+		/// Whether position is a row of the list (so the list can be rebound to it).
+		/// </summary>
+		private bool Indexable(int position)
+		{
+			return position >= 0 && position < this.cge;
+		}
+
+		/// <summary>
+		/// Takes row out of the grid's rows.
+		/// </summary>
+		private void RemoveRow(GridEXRow row, bool release)
+		{
+			if (row != null && release && row != this.cis)
+				row.Release();
+		}
+
+		internal bool IsRightToLeft()
+		{
+			return this.RightToLeft == RightToLeft.Yes;
+		}
+
+		/// <summary>
+		/// Gives each group without a header caption its column's caption.
+		/// </summary>
+		private void EnsureGroupsHaveCaptions()
+		{
+			foreach (GridEXTable table in this.civ)
+			{
+				foreach (GridEXGroup group in table.Groups)
+				{
+					if (group.HeaderCaption.Length == 0 && group.Column != null)
+						group.HeaderCaption = group.Column.Caption;
+				}
+			}
+		}
+
+		private bool NeedVerticalScroll()
+		{
+			return this.VScrollBar;
+		}
+
+		private void AddRowsCollectionIfNeeded()
+		{
+			if (this.ciq == null)
+				this.ciq = new JNSDE(this);
+		}
+
+		private void OnCurrentEditRowChanged(GridEXRow row, bool refresh)
+		{
+			if (refresh && row != null)
+				this.invalidateRow(row);
+		}
+
+		/// <summary>
+		/// The text box of the cell editor, when it shows one.
+		/// </summary>
+		private Control EditTextBox
+		{
+			get { return this.ciy == null ? null : this.ciy.EditControl; }
+		}
+
+		/// <summary>
+		/// Saves the grid's structure and settings for a layout.
+		/// </summary>
+		private void store(JanusLayoutWriter writer, GridEXLayout layout)
+		{
+			layout.LayoutProvider = PersistenceMode.All;
+		}
+
+		private void SaveLayoutInternal(JanusLayoutWriter writer, PersistenceMode mode)
+		{
+			this.storeSetting(writer);
+		}
+
+		/// <summary>
+		/// Applies the settings of a loaded layout.
+		/// </summary>
+		private void FillLayout(JanusLayoutReader reader)
+		{
+			this.LoadSetting(reader, PersistenceMode.All);
+			this.InvalidateRecords();
+		}
+	
+		/// <summary>
+		/// Lays the grid out again once initialization ended.
+		/// </summary>
+		private void aS()
+		{
+			this.InvalidateRecords();
+		}
+	
+		/// <summary>
+		/// The conditions of table changed: its rows are formatted again.
+		/// </summary>
+		internal void ApplyFormatConditions(GridEXTable table)
+		{
+			if (this.ciq != null)
+				this.ciq.d();
+			this.InvalidateRecords();
+		}
+
+		internal void OnRowCheckStateChanged(GridEXRow row)
+		{
+			this.invalidateRow(row);
+		}
+
+		/// <summary>
+		/// Starts a new record on the new-record row: its list makes the object it will add.
+		/// </summary>
+		internal void BeginNewRecord(GridEXRow row, bool fromCode)
+		{
+			if (row == null || row.JNSBF == null || row.JNSBF.Data != null)
+				return;
+			ChildTableRows rows = row.JNSBF.a();
+			if (rows != null)
+				row.JNSBF.SetDataRow(rows.NewItem());
+		}
+
+		/// <summary>
+		/// Takes a released row out of the row cache.
+		/// </summary>
+		internal void ReleaseRow(GridEXRow row)
+		{
+			if (this.ciq != null)
+				this.ciq.Remove(row);
+		}
+
+		private void Escape()
+		{
+			this.CancelCurrentEdit();
+		}
+
+		private void CommitEdit()
+		{
+			this.AcceptEdit();
+		}
+
+		private void MoveToFirstCellOrNextRow()
+		{
+			this.af();
+		}
+
+		/// <summary>
+		/// Whether a typed character starts or continues an incremental search.
+		/// </summary>
+		private bool IsSearchKey(char key)
+		{
+			return !char.IsControl(key);
+		}
+
+		private void ToggleCardExpanded(JNSBF record)
+		{
+			this.ToggleGroupExpanded(record);
+		}
+
+		private void EnsureCardVisible(int rowPosition, GridEXColumn column)
+		{
+			if (rowPosition >= 0)
+				this.FirstRow = rowPosition;
+		}
+
+		private void ScrollDownToRow(int row)
+		{
+			this.FirstRow = row;
+		}
+
+		/// <summary>
+		/// Whether cell belongs to a frozen column.
+		/// </summary>
+		private bool IsFrozenCell(JNSCK cell)
+		{
+			return cell != null && cell.Column != null && cell.Column.Position < this.FrozenColumnsDrawingArea;
+		}
+
+		/// <summary>
+		/// Filters the rows again with the tables' conditions.
+		/// </summary>
+		private void ApplyFilter()
+		{
+			if (this.cgi != null)
+				this.cgi.ApplyFilter(this.cgi.FilterCondition);
+		}
+
+		private void AdjustTableLayout()
+		{
+			if (this.cgi != null)
+				this.cgi.AdjustAutomaticLayout();
+		}
+
+		/// <summary>
+		/// The grid's settings as layout XML.
+		/// </summary>
+		private string SerializeLayout(PersistenceMode mode)
+		{
+			JanusLayoutWriter writer = new JanusLayoutWriter();
+			this.SaveLayoutInternal(writer, mode);
+			return writer.ToString();
+		}
+
+		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)
+		{
+			this.LoadSetting(reader, mode);
+		}
+
+		private void UpdateRowError(GridEXRow row)
+		{
+			this.DoRowValidation(row);
+		}
+
+		private void UpdateCellError(GridEXCell cell)
+		{
+			this.DoCellValidation(cell);
+		}
+
+		private void RemoveSelection(int position)
+		{
+			this.removeSelectionPosition(position);
+		}
+
+		private bool IsVerticalScrollBarShown()
+		{
+			return this.VScrollBar;
+		}
+
+		private void CalculateSingleCardBounds(Graphics graphics)
+		{
+			this.CalculateCardBounds(graphics);
+		}
+
+		private GridEXFormatStyle CreateCardCaptionFormatStyle()
+		{
+			GridEXFormatStyle header = this.CreateHeaderFormatStyle(this.cgi);
+			GridEXFormatStyle style = header.Combine(this.cma);
+			header.Release();
+			return style;
+		}
+
+		private GridEXFormatStyle CreateCardFormatStyle(int position)
+		{
+			return this.CreateAlternatingRowFormatStyle(this.cgi, position);
+		}
+
+		/// <summary>
+		/// A card of row: its caption and a cell per visible column, one under the other.
+		/// </summary>
+		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
+		{
+			GridEXTable table = row.Table != null ? row.Table : this.cgi;
+			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
+			int captionWidth = Math.Max(1, width / 3);
+			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
+			owner.bze = row;
+			int y = 0;
+			JNSCK caption = new JNSCK(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
+			owner.byx.Add(caption);
+			y += lineHeight;
+			foreach (GridEXColumn column in table.Columns.GetColumnsInPosition())
+			{
+				if (!column.Visible)
+					continue;
+				owner.byx.Add(new JNSCK(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
+				owner.byx.Add(new JNSCK(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
+				y += lineHeight;
+			}
+			owner.bza = y;
+			owner.bzd = new Rectangle(0, 0, width, y);
+			JNSCH card = new JNSCH(row.JNSBF, new Size(width, y));
+			card.GridEXRow = row;
+			foreach (JNSCK item in owner.byx)
+				card.byk.Add(item);
+			return card;
+		}
+	
+		/// <summary>
+		/// Selects the row at position and gives its selected item.
+		/// </summary>
+		internal GridEXSelectedItem p(int position)
+		{
+			GridEXSelectedItem added = this.addItemToSelection(position);
+			if (added != null)
+				return added;
+			foreach (GridEXSelectedItem item in this.ciw)
+			{
+				if (item.rowData != null && item.rowData.Position == position)
+					return item;
+			}
+			return null;
+		}
+	
+		/// <summary>
+		/// The mouse went down: a card edge or header starts a resize or a header press (sort,
+		/// drag); a cell selects its row and becomes current.
+		/// </summary>
+		private void c(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			if (!this.Focused)
+				this.Focus();
+			this.cho = e.Button;
+			if (e.Button != MouseButtons.Left && e.Button != MouseButtons.Right)
+				return;
+			if (this.TryBeginCardResize(e))
+				return;
+			if (this.TryBeginHeaderMouseDown(e))
+				return;
+			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
+			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
+				return;
+			this.SelectItem(item, e.Button, false);
+		}
+
+		/// <summary>
+		/// A header press that may become a drag: the drag starts once the mouse leaves the
+		/// drag box around (x, y).
+		/// </summary>
+		private void a(int x, int y)
+		{
+			Size size = SystemInformation.DragSize;
+			this.chd = true;
+			this.che = new Rectangle(x - size.Width / 2, y - size.Height / 2, size.Width, size.Height);
+		}
+
+		/// <summary>
+		/// Starts dragging the pressed header once the mouse left the drag box.
+		/// </summary>
+		private void a(Point point)
+		{
+			if (!this.chd || this.chy == null || this.che.Contains(point))
+				return;
+			this.chd = false;
+			using (Graphics graphics = this.CreateGraphics())
+				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
+			this.cia = true;
+			this.chx.Move();
+		}
+
+		/// <summary>
+		/// Formats the record's row before it is handed out.
+		/// </summary>
+		private void a(JNSBF record)
+		{
+			GridEXRow row = this.g(record);
+			if (row != null)
+				this.FormatRow(row, false);
+		}
+
+		/// <summary>
+		/// Presses or releases a header button (header buttons are not laid out here).
+		/// </summary>
+		private void HandleHeaderButtons(JNSCK button, bool pressed)
+		{
+			if (button != null)
+			{
+				button.IsPressed = pressed;
+				this.invalidateRow(button);
+			}
+		}
+
+		/// <summary>
+		/// A double click on a group row expands or collapses it.
+		/// </summary>
+		private void PerformProcessGroupRowDoubleClick(JNSBF row)
+		{
+			this.ToggleGroupExpanded(row);
+		}
+
+		/// <summary>
+		/// A double click on a card caption expands or collapses the card.
+		/// </summary>
+		private void ProcessCardCaption(JNSBF row)
+		{
+			if (row != null && this.cjq)
+			{
+				row.b(!row.d());
+				this.InvalidateRecords();
+			}
+		}
+	
+		internal void invalidateRow(GridEXRow row, bool all)
+		{
+			if (all)
+				this.InvalidateRecords();
+			else
+				this.invalidateRow(row);
+		}
+
+		internal void SetExpanded(JNSBF row, bool expanded)
+		{
+			if (row == null)
+				return;
+			// Group headers show their rows through the Visible flag, records their child
+			// tables through Expanded.
+			if (row.RowType == InternalRowType.GroupHeaderRow)
+			{
+				row.Visible = expanded;
+				if (this.cgg != null && this.cgg.a() != null)
+					this.cgg.a().MakeList();
+			}
+			else
+				row.Expanded = expanded;
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// Repaints after the predefined styles were read.
+		/// </summary>
+		private void r()
+		{
+			this.InvalidateRecords();
+		}
+
+		/// <summary>
+		/// The control the grid's default font comes from (its parent).
+		/// </summary>
+		private Control c()
+		{
+			return this.Parent;
+		}
+
+		private GridEXPopupMenu gridEXPopupMenu;
+		private ManualFilterItems manualFilterItems;
 	}
 }

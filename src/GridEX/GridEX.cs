@@ -60,7 +60,7 @@ namespace Janus.Windows.GridEX
 			this.cio = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123?(;(9239;6"), typeof(bool), false);
 			this.cif = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134>?4."), typeof(int), 18);
 			this.ckp = (NewRowPosition)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0014?-\u00085-\n5)3.354"), typeof(NewRowPosition), NewRowPosition.TopRow);
-			this.a((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
+			this.SetRecordNavigatorText((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
 			this.ckq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?*?;.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
 			this.ckf = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00085-\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.cii = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
@@ -88,7 +88,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.cpo.Reset();
 			}
-			this.aO();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		internal bool d()
 		{
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 		}
 		internal Image a(int imageIndex)
 		{
-			return this.c(imageIndex);
+			return this.h(imageIndex);
 		}
 		internal void g()
 		{
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.cgg.a().FilterRow);
+					this.cir.JNSBF = this.cgg.a().FilterRow;
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cga.Position == -1)
 				{
-					if (this.az())
+					if (this.IsNewRowVisible())
 					{
 						this.MoveToNewRecord();
 						return;
@@ -317,8 +317,8 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.cga.Current);
 					if (row != null)
 					{
-						row.JNSBF.gpm();
-						this.RecalcRowCount(row.Position);
+						row.JNSBF.ExpandParentRows();
+						this.MoveToRow(row.Position);
 						this.af();
 					}
 				}
@@ -339,8 +339,8 @@ namespace Janus.Windows.GridEX
 					this.a(this.cgf, value, false);
 					if (this.cgk != null)
 					{
-						this.cgk.czt = this.cgf;
-						this.cgk.c = this.cgb;
+						this.cgk.DataSource = this.cgf;
+						this.cgk.DataMember = this.cgb;
 					}
 				}
 				catch (Exception)
@@ -400,7 +400,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (base.DesignMode)
 						{
-							this.a(new Exception(bk.a("") + ex.Message, ex), true);
+							this.HandleError(new Exception(bk.a("") + ex.Message, ex), true);
 						}
 						else
 						{
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cge == 0)
 				{
-					this.d((GridEXRow)null);
+					this.SetCurrentRow(null);
 					if (this.cgi != null && this.cgi.i())
 					{
 						this.MoveToNewRecord();
@@ -474,7 +474,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.cgg.a().a());
+					this.awr.a(this.cgg.a().RootListDisplayCount);
 					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.JNSBF.b() == -1)
+								if (this.cis.JNSBF.BoundIndex == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.JNSBF.b());
+									this.awr.b(this.cis.JNSBF.BoundIndex);
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.JNSBF.b());
+							this.awr.b(this.cis.JNSBF.BoundIndex);
 						}
 					}
 					else
@@ -527,8 +527,8 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cgk != null)
 				{
-					this.cgk.czt = this.cgf;
-					this.cgk.c = this.cgb;
+					this.cgk.DataSource = this.cgf;
+					this.cgk.DataMember = this.cgb;
 				}
 			}
 		}
@@ -578,13 +578,13 @@ namespace Janus.Windows.GridEX
 			this.ciw = new GridEXSelectedItemCollection(this);
 			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
-			this.ac();
+			this.resetTablesCollection();
 			this.cgj = new GridEXFormatStyleCollection(this);
 			this.clb = new GridEXDropDownCollection(this);
 			this.cgm = new GridEXLayoutCollection(this);
 			this.cgq = new GridEXWatermarkImage(this);
-			this.aW();
-			this.aO();
+			this.InitPredefinedStyles();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXTable RootTable
@@ -626,7 +626,7 @@ namespace Janus.Windows.GridEX
 		}
 		internal void l()
 		{
-			this.ac();
+			this.resetTablesCollection();
 			this.g();
 			this.BindInternal();
 			this.cgs = 0;
@@ -662,7 +662,7 @@ namespace Janus.Windows.GridEX
 		public void Reset()
 		{
 			JanusLayoutReader reader = new JanusLayoutReader();
-			this.a(reader, PersistenceMode.None);
+			this.LoadSetting(reader, PersistenceMode.None);
 			this.SetDataBinding(null, bk.a(""));
 			this.InvalidateRecords();
 		}
@@ -731,7 +731,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(layout.DataSource, layout.DataMember, true);
 				}
-				this.a(new JanusLayoutReader(), PersistenceMode.All);
+				this.LoadSetting(new JanusLayoutReader(), PersistenceMode.All);
 			}
 			else
 			{
@@ -769,7 +769,7 @@ namespace Janus.Windows.GridEX
 			PropertyValue value = reader[bk.a("")];
 			if (value != null)
 			{
-				this.a(value.GetLayoutReader(), layout.a());
+				this.LoadSetting(value.GetLayoutReader(), layout.LayoutProvider);
 				this.a(this.cgf, this.cgb, true);
 				this.InvalidateRecords();
 			}

@@ -180,19 +180,19 @@ namespace Janus.Windows.GridEX
 
 		public GridEXFormatStyle CellStyle
 		{
-			get { return this.cellStyle; }
+			get { if (this.cellStyle == null) this.cellStyle = new GridEXFormatStyle(); return this.cellStyle; }
 			set { this.cellStyle = value; this.Changed(); }
 		}
 
 		public GridEXFormatStyle HeaderStyle
 		{
-			get { return this.headerStyle; }
+			get { if (this.headerStyle == null) this.headerStyle = new GridEXFormatStyle(); return this.headerStyle; }
 			set { this.headerStyle = value; this.Changed(); }
 		}
 
 		public GridEXFormatStyle GroupRowStyle
 		{
-			get { return this.groupRowStyle; }
+			get { if (this.groupRowStyle == null) this.groupRowStyle = new GridEXFormatStyle(); return this.groupRowStyle; }
 			set { this.groupRowStyle = value; this.Changed(); }
 		}
 
@@ -526,6 +526,14 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
+		private bool limitToList;
+
+		public bool LimitToList
+		{
+			get { return this.limitToList; }
+			set { this.limitToList = value; }
+		}
+
 		public GridEXValueListItemCollection ValueList
 		{
 			get
@@ -649,6 +657,15 @@ namespace Janus.Windows.GridEX
 			if (value == DBNull.Value && !(dataRow is System.Data.DataRowView))
 				value = null;
 			descriptor.SetValue(dataRow, value);
+		}
+
+		/// <summary>
+		/// The type of the column's values in the data source (its property's type).
+		/// </summary>
+		internal Type GetTypeForDataSource(CurrencyManager currencyManager)
+		{
+			PropertyDescriptor descriptor = this.GetPropertyDescriptor();
+			return descriptor == null ? this.type : descriptor.PropertyType;
 		}
 
 		internal object GetEditValue(object dataRow)

@@ -21,6 +21,36 @@ namespace Janus.Windows.GridEX
 			get { return (GridEXColumnSet)InnerList[index]; }
 		}
 
+		/// <summary>
+		/// A set is shown when any of its columns is.
+		/// </summary>
+		internal void UpdateColumnSetsVisibility()
+		{
+			foreach (GridEXColumnSet set in InnerList)
+			{
+				GridEXColumn[,] cells = set.GetCells();
+				bool visible = false;
+				foreach (GridEXColumn column in cells)
+				{
+					if (column != null && column.Visible)
+						visible = true;
+				}
+				set.Visible = visible;
+			}
+		}
+
+		/// <summary>
+		/// The number of column sets.
+		/// </summary>
+		internal int a()
+		{
+			return InnerList.Count;
+		}
+
+		internal void ResetBounds()
+		{
+		}
+
 		public int Add(GridEXColumnSet columnSet)
 		{
 			columnSet.table = this.table;

@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX
 	/// The look of a grid element. Values left empty are taken from the styles beneath it when
 	/// styles are combined; the style a builder returns is released by its caller.
 	/// </summary>
-	public class GridEXFormatStyle : Component
+	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport
 	{
 		internal IFormatStyleOwner cxh;
 		private PredefinedStyle predefinedStyle;
@@ -112,8 +112,50 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
+		/// Whether no value of the style is set.
+		/// </summary>
+		[Browsable(false)]
+		public bool IsEmpty
+		{
+			get
+			{
+				return this.backColor.IsEmpty && this.foreColor.IsEmpty && this.font == null && this.fontBold == TriState.Empty
+					&& this.textAlignment == TextAlignment.Empty && this.lineAlignment == TextAlignment.Empty
+					&& this.imageHorizontalAlignment == ImageHorizontalAlignment.Empty && this.appearance == Appearance.Empty;
+			}
+		}
+
+		/// <summary>
+		/// This style over parent for the given look; without a theme the look adds nothing.
+		/// </summary>
+		internal GridEXFormatStyle CreateGradientFormatStyle(GridEXFormatStyle parent, bool themeForced, string colorScheme, VisualStyle visualStyle)
+		{
+			if (parent == null)
+				return this.Combine(null);
+			GridEXFormatStyle style = parent.Combine(this);
+			style.cxh = this.cxh;
+			return style;
+		}
+
+		/// <summary>
 		/// A new style holding this style's values with the set values of formatStyle over them.
 		/// </summary>
+		/// <summary>
+		/// What owns the style: the grid for a predefined style, a collection for a named one.
+		/// </summary>
+		internal object a()
+		{
+			return this.cxh;
+		}
+
+		/// <summary>
+		/// Whether the style is a named one kept by the grid (so it is shared, not released).
+		/// </summary>
+		internal bool b()
+		{
+			return this.key.Length > 0;
+		}
+
 		internal GridEXFormatStyle Combine(GridEXFormatStyle formatStyle)
 		{
 			GridEXFormatStyle style = new GridEXFormatStyle(this);
@@ -240,6 +282,49 @@ namespace Janus.Windows.GridEX
 			{
 				this.cxh.InvalidateFormatStyleLayout();
 			}
+		}
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
+			this.backColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "BackColor", typeof(Color), Color.Empty);
+			this.foreColor = (Color)JanusLayoutReader.GetPropertyValue(reader, "ForeColor", typeof(Color), Color.Empty);
+			this.fontBold = (TriState)JanusLayoutReader.GetPropertyValue(reader, "FontBold", typeof(TriState), TriState.Empty);
+			this.textAlignment = (TextAlignment)JanusLayoutReader.GetPropertyValue(reader, "TextAlignment", typeof(TextAlignment), TextAlignment.Empty);
+			this.lineAlignment = (TextAlignment)JanusLayoutReader.GetPropertyValue(reader, "LineAlignment", typeof(TextAlignment), TextAlignment.Empty);
+			this.imageHorizontalAlignment = (ImageHorizontalAlignment)JanusLayoutReader.GetPropertyValue(reader, "ImageHorizontalAlignment", typeof(ImageHorizontalAlignment), ImageHorizontalAlignment.Empty);
+			this.appearance = (Appearance)JanusLayoutReader.GetPropertyValue(reader, "Appearance", typeof(Appearance), Appearance.Empty);
+			this.Changed();
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			if (this.key.Length > 0)
+				writer.AddValue("Key", this.key);
+			if (!this.backColor.IsEmpty)
+				writer.AddValue("BackColor", this.backColor);
+			if (!this.foreColor.IsEmpty)
+				writer.AddValue("ForeColor", this.foreColor);
+			if (this.fontBold != TriState.Empty)
+				writer.AddValue("FontBold", this.fontBold);
+			if (this.textAlignment != TextAlignment.Empty)
+				writer.AddValue("TextAlignment", this.textAlignment);
+			if (this.lineAlignment != TextAlignment.Empty)
+				writer.AddValue("LineAlignment", this.lineAlignment);
+			if (this.imageHorizontalAlignment != ImageHorizontalAlignment.Empty)
+				writer.AddValue("ImageHorizontalAlignment", this.imageHorizontalAlignment);
+			if (this.appearance != Appearance.Empty)
+				writer.AddValue("Appearance", this.appearance);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX
             this.rows.Values.CopyTo(rows, 0);
 
             foreach (GridEXRow row in rows)
-                row.gum();
+                row.Release();
 
             this.rows.Clear();
         }
@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return JNSBA.a(this.rowData.a());
+                return JNSBA.ToRowType(this.rowData.RowType);
             }
         }
 
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                if (this.rowData.m())
+                if (this.rowData.Visible)
                     return this.rowData.Position;
                 else
                     return -4;
@@ -168,7 +168,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return this.rowData.a();
+                return this.rowData.Table;
             }
         }
 
@@ -228,7 +228,7 @@ namespace Janus.Windows.GridEX
         public void Remove(GridEXSelectedItem item)
         {
             this.items.Remove(item);
-            this.gridEX.a(item);
+            this.gridEX.RemoveSelectedItemFromSelection(item);
         }
 
         /// <summary>

@@ -205,6 +205,34 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether table is this table or one of its descendants.
 		/// </summary>
+		private HeaderSelector headerSelector;
+
+		/// <summary>
+		/// The row a new record is being added through (null when none).
+		/// </summary>
+		internal object AddRowTable;
+
+		/// <summary>
+		/// Pairs the new-record row with the row it adds next to.
+		/// </summary>
+		internal void SetNewBuddy(GridEXRow row)
+		{
+			this.AddRowTable = row;
+		}
+
+		/// <summary>
+		/// The check box over the table's selector column header.
+		/// </summary>
+		internal HeaderSelector HeaderSelector
+		{
+			get
+			{
+				if (this.headerSelector == null)
+					this.headerSelector = new HeaderSelector(this.GridEX, this);
+				return this.headerSelector;
+			}
+		}
+
 		internal bool gva(GridEXTable table)
 		{
 			return table == this || this.IsParentOf(table);
@@ -262,6 +290,30 @@ namespace Janus.Windows.GridEX
 					return group;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Whether the table is grouped.
+		/// </summary>
+		/// <summary>
+		/// Whether the table's cells may be edited.
+		/// </summary>
+		internal bool j()
+		{
+			return this.GridEX != null && this.GridEX.AllowEdit != InheritableBoolean.False;
+		}
+
+		internal bool s()
+		{
+			return this.groups.Count > 0;
+		}
+
+		/// <summary>
+		/// Whether the table is the grid's root table.
+		/// </summary>
+		internal bool t()
+		{
+			return this.isRoot;
 		}
 
 		internal bool HasCollapsibleGroups()
@@ -745,7 +797,7 @@ namespace Janus.Windows.GridEX
 				grid.InvalidateRecords();
 		}
 
-		internal bool AppendHeaderClipString(StringBuilder builder, string columnDelimiter, string rowDelimiter)
+		internal bool AppendHeaderClipString(StringBuilder builder, char columnDelimiter, char rowDelimiter)
 		{
 			bool first = true;
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
@@ -917,6 +969,7 @@ namespace Janus.Windows.GridEX
 					continue;
 				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
 				item.SetMargins(column);
+				item.Format = new LayoutFormat(this.GetGridLines());
 				layout.byx.Add(item);
 				x += column.Width;
 			}

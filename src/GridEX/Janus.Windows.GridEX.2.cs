@@ -58,7 +58,7 @@ namespace Janus.Windows.GridEX
                     object obj = null;
                     try
                     {
-                        obj = logicalRow.Table.PreviewColumn.a(logicalRow.Data);
+                        obj = logicalRow.Table.PreviewColumn.a(logicalRow);
                     }
                     catch
                     {
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = JNSBA.ToText(obj);
+                        this.inCellEditText = JNSBA.ToStringOrEmpty(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!JNSBA.IsNull(obj3))
+                    else if (!JNSBA.IsNullOrDBNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetFormatProvider());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetCurrentCulture());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = JNSBA.ToText(obj3);
+                                this.groupCaption = JNSBA.ToStringOrEmpty(obj3);
                             }
                         }
                     }
@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
                         }
                         if ((column.ValueList != null) && column.ValueList.ReplaceValues)
                         {
-                            GridEXValueListItem item = column.ValueList[logicalRow.RawGroupValue];
+                            GridEXValueListItem item = column.ValueList[logicalRow.GroupValue];
                             if (item != null)
                             {
                                 if (item.Image != null)
@@ -201,7 +201,7 @@ namespace Janus.Windows.GridEX
                         }
                         else if ((column.DropDown != null) && column.DropDown.ReplaceValues)
                         {
-                            this.groupImage = column.DropDown.GetImage(logicalRow.RawGroupValue);
+                            this.groupImage = column.DropDown.GetImage(logicalRow.GroupValue);
                         }
                     }
                 }
@@ -215,7 +215,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (GridEXGroupHeaderTotal headertotal in this.Table.GroupHeaderTotals)
                 {
-                    if (headertotal.IsClientAggregate(this.Table))
+                    if (headertotal.IsValidFor(this.Table))
                     {
                         GridEXColumn column = headertotal.Column;
                         if ((column == null) && (this.Table.Columns.Count > 0))
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!JNSBA.IsNull(obj2))
+                            if (!JNSBA.IsNullOrDBNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetFormatProvider());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetCurrentCulture());
                                     }
                                     else
                                     {
-                                        str2 = JNSBA.ToText(obj2);
+                                        str2 = JNSBA.ToStringOrEmpty(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = JNSBA.ToText(obj2);
+                                    str2 = JNSBA.ToStringOrEmpty(obj2);
                                 }
                             }
                             else
@@ -274,7 +274,7 @@ namespace Janus.Windows.GridEX
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
                 this.JNSBF = null;
-                this.cells.Clear();
+                this.cells.Release();
                 this.rowStyle = null;
             }
         }
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX
                 {
                     return 0;
                 }
-                this.logicalRow.LoadChildren();
+                this.logicalRow.EnsureRecordHelper();
                 int num = 0;
                 for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
@@ -377,7 +377,7 @@ namespace Janus.Windows.GridEX
 
         public int GetRecordCount()
         {
-            return this.logicalRow.GetRecordCount();
+            return this.logicalRow.GetChildRecordCount();
         }
 
         public int GetRecordCount(GridEXTable table)
@@ -414,7 +414,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows()
         {
-            this.logicalRow.LoadChildren();
+            this.logicalRow.EnsureRecordHelper();
             JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
             for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
@@ -424,11 +424,11 @@ namespace Janus.Windows.GridEX
             foreach (JNSCT jnsct in jnsctArray)
             {
                 int count = jnsct.Count;
-                if ((count > 0) && (jnsct.GetRow(count - 1).RowType == InternalRowType.NewRecord))
+                if ((count > 0) && (jnsct[count - 1].RowType == InternalRowType.NewRecord))
                 {
                     count--;
                 }
-                if (jnsct.GroupRow != null)
+                if (jnsct.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
@@ -456,19 +456,19 @@ namespace Janus.Windows.GridEX
                         index++;
                     }
                 }
-                if (jnsct2.GroupRow != null)
+                if (jnsct2.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
                         if (this.Table.TotalRow != GroupTotals.Never)
                         {
-                            rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                            rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                             index++;
                         }
                     }
                     else if ((this.rowType == RowType.Record) && jnsct2.Table.ShowChildTotals)
                     {
-                        rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                        rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                         index++;
                     }
                 }
@@ -478,7 +478,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
-            this.logicalRow.LoadChildren(table);
+            this.logicalRow.EnsureRecordHelpers(table);
             JNSCT jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
                 switch (column.AggregateFunction)
                 {
                     case AggregateFunction.Count:
-                        this.cells[column.Index].FormattedValue = childRecordsForTable.Count;
+                        this.cells[column.Index].InitValue(childRecordsForTable.Count);
                         break;
 
                     case AggregateFunction.Max:
@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (jsnbf != null)
                             {
-                                this.cells[column.Index].FormattedValue = column.a(jsnbf);
+                                this.cells[column.Index].InitValue(column.a(jsnbf));
                             }
                         }
                         break;
@@ -542,7 +542,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
                             object obj4 = column.a(jsnbf3);
-                            if (!JNSBA.IsNull(obj4))
+                            if (!JNSBA.IsNullOrDBNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
                                     obj3 = obj4;
                                 }
                             }
-                            this.cells[column.Index].FormattedValue = obj3;
+                            this.cells[column.Index].InitValue(obj3);
                         }
                         break;
                     }
@@ -572,7 +572,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num2 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num / ((double) num2);
+                            this.cells[column.Index].InitValue(num / ((double) num2));
                         }
                         break;
                     }
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num4 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num3;
+                            this.cells[column.Index].InitValue(num3);
                         }
                         break;
                     }
@@ -601,12 +601,12 @@ namespace Janus.Windows.GridEX
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
                             object obj7 = column.a(jsnbf6);
-                            if (!JNSBA.IsNull(obj7))
+                            if (!JNSBA.IsNullOrDBNull(obj7))
                             {
                                 num5++;
                             }
                         }
-                        this.cells[column.Index].FormattedValue = num5;
+                        this.cells[column.Index].InitValue(num5);
                         break;
                     }
                     case AggregateFunction.StdDeviation:
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num7 > 1)
                         {
-                            this.cells[column.Index].FormattedValue = Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1)));
+                            this.cells[column.Index].InitValue(Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1))));
                         }
                         break;
                     }
@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
                     this.inCellEditVisible = value;
                     if (this.GridEX != null)
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
             {
                 if (this.rowType == RowType.Record)
                 {
-                    return (this.logicalRow.LogicalIndex + 1);
+                    return (this.logicalRow.ListIndex + 1);
                 }
                 return -1;
             }
@@ -752,7 +752,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.IsVisible)
                     {
-                        return this.logicalRow.ExpandablePosition;
+                        return this.logicalRow.Position;
                     }
                     return -1;
                 }
@@ -784,7 +784,9 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                return this.logicalRow.HierarchicalExpanded;
+                if (this.logicalRow.RowType == InternalRowType.GroupHeaderRow)
+                    return this.logicalRow.Visible;
+                return this.logicalRow.Expanded;
             }
             set
             {
@@ -931,7 +933,7 @@ namespace Janus.Windows.GridEX
                     this.rowStyle = value;
                     if (!this.FormattingRow && (this.GridEX != null))
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
@@ -959,7 +961,7 @@ namespace Janus.Windows.GridEX
             this.defaultFormatStyle = null;
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ResetFormatStyle();
+                cell.ClearAppliedFormatStyle();
             }
         }
 
@@ -1308,7 +1310,7 @@ namespace Janus.Windows.GridEX
                         {
                             cell.Column.a(this.logicalRow, cell.Column.DefaultValue);
                         }
-                        cell.SetValue(cell.Column.DefaultValue);
+                        cell.ChangeValue(cell.Column.DefaultValue);
                     }
                 }
             }
@@ -1444,7 +1446,7 @@ namespace Janus.Windows.GridEX
             if (this.GridEX != null)
             {
                 this.GridEX.invalidateRow(this, true);
-                this.GridEX.LayoutChanged();
+                this.GridEX.InvalidateRecords();
             }
             else
             {
@@ -1456,7 +1458,7 @@ namespace Janus.Windows.GridEX
         {
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ClearCache();
+                cell.InvalidateCache();
             }
         }
 
@@ -1464,8 +1466,136 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).GroupRow != null));
+                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).OwnerRow != null));
             }
         }
+    
+        #region State the grid keeps on its rows
+
+        private string errorMessage = string.Empty;
+        private GridEXFormatStyle previewFormatStyle;
+        internal bool _errorCheckCompleted;
+        internal bool ErrorUpdated;
+        internal bool HadValidationErrors;
+        internal bool HasChanged;
+        internal bool UpdatingValues;
+        internal bool IsFormatted;
+        internal bool ExpandGroupRow;
+        internal bool _needRawRow;
+        internal bool hasErrors;
+
+        /// <summary>
+        /// j is set when the data object of a new row came from a GetNewRow handler.
+        /// </summary>
+        internal bool j;
+
+        internal bool IsLoaded
+        {
+            get { return this.logicalRow != null && this.logicalRow.Data != null; }
+        }
+
+        internal bool IsBoundInternal
+        {
+            get { return this.DataRow != null; }
+        }
+
+        internal void SetErrorMessage(string message)
+        {
+            this.errorMessage = message == null ? string.Empty : message;
+        }
+
+        internal string GetErrorMessage()
+        {
+            return this.errorMessage;
+        }
+
+        /// <summary>
+        /// Marks the row as failing (or passing) the update of its data.
+        /// </summary>
+        internal void a(bool hasErrors)
+        {
+            this.hasErrors = hasErrors;
+        }
+
+        /// <summary>
+        /// The index of the row among the records of its list, for alternating colours.
+        /// </summary>
+        internal int GetDataRowIndex()
+        {
+            return this.logicalRow == null ? -1 : this.logicalRow.ListIndex;
+        }
+
+        internal GridEXFormatStyle GetFormatStyle()
+        {
+            return this.DefaultFormatStyle;
+        }
+
+        internal void ApplyPreviewFormatStyle(GridEXFormatStyle formatStyle, bool merge)
+        {
+            if (this.previewFormatStyle == null || !merge)
+            {
+                this.previewFormatStyle = new GridEXFormatStyle(formatStyle);
+            }
+            else
+            {
+                GridEXFormatStyle old = this.previewFormatStyle;
+                this.previewFormatStyle = old.Combine(formatStyle);
+                old.Release();
+            }
+        }
+
+        internal GridEXFormatStyle GetPreviewFormatStyle()
+        {
+            return this.previewFormatStyle;
+        }
+
+        /// <summary>
+        /// The table's alternating row style for odd rows, null otherwise.
+        /// </summary>
+        internal GridEXFormatStyle GetAlternateRowStyle()
+        {
+            if (this.Table == null || this.grid == null || !this.grid.AlternatingColors || this.GetDataRowIndex() % 2 == 0)
+                return null;
+            return this.Table.AlternatingRowFormatStyle;
+        }
+
+        /// <summary>
+        /// Ends the edit; false when the data source refused it.
+        /// </summary>
+        internal bool TryEndEdit()
+        {
+            try
+            {
+                this.EndEdit();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The cells read their values from the data source again.
+        /// </summary>
+        internal void SyncValuesFromDataBound()
+        {
+            this.ClearCellCaches();
+        }
+
+        /// <summary>
+        /// A group footer or total row returns to the group caption it stood for.
+        /// </summary>
+        internal void RestoreGroupCaptionRow()
+        {
+            this.ResetFormatStyles();
+        }
+
+        internal void _RemoveEmptyRows()
+        {
+            this.ClearCellCaches();
+        }
+
+        #endregion
     }
 }

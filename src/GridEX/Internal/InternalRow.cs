@@ -205,16 +205,16 @@ namespace Janus.Windows.GridEX.Internal
 				if (RowType == InternalRowType.GroupHeaderRow)
 				{
                     JNSCT list = (JNSCT)recordHelper;
-					if (list.Group == null)
+					if (list.groupBy == null)
 					{
 						if (list.Count > 0)
-							return list.GetRow(0);
+							return list[0];
 						return null;
 					}
 					else
 					{
 						if (list.Count > 0)
-							return list.GetRow(0).FirstRecord;
+							return list[0].FirstRecord;
 						return null;
 					}
 				}
@@ -252,6 +252,10 @@ namespace Janus.Windows.GridEX.Internal
 				if (RowType != InternalRowType.Root)
 					return ParentRow.ListIndex;
 				return -1;
+			}
+			set
+			{
+				listIndex = value;
 			}
 		} 
 		#endregion
@@ -331,7 +335,7 @@ namespace Janus.Windows.GridEX.Internal
             {
 				// This follows the first child of each nested group down to a record. It assumes
 				// every group list it passes through is non-empty.
-				return ((JNSCT)recordHelper).GetRow(0).FindFirstRow();
+				return ((JNSCT)recordHelper)[0].FindFirstRow();
             }
             else if (RowType == InternalRowType.Record)
             {
@@ -362,7 +366,7 @@ namespace Janus.Windows.GridEX.Internal
                 JNSCT list = (JNSCT)recordHelper;
             	// This follows the last child of each nested group down to a record. It assumes
             	// every group list it passes through is non-empty.
-            	return list.GetRow(list.Count - 1).FindLastGroupRow();
+            	return list[list.Count - 1].FindLastGroupRow();
 			}
 			else if (RowType == InternalRowType.Record)
 			{       
@@ -477,7 +481,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			// A null or DBNull group value gets a resource caption. Strings are shown as they are,
 			// and other values go through JNSBA formatting.
-			if (JNSBA.IsNull(GroupValue))
+			if (JNSBA.IsNullOrDBNull(GroupValue))
 			{   
 				return JRes.GetString("");
 			}
@@ -486,7 +490,7 @@ namespace Janus.Windows.GridEX.Internal
 				return (String)GroupValue;
 			}
 			else
-				return JNSBA.FormatValue(GroupValue);
+				return JNSBA.ToStringOrEmpty(GroupValue);
 		} 
 		#endregion
 		#region GetNewRow
@@ -764,7 +768,7 @@ namespace Janus.Windows.GridEX.Internal
 						for (int i = 0; i < RowTablesCount; i++)
 						{
 							JNSCT list = GetInnerList(i);
-							if (list.Count != 0 || list.NewRecordRow != null)
+							if (list.Count != 0 || list.NewRow != null)
 								return true;
 						}
 						return false;
@@ -1303,7 +1307,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-                        ((JNSCT)recordHelper).Close();
+                        ((JNSCT)recordHelper).Clear();
 						break;
 					case InternalRowType.Record:
                         ((ChildTableRowsCollection)recordHelper).Close();
@@ -1316,7 +1320,7 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (FormattingRow != null)
 			{
-				FormattingRow.Destroy();
+				FormattingRow.Release();
 				FormattingRow = null;
 			}
 			GroupValue = null;
@@ -1331,11 +1335,11 @@ namespace Janus.Windows.GridEX.Internal
             {
                 JNSCT list = GetInnerList(0);
                 // Nested group lists drop their extra rows before the plain rows are cleared.
-                if (list.Group != null)
+                if (list.groupBy != null)
                 {
-                    list.ClearOtherRows();
+                    list.ClearNoReleaseProperties();
                 }
-                list.ClearRows();
+                list.ClearSimple();
                 
                     recordHelper = null;
                     FormattingRow = null;
@@ -1391,11 +1395,11 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			// ChildrenLoaded is set before InsertListItem is called, so if that call reaches this
 			// method again it will not load the children twice. Group headers get their rows
-			// through SetRowList instead.
+			// through SetRowList instead, the root through SetParentRowOwner.
 			if (ChildrenLoaded == false)
 			{
 				ChildrenLoaded = true;
-				if (RowType != InternalRowType.GroupHeaderRow)
+				if (RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.Root)
 					Table.DataManager.InsertListItem(this);
 			}
 		} 
@@ -1525,7 +1529,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				// A list with no Group holds the records of the table and is collected. Grouped
 				// lists are searched through their headers.
-				if (result.Group == null)
+				if (result.groupBy == null)
 				{
 					list.Add(result);
 					return;
@@ -1583,7 +1587,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						return ParentRow.Group;
 					}
-					return ((JNSCT)RowsOwner).Group;
+					return ((JNSCT)RowsOwner).groupBy;
 				}
 				return null;
 			}
@@ -1626,7 +1630,7 @@ namespace Janus.Windows.GridEX.Internal
 						{
 							bool b;
 							if (list.Table.HasAddNewOption)
-								b = list.NewRecordRow == null;
+								b = list.NewRow == null;
 							else
 								b = true;
 							
@@ -1662,10 +1666,10 @@ namespace Janus.Windows.GridEX.Internal
 				int rowIndex = Position;
 				if (rowIndex == -1)
 					return null;
-				RowManager helper = Table.GetRowManager();
-				if (rowIndex >= helper.Count - 1)
+				JNSCU helper = Table.GetRowManager();
+				if (rowIndex >= helper.b() - 1)
 					return null;
-				return helper.GetRow(rowIndex + 1);
+				return helper.a(rowIndex + 1);
 			}
 		} 
 		#endregion
@@ -1726,7 +1730,7 @@ namespace Janus.Windows.GridEX.Internal
 			Object result = null;
 			// Values that cannot be converted to a date are given null, so they fall into the null
 			// group, and the conversion error is discarded.
-			if (!JNSBA.IsNull(value) && !(value is DateTime))
+			if (!JNSBA.IsNullOrDBNull(value) && !(value is DateTime))
 			{
 				try
 				{
@@ -1745,7 +1749,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal Object GetGroupValue(GridEXGroup	gridEXGroup)
 		{
 			// The cached formatting row is rebuilt when it belongs to another row.
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
 				FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 			}
@@ -1755,7 +1759,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region GetGroupDisplayValue
 		internal Object GetGroupDisplayValue(GridEXGroup gridEXGroup)
 		{
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
 				// A formatting row is needed only for unbound columns and for text-based
 				// intervals. Bound columns read their value straight from the data.
@@ -1875,7 +1879,7 @@ namespace Janus.Windows.GridEX.Internal
 				else
 				{
                     JNSCT list = (JNSCT)RowsOwner;
-					list.RemoveRow(this);
+					list.Remove(this);
 					if (removeData)
 					{
 						Close();
@@ -1890,13 +1894,13 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCT list = GetInnerList(0);
 			// Removing the only child of a group header removes the header instead, which in turn
 			// may remove its own empty parent group.
-			if (list.Count == 1 && list.GetRow(0) == childRow)
+			if (list.Count == 1 && list[0] == childRow)
 			{
 				RemoveRow(removeData);
 			}
 			else
 			{
-				list.RemoveRow(childRow);
+				list.Remove(childRow);
 				if (removeData)
 				{
 					childRow.Close();
@@ -1945,9 +1949,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSCT rowList = (JNSCT)RowsOwner;
 
-            if (rowList.IsSorted)
+            if (rowList.isSorted)
 			{
-                IComparer comparer = new RowComparer(Table);
+                IComparer comparer = new JNSCV(Table);
 
                 JNSBF prevRow = null, nextRow = null;
 
@@ -1955,12 +1959,12 @@ namespace Janus.Windows.GridEX.Internal
                 // both of them, it stays where it is. A lone row never moves.
                 if (SortIndex > 0)
 				{
-                    prevRow = rowList.GetRow(SortIndex - 1);
+                    prevRow = rowList[SortIndex - 1];
 				}
 
 				if (SortIndex < rowList.Count - 1)
 				{
-                    nextRow = rowList.GetRow(SortIndex + 1);
+                    nextRow = rowList[SortIndex + 1];
 				}
                 if (prevRow == null && nextRow == null)
                 {
@@ -1990,8 +1994,8 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     // A row that is out of order is taken out and reinserted by binary search,
                     // which relies on the rest of the list already being sorted.
-                    rowList.RemoveRow(this);
-                    rowList.BinaryInsertionSortRow(this);
+                    rowList.Remove(this);
+                    rowList.InsertSorted(this);
                 }
 
                 ClearSortValues();
@@ -2017,7 +2021,7 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT rowList = RowsOwner.ParentList;
 			if (rowList != null)
 			{
-				rowList.RemoveRow(this);
+				rowList.Remove(this);
 				// A list that becomes empty removes its parent row as well, and this repeats up
 				// the tree.
 				if (rowList.Count == 0)
@@ -2136,7 +2140,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         break;
                     }
-                    RowsOwner.ParentList.RemoveRow(this);
+                    RowsOwner.ParentList.Remove(this);
                     return;
             }
 		} 
@@ -2412,12 +2416,12 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             return null;
         }
@@ -2429,13 +2433,13 @@ namespace Janus.Windows.GridEX.Internal
             if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 // Grouped tables have no bottom new-record row under a parent record.
                 if ((Table == table.ParentTable) && table.Groups.Count == 0)
-                    return this.GetInnerList(0).NewRecordRow;
+                    return this.GetInnerList(0).NewRow;
             }
             return null;
         }
@@ -2448,7 +2452,7 @@ namespace Janus.Windows.GridEX.Internal
                 return null;
             if (table.GroupTotals == GroupTotals.Never)
                 return null;
-            return GetInnerList(0).SummaryRow;
+            return GetInnerList(0).TotalsRow;
         }
 
         internal JNSBF GetFilterHeaderRow(GridEXTable table)
@@ -2458,12 +2462,12 @@ namespace Janus.Windows.GridEX.Internal
             if (RowType == InternalRowType.Root)
             {
                 if (table.ExpandFilterRow)
-                    return GetInnerList(0).SummaryRow;
+                    return GetInnerList(0).TotalsRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(table).SummaryRow;
+                    return GetInnerList(table).TotalsRow;
             }
             return null;
         }
@@ -2499,9 +2503,9 @@ namespace Janus.Windows.GridEX.Internal
             // Direction 1 searches forward, and any other value searches backward.
             if (direction == 1)
             {
-                return rowList.FindNextRow(condition, rowStart);
+                return rowList.GetNextMatch(condition, rowStart);
             }
-            return rowList.FindPreviousRow(condition, rowStart);
+            return rowList.GetPreviousMatch(condition, rowStart);
         }
 
         #endregion
@@ -2623,5 +2627,486 @@ namespace Janus.Windows.GridEX.Internal
                 Table.GetRowManager().Invalidate();
             }
         }
-	}
+	
+        #region Members the row lists and the grid call
+
+        private bool isChecked;
+
+        /// <summary>
+        /// The rows of the table the row is in (the owner of its list).
+        /// </summary>
+        internal ChildTableRows a()
+        {
+            return rowsOwner == null ? null : rowsOwner.RowChildrenOwner;
+        }
+
+        /// <summary>
+        /// Sets the index of the row's item in the data source (a new record once added).
+        /// </summary>
+        internal void a(int boundIndex)
+        {
+            BoundRowIndex = boundIndex;
+        }
+
+        private bool cardExpanded = true;
+
+        /// <summary>
+        /// Whether the row's children show (table view).
+        /// </summary>
+        internal bool c()
+        {
+            return Expanded;
+        }
+
+        internal void a(bool expanded)
+        {
+            Expanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row's card shows its fields (card view).
+        /// </summary>
+        internal bool d()
+        {
+            return cardExpanded;
+        }
+
+        internal void b(bool expanded)
+        {
+            cardExpanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row is still in a list.
+        /// </summary>
+        internal bool o()
+        {
+            return rowsOwner != null;
+        }
+
+        /// <summary>
+        /// Gives the row its data item (the object of a new record).
+        /// </summary>
+        internal void gpq(object dataItem)
+        {
+            SetDataRow(dataItem);
+        }
+
+        #region Tree operations the row manager runs from the root
+
+        internal bool IsSelected;
+        internal object AggregateCache;
+        private GridEXTable[] displayedTables;
+
+        /// <summary>
+        /// Groups the rows of table's lists under this row by the table's groups.
+        /// </summary>
+        internal void AddGroupHeaders(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null && table.Groups.Count > 0)
+                list.SortRowsByParent();
+        }
+
+        internal void RemoveUnfilteredRows(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+                list.RemoveUnfilteredRows();
+        }
+
+        /// <summary>
+        /// Takes out of the lists under this row the records the table's filter leaves out.
+        /// </summary>
+        internal void HideFilteredRows(GridEXTable table, int level)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list == null || list.Table == null)
+                return;
+            GridEXFilterCondition condition = list.Table.FilterCondition;
+            if (condition == null)
+                return;
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                JNSBF row = list[i];
+                if (row.RowType == InternalRowType.Record && !condition.a(row))
+                    list.RemoveAt(i);
+            }
+        }
+
+        /// <summary>
+        /// Builds the lists under this row again from their data and filters them anew.
+        /// </summary>
+        internal void RedisplayUnfilteredRows(GridEXTable table, int level)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+            JNSCT list = GetInnerList(0);
+            if (list != null && list.Table != null && list.Table.Groups.Count > 0)
+                list.SortRowsByParent();
+            HideFilteredRows(table, level);
+        }
+
+        internal void RemoveEmptyLists(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.RemoveEmptyLists();
+        }
+
+        internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.PruneParentsWithoutChildrenOfThisTable(table);
+        }
+
+        internal JNSBF SearchRow(int parentIndex)
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? null : list.SearchRow(parentIndex);
+        }
+
+        internal JNSBF GetRowAtParentIndex(int parentIndex)
+        {
+            return SearchRow(parentIndex);
+        }
+
+        /// <summary>
+        /// The number of rows in the root list.
+        /// </summary>
+        internal int GetDisplayedChildRowCount()
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? 0 : list.Count;
+        }
+
+        internal void OnSortValueChanged()
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+            {
+                if (list.Table != null && list.Table.Groups.Count > 0)
+                    list.SortRowsByParent();
+                else
+                    list.SortRows();
+            }
+        }
+
+        internal void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+        }
+
+        /// <summary>
+        /// Adds the rows under this row, depth first, with their children.
+        /// </summary>
+        internal void PopulateHierarchicalArrayList(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables)
+                    row.PopulateHierarchicalArrayList(list);
+            }
+        }
+
+        /// <summary>
+        /// Adds the rows shown: the rows under this row, and under each expanded row its rows.
+        /// </summary>
+        internal void PopulateExpandedItems(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.Expanded && (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables))
+                    row.PopulateExpandedItems(list);
+            }
+        }
+
+        internal JNSBF GetSharedListDataSource(object view)
+        {
+            return GetRowChildList(view);
+        }
+
+        internal CurrencyManager GetBindingManager(GridEXTable table)
+        {
+            return CurrencyManager;
+        }
+
+        internal CurrencyManager CurrencyManager
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.BindingDataSource;
+            }
+        }
+
+        internal JNSBF LastRow
+        {
+            get
+            {
+                JNSCT list = GetInnerList(0);
+                return list == null || list.Count == 0 ? null : list[list.Count - 1];
+            }
+        }
+
+        internal void ShowChildTableRows(GridEXTable table)
+        {
+            ExpandRows(table);
+        }
+
+        internal void HideChildTableRows(GridEXTable table)
+        {
+            CollapseRows(table);
+        }
+
+        internal void Expand()
+        {
+            Expanded = true;
+        }
+
+        internal void SetOwnerList(JNSCT list)
+        {
+            SetRowList(list);
+        }
+
+        internal void SetTables(GridEXTable[] tables)
+        {
+            displayedTables = tables;
+        }
+
+        internal void ReleaseGroupData()
+        {
+            GroupValue = null;
+            GroupValues = null;
+        }
+
+        /// <summary>
+        /// Whether the row is shown: no collapsed row above it.
+        /// </summary>
+        internal bool inTopGroupArea()
+        {
+            for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+            {
+                if (!parent.Expanded)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Whether the row is not a group row (so it is selected with its records).
+        /// </summary>
+        internal bool inNoneGroupArea()
+        {
+            return RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.GroupTotalRow;
+        }
+
+        internal void ProceedWithExpansionPlus()
+        {
+            ExpandParentRows();
+        }
+
+        /// <summary>
+        /// Whether the record's grid row holds edits not yet written to the data source.
+        /// </summary>
+        internal bool HasChanges
+        {
+            get { return FormattingRow != null && FormattingRow.DataChanged; }
+        }
+
+        /// <summary>
+        /// Whether the row starts its list (the first row after its list's header).
+        /// </summary>
+        internal bool i()
+        {
+            return ListIndex == 0;
+        }
+
+        /// <summary>
+        /// Marks the row selected or not.
+        /// </summary>
+        internal void e(bool selected)
+        {
+            IsSelected = selected;
+        }
+
+        /// <summary>
+        /// The new-record row of the list at a tree level; the lists keep their own (JNSCT.NewRow).
+        /// </summary>
+        internal JNSBF GetNewRow(int level)
+        {
+            return null;
+        }
+
+        internal bool IsDataBoundRow
+        {
+            get { return Data != null; }
+        }
+
+        internal JNSBF GetRecordInternal()
+        {
+            return RowType == InternalRowType.Record || RowType == InternalRowType.NewRecord ? this : null;
+        }
+
+        internal void InvalidateExpansionInfo()
+        {
+        }
+
+        internal void InvalidateRowInternal(bool all)
+        {
+            GridEX grid = Table == null ? null : Table.GridEX;
+            if (grid != null)
+                grid.InvalidateRecords();
+        }
+
+        internal ArrayList GetChildRecords()
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetChildRecordsForTable(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        internal ArrayList GetRecordsForTotals(InternalRowType rowType)
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetGroupChildren(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        /// <summary>
+        /// The rows under this row for each tree level are found in its lists; these per-level
+        /// rows are not kept, so there is none.
+        /// </summary>
+        internal JNSBF GetTotalRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupTotalsRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupHeaderRow(int level)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// All lists of table under this row.
+        /// </summary>
+        internal ArrayList GetAllOwnerLists(GridEXTable table)
+        {
+            ArrayList lists = new ArrayList();
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+            {
+                lists.Add(list);
+                foreach (JNSBF row in list)
+                {
+                    if (row.RowType == InternalRowType.GroupHeaderRow)
+                        lists.AddRange(row.GetAllOwnerLists(table));
+                }
+            }
+            return lists;
+        }
+
+        /// <summary>
+        /// Whether a change of row concerns this row: it is the row or one of its parents.
+        /// </summary>
+        internal bool Affects(JNSBF row)
+        {
+            return row == this || (row != null && row.IsChildrenOf(this));
+        }
+
+        internal bool IsEmpty()
+        {
+            return Data == null;
+        }
+
+        #endregion
+
+        internal RowConfiguration ConfigurationInternal
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.ConfigurationInternal;
+            }
+        }
+
+        internal void SetOwner(InternalRowOwner owner)
+        {
+            rowsOwner = owner;
+        }
+
+        /// <summary>
+        /// How deep the row sits under the root (0 for rows of the root list).
+        /// </summary>
+        internal int TreeLevel
+        {
+            get
+            {
+                int level = 0;
+                for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+                    level++;
+                return level;
+            }
+        }
+
+        /// <summary>
+        /// Drops the values and the grid row cached for sorting, grouping and formatting.
+        /// </summary>
+        internal void ReleaseExtraData()
+        {
+            SortKeyValues = null;
+            GroupValues = null;
+            FormattingRow = null;
+        }
+
+        /// <summary>
+        /// Fixes the sort and group values of the row while a list is sorted or grouped.
+        /// </summary>
+        internal void LockSortValues(GridEXTable table)
+        {
+            SetSortKeyValues(table);
+            SetGroupValues(table);
+        }
+
+        internal void UnlockSortValues()
+        {
+            ClearSortValues();
+            ClearGroupValues();
+        }
+
+        internal bool Checked
+        {
+            get { return isChecked; }
+        }
+
+        internal void SetCheckState(bool value)
+        {
+            isChecked = value;
+        }
+
+        #endregion
+    }
 }

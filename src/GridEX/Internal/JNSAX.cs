@@ -15,6 +15,7 @@ namespace Janus.Windows.GridEX.Internal
 		private bool designMode;
 		private CurrencyManager bindingDataSource;
 		private JNSCU rows;
+		private RowConfiguration configuration;
 
 		internal JNSAX(GridEX gridEX, bool designMode)
 		{
@@ -33,6 +34,16 @@ namespace Janus.Windows.GridEX.Internal
 			set { this.bindingDataSource = value; }
 		}
 
+		internal RowConfiguration ConfigurationInternal
+		{
+			get
+			{
+				if (this.configuration == null)
+					this.configuration = new RowConfiguration(this);
+				return this.configuration;
+			}
+		}
+
 		/// <summary>
 		/// The row manager, null before Bind.
 		/// </summary>
@@ -49,6 +60,9 @@ namespace Janus.Windows.GridEX.Internal
 			if (this.rows != null)
 				this.rows.Release();
 			this.rows = new JNSCU(this);
+			GridEXTable root = this.gridEX == null ? null : this.gridEX.RootTable;
+			IList list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
+			this.rows.rootRow.SetParentRowOwner(new ChildTableRows(this.rows.rootRow, root, list));
 			if (this.bindingDataSource != null)
 				this.rows.MakeList(this.bindingDataSource);
 			else
@@ -70,14 +84,11 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// Adds a new item to the bound list for a new-record row and gives the row its data.
+		/// Loads the child lists of row. They are made from the row's related lists the first
+		/// time a child table asks for them, so nothing needs reading here.
 		/// </summary>
 		internal void InsertListItem(JNSBF row)
 		{
-			if (this.bindingDataSource == null)
-				return;
-			this.bindingDataSource.AddNew();
-			row.SetDataRow(this.bindingDataSource.Current);
 		}
 
 		public void Dispose()

@@ -20,6 +20,21 @@ namespace Janus.Windows.GridEX.Internal
 		internal GridEXRow bze;
 		internal int e = GridEX.emptyCurrentRow;
 
+		/// <summary>
+		/// Whether the row draws a top border (the first row under the headers).
+		/// </summary>
+		internal bool DrawTopBorder;
+
+		internal LayoutRowType RowType
+		{
+			get { return this.bzc; }
+		}
+
+		internal Rectangle GetRowRect()
+		{
+			return this.bzd;
+		}
+
 		internal JNSCJ(GridEXTable table, LayoutRowType type)
 		{
 			this.byy = table;
@@ -62,6 +77,19 @@ namespace Janus.Windows.GridEX.Internal
 				}
 			}
 			return r;
+		}
+
+		/// <summary>
+		/// Places the row (and its items) with its top at y.
+		/// </summary>
+		internal void SetTop(int y)
+		{
+			int dy = y - this.bzd.Y;
+			if (dy == 0)
+				return;
+			this.bzd.Y += dy;
+			foreach (JNSCK item in this.byx)
+				item.Bounds.Y += dy;
 		}
 
 		/// <summary>

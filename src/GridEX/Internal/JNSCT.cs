@@ -16,6 +16,12 @@ namespace Janus.Windows.GridEX.Internal
         internal bool isSorted;
 
         /// <summary>
+        /// The row whose list this is: a group header for the lists of a group, or the parent
+        /// record for a child table's list.
+        /// </summary>
+        internal JNSBF OwnerRow;
+
+        /// <summary>
         /// Wraps every item of sourceList in a record row whose position is its index in the
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
@@ -34,7 +40,9 @@ namespace Janus.Windows.GridEX.Internal
                 for (int i = 0; i < count; i++)
                 {
                     // The row can carry child lists only when the table has child tables.
-                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);                    
+                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);
+                    // The row's place in the source list is its bound index.
+                    item.a(i);
                     this.Add(item);
                 }
             }
@@ -210,7 +218,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 foreach (JNSBF item in this.rows)
                 {
-                    if (item.Owner == this)
+                    if (item.RowsOwner == this)
                     {
                         item.SetOwner(null);
                     }
@@ -371,14 +379,14 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
                 {
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
-                        JNSBF match = row.GetNextMatch(condition, 1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, 1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -447,7 +455,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
@@ -455,7 +463,7 @@ namespace Janus.Windows.GridEX.Internal
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
                         // Direction -1 makes the child search run backwards too.
-                        JNSBF match = row.GetNextMatch(condition, -1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, -1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -499,7 +507,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (this.ParentRow != null)
                 {
-                    return this.ParentRow.Owner.DataManager;
+                    return this.ParentRow.RowsOwner.DataManager;
                 }
                 return null;
             }
@@ -517,7 +525,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                return this.ParentRow.Owner.GetRowManager();
+                return this.ParentRow.RowsOwner.GetRowManager();
             }
             return null;
         }
@@ -560,14 +568,14 @@ namespace Janus.Windows.GridEX.Internal
                 GridEXTable table = this.Table;
                 foreach (JNSBF row in this.rows)
                 {
-                    row.SyncListPositionAndSortValues(table);
+                    row.SetSortKeyValues(table);
                 }
                 this.rows.Sort(comparer);
                 this.RenumberRows();
                 foreach (JNSBF row2 in this.rows)
                 {
-                    row2.bvt = null;
-                    row2.RestoreListPosition();
+                    row2.FormattingRow = null;
+                    row2.ClearSortValues();
                 }
             }
             this.isSorted = this.Table.SortKeys.Count > 0;
@@ -582,21 +590,21 @@ namespace Janus.Windows.GridEX.Internal
         {
             newRow.SetOwner(this);
             IComparer comparer = new JNSCV(this.Table);
-            newRow.SyncListPositionAndSortValues(this.Table);
+            newRow.SetSortKeyValues(this.Table);
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF existingRow = (JNSBF) this.rows[i];
-                existingRow.SyncListPositionAndSortValues(this.Table);
+                existingRow.SetSortKeyValues(this.Table);
                 if (comparer.Compare(newRow, existingRow) <= 0)
                 {
                     this.Insert(i, newRow);
-                    newRow.RestoreListPosition();
-                    existingRow.RestoreListPosition();
+                    newRow.ClearSortValues();
+                    existingRow.ClearSortValues();
                     return;
                 }
-                existingRow.RestoreListPosition();
+                existingRow.ClearSortValues();
             }
-            newRow.RestoreListPosition();
+            newRow.ClearSortValues();
             this.Add(newRow);
         }
         
@@ -617,7 +625,7 @@ namespace Janus.Windows.GridEX.Internal
             if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
                 this.DataManager.a().OnAdd(record);
-                record.bvt = null;
+                record.FormattingRow = null;
             }
             if (this.groupBy == null)
             {
@@ -628,7 +636,7 @@ namespace Janus.Windows.GridEX.Internal
                 bool found = false;
                 foreach (JNSBF row in this.rows)
                 {
-                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
+                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), row.GroupValue, true) == 0;
                     if (found)
                     {
                         JNSCT ownerList = row.GetInnerList(0);
@@ -648,7 +656,7 @@ namespace Janus.Windows.GridEX.Internal
                     int count = this.rows.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), this[i].bwh, true);
+                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), this[i].GroupValue, true);
                         if (this.groupBy.SortOrder == SortOrder.Ascending)
                         {
                             if (comparison <= 0)
@@ -689,7 +697,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             foreach (JNSBF row in this.rows)
             {
-                if (row.GetBaseLineIndex() == parentIndex)
+                if (row.BoundIndex == parentIndex)
                 {
                     return row;
                 }
@@ -744,7 +752,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             foreach (JNSBF row2 in this.rows)
             {
-                row2.bvt = null;
+                row2.FormattingRow = null;
                 row2.UnlockSortValues();
             }
         }
@@ -766,7 +774,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (header != null)
                 {
-                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupText(group), header.bwh, true) == 0);
+                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupDisplayValue(group), header.GroupValue, true) == 0);
                 }
                 if (newGroup)
                 {
@@ -795,17 +803,17 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSCT ctbl = new JNSCT(this.owner, null);
             ctbl.isSorted = this.isSorted;
-            GridEXFilterCondition fac = this.Table.FilterApplied;
+            GridEXFilterCondition fac = this.Table.FilterCondition;
             foreach (JNSBF r in this.rows)
             {
                 if (fac.IsRowIncluded(r))
                 {
-                    r.bwm = false;
+                    r.Marked = false;
                     ctbl.Add(r);
                 }
                 else
                 {
-                    r.bwm = true;
+                    r.Marked = true;
                 }
             }
             this.owner.SetRowList(ctbl);
@@ -818,13 +826,24 @@ namespace Janus.Windows.GridEX.Internal
         private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
-            row.bwh = referenceRecord.GetGroupText(group);
+            row.GroupValue = referenceRecord.GetGroupDisplayValue(group);
             row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
             row.SetOwnerList(ctbl);
             row.SetTables(this.Table.GetDisplayedChildTables());
             return row;
+        }
+
+        /// <summary>
+        /// Expands every row of the list.
+        /// </summary>
+        internal void Expand()
+        {
+            foreach (JNSBF row in this.rows)
+            {
+                row.Expanded = true;
+            }
         }
 
         public void TrimExcess()
@@ -840,7 +859,7 @@ namespace Janus.Windows.GridEX.Internal
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF row = (JNSBF) this.rows[i];
-                if (row.Owner == this)
+                if (row.RowsOwner == this)
                 {
                     row.ListIndex = i;
                 }

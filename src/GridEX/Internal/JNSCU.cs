@@ -229,7 +229,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (!table.IsCardView || (table.NewRowPosition == NewRowPosition.BottomRow))
                 {
-                    if (table.AllowAddNew)
+                    if (table.HasAddNewOption)
                     {
                         if (table.NewRowPosition == NewRowPosition.TopRow)
                         {
@@ -371,6 +371,120 @@ namespace Janus.Windows.GridEX.Internal
         /// An index outside the list clears the current row instead of throwing. Because of that,
         /// CurrentItemIndex reads back as -1.
         /// </summary>
+        /// <summary>
+        /// The grid row a record is formatted with.
+        /// </summary>
+        internal GridEXRow GetFormatingGridEXRow(JNSBF row)
+        {
+            return this.GridEX.g(row);
+        }
+
+        /// <summary>
+        /// Lays the displayed rows out again after row changed (expanded or collapsed).
+        /// </summary>
+        internal void Refresh(JNSBF row)
+        {
+            this.MakeList();
+        }
+
+        internal void Invalidate()
+        {
+            this.GridEX.InvalidateRecords();
+        }
+
+        /// <summary>
+        /// Checks (or unchecks) every record.
+        /// </summary>
+        internal void CheckAll(bool check)
+        {
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.Record)
+                {
+                    row.SetCheckState(check);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The root list of records.
+        /// </summary>
+        internal ArrayList GetCheckedRows()
+        {
+            return this.GetRows(true, true);
+        }
+
+        internal ArrayList GetUncheckedRows()
+        {
+            ArrayList rows = new ArrayList();
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.Record && !row.Checked)
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        internal ArrayList GetHierarchicalRows(bool includeCollapsed, bool selectionOnly)
+        {
+            return this.GetRows(includeCollapsed, false);
+        }
+
+        /// <summary>
+        /// Expands the group rows of group.
+        /// </summary>
+        internal void a(GridEXGroup group)
+        {
+            this.SetGroupExpanded(group, true);
+        }
+
+        /// <summary>
+        /// Collapses the group rows of group.
+        /// </summary>
+        internal void b(GridEXGroup group)
+        {
+            this.SetGroupExpanded(group, false);
+        }
+
+        private void SetGroupExpanded(GridEXGroup group, bool expanded)
+        {
+            foreach (JNSBF row in this.GetRows(true, false))
+            {
+                if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
+                {
+                    // A group header shows its rows while its Visible flag is set (see NumerateRows).
+                    row.Visible = expanded;
+                }
+            }
+            this.MakeList();
+            this.GridEX.InvalidateRecords();
+        }
+
+        /// <summary>
+        /// The records shown.
+        /// </summary>
+        internal IList Items
+        {
+            get { return this.GetRows(false, false); }
+        }
+
+        internal JNSCT gsa()
+        {
+            return this.rootRow.GetInnerList(0);
+        }
+
+        internal void gsh()
+        {
+            this.SetGroupExpanded(null, true);
+        }
+
+        internal void f()
+        {
+            this.SetGroupExpanded(null, false);
+        }
+
         #region Row cursor
         // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
         // the row under it (null past the end), c() its index and b() the number of rows.
@@ -579,7 +693,7 @@ namespace Janus.Windows.GridEX.Internal
                     return null;
                 }
             }
-            return this.rootRow.GetNextMatch(condition, direction, fromRow);
+            return this.rootRow.FindNextRow(condition, direction, fromRow);
         }
 
         public void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
@@ -639,7 +753,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             foreach (JNSBF row in list)
             {
-                if (!checkedOnly || row.IsChecked())
+                if (!checkedOnly || row.Checked)
                 {
                     rows.Add(row);
                     count++;
@@ -662,7 +776,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (addGroupTotals)
                 {
-                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.IsChecked())
+                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.Checked)
                     {
                         rows.Add(row.GetInnerList(0).TotalsRow);
                         count++;
@@ -673,7 +787,7 @@ namespace Janus.Windows.GridEX.Internal
             if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
                 addGroupTotals = (list.ParentRow.Visible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
-                if (addGroupTotals && (!checkedOnly || list.TotalsRow.IsChecked()))
+                if (addGroupTotals && (!checkedOnly || list.TotalsRow.Checked))
                 {
                     rows.Add(list.TotalsRow);
                     count++;
@@ -681,7 +795,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             else if (list.Table.HasTotalRow && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0))
             {
-                if (!checkedOnly || list.TotalsRow.IsChecked())
+                if (!checkedOnly || list.TotalsRow.Checked)
                 {
                     rows.Add(list.TotalsRow);
                     count++;

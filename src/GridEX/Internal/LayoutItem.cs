@@ -45,6 +45,60 @@ namespace Janus.Windows.GridEX.Internal
         internal bool IsEditable = true;
         internal GridEXColumnSet ColumnSet;
         internal bool ExtendsOverColumns;
+
+        /// <summary>
+        /// The header button of a column header (none is laid out) and the space between the
+        /// lines of a multi-line item.
+        /// </summary>
+        internal JNSCK HeaderButton;
+        internal int LineSeparation;
+
+        internal bool NoRightGridLine()
+        {
+            return !this.HasRightBorder;
+        }
+
+        internal bool DontPaintTopLine()
+        {
+            return !this.HasTopBorder;
+        }
+
+        /// <summary>
+        /// Sizes the item to its text in font.
+        /// </summary>
+        internal void Measure(GridEXFormatStyle style, bool rightToLeft, Graphics graphics, Font font)
+        {
+            Font f = style == null ? font : style.GetFont(font);
+            string text = this.Text;
+            SizeF size = graphics.MeasureString(text == null || text.Length == 0 ? " " : text, f);
+            this.Bounds.Width = (int)Math.Ceiling(size.Width) + 16;
+            this.Bounds.Height = (int)Math.Ceiling(size.Height) + 6;
+        }
+
+        /// <summary>
+        /// The grid row the item belongs to (its layout row's row).
+        /// </summary>
+        /// <summary>
+        /// Whether the item is a check box cell (a click toggles it instead of starting an edit
+        /// later).
+        /// </summary>
+        internal bool c()
+        {
+            return this.Column != null && this.Column.ColumnType == ColumnType.CheckBox;
+        }
+
+        /// <summary>
+        /// Whether the item is a row selector cell (a click on it always changes the selection).
+        /// </summary>
+        internal bool d()
+        {
+            return this.Column != null && this.Column.ActAsSelector;
+        }
+
+        internal GridEXRow GridEXRow
+        {
+            get { return this.Owner == null ? null : this.Owner.bze; }
+        }
         #endregion
 
         #region Constructors
@@ -505,7 +559,7 @@ namespace Janus.Windows.GridEX.Internal
                     StringFormat sf = this.Column.GetCellFormat(appearance, this.Column.HeaderAlignment);
                     if (this.Column.WordWrap || this.Column.ColumnType == ColumnType.BoundImage)
                     {
-                        if (appearance.LineAlignment == StringAlignment.Near)
+                        if (appearance.LineAlignment == TextAlignment.Near)
                             sf.LineAlignment = StringAlignment.Near;
                     }
                     return sf;
@@ -744,9 +798,9 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner is LayoutRow)
+                        if (this.Owner is JNSCJ)
                         {
-                            LayoutRow owner = (LayoutRow)this.Owner;
+                            JNSCJ owner = (JNSCJ)this.Owner;
                             if (owner.RowType == LayoutRowType.EmptyRow)
                                 return EncodedText.Decode("");
                         }
@@ -820,9 +874,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                if (this.Owner is LayoutRow)
+                if (this.Owner is JNSCJ)
                 {
-                    LayoutRow owner = (LayoutRow)this.Owner;
+                    JNSCJ owner = (JNSCJ)this.Owner;
                     if (owner.DrawTopBorder == true && this.Bounds.Y == 0)
                     {
                         switch (this.ItemType)
@@ -882,9 +936,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -908,9 +962,9 @@ namespace Janus.Windows.GridEX.Internal
                                 return true;
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -962,9 +1016,9 @@ namespace Janus.Windows.GridEX.Internal
                         {
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -995,9 +1049,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1068,13 +1122,13 @@ namespace Janus.Windows.GridEX.Internal
                 switch (this.ItemType)
                 {
                     case LayoutItemType.RowHeader:
-                        if (this.Owner is LayoutRow)
-                            if (((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow || ((LayoutRow)this.Owner).RowType == LayoutRowType.ColumnHeader)
+                        if (this.Owner is JNSCJ)
+                            if (((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow || ((JNSCJ)this.Owner).RowType == LayoutRowType.ColumnHeader)
                                 return false;
                         return true;
                     case LayoutItemType.Cell:
                     case LayoutItemType.EmptyCell:
-                        if (this.Owner is LayoutRow && ((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow)
+                        if (this.Owner is JNSCJ && ((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow)
                             return false;
                         return true;
                     case LayoutItemType.PreviewRow:
