@@ -485,7 +485,7 @@ namespace Janus.Windows.ButtonBar {
         public ButtonBarLayout GetLayout() {
             ButtonBarLayout layout = new ButtonBarLayout();
             JanusLayoutWriter info = new JanusLayoutWriter();
-            info.AddValue(global::b.a("\u0018/..54\u0018;("), this);
+            this.SaveLayout(info);
             JanusLayoutWriter.StoreInLayout(global::b.a("\u0018/..54\u0018;("), info, layout);
 
             return layout;

@@ -128,7 +128,7 @@ namespace Controls.Tests
 
             // A layout saved as text and read back keeps its references.
             Layout copy = new Layout { LayoutString = layout.LayoutString };
-            JanusLayoutReader reader = JanusLayoutReader.FromLayout(copy);
+            JanusLayoutReader reader = JanusLayoutReader.FromLayout(copy)["Root"].GetLayoutReader();
             reader.DeserializeObject("References", copy.LayoutReferences);
             Sample loaded = new Sample();
             reader.DeserializeObject("Sample", loaded);
@@ -172,7 +172,7 @@ namespace Controls.Tests
             Layout merged = new Layout();
             merger.MergeLayouts(merged, parent, child);
             Sample loaded = new Sample();
-            JanusLayoutReader.FromLayout(merged).DeserializeObject("Sample", loaded);
+            JanusLayoutReader.FromLayout(merged)["Root"].GetLayoutReader().DeserializeObject("Sample", loaded);
             Assert.Equal(1, loaded.Number);
             Assert.Equal("changed", loaded.Child.Text);
             Assert.Equal("a <b> & c", loaded.Text);

@@ -57,7 +57,7 @@ namespace Janus.Windows.Common.Layouts
 
         public static JanusLayoutReader FromLayout(IJanusLayout layout)
         {
-            return a(Load(new StringReader(layout.LayoutString)).DocumentElement, layout);
+            return a(Load(new StringReader(layout.LayoutString)), layout);
         }
 
         public PropertyValue this[string name]

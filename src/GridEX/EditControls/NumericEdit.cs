@@ -10,6 +10,7 @@ namespace Janus.Windows.GridEX.EditControls {
     using Janus.Windows.GridEX;
     using Janus.Windows.UI;
     using Janus.Windows.GridEX.Internal;
+    using TriState = Janus.Windows.GridEX.TriState;
 
     [LicenseProvider(typeof(GridEXLicenseProvider))]
     [ToolboxItem(false)]

@@ -318,7 +318,11 @@ namespace Janus.Windows.UI.Dock
 			else
 			{
 				JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromLayout(uIPanelLayout);
-				((IJanusXmlLayoutsSupport)this).Deserialize(janusLayoutReader);
+				PropertyValue propertyValue = janusLayoutReader[bm.a("\u000F\u0013\n;4?6\u0017;4;=?(")];
+				if (propertyValue != null)
+				{
+					propertyValue.DeserializeObject(this);
+				}
 				if (!this.initializing)
 				{
 					this.OnLayoutLoad(EventArgs.Empty);
@@ -3745,7 +3749,11 @@ namespace Janus.Windows.UI.Dock
 			}
 			layout = layout.GetMergedLayout();
 			JanusLayoutReader janusLayoutReader = JanusLayoutReader.FromLayout(layout);
-			((IJanusXmlLayoutsSupport)this).Deserialize(janusLayoutReader);
+			PropertyValue propertyValue = janusLayoutReader[bm.a("\u000F\u0013\n;4?6\u0017;4;=?(")];
+			if (propertyValue != null)
+			{
+				propertyValue.DeserializeObject(this);
+			}
 		}
 
 		public void LoadLayoutFile(Stream stream)
