@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.EditControls;
 using Janus.Windows.UI;
+using Janus.Windows.UI.Tab;
 using Xunit;
 
 namespace Controls.Tests
@@ -189,6 +190,258 @@ namespace Controls.Tests
             License license = Notices.Dismissing(() => LicenseManager.Validate(typeof(UIProgressBar), this));
             Assert.NotNull(license);
             Assert.Equal("", license.LicenseKey);
+        }
+
+        private class Picker : UIColorPicker
+        {
+            public void Move(Point p)
+            {
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+            }
+
+            public void Click(Point p)
+            {
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            }
+
+            public Bitmap Paint()
+            {
+                Bitmap bitmap = new Bitmap(Width, Height);
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    OnPaintBackground(new PaintEventArgs(g, ClientRectangle));
+                    OnPaint(new PaintEventArgs(g, ClientRectangle));
+                }
+                return bitmap;
+            }
+        }
+
+        // The centre of the cell of a colour, found on the painted palette.
+        private static Point Find(Bitmap bitmap, Color color)
+        {
+            for (int y = 0; y < bitmap.Height; y++)
+                for (int x = 0; x < bitmap.Width; x++)
+                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                        return new Point(x + 3, y + 3);
+            throw new InvalidOperationException("colour not drawn");
+        }
+
+        [Fact]
+        public void ColorPickerSelectsTheClickedColour()
+        {
+            Picker picker = Notices.Dismissing(() => new Picker());
+            Point teal;
+            using (Bitmap palette = picker.Paint())
+            {
+                // The palette sizes itself to its eight columns of entries.
+                Assert.True(picker.Width > 8 * 12);
+                teal = Find(palette, Color.Teal);
+            }
+            Assert.Equal(Color.Black, picker.SelectedColor);
+            string changes = "";
+            picker.SelectedColorChanged += delegate { changes += picker.SelectedColor.Name + ";"; };
+
+            picker.Click(teal);
+            Assert.Equal(Color.Teal.ToArgb(), picker.SelectedColor.ToArgb());
+            Assert.Equal("Teal;", changes);
+            UIColorEntry entry = picker.GetColorEntryAt(teal);
+            Assert.Equal("Teal", entry.ColorName);
+            Assert.Same(entry, picker.ColorEntries[Color.Teal]);
+
+            // The Automatic button gives back the automatic colour and unmarks the selected entry.
+            Point red = Find(picker.Paint(), Color.Red);
+            picker.SelectedColor = Color.Red;
+            int automaticClicks = 0;
+            picker.AutomaticButtonClick += delegate { automaticClicks++; };
+            picker.Move(new Point(1, 1));
+            picker.Click(new Point(picker.Width / 2, 8));
+            Assert.Equal(1, automaticClicks);
+            Assert.Equal(Color.Black, picker.SelectedColor);
+            using (Bitmap after = picker.Paint())
+            {
+                Color around = after.GetPixel(red.X - 5, red.Y - 5);
+                Assert.Equal(picker.BackColor.ToArgb(), around.ToArgb());
+            }
+
+            picker.ColorEntries.Add(Color.Coral);
+            picker.Columns = 4;
+            picker.Paint().Dispose();
+            Assert.Equal(41, picker.ColorEntries.Count);
+            Assert.True(picker.Height > picker.Width);
+        }
+
+        private class Tabs : UITab
+        {
+            public void Click(UITabPage page)
+            {
+                Rectangle bounds = RectangleToClient(AccessibilityObject.GetChild(page.Index).Bounds);
+                Click(new Point(bounds.Right - 8, bounds.Y + bounds.Height / 2));
+            }
+
+            public void Click(Point p)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            }
+
+            public bool Key(Keys keys)
+            {
+                Message message = new Message();
+                return ProcessCmdKey(ref message, keys);
+            }
+        }
+
+        private class Page : UITabPage
+        {
+            public Page(string text) : base(text)
+            {
+            }
+
+            public Bitmap Paint()
+            {
+                Bitmap bitmap = new Bitmap(Width, Height);
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    OnPaintBackground(new PaintEventArgs(g, ClientRectangle));
+                }
+                return bitmap;
+            }
+        }
+
+        private static Tabs MakeTabs(int count)
+        {
+            Tabs tabs = Notices.Dismissing(() => new Tabs());
+            tabs.Size = new Size(300, 200);
+            for (int i = 0; i < count; i++)
+                tabs.TabPages.Add(new Page("Page " + i));
+            return tabs;
+        }
+
+        [Fact]
+        public void TabPagesShowTheirTabsAndHostControls()
+        {
+            Tabs tabs = MakeTabs(3);
+            Button button = new Button();
+            tabs.TabPages[1].Controls.Add(button);
+            Assert.Equal(3, tabs.AccessibilityObject.GetChildCount());
+            Assert.Same(tabs.TabPages[0], tabs.SelectedTab);
+            Assert.True(tabs.TabPages[0].Visible);
+            Assert.False(tabs.TabPages[1].Visible);
+
+            tabs.SelectedTab = tabs.TabPages[1];
+            Assert.True(tabs.TabPages[1].Visible);
+            Assert.Same(tabs.TabPages[1], button.Parent);
+            Assert.Equal(tabs.ClientSize.Width - 2, tabs.TabPages[1].Width);
+
+            UITabPage removed = tabs.TabPages[1];
+            tabs.TabPages.Remove(removed);
+            Assert.Equal(2, tabs.AccessibilityObject.GetChildCount());
+            Assert.False(tabs.Controls.Contains(removed));
+            Assert.Same(tabs.TabPages[1], tabs.SelectedTab);
+            Assert.Equal("Page 2", tabs.SelectedTab.Text);
+        }
+
+        [Fact]
+        public void ClicksKeysAndHidingSelectPages()
+        {
+            Tabs tabs = MakeTabs(3);
+            string events = "";
+            tabs.Selecting += delegate(object sender, TabCancelEventArgs e) { events += "?" + (e.Page == null ? "none" : e.Page.Text) + ";"; e.Cancel = e.Page != null && e.Page.Index == 2 && events.Length < 30; };
+            tabs.SelectedTabChanged += delegate(object sender, TabEventArgs e) { events += (e.Page == null ? "none" : e.Page.Text) + ";"; };
+
+            tabs.Click(tabs.TabPages[1]);
+            Assert.Same(tabs.TabPages[1], tabs.SelectedTab);
+            Assert.Equal("?Page 1;Page 1;", events);
+
+            // Ctrl+Tab goes to the next page; the Selecting handler refuses it once.
+            events = "";
+            Assert.True(tabs.Key(Keys.Control | Keys.Tab));
+            Assert.Same(tabs.TabPages[1], tabs.SelectedTab);
+            Assert.Equal("?Page 2;", events);
+            events = new string('x', 30);
+            tabs.Key(Keys.Control | Keys.Shift | Keys.Tab);
+            Assert.Same(tabs.TabPages[0], tabs.SelectedTab);
+
+            // Hiding the selected page selects the next visible one, and its tab goes.
+            tabs.SelectedTab = tabs.TabPages[1];
+            tabs.TabPages[1].TabVisible = false;
+            Assert.Same(tabs.TabPages[2], tabs.SelectedTab);
+            tabs.TabPages[2].TabVisible = false;
+            Assert.Same(tabs.TabPages[0], tabs.SelectedTab);
+            tabs.TabPages[0].TabVisible = false;
+            Assert.Null(tabs.SelectedTab);
+        }
+
+        [Fact]
+        public void CloseAndScrollButtonsWork()
+        {
+            Tabs tabs = MakeTabs(8);
+            tabs.ShowCloseButton = true;
+            UITabPage first = tabs.TabPages[0];
+            int closing = 0;
+            tabs.ClosingTab += delegate(object sender, TabCancelEventArgs e) { closing++; e.Cancel = closing == 1; };
+
+            // The close button is the last button of the strip.
+            Point close = new Point(tabs.Width - 10, 10);
+            tabs.Click(close);
+            Assert.Same(first, tabs.SelectedTab);
+            tabs.Click(close);
+            Assert.Equal(7, tabs.TabPages.Count);
+            Assert.Null(first.TabControl);
+            first.AllowClose = true;
+
+            // Eight tabs do not fit: the forward scroll button brings the later ones into view.
+            tabs.SelectedTab.AllowClose = false;
+            tabs.Click(close);
+            Assert.Equal(7, tabs.TabPages.Count);
+            AccessibleObject second = tabs.AccessibilityObject.GetChild(1);
+            int before = second.Bounds.X;
+            tabs.Click(new Point(tabs.Width - 10 - 15 - 2, 10));
+            Assert.True(second.Bounds.X < before);
+            tabs.Click(new Point(tabs.Width - 10 - 15 - 2 - 15, 10));
+            Assert.Equal(before, second.Bounds.X);
+        }
+
+        [Fact]
+        public void StripAlignmentAndFormatStylesTakeEffect()
+        {
+            Tabs tabs = MakeTabs(2);
+            Page page = (Page)tabs.TabPages[0];
+            Assert.True(page.Top > 10);
+            tabs.TabStripAlignment = TabStripAlignment.Left;
+            Assert.True(page.Left > 10 && page.Top < 3);
+            tabs.TabStripAlignment = TabStripAlignment.Bottom;
+            Assert.True(page.Top < 3 && page.Bottom < tabs.Height - 10);
+
+            tabs.PanelFormatStyle.BackColor = Color.Red;
+            using (Bitmap red = page.Paint())
+            {
+                Assert.Equal(Color.Red.ToArgb(), red.GetPixel(10, 10).ToArgb());
+            }
+            page.PanelFormatStyle.BackColor = Color.Blue;
+            tabs.VisualStyle = TabVisualStyle.Office2003;
+            using (Bitmap office = page.Paint())
+            {
+                // Office 2003 pages fade from the colour toward the window colour, away from the strip.
+                Color near = office.GetPixel(10, page.Height - 3);
+                Color far = office.GetPixel(10, 2);
+                Assert.True(near.B > 200 && near.R < 60);
+                Assert.True(far.R > near.R);
+            }
+        }
+
+        [Fact]
+        public void TabAccessibleObjectsNameAndSelectTheirPages()
+        {
+            Tabs tabs = MakeTabs(2);
+            tabs.TabPages[1].Text = "Second";
+            AccessibleObject tab = tabs.AccessibilityObject.GetChild(1);
+            Assert.Equal(AccessibleRole.PageTabList, tabs.AccessibilityObject.Role);
+            Assert.Equal(AccessibleRole.PageTab, tab.Role);
+            Assert.Equal("Second", tab.Name);
+            tab.DoDefaultAction();
+            Assert.Same(tabs.TabPages[1], tabs.SelectedTab);
         }
     }
 }
