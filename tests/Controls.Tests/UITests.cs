@@ -443,5 +443,21 @@ namespace Controls.Tests
             tab.DoDefaultAction();
             Assert.Same(tabs.TabPages[1], tabs.SelectedTab);
         }
+
+        [Fact]
+        public void TabPageWithAToolTipRoundTripsThroughALayout()
+        {
+            UITabPage page = new UITabPage("Notes");
+            page.ToolTipText = "Your notes";
+            page.AllowClose = false;
+            MemoryStream stream = new MemoryStream();
+            new JanusLayoutWriter(new PropertyValue("Page", page), true).FillStream(stream);
+            stream.Position = 0;
+            UITabPage loaded = new UITabPage();
+            JanusLayoutReader.FromStream(stream).DeserializeObject("Page", loaded);
+            Assert.Equal("Notes", loaded.Text);
+            Assert.Equal("Your notes", loaded.ToolTipText);
+            Assert.False(loaded.AllowClose);
+        }
     }
 }
