@@ -15,12 +15,7 @@ using Janus.Windows.GridEX.EditControls;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.GridEX.Design;
-using Janus.Windows.UI.Tab;
 using Janus.Windows.CalendarCombo;
-using Janus.Windows.UI;
-using Janus.Windows.FormattedTextBox;
-using Janus.Design.Collections;
-using Janus.Windows.UI.CommandBars;
 
 using Convert = System.Convert;
 
@@ -37,29 +32,29 @@ namespace Janus.Windows.GridEX
 
         private void InitPredefinedStyles()
         {
-            this.rowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
-            this.headerFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
-            this.alternatingRowsFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
+            this.clu = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
+            this.clv = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
+            this.cmj = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
 
-            this.groupByBoxFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
-            this.groupByBoxInfoFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
-            this.groupRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
-            this.groupTotalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
-            this.totalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
+            this.cmi = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
+            this.clw = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
+            this.clz = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
+            this.cly = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
+            this.clx = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
 
-            this.newRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
-            this.previewRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
-            this.selectedFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
-            this.selectedInactiveFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
+            this.cme = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
+            this.cmf = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
+            this.cmg = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
+            this.cmh = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
 
-            this.cardCaptionFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
-            this.cardColumnHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
-            this.filterRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
+            this.cma = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
+            this.cmb = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
+            this.cmc = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
 
-            this.linkFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
-            this.rowWithErrorsFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
-            this.tableHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
-            this.focusCellFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
+            this.cls = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
+            this.clr = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
+            this.cmk = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
+            this.clt = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
         }
 
         /// <summary>
@@ -71,14 +66,14 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.defaultAlphaLevel;
+                return this.cln;
             }
             set
             {
                 if ((value < -1) || (value > 255)) throw new ArgumentOutOfRangeException();
-                if (value != this.defaultAlphaLevel)
+                if (value != this.cln)
                 {
-                    this.defaultAlphaLevel = value;
+                    this.cln = value;
                     this.Invalidate();
                 }
             }
@@ -87,25 +82,25 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default AlphaMode used in format styles with AlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.GradientVertical)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Opaque)]
         [Description("Determines the default AlphaMode used in format styles with AlphaMode empty.")]
         public AlphaMode DefaultAlphaMode
         {
             get
             {
-                return this.defaultAlphaMode;
+                return this.clo;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value == AlphaMode.Inherit)
+                if (value == AlphaMode.Empty)
                     throw new InvalidOperationException("AlphaMode.Inherit is not a valid value for Grid.DefaultAlphaMode");
 
-                if (value != this.defaultAlphaMode)
+                if (value != this.clo)
                 {
-                    this.defaultAlphaMode = value;
+                    this.clo = value;
                     this.Invalidate();
                 }
             }
@@ -114,22 +109,22 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default BackColorAlphaMode used in format styles with BackColorAlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.Inherit)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Empty)]
         [Description("Determines the default BackColorAlphaMode used in format styles with BackColorAlphaMode empty.")]
         public AlphaMode DefaultBackColorAlphaMode
         {
             get
             {
-                return this.defaultBackColorAlphaMode;
+                return this.clp;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.defaultBackColorAlphaMode)
+                if (value != this.clp)
                 {
-                    this.defaultBackColorAlphaMode = value;
+                    this.clp = value;
                     this.Invalidate();
                 }
             }
@@ -138,22 +133,22 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Determines the default ForeColorAlphaMode used in format styles with ForeColorAlphaMode empty.
         /// </summary>
-        [Category("Predefined Styles"), DefaultValue(AlphaMode.Inherit)]
+        [Category("Predefined Styles"), DefaultValue(AlphaMode.Empty)]
         [Description("Determines the default ForeColorAlphaMode used in format styles with ForeColorAlphaMode empty.")]
         public AlphaMode DefaultForeColorAlphaMode
         {
             get
             {
-                return this.defaultForeColorAlphaMode;
+                return this.clq;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.defaultForeColorAlphaMode)
+                if (value != this.clq)
                 {
-                    this.defaultForeColorAlphaMode = value;
+                    this.clq = value;
                     this.Invalidate();
                 }
             }
@@ -161,16 +156,16 @@ namespace Janus.Windows.GridEX
 
         internal AlphaMode GetEffectiveBackColorAlphaMode()
         {
-            if (this.defaultBackColorAlphaMode == AlphaMode.Inherit)
-                return this.defaultAlphaMode;
-            return this.defaultBackColorAlphaMode;
+            if (this.clp == AlphaMode.Empty)
+                return this.clo;
+            return this.clp;
         }
 
         internal AlphaMode GetEffectiveForeColorAlphaMode()
         {
-            if (this.defaultForeColorAlphaMode == AlphaMode.Inherit)
-                return this.defaultAlphaMode;
-            return this.defaultForeColorAlphaMode;
+            if (this.clq == AlphaMode.Empty)
+                return this.clo;
+            return this.clq;
         }
 
         /// <summary>
@@ -181,7 +176,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowWithErrorsFormatStyle
         {
-            get { return this.rowWithErrorsFormatStyle; }
+            get { return this.clr; }
         }
 
         /// <summary>
@@ -192,7 +187,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle LinkFormatStyle
         {
-            get { return this.linkFormatStyle; }
+            get { return this.cls; }
         }
 
         /// <summary>
@@ -203,7 +198,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FocusCellFormatStyle
         {
-            get { return this.focusCellFormatStyle; }
+            get { return this.clt; }
         }
 
         /// <summary>
@@ -214,7 +209,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowFormatStyle
         {
-            get { return this.rowFormatStyle; }
+            get { return this.clu; }
         }
 
         /// <summary>
@@ -225,7 +220,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle HeaderFormatStyle
         {
-            get { return this.headerFormatStyle; }
+            get { return this.clv; }
         }
 
         /// <summary>
@@ -236,7 +231,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TableHeaderFormatStyle
         {
-            get { return this.tableHeaderFormatStyle; }
+            get { return this.cmk; }
         }
 
         /// <summary>
@@ -247,7 +242,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle AlternatingRowFormatStyle
         {
-            get { return this.alternatingRowsFormatStyle; }
+            get { return this.cmj; }
         }
 
         /// <summary>
@@ -258,7 +253,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxFormatStyle
         {
-            get { return this.groupByBoxFormatStyle; }
+            get { return this.cmi; }
         }
 
         /// <summary>
@@ -269,7 +264,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxInfoFormatStyle
         {
-            get { return this.groupByBoxInfoFormatStyle; }
+            get { return this.clw; }
         }
 
         /// <summary>
@@ -280,7 +275,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupRowFormatStyle
         {
-            get { return this.groupRowFormatStyle; }
+            get { return this.clz; }
         }
 
         /// <summary>
@@ -291,7 +286,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupTotalRowFormatStyle
         {
-            get { return this.groupTotalRowFormatStyle; }
+            get { return this.cly; }
         }
 
         /// <summary>
@@ -302,7 +297,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TotalRowFormatStyle
         {
-            get { return this.totalRowFormatStyle; }
+            get { return this.clx; }
         }
 
         /// <summary>
@@ -313,7 +308,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle NewRowFormatStyle
         {
-            get { return this.newRowFormatStyle; }
+            get { return this.cme; }
         }
 
         /// <summary>
@@ -324,7 +319,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle PreviewRowFormatStyle
         {
-            get { return this.previewRowFormatStyle; }
+            get { return this.cmf; }
         }
 
         /// <summary>
@@ -335,7 +330,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedFormatStyle
         {
-            get { return this.selectedFormatStyle; }
+            get { return this.cmg; }
         }
 
         /// <summary>
@@ -346,7 +341,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedInactiveFormatStyle
         {
-            get { return this.selectedInactiveFormatStyle; }
+            get { return this.cmh; }
         }
 
         /// <summary>
@@ -357,7 +352,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardCaptionFormatStyle
         {
-            get { return this.cardCaptionFormatStyle; }
+            get { return this.cma; }
         }
 
         /// <summary>
@@ -368,7 +363,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardColumnHeaderFormatStyle
         {
-            get { return this.cardColumnHeaderFormatStyle; }
+            get { return this.cmb; }
         }
 
         /// <summary>
@@ -379,7 +374,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FilterRowFormatStyle
         {
-            get { return this.filterRowFormatStyle; }
+            get { return this.cmc; }
         }
 
         #endregion
@@ -603,7 +598,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal IList ExecuteGetChildList(RowBuilder rowBuilder, GridEXTable table)
+        internal IList ExecuteGetChildList(JNSBF rowBuilder, GridEXTable table)
         {
             GridEXRow currentRow = this.GetRow(rowBuilder);
             GetChildListEventArgs args = new GetChildListEventArgs(currentRow, table);

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 		/// <returns></returns>
 		public GridEXLayout FindLayout(string key)
 		{
-			return FindLayout(layouts, key);
+			return FindLayout(cgm, key);
 		}
 
 		/// <summary>
@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public GridEXLayoutCollection Layouts
 		{
-			get { return this.layouts; }
+			get { return this.cgm; }
 		}
 		#endregion
 
@@ -178,22 +178,22 @@ namespace Janus.Windows.GridEX
 		{
 			if (layoutReferenceProvider != null)
 				layoutReferenceProvider.Update();
-			if (layoutRoot != null)
+			if (cgi != null)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.TableStructure) == 0)
 					return true;
 			}
-			if (formatStyles.Count > 0)
+			if (cgj.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.FormatStyles) == 0)
 					return true;
 			}
-			if (rootDropDown.Count > 0)
+			if (clb.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.DropDowns) == 0)
 					return true;
 			}
-			if (layoutReferenceProvider == null && internalImageList != null && internalImageList.Images.Count > 0)
+			if (layoutReferenceProvider == null && cli != null && cli.Images.Count > 0)
 				return true;
 
 			return false;
@@ -208,58 +208,58 @@ namespace Janus.Windows.GridEX
 				return;
 			if (FilterMode != FilterMode.Manual)
 				manualFilterItems = null;
-			if (rowsCache != null)
-				rowsCache.Clear();
+			if (ciq != null)
+				ciq.Clear();
 			if (clipboardManager != null)
 				clipboardManager.Reset();
 			if (sortManager != null)
 				sortManager.Reset();
-			if (cards != null)
-				cards.Clear();
+			if (cgw != null)
+				cgw.Clear();
 
 			resettingRows = true;
 			if (lastFindRecords != null)
 				lastFindRecords.Clear();
 
 			nullValues = null;
-			GridEXRow lastCurrentRow = currentRow;
+			GridEXRow lastCurrentRow = cis;
 			SetCurrentRow(null);
 			resettingRows = false;
-			if (recordSource != null)
+			if (cgg != null)
 			{
-				recordSource.Dispose();
-				recordSource = null;
+				cgg.Dispose();
+				cgg = null;
 			}
 
-			recordSource = new JNSAX(this, DesignMode);
-			recordSource.BindingDataSource = currencyManager;
-			recordSource.Bind();
-			SetRecordCount(recordSource.Table.GetRecordCount());
+			cgg = new JNSAX(this, DesignMode);
+			cgg.BindingDataSource = cga;
+			cgg.Bind();
+			awr.a(cgg.a().RootListDisplayCount);
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
-				manualFilterItems.SetSource(RootList.Items);
+				manualFilterItems.SetSource(cgg.a().Items);
 			}
 
 			// Restore Filter Conditions
 			bool filterApplied = false;
-			foreach (GridEXTable table in layoutTables)
+			foreach (GridEXTable table in civ)
 				if (table.FilterCondition != null)
 					filterApplied = true;
 			if (filterApplied)
 				ApplyFilter();
 
-			firstRow = 0;
-			if (currencyManager != null && currencyManager.Count > 0)
+			cgt = 0;
+			if (cga != null && cga.Count > 0)
 			{
-				if (currencyManager.Position == -1)
-					currencyManager.Refresh();
+				if (cga.Position == -1)
+					cga.Refresh();
 
-				GridEXRow r = GetRow(currencyManager.Current);
+				GridEXRow r = GetRow(cga.Current);
 				if (r != null && r.IsVisible)
 					this.Row = r.Position;
 				else
-					this.SetRow(0);
+					this.SetRowInRange(0);
 			}
 			else if (RootTable != null && RootTable.NewRecordVisible)
 			{
@@ -276,7 +276,7 @@ namespace Janus.Windows.GridEX
 
 		internal void InvalidateRecords()
 		{
-			layoutCalculated = false;
+			cgv = false;
 			base.Invalidate();
 		}
 
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX
 			paintArgs.LayoutBounds = ClientRectangle;
 			paintArgs.DropTargetColumn =dropTargetColumn;
 			paintArgs.DropTargetGroup = dropTargetGroup;
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 				paintArgs.GroupByBoxAlignment = TextAlignment.Center;
 			else
 				paintArgs.GroupByBoxAlignment = TextAlignment.Near;
@@ -332,11 +332,11 @@ namespace Janus.Windows.GridEX
 		{
 			painting = true;
 			Graphics g = e.Graphics;
-			paintClipRectangle = e.ClipRectangle;
+			cgn = e.ClipRectangle;
 
 			SetUpPaintEventArgs();
-			DrawBackground(g, this.ClientRectangle, paintClipRectangle, false, true);
-			if (layoutRoot == null)
+			DrawBackground(g, this.ClientRectangle, cgn, false, true);
+			if (cgi == null)
 			{
 				HScrollBar = false;
 				VScrollBar = false;
@@ -364,9 +364,9 @@ namespace Janus.Windows.GridEX
 
 		internal void DrawBackground(Graphics graphics, Rectangle totalArea, Rectangle clipArea, bool isPrint, bool paintBack)
 		{
-			if (!isPrint && (drawArea & GridEXOwnerDrawnArea.Background) != 0)
+			if (!isPrint && (clm & GridEXOwnerDrawnArea.Background) != 0)
 			{
-				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, OwnerDrawnArea.ControlBackground);
+				DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(graphics, ClientRectangle, null, this, GridEXOwnerDrawnArea.Background);
 				OnDrawGridArea(e);
 				if (e.Handled)
 					return;
@@ -381,9 +381,9 @@ namespace Janus.Windows.GridEX
 			backBrush.Dispose();
 			backBrush = null;
 			
-			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, backgroundImageLayout, totalArea, clipArea, 255, AlphaMode.Opaque);
-			if (this.waterMarkImage.Image != null)
-				this.waterMarkImage.Draw(graphics, this.ClientRectangle);
+			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
+			if (this.cgq.Image != null)
+				this.cgq.Draw(graphics, this.ClientRectangle);
 		}
 
 		#region GridWatermarkImage
@@ -396,15 +396,15 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.waterMarkImage;
+				return this.cgq;
 			}
 		}
 
 		private void CreateWatermarkImage()
 		{
-			if (this.waterMarkImage != null)
-				this.waterMarkImage.Dispose();
-			this.waterMarkImage = new GridEXWatermarkImage(this);				
+			if (this.cgq != null)
+				this.cgq.Dispose();
+			this.cgq = new GridEXWatermarkImage(this);				
 		}
 		#endregion
 
@@ -429,29 +429,29 @@ namespace Janus.Windows.GridEX
 		[Description("Determines how GridEX control presents the records.")]
 		public View View
 		{
-			get { return viewType; }
+			get { return cgr; }
 			set
 			{
 				if (!Enum.IsDefined(typeof(View), value))
 					throw new ArgumentOutOfRangeException();
-				if (value != viewType)
+				if (value != cgr)
 				{
 					UpdateData();
 					if (value != View.TableView)
 					{
 						this.HideFieldChooser();
-						if (layoutRoot != null)
-							layoutRoot.Groups.Clear();
+						if (cgi != null)
+							cgi.Groups.Clear();
 					}
-					viewType = value;
-					horizontalFirstRow = 0;
-					verticalDocumentHeightOffset = 0;
-					if (layoutRoot != null)
+					cgr = value;
+					cgs = 0;
+					cgz = 0;
+					if (cgi != null)
 						RootTable.ColumnSets.ResetBounds();
 					AdjustTableLayout();
 					this.SetScrollBarValues();
 					InvalidateRecords();
-					if (viewType != View.TableView && currentRow != null && currentRow.Table != layoutRoot)
+					if (cgr != View.TableView && cis != null && cis.Table != cgi)
 						this.Row = 0;
 					this.EnsureVisible();
 				}
@@ -467,14 +467,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					return DocumentX;
 				else
 					return FirstRow;
 			}
 			set
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					this.SetDocumentX(value);
 				else
 					this.FirstRow = value;
@@ -490,14 +490,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					return FirstRow;
 				else
 					return DocumentY;
 			}
 			set
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 					this.FirstRow = value;
 				else
 					this.SetDocumentY(value);
@@ -506,24 +506,24 @@ namespace Janus.Windows.GridEX
 
 		private int DocumentX
 		{
-			get { return horizontalFirstRow; }
+			get { return cgs; }
 		}
 
 		private void SetDocumentX(int documentX)
 		{
 			if (documentX < 0)
 				documentX = 0;
-			if (documentX != horizontalFirstRow)
+			if (documentX != cgs)
 			{
-				if (!layoutCalculated)
+				if (!cgv)
 					RecalcRowCount();
 				if (documentX + ClientRectangle.Width > horizontalDocumentWidth)
 					documentX = horizontalDocumentWidth - ClientRectangle.Width;
 				if (documentX < 0)
 					documentX = 0;
 				this.SuspendLayout();
-				horizontalFirstRow = documentX;
-				base.DocumentX = horizontalFirstRow;
+				cgs = documentX;
+				base.DocumentX = cgs;
 				base.Invalidate();
 				UpdateClippingBoundsValue();
 				this.ResumeLayout(true);
@@ -538,21 +538,21 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public int FirstRow
 		{
-			get { return firstRow; }
+			get { return cgt; }
 			set
 			{
-				if (value > totalRows - 1)
-					value = totalRows - 1;
+				if (value > cge - 1)
+					value = cge - 1;
 				if (value < 0)
 					value = 0;
-				if (value != firstRow)
+				if (value != cgt)
 				{
 					RecreatePositionFirstRow();
-					firstRow = value;
-					if (viewType == View.SingleCard)
+					cgt = value;
+					if (cgr == View.SingleCard)
 					{
-						this.SetRow(firstRow);
-						firstRow = Row;
+						this.SetRowInRange(cgt);
+						cgt = Row;
 					}
 					InvalidateRecords();
 					RecalcRowCount();
@@ -565,29 +565,29 @@ namespace Janus.Windows.GridEX
 		{
 			if (RightToLeft == RightToLeft.No)
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 				{
 					if (applyVScroll)
-						rect.Offset(-horizontalFirstRow, 0);
+						rect.Offset(-cgs, 0);
 				}
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+						rect.Offset(ClientRectangle.Left, -cgz);
 				}
 			}
 			else
 			{
-				if (viewType == View.TableView)
+				if (cgr == View.TableView)
 				{
 					rect.X = rect.X - ClientRectangle.Left;
 					if (applyVScroll)
-						rect.Offset(-horizontalFirstRow, 0);
+						rect.Offset(-cgs, 0);
 				}
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(scrollableWidth, -verticalDocumentHeightOffset);
+						rect.Offset(scrollableWidth, -cgz);
 				}
 				rect.X = ClientRectangle.Right - rect.Left - rect.Width;
 			}
@@ -596,28 +596,28 @@ namespace Janus.Windows.GridEX
 
 		private Rectangle CalcBounds(Rectangle rect, bool applyOffset)
 		{
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 			{
 				if (applyOffset)
-					rect.Offset(-horizontalFirstRow, 0);
+					rect.Offset(-cgs, 0);
 			}
 			else
 			{
-                rect.Offset(ClientRectangle.Left, -verticalDocumentHeightOffset);
+                rect.Offset(ClientRectangle.Left, -cgz);
 			}
 			return rect;
 		}
 
 		internal void RecalcRowCount()
 		{
-			if (!initialized)
+			if (cfz)
 			{
-				layoutCalculated = true;
+				cgv = true;
 				return;
 			}
 			if (IsDisposed || Disposing)
 			{
-				layoutCalculated = true;
+				cgv = true;
 				return;
 			}
 			Graphics graphics = CreateGraphics();
@@ -629,28 +629,28 @@ namespace Janus.Windows.GridEX
 		private void RecalcRowCount(Graphics graphics)
 		{
 
-			if (recordSource == null)
-				SetRecordCount(0);
+			if (cgg == null)
+				awr.a(0);
 			else
-				SetRecordCount(recordSource.Table.GetRecordCount());
-			if (viewType == View.TableView)
+				awr.a(cgg.a().RootListDisplayCount);
+			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
-			else if (viewType == View.CardView)
+			else if (cgr == View.CardView)
 				CalculateCardBounds(graphics);
 			else
 				CalculateSingleCardBounds(graphics);
 			
 			rowsWithFilter = null;
 			MeasureItems(clipboardManager, graphics);
-			MeasureItems(cards, graphics);
+			MeasureItems(cgw, graphics);
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
-			if (recordSource != null)
-				navigator.SetRecordCount(recordSource.Table.GetVisibleRecordCount());
+			if (cgg != null)
+				awr.a(cgg.a().b());
 			else
-				navigator.SetRecordCount(0);
+				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
-				navigator.SetRecordCount(true);
+				awr.a(true);
 		}
 
 		private void MeasureItems(IEnumerable items, Graphics graphics)
@@ -670,34 +670,34 @@ namespace Janus.Windows.GridEX
 
 		private void CalculateCardBounds(Graphics graphics)
 		{
-			layoutCalculated = true;
-			if (cards == null)
-				cards = new JNSCF();
-			cards.Clear();
+			cgv = true;
+			if (cgw == null)
+				cgw = new JNSCF();
+			cgw.Clear();
 			UpdateCardWidth(CardWidth);
-			if (recordSource == null || layoutRoot == null)
+			if (cgg == null || cgi == null)
 				return;
 
 			Rectangle clientArea = ClientRectangle;
-			rowsCache.BeginRefresh();
+			ciq.BeginRefresh();
 			int visibleCards = 0;
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = recordSource.Table;
-			Point location = new Point(cardSpacing, cardSpacing);
-			table.MoveTo(firstRow);
-			while (table.Current != null)
+			JNSCU table = cgg.a();
+			Point location = new Point(cjk, cjk);
+			table.MoveTo(cgt);
+			while (table.CurrentRow != null)
 			{
-				GridEXRow row = GetRowFromRecord(table.Current);
+				GridEXRow row = g(table.CurrentRow);
 				FormatRow(row, false);
-				row.NeedsUpdate = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.Record.RowIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(layoutRoot, row.Record.RowIndex);
+				row.IsDirty = false;
+				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.RowIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.RowIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
-				rowStyle.Free();
-				cardStyle.Free();
-				if (location.Y == cardSpacing)
+				rowStyle.Release();
+				cardStyle.Release();
+				if (location.Y == cjk)
 				{
 					card.Location = location;
 				}
@@ -705,11 +705,11 @@ namespace Janus.Windows.GridEX
 				{
 					if (location.Y + card.Height > clientArea.Bottom)
 					{
-						location.X += CardWidth + cardSpacing;
+						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
 							break;
 						column++;
-						location.Y = cardSpacing;
+						location.Y = cjk;
 					}
 					card.Location = location;
 				}
@@ -718,15 +718,15 @@ namespace Janus.Windows.GridEX
 				card.Column = column;
 				if (column == 0)
 					firstColumnCards++;
-				cards.Add(card);
-				location.Y += card.Height + cardSpacing;
+				cgw.Add(card);
+				location.Y += card.Height + cjk;
 				table.Position = table.Position + 1;
 			}
-			cards.VisibleCount = visibleCards;
-			rowsCache.Refresh();
+			cgw.VisibleCount = visibleCards;
+			ciq.Refresh();
 
 			cardsHeight = 0;
-			foreach (JNSCH card in cards)
+			foreach (JNSCH card in cgw)
 			{
 				Rectangle cardBounds = card.GetBounds();
 				int right = ClientRectangle.Right;
@@ -736,21 +736,21 @@ namespace Janus.Windows.GridEX
 					cardsHeight = card.Height;
 			}
 
-			if (cardsHeight + cardSpacing > ClientRectangle.Height)
+			if (cardsHeight + cjk > ClientRectangle.Height)
 			{
 				VScrollBar = true;
-				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, verticalDocumentHeightOffset);
+				SetVerticalScrollValues(0, cardsHeight + cjk * 2, ClientRectangle.Height, cgz);
 				VerticalScrollSmallChange = 4;
 			}
 			else
 			{
-				verticalDocumentHeightOffset = 0;
+				cgz = 0;
 				VScrollBar = false;
 			}
 
-			if (visibleCards < totalRows)
+			if (visibleCards < cge)
 			{
-				SetHorizontalScrollValues(0, totalRows - 1, visibleCards, firstRow);
+				SetHorizontalScrollValues(0, cge - 1, visibleCards, cgt);
 				HorizontalScrollSmallChange = firstColumnCards;
 				HScrollBar = true;
 			}
@@ -762,23 +762,23 @@ namespace Janus.Windows.GridEX
 
 		private int DocumentY
 		{
-			get { return verticalDocumentHeightOffset; }
+			get { return cgz; }
 		}
 
 		private void SetDocumentY(int documentY)
 		{
-			if (viewType != View.TableView && !layoutCalculated)
+			if (cgr != View.TableView && !cgv)
 				RecalcRowCount();
-			int documentHeight = cardsHeight + cardSpacing * 2;
+			int documentHeight = cardsHeight + cjk * 2;
 			if (documentY + ClientRectangle.Height > documentHeight)
 				documentY = documentHeight - ClientRectangle.Height;
 			if (documentY < 0)
 				documentY = 0;
-			if (documentY != verticalDocumentHeightOffset)
+			if (documentY != cgz)
 			{
 				RecreatePositionFirstRow();
-				verticalDocumentHeightOffset = documentY;
-				base.DocumentY = verticalDocumentHeightOffset;
+				cgz = documentY;
+				base.DocumentY = cgz;
 				Invalidate();
 				UpdateClippingBoundsValue();
 				OnScroll(EventArgs.Empty);
@@ -787,13 +787,13 @@ namespace Janus.Windows.GridEX
 
 		internal JNSCH CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
-			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cardSpacing;
+			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cjk;
 			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
 		}
 
 		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
-			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cardColumnWidth);
+			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cji);
 		}
 
 		private int GetImageHeight(Graphics graphics, object image)
@@ -811,7 +811,7 @@ namespace Janus.Windows.GridEX
 			int height = lineHeight;
 			if (column.WordWrap)
 			{
-				height = (int)graphics.MeasureString(text, font, width, column.GetStringFormat(style)).Height;
+				height = (int)graphics.MeasureString(text, font, width, column.GetCellFormat(style)).Height;
 				if (column.MinLines > 0 && lineHeight * column.MinLines > height)
 					height = lineHeight * column.MinLines;
 				if (column.MaxLines > 0 && height > lineHeight * column.MaxLines)
@@ -822,18 +822,18 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateCurrentRow(GridEXRow row)
 		{
-			currentRow = row;
+			cis = row;
 			InvalidateRecords();
 		}
 
 		internal void FormatRow(GridEXRow row, bool force)
 		{
-			if (row == null || row.Record.DataItem == null)
+			if (row == null || row.JNSBF.Data == null)
 				return;
 			if (row.IsFormatted && !force)
 				return;
 
-			if (showErrors)
+			if (cpi)
 			{
 				if (row.RowType == RowType.Record || row.RowType == RowType.NewRecord)
 				{
@@ -856,7 +856,7 @@ namespace Janus.Windows.GridEX
 				{
 					foreach (GridEXFormatCondition condition in row.Table.FormatConditions)
 					{
-						if (condition.Enabled && condition.Evaluate(row.Record))
+						if (condition.Enabled && condition.Evaluate(row.JNSBF))
 						{
 							if (condition.TargetColumn == null)
 								row.ApplyFormatStyle(condition.FormatStyle, condition.AllowMerge);
@@ -869,7 +869,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (row.RowType == RowType.GroupHeader)
 			{
-				ArrayList groupRecords = row.Record.GetGroupChildren(row.Table);
+				ArrayList groupRecords = row.JNSBF.GetGroupChildren(row.Table);
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
@@ -918,32 +918,32 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 
 			bool currentRemoved = false;
 			if (record.IsSelected)
 				RemoveSelection(record.Position);
-			if (currentRow != null && currentRow.Record == record)
+			if (cis != null && cis.JNSBF == record)
 			{
 				EndEditing(false);
 				currentRemoved = true;
@@ -954,14 +954,14 @@ namespace Janus.Windows.GridEX
 			{
 				if (currentRemoved)
 				{
-					if (record.Position < totalRows)
-						SetRow(record.Position);
+					if (record.Position < cge)
+						SetRowInRange(record.Position);
 					else
-						SetRow(record.Position - 1);
+						SetRowInRange(record.Position - 1);
 				}
-				else if (currentRow != null)
+				else if (cis != null)
 				{
-					SetRow(currentRow.Position);
+					SetRowInRange(cis.Position);
 				}
 			}
 			catch
@@ -974,25 +974,25 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 			InvalidateRecords();
@@ -1009,74 +1009,74 @@ namespace Janus.Windows.GridEX
 
 		internal void OnRecordChanged(JNSBF record)
 		{
-			if (currentRow != null && currentRow.Record == record && currentRow.IsEditing)
+			if (cis != null && cis.JNSBF == record && cis.IsEditing)
 			{
-				currentRow.Format();
+				cis.Format();
 				return;
 			}
 
-			GridEXRow recordRow = rowsCache.FindRow(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in rowsCache)
+			foreach (GridEXRow row in ciq)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
-				if (record.Affects(row.Record))
+				if (record.Affects(row.JNSBF))
 				{
 					needsRefresh = true;
-					row.NeedsUpdate = true;
+					row.IsDirty = true;
 				}
 			}
 
 			bool refreshCurrent = false;
-			if (currentRow != null)
+			if (cis != null)
 			{
-				if (currentRow.Record == record)
-					recordRow = currentRow;
-				else if (currentRow.RowType == RowType.TotalRow || currentRow.RowType == RowType.GroupFooter || currentRow.RowType == RowType.GroupHeader)
+				if (cis.JNSBF == record)
+					recordRow = cis;
+				else if (cis.RowType == RowType.TotalRow || cis.RowType == RowType.GroupFooter || cis.RowType == RowType.GroupHeader)
 					refreshCurrent = true;
 			}
 			if (recordRow != null)
 			{
-				recordRow.NeedsUpdate = true;
+				recordRow.IsDirty = true;
 				needsRefresh = true;
-				if (recordRow == currentRow)
+				if (recordRow == cis)
 					refreshCurrent = true;
 			}
 			if (needsRefresh)
 			{
-				rowsCache.Refresh();
+				ciq.Refresh();
 				InvalidateRecords();
 			}
 			if (refreshCurrent)
 			{
 				if (this.EditMode == EditMode.EditOff)
 					EndEditing(false);
-				if (!currentRow.IsLoaded)
+				if (!cis.IsLoaded)
 				{
 					SetCurrentRow(null);
-					SetCurrentRow(GetRowFromRecord(record));
+					SetCurrentRow(g(record));
 					return;
 				}
-				foreach (GridEXCell cell in currentRow.Cells)
+				foreach (GridEXCell cell in cis.Cells)
 					cell.IsFormatted = false;
-				FormatRow(currentRow, true);
+				FormatRow(cis, true);
 			}
 		}
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			JNSCU list = RootList;
+			JNSCU list = cgg.a();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
 			ArrayList rows;
-			if (printDocument.PrintHierarchical && viewType == View.TableView && Hierarchical)
+			if (printDocument.PrintHierarchical && cgr == View.TableView && Hierarchical)
 				rows = list.GetHierarchicalRows(printDocument.PrintCollapsedRows, selectionOnly);
-			else if (viewType == View.TableView)
+			else if (cgr == View.TableView)
 				rows = list.GetRows(printDocument.PrintCollapsedRows, selectionOnly);
 			else
 				rows = list.GetRows(false, selectionOnly);
@@ -1087,24 +1087,24 @@ namespace Janus.Windows.GridEX
 		{
 			int height = 0;
 			int top = ClientRectangle.Top;
-			if (!GroupByBoxVisible || layoutRoot == null)
+			if (!GroupByBoxVisible || cgi == null)
 			{
-				groupByBoxHeight = 0;
+				chc = 0;
 				return height;
 			}
-			height = MeasureGroupByBox(info, graphics, layoutRoot, groupByBoxState, top);
-			groupByBoxHeight = height;
+			height = MeasureGroupByBox(info, graphics, cgi, groupByBoxState, top);
+			chc = height;
 			return height;
 		}
 
 		private void DrawContent(Graphics graphics)
 		{
-			while (!layoutCalculated)
+			while (!cgv)
 			{
 				RecalcRowCount(graphics);
 			}
 			SetUpPaintEventArgs();
-			if (viewType == View.TableView)
+			if (cgr == View.TableView)
 				DrawTableView(graphics);
 			else
 				DrawCardView(graphics);
@@ -1113,27 +1113,27 @@ namespace Janus.Windows.GridEX
 				DrawDropIndicator(graphics);
 
 			base.DrawHeader(graphics);
-			if (layoutRoot != null)
-                layoutRoot.OnPaint();
+			if (cgi != null)
+                cgi.OnPaint();
 		}
 
 		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			GridEXFormatStyle newStyle = null;
-			newStyle = baseStyle.AddCascadeStyle(cascadedRowFormatStyle);
-			baseStyle.Free();
+			newStyle = baseStyle.Combine(cascadedRowFormatStyle);
+			baseStyle.Release();
 			return newStyle;
 		}
 
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
-                GridEXFormatStyle s = newStyle.AddCascadeStyle(table.HeaderFormatStyle);
-                newStyle.Free();
+                GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
+                newStyle.Release();
                 newStyle = s;
             }
             return newStyle;
@@ -1142,16 +1142,16 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
         {
             GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
-            GridEXFormatStyle newStyle = baseStyle.AddCascadeStyle(tableHeaderFormatStyle);
+            GridEXFormatStyle newStyle = baseStyle.Combine(cmk);
             if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
             {
-                GridEXFormatStyle s = baseStyle.AddCascadeStyle(table.TableHeaderFormatStyle);
+                GridEXFormatStyle s = baseStyle.Combine(table.TableHeaderFormatStyle);
                 if (s != newStyle)
-                    newStyle.Free();
+                    newStyle.Release();
                 newStyle = s;
             }
             if (newStyle != baseStyle)
-                baseStyle.Free();
+                baseStyle.Release();
             return newStyle;
         }
 		
@@ -1160,13 +1160,13 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = normalRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.RowFormatStyle);
+				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
 				if (s != newStyle)
 				{
-					newStyle.Free();
+					newStyle.Release();
 					newStyle = s;
 				}
 			}
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.GridEX
 		#region CreateAlternatingRowFormatStyle
 		internal GridEXFormatStyle CreateAlternatingRowFormatStyle(GridEXTable table, int rowPosition)
 		{
-			if (!alternatingColors)
+			if (!cju)
 				return CreateNormalRowFormatStyle(table);
 
 			GridEXFormatStyle newStyle = null;
@@ -1189,18 +1189,18 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
-				newStyle = baseStyle.AddCascadeStyle(alternatingRowStyle);
+				newStyle = baseStyle.Combine(cmj);
 				if (table != null && table.AlternatingRowFormatStyle != null)
 				{
-					GridEXFormatStyle s = newStyle.AddCascadeStyle(table.AlternatingRowFormatStyle);
+					GridEXFormatStyle s = newStyle.Combine(table.AlternatingRowFormatStyle);
 					if (s != newStyle)
 					{
-						newStyle.Free();
+						newStyle.Release();
 						newStyle = s;
 					}
 				}
 				if (newStyle != baseStyle)
-					baseStyle.Free();
+					baseStyle.Release();
 			}
 
 			return newStyle;
@@ -1213,16 +1213,16 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle newStyle = null;
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			
-			newStyle = baseStyle.AddCascadeStyle(totalRowFormatStyle);
+			newStyle = baseStyle.Combine(clx);
 
 			if (table != null && table.TotalRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.TotalRowFormatStyle);
-				newStyle.Free();
+				GridEXFormatStyle s = newStyle.Combine(table.TotalRowFormatStyle);
+				newStyle.Release();
 				newStyle = s;
 			}
 
-			baseStyle.Free();
+			baseStyle.Release();
 
 			return newStyle;
 		}
@@ -1234,14 +1234,14 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle newStyle = null;
 
-			newStyle = groupRowStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
+			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), visualStyle);
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupRowFormatStyle);
+				GridEXFormatStyle s = newStyle.Combine(table.GroupRowFormatStyle);
 				if (s != newStyle)
 				{
-					newStyle.Free();
+					newStyle.Release();
 					newStyle = s;
 				}
 			}
@@ -1258,17 +1258,17 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle baseStyle = CreateGroupRowFormatStyle(table);
 			GridEXFormatStyle newStyle = baseStyle;
 		
-			newStyle = baseStyle.AddCascadeStyle(groupTotalRowFormatStyle);
+			newStyle = baseStyle.Combine(cly);
 			
 
 			if (table != null && table.GroupTotalRowFormatStyle != null)
 			{
-				GridEXFormatStyle s = newStyle.AddCascadeStyle(table.GroupTotalRowFormatStyle);
-				newStyle.Free();
+				GridEXFormatStyle s = newStyle.Combine(table.GroupTotalRowFormatStyle);
+				newStyle.Release();
 				newStyle = s;
 			}
 
-			baseStyle.Free();
+			baseStyle.Release();
 
 			return newStyle;
 		}

@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetCurrentNewRecordStyle(GridEXTable table)
         {
 
-            GridEXFormatStyle defStyle = this.GetAlternatingStyle(table);
+            GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table);
             GridEXFormatStyle style2 = defStyle.Combine(this.cme);
             if (table != null && table.NewRowFormatStyle != null)
             {
@@ -71,7 +71,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         internal GridEXFormatStyle GetRowStyle(int rowIndex)
         {
-            GridEXFormatStyle style = this.GetAlternatingStyle(this.cgi, rowIndex);
+            GridEXFormatStyle style = this.CreateAlternatingRowFormatStyle(this.cgi, rowIndex);
             GridEXFormatStyle style2 = style.Combine(this.cmj);
             style.Release();
             return style2;
@@ -89,15 +89,15 @@ namespace Janus.Windows.GridEX
             {
                 foreach (JNSCH jnsch in this.cgw)
                 {
-                    this.DrawLayoutItem(gfx, jnsch, style);
+                    this.PaintElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
                         foreach (JNSCK jnsck in jnsch._cells)
                         {
-                            if (jnsck.LayoutItemType == LayoutItemType.CardCell
-                                && jnsck.GridEXColumn == this.cit)
+                            if (jnsck.ItemType == LayoutItemType.CardCell
+                                && jnsck.Column == this.cit)
                             {
-                                this.DrawLayoutItem(gfx, jnsck);
+                                this.PaintElement(gfx, jnsck);
                                 break;
                             }
                         }
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 Brush brush = new SolidBrush(PaintResources.GetInstance().GetTheme().GetColorTable().GetColor(GridColors.Gridline));
                 foreach (Rectangle rectangle in this.cjp)
                 {
-                    gfx.FillRectangle(brush, this.AdjustLayoutRectangle(
+                    gfx.FillRectangle(brush, this.CalcBounds(
                         rectangle, false));
                 }
                 brush.Dispose();
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < this.cgx.GetCount(); i++)
                 {
                     JNSCJ jncsj2 = this.cgx.GetRow(i);
-                    if (jncsj2.LayoutRowType == LayoutRowType.Space)
+                    if (jncsj2.bzc == LayoutRowType.Space)
                     {
                         // A space row is drawn with the row that follows it. The last row in cgx
                         // gets null.
@@ -165,13 +165,13 @@ namespace Janus.Windows.GridEX
 
             // Empty
             if (this.RowCount == 0 && this.cgi != null &&
-                BuiltInTexts[GridEXBuiltInText.EmptyGridInfo].Length > 0)
+                cpo[GridEXBuiltInText.EmptyGridInfo].Length > 0)
             {
                 int y = 0;
                 if (this.cgy != null)
                 {
                     JNSCJ iRow = this.cgy.GetRow(this.cgy.GetCount() - 1);
-                    y = ((iRow.RowBounds.Y + iRow.Height) + 1);
+                    y = ((iRow.bzd.Y + iRow.bza) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and
                     // width, so the text is centred across the width and hangs from y.
@@ -181,10 +181,10 @@ namespace Janus.Windows.GridEX
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                     stringFormat.Alignment = StringAlignment.Center;
-                    GridEXFormatStyle groupHeaderStyle = this.GetAlternatingStyle(this.cgi);
+                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi);
 
 
-                    gfx.DrawString(BuiltInTexts[GridEXBuiltInText.EmptyGridInfo],
+                    gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
                         groupHeaderStyle.GetFont(Font),
                         groupHeaderStyle.GetForeBrush(),
                         textRectangle, stringFormat);
@@ -202,15 +202,15 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawNewRowInfoText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow != this.cis) && (layoutRow.Table.NewRowInfoText != null) && (layoutRow.Table.NewRowInfoText.Length > 0))
+            if ((layoutRow.bze != this.cis) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
             {
                 JNSCK jnsckLoc = null;
-                foreach (JNSCK jncsk in layoutRow._items)
+                foreach (JNSCK jncsk in layoutRow.byx)
                 {
-                    if ((jncsk.LayoutItemType == LayoutItemType.Cell) && (jncsk.GridEXColumn.EditType != EditType.NoEdit))
+                    if ((jncsk.ItemType == LayoutItemType.Cell) && (jncsk.Column.EditType != EditType.NoEdit))
                     {
-                        if ((jncsk.GridEXColumn.ColumnType == ColumnType.Text) ||
-                            (jncsk.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        if ((jncsk.Column.ColumnType == ColumnType.Text) ||
+                            (jncsk.Column.ColumnType == ColumnType.ImageAndText))
                         {
                             jnsckLoc = jncsk;
                             break;
@@ -219,10 +219,10 @@ namespace Janus.Windows.GridEX
                 }
                 if (jnsckLoc != null)
                 {
-                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
-                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    Rectangle clientBounds = jnsckLoc.Bounds;
+                    Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
-                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+                    clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
                     // The brush comes from PaintResources and is not disposed here. Only the
                     // StringFormat created here is.
@@ -232,7 +232,7 @@ namespace Janus.Windows.GridEX
                     format.Alignment = StringAlignment.Near;
                     format.Trimming = StringTrimming.EllipsisCharacter;
                     format.LineAlignment = StringAlignment.Center;
-                    gfx.DrawString(layoutRow.Table.NewRowInfoText, Font, textBrush, clientBounds, format);
+                    gfx.DrawString(layoutRow.byy.NewRowInfoText, Font, textBrush, clientBounds, format);
                     format.Dispose();
                 }
             }
@@ -244,15 +244,15 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawFilterRowText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow != null) && (layoutRow.GridEXRow != this.cis) && this.cjy && (this.clk.Length > 0))
+            if ((layoutRow.bze != null) && (layoutRow.bze != this.cis) && this.cjy && (this.clk.Length > 0))
             {
                 JNSCK jnsckLoc = null;
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
-                    if ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) && (jnsck.GridEXColumn.EditType != EditType.NoEdit))
+                    if ((jnsck.ItemType == LayoutItemType.FilterRowCell) && (jnsck.Column.EditType != EditType.NoEdit))
                     {
-                        if ((jnsck.GridEXColumn.ColumnType == ColumnType.Text) ||
-                            (jnsck.GridEXColumn.ColumnType == ColumnType.ImageAndText))
+                        if ((jnsck.Column.ColumnType == ColumnType.Text) ||
+                            (jnsck.Column.ColumnType == ColumnType.ImageAndText))
                         {
                             jnsckLoc = jnsck;
                             break;
@@ -261,10 +261,10 @@ namespace Janus.Windows.GridEX
                 }
                 if (jnsckLoc != null)
                 {
-                    Rectangle clientBounds = jnsckLoc.GetClientBounds();
-                    Rectangle rectangle2 = layoutRow.GetBoundsRect();
+                    Rectangle clientBounds = jnsckLoc.Bounds;
+                    Rectangle rectangle2 = layoutRow.bzd;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
-                    clientBounds = this.AdjustLayoutRectangle(clientBounds, jnsckLoc.ExtendsOverColumns);
+                    clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
                     Brush textBrush = PaintResources.GetInfoTextBrush();
                     StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
@@ -286,25 +286,25 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow == null) || ((layoutRow.GridEXRow != null) && !layoutRow.GridEXRow.IsVisible()))
+            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible()))
             {
                 return;
             }
 
             // New records are checked again on every paint while cpi is set, because their values
             // change as the user types.
-            if ((layoutRow.Record != null) && (layoutRow.Record.RowType == RowType.NewRecord) && this.cpi)
+            if ((layoutRow.bze != null) && (layoutRow.bze.RowType == RowType.NewRecord) && this.cpi)
             {
-                if (layoutRow.Record.DataRow != null)
+                if (layoutRow.bze.DataRow != null)
                 {
                     // The flag is cleared so DoRowValidation reads the error from the data row
                     // again instead of reusing the message stored earlier.
-                    layoutRow.Record._errorCheckCompleted = false;
+                    layoutRow.bze._errorCheckCompleted = false;
 
-                    this.DoRowValidation(layoutRow.Record);
-                    if (layoutRow.Record.DataRow is IDataErrorInfo || layoutRow.Record.DataRow is DataRow)
+                    this.DoRowValidation(layoutRow.bze);
+                    if (layoutRow.bze.DataRow is IDataErrorInfo || layoutRow.bze.DataRow is DataRow)
                     {
-                        foreach (GridEXCell layoutCell in layoutRow.Record.Cells)
+                        foreach (GridEXCell layoutCell in layoutRow.bze.Cells)
                         {
                             this.DoCellValidation(layoutCell);
                         }
@@ -312,8 +312,8 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    layoutRow.Record.SetErrorMessage(String.Empty);
-                    foreach (GridEXCell cell in layoutRow.Record.Cells)
+                    layoutRow.bze.SetErrorMessage(String.Empty);
+                    foreach (GridEXCell cell in layoutRow.bze.Cells)
                     {
                         cell.SetErrorMessage(String.Empty);
                         if (cell.HasError())
@@ -325,7 +325,7 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            switch (layoutRow.LayoutRowType)
+            switch (layoutRow.bzc)
             {
                 case LayoutRowType.GroupByBox:
                     this.DrawRowGroupByBox(gfx, layoutRow);
@@ -362,7 +362,7 @@ namespace Janus.Windows.GridEX
 
             // The border goes on after the cells so it is painted over them. It is only drawn for
             // the record held in cis.
-            if (layoutRow.Record == this.cis)
+            if (layoutRow.bze == this.cis)
             {
                 this.DrawRecordRowBorder(gfx, layoutRow);
             }
@@ -375,14 +375,14 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawColumnHeaderSpace(Graphics gfx, JNSCJ iRow, JNSCJ ijnsck)
         {
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.RowBounds.Y, this.ClientRectangle.Width,
-                                                iRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.bzd.Y, this.ClientRectangle.Width,
+                                                iRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
-                foreach (JNSCK jnsck in iRow._items)
+                foreach (JNSCK jnsck in iRow.byx)
                 {
-                    this.DrawLayoutItem(gfx, jnsck, emptySpaceStyle);
+                    this.PaintElement(gfx, jnsck, emptySpaceStyle);
                 }
             }
         }
@@ -394,19 +394,19 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.RowBounds.Y, ClientRectangle.Width,
-                                                layoutRow.Height);
+            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.bzd.Y, ClientRectangle.Width,
+                                                layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
-                GridEXFormatStyle defStyle = this.GetTotalStyle(layoutRow.Table);
+                GridEXFormatStyle defStyle = this.CreateTotalRowFormatStyle(layoutRow.byy);
                 // Common part of the format style.
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
 
                 // Selected related part of the format style.
                 GridEXFormatStyle selStyle = null;
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -423,23 +423,23 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle rectangle2 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                        Rectangle rectangle2 = this.CalcBounds(jnsck.Bounds,
                                                                           jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, rectangle2).IsEmpty)
                         {
                             GridEXFormatStyle iStyle1 = loRowStyle;
                             GridEXFormatStyle style4;
                             // Column part of the format style
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
                                 // Apply the Column Style if any.
-                                if (jnsck.GridEXColumn.CellStyle != null)
-                                    iStyle1 = loRowStyle.Combine(jnsck.GridEXColumn.CellStyle);
-                                style4 = iStyle1.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                if (jnsck.Column.CellStyle != null)
+                                    iStyle1 = loRowStyle.Combine(jnsck.Column.CellStyle);
+                                style4 = iStyle1.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -447,12 +447,12 @@ namespace Janus.Windows.GridEX
                             }
 
                             GridEXFormatStyle style = null;
-                            if ((layoutRow.Record.Selected) &&
-                                ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                            if ((layoutRow.bze.Selected) &&
+                                ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                             {
-                                if (layoutRow.Record == this.cis)
+                                if (layoutRow.bze == this.cis)
                                 {
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
                                         style = style4.Combine(selStyle);
                                     }
@@ -470,13 +470,13 @@ namespace Janus.Windows.GridEX
                             {
                                 style = style4;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, style);
+                            this.PaintElement(gfx, jnsck, style);
 
 
                             // Each layer is released only when it is a different object from the
                             // layer beneath it. Where a layer was skipped, the same object is
                             // shared, and releasing it here would also release the one below.
-                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            if (jnsck.Column != null && (jnsck.ItemType != LayoutItemType.PreviewRow))
                             {
                                 if (style != style4)
                                 {
@@ -499,18 +499,18 @@ namespace Janus.Windows.GridEX
                 // layer and take only the cell FormatStyle.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle rectangle3 = this.AdjustLayoutRectangle(jnsck.GetClientBounds(),
+                            Rectangle rectangle3 = this.CalcBounds(jnsck.Bounds,
                                                                               jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
                             {
                                 GridEXFormatStyle style7;
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    style7 = loRowStyle.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                    style7 = loRowStyle.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                                 }
                                 else
                                 {
@@ -518,12 +518,12 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style2;
-                                if ((layoutRow.Record.Selected) &&
-                                    ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.TotalRowCell)))
+                                if ((layoutRow.bze.Selected) &&
+                                    ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                                 {
-                                    if (layoutRow.Record == this.cis)
+                                    if (layoutRow.bze == this.cis)
                                     {
-                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
                                             style2 = style7.Combine(selStyle);
                                         }
@@ -541,9 +541,9 @@ namespace Janus.Windows.GridEX
                                 {
                                     style2 = style7;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, style2);
-                                if (jnsck.GridEXColumn != null &&
-                                    (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                                this.PaintElement(gfx, jnsck, style2);
+                                if (jnsck.Column != null &&
+                                    (jnsck.ItemType != LayoutItemType.PreviewRow))
                                 {
                                     if (style2 != style7)
                                     {
@@ -573,17 +573,17 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupHeader(Graphics gfx, JNSCJ layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetGroupRowStyle(layoutRow.Table);
-            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.GridEXRow.Group.Column.GroupRowStyle);
-            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.Record.RowStyle);
-            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.Record.GetFormatStyle());
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            GridEXFormatStyle defStyle = this.CreateGroupRowFormatStyle(layoutRow.byy);
+            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
+            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.bze.RowStyle);
+            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.bze.GetFormatStyle());
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle;
                 GridEXFormatStyle subHBeginStyle;
 
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     selStyle = this.GetSelectedStyle();
                     subHBeginStyle = loStyleResolved.Combine(selStyle);
@@ -593,9 +593,9 @@ namespace Janus.Windows.GridEX
                     subHBeginStyle = loStyleResolved;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
-                    this.DrawLayoutItem(gfx, jnsck, subHBeginStyle);
+                    this.PaintElement(gfx, jnsck, subHBeginStyle);
                 }
             }
         }
@@ -760,43 +760,43 @@ namespace Janus.Windows.GridEX
         {
             JNSCK jnsckPreview = null;
             GridEXFormatStyle defStyle;
-            if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+            if (layoutRow.bzc == LayoutRowType.NewRow)
             {
                 // A new row at the top uses the shared new-record style. Anywhere else it takes
                 // the alternating colour for its own data row index first, then the same cme and
                 // NewRowFormatStyle layers.
-                if (layoutRow.Table.GetNewRowPosition() == NewRowPosition.TopRow)
+                if (layoutRow.byy.GetNewRowPosition() == NewRowPosition.TopRow)
                 {
-                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.Table);
+                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.byy);
                 }
                 else
                 {
-                    defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
                     defStyle = defStyle.Combine(this.cme);
-                    if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
+                    if (layoutRow.byy != null && layoutRow.byy.NewRowFormatStyle != null)
                     {
-                        defStyle = defStyle.Combine(layoutRow.Table.NewRowFormatStyle);
+                        defStyle = defStyle.Combine(layoutRow.byy.NewRowFormatStyle);
                     }
                 }
             }
-            else if (layoutRow.LayoutRowType == LayoutRowType.EmptyRow)
+            else if (layoutRow.bzc == LayoutRowType.EmptyRow)
             {
                 // Empty rows have no real record index, so the layout row supplies its own.
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.GetDataRowIndex());
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.e);
             }
             else
             {
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Outside RowSelect mode a selected row only gets the selection layer when ciw
                 // holds more than one entry or cit is null. Otherwise selStyle stays null.
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -808,36 +808,36 @@ namespace Janus.Windows.GridEX
                         }
                     }
                 }
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.Record.RowStyle);
-                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.Record.GetFormatStyle());
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
+                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.bze.GetFormatStyle());
                 GridEXFormatStyle styleCell = null;
                 GridEXFormatStyle styleColumnCell = null;
                 GridEXFormatStyle styleResolved = null;
                 GridEXFormatStyle drawStyle = null;
                 GridEXFormatStyle styleAux = null;
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     // Preview items are caught here before the test below, so the main pass never
                     // draws them; only the last one met is kept for the final step.
-                    if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                    if (jnsck.ItemType == LayoutItemType.PreviewRow)
                     {
                         jnsckPreview = jnsck;
                     }
 
                     if ((!IsRowSelector(jnsck)) && (jnsck != jnsckPreview))
                     {
-                        Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
-                        if (jnsck.LayoutItemType == LayoutItemType.PreviewRow)
+                        Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
+                        if (jnsck.ItemType == LayoutItemType.PreviewRow)
                         {
                             if (r.X < ClientRectangle.X)
                                 r.X = ClientRectangle.X;
                         }
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null && (jnsck.LayoutItemType != LayoutItemType.PreviewRow))
+                            if (jnsck.Column != null && (jnsck.ItemType != LayoutItemType.PreviewRow))
                             {
-                                if (jnsck.GridEXColumn.ColumnType == ColumnType.Link)
+                                if (jnsck.Column.ColumnType == ColumnType.Link)
                                 {
                                     styleAux = style3.Combine(this.cls);
                                 }
@@ -845,9 +845,9 @@ namespace Janus.Windows.GridEX
                                 {
                                     styleAux = style3;
                                 }
-                                styleCell = styleAux.Combine(jnsck.GridEXColumn.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].GetFormatStyle());
-                                styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                styleCell = styleAux.Combine(jnsck.Column.CellStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].GetFormatStyle());
+                                styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -856,9 +856,9 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle style2;
                             // The row error layer clr is only added for data rows. New and empty
                             // rows never get it, even if their record carries an error message.
-                            if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                            if (layoutRow.bzc == LayoutRowType.DataRow)
                             {
-                                if (DoRowValidation(layoutRow.Record))
+                                if (DoRowValidation(layoutRow.bze))
                                     style2 = styleResolved.Combine(this.clr);
                                 else
                                     style2 = styleResolved;
@@ -868,17 +868,17 @@ namespace Janus.Windows.GridEX
                                 style2 = styleResolved;
                             }
 
-                            if ((layoutRow.Record.Selected) && ((jnsck.LayoutItemType == LayoutItemType.Cell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                            if ((layoutRow.bze.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Rows match cis by data row index, not by reference, so a
                                 // different row object over the same data row still counts as
                                 // current.
-                                if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                if (this.IsCurrentRow(layoutRow.bze, this.cis))
                                 {
                                     // In the current row the cit cell gets clt instead of the
                                     // selection layer, but only while the control holds focus.
                                     // Without focus it is drawn like any other selected cell.
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit) || (false == this.ContainsFocus))
                                     {
                                         drawStyle = style2.Combine(selStyle);
                                     }
@@ -904,7 +904,7 @@ namespace Janus.Windows.GridEX
                                 drawStyle = style2;
                             }
 
-                             DrawLayoutItem(gfx, jnsck, drawStyle);
+                             PaintElement(gfx, jnsck, drawStyle);
                         }
                     }
                 }
@@ -912,22 +912,22 @@ namespace Janus.Windows.GridEX
                 // Draw the checkmark if any.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck0 in layoutRow._items)
+                    foreach (JNSCK jnsck0 in layoutRow.byx)
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck0.GetClientBounds(), jnsck0.ExtendsOverColumns);
-                            if (jnsck0.LayoutItemType == LayoutItemType.PreviewRow)
+                            Rectangle r = CalcBounds(jnsck0.Bounds, jnsck0.ExtendsOverColumns);
+                            if (jnsck0.ItemType == LayoutItemType.PreviewRow)
                             {
                                 if (r.X < ClientRectangle.X)
                                     r.X = ClientRectangle.X;
                             }
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck0.GridEXColumn != null && (jnsck0.LayoutItemType != LayoutItemType.PreviewRow))
+                                if (jnsck0.Column != null && (jnsck0.ItemType != LayoutItemType.PreviewRow))
                                 {
 
-                                    if (jnsck0.GridEXColumn.ColumnType == ColumnType.Link)
+                                    if (jnsck0.Column.ColumnType == ColumnType.Link)
                                     {
                                         styleAux = style3.Combine(this.cls);
                                     }
@@ -935,9 +935,9 @@ namespace Janus.Windows.GridEX
                                     {
                                         styleAux = style3;
                                     }
-                                    styleCell = styleAux.Combine(jnsck0.GridEXColumn.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].GetFormatStyle());
-                                    styleResolved = styleColumnCell.Combine(layoutRow.Record.Cells[jnsck0.GridEXColumn.Index].FormatStyle);
+                                    styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].GetFormatStyle());
+                                    styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }
                                 else
@@ -945,9 +945,9 @@ namespace Janus.Windows.GridEX
                                     styleResolved = style3;
                                 }
                                 GridEXFormatStyle style5;
-                                if (layoutRow.LayoutRowType == LayoutRowType.DataRow)
+                                if (layoutRow.bzc == LayoutRowType.DataRow)
                                 {
-                                    if (DoRowValidation(layoutRow.Record))
+                                    if (DoRowValidation(layoutRow.bze))
                                         style5 = styleResolved.Combine(this.clr);
                                     else
                                         style5 = styleResolved;
@@ -958,11 +958,11 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style7;
-                                if ((layoutRow.Record.Selected) && ((jnsck0.LayoutItemType == LayoutItemType.Cell) || (jnsck0.LayoutItemType == LayoutItemType.EmptyCell)))
+                                if ((layoutRow.bze.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.IsCurrentRow(layoutRow.Record, this.cis))
+                                    if (this.IsCurrentRow(layoutRow.bze, this.cis))
                                     {
-                                        if ((this.cit == null) || (jnsck0.GridEXColumn != this.cit) || (false == this.ContainsFocus))
+                                        if ((this.cit == null) || (jnsck0.Column != this.cit) || (false == this.ContainsFocus))
                                         {
                                             style7 = style5.Combine(selStyle);
                                         }
@@ -987,14 +987,14 @@ namespace Janus.Windows.GridEX
                                 {
                                     style7 = style5;
                                 }
-                                DrawLayoutItem(gfx, jnsck0, style7);
+                                PaintElement(gfx, jnsck0, style7);
                             }
                         }
                     }
                 }
 
                 // Draw the new row info text.
-                if (layoutRow.LayoutRowType == LayoutRowType.NewRow)
+                if (layoutRow.bzc == LayoutRowType.NewRow)
                 {
                     DrawNewRowInfoText(gfx, layoutRow);
                 }
@@ -1005,16 +1005,16 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.GetAlternatingStyle(layoutRow.Table, layoutRow.Record.GetDataRowIndex().Idx);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex().Idx);
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
-                if (jnsckPreview.GetTable() != null && jnsckPreview.GetTable().PreviewRowFormatStyle != null)
+                if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
-                    previewRowStyle = previewRowStyle.Combine(jnsckPreview.GetTable().PreviewRowFormatStyle);
+                    previewRowStyle = previewRowStyle.Combine(jnsckPreview.Table.PreviewRowFormatStyle);
                 }
-                previewRowStyle = previewRowStyle.Combine(layoutRow.Record.GetPreviewFormatStyle());
+                previewRowStyle = previewRowStyle.Combine(layoutRow.bze.GetPreviewFormatStyle());
 
                 GridEXFormatStyle style9;
-                if (layoutRow.GridEXRow.Selected)
+                if (layoutRow.bze.Selected)
                 {
                     style9 = previewRowStyle.Combine(this.GetSelectedStyle());
                 }
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
                 {
                     style9 = previewRowStyle;
                 }
-                this.DrawLayoutItem(gfx, jnsckPreview, style9);
+                this.PaintElement(gfx, jnsckPreview, style9);
             }
         }
 
@@ -1033,16 +1033,16 @@ namespace Janus.Windows.GridEX
         /// <param name="layoutRow"></param>
         private void DrawRowFilterRow(Graphics gfx, JNSCJ layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.Table);
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.byy);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Whether a selection style exists depends on GridEXRow.Selected. Whether it is
                 // applied to each cell depends on Record.Selected.
-                if (layoutRow.GridEXRow.Selected)
+                if (layoutRow.bze.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1057,30 +1057,30 @@ namespace Janus.Windows.GridEX
 
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle style4 = null;
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
-                                loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                loRowStyle = defStyle.Combine(jnsck.Column.CellStyle);
                             }
                             else
                             {
                                 loRowStyle = defStyle;
                             }
 
-                            if ((layoutRow.Record.Selected) &&
-                                ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                            if ((layoutRow.bze.Selected) &&
+                                ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Here cis is compared to the GridEXRow by reference, not by data
                                 // row index as in DrawRecord.
-                                if (this.cis == layoutRow.GridEXRow)
+                                if (this.cis == layoutRow.bze)
                                 {
-                                    if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                    if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
                                         style4 = loRowStyle.Combine(selStyle);
                                     }
@@ -1098,7 +1098,7 @@ namespace Janus.Windows.GridEX
                             {
                                 style4 = loRowStyle;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, style4);
+                            this.PaintElement(gfx, jnsck, style4);
                         }
                     }
                 }
@@ -1108,28 +1108,28 @@ namespace Janus.Windows.GridEX
                 // row kinds test GetRowHeaderWidth() instead.
                 if (this.cpl != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    loRowStyle = defStyle.Combine(jnsck.GridEXColumn.CellStyle);
+                                    loRowStyle = defStyle.Combine(jnsck.Column.CellStyle);
                                 }
                                 else
                                 {
                                     loRowStyle = defStyle;
                                 }
 
-                                if ((layoutRow.Record.Selected) &&
-                                    ((jnsck.LayoutItemType == LayoutItemType.FilterRowCell) || (jnsck.LayoutItemType == LayoutItemType.EmptyCell)))
+                                if ((layoutRow.bze.Selected) &&
+                                    ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.cis == layoutRow.GridEXRow)
+                                    if (this.cis == layoutRow.bze)
                                     {
-                                        if ((this.cit == null) || (jnsck.GridEXColumn != this.cit))
+                                        if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
                                             style4 = loRowStyle.Combine(selStyle);
                                         }
@@ -1147,7 +1147,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     style4 = loRowStyle;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, style4);
+                                this.PaintElement(gfx, jnsck, style4);
                             }
                         }
                     }
@@ -1185,26 +1185,26 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.GridEXRow == null) || (layoutRow.GridEXRow.GetGroupValue() == null) ||
-                (layoutRow.GridEXRow.Group == null) || (layoutRow.GridEXRow.Group.Column == null))
+            if ((layoutRow.bze == null) || (layoutRow.bze.GetGroupValue() == null) ||
+                (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
             {
                 return;
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.RowBounds.Y, this.ClientRectangle.Width, layoutRow.Height);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 // Layers: group total row style, the group column's GroupRowStyle,
                 // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
                 // GroupTotalCell items take the selection layer.
-                GridEXFormatStyle defStyle = this.GetGroupTotalRowStyle(layoutRow.Table);
-                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.Record.Group.Column.GroupRowStyle);
-                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.Record.RowStyle);
+                GridEXFormatStyle defStyle = this.CreateGroupTotalRowFormatStyle(layoutRow.byy);
+                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
+                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.bze.RowStyle);
                 GridEXFormatStyle selStyle = null;
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle loStyleResolved2 = null;
-                if (layoutRow.Record.Selected)
+                if (layoutRow.bze.Selected)
                 {
-                    if (this.cij == CellSelectionMode.RowSelect)
+                    if (this.cij == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1221,16 +1221,16 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow._items)
+                foreach (JNSCK jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
-                        Rectangle r = this.AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                        Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                         if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                         {
-                            if (jnsck.GridEXColumn != null)
+                            if (jnsck.Column != null)
                             {
-                                loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
 
                             }
                             else
@@ -1238,9 +1238,9 @@ namespace Janus.Windows.GridEX
                                 loRowStyle = loStyleResolved;
                             }
 
-                            if (layoutRow.Record.Selected)
+                            if (layoutRow.bze.Selected)
                             {
-                                if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                 {
                                     loStyleResolved2 = loRowStyle.Combine(selStyle);
                                 }
@@ -1253,32 +1253,32 @@ namespace Janus.Windows.GridEX
                             {
                                 loStyleResolved2 = loRowStyle;
                             }
-                            this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                            this.PaintElement(gfx, jnsck, loStyleResolved2);
                         }
                     }
                 }
                 // Row selectors are drawn after the cells so they sit on top.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow._items)
+                    foreach (JNSCK jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
-                            Rectangle r = AdjustLayoutRectangle(jnsck.GetClientBounds(), jnsck.ExtendsOverColumns);
+                            Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
                             if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
                             {
-                                if (jnsck.GridEXColumn != null)
+                                if (jnsck.Column != null)
                                 {
-                                    loRowStyle = loStyleResolved.Combine(layoutRow.Record.Cells[jnsck.GridEXColumn.Index].FormatStyle);
+                                    loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
 
                                 }
                                 else
                                 {
                                     loRowStyle = loStyleResolved;
                                 }
-                                if (layoutRow.Record.Selected)
+                                if (layoutRow.bze.Selected)
                                 {
-                                    if ((jnsck.LayoutItemType == LayoutItemType.EmptyCell) || (jnsck.LayoutItemType == LayoutItemType.GroupTotalCell))
+                                    if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                     {
                                         loStyleResolved2 = loRowStyle.Combine(selStyle);
                                     }
@@ -1291,7 +1291,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     loStyleResolved2 = loRowStyle;
                                 }
-                                this.DrawLayoutItem(gfx, jnsck, loStyleResolved2);
+                                this.PaintElement(gfx, jnsck, loStyleResolved2);
                             }
                         }
                     }

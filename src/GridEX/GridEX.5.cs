@@ -14,9 +14,7 @@ using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.GridEX.Design;
 using Janus.Windows.GridEX.EditControls;
-using Janus.Windows.GridEX.Export;
 using Janus.Windows.GridEX.Internal;
-using Janus.Windows.GridEX.Internal.Layout;
 namespace Janus.Windows.GridEX
 {
 	public partial class GridEX : ScrollableBase, ISupportInitialize, IFormatStyleOwner, IJanusXmlLayoutsSupport, IJanusControl, ITextBoxOwner
@@ -25,7 +23,7 @@ namespace Janus.Windows.GridEX
 		{
 			this.cht = Rectangle.Empty;
 			JNSBA.a(this, false);
-			if (this.B() != null)
+			if (this.MouseDownElement != null)
 			{
 				this.a(args);
 			}
@@ -61,16 +59,16 @@ namespace Janus.Windows.GridEX
 			{
 				// A header counts as clicked only if the button is released inside the header that
 				// was pressed.
-				if (this.a(this.chy.gqt(), this.chy.bzq).Contains(args.X, args.Y))
+				if (this.a(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
 				{
-					if (this.chy.cad == LayoutItemType.ColumnHeader)
+					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
 					{
-						if (this.chy.bzu.ActAsSelector && this.chy.bzu.UseHeaderSelector)
+						if (this.chy.Column.ActAsSelector && this.chy.Column.UseHeaderSelector)
 						{
 							bool allChecked = false;
-							if (this.chy.a() == null)
+							if (this.chy.Table == null)
 							{
-								allChecked = this.aw().a();
+								allChecked = this.cgg.a().a();
 								if (allChecked)
 								{
 									this.UnCheckAllRecords();
@@ -80,33 +78,33 @@ namespace Janus.Windows.GridEX
 									this.CheckAllRecords();
 								}
 							}
-							else if (this.aj())
+							else if (this.AcceptEdit())
 							{
-								allChecked = this.chy.a().a().d();
+								allChecked = this.chy.Table.a().d();
 								if (allChecked)
 								{
-									this.chy.a().a().grq();
+									this.chy.Table.a().grq();
 								}
 								else
 								{
-									this.chy.a().a().grp();
+									this.chy.Table.a().grp();
 								}
 							}
-							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.bzu));
+							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
 						}
 						else
 						{
-							this.a(this.chy.bzu);
+							this.a(this.chy.Column);
 						}
 					}
-					else if (this.chy.cad == LayoutItemType.GroupByBoxHeader)
+					else if (this.chy.ItemType == LayoutItemType.GroupByBoxHeader)
 					{
-						this.a(this.chy.bzp);
+						this.a(this.chy.Group);
 					}
 				}
 				// The pressed state is cleared and the grid repainted whether or not the release
 				// landed on the header.
-				this.chy.bzn = false;
+				this.chy.IsPressed = false;
 				this.chy = null;
 				this.h(null);
 				base.Invalidate();
@@ -117,7 +115,7 @@ namespace Janus.Windows.GridEX
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
-				if (this.chw.cad == item.cad && this.chw.bzt.GridEXRow == item.bzt.GridEXRow && this.chw.bzu == item.bzu)
+				if (this.chw.ItemType == item.ItemType && this.chw.Owner.bze == item.Owner.bze && this.chw.Column == item.Column)
 				{
 					this.SelectItem(item, MouseButtons.Left, true);
 				}
@@ -138,13 +136,13 @@ namespace Janus.Windows.GridEX
 			base.OnMouseUp(args);
 			// The card selector toggles after MouseUp has been raised, and only the selector's own
 			// area is repainted.
-			if (this.chs != null && this.chs.cad == LayoutItemType.CardSelector)
+			if (this.chs != null && this.chs.ItemType == LayoutItemType.CardSelector)
 			{
-				this.chs.bzn = false;
-				Rectangle selectorBounds = this.a(this.chs.gqt(), this.chs.bzq);
+				this.chs.IsPressed = false;
+				Rectangle selectorBounds = this.a(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
-					this.chs.bzt.GridEXRow.IsChecked = !this.chs.bzt.GridEXRow.IsChecked;
+					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
 				}
 				this.chs = null;
 				base.Invalidate(selectorBounds);
@@ -155,7 +153,7 @@ namespace Janus.Windows.GridEX
 				// A link fires only when press and release hit the same item object.
 				if (linkItem == this.chm)
 				{
-					this.OnLinkClicked(new ColumnActionEventArgs(linkItem.bzu));
+					this.OnLinkClicked(new ColumnActionEventArgs(linkItem.Column));
 				}
 				this.chm = null;
 			}
@@ -243,7 +241,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (y > this.ClientRectangle.Bottom)
 			{
-				if (!this.n(this.cge - 1))
+				if (!this.IsRowVisible_TableView(this.cge - 1))
 				{
 					this.FirstRow = this.cgt + 1;
 				}
@@ -279,7 +277,7 @@ namespace Janus.Windows.GridEX
 				this.a(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
-					this.t(position);
+					this.RecalcRowCount(position);
 				}
 				if (scrolling)
 				{
@@ -310,36 +308,36 @@ namespace Janus.Windows.GridEX
 			JNSCK item = this.f(args.X, args.Y);
 			if (item != null)
 			{
-				Rectangle bounds = this.a(item.gqt(), item.bzq);
+				Rectangle bounds = this.a(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
 				this.chl.d = -1;
 				this.chv = true;
-				if (item.cad == LayoutItemType.ColumnHeader)
+				if (item.ItemType == LayoutItemType.ColumnHeader)
 				{
 					if (this.RightToLeft == RightToLeft.No)
 					{
 						// This is the lowest x the resize line may reach. With the header's right
 						// edge at 300 and a width of 100, the limit is 208, and EndColumnResize
 						// then gives a width of 100 + (208 - 300 + 1) = 9.
-						this.chl.b = bounds.Right - item.bzu.Width + 8;
+						this.chl.b = bounds.Right - item.Column.Width + 8;
 					}
 					else
 					{
-						this.chl.b = bounds.Left + item.bzu.Width - 8;
+						this.chl.b = bounds.Left + item.Column.Width - 8;
 					}
 				}
 				else if (this.RightToLeft == RightToLeft.No)
 				{
-					this.chl.b = bounds.Right - item.cag.Width + 8;
+					this.chl.b = bounds.Right - item.ColumnSet.Width + 8;
 				}
 				else
 				{
-					this.chl.b = bounds.Left + item.cag.Width - 8;
+					this.chl.b = bounds.Left + item.ColumnSet.Width - 8;
 				}
 				return true;
 			}
 			item = this.c(args.X, args.Y);
-			if (item.b())
+			if (item.IsButton)
 			{
 				this.BeginHeaderPress(args, item);
 				return true;
@@ -349,14 +347,14 @@ namespace Janus.Windows.GridEX
 		private void SelectItem(JNSCK item, MouseButtons button, bool force)
 		{
 			// A right click on a row that is already selected leaves the selection unchanged.
-			if (item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && button == MouseButtons.Right)
+			if (item.Owner.bze != null && item.Owner.bze.Selected && button == MouseButtons.Right)
 			{
 				return;
 			}
 			bool ensureVisible = false;
-			if (item.cad == LayoutItemType.None || item.cad == LayoutItemType.CardCell || item.cad == LayoutItemType.FilterRowCell || item.cad == LayoutItemType.GroupTotalCell || item.cad == LayoutItemType.TotalRowCell)
+			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.c(item.bzt.GridEXRow, item.bzu))
+				if (!this.c(item.Owner.bze, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -373,7 +371,7 @@ namespace Janus.Windows.GridEX
 			switch (this.cii)
 			{
 			case SelectionMode.SingleSelection:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -382,14 +380,14 @@ namespace Janus.Windows.GridEX
 				if (this.a(item, true))
 				{
 					this.af();
-					if (item.bzu == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.a(!(item.cad == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.a(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelectionSameTable:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected)
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -401,7 +399,7 @@ namespace Janus.Windows.GridEX
 				{
 					// Shift and Control in same-table mode ignore rows from any table other than
 					// the current one.
-					if (item.a() != this.CurrentTable)
+					if (item.Table != this.CurrentTable)
 					{
 						this.ciu = false;
 						return;
@@ -419,7 +417,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (Control.ModifierKeys == Keys.Control)
 				{
-					if (item.a() != this.CurrentTable)
+					if (item.Table != this.CurrentTable)
 					{
 						this.ciu = false;
 						return;
@@ -427,7 +425,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.bzt.GridEXRow.a().g())
+						if (item.Owner.bze.JNSBF.g())
 						{
 							this.s(this.Row);
 						}
@@ -441,14 +439,14 @@ namespace Janus.Windows.GridEX
 				{
 					this.chj = this.Row;
 					this.af();
-					if (item.bzu == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
 						this.a(true, '\0', this.cpa && !item.c());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelection:
-				if (!item.d() && !force && item.bzt.GridEXRow != null && item.bzt.GridEXRow.Selected && !item.d())
+				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected && !item.d())
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -463,7 +461,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.bzt.GridEXRow.a().g())
+						if (item.Owner.bze.JNSBF.g())
 						{
 							this.s(this.Row);
 						}
@@ -476,7 +474,7 @@ namespace Janus.Windows.GridEX
 					{
 						this.chj = this.Row;
 						this.af();
-						if (item.bzu == this.cit && button == MouseButtons.Left)
+						if (item.Column == this.cit && button == MouseButtons.Left)
 						{
 							this.a(true, '\0', this.cpa && !item.c());
 						}
@@ -506,33 +504,33 @@ namespace Janus.Windows.GridEX
 			bool cancel = false;
 			// Column drags require ckv. Group-box headers are always draggable, and the handler
 			// can cancel any of them.
-			if (this.ckv && item.cad == LayoutItemType.ColumnHeader)
+			if (this.ckv && item.ItemType == LayoutItemType.ColumnHeader)
 			{
-				canDrag = item.bzu.AllowDrag;
+				canDrag = item.Column.AllowDrag;
 				if (canDrag)
 				{
-					ColumnActionCancelEventArgs columnArgs = new ColumnActionCancelEventArgs(item.bzu, false);
+					ColumnActionCancelEventArgs columnArgs = new ColumnActionCancelEventArgs(item.Column, false);
 					this.OnDraggingColumn(columnArgs);
 					cancel = columnArgs.Cancel;
 				}
 			}
-			else if (item.cad == LayoutItemType.ColumnSetHeader)
+			else if (item.ItemType == LayoutItemType.ColumnSetHeader)
 			{
-				canDrag = item.cag.AllowDrag;
+				canDrag = item.ColumnSet.AllowDrag;
 				if (this.ckv)
 				{
 					if (canDrag)
 					{
-						ColumnSetActionCancelEventArgs columnSetArgs = new ColumnSetActionCancelEventArgs(item.cag, false);
+						ColumnSetActionCancelEventArgs columnSetArgs = new ColumnSetActionCancelEventArgs(item.ColumnSet, false);
 						this.OnDraggingColumnSet(columnSetArgs);
 						cancel = columnSetArgs.Cancel;
 					}
 				}
 			}
-			else if (item.cad == LayoutItemType.GroupByBoxHeader)
+			else if (item.ItemType == LayoutItemType.GroupByBoxHeader)
 			{
 				canDrag = true;
-				GroupActionCancelEventArgs groupArgs = new GroupActionCancelEventArgs(item.bzp, false);
+				GroupActionCancelEventArgs groupArgs = new GroupActionCancelEventArgs(item.Group, false);
 				this.OnDraggingGroup(groupArgs);
 				cancel = groupArgs.Cancel;
 			}
@@ -541,7 +539,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			// If aj() fails, the press is dropped before chy is stored.
-			if (!this.aj())
+			if (!this.AcceptEdit())
 			{
 				return;
 			}
@@ -573,7 +571,7 @@ namespace Janus.Windows.GridEX
 			}
 			GridEXFormatStyle style = this.c(this.cgi);
 			int height = this.cgi.gvo(graphics, style);
-			style.gty();
+			style.Release();
 			return height;
 		}
 		internal int GetRowHeight(Graphics graphics)
@@ -598,10 +596,10 @@ namespace Janus.Windows.GridEX
 				{
 					row = this.GetRow(0);
 				}
-				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.bb());
+				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
 				int height = rowLayout.bza;
 				rowLayout.gqr();
-				style.gty();
+				style.Release();
 				return height;
 			}
 			return this.cgi.RowHeight;
@@ -615,7 +613,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.chy != null)
 				{
-					this.chy.bzn = false;
+					this.chy.IsPressed = false;
 					this.chy = null;
 				}
 				this.chx.EraseArrows();
@@ -627,17 +625,17 @@ namespace Janus.Windows.GridEX
 					// its table uses FitSize layout. Column sets are always hidden.
 					if (this.cka != null && this.cka.Visible && this.cka.e())
 					{
-						if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.bzu.c() && this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
-								this.chx.buk.bzu.Visible = false;
+								this.chx.buk.Column.Visible = false;
 								droppedOnFieldChooser = true;
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							this.chx.buk.cag.Visible = false;
+							this.chx.buk.ColumnSet.Visible = false;
 							droppedOnFieldChooser = true;
 						}
 					}
@@ -649,34 +647,34 @@ namespace Janus.Windows.GridEX
 							{
 								if (this.chx.buj.bzc == LayoutRowType.ColumnHeader)
 								{
-									if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.a(), GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Table, GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.chx.buk.a().Groups.Remove(this.chx.buk.bzp);
+											this.chx.buk.Table.Groups.Remove(this.chx.buk.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
-									if (this.chx.buk.cad == LayoutItemType.ColumnSetHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
 									{
 										// A drop slot past the set's current position counts the
 										// set's own slot. Moving position 2 to slot 5 therefore
 										// stores 4.
-										if (this.chx.bui <= this.chx.buk.cag.Position)
+										if (this.chx.bui <= this.chx.buk.ColumnSet.Position)
 										{
-											this.chx.buk.cag.Position = this.chx.bui;
+											this.chx.buk.ColumnSet.Position = this.chx.bui;
 										}
 										else
 										{
-											this.chx.buk.cag.Position = this.chx.bui - 1;
+											this.chx.buk.ColumnSet.Position = this.chx.bui - 1;
 										}
-										this.chx.buk.cag.Visible = true;
+										this.chx.buk.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize && (this.chx.bui != this.chx.buk.bzu.crh || !this.chx.buk.bzu.Visible))
+									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
 									{
-										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.bzu, this.chx.bui);
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
 										this.OnMovingColumn(moveArgs);
 										if (!moveArgs.Cancel)
 										{
@@ -684,49 +682,49 @@ namespace Janus.Windows.GridEX
 											// and one beyond crh is reduced by one. Anything in
 											// between leaves the position unchanged but still
 											// makes the column visible.
-											if (moveArgs.ProposedPosition < this.chx.buk.bzu.Position)
+											if (moveArgs.ProposedPosition < this.chx.buk.Column.Position)
 											{
-												this.chx.buk.bzu.Position = moveArgs.ProposedPosition;
+												this.chx.buk.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.chx.buk.bzu.crh)
+											else if (moveArgs.ProposedPosition > this.chx.buk.Column.Position)
 											{
-												this.chx.buk.bzu.Position = moveArgs.ProposedPosition - 1;
+												this.chx.buk.Column.Position = moveArgs.ProposedPosition - 1;
 											}
-											this.chx.buk.bzu.Visible = true;
-											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.bzu));
+											this.chx.buk.Column.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.Column));
 										}
 									}
 								}
 								else if (this.chx.buj.bzc == LayoutRowType.GroupByBoxHeader)
 								{
-									if (this.chx.buk.cad == LayoutItemType.ColumnHeader)
+									if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 									{
-										GridEXGroup group = new GridEXGroup(this.chx.buk.bzu);
-										if (this.chx.buk.bzu.SortOrder != SortOrder.None)
+										GridEXGroup group = new GridEXGroup(this.chx.buk.Column);
+										if (this.chx.buk.Column.SortOrder != SortOrder.None)
 										{
-											group.SortOrder = this.chx.buk.bzu.SortOrder;
+											group.SortOrder = this.chx.buk.Column.SortOrder;
 										}
 										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.bui);
 										this.OnGroupsChanging(addArgs);
 										if (!addArgs.Cancel)
 										{
-											this.chx.buk.a().Groups.Insert(addArgs.ProposedPosition, group);
+											this.chx.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
-									else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+									else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
 										// A group dragged within its own table is moved. A group
 										// dragged into another table is removed and re-added, and
 										// each step raises its own GroupsChanging that can be
 										// cancelled separately.
-										if (this.chx.buk.a() == this.chx.buj.byy)
+										if (this.chx.buk.Table == this.chx.buj.byy)
 										{
-											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
 											this.OnGroupsChanging(moveGroupArgs);
 											if (!moveGroupArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.bzp);
+												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
 											}
 										}
@@ -734,12 +732,12 @@ namespace Janus.Windows.GridEX
 										{
 											// The new group is built before the removal so it
 											// keeps the old group's column and sort order.
-											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.bzu, this.chx.buk.bzp.SortOrder);
-											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.a().czc, GroupChangeAction.Remove, -1);
+											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.Column, this.chx.buk.Group.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.a().czc, GroupChangeAction.Remove, -1);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+												this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
 											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.buj.byy, GroupChangeAction.Add, this.chx.bui);
@@ -753,59 +751,59 @@ namespace Janus.Windows.GridEX
 									}
 								}
 							}
-							else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+							else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 							{
-								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 								this.OnGroupsChanging(removeArgs);
 								if (!removeArgs.Cancel)
 								{
-									this.chx.buk.bzu.Visible = true;
-									this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+									this.chx.buk.Column.Visible = true;
+									this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
 								}
 							}
-							else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 							{
-								this.chx.buk.bzu.Visible = false;
+								this.chx.buk.Column.Visible = false;
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 						{
-							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 							this.OnGroupsChanging(removeOutsideArgs);
 							if (!removeOutsideArgs.Cancel)
 							{
-								if (!this.chx.buk.bzu.c())
+								if (!this.chx.buk.Column.c())
 								{
-									this.chx.buk.bzu.Visible = true;
+									this.chx.buk.Column.Visible = true;
 								}
-								this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+								this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
 							}
 						}
-						else if (this.chx.buk.cad == LayoutItemType.ColumnHeader && this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 						{
-							this.chx.buk.bzu.Visible = false;
+							this.chx.buk.Column.Visible = false;
 						}
 					}
 				}
-				else if (this.chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+				else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 				{
-					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.bzp, this.chx.buk.bzp.Table, GroupChangeAction.Remove, -1);
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
 					this.OnGroupsChanging(cancelRemoveArgs);
 					if (!cancelRemoveArgs.Cancel)
 					{
-						if (!this.chx.buk.bzu.c())
+						if (!this.chx.buk.Column.c())
 						{
-							this.chx.buk.bzu.Visible = true;
+							this.chx.buk.Column.Visible = true;
 						}
-						this.chx.buk.bzp.a().Remove(this.chx.buk.bzp);
+						this.chx.buk.Group.a().Remove(this.chx.buk.Group);
 						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
 					}
 				}
-				else if (this.chx.buk.bzu.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				else if (this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 				{
-					this.chx.buk.bzu.Visible = false;
+					this.chx.buk.Column.Visible = false;
 				}
 				if (this.chx != null)
 				{
@@ -919,7 +917,7 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			Point start;
 			Rectangle clientBounds;
 			Point end;
@@ -957,7 +955,7 @@ namespace Janus.Windows.GridEX
 			{
 				x = this.chl.b;
 			}
-			Rectangle headerBounds = this.a(this.chu.gqt(), this.chu.bzq);
+			Rectangle headerBounds = this.a(this.chu.Bounds, this.chu.ExtendsOverColumns);
 			if (this.chl.d != -1)
 			{
 				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
@@ -968,20 +966,20 @@ namespace Janus.Windows.GridEX
 			}
 			if (!cancel)
 			{
-				if (this.chu.cad == LayoutItemType.ColumnHeader)
+				if (this.chu.ItemType == LayoutItemType.ColumnHeader)
 				{
 					int columnWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
 						// Example: width 100, header right edge 300, release at x = 350 gives 100
 						// + 51 = 151.
-						columnWidth = this.chu.bzu.Width + (x - headerBounds.Right + 1);
+						columnWidth = this.chu.Column.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnWidth = this.chu.bzu.csn + (headerBounds.Left - x + 1);
+						columnWidth = this.chu.Column.Width + (headerBounds.Left - x + 1);
 					}
-					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.bzu, columnWidth, false);
+					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.Column, columnWidth, false);
 					this.OnSizingColumn(columnArgs);
 					if (!columnArgs.Cancel)
 					{
@@ -989,38 +987,38 @@ namespace Janus.Windows.GridEX
 						// rather than directly to the column.
 						if (this.ckb)
 						{
-							if (this.chu.bzu.Table.CellLayoutMode == TableCellLayoutMode.FitSize)
+							if (this.chu.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
 							{
-								GridEXTable table = this.chu.bzu.Table;
-								table.a(this.chu.bzu, columnArgs.ProposedWidth);
+								GridEXTable table = this.chu.Column.Table;
+								table.a(this.chu.Column, columnArgs.ProposedWidth);
 							}
 							else
 							{
-								this.chu.bzu.Width = columnArgs.ProposedWidth;
+								this.chu.Column.Width = columnArgs.ProposedWidth;
 							}
 						}
 						else
 						{
-							this.chu.bzu.Width = columnArgs.ProposedWidth;
+							this.chu.Column.Width = columnArgs.ProposedWidth;
 						}
 					}
 				}
-				else if (this.chu.cad == LayoutItemType.ColumnSetHeader)
+				else if (this.chu.ItemType == LayoutItemType.ColumnSetHeader)
 				{
 					int columnSetWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
-						columnSetWidth = this.chu.cag.Width + (x - headerBounds.Right + 1);
+						columnSetWidth = this.chu.ColumnSet.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnSetWidth = this.chu.cag.Width + (headerBounds.Left - x + 1);
+						columnSetWidth = this.chu.ColumnSet.Width + (headerBounds.Left - x + 1);
 					}
-					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.cag, columnSetWidth, false);
+					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.ColumnSet, columnSetWidth, false);
 					this.OnSizingColumnSet(columnSetArgs);
 					if (!columnSetArgs.Cancel)
 					{
-						this.chu.cag.Width = columnSetArgs.ProposedWidth;
+						this.chu.ColumnSet.Width = columnSetArgs.ProposedWidth;
 					}
 				}
 				this.ao();

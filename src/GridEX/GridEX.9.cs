@@ -19,7 +19,7 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 while (!cgv) {
-                    t();
+                    RecalcRowCount();
                 }
                 if (!IsRowVisible_TableView(rowIndex)) {
                     if (rowIndex < cgt) {
@@ -37,13 +37,13 @@ namespace Janus.Windows.GridEX
                     foreach (JNSCH headerSpace in cgw){
                         if (headerSpace.a() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
-                                if (cell.cad == LayoutItemType.CardCell && cell.bzu == column) {
-                                    Rectangle cellBounds = a(cell.gqt(), cell.bzq);
+                                if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
+                                    Rectangle cellBounds = a(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
                                     if (!(System.Drawing.Rectangle.Intersect(ClientRectangle, cellBounds) != cellBounds)){
                                         break;
                                     }
-                                    cellBounds = cell.gqt();
+                                    cellBounds = cell.Bounds;
                                     //cell is above the upper border
                                     if (cellBounds.Top - u() < 0){
                                         e(cellBounds.Top - 4);
@@ -118,7 +118,7 @@ namespace Janus.Windows.GridEX
                 if (cka != null) {
                     cka.b();
                 }
-                aj();
+                AcceptEdit();
                 cir = null;
                 if (ciq == null) {
                     return;
@@ -126,36 +126,36 @@ namespace Janus.Windows.GridEX
                 aq();
                 foreach (GridEXRow row in ciq) {
                     if (row.Table == table) {
-                        row.dbi = true;
+                        row.IsDirty = true;
                     }
                 }
                 ciq.d();
                 if (cis != null) {
-                    JNSBF currentData = cis.a();
+                    JNSBF currentData = cis.JNSBF;
                     d((GridEXRow)null);
                     d(g(currentData));
                 }
-                o();
+                InvalidateRecords();
                 g();
             }
             internal void refreshTable(GridEXTable table) {
                 if (cka != null) {
                     cka.b();
                 }
-                aj();
-                o();
+                AcceptEdit();
+                InvalidateRecords();
             }
             internal void refreshData() {
                 if (cgg.a() != null) {
-                    cgg.a().gsc();
+                    cgg.a().MakeList();
                 }
                 else if (DesignMode) {
-                    n();
+                    BindInternal();
                 }
                 if (cgi != null && awr != null) {
                     awr.a(cgi.i());
                 }
-                o();
+                InvalidateRecords();
             }
 		#endregion
 		#region Private
@@ -192,7 +192,7 @@ namespace Janus.Windows.GridEX
                             return  0;
                         }
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         #region check if rowIndex is already visible
                         {
@@ -234,12 +234,12 @@ namespace Janus.Windows.GridEX
                         while (rowLister.e() != null) {
                             GridEXRow row = g(rowLister.e());
                             a(row, false);
-                            row.dbi = false;
-                            GridEXFormatStyle rowStyle = g(row.a().bwc);
-                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.a().bwc);
+                            row.IsDirty = false;
+                            GridEXFormatStyle rowStyle = g(row.JNSBF.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = a(cgi, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = a(paintGraphics, false, row, emptyRowFormatting, rowStyle, cellsInheritBaseStyle);
-                            cellsInheritBaseStyle.gty();
-                            rowStyle.gty();
+                            cellsInheritBaseStyle.Release();
+                            rowStyle.Release();
                             #region new header space placement
                             if (xy.Y == cjk) { // first on the current column
                                 currentHeaderSpace.byr = xy; // relative to client
@@ -312,7 +312,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 headerHeight += currentTable.a(paintGraphics);
                                             }
-                                            tableEmptyRowFormatting.gty();
+                                            tableEmptyRowFormatting.Release();
 
                                             maxHeightForRowOnEachTable += headerHeight;
                                             tableTotalHeight += headerHeight;
@@ -323,7 +323,7 @@ namespace Janus.Windows.GridEX
                                         GridEXRow rowMore = g(lister.e());
 
                                         a(rowMore, false);
-                                        rowMore.dbi = false;
+                                        rowMore.IsDirty = false;
 
                                         RowType type = rowMore.RowType;
                                         GridEXFormatStyle formatting;
@@ -333,30 +333,30 @@ namespace Janus.Windows.GridEX
                                             case RowType.GroupHeader:
                                                 formatting = g(currentTable);
                                                 rowBounds = currentTable.e(paintGraphics, rowMore, lastRow,
-                                                    formatting, bb());
-                                                formatting.gty();
+                                                    formatting, FrozenColumnsDrawingArea);
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.NewRecord:
                                                 if (currentTable.NewRowPosition == NewRowPosition.TopRow) {
                                                     formatting = i(currentTable);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                        lastRow, formatting, bb());
+                                                        lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = a(currentTable, lister.e().bwc);
+                                                    formatting = a(currentTable, lister.e().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                        lastRow, formatting, ClientRectangle.Width, bb());
+                                                        lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.GroupFooter:
                                                 formatting = h(currentTable);
                                                 rowBounds = currentTable.d(paintGraphics,
-                                                    rowMore, lastRow, formatting, bb());
+                                                    rowMore, lastRow, formatting, FrozenColumnsDrawingArea);
 
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             case RowType.TotalRow:
@@ -364,21 +364,21 @@ namespace Janus.Windows.GridEX
                                                 if (currentTable.IsRootTable)
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
-                                                        formatting, bb());
+                                                        formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else
                                                 {
                                                     rowBounds = currentTable.b(paintGraphics, rowMore, lastRow,
-                                                        formatting, bb());
+                                                        formatting, FrozenColumnsDrawingArea);
                                                 }
-                                                formatting.gty();
+                                                formatting.Release();
                                                 break;
 
                                             default:
-                                                formatting = a(currentTable, lister.e().bwc);
+                                                formatting = a(currentTable, lister.e().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
-                                                    lastRow, formatting, ClientRectangle.Width, bb());
-                                                formatting.gty();
+                                                    lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
+                                                formatting.Release();
                                                 break;
                                         }
                                         rowBounds.bze = rowMore;
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
                             return  true;
                         }
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         if (rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
                             return  true;
@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
                     }
                     private bool IsRowVisible_TableView(int rowIndex) {
                         while (!cgv) {
-                            t();
+                            RecalcRowCount();
                         }
                         if (cgw != null && rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
                             return true;
@@ -447,7 +447,7 @@ namespace Janus.Windows.GridEX
                     civ.a(cgi);
                 }
                 g();
-                o();
+                InvalidateRecords();
             }
             #region · Selection ·
             internal GridEXSelectedItem addItemToSelection(int position) {
@@ -501,7 +501,7 @@ namespace Janus.Windows.GridEX
             }
             public void ExpandRecords() {
                 cgg.a().c((GridEXTable)null);
-                o();
+                InvalidateRecords();
             }
 
             public void ExpandRecords(GridEXTable table) {
@@ -509,12 +509,12 @@ namespace Janus.Windows.GridEX
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
                 cgg.a().c(table);
-                o();
+                InvalidateRecords();
             }
 
             public void CollapseRecords() {
                 cgg.a().d((GridEXTable)null);
-                o();
+                InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
             {
@@ -523,7 +523,7 @@ namespace Janus.Windows.GridEX
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
                 cgg.a().d(table);
-                o();
+                InvalidateRecords();
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
-                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (JNSCJ tempLine in cgy) {
-                            if (tempLine.bze != null && tempLine.bze.a() == row) {
+                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
                 if (line == null) {
                     return;
                 }
-                Rectangle rectangle = a(line.gqt(), line.bzq);
+                Rectangle rectangle = a(line.Bounds, line.ExtendsOverColumns);
                 rectangle.Inflate(1, 1);
                 Invalidate(rectangle);
             }
@@ -737,9 +737,9 @@ namespace Janus.Windows.GridEX
                     if (cgr == View.TableView) {
                         if (cgy != null) {
                             foreach (JNSCJ line in cgy) {
-                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
-                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                        if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
                                     }
@@ -749,9 +749,9 @@ namespace Janus.Windows.GridEX
 
                         if (cgx != null) {
                             foreach (JNSCJ line in cgx) {
-                                if (line.GridEXRow != null && line.GridEXRow.a() == row.a()) {
+                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
-                                        if (cell.bzu == column && cell.cad == LayoutItemType.Cell) {
+                                        if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
                                     }
@@ -765,7 +765,7 @@ namespace Janus.Windows.GridEX
                             foreach (JNSCH headerSpace in cgw) {
                                 if (headerSpace.bys == row) {
                                     foreach (JNSCK header in headerSpace.byk) {
-                                        if (header.bzu == column && header.cad == LayoutItemType.CardCell) {
+                                        if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
                                         }
                                     }
@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX
                         foreach (JNSCJ line in cgy) {
                             if (line.bze == row) {
                                 foreach (JNSCK cell in line.byx) {
-                                    if (cell.bzu == column && cell.cad == LayoutItemType.FilterRowCell) {
+                                    if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {
                                         return cell;
                                     }
                                 }
@@ -796,54 +796,54 @@ namespace Janus.Windows.GridEX
                 }
 
                 private GridEXFormatStyle calcEditCellStyle(JNSCK editCell) {
-                    GridEXRow row = editCell.bzt.GridEXRow;
+                    GridEXRow row = editCell.Owner.bze;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
-                    if (editCell.a().NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
-                        inheritableRowCellBaseStyle = i(editCell.a());
+                    if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
+                        inheritableRowCellBaseStyle = i(editCell.Table);
                     }
                     else {
-                        inheritableRowCellBaseStyle = a(editCell.a(), row.a().bwc);
+                        inheritableRowCellBaseStyle = a(editCell.Table, row.JNSBF.ListIndex);
                     }
-                    GridEXFormatStyle style = inheritableRowCellBaseStyle.a(row.RowStyle);
-                    GridEXFormatStyle style2 = style.a(row.a());
+                    GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
+                    GridEXFormatStyle style2 = style.Combine(row.JNSBF);
 
-                    GridEXFormatStyle style3 = style2.a(editCell.bzu.CellStyle);
-                    GridEXFormatStyle style4 = style3.a(row.Cells[editCell.bzu.cqv].a());
-                    GridEXFormatStyle style5 = style4.a(row.Cells[editCell.bzu.cqv].FormatStyle);
+                    GridEXFormatStyle style3 = style2.Combine(editCell.Column.CellStyle);
+                    GridEXFormatStyle style4 = style3.Combine(row.Cells[editCell.Column.Index].a());
+                    GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (b(editCell.bzt.GridEXRow)) {
-                        style6 = style5.a(clr);
+                    if (b(editCell.Owner.bze)) {
+                        style6 = style5.Combine(clr);
                     }
                     else {
                         style6 = style5;
                     }
                     GridEXFormatStyle style7;
                     if (ContainsFocus) {
-                        style7 = style6.a(clt);
+                        style7 = style6.Combine(clt);
                     }
                     else {
                         style7 = style6;
                     }
 
                     if (inheritableRowCellBaseStyle != style) {
-                        inheritableRowCellBaseStyle.gty();
+                        inheritableRowCellBaseStyle.Release();
                     }
                     if (style2 != style) {
-                        style2.gty();
+                        style2.Release();
                     }
                     if (style3 != style2) {
-                        style3.gty();
+                        style3.Release();
                     }
                     if (style4 != style3) {
-                        style4.gty();
+                        style4.Release();
                     }
                     if (style5 != style4) {
-                        style5.gty();
+                        style5.Release();
                     }
                     if (style6 != style7) {
-                        style6.gty();
+                        style6.Release();
                     }
 
                     return style7;
@@ -870,16 +870,16 @@ namespace Janus.Windows.GridEX
             // Make sure that this is a record row or an editable filter row.
             private bool canStartEditing2(JNSCK cell) {
                 if (cell != null) {
-                    if (cell.bzt == null || cell.bzt.GridEXRow == null) {
+                    if (cell.Owner == null || cell.Owner.bze == null) {
                         return false;
                     }
-                    if (cell.bzu.ColumnType == ColumnType.Link || cell.bzu.ButtonStyle == ButtonStyle.ButtonCell) {
+                    if (cell.Column.ColumnType == ColumnType.Link || cell.Column.ButtonStyle == ButtonStyle.ButtonCell) {
                         return false;
                     }
-                    if (cell.bzt.GridEXRow.RowType == RowType.NewRecord) {
-                        return cell.bzu.EditType != EditType.NoEdit && cell.a().i();
+                    if (cell.Owner.bze.RowType == RowType.NewRecord) {
+                        return cell.Column.EditType != EditType.NoEdit && cell.Table.i();
                     }
-                    return cell.bzu.EditType != EditType.NoEdit && cell.a().j();
+                    return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
                 }
                 return false;
             }
@@ -892,7 +892,7 @@ namespace Janus.Windows.GridEX
                 EnsureVisible(); // bring it into view
                 if (!cgv) {
                     try {
-                        t();
+                        RecalcRowCount();
                     }
                     catch { }
                 }
@@ -900,14 +900,14 @@ namespace Janus.Windows.GridEX
                 JNSCK editCell = calcEditCell(cis, cit);
 
                 if (canStartEditing2(editCell)) {
-                    cjh = editCell.bzt.GridEXRow.Cells[editCell.bzu].DataChanged;
+                    cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
                     activateCurrentCell();
                     bool cancel = false;
-                    object val = editCell.Data;
-                    if (editCell.bzu.EditTarget == EditTarget.Text &&
-                        (editCell.bzu.HasValueList == false || editCell.bzu.ValueList.ReplaceValues == false) &&
-                         (editCell.bzu.DropDown == null || editCell.bzu.DropDown.ReplaceValues == false) &&
-                         (editCell.bzu.EditType != EditType.CheckBox))
+                    object val = editCell.Value;
+                    if (editCell.Column.EditTarget == EditTarget.Text &&
+                        (editCell.Column.HasValueList == false || editCell.Column.ValueList.ReplaceValues == false) &&
+                         (editCell.Column.DropDown == null || editCell.Column.DropDown.ReplaceValues == false) &&
+                         (editCell.Column.EditType != EditType.CheckBox))
                         val = editCell.Text;
                     if(cit != null)
                     {
@@ -920,7 +920,7 @@ namespace Janus.Windows.GridEX
                         J();
                         cja.n();
                         ciy = cja;
-                        ciy.RightToLeft = editCell.bzu.RightToLeft;
+                        ciy.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
                             ciy.a(EditorsControlStyle);
@@ -930,20 +930,20 @@ namespace Janus.Windows.GridEX
                             Controls.Add((Control)ciy);
                         }
                         h(false);
-                        if (editCell.bzu.EditType == EditType.Custom) {
+                        if (editCell.Column.EditType == EditType.Custom) {
                             beginCustomEditEvent(editCell, val, keyChar);                            
                         }
                         else {
                             GridEXFormatStyle style2 = calcEditCellStyle(editCell);
-                            Image img = editCell.a(O());
+                            Image img = editCell.GetIcon(O());
                             if (img == null) {
-                                int imgIndex = editCell.gqu();
+                                int imgIndex = editCell.GetImageIndex();
                                 if (imgIndex >= 0 && O() != null && imgIndex < O().Images.Count) {
                                     img = O().Images[imgIndex];
                                 }
                             }
-                            ciy.a(this, editCell.bzu, style2, val, img, displayImmediately, (Control)null);
-                            ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
+                            ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         ak();
 
@@ -957,12 +957,12 @@ namespace Janus.Windows.GridEX
                 }
                 else {
                     editCell = calcEditFilterCell(cis, cit);
-                    if (editCell != null && editCell.bzu.FilterEditType != FilterEditType.NoEdit) {
-                        if (editCell.bzu.FilterEditType != FilterEditType.SameAsEditType ||
-                            editCell.bzu.EditType != EditType.NoEdit) {
+                    if (editCell != null && editCell.Column.FilterEditType != FilterEditType.NoEdit) {
+                        if (editCell.Column.FilterEditType != FilterEditType.SameAsEditType ||
+                            editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
                             if (ciy != null) {
-                                ciy.b(editCell.b(editCell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                                ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
@@ -979,12 +979,12 @@ namespace Janus.Windows.GridEX
             private void activateCurrentCell() {
                 if (this.UpdateMode == UpdateMode.CellUpdate && cis != null) {
                     if (cis.RowType == RowType.Record) {
-                        if (cis.dbw == false) {
+                        if (cis.IsEditing == false) {
                             cis.BeginEdit();
                         }
                     }
                     else if (cis.RowType == RowType.NewRecord) {
-                        cis.g();
+                        cis.BeginNewRecordEdit();
                         invalidateRow(cis);
                     }
                 }
@@ -992,14 +992,14 @@ namespace Janus.Windows.GridEX
             private void beginCustomEditEvent(JNSCK cell, object initialValue, char keyChar) {
                 GridEXFormatStyle style2 = calcEditCellStyle(cell);
                 if (style2.Font == null) {
-                    style2.Font = (Font)style2.gtw(Font).Clone();
+                    style2.Font = (Font)style2.GetFont(Font).Clone();
                 }
-                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style2, initialValue, keyChar);
+                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.a(this, cell.bzu, style2, initialValue, cell.a(O()), false, e.EditControl);
+                ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
             private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
-                if (cell.bzu.ActAsSelector) {
+                if (cell.Column.ActAsSelector) {
                     return;
                 }
                 ciy = cja;
@@ -1009,24 +1009,24 @@ namespace Janus.Windows.GridEX
                     ciy.a(axc);
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = b((GridEXTable)null);
-                GridEXFormatStyle style2 = style.a(cell.bzu.CellStyle);
-                object val = cell.Data;
-                if (cell.bzu.EditTarget == EditTarget.Text) {
+                GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
+                object val = cell.Value;
+                if (cell.Column.EditTarget == EditTarget.Text) {
                     val = cell.Text;
                 }
-                if (cell.bzu.FilterEditType == FilterEditType.SameAsEditType && cell.bzu.EditType == EditType.Custom) {
+                if (cell.Column.FilterEditType == FilterEditType.SameAsEditType && cell.Column.EditType == EditType.Custom) {
                     GridEXFormatStyle style3 = calcEditCellStyle(cell);
                     if (style3.Font == null) {
-                        style3.Font = (Font)style3.gtw(Font).Clone();
+                        style3.Font = (Font)style3.GetFont(Font).Clone();
                     }
-                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.bzu, style3, val, keyChar);
+                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.a(this, cell.bzu, style3, val, cjz, false, e.EditControl);
+                    ciy.a(this, cell.Column, style3, val, cjz, false, e.EditControl);
                 }
                 else {
-                    ciy.a(this, cell.bzu, style2, val, cjz, displayImmediately, (Control)null);
+                    ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
-                ciy.b(cell.b(cell.bzv, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 ak();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
@@ -1049,7 +1049,7 @@ namespace Janus.Windows.GridEX
                         OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
                     }
                     else {
-                        aj();
+                        AcceptEdit();
                         @as();
                         startEditing(false, '\0', false);
                     }

@@ -211,7 +211,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 // Refreshes currentValue from the text before comparing, so the change test runs
                 // against what is displayed.
                 this.currentValue = this.Value;
-                if (JNSBA.a(value, this.currentValue, null, true) != 0) {
+                if (JNSBA.CompareValues(value, this.currentValue, null, true) != 0) {
                     this.currentValue = value;
                     this.RefreshText();
                     // Setting a value from code counts as unmodified. OnLostFocus restores the
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX.EditControls {
                     base.Text = ((System.IFormattable)this.currentValue).ToString(format, this.GetNumberFormat());
                 }
                 catch {
-                    base.Text = JNSBA.a(this.currentValue);
+                    base.Text = JNSBA.ToStringOrEmpty(this.currentValue);
                 }
             }
             else {
@@ -503,6 +503,16 @@ namespace Janus.Windows.GridEX.EditControls {
         }
 
         [SpecialName]
+        internal void SetReadOnly (bool p) {
+            base.ReadOnly = p;
+        }
+
+        [SpecialName]
+        internal void SetAutoSelect (bool p) {
+            this.autoSelect = p;
+        }
+
+        [SpecialName]
         internal bool GetUserFlag () {
             return this.userFlag;
         }
@@ -532,7 +542,7 @@ namespace Janus.Windows.GridEX.EditControls {
         /// </summary>
         protected override void OnGotFocus (EventArgs e) {
             base.OnGotFocus(e);
-            if (MouseButtons != MouseButtons.None) {
+            if (this.autoSelect && MouseButtons != MouseButtons.None) {
                 this.selectOnMouseDown = true;
             }
             if (!this.IsInsideHost()) {
@@ -545,22 +555,24 @@ namespace Janus.Windows.GridEX.EditControls {
                         base.Text = "";
                     }
                     else {
-                        base.Text = JNSBA.a(this.Value);
+                        base.Text = JNSBA.ToStringOrEmpty(this.Value);
                     }
                     this.showingRawValue = false;
                 }
-                this.SelectAll();
+                if (this.autoSelect) {
+                    this.SelectAll();
+                }
             }
         }
 
         [SpecialName]
         private bool IsInsideHost () {
-            Control ctrl = JNSBA.b(this);
+            Control ctrl = JNSBA.GetParent(this);
             while (ctrl != null) {
-                if (ctrl is JNSAE) {
+                if (ctrl is EditControlHost) {
                     return true;
                 }
-                ctrl = JNSBA.b(ctrl);
+                ctrl = JNSBA.GetParent(ctrl);
             }
             return false;
         }
@@ -643,7 +655,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 if (!this.formatting) {
                     try {
                         object temp = this.ParseValue(Text);
-                        if (Janus.Windows.GridEX.Internal.JNSBA.a(temp, this.currentValue, null, true) != 0) {
+                        if (Janus.Windows.GridEX.Internal.JNSBA.CompareValues(temp, this.currentValue, null, true) != 0) {
                             this.OnValueChanged(EventArgs.Empty);
                         }
                     }
@@ -1177,6 +1189,7 @@ namespace Janus.Windows.GridEX.EditControls {
         private bool userFlag = false;
         private bool decimalKeyPressed = false;
         private bool selectOnMouseDown = false;
+        private bool autoSelect = true;
         private bool showingRawValue;
         internal bool validateOnLostFocus = true;
         private string lastValidText = "";
