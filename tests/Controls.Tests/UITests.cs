@@ -15,7 +15,7 @@ namespace Controls.Tests
     {
         private class Bar : UIProgressBar
         {
-            public Bitmap Paint()
+            public new Bitmap Paint()
             {
                 Bitmap bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -28,7 +28,7 @@ namespace Controls.Tests
 
         private class Radio : UIRadioButton
         {
-            public void Click(int x, int y)
+            public new void Click(int x, int y)
             {
                 OnMouseEnter(EventArgs.Empty);
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
@@ -46,7 +46,7 @@ namespace Controls.Tests
                 return ProcessDialogKey(key);
             }
 
-            public Bitmap Paint()
+            public new Bitmap Paint()
             {
                 Bitmap bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -194,19 +194,19 @@ namespace Controls.Tests
 
         private class Picker : UIColorPicker
         {
-            public void Move(Point p)
+            public new void Move(Point p)
             {
                 OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
             }
 
-            public void Click(Point p)
+            public new void Click(Point p)
             {
                 OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             }
 
-            public Bitmap Paint()
+            public new Bitmap Paint()
             {
                 Bitmap bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -274,13 +274,13 @@ namespace Controls.Tests
 
         private class Tabs : UITab
         {
-            public void Click(UITabPage page)
+            public new void Click(UITabPage page)
             {
                 Rectangle bounds = RectangleToClient(AccessibilityObject.GetChild(page.Index).Bounds);
                 Click(new Point(bounds.Right - 8, bounds.Y + bounds.Height / 2));
             }
 
-            public void Click(Point p)
+            public new void Click(Point p)
             {
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             }
@@ -298,7 +298,7 @@ namespace Controls.Tests
             {
             }
 
-            public Bitmap Paint()
+            public new Bitmap Paint()
             {
                 Bitmap bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
