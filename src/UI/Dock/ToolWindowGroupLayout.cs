@@ -247,7 +247,7 @@ namespace Janus.Windows.UI.Dock
 			    command.Checked = InheritableBoolean.True;
 				}
 
-				command.IsEnabled = p.Enabled;
+				command.Enabled = p.Enabled ? InheritableBoolean.True : InheritableBoolean.False;
 
 				uIContextMenu.Commands.Add(command);
 			}

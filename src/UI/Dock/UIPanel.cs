@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Dock
 				return false;
 			}
 			UIPanelGroup group = this.ParentGroup;
-			if (group != null && this.fjb == null && group.ah() != null && group.ah().IsTab)
+			if (group != null && this.fjb == null && group.ah() != null && group.ah().IsTab && !group.ah().TreatChildPanelTextAsButton())
 			{
 				return false;
 			}

@@ -1147,9 +1147,12 @@ namespace Janus.Windows.UI.Dock
 			return this.autoHideButtonVisible && this.D() && this.dockState == PanelDockState.Docked && (this.v() || this.ParentGroup != null && this.ParentGroup.v() && !(this is UIPanelGroup));
 		}
 
+		/// <summary>
+		/// A tool-window group shows the panel menu button in its panels' captions.
+		/// </summary>
 		internal bool ShowSelectorButton()
 		{
-			return false;
+			return this.D() && this.ParentGroup != null && this.ParentGroup.ah() != null && this.ParentGroup.ah().TreatChildPanelTextAsButton();
 		}
 
 		internal CaptionDoubleClickAction k()

@@ -96,6 +96,8 @@ namespace Janus.Windows.UI.Dock
 				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Horizontal);
 			case PanelGroupStyle.VerticalTiles:
 				return new TileGroupLayout(this, TileGroupLayout.TileOrientation.Vertical);
+			case PanelGroupStyle.ToolWindow:
+				return new ToolWindowGroupLayout(this);
 			}
 			return new TabbedDocumentGroupLayout(this);
 		}
@@ -174,7 +176,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal override bool D()
 		{
-			return this.CaptionVisible && this.layout != null && this.layout.IsTab;
+			return this.CaptionVisible && this.layout != null && this.layout.IsTab && !this.layout.TreatChildPanelTextAsButton();
 		}
 
 		internal override bool HasOwnCaption()
