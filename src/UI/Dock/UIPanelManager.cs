@@ -4439,8 +4439,8 @@ namespace Janus.Windows.UI.Dock
 		protected override void Dispose(bool disposing)
 		{
 			base.Events.Dispose();
-			this.containerControl = null;
 			this.DetachContainer();
+			this.containerControl = null;
 			base.Dispose(disposing);
 		}
 

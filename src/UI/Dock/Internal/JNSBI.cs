@@ -238,7 +238,7 @@ namespace Janus.Windows.UI.Dock.Internal
 			}
 			set
 			{
-				isGroup							= true;
+				isGroup							= value;
 			}
 		}
 		internal PanelDockStyle DockStyle
