@@ -235,13 +235,21 @@ namespace Janus.Windows.UI.Dock
 				format.LineAlignment = StringAlignment.Center;
 				format.Trimming = StringTrimming.EllipsisCharacter;
 				format.FormatFlags = StringFormatFlags.NoWrap;
-				if (vertical)
-				{
-					format.FormatFlags |= StringFormatFlags.DirectionVertical;
-				}
 				using (Brush brush = new SolidBrush(color))
 				{
-					g.DrawString(text, font, brush, rect, format);
+					if (vertical)
+					{
+						// Vertical text reads top to bottom: the text is drawn turned by 90 degrees.
+						System.Drawing.Drawing2D.GraphicsState saved = g.Save();
+						g.TranslateTransform(rect.Right, rect.Top);
+						g.RotateTransform(90f);
+						g.DrawString(text, font, brush, new RectangleF(0, 0, rect.Height, rect.Width), format);
+						g.Restore(saved);
+					}
+					else
+					{
+						g.DrawString(text, font, brush, rect, format);
+					}
 				}
 			}
 		}
@@ -299,6 +307,14 @@ namespace Janus.Windows.UI.Dock
 			{
 				this.FillStyle(g, buttonBounds, captionFormatStyle, Color.Empty);
 				a(g, buttonBounds, this.ffz.a(PanelColors.Border));
+			}
+			if (buttonType == PanelButtonType.CaptionButton)
+			{
+				// The panel menu button: the caption text, then the arrow image at its right end.
+				Rectangle textRect = Rectangle.FromLTRB(buttonBounds.Left + 2, buttonBounds.Top - 2, buttonBounds.Right - 18, buttonBounds.Bottom + 2);
+				DrawText(g, panel.CaptionText, font, ForeColorOf(captionFormatStyle, this.ffz.a(PanelColors.CaptionText)), textRect, false);
+				DrawImage(g, buttonImage, Rectangle.FromLTRB(buttonBounds.Right - 16, buttonBounds.Top, buttonBounds.Right, buttonBounds.Bottom));
+				return;
 			}
 			DrawImage(g, buttonImage, buttonBounds);
 		}

@@ -42,7 +42,12 @@ namespace Janus.Windows.UI.Dock.Internal
 			CaptionButton[] order = new CaptionButton[] { this.closeButton, this.autoHideButton, this.selectorButton };
 			foreach (CaptionButton button in order)
 			{
-				if (button != null)
+				if (button == this.selectorButton && button != null)
+				{
+					// The panel menu button holds the caption text, so it takes the rest of the caption.
+					button.bounds = Rectangle.FromLTRB(this.bounds.X + 2, y, x, y + ButtonSize);
+				}
+				else if (button != null)
 				{
 					x -= ButtonSize;
 					button.bounds = new Rectangle(x, y, ButtonSize, ButtonSize);
