@@ -1871,6 +1871,7 @@ namespace Janus.Windows.UI.Dock
 			this.Id = (Guid)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u0013>"), typeof(Guid), this.id);
 			this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, "Text", typeof(string), this.Text);
 			this.dockStyle = (PanelDockStyle)JanusLayoutReader.GetPropertyValue(reader, "DockStyle", typeof(PanelDockStyle), PanelDockStyle.Left);
+			this.b((PanelDockState)JanusLayoutReader.GetPropertyValue(reader, "DockState", typeof(PanelDockState), PanelDockState.Docked));
 			this.autoHide = (bool)JanusLayoutReader.GetPropertyValue(reader, "AutoHide", typeof(bool), false);
 			this.closed = (bool)JanusLayoutReader.GetPropertyValue(reader, "Closed", typeof(bool), false);
 			this.floatingLocation = (Point)JanusLayoutReader.GetPropertyValue(reader, "FloatingLocation", typeof(Point), new Point(-1, -1));
@@ -1891,6 +1892,10 @@ namespace Janus.Windows.UI.Dock
 			if (this.dockStyle != PanelDockStyle.Left)
 			{
 				writer.AddValue("DockStyle", this.dockStyle);
+			}
+			if (this.dockState != PanelDockState.Docked)
+			{
+				writer.AddValue("DockState", this.dockState);
 			}
 			if (this.autoHide)
 			{
