@@ -352,16 +352,28 @@ namespace Controls.Tests
                 UIPanelManager manager = NewManager(form);
                 UIPanel left = NewPanel<UIPanel>("Left", PanelDockStyle.Left);
                 UIPanel right = NewPanel<UIPanel>("Right", PanelDockStyle.Right);
+                UIPanel tile = NewPanel<UIPanel>("Tile", PanelDockStyle.Right);
+                UIPanel floating = NewPanel<UIPanel>("Floating", PanelDockStyle.Left);
+                UIPanelGroup group = new UIPanelGroup { GroupStyle = PanelGroupStyle.HorizontalTiles, DockStyle = PanelDockStyle.Right };
+                group.Panels.Add(right);
+                group.Panels.Add(tile);
                 manager.Panels.Add(left);
-                manager.Panels.Add(right);
+                manager.Panels.Add(group);
+                manager.Panels.Add(floating);
                 form.Show();
                 Pump();
                 left.Width = 150;
+                floating.UndockPanel();
+                right.Closed = true;
+                Pump();
                 MemoryStream stream = new MemoryStream();
                 manager.SaveLayoutFile(stream);
 
                 left.DockStyle = PanelDockStyle.Bottom;
-                right.Closed = true;
+                right.Closed = false;
+                floating.DockPanel();
+                group.Panels.Remove(tile);
+                manager.Panels.Add(tile);
                 Assert.Equal(DockStyle.Bottom, left.Dock);
                 Pump();
                 stream.Position = 0;
@@ -371,8 +383,11 @@ namespace Controls.Tests
                 Assert.Equal(PanelDockStyle.Left, left.DockStyle);
                 Assert.Equal(DockStyle.Left, left.Dock);
                 Assert.Equal(150, left.Width);
-                Assert.False(right.Closed);
-                Assert.Same(form, right.Parent);
+                Assert.True(right.Closed);
+                Assert.Same(group, tile.ParentGroup);
+                Assert.Same(form, group.Parent);
+                Assert.Equal(PanelDockState.Floating, floating.DockState);
+                Assert.Same(floating.FloatingWindow, floating.Parent);
 
                 UIPanelLayout layout = manager.GetLayout();
                 layout.Key = "Saved";
