@@ -223,6 +223,19 @@ namespace Janus.Windows.UI.Dock
 			this.dockState = state;
 			this.fla.Visible = state == PanelDockState.Docked;
 			this.flb.Visible = state == PanelDockState.Floating;
+			UIPanelGroup group = this as UIPanelGroup;
+			if (group != null && changed)
+			{
+				// The children follow the group: their nodes of the new state hang under the group's.
+				foreach (UIPanelBase child in group.Panels)
+				{
+					child.b(state);
+					if (!this.flc && !child.flc && child.an().Parent != this.an())
+					{
+						child.an().Parent = this.an();
+					}
+				}
+			}
 			if (changed && this.PanelManager != null && !this.flc)
 			{
 				this.PanelManager.j(this);
@@ -294,6 +307,15 @@ namespace Janus.Windows.UI.Dock
 				this.b(state);
 				group.Panels.Add(this);
 			}
+		}
+
+		/// <summary>
+		/// Takes the side of the panel whose place this one takes.
+		/// </summary>
+		internal void TakePlaceOf(UIPanelBase panel)
+		{
+			this.dockStyle = panel.dockStyle;
+			this.an().DockStyle = panel.dockStyle;
 		}
 
 		/// <summary>

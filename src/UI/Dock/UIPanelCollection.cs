@@ -208,6 +208,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			index = this.items.IndexOf(oldPanel);
 			this.items[index] = newPanel;
+			newPanel.TakePlaceOf(oldPanel);
 			oldPanel.b((JNSBP)null);
 			newPanel.b(this.owner);
 			this.owner.OnPanelAdded(newPanel);
