@@ -242,6 +242,21 @@ namespace Controls.Tests
                 Assert.Equal(form.ClientSize.Width, panel.Right);
                 Assert.Null(panel.FloatingWindow);
                 Assert.EndsWith("drop DockedReposition Right;", log);
+
+                // Dropped on the middle of another panel, the two form a tab group in its place.
+                UIPanel other = NewPanel<UIPanel>("Other", PanelDockStyle.Left);
+                manager.Panels.Add(other);
+                Pump();
+                log = "";
+                Point onOther = panel.PointToClient(other.PointToScreen(new Point(other.Width / 2, other.Height / 2)));
+                panel.Drag(new Point(50, 8), onOther);
+                Pump();
+                Assert.NotNull(panel.ParentGroup);
+                Assert.Same(panel.ParentGroup, other.ParentGroup);
+                Assert.Equal(PanelGroupStyle.Tab, panel.ParentGroup.GroupStyle);
+                Assert.Equal(PanelDockStyle.Left, panel.ParentGroup.DockStyle);
+                Assert.Same(panel, panel.ParentGroup.SelectedPanel);
+                Assert.EndsWith("drop CreateGroup Left;", log);
             }
         }
 

@@ -1757,6 +1757,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			PanelDropInfo dropInfo = new PanelDropInfo();
 			dropInfo.dockState = this.dockState;
+			dropInfo.dockStyle = this.DockStyle;
 			dropInfo.targetPanel = this;
 			dropInfo.dropInGroup = true;
 			int third = bounds.Height / 3;
