@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Text;
+using Janus.Windows.Common.Layouts;
 
 namespace Janus.Windows.UI.Dock
 {
@@ -10,7 +11,7 @@ namespace Janus.Windows.UI.Dock
 	/// replaced ones round-trip through BuiltInTextsData.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class BuiltInTextList
+	public class BuiltInTextList : IJanusXmlLayoutsSupport
 	{
 		private UIPanelManager manager;
 
@@ -113,6 +114,32 @@ namespace Janus.Windows.UI.Dock
 				{
 				}
 			}
+		}
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.a((string)JanusLayoutReader.GetPropertyValue(reader, "Data", typeof(string), string.Empty));
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			writer.AddValue("Data", this.b());
 		}
 	}
 }
