@@ -223,6 +223,19 @@ namespace Janus.Windows.UI.Dock
 			this.dockState = state;
 			this.fla.Visible = state == PanelDockState.Docked;
 			this.flb.Visible = state == PanelDockState.Floating;
+			UIPanelGroup group = this as UIPanelGroup;
+			if (group != null && changed)
+			{
+				// The children follow the group: their nodes of the new state hang under the group's.
+				foreach (UIPanelBase child in group.Panels)
+				{
+					child.b(state);
+					if (!this.flc && !child.flc && child.an().Parent != this.an())
+					{
+						child.an().Parent = this.an();
+					}
+				}
+			}
 			if (changed && this.PanelManager != null && !this.flc)
 			{
 				this.PanelManager.j(this);
@@ -294,6 +307,15 @@ namespace Janus.Windows.UI.Dock
 				this.b(state);
 				group.Panels.Add(this);
 			}
+		}
+
+		/// <summary>
+		/// Takes the side of the panel whose place this one takes.
+		/// </summary>
+		internal void TakePlaceOf(UIPanelBase panel)
+		{
+			this.dockStyle = panel.dockStyle;
+			this.an().DockStyle = panel.dockStyle;
 		}
 
 		/// <summary>
@@ -1147,9 +1169,12 @@ namespace Janus.Windows.UI.Dock
 			return this.autoHideButtonVisible && this.D() && this.dockState == PanelDockState.Docked && (this.v() || this.ParentGroup != null && this.ParentGroup.v() && !(this is UIPanelGroup));
 		}
 
+		/// <summary>
+		/// A tool-window group shows the panel menu button in its panels' captions.
+		/// </summary>
 		internal bool ShowSelectorButton()
 		{
-			return false;
+			return this.D() && this.ParentGroup != null && this.ParentGroup.ah() != null && this.ParentGroup.ah().TreatChildPanelTextAsButton();
 		}
 
 		internal CaptionDoubleClickAction k()
@@ -1732,6 +1757,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			PanelDropInfo dropInfo = new PanelDropInfo();
 			dropInfo.dockState = this.dockState;
+			dropInfo.dockStyle = this.DockStyle;
 			dropInfo.targetPanel = this;
 			dropInfo.dropInGroup = true;
 			int third = bounds.Height / 3;
@@ -1868,6 +1894,7 @@ namespace Janus.Windows.UI.Dock
 			this.Id = (Guid)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u0013>"), typeof(Guid), this.id);
 			this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, "Text", typeof(string), this.Text);
 			this.dockStyle = (PanelDockStyle)JanusLayoutReader.GetPropertyValue(reader, "DockStyle", typeof(PanelDockStyle), PanelDockStyle.Left);
+			this.b((PanelDockState)JanusLayoutReader.GetPropertyValue(reader, "DockState", typeof(PanelDockState), PanelDockState.Docked));
 			this.autoHide = (bool)JanusLayoutReader.GetPropertyValue(reader, "AutoHide", typeof(bool), false);
 			this.closed = (bool)JanusLayoutReader.GetPropertyValue(reader, "Closed", typeof(bool), false);
 			this.floatingLocation = (Point)JanusLayoutReader.GetPropertyValue(reader, "FloatingLocation", typeof(Point), new Point(-1, -1));
@@ -1888,6 +1915,10 @@ namespace Janus.Windows.UI.Dock
 			if (this.dockStyle != PanelDockStyle.Left)
 			{
 				writer.AddValue("DockStyle", this.dockStyle);
+			}
+			if (this.dockState != PanelDockState.Docked)
+			{
+				writer.AddValue("DockState", this.dockState);
 			}
 			if (this.autoHide)
 			{

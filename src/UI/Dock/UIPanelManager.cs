@@ -4447,8 +4447,8 @@ namespace Janus.Windows.UI.Dock
 		protected override void Dispose(bool disposing)
 		{
 			base.Events.Dispose();
-			this.containerControl = null;
 			this.DetachContainer();
+			this.containerControl = null;
 			base.Dispose(disposing);
 		}
 
