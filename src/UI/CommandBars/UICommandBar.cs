@@ -437,9 +437,7 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			UICommandCollection restored = commands.RevertMerge();
 			commands.DetachAndReset();
-			commands.owner = this;
-			foreach (UICommand command in restored)
-				commands.AddWithoutRankUpdate(command);
+			commands = restored;
 			RecalcBounds();
 		}
 

@@ -41,6 +41,9 @@ namespace Janus.Windows.UI.CommandBars
 		private Control containerControl;
 		private UIRebar[] rebars;
 		private Hashtable contextMenuOfComponent = new Hashtable();
+		// The managers of the open forms, so an MDI parent finds the manager of its active child.
+		private static readonly ArrayList managers = new ArrayList();
+		private UICommandManager mergedChild;
 		private ImageList imageList;
 		private ImageList imageListHot;
 		private ImageList largeImageList;
@@ -110,6 +113,8 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void InitializeMembers()
 		{
+			lock (managers)
+				managers.Add(new WeakReference(this));
 			commands = new UICommandCollection(this);
 			commandBars = new UICommandBarCollection(this);
 			contextMenus = new UIContextMenuCollection(this);
@@ -195,6 +200,8 @@ namespace Janus.Windows.UI.CommandBars
 				if (containerControl != null)
 				{
 					containerControl.KeyDown -= new KeyEventHandler(OnContainerKeyDown);
+					if (containerControl is Form)
+						((Form)containerControl).MdiChildActivate -= new EventHandler(OnMdiChildActivate);
 					if (rebars != null)
 					{
 						foreach (UIRebar rebar in rebars)
@@ -212,6 +219,8 @@ namespace Janus.Windows.UI.CommandBars
 					if (form != null && !DesignMode)
 						form.KeyPreview = true;
 					containerControl.KeyDown += new KeyEventHandler(OnContainerKeyDown);
+					if (form != null)
+						form.MdiChildActivate += new EventHandler(OnMdiChildActivate);
 					if (!initializing)
 						ArrangeCommandBars();
 				}
@@ -577,6 +586,62 @@ namespace Janus.Windows.UI.CommandBars
 			UIContextMenu menu = GetContextMenu((Component)sender);
 			if (menu != null)
 				menu.Show((Control)sender, new Point(e.X, e.Y));
+		}
+
+		#endregion
+
+		#region MDI
+
+		private static UICommandManager FindManager(Form form)
+		{
+			lock (managers)
+			{
+				for (int i = managers.Count - 1; i >= 0; i--)
+				{
+					UICommandManager manager = (UICommandManager)((WeakReference)managers[i]).Target;
+					if (manager == null)
+						managers.RemoveAt(i);
+					else if (manager.GetParentForm() == form)
+						return manager;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// An MDI child was activated: the command bars of the previous child leave the parent's bars and those
+		/// of the new child merge into them.
+		/// </summary>
+		private void OnMdiChildActivate(object sender, EventArgs e)
+		{
+			Form parent = (Form)sender;
+			Form child = parent.ActiveMdiChild;
+			UICommandManager childManager = child == null || child.IsDisposed || child.Disposing ? null : FindManager(child);
+			if (childManager == mergedChild)
+				return;
+			foreach (UICommandBar bar in commandBars)
+				bar.IsMdiContainer = true;
+			if (mergedChild != null)
+			{
+				commandBars.UnmergeCommandBars(mergedChild, true);
+				mergedChild = null;
+			}
+			if (childManager != null && childManager != this)
+			{
+				mergedChild = childManager;
+				child.FormClosed += new FormClosedEventHandler(OnMergedChildClosed);
+				commandBars.MergeCommandBars(childManager);
+			}
+		}
+
+		private void OnMergedChildClosed(object sender, FormClosedEventArgs e)
+		{
+			((Form)sender).FormClosed -= new FormClosedEventHandler(OnMergedChildClosed);
+			if (mergedChild != null && mergedChild.GetParentForm() == sender)
+			{
+				commandBars.UnmergeCommandBars(mergedChild, true);
+				mergedChild = null;
+			}
 		}
 
 		#endregion
