@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.UI.CommandBars;
 using Xunit;
@@ -21,6 +22,34 @@ namespace Controls.Tests
         private class TestForm : Form
         {
             public void Key(Keys keys) { OnKeyDown(new KeyEventArgs(keys)); }
+        }
+
+        // Posts a real window message to the thread's queue, as the keyboard or mouse would (Mono's XplatUI
+        // stands for user32 PostMessage here); the menu loop of an open popup takes it from there.
+        private static void Post(Control target, int msg, int wParam)
+        {
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            foreach (MethodInfo method in xplat.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            {
+                if (method.Name == "PostMessage" && method.GetParameters().Length == 4)
+                {
+                    Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, IntPtr.Zero });
+                    return;
+                }
+            }
+        }
+
+        private const int KeyDown = 256, LeftButtonDown = 513, LeftButtonUp = 514, RightButtonDown = 516, RightButtonUp = 517;
+        private const int Up = 38, Right = 39, Down = 40, Enter = 13, Escape = 27;
+
+        // Runs an action once after a delay, while a menu loop waits for input.
+        private static void After(int milliseconds, Action action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = milliseconds;
+            timer.Tick += delegate { timer.Stop(); timer.Dispose(); action(); };
+            timer.Start();
         }
 
         private static UICommandManager Manager(Form form, params string[] keys)
@@ -147,6 +176,16 @@ namespace Controls.Tests
                 second.Up(3, 5 + second.Height + 4);
                 Assert.Equal(1, second.RowIndex);
                 Assert.True(second.Top >= first.Bottom);
+
+                // Dragged out of the rebar it floats in a window of its own, and docks again.
+                second.Down(3, 5);
+                second.MoveTo(3, 200);
+                Assert.Equal(BarsDockStyle.Floating, second.DockStyle);
+                Assert.NotSame(form, second.FindForm());
+                Assert.True(second.FindForm().Visible);
+                second.DockStyle = BarsDockStyle.Top;
+                Assert.IsType<UIRebar>(second.Parent);
+                Assert.Same(form, second.FindForm());
             }
         }
 
@@ -171,6 +210,116 @@ namespace Controls.Tests
                 Assert.Equal(0, first.RowIndex);
                 Assert.True(second.Top >= first.Bottom);
             }
+        }
+
+        [Fact]
+        public void MenusDropDownFromTheMenuBarCloseOnEscapeOrAClickElsewhereAndFollowTheKeyboard()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "File", "New", "Open", "Recent", "One", "Two");
+                manager.Commands["Recent"].Commands.AddRange(new[] { new UICommand("One"), new UICommand("Two") });
+                manager.Commands["File"].Commands.AddRange(new[] { new UICommand("New"), new UICommand("Open"), new UICommand("Recent") });
+                TestBar menu = Bar(manager, "Menu", 0, "File");
+                menu.CommandBarType = CommandBarType.Menu;
+                Label elsewhere = new Label();
+                elsewhere.Dock = DockStyle.Fill;
+                form.Controls.Add(elsewhere);
+                elsewhere.BringToFront();
+                form.Show();
+                string log = "";
+                manager.CommandClick += (s, e) => log += e.Command.Key + ";";
+                manager.Commands["File"].Popup += (s, e) => log += "open;";
+                manager.Commands["File"].CloseUp += (s, e) => log += "closed;";
+                Point file = ButtonOf(menu, "File");
+
+                // Each Down below returns when its menu has closed.
+                After(300, () => Post(form, KeyDown, Escape));
+                menu.Down(file.X, file.Y);
+                After(300, () => { Post(elsewhere, LeftButtonDown, 1); Post(elsewhere, LeftButtonUp, 0); });
+                menu.Down(file.X, file.Y);
+                Assert.Equal("open;closed;open;closed;", log);
+
+                // Down, Down, Enter clicks the second item; Up from the top selects the last one, whose submenu
+                // Right opens with its first item selected.
+                log = "";
+                After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                menu.Down(file.X, file.Y);
+                After(300, () => { Post(form, KeyDown, Up); Post(form, KeyDown, Right); });
+                After(700, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                menu.Down(file.X, file.Y);
+                Assert.Equal("open;closed;Open;open;closed;Two;", log);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuOfAControlOpensOnRightClickAndRaisesTheClickOfItsCommands()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "Cut", "Copy");
+                Label target = new Label();
+                target.Dock = DockStyle.Fill;
+                form.Controls.Add(target);
+                UIContextMenu menu = new UIContextMenu(manager, "Context");
+                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
+                manager.SetContextMenu(target, menu);
+                form.Show();
+                string log = "";
+                menu.CommandClick += (s, e) => log += "menu " + e.Command.Key + ";";
+                manager.CommandClick += (s, e) => log += "manager " + e.Command.Key + ";";
+                menu.Popup += (s, e) => log += "popup;";
+
+                After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
+                After(500, () => { log += menu.IsVisible ? "open;" : "shut;"; Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                DateTime end = DateTime.Now.AddSeconds(2);
+                while (DateTime.Now < end && !log.Contains("manager"))
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.Equal("popup;open;menu Copy;manager Copy;", log);
+                Assert.False(menu.IsVisible);
+                Assert.Same(target, menu.SourceControl);
+            }
+        }
+
+        [Fact]
+        public void ActiveMdiChildMergesItsBarsIntoTheParentsUntilItCloses()
+        {
+            using (Form parent = new Form())
+            {
+                parent.IsMdiContainer = true;
+                UICommandManager parentManager = Manager(parent, "File");
+                TestBar parentMenu = Bar(parentManager, "Menu", 0, "File");
+                parent.Show();
+                Form child = new Form();
+                child.MdiParent = parent;
+                UICommandManager childManager = Notices.Dismissing(() => new UICommandManager());
+                childManager.Commands.Add(new UICommand("Edit", "Edit"));
+                childManager.ContainerControl = child;
+                Bar(childManager, "Menu", 0, "Edit");
+                string clicks = "";
+                childManager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+
+                child.Show();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File", "Edit" }, KeysOf(parentMenu));
+                parentMenu.ClickAt(ButtonOf(parentMenu, "Edit").X, ButtonOf(parentMenu, "Edit").Y);
+                Assert.Equal("Edit;", clicks);
+
+                child.Close();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File" }, KeysOf(parentMenu));
+            }
+        }
+
+        private static string[] KeysOf(UICommandBar bar)
+        {
+            string[] keys = new string[bar.Commands.Count];
+            for (int i = 0; i < keys.Length; i++)
+                keys[i] = bar.Commands[i].Key;
+            return keys;
         }
     }
 }

@@ -772,7 +772,27 @@ namespace Janus.Windows.UI.CommandBars
 			UIRebar rebar = DockPanel;
 			if (rebar == null)
 				return;
-			Point inRebar = rebar.PointToClient(PointToScreen(new Point(e.X, e.Y)));
+			Point screen = PointToScreen(new Point(e.X, e.Y));
+			Point inRebar = rebar.PointToClient(screen);
+			Rectangle zone = rebar.ClientRectangle;
+			zone.Inflate(rowHeight, rowHeight);
+			if (!zone.Contains(inRebar))
+			{
+				// Dragged out of the rebar: the bar floats and its window follows the mouse.
+				dragging = false;
+				Capture = false;
+				FloatingLocation = new Point(screen.X - dragStart.X, screen.Y - dragStart.Y);
+				edi = true;
+				DockStyle = BarsDockStyle.Floating;
+				if (floatingForm != null)
+				{
+					floatingForm.ems = new JNSU(this, ResizeMode.Floating, screen, dragStart);
+					floatingForm.emr = ResizeMode.Floating;
+					floatingForm.emt = screen;
+					floatingForm.Capture = true;
+				}
+				return;
+			}
 			int row = rebar.GetRowIndexAt(inRebar);
 			if (row != rowIndex)
 			{
@@ -1145,11 +1165,9 @@ namespace Janus.Windows.UI.CommandBars
 				childMenu = value;
 				if (old != null)
 				{
-					UICommand command = selectedCommand;
+					// The popup raises CloseUp of its command as it goes.
 					selectedCommand = null;
 					old.Dispose();
-					if (command != null)
-						command.OnCloseUp();
 				}
 				Invalidate();
 			}
