@@ -528,6 +528,7 @@ namespace Janus.Windows.UI.CommandBars
 			ColorScheme cs = new ColorScheme();
 			cs.SetStyle(style);
 			settings.StateStyles.FormatStyle.BackColor = cs.MenuCheckBackgroundLight;
+			settings.StateStyles.FormatStyle.ForeColor = SystemColors.MenuText;
 			settings.ImageAreaFormatStyle.BackColor = cs.MenuImageBackground;
 			settings.ImageAreaFormatStyle.BackColorGradient = cs.MenuImageBackgroundGradient;
 			settings.InfrequentItemsFormatStyle.BackColor = cs.MenuInfrequentBackground;

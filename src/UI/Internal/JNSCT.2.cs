@@ -147,7 +147,9 @@ namespace Janus.Windows.UI.Internal
 				format.FormatFlags |= StringFormatFlags.NoWrap | StringFormatFlags.MeasureTrailingSpaces;
 				format.LineAlignment = StringAlignment.Center;
 				format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
-				using (Graphics graphics = CreateGraphics())
+				// Measured without a window: the popup's window is made once it is placed and visible.
+				using (Bitmap measure = new Bitmap(1, 1))
+				using (Graphics graphics = Graphics.FromImage(measure))
 				{
 					a(graphics, format);
 				}
@@ -159,6 +161,7 @@ namespace Janus.Windows.UI.Internal
 				((UIContextMenu)fub).OnPopupInternal();
 			fsp = true;
 			Visible = true;
+			CreateControl();
 			BringToFront();
 			try
 			{

@@ -841,6 +841,8 @@ namespace Janus.Windows.UI.Internal
 				cp.Parent = IntPtr.Zero;
 				cp.Style = unchecked((int) WindowStyle.WS_POPUP); // Remove any other bits from the Window Style.
 				cp.Style |= (int)( WindowStyle.WS_CLIPSIBLINGS | WindowStyle.WS_CLIPCHILDREN);
+				// Under Mono a popup window only shows when it is visible as it is made.
+				if (Visible) cp.Style |= (int) WindowStyle.WS_VISIBLE;
 				cp.ExStyle += (int) WindowExStyle.WS_EX_TOOLWINDOW;
 				cp.ExStyle += (int) WindowExStyle.WS_EX_TOPMOST;
 				// The popup window is never activated.

@@ -6,6 +6,7 @@ namespace Janus.Windows.UI.Internal
     internal enum WindowStyle : uint
     {
         WS_POPUP = 0x80000000,
+        WS_VISIBLE = 0x10000000,
         WS_CLIPSIBLINGS = 0x04000000,
         WS_CLIPCHILDREN = 0x02000000
     }
