@@ -58,7 +58,7 @@ namespace Janus.Windows.UI.CommandBars
                         if ((com.GetDockLocation().X <= m.GetDockLocation().X))
                         {
                             if ((com.GetDockLocation().X >= m.GetDockLocation().X) && (com.Location.X >= m.Location.X))
-                                if ((com.Location.X != m.Location.X) || (com.GetOrder() <= m.GetOrder()))
+                                if ((com.Location.X != m.Location.X) || (com.GetOrder() >= m.GetOrder()))
                                     continue;
 
                             result += com.GetFullSize();
@@ -130,7 +130,7 @@ namespace Janus.Windows.UI.CommandBars
                     {
                         bool before = com.GetDockLocation().Y <= m.GetDockLocation().Y;
                         if (before && com.GetDockLocation().Y >= m.GetDockLocation().Y && com.Location.Y >= m.Location.Y)
-                            before = com.Location.X == m.Location.X && com.GetOrder() < m.GetOrder();
+                            before = com.Location.Y == m.Location.Y && com.GetOrder() < m.GetOrder();
 
                         if (before)
                         {

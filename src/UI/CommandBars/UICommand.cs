@@ -1004,21 +1004,21 @@ namespace Janus.Windows.UI.CommandBars
 
 		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
 		{
-			key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
-			name = (string)JanusLayoutReader.GetPropertyValue(reader, "Name", typeof(string), "");
+			key = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u0011?#"), typeof(string), "");
+			name = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u0014;7?"), typeof(string), "");
 			text = (string)JanusLayoutReader.GetPropertyValue(reader, "Text", typeof(string), null);
 			commandType = (CommandType)JanusLayoutReader.GetPropertyValue(reader, "CommandType", typeof(CommandType), CommandType.Command);
 			isChecked = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Checked", typeof(InheritableBoolean), InheritableBoolean.Default);
 			enabled = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Enabled", typeof(InheritableBoolean), InheritableBoolean.Default);
 			eaq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(InheritableBoolean), InheritableBoolean.Default);
-			reader.DeserializeObject("Commands", commands);
+			reader.DeserializeObject(bm.a("\u0019577;4>)"), commands);
 		}
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
-			writer.AddValue("Key", key);
+			writer.AddValue(bm.a("\u0011?#"), key);
 			if (name.Length > 0)
-				writer.AddValue("Name", name);
+				writer.AddValue(bm.a("\u0014;7?"), name);
 			if (text != null)
 				writer.AddValue("Text", text);
 			if (commandType != CommandType.Command)
@@ -1030,7 +1030,7 @@ namespace Janus.Windows.UI.CommandBars
 			if (eaq != InheritableBoolean.Default)
 				writer.AddValue("Visible", eaq);
 			if (commands.Count > 0)
-				writer.AddValue("Commands", commands);
+				writer.AddValue(bm.a("\u0019577;4>)"), commands);
 		}
 
 		#endregion

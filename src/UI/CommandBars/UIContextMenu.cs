@@ -92,7 +92,7 @@ namespace Janus.Windows.UI.CommandBars
 					{
 						PropertyValue commandPropertyValue = commandValue;
 						JanusLayoutReader commandReader = commandPropertyValue.GetLayoutReader();
-						string commandKey = (string)JanusLayoutReader.GetPropertyValue(commandReader, EncodedStrings.Decode("\u0014;7?"), typeof(string), "");
+						string commandKey = (string)JanusLayoutReader.GetPropertyValue(commandReader, EncodedStrings.Decode("\u0011?#"), typeof(string), "");
 						UICommand command = this.commands.FindByKey(commandKey);
 						if (command == null)
 							command = new UICommand(commandPropertyValue.Name);

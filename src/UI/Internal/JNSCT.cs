@@ -3114,7 +3114,7 @@ namespace Janus.Windows.UI.Internal
 								if (rightBrush != null)
 								{
 									area.X = area.Right;
-									area.Width = fsn.Right - area.Width;
+									area.Width = fsn.Right - area.X;
 									graphics.FillRectangle(rightBrush, area);
 									rightBrush.Dispose();
 									rightBrush = null;
