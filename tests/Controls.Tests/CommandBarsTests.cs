@@ -118,6 +118,26 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ButtonsThatDoNotFitTheRowShowInThePopupOfTheBarsChevron()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two", "Three", "Four");
+                form.ClientSize = new Size(100, 200);
+                TestBar bar = Bar(manager, "Tools", 0, "One", "Two", "Three", "Four");
+                form.Show();
+                string clicks = "";
+                manager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                Assert.True(bar.Right <= form.ClientSize.Width + 2);
+
+                // The chevron at the end of the bar opens the hidden buttons; Down, Enter clicks the first of them.
+                After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                bar.Down(bar.Width - 5, bar.Height / 2);
+                Assert.Equal("Three;", clicks);
+            }
+        }
+
+        [Fact]
         public void ClickingAButtonRaisesCommandClickOfCommandAndManagerUnlessDisabled()
         {
             using (TestForm form = new TestForm())

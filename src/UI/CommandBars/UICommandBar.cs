@@ -17,6 +17,9 @@ namespace Janus.Windows.UI.CommandBars
 		private const int GripWidth = 8;
 		private const int SeparatorWidth = 6;
 		private const int ItemPadding = 6;
+		private const int ChevronWidth = 12;
+		// The command of the chevron button (it has no subcommands: its popup shows the hidden buttons).
+		private UICommand overflowCommand;
 
 		private string key = "";
 		private CommandBarType commandBarType = CommandBarType.ToolBar;
@@ -557,10 +560,14 @@ namespace Janus.Windows.UI.CommandBars
 				Height = rowHeight;
 			if (!IsStretched())
 			{
+				int size = fullSize;
+				int rowLength = subRow == null ? 0 : (subRow.Horizontal ? subRow.RowBounds.Width : subRow.RowBounds.Height);
+				if (rowLength > 0 && size > rowLength)
+					size = Math.Max(minSize, rowLength);
 				if (IsVertical)
-					Height = fullSize;
+					Height = size;
 				else
-					Width = fullSize;
+					Width = size;
 			}
 			else if (subRow != null)
 			{
@@ -576,6 +583,24 @@ namespace Janus.Windows.UI.CommandBars
 		private void LayoutItems()
 		{
 			efe = null;
+			int length = IsVertical ? Height : Width;
+			bool overflows = false;
+			foreach (JNSCL item in items)
+			{
+				if ((IsVertical ? item.Bounds.Bottom : item.Bounds.Right) > length)
+					overflows = true;
+			}
+			// A bar too short for its buttons ends in a chevron that shows the rest in a popup.
+			CustomizeItem = null;
+			if (overflows)
+			{
+				length -= ChevronWidth;
+				if (overflowCommand == null)
+					overflowCommand = new UICommand();
+				CustomizeItem = new JNSCL(overflowCommand, "");
+				CustomizeItem.CommandBar = this;
+				CustomizeItem.Bounds = IsVertical ? new Rectangle(1, length, Width - 2, ChevronWidth) : new Rectangle(length, 1, ChevronWidth, Height - 2);
+			}
 			foreach (JNSCL item in items)
 			{
 				Rectangle bounds = item.Bounds;
@@ -584,7 +609,7 @@ namespace Janus.Windows.UI.CommandBars
 				else
 					bounds.Height = Height - 2;
 				item.Bounds = bounds;
-				item.Visible = IsVertical ? bounds.Bottom <= Height : bounds.Right <= Width;
+				item.Visible = IsVertical ? bounds.Bottom <= length : bounds.Right <= length;
 				if (!item.Visible)
 				{
 					if (efe == null)
@@ -618,6 +643,21 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (item.Visible)
 					PaintItem(graphics, item);
+			}
+			if (CustomizeItem != null)
+			{
+				Rectangle bounds = CustomizeItem.Bounds;
+				if (childMenu != null && selectedCommand == overflowCommand)
+					ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.SunkenOuter);
+				else if (CustomizeItem == hotItem)
+					ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.RaisedInner);
+				int cx = bounds.Left + bounds.Width / 2 - 3;
+				int cy = bounds.Top + bounds.Height / 2 - 3;
+				for (int i = 0; i < 3; i++)
+				{
+					graphics.DrawLine(SystemPens.ControlText, cx + i, cy + i, cx + i + 1, cy + i);
+					graphics.DrawLine(SystemPens.ControlText, cx + i, cy + 6 - i, cx + i + 1, cy + 6 - i);
+				}
 			}
 		}
 
@@ -677,6 +717,8 @@ namespace Janus.Windows.UI.CommandBars
 				if (item.Visible && item.Bounds.Contains(x, y) && item.Command.CommandType != CommandType.Separator)
 					return item;
 			}
+			if (CustomizeItem != null && CustomizeItem.Bounds.Contains(x, y))
+				return CustomizeItem;
 			return null;
 		}
 
@@ -733,7 +775,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 			if (!item.Enabled)
 				return;
-			if (item.Command.IsParent)
+			if (item.Command.IsParent || item == CustomizeItem)
 			{
 				if (childMenu != null && selectedCommand == item.Command)
 					ChildMenu = null;
