@@ -18,7 +18,8 @@ namespace Janus.Windows.UI.CommandBars
 	[LicenseProvider(typeof(UIBarsLicenseProvider))]
 	[ToolboxItem(true)]
 	[DefaultEvent("CommandClick")]
-	public class UICommandManager : Component, ISupportInitialize, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
+	[ProvideProperty("ContextMenu", typeof(Component))]
+	public class UICommandManager : Component, ISupportInitialize, IExtenderProvider, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
 	{
 		private static readonly object LicenseContextKey = new object();
 		private static readonly object CommandClickEvent = new object();
@@ -121,6 +122,26 @@ namespace Janus.Windows.UI.CommandBars
 			categories = new UICommandCategoryCollection();
 			layouts = new UICommandBarsLayoutCollection(this);
 			builtInTexts = new BuiltInTextList();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				foreach (UICommandBar bar in commandBars)
+					bar.SetFloating(false);
+				ContainerControl = null;
+				lock (managers)
+				{
+					for (int i = managers.Count - 1; i >= 0; i--)
+					{
+						object target = ((WeakReference)managers[i]).Target;
+						if (target == null || target == this)
+							managers.RemoveAt(i);
+					}
+				}
+			}
+			base.Dispose(disposing);
 		}
 
 		#region Collections
@@ -553,8 +574,17 @@ namespace Janus.Windows.UI.CommandBars
 		#region Context menus of controls
 
 		/// <summary>
+		/// The controls of the form get a ContextMenu property from the manager (bars and rebars excepted).
+		/// </summary>
+		bool IExtenderProvider.CanExtend(object extendee)
+		{
+			return extendee is Control && !(extendee is UICommandBar) && !(extendee is UIRebar) && !(extendee is Form);
+		}
+
+		/// <summary>
 		/// Gets the context menu assigned to a control with SetContextMenu.
 		/// </summary>
+		[DefaultValue(null)]
 		public UIContextMenu GetContextMenu(Component component)
 		{
 			return (UIContextMenu)contextMenuOfComponent[component];

@@ -40,6 +40,8 @@ namespace Janus.Windows.UI.Internal
 			fss = Size.Empty;
 			fsh = Screen.PrimaryScreen.WorkingArea.Height;
 			a();
+			// A popup is closed (disposed) by its owner; the finalizer must not tear down a window of a closed display.
+			GC.SuppressFinalize(this);
 		}
 
 		/// <summary>
