@@ -18,7 +18,8 @@ namespace Janus.Windows.UI.CommandBars
 	[LicenseProvider(typeof(UIBarsLicenseProvider))]
 	[ToolboxItem(true)]
 	[DefaultEvent("CommandClick")]
-	public class UICommandManager : Component, ISupportInitialize, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
+	[ProvideProperty("ContextMenu", typeof(Component))]
+	public class UICommandManager : Component, ISupportInitialize, IExtenderProvider, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
 	{
 		private static readonly object LicenseContextKey = new object();
 		private static readonly object CommandClickEvent = new object();
@@ -41,6 +42,9 @@ namespace Janus.Windows.UI.CommandBars
 		private Control containerControl;
 		private UIRebar[] rebars;
 		private Hashtable contextMenuOfComponent = new Hashtable();
+		// The managers of the open forms, so an MDI parent finds the manager of its active child.
+		private static readonly ArrayList managers = new ArrayList();
+		private UICommandManager mergedChild;
 		private ImageList imageList;
 		private ImageList imageListHot;
 		private ImageList largeImageList;
@@ -110,12 +114,34 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void InitializeMembers()
 		{
+			lock (managers)
+				managers.Add(new WeakReference(this));
 			commands = new UICommandCollection(this);
 			commandBars = new UICommandBarCollection(this);
 			contextMenus = new UIContextMenuCollection(this);
 			categories = new UICommandCategoryCollection();
 			layouts = new UICommandBarsLayoutCollection(this);
 			builtInTexts = new BuiltInTextList();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				foreach (UICommandBar bar in commandBars)
+					bar.SetFloating(false);
+				ContainerControl = null;
+				lock (managers)
+				{
+					for (int i = managers.Count - 1; i >= 0; i--)
+					{
+						object target = ((WeakReference)managers[i]).Target;
+						if (target == null || target == this)
+							managers.RemoveAt(i);
+					}
+				}
+			}
+			base.Dispose(disposing);
 		}
 
 		#region Collections
@@ -195,6 +221,8 @@ namespace Janus.Windows.UI.CommandBars
 				if (containerControl != null)
 				{
 					containerControl.KeyDown -= new KeyEventHandler(OnContainerKeyDown);
+					if (containerControl is Form)
+						((Form)containerControl).MdiChildActivate -= new EventHandler(OnMdiChildActivate);
 					if (rebars != null)
 					{
 						foreach (UIRebar rebar in rebars)
@@ -212,6 +240,8 @@ namespace Janus.Windows.UI.CommandBars
 					if (form != null && !DesignMode)
 						form.KeyPreview = true;
 					containerControl.KeyDown += new KeyEventHandler(OnContainerKeyDown);
+					if (form != null)
+						form.MdiChildActivate += new EventHandler(OnMdiChildActivate);
 					if (!initializing)
 						ArrangeCommandBars();
 				}
@@ -519,6 +549,7 @@ namespace Janus.Windows.UI.CommandBars
 			ColorScheme cs = new ColorScheme();
 			cs.SetStyle(style);
 			settings.StateStyles.FormatStyle.BackColor = cs.MenuCheckBackgroundLight;
+			settings.StateStyles.FormatStyle.ForeColor = SystemColors.MenuText;
 			settings.ImageAreaFormatStyle.BackColor = cs.MenuImageBackground;
 			settings.ImageAreaFormatStyle.BackColorGradient = cs.MenuImageBackgroundGradient;
 			settings.InfrequentItemsFormatStyle.BackColor = cs.MenuInfrequentBackground;
@@ -543,8 +574,17 @@ namespace Janus.Windows.UI.CommandBars
 		#region Context menus of controls
 
 		/// <summary>
+		/// The controls of the form get a ContextMenu property from the manager (bars and rebars excepted).
+		/// </summary>
+		bool IExtenderProvider.CanExtend(object extendee)
+		{
+			return extendee is Control && !(extendee is UICommandBar) && !(extendee is UIRebar) && !(extendee is Form);
+		}
+
+		/// <summary>
 		/// Gets the context menu assigned to a control with SetContextMenu.
 		/// </summary>
+		[DefaultValue(null)]
 		public UIContextMenu GetContextMenu(Component component)
 		{
 			return (UIContextMenu)contextMenuOfComponent[component];
@@ -577,6 +617,62 @@ namespace Janus.Windows.UI.CommandBars
 			UIContextMenu menu = GetContextMenu((Component)sender);
 			if (menu != null)
 				menu.Show((Control)sender, new Point(e.X, e.Y));
+		}
+
+		#endregion
+
+		#region MDI
+
+		private static UICommandManager FindManager(Form form)
+		{
+			lock (managers)
+			{
+				for (int i = managers.Count - 1; i >= 0; i--)
+				{
+					UICommandManager manager = (UICommandManager)((WeakReference)managers[i]).Target;
+					if (manager == null)
+						managers.RemoveAt(i);
+					else if (manager.GetParentForm() == form)
+						return manager;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// An MDI child was activated: the command bars of the previous child leave the parent's bars and those
+		/// of the new child merge into them.
+		/// </summary>
+		private void OnMdiChildActivate(object sender, EventArgs e)
+		{
+			Form parent = (Form)sender;
+			Form child = parent.ActiveMdiChild;
+			UICommandManager childManager = child == null || child.IsDisposed || child.Disposing ? null : FindManager(child);
+			if (childManager == mergedChild)
+				return;
+			foreach (UICommandBar bar in commandBars)
+				bar.IsMdiContainer = true;
+			if (mergedChild != null)
+			{
+				commandBars.UnmergeCommandBars(mergedChild, true);
+				mergedChild = null;
+			}
+			if (childManager != null && childManager != this)
+			{
+				mergedChild = childManager;
+				child.FormClosed += new FormClosedEventHandler(OnMergedChildClosed);
+				commandBars.MergeCommandBars(childManager);
+			}
+		}
+
+		private void OnMergedChildClosed(object sender, FormClosedEventArgs e)
+		{
+			((Form)sender).FormClosed -= new FormClosedEventHandler(OnMergedChildClosed);
+			if (mergedChild != null && mergedChild.GetParentForm() == sender)
+			{
+				commandBars.UnmergeCommandBars(mergedChild, true);
+				mergedChild = null;
+			}
 		}
 
 		#endregion
