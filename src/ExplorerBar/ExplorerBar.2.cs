@@ -24,7 +24,7 @@ namespace Janus.Windows.ExplorerBar
 	{
 		#region Properties
 
-		public bool ShouldSerializeSelectedtemFormatStyle()
+		public bool ShouldSerializeSelectedItemFormatStyle()
 		{
 			return yf.ShouldSerialize();
 		}
@@ -361,7 +361,7 @@ namespace Janus.Windows.ExplorerBar
 				int bottom = b.Bottom;
 				// find how many pixels must be scrolled
 				int bounds = yz;
-				while (bottom > xn.Bottom || yz == wy.Maximum) 
+				while (bottom > xn.Bottom && bounds < wy.Maximum) 
 				{
 					bottom -= 8;
 					bounds++;
@@ -410,7 +410,7 @@ namespace Janus.Windows.ExplorerBar
 				int bottom = item.Bounds.Bottom;
 				// find how many pixels must be scrolled
 				int value = yz;
-				while (bottom > xn.Bottom || yz == wy.Maximum) 
+				while (bottom > xn.Bottom && value < wy.Maximum) 
 				{
 					bottom-= 8;
 					value++;
@@ -788,11 +788,6 @@ namespace Janus.Windows.ExplorerBar
 						}
 					}
 
-					if (zs == null)
-					{
-						SelectedGroupField_Set(startGroup);
-						return true;
-					}
 				}
 					
 				// Forward moves land on the next visible, enabled group's header, never straight
@@ -1117,7 +1112,7 @@ namespace Janus.Windows.ExplorerBar
 							if (HasMnemonic(g.Text)) 
 							{ 
 								char key = char.ToLower(GetMnemonic(g.Text));
-								if (charCode == key) 
+								if (char.ToLower(charCode) == key) 
 								{ 
 									GroupEventArgs ga = new GroupEventArgs(g);
 									if( g.Expandable) 
@@ -1135,7 +1130,7 @@ namespace Janus.Windows.ExplorerBar
 							if ((item.Enabled) && item.Visible && HasMnemonic(item.Text)) 
 							{
 								char key = char.ToLower(GetMnemonic(item.Text));
-								if (charCode == key) 
+								if (char.ToLower(charCode) == key) 
 								{ 
 									ItemEventArgs ia = new ItemEventArgs(item);
 									OnItemClick(ia);  

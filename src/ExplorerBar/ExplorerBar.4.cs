@@ -451,7 +451,7 @@ namespace Janus.Windows.ExplorerBar
 					currentTop = (groupRect.Height - optimumImageWidth) / 2 + groupRect.Top;
 				else
 					currentTop = groupRect.Bottom - 2 - optimumImageWidth;
-				int currentleft = (groupRect.Width - optimumImageHeight) / 2;
+				int currentleft = groupRect.Left + (groupRect.Width - optimumImageHeight) / 2;
 				Alignment align = this.CalculateAlignment(group.ImageAlignment);
 				if (align == Alignment.Near)
 				{
@@ -707,11 +707,11 @@ namespace Janus.Windows.ExplorerBar
 					this.DrawCloseButton(formGraphics, group, groupBodyStyle);
 
 				Region buffer = new Region(invalidRect);
-				// The method returns before any buffer is made only when xn has neither width nor
-				// height.
-				if (this.xn.Width <= 0 && this.xn.Height <= 0)
+				// The method returns before any buffer is made when xn has no width or no height.
+				if (this.xn.Width <= 0 || this.xn.Height <= 0)
 				{
 					group.IsBodyStillVisible = false;
+					this.zd = false;
 					return;
 				}
 				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Height, formGraphics);
@@ -794,8 +794,9 @@ namespace Janus.Windows.ExplorerBar
 				else
 					bufferBounds = new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.xn.Height + group.d().Bottom);
 				System.Drawing.Region bufferRegion = new System.Drawing.Region(bufferBounds);
-				if (this.xn.Width <= 0 && this.xn.Height <= 0)
+				if (this.xn.Width <= 0 || this.xn.Height <= 0)
 				{
+					this.zd = false;
 					return;
 				}
 				// The expand slide starts one body height above the caption bottom and moves down
