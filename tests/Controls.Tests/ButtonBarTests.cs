@@ -65,7 +65,8 @@ namespace Controls.Tests
 
         private static void Close(Control bar)
         {
-            bar.FindForm().Close();
+            Form form = bar.FindForm();
+            if (form != null) form.Close();
         }
 
         [Fact]

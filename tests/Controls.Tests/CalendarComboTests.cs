@@ -337,26 +337,11 @@ namespace Controls.Tests
         public void The_licence_check_runs_and_shows_the_purchase_notice()
         {
             typeof(CalendarLicenseProvider).GetField("hasWarned", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            string notice = null;
-            using (Timer timer = new Timer())
+            using (CalendarCombo combo = new CalendarCombo())
             {
-                timer.Interval = 50;
-                timer.Tick += delegate
-                {
-                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Assembly == typeof(CalendarCombo).Assembly);
-                    if (open != null && notice == null) notice = open.Text;
-                };
-                timer.Start();
-                using (CalendarCombo combo = Notices.Dismissing(() =>
-                {
-                    CalendarCombo made = new CalendarCombo();
-                    DateTime end = DateTime.Now.AddMilliseconds(300);
-                    while (DateTime.Now < end) Application.DoEvents();
-                    return made;
-                }))
-                {
-                    Assert.StartsWith("Purchase Notice: CalendarCombo", notice);
-                }
+                Form notice = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text != null && f.Text.StartsWith("Purchase Notice: CalendarCombo"));
+                Assert.NotNull(notice);
+                notice.Close();
             }
         }
 
