@@ -17,7 +17,7 @@ using TextBox = System.Windows.Forms.TextBox;
 
 namespace Janus.Windows.ButtonBar
 {
-    public partial class ButtonBar : Control, JNSK, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
+    public partial class ButtonBar : Control, IButtonBarOwner, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl
     {
         private void ReadLayoutProperties(JanusLayoutReader reader)
         {
@@ -25,12 +25,12 @@ namespace Janus.Windows.ButtonBar
             ky = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
             ib = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
             jh = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
-            this.a(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
-            this.a(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
-            this.a(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
             kb = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
-            this.a(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
-            this.a(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
+            this.LoadLayout(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
+            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
             ka = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
             reader.DeserializeObject(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), VisualStyleAreas);
             VisualStyle = ( ((VisualStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard))) );
@@ -67,14 +67,14 @@ namespace Janus.Windows.ButtonBar
             ke = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false))) );
             ir = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
             ja = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
-            a(true);
+            RecreateScrollers(true);
         }
 
         #region IJanusXmlLayoutsSupport Members
 
         internal void WriteLayout(JanusLayoutWriter writer)
         {
-            a(writer);
+            SaveLayout(writer);
         }
 
         internal void ReadLayout(JanusLayoutReader reader)
@@ -151,7 +151,7 @@ namespace Janus.Windows.ButtonBar
             jt = Janus.Windows.ButtonBar.BorderStyle.Light3D;
             hg = new ButtonBarLayoutCollection(this);
             v();
-            a(true);
+            RecreateScrollers(true);
             ht = null;
             hu = Rectangle.Empty;
             gw = new JNSP(this, -1, jw, GroupAppearance, jt, jh, gx);
@@ -162,7 +162,7 @@ namespace Janus.Windows.ButtonBar
             gz.Bounds = ( Rectangle.Empty);
             gw.Bounds = ( (Rectangle.Empty));
             gz.a(new EventHandler(OnScrollDownButtonClick));
-            la = new ButtonBarFormatStyle(( (JNSK)this), PredefinedStyle.GroupBackground);
+            la = new ButtonBarFormatStyle(( (IButtonBarOwner)this), PredefinedStyle.GroupBackground);
             kz = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
             lb = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
             le = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
@@ -225,10 +225,10 @@ namespace Janus.Windows.ButtonBar
             {
                 gv.Start();
                 jj = ( (ButtonBarItem)(null));
-                e( (ButtonBarItem)(null));
+                SelectItem( (ButtonBarItem)(null));
                 if (!hx && hv.Height > 0 && hv.Width > 0 && ((int)(he)) == 0)
                 {
-                    e(hp);
+                    ScrollToGroup(hp);
                 }
                 else
                 {
@@ -302,8 +302,8 @@ namespace Janus.Windows.ButtonBar
             }
 
             //Always reset the groups background to the ButtonBarStyle
-            GroupsBackgroundFormatStyle.a(style);
-            a(false);
+            GroupsBackgroundFormatStyle.ApplyStyle(style);
+            RecreateScrollers(false);
         }
 
         /// <summary>
@@ -353,9 +353,9 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( true);
             kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
-            SelectedItemFormatStyle.a(ButtonBarStyle.VisualStudio);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.VisualStudio);
             ke = false;
-            a(true);
+            RecreateScrollers(true);
         }
 
         private void ApplyOutlookExpressStyle()
@@ -381,8 +381,8 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( (false));
             kt = Janus.Windows.ButtonBar.SelectionArea.Image;
             kw = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
-            SelectedItemFormatStyle.a(ButtonBarStyle.OfficeXP);
-            HoverItemFormatStyle.a(ButtonBarStyle.OfficeXP);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
             ke = ( (true));
         }
         private void ApplyOffice2003Style()
@@ -392,10 +392,10 @@ namespace Janus.Windows.ButtonBar
             kt = Janus.Windows.ButtonBar.SelectionArea.Image;
             ke = ( (true));
             kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
-            SelectedItemFormatStyle.a(ButtonBarStyle.Office2003);
-            HoverItemFormatStyle.a(ButtonBarStyle.Office2003);
-            GroupsFormatStyle.a(ButtonBarStyle.Office2003);
-            this.le.a(ButtonBarStyle.Office2003);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            GroupsFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
+            this.le.ApplyStyle(ButtonBarStyle.Office2003);
         }
         private void ApplyCommonDialogStyle()
         {
@@ -404,8 +404,8 @@ namespace Janus.Windows.ButtonBar
             KeepSelection = ( (true));
             kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
-            SelectedItemFormatStyle.a(ButtonBarStyle.CommonDialog);
-            HoverItemFormatStyle.a(ButtonBarStyle.CommonDialog);
+            SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
+            HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
             ke = ( (true));
         }
         #endregion
@@ -416,7 +416,7 @@ namespace Janus.Windows.ButtonBar
         /// <summary>
         /// Specifies how the drop target will be represented in a drag operation.
         /// </summary>
-        [DefaultValue(DragStyle.Rectangle), Description("Specifies how the drop target will be represented in a drag operation.")]
+        [DefaultValue(DragStyle.DropLine), Description("Specifies how the drop target will be represented in a drag operation.")]
         public DragStyle DragStyle
         {
             get { return hn; }
@@ -557,13 +557,13 @@ namespace Janus.Windows.ButtonBar
                 horizontal = ( (true));
             }
             ButtonBarItem lastItem ;
-            lastItem = i(jr);
+            lastItem = GetLastVisibleItem(jr);
             if (jj == null)
             {
                 return ;
             }
             ButtonBarItem previousItem ;
-            previousItem = c(jj.od);
+            previousItem = GetPreviousVisibleItem(jj.od);
             if (previousItem == null)
             {
                 return ;
@@ -571,10 +571,10 @@ namespace Janus.Windows.ButtonBar
             System.Drawing.Rectangle bounds ;
             if (jr.View == ButtonBarView.LargeIcons)
             {
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 int itemHeight ;
                 itemHeight = (bounds.Height + 0);
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 itemWidth ;
                 itemWidth = ( bounds.Width + 0);
                 foreach (ButtonBarItem item in jr.Items)
@@ -596,7 +596,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else if (horizontal == false)
                 {
-                    bounds = lastItem.c();
+                    bounds = lastItem.Bounds;
                     if (bounds.Bottom > hv.Bottom && gz.c() == false)
                     {
                         gz.a(true);
@@ -604,7 +604,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else
                 {
-                    bounds = lastItem.c();
+                    bounds = lastItem.Bounds;
                     if (bounds.Right > hv.Right && gz.c() == false)
                     {
                         gz.a(true);
@@ -613,13 +613,13 @@ namespace Janus.Windows.ButtonBar
             }
             else
             {
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 boundsHeight ;
                 boundsHeight = (bounds.Height + 0);
-                bounds = previousItem.b();
+                bounds = previousItem.ItemTextBounds;
                 int offsetY ;
                 offsetY = boundsHeight + bounds.Height + 10;
-                bounds = previousItem.c();
+                bounds = previousItem.Bounds;
                 System.Int32 offsetX ;
                 offsetX = (bounds.Width + 0) + 25;
                 System.Boolean fullItemSelection ;
@@ -627,7 +627,7 @@ namespace Janus.Windows.ButtonBar
                 if (SelectionArea == SelectionArea.FullItem)
                 {
                     fullItemSelection = ( (true));
-                    bounds = previousItem.c();
+                    bounds = previousItem.Bounds;
                     offsetY = ( bounds.Height);
                     offsetX = ( (offsetX - 25));
                 }
@@ -638,12 +638,12 @@ namespace Janus.Windows.ButtonBar
                         item.h( (item.i() + offsetY));
                         if (fullItemSelection == false)
                         {
-                            item.d( (item.c().Bottom + 2));
+                            item.d( (item.Bounds.Bottom + 2));
                         }
                         else
                         {
-                            item.b( item.c().Y + 5);
-                            item.d( item.a().Bottom + 2);
+                            item.b( item.Bounds.Y + 5);
+                            item.d( item.ItemImageBounds.Bottom + 2);
                         }
                     }
                     else
@@ -651,19 +651,19 @@ namespace Janus.Windows.ButtonBar
                         item.g( (item.h() + offsetX));
                         if (fullItemSelection == false)
                         {
-                            item.c( item.c() + offsetX);
+                            item.c( item.ItemTextBounds.X);
                         }
                         else
                         {
-                            item.a( item.a() + offsetX);
-                            item.c( item.c().Left);
+                            item.a( item.ItemImageBounds.X);
+                            item.c( item.Bounds.Left);
                         }
                     }
                 }
                 this.Invalidate(hv);
                 if (horizontal == false)
                 {
-                    bounds = lastItem.b();
+                    bounds = lastItem.ItemTextBounds;
                     if (bounds.Bottom > hv.Bottom && gz.c() == false)
                     {
                         gz.a(true);
@@ -671,7 +671,7 @@ namespace Janus.Windows.ButtonBar
                 }
                 else
                 {
-                    bounds = lastItem.b();
+                    bounds = lastItem.ItemTextBounds;
                     if (bounds.Right > hv.Right && gz.c() == false)
                     {
                         gz.a(true);
@@ -703,13 +703,13 @@ namespace Janus.Windows.ButtonBar
                     horizontal = ( (true));
                 }
                 ButtonBarItem lastItem ;
-                lastItem = i(jr);
+                lastItem = GetLastVisibleItem(jr);
                 if (jj == null)
                 {
                     return ;
                 }
                 ButtonBarItem nextItem ;
-                nextItem = b(jj.od);
+                nextItem = GetNextVisibleItem(jj.od);
                 System.Drawing.Rectangle bounds ;
                 if (jr.View == ButtonBarView.LargeIcons)
                 {
@@ -717,11 +717,11 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (horizontal == false)
                         {
-                            item.h( (item.i() - (jj.c().Height + 0)));
+                            item.h( (item.i() - (jj.Bounds.Height + 0)));
                         }
                         else
                         {
-                            item.g( (item.h() - (jj.c().Width + 0)));
+                            item.g( (item.h() - (jj.Bounds.Width + 0)));
                         }
                     }
                     this.Invalidate(hv);
@@ -745,7 +745,7 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (lastItem != null)
                         {
-                            bounds = lastItem.c();
+                            bounds = lastItem.Bounds;
                             if (bounds.Bottom < hv.Bottom)
                             {
                                 gz.a(false);
@@ -760,7 +760,7 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (lastItem != null)
                         {
-                            bounds = lastItem.c();
+                            bounds = lastItem.Bounds;
                             if (bounds.Right < hv.Right)
                             {
                                 gz.a(false);
@@ -775,12 +775,12 @@ namespace Janus.Windows.ButtonBar
                 else
                 {
                     System.Int32 boundsHeight ;
-                    bounds = jj.c();
+                    bounds = jj.Bounds;
                     boundsHeight = (bounds.Height + 0);
-                    bounds = jj.b();
+                    bounds = jj.ItemTextBounds;
                     int offsetY ;
                     offsetY = boundsHeight + bounds.Height + 10;
-                    bounds = jj.c();
+                    bounds = jj.Bounds;
                     System.Int32 offsetX ;
                     offsetX = (bounds.Width + 0) + 25;
                     System.Boolean fullItemSelection ;
@@ -788,7 +788,7 @@ namespace Janus.Windows.ButtonBar
                     if (SelectionArea == SelectionArea.FullItem)
                     {
                         fullItemSelection = ( (true));
-                        bounds = jj.c();
+                        bounds = jj.Bounds;
                         offsetY = ( bounds.Height);
                         offsetX = ( offsetX - 25);
                     }
@@ -799,12 +799,12 @@ namespace Janus.Windows.ButtonBar
                             item.h( (item.i() - offsetY));
                             if (fullItemSelection == false)
                             {
-                                item.d( (item.c().Bottom + 2));
+                                item.d( (item.Bounds.Bottom + 2));
                             }
                             else
                             {
-                                item.b( item.c().Y + 5);
-                                item.d( item.a().Bottom + 2);
+                                item.b( item.Bounds.Y + 5);
+                                item.d( item.ItemImageBounds.Bottom + 2);
                             }
                         }
                         else
@@ -812,12 +812,12 @@ namespace Janus.Windows.ButtonBar
                             item.g( (item.h() - offsetX));
                             if (fullItemSelection == false)
                             {
-                                item.c( item.c() - offsetX);
+                                item.c( item.ItemTextBounds.X);
                             }
                             else
                             {
-                                item.c( item.c().Left);
-                                item.a( item.a() - offsetX);
+                                item.c( item.Bounds.Left);
+                                item.a( item.ItemImageBounds.X);
                             }
                         }
                     }
@@ -832,7 +832,7 @@ namespace Janus.Windows.ButtonBar
                     }
                     if (horizontal == false)
                     {
-                        bounds = lastItem.b();
+                        bounds = lastItem.ItemTextBounds;
                         if (bounds.Bottom < hv.Bottom)
                         {
                             gz.a(false);
@@ -840,7 +840,7 @@ namespace Janus.Windows.ButtonBar
                     }
                     else
                     {
-                        bounds = lastItem.b();
+                        bounds = lastItem.ItemTextBounds;
                         if (bounds.Right < hv.Right)
                         {
                             gz.a(false);

@@ -4,12 +4,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Data;
-using Janus.Windows.GridEX.Editors;
 using Janus.Windows.GridEX.Internal;
 using Janus.Windows.Common.Layouts;
 using Janus.Windows.Common;
 
-using Janus.Windows.GridEX.Internal.Export;
 
 namespace Janus.Windows.GridEX
 {
@@ -44,20 +42,20 @@ namespace Janus.Windows.GridEX
                 LayoutRowType lrt = rowInfo.bzc;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                        chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
-                    else if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                    else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.bzu.Position < bb())
-                            chx.a(!chx.buk.bzu.Visible);
+                        if (chx.buk.Column.Position < FrozenColumnsDrawingArea)
+                            chx.a(!chx.buk.Column.Visible);
                         else
-                            chx.a(rowInfo.byy == chx.buk.bzu.Table);
+                            chx.a(rowInfo.byy == chx.buk.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.byy == chx.buk.cag.Table);
+                        chx.a(rowInfo.byy == chx.buk.ColumnSet.Table);
                     }
 
                     if (chx.a())
@@ -67,8 +65,8 @@ namespace Janus.Windows.GridEX
                         // Sets the left scroll zone. With rowInfo.a(bb()) = 120, x = 112, and
                         // scrolling back starts while X < 120. With bb() = 0, x stays 0 and the
                         // zone is X < 8.
-                        if (bb() != 0)
-                            x = rowInfo.a(bb()) - 8;
+                        if (FrozenColumnsDrawingArea != 0)
+                            x = rowInfo.a(FrozenColumnsDrawingArea) - 8;
                         bool canScroll = false;
 
                         if (RightToLeft != RightToLeft.Yes)
@@ -157,11 +155,11 @@ namespace Janus.Windows.GridEX
                         chx.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
-                            best = CalcPlaceInfo(de.gqt(), de.bzq);
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader
-                                || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                                || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
-                                if (de.cad == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
+                                if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
                                     // Hovering over the dragged header itself leaves bui at -1, so
                                     // the arrows are erased unless the fallback below applies.
@@ -181,12 +179,12 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh + 1;
+                                                chx.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
-                                                if (chx.bui < bb())
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -201,11 +199,11 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh;
-                                                if (chx.bui < bb())
+                                                chx.bui = de.Column.Position;
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -216,11 +214,11 @@ namespace Janus.Windows.GridEX
                                                     // also refuses a marker lying left of
                                                     // rowInfo.a(bb()) after that point is passed through
                                                     // CalcPlaceInfo like the header rectangles.
-                                                    if (bb() != 0)
+                                                    if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(bb());
-                                                        rrr = CalcPlaceInfo(rrr, false);
+                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.bui = -1;
@@ -244,11 +242,11 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh + 1;
-                                                if (chx.bui < bb())
+                                                chx.bui = de.Column.Position + 1;
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -263,11 +261,11 @@ namespace Janus.Windows.GridEX
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (chx.buk.bzu.Table.CellLayoutMode ==
+                                            if (chx.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.AutoArrange)
                                             {
-                                                chx.bui = de.bzu.crh;
-                                                if (chx.bui < bb())
+                                                chx.bui = de.Column.Position;
+                                                if (chx.bui < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.bui = -1;
                                                     chx.a(false);
@@ -277,11 +275,11 @@ namespace Janus.Windows.GridEX
                                                     // Same extra check as the left-to-right branch,
                                                     // applied to the marker that means "before the
                                                     // target".
-                                                    if (bb() != 0)
+                                                    if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(bb());
-                                                        rrr = CalcPlaceInfo(rrr, false);
+                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.bui = -1;
@@ -300,12 +298,12 @@ namespace Janus.Windows.GridEX
                                     break;
                                 }
                             }
-                            else if (chx.buk.cad == LayoutItemType.ColumnSetHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
                                 // from cag.Position.
-                                if (de.cad == LayoutItemType.ColumnSetHeader
+                                if (de.ItemType == LayoutItemType.ColumnSetHeader
                                     && best.Contains(mousePosision))
                                 {
                                     if (de != chx.buk)
@@ -315,12 +313,12 @@ namespace Janus.Windows.GridEX
                                             if (mousePosision.X - best.X > best.Right - mousePosision.X)
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position + 1;
+                                                chx.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position;
+                                                chx.bui = de.ColumnSet.Position;
                                             }
                                         }
                                         else
@@ -328,12 +326,12 @@ namespace Janus.Windows.GridEX
                                             if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position + 1;
+                                                chx.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.cag.Position;
+                                                chx.bui = de.ColumnSet.Position;
                                             }
                                         }
                                     }
@@ -352,16 +350,16 @@ namespace Janus.Windows.GridEX
                         // with its height taken from the dragged item's bzv.
                         if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.AutoArrange)
                         {
-                            if (chx.buj.Table.Columns.a() == null)
+                            if (chx.buj.byy.Columns.a() == null)
                             {
                                 chx.bui = 0;
                                 best = chx.buj.gqq();
-                                best.Height = chx.buk.bzv.Height;
+                                best.Height = chx.buk.Bounds.Height;
                             }
                         }
                         if (chx.bui != -1)
                         {
-                            Rectangle drawingRectangle = CalcPlaceInfo(chx.buk.gqt(), chx.buk.bzq);
+                            Rectangle drawingRectangle = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -395,32 +393,32 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (chx.buk.cad == LayoutItemType.ColumnHeader
-                        || chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                    if (chx.buk.ItemType == LayoutItemType.ColumnHeader
+                        || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.a().AllowGroup);
-                        if (chx.buk.cad == LayoutItemType.ColumnHeader &&
-                            !chx.buk.bzu.AllowGroup)
+                        chx.a(chx.buk.Table.AllowGroup);
+                        if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
+                            !chx.buk.Column.AllowGroup)
                         {
                             chx.a(false);
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // cgi when a() returns null.
-                        if (chx.buk.a().s() || chx.buk.a().t())
+                        if (chx.buk.Table.s() || chx.buk.Table.t())
                         {
-                            if (rowInfo.Table != chx.buk.a())
+                            if (rowInfo.byy != chx.buk.Table)
                                 chx.a(false);
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.a().a();
+                            GridEXTable tst = chx.buk.Table.a();
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
-                                rowInfo.Table)
+                                rowInfo.byy)
                             {
                                 chx.a(false);
                             }
@@ -444,8 +442,8 @@ namespace Janus.Windows.GridEX
                             // right half after it (Index + 1).
                             if (RightToLeft != RightToLeft.Yes)
                             {
-                                drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
-                                if (drawingRectangle.Right <= mousePosision.X || de.cad != LayoutItemType.GroupByBoxHeader)
+                                drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
+                                if (drawingRectangle.Right <= mousePosision.X || de.ItemType != LayoutItemType.GroupByBoxHeader)
                                 {
                                     continue;
                                 }
@@ -453,9 +451,9 @@ namespace Janus.Windows.GridEX
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    if (de.cad == LayoutItemType.GroupByBoxHeader)
+                                    if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.bzp.Index;
+                                        chx.bui = de.Group.Index;
                                     }
                                     else
                                     {
@@ -465,7 +463,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.bzp.Index + 1;
+                                    chx.bui = de.Group.Index + 1;
                                 }
                                 break;
                             }
@@ -473,15 +471,15 @@ namespace Janus.Windows.GridEX
                             // Right-to-left: the first group header starting left of the pointer
                             // decides. Its left half means after it (Index + 1), its right half
                             // before it (Index).
-                            drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
-                            if (drawingRectangle.X < mousePosision.X && de.cad == LayoutItemType.GroupByBoxHeader)
+                            drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
+                            if (drawingRectangle.X < mousePosision.X && de.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (mousePosision.X - drawingRectangle.X < drawingRectangle.Width / 2)
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    if (de.cad == LayoutItemType.GroupByBoxHeader)
+                                    if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.bzp.Index + 1;
+                                        chx.bui = de.Group.Index + 1;
                                     }
                                     else
                                     {
@@ -491,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.bzp.Index;
+                                    chx.bui = de.Group.Index;
                                 }
                                 break;
                             }
@@ -518,9 +516,9 @@ namespace Janus.Windows.GridEX
 
                             foreach (JNSCK de in rowInfo.byx)
                             {
-                                if (de.cad == lit && de.bzp == lc)
+                                if (de.ItemType == lit && de.Group == lc)
                                 {
-                                    drawingRectangle = CalcPlaceInfo(de.gqt(), de.bzq);
+                                    drawingRectangle = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                                     if (lc == null)
                                     {
                                         drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
@@ -545,7 +543,7 @@ namespace Janus.Windows.GridEX
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (chx.buk.cad == LayoutItemType.ColumnHeader)
+                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -556,14 +554,14 @@ namespace Janus.Windows.GridEX
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
                                 chx.DrawArrows(drawingRectangle);
                             }
-                            else if (chx.buk.cad == LayoutItemType.GroupByBoxHeader)
+                            else if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.a() == chx.buj.byy && chx.buk.bzp.Index != chx.bui && chx.buk.bzp.Index + 1 != chx.bui)
+                                if (chx.buk.Table == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
                                 {
-                                    Rectangle drawingRectangle2 = CalcPlaceInfo(chx.buk.gqt(), chx.buk.bzq);
+                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -585,7 +583,7 @@ namespace Janus.Windows.GridEX
                                     // A group header from another table is always shown its
                                     // insertion point. The remaining same-table case, where the
                                     // index equals Index or Index + 1, erases the arrows.
-                                    if (chx.buk.a() != chx.buj.byy)
+                                    if (chx.buk.Table != chx.buj.byy)
                                     {
                                         if (drawingRectangle.X < 0)
                                         {
@@ -644,7 +642,7 @@ namespace Janus.Windows.GridEX
             // Every item kind tied to a column, including the buttons inside a cell, maps to that
             // item's column bzu.
             JNSCK snc = GetColumnAtPoint(x, y);
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnHeader:
                 case LayoutItemType.Cell:
@@ -657,7 +655,7 @@ namespace Janus.Windows.GridEX
                 case LayoutItemType.CellDownButton:
                 case LayoutItemType.CellUpButton:
                 case LayoutItemType.CellDropDownButton:
-                    return snc.bzu;
+                    return snc.Column;
                 default:
                     return null;
             }
@@ -685,10 +683,10 @@ namespace Janus.Windows.GridEX
         {
             JNSCK snc = GetColumnAtPoint(x, y);
             // Only a column set header yields a column set. Every other item gives null.
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnSetHeader:
-                    return snc.cag;
+                    return snc.ColumnSet;
             }
             return null;
         }
@@ -703,10 +701,10 @@ namespace Janus.Windows.GridEX
         {
             JNSCK snc = GetColumnAtPoint(x, y);
             // Only a group-by box header yields a group. Every other item gives null.
-            switch (snc.cad)
+            switch (snc.ItemType)
             {
                 case LayoutItemType.GroupByBoxHeader:
-                    return snc.bzp;
+                    return snc.Group;
             }
             return null;
         }
@@ -733,7 +731,7 @@ namespace Janus.Windows.GridEX
         public int RowPositionFromPoint(int x, int y)
         {
             // List view resolves through rows, and every other view through cards.
-            if (cgr == View.List)
+            if (cgr == View.TableView)
             {
                 JNSCJ row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
@@ -788,7 +786,7 @@ namespace Janus.Windows.GridEX
             JNSCK item = GetColumnAtPoint(x, y);
             // With no item, or only an EmptyItem, the point is GroupByBox when it lies inside the
             // rectangle from this.y(), and BackGround otherwise.
-            if (item == null || item.cad == LayoutItemType.EmptyItem)
+            if (item == null || item.ItemType == LayoutItemType.EmptyItem)
             {
                 Rectangle r = this.y();
                 if (r.Contains(x, y))
@@ -797,8 +795,8 @@ namespace Janus.Windows.GridEX
             }
             switch (cgr)
             {
-                case View.List:
-                    switch (item.cad)
+                case View.TableView:
+                    switch (item.ItemType)
                     {
                         case LayoutItemType.Cell:
                         case LayoutItemType.EmptyCell:
@@ -809,7 +807,7 @@ namespace Janus.Windows.GridEX
                             // is reported as Cell.
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -854,13 +852,13 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((JNSCJ)item.bzt).bzc == LayoutRowType.GroupByBox)
+                            if (((JNSCJ)item.Owner).bzc == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }
                 // Every view other than List uses the card mapping.
                 default:
-                    switch (item.cad)
+                    switch (item.ItemType)
                     {
                         case LayoutItemType.CardCaption:
                             return GridArea.CardCaption;
@@ -872,7 +870,7 @@ namespace Janus.Windows.GridEX
                         case LayoutItemType.CellDownButton:
                             try
                             {
-                                if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
+                                if (item.Owner.bze.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -896,7 +894,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private JNSCK GetColumnAtPoint(int x, int y)
         {
-            if ((cgr == View.List) && (cgy != null))
+            if ((cgr == View.TableView) && (cgy != null))
             {
                 foreach (JNSCJ de in cgy)
                 {
@@ -909,20 +907,20 @@ namespace Janus.Windows.GridEX
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
                             // Only items whose caa is true take part in hit testing.
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     // A nested item in bzi that contains the point wins over its
                                     // parent. The parent is returned only when no visible child
                                     // contains the point.
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -934,7 +932,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr == View.List) && (cgx != null))
+            if ((cgr == View.TableView) && (cgx != null))
             {
                 foreach (JNSCJ de in cgx)
                 {
@@ -943,17 +941,17 @@ namespace Janus.Windows.GridEX
                         for (int i = 0; i < de.byx.Count; i++)
                         {
                             JNSCK fe = (JNSCK)de.byx[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }
@@ -965,11 +963,11 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr != View.List) && (cgw != null))
+            if ((cgr != View.TableView) && (cgw != null))
             {
                 foreach (JNSCH de in cgw)
                 {
-                    Rectangle crd = CalcPlaceInfo(de.gqm(), false);
+                    Rectangle crd = CalcBounds(de.gqm(), false);
                     if (crd.Contains(x, y))
                     {
                         // Card items are scanned from last to first, so a later item wins where
@@ -977,17 +975,17 @@ namespace Janus.Windows.GridEX
                         for (int i = de.byk.Count - 1; i >= 0; i--)
                         {
                             JNSCK fe = (JNSCK)de.byk[i];
-                            if (fe.caa)
+                            if (fe.Visible)
                             {
-                                Rectangle fd = CalcPlaceInfo(fe.gqt(), fe.bzq);
+                                Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
-                                    if (fe.bzi != null)
-                                        foreach (JNSCK item in fe.bzi)
+                                    if (fe.ChildItems != null)
+                                        foreach (JNSCK item in fe.ChildItems)
                                         {
-                                            if (item.caa)
+                                            if (item.Visible)
                                             {
-                                                fd = CalcPlaceInfo(item.gqt(), item.bzq);
+                                                fd = CalcBounds(item.Bounds, item.ExtendsOverColumns);
                                                 if (fd.Contains(x, y))
                                                     return item;
                                             }

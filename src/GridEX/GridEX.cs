@@ -82,7 +82,7 @@ namespace Janus.Windows.GridEX
 			PropertyValue builtInTexts = reader[bk.a("")];
 			if (builtInTexts != null)
 			{
-				builtInTexts.DeserializeObject(this.BuiltInTexts);
+				builtInTexts.DeserializeObject(this.cpo);
 			}
 			else
 			{
@@ -116,14 +116,14 @@ namespace Janus.Windows.GridEX
 				}
 				this.aS();
 				this.OnLayoutLoad(EventArgs.Empty);
-				this.n();
+				this.BindInternal();
 			}
 		}
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
-				this.aj();
+				this.AcceptEdit();
 				if (this.cfx != null)
 				{
 					this.cfx.Dispose();
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.aw().c());
+					this.cir.a(this.cgg.a().FilterRow);
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
 						this.MoveToNewRecord();
 						return;
 					}
-					this.Row = this.emptyCurrentRow;
+					this.Row = emptyCurrentRow;
 					return;
 				}
 				else
@@ -317,8 +317,8 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.cga.Current);
 					if (row != null)
 					{
-						row.a().gpm();
-						this.t(row.Position);
+						row.JNSBF.gpm();
+						this.RecalcRowCount(row.Position);
 						this.af();
 					}
 				}
@@ -416,9 +416,9 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(manager);
 					this.g();
-					this.n();
+					this.BindInternal();
 				}
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		protected override void OnBindingContextChanged(EventArgs e)
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.a(this.cgf, this.cgb, false);
 			}
-			this.o();
+			this.InvalidateRecords();
 		}
 		internal int j()
 		{
@@ -475,7 +475,7 @@ namespace Janus.Windows.GridEX
 				if (this.awr != null)
 				{
 					this.awr.a(this.cgg.a().a());
-					if (this.cis != null && this.cis.a() != null && this.cis.a().a() != null)
+					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
 						{
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.a().b() == -1)
+								if (this.cis.JNSBF.b() == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.a().b());
+									this.awr.b(this.cis.JNSBF.b());
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.a().b());
+							this.awr.b(this.cis.JNSBF.b());
 						}
 					}
 					else
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
 				this.OnRowCountChanged(EventArgs.Empty);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		[RefreshProperties(RefreshProperties.Repaint), TypeConverter("System.Windows.Forms.Design.DataSourceConverter, System.Design"), Category("Data"), DefaultValue(null), Description("The source of data for the GridEX control.")]
@@ -535,7 +535,7 @@ namespace Janus.Windows.GridEX
 		public void SetDataBinding(object dataSource, string dataMember)
 		{
 			this.a(dataSource, dataMember, true);
-			this.o();
+			this.InvalidateRecords();
 		}
 		public void ClearStructure()
 		{
@@ -621,21 +621,21 @@ namespace Janus.Windows.GridEX
 					this.cgi.a(this);
 				}
 				this.l();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		internal void l()
 		{
 			this.ac();
 			this.g();
-			this.n();
+			this.BindInternal();
 			this.cgs = 0;
 			this.cgz = 0;
 			if (this.cka != null)
 			{
 				this.ShowFieldChooser();
 			}
-			this.o();
+			this.InvalidateRecords();
 			this.OnRootTableChanged();
 		}
 		protected internal virtual void OnRootTableChanged()
@@ -664,7 +664,7 @@ namespace Janus.Windows.GridEX
 			JanusLayoutReader reader = new JanusLayoutReader();
 			this.a(reader, PersistenceMode.None);
 			this.SetDataBinding(null, bk.a(""));
-			this.o();
+			this.InvalidateRecords();
 		}
 		[DefaultValue(null), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXLayout CurrentLayout
@@ -771,7 +771,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.a(value.GetLayoutReader(), layout.a());
 				this.a(this.cgf, this.cgb, true);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 	}

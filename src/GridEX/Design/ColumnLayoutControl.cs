@@ -68,22 +68,22 @@ namespace Janus.Windows.GridEX.Design
           
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				if (jnsck.bzv.Right > this.layoutWidth)
-					this.layoutWidth = jnsck.bzv.Right;
+				if (jnsck.Bounds.Right > this.layoutWidth)
+					this.layoutWidth = jnsck.Bounds.Right;
 			}
           
 			UpdateSelectionBounds();
           
 			if (this.layoutWidth > this.ClientRectangle.Width)
 			{
-				this.h().e(6);
-				this.a(0, this.layoutWidth, this.ClientRectangle.Width, this.scrollOffset);
+				this.HorizontalScrollSmallChange = 6;
+				this.SetHorizontalScrollValues(0, this.layoutWidth, this.ClientRectangle.Width, this.scrollOffset);
               
-				this.b(true);
+				this.HScrollBar = true;
 			}
 			else
 			{
-				this.b(false);
+				this.HScrollBar = false;
 				this.scrollOffset = 0;
 			}
           
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX.Design
 			if (this.scrollOffset != value)
 			{
 				this.scrollOffset = value;
-				this.h().d(this.scrollOffset);
+				this.DocumentX = this.scrollOffset;
 				this.Invalidate();
 			}
 		}
@@ -161,12 +161,12 @@ namespace Janus.Windows.GridEX.Design
 			{
 				foreach (JNSCK jnsck in headerRow.byx)
 				{
-					if (jnsck.cag == selectedObject || (jnsck.bzu != null && jnsck.bzu.ColumnSet == selectedObject))
+					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
 						if (selectionBounds.IsEmpty)
-							selectionBounds = jnsck.gqt();
+							selectionBounds = jnsck.Bounds;
 						else
-							selectionBounds = Rectangle.Union(selectionBounds, jnsck.gqt());
+							selectionBounds = Rectangle.Union(selectionBounds, jnsck.Bounds);
 					}
 				}
 			}
@@ -174,9 +174,9 @@ namespace Janus.Windows.GridEX.Design
 			{
 				foreach (JNSCK jnsck in headerRow.byx)
 				{
-					if (jnsck.bzu == selectedObject)
+					if (jnsck.Column == selectedObject)
 					{
-						selectionBounds = jnsck.gqt();
+						selectionBounds = jnsck.Bounds;
 						break;
 					}
 				}
@@ -193,7 +193,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				case 2:
 				case 3:
-					this.SetScrollOffset(this.h().f());
+					this.SetScrollOffset(this.hScrollBar.Value);
 					break;
 			}
 		}
@@ -209,14 +209,14 @@ namespace Janus.Windows.GridEX.Design
               
 				if (jnsck != null)
 				{
-					Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+					Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					this.resizedItem = jnsck;
 					this.resizeInfo.d = -1;
 					this.resizing = true;
-					if (jnsck.cad == LayoutItemType.ColumnHeader)
-						this.resizeInfo.b = rectangle.Right - jnsck.bzu.Width + 8;
+					if (jnsck.ItemType == LayoutItemType.ColumnHeader)
+						this.resizeInfo.b = rectangle.Right - jnsck.Column.Width + 8;
 					else
-						this.resizeInfo.b = rectangle.Right - jnsck.cag.Width + 8; 
+						this.resizeInfo.b = rectangle.Right - jnsck.ColumnSet.Width + 8; 
 					this.DoDragDrop(this, DragDropEffects.None);
 					return;
 				}
@@ -225,15 +225,15 @@ namespace Janus.Windows.GridEX.Design
               
 				foreach (JNSCK jnsck2 in this.headerRow.byx)
 				{
-					if (this.GetDisplayRectangle(jnsck2.gqt(), jnsck2.bzq).Contains(e.X, e.Y))
+					if (this.GetDisplayRectangle(jnsck2.Bounds, jnsck2.ExtendsOverColumns).Contains(e.X, e.Y))
 					{
-						if (jnsck2.cad == LayoutItemType.ColumnHeader)
+						if (jnsck2.ItemType == LayoutItemType.ColumnHeader)
 						{
-							obj = jnsck2.bzu;
+							obj = jnsck2.Column;
 						}
-						else if (jnsck2.cad == LayoutItemType.ColumnSetHeader)
+						else if (jnsck2.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							obj = jnsck2.cag;
+							obj = jnsck2.ColumnSet;
 						}
                       
 						jnsck = jnsck2;
@@ -283,9 +283,9 @@ namespace Janus.Windows.GridEX.Design
             
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                 
-				if (jnsck.cad == LayoutItemType.EmptyHeader)
+				if (jnsck.ItemType == LayoutItemType.EmptyHeader)
 				{
 					this.DrawEmptyHeader(e.Graphics, rectangle);
 				}
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX.Design
 				return;
 			}
 
-			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
 			if (this.resizeInfo.d != -1)
 			{
@@ -369,7 +369,7 @@ namespace Janus.Windows.GridEX.Design
 			{
 				x = this.resizeInfo.b;
 			}
-			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.gqt(), this.resizedItem.bzq);
+			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
 			if (this.resizeInfo.d != -1)
 			{
@@ -380,10 +380,10 @@ namespace Janus.Windows.GridEX.Design
           
 			if (!cancelled)
 			{
-				if (this.resizedItem.cad == LayoutItemType.ColumnHeader)
-					this.resizedItem.bzu.Width += x - rectangle.Right + 1;
-				else if (this.resizedItem.cad == LayoutItemType.ColumnSetHeader)
-					this.resizedItem.cag.Width += x - rectangle.Right + 1;
+				if (this.resizedItem.ItemType == LayoutItemType.ColumnHeader)
+					this.resizedItem.Column.Width += x - rectangle.Right + 1;
+				else if (this.resizedItem.ItemType == LayoutItemType.ColumnSetHeader)
+					this.resizedItem.ColumnSet.Width += x - rectangle.Right + 1;
               
 				UpdateLayout();
 			}
@@ -448,10 +448,10 @@ namespace Janus.Windows.GridEX.Design
               
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
-					if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
-						dragHeader.a(rowRoot.byy == dragHeader.buk.bzu.Table);
+					if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+						dragHeader.a(rowRoot.byy == dragHeader.buk.Column.Table);
 					else
-						dragHeader.a(rowRoot.byy == dragHeader.buk.cag.Table);
+						dragHeader.a(rowRoot.byy == dragHeader.buk.ColumnSet.Table);
                   
 					if (dragHeader.a())
 					{
@@ -496,11 +496,11 @@ namespace Janus.Windows.GridEX.Design
                       
 						foreach (JNSCK jnsck in rowRoot.byx)
 						{
-							targetRectangle = GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+							targetRectangle = GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                           
-							if (dragHeader.buk.cad == LayoutItemType.ColumnHeader)
+							if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
 							{
-								if (jnsck.cad == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
+								if (jnsck.ItemType == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
 								{
 									if (jnsck == dragHeader.buk)
 										break;
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX.Design
 									if (jnsck != targetEmptyHeader)
 									{
 										targetEmptyHeader = jnsck;
-										this.selectionBounds = jnsck.gqt();
+										this.selectionBounds = jnsck.Bounds;
 										dragHeader.EraseHeader();
                                   
 										Invalidate();
@@ -520,9 +520,9 @@ namespace Janus.Windows.GridEX.Design
 									break;
 								}
 							}
-							else if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+							else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 							{
-								if (jnsck.cad == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
+								if (jnsck.ItemType == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
 								{
 									if (jnsck == dragHeader.buk)
 										break;
@@ -532,13 +532,13 @@ namespace Janus.Windows.GridEX.Design
 									  
 										targetRectangle = new Rectangle(targetRectangle.Right,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.cag.Position + 1;
+										dragHeader.bui = jnsck.ColumnSet.Position + 1;
 									}
 									else
 									{
 										targetRectangle = new Rectangle(targetRectangle.Left,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.cag.Position;
+										dragHeader.bui = jnsck.ColumnSet.Position;
 									}
                                   
 									break;
@@ -548,7 +548,7 @@ namespace Janus.Windows.GridEX.Design
                       
 						if (dragHeader.bui != -1)
 						{
-							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.gqt(), dragHeader.buk.bzq);
+							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
 							if ((targetRectangle.X != r.X && targetRectangle.X != r.Right) || targetRectangle.Y != r.Y)
 							{
 								if (targetRectangle.X < 0)
@@ -619,19 +619,19 @@ namespace Janus.Windows.GridEX.Design
 						{
 							if (dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
 							{
-								if (dragHeader.buk.cad == LayoutItemType.ColumnSetHeader)
+								if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 								{
-									if (dragHeader.bui <= dragHeader.buk.cag.Position)
-										dragHeader.buk.cag.Position = dragHeader.bui;
+									if (dragHeader.bui <= dragHeader.buk.ColumnSet.Position)
+										dragHeader.buk.ColumnSet.Position = dragHeader.bui;
 									else
-										dragHeader.buk.cag.Position = dragHeader.bui - 1;
+										dragHeader.buk.ColumnSet.Position = dragHeader.bui - 1;
 
-									dragHeader.buk.cag.Visible = true;
+									dragHeader.buk.ColumnSet.Visible = true;
 								}
 								else if (targetEmptyHeader != null)
 								{
-									targetEmptyHeader.cag.Add(dragHeader.buk.bzu, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
-									this.SetSelectedObject(dragHeader.buk.bzu);
+									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.Column, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
+									this.SetSelectedObject(dragHeader.buk.Column);
 								}
 							}
 						}
@@ -683,7 +683,7 @@ namespace Janus.Windows.GridEX.Design
 					num = ClientRectangle.Width;
 				} 
 				rectangle = new Rectangle();
-				rectangle.X = num + ClientRectangle.Left  - bounds.Right + aww;
+				rectangle.X = num + ClientRectangle.Left  - bounds.Right + DocumentX;
                 
 				if( scrolled )
 				{
@@ -732,15 +732,15 @@ namespace Janus.Windows.GridEX.Design
 
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
-				Rectangle rectangle = this.GetDisplayRectangle(jnsck.gqt(), jnsck.bzq);
+				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 
-				if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+				if (jnsck.ItemType == LayoutItemType.ColumnHeader || jnsck.ItemType == LayoutItemType.ColumnSetHeader)
 				{
 					Rectangle rectangle2 = new Rectangle(rectangle.Right - 3, rectangle.Top, 5, rectangle.Height);
 
 					if (rectangle2.Contains(point))
 					{
-						if (jnsck.cad == LayoutItemType.ColumnHeader || jnsck.cad == LayoutItemType.ColumnSetHeader)
+						if (jnsck.ItemType == LayoutItemType.ColumnHeader || jnsck.ItemType == LayoutItemType.ColumnSetHeader)
 						{
 							return jnsck;
 						}

@@ -1,5 +1,5 @@
 namespace Janus.Windows.GridEX.Internal {
-    internal class GridUtilities {
+    internal class JNSBA {
         internal static bool IsNumberedName(string name) {
             string firstPrefix = bk.a("د۩۴۬ۮۻۺۿ");
             string secondPrefix = bk.a("ۮۨۼۻۮۺۿ");
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         internal static System.Globalization.CultureInfo GetCurrentCulture() { return System.Windows.Forms.Application.CurrentCulture; }
 
-        private GridUtilities() {}
+        private JNSBA() {}
 
         internal static System.Drawing.Image FillImageBackground(System.Drawing.Image image, System.Drawing.Color backColor) {
             if (image == null) {
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 if (max == null) {
                                     max = value;
                                 }
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 if (min == null) {
                                     min = value;
                                 }
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 count++;
                             }
                         }
@@ -378,7 +378,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 double number = System.Convert.ToDouble(value);
                                 sum += number;
                                 sumOfSquares += number * number;
@@ -512,7 +512,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.Brush CreateBrush(System.Drawing.Color color, int alpha, AlphaMode alphaMode) {
             System.Drawing.Color brushColor = color;
 
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 
@@ -540,7 +540,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         public static System.Drawing.Brush CreateGradientBrush(System.Drawing.Color firstColor, System.Drawing.Color secondColor, System.Drawing.Rectangle bounds,
             BackgroundGradientMode gradientMode, int alpha, AlphaMode alphaMode) {
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 
@@ -1038,7 +1038,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.StringFormat CreateStringFormat(GridEXFormatStyle style) {
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             if (style != null) {
-                format.Alignment = GridUtilities.ToStringAlignment(style.TextAlignment);
+                format.Alignment = JNSBA.ToStringAlignment(style.TextAlignment);
             }
             else {
                 format.Alignment = System.Drawing.StringAlignment.Near;
@@ -1046,7 +1046,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             if (style != null) {
-                format.LineAlignment = GridUtilities.ToLineAlignment(style.LineAlignment);
+                format.LineAlignment = JNSBA.ToLineAlignment(style.LineAlignment);
             }
             else {
                 format.LineAlignment = System.Drawing.StringAlignment.Center;
@@ -1119,7 +1119,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             System.Drawing.Pen pen = null;
             if (borderStyle == BorderStyle.Flat) {
-                return DrawFlatBorder(graphics, style.a(), bounds);
+                return DrawFlatBorder(graphics, style.GetBorderPen(), bounds);
             }
 
             switch (borderStyle) {
@@ -1432,12 +1432,12 @@ namespace Janus.Windows.GridEX.Internal {
                                                                                 else {
                                                                                     if (component is GridEXFormatStyle) {
                                                                                         GridEXFormatStyle style = (GridEXFormatStyle)component;
-                                                                                        if (style.a() == grid) {
+                                                                                        if (style.Combine() == grid) {
                                                                                             path = style.PredefinedStyle.ToString();
                                                                                         }
                                                                                         else {
-                                                                                            if (style.a() is GridEXFormatStyleCollection) {
-                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.a()).IndexOf(style) + bk.a("\u0007");
+                                                                                            if (style.Combine() is GridEXFormatStyleCollection) {
+                                                                                                path = bk.a("\u0001") + ((GridEXFormatStyleCollection)style.Combine()).IndexOf(style) + bk.a("\u0007");
                                                                                                 if (style.Key.Length > 0) {
                                                                                                     path = path + bk.a("zwz}") + style.Key + bk.a("}");
                                                                                                 }

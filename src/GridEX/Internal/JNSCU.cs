@@ -11,7 +11,7 @@ namespace Janus.Windows.GridEX.Internal
     /// Flattens the row tree into displayRows, the order shown on screen, and tracks the current
     /// row. The root row is hidden and given display index -2.
     /// </summary>
-    internal class JNSCU : JNSBG
+    internal class JNSCU : InternalRowOwner
     {
         private ArrayList displayRows;
         private JNSAX dataManager;
@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             this.dataManager = owner;
             this.rootRow = new JNSBF(this, -1, InternalRowType.Root, true, null);
-            this.rootRow.bwe = -2;
+            this.rootRow.Position = -2;
             this.rootRow.Visible = false;
             this.displayRows = new ArrayList();
         }
@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCS RowChildrenOwner
+        public ChildTableRows RowChildrenOwner
         {
             get
             {
@@ -62,6 +62,35 @@ namespace Janus.Windows.GridEX.Internal
             {
                 return null;
             }
+        }
+
+        public bool HasChildren
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public bool HasIndexedRows
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public NewRowPosition NewRowPosition
+        {
+            get
+            {
+                return NewRowPosition.Default;
+            }
+        }
+
+        public object GetDataRow(JNSBF row)
+        {
+            return null;
         }
 
         public JNSAX DataManager
@@ -116,7 +145,7 @@ namespace Janus.Windows.GridEX.Internal
                 this.displayRows.Clear();
                 this.displayRows = null;
                 this.displayRows = new ArrayList();                
-                this.NumerateRows(this.rootRow.GetOwnerList(0));
+                this.NumerateRows(this.rootRow.GetInnerList(0));
                 this.UpdateIndices();
                 this.GridEX.FormatAllRowsFast(this.ListDisplayCount);
             }
@@ -140,7 +169,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.NewRow;
@@ -161,7 +190,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.FilterRow;
@@ -174,7 +203,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetOwnerList(0);
+                JNSCT ownerList = this.rootRow.GetInnerList(0);
                 return ownerList.TotalsRow;
             }
         }
@@ -196,7 +225,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             GridEXTable table = list.Table;
             bool addGroupTotals = false;
-            if ((table != null) && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow))
+            if ((table != null) && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow))
             {
                 if (!table.IsCardView || (table.NewRowPosition == NewRowPosition.BottomRow))
                 {
@@ -226,20 +255,20 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.displayRows.Add(row);
                 count++;
-                if (row.IsVisible && (this.GridEX.View == View.TableView))
+                if (row.Visible && (this.GridEX.View == View.TableView))
                 {
-                    if (this.GridEX.Hierarchical || (row.GetRowType() == InternalRowType.GroupHeaderRow))
+                    if (this.GridEX.Hierarchical || (row.RowType == InternalRowType.GroupHeaderRow))
                     {
-                        int listCount = row.GetOwnerListCount();
+                        int listCount = row.RowTablesCount;
                         for (int i = 0; i < listCount; i++)
                         {
-                            count += this.NumerateRows(row.GetOwnerList(i));
+                            count += this.NumerateRows(row.GetInnerList(i));
                         }
                     }
                 }
                 if (addGroupTotals)
                 {
-                    this.displayRows.Add(row.GetOwnerList(0).TotalsRow);
+                    this.displayRows.Add(row.GetInnerList(0).TotalsRow);
                     count++;
                 }
             }
@@ -252,28 +281,28 @@ namespace Janus.Windows.GridEX.Internal
                 // own.
                 if (row2.LastRow != null)
                 {
-                    if (row2.IsVisible && (this.GridEX.View == View.TableView))
+                    if (row2.Visible && (this.GridEX.View == View.TableView))
                     {
                         if (this.GridEX.Hierarchical)
                         {
-                            int listCount = row2.GetOwnerListCount();
+                            int listCount = row2.RowTablesCount;
                             for (int j = 0; j < listCount; j++)
                             {
-                                count += this.NumerateRows(row2.GetOwnerList(j));
+                                count += this.NumerateRows(row2.GetInnerList(j));
                             }
                         }
                     }
                     if (addGroupTotals)
                     {
-                        this.displayRows.Add(row2.GetOwnerList(0).TotalsRow);
+                        this.displayRows.Add(row2.GetInnerList(0).TotalsRow);
                         count++;
                     }
                 }
             }
             addGroupTotals = false;
-            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = list.ParentRow.IsVisible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = list.ParentRow.Visible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals)
                 {
                     this.displayRows.Add(list.TotalsRow);
@@ -281,7 +310,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 return count;
             }
-            if (((list.Table != null) && list.Table.HasTotalRow) && ((list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0)))
+            if (((list.Table != null) && list.Table.HasTotalRow) && ((list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0)))
             {
                 if (this.GridEX.View == View.TableView)
                 {
@@ -301,11 +330,11 @@ namespace Janus.Windows.GridEX.Internal
             int index = 0;
             if (this.NewRow != null)
             {
-                this.NewRow.bwe = -1;
+                this.NewRow.Position = -1;
             }
             foreach (JNSBF row in this.displayRows)
             {
-                row.bwe = index;
+                row.Position = index;
                 index++;
             }
         }
@@ -342,6 +371,50 @@ namespace Janus.Windows.GridEX.Internal
         /// An index outside the list clears the current row instead of throwing. Because of that,
         /// CurrentItemIndex reads back as -1.
         /// </summary>
+        #region Row cursor
+        // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
+        // the row under it (null past the end), c() its index and b() the number of rows.
+        private int cursor;
+
+        internal void gsg(int index)
+        {
+            this.cursor = index;
+        }
+
+        internal void b(int index)
+        {
+            this.cursor = index;
+        }
+
+        internal int c()
+        {
+            return this.cursor;
+        }
+
+        internal JNSBF e()
+        {
+            if (this.cursor < 0 || this.cursor >= this.displayRows.Count)
+            {
+                return null;
+            }
+            return (JNSBF) this.displayRows[this.cursor];
+        }
+
+        internal int b()
+        {
+            return this.displayRows.Count;
+        }
+
+        internal JNSBF a(int index)
+        {
+            if (index < -2 || index >= this.displayRows.Count)
+            {
+                return null;
+            }
+            return this[index];
+        }
+        #endregion
+
         public void VerifyCurrentItemIndex(int newCurrent)
         {
             if ((newCurrent < 0) || (newCurrent >= this.displayRows.Count))
@@ -370,7 +443,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     return -1;
                 }
-                return this.currentRow.bwe;
+                return this.currentRow.Position;
             }
             set
             {
@@ -535,14 +608,14 @@ namespace Janus.Windows.GridEX.Internal
         public ArrayList GetRows(bool expandRows, bool checkedOnly)
         {
             ArrayList rows = new ArrayList();
-            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, null, checkedOnly);
+            this.AddRows(rows, this.rootRow.GetInnerList(0), expandRows, null, checkedOnly);
             return rows;
         }
 
         public ArrayList GetRootTableRows(bool expandRows, bool checkedOnly)
         {
             ArrayList rows = new ArrayList();
-            this.AddRows(rows, this.rootRow.GetOwnerList(0), expandRows, this.GridEX.RootTable, checkedOnly);
+            this.AddRows(rows, this.rootRow.GetInnerList(0), expandRows, this.GridEX.RootTable, checkedOnly);
             return rows;
         }
 
@@ -571,16 +644,16 @@ namespace Janus.Windows.GridEX.Internal
                     rows.Add(row);
                     count++;
                 }
-                if (row.IsVisible || expandRows)
+                if (row.Visible || expandRows)
                 {
                     if (expandRows)
                     {
                         row.Expand();
                     }
-                    int listCount = row.GetOwnerListCount();
+                    int listCount = row.RowTablesCount;
                     for (int i = 0; i < listCount; i++)
                     {
-                        JNSCT childList = row.GetOwnerList(i);
+                        JNSCT childList = row.GetInnerList(i);
                         if ((table == null) || (childList.Table == table))
                         {
                             count += this.AddRows(rows, childList, expandRows, table, checkedOnly);
@@ -589,24 +662,24 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (addGroupTotals)
                 {
-                    if (!checkedOnly || row.GetOwnerList(0).TotalsRow.IsChecked())
+                    if (!checkedOnly || row.GetInnerList(0).TotalsRow.IsChecked())
                     {
-                        rows.Add(row.GetOwnerList(0).TotalsRow);
+                        rows.Add(row.GetInnerList(0).TotalsRow);
                         count++;
                     }
                 }
             }
             addGroupTotals = false;
-            if (list.ParentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+            if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = (list.ParentRow.IsVisible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = (list.ParentRow.Visible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals && (!checkedOnly || list.TotalsRow.IsChecked()))
                 {
                     rows.Add(list.TotalsRow);
                     count++;
                 }
             }
-            else if (list.Table.HasTotalRow && (list.ParentRow.GetRowType() != InternalRowType.GroupHeaderRow) && (list.Count > 0))
+            else if (list.Table.HasTotalRow && (list.ParentRow.RowType != InternalRowType.GroupHeaderRow) && (list.Count > 0))
             {
                 if (!checkedOnly || list.TotalsRow.IsChecked())
                 {
@@ -654,7 +727,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     foreach (JNSBF row3 in list2)
                     {
-                        items.Add(column.GetValue(row3));
+                        items.Add(column.a(row3));
                     }
                 }
             }
@@ -675,7 +748,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (cellValue != null)
                 {
-                    valueListItems.Add(new GridEXValueListItem(cellValue, column.GetCellText(cellValue, true), -1));
+                    valueListItems.Add(new GridEXValueListItem(cellValue, column.a(cellValue, true), -1));
                 }
             }
             if (column.CompareTarget == ColumnCompareTarget.Text)
@@ -688,7 +761,7 @@ namespace Janus.Windows.GridEX.Internal
         
         internal JNSCT GetInternalListDataSource()
         {
-            return this.rootRow.GetOwnerList(0);
+            return this.rootRow.GetInnerList(0);
         }
 
         internal JNSBF GetRowAtParentIndex(int parentIndex)
