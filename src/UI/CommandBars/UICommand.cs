@@ -352,6 +352,7 @@ namespace Janus.Windows.UI.CommandBars
 					return baseCommand == null || baseCommand.IsEnabled;
 				return enabled == InheritableBoolean.True;
 			}
+			set { Enabled = value ? InheritableBoolean.True : InheritableBoolean.False; }
 		}
 
 		[DefaultValue(InheritableBoolean.Default)]
