@@ -20,9 +20,9 @@ namespace Demo
             ExplorerBarGroup places = new ExplorerBarGroup();
             places.Text = "&Places";
             places.ShowCloseButton = true;
-            places.Items.Add(new ExplorerBarItem("Documents", ItemType.Item));
-            places.Items.Add(new ExplorerBarItem("Pictures", ItemType.Item));
-            places.Items.Add(new ExplorerBarItem("Network", ItemType.Item));
+            places.Items.Add(new ExplorerBarItem("Documents"));
+            places.Items.Add(new ExplorerBarItem("Pictures"));
+            places.Items.Add(new ExplorerBarItem("Network"));
 
             ExplorerBarGroup details = new ExplorerBarGroup();
             details.Text = "&Details";
