@@ -20,7 +20,14 @@ namespace Demo
             status.Items.Add(statusText);
             Controls.Add(parts);
             Controls.Add(status);
+            AddCalendarCombo();
+            AddButtonBar();
             AddExplorerBar();
+            AddUI();
+            AddCommandBars();
+            AddDock();
+            AddGrid();
+            AddGridEdit();
         }
 
         internal void Report(string text)

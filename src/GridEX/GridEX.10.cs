@@ -83,8 +83,8 @@ namespace Janus.Windows.GridEX
 					// set again, and any error from that is ignored.
 					AcceptEdit();
                     this.Row = GridEX.filterRowPosition ;
-                    this.cis .Cells [click.Column].SetValueInternal(null);
-                    ApplyColumnFilter();
+                    this.cis .Cells [click.Column].InitValue(null);
+                    @as();
 					SetDataChangedInternal(this.cir);
                     try
                     {
@@ -115,12 +115,12 @@ namespace Janus.Windows.GridEX
                     
                     this.EnsureVisible();
                     
-                    if (!cis.IsDataChanged())
+                    if (!cis.DataChanged)
                     {
                         if (cis.RowType == RowType.NewRecord && 
                             cis.Table.NewRowPosition == NewRowPosition.BottomRow )
                         {
-                            RowConfiguration config = cis.Internal.ConfigurationInternal;
+                            RowConfiguration config = cis.JNSBF.ConfigurationInternal;
                             config.NewCurrencyManager();
                         }
                         if (cis.RowType != RowType.FilterRow)
@@ -177,14 +177,14 @@ namespace Janus.Windows.GridEX
                 if (this.ciw.Count > 0)
                 {
                 int pos = this.Row;
-                InternalRow current = null;
+                JNSBF current = null;
                 if (cis != null)
-                    current = cis.Internal.GetRecordInternal();
+                    current = cis.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
-                    if (i.InternalRow.InternalRowType == InternalRowType.Record && i.Table.AllowDelete)
-                        al.Add(i.InternalRow);
+                    if (i.rowData.RowType == InternalRowType.Record && i.Table.AllowDelete != InheritableBoolean.False)
+                        al.Add(i.rowData);
                 }
 				if (al.Count == 0) return;
                 CancelEventArgs cea = new CancelEventArgs(false);
@@ -202,7 +202,7 @@ namespace Janus.Windows.GridEX
 
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
-                    cga.PositionChanged -= new EventHandler(OnPositionChanged);
+                    cga.PositionChanged -= new EventHandler(a);
 
 					InternalRowComparer c = new InternalRowComparer() ;
 	                // Rows are removed by DataIndex, and each removal can shift the indices of the
@@ -213,12 +213,12 @@ namespace Janus.Windows.GridEX
 
 					for(int i = 0; i < al.Count; i++)
 					{
-					     InternalRow selRow = (InternalRow)al[i];
+					     JNSBF selRow = (JNSBF)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
-						int position = selRow.DataIndex;
+						int position = selRow.BoundIndex;
 						
-						GridEXRow row = CreateNewGridEXRow(selRow);
+						GridEXRow row = g(selRow);
 						RowActionCancelEventArgs args = new RowActionCancelEventArgs(row);
                         OnDeletingRecord(args);
                         if (args.Cancel)
@@ -257,7 +257,7 @@ namespace Janus.Windows.GridEX
 				finally
 				{
 
-                cga.PositionChanged += new EventHandler(OnPositionChanged);
+                cga.PositionChanged += new EventHandler(a);
                 this.cix = false;
                 
 				cgg.ConfigurationInternal.InitRows();
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX
                 // after deleting two of ten rows, Row becomes 7.
                 if (current != null && current.HasChanges)
                 {
-                    this.Row = current.GridEXRowPosition;
+                    this.Row = current.Position;
                     this.SetUpdateFocusDataBinding();
                 }
                 else if (pos < RowCount )
@@ -297,7 +297,7 @@ namespace Janus.Windows.GridEX
                     }
                     this.SetUpdateFocusDataBinding();
                 }
-                this.SetDataChanged();
+                this.DataChanged = true;
 					this.EndUpdate ();
 
                  
@@ -401,7 +401,7 @@ namespace Janus.Windows.GridEX
                     MessageBox.Show(ea.ErrorMessage);
                     if (focusIn)
                     {
-                        InternalUtils.FocusControl(this);
+                        JNSBA.FocusControl(this);
                     }
                 }
 
@@ -465,7 +465,7 @@ set{this.cjc = value ;}
                 if (position > (cge - 1))
                     row = null;
                 else
-                    row = CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(position));
+                    row = g(cgg.ConfigurationInternal.GetRecord(position));
 
             if (row != null && column >= 0 && column < row.Table.Columns.Count)
             {
@@ -511,9 +511,9 @@ set{this.cjc = value ;}
         /// </summary>
         private bool HandleEditControlClicked(LayoutItemHit click, bool loseFocus)
         {
-            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.Internal != null )
+            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF != null )
             {
-                if (click.Item.GridEXRow != null && click.Item.GridEXRow.Internal.InternalRowType == InternalRowType.FilterRow)
+                if (click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF.RowType == InternalRowType.FilterRow)
 				{
 					return MoveToColumn(-2,click.Column, loseFocus);
 				}else
@@ -547,13 +547,13 @@ set{this.cjc = value ;}
             if (recordIndex < 0)
             {
                 if (recordIndex == -2 && this.cjz != FilterMode.None)
-                    return GetFilterRow();
+                    return R();
                 if (recordIndex == -1 && IsNewRowVisible())
-                    return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(-1));
+                    return g(cgg.ConfigurationInternal.GetRecord(-1));
                 return null;
             }
             if (recordIndex <= cge - 1)
-                return CreateNewGridEXRow(cgg.ConfigurationInternal.GetRecord(recordIndex));
+                return g(cgg.ConfigurationInternal.GetRecord(recordIndex));
             return null;
         }
 
@@ -621,9 +621,9 @@ set{this.cjc = value ;}
                     if (MoveToColumn(row, gexcolumnToMove) == false)
                     {
                         if(column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
-                            return NextVisibleCell(position, gexcolumnToMove.VisiblePositionInternal);
+                            return NextVisibleCell(position, gexcolumnToMove.Position);
                         else
-                            return NextVisibleCell(position, gexcolumnToMove.ColumnSetPositionInternal );
+                            return NextVisibleCell(position, gexcolumnToMove.Position );
                     }
                 }
                 else
@@ -633,7 +633,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (cgr != View.Table && row.Internal.IsDataBoundRow == false)
+                    if (cgr != View.TableView && row.JNSBF.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -668,7 +668,7 @@ set{this.cjc = value ;}
                 }
 
                 // A position where the new row cannot go is moved to the last record, cge-1.
-                if (!CanMoveAddNewRow(position) 
+                if (!CanMoveToRow(position) 
                     && position != GridEX.emptyCurrentRow )
 					position = this.cge - 1;
 				
@@ -707,26 +707,26 @@ set{this.cjc = value ;}
 
                 if (this.cga != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.Internal;
-                    int newPosition = internalRow.PositionInternal;
+                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
+                    int newPosition = internalRow.BoundIndex;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
                     // the error is reported and OnPositionChanged is called directly with cje
                     // cleared.
-                    if (newPosition != -1 && this.cga.Position != internalRow.PositionInternal)
+                    if (newPosition != -1 && this.cga.Position != internalRow.BoundIndex)
                     {
                         cje = true;
                         if (internalRow.CurrencyManager != null)
                         {
                             try
                             {
-                                cga.Position = internalRow.PositionInternal;
+                                cga.Position = internalRow.BoundIndex;
                             }
                             catch (System.Exception e)
                             {
                                 HandleError(e, true);
                                 cje = false;
-                                this.OnPositionChanged(cga, EventArgs.Empty);
+                                this.a(cga, EventArgs.Empty);
                             }
                         }
                         cje = false;
@@ -735,35 +735,35 @@ set{this.cjc = value ;}
                 if (position >= RowCount)
 					return MoveToColumn(RowCount - 1, column,false);
                 row = GetRow(position);
-                if (this.RowNavigator != null)
+                if (this.awr != null)
                 {
                     if (cis.Table.NewRecordVisible && cis.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {
-                            this.RowNavigator.SetTopRow(-1);
+                            this.awr.b(-1);
                         }
-                        else if (row.Internal.RowIndex == -1)
+                        else if (row.JNSBF.BoundIndex == -1)
                         {
-                            this.RowNavigator.SetTopRow(Row);
+                            this.awr.b(Row);
                         }
                         else
                         {
-                           this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                           this.awr.b(row.JNSBF.BoundIndex);
                         }
-                        this.RowNavigator .IndividualRowMovement= true;
+                        this.awr.b(true);
                     }
                     else
                     {
-                        this.RowNavigator.IndividualRowMovement = false;
-                        this.RowNavigator.SetTopRow(row.Internal.RowIndex);
+                        this.awr.b(false);
+                        this.awr.b(row.JNSBF.BoundIndex);
                     }
                 }
             }
             else
             {
-                if(this.RowNavigator != null)
-                    this.RowNavigator.SetTopRow(-1);
+                if(this.awr != null)
+                    this.awr.b(-1);
             }
             EnsureVisible();
 
@@ -772,7 +772,7 @@ set{this.cjc = value ;}
                 // With AutoEdit on, the editor is reopened unless loseFocus was requested and the
                 // current column equals the one asked for.
                 if (cit != column || !loseFocus)
-                    EditControlInternal(false, '\0', false);
+                    startEditing(false, '\0', false);
 
             }
             OnCurrentCellChanged (EventArgs.Empty);
@@ -801,7 +801,7 @@ set{this.cjc = value ;}
                 // once. Every path that keeps the editor open puts locale back into ciy.
                 ciy = null;
                 
-                if (cis != null && cis.Internal != null && cit != null)
+                if (cis != null && cis.JNSBF != null && cit != null)
                 {
                     GridEXColumn column = cit;
                     object value = null;
@@ -823,7 +823,7 @@ set{this.cjc = value ;}
                         if (args.CancelUpdate && throwOnParseErrors)
                         {
                             ciy =locale;
-                            Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                            JNSBA.FocusControl(ciy);
                             return false;
                         }
 						
@@ -851,7 +851,7 @@ set{this.cjc = value ;}
                                                 ciy = locale;
                                                 // Se vuelve a poner el focus en edit control
                                                 // que perdio en el InputMaskError
-                                                Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                                JNSBA.FocusControl(ciy);
                                                 return false;
                                             case InputMaskErrorAction.DiscardChanges:
                                                 // DiscardChanges clears throwOnParseErrors. The
@@ -899,7 +899,7 @@ set{this.cjc = value ;}
                                 string text = "";
                                 if (locale.ConvertedValue != null)
                                 {
-                                    text = InternalUtils.ConvertToString(locale.ConvertedValue );
+                                    text = JNSBA.ToStringOrEmpty(locale.ConvertedValue );
                                 }
 
                                 // ciy is restored before NotInList so that a cancel leaves the
@@ -911,7 +911,7 @@ set{this.cjc = value ;}
                                 OnNotInList(notInListArgs);
                                 if (notInListArgs.Cancel)
                                 {
-                                    Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                    JNSBA.FocusControl(ciy);
                                     return false;
                                 }
                                 ciy = null;
@@ -935,7 +935,7 @@ set{this.cjc = value ;}
                             Type colType ; 
                             try
                             {
-                                colType = locale.Column.GetTypeForDataSource(cis.Internal.CurrencyManager);
+                                colType = locale.Column.GetTypeForDataSource(cis.JNSBF.CurrencyManager);
 
                                 if (cis.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
                                     colType = typeof(System.String);
@@ -972,7 +972,7 @@ set{this.cjc = value ;}
 												}
 											}
 											else
-											convertedValue = Janus.Windows.GridEX.Internal.InternalUtils.ParseValue((string) value,colType , Janus.Windows.GridEX.Internal.InternalUtils.GetFormatProvider());
+											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetCurrentCulture());
 										}
 									}
 									else
@@ -982,7 +982,7 @@ set{this.cjc = value ;}
 									}
 									else
 									{
-										convertedValue = Janus.Windows.GridEX.Internal.InternalUtils.ConvertValue(value, colType);
+										convertedValue = JNSBA.ConvertWithTypeConverter(value, colType);
 										if (convertedValue == null)
 										{
 											// Convert.ChangeType throws for pairs it cannot
@@ -1011,7 +1011,7 @@ set{this.cjc = value ;}
                                 {
                                     try
                                     {
-                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, Internal.InternalUtils.GetFormatProvider());
+                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, JNSBA.GetCurrentCulture());
                                         parseException = null;
                                     }
                                     catch { }
@@ -1079,13 +1079,13 @@ set{this.cjc = value ;}
                                             // source stored. The row then re-reads its bound
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
-                                            cis.Cells[column.IndexInternal].SetValueInternal(cis.Cells[column].Value);
+                                            cis.Cells[column.Index].InitValue(cis.Cells[column].Value);
                                              cis.SyncValuesFromDataBound ();
-                                             cis.Cells[column.IndexInternal].CommitData();
+                                             cis.Cells[column.Index].CommitData();
                                         }
                                         else
                                         {
-                                            cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+                                            cis.Cells[column.Index].InitValue(args.Value);
                                         }
                                     }
                                     catch (System.Exception e)
@@ -1155,7 +1155,7 @@ set{this.cjc = value ;}
                                             }
                                             catch { }
                                             ciy = locale;
-                                            Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                            JNSBA.FocusControl(ciy);
                                             return false;
                                         }
                                         // Both Discard variants leave the cell unchanged, except
@@ -1169,14 +1169,14 @@ set{this.cjc = value ;}
                                     if (UpdateToMissmatch == false || 
                                         (cis.RowType == RowType.FilterRow && 
                                         cjz == Janus.Windows.GridEX.FilterMode.Manual) )
-									    cis.Cells[column.IndexInternal].SetValueInternal(args.Value);
+									    cis.Cells[column.Index].InitValue(args.Value);
                                 }
                                 if (cis.RowType != RowType.FilterRow)
                                 {
                                     OnCellUpdated(
                                         new ColumnActionEventArgs(locale.Column));
                                 }
-                                this.SetDataChanged();
+                                this.DataChanged = true;
                             }
                             else
                             {
@@ -1188,7 +1188,7 @@ set{this.cjc = value ;}
                                     }
                                     catch { }
                                     ciy = locale;
-                                    Janus.Windows.GridEX.Internal.InternalUtils.FocusControl(ciy);
+                                    JNSBA.FocusControl(ciy);
                                     return false;
                                 }
                             }
@@ -1214,7 +1214,7 @@ set{this.cjc = value ;}
         {
             ciy = null;
             if (base.ContainsFocus)
-                FocusGrid();
+                Focus();
             if (locale.Column.EditType == EditType.Custom)
             {
                 locale.RaiseCloseEditing();
@@ -1253,10 +1253,10 @@ set{this.cjc = value ;}
                 editControl.KeyPress -= new KeyPressEventHandler(EditControl_KeyPress);
                 editControl.KeyDown -= new KeyEventHandler(EditControl_KeyDown);
                 editControl.KeyUp -= new KeyEventHandler(EditControl_KeyUp);
-                editControl.MouseDown -= new MouseEventHandler(EditControl_MouseDown) ;
-                editControl.MouseUp -= new MouseEventHandler(EditControl_MouseUp);
-                editControl.MouseMove -= new MouseEventHandler(EditControl_MouseMove);
-                editControl.Click -= new EventHandler(EditControl_Click);
+                editControl.MouseDown -= new MouseEventHandler(onMouseDown) ;
+                editControl.MouseUp -= new MouseEventHandler(onMouseUp);
+                editControl.MouseMove -= new MouseEventHandler(onMouseMove);
+                editControl.Click -= new EventHandler(onClick);
 	            editControl.DoubleClick -= new EventHandler(EditControl_DoubleClick);
             }
         }
@@ -1281,11 +1281,11 @@ set{this.cjc = value ;}
                 ciy.KeyPress += new KeyPressEventHandler(EditControl_KeyPress);
                 ciy.KeyDown += new KeyEventHandler(EditControl_KeyDown);
                 ciy.KeyUp += new KeyEventHandler(EditControl_KeyUp);
-                ciy.MouseDown += new MouseEventHandler(EditControl_MouseDown);
-                ciy.MouseUp += new MouseEventHandler(EditControl_MouseUp);
-                ciy.MouseMove += new MouseEventHandler(EditControl_MouseMove);
+                ciy.MouseDown += new MouseEventHandler(onMouseDown);
+                ciy.MouseUp += new MouseEventHandler(onMouseUp);
+                ciy.MouseMove += new MouseEventHandler(onMouseMove);
 
-                ciy.Click += new EventHandler(this.EditControl_Click);
+                ciy.Click += new EventHandler(this.onClick);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
             }
         }
@@ -1306,7 +1306,7 @@ set{this.cjc = value ;}
                     // off leaves any open editor as it is.
                     if (cjg && ciy == null)
                     {
-                        EditControlInternal(false, '\0' ,false);
+                        startEditing(false, '\0' ,false);
                     }
                 }
             }
@@ -1328,12 +1328,12 @@ set{this.cjc = value ;}
                         return;
                     case RowType.FilterRow:
                         AcceptEdit();
-                        ApplyColumnFilter();
+                        @as();
                         return ;
                     case RowType.Record:
                         if (this.UpdateData())
                         {
-                            if (this.cgr == View.Table )
+                            if (this.cgr == View.TableView )
                             {
                                 InvalidateRowInternal(true);
                                 this.Update();
@@ -1401,12 +1401,12 @@ set{this.cjc = value ;}
 
                                     if (sender != null && sender.CurrentItem != null)
                                     {
-                                        InternalRow bfile = RootConfiguration().FindRecord(sender.CurrentItem);
+                                        JNSBF bfile = RootConfiguration().FindRecord(sender.CurrentItem);
                                         if (bfile != null)
                                         {
                                             bfile.InvalidateExpansionInfo();
                                             bfile.InvalidateRowInternal(true);
-                                            this.EnsureVisible(bfile.GridEXRowPosition);
+                                            this.EnsureVisible(bfile.Position);
                                             Invalidate();
                                             Update();
                                             bfile.InvalidateRowInternal(false);
@@ -1425,7 +1425,7 @@ set{this.cjc = value ;}
 
                         break;
                     case RowType.GroupHeader:
-                        ExpandInternalGroup(cis.Internal);
+                        ExpandInternalGroup(cis.JNSBF);
                         return;
                 }
 

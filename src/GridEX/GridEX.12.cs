@@ -29,11 +29,11 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.oo().a();
+				JNSBF list = this.cgg.a().CurrentRow;
 				// A rebind happens only when the bound list passes Indexable.
-				if (list != null && Indexable(list.bwe))
+				if (list != null && Indexable(list.Position))
 				{
-					this.Rebind();
+					this.BindInternal();
 				}
 			}
 		}
@@ -46,10 +46,10 @@ namespace Janus.Windows.GridEX
 		/// Use the <see cref="IsFieldChooserVisible"/> method to determine whether the FieldChooser control is visible.
 		/// You can hide the FieldChooser control either by closing it or calling <see cref="HideFieldChooser"/>.
 		/// </remarks>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser()
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			// One chooser instance is reused across calls until DestroyFieldChooser clears it.
@@ -63,10 +63,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		/// <param name="owner">Dialog box that will own the FieldChooser control.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner)
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -81,10 +81,10 @@ namespace Janus.Windows.GridEX
 		/// <param name="owner">Dialog box that will own the FieldChooser control.</param>
 		/// <param name="caption">Text to be displayed in the title bar of the dialog box.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner, string caption)
 		{
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -102,7 +102,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="table">Table based the FieldChooser columns on. Null to let GridEX pick up the best one.</param>
 		/// <param name="showTableList"><b>True</b> to display a table list.</param>
 		/// <returns>A <see cref="GridEXFieldChooser"/> control.</returns>
-		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.DetailsView"/> views.</exception>
+		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		/// <exception cref="ArgumentException">The table does not belong to this GridEX.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner, string caption, GridEXTable table, bool showTableList)
 		{
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX
 			// ArgumentException even outside DetailsView.
 			if (table != null && table.GridEX != this)
 				throw new ArgumentException();
-			if (this.cgr != View.DetailsView)
+			if (this.cgr != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -185,28 +185,23 @@ namespace Janus.Windows.GridEX
 				{
 					this.ckb = value;
 
-					this.AutoSizeColumns();
+					this.ApplyColumnAutoResize();
 				}
 			}
 		}
 
-		private void AutoSizeColumns()
+		private void ApplyColumnAutoResize()
 		{
 			// Auto-sizing acts only in DetailsView with ColumnAutoResize on. Turning the option
 			// off leaves column widths as they are.
-			if (this.cgr == View.DetailsView && this.ckb)
+			if (this.cgr == View.TableView && this.ckb)
 			{
 				foreach (GridEXTable table in this.civ)
 				{
 					table.NeedsToAutoResizeColumns = true;
 				}
-				this.RecalcLayout();
+				this.InvalidateRecords();
 			}
-		}
-
-		internal Janus.Windows.GridEX.Internal.JNSCU GetLayout()
-		{
-			return this.cgx.a();
 		}
 
 		/// <summary>
@@ -290,14 +285,14 @@ namespace Janus.Windows.GridEX
 		{
 			// Rows are built before any cell lookup, and this loops until cgv is set.
 			while (!this.cgv)
-				this.EnsureRows();
+				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
-			JNSCK cell = this.GetCell(currRow, column);
-			if (cell != null && cell.cad != LayoutItemType.EmptyItem)
+			JNSCK cell = this.calcEditCell(currRow, column);
+			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
-				Rectangle bounds = cell.gqt();
-				bounds = this.OffsetRectangle(bounds, cell.bzq);
+				Rectangle bounds = cell.Bounds;
+				bounds = this.CalcBounds(bounds, cell.ExtendsOverColumns);
 				Rectangle rc = this.ClientRectangle;
 				// Only the horizontal extent is compared with the client area. A cell that
 				// overlaps it on the left or right counts as visible.
@@ -335,7 +330,7 @@ namespace Janus.Windows.GridEX
 		public Rectangle GetCellBounds(int rowPosition, GridEXColumn column)
 		{
 			while (!this.cgv)
-				this.EnsureRows();
+				this.RecalcRowCount();
 
 			GridEXRow row = this.GetRow(rowPosition);
 
@@ -360,16 +355,16 @@ namespace Janus.Windows.GridEX
 				}
 
 				Rectangle cellRect = selectorCell.gqq();
-				cellRect = this.OffsetRectangle(cellRect, true);
+				cellRect = this.CalcBounds(cellRect, true);
 				return cellRect;
 			}
 
-			JNSCK cell = this.GetCell(row, column);
+			JNSCK cell = this.calcEditCell(row, column);
 
-			if (cell != null && cell.cad != LayoutItemType.EmptyItem)
+			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
-				Rectangle bounds = cell.gqt();
-				bounds = this.OffsetRectangle(bounds, cell.bzq);
+				Rectangle bounds = cell.Bounds;
+				bounds = this.CalcBounds(bounds, cell.ExtendsOverColumns);
 				Rectangle rc = this.ClientRectangle;
 				if (bounds.Left > rc.Right || bounds.Right < rc.Left)
 				{
@@ -404,7 +399,7 @@ namespace Janus.Windows.GridEX
 			if (column.Table.GridEX != this)
 				throw new InvalidOperationException();
 
-			GridEXFormatStyle headerStyle = GetFormatStyle(column.Table);
+			GridEXFormatStyle headerStyle = CreateHeaderFormatStyle(column.Table);
 
 			// The Graphics is needed only to build the column's layout and is released right
 			// after.
@@ -419,9 +414,9 @@ namespace Janus.Windows.GridEX
 			// client area. If no cell matches, the method returns true.
 			foreach (JNSCK cell in layout.byx)
 			{
-				if (cell.bzu == column)
+				if (cell.Column == column)
 				{
-					Rectangle r = this.OffsetRectangle(cell.gqt(), cell.bzq);
+					Rectangle r = this.CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
 					if (this.ClientRectangle.Contains(r))
 						break;
 					else
@@ -429,7 +424,7 @@ namespace Janus.Windows.GridEX
 				}
 			}
 
-			headerStyle.gty();
+			headerStyle.Release();
 
 			return true;
 		}
@@ -460,7 +455,7 @@ namespace Janus.Windows.GridEX
 
 				this.ckc = value;
 
-				this.RecalcLayout();
+				this.InvalidateRecords();
 			}
 		}
 
@@ -612,7 +607,7 @@ namespace Janus.Windows.GridEX
 						}
 					}
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -732,7 +727,7 @@ namespace Janus.Windows.GridEX
 				if (this.cki != value)
 				{
 					this.cki = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -770,7 +765,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckj != value)
 				{
 					this.ckj = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -820,9 +815,9 @@ namespace Janus.Windows.GridEX
 		{
 			// When the active visual style supplies colors, its grid-line color overrides
 			// GridLineColor.
-			if (this._visualStyleManager.s().gqr)
+			if (this.axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 			{
-				return this._visualStyleManager.s().b().a(GridColors.Gridline);
+				return this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 			}
 
 			return this.ckl;
@@ -885,7 +880,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.ckm = value;
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -982,7 +977,7 @@ namespace Janus.Windows.GridEX
 					// already in its new place.
 					this.ckp = value;
 					this.RefreshRows();
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1016,7 +1011,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckq != value)
 				{
 					this.ckq = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1077,7 +1072,7 @@ namespace Janus.Windows.GridEX
 					row._needRawRow = false;
 				}
 			}
-			this.RecalcLayout();
+			this.InvalidateRecords();
 		}
 
 		internal void RestoreGroupRows()
@@ -1110,7 +1105,7 @@ namespace Janus.Windows.GridEX
 			}
 			this.ciq.EndUpdate();
 			if (recalc)
-				this.RecalcLayout();
+				this.InvalidateRecords();
 		}
 
 		/// <summary>
@@ -1122,11 +1117,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cis != null && this.cis.RowType != RowType.FilterRow && this.cis.IsDataRowChanged();
+				return this.cis != null && this.cis.RowType != RowType.FilterRow && this.cis.DataChanged;
 			}
 			set
 			{
-				if (this.cis != null && value != this.cis.IsDataRowChanged())
+				if (this.cis != null && value != this.cis.DataChanged)
 				{
 					if (this.ciy != null)
 						this.ciy.ChangeDelayed(false);
@@ -1137,7 +1132,7 @@ namespace Janus.Windows.GridEX
 					// Clearing the flag can be vetoed by OnWatchForUpdateData and then nothing
 					// changes, but setting it to true always goes ahead. The editor's delayed
 					// change is settled first so it cannot re-raise the flag afterwards.
-					this.cis.SetDataRowChanged(value);
+					this.cis.SetDataChanged(value);
 
 					if (!value)
 					{
@@ -1151,10 +1146,10 @@ namespace Janus.Windows.GridEX
 							// A bottom-row new record only cancels its data item. A top-row new
 							// record also cancels the row's own edit and clears its buddy with
 							// SetNewBuddy(null).
-							if (this.cis.Table.dqz == Janus.Windows.GridEX.NewRowPosition.BottomRow)
+							if (this.cis.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 							{
 								this.cje = true;
-								this.cis.SetDataRowChanged(false);
+								this.cis.SetDataChanged(false);
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
 								if (this.cga.Count > 0)
@@ -1163,27 +1158,27 @@ namespace Janus.Windows.GridEX
 								// The position is read before cis is cleared, so the grid returns
 								// to the same row index once the new-record row is gone.
 								int position = this.Row;
-								this.cis.GetTable().AddRowTable = null;
+								this.cis.Table.AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
-								this.RecalcLayout();
+								this.InvalidateRecords();
 								this.cje = false;
 							}
 							else
 							{
 								this.cje = true;
-								this.cis.SetDataRowChanged(false);
+								this.cis.SetDataChanged(false);
 								this.cis.CancelEdit();
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
 								if (this.cga.Count > 0)
 									this.cga.Position = 0;
-								this.cis.GetTable().SetNewBuddy(null);
+								this.cis.Table.SetNewBuddy(null);
 								int position = this.Row;
-								this.cis.GetTable().AddRowTable = null;
+								this.cis.Table.AddRowTable = null;
 								this.cis = null;
 								this.MoveToRow(position);
-								this.RecalcLayout();
+								this.InvalidateRecords();
 								this.cje = false;
 							}
 
@@ -1208,8 +1203,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarNoneText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarNoneButton) instead.")]
 		public string CalendarNoneText
 		{
-			get { return this.BuiltInTexts[GridEXBuiltInText.CalendarNoneButton]; }
-			set { this.BuiltInTexts[GridEXBuiltInText.CalendarNoneButton] = value; }
+			get { return this.cpo[GridEXBuiltInText.CalendarNoneButton]; }
+			set { this.cpo[GridEXBuiltInText.CalendarNoneButton] = value; }
 		}
 
 		/// <summary>
@@ -1222,8 +1217,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarTodayText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarTodayButton) instead.")]
 		public string CalendarTodayText
 		{
-			get { return this.BuiltInTexts[GridEXBuiltInText.CalendarTodayButton]; }
-			set { this.BuiltInTexts[GridEXBuiltInText.CalendarTodayButton] = value; }
+			get { return this.cpo[GridEXBuiltInText.CalendarTodayButton]; }
+			set { this.cpo[GridEXBuiltInText.CalendarTodayButton] = value; }
 		}
 
 		/// <summary>
@@ -1262,8 +1257,8 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				// Without a binding manager the count is 0.
-				if (this.cgg != null)
-					return ((BindingManagerBase)cgg).Count;
+				if (this.cga != null)
+					return this.cga.Count;
 
 				return 0;
 			}
@@ -1277,6 +1272,9 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
+				// A layout left invalid (by a group or sort change) is worked out again first.
+				if (!this.cgv && !this.cfz && this.cgg != null && !this.IsDisposed)
+					this.RecalcRowCount();
 				return this.cge;
 			}
 		}
@@ -1303,8 +1301,8 @@ namespace Janus.Windows.GridEX
 
 		private string GetRecordNavigatorText()
 		{
-			if (this.recordNav != null)
-				return this.recordNav.RecordText + Janus.Windows.GridEX.GridEXLocalize.Text("&") + this.recordNav.RecordSetText;
+			if (this.awr != null)
+				return this.awr.RecordText + Janus.Windows.GridEX.GridEXLocalize.Text("&") + this.awr.RecordSetText;
 			return string.Empty;
 		}
 
@@ -1328,10 +1326,10 @@ namespace Janus.Windows.GridEX
 				text2 = value.Substring(pos + 1);
 
 			// Without a record navigator the value is still checked and split, then dropped.
-			if (this.recordNav != null)
+			if (this.awr != null)
 			{
-				this.recordNav.RecordText = text1;
-				this.recordNav.RecordSetText = text2;
+				this.awr.RecordText = text1;
+				this.awr.RecordSetText = text2;
 			}
 		}
 
@@ -1342,7 +1340,7 @@ namespace Janus.Windows.GridEX
 			if (this.cpo != null)
 				this.SetRecordNavigatorText(this.cpo[GridEXBuiltInText.RecordNavigator]);
 
-			this.RecalcLayout();
+			this.InvalidateRecords();
 		}
 
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -1409,7 +1407,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.cku = value;
 
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -1450,7 +1448,7 @@ namespace Janus.Windows.GridEX
 				if (this.ckw != value)
 				{
 					this.ckw = value;
-					this.RecalcLayout();
+					this.InvalidateRecords();
 				}
 			}
 		}

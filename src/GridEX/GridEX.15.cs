@@ -766,8 +766,8 @@ namespace Janus.Windows.GridEX
 				GridEXLayout layout = cgm.GetCurrentLayout();
 				if (layout != null)
 				{
-					layout.ControlProvider = cgf;
-					layout.layoutKey = cgb;
+					layout.DataSource = cgf;
+					layout.DataMember = cgb;
 					CurrentLayout = layout;
 					FillLayout(reader);
 					if (RowCount > 0)
@@ -785,7 +785,7 @@ namespace Janus.Windows.GridEX
 				}
 
 				GridEXLayoutManager.GetInstance().Refresh();
-				InvalidateLayout();
+				InvalidateRecords();
 			}
 		}
 
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
 
 		void IFormatStyleOwner.InvalidateFormatStyleLayout()
 		{
-			InvalidateLayout();
+			InvalidateRecords();
 		}
 
 		GridEX IFormatStyleOwner.GridEX
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateEditControls(GridEXRow row)
 		{
-			if (cis != null && row.RowObject == cis.RowObject && cit != null && cit.ActAsSelector &&
+			if (cis != null && row.DataRow == cis.DataRow && cit != null && cit.ActAsSelector &&
 				ciy != null)
 			{
 				ciy.SetValue(row.IsChecked);
@@ -872,7 +872,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				GetDInfo().Rows.CheckAll(null);
+				cgg.a().CheckAll(true);
 				Refresh();
 			}
 		}
@@ -881,19 +881,19 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				GetDInfo().Rows.UncheckAll(null);
+				cgg.a().CheckAll(false);
 				Refresh();
 			}
 		}
 
 		public GridEXRow[] GetCheckedRows()
 		{
-			ArrayList rows = GetDInfo().GetCheckedRowList();
+			ArrayList rows = cgg.a().GetCheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = ConvertRow((JNSBF) rows[i]);
+				checkedRows[i] = g((JNSBF) rows[i]);
 			}
 
 			return checkedRows;
@@ -901,12 +901,12 @@ namespace Janus.Windows.GridEX
 
 		public GridEXRow[] GetUncheckedRows()
 		{
-			ArrayList rows = GetDInfo().GetUncheckedRowList();
+			ArrayList rows = cgg.a().GetUncheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = ConvertRow((JNSBF) rows[i]);
+				checkedRows[i] = g((JNSBF) rows[i]);
 			}
 
 			return checkedRows;
@@ -916,11 +916,11 @@ namespace Janus.Windows.GridEX
 
 		internal bool fExpandingRow(JNSBF ecb)
 		{
-			if (ecb.GetRowType() == InternalRowType.Root)
+			if (ecb.RowType == InternalRowType.Root)
 			{
 				return true;
 			}
-			GridEXRow row = ConvertRow(ecb);
+			GridEXRow row = g(ecb);
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(row);
 			OnExpandingRow(e);
 
@@ -929,12 +929,12 @@ namespace Janus.Windows.GridEX
 
 		internal bool fCollapsingRow(JNSBF ecb)
 		{
-			if (ecb.GetRowType() == InternalRowType.Root)
+			if (ecb.RowType == InternalRowType.Root)
 			{
 				return true;
 			}
 
-			GridEXRow row = ConvertRow(ecb);
+			GridEXRow row = g(ecb);
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(row);
 			OnCollapsingRow(e);
 
@@ -943,24 +943,24 @@ namespace Janus.Windows.GridEX
 
 		internal void fRowExpanded(JNSBF ecb)
 		{
-			if (ecb.GetRowType() != InternalRowType.Root)
+			if (ecb.RowType != InternalRowType.Root)
 			{
-				GridEXRow row = ConvertRow(ecb);
+				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);
 				OnRowExpanded(e);
 
 				if (!ecb.IsEmpty())
 				{
-					InvalidateLayout();
+					InvalidateRecords();
 				}
 			}
 		}
 
 		internal void fRowCollapsed(JNSBF ecb)
 		{
-			if (ecb.GetRowType() != InternalRowType.Root)
+			if (ecb.RowType != InternalRowType.Root)
 			{
-				GridEXRow row = ConvertRow(ecb);
+				GridEXRow row = g(ecb);
 				RowActionEventArgs e = new RowActionEventArgs(row);
 				OnRowCollapsed(e);
 			}

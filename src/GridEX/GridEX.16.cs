@@ -102,8 +102,8 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != cgi)
 				throw new ArgumentException();
 
-			ArrayList rows = aw().cbz.gqb(cgi);
-			return JNSBA.a(this, column, aggregateFunction, filterCondition, rows);
+			ArrayList rows = cgg.a().GetRows(true, false);
+			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
 		#endregion
@@ -167,7 +167,7 @@ namespace Janus.Windows.GridEX
 				if (value != cpi)
 				{
 					cpi = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -208,7 +208,7 @@ namespace Janus.Windows.GridEX
 				if (cpj != value)
 				{
 					cpj = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -220,14 +220,14 @@ namespace Janus.Windows.GridEX
 		public Rectangle GetCardBounds(int rowPosition)
 		{
 			while (!cgv)
-				t();
+				RecalcRowCount();
 
 			if (cgr != View.TableView)
 			{
 				foreach (JNSCH tableDrawing in cgw)
 				{
 					if (tableDrawing.bys.Position == rowPosition)
-						return a(tableDrawing.gqm(), true);
+						return CalcBounds(tableDrawing.gqm(), true);
 				}
 			}
 
@@ -244,7 +244,7 @@ namespace Janus.Windows.GridEX
 		public void SelectCurrentCellText()
 		{
 			if (this.EditMode != EditMode.EditOff)
-				this.a(false, '\0', false);
+				this.startEditing(false, '\0', false);
 
 			if (ciy != null)
 				ciy.u();
@@ -546,7 +546,7 @@ namespace Janus.Windows.GridEX
 				if (value != cpl)
 				{
 					cpl = value;
-					o();
+					InvalidateRecords();
 				}
 			}
 		}
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsContentItem(JNSCK item)
 		{
-			return !item.bzq && item.cad != LayoutItemType.PreviewRow;
+			return !item.ExtendsOverColumns && item.ItemType != LayoutItemType.PreviewRow;
 		}
 
 		private int GetFrozenCellsRight(JNSCJ column)
@@ -589,9 +589,9 @@ namespace Janus.Windows.GridEX
 					int right = 0;
 					foreach (JNSCK cell in column.byx)
 					{
-						if (!cell.bzq)
+						if (!cell.ExtendsOverColumns)
 						{
-							Rectangle bounds = cell.gqt();
+							Rectangle bounds = cell.Bounds;
 							if (bounds.Right > right)
 								right = bounds.Right;
 						}
@@ -619,7 +619,7 @@ namespace Janus.Windows.GridEX
 				if (CurrentCellDroppedDown != value)
 				{
 					EnsureVisible();
-					this.a(false, '\0', false);
+					this.startEditing(false, '\0', false);
 					if (ciy != null)
 					{
 						ciy.c(value);
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
 						{
 							Control editControl = ciy.t();
 							if (editControl != null && !editControl.Capture)
-								JNSBA.a(editControl, true);
+								JNSBA.SetCapture(editControl, true);
 						}
 					}
 				}
@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			if (cgr == View.TableView)
 			{
 				if (d(point.X, point.Y))
-					cursor = JNSBA.got();
+					cursor = JNSBA.GetCachedCursor();
 
 				JNSCK divider = f(point.X, point.Y);
 				if (divider != null)
@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
 			cmh.gtu();
 			cmc.gtu();
 			clt.gtu();
-			o();
+			InvalidateRecords();
 		}
 
 		#endregion
@@ -745,19 +745,19 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBox);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBox);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfo);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfo);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.Header);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Header);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRow);
 				case PredefinedStyle.AlternatingRowFormatStyle:
-					return axc.a().i().a().a(GridColors.AlternatingRow);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.AlternatingRow);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaption);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaption);
 				case PredefinedStyle.SelectedInactiveFormatStyle:
-					return axc.a().i().a().a(GridColors.SelectedInactive);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.SelectedInactive);
 				default:
 					return Color.Empty;
 			}
@@ -768,15 +768,15 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxGradient);
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoGradient);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderGradient);
 				case PredefinedStyle.GroupRowFormatStyle:
-					return axc.a().c().a().a(GridColors.GroupRowGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowGradient);
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionGradient);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionGradient);
 				default:
 					return Color.Empty;
 			}
@@ -787,22 +787,22 @@ namespace Janus.Windows.GridEX
 			switch (style)
 			{
 				case PredefinedStyle.GroupByBoxInfoFormatStyle:
-					return axc.a().h().a().a(GridColors.GroupByBoxInfoText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupByBoxInfoText);
 				case PredefinedStyle.HeaderFormatStyle:
-					return axc.a().e().a().a(GridColors.HeaderText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HeaderText);
 				case PredefinedStyle.GroupRowFormatStyle:
-					if (this.GroupRowVisualStyle == GroupRowVisualStyle.Outlook2003)
+					if (this.cpn == GroupRowVisualStyle.Outlook2003)
 					{
-						if (axc.a().c().bwp)
+						if (axc.VisualStyleManager.GetVisualStyleInfo().UseVisualStyle)
 							return SystemColors.Highlight;
 
 						return SystemColors.ControlDark;
 					}
-					return axc.a().c().a().a(GridColors.GroupRowText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.GroupRowText);
 				case PredefinedStyle.RowFormatStyle:
 					return ForeColor;
 				case PredefinedStyle.CardCaptionFormatStyle:
-					return axc.a().f().a().a(GridColors.CardCaptionText);
+					return axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.CardCaptionText);
 				default:
 					return Color.Empty;
 			}
@@ -831,7 +831,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsItemSelected(JNSCK item)
 		{
-			switch (item.cad)
+			switch (item.ItemType)
 			{
 				case LayoutItemType.Cell:
 				case LayoutItemType.GroupHeaderRow:
@@ -839,8 +839,8 @@ namespace Janus.Windows.GridEX
 				case LayoutItemType.GroupExpandBox:
 				case LayoutItemType.CardCaption:
 				case LayoutItemType.CardExpandBox:
-					if (item.bzt != null && item.bzt.GridEXRow != null)
-						return item.bzt.GridEXRow.Selected;
+					if (item.Owner != null && item.Owner.bze != null)
+						return item.Owner.bze.Selected;
 
 					return false;
 				default:
@@ -850,16 +850,16 @@ namespace Janus.Windows.GridEX
 
 		private void UpdateCellButtonsVisibility(JNSCK cell)
 		{
-			if (cell.bzi != null)
+			if (cell.ChildItems != null)
 			{
-				foreach (JNSCK button in cell.bzi)
+				foreach (JNSCK button in cell.ChildItems)
 				{
-					if (cell.cad == LayoutItemType.FilterRowCell)
-						button.caa = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
-					else if (button.cad == LayoutItemType.CellColumnButton)
-						button.caa = IsCellButtonVisible(button, button.bzu.ButtonDisplayMode);
+					if (cell.ItemType == LayoutItemType.FilterRowCell)
+						button.Visible = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
+					else if (button.ItemType == LayoutItemType.CellColumnButton)
+						button.Visible = IsCellButtonVisible(button, button.Column.ButtonDisplayMode);
 					else if (button.d())
-						button.caa = IsCellButtonVisible(button, button.bzu.EditButtonDisplayMode);
+						button.Visible = IsCellButtonVisible(button, button.Column.EditButtonDisplayMode);
 				}
 			}
 		}
@@ -869,19 +869,19 @@ namespace Janus.Windows.GridEX
 			switch (displayMode)
 			{
 				case CellButtonDisplayMode.CurrentRow:
-					return item.bzt.GridEXRow == cis;
+					return item.Owner.bze == cis;
 				case CellButtonDisplayMode.Always:
-					if (item.bzt.GridEXRow.RowType == RowType.NewRecord)
-						return item.bzt.GridEXRow == cis;
+					if (item.Owner.bze.RowType == RowType.NewRecord)
+						return item.Owner.bze == cis;
 
-					return item.bzt.GridEXRow.RowType != RowType.FilterRow || item.bzt.GridEXRow == cis;
+					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == cis;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.bzt.GridEXRow == cis && item.bzu == cit;
+						return item.Owner.bze == cis && item.Column == cit;
 
-					return cit != null && cit.EditType == EditType.NoEdit && item.bzt.GridEXRow == cis && item.bzu == cit;
+					return cit != null && cit.EditType == EditType.NoEdit && item.Owner.bze == cis && item.Column == cit;
 				default:
-					return item.bzt.GridEXRow == cis && item.bzu == cit;
+					return item.Owner.bze == cis && item.Column == cit;
 			}
 		}
 

@@ -28,35 +28,35 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CalcHeaderFormatStyle(aom.Table);
+            fo1 = CreateHeaderFormatStyle(aom.byy);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
-            Rectangle renderRect = new Rectangle(aom.Position.X, aom.Position.Y, ClientRectangle.Width, aom.Height);
+            Rectangle renderRect = new Rectangle(aom.bzd.X, aom.bzd.Y, ClientRectangle.Width, aom.bza);
 
             Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (JNSCK element in aom.Children)
+            foreach (JNSCK element in aom.byx)
             {
                 if (IsFilteredOut(element))
                     continue;
 
-                Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                 if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                     continue;
 
                 // A table header gets its own style. Column and group headers layer their
                 // HeaderStyle over fo1, and anything else uses fo1 unchanged.
-                if (element.LayoutItemType == LayoutItemType.TableHeader)
-                    fo2 = CalcTableHeaderStyle(element.Table);
+                if (element.ItemType == LayoutItemType.TableHeader)
+                    fo2 = CreateTableHeaderFormatStyle(element.Table);
                 else if (element.Column != null)
-                    fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                else if (element.GridEXGroup != null)
-                    fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                    fo2 = fo1.Combine(element.Column.HeaderStyle);
+                else if (element.Group != null)
+                    fo2 = fo1.Combine(element.Group.HeaderStyle);
                 else
                     fo2 = fo1;
 
@@ -65,22 +65,22 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (JNSCK element in aom.Children)
+                foreach (JNSCK element in aom.byx)
                 {
                     if (!IsFilteredOut(element))
                         continue;
 
-                    Rectangle elementRect = this.ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+                    Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
                     if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
                         continue;
 
-                    if (element.LayoutItemType == LayoutItemType.TableHeader)
-                        fo2 = CalcTableHeaderStyle(element.Table);
+                    if (element.ItemType == LayoutItemType.TableHeader)
+                        fo2 = CreateTableHeaderFormatStyle(element.Table);
                     else if (element.Column != null)
-                        fo2 = fo1.CombineWith(element.Column.HeaderStyle);
-                    else if (element.GridEXGroup != null)
-                        fo2 = fo1.CombineWith(element.GridEXGroup.HeaderStyle);
+                        fo2 = fo1.Combine(element.Column.HeaderStyle);
+                    else if (element.Group != null)
+                        fo2 = fo1.Combine(element.Group.HeaderStyle);
                     else
                         fo2 = fo1;
 
@@ -94,18 +94,18 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo3;
             if (element.GridEXRow.Selected)
             {
-                fo3 = fo2.CombineWith(SelectedFormatStyle);
+                fo3 = fo2.Combine(SelectedFormatStyle);
             }
             else
             {
                 fo3 = fo2;
             }
 
-            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.LayoutRow.Owner.Table);
-            GridEXFormatStyle fo5 = fo1.CombineWith(element.GridEXRow.RowStyle);
-            GridEXFormatStyle rowFormatStyle = fo5.CombineWith(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.GridEXRow.Table);
+            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.GridEXRow.Table);
+            GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
+            GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
+            Rectangle rowRect = CalcBounds(element.gqm(), true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+            rowRect = CalcBounds(element.gqm(), true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -124,12 +124,12 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (JNSCK rowElement in element.Elements)
+            foreach (JNSCK rowElement in element.byk)
             {
-                switch (rowElement.LayoutItemType)
+                switch (rowElement.ItemType)
                 {
                     case LayoutItemType.CardHeader:
-                        GridEXFormatStyle fo6 = fo4.CombineWith(rowElement.Column.HeaderStyle);
+                        GridEXFormatStyle fo6 = fo4.Combine(rowElement.Column.HeaderStyle);
                         // When neither HeaderFormatStyle nor the column's header style sets a line
                         // alignment, the alignment is reset to Empty. This drops any value carried
                         // in from the table's column header style.
@@ -152,11 +152,11 @@ namespace Janus.Windows.GridEX
                             // link columns, the column CellStyle, the cell's computed style, the
                             // cell's FormatStyle, and last clr when the layout row is filtered.
                             // Disposal runs in reverse order.
-                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.CombineWith(this.cls) : rowFormatStyle;
-                            GridEXFormatStyle fo6a = fo5a.CombineWith(rowElement.Column.CellStyle);
-                            GridEXFormatStyle fo7 = fo6a.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].GetFormatStyle());
-                            GridEXFormatStyle fo8 = fo7.CombineWith(element.GridEXRow.Cells[rowElement.Column.CellIndex].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.LayoutRow) ? fo8.CombineWith(this.clr) : fo8;
+                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
+                            GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
+                            GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
+                            GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.GridEXRow) ? fo8.Combine(this.clr) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
                         }
                     case LayoutItemType.CardCaption:
                         {
-                            GridEXFormatStyle f = fo3.CombineWith(element.GridEXRow.GetFormatStyle());
+                            GridEXFormatStyle f = fo3.Combine(element.GridEXRow.GetFormatStyle());
                             this.PaintElement(graphics, rowElement, f);
                             break;
                         }
@@ -215,13 +215,13 @@ namespace Janus.Windows.GridEX
 
             if (cjl)
             {
-                if (AppearanceManager.Instance.Painter.IsOffice2003)
+                if ((this.VisualStyle == VisualStyle.Office2003))
                 {
-                    Color c = AppearanceManager.Instance.Painter.ColorTable.GetColor(GridColors.Gridline);
+                    Color c = this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline);
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = ConvertRelativeCoordinatesToAbsolute(element.Bounds, true);
+                    Rectangle headerCaptionRect = CalcBounds(element.gqm(), true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = ConvertRelativeCoordinatesToAbsolute(element.ClientBounds, true);
+                    rowRect = CalcBounds(element.gqm(), true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
@@ -300,12 +300,12 @@ namespace Janus.Windows.GridEX
                     if (!ciy.Focused)
                     {
                         chg = true;
-                        JNSBA.WinControlSetFocus(ciy);
+                        JNSBA.FocusControl(ciy);
                         chg = false;
                     }
                 }
 
-                Refresh(cis);
+                invalidateRow(cis);
                 RefreshFocusRect();
                 
                 return;
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX
             if (ciy != null && ciy.Visible)
             {
                 chg = true;
-                JNSBA.WinControlSetFocus(ciy);
+                JNSBA.FocusControl(ciy);
                 chg = false;
             }
         }
@@ -337,10 +337,10 @@ namespace Janus.Windows.GridEX
             // The timers stop on every LostFocus. chh is cleared and the base event raised only
             // when focus has left this control and all its children.
             if (chv)
-                EndUpDownButtonsTimer(true);
+                EndColumnResize(true);
 
             if (cia)
-                EndDropDownTimer(true);
+                EndHeaderDrag(true);
 
             if (!ContainsFocus)
             {
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 
                 base.OnLostFocus(e);
 
-                Refresh(cis);
+                invalidateRow(cis);
 
                 RefreshFocusRect();
             }
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
-                PaintBackgroundElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
+                PaintElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
             }
         }
 
@@ -392,34 +392,34 @@ namespace Janus.Windows.GridEX
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
-            rect.Height = element.Height;
-            rect.Y = element.Position.Y;
+            rect.Height = element.bza;
+            rect.Y = element.bzd.Y;
 
             if (Rectangle.Intersect(cgn, rect).IsEmpty)
                 return;
 
             {
-                foreach (JNSCK child in element.Children)
+                foreach (JNSCK child in element.byx)
                 {
                     GridEXFormatStyle fo;
-                    switch (child.LayoutItemType)
+                    switch (child.ItemType)
                     {
                         case LayoutItemType.GroupByBoxInfo:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
                             PaintElement(g, child, fo);
                             break;
                         case LayoutItemType.GroupByBoxHeader:
-                            fo = CalcHeaderFormatStyle(child.Table);
-                            GridEXFormatStyle f1 = fo.CombineWith(child.Group.Column.HeaderStyle);
+                            fo = CreateHeaderFormatStyle(child.Table);
+                            GridEXFormatStyle f1 = fo.Combine(child.Group.Column.HeaderStyle);
                             PaintElement(g, child, f1);
                             break;
                         case LayoutItemType.GroupByBoxConnector:
-                            Rectangle childElementRect1 = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect1 = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, childElementRect1, Rectangle.Empty);
                             break;
                         case LayoutItemType.GroupByBoxTableHeader:
                             fo = CalcGroupByBoxInfoFormatStyle(child.Table);
-                            Rectangle childElementRect = ConvertRelativeCoordinatesToAbsolute(child.Position, child.Size);
+                            Rectangle childElementRect = CalcBounds(child.Bounds, child.ExtendsOverColumns);
                             PaintElement(g, child, fo);
                             fo.Dispose();
                             break;
@@ -451,7 +451,7 @@ namespace Janus.Windows.GridEX
 
             // Left and right lines stop at Left - 1 and start at Right, so the two never share a
             // pixel. In right-to-left mode the left and right connectors swap sides.
-            if ((element.BorderStyle & BorderFlags.ConnectorLeft) != 0)
+            if ((element.Borders & BorderFlags.ConnectorLeft) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                 }
 
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorTop) != 0)
+            if ((element.Borders & BorderFlags.ConnectorTop) != 0)
             {
                 // The top connector starts LineSeparation pixels below the top of childrenRect.
                 g.DrawLine(pen,
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX
                     rect.Left + rect.Width / 2,
                     rect.Top - 1);
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorRight) != 0)
+            if ((element.Borders & BorderFlags.ConnectorRight) != 0)
             {
                 if (RightToLeft == RightToLeft.No)
                 {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                         rect.Top + rect.Height / 2);
                 }
             }
-            if ((element.BorderStyle & BorderFlags.ConnectorBottom) != 0)
+            if ((element.Borders & BorderFlags.ConnectorBottom) != 0)
             {
                 g.DrawLine(pen,
                     rect.Left + rect.Width / 2,
@@ -521,14 +521,36 @@ namespace Janus.Windows.GridEX
 
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
-            Rectangle elementRect = ConvertRelativeCoordinatesToAbsolute(element.Position, element.Size);
+            Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
-            PaintBackgroundElement(g, element, fo, elementRect);
+            PaintElement(g, element, fo, elementRect);
         }
 
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
-            PaintBackgroundElement(g, element, fo, elementRect);
+            // The screen's painting: the same order as the print painting below, with the
+            // screen's colours (it called itself here and never painted).
+            JNSAZ colors = this.GetScreenColorScheme();
+            JNSBJ element2 = colors.GetCellPainter(element);
+            bool customDraw = false;
+            if (RaiseDrawGridAreaEvent(element))
+            {
+                Font localFont = (Font)element2.GetFont(fo).Clone();
+                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element2.GetStringFormat(element, fo), element, this);
+                e.Painter = element2;
+                OnDrawGridArea(e);
+                localFont.Dispose();
+                if (e.Handled)
+                    customDraw = true;
+            }
+            if (!customDraw)
+                element2.PaintBackground(g, element, fo, elementRect, element.IsHot, element.IsPressed);
+            Rectangle innerRect = element2.GetForegroundRect(elementRect, element, fo);
+            if (!customDraw)
+                element2.PaintForeground(g, element, fo, innerRect, element.IsHot, element.IsPressed);
+            element2.PaintAddornments(g, element, fo, elementRect);
+            element2.LineStyle = colors.LineStyle;
+            element2.PaintGridlines(g, element, elementRect);
         }
 
         internal Rectangle AdjustElementRectangle(GridEXPrintDocument gridEXPrintDocument, Rectangle r)
@@ -555,7 +577,7 @@ namespace Janus.Windows.GridEX
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
-            GridEXFormatStyle fo2 = fo.CombineWith(gridEXPrintDocument);
+            GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument.FormatStyle);
 
             JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
@@ -565,15 +587,15 @@ namespace Janus.Windows.GridEX
             {
                 // Row headers, separators and group indents replace the combined style entirely
                 // with the print document's selected or group style. Connectors keep it.
-                switch (element.LayoutItemType)
+                switch (element.ItemType)
                 {
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.NewRowSeparator:
                     case LayoutItemType.TotalRowSeparator:
-                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcSelectedFormatStyle(element.Table).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.GroupIndent:
-                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).CombineWith(gridEXPrintDocument);
+                        fo2 = gridEXPrintDocument.CalcGroupFormatStyle(element, false).Combine(gridEXPrintDocument.FormatStyle);
                         break;
                     case LayoutItemType.Connector:
                     case LayoutItemType.GroupByBoxConnector:
@@ -637,7 +659,7 @@ namespace Janus.Windows.GridEX
             // column's OwnerDrawnMode and need a column. Cells and CardCell are tested for all of
             // their bits, the others for any bit. Group-by box headers share the ColumnHeader
             // flag.
-            switch (element.LayoutItemType)
+            switch (element.ItemType)
             {
                 case LayoutItemType.CardCaption:
                     return (clm & GridEXOwnerDrawnArea.CardCaption) != 0;
@@ -718,15 +740,15 @@ namespace Janus.Windows.GridEX
                 {
                     if (chi != null)
                     {
-                        chi.Pressed = false;
-                        InvalidateElement(chi);
+                        chi.IsPressed = false;
+                        invalidateRow(chi);
                     }
                     chi = value;
                     if (chi != null)
                     {
-                        chi.Pressed = true;
-                        InvalidateElement(chi);
-                        switch (chi.LayoutItemType)
+                        chi.IsPressed = true;
+                        invalidateRow(chi);
+                        switch (chi.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
                                 if (ciy != null)
@@ -743,7 +765,7 @@ namespace Janus.Windows.GridEX
                                     EditControls.UpDownBase udb = ciy.UpDownControl;
                                     if (udb != null)
                                     {
-                                        if (chi.LayoutItemType == LayoutItemType.CellDownButton)
+                                        if (chi.ItemType == LayoutItemType.CellDownButton)
                                             udb.ButtonDownPressed();
                                         else
                                             udb.ButtonUpPressed();
@@ -763,14 +785,14 @@ namespace Janus.Windows.GridEX
 
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
-            if (this.chy.NeedsWPF(AppearanceManager.Instance)) {
-                this.chy.Pressed = true;
-                InvalidateElement(chy);
+            if (false) {
+                this.chy.IsPressed = true;
+                invalidateRow(chy);
                 Update();
                 return;
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(chy.Position, chy.Size);
+            Rectangle rect = CalcBounds(chy.Bounds, chy.ExtendsOverColumns);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -802,9 +824,9 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when cit is null, when ciw
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when cit has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.LayoutRowType == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
-                rect = ConvertRelativeCoordinatesToAbsolute(element.RowBounds, FilterRowCount == 0);
+                rect = CalcBounds(element.bzd, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -819,14 +841,14 @@ namespace Janus.Windows.GridEX
 
                     // Height loses a pixel for Both, Horizontal and RowOutline gridlines. Width
                     // loses one for None, Horizontal and RowOutline.
-                    if (element.Table.GetGridLines() == GridLines.Both ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.Both ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Height = rect.Height - 1;
 
-                    if (element.Table.GetGridLines() == GridLines.None ||
-                        element.Table.GetGridLines() == GridLines.Horizontal ||
-                        element.Table.GetGridLines() == GridLines.RowOutline)
+                    if (element.byy.GetGridLines() == GridLines.None ||
+                        element.byy.GetGridLines() == GridLines.Horizontal ||
+                        element.byy.GetGridLines() == GridLines.RowOutline)
                         rect.Width = rect.Width - 1;
 
                     PaintFocusRect(graphics, rect, ckz, false);
@@ -839,7 +861,7 @@ namespace Janus.Windows.GridEX
 
                 if (columnElement != null)
                 {
-                    rect = ConvertRelativeCoordinatesToAbsolute(columnElement.Position, columnElement.Size);
+                    rect = CalcBounds(columnElement.Bounds, columnElement.ExtendsOverColumns);
 
                     if (columnElement.NoRightGridLine())
                     {
@@ -882,8 +904,8 @@ namespace Janus.Windows.GridEX
             {
                 System.Drawing.Pen pen;
 
-                if (AppearanceManager.Instance.ActivePainter.VisualStyle == VisualStyle.Office2003)
-                    pen = new System.Drawing.Pen(AppearanceManager.Instance.ActivePainter.ColorTable.GetColor(GridColors.HotElementBorder));
+                if (this.VisualStyle == VisualStyle.Office2003)
+                    pen = new System.Drawing.Pen(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HotElementBorder));
                 else
                     pen = new System.Drawing.Pen(cmg.BackColor);
                 Graphics g1 = g;
@@ -912,7 +934,7 @@ namespace Janus.Windows.GridEX
                 graphics = CreateGraphics();
             }
 
-            Rectangle rect = ConvertRelativeCoordinatesToAbsolute(element.Position, true);
+            Rectangle rect = CalcBounds(element.Bounds, true);
 
             if (rect.Left < ClientRectangle.Left)
             {
@@ -970,7 +992,7 @@ namespace Janus.Windows.GridEX
                         break;
                     case ScrollEventType.SmallDecrement:
                     case ScrollEventType.SmallIncrement:
-                        EnsureRowVisible(hScrollBar.Value);
+                        EnsureVisible(hScrollBar.Value);
                         Update();
                         break;
                 }
@@ -1101,13 +1123,13 @@ namespace Janus.Windows.GridEX
             // MouseDownElement must not be null here. The release counts only when the mouse comes
             // up inside an enabled element. Otherwise the element is just dropped by the
             // assignment below, which also clears its pressed state.
-            if (ConvertRelativeCoordinatesToAbsolute(MouseDownElement.Position, MouseDownElement.Size).Contains(e.X, e.Y)
-                 && MouseDownElement.Enabled)
+            if (CalcBounds(MouseDownElement.Bounds, MouseDownElement.ExtendsOverColumns).Contains(e.X, e.Y)
+                 && MouseDownElement.IsEnabled)
             {
-                MouseDownElement.Pressed = false;
-                chi.IsOver = false;
-                if (chi.LayoutItemType == LayoutItemType.CellDownButton
-                    || chi.LayoutItemType == LayoutItemType.CellUpButton)
+                MouseDownElement.IsPressed = false;
+                chi.IsHot = false;
+                if (chi.ItemType == LayoutItemType.CellDownButton
+                    || chi.ItemType == LayoutItemType.CellUpButton)
                 {
                     // The up-down control is told about the release only when the mouse is
                     // released over its button.
@@ -1116,7 +1138,7 @@ namespace Janus.Windows.GridEX
                         ciy.UpDownControl.OnMouseButtonReleased();
                     }
                 }
-                RedrawElement(MouseDownElement);
+                invalidateRow(MouseDownElement);
             }
             this.MouseDownElement = null;
         }

@@ -19,14 +19,14 @@ namespace Janus.Windows.GridEX
         internal void MarkAll()
         {
             foreach (GridEXRow row in this.rows.Values)
-                row.dbi = true;
+                row.IsDirty = true;
         }
 
         internal void Add(GridEXRow row)
         {
-            if (this.rows.Contains(row.a()))
-                this.rows.Remove(row.a());
-            this.rows.Add(row.a(), row);
+            if (this.rows.Contains(row.JNSBF))
+                this.rows.Remove(row.JNSBF);
+            this.rows.Add(row.JNSBF, row);
         }
 
         internal GridEXRow this[JNSBF data]
@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX
             this.rows.Values.CopyTo(rows, 0);
 
             foreach (GridEXRow row in rows)
-                row.gum();
+                row.Release();
 
             this.rows.Clear();
         }
@@ -62,7 +62,7 @@ namespace Janus.Windows.GridEX
             foreach (object key in this.rows.Keys)
             {
                 GridEXRow row = (GridEXRow)this.rows[key];
-                if (row.dbi)
+                if (row.IsDirty)
                     removeKeys.Add(key);
             }
             foreach (object key in removeKeys)
@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return JNSBA.a(this.rowData.a());
+                return JNSBA.ToRowType(this.rowData.RowType);
             }
         }
 
@@ -153,8 +153,8 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                if (this.rowData.m())
-                    return this.rowData.bwe;
+                if (this.rowData.Visible)
+                    return this.rowData.Position;
                 else
                     return -4;
             }
@@ -168,7 +168,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return this.rowData.a();
+                return this.rowData.Table;
             }
         }
 
@@ -228,7 +228,7 @@ namespace Janus.Windows.GridEX
         public void Remove(GridEXSelectedItem item)
         {
             this.items.Remove(item);
-            this.gridEX.a(item);
+            this.gridEX.RemoveSelectedItemFromSelection(item);
         }
 
         /// <summary>

@@ -50,15 +50,15 @@ namespace Janus.Windows.GridEX
             this.grid = grid;
             this.logicalRow = logicalRow;
             this.cells = new GridEXCellCollection(this);
-            this.rowType = LogicalRow.ToRowType(logicalRow.RowType);
+            this.rowType = JNSBA.ToRowType(logicalRow.RowType);
             if (this.Table != null)
             {
-                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.DataItem != null)))
+                if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.Data != null)))
                 {
                     object obj = null;
                     try
                     {
-                        obj = logicalRow.Table.PreviewColumn.GetValue(logicalRow.DataItem);
+                        obj = logicalRow.Table.PreviewColumn.a(logicalRow);
                     }
                     catch
                     {
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = LogicalRow.ToText(obj);
+                        this.inCellEditText = JNSBA.ToStringOrEmpty(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!LogicalRow.IsNull(obj3))
+                    else if (!JNSBA.IsNullOrDBNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, LogicalRow.GetFormatProvider());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetCurrentCulture());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = LogicalRow.ToText(obj3);
+                                this.groupCaption = JNSBA.ToStringOrEmpty(obj3);
                             }
                         }
                     }
@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
                         }
                         if ((column.ValueList != null) && column.ValueList.ReplaceValues)
                         {
-                            GridEXValueListItem item = column.ValueList[logicalRow.RawGroupValue];
+                            GridEXValueListItem item = column.ValueList[logicalRow.GroupValue];
                             if (item != null)
                             {
                                 if (item.Image != null)
@@ -201,7 +201,7 @@ namespace Janus.Windows.GridEX
                         }
                         else if ((column.DropDown != null) && column.DropDown.ReplaceValues)
                         {
-                            this.groupImage = column.DropDown.GetImage(logicalRow.RawGroupValue);
+                            this.groupImage = column.DropDown.GetImage(logicalRow.GroupValue);
                         }
                     }
                 }
@@ -215,7 +215,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (GridEXGroupHeaderTotal headertotal in this.Table.GroupHeaderTotals)
                 {
-                    if (headertotal.IsClientAggregate(this.Table))
+                    if (headertotal.IsValidFor(this.Table))
                     {
                         GridEXColumn column = headertotal.Column;
                         if ((column == null) && (this.Table.Columns.Count > 0))
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!LogicalRow.IsNull(obj2))
+                            if (!JNSBA.IsNullOrDBNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, LogicalRow.GetFormatProvider());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetCurrentCulture());
                                     }
                                     else
                                     {
-                                        str2 = LogicalRow.ToText(obj2);
+                                        str2 = JNSBA.ToStringOrEmpty(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = LogicalRow.ToText(obj2);
+                                    str2 = JNSBA.ToStringOrEmpty(obj2);
                                 }
                             }
                             else
@@ -273,8 +273,8 @@ namespace Janus.Windows.GridEX
                 this.disposed = true;
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
-                this.InternalRow = null;
-                this.cells.Clear();
+                this.JNSBF = null;
+                this.cells.Release();
                 this.rowStyle = null;
             }
         }
@@ -340,11 +340,11 @@ namespace Janus.Windows.GridEX
                 {
                     return 0;
                 }
-                this.logicalRow.LoadChildren();
+                this.logicalRow.EnsureRecordHelper();
                 int num = 0;
-                for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+                for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
-                    JNSCT jnsct = this.logicalRow.GetChildList(i);
+                    JNSCT jnsct = this.logicalRow.GetInnerList(i);
                     if (jnsct != null)
                     {
                         num += jnsct.Count;
@@ -360,7 +360,7 @@ namespace Janus.Windows.GridEX
             {
                 if (((this.rowType == RowType.Record) || (this.rowType == RowType.NewRecord)) && (this.logicalRow != null))
                 {
-                    return this.logicalRow.DataItem;
+                    return this.logicalRow.Data;
                 }
                 return null;
             }
@@ -377,7 +377,7 @@ namespace Janus.Windows.GridEX
 
         public int GetRecordCount()
         {
-            return this.logicalRow.GetRecordCount();
+            return this.logicalRow.GetChildRecordCount();
         }
 
         public int GetRecordCount(GridEXTable table)
@@ -414,21 +414,21 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows()
         {
-            this.logicalRow.LoadChildren();
-            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.ChildTableCount];
-            for (int i = 0; i < this.logicalRow.ChildTableCount; i++)
+            this.logicalRow.EnsureRecordHelper();
+            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
+            for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
-                jnsctArray[i] = this.logicalRow.GetChildList(i);
+                jnsctArray[i] = this.logicalRow.GetInnerList(i);
             }
             int num3 = 0;
             foreach (JNSCT jnsct in jnsctArray)
             {
                 int count = jnsct.Count;
-                if ((count > 0) && (jnsct.GetRow(count - 1).RowType == InternalRowType.NewRecord))
+                if ((count > 0) && (jnsct[count - 1].RowType == InternalRowType.NewRecord))
                 {
                     count--;
                 }
-                if (jnsct.GroupRow != null)
+                if (jnsct.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
@@ -456,19 +456,19 @@ namespace Janus.Windows.GridEX
                         index++;
                     }
                 }
-                if (jnsct2.GroupRow != null)
+                if (jnsct2.OwnerRow != null)
                 {
                     if (this.RowType == RowType.GroupHeader)
                     {
                         if (this.Table.TotalRow != GroupTotals.Never)
                         {
-                            rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                            rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                             index++;
                         }
                     }
                     else if ((this.rowType == RowType.Record) && jnsct2.Table.ShowChildTotals)
                     {
-                        rowArray[index] = this.GridEX.GetRow(jnsct2.GroupRow);
+                        rowArray[index] = this.GridEX.GetRow(jnsct2.OwnerRow);
                         index++;
                     }
                 }
@@ -478,8 +478,8 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
-            this.logicalRow.LoadChildren(table);
-            JNSCT jsnct = this.logicalRow.GetChildList(table);
+            this.logicalRow.EnsureRecordHelpers(table);
+            JNSCT jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {
                 return new GridEXRow[0];
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
         public object GetSubTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
         {
             ArrayList childRecordsForTable = this.logicalRow.GetChildRecordsForTable(column.Table);
-            return LogicalRow.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
+            return JNSBA.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
         }
 
         internal void CalculateTotalsForRow()
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
                 switch (column.AggregateFunction)
                 {
                     case AggregateFunction.Count:
-                        this.cells[column.Index].FormattedValue = childRecordsForTable.Count;
+                        this.cells[column.Index].InitValue(childRecordsForTable.Count);
                         break;
 
                     case AggregateFunction.Max:
@@ -531,7 +531,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (jsnbf != null)
                             {
-                                this.cells[column.Index].FormattedValue = column.GetRowValue(jsnbf);
+                                this.cells[column.Index].InitValue(column.a(jsnbf));
                             }
                         }
                         break;
@@ -541,19 +541,19 @@ namespace Janus.Windows.GridEX
                         object obj3 = null;
                         foreach (JNSBF jsnbf3 in childRecordsForTable)
                         {
-                            object obj4 = column.GetRowValue(jsnbf3);
-                            if (!LogicalRow.IsNull(obj4))
+                            object obj4 = column.a(jsnbf3);
+                            if (!JNSBA.IsNullOrDBNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
                                     obj3 = obj4;
                                 }
-                                else if (column.CompareValues(obj3, obj4) > 0)
+                                else if (column.a(obj3, obj4) > 0)
                                 {
                                     obj3 = obj4;
                                 }
                             }
-                            this.cells[column.Index].FormattedValue = obj3;
+                            this.cells[column.Index].InitValue(obj3);
                         }
                         break;
                     }
@@ -563,8 +563,8 @@ namespace Janus.Windows.GridEX
                         int num2 = 0;
                         foreach (JNSBF jsnbf4 in childRecordsForTable)
                         {
-                            object obj5 = column.GetRowValue(jsnbf4);
-                            if (LogicalRow.IsNumeric(obj5))
+                            object obj5 = column.a(jsnbf4);
+                            if (JNSBA.IsNumeric(obj5))
                             {
                                 num += Convert.ToDouble(obj5);
                                 num2++;
@@ -572,7 +572,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num2 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num / ((double) num2);
+                            this.cells[column.Index].InitValue(num / ((double) num2));
                         }
                         break;
                     }
@@ -582,8 +582,8 @@ namespace Janus.Windows.GridEX
                         int num4 = 0;
                         foreach (JNSBF jsnbf5 in childRecordsForTable)
                         {
-                            object obj6 = column.GetRowValue(jsnbf5);
-                            if (LogicalRow.IsNumeric(obj6))
+                            object obj6 = column.a(jsnbf5);
+                            if (JNSBA.IsNumeric(obj6))
                             {
                                 num3 += Convert.ToDouble(obj6);
                                 num4++;
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num4 > 0)
                         {
-                            this.cells[column.Index].FormattedValue = num3;
+                            this.cells[column.Index].InitValue(num3);
                         }
                         break;
                     }
@@ -600,13 +600,13 @@ namespace Janus.Windows.GridEX
                         int num5 = 0;
                         foreach (JNSBF jsnbf6 in childRecordsForTable)
                         {
-                            object obj7 = column.GetRowValue(jsnbf6);
-                            if (!LogicalRow.IsNull(obj7))
+                            object obj7 = column.a(jsnbf6);
+                            if (!JNSBA.IsNullOrDBNull(obj7))
                             {
                                 num5++;
                             }
                         }
-                        this.cells[column.Index].FormattedValue = num5;
+                        this.cells[column.Index].InitValue(num5);
                         break;
                     }
                     case AggregateFunction.StdDeviation:
@@ -616,8 +616,8 @@ namespace Janus.Windows.GridEX
                         int num7 = 0;
                         foreach (JNSBF jsnbf7 in childRecordsForTable)
                         {
-                            object obj9 = column.GetRowValue(jsnbf7);
-                            if (LogicalRow.IsNumeric(obj9))
+                            object obj9 = column.a(jsnbf7);
+                            if (JNSBA.IsNumeric(obj9))
                             {
                                 double num8 = Convert.ToDouble(obj9);
                                 num6 += num8;
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
                         }
                         if (num7 > 1)
                         {
-                            this.cells[column.Index].FormattedValue = Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1)));
+                            this.cells[column.Index].InitValue(Math.Sqrt(((num7 * sumOfSquares) - (num6 * num6)) / (num7 * (num7 - 1))));
                         }
                         break;
                     }
@@ -678,13 +678,13 @@ namespace Janus.Windows.GridEX
                     this.inCellEditVisible = value;
                     if (this.GridEX != null)
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
         }
 
-        internal JNSBF InternalRow
+        internal JNSBF JNSBF
         {
             get
             {
@@ -701,7 +701,7 @@ namespace Janus.Windows.GridEX
 
         private void OnLogicalRowDisposed(object sender, EventArgs e)
         {
-            this.InternalRow = null;
+            this.JNSBF = null;
         }
 
         public GridEXTable Table
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
             {
                 if (this.rowType == RowType.Record)
                 {
-                    return (this.logicalRow.LogicalIndex + 1);
+                    return (this.logicalRow.ListIndex + 1);
                 }
                 return -1;
             }
@@ -752,7 +752,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.IsVisible)
                     {
-                        return this.logicalRow.ExpandablePosition;
+                        return this.logicalRow.Position;
                     }
                     return -1;
                 }
@@ -784,7 +784,9 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                return this.logicalRow.HierarchicalExpanded;
+                if (this.logicalRow.RowType == InternalRowType.GroupHeaderRow)
+                    return this.logicalRow.Visible;
+                return this.logicalRow.Expanded;
             }
             set
             {
@@ -808,11 +810,11 @@ namespace Janus.Windows.GridEX
             }
             if (this.rowType != RowType.NewRecord)
             {
-                if ((this.logicalRow.DataItem == null) || (column == null))
+                if ((this.logicalRow.Data == null) || (column == null))
                 {
                     return null;
                 }
-                return column.GetRowValue(this.logicalRow);
+                return column.a(this.logicalRow);
             }
             if (this.DataRow == null)
             {
@@ -823,7 +825,7 @@ namespace Janus.Windows.GridEX
             {
                 return column.DefaultValue;
             }
-            return column.GetRowValue(this.logicalRow);
+            return column.a(this.logicalRow);
         }
 
         internal void SetDataChanged(bool value)
@@ -931,7 +933,7 @@ namespace Janus.Windows.GridEX
                     this.rowStyle = value;
                     if (!this.FormattingRow && (this.GridEX != null))
                     {
-                        this.GridEX.LayoutChanged();
+                        this.GridEX.InvalidateRecords();
                     }
                 }
             }
@@ -959,7 +961,7 @@ namespace Janus.Windows.GridEX
             this.defaultFormatStyle = null;
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ResetFormatStyle();
+                cell.ClearAppliedFormatStyle();
             }
         }
 
@@ -972,7 +974,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle defaultFormatStyle = this.defaultFormatStyle;
-                this.defaultFormatStyle = this.defaultFormatStyle.Merge(formatStyle);
+                this.defaultFormatStyle = this.defaultFormatStyle.Combine(formatStyle);
                 defaultFormatStyle.Release();
             }
         }
@@ -986,7 +988,7 @@ namespace Janus.Windows.GridEX
             else
             {
                 GridEXFormatStyle rootFormatStyle = this.rootFormatStyle;
-                this.rootFormatStyle = this.rootFormatStyle.Merge(formatStyle);
+                this.rootFormatStyle = this.rootFormatStyle.Combine(formatStyle);
                 rootFormatStyle.Release();
             }
         }
@@ -1306,9 +1308,9 @@ namespace Janus.Windows.GridEX
                     {
                         if (this.GridEX.UpdateMode == UpdateMode.CellUpdate)
                         {
-                            cell.Column.SetRowValue(this.logicalRow, cell.Column.DefaultValue);
+                            cell.Column.a(this.logicalRow, cell.Column.DefaultValue);
                         }
-                        cell.SetValue(cell.Column.DefaultValue);
+                        cell.ChangeValue(cell.Column.DefaultValue);
                     }
                 }
             }
@@ -1336,7 +1338,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1375,7 +1377,7 @@ namespace Janus.Windows.GridEX
                     this.ResetCellChanges();
                     if (this.GridEX != null)
                     {
-                        this.GridEX.InvalidateRow(this, true);
+                        this.GridEX.invalidateRow(this, true);
                     }
                 }
                 this.IsEditing = false;
@@ -1411,12 +1413,12 @@ namespace Janus.Windows.GridEX
                 }
                 if ((this.rowType == RowType.NewRecord) && (this.logicalRow != null))
                 {
-                    this.logicalRow.SetDataItem(null);
+                    this.logicalRow.SetDataRow(null);
                 }
                 this.ResetCellChanges();
                 if (this.GridEX != null)
                 {
-                    this.GridEX.InvalidateRow(this, true);
+                    this.GridEX.invalidateRow(this, true);
                 }
                 this.IsEditing = false;
             }
@@ -1443,8 +1445,8 @@ namespace Janus.Windows.GridEX
         {
             if (this.GridEX != null)
             {
-                this.GridEX.InvalidateRow(this, true);
-                this.GridEX.LayoutChanged();
+                this.GridEX.invalidateRow(this, true);
+                this.GridEX.InvalidateRecords();
             }
             else
             {
@@ -1456,7 +1458,7 @@ namespace Janus.Windows.GridEX
         {
             foreach (GridEXCell cell in this.cells)
             {
-                cell.ClearCache();
+                cell.InvalidateCache();
             }
         }
 
@@ -1464,8 +1466,136 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetChildList(0).GroupRow != null));
+                return ((this.rowType == RowType.GroupHeader) && (this.logicalRow.GetInnerList(0).OwnerRow != null));
             }
         }
+    
+        #region State the grid keeps on its rows
+
+        private string errorMessage = string.Empty;
+        private GridEXFormatStyle previewFormatStyle;
+        internal bool _errorCheckCompleted;
+        internal bool ErrorUpdated;
+        internal bool HadValidationErrors;
+        internal bool HasChanged;
+        internal bool UpdatingValues;
+        internal bool IsFormatted;
+        internal bool ExpandGroupRow;
+        internal bool _needRawRow;
+        internal bool hasErrors;
+
+        /// <summary>
+        /// j is set when the data object of a new row came from a GetNewRow handler.
+        /// </summary>
+        internal bool j;
+
+        internal bool IsLoaded
+        {
+            get { return this.logicalRow != null && this.logicalRow.Data != null; }
+        }
+
+        internal bool IsBoundInternal
+        {
+            get { return this.DataRow != null; }
+        }
+
+        internal void SetErrorMessage(string message)
+        {
+            this.errorMessage = message == null ? string.Empty : message;
+        }
+
+        internal string GetErrorMessage()
+        {
+            return this.errorMessage;
+        }
+
+        /// <summary>
+        /// Marks the row as failing (or passing) the update of its data.
+        /// </summary>
+        internal void a(bool hasErrors)
+        {
+            this.hasErrors = hasErrors;
+        }
+
+        /// <summary>
+        /// The index of the row among the records of its list, for alternating colours.
+        /// </summary>
+        internal int GetDataRowIndex()
+        {
+            return this.logicalRow == null ? -1 : this.logicalRow.ListIndex;
+        }
+
+        internal GridEXFormatStyle GetFormatStyle()
+        {
+            return this.DefaultFormatStyle;
+        }
+
+        internal void ApplyPreviewFormatStyle(GridEXFormatStyle formatStyle, bool merge)
+        {
+            if (this.previewFormatStyle == null || !merge)
+            {
+                this.previewFormatStyle = new GridEXFormatStyle(formatStyle);
+            }
+            else
+            {
+                GridEXFormatStyle old = this.previewFormatStyle;
+                this.previewFormatStyle = old.Combine(formatStyle);
+                old.Release();
+            }
+        }
+
+        internal GridEXFormatStyle GetPreviewFormatStyle()
+        {
+            return this.previewFormatStyle;
+        }
+
+        /// <summary>
+        /// The table's alternating row style for odd rows, null otherwise.
+        /// </summary>
+        internal GridEXFormatStyle GetAlternateRowStyle()
+        {
+            if (this.Table == null || this.grid == null || !this.grid.AlternatingColors || this.GetDataRowIndex() % 2 == 0)
+                return null;
+            return this.Table.AlternatingRowFormatStyle;
+        }
+
+        /// <summary>
+        /// Ends the edit; false when the data source refused it.
+        /// </summary>
+        internal bool TryEndEdit()
+        {
+            try
+            {
+                this.EndEdit();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The cells read their values from the data source again.
+        /// </summary>
+        internal void SyncValuesFromDataBound()
+        {
+            this.ClearCellCaches();
+        }
+
+        /// <summary>
+        /// A group footer or total row returns to the group caption it stood for.
+        /// </summary>
+        internal void RestoreGroupCaptionRow()
+        {
+            this.ResetFormatStyles();
+        }
+
+        internal void _RemoveEmptyRows()
+        {
+            this.ClearCellCaches();
+        }
+
+        #endregion
     }
 }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Janus;
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class InternalRow : IInternalRow
+	internal class JNSBF : IInternalRow
 	{
 		internal Object[]   SortKeyValues, GroupValues;
 		internal GridEXRow  FormattingRow;
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// The flags must be set before RowType is assigned, because the RowType setter XORs
 		/// against the type already stored in flags.
 		/// </summary>
-		public InternalRow(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
+		public JNSBF(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
 		{
 			flags = DefaultFlags;
             listIndex = index;
@@ -83,31 +83,31 @@ namespace Janus.Windows.GridEX.Internal
 							// can't
 							SortKeyValues[i] = System.DBNull.Value;
 						}
-						else if (col.CompareTarget == RowCompareTarget.Value)
+						else if (col.CompareTarget == ColumnCompareTarget.Value)
 						{
 							if (!col.Bound)
 							{
 								if (row == null)
 								{
-									row = table.GridEX.GetGridEXRow(this);
+									row = table.GridEX.g(this);
 								}
 								if (row != null)
 								{
-                                    SortKeyValues[i] = row.Cells[col.CellIndex].Value;
+                                    SortKeyValues[i] = row.Cells[col.Index].Value;
 								}
 							}
 							else
-								SortKeyValues[i] = col.GetCellValue(this);
+								SortKeyValues[i] = col.a(this);
 						}
 						else
 						{
 							if (row == null)
 							{
-								row = table.GridEX.GetGridEXRow(this);
+								row = table.GridEX.g(this);
 							}
 							if (row != null)
 							{
-                                SortKeyValues[i] = row.Cells[col.CellIndex].Text;
+                                SortKeyValues[i] = row.Cells[col.Index].Text;
 							}
 						}					
 					}
@@ -139,21 +139,21 @@ namespace Janus.Windows.GridEX.Internal
 						{
 							if (row == null)
 							{
-								row = table.GridEX.GetGridEXRow(this);
+								row = table.GridEX.g(this);
 							}
-							GroupValues[i] = row.Cells[col.CellIndex].Text;
+							GroupValues[i] = row.Cells[col.Index].Text;
 						}
 						else 
 						{
 							if (col.Bound)
-								GroupValues[i] = col.GetCellValue(this);
+								GroupValues[i] = col.a(this);
 							else
 							{
 								if (row == null)
 								{
-									row = table.GridEX.GetGridEXRow(this);
+									row = table.GridEX.g(this);
 								}
-								GroupValues[i] = row.Cells[col.CellIndex].Value;
+								GroupValues[i] = row.Cells[col.Index].Value;
 							}
 						}					
 					}
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FirstRecord
-		private InternalRow FirstRecord
+		private JNSBF FirstRecord
 		{
 			get 
 			{
@@ -204,17 +204,17 @@ namespace Janus.Windows.GridEX.Internal
 				// empty list at any level gives null.
 				if (RowType == InternalRowType.GroupHeaderRow)
 				{
-                    InternalRowList list = (InternalRowList)recordHelper;
-					if (list.Group == null)
+                    JNSCT list = (JNSCT)recordHelper;
+					if (list.groupBy == null)
 					{
 						if (list.Count > 0)
-							return list.GetRow(0);
+							return list[0];
 						return null;
 					}
 					else
 					{
 						if (list.Count > 0)
-							return list.GetRow(0).FirstRecord;
+							return list[0].FirstRecord;
 						return null;
 					}
 				}
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX.Internal
 						// Group header and total rows report the list index of their first record,
 						// so they sort and navigate together with that record. If the group is
 						// empty, the index is -1.
-						InternalRow first = FirstRecord;
+						JNSBF first = FirstRecord;
 						if (first != null)
 							return first.listIndex;
 						return -1;
@@ -253,6 +253,10 @@ namespace Janus.Windows.GridEX.Internal
 					return ParentRow.ListIndex;
 				return -1;
 			}
+			set
+			{
+				listIndex = value;
+			}
 		} 
 		#endregion
 		#region GetRowChildList
@@ -261,7 +265,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="rowIndex"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildList(int rowIndex)
+		public JNSBF GetRowChildList(int rowIndex)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -275,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="child"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildListByCount(int child)
+		public JNSBF GetRowChildListByCount(int child)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -290,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="item"></param>
 		/// <returns></returns>
-		public InternalRow GetRowChildList(object item)
+		public JNSBF GetRowChildList(object item)
 		{
 			if ((recordHelper != null) && RowType == InternalRowType.Root)
 			{
@@ -303,11 +307,11 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Returns first child row list which is also the first root child..
 		/// </summary>
-		public InternalRow FirstChildRowList
+		public JNSBF FirstChildRowList
 		{
 			get
 			{ 
-				InternalRow list;
+				JNSBF list;
 				if (RowType == InternalRowType.Root)
 				{
 					try
@@ -325,13 +329,13 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FindFirstRow
-        private InternalRow FindFirstRow()
+        private JNSBF FindFirstRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
 				// This follows the first child of each nested group down to a record. It assumes
 				// every group list it passes through is non-empty.
-				return ((InternalRowList)recordHelper).GetRow(0).FindFirstRow();
+				return ((JNSCT)recordHelper)[0].FindFirstRow();
             }
             else if (RowType == InternalRowType.Record)
             {
@@ -342,11 +346,11 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindRowAfterGroup
-        private InternalRow FindRowAfterGroup()
+        private JNSBF FindRowAfterGroup()
         {
             // The record after a group is the record after the deepest last record of the parent
             // group.
-            InternalRow group = ParentRow.FindLastGroupRow();
+            JNSBF group = ParentRow.FindLastGroupRow();
             if (group != null)
             {
             	return group.GetNextRow();
@@ -355,14 +359,14 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindLastGroupRow
-        private InternalRow FindLastGroupRow()
+        private JNSBF FindLastGroupRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                InternalRowList list = (InternalRowList)recordHelper;
+                JNSCT list = (JNSCT)recordHelper;
             	// This follows the last child of each nested group down to a record. It assumes
             	// every group list it passes through is non-empty.
-            	return list.GetRow(list.Count - 1).FindLastGroupRow();
+            	return list[list.Count - 1].FindLastGroupRow();
 			}
 			else if (RowType == InternalRowType.Record)
 			{       
@@ -372,7 +376,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
 		#region GetNextRow
-		public InternalRow GetNextRow()
+		public JNSBF GetNextRow()
 		{
 			// A bound index of -1 means this is not a plain record. Header and total rows then
 			// move relative to the records of their group.
@@ -386,16 +390,16 @@ namespace Janus.Windows.GridEX.Internal
 				// A new-record row placed at the top comes before the first bound row, so the row
 				// after it is row 0.
 				if (RowType == InternalRowType.NewRecord && Table.NewRowPosition == NewRowPosition.TopRow)
-					return Table.DataManager.RowsHelper.GetRowAt(0);
+					return Table.DataManager.a().a(0);
 				return null;
 			}
 			// The row helper is asked for the next bound index; asking past the end is left to
 			// GetRowAt.
-			return Table.DataManager.RowsHelper.GetRowAt(rowIndex + 1);
+			return Table.DataManager.a().a(rowIndex + 1);
 		} 
 		#endregion
 		#region GetPreviousRow
-		public InternalRow GetPreviousRow()
+		public JNSBF GetPreviousRow()
 		{
 			int rowIndex = BoundIndex;
 			if (rowIndex == -1)
@@ -406,7 +410,7 @@ namespace Janus.Windows.GridEX.Internal
 					return FindRowAfterGroup().GetPreviousRow();
 				return null;
 			}
-			return Table.DataManager.RowsHelper.GetRowAt(rowIndex - 1);
+			return Table.DataManager.a().a(rowIndex - 1);
 		} 
 		#endregion
         #region ExpandParentRows
@@ -476,8 +480,8 @@ namespace Janus.Windows.GridEX.Internal
 		public string GetGroupCaption()
 		{
 			// A null or DBNull group value gets a resource caption. Strings are shown as they are,
-			// and other values go through ValueHelper formatting.
-			if (ValueHelper.IsNull(GroupValue))
+			// and other values go through JNSBA formatting.
+			if (JNSBA.IsNullOrDBNull(GroupValue))
 			{   
 				return JRes.GetString("");
 			}
@@ -486,7 +490,7 @@ namespace Janus.Windows.GridEX.Internal
 				return (String)GroupValue;
 			}
 			else
-				return ValueHelper.FormatValue(GroupValue);
+				return JNSBA.ToStringOrEmpty(GroupValue);
 		} 
 		#endregion
 		#region GetNewRow
@@ -513,7 +517,7 @@ namespace Janus.Windows.GridEX.Internal
 					return null;
 
 				// The type of recordHelper depends on RowType. It is a ChildTableRowsCollection
-				// for records, a ChildTableRows for the root, and an InternalRowList for group
+				// for records, a ChildTableRows for the root, and an JNSCT for group
 				// headers. Any cast failure is caught and turned into null.
 				switch (RowType)
 				{
@@ -537,7 +541,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="table"></param>
 		/// <returns></returns>
-		public InternalRowList GetInnerList(GridEXTable table)
+		public JNSCT GetInnerList(GridEXTable table)
 		{
 			try
 			{
@@ -547,7 +551,7 @@ namespace Janus.Windows.GridEX.Internal
 						// A group header holds rows of its own table only, so a request for any
 						// other table gets null.
 						if (Table == table)
-							return (InternalRowList)recordHelper;
+							return (JNSCT)recordHelper;
 						return null;
 					
 					case InternalRowType.Record:
@@ -565,7 +569,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region GetInnerList
-		public InternalRowList GetInnerList(int child)
+		public JNSCT GetInnerList(int child)
 		{
 			try
 			{
@@ -574,7 +578,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-						return (InternalRowList)recordHelper;
+						return (JNSCT)recordHelper;
 
 					case InternalRowType.Record:
 						// The child table at this position may not have been created yet. In that
@@ -630,7 +634,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// The owner of the list that holds this row is reached through the row that
 					// owns that parent list.
-					InternalRowList list = RowsOwner.ParentList;
+					JNSCT list = RowsOwner.ParentList;
 					if (list != null)
 						return list.OwnerRow.RowChildrenOwner;
 					return null;
@@ -641,12 +645,12 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region SetRowList
-        void IInternalRow.SetRowList(InternalRowList list)
+        void IInternalRow.SetRowList(JNSCT list)
         {
             this.SetRowList(list);
         }
 
-        internal void SetRowList(InternalRowList list)
+        internal void SetRowList(JNSCT list)
         {
             // Only group headers take a prebuilt row list. Taking it makes this row the list's
             // owner and marks the children as loaded, so EnsureRecordHelper will not load them
@@ -706,7 +710,7 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.RowChildrenOwner; }
         }
 
-        InternalRow IInternalRow.RowListOwnerParentRow
+        JNSBF IInternalRow.RowListOwnerParentRow
         {
             get { return this; }
         }
@@ -763,8 +767,8 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						for (int i = 0; i < RowTablesCount; i++)
 						{
-							InternalRowList list = GetInnerList(i);
-							if (list.Count != 0 || list.NewRecordRow != null)
+							JNSCT list = GetInnerList(i);
+							if (list.Count != 0 || list.NewRow != null)
 								return true;
 						}
 						return false;
@@ -840,7 +844,7 @@ namespace Janus.Windows.GridEX.Internal
 				if (Table != null)
 				{
 					if (Table.DataManager != null)
-						return Table.DataManager.GridEX;
+						return Table.DataManager.GridEXInternal;
 					return null;
 				}
 				return null;
@@ -980,7 +984,7 @@ namespace Janus.Windows.GridEX.Internal
 				return;
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                recordHelper = new InternalRowList(this, null);
+                recordHelper = new JNSCT(this, null);
                 return;
             }
             if (RowType == InternalRowType.Record)
@@ -1016,8 +1020,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseRows(table);
 					}
@@ -1027,8 +1031,8 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (RowType == InternalRowType.Root)
 			{
-				InternalRowList list = GetInnerList(0);
-                foreach (InternalRow row in list)
+				JNSCT list = GetInnerList(0);
+                foreach (JNSBF row in list)
 				{
 					row.CollapseRows(table);
 				}
@@ -1049,10 +1053,10 @@ namespace Janus.Windows.GridEX.Internal
 						GridEXTable nextInnerTable = table.GetChildTableInPath(table);
 						if (nextInnerTable != null)
 						{
-							InternalRowList nextlist = GetInnerList(nextInnerTable);
+							JNSCT nextlist = GetInnerList(nextInnerTable);
 							if (nextlist != null)
 							{
-								foreach (InternalRow row in nextlist)
+								foreach (JNSBF row in nextlist)
 								{
                                     row.CollapseRows(table);
 								}
@@ -1073,8 +1077,8 @@ namespace Janus.Windows.GridEX.Internal
 				Expanded = true;
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
 						row.ExpandRows(table);
 					}
@@ -1084,8 +1088,8 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
 			{
 				Expanded = true;
-				InternalRowList list = GetInnerList(0);
-				foreach (InternalRow row in list)
+				JNSCT list = GetInnerList(0);
+				foreach (JNSBF row in list)
 				{
 					row.ExpandRows(table);
 				}
@@ -1098,10 +1102,10 @@ namespace Janus.Windows.GridEX.Internal
 				GridEXTable nextInnerTable = Table.GetChildTableInPath(table);
 				if (nextInnerTable != null && nextInnerTable != Table)
 				{
-					InternalRowList nextlist = GetInnerList(nextInnerTable);
+					JNSCT nextlist = GetInnerList(nextInnerTable);
 					if (nextlist != null)
 					{
-						foreach (InternalRow row in nextlist)
+						foreach (JNSBF row in nextlist)
 						{
 							row.ExpandRows(table);
 						}
@@ -1121,8 +1125,8 @@ namespace Janus.Windows.GridEX.Internal
 					// that depth or shallower, so the path down to that depth is opened.
 					if (level == -1 || Group.Level <= level)
 						Expanded = true;
-					InternalRowList list = GetInnerList(0);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(0);
+					foreach (JNSBF row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1131,8 +1135,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						InternalRowList list = GetInnerList(i);
-						foreach (InternalRow row in list)
+						JNSCT list = GetInnerList(i);
+						foreach (JNSBF row in list)
 						{
                             row.ExpandGroupRows(table, level);
 						}
@@ -1143,8 +1147,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1163,8 +1167,8 @@ namespace Janus.Windows.GridEX.Internal
 					// headers at exactly that depth.
 					if (level == -1 || Group.Level == level)
 						Expanded = false;
-					InternalRowList list = GetInnerList(0);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(0);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1173,8 +1177,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						InternalRowList list = GetInnerList(i);
-						foreach (InternalRow row in list)
+						JNSCT list = GetInnerList(i);
+						foreach (JNSBF row in list)
 						{
                             row.CollapseGroupRows(table, level);
 						}
@@ -1186,8 +1190,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					InternalRowList list = GetInnerList(i);
-					foreach (InternalRow row in list)
+					JNSCT list = GetInnerList(i);
+					foreach (JNSBF row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1229,7 +1233,7 @@ namespace Janus.Windows.GridEX.Internal
 					}
 					if (table.SortKeys.Count > 0)
 					{
-						InternalRowList r = GetInnerList(table);
+						JNSCT r = GetInnerList(table);
 						r.Expand();
 						owner.SetExpandableValues();
 					}
@@ -1238,12 +1242,12 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				InternalRowList list = GetInnerList(i);
+				JNSCT list = GetInnerList(i);
 				if (list != null)
 				{
 					if (list.Table == table || list.Table.IsParentOf(table))
 					{
-						foreach (InternalRow row in list)
+						foreach (JNSBF row in list)
 						{
                             row.ResetChildRecords(table);
 						}
@@ -1263,7 +1267,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (table.ParentTable == Table)
 			{
 				ArrayList lists = GetParentRows(table);
-				foreach (InternalRowList list in lists)
+				foreach (JNSCT list in lists)
 				{
 					list.Expand();
 				}
@@ -1281,10 +1285,10 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-                InternalRowList list = GetInnerList(i);
+                JNSCT list = GetInnerList(i);
 				if (list.Table.IsParentOf(table))
 				{
-					foreach (InternalRow row in list)
+					foreach (JNSBF row in list)
 					{
                         row.ExpandChildLists(table);
 					}
@@ -1303,7 +1307,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-                        ((InternalRowList)recordHelper).Close();
+                        ((JNSCT)recordHelper).Clear();
 						break;
 					case InternalRowType.Record:
                         ((ChildTableRowsCollection)recordHelper).Close();
@@ -1316,7 +1320,7 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (FormattingRow != null)
 			{
-				FormattingRow.Destroy();
+				FormattingRow.Release();
 				FormattingRow = null;
 			}
 			GroupValue = null;
@@ -1329,13 +1333,13 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                InternalRowList list = GetInnerList(0);
+                JNSCT list = GetInnerList(0);
                 // Nested group lists drop their extra rows before the plain rows are cleared.
-                if (list.Group != null)
+                if (list.groupBy != null)
                 {
-                    list.ClearOtherRows();
+                    list.ClearNoReleaseProperties();
                 }
-                list.ClearRows();
+                list.ClearSimple();
                 
                     recordHelper = null;
                     FormattingRow = null;
@@ -1391,11 +1395,11 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			// ChildrenLoaded is set before InsertListItem is called, so if that call reaches this
 			// method again it will not load the children twice. Group headers get their rows
-			// through SetRowList instead.
+			// through SetRowList instead, the root through SetParentRowOwner.
 			if (ChildrenLoaded == false)
 			{
 				ChildrenLoaded = true;
-				if (RowType != InternalRowType.GroupHeaderRow)
+				if (RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.Root)
 					Table.DataManager.InsertListItem(this);
 			}
 		} 
@@ -1435,8 +1439,8 @@ namespace Janus.Windows.GridEX.Internal
 				// already been ensured by the parent row.
 				if (tbn != table)
 				{
-					InternalRowList cl = GetInnerList(tbn);
-					foreach (InternalRow row in cl)
+					JNSCT cl = GetInnerList(tbn);
+					foreach (JNSBF row in cl)
 					{
 						row.EnsureRecordHelpers(table);
 					}
@@ -1449,7 +1453,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Gets the parent row for this Row.
 		/// </summary>
-		public InternalRow ParentRow
+		public JNSBF ParentRow
 		{
 			get
 			{
@@ -1472,7 +1476,7 @@ namespace Janus.Windows.GridEX.Internal
 				parents = new ArrayList();
 			else
 			{
-				InternalRow prow = ParentRow;
+				JNSBF prow = ParentRow;
 				parents = prow.GetParentRows();
 				// A record under a group header is left out unless it can expand. The group
 				// headers themselves are still part of the chain.
@@ -1492,9 +1496,9 @@ namespace Janus.Windows.GridEX.Internal
 
             ArrayList parentRows = new ArrayList();
 
-            foreach (InternalRowList list in parents)
+            foreach (JNSCT list in parents)
             {
-                foreach (InternalRow row in list)
+                foreach (JNSBF row in list)
                 {
                     parentRows.Add(row);
                 }
@@ -1519,18 +1523,18 @@ namespace Janus.Windows.GridEX.Internal
 			if (ChildrenLoaded == false)
 				return;
 
-			InternalRowList result = GetInnerList(table);
+			JNSCT result = GetInnerList(table);
 
 			if (result != null)
 			{
 				// A list with no Group holds the records of the table and is collected. Grouped
 				// lists are searched through their headers.
-				if (result.Group == null)
+				if (result.groupBy == null)
 				{
 					list.Add(result);
 					return;
 				}
-				foreach (InternalRow row in result)
+				foreach (JNSBF row in result)
 				{
 					row.GetParentRows(list, table);
 				}
@@ -1539,7 +1543,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
                 // When this row has no list for the table, the search goes down the root or group
                 // list, or down the child table on the path.
-                InternalRowList r;
+                JNSCT r;
                 
 				if (RowType == InternalRowType.Root)
 				{
@@ -1556,7 +1560,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (r != null)
                 {
-                    foreach (InternalRow row in r)
+                    foreach (JNSBF row in r)
                     {
                         row.GetParentRows(list, table);
                     }
@@ -1575,7 +1579,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-				if (RowsOwner is InternalRowList)
+				if (RowsOwner is JNSCT)
 				{
 					// A group total row reports the group of its header, not the group of the list
 					// it sits in.
@@ -1583,7 +1587,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						return ParentRow.Group;
 					}
-					return ((InternalRowList)RowsOwner).Group;
+					return ((JNSCT)RowsOwner).groupBy;
 				}
 				return null;
 			}
@@ -1594,8 +1598,8 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                // A row outside an InternalRowList is always treated as first.
-                return !(RowsOwner is InternalRowList) || (((InternalRowList)RowsOwner).FirstRow == this);
+                // A row outside an JNSCT is always treated as first.
+                return !(RowsOwner is JNSCT) || (((JNSCT)RowsOwner).FirstRow == this);
 			}
 		} 
 		#endregion
@@ -1604,29 +1608,29 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                if (RowsOwner is InternalRowList)
+                if (RowsOwner is JNSCT)
 				{
 					if (RowType == InternalRowType.NewRecord)
 					{
 						// A new-record row is last when it sits at the bottom, or when its list
 						// holds no records.
 						return RowsOwner.NewRowPosition == NewRowPosition.BottomRow ||
-							((InternalRowList)RowsOwner).Count == 0;
+							((JNSCT)RowsOwner).Count == 0;
 					}
 					else if (RowType == InternalRowType.TotalRow)
 					{
 						return true;
 					}
-					else if (((InternalRowList)RowsOwner).LastRow == this)
+					else if (((JNSCT)RowsOwner).LastRow == this)
 					{
-						InternalRowList list = (InternalRowList)RowsOwner;
+						JNSCT list = (JNSCT)RowsOwner;
 						// With the new-record row at the bottom, the last record is last only when
 						// there is no new-record row, or when the table is grouped.
 						if (list.Table.NewRowPosition == NewRowPosition.BottomRow)
 						{
 							bool b;
 							if (list.Table.HasAddNewOption)
-								b = list.NewRecordRow == null;
+								b = list.NewRow == null;
 							else
 								b = true;
 							
@@ -1653,7 +1657,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSetRow
-		public InternalRow NextSetRow
+		public JNSBF NextSetRow
 		{
 			get
 			{
@@ -1662,24 +1666,24 @@ namespace Janus.Windows.GridEX.Internal
 				int rowIndex = Position;
 				if (rowIndex == -1)
 					return null;
-				RowManager helper = Table.GetRowManager();
-				if (rowIndex >= helper.Count - 1)
+				JNSCU helper = Table.GetRowManager();
+				if (rowIndex >= helper.b() - 1)
 					return null;
-				return helper.GetRow(rowIndex + 1);
+				return helper.a(rowIndex + 1);
 			}
 		} 
 		#endregion
 
 		#region GetNextChild
-		internal InternalRow GetNextChild(InternalRow child)
+		internal JNSBF GetNextChild(JNSBF child)
 		{
 			// Siblings are searched across all inner lists in order. The row after the match is
 			// returned, even if it sits in the next list.
 			bool gotIt = false;
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				InternalRowList innerList = GetInnerList(i);
-				foreach (InternalRow row in innerList)
+				JNSCT innerList = GetInnerList(i);
+				foreach (JNSBF row in innerList)
 				{
 					if (gotIt)
 						return row;
@@ -1692,7 +1696,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSiblingRow
-		public InternalRow NextSiblingRow
+		public JNSBF NextSiblingRow
 		{
 			get
 			{
@@ -1702,7 +1706,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region IsChildrenOf
-		public bool IsChildrenOf(InternalRow leaf)
+		public bool IsChildrenOf(JNSBF leaf)
 		{
 			if (ParentRow == null)
 			{
@@ -1726,7 +1730,7 @@ namespace Janus.Windows.GridEX.Internal
 			Object result = null;
 			// Values that cannot be converted to a date are given null, so they fall into the null
 			// group, and the conversion error is discarded.
-			if (!ValueHelper.IsNull(value) && !(value is DateTime))
+			if (!JNSBA.IsNullOrDBNull(value) && !(value is DateTime))
 			{
 				try
 				{
@@ -1745,17 +1749,17 @@ namespace Janus.Windows.GridEX.Internal
 		internal Object GetGroupValue(GridEXGroup	gridEXGroup)
 		{
 			// The cached formatting row is rebuilt when it belongs to another row.
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
-				FormattingRow = Table.DataManager.RowsHelper.GetFormatingGridEXRow(this);
+				FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 			}
-			return FormattingRow.Cells[gridEXGroup.Column.CellIndex].Value;
+			return FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 		}
 		#endregion
 		#region GetGroupDisplayValue
 		internal Object GetGroupDisplayValue(GridEXGroup gridEXGroup)
 		{
-			if (FormattingRow == null || FormattingRow.Parent != this)
+			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
 				// A formatting row is needed only for unbound columns and for text-based
 				// intervals. Bound columns read their value straight from the data.
@@ -1763,23 +1767,23 @@ namespace Janus.Windows.GridEX.Internal
 					gridEXGroup.GroupInterval == GroupInterval.Text ||
 					gridEXGroup.GroupInterval == GroupInterval.Alphabetical)
 				{
-					FormattingRow = Table.DataManager.RowsHelper.GetFormatingGridEXRow(this);
+					FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
 				}
 			}
 			Object result = null;
 			if (FormattingRow != null)
 				result = FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 			else
-				result = gridEXGroup.Column.GetCellValue(this);
+				result = gridEXGroup.Column.a(this);
 			switch (gridEXGroup.GroupInterval)
 			{
 				case GroupInterval.Text:
-					return FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text;
+					return FormattingRow.Cells[gridEXGroup.Column.Index].Text;
                     
 				case GroupInterval.Alphabetical:
-					if (FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text.Length > 0)
+					if (FormattingRow.Cells[gridEXGroup.Column.Index].Text.Length > 0)
 					{
-						string stR = FormattingRow.Cells[gridEXGroup.Column.CellIndex].Text;
+						string stR = FormattingRow.Cells[gridEXGroup.Column.Index].Text;
                         // Alphabetical grouping uses only the first character of the display text,
                         // so "Apple" and "Axe" share the group "A". Empty text gets a resource
                         // caption instead.
@@ -1864,7 +1868,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region RemoveRow
 		public void RemoveRow(bool removeData)
 		{
-			if (RowsOwner is InternalRowList)
+			if (RowsOwner is JNSCT)
 			{
 				// A record inside a group is removed through its header, so an emptied group can
 				// remove itself.
@@ -1874,8 +1878,8 @@ namespace Janus.Windows.GridEX.Internal
 				}
 				else
 				{
-                    InternalRowList list = (InternalRowList)RowsOwner;
-					list.RemoveRow(this);
+                    JNSCT list = (JNSCT)RowsOwner;
+					list.Remove(this);
 					if (removeData)
 					{
 						Close();
@@ -1885,18 +1889,18 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region RemoveRow
-		public void RemoveRow(InternalRow childRow, bool removeData)
+		public void RemoveRow(JNSBF childRow, bool removeData)
 		{
-			InternalRowList list = GetInnerList(0);
+			JNSCT list = GetInnerList(0);
 			// Removing the only child of a group header removes the header instead, which in turn
 			// may remove its own empty parent group.
-			if (list.Count == 1 && list.GetRow(0) == childRow)
+			if (list.Count == 1 && list[0] == childRow)
 			{
 				RemoveRow(removeData);
 			}
 			else
 			{
-				list.RemoveRow(childRow);
+				list.Remove(childRow);
 				if (removeData)
 				{
 					childRow.Close();
@@ -1927,11 +1931,11 @@ namespace Janus.Windows.GridEX.Internal
             return ParentRow.MatchesGroup(this);
         }
 
-        public bool MatchesGroup(InternalRow row)
+        public bool MatchesGroup(JNSBF row)
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                bool matches = Group.Column.Compare(Group, row.GetGroupDisplayValue(Group), GroupValue, true) == 0;
+                bool matches = Group.Column.CompareCellValues(Group, row.GetGroupDisplayValue(Group), GroupValue, true) == 0;
                 // A row matches only if its group value equals the value of every group header up
                 // to the root.
                 return matches & ParentRow.MatchesGroup(row);
@@ -1943,24 +1947,24 @@ namespace Janus.Windows.GridEX.Internal
         #region InsertSortRow
         public bool InsertSortRow()
         {
-            InternalRowList rowList = (InternalRowList)RowsOwner;
+            JNSCT rowList = (JNSCT)RowsOwner;
 
-            if (rowList.IsSorted)
+            if (rowList.isSorted)
 			{
-                IComparer comparer = new RowComparer(Table);
+                IComparer comparer = new JNSCV(Table);
 
-                InternalRow prevRow = null, nextRow = null;
+                JNSBF prevRow = null, nextRow = null;
 
                 // Only the direct neighbours are compared. If the row is still in order against
                 // both of them, it stays where it is. A lone row never moves.
                 if (SortIndex > 0)
 				{
-                    prevRow = rowList.GetRow(SortIndex - 1);
+                    prevRow = rowList[SortIndex - 1];
 				}
 
 				if (SortIndex < rowList.Count - 1)
 				{
-                    nextRow = rowList.GetRow(SortIndex + 1);
+                    nextRow = rowList[SortIndex + 1];
 				}
                 if (prevRow == null && nextRow == null)
                 {
@@ -1990,8 +1994,8 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     // A row that is out of order is taken out and reinserted by binary search,
                     // which relies on the rest of the list already being sorted.
-                    rowList.RemoveRow(this);
-                    rowList.BinaryInsertionSortRow(this);
+                    rowList.Remove(this);
+                    rowList.InsertSorted(this);
                 }
 
                 ClearSortValues();
@@ -2014,10 +2018,10 @@ namespace Janus.Windows.GridEX.Internal
 		public void RemoveFromParentList()
 		{
 			RowChildrenOwner.OnRowRemoved();
-            InternalRowList rowList = RowsOwner.ParentList;
+            JNSCT rowList = RowsOwner.ParentList;
 			if (rowList != null)
 			{
-				rowList.RemoveRow(this);
+				rowList.Remove(this);
 				// A list that becomes empty removes its parent row as well, and this repeats up
 				// the tree.
 				if (rowList.Count == 0)
@@ -2049,8 +2053,8 @@ namespace Janus.Windows.GridEX.Internal
                         }
                         else
                         {
-                            InternalRowList tRecordHelper = childRows.RecordHelper;
-                            foreach (InternalRow row in tRecordHelper)
+                            JNSCT tRecordHelper = childRows.RecordHelper;
+                            foreach (JNSBF row in tRecordHelper)
                             {
                                 row.UpdateRow(updateTable);
                             }
@@ -2068,16 +2072,16 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.Update(updateTable.FilterApplied);
                         break;
                     }
-                    InternalRowList rootRecordHelper = owner1.RecordHelper;
+                    JNSCT rootRecordHelper = owner1.RecordHelper;
                     
-                    foreach (InternalRow row1 in rootRecordHelper)
+                    foreach (JNSBF row1 in rootRecordHelper)
                     {
                         row1.UpdateRow(updateTable);
                     }
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.UpdateRow(updateTable);
                     }
@@ -2104,8 +2108,8 @@ namespace Janus.Windows.GridEX.Internal
                             childRows.ChangeListParent(tableNew);
                             continue;
                         }
-                        InternalRowList tRecordHelper = childRows.RecordHelper;
-                        foreach (InternalRow row in tRecordHelper)
+                        JNSCT tRecordHelper = childRows.RecordHelper;
+                        foreach (JNSBF row in tRecordHelper)
                         {
                             row.ChangeTable(oldTable, tableNew);
                         }
@@ -2118,15 +2122,15 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.ChangeListParent(tableNew);
                         return;
                     }
-                    InternalRowList rootRecordHelper = owner1.RecordHelper;
-                    foreach (InternalRow row1 in rootRecordHelper)
+                    JNSCT rootRecordHelper = owner1.RecordHelper;
+                    foreach (JNSBF row1 in rootRecordHelper)
                     {
                         row1.ChangeTable(oldTable, tableNew);
                     }
                     return;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.ChangeTable(oldTable, tableNew);
                     }
@@ -2136,7 +2140,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         break;
                     }
-                    RowsOwner.ParentList.RemoveRow(this);
+                    RowsOwner.ParentList.Remove(this);
                     return;
             }
 		} 
@@ -2159,8 +2163,8 @@ namespace Janus.Windows.GridEX.Internal
                     ((ChildTableRows)recordHelper).PrepareForChange();
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    InternalRowList grpList = (InternalRowList)recordHelper;
-                    foreach (InternalRow row in grpList)
+                    JNSCT grpList = (JNSCT)recordHelper;
+                    foreach (JNSBF row in grpList)
                     {
                         row.PrepareForChange();
                     }
@@ -2205,7 +2209,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         // A group counts the records of its own table in all of its subgroups. For
                         // example, subgroups of 3 and 4 records give 7.
@@ -2241,11 +2245,11 @@ namespace Janus.Windows.GridEX.Internal
         public int GetRecordCount(GridEXTable table)
         {
             int rowCount = 0;
-            InternalRowList innerList;
+            JNSCT innerList;
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in ((InternalRowList)recordHelper))
+                    foreach (JNSBF row in ((JNSCT)recordHelper))
                     {
                         rowCount += row.GetRecordCount(Table);
                     }
@@ -2255,7 +2259,7 @@ namespace Janus.Windows.GridEX.Internal
                     return ParentRow.GetRecordCount(table);
                 case InternalRowType.Root:
                     innerList = GetInnerList(0);
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         rowCount += row.GetRecordCount(table);
                     }
@@ -2271,7 +2275,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         innerList = GetInnerList(table);
-                        foreach (InternalRow row in innerList)
+                        foreach (JNSBF row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2284,7 +2288,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable parentTable = Table.GetChildTableInPath(table);
                         innerList = GetInnerList(parentTable);
-                        foreach (InternalRow row in innerList)
+                        foreach (JNSBF row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2313,7 +2317,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (type)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         row.AddToRowSet(list, Table);
                     }
@@ -2326,8 +2330,8 @@ namespace Janus.Windows.GridEX.Internal
                     EnsureRecordHelper();
                     for (int i = 0; i < RowTablesCount; i++)
 					{
-                        InternalRowList rowList  = GetInnerList(i);
-                        foreach (InternalRow row in rowList)
+                        JNSCT rowList  = GetInnerList(i);
+                        foreach (JNSBF row in rowList)
                         {
                             // Each child is collected for its own table, so the set holds the
                             // direct children of this row across all of its child tables.
@@ -2354,7 +2358,7 @@ namespace Janus.Windows.GridEX.Internal
         private void AddToRowSet(ArrayList list, GridEXTable table)
         {
             InternalRowType type = RowType;
-            InternalRowList rowList;
+            JNSCT rowList;
             switch (type)
             {
                 case InternalRowType.GroupTotalRow:
@@ -2362,14 +2366,14 @@ namespace Janus.Windows.GridEX.Internal
                     ParentRow.AddToRowSet(list, table);
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    foreach (InternalRow row in (InternalRowList)recordHelper)
+                    foreach (JNSBF row in (JNSCT)recordHelper)
                     {
                         row.AddToRowSet(list, table);
                     }
                     break;
                 case InternalRowType.Root:
                     rowList = GetInnerList(0);
-                    foreach (InternalRow row in rowList)
+                    foreach (JNSBF row in rowList)
                     {
                         row.AddToRowSet(list, table);
                     }
@@ -2381,7 +2385,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         rowList = GetInnerList(table);
-                        foreach (InternalRow row in rowList)
+                        foreach (JNSBF row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2391,7 +2395,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable innerTable = Table.GetChildTableInPath(table);
                         rowList = GetInnerList(innerTable);
-                        foreach (InternalRow row in rowList)
+                        foreach (JNSBF row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2402,7 +2406,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region Find First and Last HelperRows
-        internal InternalRow GetNewRowAtTop(GridEXTable table)
+        internal JNSBF GetNewRowAtTop(GridEXTable table)
         {
 			// A top new-record row exists only for tables that allow adding rows and place the new
 			// row at the top.
@@ -2412,35 +2416,35 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             return null;
         }
 
-        internal InternalRow GetNewRowAtBottom(GridEXTable table)
+        internal JNSBF GetNewRowAtBottom(GridEXTable table)
         {
             if (table.HasAddNewOption == false || table.NewRowPosition != NewRowPosition.BottomRow)
                 return null;
             if (RowType == InternalRowType.Root)
             {
                 if (((ChildTableRows)recordHelper).Table == table)
-                    return GetInnerList(0).NewRecordRow;
+                    return GetInnerList(0).NewRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 // Grouped tables have no bottom new-record row under a parent record.
                 if ((Table == table.ParentTable) && table.Groups.Count == 0)
-                    return this.GetInnerList(0).NewRecordRow;
+                    return this.GetInnerList(0).NewRow;
             }
             return null;
         }
 
-        internal InternalRow GetGroupTotal(GridEXTable table)
+        internal JNSBF GetGroupTotal(GridEXTable table)
         {
             if (RowType != InternalRowType.GroupHeaderRow)
                 return null;
@@ -2448,31 +2452,31 @@ namespace Janus.Windows.GridEX.Internal
                 return null;
             if (table.GroupTotals == GroupTotals.Never)
                 return null;
-            return GetInnerList(0).SummaryRow;
+            return GetInnerList(0).TotalsRow;
         }
 
-        internal InternalRow GetFilterHeaderRow(GridEXTable table)
+        internal JNSBF GetFilterHeaderRow(GridEXTable table)
         {
             if (table.ExpandableFilterRow == false)
                 return null;
             if (RowType == InternalRowType.Root)
             {
                 if (table.ExpandFilterRow)
-                    return GetInnerList(0).SummaryRow;
+                    return GetInnerList(0).TotalsRow;
             }
             else if (RowType == InternalRowType.Record)
             {
                 if (Table == table.ParentTable)
-                    return GetInnerList(table).SummaryRow;
+                    return GetInnerList(table).TotalsRow;
             }
             return null;
         }
         #endregion
 
         #region FindNext
-        public InternalRow FindNextRow(GridEXFilterCondition condition, int direction, InternalRow rowStart)
+        public JNSBF FindNextRow(GridEXFilterCondition condition, int direction, JNSBF rowStart)
         {
-            InternalRowList rowList = null;
+            JNSCT rowList = null;
 
             if (RowType == InternalRowType.Root || RowType == InternalRowType.GroupHeaderRow)
             {
@@ -2499,9 +2503,9 @@ namespace Janus.Windows.GridEX.Internal
             // Direction 1 searches forward, and any other value searches backward.
             if (direction == 1)
             {
-                return rowList.FindNextRow(condition, rowStart);
+                return rowList.GetNextMatch(condition, rowStart);
             }
-            return rowList.FindPreviousRow(condition, rowStart);
+            return rowList.GetPreviousMatch(condition, rowStart);
         }
 
         #endregion
@@ -2558,9 +2562,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					InternalRowList innerList = GetInnerList(i);
+					JNSCT innerList = GetInnerList(i);
 					
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         row.GetRecordsInLimit(list);
                     }
@@ -2577,9 +2581,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					InternalRowList innerList = GetInnerList(i);
+					JNSCT innerList = GetInnerList(i);
 					
-                    foreach (InternalRow row in innerList)
+                    foreach (JNSBF row in innerList)
                     {
                         row.GetRecordsNotInLimit(list);
                     }
@@ -2623,5 +2627,486 @@ namespace Janus.Windows.GridEX.Internal
                 Table.GetRowManager().Invalidate();
             }
         }
-	}
+	
+        #region Members the row lists and the grid call
+
+        private bool isChecked;
+
+        /// <summary>
+        /// The rows of the table the row is in (the owner of its list).
+        /// </summary>
+        internal ChildTableRows a()
+        {
+            return rowsOwner == null ? null : rowsOwner.RowChildrenOwner;
+        }
+
+        /// <summary>
+        /// Sets the index of the row's item in the data source (a new record once added).
+        /// </summary>
+        internal void a(int boundIndex)
+        {
+            BoundRowIndex = boundIndex;
+        }
+
+        private bool cardExpanded = true;
+
+        /// <summary>
+        /// Whether the row's children show (table view).
+        /// </summary>
+        internal bool c()
+        {
+            return Expanded;
+        }
+
+        internal void a(bool expanded)
+        {
+            Expanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row's card shows its fields (card view).
+        /// </summary>
+        internal bool d()
+        {
+            return cardExpanded;
+        }
+
+        internal void b(bool expanded)
+        {
+            cardExpanded = expanded;
+        }
+
+        /// <summary>
+        /// Whether the row is still in a list.
+        /// </summary>
+        internal bool o()
+        {
+            return rowsOwner != null;
+        }
+
+        /// <summary>
+        /// Gives the row its data item (the object of a new record).
+        /// </summary>
+        internal void gpq(object dataItem)
+        {
+            SetDataRow(dataItem);
+        }
+
+        #region Tree operations the row manager runs from the root
+
+        internal bool IsSelected;
+        internal object AggregateCache;
+        private GridEXTable[] displayedTables;
+
+        /// <summary>
+        /// Groups the rows of table's lists under this row by the table's groups.
+        /// </summary>
+        internal void AddGroupHeaders(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null && table.Groups.Count > 0)
+                list.SortRowsByParent();
+        }
+
+        internal void RemoveUnfilteredRows(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+                list.RemoveUnfilteredRows();
+        }
+
+        /// <summary>
+        /// Takes out of the lists under this row the records the table's filter leaves out.
+        /// </summary>
+        internal void HideFilteredRows(GridEXTable table, int level)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list == null || list.Table == null)
+                return;
+            GridEXFilterCondition condition = list.Table.FilterCondition;
+            if (condition == null)
+                return;
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                JNSBF row = list[i];
+                if (row.RowType == InternalRowType.Record && !condition.a(row))
+                    list.RemoveAt(i);
+            }
+        }
+
+        /// <summary>
+        /// Builds the lists under this row again from their data and filters them anew.
+        /// </summary>
+        internal void RedisplayUnfilteredRows(GridEXTable table, int level)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+            JNSCT list = GetInnerList(0);
+            if (list != null && list.Table != null && list.Table.Groups.Count > 0)
+                list.SortRowsByParent();
+            HideFilteredRows(table, level);
+        }
+
+        internal void RemoveEmptyLists(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.RemoveEmptyLists();
+        }
+
+        internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+                list.PruneParentsWithoutChildrenOfThisTable(table);
+        }
+
+        internal JNSBF SearchRow(int parentIndex)
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? null : list.SearchRow(parentIndex);
+        }
+
+        internal JNSBF GetRowAtParentIndex(int parentIndex)
+        {
+            return SearchRow(parentIndex);
+        }
+
+        /// <summary>
+        /// The number of rows in the root list.
+        /// </summary>
+        internal int GetDisplayedChildRowCount()
+        {
+            JNSCT list = GetInnerList(0);
+            return list == null ? 0 : list.Count;
+        }
+
+        internal void OnSortValueChanged()
+        {
+            JNSCT list = GetInnerList(0);
+            if (list != null)
+            {
+                if (list.Table != null && list.Table.Groups.Count > 0)
+                    list.SortRowsByParent();
+                else
+                    list.SortRows();
+            }
+        }
+
+        internal void OnChildTablesChanged(GridEXTable childTable, GridEXTable parentTable)
+        {
+            ChildTableRows owner = recordHelper as ChildTableRows;
+            if (owner != null)
+                owner.Close();
+        }
+
+        /// <summary>
+        /// Adds the rows under this row, depth first, with their children.
+        /// </summary>
+        internal void PopulateHierarchicalArrayList(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables)
+                    row.PopulateHierarchicalArrayList(list);
+            }
+        }
+
+        /// <summary>
+        /// Adds the rows shown: the rows under this row, and under each expanded row its rows.
+        /// </summary>
+        internal void PopulateExpandedItems(ArrayList list)
+        {
+            JNSCT rows = GetInnerList(0);
+            if (rows == null)
+                return;
+            foreach (JNSBF row in rows)
+            {
+                list.Add(row);
+                if (row.Expanded && (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables))
+                    row.PopulateExpandedItems(list);
+            }
+        }
+
+        internal JNSBF GetSharedListDataSource(object view)
+        {
+            return GetRowChildList(view);
+        }
+
+        internal CurrencyManager GetBindingManager(GridEXTable table)
+        {
+            return CurrencyManager;
+        }
+
+        internal CurrencyManager CurrencyManager
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.BindingDataSource;
+            }
+        }
+
+        internal JNSBF LastRow
+        {
+            get
+            {
+                JNSCT list = GetInnerList(0);
+                return list == null || list.Count == 0 ? null : list[list.Count - 1];
+            }
+        }
+
+        internal void ShowChildTableRows(GridEXTable table)
+        {
+            ExpandRows(table);
+        }
+
+        internal void HideChildTableRows(GridEXTable table)
+        {
+            CollapseRows(table);
+        }
+
+        internal void Expand()
+        {
+            Expanded = true;
+        }
+
+        internal void SetOwnerList(JNSCT list)
+        {
+            SetRowList(list);
+        }
+
+        internal void SetTables(GridEXTable[] tables)
+        {
+            displayedTables = tables;
+        }
+
+        internal void ReleaseGroupData()
+        {
+            GroupValue = null;
+            GroupValues = null;
+        }
+
+        /// <summary>
+        /// Whether the row is shown: no collapsed row above it.
+        /// </summary>
+        internal bool inTopGroupArea()
+        {
+            for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+            {
+                if (!parent.Expanded)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Whether the row is not a group row (so it is selected with its records).
+        /// </summary>
+        internal bool inNoneGroupArea()
+        {
+            return RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.GroupTotalRow;
+        }
+
+        internal void ProceedWithExpansionPlus()
+        {
+            ExpandParentRows();
+        }
+
+        /// <summary>
+        /// Whether the record's grid row holds edits not yet written to the data source.
+        /// </summary>
+        internal bool HasChanges
+        {
+            get { return FormattingRow != null && FormattingRow.DataChanged; }
+        }
+
+        /// <summary>
+        /// Whether the row starts its list (the first row after its list's header).
+        /// </summary>
+        internal bool i()
+        {
+            return ListIndex == 0;
+        }
+
+        /// <summary>
+        /// Marks the row selected or not.
+        /// </summary>
+        internal void e(bool selected)
+        {
+            IsSelected = selected;
+        }
+
+        /// <summary>
+        /// The new-record row of the list at a tree level; the lists keep their own (JNSCT.NewRow).
+        /// </summary>
+        internal JNSBF GetNewRow(int level)
+        {
+            return null;
+        }
+
+        internal bool IsDataBoundRow
+        {
+            get { return Data != null; }
+        }
+
+        internal JNSBF GetRecordInternal()
+        {
+            return RowType == InternalRowType.Record || RowType == InternalRowType.NewRecord ? this : null;
+        }
+
+        internal void InvalidateExpansionInfo()
+        {
+        }
+
+        internal void InvalidateRowInternal(bool all)
+        {
+            GridEX grid = Table == null ? null : Table.GridEX;
+            if (grid != null)
+                grid.InvalidateRecords();
+        }
+
+        internal ArrayList GetChildRecords()
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetChildRecordsForTable(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        internal ArrayList GetRecordsForTotals(InternalRowType rowType)
+        {
+            return GetRowSet();
+        }
+
+        internal ArrayList GetGroupChildren(GridEXTable table)
+        {
+            return GetRowSet(table);
+        }
+
+        /// <summary>
+        /// The rows under this row for each tree level are found in its lists; these per-level
+        /// rows are not kept, so there is none.
+        /// </summary>
+        internal JNSBF GetTotalRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupTotalsRow(int level)
+        {
+            return null;
+        }
+
+        internal JNSBF GetGroupHeaderRow(int level)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// All lists of table under this row.
+        /// </summary>
+        internal ArrayList GetAllOwnerLists(GridEXTable table)
+        {
+            ArrayList lists = new ArrayList();
+            JNSCT list = GetInnerList(table);
+            if (list != null)
+            {
+                lists.Add(list);
+                foreach (JNSBF row in list)
+                {
+                    if (row.RowType == InternalRowType.GroupHeaderRow)
+                        lists.AddRange(row.GetAllOwnerLists(table));
+                }
+            }
+            return lists;
+        }
+
+        /// <summary>
+        /// Whether a change of row concerns this row: it is the row or one of its parents.
+        /// </summary>
+        internal bool Affects(JNSBF row)
+        {
+            return row == this || (row != null && row.IsChildrenOf(this));
+        }
+
+        internal bool IsEmpty()
+        {
+            return Data == null;
+        }
+
+        #endregion
+
+        internal RowConfiguration ConfigurationInternal
+        {
+            get
+            {
+                JNSAX manager = Table == null ? null : Table.DataManager;
+                return manager == null ? null : manager.ConfigurationInternal;
+            }
+        }
+
+        internal void SetOwner(InternalRowOwner owner)
+        {
+            rowsOwner = owner;
+        }
+
+        /// <summary>
+        /// How deep the row sits under the root (0 for rows of the root list).
+        /// </summary>
+        internal int TreeLevel
+        {
+            get
+            {
+                int level = 0;
+                for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+                    level++;
+                return level;
+            }
+        }
+
+        /// <summary>
+        /// Drops the values and the grid row cached for sorting, grouping and formatting.
+        /// </summary>
+        internal void ReleaseExtraData()
+        {
+            SortKeyValues = null;
+            GroupValues = null;
+            FormattingRow = null;
+        }
+
+        /// <summary>
+        /// Fixes the sort and group values of the row while a list is sorted or grouped.
+        /// </summary>
+        internal void LockSortValues(GridEXTable table)
+        {
+            SetSortKeyValues(table);
+            SetGroupValues(table);
+        }
+
+        internal void UnlockSortValues()
+        {
+            ClearSortValues();
+            ClearGroupValues();
+        }
+
+        internal bool Checked
+        {
+            get { return isChecked; }
+        }
+
+        internal void SetCheckState(bool value)
+        {
+            isChecked = value;
+        }
+
+        #endregion
+    }
 }

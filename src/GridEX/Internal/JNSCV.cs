@@ -31,8 +31,8 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (this.table.SortKeys.Count == 0)
                 {
-                    IComparable value = ((JNSBF) x).GetBaseLineIndex();
-                    IComparable other = ((JNSBF) y).GetBaseLineIndex();
+                    IComparable value = ((JNSBF) x).BoundIndex;
+                    IComparable other = ((JNSBF) y).BoundIndex;
                     return value.CompareTo(other);
                 }
                 JNSBF row = (JNSBF) x;
@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     GridEXSortKey key = this.table.SortKeys[i];
                     GridEXColumn column = key.Column;
-                    comparison = column.CompareCells(row.bvr[i], row2.bvr[i]);
+                    comparison = column.CompareCells(row.SortKeyValues[i], row2.SortKeyValues[i]);
                     if (comparison != 0)
                     {
                         if (key.SortOrder == SortOrder.Descending)

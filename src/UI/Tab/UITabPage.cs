@@ -46,7 +46,9 @@ namespace Janus.Windows.UI.Tab
             }
             tabVisible = (bool)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E;8\u000C3)386?"), typeof(bool), (object)true);
             this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E?\"."), typeof(string), bm.a(""));
-            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a(""), typeof(string), bm.a(""));
+            // The hidden name of this key was lost (empty), and no layout element can have an empty
+            // name: the property's own name stands for it here and in Serialize.
+            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, "ToolTipText", typeof(string), bm.a(""));
         }
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
@@ -71,7 +73,7 @@ namespace Janus.Windows.UI.Tab
             {
                 info.AddValue(bm.a("\u0011?#"), (object)key);
             }
-            if (panelFormatStyle != null && !panelFormatStyle.a())
+            if (panelFormatStyle != null && !panelFormatStyle.IsEmpty)
             {
                 info.AddValue(bm.a("\n;4?6\u001C5(7;.\t.#6?"), (object)panelFormatStyle);
             }
@@ -89,7 +91,7 @@ namespace Janus.Windows.UI.Tab
             }
             if (toolTipText.Length > 0)
             {
-                info.AddValue(bm.a(""), (object)toolTipText);
+                info.AddValue("ToolTipText", (object)toolTipText);
             }
             if (this.Name.Length > 0)
             {
@@ -527,14 +529,14 @@ namespace Janus.Windows.UI.Tab
                     {
                         if (flag)
                         {
-                            backColor = JNSCX.a();
+                            backColor = JNSCX.b();
                         }
                         else
                         {
                             backColor = GetEffectiveBackColor();
                         }
                     }
-                    if (color != backColor && backgroundGradientMode == BackgroundGradientMode.None)
+                    if (color != backColor && backgroundGradientMode == BackgroundGradientMode.Empty)
                     {
                         switch (TabControl.TabStripAlignment)
                         {

@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+
+namespace Janus.Windows.GridEX
+{
+	/// <summary>
+	/// The column sets of a table (CellLayoutMode.UseColumnSets).
+	/// </summary>
+	public class GridEXColumnSetCollection : CollectionBase
+	{
+		private GridEXTable table;
+
+		internal GridEXColumnSetCollection(GridEXTable table)
+		{
+			this.table = table;
+		}
+
+		public GridEXColumnSet this[int index]
+		{
+			get { return (GridEXColumnSet)InnerList[index]; }
+		}
+
+		/// <summary>
+		/// A set is shown when any of its columns is.
+		/// </summary>
+		internal void UpdateColumnSetsVisibility()
+		{
+			foreach (GridEXColumnSet set in InnerList)
+			{
+				GridEXColumn[,] cells = set.GetCells();
+				bool visible = false;
+				foreach (GridEXColumn column in cells)
+				{
+					if (column != null && column.Visible)
+						visible = true;
+				}
+				set.Visible = visible;
+			}
+		}
+
+		/// <summary>
+		/// The number of column sets.
+		/// </summary>
+		internal int a()
+		{
+			return InnerList.Count;
+		}
+
+		internal void ResetBounds()
+		{
+		}
+
+		public int Add(GridEXColumnSet columnSet)
+		{
+			columnSet.table = this.table;
+			columnSet.cut = InnerList.Add(columnSet);
+			if (columnSet.Position < 0)
+				columnSet.Position = columnSet.cut;
+			return columnSet.cut;
+		}
+	}
+}

@@ -1,0 +1,345 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Janus.Windows.UI.CommandBars;
+using Xunit;
+
+namespace Controls.Tests
+{
+    public class CommandBarsTests
+    {
+        // A bar whose mouse handlers the tests reach, as the mouse would.
+        private class TestBar : UICommandBar
+        {
+            public TestBar(string key) : base(key) { }
+            public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
+            public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public void ClickAt(int x, int y) { Down(x, y); Up(x, y); }
+        }
+
+        private class TestForm : Form
+        {
+            public void Key(Keys keys) { OnKeyDown(new KeyEventArgs(keys)); }
+        }
+
+        // Posts a real window message to the thread's queue, as the keyboard or mouse would (Mono's XplatUI
+        // stands for user32 PostMessage here); the menu loop of an open popup takes it from there.
+        private static void Post(Control target, int msg, int wParam)
+        {
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            foreach (MethodInfo method in xplat.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            {
+                if (method.Name == "PostMessage" && method.GetParameters().Length == 4)
+                {
+                    Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, IntPtr.Zero });
+                    return;
+                }
+            }
+        }
+
+        private const int KeyDown = 256, LeftButtonDown = 513, LeftButtonUp = 514, RightButtonDown = 516, RightButtonUp = 517;
+        private const int Up = 38, Right = 39, Down = 40, Enter = 13, Escape = 27;
+
+        // Runs an action once after a delay, while a menu loop waits for input.
+        private static void After(int milliseconds, Action action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = milliseconds;
+            timer.Tick += delegate { timer.Stop(); timer.Dispose(); action(); };
+            timer.Start();
+        }
+
+        private static UICommandManager Manager(Form form, params string[] keys)
+        {
+            UICommandManager manager = Notices.Dismissing(() => new UICommandManager());
+            foreach (string key in keys)
+                manager.Commands.Add(new UICommand(key, key));
+            form.Width = 600;
+            form.Height = 400;
+            manager.ContainerControl = form;
+            return manager;
+        }
+
+        private static TestBar Bar(UICommandManager manager, string key, int row, params string[] commands)
+        {
+            TestBar bar = new TestBar(key);
+            bar.RowIndex = row;
+            foreach (string command in commands)
+                bar.Commands.Add(new UICommand(command));
+            manager.CommandBars.Add(bar);
+            return bar;
+        }
+
+        // Centre of the button of a command, found by probing the bar along its length.
+        private static Point ButtonOf(UICommandBar bar, string text)
+        {
+            using (Bitmap probe = new Bitmap(1, 1))
+            {
+                int x = 10;
+                foreach (UICommand command in bar.Commands)
+                {
+                    int width = 6 + TextRenderer.MeasureText(command.Text.Replace("&", ""), bar.Font).Width;
+                    if (command.Key == text)
+                        return new Point(x + width / 2, bar.Height / 2);
+                    x += command.CommandType == CommandType.Separator ? 6 : width;
+                }
+            }
+            throw new ArgumentException(text);
+        }
+
+        [Fact]
+        public void ManagerDocksBarsInRowsOfTheTopRebarAndWrapsBarsThatDoNotFit()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "File", "Edit", "One", "Two", "Three");
+                TestBar menu = Bar(manager, "Menu", 0, "File", "Edit");
+                menu.CommandBarType = CommandBarType.Menu;
+                TestBar tools = Bar(manager, "Tools", 1, "One", "Two");
+                TestBar more = Bar(manager, "More", 1, "Three");
+                form.Show();
+
+                Assert.IsType<UIRebar>(menu.Parent);
+                Assert.Equal(DockStyle.Top, menu.Parent.Dock);
+                Assert.Same(menu.Parent, tools.Parent);
+                Assert.Equal(form.ClientSize.Width, menu.Width);
+                Assert.True(tools.Top >= menu.Bottom);
+                Assert.Equal(tools.Top, more.Top);
+                Assert.True(more.Left >= tools.Right);
+
+                // Too narrow for both toolbars: the second one wraps to a row of its own under the first.
+                form.ClientSize = new Size(more.Width + 20, form.ClientSize.Height);
+                Assert.True(more.Top >= tools.Bottom);
+                Assert.True(menu.Parent.Height >= more.Bottom);
+            }
+        }
+
+        [Fact]
+        public void ButtonsThatDoNotFitTheRowShowInThePopupOfTheBarsChevron()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two", "Three", "Four");
+                form.ClientSize = new Size(100, 200);
+                TestBar bar = Bar(manager, "Tools", 0, "One", "Two", "Three", "Four");
+                form.Show();
+                string clicks = "";
+                manager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                Assert.True(bar.Right <= form.ClientSize.Width + 2);
+
+                // The chevron at the end of the bar opens the hidden buttons; Down, Enter clicks the first of them.
+                After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                bar.Down(bar.Width - 5, bar.Height / 2);
+                Assert.Equal("Three;", clicks);
+            }
+        }
+
+        [Fact]
+        public void ClickingAButtonRaisesCommandClickOfCommandAndManagerUnlessDisabled()
+        {
+            using (TestForm form = new TestForm())
+            {
+                UICommandManager manager = Manager(form, "Save", "Print");
+                TestBar bar = Bar(manager, "Tools", 0, "Save", "Print");
+                form.Show();
+                string managerClicks = "", commandClicks = "";
+                manager.CommandClick += (s, e) => managerClicks += e.Command.Key + ";";
+                manager.Commands["Save"].Click += (s, e) => commandClicks += e.Command.Key + ";";
+
+                bar.ClickAt(ButtonOf(bar, "Save").X, ButtonOf(bar, "Save").Y);
+                Assert.Equal("Save;", managerClicks);
+                Assert.Equal("Save;", commandClicks);
+
+                manager.Commands["Print"].Enabled = Janus.Windows.UI.InheritableBoolean.False;
+                bar.ClickAt(ButtonOf(bar, "Print").X, ButtonOf(bar, "Print").Y);
+                Assert.Equal("Save;", managerClicks);
+                Assert.False(bar.Commands["Print"].IsEnabled);
+
+                // A button shows the state of its manager's command; hidden commands leave the bar.
+                manager.Commands["Save"].Checked = Janus.Windows.UI.InheritableBoolean.True;
+                Assert.True(bar.Commands["Save"].IsChecked);
+                int width = bar.Width;
+                manager.Commands["Print"].Visible = Janus.Windows.UI.InheritableBoolean.False;
+                Assert.True(bar.Width < width);
+
+                // The shortcut invokes the command.
+                manager.Commands["Print"].Enabled = Janus.Windows.UI.InheritableBoolean.True;
+                manager.Commands["Print"].Visible = Janus.Windows.UI.InheritableBoolean.Default;
+                manager.Commands["Print"].Shortcut = Shortcut.CtrlP;
+                form.Key(Keys.Control | Keys.P);
+                Assert.Equal("Save;Print;", managerClicks);
+            }
+        }
+
+        [Fact]
+        public void DraggingABarByItsGripMovesItAlongItsRowAndToAnotherRow()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two");
+                TestBar first = Bar(manager, "First", 0, "One");
+                TestBar second = Bar(manager, "Second", 0, "Two");
+                form.Show();
+                int top = second.Top;
+
+                second.Down(3, 5);
+                second.MoveTo(3 + 100, 5);
+                second.Up(3 + 100, 5);
+                Assert.Equal(top, second.Top);
+                Assert.True(second.Left >= first.Right + 90);
+
+                second.Down(3, 5);
+                second.MoveTo(3, 5 + second.Height + 4);
+                second.Up(3, 5 + second.Height + 4);
+                Assert.Equal(1, second.RowIndex);
+                Assert.True(second.Top >= first.Bottom);
+
+                // Dragged out of the rebar it floats in a window of its own, and docks again.
+                second.Down(3, 5);
+                second.MoveTo(3, 200);
+                Assert.Equal(BarsDockStyle.Floating, second.DockStyle);
+                Assert.NotSame(form, second.FindForm());
+                Assert.True(second.FindForm().Visible);
+                second.DockStyle = BarsDockStyle.Top;
+                Assert.IsType<UIRebar>(second.Parent);
+                Assert.Same(form, second.FindForm());
+            }
+        }
+
+        [Fact]
+        public void LayoutSavesTheArrangementOfTheBarsAndLoadsItBack()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two");
+                TestBar first = Bar(manager, "First", 0, "One");
+                TestBar second = Bar(manager, "Second", 1, "Two");
+                form.Show();
+                UICommandBarsLayout saved = UICommandBarsLayout.FromXMLString(manager.GetLayout().GetXmlString());
+
+                second.DockStyle = BarsDockStyle.Left;
+                first.RowIndex = 2;
+                Assert.Equal(DockStyle.Left, second.Parent.Dock);
+
+                manager.CurrentLayout = saved;
+                Assert.Equal(BarsDockStyle.Top, second.DockStyle);
+                Assert.Equal(DockStyle.Top, second.Parent.Dock);
+                Assert.Equal(0, first.RowIndex);
+                Assert.True(second.Top >= first.Bottom);
+            }
+        }
+
+        [Fact]
+        public void MenusDropDownFromTheMenuBarCloseOnEscapeOrAClickElsewhereAndFollowTheKeyboard()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "File", "New", "Open", "Recent", "One", "Two");
+                manager.Commands["Recent"].Commands.AddRange(new[] { new UICommand("One"), new UICommand("Two") });
+                manager.Commands["File"].Commands.AddRange(new[] { new UICommand("New"), new UICommand("Open"), new UICommand("Recent") });
+                TestBar menu = Bar(manager, "Menu", 0, "File");
+                menu.CommandBarType = CommandBarType.Menu;
+                Label elsewhere = new Label();
+                elsewhere.Dock = DockStyle.Fill;
+                form.Controls.Add(elsewhere);
+                elsewhere.BringToFront();
+                form.Show();
+                string log = "";
+                manager.CommandClick += (s, e) => log += e.Command.Key + ";";
+                manager.Commands["File"].Popup += (s, e) => log += "open;";
+                manager.Commands["File"].CloseUp += (s, e) => log += "closed;";
+                Point file = ButtonOf(menu, "File");
+
+                // Each Down below returns when its menu has closed.
+                After(300, () => Post(form, KeyDown, Escape));
+                menu.Down(file.X, file.Y);
+                After(300, () => { Post(elsewhere, LeftButtonDown, 1); Post(elsewhere, LeftButtonUp, 0); });
+                menu.Down(file.X, file.Y);
+                Assert.Equal("open;closed;open;closed;", log);
+
+                // Down, Down, Enter clicks the second item; Up from the top selects the last one, whose submenu
+                // Right opens with its first item selected.
+                log = "";
+                After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                menu.Down(file.X, file.Y);
+                After(300, () => { Post(form, KeyDown, Up); Post(form, KeyDown, Right); });
+                After(700, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                menu.Down(file.X, file.Y);
+                Assert.Equal("open;closed;Open;open;closed;Two;", log);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuOfAControlOpensOnRightClickAndRaisesTheClickOfItsCommands()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "Cut", "Copy");
+                Label target = new Label();
+                target.Dock = DockStyle.Fill;
+                form.Controls.Add(target);
+                UIContextMenu menu = new UIContextMenu(manager, "Context");
+                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
+                manager.SetContextMenu(target, menu);
+                form.Show();
+                string log = "";
+                menu.CommandClick += (s, e) => log += "menu " + e.Command.Key + ";";
+                manager.CommandClick += (s, e) => log += "manager " + e.Command.Key + ";";
+                menu.Popup += (s, e) => log += "popup;";
+
+                After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
+                After(500, () => { log += menu.IsVisible ? "open;" : "shut;"; Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                DateTime end = DateTime.Now.AddSeconds(2);
+                while (DateTime.Now < end && !log.Contains("manager"))
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.Equal("popup;open;menu Copy;manager Copy;", log);
+                Assert.False(menu.IsVisible);
+                Assert.Same(target, menu.SourceControl);
+            }
+        }
+
+        [Fact]
+        public void ActiveMdiChildMergesItsBarsIntoTheParentsUntilItCloses()
+        {
+            using (Form parent = new Form())
+            {
+                parent.IsMdiContainer = true;
+                UICommandManager parentManager = Manager(parent, "File");
+                TestBar parentMenu = Bar(parentManager, "Menu", 0, "File");
+                parent.Show();
+                Form child = new Form();
+                child.MdiParent = parent;
+                UICommandManager childManager = Notices.Dismissing(() => new UICommandManager());
+                childManager.Commands.Add(new UICommand("Edit", "Edit"));
+                childManager.ContainerControl = child;
+                Bar(childManager, "Menu", 0, "Edit");
+                string clicks = "";
+                childManager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+
+                child.Show();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File", "Edit" }, KeysOf(parentMenu));
+                parentMenu.ClickAt(ButtonOf(parentMenu, "Edit").X, ButtonOf(parentMenu, "Edit").Y);
+                Assert.Equal("Edit;", clicks);
+
+                child.Close();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File" }, KeysOf(parentMenu));
+            }
+        }
+
+        private static string[] KeysOf(UICommandBar bar)
+        {
+            string[] keys = new string[bar.Commands.Count];
+            for (int i = 0; i < keys.Length; i++)
+                keys[i] = bar.Commands[i].Key;
+            return keys;
+        }
+    }
+}
