@@ -704,7 +704,7 @@ namespace Janus.Windows.ExplorerBar {
 
 		[DefaultValue(OwnerDrawnArea.None)]
 		[Description("Gets or sets a value specifying which area of a ExplorerBar control needs to be drawn manually.")]
-		[Editor("Janus.Windows.CalendarCombo.FlagsEnumEditor", typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor(typeof(Janus.Windows.CalendarCombo.FlagsEnumEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		public OwnerDrawnArea OwnerDrawnArea {
 			get { return zl; }
@@ -713,7 +713,7 @@ namespace Janus.Windows.ExplorerBar {
 
 		[DefaultValue(ThemedArea.All)]
 		[Description("Specifies which parts of the ExplorerBar will be drawn using Windows XP Visual Styles.")]
-		[Editor("Janus.Windows.CalendarCombo.FlagsEnumEditor", typeof(System.Drawing.Design.UITypeEditor))]
+		[Editor(typeof(Janus.Windows.CalendarCombo.FlagsEnumEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		public ThemedArea ThemedAreas {
 			get { return zm; }

@@ -20,7 +20,7 @@ namespace Controls.Tests
                 using (Graphics g = Graphics.FromImage(b))
                     OnPaint(new PaintEventArgs(g, ClientRectangle));
             }
-            public void Click(Point p)
+            public void ClickAt(Point p)
             {
                 OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
@@ -93,10 +93,10 @@ namespace Controls.Tests
             TestBar bar = Make(2, 3);
             ExplorerBarItem item = bar.Groups[1].Items[2];
             bar.KeepSelection = true;
-            bar.Click(Center(item.Bounds));
+            bar.ClickAt(Center(item.Bounds));
             Assert.Same(item, bar.SelectedItem);
             Assert.True(item.Selected);
-            bar.Click(Center(Header(bar, bar.Groups[0])));
+            bar.ClickAt(Center(Header(bar, bar.Groups[0])));
             Assert.Equal(new[] { "ItemClick Item 1.2", "GroupClick Group 0", "GroupCollapsing Group 0", "GroupCollapsed Group 0" }, events);
         }
 
@@ -118,12 +118,12 @@ namespace Controls.Tests
             TestBar bar = Make(2, 3);
             ExplorerBarGroup group = bar.Groups[0];
             Point header = Center(Header(bar, group));
-            bar.Click(header);
+            bar.ClickAt(header);
             bar.PaintNow();
             Assert.False(group.Expanded);
             Assert.True(bar.Groups[1].Items[0].Bounds.Top < 100);
             bar.GroupExpanding += (s, e) => e.Cancel = true;
-            bar.Click(header);
+            bar.ClickAt(header);
             Assert.False(group.Expanded);
             Assert.DoesNotContain("GroupExpanded Group 0", events);
         }
@@ -160,7 +160,7 @@ namespace Controls.Tests
             bar.PaintNow();
             Rectangle header = Header(bar, group);
             int size = Math.Min(17, header.Height);
-            bar.Click(new Point(header.Right - 4 - size / 2, header.Top + header.Height / 2));
+            bar.ClickAt(new Point(header.Right - 4 - size / 2, header.Top + header.Height / 2));
             Assert.False(group.Visible);
             Assert.Equal(new[] { "GroupClosing Group 1", "GroupClosed Group 1" }, events);
         }
@@ -193,8 +193,8 @@ namespace Controls.Tests
             TestBar bar = Make(2, 2, type: ItemType.Item);
             bar.Focus();
             Assert.True(bar.ContainsFocus);
-            bar.Click(Center(Header(bar, bar.Groups[0])));
-            bar.Click(Center(Header(bar, bar.Groups[0])));
+            bar.ClickAt(Center(Header(bar, bar.Groups[0])));
+            bar.ClickAt(Center(Header(bar, bar.Groups[0])));
             events.Clear();
             Assert.True(bar.DialogKey(Keys.Tab));
             Assert.Same(bar.Groups[0].Items[0], bar.SelectedItem);
