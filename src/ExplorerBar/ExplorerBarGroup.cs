@@ -20,7 +20,6 @@ namespace Janus.Windows.ExplorerBar
 		private string key = "";
 		private string text = "";
 		private string toolTipText = "";
-		private object tag = null;
 		private bool enabled = true;
 		private bool visible = true;
 		internal bool expandedState = true;
@@ -125,13 +124,6 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get { return this.toolTipText; }
 			set { this.toolTipText = value; }
-		}
-
-		[Browsable(false), DefaultValue(null)]
-		public object Tag
-		{
-			get { return this.tag; }
-			set { this.tag = value; }
 		}
 
 		[DefaultValue(null)]
