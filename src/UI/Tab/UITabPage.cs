@@ -46,9 +46,7 @@ namespace Janus.Windows.UI.Tab
             }
             tabVisible = (bool)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E;8\u000C3)386?"), typeof(bool), (object)true);
             this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E?\"."), typeof(string), bm.a(""));
-            // The hidden name of this key was lost (empty), and no layout element can have an empty
-            // name: the property's own name stands for it here and in Serialize.
-            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, "ToolTipText", typeof(string), bm.a(""));
+            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E556\u000E3*\u000E?\"."), typeof(string), bm.a(""));
         }
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
@@ -91,7 +89,7 @@ namespace Janus.Windows.UI.Tab
             }
             if (toolTipText.Length > 0)
             {
-                info.AddValue("ToolTipText", (object)toolTipText);
+                info.AddValue(bm.a("\u000E556\u000E3*\u000E?\"."), (object)toolTipText);
             }
             if (this.Name.Length > 0)
             {
