@@ -24,6 +24,7 @@ namespace Demo
             AddButtonBar();
             AddExplorerBar();
             AddUI();
+            AddDock();
         }
 
         internal void Report(string text)
