@@ -71,12 +71,12 @@ namespace Janus.Windows.UI.Design
                     CodeExpression _invokeExpression = new CodeMethodInvokeExpression(_this, StringDecoder.Decode("\u0018?=34\n;4?6\u00134<5"));
                     _codeStatements.Add(_invokeExpression);
 
-                    var _layout = _uiPanelManager.GetLayout();
+                    var _layout = (JNSBP)_uiPanelManager;
 
-                    _layout.DockedPanels.Prepare();
-                    SerializeDockedPanels(_layout.DockedPanels.Items, _codeStatements, _this);
-                    _layout.FloatingPanels.Prepare();
-                    SerializeFloatingPanels(_layout.FloatingPanels.Items, _codeStatements, _this);
+                    _layout.GetPanelInfo(PanelDockState.Docked).NormalizeChildren();
+                    SerializeDockedPanels(_layout.GetPanelInfo(PanelDockState.Docked).Panels, _codeStatements, _this);
+                    _layout.GetPanelInfo(PanelDockState.Floating).NormalizeChildren();
+                    SerializeFloatingPanels(_layout.GetPanelInfo(PanelDockState.Floating).Panels, _codeStatements, _this);
 
                     _invokeExpression = new CodeMethodInvokeExpression(_this, StringDecoder.Decode("\u001F4>\n;4?6\u00134<5"));
                     _codeStatements.Add(_invokeExpression);
@@ -90,23 +90,23 @@ namespace Janus.Windows.UI.Design
             return _codeObject;
         }
 
-        private void SerializeDockedPanels(PanelLayoutItemCollection list, CodeStatementCollection _codeStatements, CodeFieldReferenceExpression _this)
+        private void SerializeDockedPanels(PanelLayoutInfoCollection list, CodeStatementCollection _codeStatements, CodeFieldReferenceExpression _this)
         {
-            foreach (PanelLayoutItem panel in list)
+            foreach (PanelLayoutInfo panel in list)
             {
                 CodeExpression _codePanelCreationObject = new CodeObjectCreateExpression(typeof (Guid),
                                                                                          new CodePrimitiveExpression(panel.Id.ToString()));
                 CodeExpression _codePanelDockStyle = new CodeFieldReferenceExpression(
-                    new CodeTypeReferenceExpression(typeof (PanelDockStyle)), panel.Style.ToString());
+                    new CodeTypeReferenceExpression(typeof (PanelDockStyle)), panel.DockStyle.ToString());
                 CodeExpression _codePanelDockAreaSizeCreationObject = new CodeObjectCreateExpression(typeof (Size),
-                                                                                                     new CodePrimitiveExpression(panel.DockedAreaSize.Width),
-                                                                                                     new CodePrimitiveExpression(panel.DockedAreaSize.Height));
-                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Text);
+                                                                                                     new CodePrimitiveExpression(panel.Size.Width),
+                                                                                                     new CodePrimitiveExpression(panel.Size.Height));
+                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Visible);
 
                 if (panel.IsGroup)
                 {
                     //Add Group
-                    var _groupID = new CodePrimitiveExpression(panel.Id);
+                    var _groupID = new CodePrimitiveExpression(panel.StaticGroup);
                     CodeExpression _codePanelGroupStyle = new CodeFieldReferenceExpression(
                         new CodeTypeReferenceExpression(typeof (PanelGroupStyle)), panel.GroupStyle.ToString());
                     CodeStatement _invokeExpression =
@@ -135,23 +135,23 @@ namespace Janus.Windows.UI.Design
             }
         }
 
-        private void SerializeFloatingPanels(PanelLayoutItemCollection list, CodeStatementCollection _codeStatements, CodeFieldReferenceExpression _this)
+        private void SerializeFloatingPanels(PanelLayoutInfoCollection list, CodeStatementCollection _codeStatements, CodeFieldReferenceExpression _this)
         {
-            foreach (PanelLayoutItem panel in list)
+            foreach (PanelLayoutInfo panel in list)
             {
                 CodeExpression _codePanelCreationObject = new CodeObjectCreateExpression(typeof (Guid),
                                                                                          new CodePrimitiveExpression(panel.Id.ToString()));
                 CodeExpression _codePanelDockAreaSizeCreationObject = new CodeObjectCreateExpression(typeof (Size),
-                                                                                                     new CodePrimitiveExpression(panel.DockedAreaSize.Width),
-                                                                                                     new CodePrimitiveExpression(panel.DockedAreaSize.Height));
+                                                                                                     new CodePrimitiveExpression(panel.Size.Width),
+                                                                                                     new CodePrimitiveExpression(panel.Size.Height));
                 CodeExpression _codePanelLocationCreationObject = new CodeObjectCreateExpression(typeof (Point),
                                                                                                  new CodePrimitiveExpression(panel.Location.X),
                                                                                                  new CodePrimitiveExpression(panel.Location.Y));
-                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Text);
+                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Visible);
 
                 if (panel.IsGroup)
                 {
-                    var _groupID = new CodePrimitiveExpression(panel.Id);
+                    var _groupID = new CodePrimitiveExpression(panel.StaticGroup);
                     CodeExpression _codePanelGroupStyle = new CodeFieldReferenceExpression(
                         new CodeTypeReferenceExpression(typeof (PanelGroupStyle)), panel.GroupStyle.ToString());
                     CodeStatement _invokeExpression =
@@ -177,20 +177,20 @@ namespace Janus.Windows.UI.Design
             }
         }
 
-        private void SerializeDockedChildren(PanelLayoutItemCollection list, CodeStatementCollection _codeStatementCollection, CodeFieldReferenceExpression _this)
+        private void SerializeDockedChildren(PanelLayoutInfoCollection list, CodeStatementCollection _codeStatementCollection, CodeFieldReferenceExpression _this)
         {
-            foreach (PanelLayoutItem panel in list)
+            foreach (PanelLayoutInfo panel in list)
             {
                 CodeExpression _codePanelCreationObject = new CodeObjectCreateExpression(typeof (Guid),
                                                                                          new CodePrimitiveExpression(panel.Id.ToString()));
                 CodeExpression _codeParentGuidObject = new CodeObjectCreateExpression(typeof (Guid),
-                                                                                      new CodePrimitiveExpression(panel.getParentPanel().Id.ToString()));
-                CodeExpression _allotment = new CodePrimitiveExpression(panel.Row);
-                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Text);
+                                                                                      new CodePrimitiveExpression(panel.Parent.Id.ToString()));
+                CodeExpression _allotment = new CodePrimitiveExpression(panel.RelativeSize);
+                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Visible);
 
                 if (panel.IsGroup)
                 {
-                    var _groupID = new CodePrimitiveExpression(panel.Id);
+                    var _groupID = new CodePrimitiveExpression(panel.StaticGroup);
                     CodeExpression _codePanelGroupStyle = new CodeFieldReferenceExpression(
                         new CodeTypeReferenceExpression(typeof (PanelGroupStyle)), panel.GroupStyle.ToString());
                     CodeStatement _invokeExpression =
@@ -215,20 +215,20 @@ namespace Janus.Windows.UI.Design
             }
         }
 
-        private void SerializeFloatingChildren(PanelLayoutItemCollection list, CodeStatementCollection _codeStatementCollection, CodeFieldReferenceExpression _this)
+        private void SerializeFloatingChildren(PanelLayoutInfoCollection list, CodeStatementCollection _codeStatementCollection, CodeFieldReferenceExpression _this)
         {
-            foreach (PanelLayoutItem panel in list)
+            foreach (PanelLayoutInfo panel in list)
             {
                 CodeExpression _codePanelCreationObject = new CodeObjectCreateExpression(typeof (Guid),
                                                                                          new CodePrimitiveExpression(panel.Id.ToString()));
                 CodeExpression _codeParentGuidObject = new CodeObjectCreateExpression(typeof (Guid),
-                                                                                      new CodePrimitiveExpression(panel.getParentPanel().Id.ToString()));
-                CodeExpression _allotment = new CodePrimitiveExpression(panel.Row);
-                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Text);
+                                                                                      new CodePrimitiveExpression(panel.Parent.Id.ToString()));
+                CodeExpression _allotment = new CodePrimitiveExpression(panel.RelativeSize);
+                CodeExpression _codePanelText = new CodePrimitiveExpression(panel.Visible);
 
                 if (panel.IsGroup)
                 {
-                    var _groupID = new CodePrimitiveExpression(panel.Id);
+                    var _groupID = new CodePrimitiveExpression(panel.StaticGroup);
                     CodeExpression _codePanelGroupStyle = new CodeFieldReferenceExpression(
                         new CodeTypeReferenceExpression(typeof (PanelGroupStyle)), panel.GroupStyle.ToString());
                     CodeStatement _invokeExpression =
@@ -280,7 +280,7 @@ namespace Janus.Windows.UI.Design
                     SerializePanelIds(manager, ((UIPanelGroup)panel).Panels, _codeStatements);
                 }
 
-                _panelReference = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), panel.UIPanel.Site.Name);
+                _panelReference = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), ((System.ComponentModel.IComponent)panel.al()).Site.Name);
                 CodeExpression _bindableControlProperty = new CodePropertyReferenceExpression(_panelReference, StringDecoder.Decode("\n;4?6)"));
 
                 CodeExpression _assignInvokeExpression = new CodeMethodInvokeExpression(_bindableControlProperty, StringDecoder.Decode("\u001B>>"), new CodeFieldReferenceExpression(
