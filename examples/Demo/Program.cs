@@ -25,6 +25,7 @@ namespace Demo
             AddExplorerBar();
             AddUI();
             AddDock();
+            AddCommandBars();
         }
 
         internal void Report(string text)
