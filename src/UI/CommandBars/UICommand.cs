@@ -15,7 +15,7 @@ namespace Janus.Windows.UI.CommandBars
 	[DefaultProperty("Key")]
 	[ToolboxItem(false)]
 	[DesignTimeVisible(false)]
-	public class UICommand : Component, ICommandCollectionOwner, IJanusXmlLayoutsSupport
+	public partial class UICommand : Component, ICommandCollectionOwner, IJanusXmlLayoutsSupport
 	{
 		private string key = "";
 		private string name = "";
@@ -211,7 +211,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		[DefaultValue(null)]
+		[DefaultValue(null), Editor(typeof(Janus.Windows.UI.Design.ControlEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public Control Control
 		{
 			get

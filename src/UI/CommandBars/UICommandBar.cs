@@ -12,7 +12,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// </summary>
 	[ToolboxItem(false)]
 	[DefaultEvent("CommandClick")]
-	public class UICommandBar : Control, ICommandCollectionOwner, IContextMenuEditor, JNSY, IJanusXmlLayoutsSupport
+	public partial class UICommandBar : Control, ICommandCollectionOwner, IContextMenuEditor, JNSY, IJanusXmlLayoutsSupport
 	{
 		private const int GripWidth = 8;
 		private const int SeparatorWidth = 6;

@@ -18,7 +18,7 @@ namespace Janus.Windows.UI.CommandBars
 	[LicenseProvider(typeof(UIBarsLicenseProvider))]
 	[ToolboxItem(true)]
 	[DefaultEvent("CommandClick")]
-	public class UICommandManager : Component, ISupportInitialize, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
+	public partial class UICommandManager : Component, ISupportInitialize, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
 	{
 		private static readonly object LicenseContextKey = new object();
 		private static readonly object CommandClickEvent = new object();
@@ -215,6 +215,8 @@ namespace Janus.Windows.UI.CommandBars
 					if (!initializing)
 						ArrangeCommandBars();
 				}
+				if (containerControlChanged != null)
+					containerControlChanged(this, EventArgs.Empty);
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// The band on one edge of the form that holds the docked command bars, in rows (SubRow).
 	/// </summary>
 	[ToolboxItem(false)]
-	public class UIRebar : Control
+	public partial class UIRebar : Control
 	{
 		private UICommandManager commandManager;
 		private ArrayList subRows = new ArrayList();

@@ -9,6 +9,7 @@ using Janus.Windows.UI.CommandBars;
 
 namespace Janus.Windows.UI.Design
 {
+	using BorderStyle = System.Windows.Forms.BorderStyle;
 	/// <summary>
 	/// Represents the ControlDesigner for the UICommandBar.
 	/// </summary>
@@ -36,8 +37,8 @@ namespace Janus.Windows.UI.Design
             if (Control != null)
             {
                 UICommandBar cll = (UICommandBar)Control;
-                if (cll.efr != null)
-                    cll.efr.a();
+                if (cll.H())
+                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
             }
 		}
 
@@ -51,8 +52,8 @@ namespace Janus.Windows.UI.Design
             if (Control != null)
             {
                 UICommandBar cll = (UICommandBar)Control;
-                if (cll.efr != null)
-                    cll.efr.a();
+                if (cll.H())
+                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
             }
 		}
 
@@ -129,7 +130,7 @@ namespace Janus.Windows.UI.Design
 					break;
 				case WM_MOUSELEAVE:
                     UICommandBar cl = (UICommandBar)Control;
-                    cl.aB();
+                    cl.e(false);
 					base.WndProc(ref msg);
 					break;
 				default:

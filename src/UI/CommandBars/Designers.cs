@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Janus.Windows.UI.Design;
+
+namespace Janus.Windows.UI.CommandBars
+{
+	// The design-time parts of the command-bar components: the designers that attach to them on a design
+	// surface, the converter that writes a command in code, and what those designers call on the manager.
+
+	[Designer(typeof(CommandManagerDesigner))]
+	[ProvideProperty("ContextMenu", typeof(Component))]
+	public partial class UICommandManager : IExtenderProvider
+	{
+		private EventHandler containerControlChanged;
+
+		bool IExtenderProvider.CanExtend(object extendee)
+		{
+			return extendee is Control && !(extendee is UICommandBar) && !(extendee is UIRebar);
+		}
+
+		/// <summary>Adds a handler called when the ContainerControl changes (the designer saves the manager then).</summary>
+		internal void e(EventHandler handler)
+		{
+			containerControlChanged += handler;
+		}
+
+		/// <summary>Gets the windows the floating bars are in.</summary>
+		internal List<JNSAH> z()
+		{
+			List<JNSAH> windows = new List<JNSAH>();
+			foreach (UICommandBar bar in commandBars)
+			{
+				if (bar.B() != null)
+					windows.Add(bar.B());
+			}
+			return windows;
+		}
+
+		/// <summary>Locks or unlocks the layout of the bars while a designer dialog edits it.</summary>
+		internal void a(bool locked)
+		{
+			isLayoutLocked = locked;
+		}
+	}
+
+	[Designer(typeof(CommandBarDesigner))]
+	public partial class UICommandBar
+	{
+	}
+
+	[Designer(typeof(RebarDesigner))]
+	public partial class UIRebar
+	{
+	}
+
+	[TypeConverter(typeof(UICommandConverter))]
+	public partial class UICommand
+	{
+	}
+}
