@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Microsoft.CSharp;
 using Janus.Windows.ButtonBar;
 using Janus.Windows.ExplorerBar;
+using Janus.Windows.UI.CommandBars;
 using Janus.Windows.UI.Dock;
 
 namespace DesignHost
@@ -39,6 +40,15 @@ namespace DesignHost
             CodeCompileUnit unit = new CodeCompileUnit();
             unit.Namespaces.Add(space);
             return unit;
+        }
+
+        // The errors of a flush go out with the code.
+        protected override void ReportFlushErrors(ICollection errors)
+        {
+            foreach (object error in errors)
+            {
+                Console.Error.WriteLine("Serialization error: " + error);
+            }
         }
 
         protected override void Write(CodeCompileUnit unit)
@@ -143,6 +153,20 @@ namespace DesignHost
             explorerBar.Dock = DockStyle.Right;
             explorerBar.Width = 150;
             root.Controls.Add(explorerBar);
+
+            UICommandManager commandManager = Create<UICommandManager>("uiCommandManager1");
+            commandManager.ContainerControl = root;
+            UICommand save = Create<UICommand>("uiCommand1");
+            save.Key = "Save";
+            save.Text = "&Save";
+            commandManager.Commands.Add(save);
+            UICommandBar toolBar = Create<UICommandBar>("uiCommandBar1");
+            toolBar.Key = "Standard";
+            commandManager.CommandBars.Add(toolBar);
+            toolBar.Commands.Add(new UICommand("Save"));
+            UIContextMenu contextMenu = Create<UIContextMenu>("uiContextMenu1");
+            contextMenu.Key = "Context";
+            commandManager.ContextMenus.Add(contextMenu);
 
             UIPanelManager panelManager = Create<UIPanelManager>("uiPanelManager1");
             panelManager.ContainerControl = root;

@@ -7,7 +7,7 @@ using Janus.Windows.UI.Design;
 namespace Janus.Windows.UI.CommandBars
 {
 	// The design-time parts of the command-bar components: the designers that attach to them on a design
-	// surface, the converter that writes a command in code, and what those designers call on the manager.
+	// surface, and what those designers call on the manager.
 
 	[Designer(typeof(CommandManagerDesigner))]
 	[ProvideProperty("ContextMenu", typeof(Component))]
@@ -52,11 +52,6 @@ namespace Janus.Windows.UI.CommandBars
 
 	[Designer(typeof(RebarDesigner))]
 	public partial class UIRebar
-	{
-	}
-
-	[TypeConverter(typeof(UICommandConverter))]
-	public partial class UICommand
 	{
 	}
 }

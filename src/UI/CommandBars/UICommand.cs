@@ -15,7 +15,7 @@ namespace Janus.Windows.UI.CommandBars
 	[DefaultProperty("Key")]
 	[ToolboxItem(false)]
 	[DesignTimeVisible(false)]
-	public partial class UICommand : Component, ICommandCollectionOwner, IJanusXmlLayoutsSupport
+	public class UICommand : Component, ICommandCollectionOwner, IJanusXmlLayoutsSupport
 	{
 		private string key = "";
 		private string name = "";

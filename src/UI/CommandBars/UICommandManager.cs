@@ -547,6 +547,7 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Gets the context menu assigned to a control with SetContextMenu.
 		/// </summary>
+		[DefaultValue(null)]
 		public UIContextMenu GetContextMenu(Component component)
 		{
 			return (UIContextMenu)contextMenuOfComponent[component];
