@@ -426,7 +426,7 @@ namespace Janus.Windows.UI.Design
             if (container == null)
                 container = JNSCH.b(pager);
 			
-			if (pager.FindForm() != null)
+			if (container != null)
             {
                 FillContainersList(pager.ChildControl, container, lb, pager);
 

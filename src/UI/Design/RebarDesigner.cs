@@ -23,6 +23,14 @@ namespace Janus.Windows.UI.Design
 			}
 		}
 
+		public override DesignerVerbCollection Verbs
+		{
+			get
+			{
+				return new DesignerVerbCollection(new DesignerVerb[] { new DesignerVerb("Rebar Layout...", new EventHandler(this.OnRebarLayout)) });
+			}
+		}
+
 		private void OnRebarLayout(object sender, EventArgs e)
 		{
 			if (this.Control is Janus.Windows.UI.CommandBars.UIRebar)

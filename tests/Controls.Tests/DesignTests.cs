@@ -1,0 +1,417 @@
+using System;
+using System.CodeDom;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Microsoft.CSharp;
+using Janus.Windows.UI.CommandBars;
+using Janus.Windows.UI.Design;
+using Janus.Windows.UI.Dock;
+using Janus.Windows.UI.StatusBar;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // The design-time parts, driven as a forms designer and its PropertyGrid drive them: a design surface loaded
+    // through a CodeDom loader (as examples/DesignHost does), the editors opened with an editor service that
+    // picks an entry of their drop-down list, the verbs invoked, the dialogs answered as a user would.
+    public class DesignTests
+    {
+        private class Loader : CodeDomDesignerLoader
+        {
+            private readonly CSharpCodeProvider provider = new CSharpCodeProvider();
+            internal CodeCompileUnit Unit;
+            internal readonly List<object> Errors = new List<object>();
+
+            protected override CodeDomProvider CodeDomProvider { get { return provider; } }
+
+            protected override ITypeResolutionService TypeResolutionService { get { return new Types(); } }
+
+            protected override CodeCompileUnit Parse()
+            {
+                CodeTypeDeclaration type = new CodeTypeDeclaration("DesignedForm");
+                type.BaseTypes.Add(typeof(Form));
+                CodeMemberMethod initialize = new CodeMemberMethod();
+                initialize.Name = "InitializeComponent";
+                type.Members.Add(initialize);
+                CodeNamespace space = new CodeNamespace("Designed");
+                space.Types.Add(type);
+                CodeCompileUnit unit = new CodeCompileUnit();
+                unit.Namespaces.Add(space);
+                return unit;
+            }
+
+            protected override void ReportFlushErrors(ICollection errors)
+            {
+                foreach (object error in errors)
+                    Errors.Add(error);
+            }
+
+            protected override void Write(CodeCompileUnit unit)
+            {
+                Unit = unit;
+            }
+        }
+
+        private class Types : ITypeResolutionService
+        {
+            public Type GetType(string name, bool throwOnError, bool ignoreCase)
+            {
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type type = assembly.GetType(name, false, ignoreCase);
+                    if (type != null)
+                        return type;
+                }
+                return Type.GetType(name, throwOnError, ignoreCase);
+            }
+
+            public Type GetType(string name, bool throwOnError) { return GetType(name, throwOnError, false); }
+            public Type GetType(string name) { return GetType(name, false, false); }
+            public Assembly GetAssembly(AssemblyName name) { return Assembly.Load(name); }
+            public Assembly GetAssembly(AssemblyName name, bool throwOnError) { return Assembly.Load(name); }
+            public string GetPathOfAssembly(AssemblyName name) { return null; }
+            public void ReferenceAssembly(AssemblyName name) { }
+        }
+
+        // The PropertyGrid's part for a drop-down editor: the editor service, and a user who picks the entry
+        // of the list whose value is Pick.
+        private class DropDown : IWindowsFormsEditorService, IServiceProvider, ITypeDescriptorContext
+        {
+            internal object Pick;
+            internal List<object> Offered = new List<object>();
+            internal object Instance;
+            internal PropertyDescriptor Property;
+            internal IContainer Owner;
+
+            public void DropDownControl(Control control)
+            {
+                ListBox list = (ListBox)control;
+                for (int i = 0; i < list.Items.Count; i++)
+                {
+                    object value = list.Items[i].GetType().GetProperty("Object").GetValue(list.Items[i], null);
+                    Offered.Add(value);
+                    if (value == Pick)
+                        list.SelectedIndex = i;
+                }
+            }
+
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) { return DialogResult.OK; }
+            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
+            public IContainer Container { get { return Owner; } }
+            object ITypeDescriptorContext.Instance { get { return Instance; } }
+            public PropertyDescriptor PropertyDescriptor { get { return Property; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+        }
+
+        private static DesignSurface NewSurface(out Loader loader, out IDesignerHost host)
+        {
+            DesignSurface surface = new DesignSurface();
+            loader = new Loader();
+            surface.BeginLoad(loader);
+            host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+            return surface;
+        }
+
+        private static T Create<T>(IDesignerHost host, string name) where T : IComponent
+        {
+            return Notices.Dismissing(() => (T)host.CreateComponent(typeof(T), name));
+        }
+
+        // Answers the next modal dialog of the library as a user would: act on it, then close it.
+        private static void Answer(Type type, Action<Form> act)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType() == type);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        private static readonly Type JNSAW = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAW");
+        private static readonly Type JNSAY = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAY");
+
+        [Fact]
+        public void Designers_attach_on_the_surface_and_the_manager_verb_opens_the_rebar_layout()
+        {
+            Loader loader;
+            IDesignerHost host;
+            using (DesignSurface surface = NewSurface(out loader, out host))
+            {
+                Form root = (Form)host.RootComponent;
+                UICommandManager manager = Create<UICommandManager>(host, "uiCommandManager1");
+                UICommandBar bar = Create<UICommandBar>(host, "uiCommandBar1");
+                bar.Key = "Standard";
+                manager.CommandBars.Add(bar);
+                UIPanelManager panels = Create<UIPanelManager>(host, "uiPanelManager1");
+
+                // The manager designer hands the manager the root form as its container.
+                CommandManagerDesigner managerDesigner = Assert.IsType<CommandManagerDesigner>(host.GetDesigner(manager));
+                Assert.Same(root, manager.ContainerControl);
+                Assert.Equal(2, managerDesigner.Verbs.Count);
+                Assert.Equal(SelectionRules.None, Assert.IsType<CommandBarDesigner>(host.GetDesigner(bar)).SelectionRules);
+                Assert.Equal("UIPanelManagerDesigner", host.GetDesigner(panels).GetType().Name);
+
+                // The first verb: the rebar layout dialog lists the bars; the user unchecks the bar and presses OK.
+                List<string> listed = new List<string>();
+                Answer(JNSAY, dialog =>
+                {
+                    CheckedListBox list = (CheckedListBox)Field(dialog, "barList");
+                    foreach (object item in list.Items)
+                        listed.Add(item.ToString());
+                    list.SetItemChecked(0, false);
+                    ((Button)Field(dialog, "okButton")).PerformClick();
+                });
+                managerDesigner.Verbs[0].Invoke();
+                Assert.Equal(new[] { "Standard" }, listed);
+                Assert.False(bar.Visible);
+            }
+        }
+
+        [Fact]
+        public void Control_editor_offers_the_container_controls_and_sets_the_picked_one()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Notices.Dismissing(() => new UICommandManager());
+                TextBox box = new TextBox { Name = "searchBox" };
+                Label unnamed = new Label();
+                form.Controls.Add(box);
+                form.Controls.Add(unnamed);
+                manager.ContainerControl = form;
+                UICommand command = new UICommand("Search", "Search");
+                manager.Commands.Add(command);
+
+                DropDown user = new DropDown { Instance = command, Pick = box };
+                // Only container commands take a control.
+                Assert.Null(new ControlEditor().EditValue(user, user, null));
+                command.CommandType = CommandType.ControlContainer;
+                object value = new ControlEditor().EditValue(user, user, null);
+
+                Assert.Same(box, value);
+                Assert.Contains(null, user.Offered);
+                Assert.DoesNotContain(unnamed, user.Offered);
+                Assert.DoesNotContain(user.Offered, o => o is UIRebar);
+
+                // A pager offers the controls of its form but not itself.
+                UIPager pager = new UIPager { Name = "pager1" };
+                form.Controls.Add(pager);
+                DropDown pagerUser = new DropDown { Instance = pager, Pick = box };
+                Assert.Same(box, new ControlEditor().EditValue(pagerUser, pagerUser, null));
+                Assert.DoesNotContain(pager, pagerUser.Offered);
+            }
+        }
+
+        [Fact]
+        public void Status_and_context_menu_editors_pick_their_values()
+        {
+            using (Form form = new Form())
+            {
+                UIStatusBar statusBar = new UIStatusBar();
+                TextBox box = new TextBox { Name = "progressBox" };
+                form.Controls.Add(statusBar);
+                form.Controls.Add(box);
+                UIStatusBarPanel panel = new UIStatusBarPanel();
+                statusBar.Panels.Add(panel);
+                DropDown user = new DropDown { Instance = panel, Pick = box };
+                Assert.Same(box, new StatusControlEditor().EditValue(user, user, null));
+            }
+
+            Loader loader;
+            IDesignerHost host;
+            using (DesignSurface surface = NewSurface(out loader, out host))
+            {
+                UICommandManager manager = Create<UICommandManager>(host, "uiCommandManager1");
+                UIContextMenu menu = Create<UIContextMenu>(host, "uiContextMenu1");
+                menu.Key = "Context";
+                manager.ContextMenus.Add(menu);
+                Button button = Create<Button>(host, "button1");
+                ((Form)host.RootComponent).Controls.Add(button);
+
+                // The manager's extender property on the button, as the PropertyGrid shows it.
+                PropertyDescriptor property = TypeDescriptor.GetProperties(button).Cast<PropertyDescriptor>()
+                    .First(p => p.PropertyType == typeof(UIContextMenu));
+                Assert.IsType<ContextMenuEditor>(property.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+                DropDown user = new DropDown { Instance = button, Property = property, Owner = host.Container, Pick = menu };
+                object value = new ContextMenuEditor().EditValue(user, user, null);
+                Assert.Same(menu, value);
+                property.SetValue(button, value);
+                Assert.Same(menu, manager.GetContextMenu(button));
+                Assert.Equal("Context", property.Converter.ConvertTo(menu, typeof(string)));
+            }
+        }
+
+        [Fact]
+        public void Converters_describe_categories_and_status_panels_by_their_plain_constructors()
+        {
+            InstanceDescriptor category = (InstanceDescriptor)new UICommandCategoryConverter().ConvertTo(new UICommandCategory(), typeof(InstanceDescriptor));
+            Assert.IsType<UICommandCategory>(category.Invoke());
+            Assert.False(category.IsComplete);
+            InstanceDescriptor panel = (InstanceDescriptor)new UIStatusBarPanelConverter().ConvertTo(new UIStatusBarPanel(), typeof(InstanceDescriptor));
+            Assert.IsType<UIStatusBarPanel>(panel.Invoke());
+            Assert.True(new UIStatusBarPanelConverter().CanConvertTo(typeof(InstanceDescriptor)));
+        }
+
+        private static List<CodeMethodInvokeExpression> PanelInfoCalls(CodeCompileUnit unit, string manager)
+        {
+            CodeMemberMethod initialize = unit.Namespaces[0].Types[0].Members.OfType<CodeMemberMethod>().First(m => m.Name == "InitializeComponent");
+            List<CodeMethodInvokeExpression> calls = new List<CodeMethodInvokeExpression>();
+            foreach (CodeStatement statement in initialize.Statements)
+            {
+                CodeExpressionStatement expression = statement as CodeExpressionStatement;
+                CodeMethodInvokeExpression call = expression == null ? null : expression.Expression as CodeMethodInvokeExpression;
+                CodeFieldReferenceExpression target = call == null ? null : call.Method.TargetObject as CodeFieldReferenceExpression;
+                if (target != null && target.FieldName == manager && target.TargetObject is CodeThisReferenceExpression)
+                    calls.Add(call);
+            }
+            return calls;
+        }
+
+        private static object Evaluate(CodeExpression expression)
+        {
+            if (expression is CodePrimitiveExpression)
+                return ((CodePrimitiveExpression)expression).Value;
+            if (expression is CodeObjectCreateExpression)
+            {
+                CodeObjectCreateExpression create = (CodeObjectCreateExpression)expression;
+                Type type = new Types().GetType(create.CreateType.BaseType);
+                return Activator.CreateInstance(type, create.Parameters.Cast<CodeExpression>().Select(Evaluate).ToArray());
+            }
+            CodeFieldReferenceExpression field = (CodeFieldReferenceExpression)expression;
+            Type enumType = new Types().GetType(((CodeTypeReferenceExpression)field.TargetObject).Type.BaseType);
+            return Enum.Parse(enumType, field.FieldName);
+        }
+
+        [Fact]
+        public void Panel_manager_serializer_emits_builder_calls_that_rebuild_the_same_panels()
+        {
+            Loader loader;
+            IDesignerHost host;
+            Guid outputId, toolsId, propertiesId, toolboxId;
+            List<CodeMethodInvokeExpression> calls;
+            using (DesignSurface surface = NewSurface(out loader, out host))
+            {
+                UIPanelManager manager = Create<UIPanelManager>(host, "uiPanelManager1");
+                manager.ContainerControl = (Form)host.RootComponent;
+                UIPanel output = Create<UIPanel>(host, "uiPanel1");
+                output.DockStyle = PanelDockStyle.Bottom;
+                UIPanel properties = Create<UIPanel>(host, "uiPanel2");
+                UIPanel toolbox = Create<UIPanel>(host, "uiPanel3");
+                UIPanelGroup tools = Create<UIPanelGroup>(host, "uiPanelGroup1");
+                tools.GroupStyle = PanelGroupStyle.Tab;
+                tools.DockStyle = PanelDockStyle.Left;
+                tools.Panels.Add(properties);
+                tools.Panels.Add(toolbox);
+                manager.Panels.Add(output);
+                manager.Panels.Add(tools);
+                outputId = output.Id; toolsId = tools.Id; propertiesId = properties.Id; toolboxId = toolbox.Id;
+
+                surface.Flush();
+                Assert.Empty(loader.Errors);
+                calls = PanelInfoCalls(loader.Unit, "uiPanelManager1");
+            }
+
+            // Begin, the panel, the group with its two children, End: each call fits a builder overload of the
+            // manager by its arguments (a Guid never lands in a flag).
+            List<CodeMethodInvokeExpression> adds = calls.Where(c => c.Parameters.Count > 0).ToList();
+            Assert.Equal(4, adds.Count);
+            Assert.True(calls.IndexOf(adds[0]) > 0 && calls.IndexOf(adds[3]) < calls.Count - 1);
+            object[][] arguments = adds.Select(c => c.Parameters.Cast<CodeExpression>().Select(Evaluate).ToArray()).ToArray();
+            Assert.Equal(new object[] { outputId, PanelDockStyle.Bottom }, arguments[0].Take(2));
+            Assert.Equal(new object[] { toolsId, PanelGroupStyle.Tab, PanelDockStyle.Left, false }, arguments[1].Take(4));
+            Assert.Equal(new object[] { propertiesId, toolsId }, arguments[2].Take(2));
+            Assert.Equal(new object[] { toolboxId, toolsId }, arguments[3].Take(2));
+
+            // Run them on a manager whose panels were added flat, as new: the same layout comes out again.
+            {
+                Loader again;
+                IDesignerHost secondHost;
+                using (DesignSurface surface = NewSurface(out again, out secondHost))
+                {
+                    UIPanelManager copy = Create<UIPanelManager>(secondHost, "uiPanelManager1");
+                    copy.ContainerControl = (Form)secondHost.RootComponent;
+                    UIPanel p1 = Create<UIPanel>(secondHost, "uiPanel1");
+                    UIPanel p2 = Create<UIPanel>(secondHost, "uiPanel2");
+                    UIPanel p3 = Create<UIPanel>(secondHost, "uiPanel3");
+                    UIPanelGroup g1 = Create<UIPanelGroup>(secondHost, "uiPanelGroup1");
+                    p1.Id = outputId; p2.Id = propertiesId; p3.Id = toolboxId; g1.Id = toolsId;
+                    copy.Panels.Add(p1);
+                    copy.Panels.Add(p2);
+                    copy.Panels.Add(p3);
+                    copy.Panels.Add(g1);
+                    copy.BeginPanelInfo();
+                    foreach (object[] args in arguments)
+                    {
+                        typeof(UIPanelManager).GetMethods().Single(m => m.Name == "AddDockPanelInfo"
+                            && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(args.Select(a => a.GetType()))).Invoke(copy, args);
+                    }
+                    copy.EndPanelInfo();
+                    surface.Flush();
+                    object[][] rebuiltArguments = PanelInfoCalls(again.Unit, "uiPanelManager1").Where(c => c.Parameters.Count > 0)
+                        .Select(c => c.Parameters.Cast<CodeExpression>().Select(Evaluate).ToArray()).ToArray();
+                    // The docked calls come back the same; the panels also get (hidden) floating places.
+                    Assert.Equal(arguments, rebuiltArguments.Take(arguments.Length));
+                    Assert.All(rebuiltArguments.Skip(arguments.Length), a => Assert.Equal(false, a[a.Length - 1]));
+                }
+            }
+        }
+
+        [Fact]
+        public void Panels_dialog_shows_the_manager_panels_and_applies_the_user_checks()
+        {
+            using (Form form = new Form())
+            {
+                UIPanelManager manager = Notices.Dismissing(() => new UIPanelManager());
+                manager.ContainerControl = form;
+                UIPanel output = new UIPanel { Name = "output", Text = "Output", DockStyle = PanelDockStyle.Bottom };
+                UIPanel tasks = new UIPanel { Name = "tasks", Text = "Tasks", DockStyle = PanelDockStyle.Left };
+                manager.Panels.Add(output);
+                manager.Panels.Add(tasks);
+
+                Form dialog = (Form)Activator.CreateInstance(JNSAW, true);
+                List<string> shown = new List<string>();
+                Answer(JNSAW, open =>
+                {
+                    TreeView tree = (TreeView)Field(open, "panelTree");
+                    foreach (TreeNode node in tree.Nodes)
+                    {
+                        shown.Add(node.Text);
+                        Assert.False(node.Checked);
+                    }
+                    tree.Nodes[1].Checked = true;
+                    ((Button)Field(open, "okButton")).PerformClick();
+                });
+                object result = JNSAW.GetMethod("ShowAutoHideDialog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { manager });
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(2, shown.Count);
+                Assert.StartsWith("output", shown[0]);
+                Assert.Contains("Tasks", shown[1]);
+                Assert.True(tasks.AutoHide);
+                Assert.False(output.AutoHide);
+            }
+        }
+    }
+}
