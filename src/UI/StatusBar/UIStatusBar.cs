@@ -41,14 +41,6 @@ namespace Janus.Windows.UI.StatusBar
 			this.fzo = owner;
 		}
 
-		public UIStatusBarPanel this[int index]
-		{
-			get
-			{
-				return (UIStatusBarPanel)this.List[index];
-			}
-		}
-
 		public int Add(UIStatusBarPanel panel)
 		{
 			panel.fzn = this;
