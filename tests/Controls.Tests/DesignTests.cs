@@ -171,7 +171,15 @@ namespace Controls.Tests
                 CommandManagerDesigner managerDesigner = Assert.IsType<CommandManagerDesigner>(host.GetDesigner(manager));
                 Assert.Same(root, manager.ContainerControl);
                 Assert.Equal(2, managerDesigner.Verbs.Count);
-                Assert.Equal(SelectionRules.None, Assert.IsType<CommandBarDesigner>(host.GetDesigner(bar)).SelectionRules);
+                CommandBarDesigner barDesigner = Assert.IsType<CommandBarDesigner>(host.GetDesigner(bar));
+                Assert.Equal(SelectionRules.None, barDesigner.SelectionRules);
+
+                // A click on the bar selects it on the surface.
+                ISelectionService selection = (ISelectionService)surface.GetService(typeof(ISelectionService));
+                selection.SetSelectedComponents(new object[] { root });
+                Message press = Message.Create(bar.Handle, 0x0201, IntPtr.Zero, IntPtr.Zero);
+                typeof(CommandBarDesigner).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(barDesigner, new object[] { press });
+                Assert.Same(bar, selection.PrimarySelection);
                 Assert.Equal("UIPanelManagerDesigner", host.GetDesigner(panels).GetType().Name);
 
                 // The first verb: the rebar layout dialog lists the bars; the user unchecks the bar and presses OK.
