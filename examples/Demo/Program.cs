@@ -26,6 +26,7 @@ namespace Demo
             AddUI();
             AddDock();
             AddCommandBars();
+            AddGrid();
         }
 
         internal void Report(string text)

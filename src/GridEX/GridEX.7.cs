@@ -29,14 +29,14 @@ namespace Janus.Windows.GridEX
 
         internal void k(GridEXTable by)
         {
-            this.aj();
-            if (this.cis != null && this.cis.b()) 
+            this.AcceptEdit();
+            if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
-			this.cgg.a().a(by);
+			this.cgg.a().OnSortValueChanged();
             by.gvs();
             EnsureVisible(Row);
-            this.o();
+            this.InvalidateRecords();
         }
         internal void l(GridEXTable by)
         {
@@ -47,23 +47,23 @@ namespace Janus.Windows.GridEX
                 long st1 = currentDateTime.Ticks;
                 JNSBF ry = null;
                 if (this.cis != null) 
-                    ry = this.cis.a();
+                    ry = this.cis.JNSBF;
 
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
-				this.aj();
+				this.AcceptEdit();
 
-				if (this.cis != null && this.cis.b()) UpdateData();
+				if (this.cis != null && this.cis.DataChanged) UpdateData();
 
 				cih = true;
-				this.d((GridEXRow) null);
+				this.SetCurrentRow(null);
                 this.cit = null;
                 this.cix = true;
                 this.SelectedItems.Clear();
                 this.cix = false;
                 if (this.cgg != null && this.cgg.a() != null) 
-                    this.cgg.a().b(by);
+                    this.cgg.a().OnGroupsChanged(by);
 
 				by.gvs();
 
@@ -72,18 +72,18 @@ namespace Janus.Windows.GridEX
                 this.cit = hf;
                 if (this.cge > 0)
                 {
-                    if (ry != null && ry.m())
+                    if (ry != null && ry.Visible)
                     {
-                        this.t(ry.bwe);
+                        this.MoveToRow(ry.Position);
                         this.af();
                     }
                     else
                         this.Row = 0;
                 }
                 else
-                    this.k(-1);
+                    this.SetRowInRange(-1);
 
-				this.p();
+				this.p(this.cgi);
 
 				Cursor.Current = c;
 				
@@ -94,16 +94,16 @@ namespace Janus.Windows.GridEX
 			{}
             finally
             {
-                this.o();
+                this.InvalidateRecords();
                 this.ciq.c();
-                this.av();
+                this.SetScrollBarValues();
             }
         }
 
         internal void m(GridEXTable by)
         {
             this.aq();
-            this.o();
+            this.InvalidateRecords();
         }
 
         internal void Q()
@@ -111,11 +111,11 @@ namespace Janus.Windows.GridEX
             if (this.cgg == null)
                 return;
 
-            this.cgg.a().gsc();
+            this.cgg.a().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
-                    cachedRow.dbi = true;
+                    cachedRow.IsDirty = true;
             }
             this.ciq.d();
             if (this.cis != null)
@@ -123,11 +123,11 @@ namespace Janus.Windows.GridEX
                 if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
                 {
                     int position = this.Row;
-                    this.d((GridEXRow) null);
-                    this.d(this.GetRow(position));
+                    this.SetCurrentRow(null);
+                    this.SetCurrentRow(this.GetRow(position));
                 }
             }
-            this.o();
+            this.InvalidateRecords();
         }
         #endregion
 
@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
             set
             {
                 this.cij = value;
-                this.o();
+                this.InvalidateRecords();
             }
         }
 		#endregion
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cik)
 				{
 					this.cik = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cil)
 				{
 					this.cil = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         private Pen M()
         {
             if (this.cin == null)
-                this.cin = JNSBA.a(this.cil, Color.Empty);
+                this.cin = JNSBA.CreateHatchPen(this.cil, Color.Empty);
             return this.cin;
         }
 
@@ -271,14 +271,14 @@ namespace Janus.Windows.GridEX
 					this.cio = value;
 					if (this.cgg != null)
 					{
-						this.cgg.a().gsc();
-						this.o();
+						this.cgg.a().MakeList();
+						this.InvalidateRecords();
 					}
  
 					if (this.cka != null) 
 						this.ShowFieldChooser();
 
-                    this.av();
+                    this.SetScrollBarValues();
 				}
 			}
 		}
@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cip)
 				{					
 					this.cip = value;
-					this.o();
+					this.InvalidateRecords();
 				}
 			}
 		}
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
             if (this.cib != by)
             {
                 this.cib = by;
-                if (this.cib == null || (this.cib == this.a(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
+                if (this.cib == null || (this.cib == this.calcEditCell(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
                 {
                     this.J();
                     return;
@@ -373,39 +373,39 @@ namespace Janus.Windows.GridEX
                 Point point = Point.Empty;
                 cic.a(false);
                 cic.a(new Size(0, 0));
-                switch (by.cad)
+                switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
-                        if (by.bzt == null || by.bzt.GridEXRow == null)
+                        if (by.Owner == null || by.Owner.bze == null)
                         {
                             this.J();
                             return;
                         }
-                        if (by.bzt.GridEXRow.Cells[by.bzu].b().Length > 0)
-                            txt = by.bzt.GridEXRow.Cells[by.bzu].b();
-                        else if (by.bzu != null)
+                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.bze.Cells[by.Column].b();
+                        else if (by.Column != null)
                         {
-                            switch (by.bzu.a())
+                            switch (by.Column.a())
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.bzt.GridEXRow.Cells[by.bzu].a();
+                                    txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
-                                    txt = by.bzu.HeaderToolTip;
+                                    txt = by.Column.HeaderToolTip;
                                     break;
                                 case CellToolTip.TruncatedText:
-                                    Rectangle rectangle = by.gqt();
+                                    Rectangle rectangle = by.Bounds;
                                     Size size = rectangle.Size;
-                                    if ((by.a().Width > size.Width || by.a().Height > size.Height))
+                                    if ((by.Bounds.Width > size.Width || by.Bounds.Height > size.Height))
                                     {
-                                        rectangle = this.a(by.gqt(), by.bzq);
+                                        rectangle = this.CalcBounds(by.Bounds, by.ExtendsOverColumns);
                                         point = rectangle.Location;
                                         point = PointToScreen(point);
-                                        txt = by.a();
-                                        if (by.bzu.WordWrap)
+                                        txt = by.Text;
+                                        if (by.Column.WordWrap)
                                         {
                                             cic.a(true);
                                             cic.a(new Size(size.Width, 0));
@@ -418,15 +418,15 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.ColumnHeader:
                     case LayoutItemType.CardHeader:
-                        txt = by.bzu.HeaderToolTip;
+                        txt = by.Column.HeaderToolTip;
                         break;
                     case LayoutItemType.ColumnSetHeader:
-                        txt = by.cag.HeaderToolTip;
+                        txt = by.ColumnSet.HeaderToolTip;
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
-                        if (by.bzt != null && by.bzt.GridEXRow != null)
-                            txt = by.bzt.GridEXRow.b();
+                        if (by.Owner != null && by.Owner.bze != null)
+                            txt = by.Owner.bze.GetErrorMessage();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                 }
                 cic.bya = point;
                 cic.a(bk.a(""));
-                Rectangle nonClientRectangle = this.a(this.cib.gqt(), this.cib.bzq);
+                Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.bxj = nonClientRectangle;
                 cic.a(txt);
@@ -463,17 +463,17 @@ namespace Janus.Windows.GridEX
                 {
                     if (this.cid != null)
                     {
-                        this.cid.bzm = false;
-                        this.e(this.cid);
+                        this.cid.IsHot = false;
+                        this.invalidateRow(this.cid);
                     }
                     if (by != null)
                     {
                         this.c(by);
-                        if (by.a(this.axc.a()))
+                        if (by.UsesVisualStyle(new LayoutContext()))
                         {
                             this.cid = by;
-                            this.cid.bzm = true;
-                            this.e(this.cid);
+                            this.cid.IsHot = true;
+                            this.invalidateRow(this.cid);
                         }
                         else
                             this.cid = null;
@@ -498,7 +498,7 @@ namespace Janus.Windows.GridEX
             }
             if (e.Button != MouseButtons.None)
             {
-                if (this.B() != null)
+                if (this.MouseDownElement != null)
                     this.g(e);
 
                 if (this.chp != -1)
@@ -507,7 +507,7 @@ namespace Janus.Windows.GridEX
                     if ((x < this.ClientRectangle.X || x > this.ClientRectangle.Right))
                         x = this.ClientRectangle.X + 1;
 
-                    this.b(x, e.Y);
+                    this.UpdateDragSelection(x, e.Y);
                 }
                 else if (!this.cht.IsEmpty && !this.cht.Contains(e.X, e.Y))
                 {
@@ -517,21 +517,21 @@ namespace Janus.Windows.GridEX
                 }
 			}
 			else
-				this.b((JNSCK)null);
+				this.MouseDownElement = null;
 
 			if (chv)
 			{
-				this.H();
+				this.TrackColumnResize();
 				return true;
 			}
             else if (chk)
             {
-                this.G();
+                this.TrackCardResize();
 				return true;
             }
             else if (cia)
             {
-                this.I();
+                this.ProcessDragMovements();
                 return true;
             }
 			else if (chd && !che.Contains(e.X, e.Y))
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 
             if (e.Button == MouseButtons.None)
             {
-                JNSCK jnsck = this.c(e.X, e.Y);
+                JNSCK jnsck = this.GetColumnAtPoint(e.X, e.Y);
                 this.d(jnsck);
             }
 
@@ -566,30 +566,30 @@ namespace Janus.Windows.GridEX
 
         private void g(MouseEventArgs mouseEventArgs)
         {
-            if (this.B().d())
+            if (this.MouseDownElement.d())
             {
-                if (this.a(this.B().gqt(), this.B().bzq).Contains(mouseEventArgs.X, mouseEventArgs.Y))
+                if (this.CalcBounds(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
-                    if (!this.chi.bzn)
+                    if (!this.chi.IsPressed)
                     {
-                        this.B().bzn = true;
-                        if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                        this.MouseDownElement.IsPressed = true;
+                        if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.j() != null)
                                 this.ciy.j().w();
                         }
-                        this.e(this.chi);
+                        this.invalidateRow(this.chi);
                     }
                 }
-                else if (this.chi.bzn)
+                else if (this.chi.IsPressed)
                 {
-                    this.B().bzn = false;
-                    if (this.chi.cad == LayoutItemType.CellDownButton || this.chi.cad == LayoutItemType.CellUpButton)
+                    this.MouseDownElement.IsPressed = false;
+                    if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.j() != null)
                             this.ciy.j().v();
                     }
-                    this.e(this.chi);
+                    this.invalidateRow(this.chi);
                 }
             }
         }
@@ -597,9 +597,9 @@ namespace Janus.Windows.GridEX
         private bool d(int by, int @do)
         {
             this.HitTest(by, @do);
-			JNSCK checkElement = c(by, @do);
+			JNSCK checkElement = GetColumnAtPoint(by, @do);
 			
-			switch (checkElement.cad)
+			switch (checkElement.ItemType)
             {
                 case LayoutItemType.RowHeader:
                 case LayoutItemType.GroupIndent:
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.bzt.GridEXRow != null)
+					if (7 - (by + cgs) > 0 && checkElement.Owner.bze != null)
 						return true;
 
 					return false;
@@ -627,19 +627,19 @@ namespace Janus.Windows.GridEX
         
         private JNSCK e(int by, int @do)
         {
-            JNSCK jnsck = this.c(by, @do);
+            JNSCK jnsck = this.GetColumnAtPoint(by, @do);
             if (jnsck != null)
             {
-                if (jnsck.cad == LayoutItemType.Cell || jnsck.cad == LayoutItemType.CardCell)
+                if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
                 {
-                    if (jnsck.bzu != null && jnsck.bzu.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
+                    if (jnsck.Column != null && jnsck.Column.ColumnType == Janus.Windows.GridEX.ColumnType.Link)
                     {
-                        if (jnsck.a() != null && jnsck.a().Length > 0)
+                        if (jnsck.Text != null && jnsck.Text.Length > 0)
                             return jnsck;
-                        if (jnsck.bzt != null && jnsck.bzt.GridEXRow != null)
+                        if (jnsck.Owner != null && jnsck.Owner.bze != null)
                         {
-                            object cell = jnsck.bzt.GridEXRow.Cells[jnsck.bzu];
-                            if (jnsck.gqu() >= 0 || jnsck.a(this.O()) != null)
+                            object cell = jnsck.Owner.bze.Cells[jnsck.Column];
+                            if (jnsck.GetImageIndex() >= 0 || jnsck.GetIcon(this.O()) != null)
                                 return jnsck;
                         }
                     }
@@ -652,15 +652,15 @@ namespace Janus.Windows.GridEX
         private JNSCK f(int by, int @do)
 		{
 			Point point = new Point(by, @do);
-			JNSCJ jnscj = this.b(point);
+			JNSCJ jnscj = this.GetRowAtPoint(point);
 
 			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					Rectangle resizeRectangle = this.a(jnsck.gqt(), jnsck.bzq);
-					if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
+					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 					{
 						Rectangle nonClientRectangle;
 						if (RightToLeft == RightToLeft.No)
@@ -672,17 +672,17 @@ namespace Janus.Windows.GridEX
 
 						if (nonClientRectangle.Contains(point))
 						{
-							if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
+							if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader)
 							{
-								allowSize = jnsck.bzu.AllowSize;
+								allowSize = jnsck.Column.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
 									break;
 							}
-							else if (jnsck.cad == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
+							else if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
 							{
-								allowSize = jnsck.cag.AllowSize;
+								allowSize = jnsck.ColumnSet.AllowSize;
 								if (allowSize)
 									return jnsck;
 								else
@@ -704,7 +704,7 @@ namespace Janus.Windows.GridEX
 			{
 				for (int i = 0; i < cjp.Length; i++)
 				{
-					if (this.a(cjp[i], false).Contains(by, @do))
+					if (this.CalcBounds(cjp[i], false).Contains(by, @do))
 						return i;
 				}
 			}
@@ -721,9 +721,9 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
-					if (jnsck.cad == LayoutItemType.ExpandBox || jnsck.cad == LayoutItemType.GroupExpandBox)
+					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
 							return jnscj.e;
 					}
@@ -741,11 +741,11 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (JNSCK jnsck in jnsch.byk)
 				{
-					if (jnsck.cad == LayoutItemType.CardExpandBox)
+					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
-						Rectangle nonClientRectangle = this.a(jnsck.gqt(), jnsck.bzq);
+						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
-							return jnsch.a();
+							return jnsch.GetRowIndex();
 					}
 				}
 			}
@@ -756,7 +756,7 @@ namespace Janus.Windows.GridEX
 		#region Expand / Collapse row
 		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
 		{
-			if (cgr == View.Table)
+			if (cgr == View.TableView)
 			{
 				if (by.c() != @do)
 					this.d(by);
@@ -770,10 +770,10 @@ namespace Janus.Windows.GridEX
         
 		internal void d(JNSBF by)
 		{
-			if (by.a().q() || by.a() == InternalRowType.Record)
+			if (by.a().q() || by.RowType == InternalRowType.Record)
 			{
 				by.a(! by.c());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         
@@ -782,7 +782,7 @@ namespace Janus.Windows.GridEX
 			if (cjq)
 			{
 				by.b(! by.d());
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		#endregion
@@ -797,11 +797,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                return this.cpo[GridEXBuiltInText.GroupByBoxInfo];
             }
             set
             {
-                this.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo] = value;
+                this.cpo[GridEXBuiltInText.GroupByBoxInfo] = value;
             }
         }
 
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cie)
                 {
                     this.cie = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -845,7 +845,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cif)
                 {
                     this.cif = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -868,7 +868,7 @@ namespace Janus.Windows.GridEX
                 if (value != this.cig)
                 {
                     this.cig = value;
-                    this.o();
+                    this.InvalidateRecords();
                 }
             }
         }
@@ -908,7 +908,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
 		public GridEXRow GetRow(object dataRow)
 		{
-			JNSBF record = this.cgg.a().a(dataRow);
+			JNSBF record = this.RootConfiguration().FindRecord(dataRow);
 			if (record == null)
 				return null;
 
@@ -927,7 +927,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow[] rows = new GridEXRow[recordList.Count];
 			for (int i = 0; i < recordList.Count; i++)
 			{
-				rows[i] = g(recordList.a(i));
+				rows[i] = g(recordList[i]);
 			}
 
 			return rows;
@@ -940,7 +940,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				JNSBF record = this.cgg.a().d();
+				JNSBF record = this.cgg.a().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -959,31 +959,31 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.a(by.a());
+			GridEXRow row = this.ciq.a(by.JNSBF);
 			if (row == by)
 			{
-				by.dbi = true;
+				by.IsDirty = true;
 				this.ciq.d();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
         
         internal GridEXRow f(JNSBF by)
         {
-            if (this.cis != null && by == this.cis.a())
+            if (this.cis != null && by == this.cis.JNSBF)
                 return this.cis;
             if (by == null)
                 return null;
             GridEXRow row = new GridEXRow(by, this);
-            if (by.a() != InternalRowType.NewRecord)
+            if (by.RowType != InternalRowType.NewRecord)
                 OnLoadingRow(new RowLoadEventArgs(row));
-            this.a(row, false);
+            this.FormatRow(row, false);
             return row;
         }
         
         internal GridEXRow g(JNSBF by)
         {
-			if (this.cis != null && by == this.cis.a())
+			if (this.cis != null && by == this.cis.JNSBF)
 				return this.cis;
 			if (by == null)
 				return null;
@@ -991,19 +991,19 @@ namespace Janus.Windows.GridEX
 			GridEXRow row = ciq.a(by);
 			if (row == null)
 			{
-				if (by.a() == InternalRowType.FilterRow)
+				if (by.RowType == InternalRowType.FilterRow)
 					row = R();
-				else if (this.cis != null && by == this.cis.a())
+				else if (this.cis != null && by == this.cis.JNSBF)
 					row = this.cis;
 				else
 				{
 					row = new GridEXRow(by, this);
 
-					if (by.a() != InternalRowType.NewRecord)
+					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
                     this.ciq.a(row);
-					this.a(row, false);
+					this.FormatRow(row, false);
 				}
 			}
 
@@ -1013,7 +1013,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().c(), this);
+                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
             return this.cir;
         }
         /// <summary>
@@ -1033,9 +1033,9 @@ namespace Janus.Windows.GridEX
         [System.Runtime.CompilerServices.SpecialName]
         private int S()
         {
-            if (base.i().c() <= 0)
+            if (base.vScrollBar.LargeChange <= 0)
                 return 1;
-            return base.i().c();
+            return base.vScrollBar.LargeChange;
 		}
 
         #region NET Methods

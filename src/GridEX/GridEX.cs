@@ -60,7 +60,7 @@ namespace Janus.Windows.GridEX
 			this.cio = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00123?(;(9239;6"), typeof(bool), false);
 			this.cif = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134>?4."), typeof(int), 18);
 			this.ckp = (NewRowPosition)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0014?-\u00085-\n5)3.354"), typeof(NewRowPosition), NewRowPosition.TopRow);
-			this.a((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
+			this.SetRecordNavigatorText((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
 			this.ckq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?*?;.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
 			this.ckf = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00085-\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.cii = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
@@ -82,13 +82,13 @@ namespace Janus.Windows.GridEX
 			PropertyValue builtInTexts = reader[bk.a("")];
 			if (builtInTexts != null)
 			{
-				builtInTexts.DeserializeObject(this.BuiltInTexts);
+				builtInTexts.DeserializeObject(this.cpo);
 			}
 			else
 			{
 				this.cpo.Reset();
 			}
-			this.aO();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		internal bool d()
 		{
@@ -116,14 +116,14 @@ namespace Janus.Windows.GridEX
 				}
 				this.aS();
 				this.OnLayoutLoad(EventArgs.Empty);
-				this.n();
+				this.BindInternal();
 			}
 		}
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
-				this.aj();
+				this.AcceptEdit();
 				if (this.cfx != null)
 				{
 					this.cfx.Dispose();
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 		}
 		internal Image a(int imageIndex)
 		{
-			return this.c(imageIndex);
+			return this.h(imageIndex);
 		}
 		internal void g()
 		{
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.a(this.aw().c());
+					this.cir.JNSBF = this.cgg.a().FilterRow;
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -304,12 +304,12 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cga.Position == -1)
 				{
-					if (this.az())
+					if (this.IsNewRowVisible())
 					{
 						this.MoveToNewRecord();
 						return;
 					}
-					this.Row = this.emptyCurrentRow;
+					this.Row = emptyCurrentRow;
 					return;
 				}
 				else
@@ -317,8 +317,8 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.cga.Current);
 					if (row != null)
 					{
-						row.a().gpm();
-						this.t(row.Position);
+						row.JNSBF.ExpandParentRows();
+						this.MoveToRow(row.Position);
 						this.af();
 					}
 				}
@@ -339,8 +339,8 @@ namespace Janus.Windows.GridEX
 					this.a(this.cgf, value, false);
 					if (this.cgk != null)
 					{
-						this.cgk.czt = this.cgf;
-						this.cgk.c = this.cgb;
+						this.cgk.DataSource = this.cgf;
+						this.cgk.DataMember = this.cgb;
 					}
 				}
 				catch (Exception)
@@ -400,7 +400,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (base.DesignMode)
 						{
-							this.a(new Exception(bk.a("") + ex.Message, ex), true);
+							this.HandleError(new Exception(bk.a("") + ex.Message, ex), true);
 						}
 						else
 						{
@@ -416,9 +416,9 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(manager);
 					this.g();
-					this.n();
+					this.BindInternal();
 				}
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		protected override void OnBindingContextChanged(EventArgs e)
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.a(this.cgf, this.cgb, false);
 			}
-			this.o();
+			this.InvalidateRecords();
 		}
 		internal int j()
 		{
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cge == 0)
 				{
-					this.d((GridEXRow)null);
+					this.SetCurrentRow(null);
 					if (this.cgi != null && this.cgi.i())
 					{
 						this.MoveToNewRecord();
@@ -474,8 +474,8 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.cgg.a().a());
-					if (this.cis != null && this.cis.a() != null && this.cis.a().a() != null)
+					this.awr.a(this.cgg.a().RootListDisplayCount);
+					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
 						{
@@ -485,13 +485,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.a().b() == -1)
+								if (this.cis.JNSBF.BoundIndex == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.a().b());
+									this.awr.b(this.cis.JNSBF.BoundIndex);
 								}
 							}
 							this.awr.b(true);
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.a().b());
+							this.awr.b(this.cis.JNSBF.BoundIndex);
 						}
 					}
 					else
@@ -508,7 +508,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
 				this.OnRowCountChanged(EventArgs.Empty);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		[RefreshProperties(RefreshProperties.Repaint), TypeConverter("System.Windows.Forms.Design.DataSourceConverter, System.Design"), Category("Data"), DefaultValue(null), Description("The source of data for the GridEX control.")]
@@ -527,15 +527,15 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.cgk != null)
 				{
-					this.cgk.czt = this.cgf;
-					this.cgk.c = this.cgb;
+					this.cgk.DataSource = this.cgf;
+					this.cgk.DataMember = this.cgb;
 				}
 			}
 		}
 		public void SetDataBinding(object dataSource, string dataMember)
 		{
 			this.a(dataSource, dataMember, true);
-			this.o();
+			this.InvalidateRecords();
 		}
 		public void ClearStructure()
 		{
@@ -578,13 +578,13 @@ namespace Janus.Windows.GridEX
 			this.ciw = new GridEXSelectedItemCollection(this);
 			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
-			this.ac();
+			this.resetTablesCollection();
 			this.cgj = new GridEXFormatStyleCollection(this);
 			this.clb = new GridEXDropDownCollection(this);
 			this.cgm = new GridEXLayoutCollection(this);
 			this.cgq = new GridEXWatermarkImage(this);
-			this.aW();
-			this.aO();
+			this.InitPredefinedStyles();
+			this.UpdateDefaultLocalizedTexts();
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXTable RootTable
@@ -621,21 +621,21 @@ namespace Janus.Windows.GridEX
 					this.cgi.a(this);
 				}
 				this.l();
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 		internal void l()
 		{
-			this.ac();
+			this.resetTablesCollection();
 			this.g();
-			this.n();
+			this.BindInternal();
 			this.cgs = 0;
 			this.cgz = 0;
 			if (this.cka != null)
 			{
 				this.ShowFieldChooser();
 			}
-			this.o();
+			this.InvalidateRecords();
 			this.OnRootTableChanged();
 		}
 		protected internal virtual void OnRootTableChanged()
@@ -662,9 +662,9 @@ namespace Janus.Windows.GridEX
 		public void Reset()
 		{
 			JanusLayoutReader reader = new JanusLayoutReader();
-			this.a(reader, PersistenceMode.None);
+			this.LoadSetting(reader, PersistenceMode.None);
 			this.SetDataBinding(null, bk.a(""));
-			this.o();
+			this.InvalidateRecords();
 		}
 		[DefaultValue(null), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public GridEXLayout CurrentLayout
@@ -731,7 +731,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(layout.DataSource, layout.DataMember, true);
 				}
-				this.a(new JanusLayoutReader(), PersistenceMode.All);
+				this.LoadSetting(new JanusLayoutReader(), PersistenceMode.All);
 			}
 			else
 			{
@@ -769,9 +769,9 @@ namespace Janus.Windows.GridEX
 			PropertyValue value = reader[bk.a("")];
 			if (value != null)
 			{
-				this.a(value.GetLayoutReader(), layout.a());
+				this.LoadSetting(value.GetLayoutReader(), layout.LayoutProvider);
 				this.a(this.cgf, this.cgb, true);
-				this.o();
+				this.InvalidateRecords();
 			}
 		}
 	}

@@ -55,7 +55,7 @@ namespace Janus.Windows.GridEX {
                     return toolTipText;
                 }
                 if (Column != null) {
-                    return column.a();
+                    return column.HeaderToolTip;
                 }
                 return bk.a("");
             }
@@ -101,29 +101,29 @@ namespace Janus.Windows.GridEX {
 
                 } else {
 
-                    return this.row.a(this.column);
+                    return this.row.GetCellValue(this.column);
                 }
             }
             set {
-                if (!this.row.dbw && this.row.GridEX != null && this.row.GridEX.UpdateMode == GridEXUpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
+                if (!this.row.IsEditing && this.row.GridEX != null && this.row.GridEX.UpdateMode == UpdateMode.EditTextBox && this.row.GridEX.GetRow() == this.row) {
                     this.row.GridEX.SetValue(this.column, value);
                     return;
                 }
 
-                if (!(this.row.dbn | this.row.dbw)) {
+                if (!(this.row.FormattingRow | this.row.IsEditing)) {
                     throw new System.InvalidOperationException(bk.a(""));
                 }
                 if (this.row.RowType == RowType.Record || this.row.RowType == RowType.NewRecord) {
-                    if (this.column.Bound && !this.row.dbw) {
+                    if (this.column.Bound && !this.row.IsEditing) {
                         throw new System.InvalidOperationException();
                     }
                 } else if (this.row.RowType == RowType.GroupHeader) {
                     throw new System.InvalidOperationException();
                 }
 
-                if (this.row.dbw && this.column.Bound && this.row.DataRow != null) {
-                    this.column.a(this.row.a(), value);
-                    value = this.row.a(this.column);
+                if (this.row.IsEditing && this.column.Bound && this.row.DataRow != null) {
+                    this.column.a(this.row.JNSBF, value);
+                    value = this.row.GetCellValue(this.column);
                 }
 
                 cellValue = value;
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX {
 
                     if (row != null) {
                         if (dataChanged) {
-                            row.b(true);
+                            row.SetDataChanged(true);
                         } else if (column.Bound) {
                             this.hasOwnValue = false;
 
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX {
                         cellText = (bk.a(""));
                     } else if (row != null && row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter) {
 
-                        cellText = column.gtg(Value);
+                        cellText = column.a(Value, true);
                     } else {
                         cellText = column.a(Value, true);
                     }
@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX {
                         cachedImage = null;
                         if (column.ValueList != null && column.ValueList.ReplaceValues) {
                             object val = Value;
-                            if (!JNSBA.gou(val)) {
+                            if (!JNSBA.IsNullOrDBNull(val)) {
                                 GridEXValueListItem item = column.ValueList[val];
                                 if (item == null) {
                                     cachedImage = column.Image;
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX {
                             }
                         } else if (column.DropDown != null && column.DropDown.ReplaceValues && column.DropDown.ImageColumn != null) {
                             object val = Value;
-                            cachedImage = column.DropDown.c(val);
+                            cachedImage = column.DropDown.GetImage(val);
                         }
                         if (cachedImage != null) {
                             isImageCached = true;
@@ -382,8 +382,8 @@ namespace Janus.Windows.GridEX {
             } else {
 
                 GridEXFormatStyle temp = appliedFormatStyle;
-                appliedFormatStyle = appliedFormatStyle.a(style);
-                temp.gty();
+                appliedFormatStyle = appliedFormatStyle.Combine(style);
+                temp.Release();
             }
         }
 
@@ -396,6 +396,50 @@ namespace Janus.Windows.GridEX {
                     formatStyle = value;
                 }
             }
+        }
+    
+        // Validation state of the cell (ShowErrors, IDataErrorInfo).
+        bool hasError;
+        string errorMessage = "";
+        internal bool _cellContentChanged;
+        internal bool Unbound;
+        internal bool IsFormatted;
+
+        /// <summary>
+        /// The tool tip text set for the cell, empty when none was set.
+        /// </summary>
+        internal string b() {
+            return this.toolTipText == null ? "" : this.toolTipText;
+        }
+
+        internal void SetHasError(bool value) {
+            this.hasError = value;
+        }
+
+        internal bool HasError() {
+            return this.hasError;
+        }
+
+        internal void SetErrorMessage(string message) {
+            this.errorMessage = message == null ? "" : message;
+            this.hasError = this.errorMessage.Length > 0;
+        }
+
+        internal string GetErrorMessage() {
+            return this.errorMessage;
+        }
+
+        /// <summary>
+        /// The edited value is now the data source's: the cell keeps no value of its own.
+        /// </summary>
+        internal void CommitData() {
+            this.originalValueSaved = false;
+            this.originalValue = null;
+            if (this.column != null && this.column.Bound) {
+                this.hasOwnValue = false;
+            }
+            this.isTextCached = false;
+            this.isImageCached = false;
         }
     }
 }

@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX {
 		}
 		void Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport.Serialize(Janus.Windows.Common.Layouts.JanusLayoutWriter info) {
 			if (column != null) {
-				info.AddValue(bk.a("\u001956\u00134>?\""), (object)column.cqv);
+				info.AddValue(bk.a("\u001956\u00134>?\""), (object)column.Index);
 			}
 			if (conditionOperator != default(ConditionOperator)) {
 				info.AddValue(bk.a("\u001954>3.354\u0015*?(;.5("), (object)conditionOperator);
@@ -268,7 +268,7 @@ namespace Janus.Windows.GridEX {
 				}
 			}
 			if (targetColumn != null) {
-				info.AddValue(bk.a("\u000E;(=?.\u001956\u00134>?\""), (object)targetColumn.cqv);
+				info.AddValue(bk.a("\u000E;(=?.\u001956\u00134>?\""), (object)targetColumn.Index);
 			}
 			if (!enabled) {
 				info.AddValue(bk.a("\u001F4;86?>"), (object)enabled);
@@ -376,7 +376,7 @@ namespace Janus.Windows.GridEX {
 					return table.GridEX;
 				}
 				if ((object)collection != null) {
-					return collection.a();
+					return collection.GridEX;
 				}
 				return null;
 			}
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX {
 				if ((object)collection == null) {
 					return table;
 				}
-				return collection.cxf;
+				return collection.table;
 			}
 		}
 		internal bool BelongsTo(GridEXTable gridTable) {
@@ -457,7 +457,7 @@ namespace Janus.Windows.GridEX {
 		}
 		internal void NotifyCollectionChanged() {
 			if ((object)collection != null) {
-				collection.c();
+				collection.RefreshConditions();
 			}
 		}
 		[
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)formatStyle) {
-					if (value.a()) {
+					if (value.a() != null) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}
@@ -534,7 +534,7 @@ namespace Janus.Windows.GridEX {
 					value = new GridEXFormatStyle();
 				}
 				if ((object)value != (object)previewRowFormatStyle) {
-					if (value.a()) {
+					if (value.a() != null) {
 						if ((object)ParentGridEX == null || (object)ParentGridEX != (object)value.GridEX) {
 							throw new System.InvalidOperationException();
 						}
@@ -581,7 +581,7 @@ namespace Janus.Windows.GridEX {
 			if (filterCondition != null) {
 				return filterCondition.a(row);
 			}
-			if (row == null || Column == null || row.b() == null) {
+			if (row == null || Column == null || row.Data == null) {
 				return false;
 			}
 			object cellValue = null;
@@ -591,19 +591,19 @@ namespace Janus.Windows.GridEX {
 					cellValue = Column.a(row);
 				} else {
 					valueRow = ParentGridEX.g(row);
-					cellValue = valueRow.Cells[column.cqv].Value;
+					cellValue = valueRow.Cells[column.Index].Value;
 				}
 			} else {
 				textRow = ParentGridEX.g(row);
-				cellValue = textRow.Cells[column.cqv].Text;
+				cellValue = textRow.Cells[column.Index].Text;
 			}
-			if (!Janus.Windows.GridEX.Internal.JNSBA.gou(value1) && !Janus.Windows.GridEX.Internal.JNSBA.gou(cellValue)) {
+			if (!Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(value1) && !Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(cellValue)) {
 				try {
 					value1 = System.Convert.ChangeType(value1, cellValue.GetType());
 				} catch {
 				}
 			}
-			if (!Janus.Windows.GridEX.Internal.JNSBA.gou(value2) && !Janus.Windows.GridEX.Internal.JNSBA.gou(cellValue)) {
+			if (!Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(value2) && !Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(cellValue)) {
 				try {
 					value2 = System.Convert.ChangeType(value2, cellValue.GetType());
 				} catch {
@@ -635,29 +635,29 @@ namespace Janus.Windows.GridEX {
 					}
 					return true;
 				case Janus.Windows.GridEX.ConditionOperator.Equal:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotEqual:
-					return !(Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0);
+					return !(Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0);
 				case Janus.Windows.GridEX.ConditionOperator.Between:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0 && !(Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0);
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0 && !(Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0);
 				case Janus.Windows.GridEX.ConditionOperator.Contains:
-					return Janus.Windows.GridEX.Internal.JNSBA.a(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.JNSBA.ContainsText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.EndsWith:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.JNSBA.EndsWithText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.BeginsWith:
-					return Janus.Windows.GridEX.Internal.JNSBA.c(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.JNSBA.StartsWithText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.GreaterThan:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
 				case Janus.Windows.GridEX.ConditionOperator.GreaterThanOrEqualTo:
-					return Janus.Windows.GridEX.Internal.JNSBA.a(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValues(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0;
 				case Janus.Windows.GridEX.ConditionOperator.LessThan:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0;
 				case Janus.Windows.GridEX.ConditionOperator.LessThanOrEqualTo:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) <= 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) <= 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotBetween:
-					return Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0 || Janus.Windows.GridEX.Internal.JNSBA.b(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
+					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0 || Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotContains:
-					return !Janus.Windows.GridEX.Internal.JNSBA.a(cellValue, value1, column.CompareIgnoreCase);
+					return !Janus.Windows.GridEX.Internal.JNSBA.ContainsText(cellValue, value1, column.CompareIgnoreCase);
 				default:
 					return false;
 			}
@@ -679,7 +679,7 @@ namespace Janus.Windows.GridEX {
 			}
 		}
 		internal void ReleaseFormatStyle() {
-			if (!Janus.Windows.GridEX.Internal.JNSBA.gow(formatStyle)) {
+			if (!Janus.Windows.GridEX.Internal.JNSBA.HasStyleData(formatStyle)) {
 				formatStyle = null;
 			}
 		}
@@ -711,7 +711,7 @@ namespace Janus.Windows.GridEX {
 		}
 		void Janus.Windows.GridEX.Internal.IFormatStyleOwner.InvalidateFormatStyleLayout() {
 			if ((object)ParentGridEX != null) {
-				ParentGridEX.o();
+				ParentGridEX.InvalidateRecords();
 			}
 		}
 		GridEX Janus.Windows.GridEX.Internal.IFormatStyleOwner.GridEX {
@@ -750,7 +750,7 @@ namespace Janus.Windows.GridEX {
 		}
 		Janus.Windows.Common.IJanusFormatStyle Janus.Windows.Common.IJanusFormatCondition.FormatStyle {
 			get {
-				return formatStyle;
+				return formatStyle as Janus.Windows.Common.IJanusFormatStyle;
 			}
 			set {
 				if (value != null && !((object)value is GridEXFormatStyle)) {

@@ -1,5 +1,5 @@
 namespace Janus.Windows.GridEX.Internal {
-    internal class GridUtilities {
+    internal class JNSBA {
         internal static bool IsNumberedName(string name) {
             string firstPrefix = bk.a("د۩۴۬ۮۻۺۿ");
             string secondPrefix = bk.a("ۮۨۼۻۮۺۿ");
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         internal static System.Globalization.CultureInfo GetCurrentCulture() { return System.Windows.Forms.Application.CurrentCulture; }
 
-        private GridUtilities() {}
+        private JNSBA() {}
 
         internal static System.Drawing.Image FillImageBackground(System.Drawing.Image image, System.Drawing.Color backColor) {
             if (image == null) {
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 if (max == null) {
                                     max = value;
                                 }
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 if (min == null) {
                                     min = value;
                                 }
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!GridUtilities.IsNullOrDBNull(value)) {
+                            if (!JNSBA.IsNullOrDBNull(value)) {
                                 count++;
                             }
                         }
@@ -378,7 +378,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (GridUtilities.IsNumeric(value)) {
+                            if (JNSBA.IsNumeric(value)) {
                                 double number = System.Convert.ToDouble(value);
                                 sum += number;
                                 sumOfSquares += number * number;
@@ -512,7 +512,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.Brush CreateBrush(System.Drawing.Color color, int alpha, AlphaMode alphaMode) {
             System.Drawing.Color brushColor = color;
 
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 
@@ -540,7 +540,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         public static System.Drawing.Brush CreateGradientBrush(System.Drawing.Color firstColor, System.Drawing.Color secondColor, System.Drawing.Rectangle bounds,
             BackgroundGradientMode gradientMode, int alpha, AlphaMode alphaMode) {
-            if (alphaMode == AlphaMode.Default) {
+            if (alphaMode == AlphaMode.Empty) {
                 alphaMode = AlphaMode.Opaque;
             }
 
@@ -1038,7 +1038,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.StringFormat CreateStringFormat(GridEXFormatStyle style) {
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             if (style != null) {
-                format.Alignment = GridUtilities.ToStringAlignment(style.TextAlignment);
+                format.Alignment = JNSBA.ToStringAlignment(style.TextAlignment);
             }
             else {
                 format.Alignment = System.Drawing.StringAlignment.Near;
@@ -1046,7 +1046,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             if (style != null) {
-                format.LineAlignment = GridUtilities.ToLineAlignment(style.LineAlignment);
+                format.LineAlignment = JNSBA.ToLineAlignment(style.LineAlignment);
             }
             else {
                 format.LineAlignment = System.Drawing.StringAlignment.Center;
@@ -1119,7 +1119,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             System.Drawing.Pen pen = null;
             if (borderStyle == BorderStyle.Flat) {
-                return DrawFlatBorder(graphics, style.a(), bounds);
+                return DrawFlatBorder(graphics, style.GetBorderPen(), bounds);
             }
 
             switch (borderStyle) {
@@ -1344,7 +1344,7 @@ namespace Janus.Windows.GridEX.Internal {
                                     else {
                                         if (component is GridEXGroupHeaderTotal) {
                                             GridEXGroupHeaderTotal total = (GridEXGroupHeaderTotal)component;
-                                            path = bk.a("\u0001") + total.a().IndexOf(total) + bk.a("\u0007");
+                                            path = bk.a("\u0001") + total.Collection.IndexOf(total) + bk.a("\u0007");
                                             if (total.Key.Length > 0) {
                                                 path = path + bk.a("zwz}") + total.Key + bk.a("}");
                                             }
@@ -1477,5 +1477,40 @@ namespace Janus.Windows.GridEX.Internal {
         internal static bool IsWithinMaxLength(string text) { return text == null || text.Length < 32768; }
 
         internal static string TruncateToMaxLength(string text) { return text.Substring(0, 32767); }
+    
+        internal static void DrawStyledRect(System.Drawing.Graphics graphics, System.Drawing.Pen pen, System.Drawing.Rectangle rect) {
+            graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+        }
+
+        /// <summary>
+        /// Whether text can be measured as it is (an empty text measures as no line).
+        /// </summary>
+        internal static bool IsMeasurable(string text) { return text != null && text.Length > 0; }
+
+        internal static string MakeMeasurable(string text) { return text == null || text.Length == 0 ? " " : text; }
+
+        /// <summary>
+        /// Whether text holds no control characters, so it can be shown as it is.
+        /// </summary>
+        internal static bool IsDisplayableString(string text) {
+            foreach (char c in text) {
+                if (char.IsControl(c))
+                    return false;
+            }
+            return true;
+        }
+
+        internal static string PasswordModeString(string text) { return new string('*', text.Length); }
+
+        /// <summary>
+        /// The image with maskColor made transparent (the image itself when no colour is given).
+        /// </summary>
+        internal static System.Drawing.Image SetMaskColor(System.Drawing.Image image, System.Drawing.Color maskColor) {
+            if (image == null || maskColor.IsEmpty)
+                return image;
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image);
+            bitmap.MakeTransparent(maskColor);
+            return bitmap;
+        }
     }
 }

@@ -7,20 +7,26 @@ namespace Janus.Windows.GridEX.Internal
     /// A list of rows with one owner. When groupBy is set, its rows are group header rows and the
     /// records sit in each header's first owner list. Otherwise its rows are records or child rows.
     /// </summary>
-    internal class JNSCT : ICollection, IEnumerable, JNSBG
+    internal class JNSCT : ICollection, IEnumerable, InternalRowOwner
     {
         private ArrayList rows;
-        internal JNSBE owner;
+        internal IInternalRow owner;
         internal GridEXGroup groupBy;
         private JNSBF totalsRow;
         internal bool isSorted;
+
+        /// <summary>
+        /// The row whose list this is: a group header for the lists of a group, or the parent
+        /// record for a child table's list.
+        /// </summary>
+        internal JNSBF OwnerRow;
 
         /// <summary>
         /// Wraps every item of sourceList in a record row whose position is its index in the
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
         /// </summary>
-        public JNSCT(JNSBE owner, IList sourceList)
+        public JNSCT(IInternalRow owner, IList sourceList)
         {
             if (owner == null)
             {            	
@@ -68,7 +74,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCS RowChildrenOwner
+        public ChildTableRows RowChildrenOwner
         {
             get
             {
@@ -78,6 +84,39 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 return null;
             }
+        }
+
+        public bool HasChildren
+        {
+            get
+            {
+                return this.Table != null && this.Table.ChildTables.Count > 0;
+            }
+        }
+
+        public bool HasIndexedRows
+        {
+            get
+            {
+                return this.groupBy == null;
+            }
+        }
+
+        public NewRowPosition NewRowPosition
+        {
+            get
+            {
+                if (this.Table != null)
+                {
+                    return this.Table.NewRowPosition;
+                }
+                return NewRowPosition.Default;
+            }
+        }
+
+        public object GetDataRow(JNSBF row)
+        {
+            return row.Data;
         }
 
         public int Count
@@ -134,7 +173,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             // Sets the row's position before appending, so bwc equals its index with no
             // renumbering pass. Insert and Remove shift later rows, so they renumber instead.
-            row.bwc = this.rows.Count;
+            row.ListIndex = this.rows.Count;
             this.rows.Add(row);
             row.SetOwner(this);            
         }
@@ -177,7 +216,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 foreach (JNSBF item in this.rows)
                 {
-                    if (item.Owner == this)
+                    if (item.RowsOwner == this)
                     {
                         item.SetOwner(null);
                     }
@@ -246,7 +285,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                InternalRowType parentType = this.ParentRow.GetRowType();
+                InternalRowType parentType = this.ParentRow.RowType;
                 InternalRowType totalType;
                 switch (parentType)
                 {
@@ -286,7 +325,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetNewRow(this);
@@ -338,14 +377,14 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
                 {
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
-                        JNSBF match = row.GetNextMatch(condition, 1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, 1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -387,7 +426,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     started = true;
                 }
-                if (parentRow.GetRowType() == InternalRowType.GroupHeaderRow)
+                if (parentRow.RowType == InternalRowType.GroupHeaderRow)
                 {
                     if (fromRow == parentRow.GetGroupHeaderRow(fromRow.TreeLevel))
                     {
@@ -414,7 +453,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     else
                     {
-                        started = fromRow.RowIsDecendent(row);
+                        started = fromRow.IsChildrenOf(row);
                     }
                 }
                 if (started)
@@ -422,7 +461,7 @@ namespace Janus.Windows.GridEX.Internal
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
                         // Direction -1 makes the child search run backwards too.
-                        JNSBF match = row.GetNextMatch(condition, -1, fromRow);
+                        JNSBF match = row.FindNextRow(condition, -1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -442,7 +481,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 if (childrenOwner != null)
                 {
                     return childrenOwner.GetFilterRow(this);
@@ -455,7 +494,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSCS childrenOwner = this.RowChildrenOwner;
+                ChildTableRows childrenOwner = this.RowChildrenOwner;
                 return ((childrenOwner != null) && childrenOwner.IsLastOwner(this));
             }
         }
@@ -466,7 +505,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (this.ParentRow != null)
                 {
-                    return this.ParentRow.Owner.DataManager;
+                    return this.ParentRow.RowsOwner.DataManager;
                 }
                 return null;
             }
@@ -484,7 +523,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.ParentRow != null)
             {
-                return this.ParentRow.Owner.GetRowManager();
+                return this.ParentRow.RowsOwner.GetRowManager();
             }
             return null;
         }
@@ -527,14 +566,14 @@ namespace Janus.Windows.GridEX.Internal
                 GridEXTable table = this.Table;
                 foreach (JNSBF row in this.rows)
                 {
-                    row.SyncListPositionAndSortValues(table);
+                    row.SetSortKeyValues(table);
                 }
                 this.rows.Sort(comparer);
                 this.RenumberRows();
                 foreach (JNSBF row2 in this.rows)
                 {
-                    row2.bvt = null;
-                    row2.RestoreListPosition();
+                    row2.FormattingRow = null;
+                    row2.ClearSortValues();
                 }
             }
             this.isSorted = this.Table.SortKeys.Count > 0;
@@ -549,21 +588,21 @@ namespace Janus.Windows.GridEX.Internal
         {
             newRow.SetOwner(this);
             IComparer comparer = new JNSCV(this.Table);
-            newRow.SyncListPositionAndSortValues(this.Table);
+            newRow.SetSortKeyValues(this.Table);
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF existingRow = (JNSBF) this.rows[i];
-                existingRow.SyncListPositionAndSortValues(this.Table);
+                existingRow.SetSortKeyValues(this.Table);
                 if (comparer.Compare(newRow, existingRow) <= 0)
                 {
                     this.Insert(i, newRow);
-                    newRow.RestoreListPosition();
-                    existingRow.RestoreListPosition();
+                    newRow.ClearSortValues();
+                    existingRow.ClearSortValues();
                     return;
                 }
-                existingRow.RestoreListPosition();
+                existingRow.ClearSortValues();
             }
-            newRow.RestoreListPosition();
+            newRow.ClearSortValues();
             this.Add(newRow);
         }
         
@@ -581,10 +620,10 @@ namespace Janus.Windows.GridEX.Internal
         public void AddSortedGroup(JNSBF record)
         {
             JNSBF groupRow;
-            if ((this.DataManager != null) && (this.DataManager.GetRowManager() != null))
+            if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
-                this.DataManager.GetRowManager().OnAdd(record);
-                record.bvt = null;
+                this.DataManager.a().OnAdd(record);
+                record.FormattingRow = null;
             }
             if (this.groupBy == null)
             {
@@ -595,10 +634,10 @@ namespace Janus.Windows.GridEX.Internal
                 bool found = false;
                 foreach (JNSBF row in this.rows)
                 {
-                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), row.bwh, true) == 0;
+                    found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), row.GroupValue, true) == 0;
                     if (found)
                     {
-                        JNSCT ownerList = row.GetOwnerList(0);
+                        JNSCT ownerList = row.GetInnerList(0);
                         ownerList.AddSortedGroup(record);
                         break;
                     }
@@ -608,14 +647,14 @@ namespace Janus.Windows.GridEX.Internal
                     groupRow = this.CreateGroupHeader(record, this.groupBy);
                     if (this.groupBy.Index < (this.Table.Groups.Count - 1))
                     {
-                        groupRow.GetOwnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
+                        groupRow.GetInnerList(0).groupBy = this.Table.Groups[this.groupBy.Index + 1];
                     }
                     int comparison = 0;
                     bool inserted = false;
                     int count = this.rows.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupText(this.groupBy), this[i].bwh, true);
+                        comparison = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), this[i].GroupValue, true);
                         if (this.groupBy.SortOrder == SortOrder.Ascending)
                         {
                             if (comparison <= 0)
@@ -646,7 +685,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         this.Add(groupRow);
                     }
-                    groupRow.GetOwnerList(0).AddSortedGroup(record);
+                    groupRow.GetInnerList(0).AddSortedGroup(record);
                 }
             }
             return;
@@ -656,7 +695,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             foreach (JNSBF row in this.rows)
             {
-                if (row.GetBaseLineIndex() == parentIndex)
+                if (row.BoundIndex == parentIndex)
                 {
                     return row;
                 }
@@ -669,7 +708,7 @@ namespace Janus.Windows.GridEX.Internal
             int index = 0;
             foreach (JNSBF row in this.rows)
             {
-                row.bwc = index;
+                row.ListIndex = index;
                 row.SetOwner(this);
                 index++;
             }
@@ -711,7 +750,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             foreach (JNSBF row2 in this.rows)
             {
-                row2.bvt = null;
+                row2.FormattingRow = null;
                 row2.UnlockSortValues();
             }
         }
@@ -733,7 +772,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (header != null)
                 {
-                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupText(group), header.bwh, true) == 0);
+                    newGroup = !(group.Column.CompareCellValues(group, row2.GetGroupDisplayValue(group), header.GroupValue, true) == 0);
                 }
                 if (newGroup)
                 {
@@ -743,7 +782,7 @@ namespace Janus.Windows.GridEX.Internal
                     }
                     header = this.CreateGroupHeader(row2, group);
                     ctbl.Add(header);
-                    currentList = header.GetOwnerList(0);
+                    currentList = header.GetInnerList(0);
                 }
                 if (currentList != null)
                 {
@@ -762,17 +801,17 @@ namespace Janus.Windows.GridEX.Internal
         {
             JNSCT ctbl = new JNSCT(this.owner, null);
             ctbl.isSorted = this.isSorted;
-            GridEXFilterCondition fac = this.Table.FilterApplied;
+            GridEXFilterCondition fac = this.Table.FilterCondition;
             foreach (JNSBF r in this.rows)
             {
                 if (fac.IsRowIncluded(r))
                 {
-                    r.bwm = false;
+                    r.Marked = false;
                     ctbl.Add(r);
                 }
                 else
                 {
-                    r.bwm = true;
+                    r.Marked = true;
                 }
             }
             this.owner.SetRowList(ctbl);
@@ -785,13 +824,24 @@ namespace Janus.Windows.GridEX.Internal
         private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
-            row.bwh = referenceRecord.GetGroupText(group);
-            row.bwi = referenceRecord.GetGroupValue(group);
+            row.GroupValue = referenceRecord.GetGroupDisplayValue(group);
+            row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
             row.SetOwnerList(ctbl);
             row.SetTables(this.Table.GetDisplayedChildTables());
             return row;
+        }
+
+        /// <summary>
+        /// Expands every row of the list.
+        /// </summary>
+        internal void Expand()
+        {
+            foreach (JNSBF row in this.rows)
+            {
+                row.Expanded = true;
+            }
         }
 
         public void TrimExcess()
@@ -807,9 +857,9 @@ namespace Janus.Windows.GridEX.Internal
             for (int i = 0; i < this.rows.Count; i++)
             {
                 JNSBF row = (JNSBF) this.rows[i];
-                if (row.Owner == this)
+                if (row.RowsOwner == this)
                 {
-                    row.bwc = i;
+                    row.ListIndex = i;
                 }
             }
         }
@@ -827,9 +877,9 @@ namespace Janus.Windows.GridEX.Internal
                 ctbl.groupBy = this.groupBy;
                 foreach (JNSBF row in this.rows)
                 {
-                    JNSCT ownerList = row.GetOwnerList(0);
+                    JNSCT ownerList = row.GetInnerList(0);
                     ownerList.RemoveEmptyLists();
-                    if (row.GetOwnerList(0).Count > 0)
+                    if (row.GetInnerList(0).Count > 0)
                     {
                         ctbl.Add(row);
                     }
@@ -846,7 +896,7 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT ctbl = new JNSCT(this.owner, null);
             foreach (JNSBF bf in this.rows)
             {
-                JNSCT ownerList = bf.GetOwnerList(table);
+                JNSCT ownerList = bf.GetInnerList(table);
                 if ((ownerList == null) || (ownerList.Count > 0))
                 {
                     ctbl.Add(bf);

@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Utility class to maintain information about GridEX Layout items
 	/// </summary>
-	internal class LayoutItem
+	internal class JNSCK
     {
         #region Internal fields
 
@@ -19,13 +19,13 @@ namespace Janus.Windows.GridEX.Internal
 
         private bool hasCustomSize = false;
 
-        internal LayoutItem[] ChildItems = null;
-        internal LayoutItem ParentItem = null;
+        internal JNSCK[] ChildItems = null;
+        internal JNSCK ParentItem = null;
         private Size customSize;
         internal bool IsHot;
         internal bool IsPressed;
         internal GridEXGroup Group;
-        internal LayoutRowBase Owner;
+        internal JNSCJ Owner;
         internal int ItemIndex = 0;
         internal GridEXColumn Column;
         internal Rectangle Bounds;
@@ -44,16 +44,71 @@ namespace Janus.Windows.GridEX.Internal
         private LayoutFormat format;
         internal bool IsEditable = true;
         internal GridEXColumnSet ColumnSet;
+        internal bool ExtendsOverColumns;
+
+        /// <summary>
+        /// The header button of a column header (none is laid out) and the space between the
+        /// lines of a multi-line item.
+        /// </summary>
+        internal JNSCK HeaderButton;
+        internal int LineSeparation;
+
+        internal bool NoRightGridLine()
+        {
+            return !this.HasRightBorder;
+        }
+
+        internal bool DontPaintTopLine()
+        {
+            return !this.HasTopBorder;
+        }
+
+        /// <summary>
+        /// Sizes the item to its text in font.
+        /// </summary>
+        internal void Measure(GridEXFormatStyle style, bool rightToLeft, Graphics graphics, Font font)
+        {
+            Font f = style == null ? font : style.GetFont(font);
+            string text = this.Text;
+            SizeF size = graphics.MeasureString(text == null || text.Length == 0 ? " " : text, f);
+            this.Bounds.Width = (int)Math.Ceiling(size.Width) + 16;
+            this.Bounds.Height = (int)Math.Ceiling(size.Height) + 6;
+        }
+
+        /// <summary>
+        /// The grid row the item belongs to (its layout row's row).
+        /// </summary>
+        /// <summary>
+        /// Whether the item is a check box cell (a click toggles it instead of starting an edit
+        /// later).
+        /// </summary>
+        internal bool c()
+        {
+            return this.Column != null && this.Column.ColumnType == ColumnType.CheckBox;
+        }
+
+        /// <summary>
+        /// Whether the item is a row selector cell (a click on it always changes the selection).
+        /// </summary>
+        internal bool d()
+        {
+            return this.Column != null && this.Column.ActAsSelector;
+        }
+
+        internal GridEXRow GridEXRow
+        {
+            get { return this.Owner == null ? null : this.Owner.bze; }
+        }
         #endregion
 
         #region Constructors
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column)
             : this(type, owner, column, Rectangle.Empty)
 		{
 		}
 
-        internal LayoutItem(LayoutItemType type, LayoutRowBase owner, GridEXColumn column, Rectangle rect)
+        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column, Rectangle rect)
 		{
             this.Column = column;
             this.Owner = owner;
@@ -128,10 +183,10 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal LayoutItem GetDropDownButton()
+        internal JNSCK GetDropDownButton()
         {
             if (ChildItems != null)
-                foreach (LayoutItem item in ChildItems)
+                foreach (JNSCK item in ChildItems)
                 {
                     if (item.ItemType == LayoutItemType.CellDropDownButton)
                         return item;
@@ -227,14 +282,14 @@ namespace Janus.Windows.GridEX.Internal
 
             if (count == 0) return;
 
-            this.ChildItems = new LayoutItem[count];
+            this.ChildItems = new JNSCK[count];
             count--;
 
             Rectangle rect = this.Bounds;
             if (this.HasRightBorder)
                 rect.Width -= 1;
 
-            LayoutItem temp;
+            JNSCK temp;
             if (hasButtonBase)
             {
                 temp = CreateButton(ref rect, layoutStyle, buttonStyle, image, text, font, g);
@@ -256,25 +311,25 @@ namespace Janus.Windows.GridEX.Internal
 
             if (isSpinner)
             {
-                LayoutItem spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
+                JNSCK spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
                 spinnerBackButton.ItemType = LayoutItemType.CellUpDownBackground;
                 this.ChildItems[count] = spinnerBackButton;
                 count--;
 
                 Rectangle tempRect = spinnerBackButton.Bounds;
                 tempRect.Height = tempRect.Height / 2;
-                temp = new LayoutItem(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
 
                 tempRect = Rectangle.FromLTRB(spinnerBackButton.Bounds.X, tempRect.Bottom, spinnerBackButton.Bounds.Right, spinnerBackButton.Bounds.Bottom);
-                temp = new LayoutItem(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
+                temp = new JNSCK(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
             }
         }
 
-        private LayoutItem CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
+        private JNSCK CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
         {
             int width = SystemInformation.VerticalScrollBarWidth;
             if (buttonStyle == ButtonStyle.ButtonCell)
@@ -308,7 +363,7 @@ namespace Janus.Windows.GridEX.Internal
 
             rect.Width -= width;
 
-            LayoutItem temp = new LayoutItem(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
+            JNSCK temp = new JNSCK(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
             temp.IsEnabled = this.IsEnabled;
             if (buttonStyle == ButtonStyle.ButtonCell)
                 temp.ParentItem = this;
@@ -334,9 +389,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal static LayoutItem EmptyItem
+        internal static JNSCK EmptyItem
         {
-            get { return new LayoutItem(LayoutItemType.EmptyItem, null, null); }
+            get { return new JNSCK(LayoutItemType.EmptyItem, null, null); }
         }
 
         internal bool IsColumnHeaderItem
@@ -504,7 +559,7 @@ namespace Janus.Windows.GridEX.Internal
                     StringFormat sf = this.Column.GetCellFormat(appearance, this.Column.HeaderAlignment);
                     if (this.Column.WordWrap || this.Column.ColumnType == ColumnType.BoundImage)
                     {
-                        if (appearance.LineAlignment == StringAlignment.Near)
+                        if (appearance.LineAlignment == TextAlignment.Near)
                             sf.LineAlignment = StringAlignment.Near;
                     }
                     return sf;
@@ -611,7 +666,7 @@ namespace Janus.Windows.GridEX.Internal
                     if (this.ChildItems != null)
                     {
                         int extraWidth = 0;
-                        foreach (LayoutItem temp in this.ChildItems)
+                        foreach (JNSCK temp in this.ChildItems)
                         {
                             if (temp.Visible == true && temp.ItemType != LayoutItemType.CellUpButton && temp.ItemType != LayoutItemType.CellDownButton)
                                 extraWidth += temp.Bounds.Width;
@@ -653,19 +708,19 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
                     case LayoutItemType.CardSelector:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Value;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Value;
                         return null;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         return null;
                     case LayoutItemType.ColumnHeader:
                         if (this.Column != null && this.Column.ActAsSelector && this.Column.UseHeaderSelector)
                         {
-                            if (this.Owner != null && this.Owner.Table != null && this.Owner.Table.GridEX != null)
+                            if (this.Owner != null && this.Owner.byy != null && this.Owner.byy.GridEX != null)
                             {
-                                GridEX gridEX = this.Owner.Table.GridEX;
+                                GridEX gridEX = this.Owner.byy.GridEX;
                                 if (this.Table == null)
                                     return gridEX.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
                                 return this.Table.HeaderSelector.IsChecked();
@@ -695,12 +750,12 @@ namespace Janus.Windows.GridEX.Internal
             else if (this.ItemType == LayoutItemType.TableHeader || this.ItemType == LayoutItemType.GroupByBoxTableHeader)
                 return this.Table.ImageIndex;
             else
-                if (this.Owner.GridEXRow != null)
+                if (this.Owner.bze != null)
                 {
-                    if (this.Owner.GridEXRow.RowType == RowType.NewRecord && this.Owner.GridEXRow.DataRow == null)
+                    if (this.Owner.bze.RowType == RowType.NewRecord && this.Owner.bze.DataRow == null)
                         return -1;
                     if(this.Column != null)
-                        return this.Owner.GridEXRow.Cells[this.Column.Index].ImageIndex;
+                        return this.Owner.bze.Cells[this.Column.Index].ImageIndex;
                 }
             return -1;
         }
@@ -730,32 +785,32 @@ namespace Janus.Windows.GridEX.Internal
                             return this.Column.ButtonText;
                         return EncodedText.Decode("");
                     case LayoutItemType.GroupHeaderRow:
-                        return this.Owner.GridEXRow.GroupCaption;
+                        return this.Owner.bze.GroupCaption;
                     case LayoutItemType.TableHeader:
                     case LayoutItemType.GroupByBoxTableHeader:
                         return this.Table.Caption;
                     case LayoutItemType.CardCaption:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.CardCaptionText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.CardCaptionText;
                         break;
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner is LayoutRow)
+                        if (this.Owner is JNSCJ)
                         {
-                            LayoutRow owner = (LayoutRow)this.Owner;
+                            JNSCJ owner = (JNSCJ)this.Owner;
                             if (owner.RowType == LayoutRowType.EmptyRow)
                                 return EncodedText.Decode("");
                         }
                         
-                        if (this.Owner.GridEXRow != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Text;
+                        if (this.Owner.bze != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
+                            return this.Owner.bze.Cells[this.Column.Index].Text;
                         break;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.GridEXRow != null)
-                            return this.Owner.GridEXRow.PreviewRowText;
+                        if (this.Owner.bze != null)
+                            return this.Owner.bze.PreviewRowText;
                         break;
                     case LayoutItemType.GroupByBoxHeader:
                         if (this.Group != null)
@@ -776,7 +831,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.Table.GridEX.BuiltInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.byy.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
@@ -798,8 +853,8 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner.GridEXRow != null && this.Column != null)
-                            return this.Owner.GridEXRow.Cells[this.Column.Index].Image;
+                        if (this.Owner.bze != null && this.Column != null)
+                            return this.Owner.bze.Cells[this.Column.Index].Image;
                         break;
                     case LayoutItemType.CardCaption:
                         return this.CaptionImage;
@@ -819,9 +874,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                if (this.Owner is LayoutRow)
+                if (this.Owner is JNSCJ)
                 {
-                    LayoutRow owner = (LayoutRow)this.Owner;
+                    JNSCJ owner = (JNSCJ)this.Owner;
                     if (owner.DrawTopBorder == true && this.Bounds.Y == 0)
                     {
                         switch (this.ItemType)
@@ -881,9 +936,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -907,9 +962,9 @@ namespace Janus.Windows.GridEX.Internal
                                 return true;
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -961,9 +1016,9 @@ namespace Janus.Windows.GridEX.Internal
                         {
 
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -977,7 +1032,7 @@ namespace Janus.Windows.GridEX.Internal
 
                     case LayoutItemType.GroupExpandBox:
                         // Nodes boxes only draw a bottom border if it's not expanded
-                        return (!this.Owner.GridEXRow.Expanded && 
+                        return (!this.Owner.bze.Expanded && 
                                 (this.Format.GridLines == GridLines.Both ||
                                  this.Format.GridLines == GridLines.Horizontal ||
                                  this.Format.GridLines == GridLines.RowOutline));
@@ -994,9 +1049,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is LayoutRow)
+                            if (this.Owner is JNSCJ)
                             {
-                                LayoutRow rowObj = (LayoutRow)this.Owner;
+                                JNSCJ rowObj = (JNSCJ)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1029,7 +1084,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXTable Table
         {
-            get { return this.Owner.Table; }
+            get { return this.Owner.byy; }
         }
 
         /// <summary>
@@ -1067,13 +1122,13 @@ namespace Janus.Windows.GridEX.Internal
                 switch (this.ItemType)
                 {
                     case LayoutItemType.RowHeader:
-                        if (this.Owner is LayoutRow)
-                            if (((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow || ((LayoutRow)this.Owner).RowType == LayoutRowType.ColumnHeader)
+                        if (this.Owner is JNSCJ)
+                            if (((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow || ((JNSCJ)this.Owner).RowType == LayoutRowType.ColumnHeader)
                                 return false;
                         return true;
                     case LayoutItemType.Cell:
                     case LayoutItemType.EmptyCell:
-                        if (this.Owner is LayoutRow && ((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow)
+                        if (this.Owner is JNSCJ && ((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow)
                             return false;
                         return true;
                     case LayoutItemType.PreviewRow:

@@ -1,0 +1,344 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.Common;
+using Janus.Windows.Common.Layouts;
+using Janus.Windows.GridEX.Internal;
+
+namespace Janus.Windows.GridEX
+{
+	/// <summary>
+	/// The instance state of the grid (the field map of the other GridEX files), its constructor and
+	/// the layout entry points of IJanusXmlLayoutsSupport.
+	/// </summary>
+	[LicenseProvider(typeof(GridEXLicenseProvider))]
+	public partial class GridEX
+	{
+		private static readonly object licenseContextLock = new object();
+		private GridEXLicenseProvider.ci license;
+
+		/// <summary>
+		/// Checks the licence, then builds the grid's state (k, which makes the predefined format
+		/// styles through aW, InitPredefinedStyles) and its size (f).
+		/// </summary>
+		public GridEX()
+		{
+			this.ValidateLicense();
+			this.paintArgs = new GridPaintArgs(this);
+			this.k();
+			this.f();
+		}
+
+		/// <summary>
+		/// At run time, validation runs under a lock with a temporary LicenseContext. The original
+		/// context is always restored in the finally block, even if Validate throws.
+		/// </summary>
+		private void ValidateLicense()
+		{
+			if (LicenseManager.CurrentContext.UsageMode == LicenseUsageMode.Runtime)
+			{
+				lock (typeof(LicenseManager))
+				{
+					LicenseContext currentContext = LicenseManager.CurrentContext;
+					try
+					{
+						LicenseManager.CurrentContext = new Janus.Windows.UI.JNSDD();
+						LicenseManager.LockContext(GridEX.licenseContextLock);
+						this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(GridEX), this);
+					}
+					finally
+					{
+						LicenseManager.UnlockContext(GridEX.licenseContextLock);
+						LicenseManager.CurrentContext = currentContext;
+					}
+				}
+			}
+			else
+			{
+				this.license = (GridEXLicenseProvider.ci)LicenseManager.Validate(typeof(GridEX), this);
+			}
+		}
+
+		private bool cfz;
+		private bool cgd;
+		internal CurrencyManager cga;
+		private object cgf;
+		private string cgb;
+		private bool cgc;
+		internal JNSAX cgg;
+		private int cge;
+		private GridEXTable cgi;
+		private GridEXTableCollection civ;
+		private GridEXFormatStyleCollection cgj;
+		private GridEXDropDownCollection clb;
+		private GridEXLayoutCollection cgm;
+		private GridEXLayout cgk;
+		private GridEXLayout cgl;
+		private GridEXWatermarkImage cgq;
+		internal GridEXBuiltInTextList cpo;
+		private ControlStyle cld;
+		private ArrayList cfy;
+		private IDisposable cfx;
+		private bool cje;
+		private bool cjd;
+		private bool cih;
+		private bool cpp;
+		private GridEXRow cis;
+		private GridEXRow cir;
+		private GridEXColumn cit;
+		private GridEXSelectedItemCollection ciw;
+		private bool cix;
+		private bool ciu;
+		private int chj;
+		private int chp;
+		private int chq;
+		private EditControls.EditControlHost ciy;
+		private EditControls.EditControlHost cja;
+		private Timer ciz;
+		private bool cjb;
+		private bool cjf;
+		private bool cjh;
+		private bool cjx;
+		private bool cjy;
+		private EventHandler cjw;
+		private View cgr;
+		private bool cgv;
+		private Rectangle cgn;
+		private int cgt;
+		private int cgs;
+		private int cgz;
+		private int chb;
+		private int chc;
+		private JNSCI cgx;
+		private JNSCI cgy;
+		private JNSCF cgw;
+		private Rectangle[] cjp;
+		private JNSDE ciq;
+		private GridEXPrintDocument cgp;
+		private Pen cim;
+		private Pen cin;
+		private bool chh;
+		private bool chg;
+		private JNSCK chi;
+		private JNSCK chy;
+		private JNSCK chu;
+		private JNSCK chw;
+		private JNSCK chs;
+		private JNSCK chm;
+		private JNSCK cib;
+		private JNSCK cid;
+		private bool chv;
+		private bool chk;
+		private bool cia;
+		private bool chd;
+		private Rectangle che;
+		private int chz;
+		private Rectangle cht;
+		private MouseButtons cho;
+		private int chr;
+		private JNSAY chx;
+		private ResizeState chl;
+		private Timer chn;
+		private JNSCE cic;
+		private string cpf;
+		private Timer cpg;
+		private bool cie;
+		private int cif = 18;
+		private int cig = 16;
+		private SelectionMode cii;
+		private CellSelectionMode cij;
+		private bool cik;
+		private Color cil;
+		private bool cio;
+		private ImageList cip;
+		private bool cjc;
+		private bool cjg;
+		private int cji = 250;
+		private string cjj;
+		private int cjk = 12;
+		private bool cjl;
+		private bool cjm;
+		private bool cjn;
+		private bool cjo;
+		private bool cjq;
+		private bool cjr;
+		private HideSelection cjs;
+		private BackgroundImageDrawMode cjt;
+		private bool cju;
+		private int cjv = 4;
+		private FilterMode cjz;
+		private GridEXFieldChooser cka;
+		private bool ckb;
+		private InheritableBoolean ckc;
+		private InheritableBoolean ckd;
+		private InheritableBoolean cke;
+		private InheritableBoolean ckf;
+		private InheritableBoolean ckg;
+		private InheritableBoolean ckh;
+		private InheritableBoolean cki;
+		private InheritableBoolean ckj;
+		private InheritableBoolean ckq;
+		private InheritableBoolean ckr;
+		private InheritableBoolean ckw;
+		private InheritableBoolean cll;
+		private ColumnSetNavigation ckk;
+		private Color ckl;
+		private GridLines ckm;
+		private GridLineStyle ckn;
+		private GroupTotals cko;
+		private NewRowPosition ckp;
+		private GroupMode cks;
+		private bool ckt;
+		private bool cku;
+		private bool ckv;
+		private float ckx;
+		private Color cky;
+		private FocusStyle ckz;
+		private bool cla;
+		private bool clc;
+		private TabKeyBehavior cle;
+		private EnterKeyBehavior clf;
+		private bool clg;
+		private ImageSource clh;
+		private ImageList cli;
+		private bool clj;
+		private string clk;
+		private GridEXOwnerDrawnArea clm;
+		private int cln;
+		private AlphaMode clo;
+		private AlphaMode clp;
+		private AlphaMode clq;
+		private bool coz;
+		private bool cpa;
+		private string cpb;
+		private CellToolTip cpc;
+		private IncrementalSearchMode cpd;
+		private GridEXColumn cpe;
+		private UpdateMode cph;
+		private bool cpi;
+		private int cpj = -2;
+		private InvalidValueAction cpk;
+		private int cpl;
+		private GroupRowVisualStyle cpn;
+		private GridEXFormatStyle clr;
+		private GridEXFormatStyle cls;
+		private GridEXFormatStyle clt;
+		private GridEXFormatStyle clu;
+		private GridEXFormatStyle clv;
+		private GridEXFormatStyle clw;
+		private GridEXFormatStyle clx;
+		private GridEXFormatStyle cly;
+		private GridEXFormatStyle clz;
+		private GridEXFormatStyle cma;
+		private GridEXFormatStyle cmb;
+		private GridEXFormatStyle cmc;
+		private GridEXFormatStyle cme;
+		private GridEXFormatStyle cmf;
+		private GridEXFormatStyle cmg;
+		private GridEXFormatStyle cmh;
+		private GridEXFormatStyle cmi;
+		private GridEXFormatStyle cmj;
+		private GridEXFormatStyle cmk;
+
+		// State that only the readable parts name.
+		private GridPaintArgs paintArgs;
+		private object renderer;
+		private bool useRenderer;
+		private DropIndicator dropIndicator;
+		private GridEXColumn dropTargetColumn;
+		private GridEXGroup dropTargetGroup;
+		private ItemGroupCollection sortManager;
+		private ItemGroupCollection clipboardManager;
+		private GridEXLayout layoutReferenceProvider;
+		private Hashtable nullValues;
+		private ArrayList lastFindRecords;
+		private ArrayList rowsWithFilter;
+		private ArrayList images = new ArrayList();
+		private bool resettingRows;
+		private bool painting;
+		private bool disposed;
+		private bool supportsCustomContextMenus;
+		private int cardsHeight;
+		private int horizontalDocumentWidth;
+		private int scrollableWidth;
+		private object groupByBoxState;
+		private GridEXFormatStyle headerStyle;
+		private GridEXFormatStyle cascadedRowFormatStyle;
+		private const int alphaEmpty = -1;
+
+		private static readonly object cmx = new object();
+		private static readonly object cmy = new object();
+		private static readonly object cmz = new object();
+		private static readonly object cna = new object();
+		private static readonly object cnb = new object();
+		private static readonly object cnc = new object();
+		private static readonly object cnd = new object();
+		private static readonly object cne = new object();
+		private static readonly object cnf = new object();
+		private static readonly object cng = new object();
+		private static readonly object cnh = new object();
+		private static readonly object cni = new object();
+		private static readonly object cnj = new object();
+		private static readonly object cnk = new object();
+		private static readonly object cnl = new object();
+		private static readonly object cnm = new object();
+		private static readonly object cnn = new object();
+		private static readonly object cno = new object();
+		private static readonly object cnp = new object();
+		private static readonly object cnq = new object();
+		private static readonly object cnr = new object();
+		private static readonly object cns = new object();
+		private static readonly object cnt = new object();
+		private static readonly object cnu = new object();
+		private static readonly object cnv = new object();
+		private static readonly object cnw = new object();
+		private static readonly object cnx = new object();
+		private static readonly object cny = new object();
+		private static readonly object coa = new object();
+		private static readonly object cob = new object();
+		private static readonly object coc = new object();
+		private static readonly object cod = new object();
+		private static readonly object coe = new object();
+		private static readonly object cof = new object();
+		private static readonly object coo = new object();
+
+		internal const int emptyCurrentRow = -3;
+		internal const int filterRowPosition = -2;
+		internal const int newTopRowPosition = -1;
+
+		/// <summary>
+		/// The column-resize state: a the column position under the mouse, b the resize guide, c the
+		/// start width and d the start x of the drag.
+		/// </summary>
+		private struct ResizeState
+		{
+			internal int a;
+			internal int b;
+			internal int c;
+			internal int d;
+		}
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			LoadSetting(reader, PersistenceMode.All);
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			storeSetting(writer);
+			writer.AddValue("layouts", cgm);
+		}
+	}
+}
