@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Microsoft.CSharp;
 using Janus.Windows.ButtonBar;
 using Janus.Windows.ExplorerBar;
+using Janus.Windows.GridEX;
 using Janus.Windows.UI.CommandBars;
 using Janus.Windows.UI.Dock;
 
@@ -113,7 +114,7 @@ namespace DesignHost
             code.Dock = DockStyle.Bottom;
             code.Height = 220;
             code.Multiline = true;
-            code.ScrollBars = ScrollBars.Both;
+            code.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             code.WordWrap = false;
             code.Font = new Font(FontFamily.GenericMonospace, 8.25f);
             Controls.Add(view);
@@ -153,6 +154,10 @@ namespace DesignHost
             explorerBar.Dock = DockStyle.Right;
             explorerBar.Width = 150;
             root.Controls.Add(explorerBar);
+
+            GridEX grid = Create<GridEX>("gridEX1");
+            grid.Dock = DockStyle.Fill;
+            root.Controls.Add(grid);
 
             UICommandManager commandManager = Create<UICommandManager>("uiCommandManager1");
             commandManager.ContainerControl = root;
