@@ -91,6 +91,7 @@ namespace Controls.Tests
             internal object Instance;
             internal PropertyDescriptor Property;
             internal IContainer Owner;
+            internal IDesignerHost Host;
 
             public void DropDownControl(Control control)
             {
@@ -105,8 +106,13 @@ namespace Controls.Tests
             }
 
             public void CloseDropDown() { }
-            public DialogResult ShowDialog(Form dialog) { return DialogResult.OK; }
-            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
+            public DialogResult ShowDialog(Form dialog) { return dialog.ShowDialog(); }
+            public object GetService(Type serviceType)
+            {
+                if (serviceType == typeof(IDesignerHost))
+                    return Host;
+                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            }
             public IContainer Container { get { return Owner; } }
             object ITypeDescriptorContext.Instance { get { return Instance; } }
             public PropertyDescriptor PropertyDescriptor { get { return Property; } }

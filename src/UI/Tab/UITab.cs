@@ -105,7 +105,8 @@ namespace Janus.Windows.UI.Tab
 
 		#region Properties
 		[Description("The collection of the tab pages of the control."),
-		DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		DesignerSerializationVisibility(DesignerSerializationVisibility.Content),
+		Editor(typeof(Janus.Windows.UI.Design.TabPagesEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public UITabPageCollection TabPages
 		{
 			get { return this.tabPages; }
