@@ -201,6 +201,17 @@ namespace Controls.Tests
                 managerDesigner.Verbs[0].Invoke();
                 Assert.Equal(new[] { "Standard" }, listed);
                 Assert.False(bar.Visible);
+
+                // A floating bar's window, hidden while the designer was inactive, shows again when it is activated.
+                bar.Visible = true;
+                bar.DockStyle = BarsDockStyle.Floating;
+                Form window = bar.FindForm();
+                Assert.NotSame(root, window);
+                window.Hide();
+                host.Activate();
+                Assert.True(window.Visible);
+                bar.DockStyle = BarsDockStyle.Top;
+                Assert.False(window.Visible);
             }
         }
 
