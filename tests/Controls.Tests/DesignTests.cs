@@ -202,6 +202,16 @@ namespace Controls.Tests
                 Assert.Equal(new[] { "Standard" }, listed);
                 Assert.False(bar.Visible);
 
+                // The second verb: the manager's editor shows the manager's objects.
+                object edited = null;
+                Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAJ"), dialog =>
+                {
+                    edited = ((PropertyGrid)Field(dialog, "grid")).SelectedObject;
+                    ((Button)Field(dialog, "closeButton")).PerformClick();
+                });
+                managerDesigner.Verbs[1].Invoke();
+                Assert.Same(manager, edited);
+
                 // A floating bar's window, hidden while the designer was inactive, shows again when it is activated.
                 bar.Visible = true;
                 bar.DockStyle = BarsDockStyle.Floating;
