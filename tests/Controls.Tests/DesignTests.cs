@@ -256,6 +256,15 @@ namespace Controls.Tests
                 DropDown pagerUser = new DropDown { Instance = pager, Pick = box };
                 Assert.Same(box, new ControlEditor().EditValue(pagerUser, pagerUser, null));
                 Assert.DoesNotContain(pager, pagerUser.Offered);
+
+                // A pager on no form offers the controls of the container it is in.
+                Panel holder = new Panel();
+                TextBox note = new TextBox { Name = "note" };
+                UIPager loose = new UIPager { Name = "pager2" };
+                holder.Controls.Add(note);
+                holder.Controls.Add(loose);
+                DropDown looseUser = new DropDown { Instance = loose, Pick = note };
+                Assert.Same(note, new ControlEditor().EditValue(looseUser, looseUser, null));
             }
         }
 
