@@ -1042,7 +1042,7 @@ namespace Janus.Windows.ButtonBar
                     otherGroup.Bounds = bounds;
                     gz.Location = new Point(otherGroup.Bounds.Left, hu.Top);
                     gz.Size = new Size(tmpWidth, tmpWidth);
-                    gz.FormatStyle = arrowFormatStyle.Combine(je[jr.Index + 1].FormatStyle);
+                    gz.FormatStyle = arrowFormatStyle.Combine(otherGroup.FormatStyle);
                 }
             }
             else
@@ -1052,7 +1052,7 @@ namespace Janus.Windows.ButtonBar
                 if (jr.Index == je.Count - 1)
                 {
                     hv.X = jr.Bounds.Right;
-                    hv.Width = hu.Width - hv.X;
+                    hv.Width = hu.Right - hv.X;
                     hv.Y = hu.Top;
                     hv.Height = hu.Height;
 

@@ -40,16 +40,6 @@ namespace Janus.Windows.ButtonBar
             List.Remove(group);
         }
 
-        public int IndexOf(ButtonBarGroup group)
-        {
-            return List.IndexOf(group);
-        }
-
-        public bool Contains(ButtonBarGroup group)
-        {
-            return List.Contains(group);
-        }
-
         private void Renumber()
         {
             for (int i = 0; i < InnerList.Count; i++)
@@ -74,13 +64,22 @@ namespace Janus.Windows.ButtonBar
             owner.RecreateScrollers(true);
         }
 
+        protected override void OnRemove(int index, object value)
+        {
+            ButtonBarGroup group = (ButtonBarGroup)value;
+            if (nu && group == owner.SelectedGroup)
+            {
+                owner.SetSelectedGroup(group, false);
+            }
+        }
+
         protected override void OnRemoveComplete(int index, object value)
         {
             ButtonBarGroup group = (ButtonBarGroup)value;
             Renumber();
             if (nu && group == owner.SelectedGroup)
             {
-                owner.SelectedGroup = Count > 0 ? this[Math.Min(index, Count - 1)] : null;
+                owner.SelectedGroup = Count > 0 ? this[0] : null;
             }
             group.owner = null;
             owner.RecreateScrollers(true);
@@ -185,16 +184,6 @@ namespace Janus.Windows.ButtonBar
         public void Remove(ButtonBarItem item)
         {
             List.Remove(item);
-        }
-
-        public int IndexOf(ButtonBarItem item)
-        {
-            return List.IndexOf(item);
-        }
-
-        public bool Contains(ButtonBarItem item)
-        {
-            return List.Contains(item);
         }
 
         private void Changed()

@@ -16,9 +16,10 @@ namespace Controls.Tests
             public void Down(Point p) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
             public void Up(Point p) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
             public void Click(Point p) { Down(p); Up(p); }
-            public void Move(Point p, MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 0, p.X, p.Y, 0)); }
+            public void MoveTo(Point p, MouseButtons button) { OnMouseMove(new MouseEventArgs(button, 0, p.X, p.Y, 0)); }
             public void Wheel(int delta) { Message m = Message.Create(Handle, 522, (IntPtr)(delta << 16), IntPtr.Zero); WndProc(ref m); }
             public bool Key(Keys key) { return ProcessDialogKey(key); }
+            public void DragOn(Point p) { Cursor.Position = PointToScreen(p); OnQueryContinueDrag(new QueryContinueDragEventArgs(1, false, DragAction.Continue)); }
             public void DragOverAt(Point p, object data) { OnDragOver(Drag(p, data)); }
             public void DropAt(Point p, object data) { OnDragDrop(Drag(p, data)); }
             private DragEventArgs Drag(Point p, object data)
@@ -91,6 +92,22 @@ namespace Controls.Tests
             Assert.Same(item, bar.SelectedItem);
             Assert.Equal(new[] { "GroupClick Group 1", "SelectingGroup Group 1", "GroupSelected Group 1",
                 "SelectingItem Item 1.1", "ItemSelected Item 1.1", "ItemClick Item 1.1" }, events);
+            Close(bar);
+        }
+
+        [Fact]
+        public void TheAutomaticEffectUnfoldsTheClickedGroup()
+        {
+            Bar bar = Make(200, 300, 2, 2, 2);
+            bar.UnfoldEffect = UnfoldEffect.Automatic;
+            int selected = 0;
+            bar.GroupSelected += delegate { selected++; };
+            bar.Click(Center(bar.Groups[2].Bounds));
+            Assert.Same(bar.Groups[2], bar.SelectedGroup);
+            Paint(bar);
+            bar.Click(Center(bar.Groups[0].Bounds));
+            Assert.Same(bar.Groups[0], bar.SelectedGroup);
+            Assert.Equal(2, selected);
             Close(bar);
         }
 
@@ -291,6 +308,188 @@ namespace Controls.Tests
             Assert.Same(saved, bar.CurrentLayout);
             Assert.Equal(new[] { "Changing", "Changed", "Changing" }, events);
             Assert.Throws<InvalidOperationException>(() => Make(100, 100, 1).CurrentLayout = saved);
+            Close(bar);
+        }
+
+        private static Bitmap Shot(Control bar)
+        {
+            Bitmap bitmap = new Bitmap(bar.Width, bar.Height);
+            bar.DrawToBitmap(bitmap, new Rectangle(0, 0, bar.Width, bar.Height));
+            return bitmap;
+        }
+
+        [Fact]
+        public void TheStylesColourTheHeadersAndTheHoveredItem()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            bar.GroupsFormatStyle.BackColor = Color.Red;
+            Paint(bar);
+            Point header = Center(bar.Groups[1].Bounds);
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(header.X - 60, header.Y).ToArgb());
+            }
+            bar.ResetGroupsFormatStyle();
+            Assert.False(bar.ShouldSerializeGroupsFormatStyle());
+
+            bar.SetButtonBarStyle(ButtonBarStyle.Office2003);
+            Assert.Equal(VisualStyle.Office2003, bar.VisualStyle);
+            bar.HoverItemFormatStyle.BackColor = Color.Lime;
+            ButtonBarItem item = bar.Groups[0].Items[1];
+            bar.MoveTo(Center(item.Bounds), MouseButtons.None);
+            Paint(bar);
+            using (Bitmap shot = Shot(bar))
+            {
+                Rectangle r = item.Bounds;
+                Assert.NotEqual(shot.GetPixel(r.Left + 3, r.Top + 3).ToArgb(), shot.GetPixel(r.Left + 3, r.Bottom + 40).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void OwnerDrawnAreasAreLeftToTheHandler()
+        {
+            Bar bar = Make(200, 300, 2, 1);
+            List<ButtonBarArea> drawn = new List<ButtonBarArea>();
+            bar.DrawButtonBarArea += delegate(object s, DrawButtonBarAreaEventArgs e)
+            {
+                drawn.Add(e.Area);
+                if (e.Area == ButtonBarArea.GroupHeader)
+                {
+                    e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                    e.Handled = true;
+                }
+            };
+            Paint(bar);
+            Assert.Empty(drawn);
+            bar.OwnerDrawnArea = OwnerDrawnArea.GroupHeader | OwnerDrawnArea.Items;
+            Paint(bar);
+            Assert.Contains(ButtonBarArea.GroupHeader, drawn);
+            Assert.Contains(ButtonBarArea.Item, drawn);
+            Point header = Center(bar.Groups[1].Bounds);
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Blue.ToArgb(), shot.GetPixel(header.X, header.Y).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void AContainerGroupHostsItsControlInTheItemsArea()
+        {
+            Bar bar = Make(200, 300, 1, 0);
+            ButtonBarGroup group = bar.Groups[1];
+            group.Container = true;
+            Assert.NotNull(group.ContainerControl);
+            Assert.Same(bar, group.ContainerControl.ButtonBar);
+            Button button = new Button();
+            group.ContainerControl.Controls.Add(button);
+            bar.SelectedGroup = group;
+            Paint(bar);
+            Assert.True(group.ContainerControl.Visible);
+            Assert.True(group.ContainerControl.Height > 100);
+            Assert.True(group.ContainerControl.Top >= group.Bounds.Bottom);
+            group.Container = false;
+            Assert.Null(group.ContainerControl);
+            Close(bar);
+        }
+
+        [Fact]
+        public void OrientationAndScrollLocationMoveTheLayout()
+        {
+            Bar bar = Make(300, 120, 8, 1);
+            bar.Orientation = ButtonBarOrientation.Horizontal;
+            Paint(bar);
+            ButtonBarItem first = bar.Groups[0].Items[0], second = bar.Groups[0].Items[1];
+            Assert.True(second.Bounds.Left > first.Bounds.Left);
+            Assert.Equal(first.Bounds.Top, second.Bounds.Top);
+
+            bar.Orientation = ButtonBarOrientation.Vertical;
+            bar.Size = new Size(200, 250);
+            bar.Groups[1].FormatStyle.BackColor = Color.Red;
+            bar.ScrollLocation = ScrollLocation.GroupsLevel;
+            Paint(bar);
+            Control forward = ScrollButtons(bar)[0].Top > ScrollButtons(bar)[1].Top ? ScrollButtons(bar)[0] : ScrollButtons(bar)[1];
+            Assert.Equal(bar.Groups[1].Bounds.Right, forward.Left);
+            using (Bitmap shot = new Bitmap(forward.Width, forward.Height))
+            {
+                forward.DrawToBitmap(shot, new Rectangle(0, 0, forward.Width, forward.Height));
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(2, forward.Height / 2).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void AHeaderImageIsDrawnInItsOwnHeader()
+        {
+            Bar bar = Make(300, 150, 1, 1, 1);
+            bar.Orientation = ButtonBarOrientation.Horizontal;
+            Bitmap red = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
+            bar.Groups[2].Image = red;
+            Paint(bar);
+            Rectangle header = bar.Groups[2].Bounds;
+            using (Bitmap shot = Shot(bar))
+            {
+                Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(header.Left + header.Width / 2, header.Top + 12).ToArgb());
+            }
+            Close(bar);
+        }
+
+        [Fact]
+        public void TheRunTimeLicenceCheckShowsThePurchaseNotice()
+        {
+            // The provider warns once per process; the test arms it again as for a first start.
+            typeof(ButtonBarLicenseProvider).GetField("hasWarned", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, false);
+            ButtonBar bar = new ButtonBar();
+            Form notice = null;
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.GetType().Assembly == typeof(ButtonBar).Assembly) notice = form;
+            }
+            Assert.NotNull(notice);
+            Assert.Contains("Purchase Notice: ButtonBar", notice.Text);
+            notice.Close();
+            bar.Dispose();
+        }
+
+        [Fact]
+        public void RemovingOrHidingTheSelectedGroupSelectsAnotherAndBadValuesAreRefused()
+        {
+            Bar bar = Make(200, 300, 1, 1, 1);
+            bar.SelectedGroup = bar.Groups[1];
+            bar.Groups[1].Visible = false;
+            Assert.Same(bar.Groups[2], bar.SelectedGroup);
+            bar.Groups.Remove(bar.Groups[2]);
+            Assert.Same(bar.Groups[0], bar.SelectedGroup);
+            Assert.Equal(1, bar.Groups[1].Index);
+            Assert.Throws<ArgumentNullException>(() => bar.SelectedGroup = null);
+            Assert.Throws<ArgumentOutOfRangeException>(() => bar.Alpha = 256);
+            Assert.Throws<System.ComponentModel.InvalidEnumArgumentException>(() => bar.VisualStyle = (VisualStyle)9);
+            Assert.Throws<ArgumentException>(() => bar.AlphaMode = AlphaMode.Empty);
+            Close(bar);
+        }
+
+        [Fact]
+        public void DraggingOverAnItemShowsTheDropLine()
+        {
+            Bar bar = Make(200, 400, 4);
+            ButtonBarItem dragged = bar.Groups[0].Items[0];
+            ButtonBarItem target = bar.Groups[0].Items[2];
+            bar.Down(Center(dragged.Bounds));
+            bar.DragOn(Center(target.Bounds));
+            Point origin = bar.PointToScreen(Point.Empty);
+            using (Bitmap screen = new Bitmap(bar.Width, bar.Height))
+            {
+                using (Graphics g = Graphics.FromImage(screen)) g.CopyFromScreen(origin, Point.Empty, screen.Size);
+                int red = 0;
+                for (int x = 0; x < bar.Width; x++)
+                {
+                    if (screen.GetPixel(x, target.Bounds.Top).ToArgb() == Color.Red.ToArgb()) red++;
+                }
+                Assert.True(red > 20, "drop line pixels: " + red);
+            }
             Close(bar);
         }
 
