@@ -27,6 +27,7 @@ namespace Demo
             AddDock();
             AddCommandBars();
             AddGrid();
+            AddGridEdit();
         }
 
         internal void Report(string text)

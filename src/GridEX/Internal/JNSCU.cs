@@ -454,10 +454,12 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
                 {
-                    row.Expanded = expanded;
+                    // A group header shows its rows while its Visible flag is set (see NumerateRows).
+                    row.Visible = expanded;
                 }
             }
             this.MakeList();
+            this.GridEX.InvalidateRecords();
         }
 
         /// <summary>
@@ -475,12 +477,12 @@ namespace Janus.Windows.GridEX.Internal
 
         internal void gsh()
         {
-            this.OnExpandAllRows(null);
+            this.SetGroupExpanded(null, true);
         }
 
         internal void f()
         {
-            this.OnCollscaleAllRows(null);
+            this.SetGroupExpanded(null, false);
         }
 
         #region Row cursor
