@@ -14,6 +14,7 @@ using Janus.Windows.ExplorerBar;
 using Janus.Windows.GridEX;
 using Janus.Windows.UI.CommandBars;
 using Janus.Windows.UI.Dock;
+using Janus.Windows.UI.Tab;
 
 namespace DesignHost
 {
@@ -158,6 +159,17 @@ namespace DesignHost
             GridEX grid = Create<GridEX>("gridEX1");
             grid.Dock = DockStyle.Fill;
             root.Controls.Add(grid);
+
+            UITab tab = Create<UITab>("uiTab1");
+            tab.Dock = DockStyle.Top;
+            tab.Height = 90;
+            UITabPage general = Create<UITabPage>("uiTabPage1");
+            general.Text = "General";
+            UITabPage details = Create<UITabPage>("uiTabPage2");
+            details.Text = "Details";
+            tab.TabPages.Add(general);
+            tab.TabPages.Add(details);
+            root.Controls.Add(tab);
 
             UICommandManager commandManager = Create<UICommandManager>("uiCommandManager1");
             commandManager.ContainerControl = root;

@@ -16,6 +16,7 @@ using Janus.Windows.UI.CommandBars;
 using Janus.Windows.UI.Design;
 using Janus.Windows.UI.Dock;
 using Janus.Windows.UI.StatusBar;
+using Janus.Windows.UI.Tab;
 using Xunit;
 
 namespace Controls.Tests
@@ -455,6 +456,55 @@ namespace Controls.Tests
                 Assert.Contains("Tasks", shown[1]);
                 Assert.True(tasks.AutoHide);
                 Assert.False(output.AutoHide);
+            }
+        }
+
+        [Fact]
+        public void Tab_pages_editor_adds_and_removes_pages_in_a_transaction()
+        {
+            Loader loader;
+            IDesignerHost host;
+            using (DesignSurface surface = NewSurface(out loader, out host))
+            {
+                UITab tab = Create<UITab>(host, "uiTab1");
+                ((Form)host.RootComponent).Controls.Add(tab);
+                UITabPage first = Create<UITabPage>(host, "uiTabPage1");
+                UITabPage second = Create<UITabPage>(host, "uiTabPage2");
+                tab.TabPages.Add(first);
+                tab.TabPages.Add(second);
+                PropertyDescriptor property = TypeDescriptor.GetProperties(tab)["TabPages"];
+                Assert.IsType<TabPagesEditor>(property.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+
+                // The user removes the first page, adds one and presses OK.
+                bool inTransaction = false;
+                Answer(typeof(TabPagesEditor).Assembly.GetType("Janus.Windows.UI.Design.TabPagesEditorForm"), dialog =>
+                {
+                    inTransaction = host.InTransaction;
+                    Control pageEditor = (Control)Field(dialog, "pageEditor");
+                    ((ListBox)Field(pageEditor, "pageList")).SelectedIndex = 0;
+                    ((Button)Field(pageEditor, "removeButton")).PerformClick();
+                    ((Button)Field(pageEditor, "addButton")).PerformClick();
+                    ((Button)Field(dialog, "okButton")).PerformClick();
+                });
+                DropDown user = new DropDown { Instance = tab, Property = property, Host = host };
+                new TabPagesEditor().EditValue(user, user, tab.TabPages);
+
+                Assert.True(inTransaction);
+                Assert.False(host.InTransaction);
+                Assert.Equal(2, tab.TabPages.Count);
+                Assert.Same(second, tab.TabPages[0]);
+                Assert.NotNull(tab.TabPages[1].Site);
+                Assert.Null(first.Site);
+
+                // Cancel leaves the pages as they are.
+                Answer(typeof(TabPagesEditor).Assembly.GetType("Janus.Windows.UI.Design.TabPagesEditorForm"), dialog =>
+                {
+                    Control pageEditor = (Control)Field(dialog, "pageEditor");
+                    ((Button)Field(pageEditor, "addButton")).PerformClick();
+                    ((Button)Field(dialog, "cancelButton")).PerformClick();
+                });
+                new TabPagesEditor().EditValue(user, user, tab.TabPages);
+                Assert.Equal(2, tab.TabPages.Count);
             }
         }
     }
