@@ -135,9 +135,11 @@ namespace Controls.Tests
             return Notices.Dismissing(() => (T)host.CreateComponent(typeof(T), name));
         }
 
-        // Answers the next modal dialog of the library as a user would: act on it, then close it.
+        // Answers the next modal dialog of the library as a user would: act on it, then close it. Input that
+        // earlier tests left queued (delayed key presses, clicks) is let through first, so it does not reach the dialog.
         private static void Answer(Type type, Action<Form> act)
         {
+            Settle();
             Timer timer = new Timer();
             timer.Interval = 50;
             timer.Tick += delegate
@@ -152,6 +154,22 @@ namespace Controls.Tests
             timer.Start();
         }
 
+        private static void Settle()
+        {
+            DateTime settled = DateTime.Now.AddMilliseconds(800);
+            while (DateTime.Now < settled)
+            {
+                try
+                {
+                    Application.DoEvents();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // a delayed action of an earlier test aimed at a control that test has disposed
+                }
+            }
+        }
+
         private static object Field(object target, string name)
         {
             return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
@@ -163,6 +181,7 @@ namespace Controls.Tests
         [Fact]
         public void Designers_attach_on_the_surface_and_the_manager_verb_opens_the_rebar_layout()
         {
+            Settle();
             Loader loader;
             IDesignerHost host;
             using (DesignSurface surface = NewSurface(out loader, out host))
