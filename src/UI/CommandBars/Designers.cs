@@ -10,15 +10,9 @@ namespace Janus.Windows.UI.CommandBars
 	// surface, and what those designers call on the manager.
 
 	[Designer(typeof(CommandManagerDesigner))]
-	[ProvideProperty("ContextMenu", typeof(Component))]
-	public partial class UICommandManager : IExtenderProvider
+	public partial class UICommandManager
 	{
 		private EventHandler containerControlChanged;
-
-		bool IExtenderProvider.CanExtend(object extendee)
-		{
-			return extendee is Control && !(extendee is UICommandBar) && !(extendee is UIRebar);
-		}
 
 		/// <summary>Adds a handler called when the ContainerControl changes (the designer saves the manager then).</summary>
 		internal void e(EventHandler handler)
