@@ -242,6 +242,21 @@ namespace Controls.Tests
                 Assert.Equal(form.ClientSize.Width, panel.Right);
                 Assert.Null(panel.FloatingWindow);
                 Assert.EndsWith("drop DockedReposition Right;", log);
+
+                // Dropped on the middle of another panel, the two form a tab group in its place.
+                UIPanel other = NewPanel<UIPanel>("Other", PanelDockStyle.Left);
+                manager.Panels.Add(other);
+                Pump();
+                log = "";
+                Point onOther = panel.PointToClient(other.PointToScreen(new Point(other.Width / 2, other.Height / 2)));
+                panel.Drag(new Point(50, 8), onOther);
+                Pump();
+                Assert.NotNull(panel.ParentGroup);
+                Assert.Same(panel.ParentGroup, other.ParentGroup);
+                Assert.Equal(PanelGroupStyle.Tab, panel.ParentGroup.GroupStyle);
+                Assert.Equal(PanelDockStyle.Left, panel.ParentGroup.DockStyle);
+                Assert.Same(panel, panel.ParentGroup.SelectedPanel);
+                Assert.EndsWith("drop CreateGroup Left;", log);
             }
         }
 
@@ -352,16 +367,28 @@ namespace Controls.Tests
                 UIPanelManager manager = NewManager(form);
                 UIPanel left = NewPanel<UIPanel>("Left", PanelDockStyle.Left);
                 UIPanel right = NewPanel<UIPanel>("Right", PanelDockStyle.Right);
+                UIPanel tile = NewPanel<UIPanel>("Tile", PanelDockStyle.Right);
+                UIPanel floating = NewPanel<UIPanel>("Floating", PanelDockStyle.Left);
+                UIPanelGroup group = new UIPanelGroup { GroupStyle = PanelGroupStyle.HorizontalTiles, DockStyle = PanelDockStyle.Right };
+                group.Panels.Add(right);
+                group.Panels.Add(tile);
                 manager.Panels.Add(left);
-                manager.Panels.Add(right);
+                manager.Panels.Add(group);
+                manager.Panels.Add(floating);
                 form.Show();
                 Pump();
                 left.Width = 150;
+                floating.UndockPanel();
+                right.Closed = true;
+                Pump();
                 MemoryStream stream = new MemoryStream();
                 manager.SaveLayoutFile(stream);
 
                 left.DockStyle = PanelDockStyle.Bottom;
-                right.Closed = true;
+                right.Closed = false;
+                floating.DockPanel();
+                group.Panels.Remove(tile);
+                manager.Panels.Add(tile);
                 Assert.Equal(DockStyle.Bottom, left.Dock);
                 Pump();
                 stream.Position = 0;
@@ -371,8 +398,11 @@ namespace Controls.Tests
                 Assert.Equal(PanelDockStyle.Left, left.DockStyle);
                 Assert.Equal(DockStyle.Left, left.Dock);
                 Assert.Equal(150, left.Width);
-                Assert.False(right.Closed);
-                Assert.Same(form, right.Parent);
+                Assert.True(right.Closed);
+                Assert.Same(group, tile.ParentGroup);
+                Assert.Same(form, group.Parent);
+                Assert.Equal(PanelDockState.Floating, floating.DockState);
+                Assert.Same(floating.FloatingWindow, floating.Parent);
 
                 UIPanelLayout layout = manager.GetLayout();
                 layout.Key = "Saved";
