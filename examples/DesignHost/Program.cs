@@ -44,7 +44,7 @@ namespace DesignHost
             return unit;
         }
 
-        // The errors of a flush go out with the code.
+        // The errors of a flush are printed (the code is not written then).
         protected override void ReportFlushErrors(ICollection errors)
         {
             foreach (object error in errors)
