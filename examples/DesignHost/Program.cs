@@ -210,18 +210,29 @@ namespace DesignHost
             return loader.Code;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                surface.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         [STAThread]
         private static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            HostForm form = new HostForm();
-            Console.WriteLine(form.code.Text);
-            if (Array.IndexOf(args, "--smoke") >= 0)
+            using (HostForm form = new HostForm())
             {
-                // Builds the surface, prints the generated code and exits: used to check the host headless.
-                return;
+                Console.WriteLine(form.code.Text);
+                if (Array.IndexOf(args, "--smoke") >= 0)
+                {
+                    // Builds the surface, prints the generated code and exits: used to check the host headless.
+                    return;
+                }
+                Application.Run(form);
             }
-            Application.Run(form);
         }
     }
 }

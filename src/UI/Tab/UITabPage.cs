@@ -141,7 +141,7 @@ namespace Janus.Windows.UI.Tab
                 components.Dispose();
             }
             DisposeBackgroundCache();
-            if ((object)collection != null)
+            if (disposing && (object)collection != null)
             {
                 Form form = JNSCH.a(this);
                 if ((object)form != null && !form.Disposing && form.Visible)
