@@ -211,7 +211,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		[DefaultValue(null)]
+		[DefaultValue(null), Editor(typeof(Janus.Windows.UI.Design.ControlEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public Control Control
 		{
 			get

@@ -19,7 +19,7 @@ namespace Janus.Windows.UI.CommandBars
 	[ToolboxItem(true)]
 	[DefaultEvent("CommandClick")]
 	[ProvideProperty("ContextMenu", typeof(Component))]
-	public class UICommandManager : Component, ISupportInitialize, IExtenderProvider, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
+	public partial class UICommandManager : Component, ISupportInitialize, IExtenderProvider, ICommandCollectionOwner, ICommandBarOwner, IJanusControl, IJanusXmlLayoutsSupport
 	{
 		private static readonly object LicenseContextKey = new object();
 		private static readonly object CommandClickEvent = new object();
@@ -245,6 +245,8 @@ namespace Janus.Windows.UI.CommandBars
 					if (!initializing)
 						ArrangeCommandBars();
 				}
+				if (containerControlChanged != null)
+					containerControlChanged(this, EventArgs.Empty);
 			}
 		}
 
