@@ -39,7 +39,7 @@ namespace Controls.Tests
         public void BindingBuildsColumnsAndRowsAndRaisesLoadingRow()
         {
             DataTable table = Products();
-            GridEX grid = Notices.Dismissing(() => new GridEX());
+            using GridEX grid = Notices.Dismissing(() => new GridEX());
             int loaded = 0;
             grid.LoadingRow += delegate { loaded++; };
             grid.SetDataBinding(table, "");
@@ -54,7 +54,7 @@ namespace Controls.Tests
         [Fact]
         public void TableViewLaysOutAndPaintsTheRows()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
                 grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
             Assert.Equal(6, grid.RowCount);
@@ -84,7 +84,7 @@ namespace Controls.Tests
         [Fact]
         public void SortKeysOrderTheRowsAndRaiseSortKeysChanged()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             int changes = 0;
             grid.SortKeysChanged += delegate { changes++; };
             grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Price"], Janus.Windows.GridEX.SortOrder.Ascending));
@@ -97,7 +97,7 @@ namespace Controls.Tests
         [Fact]
         public void ClickingAHeaderSortsAndRaisesSortKeysChanged()
         {
-            ClickGrid grid = Painted();
+            using ClickGrid grid = Painted();
             int changes = 0;
             grid.SortKeysChanged += delegate { changes++; };
             int y = 0;
@@ -113,7 +113,7 @@ namespace Controls.Tests
         [Fact]
         public void GroupingAddsGroupRowsThatCollapse()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
             Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
             grid.CollapseGroups();
@@ -123,7 +123,7 @@ namespace Controls.Tests
         [Fact]
         public void TotalsComputeEachAggregate()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             GridEXColumn price = grid.RootTable.Columns["Price"];
             Assert.Equal(45m, Convert.ToDecimal(grid.GetTotal(price, AggregateFunction.Sum)));
             Assert.Equal(6, Convert.ToInt32(grid.GetTotal(price, AggregateFunction.Count)));
@@ -134,7 +134,7 @@ namespace Controls.Tests
         [Fact]
         public void NavigationMovesTheCurrentRow()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             grid.MoveFirst();
             Assert.Equal(0, grid.Row);
             grid.MoveNext();
@@ -147,7 +147,7 @@ namespace Controls.Tests
         [Fact]
         public void AGroupRowCollapsesOnItsOwn()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
             Assert.Equal(9, grid.RowCount);
             grid.GetRow(0).Expanded = false;
@@ -158,7 +158,7 @@ namespace Controls.Tests
         [Fact]
         public void ClickingARowMakesItCurrentAndSelected()
         {
-            ClickGrid grid = Painted();
+            using ClickGrid grid = Painted();
             int y = 0;
             while (y < grid.Height && grid.HitTest(60, y) != GridArea.Cell)
                 y++;
@@ -172,7 +172,7 @@ namespace Controls.Tests
         [Fact]
         public void AutoSizeColumnsWidensANarrowColumn()
         {
-            GridEX grid = Bound(Products());
+            using GridEX grid = Bound(Products());
             GridEXColumn name = grid.RootTable.Columns["Name"];
             name.Width = 3;
             grid.AutoSizeColumns();
@@ -182,7 +182,7 @@ namespace Controls.Tests
         [Fact]
         public void ConstructionRunsTheLicenceCheck()
         {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
+            using GridEX grid = Notices.Dismissing(() => new GridEX());
             object license = typeof(GridEX).GetField("license", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
             Assert.NotNull(license);
         }
