@@ -308,7 +308,9 @@ namespace Controls.Tests
             bar.CurrentLayout = null;
             Assert.Same(saved, bar.CurrentLayout);
             Assert.Equal(new[] { "Changing", "Changed", "Changing" }, events);
-            Assert.Throws<InvalidOperationException>(() => Make(100, 100, 1).CurrentLayout = saved);
+            Bar other = Make(100, 100, 1);
+            Assert.Throws<InvalidOperationException>(() => other.CurrentLayout = saved);
+            Close(other);
             Close(bar);
         }
 
