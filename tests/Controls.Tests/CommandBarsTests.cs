@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Controls.Tests
 {
-    public class CommandBarsTests
+    public class CommandBarsTests : IDisposable
     {
         // A bar whose mouse handlers the tests reach, as the mouse would.
         private class TestBar : UICommandBar
@@ -48,8 +48,19 @@ namespace Controls.Tests
         {
             Timer timer = new Timer();
             timer.Interval = milliseconds;
-            timer.Tick += delegate { timer.Stop(); timer.Dispose(); action(); };
+            timer.Tick += delegate { timer.Stop(); timer.Dispose(); pending.Remove(timer); action(); };
+            pending.Add(timer);
             timer.Start();
+        }
+
+        // A test that fails leaves no timer of its own to act in the tests after it.
+        private static readonly System.Collections.Generic.List<Timer> pending = new System.Collections.Generic.List<Timer>();
+
+        public void Dispose()
+        {
+            foreach (Timer timer in pending)
+                timer.Dispose();
+            pending.Clear();
         }
 
         private static UICommandManager Manager(Form form, params string[] keys)
