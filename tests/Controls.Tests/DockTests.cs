@@ -410,6 +410,8 @@ namespace Controls.Tests
                 left.DockStyle = PanelDockStyle.Top;
                 manager.LoadLayout(layout);
                 Assert.Equal(PanelDockStyle.Left, left.DockStyle);
+                // Mono does not close owned forms with their owner: the floating window goes here.
+                floating.FloatingWindow.Dispose();
             }
         }
 
