@@ -103,6 +103,14 @@ namespace Janus.Windows.EditControls
 		}
 
 		/// <summary>
+		/// The list shows its own Items, not the rows of a data source.
+		/// </summary>
+		internal bool d()
+		{
+			return this.comboBox.DataSource == null;
+		}
+
+		/// <summary>
 		/// The text typed is accepted (the focus left the control): an item of that text is
 		/// selected.
 		/// </summary>

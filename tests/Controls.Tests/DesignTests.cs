@@ -99,9 +99,10 @@ namespace Controls.Tests
                 ListBox list = (ListBox)control;
                 for (int i = 0; i < list.Items.Count; i++)
                 {
-                    object value = list.Items[i].GetType().GetProperty("Object").GetValue(list.Items[i], null);
+                    PropertyInfo wrapped = list.Items[i].GetType().GetProperty("Object");
+                    object value = wrapped == null ? list.Items[i] : wrapped.GetValue(list.Items[i], null);
                     Offered.Add(value);
-                    if (value == Pick)
+                    if (Equals(value, Pick))
                         list.SelectedIndex = i;
                 }
             }
@@ -324,6 +325,39 @@ namespace Controls.Tests
                 property.SetValue(button, value);
                 Assert.Same(menu, manager.GetContextMenu(button));
                 Assert.Equal("Context", property.Converter.ConvertTo(menu, typeof(string)));
+            }
+        }
+
+        public class Product
+        {
+            public string Name { get; set; }
+            public decimal Price { get; set; }
+            public List<int> Tags { get; set; }
+        }
+
+        [Fact]
+        public void Data_source_fields_editor_offers_the_combo_fields_and_sets_the_picked_one()
+        {
+            using (Form form = new Form())
+            {
+                Janus.Windows.EditControls.UIComboBox combo = new Janus.Windows.EditControls.UIComboBox();
+                form.Controls.Add(combo);
+                combo.DataSource = new List<Product> { new Product { Name = "Tea", Price = 2m } };
+                PropertyDescriptor property = TypeDescriptor.GetProperties(combo)["DisplayMember"];
+                Assert.IsType<DataSourceFieldsEditor>(property.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+                DropDown user = new DropDown { Instance = combo, Property = property, Pick = "Name" };
+                object value = new DataSourceFieldsEditor().EditValue(user, user, "");
+                // The fields of the source, its list-typed members left out, and the None entry last.
+                Assert.Equal(new object[] { "Name", "Price" }, user.Offered.Take(2).ToArray());
+                Assert.Equal(3, user.Offered.Count);
+                property.SetValue(combo, value);
+                Assert.Equal("Name", combo.DisplayMember);
+                Assert.Equal("Name", property.Converter.ConvertTo("Name", typeof(string)));
+                Assert.Equal(user.Offered[2], property.Converter.ConvertTo(null, typeof(string)));
+
+                // The None entry clears the field.
+                DropDown none = new DropDown { Instance = combo, Property = property, Pick = user.Offered[2] };
+                Assert.Equal("", new DataSourceFieldsEditor().EditValue(none, none, "Name"));
             }
         }
 

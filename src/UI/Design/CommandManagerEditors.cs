@@ -7,6 +7,8 @@ using System.Collections;
 
 namespace Janus.Windows.UI.Design
 {
+    using BorderStyle = System.Windows.Forms.BorderStyle;
+
     /// <summary>
     /// Represents a UITypeEditor for the DataSource property
     /// of UIComboBox.
