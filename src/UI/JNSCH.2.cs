@@ -69,5 +69,30 @@ namespace Janus.Windows.UI
             if (dispose)
                 drawn.Dispose();
         }
-    }
+    
+        /// <summary>
+        /// Gets the caption of an object of <paramref name="manager"/> in the designer's object tree:
+        /// the manager's site name, the name of a collection, or the key of a bar, menu or command.
+        /// </summary>
+        internal static string a(UICommandManager manager, object item)
+        {
+            if (item is UICommandManager)
+                return ((UICommandManager)item).Site != null ? ((UICommandManager)item).Site.Name : item.GetType().Name;
+            if (item is UICommandBarCollection)
+                return "CommandBars";
+            if (item is UICommandCollection)
+                return "Commands";
+            if (item is UIContextMenuCollection)
+                return "ContextMenus";
+            if (item is UICommandBar)
+                return ((UICommandBar)item).Key;
+            if (item is UIContextMenu)
+                return ((UIContextMenu)item).Key;
+            if (item is UICommandCategory)
+                return ((UICommandCategory)item).CategoryName;
+            if (item is UICommand)
+                return ((UICommand)item).Key;
+            return item == null ? "" : item.ToString();
+        }
+}
 }

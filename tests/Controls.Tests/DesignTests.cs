@@ -227,7 +227,7 @@ namespace Controls.Tests
                 object edited = null;
                 Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAJ"), dialog =>
                 {
-                    edited = ((PropertyGrid)Field(dialog, "grid")).SelectedObject;
+                    edited = ((TreeView)Field(Field(dialog, "objects"), "tree")).Nodes[0].Tag;
                     ((Button)Field(dialog, "closeButton")).PerformClick();
                 });
                 managerDesigner.Verbs[1].Invoke();
@@ -509,6 +509,65 @@ namespace Controls.Tests
                 Assert.Contains("Tasks", shown[1]);
                 Assert.True(tasks.AutoHide);
                 Assert.False(output.AutoHide);
+            }
+        }
+
+        private static List<string> Captions(TreeNodeCollection nodes)
+        {
+            List<string> captions = new List<string>();
+            foreach (TreeNode node in nodes)
+            {
+                captions.Add(node.Text);
+                captions.AddRange(Captions(node.Nodes));
+            }
+            return captions;
+        }
+
+        [Fact]
+        public void Objects_pane_shows_the_manager_commands_bars_and_panels()
+        {
+            Type jnsao = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAO");
+            Type jnsan = jnsao.GetInterface("Janus.Windows.UI.Design.JNSAN");
+            using (Container container = new Container())
+            using (Form form = new Form())
+            {
+                UICommandManager commands = Notices.Dismissing(() => new UICommandManager());
+                container.Add(commands, "uiCommandManager1");
+                commands.ContainerControl = form;
+                commands.Commands.Add(new UICommand("Open", "Open"));
+                commands.Commands.Add(new UICommand("Save", "Save"));
+                UICommandBar bar = new UICommandBar { Key = "Standard" };
+                commands.CommandBars.Add(bar);
+                bar.Commands.Add(new UICommand(commands.Commands["Save"]));
+                Control pane = (Control)Activator.CreateInstance(jnsao, true);
+                form.Controls.Add(pane);
+                jnsan.GetProperty("CommandManager").SetValue(pane, commands);
+                TreeView tree = (TreeView)Field(pane, "tree");
+                Assert.Same(commands, tree.SelectedNode.Tag);
+                List<string> captions = Captions(tree.Nodes);
+                Assert.Equal("uiCommandManager1", captions[0]);
+                Assert.Contains("Standard", captions);
+                Assert.Contains("Open", captions);
+                Assert.Equal(2, captions.Count(c => c == "Save"));
+
+                // Selecting the bar opens its editor pane beside the tree.
+                form.Show();
+                TreeNode barNode = tree.Nodes[0].Nodes[0].Nodes[0];
+                tree.SelectedNode = barNode;
+                Assert.Same(bar, Field(pane, "selectedObject"));
+                Assert.Single(((Control)Field(pane, "editorPanel")).Controls);
+
+                UIPanelManager panels = Notices.Dismissing(() => new UIPanelManager());
+                container.Add(panels, "uiPanelManager1");
+                panels.ContainerControl = form;
+                UIPanel output = new UIPanel { Text = "Output" };
+                container.Add(output, "output");
+                panels.Panels.Add(output);
+                Control panelPane = (Control)Activator.CreateInstance(jnsao, true);
+                form.Controls.Add(panelPane);
+                jnsan.GetProperty("PanelManager").SetValue(panelPane, panels);
+                List<string> panelCaptions = Captions(((TreeView)Field(panelPane, "tree")).Nodes);
+                Assert.Contains("output", panelCaptions);
             }
         }
 

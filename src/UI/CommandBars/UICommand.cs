@@ -860,6 +860,24 @@ namespace Janus.Windows.UI.CommandBars
 				baseCommand.OnCloseUp();
 		}
 
+		/// <summary>Binds the command to the manager whose collection holds it, as the collection does on insert.</summary>
+		internal void a(ICommandCollectionOwner owner)
+		{
+			if (owner is UICommandManager)
+				ebb = (UICommandManager)owner;
+		}
+
+		/// <summary>Whether the designer may change the command's commands: not when it is inherited read-only.</summary>
+		internal bool AllowChangeCollectionByUser()
+		{
+			if (Container == null)
+				return true;
+			System.ComponentModel.Design.IInheritanceService inheritance = (System.ComponentModel.Design.IInheritanceService)GetService(typeof(System.ComponentModel.Design.IInheritanceService));
+			if (inheritance != null)
+				return inheritance.GetInheritanceAttribute(this) != InheritanceAttribute.InheritedReadOnly;
+			return false;
+		}
+
 		/// <summary>Raises the invalidated event: the command must be drawn again.</summary>
 		internal void a()
 		{

@@ -910,6 +910,17 @@ namespace Janus.Windows.UI.CommandBars
 			Invalidate();
 		}
 
+		/// <summary>Whether the designer may change the bar's commands: not when it is inherited read-only.</summary>
+		internal bool AllowChangeCollectionByUser()
+		{
+			if (Container == null)
+				return true;
+			System.ComponentModel.Design.IInheritanceService inheritance = (System.ComponentModel.Design.IInheritanceService)GetService(typeof(System.ComponentModel.Design.IInheritanceService));
+			if (inheritance != null)
+				return inheritance.GetInheritanceAttribute(this) != InheritanceAttribute.InheritedReadOnly;
+			return false;
+		}
+
 		/// <summary>Sets whether the bar is in menu mode (a menu of it open or its buttons keyboard-selected).</summary>
 		internal void e(bool value)
 		{

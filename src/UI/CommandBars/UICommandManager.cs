@@ -542,6 +542,33 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
+		private UIFormatStyle commandBarsFormatStyle;
+		private UIStateStyles commandsStateStyles;
+
+		/// <summary>The format style of the manager's command bars.</summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public UIFormatStyle CommandBarsFormatStyle
+		{
+			get
+			{
+				if (commandBarsFormatStyle == null)
+					commandBarsFormatStyle = new UIFormatStyle();
+				return commandBarsFormatStyle;
+			}
+		}
+
+		/// <summary>The state styles of the manager's commands.</summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public UIStateStyles CommandsStateStyles
+		{
+			get
+			{
+				if (commandsStateStyles == null)
+					commandsStateStyles = new UIStateStyles();
+				return commandsStateStyles;
+			}
+		}
+
 		/// <summary>
 		/// Gets the popup settings of the manager for a visual style, filled with that style's colours.
 		/// </summary>

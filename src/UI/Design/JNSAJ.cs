@@ -6,37 +6,40 @@ using Janus.Windows.UI.CommandBars;
 namespace Janus.Windows.UI.Design
 {
 	/// <summary>
-	/// The command manager's editor dialog: the manager's objects in a property grid, changed in place.
+	/// The command manager's editor dialog: the manager's objects pane (JNSAO), its tree and the editor of the
+	/// selected object, changed in place.
 	/// </summary>
 	internal class JNSAJ : System.Windows.Forms.Form
 	{
-		private System.Windows.Forms.PropertyGrid grid;
+		private JNSAO objects;
 		private System.Windows.Forms.Button closeButton;
 
 		internal JNSAJ()
 		{
-			this.grid = new System.Windows.Forms.PropertyGrid();
+			this.objects = new JNSAO();
 			this.closeButton = new System.Windows.Forms.Button();
-			this.grid.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom;
-			this.grid.SetBounds(8, 8, 376, 360);
+			this.objects.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom;
+			this.objects.SetBounds(8, 8, 672, 416);
 			this.closeButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.closeButton.DialogResult = DialogResult.OK;
-			this.closeButton.SetBounds(308, 376, 76, 24);
+			this.closeButton.SetBounds(604, 432, 76, 24);
 			this.closeButton.Text = "OK";
 			this.AcceptButton = this.closeButton;
 			this.CancelButton = this.closeButton;
-			this.ClientSize = new Size(392, 408);
+			this.ClientSize = new Size(688, 464);
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
-			this.Controls.AddRange(new Control[] { this.closeButton, this.grid });
+			this.Controls.AddRange(new Control[] { this.closeButton, this.objects });
 		}
 
 		/// <summary>Shows the editor of <paramref name="manager"/> until the user closes it.</summary>
 		internal void a(UICommandManager manager)
 		{
 			this.Text = manager.Site != null ? manager.Site.Name : manager.GetType().Name;
-			this.grid.SelectedObject = manager;
+			((JNSAN)this.objects).CommandManager = manager;
 			this.ShowDialog();
+			((JNSAN)this.objects).CommitChanges();
+			((JNSAN)this.objects).Unload();
 		}
 	}
 }

@@ -10,8 +10,9 @@ namespace Janus.Windows.UI.Design
 	/// <summary>
 	/// The collection editor of the tab pages dialog: the pages of a UITab in a list with Add and Remove, and the
 	/// properties of the selected page. f() hands the added and removed pages to the tab (and to the designer host).
+	/// As a pane of the objects editor (JNSAO) it shows the items of a collection of a command or panel manager.
 	/// </summary>
-	internal class JNSAM : System.Windows.Forms.UserControl
+	internal class JNSAM : System.Windows.Forms.UserControl, JNSAK
 	{
 		private UITab tab;
 		private ArrayList pages = new ArrayList();
@@ -42,6 +43,70 @@ namespace Janus.Windows.UI.Design
 			this.pageProperties.SetBounds(208, 0, 296, 344);
 			this.Size = new Size(504, 344);
 			this.Controls.AddRange(new Control[] { this.pageProperties, this.removeButton, this.addButton, this.pageList });
+		}
+
+		internal JNSAM(Janus.Windows.UI.CommandBars.UICommandManager manager) : this()
+		{
+			this.addButton.Visible = false;
+			this.removeButton.Visible = false;
+		}
+
+		internal JNSAM(Janus.Windows.UI.Dock.UIPanelManager manager) : this()
+		{
+			this.addButton.Visible = false;
+			this.removeButton.Visible = false;
+		}
+
+		private object selectedObject;
+
+		public event EventHandler DisableCancel;
+
+		public event EventHandler SelectedObjectChanged;
+
+		public event EventHandler RefreshTree;
+
+		public event EventHandler DataChanged;
+
+		public bool CommitChanges()
+		{
+			return true;
+		}
+
+		public void SetSite(System.ComponentModel.ISite site)
+		{
+		}
+
+		/// <summary>The collection whose items the pane lists.</summary>
+		public object SelectedObject
+		{
+			get
+			{
+				return this.selectedObject;
+			}
+			set
+			{
+				this.selectedObject = value;
+				this.pageList.Items.Clear();
+				if (value is IEnumerable)
+				{
+					foreach (object item in (IEnumerable)value)
+					{
+						this.pageList.Items.Add(item);
+					}
+				}
+				if (this.pageList.Items.Count > 0)
+				{
+					this.pageList.SelectedIndex = 0;
+				}
+				this.OnSelectedPageChanged(this, EventArgs.Empty);
+			}
+		}
+
+		public Image ItemImage
+		{
+			set
+			{
+			}
 		}
 
 		/// <summary>Shows the pages of <paramref name="tabControl"/> (none for null).</summary>

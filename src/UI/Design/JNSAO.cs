@@ -437,7 +437,7 @@ namespace Janus.Windows.UI.Design
 			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commands), 3, 3);
 			foreach (Janus.Windows.UI.CommandBars.UICommand command in commands)
 			{
-				command.a(commands.eha);
+				command.a(commands.owner);
 				node.Nodes.Add(this.CreateNode(command));
 			}
 			return node;
@@ -749,19 +749,19 @@ namespace Janus.Windows.UI.Design
 								JNSAS commandsEditor = new JNSAS(this.commandManager);
 								if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommand)
 								{
-									commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommand)this.tree.SelectedNode.Parent.Tag).a();
+									commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommand)this.tree.SelectedNode.Parent.Tag).AllowChangeCollectionByUser();
 								}
 								else
 								{
 									if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommandBar)
 									{
-										commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommandBar)this.tree.SelectedNode.Parent.Tag).e();
+										commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommandBar)this.tree.SelectedNode.Parent.Tag).AllowChangeCollectionByUser();
 									}
 									else
 									{
 										if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UIContextMenu)
 										{
-											commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UIContextMenu)this.tree.SelectedNode.Parent.Tag).a();
+											commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UIContextMenu)this.tree.SelectedNode.Parent.Tag).AllowChangeCollectionByUser();
 										}
 									}
 								}

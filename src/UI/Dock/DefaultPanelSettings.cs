@@ -37,6 +37,7 @@ namespace Janus.Windows.UI.Dock
 		private UIFormatStyle lightCaptionFormatStyle;
 
 		private UIFormatStyle innerContainerFormatStyle;
+		private UIFormatStyle infoTextFormatStyle;
 
 		internal DefaultPanelSettings(UIPanelManager manager)
 		{
@@ -47,6 +48,7 @@ namespace Janus.Windows.UI.Dock
 			this.darkCaptionFormatStyle = new UIFormatStyle(this);
 			this.lightCaptionFormatStyle = new UIFormatStyle(this);
 			this.innerContainerFormatStyle = new UIFormatStyle(this);
+			this.infoTextFormatStyle = new UIFormatStyle(this);
 			this.imageSize = Size.Empty;
 			this.largeImageSize = Size.Empty;
 		}
@@ -175,6 +177,15 @@ namespace Janus.Windows.UI.Dock
 			get
 			{
 				return this.innerContainerFormatStyle;
+			}
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public UIFormatStyle InfoTextFormatStyle
+		{
+			get
+			{
+				return this.infoTextFormatStyle;
 			}
 		}
 

@@ -1,0 +1,15 @@
+using System;
+
+namespace Janus.Windows.UI.Design
+{
+	/// <summary>
+	/// The editor pane of the commands of a bar, a context menu or a command: their list and properties; disabled
+	/// when the owner's commands may not be changed (Enabled).
+	/// </summary>
+	internal class JNSAS : JNSAT
+	{
+		internal JNSAS(Janus.Windows.UI.CommandBars.UICommandManager manager)
+		{
+		}
+	}
+}
