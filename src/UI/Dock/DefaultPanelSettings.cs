@@ -191,7 +191,7 @@ namespace Janus.Windows.UI.Dock
 
 		public bool ShouldSerialize()
 		{
-			return !this.imageSize.IsEmpty || !this.largeImageSize.IsEmpty || this.closeButtonImage != null || this.pinButtonImage != null || this.unpinButtonImage != null || this.tabStateStyles.ShouldSerialize() || !this.captionFormatStyle.IsEmpty || !this.activeCaptionFormatStyle.IsEmpty || !this.darkCaptionFormatStyle.IsEmpty || !this.lightCaptionFormatStyle.IsEmpty || !this.innerContainerFormatStyle.IsEmpty;
+			return !this.imageSize.IsEmpty || !this.largeImageSize.IsEmpty || this.closeButtonImage != null || this.pinButtonImage != null || this.unpinButtonImage != null || this.tabStateStyles.ShouldSerialize() || !this.captionFormatStyle.IsEmpty || !this.activeCaptionFormatStyle.IsEmpty || !this.darkCaptionFormatStyle.IsEmpty || !this.lightCaptionFormatStyle.IsEmpty || !this.innerContainerFormatStyle.IsEmpty || !this.infoTextFormatStyle.IsEmpty;
 		}
 
 		public void Reset()
@@ -207,6 +207,7 @@ namespace Janus.Windows.UI.Dock
 			this.darkCaptionFormatStyle.Reset();
 			this.lightCaptionFormatStyle.Reset();
 			this.innerContainerFormatStyle.Reset();
+			this.infoTextFormatStyle.Reset();
 		}
 
 		public override string ToString()
@@ -254,6 +255,7 @@ namespace Janus.Windows.UI.Dock
 			this.ReadStyle(reader, "DarkCaptionFormatStyle", this.darkCaptionFormatStyle);
 			this.ReadStyle(reader, "LightCaptionFormatStyle", this.lightCaptionFormatStyle);
 			this.ReadStyle(reader, "InnerContainerFormatStyle", this.innerContainerFormatStyle);
+			this.ReadStyle(reader, "InfoTextFormatStyle", this.infoTextFormatStyle);
 		}
 
 		private void ReadStyle(JanusLayoutReader reader, string key, object style)
@@ -284,6 +286,7 @@ namespace Janus.Windows.UI.Dock
 			this.WriteStyle(writer, "DarkCaptionFormatStyle", this.darkCaptionFormatStyle);
 			this.WriteStyle(writer, "LightCaptionFormatStyle", this.lightCaptionFormatStyle);
 			this.WriteStyle(writer, "InnerContainerFormatStyle", this.innerContainerFormatStyle);
+			this.WriteStyle(writer, "InfoTextFormatStyle", this.infoTextFormatStyle);
 		}
 
 		private void WriteStyle(JanusLayoutWriter writer, string key, UIFormatStyle style)

@@ -1025,6 +1025,8 @@ namespace Janus.Windows.UI.Dock
 			UIFormatStyle style = this.a(focused, captionVisible, true);
 			UIFormatStyle infoStyle = new UIFormatStyle();
 			infoStyle.ForeColor = this.PanelManager != null ? this.PanelManager.GetDefaultColor(PanelColors.DisabledText) : SystemColors.GrayText;
+			if (this.PanelManager != null)
+				infoStyle = infoStyle.a(this.PanelManager.DefaultPanelSettings.InfoTextFormatStyle);
 			return style.a(infoStyle);
 		}
 
