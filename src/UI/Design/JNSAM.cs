@@ -72,6 +72,7 @@ namespace Janus.Windows.UI.Design
 			return true;
 		}
 
+		/// <summary>The manager's site: the pane lists and edits the items in place and needs none of its services.</summary>
 		public void SetSite(System.ComponentModel.ISite site)
 		{
 		}

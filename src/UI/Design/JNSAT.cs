@@ -13,7 +13,6 @@ namespace Janus.Windows.UI.Design
 	internal class JNSAT : System.Windows.Forms.UserControl, JNSAK
 	{
 		private object selectedObject;
-		private ISite site;
 		private System.Windows.Forms.Label titleLabel;
 		private System.Windows.Forms.ListBox itemList;
 		private System.Windows.Forms.PropertyGrid grid;
@@ -50,9 +49,12 @@ namespace Janus.Windows.UI.Design
 			return true;
 		}
 
+		/// <summary>
+		/// The manager's site: not handed to the property grid, whose disposal would then remove the manager's
+		/// site from the designer's container; the grid edits the objects in place.
+		/// </summary>
 		public void SetSite(ISite site)
 		{
-			this.site = site;
 		}
 
 		public object SelectedObject
