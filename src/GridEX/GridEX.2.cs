@@ -657,12 +657,21 @@ namespace Janus.Windows.GridEX
 		{
 			if (items != null)
 			{
-				foreach (JNSCG group in items)
+				// The lists hold item groups, except the card list, which holds cards.
+				foreach (object entry in items)
 				{
-					for (int i = 0; i < group.Items.Count; i++)
+					IList groupItems = null;
+					if (entry is JNSCG)
+						groupItems = ((JNSCG)entry).Items;
+					else if (entry is JNSCH)
+						groupItems = ((JNSCH)entry).byk;
+					if (groupItems == null)
+						continue;
+					for (int i = 0; i < groupItems.Count; i++)
 					{
-						JNSCK item = (JNSCK)group.Items[i];
-						item.Measure(paintArgs.GetBaseStyle(), RightToLeft == RightToLeft.Yes, graphics, Font);
+						JNSCK item = groupItems[i] as JNSCK;
+						if (item != null)
+							item.Measure(paintArgs.GetBaseStyle(), RightToLeft == RightToLeft.Yes, graphics, Font);
 					}
 				}
 			}

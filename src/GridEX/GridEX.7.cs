@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.cio)
 				{
 					this.cio = value;
-					if (this.cgg != null)
+					if (this.cgg != null && this.cgg.a() != null)
 					{
 						this.cgg.a().MakeList();
 						this.InvalidateRecords();

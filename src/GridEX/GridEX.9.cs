@@ -688,7 +688,7 @@ namespace Janus.Windows.GridEX
                     }
                     return false;
                 }
-                else if (position < -1 || position >= cge) {// out of range
+                else if (position < -1 || position >= RowCount) {// out of range (RowCount lays out again if needed)
                     return false;
                 }
                 else {

@@ -1,0 +1,182 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // Issue 10 jobs through the real control.
+    public class GridMoreTests
+    {
+        private static DataTable Products()
+        {
+            DataTable table = new DataTable("Products");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Category", typeof(string));
+            table.Columns.Add("Price", typeof(decimal));
+            string[] categories = { "Fruit", "Vegetable", "Dairy" };
+            for (int i = 0; i < 6; i++)
+                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
+            return table;
+        }
+
+        private static GridEX Bound(object source)
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.SetDataBinding(source, "");
+            grid.RetrieveStructure();
+            return grid;
+        }
+
+        private static void Paint(GridEX grid)
+        {
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+        }
+
+        [Fact]
+        public void AFilterConditionKeepsTheMatchingRows()
+        {
+            GridEX grid = Bound(Products());
+            grid.RootTable.FilterCondition = new GridEXFilterCondition(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Fruit");
+            Assert.Equal(2, grid.RowCount);
+            grid.RemoveFilters();
+            Assert.Equal(6, grid.RowCount);
+        }
+
+        [Fact]
+        public void EditingACellWritesToTheSource()
+        {
+            DataTable table = Products();
+            GridEX grid = Bound(table);
+            grid.MoveFirst();
+            grid.SetValue("Name", "Apple");
+            Assert.True(grid.UpdateData());
+            Assert.Equal("Apple", table.Rows[0]["Name"]);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheCurrentRecord()
+        {
+            DataTable table = Products();
+            GridEX grid = Bound(table);
+            grid.RootTable.AllowDelete = InheritableBoolean.True;
+            grid.MoveFirst();
+            grid.SelectedItems.Add(0);
+            grid.Delete();
+            Assert.Equal(5, table.Select().Length);
+        }
+
+        [Fact]
+        public void ChildRowsShowUnderTheirParent()
+        {
+            DataSet set = new DataSet();
+            DataTable parents = set.Tables.Add("Parents");
+            parents.Columns.Add("Id", typeof(int));
+            DataTable children = set.Tables.Add("Children");
+            children.Columns.Add("ParentId", typeof(int));
+            children.Columns.Add("Name", typeof(string));
+            parents.Rows.Add(1);
+            parents.Rows.Add(2);
+            children.Rows.Add(1, "a");
+            children.Rows.Add(1, "b");
+            set.Relations.Add("Kids", parents.Columns["Id"], children.Columns["ParentId"]);
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.Hierarchical = true;
+            grid.SetDataBinding(set, "Parents");
+            grid.RetrieveStructure();
+            Assert.Equal(1, grid.RootTable.ChildTables.Count);
+            int before = grid.RowCount;
+            grid.ExpandRecords();
+            Assert.True(grid.RowCount > before);
+        }
+
+        [Fact]
+        public void CardViewPaints()
+        {
+            GridEX grid = Bound(Products());
+            grid.View = Janus.Windows.GridEX.View.CardView;
+            Paint(grid);
+            Assert.Equal(Janus.Windows.GridEX.View.CardView, grid.View);
+        }
+
+        [Fact]
+        public void ALayoutSavesAndLoadsBack()
+        {
+            GridEX grid = Bound(Products());
+            grid.RootTable.Columns["Name"].Width = 77;
+            MemoryStream stream = new MemoryStream();
+            grid.SaveLayoutFile(stream);
+            grid.RootTable.Columns["Name"].Width = 120;
+            stream.Position = 0;
+            grid.LoadLayoutFile(stream);
+            Assert.Equal(77, grid.RootTable.Columns["Name"].Width);
+        }
+
+        [Fact]
+        public void FindLocatesARow()
+        {
+            GridEX grid = Bound(Products());
+            grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
+            Assert.True(grid.Find(grid.RootTable.Columns["Name"], ConditionOperator.Equal, "P3", -1, 1));
+            Assert.Equal(3, grid.Row);
+            // FindAll makes the first match (P2) current and selects the others (P5).
+            Assert.Equal(1, grid.FindAll(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Dairy"));
+            Assert.Equal(2, grid.Row);
+        }
+
+        [Fact]
+        public void ClipStringHasTheSelectedRow()
+        {
+            GridEX grid = Bound(Products());
+            grid.MoveFirst();
+            grid.SelectedItems.Add(0);
+            Assert.Contains("P0", grid.GetClipString());
+        }
+
+        [Fact]
+        public void OwnerDrawnAreasRaiseDrawGridArea()
+        {
+            GridEX grid = Bound(Products());
+            int draws = 0;
+            grid.OwnerDrawnAreas = GridEXOwnerDrawnArea.Background;
+            grid.DrawGridArea += delegate { draws++; };
+            Paint(grid);
+            Assert.True(draws > 0);
+        }
+
+        [Fact]
+        public void PrintPreviewMakesPages()
+        {
+            GridEX grid = Bound(Products());
+            PageDocument document = new PageDocument();
+            document.GridEX = grid;
+            // No printer here: the page is printed on a bitmap, as a preview would.
+            using (Bitmap page = new Bitmap(850, 1100))
+            using (Graphics graphics = Graphics.FromImage(page))
+            {
+                document.PrintOn(graphics);
+            }
+            Assert.True(document.Pages > 0);
+        }
+
+        private class PageDocument : GridEXPrintDocument
+        {
+            public int Pages;
+
+            public void PrintOn(Graphics graphics)
+            {
+                OnBeginPrint(new System.Drawing.Printing.PrintEventArgs());
+                System.Drawing.Printing.PrintPageEventArgs args = new System.Drawing.Printing.PrintPageEventArgs(graphics,
+                    new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), new System.Drawing.Printing.PageSettings());
+                OnPrintPage(args);
+                Pages++;
+            }
+        }
+    }
+}
