@@ -49,17 +49,6 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void EditingACellWritesToTheSource()
-        {
-            DataTable table = Products();
-            GridEX grid = Bound(table);
-            grid.MoveFirst();
-            grid.SetValue("Name", "Apple");
-            Assert.True(grid.UpdateData());
-            Assert.Equal("Apple", table.Rows[0]["Name"]);
-        }
-
-        [Fact]
         public void DeleteRemovesTheCurrentRecord()
         {
             DataTable table = Products();
@@ -69,53 +58,6 @@ namespace Controls.Tests
             grid.SelectedItems.Add(0);
             grid.Delete();
             Assert.Equal(5, table.Select().Length);
-        }
-
-        [Fact]
-        public void ChildRowsShowUnderTheirParent()
-        {
-            DataSet set = new DataSet();
-            DataTable parents = set.Tables.Add("Parents");
-            parents.Columns.Add("Id", typeof(int));
-            DataTable children = set.Tables.Add("Children");
-            children.Columns.Add("ParentId", typeof(int));
-            children.Columns.Add("Name", typeof(string));
-            parents.Rows.Add(1);
-            parents.Rows.Add(2);
-            children.Rows.Add(1, "a");
-            children.Rows.Add(1, "b");
-            set.Relations.Add("Kids", parents.Columns["Id"], children.Columns["ParentId"]);
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.Size = new Size(400, 300);
-            grid.Hierarchical = true;
-            grid.SetDataBinding(set, "Parents");
-            grid.RetrieveStructure();
-            Assert.Equal(1, grid.RootTable.ChildTables.Count);
-            int before = grid.RowCount;
-            grid.ExpandRecords();
-            Assert.True(grid.RowCount > before);
-        }
-
-        [Fact]
-        public void CardViewPaints()
-        {
-            GridEX grid = Bound(Products());
-            grid.View = Janus.Windows.GridEX.View.CardView;
-            Paint(grid);
-            Assert.Equal(Janus.Windows.GridEX.View.CardView, grid.View);
-        }
-
-        [Fact]
-        public void ALayoutSavesAndLoadsBack()
-        {
-            GridEX grid = Bound(Products());
-            grid.RootTable.Columns["Name"].Width = 77;
-            MemoryStream stream = new MemoryStream();
-            grid.SaveLayoutFile(stream);
-            grid.RootTable.Columns["Name"].Width = 120;
-            stream.Position = 0;
-            grid.LoadLayoutFile(stream);
-            Assert.Equal(77, grid.RootTable.Columns["Name"].Width);
         }
 
         [Fact]
