@@ -920,6 +920,7 @@ namespace Janus.Windows.GridEX
 			int width = Math.Max(this.gvd(), 1);
 			layout.bzd = new Rectangle(0, 0, width, layout.bza);
 			JNSCK item = new JNSCK(LayoutItemType.GroupHeaderRow, layout, null, layout.bzd);
+			item.Format = new LayoutFormat(this.GetGridLines());
 			layout.byx.Add(item);
 			return layout;
 		}

@@ -116,6 +116,8 @@ namespace Controls.Tests
             using GridEX grid = Bound(Products());
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
             Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
             grid.CollapseGroups();
             Assert.Equal(3, grid.RowCount);
         }
