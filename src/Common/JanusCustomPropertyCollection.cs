@@ -10,11 +10,6 @@ namespace Janus.Windows.Common
     /// </summary>
     public class JanusCustomPropertyCollection : CollectionBase, IJanusXmlLayoutsSupport
     {
-        public JanusCustomProperty this[int index]
-        {
-            get { return (JanusCustomProperty)InnerList[index]; }
-        }
-
         public int Add(JanusCustomProperty property)
         {
             int index = InnerList.Add(property);

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Xunit;
@@ -96,9 +97,10 @@ namespace Controls.Tests
             Assert.Equal(new Size(3, 2), actual.Picture.Size);
             Assert.Equal(128, actual.Picture.GetPixel(1, 1).A);
             Assert.Equal(2, actual.Properties.Count);
-            Assert.Equal("me", actual.Properties[0].Value);
-            Assert.Equal("Owner", actual.Properties[0].Name);
-            Assert.Equal(Color.Red, actual.Properties[1].Value);
+            JanusCustomProperty[] properties = actual.Properties.Cast<JanusCustomProperty>().ToArray();
+            Assert.Equal("me", properties[0].Value);
+            Assert.Equal("Owner", properties[0].Name);
+            Assert.Equal(Color.Red, properties[1].Value);
         }
 
         [Fact]
