@@ -28,6 +28,7 @@ namespace Demo
             AddDock();
             AddGrid();
             AddGridEdit();
+            AddGridMore();
         }
 
         internal void Report(string text)
