@@ -632,7 +632,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				awr.a(cgg.a().RootListDisplayCount);
+				b(cgg.a().b());
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -724,7 +724,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
 					visibleCards++;
-				card.Column = column;
+				card.byo = column;
 				if (column == 0)
 					firstColumnCards++;
 				cgw.a(card);

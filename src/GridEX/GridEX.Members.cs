@@ -49,6 +49,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			this.SetCurrentRow(row);
+			// The record navigator shows the new current record, as a move through MoveToColumn does.
+			if (this.awr != null && this.cis == row)
+				this.awr.b(record.BoundIndex);
 			return this.cis == row;
 		}
 
@@ -134,14 +137,19 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// Moves to row and to its first visible cell at or after the position column; false when
+		/// the row cannot be reached or has no such cell.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
 			this.cit = null;
-			this.af();
+			if (this.cis == null || this.cis.Table == null)
+				return false;
+			foreach (GridEXColumn next in this.cis.Table.Columns.GetColumnsInPosition())
+				if (this.cit == null && next.Position >= column && next.Visible && next.Selectable && !next.ActAsSelector)
+					this.cit = next;
 			return this.cit != null;
 		}
 
@@ -574,12 +582,15 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Sets the card width and lays the cards out again.
+		/// Places the gaps between the card columns (cjp) for cards of width: filled when painted,
+		/// hit to size the cards and drawn as lines while sizing. cji stays as it is.
 		/// </summary>
 		private void UpdateCardWidth(int width)
 		{
-			this.cji = Math.Max(1, width);
-			this.InvalidateRecords();
+			ArrayList gaps = new ArrayList();
+			for (int x = width + this.cjk; x < this.ClientRectangle.Width; x += width + this.cjk)
+				gaps.Add(new Rectangle(x, 0, this.cjk, Math.Max(this.ClientRectangle.Height, this.cardsHeight + this.cjk * 2)));
+			this.cjp = (Rectangle[])gaps.ToArray(typeof(Rectangle));
 		}
 	
 		/// <summary>

@@ -70,6 +70,7 @@ namespace Janus.Windows.GridEX.EditControls
 
             currentPositionBox.SetReadOnly(true);
             currentPositionBox.SetAutoSelect(false);
+            currentPositionBox.SetAllowEmptyValue(true);
             currentPositionBox.TabStop = false;
             currentPositionBox.AutoSize = false;
             if (controlStyle != null)

@@ -6,18 +6,31 @@ namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
 	/// A card of the card view: bys is the record it shows, byk its items (caption and one cell
-	/// per visible column), byr its location, byo the card column it sits in; b() and c() give its
+	/// per visible column), byr its location (its items move with it), byo the card column it sits in; b() and c() give its
 	/// height and width.
 	/// </summary>
 	internal class JNSCH
 	{
 		internal JNSBF bys;
 		internal ArrayList byk = new ArrayList();
-		internal Point byr;
+		private Point location;
 		internal int byo;
-		internal int Column;
 		internal GridEXRow GridEXRow;
 		private Size size;
+
+		/// <summary>
+		/// The card's location; its items move with it (they are made at 0, 0).
+		/// </summary>
+		internal Point byr
+		{
+			get { return this.location; }
+			set
+			{
+				foreach (JNSCK item in this.byk)
+					item.Bounds.Offset(value.X - this.location.X, value.Y - this.location.Y);
+				this.location = value;
+			}
+		}
 
 		internal JNSCH(JNSBF record, Size size)
 		{

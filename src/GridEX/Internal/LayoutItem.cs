@@ -64,10 +64,12 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         /// <summary>
-        /// Sizes the item to its text in font.
+        /// Sizes the item to its text in font; an item laid out already (a card's) keeps its size.
         /// </summary>
         internal void Measure(GridEXFormatStyle style, bool rightToLeft, Graphics graphics, Font font)
         {
+            if (!this.Bounds.Size.IsEmpty)
+                return;
             Font f = style == null ? font : style.GetFont(font);
             string text = this.Text;
             SizeF size = graphics.MeasureString(text == null || text.Length == 0 ? " " : text, f);
