@@ -159,7 +159,6 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle Combine(GridEXFormatStyle formatStyle)
 		{
 			GridEXFormatStyle style = new GridEXFormatStyle(this);
-			style.cxh = this.cxh;
 			if (formatStyle != null)
 			{
 				style.CopyFrom(formatStyle, false);

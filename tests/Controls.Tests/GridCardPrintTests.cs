@@ -44,6 +44,37 @@ namespace Controls.Tests
             {
                 OnKeyDown(new KeyEventArgs(key));
             }
+
+            // The card edge is dragged with the real pointer: the grid reads Cursor.Position while sizing.
+            public void Drag(int fromX, int toX, int y)
+            {
+                Cursor.Position = PointToScreen(new Point(fromX, y));
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, fromX, y, 0));
+                Cursor.Position = PointToScreen(new Point(toX, y));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, toX, y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, toX, y, 0));
+            }
+        }
+
+        [Fact]
+        public void DraggingACardsEdgeSizesTheCards()
+        {
+            KeyGrid grid = Notices.Dismissing(() => new KeyGrid());
+            grid.SetDataBinding(Products(6), "");
+            grid.RetrieveStructure();
+            grid.View = Janus.Windows.GridEX.View.CardView;
+            using (Form form = new Form())
+            {
+                form.Size = new Size(500, 400);
+                grid.Dock = DockStyle.Fill;
+                form.Controls.Add(grid);
+                form.Show();
+                grid.Refresh();
+                Application.DoEvents();
+                // The gap after the first card column starts at CardWidth + CardSpacing (250 + 12).
+                grid.Drag(268, 168, 40);
+                Assert.Equal(150, grid.CardWidth);
+            }
         }
 
         [Fact]
