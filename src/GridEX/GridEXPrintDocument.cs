@@ -111,6 +111,11 @@ namespace Janus.Windows.GridEX
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
 			base.OnPrintPage(e);
+			if (this.gridEX != null && this.gridEX.View != View.TableView)
+			{
+				this.PrintCards(e);
+				return;
+			}
 			Rectangle page = e.MarginBounds;
 			int y = page.Top;
 			Font font = this.gridEX == null ? Control.DefaultFont : this.gridEX.Font;
@@ -129,7 +134,7 @@ namespace Janus.Windows.GridEX
 			}
 			while (this.nextRow < this.rows.Count && y + lineHeight <= page.Bottom)
 			{
-				GridEXRow row = this.rows[this.nextRow] as GridEXRow;
+				GridEXRow row = this.gridEX.GetRow(this.rows[this.nextRow] as JNSBF);
 				if (row != null && row.Table != null)
 				{
 					int x = page.Left;
@@ -142,6 +147,40 @@ namespace Janus.Windows.GridEX
 					}
 				}
 				y += lineHeight;
+				this.nextRow++;
+			}
+			e.HasMorePages = this.nextRow < this.rows.Count;
+		}
+
+		/// <summary>
+		/// Prints the cards that fit on the page, in CardColumnsPerPage columns, each card laid out
+		/// and painted by the grid.
+		/// </summary>
+		private void PrintCards(PrintPageEventArgs e)
+		{
+			Rectangle page = e.MarginBounds;
+			int columnWidth = page.Width / this.cardColumnsPerPage;
+			int column = 0;
+			int y = page.Top;
+			while (this.nextRow < this.rows.Count)
+			{
+				GridEXRow row = this.gridEX.GetRow(this.rows[this.nextRow] as JNSBF);
+				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
+				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
+				JNSCH card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
+				if (y > page.Top && y + card.b() > page.Bottom)
+				{
+					column++;
+					y = page.Top;
+				}
+				if (column == this.cardColumnsPerPage)
+					break;
+				card.byr = new Point(page.Left + column * columnWidth, y);
+				foreach (JNSCK item in card.byk)
+					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? rowStyle : headerStyle, item.Bounds);
+				headerStyle.Release();
+				rowStyle.Release();
+				y += card.b() + this.gridEX.CardSpacing;
 				this.nextRow++;
 			}
 			e.HasMorePages = this.nextRow < this.rows.Count;

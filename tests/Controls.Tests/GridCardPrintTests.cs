@@ -38,6 +38,78 @@ namespace Controls.Tests
                 grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
+        // No printer here, so the pages are printed on bitmaps as a preview controller would; each page
+        // tells whether its header line (at the top margin) and the area below it were printed on.
+        private class PageDocument : GridEXPrintDocument
+        {
+            public int Pages;
+            public int PagesWithHeader;
+            public int PagesWithBody;
+
+            public void PrintAll()
+            {
+                OnBeginPrint(new PrintEventArgs());
+                PrintPageEventArgs args;
+                do
+                {
+                    using (Bitmap page = new Bitmap(850, 1100))
+                    {
+                        using (Graphics graphics = Graphics.FromImage(page))
+                        {
+                            graphics.Clear(Color.White);
+                            args = new PrintPageEventArgs(graphics, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), new PageSettings());
+                            OnPrintPage(args);
+                        }
+                        Pages++;
+                        if (Inked(page, 100, 115))
+                            PagesWithHeader++;
+                        if (Inked(page, 120, 1000))
+                            PagesWithBody++;
+                    }
+                }
+                while (args.HasMorePages && Pages < 10);
+            }
+
+            private static bool Inked(Bitmap page, int top, int bottom)
+            {
+                for (int y = top; y < bottom; y++)
+                    for (int x = 100; x < 750; x += 2)
+                        if (page.GetPixel(x, y).GetBrightness() < 0.5f)
+                            return true;
+                return false;
+            }
+        }
+
+        [Fact]
+        public void PrintingGivesPagesWithTheHeadersOnEach()
+        {
+            GridEX grid = Bound(100);
+            PageDocument document = new PageDocument();
+            document.GridEX = grid;
+            document.PrintAll();
+            Assert.Equal(2, document.Pages);
+            Assert.Equal(2, document.PagesWithHeader);
+            Assert.Equal(2, document.PagesWithBody);
+        }
+
+        [Fact]
+        public void CardViewPrintsCards()
+        {
+            GridEX grid = Bound(20);
+            grid.View = Janus.Windows.GridEX.View.CardView;
+            // A card is four lines (caption, three fields): ten cards to a column of the page.
+            PageDocument document = new PageDocument();
+            document.GridEX = grid;
+            document.PrintAll();
+            Assert.Equal(2, document.Pages);
+            Assert.Equal(2, document.PagesWithBody);
+            document = new PageDocument();
+            document.GridEX = grid;
+            document.CardColumnsPerPage = 2;
+            document.PrintAll();
+            Assert.Equal(1, document.Pages);
+        }
+
         private class KeyGrid : GridEX
         {
             public void Key(Keys key)
