@@ -10,13 +10,15 @@ namespace Janus.Windows.GridEX
 {
 	/// <summary>
 	/// A small window listing the columns hidden from a grid's table. A column is shown again by
-	/// double-clicking it; a header dragged over the window is hidden when dropped there.
+	/// double-clicking it or by dragging it onto the grid (onto a header: it takes that header's
+	/// place); a header dragged over the window is hidden when dropped there.
 	/// </summary>
 	public class GridEXFieldChooser : Form
 	{
 		private GridEX gridEX;
 		private GridEXTable table;
 		private ListBox list = new ListBox();
+		private GridEXColumn dragged;
 
 		public GridEXFieldChooser()
 		{
@@ -26,17 +28,35 @@ namespace Janus.Windows.GridEX
 			this.Size = new Size(160, 220);
 			this.list.Dock = DockStyle.Fill;
 			this.list.DoubleClick += new EventHandler(this.ListDoubleClick);
+			this.list.MouseDown += new MouseEventHandler(this.ListMouseDown);
+			this.list.MouseUp += new MouseEventHandler(this.ListMouseUp);
 			this.Controls.Add(this.list);
 		}
 
 		/// <summary>
-		/// Shows the hidden columns of table (of the grid's root table when null).
+		/// Shows the window (at the grid's lower right corner the first time) with the hidden
+		/// columns of table (of the grid's root table when null).
 		/// </summary>
 		internal void SetGridEX(GridEX gridEX, GridEXTable table, bool showTableList)
 		{
 			this.gridEX = gridEX;
 			this.table = table != null ? table : gridEX.RootTable;
 			this.b();
+			if (!this.Visible)
+			{
+				this.Location = gridEX.PointToScreen(new Point(gridEX.Width - this.Width, gridEX.Height - this.Height));
+				this.Show();
+			}
+		}
+
+		/// <summary>
+		/// The grid forgets the closed window (a later ShowFieldChooser makes a new one).
+		/// </summary>
+		protected override void OnClosed(EventArgs e)
+		{
+			base.OnClosed(e);
+			if (this.gridEX != null)
+				this.gridEX.DestroyFieldChooser();
 		}
 
 		/// <summary>
@@ -76,19 +96,51 @@ namespace Janus.Windows.GridEX
 			this.Invalidate();
 		}
 
+		private void ListMouseDown(object sender, MouseEventArgs e)
+		{
+			int index = this.list.IndexFromPoint(e.X, e.Y);
+			this.dragged = e.Button == MouseButtons.Left && index >= 0 ? this.Column((string)this.list.Items[index]) : null;
+		}
+
+		/// <summary>
+		/// A column dropped on the grid is shown; dropped on a header it takes that header's place.
+		/// </summary>
+		private void ListMouseUp(object sender, MouseEventArgs e)
+		{
+			GridEXColumn column = this.dragged;
+			this.dragged = null;
+			if (column == null || this.gridEX == null || this.e())
+				return;
+			Point point = this.gridEX.PointToClient(Control.MousePosition);
+			if (!this.gridEX.ClientRectangle.Contains(point))
+				return;
+			if (this.gridEX.HitTest(point.X, point.Y) == GridArea.ColumnHeader)
+			{
+				GridEXColumn target = this.gridEX.ColumnFromPoint(point.X, point.Y);
+				if (target != null && target.Table == column.Table)
+					column.Position = target.Position;
+			}
+			column.Visible = true;
+			this.b();
+		}
+
+		private GridEXColumn Column(string caption)
+		{
+			foreach (GridEXColumn column in this.table.Columns)
+			{
+				if (!column.Visible && (column.Caption == caption || column.Key == caption))
+					return column;
+			}
+			return null;
+		}
+
 		private void ListDoubleClick(object sender, EventArgs e)
 		{
 			if (this.table == null || this.list.SelectedItem == null)
 				return;
-			string caption = (string)this.list.SelectedItem;
-			foreach (GridEXColumn column in this.table.Columns)
-			{
-				if (!column.Visible && (column.Caption == caption || column.Key == caption))
-				{
-					column.Visible = true;
-					break;
-				}
-			}
+			GridEXColumn column = this.Column((string)this.list.SelectedItem);
+			if (column != null)
+				column.Visible = true;
 			this.b();
 		}
 	}

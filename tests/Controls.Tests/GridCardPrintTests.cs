@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
@@ -108,6 +109,40 @@ namespace Controls.Tests
             document.CardColumnsPerPage = 2;
             document.PrintAll();
             Assert.Equal(1, document.Pages);
+        }
+
+        private static void Mouse(Control control, string method, MouseEventArgs e)
+        {
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        [Fact]
+        public void AHiddenColumnIsDraggedFromTheFieldChooserOntoAHeader()
+        {
+            GridEX grid = Bound(6);
+            grid.RootTable.Columns["Price"].Visible = false;
+            using (Form form = new Form())
+            {
+                form.Size = new Size(500, 400);
+                grid.Dock = DockStyle.Fill;
+                form.Controls.Add(grid);
+                form.Show();
+                grid.Refresh();
+                GridEXFieldChooser chooser = grid.ShowFieldChooser();
+                Assert.True(grid.IsFieldChooserVisible());
+                ListBox list = (ListBox)chooser.Controls[0];
+                Assert.Equal(new object[] { "Price" }, list.Items.Cast<object>().ToArray());
+                // Pressed on the list's item, released over the grid's first header.
+                Rectangle item = list.GetItemRectangle(0);
+                Mouse(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, item.X + 2, item.Y + 2, 0));
+                Cursor.Position = grid.PointToScreen(new Point(10, 8));
+                Mouse(list, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, item.X + 2, item.Y + 2, 0));
+                Assert.True(grid.RootTable.Columns["Price"].Visible);
+                Assert.Equal(0, grid.RootTable.Columns["Price"].Position);
+                Assert.Empty(list.Items);
+                grid.HideFieldChooser();
+                Assert.False(grid.IsFieldChooserVisible());
+            }
         }
 
         private class KeyGrid : GridEX
