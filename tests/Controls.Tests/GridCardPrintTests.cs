@@ -127,7 +127,12 @@ namespace Controls.Tests
                 grid.Dock = DockStyle.Fill;
                 form.Controls.Add(grid);
                 form.Show();
-                grid.Refresh();
+                Application.DoEvents();
+                grid.Invalidate();
+                grid.Update();
+                int header = 0;
+                while (grid.HitTest(10, header) != GridArea.ColumnHeader)
+                    header++;
                 GridEXFieldChooser chooser = grid.ShowFieldChooser();
                 Assert.True(grid.IsFieldChooserVisible());
                 ListBox list = (ListBox)chooser.Controls[0];
@@ -135,7 +140,7 @@ namespace Controls.Tests
                 // Pressed on the list's item, released over the grid's first header.
                 Rectangle item = list.GetItemRectangle(0);
                 Mouse(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, item.X + 2, item.Y + 2, 0));
-                Cursor.Position = grid.PointToScreen(new Point(10, 8));
+                Cursor.Position = grid.PointToScreen(new Point(10, header + 2));
                 Mouse(list, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, item.X + 2, item.Y + 2, 0));
                 Assert.True(grid.RootTable.Columns["Price"].Visible);
                 Assert.Equal(0, grid.RootTable.Columns["Price"].Position);
