@@ -1643,7 +1643,7 @@ namespace Janus.Windows.GridEX
 
 			if (this.cgr == View.CardView || this.cgr == View.SingleCard)
 			{
-				this.EnsureCardVisible(rowPosition, column);
+				this.ensureCellVisible(rowPosition, column);
 				return;
 			}
 

@@ -21,7 +21,7 @@ namespace Janus.Windows.GridEX
                 while (!cgv) {
                     RecalcRowCount();
                 }
-                if (!IsRowVisible_TableView(rowIndex)) {
+                if (!IsRowVisible_CardView(rowIndex)) {
                     if (rowIndex < cgt) {
                         FirstRow = rowIndex;
                     }
@@ -73,7 +73,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 int count;
-                if (t.CellLayoutMode == CellLayoutMode.OneCellMultipleColumns)
+                if (t.CellLayoutMode == CellLayoutMode.UseColumns)
                 {
                     count = t.Columns.Count;
                 }
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
                     return null;
                 }
                 GridEXColumn[] columns;
-                if (row.Table.CellLayoutMode == CellLayoutMode.OneCellMultipleColumns)
+                if (row.Table.CellLayoutMode == CellLayoutMode.UseColumns)
                 {
                     columns = new GridEXColumn[row.Table.Columns.Count];
                 }
@@ -412,13 +412,13 @@ namespace Janus.Windows.GridEX
                     }
                 #endregion
                     private bool IsRowVisible_CardView(int rowIndex) {
-                        if (cgx == null) {
+                        if (cgw == null) {
                             return  true;
                         }
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
+                        if (rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
                             return  true;
                         }
                         return  false;

@@ -137,8 +137,8 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell at or after the position column; false when
-		/// the row cannot be reached or has no such cell.
+		/// Moves to row and to its first visible cell at or after the position column, and brings
+		/// them into view; false when the row cannot be reached or has no such cell.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
@@ -150,6 +150,7 @@ namespace Janus.Windows.GridEX
 			foreach (GridEXColumn next in this.cis.Table.Columns.GetColumnsInPosition())
 				if (this.cit == null && next.Position >= column && next.Visible && next.Selectable && !next.ActAsSelector)
 					this.cit = next;
+			this.EnsureVisible(row, this.cit);
 			return this.cit != null;
 		}
 
@@ -829,12 +830,6 @@ namespace Janus.Windows.GridEX
 			this.ToggleGroupExpanded(record);
 		}
 
-		private void EnsureCardVisible(int rowPosition, GridEXColumn column)
-		{
-			if (rowPosition >= 0)
-				this.FirstRow = rowPosition;
-		}
-
 		private void ScrollDownToRow(int row)
 		{
 			this.FirstRow = row;
@@ -898,9 +893,46 @@ namespace Janus.Windows.GridEX
 			return this.VScrollBar;
 		}
 
+		/// <summary>
+		/// Lays out the one card of the single card view: the first row's (the current row's),
+		/// CardWidth wide; the vertical bar scrolls a card taller than the client area and the
+		/// horizontal bar moves through the records.
+		/// </summary>
 		private void CalculateSingleCardBounds(Graphics graphics)
 		{
-			this.CalculateCardBounds(graphics);
+			this.cgv = true;
+			if (this.cgw == null)
+				this.cgw = new JNSCF();
+			this.cgw.Clear();
+			this.cjp = new Rectangle[0];
+			this.cardsHeight = 0;
+			if (this.cgg == null || this.cgi == null)
+				return;
+			JNSCU list = this.cgg.a();
+			list.gsg(this.cgt);
+			if (list.e() != null)
+			{
+				GridEXRow row = this.g(list.e());
+				this.FormatRow(row, false);
+				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
+				GridEXFormatStyle cardStyle = this.CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
+				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
+				rowStyle.Release();
+				cardStyle.Release();
+				card.byr = new Point(this.cjk, this.cjk);
+				this.cgw.a(card);
+				this.cgw.VisibleCount = 1;
+				this.cardsHeight = card.b();
+			}
+			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
+			if (this.VScrollBar)
+				this.SetVerticalScrollValues(0, this.cardsHeight + this.cjk * 2, this.ClientRectangle.Height, this.cgz);
+			else
+				this.cgz = 0;
+			this.HScrollBar = this.cge > 1;
+			if (this.HScrollBar)
+				this.SetHorizontalScrollValues(0, this.cge - 1, 1, this.cgt);
 		}
 
 		private GridEXFormatStyle CreateCardCaptionFormatStyle()

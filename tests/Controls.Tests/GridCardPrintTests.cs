@@ -211,6 +211,8 @@ namespace Controls.Tests
             for (int i = 0; i < 3; i++)
                 grid.Key(Keys.Down);
             Assert.Equal(2, grid.Row);
+            // The single card shown is the current record's.
+            Assert.Equal(2, grid.FirstRow);
         }
     }
 }
