@@ -137,20 +137,14 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell at or after the position column, and brings
-		/// them into view; false when the row cannot be reached or has no such cell.
+		/// Moves to row and to its first selectable cell from column on (through Col); false when
+		/// the row cannot be reached.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
-			this.cit = null;
-			if (this.cis == null || this.cis.Table == null)
-				return false;
-			foreach (GridEXColumn next in this.cis.Table.Columns.GetColumnsInPosition())
-				if (this.cit == null && next.Position >= column && next.Visible && next.Selectable && !next.ActAsSelector)
-					this.cit = next;
-			this.EnsureVisible(row, this.cit);
+			this.Col = column;
 			return this.cit != null;
 		}
 
