@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
 		private MouseButtons cho;
 		private int chr;
 		private JNSAY chx;
-		private ResizeState chl;
+		private JNSBC chl;
 		private Timer chn;
 		private JNSCE cic;
 		private string cpf;
@@ -307,18 +307,6 @@ namespace Janus.Windows.GridEX
 		internal const int emptyCurrentRow = -3;
 		internal const int filterRowPosition = -2;
 		internal const int newTopRowPosition = -1;
-
-		/// <summary>
-		/// The column-resize state: a the column position under the mouse, b the resize guide, c the
-		/// start width and d the start x of the drag.
-		/// </summary>
-		private struct ResizeState
-		{
-			internal int a;
-			internal int b;
-			internal int c;
-			internal int d;
-		}
 
 		string IJanusXmlLayoutsSupport.Identifier
 		{

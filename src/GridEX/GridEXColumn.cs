@@ -144,8 +144,15 @@ namespace Janus.Windows.GridEX
 
 		public int Width
 		{
-			get { return this.width; }
-			set { this.width = value; this.Changed(); }
+			get { return this.columnSet == null ? this.width : this.columnSet.GetColumnWidth(this.columnSetColumn); }
+			set
+			{
+				if (this.columnSet == null)
+					this.width = value;
+				else
+					this.columnSet.SetColumnWidth(this.columnSetColumn, value);
+				this.Changed();
+			}
 		}
 
 		public ColumnType ColumnType

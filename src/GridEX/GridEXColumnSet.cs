@@ -15,7 +15,7 @@ namespace Janus.Windows.GridEX
 	{
 		internal GridEXTable table;
 		internal int cut = -1;
-		private int position = -1;
+		internal int position = -1;
 		private string key = "";
 		private string caption = "";
 		private string headerToolTip = "";
@@ -72,7 +72,13 @@ namespace Janus.Windows.GridEX
 		public int Position
 		{
 			get { return this.position; }
-			set { this.position = value; }
+			set
+			{
+				if (this.table != null && this.position >= 0)
+					this.table.ColumnSets.MoveTo(this, value);
+				else
+					this.position = value;
+			}
 		}
 
 		[Browsable(false)]
@@ -126,6 +132,11 @@ namespace Janus.Windows.GridEX
 			return this.columnWidths[column];
 		}
 
+		internal void SetColumnWidth(int column, int width)
+		{
+			this.columnWidths[column] = width;
+		}
+
 		/// <summary>
 		/// Places column at row, col of the set.
 		/// </summary>
@@ -133,6 +144,8 @@ namespace Janus.Windows.GridEX
 		{
 			if (col >= this.columnCount)
 				this.ColumnCount = col + 1;
+			if (column.columnSet != null && column.columnSet != this)
+				column.columnSet.cells.Remove(column);
 			column.columnSet = this;
 			column.columnSetRow = row;
 			column.columnSetColumn = col;

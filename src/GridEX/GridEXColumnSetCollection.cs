@@ -51,6 +51,26 @@ namespace Janus.Windows.GridEX
 		{
 		}
 
+		/// <summary>
+		/// Shows columnSet at position, shifting the sets between.
+		/// </summary>
+		internal void MoveTo(GridEXColumnSet columnSet, int position)
+		{
+			if (position < 0)
+				position = 0;
+			if (position >= InnerList.Count)
+				position = InnerList.Count - 1;
+			int old = columnSet.position;
+			foreach (GridEXColumnSet set in InnerList)
+			{
+				if (old < position && set.position > old && set.position <= position)
+					set.position--;
+				else if (old > position && set.position >= position && set.position < old)
+					set.position++;
+			}
+			columnSet.position = position;
+		}
+
 		public int Add(GridEXColumnSet columnSet)
 		{
 			columnSet.table = this.table;

@@ -247,6 +247,7 @@ namespace Janus.Windows.GridEX
 			get { return this.columns; }
 		}
 
+		[System.ComponentModel.Editor(typeof(Janus.Windows.GridEX.Design.ColumnSetsEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public GridEXColumnSetCollection ColumnSets
 		{
 			get { return this.columnSets; }
@@ -833,6 +834,15 @@ namespace Janus.Windows.GridEX
 		internal int gvd()
 		{
 			int width = this.GetRowHeaderWidth();
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				foreach (GridEXColumnSet set in this.columnSets)
+				{
+					if (set.Visible)
+						width += set.Width;
+				}
+				return width;
+			}
 			foreach (GridEXColumn column in this.columns)
 			{
 				if (column.Visible)
@@ -964,6 +974,11 @@ namespace Janus.Windows.GridEX
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
 			}
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				this.BuildColumnSets(layout, rowType, cellType, x, height);
+				return layout;
+			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
@@ -976,6 +991,66 @@ namespace Janus.Windows.GridEX
 			}
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
+		}
+
+		/// <summary>
+		/// Lays the row out set by set in the order shown: the set's header on top (in the column header row,
+		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
+		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
+		/// </summary>
+		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
+		{
+			bool header = rowType == LayoutRowType.ColumnHeader;
+			int setHeader = header && (this.GridEX == null || this.GridEX.AreColumnSetsVisible()) ? height : 0;
+			System.Collections.Generic.List<GridEXColumnSet> sets = new System.Collections.Generic.List<GridEXColumnSet>();
+			int rows = Math.Max(1, this.columnSetRowCount);
+			foreach (GridEXColumnSet set in this.columnSets)
+			{
+				if (!set.Visible)
+					continue;
+				sets.Add(set);
+				rows = Math.Max(rows, set.GetCells().GetLength(0));
+			}
+			sets.Sort(delegate(GridEXColumnSet a, GridEXColumnSet b) { return a.Position.CompareTo(b.Position); });
+			foreach (GridEXColumnSet set in sets)
+			{
+				if (setHeader > 0)
+				{
+					JNSCK setItem = new JNSCK(LayoutItemType.ColumnSetHeader, layout, null, new Rectangle(x, 0, set.Width, setHeader));
+					setItem.ColumnSet = set;
+					setItem.Format = new LayoutFormat(this.GetGridLines());
+					layout.byx.Add(setItem);
+				}
+				GridEXColumn[,] cells = set.GetCells();
+				for (int col = 0; col < set.ColumnCount; col++)
+				{
+					for (int row = 0; row < rows; row++)
+					{
+						Rectangle bounds = new Rectangle(x, setHeader + row * height, set.GetColumnWidth(col), height);
+						GridEXColumn column = row < cells.GetLength(0) ? cells[row, col] : null;
+						JNSCK item;
+						if (column != null && column.Visible)
+						{
+							item = new JNSCK(cellType, layout, column, bounds);
+							item.SetMargins(column);
+						}
+						else if (header)
+						{
+							item = new JNSCK(LayoutItemType.EmptyHeader, layout, null, bounds);
+							item.bzx = row;
+							item.bzw = col;
+						}
+						else
+							continue;
+						item.ColumnSet = set;
+						item.Format = new LayoutFormat(this.GetGridLines());
+						layout.byx.Add(item);
+					}
+					x += set.GetColumnWidth(col);
+				}
+			}
+			layout.bza = setHeader + rows * height;
+			layout.bzd = new Rectangle(0, 0, x, layout.bza);
 		}
 
 		#endregion

@@ -61,8 +61,8 @@ namespace Janus.Windows.GridEX.Design
             
 			Graphics graphics = this.CreateGraphics();
           
-			this.headerRow = this.table.a(graphics, this.grid.c(this.table));
-			this.headerRow.bzd = this.ClientRectangle.Location;
+			this.headerRow = this.table.a(graphics, this.grid.CreateHeaderFormatStyle(this.table));
+			this.headerRow.bzd.Location = this.ClientRectangle.Location;
           
 			this.layoutWidth = 0;
           
@@ -217,7 +217,7 @@ namespace Janus.Windows.GridEX.Design
 						this.resizeInfo.b = rectangle.Right - jnsck.Column.Width + 8;
 					else
 						this.resizeInfo.b = rectangle.Right - jnsck.ColumnSet.Width + 8; 
-					this.DoDragDrop(this, DragDropEffects.None);
+					this.DoDragDrop(this, DragDropEffects.Move);
 					return;
 				}
 
@@ -277,9 +277,9 @@ namespace Janus.Windows.GridEX.Design
 				return;
 			}
 
-			GridEXFormatStyle gridEXFormatStyle = this.grid.c(this.table);
+			GridEXFormatStyle gridEXFormatStyle = this.grid.CreateHeaderFormatStyle(this.table);
             
-			this.grid.q();
+			this.grid.SetUpPaintEventArgs();
             
 			foreach (JNSCK jnsck in this.headerRow.byx)
 			{
@@ -291,7 +291,7 @@ namespace Janus.Windows.GridEX.Design
 				}
 				else
 				{
-					this.grid.a(e.Graphics, jnsck, gridEXFormatStyle, rectangle);
+					this.grid.PaintElement(e.Graphics, jnsck, gridEXFormatStyle, rectangle);
                   
 				}
 			}
@@ -311,7 +311,7 @@ namespace Janus.Windows.GridEX.Design
 				stringFormat.Dispose();
 			}
             
-			base.a(e.Graphics);
+			base.DrawHeader(e.Graphics);
           
 		}
       
@@ -706,7 +706,7 @@ namespace Janus.Windows.GridEX.Design
 			rct.Width -= 1;
 			rct.Height -= 1;
           
-			Brush brush = new SolidBrush(JNSBA.a(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
+			Brush brush = new SolidBrush(JNSBA.BlendColors(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
 			g.FillRectangle(brush, rct);
 			brush.Dispose();
 			brush = null;

@@ -47,6 +47,12 @@ namespace Janus.Windows.GridEX.Internal
         internal bool ExtendsOverColumns;
 
         /// <summary>
+        /// The row (bzx) and column (bzw) of the column set that an empty header stands for.
+        /// </summary>
+        internal int bzx;
+        internal int bzw;
+
+        /// <summary>
         /// The header button of a column header (none is laid out) and the space between the
         /// lines of a multi-line item.
         /// </summary>
