@@ -25,9 +25,11 @@ namespace Janus.Windows.GridEX.Design
 			if (!this.dragCancelled)
 				return;
 
+			// The dragged header follows just right of the pointer, so that the pointer stays over the place
+			// it is dropped on.
 			Rectangle shown = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 			Graphics graphics = this.CreateGraphics();
-			this.dragHeader = this.CreateDragHeader(graphics, jnsck, jnsck.Bounds.X + e.X - shown.X, jnsck.Bounds.Y + e.Y - shown.Y);
+			this.dragHeader = this.CreateDragHeader(graphics, jnsck, jnsck.Bounds.X - 2, jnsck.Bounds.Y + e.Y - shown.Y);
 			graphics.Dispose();
 			this.targetEmptyHeader = null;
 			this.draggingHeader = true;
