@@ -165,7 +165,15 @@ namespace Janus.Windows.GridEX
 						value.LayoutProvider = PersistenceMode.All;
 					else
 						value.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
-					LoadLayout(value);
+					// A layout the code holds as hidden text is no XML while the string stand-ins decode nothing
+					// (the dialogs' grids): the grid keeps its own layout then.
+					try
+					{
+						LoadLayout(value);
+					}
+					catch (System.Xml.XmlException)
+					{
+					}
 				}
 			}
 		}

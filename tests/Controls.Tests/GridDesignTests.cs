@@ -197,5 +197,35 @@ namespace Controls.Tests
                 Assert.Same(table.Columns["Name"], names[0, 0]);
             }
         }
+        [Fact]
+        public void Input_mask_editor_opens_from_the_mask_property_and_sets_the_typed_mask()
+        {
+            using (MaskEdit maskEdit = Notices.Dismissing(() => new MaskEdit()))
+            {
+                maskEdit.Mask = "000";
+                PropertyDescriptor property = TypeDescriptor.GetProperties(maskEdit)["Mask"];
+                UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+                Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(null));
+
+                // The user sees the current mask, clears it, types a new one, turns literals off and presses OK.
+                string shown = null;
+                Type dialogType = editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.InputMaskEditorForm");
+                OnShown(dialogType, dialog =>
+                {
+                    TextBox mask = (TextBox)Field(dialog, "txtMask");
+                    shown = mask.Text;
+                    ((Button)Field(dialog, "btnClear")).PerformClick();
+                    mask.SelectedText = "(999) 000-0000";
+                    ((CheckBox)Field(dialog, "chkIncludeLiterals")).Checked = false;
+                    ((Button)Field(dialog, "btnOK")).PerformClick();
+                });
+                Modal user = new Modal { Instance = maskEdit };
+                property.SetValue(maskEdit, editor.EditValue(user, user, maskEdit.Mask));
+
+                Assert.Equal("000", shown);
+                Assert.Equal("(999) 000-0000", maskEdit.Mask);
+                Assert.False(maskEdit.IncludeLiterals);
+            }
+        }
     }
 }
