@@ -139,64 +139,115 @@ namespace Controls.Tests
             public int Row { get { return (int)Get("bzx"); } }
         }
 
-        [Fact]
-        public void Column_sets_editor_lets_a_column_be_dragged_to_an_empty_place_of_another_set()
+        // A drag on the layout control as a user does it: press at from, move to to (and on a little, as a hand
+        // does), let go once the control shows the drag (flag) over its target (over).
+        private static void Drag(Control layout, Point from, Point to, string flag, Func<bool> over)
+        {
+            Steps(
+                () => { Cursor.Position = layout.PointToScreen(to); return true; },
+                () => { Cursor.Position = layout.PointToScreen(new Point(to.X + 2, to.Y)); return (bool)Field(layout, flag); },
+                () => { Cursor.Position = layout.PointToScreen(new Point(to.X + 3, to.Y)); return over(); },
+                () => { XMouse.Release(layout); return true; });
+            Press(layout, from);
+        }
+
+        // A grid whose table shows two column sets: Names (Name over Category) and Prices (Price over an empty place).
+        private static GridEX SetGrid(out GridEXColumnSet names, out GridEXColumnSet prices)
         {
             DataTable data = new DataTable("Products");
             data.Columns.Add("Name", typeof(string));
             data.Columns.Add("Category", typeof(string));
             data.Columns.Add("Price", typeof(decimal));
             data.Rows.Add("Tea", "Drinks", 2m);
-            using (GridEX grid = Notices.Dismissing(() => new GridEX()))
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.SetDataBinding(data, "");
+            grid.RetrieveStructure();
+            GridEXTable table = grid.RootTable;
+            table.CellLayoutMode = CellLayoutMode.UseColumnSets;
+            table.ColumnSetRowCount = 2;
+            names = new GridEXColumnSet { Caption = "Names" };
+            prices = new GridEXColumnSet { Caption = "Prices" };
+            table.ColumnSets.Add(names);
+            table.ColumnSets.Add(prices);
+            names.Add(table.Columns["Name"], 0, 0);
+            names.Add(table.Columns["Category"], 1, 0);
+            prices.Add(table.Columns["Price"], 0, 0);
+            return grid;
+        }
+
+        // Opens the editor of the table's ColumnSets property as the PropertyGrid does; work acts on its dialog's
+        // layout control, then the user presses OK.
+        private static Modal EditColumnSets(GridEXTable table, Action<Control> work)
+        {
+            PropertyDescriptor property = TypeDescriptor.GetProperties(table)["ColumnSets"];
+            UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+            Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(new Modal { Instance = table }));
+            OnShown(editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.ColumnSetsEditorForm"), dialog =>
             {
-                grid.Size = new Size(400, 300);
-                grid.SetDataBinding(data, "");
-                grid.RetrieveStructure();
+                work((Control)Field(dialog, "columnLayout"));
+                ((Button)Field(dialog, "okButton")).PerformClick();
+            });
+            Modal user = new Modal { Instance = table };
+            Assert.Same(table.ColumnSets, editor.EditValue(user, user, table.ColumnSets));
+            return user;
+        }
+
+        [Fact]
+        public void Column_sets_editor_lets_a_column_be_dragged_to_an_empty_place_of_another_set()
+        {
+            GridEXColumnSet names, prices;
+            using (GridEX grid = SetGrid(out names, out prices))
+            {
                 GridEXTable table = grid.RootTable;
-                table.CellLayoutMode = CellLayoutMode.UseColumnSets;
-                table.ColumnSetRowCount = 2;
-                GridEXColumnSet names = new GridEXColumnSet { Caption = "Names" };
-                GridEXColumnSet prices = new GridEXColumnSet { Caption = "Prices" };
-                table.ColumnSets.Add(names);
-                table.ColumnSets.Add(prices);
-                names.Add(table.Columns["Name"], 0, 0);
-                names.Add(table.Columns["Category"], 1, 0);
-                prices.Add(table.Columns["Price"], 0, 0);
-
-                PropertyDescriptor property = TypeDescriptor.GetProperties(table)["ColumnSets"];
-                UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
-                Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(new Modal { Instance = table }));
-
-                // The user presses on the Category header, drags it to the empty second row of Prices and lets go.
-                Type dialogType = editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.ColumnSetsEditorForm");
                 object selected = null;
-                OnShown(dialogType, dialog =>
+                // The user presses on the Category header, drags it to the empty second row of Prices and lets go.
+                Modal user = EditColumnSets(table, layout =>
                 {
-                    Control layout = (Control)Field(dialog, "columnLayout");
                     Point category = Center(layout, i => i.Column == table.Columns["Category"]);
                     Point empty = Center(layout, i => i.Type == "EmptyHeader" && i.ColumnSet == prices && i.Row == 1);
-                    Func<string, bool> state = name => (bool)Field(layout, name);
-                    Steps(
-                        () => { Cursor.Position = layout.PointToScreen(empty); return true; },
-                        () => { Cursor.Position = layout.PointToScreen(new Point(empty.X + 2, empty.Y)); return state("draggingHeader"); },
-                        () => { Cursor.Position = layout.PointToScreen(new Point(empty.X + 3, empty.Y)); return Field(layout, "targetEmptyHeader") != null; },
-                        () => { XMouse.Release(layout); return true; },
-                        () => { if (!state("draggingHeader")) ((Button)Field(dialog, "okButton")).PerformClick(); return !state("draggingHeader"); });
-                    Press(layout, category);
+                    Drag(layout, category, empty, "draggingHeader", () => Field(layout, "targetEmptyHeader") != null);
                     selected = layout.GetType().GetMethod("GetSelectedObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, null);
                 });
-                Modal user = new Modal { Instance = table };
-                object value = editor.EditValue(user, user, table.ColumnSets);
 
-                Assert.Same(table.ColumnSets, value);
                 Assert.Equal(1, user.Changes);
                 Assert.Same(table.Columns["Category"], selected);
                 Assert.Same(prices, table.Columns["Category"].ColumnSet);
                 Assert.Equal(1, table.Columns["Category"].ColumnSetRow);
+                // It left its place in Names.
                 Assert.Null(names[1, 0]);
                 Assert.Same(table.Columns["Name"], names[0, 0]);
             }
         }
+
+        [Fact]
+        public void Column_sets_editor_moves_a_set_before_another_and_sizes_a_set_column()
+        {
+            GridEXColumnSet names, prices;
+            using (GridEX grid = SetGrid(out names, out prices))
+            {
+                GridEXTable table = grid.RootTable;
+                int nameRight = 0;
+                EditColumnSets(table, layout =>
+                {
+                    // Prices' header dropped on the left half of Names' header goes first.
+                    Point from = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == prices);
+                    Point to = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == names);
+                    Drag(layout, from, new Point(to.X - 20, to.Y), "draggingHeader", () => (int)Field(Field(layout, "dragHeader"), "bui") == 0);
+                    // The right edge of the Name header (100 wide) dragged on.
+                    Point name = Center(layout, i => i.Column == table.Columns["Name"]);
+                    nameRight = name.X + table.Columns["Name"].Width / 2;
+                    Drag(layout, new Point(nameRight - 1, name.Y), new Point(nameRight + 29, name.Y), "resizing", () => true);
+                });
+
+                Assert.Equal(0, prices.Position);
+                Assert.Equal(1, names.Position);
+                // The line was let go at the old right edge + 32: the header ends after it.
+                Assert.Equal(100 + 32 + 1, table.Columns["Name"].Width);
+                Assert.Equal(table.Columns["Name"].Width, names.Width);
+            }
+        }
+
         [Fact]
         public void Input_mask_editor_opens_from_the_mask_property_and_sets_the_typed_mask()
         {
