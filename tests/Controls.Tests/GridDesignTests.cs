@@ -260,7 +260,7 @@ namespace Controls.Tests
 
                 // The user sees the current mask, clears it, types a new one, turns literals off and presses OK.
                 string shown = null;
-                Type dialogType = editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.InputMaskEditorForm");
+                Type dialogType = editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.InputMaskEditor");
                 OnShown(dialogType, dialog =>
                 {
                     TextBox mask = (TextBox)Field(dialog, "txtMask");

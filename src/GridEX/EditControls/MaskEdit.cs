@@ -129,7 +129,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		[Editor(typeof(InputMaskEditor), typeof(UITypeEditor)), DefaultValue(""), Localizable(true)]
+		[Editor(typeof(InputMaskTypeEditor), typeof(UITypeEditor)), DefaultValue(""), Localizable(true)]
 		public string Mask
 		{
 			get
