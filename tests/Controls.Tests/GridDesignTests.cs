@@ -87,15 +87,18 @@ namespace Controls.Tests
         }
 
         // Runs the steps one by one from a timer of its own (so they go on while a drag runs): a step is tried
-        // each 100 ms until it answers true.
+        // each 100 ms until it answers true, or for 5 s (then the test goes on to fail rather than hang).
         private static void Steps(params Func<bool>[] steps)
         {
-            int next = 0;
+            int next = 0, tries = 0;
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += delegate
             {
-                if (next < steps.Length && steps[next]())
+                if (next < steps.Length && (steps[next]() || ++tries == 50))
+                {
                     next++;
+                    tries = 0;
+                }
                 if (next == steps.Length)
                 {
                     timer.Stop();
@@ -114,14 +117,14 @@ namespace Controls.Tests
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
         }
 
+        // The middle of the first header item of the layout control that which picks.
         private static Point Center(Control layout, Func<ItemView, bool> which)
         {
-            object row = Field(layout, "headerRow");
-            foreach (object item in (System.Collections.IEnumerable)Field(row, "byx"))
+            foreach (object item in (System.Collections.IEnumerable)Field(Field(layout, "headerRow"), "byx"))
             {
                 if (which(new ItemView(item)))
                 {
-                    Rectangle bounds = (Rectangle)item.GetType().GetField("Bounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
+                    Rectangle bounds = (Rectangle)Field(item, "Bounds");
                     return new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
                 }
             }
@@ -132,11 +135,10 @@ namespace Controls.Tests
         {
             private readonly object item;
             internal ItemView(object item) { this.item = item; }
-            private object Get(string name) { return item.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item); }
-            public string Type { get { return Get("ItemType").ToString(); } }
-            public object Column { get { return Get("Column"); } }
-            public object ColumnSet { get { return Get("ColumnSet"); } }
-            public int Row { get { return (int)Get("bzx"); } }
+            public string Type { get { return Field(item, "ItemType").ToString(); } }
+            public object Column { get { return Field(item, "Column"); } }
+            public object ColumnSet { get { return Field(item, "ColumnSet"); } }
+            public int Row { get { return (int)Field(item, "bzx"); } }
         }
 
         // A drag on the layout control as a user does it: press at from, move to to (and on a little, as a hand
