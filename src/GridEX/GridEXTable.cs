@@ -968,16 +968,16 @@ namespace Janus.Windows.GridEX
 			layout.bza = height;
 			int x = 0;
 			int headerWidth = this.GetRowHeaderWidth();
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				this.BuildColumnSets(layout, rowType, cellType, headerWidth, height);
+				return layout;
+			}
 			if (headerWidth > 0)
 			{
 				LayoutItemType headerType = rowType == LayoutRowType.ColumnHeader ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader;
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
-			}
-			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
-			{
-				this.BuildColumnSets(layout, rowType, cellType, x, height);
-				return layout;
 			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{
@@ -996,11 +996,13 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Lays the row out set by set in the order shown: the set's header on top (in the column header row,
 		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
-		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
+		/// place of a set that holds no column is an empty header (bzx its row, bzw its column). The row header
+		/// (headerWidth wide) spans the row's height.
 		/// </summary>
-		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
+		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int headerWidth, int height)
 		{
 			bool header = rowType == LayoutRowType.ColumnHeader;
+			int x = headerWidth;
 			int setHeader = header && (this.GridEX == null || this.GridEX.AreColumnSetsVisible()) ? height : 0;
 			System.Collections.Generic.List<GridEXColumnSet> sets = new System.Collections.Generic.List<GridEXColumnSet>();
 			int rows = Math.Max(1, this.columnSetRowCount);
@@ -1051,6 +1053,8 @@ namespace Janus.Windows.GridEX
 			}
 			layout.bza = setHeader + rows * height;
 			layout.bzd = new Rectangle(0, 0, x, layout.bza);
+			if (headerWidth > 0)
+				layout.byx.Insert(0, new JNSCK(header ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader, layout, null, new Rectangle(0, 0, headerWidth, layout.bza)));
 		}
 
 		#endregion
