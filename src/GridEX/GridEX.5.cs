@@ -628,7 +628,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
+							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
 								this.chx.buk.Column.Visible = false;
 								droppedOnFieldChooser = true;
@@ -673,7 +673,7 @@ namespace Janus.Windows.GridEX
 										}
 										this.chx.buk.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
+									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
 									{
 										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
 										this.OnMovingColumn(moveArgs);
@@ -988,7 +988,7 @@ namespace Janus.Windows.GridEX
 						// rather than directly to the column.
 						if (this.ckb)
 						{
-							if (this.chu.Column.Table.CellLayoutMode == CellLayoutMode.AutoArrange)
+							if (this.chu.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
 								GridEXTable table = this.chu.Column.Table;
 								table.a(this.chu.Column, columnArgs.ProposedWidth);

@@ -180,7 +180,7 @@ namespace Janus.Windows.GridEX
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
                                             if (chx.buk.Column.Table.CellLayoutMode ==
-                                                CellLayoutMode.AutoArrange)
+                                                CellLayoutMode.UseColumns)
                                             {
                                                 chx.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
@@ -200,7 +200,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
                                             if (chx.buk.Column.Table.CellLayoutMode ==
-                                                CellLayoutMode.AutoArrange)
+                                                CellLayoutMode.UseColumns)
                                             {
                                                 chx.bui = de.Column.Position;
                                                 if (chx.bui < FrozenColumnsDrawingArea)
@@ -243,7 +243,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
                                             if (chx.buk.Column.Table.CellLayoutMode ==
-                                                CellLayoutMode.AutoArrange)
+                                                CellLayoutMode.UseColumns)
                                             {
                                                 chx.bui = de.Column.Position + 1;
                                                 if (chx.bui < FrozenColumnsDrawingArea)
@@ -262,7 +262,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
                                             if (chx.buk.Column.Table.CellLayoutMode ==
-                                                CellLayoutMode.AutoArrange)
+                                                CellLayoutMode.UseColumns)
                                             {
                                                 chx.bui = de.Column.Position;
                                                 if (chx.bui < FrozenColumnsDrawingArea)
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
                         // In AutoArrange, when nothing matched and Columns.a() returns null, the
                         // drop goes to index 0. The marker comes from the row's gqq() rectangle,
                         // with its height taken from the dragged item's bzv.
-                        if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.AutoArrange)
+                        if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.UseColumns)
                         {
                             if (chx.buj.byy.Columns.a() == null)
                             {

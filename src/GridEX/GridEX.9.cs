@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (cgw != null && rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
+                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
                             return true;
                         }
                         return false;

@@ -826,7 +826,7 @@ namespace Janus.Windows.GridEX
 
 		private void ScrollDownToRow(int row)
 		{
-			this.FirstRow = row;
+			this.FirstRow = row - this.ComputeAvailableVisibleRows() + 1;
 		}
 
 		/// <summary>
@@ -990,9 +990,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void a(Point point)
 		{
-			if (!this.chd || this.chy == null || this.che.Contains(point))
+			if (this.chy == null || this.che.Contains(point))
 				return;
-			this.chd = false;
 			using (Graphics graphics = this.CreateGraphics())
 				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
 			this.cia = true;

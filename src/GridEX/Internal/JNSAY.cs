@@ -88,6 +88,8 @@ namespace Janus.Windows.GridEX.Internal
 			form.ShowInTaskbar = false;
 			form.StartPosition = FormStartPosition.Manual;
 			form.TopMost = true;
+			// A disabled window takes no focus when shown: the grid losing it would end the drag.
+			form.Enabled = false;
 			form.Size = size;
 			return form;
 		}
