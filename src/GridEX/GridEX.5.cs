@@ -696,7 +696,7 @@ namespace Janus.Windows.GridEX
 										}
 									}
 								}
-								else if (this.chx.buj.bzc == LayoutRowType.GroupByBoxHeader)
+								else if (this.chx.buj.bzc == LayoutRowType.GroupByBox)
 								{
 									if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 									{

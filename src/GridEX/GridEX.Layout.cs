@@ -43,6 +43,7 @@ namespace Janus.Windows.GridEX
 				JNSCJ groupByBox = new JNSCJ(this.cgi, LayoutRowType.GroupByBox);
 				groupByBox.bza = groupByBoxHeight;
 				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
+				this.LayoutGroupByBox(graphics, groupByBox);
 				this.cgy.Add(groupByBox);
 				y += groupByBoxHeight;
 			}
@@ -86,6 +87,37 @@ namespace Janus.Windows.GridEX
 			this.HScrollBar = needH;
 			if (needH)
 				this.SetHorizontalScrollValues(0, this.horizontalDocumentWidth, Math.Max(1, client.Width), this.cgs);
+		}
+
+		/// <summary>
+		/// The group-by box's items: a header per group of the root table, side by side, or the
+		/// info text when nothing is grouped.
+		/// </summary>
+		private void LayoutGroupByBox(Graphics graphics, JNSCJ box)
+		{
+			int x = box.bzd.Left + 8;
+			if (this.cgi.Groups.Count == 0)
+			{
+				JNSCK info = new JNSCK(LayoutItemType.GroupByBoxInfo, box, null);
+				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.cgi);
+				info.Measure(infoStyle, false, graphics, this.Font);
+				infoStyle.Release();
+				info.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - info.Bounds.Height) / 2);
+				box.byx.Add(info);
+				return;
+			}
+			this.EnsureGroupsHaveCaptions();
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
+			foreach (GridEXGroup group in this.cgi.Groups)
+			{
+				JNSCK header = new JNSCK(LayoutItemType.GroupByBoxHeader, box, group.Column);
+				header.Group = group;
+				header.Measure(style, false, graphics, this.Font);
+				header.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - header.Bounds.Height) / 2);
+				box.byx.Add(header);
+				x += header.Bounds.Width + 4;
+			}
+			style.Release();
 		}
 
 		/// <summary>

@@ -122,10 +122,16 @@ namespace Controls.Tests
                 output.WriteLine(string.Join("\n", MouseGrid.Log)); output.WriteLine("price pos " + price.Position + " events " + string.Join("; ", ev)); ev.Clear();
                 Paint(grid);
                 Point hc = Header(grid, cat);
-                Try("group", () => grid.Drag(hc.X, hc.Y, 30, 15));
+                Try("group", () => { grid.Down(hc.X, hc.Y); grid.Move(hc.X - 30, hc.Y); grid.Move(30, 15); output.WriteLine(st()); grid.Up(30, 15); });
                 output.WriteLine("groups " + grid.RootTable.Groups.Count + " events " + string.Join("; ", ev) + " row0 " + grid.GetRow(0).RowType); ev.Clear();
+                output.WriteLine("disposed " + grid.IsDisposed);
+                Try("refresh", () => grid.Refresh());
+                output.WriteLine("disposed " + grid.IsDisposed);
+                Application.ThreadException += (s, e) => output.WriteLine("THREADEX " + e.Exception);
                 Paint(grid);
-                Try("ungroup", () => grid.Drag(40, 15, 200, Header(grid, name).Y));
+                output.WriteLine("disposed " + grid.IsDisposed);
+                for (int x = 0; x < 200; x += 10) output.WriteLine("box " + x + " " + grid.HitTest(x, 15) + " " + grid.HitTest(x, 8)+ " " + grid.HitTest(x, 24));
+                Try("ungroup", () => { int hy = Header(grid, name).Y; grid.Down(15, 15); grid.Move(30, 20); grid.Move(200, hy); output.WriteLine(st()); grid.Up(200, hy); });
                 output.WriteLine("groups " + grid.RootTable.Groups.Count + " events " + string.Join("; ", ev)); ev.Clear();
                 Paint(grid);
                 Try("sort", () => { Point p = Header(grid, name); grid.Click(p.X, p.Y); });
