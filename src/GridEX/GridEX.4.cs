@@ -970,10 +970,10 @@ namespace Janus.Windows.GridEX
                         break;
                     case ScrollEventType.SmallIncrement:
                         if (ckt)
-                            FirstRow = hScrollBar.Value;
+                            FirstRow = vScrollBar.Value;
                         break;
                     case ScrollEventType.SmallDecrement:
-                        FirstRow = hScrollBar.Value;
+                        FirstRow = vScrollBar.Value;
                         break;
                 }
             }

@@ -554,7 +554,8 @@ namespace Janus.Windows.GridEX
 	
 		/// <summary>
 		/// Makes item's row current (and selected when select is set). False when the row could
-		/// not become current.
+		/// not become current. A Ctrl-click in a multiple selection leaves the selection to the
+		/// caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
 		{
@@ -563,7 +564,7 @@ namespace Janus.Windows.GridEX
 			int position = item.Owner.e;
 			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
 				return false;
-			if (select && position >= 0)
+			if (select && position >= 0 && (this.IsSingleSelection || Control.ModifierKeys != Keys.Control))
 			{
 				this.cix = true;
 				this.ad();

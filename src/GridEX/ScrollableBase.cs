@@ -336,6 +336,25 @@ namespace Janus.Windows.GridEX
 			this.OnClientResize();
 		}
 
+		/// <summary>
+		/// The wheel moves the vertical bar as its arrows would: by the small change, once for
+		/// each line the system scrolls per notch.
+		/// </summary>
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			int lines = -e.Delta * SystemInformation.MouseWheelScrollLines / 120;
+			if (!this.vScrollBar.Visible || lines == 0)
+				return;
+			int last = Math.Max(this.vScrollBar.Minimum, this.vScrollBar.Maximum - this.vScrollBar.LargeChange + 1);
+			int value = Math.Max(this.vScrollBar.Minimum, Math.Min(this.vScrollBar.Value + lines * this.vScrollBar.SmallChange, last));
+			if (value == this.vScrollBar.Value)
+				return;
+			this.vScrollBar.Value = value;
+			this.documentY = value;
+			this.OnScrollBarScroll((int)(lines > 0 ? ScrollEventType.SmallIncrement : ScrollEventType.SmallDecrement));
+		}
+
 		protected internal virtual void OnScrollBarScroll(int scrollCode)
 		{
 		}

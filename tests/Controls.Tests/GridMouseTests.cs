@@ -92,61 +92,67 @@ namespace Controls.Tests
             return "buj=" + (buj == null ? "null" : buj.GetType().GetField("bzc", f).GetValue(buj)) + " bui=" + t.GetField("bui", f).GetValue(chx) + " can=" + t.GetField("canDrop", f).GetValue(chx);
         }
 
+        // Holds a modifier key down as Mono's X11 keyboard records it (Control.ModifierKeys reads that record).
+        private static void Hold(Keys key, bool down)
+        {
+            var sf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            object driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", sf).GetValue(null);
+            object keyboard = driver.GetType().GetField("Keyboard", sf).GetValue(null);
+            byte[] state = (byte[])keyboard.GetType().GetField("key_state_table", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(keyboard);
+            state[(int)key] = down ? (byte)0x80 : (byte)0;
+        }
+
         [Fact]
         public void Explore()
         {
             MouseGrid grid = Shown(30);
+            Application.ThreadException += (s, e) => output.WriteLine("THREADEX " + e.Exception);
             try
             {
                 List<string> ev = new List<string>();
-                grid.SizingColumn += (s, e) => ev.Add("SizingColumn " + e.Column.Key + " " + e.ProposedWidth);
-                grid.MovingColumn += (s, e) => ev.Add("MovingColumn " + e.Column.Key + " " + e.ProposedPosition);
-                grid.ColumnMoved += (s, e) => ev.Add("ColumnMoved " + e.Column.Key);
-                grid.DraggingColumn += (s, e) => ev.Add("DraggingColumn " + e.Column.Key);
-                grid.GroupsChanging += (s, e) => ev.Add("GroupsChanging " + e.Action);
-                grid.GroupsChanged += (s, e) => ev.Add("GroupsChanged");
                 grid.SortKeysChanged += (s, e) => ev.Add("SortKeysChanged");
                 grid.Scroll += (s, e) => ev.Add("Scroll");
                 grid.SelectionChanged += (s, e) => ev.Add("SelectionChanged");
                 GridEXColumn name = grid.RootTable.Columns["Name"];
                 GridEXColumn price = grid.RootTable.Columns["Price"];
                 GridEXColumn cat = grid.RootTable.Columns["Category"];
-                Point h = Header(grid, name);
-                Rectangle c = grid.GetCellBounds(0, name);
-                Try("resize", () => grid.Drag(c.Right - 1, h.Y, c.Right + 40, h.Y));
-                output.WriteLine("name width " + name.Width + " events " + string.Join("; ", ev)); ev.Clear();
-                Paint(grid);
-                Point hp = Header(grid, price);
-                Func<string> st = () => { var t = typeof(GridEX); var f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance; return "chd=" + t.GetField("chd", f).GetValue(grid) + " chy=" + t.GetField("chy", f).GetValue(grid) + " cia=" + t.GetField("cia", f).GetValue(grid) + " chx=" + t.GetField("chx", f).GetValue(grid) + " FirstRow=" + grid.FirstRow + " mouse=" + grid.PointToClient(Control.MousePosition) + " " + Drag(grid); };
-                Try("move", () => { grid.Down(hp.X, hp.Y); output.WriteLine(st()); grid.Move(hp.X - 40, hp.Y); output.WriteLine(st()); grid.Move(5, hp.Y); output.WriteLine(st()); grid.Up(5, hp.Y); output.WriteLine(st()); });
-                output.WriteLine(string.Join("\n", MouseGrid.Log)); output.WriteLine("price pos " + price.Position + " events " + string.Join("; ", ev)); ev.Clear();
-                Paint(grid);
-                Point hc = Header(grid, cat);
-                Try("group", () => { grid.Down(hc.X, hc.Y); grid.Move(hc.X - 30, hc.Y); grid.Move(30, 15); output.WriteLine(st()); grid.Up(30, 15); });
-                output.WriteLine("groups " + grid.RootTable.Groups.Count + " events " + string.Join("; ", ev) + " row0 " + grid.GetRow(0).RowType); ev.Clear();
-                output.WriteLine("disposed " + grid.IsDisposed);
-                Try("refresh", () => grid.Refresh());
-                output.WriteLine("disposed " + grid.IsDisposed);
-                Application.ThreadException += (s, e) => output.WriteLine("THREADEX " + e.Exception);
-                Paint(grid);
-                output.WriteLine("disposed " + grid.IsDisposed);
-                for (int x = 0; x < 200; x += 10) output.WriteLine("box " + x + " " + grid.HitTest(x, 15) + " " + grid.HitTest(x, 8)+ " " + grid.HitTest(x, 24));
-                Try("ungroup", () => { int hy = Header(grid, name).Y; grid.Down(15, 15); grid.Move(30, 20); grid.Move(200, hy); output.WriteLine(st()); grid.Up(200, hy); });
-                output.WriteLine("groups " + grid.RootTable.Groups.Count + " events " + string.Join("; ", ev)); ev.Clear();
-                Paint(grid);
-                Try("sort", () => { Point p = Header(grid, name); grid.Click(p.X, p.Y); });
+                Point hn = Header(grid, name), hc = Header(grid, cat);
+                Try("sort", () => grid.Click(hn.X, hn.Y));
+                Hold(Keys.ShiftKey, true);
+                output.WriteLine("mods " + Control.ModifierKeys);
+                Try("shiftsort", () => grid.Click(hc.X, hc.Y));
+                Hold(Keys.ShiftKey, false);
                 output.WriteLine("sortkeys " + grid.RootTable.SortKeys.Count + " events " + string.Join("; ", ev)); ev.Clear();
+                Hold(Keys.ControlKey, true);
+                Try("ctrlsort", () => grid.Click(hn.X, hn.Y));
+                Hold(Keys.ControlKey, false);
+                output.WriteLine("sortkeys " + grid.RootTable.SortKeys.Count + " " + grid.RootTable.SortKeys[0].Column.Key + " events " + string.Join("; ", ev)); ev.Clear();
                 Paint(grid);
                 Try("wheel", () => grid.Wheel(-120));
                 output.WriteLine("firstrow " + grid.FirstRow + " events " + string.Join("; ", ev)); ev.Clear();
-                Try("ensure", () => grid.EnsureVisible(25)); output.WriteLine(st()); Paint(grid);
+                Try("wheelup", () => grid.Wheel(120));
                 output.WriteLine("firstrow " + grid.FirstRow + " events " + string.Join("; ", ev)); ev.Clear();
                 grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
                 Paint(grid);
-                Rectangle r = grid.GetCellBounds(grid.FirstRow + 1, name);
-                output.WriteLine("rowcell " + r + " hit " + grid.HitTest(r.X + 5, r.Y + 5));
-                Try("click", () => grid.Click(r.X + 5, r.Y + 5));
+                Rectangle r1 = grid.GetCellBounds(1, name), r4 = grid.GetCellBounds(4, name), r6 = grid.GetCellBounds(6, name);
+                Try("click", () => grid.Click(r1.X + 5, r1.Y + 5));
                 output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
+                Hold(Keys.ShiftKey, true);
+                Try("shiftclick", () => grid.Click(r4.X + 5, r4.Y + 5));
+                Hold(Keys.ShiftKey, false);
+                output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
+                Hold(Keys.ControlKey, true);
+                Try("ctrlclick", () => grid.Click(r6.X + 5, r6.Y + 5));
+                Try("ctrlclick2", () => grid.Click(r1.X + 5, r1.Y + 5));
+                Hold(Keys.ControlKey, false);
+                output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
+                string sel = ""; foreach (GridEXSelectedItem it in grid.SelectedItems) sel += it.Position + ","; output.WriteLine(sel);
+                output.WriteLine("");
+                Try("groupapi", () => grid.RootTable.Groups.Add(new GridEXGroup(cat)));
+                Paint(grid);
+                Try("groupsort", () => { Point p = Header(grid, price); grid.Click(p.X, p.Y); });
+                Paint(grid);
+                output.WriteLine("events " + string.Join("; ", ev)); ev.Clear();
             }
             finally { Close(grid); }
         }
