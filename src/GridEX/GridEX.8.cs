@@ -1437,6 +1437,8 @@ namespace Janus.Windows.GridEX
 				row = cge - 1;
 			}
 
+			if (row == -1 && cgg.a().NewRow == null)
+				row = emptyCurrentRow;
 			this.Row = row;
 		}
 

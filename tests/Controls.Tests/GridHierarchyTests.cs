@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // Binding to a DataSet, a relation and a list of objects; hierarchy; the record navigator.
+    public class GridHierarchyTests
+    {
+        public class Item
+        {
+            public string Name { get; set; }
+            public int Count { get; set; }
+        }
+
+        private static DataSet Shop()
+        {
+            DataSet set = new DataSet();
+            DataTable orders = set.Tables.Add("Orders");
+            orders.Columns.Add("Id", typeof(int));
+            orders.Columns.Add("Customer", typeof(string));
+            DataTable lines = set.Tables.Add("Lines");
+            lines.Columns.Add("OrderId", typeof(int));
+            lines.Columns.Add("Item", typeof(string));
+            for (int i = 1; i <= 3; i++)
+            {
+                orders.Rows.Add(i, "C" + i);
+                for (int j = 1; j <= 2; j++)
+                    lines.Rows.Add(i, "I" + i + "." + j);
+            }
+            set.Relations.Add("OrderLines", orders.Columns["Id"], lines.Columns["OrderId"]);
+            return set;
+        }
+
+        private static GridEX Bound(object source, string member)
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            new Form().Controls.Add(grid);
+            grid.SetDataBinding(source, member);
+            grid.RetrieveStructure();
+            return grid;
+        }
+
+        private static void Paint(GridEX grid)
+        {
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+        }
+
+        [Fact]
+        public void DataSetTableBinds()
+        {
+            DataSet set = Shop();
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            new Form().Controls.Add(grid);
+            int loading = 0, formatting = 0;
+            grid.LoadingRow += delegate { loading++; };
+            grid.FormattingRow += delegate { formatting++; };
+            grid.SetDataBinding(set, "Orders");
+            grid.RetrieveStructure();
+            Assert.Equal(new[] { "Id", "Customer" }, grid.RootTable.Columns.Cast<GridEXColumn>().Select(c => c.Key));
+            Assert.Equal(3, grid.RecordCount);
+            Assert.Equal(3, grid.RowCount);
+            Assert.Equal("C2", grid.GetRow(1).Cells["Customer"].Text);
+            Paint(grid);
+            Assert.True(loading > 0);
+            Assert.True(formatting > 0);
+            set.Tables["Orders"].Rows.Add(4, "C4");
+            grid.Refetch();
+            Assert.Equal(4, grid.RecordCount);
+        }
+
+        [Fact]
+        public void DataSetRelationBinds()
+        {
+            DataSet set = Shop();
+            GridEX grid = Bound(set, "Orders.OrderLines");
+            Assert.Equal(new[] { "OrderId", "Item" }, grid.RootTable.Columns.Cast<GridEXColumn>().Select(c => c.Key));
+            Assert.Equal(2, grid.RecordCount);
+            Assert.Equal("I1.2", grid.GetRow(1).Cells["Item"].Text);
+            Paint(grid);
+        }
+
+        [Fact]
+        public void ObjectListBinds()
+        {
+            List<Item> list = new List<Item> { new Item { Name = "a", Count = 1 }, new Item { Name = "b", Count = 2 } };
+            GridEX grid = Bound(list, "");
+            Assert.Equal(new[] { "Name", "Count" }, grid.RootTable.Columns.Cast<GridEXColumn>().Select(c => c.Key));
+            Assert.Equal(2, grid.RecordCount);
+            Assert.Equal("b", grid.GetRow(1).Cells["Name"].Text);
+            Paint(grid);
+            list.Add(new Item { Name = "c", Count = 3 });
+            grid.Refetch();
+            Assert.Equal(3, grid.RecordCount);
+        }
+
+        [Fact]
+        public void BindingListBinds()
+        {
+            BindingList<Item> list = new BindingList<Item> { new Item { Name = "a", Count = 1 }, new Item { Name = "b", Count = 2 } };
+            GridEX grid = Bound(list, "");
+            Assert.Equal(new[] { "Name", "Count" }, grid.RootTable.Columns.Cast<GridEXColumn>().Select(c => c.Key));
+            Assert.Equal(2, grid.RecordCount);
+            list.Add(new Item { Name = "c", Count = 3 });
+            Assert.Equal(3, grid.RecordCount);
+            Paint(grid);
+        }
+    }
+}
