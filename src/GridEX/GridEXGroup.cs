@@ -44,19 +44,19 @@ namespace Janus.Windows.GridEX
 		public GridEXColumn Column
 		{
 			get { return this.column; }
-			set { this.column = value; this.Refresh(); }
+			set { this.column = value; this.Regroup(); }
 		}
 
 		public SortOrder SortOrder
 		{
 			get { return this.sortOrder; }
-			set { this.sortOrder = value; this.Refresh(); }
+			set { this.sortOrder = value; this.Regroup(); }
 		}
 
 		public GroupInterval GroupInterval
 		{
 			get { return this.groupInterval; }
-			set { this.groupInterval = value; this.Refresh(); }
+			set { this.groupInterval = value; this.Regroup(); }
 		}
 
 		public string GroupFormatString
@@ -122,12 +122,21 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Regroups the table's rows after a change of this group.
 		/// </summary>
-		internal void Refresh()
+		private void Regroup()
 		{
 			if (this.collection != null)
 			{
 				this.collection.NotifyGroupsChanged();
 			}
+		}
+
+		/// <summary>
+		/// Called by the row manager while it lays out a regrouping of the table: the group keeps
+		/// nothing apart from its column, so there is nothing to renew (a regroup here would start
+		/// the regrouping that called it over again).
+		/// </summary>
+		internal void Refresh()
+		{
 		}
 	}
 }

@@ -784,9 +784,7 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                if (this.logicalRow.RowType == InternalRowType.GroupHeaderRow)
-                    return this.logicalRow.Visible;
-                return this.logicalRow.Expanded;
+                return this.logicalRow.HierarchicalExpanded;
             }
             set
             {

@@ -114,5 +114,23 @@ namespace Controls.Tests
             Assert.Equal(3, grid.RecordCount);
             Paint(grid);
         }
+    
+
+        [Fact]
+        public void ChildRowsExpandUnderTheirParent()
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.Hierarchical = true;
+            grid.SetDataBinding(Shop(), "Orders");
+            grid.RetrieveStructure(true);
+            Assert.Equal(1, grid.RootTable.ChildTables.Count);
+            Assert.Equal(3, grid.RowCount);
+            grid.ExpandRecords();
+            Assert.Equal(9, grid.RowCount);
+            Paint(grid);
+            grid.CollapseRecords();
+            Assert.Equal(3, grid.RowCount);
+        }
     }
 }

@@ -255,7 +255,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.displayRows.Add(row);
                 count++;
-                if (row.Visible && (this.GridEX.View == View.TableView))
+                if (row.HierarchicalExpanded && (this.GridEX.View == View.TableView))
                 {
                     if (this.GridEX.Hierarchical || (row.RowType == InternalRowType.GroupHeaderRow))
                     {
@@ -281,7 +281,7 @@ namespace Janus.Windows.GridEX.Internal
                 // own.
                 if (row2.LastRow != null)
                 {
-                    if (row2.Visible && (this.GridEX.View == View.TableView))
+                    if (row2.HierarchicalExpanded && (this.GridEX.View == View.TableView))
                     {
                         if (this.GridEX.Hierarchical)
                         {
@@ -666,7 +666,7 @@ namespace Janus.Windows.GridEX.Internal
         public void OnCollscaleAllRows(GridEXTable table)
         {
             this.listUpdatesEnabled = false;
-            if (table.FilterParentRows)
+            if (table != null && table.FilterParentRows)
             {
                 this.rootRow.RemoveUnfilteredRows(table);
             }
@@ -758,7 +758,7 @@ namespace Janus.Windows.GridEX.Internal
                     rows.Add(row);
                     count++;
                 }
-                if (row.Visible || expandRows)
+                if (row.HierarchicalExpanded || expandRows)
                 {
                     if (expandRows)
                     {
