@@ -968,6 +968,13 @@ namespace Janus.Windows.GridEX
 				return;
 			if (this.TryBeginHeaderMouseDown(e))
 				return;
+			int expandRow = this.h(e.X, e.Y);
+			if (expandRow >= 0)
+			{
+				GridEXRow row = this.GetRow(expandRow);
+				row.Expanded = !row.Expanded;
+				return;
+			}
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;

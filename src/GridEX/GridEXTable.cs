@@ -326,11 +326,26 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal PropertyDescriptorCollection GetItemProperties()
 		{
+			// A child table's items are those of the list its data member names on its parent's items.
+			if (this.parentTable != null && this.GridEX != null && this.GridEX.cga != null)
+				return ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, this.GetListAccessors());
 			if (this.currencyManager != null)
 				return this.currencyManager.GetItemProperties();
 			if (this.GridEX != null && this.GridEX.cga != null && this.isRoot)
 				return this.GridEX.cga.GetItemProperties();
 			return null;
+		}
+
+		/// <summary>
+		/// The properties that lead from an item of the grid's list to this child table's list.
+		/// </summary>
+		private PropertyDescriptor[] GetListAccessors()
+		{
+			PropertyDescriptor[] path = this.parentTable.parentTable == null ? new PropertyDescriptor[0] : this.parentTable.GetListAccessors();
+			PropertyDescriptor[] accessors = new PropertyDescriptor[path.Length + 1];
+			path.CopyTo(accessors, 0);
+			accessors[path.Length] = ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, path).Find(this.dataMember, true);
+			return accessors;
 		}
 
 		#endregion
@@ -963,6 +978,23 @@ namespace Janus.Windows.GridEX
 				LayoutItemType headerType = rowType == LayoutRowType.ColumnHeader ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader;
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
+			}
+			// In a hierarchical grid a table's rows are indented by its depth, and the records of a
+			// table with child tables start with the box that expands them.
+			if (this.GridEX != null && this.GridEX.Hierarchical)
+			{
+				for (GridEXTable parent = this.parentTable; parent != null; parent = parent.parentTable)
+					x += RowHeaderWidth;
+				if (this.childTables.Count > 0)
+				{
+					if (rowType == LayoutRowType.DataRow || rowType == LayoutRowType.ColumnHeader)
+					{
+						JNSCK box = new JNSCK(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
+						box.Format = new LayoutFormat(this.GetGridLines());
+						layout.byx.Add(box);
+					}
+					x += RowHeaderWidth;
+				}
 			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{

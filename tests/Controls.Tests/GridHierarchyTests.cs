@@ -116,20 +116,48 @@ namespace Controls.Tests
         }
     
 
-        [Fact]
-        public void ChildRowsExpandUnderTheirParent()
+        private class ClickGrid : GridEX
         {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
+            public void Press(int x, int y)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            }
+        }
+
+        [Fact]
+        public void ChildRowsExpandAndCollapseUnderTheirParent()
+        {
+            ClickGrid grid = Notices.Dismissing(() => new ClickGrid());
             grid.Size = new Size(400, 300);
             grid.Hierarchical = true;
             grid.SetDataBinding(Shop(), "Orders");
             grid.RetrieveStructure(true);
-            Assert.Equal(1, grid.RootTable.ChildTables.Count);
+            Assert.Equal("OrderLines", grid.RootTable.ChildTables[0].Key);
             Assert.Equal(3, grid.RowCount);
+
+            // One row through its Expanded, all through ExpandRecords / CollapseRecords.
+            grid.GetRow(1).Expanded = true;
+            Assert.Equal(5, grid.RowCount);
+            Assert.Equal("I2.1", grid.GetRow(2).Cells["Item"].Text);
+            Assert.Equal("OrderLines", grid.GetRow(3).Table.Key);
+            Assert.Equal("C3", grid.GetRow(4).Cells["Customer"].Text);
             grid.ExpandRecords();
             Assert.Equal(9, grid.RowCount);
             Paint(grid);
             grid.CollapseRecords();
+            Assert.Equal(3, grid.RowCount);
+            Assert.False(grid.GetRow(1).Expanded);
+
+            // The +/- box of the first row opens it and closes it again.
+            Paint(grid);
+            Point box = Enumerable.Range(0, 40).SelectMany(x => Enumerable.Range(0, 80).Select(y => new Point(x, y)))
+                .First(p => grid.HitTest(p.X, p.Y) == GridArea.ExpandBox);
+            grid.Press(box.X, box.Y);
+            Assert.Equal(5, grid.RowCount);
+            Assert.Equal("I1.2", grid.GetRow(2).Cells["Item"].Text);
+            Paint(grid);
+            grid.Press(box.X, box.Y);
             Assert.Equal(3, grid.RowCount);
         }
     }

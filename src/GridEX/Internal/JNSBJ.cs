@@ -77,6 +77,11 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
+			if (element.ItemType == LayoutItemType.ExpandBox)
+			{
+				this.PaintExpandBox(g, element, rect);
+				return;
+			}
 			if (element.Column != null && element.Column.ColumnType == ColumnType.CheckBox && element.ItemType == LayoutItemType.Cell)
 			{
 				element.DrawCheckBox(g, rect, false);
@@ -88,6 +93,22 @@ namespace Janus.Windows.GridEX.Internal
 			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
 			using (StringFormat format = this.GetStringFormat(element, style))
 				g.DrawString(text, this.GetFont(style), brush, rect, format);
+		}
+
+		/// <summary>
+		/// Draws the plus (collapsed) or minus (expanded) box of a record that has child rows.
+		/// </summary>
+		private void PaintExpandBox(Graphics g, JNSCK element, Rectangle rect)
+		{
+			GridEXRow row = element.Owner == null ? null : element.Owner.bze;
+			if (row == null || row.JNSBF == null || !row.JNSBF.IsChildTableExpandable)
+				return;
+			Rectangle box = new Rectangle(rect.Left + (rect.Width - 9) / 2, rect.Top + (rect.Height - 9) / 2, 8, 8);
+			g.FillRectangle(SystemBrushes.Window, box);
+			g.DrawRectangle(SystemPens.ControlDark, box);
+			g.DrawLine(SystemPens.ControlText, box.Left + 2, box.Top + 4, box.Right - 2, box.Top + 4);
+			if (!row.Expanded)
+				g.DrawLine(SystemPens.ControlText, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2);
 		}
 
 		/// <summary>
