@@ -49,6 +49,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			this.SetCurrentRow(row);
+			// The record navigator shows the new current record, as a move through MoveToColumn does.
+			if (this.awr != null && this.cis == row)
+				this.awr.b(record.BoundIndex);
 			return this.cis == row;
 		}
 

@@ -398,6 +398,7 @@ namespace Janus.Windows.GridEX
 					this.navigator.SetControlStyle(this.owner.axc);
 					this.navigator.Visible = false;
 					this.navigator.AddButtonClickHandler(new NavigatorButtonEventHandler(this.ButtonClick));
+					this.navigator.AddMoveToRowHandler(new EventHandler(this.MoveToRow));
 					this.owner.Controls.Add(this.navigator);
 				}
 				return this.navigator;
@@ -475,6 +476,11 @@ namespace Janus.Windows.GridEX
 		private void ButtonClick(object sender, NavigatorButtonEventArgs e)
 		{
 			this.owner.OnNavigatorButtonClick((int)e.Button);
+		}
+
+		private void MoveToRow(object sender, EventArgs e)
+		{
+			this.owner.OnNavigatorMoveToRow(this.navigator.CurrentPosition);
 		}
 	}
 

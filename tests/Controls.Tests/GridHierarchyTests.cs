@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
@@ -159,6 +160,30 @@ namespace Controls.Tests
             Paint(grid);
             grid.Press(box.X, box.Y);
             Assert.Equal(3, grid.RowCount);
+        }
+
+        [Fact]
+        public void TheRecordNavigatorFollowsTheGrid()
+        {
+            GridEX grid = Bound(Shop().Tables["Lines"], "");
+            grid.RecordNavigator = true;
+            Paint(grid);
+            Control navigator = grid.Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorCtrl");
+            Func<int> position = () => (int)navigator.GetType().GetProperty("CurrentPosition").GetValue(navigator, null);
+            Assert.Equal(0, position());
+            grid.Row = 2;
+            Assert.Equal(2, position());
+            grid.MoveNext();
+            Assert.Equal(3, position());
+            grid.MoveLast();
+            Assert.Equal(5, position());
+            grid.MoveFirst();
+            Assert.Equal(0, position());
+
+            // A position entered in the navigator (Enter) moves the grid there.
+            navigator.GetType().GetProperty("CurrentPosition").SetValue(navigator, 4, null);
+            navigator.GetType().GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(navigator, new object[] { Keys.Return });
+            Assert.Equal(4, grid.Row);
         }
     }
 }
