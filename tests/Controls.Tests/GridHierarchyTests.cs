@@ -163,6 +163,36 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void CollapsingAChildTableHidesOnlyItsChildren()
+        {
+            DataSet set = Shop();
+            DataTable parts = set.Tables.Add("Parts");
+            parts.Columns.Add("Item", typeof(string));
+            parts.Rows.Add("I1.1");
+            parts.Rows.Add("I1.1");
+            set.Tables["Lines"].PrimaryKey = new[] { set.Tables["Lines"].Columns["Item"] };
+            set.Relations.Add("LineParts", set.Tables["Lines"].Columns["Item"], parts.Columns["Item"]);
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.Hierarchical = true;
+            grid.SetDataBinding(set, "Orders");
+            grid.RetrieveStructure(true);
+            grid.ExpandRecords();
+            Assert.Equal(3 + 6 + 2, grid.RowCount);
+            grid.CollapseRecords(grid.RootTable.ChildTables[0]);
+            Assert.Equal(3 + 6, grid.RowCount);
+        }
+
+        [Fact]
+        public void GroupingAGridWhoseRowsWereCountedRegroupsOnce()
+        {
+            GridEX grid = Bound(Shop().Tables["Lines"], "");
+            Assert.Equal(6, grid.RowCount);
+            grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["OrderId"]));
+            Assert.Equal(9, grid.RowCount);
+        }
+
+        [Fact]
         public void TheRecordNavigatorFollowsTheGrid()
         {
             GridEX grid = Bound(Shop().Tables["Lines"], "");

@@ -1065,7 +1065,7 @@ namespace Janus.Windows.GridEX.Internal
 					// child-table path. They do not collapse themselves.
 					if (Table.IsParentOf(table))
 					{
-						GridEXTable nextInnerTable = table.GetChildTableInPath(table);
+						GridEXTable nextInnerTable = Table.GetChildTableInPath(table);
 						if (nextInnerTable != null)
 						{
 							JNSCT nextlist = GetInnerList(nextInnerTable);
