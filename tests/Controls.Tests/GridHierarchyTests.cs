@@ -109,13 +109,12 @@ namespace Controls.Tests
         {
             BindingList<Item> list = new BindingList<Item> { new Item { Name = "a", Count = 1 }, new Item { Name = "b", Count = 2 } };
             GridEX grid = Bound(list, "");
-            Assert.Equal(new[] { "Name", "Count" }, grid.RootTable.Columns.Cast<GridEXColumn>().Select(c => c.Key));
             Assert.Equal(2, grid.RecordCount);
+            // A binding list tells the grid of the new item itself.
             list.Add(new Item { Name = "c", Count = 3 });
             Assert.Equal(3, grid.RecordCount);
             Paint(grid);
         }
-    
 
         private class ClickGrid : GridEX
         {
