@@ -49,6 +49,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			this.SetCurrentRow(row);
+			// The record navigator shows the new current record, as a move through MoveToColumn does.
+			if (this.awr != null && this.cis == row)
+				this.awr.b(record.BoundIndex);
 			return this.cis == row;
 		}
 
@@ -969,6 +972,13 @@ namespace Janus.Windows.GridEX
 				return;
 			if (this.TryBeginHeaderMouseDown(e))
 				return;
+			int expandRow = this.h(e.X, e.Y);
+			if (expandRow >= 0)
+			{
+				GridEXRow row = this.GetRow(expandRow);
+				row.Expanded = !row.Expanded;
+				return;
+			}
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
