@@ -44,19 +44,19 @@ namespace Janus.Windows.GridEX
 		public GridEXColumn Column
 		{
 			get { return this.column; }
-			set { this.column = value; this.Refresh(); }
+			set { this.column = value; this.Changed(); }
 		}
 
 		public SortOrder SortOrder
 		{
 			get { return this.sortOrder; }
-			set { this.sortOrder = value; this.Refresh(); }
+			set { this.sortOrder = value; this.Changed(); }
 		}
 
 		public GroupInterval GroupInterval
 		{
 			get { return this.groupInterval; }
-			set { this.groupInterval = value; this.Refresh(); }
+			set { this.groupInterval = value; this.Changed(); }
 		}
 
 		public string GroupFormatString
@@ -122,12 +122,20 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Regroups the table's rows after a change of this group.
 		/// </summary>
-		internal void Refresh()
+		private void Changed()
 		{
 			if (this.collection != null)
 			{
 				this.collection.NotifyGroupsChanged();
 			}
+		}
+
+		/// <summary>
+		/// The table's columns changed while the rows are regrouped: the group keeps its column
+		/// object, so nothing is looked up again (regrouping here would start the regroup anew).
+		/// </summary>
+		internal void Refresh()
+		{
 		}
 	}
 }

@@ -2704,8 +2704,34 @@ namespace Janus.Windows.GridEX.Internal
         internal void AddGroupHeaders(GridEXTable table)
         {
             JNSCT list = GetInnerList(table);
-            if (list != null && table.Groups.Count > 0)
+            bool grouped = list != null && list.groupBy != null;
+            if (grouped)
+                list = UngroupRows(list);
+            if (list != null && (grouped || table.Groups.Count > 0))
                 list.SortRowsByParent();
+        }
+
+        /// <summary>
+        /// Puts the records under the group headers of list back into one list in its place, so
+        /// the rows are grouped anew from the records.
+        /// </summary>
+        private static JNSCT UngroupRows(JNSCT list)
+        {
+            JNSCT records = new JNSCT(list.owner, null);
+            AddRecords(records, list);
+            list.owner.SetRowList(records);
+            return records;
+        }
+
+        private static void AddRecords(JNSCT records, JNSCT list)
+        {
+            foreach (JNSBF row in list)
+            {
+                if (row.RowType == InternalRowType.GroupHeaderRow)
+                    AddRecords(records, row.GetInnerList(0));
+                else if (row.RowType == InternalRowType.Record)
+                    records.Add(row);
+            }
         }
 
         internal void RemoveUnfilteredRows(GridEXTable table)
@@ -3019,12 +3045,18 @@ namespace Janus.Windows.GridEX.Internal
             JNSCT list = GetInnerList(table);
             if (list != null)
             {
-                lists.Add(list);
+                // Only the lists of records count: a list of group headers gives its headers' lists.
+                bool grouped = false;
                 foreach (JNSBF row in list)
                 {
                     if (row.RowType == InternalRowType.GroupHeaderRow)
+                    {
+                        grouped = true;
                         lists.AddRange(row.GetAllOwnerLists(table));
+                    }
                 }
+                if (!grouped)
+                    lists.Add(list);
             }
             return lists;
         }
