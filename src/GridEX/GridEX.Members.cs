@@ -49,6 +49,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			this.SetCurrentRow(row);
+			// The record navigator shows the new current record, as a move through MoveToColumn does.
+			if (this.awr != null && this.cis == row)
+				this.awr.b(record.BoundIndex);
 			return this.cis == row;
 		}
 
@@ -554,7 +557,8 @@ namespace Janus.Windows.GridEX
 	
 		/// <summary>
 		/// Makes item's row current (and selected when select is set). False when the row could
-		/// not become current.
+		/// not become current. A Ctrl-click in a multiple selection leaves the selection to the
+		/// caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
 		{
@@ -563,7 +567,7 @@ namespace Janus.Windows.GridEX
 			int position = item.Owner.e;
 			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
 				return false;
-			if (select && position >= 0)
+			if (select && position >= 0 && (this.IsSingleSelection || Control.ModifierKeys != Keys.Control))
 			{
 				this.cix = true;
 				this.ad();
@@ -826,7 +830,7 @@ namespace Janus.Windows.GridEX
 
 		private void ScrollDownToRow(int row)
 		{
-			this.FirstRow = row;
+			this.FirstRow = row - this.ComputeAvailableVisibleRows() + 1;
 		}
 
 		/// <summary>
@@ -968,6 +972,13 @@ namespace Janus.Windows.GridEX
 				return;
 			if (this.TryBeginHeaderMouseDown(e))
 				return;
+			int expandRow = this.h(e.X, e.Y);
+			if (expandRow >= 0)
+			{
+				GridEXRow row = this.GetRow(expandRow);
+				row.Expanded = !row.Expanded;
+				return;
+			}
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
@@ -990,9 +1001,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void a(Point point)
 		{
-			if (!this.chd || this.chy == null || this.che.Contains(point))
+			if (this.chy == null || this.che.Contains(point))
 				return;
-			this.chd = false;
 			using (Graphics graphics = this.CreateGraphics())
 				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
 			this.cia = true;

@@ -327,11 +327,26 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal PropertyDescriptorCollection GetItemProperties()
 		{
+			// A child table's items are those of the list its data member names on its parent's items.
+			if (this.parentTable != null && this.GridEX != null && this.GridEX.cga != null)
+				return ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, this.GetListAccessors());
 			if (this.currencyManager != null)
 				return this.currencyManager.GetItemProperties();
 			if (this.GridEX != null && this.GridEX.cga != null && this.isRoot)
 				return this.GridEX.cga.GetItemProperties();
 			return null;
+		}
+
+		/// <summary>
+		/// The properties that lead from an item of the grid's list to this child table's list.
+		/// </summary>
+		private PropertyDescriptor[] GetListAccessors()
+		{
+			PropertyDescriptor[] path = this.parentTable.parentTable == null ? new PropertyDescriptor[0] : this.parentTable.GetListAccessors();
+			PropertyDescriptor[] accessors = new PropertyDescriptor[path.Length + 1];
+			path.CopyTo(accessors, 0);
+			accessors[path.Length] = ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, path).Find(this.dataMember, true);
+			return accessors;
 		}
 
 		#endregion
@@ -968,16 +983,33 @@ namespace Janus.Windows.GridEX
 			layout.bza = height;
 			int x = 0;
 			int headerWidth = this.GetRowHeaderWidth();
-			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
-			{
-				this.BuildColumnSets(layout, rowType, cellType, headerWidth, height);
-				return layout;
-			}
 			if (headerWidth > 0)
 			{
 				LayoutItemType headerType = rowType == LayoutRowType.ColumnHeader ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader;
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
+			}
+			// In a hierarchical grid a table's rows are indented by its depth, and the records of a
+			// table with child tables start with the box that expands them.
+			if (this.GridEX != null && this.GridEX.Hierarchical)
+			{
+				for (GridEXTable parent = this.parentTable; parent != null; parent = parent.parentTable)
+					x += RowHeaderWidth;
+				if (this.childTables.Count > 0)
+				{
+					if (rowType == LayoutRowType.DataRow || rowType == LayoutRowType.ColumnHeader)
+					{
+						JNSCK box = new JNSCK(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
+						box.Format = new LayoutFormat(this.GetGridLines());
+						layout.byx.Add(box);
+					}
+					x += RowHeaderWidth;
+				}
+			}
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				this.BuildColumnSets(layout, rowType, cellType, x, height);
+				return layout;
 			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{
@@ -996,13 +1028,11 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Lays the row out set by set in the order shown: the set's header on top (in the column header row,
 		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
-		/// place of a set that holds no column is an empty header (bzx its row, bzw its column). The row header
-		/// (headerWidth wide) spans the row's height.
+		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
 		/// </summary>
-		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int headerWidth, int height)
+		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
 		{
 			bool header = rowType == LayoutRowType.ColumnHeader;
-			int x = headerWidth;
 			int setHeader = header && (this.GridEX == null || this.GridEX.AreColumnSetsVisible()) ? height : 0;
 			System.Collections.Generic.List<GridEXColumnSet> sets = new System.Collections.Generic.List<GridEXColumnSet>();
 			int rows = Math.Max(1, this.columnSetRowCount);
@@ -1053,8 +1083,6 @@ namespace Janus.Windows.GridEX
 			}
 			layout.bza = setHeader + rows * height;
 			layout.bzd = new Rectangle(0, 0, x, layout.bza);
-			if (headerWidth > 0)
-				layout.byx.Insert(0, new JNSCK(header ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader, layout, null, new Rectangle(0, 0, headerWidth, layout.bza)));
 		}
 
 		#endregion
