@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 		private bool cix;
 		private bool ciu;
 		private int chj;
-		private int chp;
+		private int chp = -1;
 		private int chq;
 		private EditControls.EditControlHost ciy;
 		private EditControls.EditControlHost cja;

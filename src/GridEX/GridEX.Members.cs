@@ -553,8 +553,8 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Makes item's row current (and selected when select is set). False when the row could
-		/// not become current. A Ctrl-click in a multiple selection leaves the selection to the
+		/// Makes item's row and column current (the row selected when select is set). False when
+		/// the row could not become current. A Ctrl-click in a multiple selection leaves the selection to the
 		/// caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
@@ -562,8 +562,10 @@ namespace Janus.Windows.GridEX
 			if (item == null || item.Owner == null)
 				return false;
 			int position = item.Owner.e;
-			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
+			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.AcceptEdit() || !this.MoveToRow(position))
 				return false;
+			if (item.Column != null)
+				this.MoveToColumn(position, item.Column);
 			if (select && position >= 0 && (this.IsSingleSelection || Control.ModifierKeys != Keys.Control))
 			{
 				this.cix = true;

@@ -282,16 +282,22 @@ namespace Janus.Windows.GridEX
 			return 1;
 		}
 
+		// The bar takes its new value before the control reads it (a bar sets it only after Scroll).
 		private void HScrollBarScroll(object sender, ScrollEventArgs e)
 		{
+			this.hScrollBar.Value = e.NewValue;
 			this.documentX = e.NewValue;
 			this.OnScrollBarScroll((int)e.Type);
 		}
 
 		private void VScrollBarScroll(object sender, ScrollEventArgs e)
 		{
+			this.vScrollBar.Value = e.NewValue;
 			this.documentY = e.NewValue;
-			this.OnScrollBarScroll((int)e.Type);
+			// The control takes four codes: a moving thumb comes as a small increment (followed
+			// only when it scrolls continuously), the thumb let go as a small decrement.
+			ScrollEventType type = e.Type == ScrollEventType.ThumbTrack ? ScrollEventType.SmallIncrement : e.Type == ScrollEventType.ThumbPosition ? ScrollEventType.SmallDecrement : e.Type;
+			this.OnScrollBarScroll((int)type);
 		}
 
 		#endregion
