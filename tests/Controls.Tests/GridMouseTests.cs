@@ -2,20 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Controls.Tests
 {
     public class GridMouseTests
     {
-        private readonly ITestOutputHelper output;
-        public GridMouseTests(ITestOutputHelper output) { this.output = output; }
-
-        // The real grid, its protected mouse handlers reachable; the pointer is moved on the screen too,
-        // since the grid reads it while a resize or drag runs.
+        // The real grid with its protected mouse handlers reachable. The pointer is moved on the screen
+        // too, since the grid reads it while a resize or a header drag runs.
         private class MouseGrid : GridEX
         {
             private void Point(int x, int y) { Cursor.Position = PointToScreen(new Point(x, y)); Application.DoEvents(); }
@@ -23,13 +20,11 @@ namespace Controls.Tests
             public new void Move(int x, int y) { Point(x, y); OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
             public void Up(int x, int y) { Point(x, y); OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
             public new void Click(int x, int y) { Down(x, y); Up(x, y); }
-            public void Drag(int x, int y, int toX, int toY) { Down(x, y); Move((x + toX) / 2, (y + toY) / 2); Move(toX, toY); Up(toX, toY); }
-            public static List<string> Log = new List<string>();
-            protected override void OnLostFocus(EventArgs e) { Log.Add("LostFocus " + Environment.StackTrace); base.OnLostFocus(e); }
-            public void Wheel(int delta) { OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 10, 10, delta)); }
+            public void Drag(Point from, Point to) { Down(from.X, from.Y); Move((from.X + to.X) / 2, (from.Y + to.Y) / 2); Move(to.X, to.Y); Up(to.X, to.Y); }
+            public void Wheel(int delta) { OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 10, 100, delta)); }
         }
 
-        private static DataTable Products(int count)
+        private static MouseGrid Shown(int count, Action<GridEX> arrange = null)
         {
             DataTable table = new DataTable("Products");
             table.Columns.Add("Name", typeof(string));
@@ -38,14 +33,11 @@ namespace Controls.Tests
             string[] categories = { "Fruit", "Vegetable", "Dairy" };
             for (int i = 0; i < count; i++)
                 table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
-        private static MouseGrid Shown(int count)
-        {
             MouseGrid grid = Notices.Dismissing(() => new MouseGrid());
-            grid.SetDataBinding(Products(count), "");
+            grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
+            if (arrange != null)
+                arrange(grid);
             Form form = new Form();
             form.ClientSize = new Size(400, 300);
             grid.Bounds = new Rectangle(0, 0, 400, 300);
@@ -55,10 +47,12 @@ namespace Controls.Tests
             return grid;
         }
 
+        // Paints the grid now (the grid's own Refresh binds the data again).
         private static void Paint(Control grid)
         {
             Application.DoEvents();
-            grid.Refresh();
+            grid.Invalidate();
+            grid.Update();
             Application.DoEvents();
         }
 
@@ -70,89 +64,233 @@ namespace Controls.Tests
         // The middle of a column's header, found through the grid's own cell bounds and hit test.
         private static Point Header(GridEX grid, GridEXColumn column)
         {
-            Rectangle cell = grid.GetCellBounds(0, column);
-            int y = cell.Top - 2;
-            while (y > 0 && grid.HitTest(cell.Left + 5, y) == GridArea.ColumnHeader) y--;
-            return new Point(cell.Left + cell.Width / 2, y + 1 + (cell.Top - y) / 2);
+            int row = grid.FirstRow;
+            while (grid.GetRow(row).RowType != RowType.Record)
+                row++;
+            Rectangle cell = grid.GetCellBounds(row, column);
+            int x = cell.Left + cell.Width / 2, top = 0;
+            while (grid.HitTest(x, top) != GridArea.ColumnHeader)
+                top++;
+            int bottom = top;
+            while (grid.HitTest(x, bottom + 1) == GridArea.ColumnHeader)
+                bottom++;
+            return new Point(x, (top + bottom) / 2);
         }
 
-        private void Try(string what, Action a)
+        private static Point Middle(Rectangle r)
         {
-            try { a(); output.WriteLine(what + " ok"); }
-            catch (Exception e) { output.WriteLine(what + " THREW " + e); }
+            return new Point(r.Left + r.Width / 2, r.Top + r.Height / 2);
         }
 
-        private static string Drag(GridEX grid)
-        {
-            var f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            object chx = typeof(GridEX).GetField("chx", f).GetValue(grid);
-            if (chx == null) return "";
-            var t = chx.GetType().BaseType;
-            object buj = t.GetField("buj", f).GetValue(chx);
-            return "buj=" + (buj == null ? "null" : buj.GetType().GetField("bzc", f).GetValue(buj)) + " bui=" + t.GetField("bui", f).GetValue(chx) + " can=" + t.GetField("canDrop", f).GetValue(chx);
-        }
-
-        // Holds a modifier key down as Mono's X11 keyboard records it (Control.ModifierKeys reads that record).
+        // Holds Shift or Ctrl down as Mono's X11 keyboard records a key press (Control.ModifierKeys reads
+        // that record); Windows Forms has no public way to press a key for a mouse click.
         private static void Hold(Keys key, bool down)
         {
-            var sf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-            object driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", sf).GetValue(null);
-            object keyboard = driver.GetType().GetField("Keyboard", sf).GetValue(null);
-            byte[] state = (byte[])keyboard.GetType().GetField("key_state_table", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(keyboard);
+            BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+            object driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", statics).GetValue(null);
+            object keyboard = driver.GetType().GetField("Keyboard", statics).GetValue(null);
+            byte[] state = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keyboard);
             state[(int)key] = down ? (byte)0x80 : (byte)0;
         }
 
-        [Fact]
-        public void Explore()
+        private static void ClickHolding(MouseGrid grid, Keys key, Point p)
         {
-            MouseGrid grid = Shown(30);
-            Application.ThreadException += (s, e) => output.WriteLine("THREADEX " + e.Exception);
+            Hold(key, true);
+            try { grid.Click(p.X, p.Y); }
+            finally { Hold(key, false); }
+        }
+
+        [Fact]
+        public void DraggingAHeaderEdgeResizesTheColumn()
+        {
+            MouseGrid grid = Shown(6);
             try
             {
-                List<string> ev = new List<string>();
-                grid.SortKeysChanged += (s, e) => ev.Add("SortKeysChanged");
-                grid.Scroll += (s, e) => ev.Add("Scroll");
-                grid.SelectionChanged += (s, e) => ev.Add("SelectionChanged");
                 GridEXColumn name = grid.RootTable.Columns["Name"];
+                int width = name.Width, proposed = 0;
+                grid.SizingColumn += delegate(object s, SizingColumnEventArgs e) { proposed = e.ProposedWidth; };
+                Point header = Header(grid, name);
+                Rectangle cell = grid.GetCellBounds(0, name);
+                grid.Drag(new Point(cell.Right - 1, header.Y), new Point(cell.Right + 39, header.Y));
+                Assert.Equal(width + 40, proposed);
+                Assert.Equal(width + 40, name.Width);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void DraggingAHeaderMovesTheColumn()
+        {
+            MouseGrid grid = Shown(6);
+            try
+            {
+                List<string> events = new List<string>();
+                grid.MovingColumn += delegate(object s, MovingColumnEventArgs e) { events.Add("Moving " + e.Column.Key + " " + e.ProposedPosition); };
+                grid.ColumnMoved += delegate(object s, ColumnActionEventArgs e) { events.Add("Moved " + e.Column.Key); };
                 GridEXColumn price = grid.RootTable.Columns["Price"];
-                GridEXColumn cat = grid.RootTable.Columns["Category"];
-                Point hn = Header(grid, name), hc = Header(grid, cat);
-                Try("sort", () => grid.Click(hn.X, hn.Y));
-                Hold(Keys.ShiftKey, true);
-                output.WriteLine("mods " + Control.ModifierKeys);
-                Try("shiftsort", () => grid.Click(hc.X, hc.Y));
-                Hold(Keys.ShiftKey, false);
-                output.WriteLine("sortkeys " + grid.RootTable.SortKeys.Count + " events " + string.Join("; ", ev)); ev.Clear();
-                Hold(Keys.ControlKey, true);
-                Try("ctrlsort", () => grid.Click(hn.X, hn.Y));
-                Hold(Keys.ControlKey, false);
-                output.WriteLine("sortkeys " + grid.RootTable.SortKeys.Count + " " + grid.RootTable.SortKeys[0].Column.Key + " events " + string.Join("; ", ev)); ev.Clear();
+                grid.Drag(Header(grid, price), new Point(5, Header(grid, price).Y));
+                Assert.Equal(new[] { "Moving Price 0", "Moved Price" }, events);
+                Assert.Equal(0, price.Position);
+                Assert.Equal(1, grid.RootTable.Columns["Name"].Position);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void ShiftClickAddsASortKeyAndCtrlClickRemovesOne()
+        {
+            MouseGrid grid = Shown(6);
+            try
+            {
+                int changes = 0;
+                grid.SortKeysChanged += delegate { changes++; };
+                GridEXColumn category = grid.RootTable.Columns["Category"], price = grid.RootTable.Columns["Price"];
+                Point c = Header(grid, category), p = Header(grid, price);
+                grid.Click(c.X, c.Y);
+                ClickHolding(grid, Keys.ShiftKey, p);
+                Assert.Equal(2, grid.RootTable.SortKeys.Count);
+                // Dairy first, and within it the lower price (P5 at 5 before P2 at 8).
+                Assert.Equal("P5", grid.GetRow(0).Cells["Name"].Text);
+                ClickHolding(grid, Keys.ControlKey, c);
+                Assert.Equal(1, grid.RootTable.SortKeys.Count);
+                Assert.Same(price, grid.RootTable.SortKeys[0].Column);
+                Assert.Equal(3, changes);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void DraggingAHeaderToTheGroupByBoxGroupsAndDraggingItBackUngroups()
+        {
+            MouseGrid grid = Shown(6);
+            try
+            {
+                List<string> events = new List<string>();
+                grid.GroupsChanging += delegate(object s, GroupsChangingEventArgs e) { events.Add("Changing " + e.Action); };
+                grid.GroupsChanged += delegate { events.Add("Changed"); };
+                GridEXColumn category = grid.RootTable.Columns["Category"];
+                Assert.Equal(GridArea.GroupByBox, grid.HitTest(100, 12));
+                grid.Drag(Header(grid, category), new Point(100, 12));
+                Assert.Equal(new[] { "Changing Add", "Changed" }, events);
+                Assert.Equal(9, grid.RowCount);
                 Paint(grid);
-                Try("wheel", () => grid.Wheel(-120));
-                output.WriteLine("firstrow " + grid.FirstRow + " events " + string.Join("; ", ev)); ev.Clear();
-                Try("wheelup", () => grid.Wheel(120));
-                output.WriteLine("firstrow " + grid.FirstRow + " events " + string.Join("; ", ev)); ev.Clear();
+                // The group-by box now shows the group's header; dragged back over the column headers it ungroups.
+                Assert.Equal(GridArea.GroupByBoxHeader, grid.HitTest(15, 12));
+                events.Clear();
+                grid.Drag(new Point(15, 12), Header(grid, grid.RootTable.Columns["Price"]));
+                Assert.Equal(new[] { "Changing Remove", "Changed" }, events);
+                Assert.Equal(0, grid.RootTable.Groups.Count);
+                Assert.Equal(6, grid.RowCount);
+                Assert.Equal(RowType.Record, grid.GetRow(0).RowType);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void ClickShiftClickAndCtrlClickSelectRows()
+        {
+            MouseGrid grid = Shown(10);
+            try
+            {
                 grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
+                GridEXColumn price = grid.RootTable.Columns["Price"];
+                grid.Click(Middle(grid.GetCellBounds(1, price)).X, Middle(grid.GetCellBounds(1, price)).Y);
+                Assert.Equal(1, grid.Row);
+                Assert.Same(price, grid.CurrentColumn);
+                ClickHolding(grid, Keys.ShiftKey, Middle(grid.GetCellBounds(4, price)));
+                ClickHolding(grid, Keys.ControlKey, Middle(grid.GetCellBounds(6, price)));
+                ClickHolding(grid, Keys.ControlKey, Middle(grid.GetCellBounds(1, price)));
+                List<int> selected = new List<int>();
+                foreach (GridEXSelectedItem item in grid.SelectedItems)
+                    selected.Add(item.Position);
+                selected.Sort();
+                Assert.Equal(new[] { 2, 3, 4, 6 }, selected);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void HitTestCellBoundsWheelScrollBarAndEnsureVisibleAgree()
+        {
+            MouseGrid grid = Shown(30);
+            try
+            {
+                GridEXColumn name = grid.RootTable.Columns["Name"];
+                Rectangle cell = grid.GetCellBounds(2, name);
+                Assert.Equal(GridArea.Cell, grid.HitTest(Middle(cell).X, Middle(cell).Y));
+                Assert.Equal(GridArea.ColumnHeader, grid.HitTest(Header(grid, name).X, Header(grid, name).Y));
+                int scrolls = 0;
+                grid.Scroll += delegate { scrolls++; };
+                grid.Wheel(-120);
+                Assert.Equal(SystemInformation.MouseWheelScrollLines, grid.FirstRow);
+                grid.Wheel(120);
+                Assert.Equal(0, grid.FirstRow);
+                // A click on the vertical bar's track below its thumb pages down.
+                VScrollBar bar = null;
+                foreach (Control child in grid.Controls)
+                    if (child is VScrollBar) bar = (VScrollBar)child;
+                MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, bar.Width / 2, bar.Height - 40, 0);
+                down.Invoke(bar, new object[] { press });
+                up.Invoke(bar, new object[] { press });
+                Assert.Equal(bar.LargeChange, grid.FirstRow);
+                Assert.Equal(3, scrolls);
+                // A row below the shown ones comes in at the bottom.
+                grid.FirstRow = 0;
                 Paint(grid);
-                Rectangle r1 = grid.GetCellBounds(1, name), r4 = grid.GetCellBounds(4, name), r6 = grid.GetCellBounds(6, name);
-                Try("click", () => grid.Click(r1.X + 5, r1.Y + 5));
-                output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
-                Hold(Keys.ShiftKey, true);
-                Try("shiftclick", () => grid.Click(r4.X + 5, r4.Y + 5));
-                Hold(Keys.ShiftKey, false);
-                output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
-                Hold(Keys.ControlKey, true);
-                Try("ctrlclick", () => grid.Click(r6.X + 5, r6.Y + 5));
-                Try("ctrlclick2", () => grid.Click(r1.X + 5, r1.Y + 5));
-                Hold(Keys.ControlKey, false);
-                output.WriteLine("row " + grid.Row + " sel " + grid.SelectedItems.Count + " events " + string.Join("; ", ev)); ev.Clear();
-                string sel = ""; foreach (GridEXSelectedItem it in grid.SelectedItems) sel += it.Position + ","; output.WriteLine(sel);
-                output.WriteLine("");
-                Try("groupapi", () => grid.RootTable.Groups.Add(new GridEXGroup(cat)));
+                grid.EnsureVisible(25);
                 Paint(grid);
-                Try("groupsort", () => { Point p = Header(grid, price); grid.Click(p.X, p.Y); });
+                Rectangle shown = grid.GetCellBounds(25, name);
+                Assert.True(grid.FirstRow > 0 && grid.FirstRow < 25);
+                Assert.Equal(GridArea.Cell, grid.HitTest(Middle(shown).X, Middle(shown).Y));
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void RegroupingAShownGridStartsFromTheRecords()
+        {
+            MouseGrid grid = Shown(6);
+            try
+            {
+                GridEXGroup group = new GridEXGroup(grid.RootTable.Columns["Category"]);
+                grid.RootTable.Groups.Add(group);
+                Assert.Equal(9, grid.RowCount);
+                group.SortOrder = Janus.Windows.GridEX.SortOrder.Descending;
+                Assert.Equal(9, grid.RowCount);
+                Assert.Equal("P1", grid.GetRow(1).Cells["Name"].Text);
+                grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Price"]));
+                Assert.Equal(15, grid.RowCount);
                 Paint(grid);
-                output.WriteLine("events " + string.Join("; ", ev)); ev.Clear();
+                grid.RootTable.Groups.Clear();
+                Assert.Equal(6, grid.RowCount);
+                Assert.Equal("P0", grid.GetRow(0).Cells["Name"].Text);
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void ClickingSelectorCellsChecksTheirRows()
+        {
+            GridEXColumn check = new GridEXColumn();
+            check.Key = "Check";
+            check.ActAsSelector = true;
+            check.ColumnType = ColumnType.CheckBox;
+            check.EditType = EditType.CheckBox;
+            MouseGrid grid = Shown(6, g => g.RootTable.Columns.Add(check));
+            try
+            {
+                foreach (int row in new[] { 3, 1 })
+                {
+                    Point p = Middle(grid.GetCellBounds(row, check));
+                    grid.Click(p.X, p.Y);
+                    Paint(grid);
+                }
+                List<string> names = new List<string>();
+                foreach (GridEXRow row in grid.GetCheckedRows())
+                    names.Add(row.Cells["Name"].Text);
+                Assert.Equal(new[] { "P1", "P3" }, names);
             }
             finally { Close(grid); }
         }
