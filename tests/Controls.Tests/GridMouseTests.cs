@@ -234,8 +234,14 @@ namespace Controls.Tests
                 MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, bar.Width / 2, bar.Height - 40, 0);
                 down.Invoke(bar, new object[] { press });
                 up.Invoke(bar, new object[] { press });
-                Assert.Equal(bar.LargeChange, grid.FirstRow);
+                int first = grid.FirstRow;
+                Assert.Equal(bar.LargeChange, first);
                 Assert.Equal(3, scrolls);
+                // A click on a row in view leaves the rows where they are.
+                Point row = Middle(grid.GetCellBounds(first + 2, name));
+                grid.Click(row.X, row.Y);
+                Assert.Equal(first + 2, grid.Row);
+                Assert.Equal(first, grid.FirstRow);
                 // A row below the shown ones comes in at the bottom.
                 grid.FirstRow = 0;
                 Paint(grid);
