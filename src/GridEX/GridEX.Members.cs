@@ -554,8 +554,8 @@ namespace Janus.Windows.GridEX
 	
 		/// <summary>
 		/// Makes item's row and column current (the row selected when select is set). False when
-		/// the row could not become current. A Ctrl-click in a multiple selection leaves the selection to the
-		/// caller, which adds the row to it or takes it out.
+		/// the row could not become current. A Ctrl-click in a multiple selection leaves the
+		/// selection to the caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
 		{
