@@ -23,6 +23,9 @@ namespace Demo
             grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
             grid.GroupByBoxVisible = true;
+            grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
+            grid.ColumnMoved += delegate(object sender, ColumnActionEventArgs e) { Report("ColumnMoved: " + e.Column.Key); };
+            grid.SelectionChanged += delegate { Report("SelectionChanged: " + grid.SelectedItems.Count + " row(s)"); };
 
             grid.CurrentCellChanged += delegate
             {
