@@ -44,19 +44,19 @@ namespace Janus.Windows.GridEX
 		public GridEXColumn Column
 		{
 			get { return this.column; }
-			set { this.column = value; this.Changed(); }
+			set { this.column = value; this.Regroup(); }
 		}
 
 		public SortOrder SortOrder
 		{
 			get { return this.sortOrder; }
-			set { this.sortOrder = value; this.Changed(); }
+			set { this.sortOrder = value; this.Regroup(); }
 		}
 
 		public GroupInterval GroupInterval
 		{
 			get { return this.groupInterval; }
-			set { this.groupInterval = value; this.Changed(); }
+			set { this.groupInterval = value; this.Regroup(); }
 		}
 
 		public string GroupFormatString
@@ -122,7 +122,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Regroups the table's rows after a change of this group.
 		/// </summary>
-		private void Changed()
+		private void Regroup()
 		{
 			if (this.collection != null)
 			{
@@ -131,8 +131,9 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The table's columns changed while the rows are regrouped: the group keeps its column
-		/// object, so nothing is looked up again (regrouping here would start the regroup anew).
+		/// Called by the row manager while it lays out a regrouping of the table: the group keeps
+		/// nothing apart from its column, so there is nothing to renew (a regroup here would start
+		/// the regrouping that called it over again).
 		/// </summary>
 		internal void Refresh()
 		{
