@@ -152,7 +152,7 @@ namespace Controls.Tests
                 // Dairy first, and within it the lower price (P5 at 5 before P2 at 8).
                 Assert.Equal("P5", grid.GetRow(0).Cells["Name"].Text);
                 ClickHolding(grid, Keys.ControlKey, c);
-                Assert.Equal(1, grid.RootTable.SortKeys.Count);
+                Assert.Single(grid.RootTable.SortKeys);
                 Assert.Same(price, grid.RootTable.SortKeys[0].Column);
                 Assert.Equal(3, changes);
             }
@@ -179,7 +179,7 @@ namespace Controls.Tests
                 events.Clear();
                 grid.Drag(new Point(15, 12), Header(grid, grid.RootTable.Columns["Price"]));
                 Assert.Equal(new[] { "Changing Remove", "Changed" }, events);
-                Assert.Equal(0, grid.RootTable.Groups.Count);
+                Assert.Empty(grid.RootTable.Groups);
                 Assert.Equal(6, grid.RowCount);
                 Assert.Equal(RowType.Record, grid.GetRow(0).RowType);
             }
