@@ -504,9 +504,10 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private int DocumentX
+		protected override int DocumentX
 		{
 			get { return cgs; }
+			set { this.SetDocumentX(value); }
 		}
 
 		private void SetDocumentX(int documentX)

@@ -131,9 +131,10 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The horizontal offset of the document shown.
+		/// The horizontal offset of the document shown (a control that scrolls its own way
+		/// overrides it; the horizontal bar sets it).
 		/// </summary>
-		protected int DocumentX
+		protected virtual int DocumentX
 		{
 			get { return this.documentX; }
 			set
@@ -286,7 +287,7 @@ namespace Janus.Windows.GridEX
 		private void HScrollBarScroll(object sender, ScrollEventArgs e)
 		{
 			this.hScrollBar.Value = e.NewValue;
-			this.documentX = e.NewValue;
+			this.DocumentX = e.NewValue;
 			this.OnScrollBarScroll((int)e.Type);
 		}
 

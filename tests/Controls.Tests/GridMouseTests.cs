@@ -100,6 +100,20 @@ namespace Controls.Tests
             finally { Hold(key, false); }
         }
 
+        // A click on a scroll bar of the grid, at a point of the bar.
+        private static void ClickBar(GridEX grid, Type type, Func<ScrollBar, Point> where)
+        {
+            foreach (Control child in grid.Controls)
+            {
+                if (child.GetType() != type)
+                    continue;
+                Point p = where((ScrollBar)child);
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(child, new object[] { press });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(child, new object[] { press });
+            }
+        }
+
         [Fact]
         public void DraggingAHeaderEdgeResizesTheColumn()
         {
@@ -226,16 +240,12 @@ namespace Controls.Tests
                 grid.Wheel(120);
                 Assert.Equal(0, grid.FirstRow);
                 // A click on the vertical bar's track below its thumb pages down.
-                VScrollBar bar = null;
+                int page = 0;
                 foreach (Control child in grid.Controls)
-                    if (child is VScrollBar) bar = (VScrollBar)child;
-                MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
-                MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
-                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, bar.Width / 2, bar.Height - 40, 0);
-                down.Invoke(bar, new object[] { press });
-                up.Invoke(bar, new object[] { press });
+                    if (child is VScrollBar) page = ((VScrollBar)child).LargeChange;
+                ClickBar(grid, typeof(VScrollBar), bar => new Point(bar.Width / 2, bar.Height - 40));
                 int first = grid.FirstRow;
-                Assert.Equal(bar.LargeChange, first);
+                Assert.Equal(page, first);
                 Assert.Equal(3, scrolls);
                 // A click on a row in view leaves the rows where they are.
                 Point row = Middle(grid.GetCellBounds(first + 2, name));
@@ -250,6 +260,21 @@ namespace Controls.Tests
                 Rectangle shown = grid.GetCellBounds(25, name);
                 Assert.True(grid.FirstRow > 0 && grid.FirstRow < 25);
                 Assert.Equal(GridArea.Cell, grid.HitTest(Middle(shown).X, Middle(shown).Y));
+            }
+            finally { Close(grid); }
+        }
+
+        [Fact]
+        public void TheHorizontalBarScrollsTheColumns()
+        {
+            MouseGrid grid = Shown(6, g => g.RootTable.Columns["Price"].Width = 300);
+            try
+            {
+                GridEXColumn price = grid.RootTable.Columns["Price"];
+                int left = grid.GetCellBounds(0, price).Left;
+                ClickBar(grid, typeof(HScrollBar), bar => new Point(bar.Width - 30, bar.Height / 2));
+                Assert.True(grid.HorizontalScrollPosition > 0);
+                Assert.Equal(left - grid.HorizontalScrollPosition, grid.GetCellBounds(0, price).Left);
             }
             finally { Close(grid); }
         }
