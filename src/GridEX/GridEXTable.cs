@@ -964,14 +964,13 @@ namespace Janus.Windows.GridEX
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
 			}
-			// The columns after the frozen ones scroll with the horizontal bar.
-			int frozen = this.GridEX == null ? 0 : this.GridEX.FrozenColumns, shown = 0;
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
 					continue;
 				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
-				item.ExtendsOverColumns = shown++ >= frozen;
+				// The columns after the frozen ones scroll with the horizontal bar.
+				item.ExtendsOverColumns = this.GridEX == null || column.Position >= this.GridEX.FrozenColumns;
 				item.SetMargins(column);
 				item.Format = new LayoutFormat(this.GetGridLines());
 				layout.byx.Add(item);
