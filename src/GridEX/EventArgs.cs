@@ -693,6 +693,7 @@ namespace Janus.Windows.GridEX
 		public ErrorEventArgs(Exception exception)
 		{
 			this.exception = exception;
+			this.errorMessage = exception.Message;
 		}
 
 		public Exception Exception

@@ -1258,6 +1258,8 @@ set{this.cjc = value ;}
                 editControl.MouseMove -= new MouseEventHandler(onMouseMove);
                 editControl.Click -= new EventHandler(onClick);
 	            editControl.DoubleClick -= new EventHandler(EditControl_DoubleClick);
+                editControl.DropDown -= new EventHandler(EditBox_DropDown);
+                editControl.DropDownHide -= new EventHandler<Janus.Windows.GridEX.EditControls.JNSAM>(editControlDropDownHide);
             }
         }
 
@@ -1287,6 +1289,8 @@ set{this.cjc = value ;}
 
                 ciy.Click += new EventHandler(this.onClick);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
+                ciy.DropDown += new EventHandler(EditBox_DropDown);
+                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.JNSAM>(editControlDropDownHide);
             }
         }
 

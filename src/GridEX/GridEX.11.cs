@@ -467,7 +467,7 @@ namespace Janus.Windows.GridEX
                                 {
                                     OnRecordUpdated(EventArgs.Empty);
                                 }
-                                else if (row.Table.GetNewRowPosition() == NewRowPosition.TopRow)
+                                else if (newRowList == null)
                                 {
                                     OnRecordAdded(EventArgs.Empty);
                                     if (row.JNSBF != null)

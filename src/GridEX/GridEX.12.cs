@@ -1132,7 +1132,7 @@ namespace Janus.Windows.GridEX
 					// Clearing the flag can be vetoed by OnWatchForUpdateData and then nothing
 					// changes, but setting it to true always goes ahead. The editor's delayed
 					// change is settled first so it cannot re-raise the flag afterwards.
-					this.cis.SetDataChanged(value);
+					this.cis.DataChanged = value;
 
 					if (!value)
 					{

@@ -814,6 +814,7 @@ namespace Janus.Windows.GridEX
 
 		public void CancelCurrentEdit()
 		{
+			AcceptEdit(false);
 			DataChanged = false;
 		}
 

@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
 		private Color cil;
 		private bool cio = false;
 		private ImageList cip;
-		private bool cjc;
+		private bool cjc = true;
 		private bool cjg;
 		private int cji = 250;
 		private string cjj = "";

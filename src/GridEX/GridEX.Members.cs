@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX
 
 		private void BeginEditMode()
 		{
-			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+			if (this.cis != null && this.cit != null)
 				this.startEditing(false, '\0', false);
 		}
 
@@ -806,11 +806,11 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether a typed character starts or continues an incremental search.
+		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
-			return !char.IsControl(key);
+			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
 		}
 
 		private void ToggleCardExpanded(JNSBF record)
