@@ -24,7 +24,7 @@ namespace Janus.Windows.GridEX
         /// Cancels the pending edit on the current row. A filter row goes straight to AcceptEdit(false) and
         /// skips the cancel events and record restore below.
         /// </summary>
-        private void am()
+        private void Escape()
         {
             if (cis != null)
             {

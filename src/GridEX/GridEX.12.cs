@@ -29,11 +29,11 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().CurrentRow;
-				// A rebind happens only when the bound list passes Indexable.
+				JNSBF list = this.cgg.a().NewRow;
+				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
-					this.BindInternal();
+					this.Row = list.Position;
 				}
 			}
 		}

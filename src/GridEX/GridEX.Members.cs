@@ -790,11 +790,6 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void Escape()
-		{
-			this.CancelCurrentEdit();
-		}
-
 		private void CommitEdit()
 		{
 			this.AcceptEdit();

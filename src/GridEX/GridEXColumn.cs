@@ -402,7 +402,7 @@ namespace Janus.Windows.GridEX
 
 		public InvalidValueAction InvalidValueAction
 		{
-			get { return this.invalidValueAction; }
+			get { return this.invalidValueAction == InvalidValueAction.Default && this.Table != null && this.Table.GridEX != null ? this.Table.GridEX.InvalidValueAction : this.invalidValueAction; }
 			set { this.invalidValueAction = value; }
 		}
 

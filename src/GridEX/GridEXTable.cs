@@ -357,7 +357,7 @@ namespace Janus.Windows.GridEX
 
 		public NewRowPosition NewRowPosition
 		{
-			get { return this.newRowPosition; }
+			get { return this.GetNewRowPosition(); }
 			set { this.newRowPosition = value; this.Changed(); }
 		}
 

@@ -39,6 +39,22 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
+		/// <summary>
+		/// The item whose text is text, or null.
+		/// </summary>
+		public GridEXValueListItem this[string text]
+		{
+			get
+			{
+				foreach (GridEXValueListItem item in InnerList)
+				{
+					if (item.Text == text)
+						return item;
+				}
+				return null;
+			}
+		}
+
 		public int Add(GridEXValueListItem item)
 		{
 			return InnerList.Add(item);

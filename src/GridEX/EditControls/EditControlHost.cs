@@ -701,6 +701,13 @@ namespace Janus.Windows.GridEX.EditControls
 				this.DropDownEditor.Text = keyChar.ToString();
 				this.DropDownEditor.SetSelection(1, 1);
 			}
+			else if (this.editControl == this.upDownEditor && this.upDownEditor != null && !this.upDownEditor.ReadOnly && char.IsDigit(keyChar))
+			{
+				// The up-down box's text box is its only child control.
+				TextBoxBase box = (TextBoxBase)this.upDownEditor.Controls[0];
+				box.SelectAll();
+				box.SelectedText = keyChar.ToString();
+			}
 			else if (this.editControl == this.checkEditor && this.checkEditor != null && keyChar == ' ')
 			{
 				this.checkEditor.Checked = !this.checkEditor.Checked;

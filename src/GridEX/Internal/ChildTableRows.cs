@@ -221,11 +221,23 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
+		/// Drops the list and lays the grid's displayed rows out again, so none of them is a row of
+		/// the dropped list.
+		/// </summary>
+		private void Remake()
+		{
+			this.Close();
+			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
+			if (manager != null)
+				manager.MakeList();
+		}
+
+		/// <summary>
 		/// Builds the list again after a record was added to the data source.
 		/// </summary>
 		internal void grh()
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -252,7 +264,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (this.dataSource != null && !this.dataSource.Contains(item))
 				this.dataSource.Add(item);
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -260,7 +272,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void b(object item)
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -268,7 +280,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void d(int index)
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
