@@ -667,7 +667,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool Indexable(int position)
 		{
-			return position >= 0 && position < this.cge;
+			return position >= 0 && this.CanMoveToRow(position);
 		}
 
 		/// <summary>

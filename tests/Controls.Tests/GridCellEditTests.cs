@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
 
 namespace Controls.Tests
 {
-    // Issue 10, editing: cells edit through their column's editor, typed keys start the edit, new rows.
+    // Issue 10, editing: a cell edits with its column's editor, typed keys start the edit, UpdateData,
+    // Escape and CancelCurrentEdit, InvalidValueAction, the edit events and new rows.
     public class GridCellEditTests
     {
         private class TypingGrid : GridEX
@@ -17,8 +22,6 @@ namespace Controls.Tests
                 foreach (char key in keys)
                     OnKeyPress(new KeyPressEventArgs(key));
             }
-
-            public bool Key(Keys keys) { return ProcessDialogKey(keys); }
         }
 
         private static DataTable Orders()
@@ -34,19 +37,51 @@ namespace Controls.Tests
             return table;
         }
 
-        private static TypingGrid Shown(Form form, DataTable table)
+        // A shown, focused, editable grid over table, on its first row and on column.
+        private static TypingGrid Shown(Form form, DataTable table, string column)
         {
             TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
             grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
+            grid.AllowEdit = InheritableBoolean.True;
+            GridEXColumn status = grid.RootTable.Columns["Status"];
+            status.HasValueList = true;
+            status.ValueList.Add(new GridEXValueListItem(0, "New", -1));
+            status.ValueList.Add(new GridEXValueListItem(1, "Sent", -1));
+            status.ValueList.Add(new GridEXValueListItem(2, "Closed", -1));
+            status.EditType = EditType.DropDownList;
+            grid.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+            grid.RootTable.Columns["Quantity"].EditType = EditType.IntegerUpDown;
+            grid.RootTable.Columns["Paid"].EditType = EditType.CheckBox;
             grid.Dock = DockStyle.Fill;
             form.Size = new Size(600, 400);
             form.Controls.Add(grid);
-            grid.AllowEdit = InheritableBoolean.True;
             form.Show();
             Application.DoEvents();
             grid.Focus();
+            grid.MoveFirst();
+            grid.Col = grid.RootTable.Columns[column].Position;
             return grid;
+        }
+
+        // A key as the message loop hands it on: dialog keys first, then to the focused control.
+        private static void Press(Control control, Keys key)
+        {
+            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
+            if (!control.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+        }
+
+        private static void TypeInto(Control control, string keys)
+        {
+            foreach (char key in keys)
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
+        }
+
+        private static void Paint(GridEX grid)
+        {
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         [Fact]
@@ -55,26 +90,196 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table);
-                System.Collections.Generic.List<string> events = new System.Collections.Generic.List<string>();
+                TypingGrid grid = Shown(form, table, "Customer");
+                List<string> events = new List<string>();
                 grid.EditingCell += delegate { events.Add("EditingCell"); };
                 grid.CellValueChanged += delegate { events.Add("CellValueChanged"); };
                 grid.UpdatingCell += delegate { events.Add("UpdatingCell"); };
                 grid.CellUpdated += delegate { events.Add("CellUpdated"); };
                 grid.UpdatingRecord += delegate { events.Add("UpdatingRecord"); };
                 grid.RecordUpdated += delegate { events.Add("RecordUpdated"); };
-                grid.CellEdited += delegate { events.Add("CellEdited"); };
-                grid.EditModeChanged += delegate { events.Add("EditModeChanged"); };
-                grid.MoveFirst();
-                grid.Col = 0;
                 grid.Type("Z");
                 Assert.Equal(EditMode.EditOn, grid.EditMode);
-                Control editor = form.ActiveControl;
-                Assert.IsType<Janus.Windows.GridEX.EditControls.MaskEdit>(editor);
-                ((TextBoxBase)editor).SelectedText = "oe";
+                ((TextBoxBase)form.ActiveControl).SelectedText = "oe";
                 Assert.True(grid.UpdateData());
                 Assert.Equal("Zoe", table.Rows[0]["Customer"]);
-                Console.WriteLine("EVENTS " + string.Join(",", events)); Assert.Equal("", string.Join(",", events));
+                Assert.Equal("EditingCell,CellValueChanged,CellValueChanged,UpdatingCell,CellUpdated,UpdatingRecord,RecordUpdated", string.Join(",", events));
+                // The rows are laid out again over the changed source.
+                Assert.Equal(4, grid.RowCount);
+                Paint(grid);
+            }
+        }
+
+        [Fact]
+        public void EachColumnEditsWithTheEditorItsEditTypeNames()
+        {
+            var expected = new[]
+            {
+                Tuple.Create("Customer", "MaskEdit"), Tuple.Create("Date", "JNSW"), Tuple.Create("Quantity", "IntegerUpDown"),
+                Tuple.Create("Status", "JNSAG"), Tuple.Create("Paid", "CheckBox"),
+            };
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, Orders(), "Customer");
+                foreach (var column in expected)
+                {
+                    grid.Col = grid.RootTable.Columns[column.Item1].Position;
+                    grid.EditMode = EditMode.EditOn;
+                    Control editor = form.ActiveControl;
+                    Assert.Contains(column.Item2, new[] { editor.GetType().Name, editor.Parent.GetType().Name });
+                    grid.EditMode = EditMode.EditOff;
+                }
+            }
+        }
+
+        [Fact]
+        public void TypedKeysGoThroughTheMaskTheUpDownAndTheCheckBox()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, "Customer");
+                grid.RootTable.Columns["Customer"].InputMask = "jjj"; // 'j' is the stand-ins' required digit
+                grid.Type("1");
+                TypeInto(form.ActiveControl, "2x3");
+                Assert.Equal("123", form.ActiveControl.Text);
+
+                grid.Col = grid.RootTable.Columns["Quantity"].Position;
+                grid.Type("7");
+                grid.Col = grid.RootTable.Columns["Paid"].Position;
+                grid.Type(" ");
+                Assert.True(grid.UpdateData());
+                Assert.Equal(new object[] { "123", 7, true }, new[] { table.Rows[0]["Customer"], table.Rows[0]["Quantity"], table.Rows[0]["Paid"] });
+            }
+        }
+
+        [Fact]
+        public void ValueListAndCalendarDropDownByKeyAndTakeTheirValue()
+        {
+            CultureInfo saved = Application.CurrentCulture;
+            Application.CurrentCulture = new CultureInfo("en-US");
+            DataTable table = Orders();
+            try
+            {
+                using (Form form = new Form())
+                {
+                    TypingGrid grid = Shown(form, table, "Status");
+                    int drops = 0, hides = 0;
+                    grid.DropDown += delegate { drops++; };
+                    grid.DropDownHide += delegate { hides++; };
+                    grid.EditMode = EditMode.EditOn;
+                    Press(form.ActiveControl, Keys.F4);
+                    Press(form.ActiveControl, Keys.Down);
+                    Press(form.ActiveControl, Keys.Enter);
+                    Assert.Equal(1, drops);
+
+                    grid.Col = grid.RootTable.Columns["Date"].Position;
+                    grid.EditMode = EditMode.EditOn;
+                    Press(form.ActiveControl, Keys.F4);
+                    Press(form.ActiveControl, Keys.Enter);
+                    Assert.Equal(2, drops);
+                    Assert.Equal(1, hides);
+                    ((TextBoxBase)form.ActiveControl).SelectAll();
+                    ((TextBoxBase)form.ActiveControl).SelectedText = "1/15/2026";
+                    Assert.True(grid.UpdateData());
+                    Assert.Equal(2, table.Rows[0]["Status"]);
+                    Assert.Equal(new DateTime(2026, 1, 15), table.Rows[0]["Date"]);
+                }
+            }
+            finally
+            {
+                Application.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
+        public void EscapeAndCancelCurrentEditRestoreTheRow()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, "Customer");
+                int canceled = 0;
+                grid.CellEditCanceled += delegate { canceled++; };
+                grid.Type("Q");
+                Press(form.ActiveControl, Keys.Escape);
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal(1, canceled);
+                Assert.Equal("C1", grid.GetValue("Customer"));
+
+                // A value already taken by the row, and one still in the editor.
+                grid.Type("Q");
+                grid.Col = grid.RootTable.Columns["Quantity"].Position;
+                grid.Type("9");
+                grid.CancelCurrentEdit();
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal("C1", grid.GetValue("Customer"));
+                Assert.True(grid.UpdateData());
+                Assert.Equal(new object[] { "C1", 3 }, new[] { table.Rows[0]["Customer"], table.Rows[0]["Quantity"] });
+            }
+        }
+
+        [Fact]
+        public void TheGridsInvalidValueActionDecidesWhatABadValueDoes()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, "Quantity");
+                grid.RootTable.Columns["Quantity"].EditType = EditType.TextBox;
+                grid.UpdateMode = UpdateMode.ImmediateUpdate;
+                grid.InvalidValueAction = InvalidValueAction.CancelUpdate;
+                List<string> errors = new List<string>();
+                grid.Error += (sender, e) => { errors.Add(e.ErrorMessage); e.DisplayErrorMessage = false; };
+                grid.Type("x");
+                Assert.False(grid.UpdateData());
+                Assert.Equal(EditMode.EditOn, grid.EditMode);
+                Assert.False(string.IsNullOrEmpty(Assert.Single(errors))); // the parse error's message
+
+                grid.InvalidValueAction = InvalidValueAction.DiscardChanges;
+                Assert.True(grid.UpdateData());
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal(3, table.Rows[0]["Quantity"]);
+            }
+        }
+
+        [Theory]
+        [InlineData(NewRowPosition.TopRow, 0)]
+        [InlineData(NewRowPosition.BottomRow, 4)]
+        public void TypingIntoTheNewRowAddsARecord(NewRowPosition position, int newRow)
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, "Customer");
+                grid.AllowAddNew = InheritableBoolean.True;
+                grid.NewRowPosition = position;
+                int added = 0;
+                grid.RecordAdded += delegate { added++; };
+                grid.MoveToNewRecord();
+                Assert.Equal(newRow, grid.Row);
+                Assert.Equal(RowType.NewRecord, grid.GetRow().RowType);
+                grid.Col = 0;
+                grid.Type("N");
+                Assert.True(grid.UpdateData());
+                Assert.Equal(1, added);
+                Assert.Equal("N", table.Rows[4]["Customer"]);
+                Assert.Equal(6, grid.RowCount);
+                Paint(grid);
+            }
+        }
+
+        [Fact]
+        public void ATypedKeySearchesWhenIncrementalSearchIsOn()
+        {
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, Orders(), "Customer");
+                grid.IncrementalSearchMode = IncrementalSearchMode.FirstCharacter;
+                grid.SearchColumn = grid.RootTable.Columns["Customer"];
+                grid.Type("C");
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal(1, grid.Row); // the next row from the current one starting with "C"
             }
         }
     }
