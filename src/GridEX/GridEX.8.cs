@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.CurrentTable != null)
 				{
-					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.Default)
+					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.UseColumns)
 					{
 						MoveToDown(true);
 						this.Update();
@@ -1010,7 +1010,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.CurrentTable != null)
 				{
-					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.Default)
+					if (this.CurrentTable.CellLayoutMode == Janus.Windows.GridEX.CellLayoutMode.UseColumns)
 					{
 						MoveToUp(true);
 						this.Update();

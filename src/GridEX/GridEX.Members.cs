@@ -39,6 +39,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.CanMoveToRow(position))
 				return false;
+			// Leaving a row ends its edit and commits it first (not while the grid moves itself);
+			// a refused commit keeps the grid where it is.
+			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
+				return false;
 			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
 			{
 				this.SetCurrentRow(null);

@@ -111,6 +111,21 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void MovingToAnotherRowByKeyCommitsTheEdit()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, "Customer");
+                grid.Type("Z");
+                Press(form.ActiveControl, Keys.Down);
+                Assert.Equal(1, grid.Row);
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal("Z", table.Rows[0]["Customer"]);
+            }
+        }
+
+        [Fact]
         public void EachColumnEditsWithTheEditorItsEditTypeNames()
         {
             var expected = new[]
