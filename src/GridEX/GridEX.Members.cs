@@ -138,14 +138,14 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// Moves to row and to its first selectable cell from column on (through Col); false when
+		/// the row cannot be reached.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
-			this.cit = null;
-			this.af();
+			this.Col = column;
 			return this.cit != null;
 		}
 

@@ -111,12 +111,16 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void MovingToAnotherRowByKeyCommitsTheEdit()
+        public void ArrowKeysMoveTheCellAndLeavingTheRowCommitsTheEdit()
         {
             DataTable table = Orders();
             using (Form form = new Form())
             {
                 TypingGrid grid = Shown(form, table, "Customer");
+                Press(grid, Keys.Right);
+                Assert.Equal("Date", grid.CurrentColumn.Key);
+                Press(grid, Keys.Left);
+                Assert.Equal("Customer", grid.CurrentColumn.Key);
                 grid.Type("Z");
                 Press(form.ActiveControl, Keys.Down);
                 Assert.Equal(1, grid.Row);
