@@ -41,6 +41,7 @@ namespace Demo
             grid.FilterMode = FilterMode.Automatic;
             GridEXTable root = grid.RootTable;
             grid.AllowEdit = InheritableBoolean.True;
+            grid.AllowAddNew = InheritableBoolean.True;
             root.Columns["Customer"].EditType = EditType.TextBox;
             root.Columns["Date"].EditType = EditType.CalendarCombo;
             root.Columns["Quantity"].EditType = EditType.IntegerUpDown;
@@ -56,6 +57,7 @@ namespace Demo
             root.FormatConditions.Add(unpaid);
             grid.FilterApplied += delegate { Report("Filter applied: " + grid.RowCount + " row(s)"); };
             grid.RecordUpdated += delegate { Report("Record updated"); };
+            grid.RecordAdded += delegate { Report("Record added: " + orders.Rows.Count + " orders"); };
 
             FlowLayoutPanel buttons = new FlowLayoutPanel();
             buttons.Dock = DockStyle.Top;
