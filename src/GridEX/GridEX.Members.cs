@@ -515,11 +515,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list goes into the cell at once.
+		/// A value picked from the editor's value list shows in the current row; the edit goes on
+		/// until the cell is left (a filter row applies it when the drop-down closes).
 		/// </summary>
 		private void ApplyValueListSelection()
 		{
-			this.AcceptEdit();
+			this.invalidateRow(this.cis);
 		}
 
 		/// <summary>

@@ -191,13 +191,15 @@ namespace Controls.Tests
                     Press(form.ActiveControl, Keys.Down);
                     Press(form.ActiveControl, Keys.Enter);
                     Assert.Equal(1, drops);
+                    Assert.Equal(1, hides);
+                    Assert.Equal(EditMode.EditOn, grid.EditMode);
 
                     grid.Col = grid.RootTable.Columns["Date"].Position;
                     grid.EditMode = EditMode.EditOn;
                     Press(form.ActiveControl, Keys.F4);
                     Press(form.ActiveControl, Keys.Enter);
                     Assert.Equal(2, drops);
-                    Assert.Equal(1, hides);
+                    Assert.Equal(2, hides);
                     ((TextBoxBase)form.ActiveControl).SelectAll();
                     ((TextBoxBase)form.ActiveControl).SelectedText = "1/15/2026";
                     Assert.True(grid.UpdateData());
