@@ -264,9 +264,9 @@ namespace Controls.Tests
         }
 
         [Theory]
-        [InlineData(NewRowPosition.TopRow, 0)]
-        [InlineData(NewRowPosition.BottomRow, 4)]
-        public void TypingIntoTheNewRowAddsARecord(NewRowPosition position, int newRow)
+        [InlineData(NewRowPosition.TopRow, 0, true)]
+        [InlineData(NewRowPosition.BottomRow, 4, false)]
+        public void TypingIntoTheNewRowAddsARecordAndCancelDropsIt(NewRowPosition position, int newRow, bool escape)
         {
             DataTable table = Orders();
             using (Form form = new Form())
@@ -286,6 +286,20 @@ namespace Controls.Tests
                 Assert.Equal("N", table.Rows[4]["Customer"]);
                 Assert.Equal(6, grid.RowCount);
                 Paint(grid);
+
+                // A second new record, cancelled by Escape or CancelCurrentEdit.
+                grid.MoveToNewRecord();
+                grid.Type("X");
+                if (escape)
+                    Press(form.ActiveControl, Keys.Escape);
+                else
+                    grid.CancelCurrentEdit();
+                Assert.Equal(RowType.NewRecord, grid.GetRow().RowType);
+                Assert.Equal(EditMode.EditOff, grid.EditMode);
+                Assert.Equal(6, grid.RowCount);
+                Paint(grid);
+                Assert.True(grid.UpdateData());
+                Assert.Equal(5, table.Rows.Count);
             }
         }
 

@@ -118,6 +118,8 @@ namespace Janus.Windows.GridEX.Internal
 				return null;
 			if (this.newRow == null)
 				this.newRow = new JNSBF(list, -1, InternalRowType.NewRecord, false, null);
+			else
+				this.newRow.SetOwner(list); // the list may have been made again
 			return this.newRow;
 		}
 
@@ -131,6 +133,8 @@ namespace Janus.Windows.GridEX.Internal
 				return null;
 			if (this.filterRow == null)
 				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+			else
+				this.filterRow.SetOwner(list);
 			return this.filterRow;
 		}
 

@@ -90,11 +90,12 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// Rebinds to a fresh currency manager (after a new record was added).
+		/// Called at the first change of a bottom new row. Its pending item was added straight to
+		/// the list (GridEX.BeginNewRecord), apart from the grid's currency manager, so no manager
+		/// is made and the rows are not bound again (that made the pending item the current record).
 		/// </summary>
 		internal void NewCurrencyManager()
 		{
-			this.owner.Bind();
 		}
 
 		internal void InitRows()
