@@ -39,6 +39,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.CanMoveToRow(position))
 				return false;
+			// Leaving a row ends its edit and commits it first (not while the grid moves itself);
+			// a refused commit keeps the grid where it is.
+			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
+				return false;
 			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
 			{
 				this.SetCurrentRow(null);
@@ -137,14 +141,14 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// Moves to row and to its first selectable cell from column on (through Col); false when
+		/// the row cannot be reached.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
-			this.cit = null;
-			this.af();
+			this.Col = column;
 			return this.cit != null;
 		}
 
@@ -514,11 +518,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list goes into the cell at once.
+		/// A value picked from the editor's value list shows in the current row; the edit goes on
+		/// until the cell is left (a filter row applies it when the drop-down closes).
 		/// </summary>
 		private void ApplyValueListSelection()
 		{
-			this.AcceptEdit();
+			this.invalidateRow(this.cis);
 		}
 
 		/// <summary>
@@ -664,7 +669,7 @@ namespace Janus.Windows.GridEX
 
 		private void BeginEditMode()
 		{
-			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+			if (this.cis != null && this.cit != null)
 				this.startEditing(false, '\0', false);
 		}
 
@@ -673,7 +678,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool Indexable(int position)
 		{
-			return position >= 0 && position < this.cge;
+			return position >= 0 && this.CanMoveToRow(position);
 		}
 
 		/// <summary>
@@ -796,11 +801,6 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void Escape()
-		{
-			this.CancelCurrentEdit();
-		}
-
 		private void CommitEdit()
 		{
 			this.AcceptEdit();
@@ -812,11 +812,11 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether a typed character starts or continues an incremental search.
+		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
-			return !char.IsControl(key);
+			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
 		}
 
 		private void ToggleCardExpanded(JNSBF record)
