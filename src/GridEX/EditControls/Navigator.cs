@@ -69,6 +69,7 @@ namespace Janus.Windows.GridEX.EditControls
             currentPositionBox = new NumericEdit(false);
 
             currentPositionBox.SetReadOnly(true);
+            currentPositionBox.SetAllowEmptyValue(true);
             currentPositionBox.SetAutoSelect(false);
             currentPositionBox.TabStop = false;
             currentPositionBox.AutoSize = false;
