@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 		private bool cix;
 		private bool ciu;
 		private int chj;
-		private int chp;
+		private int chp = -1;
 		private int chq;
 		private EditControls.EditControlHost ciy;
 		private EditControls.EditControlHost cja;
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
 		private MouseButtons cho;
 		private int chr;
 		private JNSAY chx;
-		private ResizeState chl;
+		private JNSBC chl;
 		private Timer chn;
 		private JNSCE cic;
 		private string cpf;
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
 		private Color cil;
 		private bool cio = false;
 		private ImageList cip;
-		private bool cjc;
+		private bool cjc = true;
 		private bool cjg;
 		private int cji = 250;
 		private string cjj = "";
@@ -307,18 +307,6 @@ namespace Janus.Windows.GridEX
 		internal const int emptyCurrentRow = -3;
 		internal const int filterRowPosition = -2;
 		internal const int newTopRowPosition = -1;
-
-		/// <summary>
-		/// The column-resize state: a the column position under the mouse, b the resize guide, c the
-		/// start width and d the start x of the drag.
-		/// </summary>
-		private struct ResizeState
-		{
-			internal int a;
-			internal int b;
-			internal int c;
-			internal int d;
-		}
 
 		string IJanusXmlLayoutsSupport.Identifier
 		{

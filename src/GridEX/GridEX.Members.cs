@@ -39,6 +39,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.CanMoveToRow(position))
 				return false;
+			// Leaving a row ends its edit and commits it first (not while the grid moves itself);
+			// a refused commit keeps the grid where it is.
+			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
+				return false;
 			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
 			{
 				this.SetCurrentRow(null);
@@ -514,11 +518,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list goes into the cell at once.
+		/// A value picked from the editor's value list shows in the current row; the edit goes on
+		/// until the cell is left (a filter row applies it when the drop-down closes).
 		/// </summary>
 		private void ApplyValueListSelection()
 		{
-			this.AcceptEdit();
+			this.invalidateRow(this.cis);
 		}
 
 		/// <summary>
@@ -556,17 +561,20 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Makes item's row current (and selected when select is set). False when the row could
-		/// not become current.
+		/// Makes item's row and column current (the row selected when select is set). False when
+		/// the row could not become current. A Ctrl-click in a multiple selection leaves the
+		/// selection to the caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
 		{
 			if (item == null || item.Owner == null)
 				return false;
 			int position = item.Owner.e;
-			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
+			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.AcceptEdit() || !this.MoveToRow(position))
 				return false;
-			if (select && position >= 0)
+			if (item.Column != null)
+				this.MoveToColumn(position, item.Column);
+			if (select && position >= 0 && (this.IsSingleSelection || Control.ModifierKeys != Keys.Control))
 			{
 				this.cix = true;
 				this.ad();
@@ -664,7 +672,7 @@ namespace Janus.Windows.GridEX
 
 		private void BeginEditMode()
 		{
-			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+			if (this.cis != null && this.cit != null)
 				this.startEditing(false, '\0', false);
 		}
 
@@ -673,7 +681,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool Indexable(int position)
 		{
-			return position >= 0 && position < this.cge;
+			return position >= 0 && this.CanMoveToRow(position);
 		}
 
 		/// <summary>
@@ -796,11 +804,6 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void Escape()
-		{
-			this.CancelCurrentEdit();
-		}
-
 		private void CommitEdit()
 		{
 			this.AcceptEdit();
@@ -812,11 +815,11 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether a typed character starts or continues an incremental search.
+		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
-			return !char.IsControl(key);
+			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
 		}
 
 		private void ToggleCardExpanded(JNSBF record)
@@ -826,7 +829,7 @@ namespace Janus.Windows.GridEX
 
 		private void ScrollDownToRow(int row)
 		{
-			this.FirstRow = row;
+			this.FirstRow = row - this.ComputeAvailableVisibleRows() + 1;
 		}
 
 		/// <summary>
@@ -1005,6 +1008,13 @@ namespace Janus.Windows.GridEX
 				return;
 			if (this.TryBeginHeaderMouseDown(e))
 				return;
+			int expandRow = this.h(e.X, e.Y);
+			if (expandRow >= 0)
+			{
+				GridEXRow row = this.GetRow(expandRow);
+				row.Expanded = !row.Expanded;
+				return;
+			}
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
@@ -1027,9 +1037,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void a(Point point)
 		{
-			if (!this.chd || this.chy == null || this.che.Contains(point))
+			if (this.chy == null || this.che.Contains(point))
 				return;
-			this.chd = false;
 			using (Graphics graphics = this.CreateGraphics())
 				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
 			this.cia = true;

@@ -144,8 +144,15 @@ namespace Janus.Windows.GridEX
 
 		public int Width
 		{
-			get { return this.width; }
-			set { this.width = value; this.Changed(); }
+			get { return this.columnSet == null ? this.width : this.columnSet.GetColumnWidth(this.columnSetColumn); }
+			set
+			{
+				if (this.columnSet == null)
+					this.width = value;
+				else
+					this.columnSet.SetColumnWidth(this.columnSetColumn, value);
+				this.Changed();
+			}
 		}
 
 		public ColumnType ColumnType
@@ -402,7 +409,7 @@ namespace Janus.Windows.GridEX
 
 		public InvalidValueAction InvalidValueAction
 		{
-			get { return this.invalidValueAction; }
+			get { return this.invalidValueAction == InvalidValueAction.Default && this.Table != null && this.Table.GridEX != null ? this.Table.GridEX.InvalidValueAction : this.invalidValueAction; }
 			set { this.invalidValueAction = value; }
 		}
 

@@ -1,0 +1,284 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Janus.Windows.GridEX;
+using Janus.Windows.GridEX.EditControls;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // The grid's design-time parts as a PropertyGrid opens them: the editor named by the property's attribute,
+    // its dialog shown modally and worked by a user (mouse on the column layout, clicks, typed text), then closed.
+    public class GridDesignTests
+    {
+        // The PropertyGrid's part for a modal editor: the context of the property and the editor service.
+        private class Modal : IWindowsFormsEditorService, IServiceProvider, ITypeDescriptorContext
+        {
+            internal object Instance;
+            internal int Changes;
+
+            public DialogResult ShowDialog(Form dialog) { return dialog.ShowDialog(); }
+            public void DropDownControl(Control control) { }
+            public void CloseDropDown() { }
+            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
+            public IContainer Container { get { return null; } }
+            object ITypeDescriptorContext.Instance { get { return Instance; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { Changes++; }
+        }
+
+        // Mono reads the user's mouse from the X server: the pointer is moved with Cursor.Position and the button
+        // let go with the X event a release sends to the window.
+        private static class XMouse
+        {
+            [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+            [DllImport("libX11")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+            [DllImport("libX11")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] xevent);
+            [DllImport("libX11")] private static extern int XFlush(IntPtr display);
+            [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+
+            internal static void Release(Control control)
+            {
+                Point client = control.PointToClient(Cursor.Position);
+                IntPtr display = XOpenDisplay(IntPtr.Zero);
+                long[] e = new long[24];
+                e[0] = 5;                                         // ButtonRelease
+                e[2] = 1;                                         // send_event
+                e[3] = display.ToInt64();
+                e[4] = control.Handle.ToInt64();                  // window
+                e[5] = XDefaultRootWindow(display).ToInt64();     // root
+                e[8] = (uint)client.X | ((long)client.Y << 32);   // x, y
+                e[9] = (uint)Cursor.Position.X | ((long)Cursor.Position.Y << 32);
+                e[10] = 0x100 | (1L << 32);                       // state Button1Mask, button 1
+                e[11] = 1;                                        // same_screen
+                XSendEvent(display, control.Handle, false, (IntPtr)(1 << 3), e);
+                XFlush(display);
+                XCloseDisplay(display);
+            }
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        // Acts on the next visible form of the type, from the message loop its modal ShowDialog runs.
+        private static void OnShown(Type type, Action<Form> act)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType() == type);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
+        // Runs the steps one by one from a timer of its own (so they go on while a drag runs): a step is tried
+        // each 100 ms until it answers true, or for 5 s (then the test goes on to fail rather than hang).
+        private static void Steps(params Func<bool>[] steps)
+        {
+            int next = 0, tries = 0;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                if (next < steps.Length && (steps[next]() || ++tries == 50))
+                {
+                    next++;
+                    tries = 0;
+                }
+                if (next == steps.Length)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                }
+            };
+            timer.Start();
+        }
+
+        // A press of the left button on the control at the client point (the dialog's layout control is internal,
+        // so its OnMouseDown is reached by reflection).
+        private static void Press(Control control, Point point)
+        {
+            Cursor.Position = control.PointToScreen(point);
+            control.GetType().GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
+        }
+
+        // The middle of the first header item of the layout control that which picks.
+        private static Point Center(Control layout, Func<ItemView, bool> which)
+        {
+            foreach (object item in (System.Collections.IEnumerable)Field(Field(layout, "headerRow"), "byx"))
+            {
+                if (which(new ItemView(item)))
+                {
+                    Rectangle bounds = (Rectangle)Field(item, "Bounds");
+                    return new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+                }
+            }
+            throw new InvalidOperationException("no such header");
+        }
+
+        private class ItemView
+        {
+            private readonly object item;
+            internal ItemView(object item) { this.item = item; }
+            public string Type { get { return Field(item, "ItemType").ToString(); } }
+            public object Column { get { return Field(item, "Column"); } }
+            public object ColumnSet { get { return Field(item, "ColumnSet"); } }
+            public int Row { get { return (int)Field(item, "bzx"); } }
+        }
+
+        // A drag on the layout control as a user does it: press at from, move to to (and on a little, as a hand
+        // does), let go once the control shows the drag (flag) over its target (over).
+        private static void Drag(Control layout, Point from, Point to, string flag, Func<bool> over)
+        {
+            Steps(
+                () => { Cursor.Position = layout.PointToScreen(to); return true; },
+                () => { Cursor.Position = layout.PointToScreen(new Point(to.X + 2, to.Y)); return (bool)Field(layout, flag); },
+                () => { Cursor.Position = layout.PointToScreen(new Point(to.X + 3, to.Y)); return over(); },
+                () => { XMouse.Release(layout); return true; });
+            Press(layout, from);
+        }
+
+        // A grid whose table shows two column sets: Names (Name over Category) and Prices (Price over an empty place).
+        private static GridEX SetGrid(out GridEXColumnSet names, out GridEXColumnSet prices)
+        {
+            DataTable data = new DataTable("Products");
+            data.Columns.Add("Name", typeof(string));
+            data.Columns.Add("Category", typeof(string));
+            data.Columns.Add("Price", typeof(decimal));
+            data.Rows.Add("Tea", "Drinks", 2m);
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.SetDataBinding(data, "");
+            grid.RetrieveStructure();
+            GridEXTable table = grid.RootTable;
+            table.CellLayoutMode = CellLayoutMode.UseColumnSets;
+            table.ColumnSetRowCount = 2;
+            names = new GridEXColumnSet { Caption = "Names" };
+            prices = new GridEXColumnSet { Caption = "Prices" };
+            table.ColumnSets.Add(names);
+            table.ColumnSets.Add(prices);
+            names.Add(table.Columns["Name"], 0, 0);
+            names.Add(table.Columns["Category"], 1, 0);
+            prices.Add(table.Columns["Price"], 0, 0);
+            return grid;
+        }
+
+        // Opens the editor of the table's ColumnSets property as the PropertyGrid does; work acts on its dialog's
+        // layout control, then the user presses OK.
+        private static Modal EditColumnSets(GridEXTable table, Action<Control> work)
+        {
+            PropertyDescriptor property = TypeDescriptor.GetProperties(table)["ColumnSets"];
+            UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+            Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(new Modal { Instance = table }));
+            OnShown(editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.ColumnSetsEditorForm"), dialog =>
+            {
+                work((Control)Field(dialog, "columnLayout"));
+                ((Button)Field(dialog, "okButton")).PerformClick();
+            });
+            Modal user = new Modal { Instance = table };
+            Assert.Same(table.ColumnSets, editor.EditValue(user, user, table.ColumnSets));
+            return user;
+        }
+
+        [Fact]
+        public void Column_sets_editor_lets_a_column_be_dragged_to_an_empty_place_of_another_set()
+        {
+            GridEXColumnSet names, prices;
+            using (GridEX grid = SetGrid(out names, out prices))
+            {
+                GridEXTable table = grid.RootTable;
+                object selected = null;
+                // The user presses on the Category header, drags it to the empty second row of Prices and lets go.
+                Modal user = EditColumnSets(table, layout =>
+                {
+                    Point category = Center(layout, i => i.Column == table.Columns["Category"]);
+                    Point empty = Center(layout, i => i.Type == "EmptyHeader" && i.ColumnSet == prices && i.Row == 1);
+                    Drag(layout, category, empty, "draggingHeader", () => Field(layout, "targetEmptyHeader") != null);
+                    selected = layout.GetType().GetMethod("GetSelectedObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, null);
+                });
+
+                Assert.Equal(1, user.Changes);
+                Assert.Same(table.Columns["Category"], selected);
+                Assert.Same(prices, table.Columns["Category"].ColumnSet);
+                Assert.Equal(1, table.Columns["Category"].ColumnSetRow);
+                // It left its place in Names.
+                Assert.Null(names[1, 0]);
+                Assert.Same(table.Columns["Name"], names[0, 0]);
+            }
+        }
+
+        [Fact]
+        public void Column_sets_editor_moves_a_set_before_another_and_sizes_a_set_column()
+        {
+            GridEXColumnSet names, prices;
+            using (GridEX grid = SetGrid(out names, out prices))
+            {
+                GridEXTable table = grid.RootTable;
+                int nameRight = 0;
+                EditColumnSets(table, layout =>
+                {
+                    // Prices' header dropped on the left half of Names' header goes first.
+                    Point from = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == prices);
+                    Point to = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == names);
+                    Drag(layout, from, new Point(to.X - 20, to.Y), "draggingHeader", () => (int)Field(Field(layout, "dragHeader"), "bui") == 0);
+                    // The right edge of the Name header (100 wide) dragged on.
+                    Point name = Center(layout, i => i.Column == table.Columns["Name"]);
+                    nameRight = name.X + table.Columns["Name"].Width / 2;
+                    Drag(layout, new Point(nameRight - 1, name.Y), new Point(nameRight + 29, name.Y), "resizing", () => true);
+                });
+
+                Assert.Equal(0, prices.Position);
+                Assert.Equal(1, names.Position);
+                // The line was let go at the old right edge + 32: the header ends after it.
+                Assert.Equal(100 + 32 + 1, table.Columns["Name"].Width);
+                Assert.Equal(table.Columns["Name"].Width, names.Width);
+            }
+        }
+
+        [Fact]
+        public void Input_mask_editor_opens_from_the_mask_property_and_sets_the_typed_mask()
+        {
+            using (MaskEdit maskEdit = Notices.Dismissing(() => new MaskEdit()))
+            {
+                maskEdit.Mask = "000";
+                PropertyDescriptor property = TypeDescriptor.GetProperties(maskEdit)["Mask"];
+                UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+                Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(null));
+
+                // The user sees the current mask, clears it, types a new one, turns literals off and presses OK.
+                string shown = null;
+                Type dialogType = editor.GetType().Assembly.GetType("Janus.Windows.GridEX.Design.InputMaskEditor");
+                OnShown(dialogType, dialog =>
+                {
+                    TextBox mask = (TextBox)Field(dialog, "txtMask");
+                    shown = mask.Text;
+                    ((Button)Field(dialog, "btnClear")).PerformClick();
+                    mask.SelectedText = "(999) 000-0000";
+                    ((CheckBox)Field(dialog, "chkIncludeLiterals")).Checked = false;
+                    ((Button)Field(dialog, "btnOK")).PerformClick();
+                });
+                Modal user = new Modal { Instance = maskEdit };
+                property.SetValue(maskEdit, editor.EditValue(user, user, maskEdit.Mask));
+
+                Assert.Equal("000", shown);
+                Assert.Equal("(999) 000-0000", maskEdit.Mask);
+                Assert.False(maskEdit.IncludeLiterals);
+            }
+        }
+    }
+}
