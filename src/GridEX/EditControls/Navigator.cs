@@ -71,7 +71,6 @@ namespace Janus.Windows.GridEX.EditControls
             currentPositionBox.SetReadOnly(true);
             currentPositionBox.SetAllowEmptyValue(true);
             currentPositionBox.SetAutoSelect(false);
-            currentPositionBox.SetAllowEmptyValue(true);
             currentPositionBox.TabStop = false;
             currentPositionBox.AutoSize = false;
             if (controlStyle != null)
