@@ -555,7 +555,7 @@ namespace Janus.Windows.GridEX
 
 		#region FrozenColumnsDrawingArea Property
 
-		private int FrozenColumnsDrawingArea
+		internal int FrozenColumnsDrawingArea
 		{
 			get
 			{

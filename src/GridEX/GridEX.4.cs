@@ -522,8 +522,15 @@ namespace Janus.Windows.GridEX
         private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
         {
             Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
+            // A scrolled item does not paint over the frozen cells of its row.
+            int frozenRight = element.ExtendsOverColumns && element.Owner != null ? GetFrozenCellsRight(element.Owner) : 0;
+            Region clip = frozenRight > 0 ? g.Clip : null;
+            if (clip != null)
+                g.ExcludeClip(new Rectangle(ClientRectangle.Left, elementRect.Top, frozenRight, elementRect.Height));
 
             PaintElement(g, element, fo, elementRect);
+            if (clip != null)
+                g.Clip = clip;
         }
 
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)

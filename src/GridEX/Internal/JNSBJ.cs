@@ -87,12 +87,54 @@ namespace Janus.Windows.GridEX.Internal
 				element.DrawCheckBox(g, rect, false);
 				return;
 			}
+			if (element.Column != null && element.Column.ColumnType == ColumnType.BoundImage && element.ItemType == LayoutItemType.Cell)
+			{
+				this.PaintBoundImage(g, element.Value, rect);
+				return;
+			}
 			string text = element.Text;
+			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
+			// Cells of image columns show the cell's image, or the one at its ImageIndex in the grid's image list.
+			if (element.Column != null && element.Owner != null && element.Owner.byy != null && element.Owner.byy.GridEX != null
+				&& (element.Column.ColumnType == ColumnType.Image || element.Column.ColumnType == ColumnType.ImageAndText) && element.ItemType == LayoutItemType.Cell)
+			{
+				ImageList images = element.Owner.byy.GridEX.O();
+				using (StringFormat format = this.GetStringFormat(element, style))
+					JNSBA.DrawImageAndText(g, brush, text, element.GetIcon(images), rect, style.ImageHorizontalAlignment, ImageVerticalAlignment.Center, format, this.GetFont(style), false, element.GetImageIndex(), images, true);
+				return;
+			}
 			if (text == null || text.Length == 0)
 				return;
-			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
 			using (StringFormat format = this.GetStringFormat(element, style))
 				g.DrawString(text, this.GetFont(style), brush, rect, format);
+		}
+
+		/// <summary>
+		/// Draws a bound image cell: its value is an image or the bytes of one.
+		/// </summary>
+		private void PaintBoundImage(Graphics g, object value, Rectangle rect)
+		{
+			Image image = value as Image;
+			byte[] bytes = value as byte[];
+			if (image == null && bytes != null && bytes.Length > 0)
+			{
+				try
+				{
+					image = Image.FromStream(new System.IO.MemoryStream(bytes));
+				}
+				catch (ArgumentException)
+				{
+					return;
+				}
+			}
+			if (image == null)
+				return;
+			Region clip = g.Clip;
+			g.IntersectClip(rect);
+			g.DrawImage(image, rect.Left, rect.Top + Math.Max(0, (rect.Height - image.Height) / 2), image.Width, image.Height);
+			g.Clip = clip;
+			if (bytes != null)
+				image.Dispose();
 		}
 
 		/// <summary>

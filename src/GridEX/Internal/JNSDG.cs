@@ -38,7 +38,8 @@ namespace Janus.Windows.GridEX.Internal
 				return;
 			foreach (PropertyDescriptor property in properties)
 			{
-				if (typeof(IList).IsAssignableFrom(property.PropertyType) || typeof(IListSource).IsAssignableFrom(property.PropertyType))
+				// Bytes (a bound image) are a value, not a child list.
+				if (property.PropertyType != typeof(byte[]) && (typeof(IList).IsAssignableFrom(property.PropertyType) || typeof(IListSource).IsAssignableFrom(property.PropertyType)))
 				{
 					if (retrieveChildTables && path.Length < 8)
 					{

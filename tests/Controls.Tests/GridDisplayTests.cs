@@ -1,0 +1,173 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // Issue 9 jobs 2, 3 and 6 (display, removing columns, group totals) and issue 10 job 8 (incremental search).
+    public class GridDisplayTests
+    {
+        private static DataTable Products()
+        {
+            DataTable table = new DataTable("Products");
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Category", typeof(string));
+            table.Columns.Add("Price", typeof(decimal));
+            string[] categories = { "Fruit", "Vegetable", "Dairy" };
+            for (int i = 0; i < 6; i++)
+                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
+            return table;
+        }
+
+        private static GridEX Bound(DataTable table)
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            grid.RootTable.RowHeight = 20;
+            return grid;
+        }
+
+        private static Bitmap Draw(GridEX grid)
+        {
+            Bitmap bitmap = new Bitmap(grid.Width, grid.Height);
+            grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+            return bitmap;
+        }
+
+        // The middle of row `row` (rows are 20 pixels high).
+        private static int RowMiddle(GridEX grid, int row)
+        {
+            Draw(grid).Dispose();
+            int y = 0;
+            while (y < grid.Height && grid.HitTest(grid.Width / 2, y) != GridArea.Cell)
+                y++;
+            return y + 20 * row + 10;
+        }
+
+        private static bool Has(Bitmap bitmap, Rectangle area, Func<Color, bool> test)
+        {
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    if (test(bitmap.GetPixel(x, y)))
+                        return true;
+            return false;
+        }
+
+        // The right edge of the text drawn in area (pixels far from white).
+        private static int InkRight(Bitmap bitmap, Rectangle area)
+        {
+            int right = -1;
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    if (bitmap.GetPixel(x, y).GetBrightness() < 0.6f)
+                        right = x;
+            return right;
+        }
+
+        [Fact]
+        public void CellsPaintWithTheirStylesAndAlternatingColours()
+        {
+            using GridEX grid = Bound(Products());
+            grid.RootTable.RowFormatStyle = new GridEXFormatStyle { ForeColor = Color.Blue };
+            grid.AlternatingColors = true;
+            grid.RootTable.AlternatingRowFormatStyle = new GridEXFormatStyle { BackColor = Color.Yellow };
+            grid.RootTable.Columns["Name"].CellStyle.BackColor = Color.Red;
+            int row0 = RowMiddle(grid, 0), row1 = RowMiddle(grid, 1);
+            int plainRight;
+            using (Bitmap bitmap = Draw(grid))
+            {
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(80, row0).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(80, row1).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(190, row0).ToArgb());
+                Assert.Equal(Color.Yellow.ToArgb(), bitmap.GetPixel(190, row1).ToArgb());
+                Assert.True(Has(bitmap, new Rectangle(100, row0 - 8, 90, 16), c => c.B > 200 && c.R < 60 && c.G < 60));
+                plainRight = InkRight(bitmap, new Rectangle(101, row0 - 8, 95, 16));
+            }
+            grid.RootTable.Columns["Category"].CellStyle.Font = new Font(grid.Font.FontFamily, 14, FontStyle.Bold);
+            using (Bitmap bitmap = Draw(grid))
+                Assert.True(InkRight(bitmap, new Rectangle(101, row0 - 8, 95, 16)) > plainRight + 5);
+        }
+    
+        [Fact]
+        public void GridLinesAndRowHeadersPaint()
+        {
+            using GridEX grid = Bound(Products());
+            grid.GridLineColor = Color.Lime;
+            grid.GridLines = Janus.Windows.GridEX.GridLines.Both;
+            grid.RowHeaders = InheritableBoolean.True;
+            int row0 = RowMiddle(grid, 0);
+            Rectangle rows = new Rectangle(0, row0 - 10, 380, 100);
+            using (Bitmap bitmap = Draw(grid))
+            {
+                Assert.Equal(SystemColors.Control.ToArgb(), bitmap.GetPixel(8, row0).ToArgb());
+                Assert.True(Has(bitmap, new Rectangle(115, row0 - 8, 1, 16), c => c.ToArgb() == Color.Lime.ToArgb()));
+                Assert.True(Has(bitmap, new Rectangle(30, row0 + 9, 60, 1), c => c.ToArgb() == Color.Lime.ToArgb()));
+            }
+            grid.GridLines = Janus.Windows.GridEX.GridLines.None;
+            using (Bitmap bitmap = Draw(grid))
+                Assert.False(Has(bitmap, rows, c => c.ToArgb() == Color.Lime.ToArgb()));
+        }
+    
+        [Fact]
+        public void FrozenColumnsStayWhileTheGridScrollsSideways()
+        {
+            using GridEX grid = Bound(Products());
+            grid.Width = 250;
+            grid.FrozenColumns = 1;
+            grid.RootTable.Columns["Name"].CellStyle.BackColor = Color.Red;
+            grid.RootTable.Columns["Category"].CellStyle.BackColor = Color.Yellow;
+            int row0 = RowMiddle(grid, 0);
+            grid.HorizontalScrollPosition = 40;
+            Assert.Equal(40, grid.HorizontalScrollPosition);
+            using (Bitmap bitmap = Draw(grid))
+            {
+                // Name stays at 0..100 over Category (100..200 less the 40 scrolled), which shows from 100 to 160.
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(90, row0).ToArgb());
+                Assert.Equal(Color.Yellow.ToArgb(), bitmap.GetPixel(130, row0).ToArgb());
+                Assert.NotEqual(Color.Yellow.ToArgb(), bitmap.GetPixel(170, row0).ToArgb());
+            }
+            grid.FrozenColumns = 0;
+            using (Bitmap bitmap = Draw(grid))
+                Assert.Equal(Color.Yellow.ToArgb(), bitmap.GetPixel(150, row0).ToArgb());
+        }
+
+        [Fact]
+        public void CellsShowTheirImages()
+        {
+            DataTable table = Products();
+            table.Columns.Add("Photo", typeof(byte[]));
+            Bitmap blue = new Bitmap(12, 12);
+            using (Graphics g = Graphics.FromImage(blue))
+                g.Clear(Color.Blue);
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            {
+                blue.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                table.Rows[0]["Photo"] = stream.ToArray();
+            }
+            using GridEX grid = Bound(table);
+            Bitmap magenta = new Bitmap(12, 12);
+            using (Graphics g = Graphics.FromImage(magenta))
+                g.Clear(Color.Magenta);
+            grid.InternalImageList.Images.Add(magenta);
+            grid.RootTable.Columns["Name"].ColumnType = ColumnType.ImageAndText;
+            grid.RootTable.Columns["Name"].Image = blue;
+            grid.RootTable.Columns["Category"].ColumnType = ColumnType.Image;
+            grid.RootTable.Columns["Category"].ImageIndex = 0;
+            grid.RootTable.Columns["Photo"].ColumnType = ColumnType.BoundImage;
+            int row0 = RowMiddle(grid, 0), row1 = RowMiddle(grid, 1);
+            using (Bitmap bitmap = Draw(grid))
+            {
+                Func<Color, bool> isBlue = c => c.ToArgb() == Color.Blue.ToArgb();
+                Assert.True(Has(bitmap, new Rectangle(0, row0 - 5, 30, 10), isBlue));
+                Assert.True(Has(bitmap, new Rectangle(100, row0 - 5, 30, 10), c => c.ToArgb() == Color.Magenta.ToArgb()));
+                Assert.True(Has(bitmap, new Rectangle(300, row0 - 5, 30, 10), isBlue));
+                Assert.False(Has(bitmap, new Rectangle(300, row1 - 5, 99, 10), isBlue));
+            }
+        }
+    }
+}
