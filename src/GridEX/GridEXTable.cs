@@ -1016,6 +1016,8 @@ namespace Janus.Windows.GridEX
 				if (!column.Visible)
 					continue;
 				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
+				// The columns after the frozen ones scroll with the horizontal bar.
+				item.ExtendsOverColumns = this.GridEX == null || column.Position >= this.GridEX.FrozenColumns;
 				item.SetMargins(column);
 				item.Format = new LayoutFormat(this.GetGridLines());
 				layout.byx.Add(item);

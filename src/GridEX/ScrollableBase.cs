@@ -131,9 +131,10 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The horizontal offset of the document shown.
+		/// The horizontal offset of the document shown (a control that scrolls its own way
+		/// overrides it; the horizontal bar sets it).
 		/// </summary>
-		protected int DocumentX
+		protected virtual int DocumentX
 		{
 			get { return this.documentX; }
 			set
@@ -282,16 +283,22 @@ namespace Janus.Windows.GridEX
 			return 1;
 		}
 
+		// The bar takes its new value before the control reads it (a bar sets it only after Scroll).
 		private void HScrollBarScroll(object sender, ScrollEventArgs e)
 		{
-			this.documentX = e.NewValue;
+			this.hScrollBar.Value = e.NewValue;
+			this.DocumentX = e.NewValue;
 			this.OnScrollBarScroll((int)e.Type);
 		}
 
 		private void VScrollBarScroll(object sender, ScrollEventArgs e)
 		{
+			this.vScrollBar.Value = e.NewValue;
 			this.documentY = e.NewValue;
-			this.OnScrollBarScroll((int)e.Type);
+			// The control takes four codes: a moving thumb comes as a small increment (followed
+			// only when it scrolls continuously), the thumb let go as a small decrement.
+			ScrollEventType type = e.Type == ScrollEventType.ThumbTrack ? ScrollEventType.SmallIncrement : e.Type == ScrollEventType.ThumbPosition ? ScrollEventType.SmallDecrement : e.Type;
+			this.OnScrollBarScroll((int)type);
 		}
 
 		#endregion
