@@ -555,7 +555,7 @@ namespace Janus.Windows.GridEX
 
 		#region FrozenColumnsDrawingArea Property
 
-		internal int FrozenColumnsDrawingArea
+		private int FrozenColumnsDrawingArea
 		{
 			get
 			{

@@ -1023,10 +1023,10 @@ namespace Janus.Windows.GridEX
 				layout.byx.Add(item);
 				x += column.Width;
 			}
-			// Items past the grid's frozen columns scroll sideways (the row header stays unless none is frozen).
-			int frozen = this.GridEX != null ? this.GridEX.FrozenColumnsDrawingArea : 0, shown = 0;
-			foreach (JNSCK item in layout.byx)
-				item.ExtendsOverColumns = frozen == 0 || (item.Column != null && shown++ >= frozen);
+			// With no column frozen the row header scrolls too (FrozenColumns = -1 keeps just the row header).
+			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
+				foreach (JNSCK item in layout.byx)
+					item.ExtendsOverColumns = true;
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
 		}
