@@ -139,7 +139,17 @@ namespace Janus.Windows.GridEX
 		public bool Visible
 		{
 			get { return this.visible; }
-			set { this.visible = value; this.Changed(); }
+			set
+			{
+				// The grid's ColumnVisibleChanging may cancel the change; ColumnVisibleChanged follows it.
+				GridEX grid = this.GridEX;
+				if (value == this.visible || (grid != null && !grid.OKCancelColumnVisibleChange(this)))
+					return;
+				this.visible = value;
+				this.Changed();
+				if (grid != null)
+					grid.NotifyColumnVisibleChanged(this);
+			}
 		}
 
 		public int Width

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
@@ -168,6 +169,52 @@ namespace Controls.Tests
                 Assert.True(Has(bitmap, new Rectangle(300, row0 - 5, 30, 10), isBlue));
                 Assert.False(Has(bitmap, new Rectangle(300, row1 - 5, 99, 10), isBlue));
             }
+        }
+    
+        // The real grid with its protected mouse handlers reachable; the pointer moves on the screen too,
+        // since the grid reads it when a header drag ends.
+        private class MouseGrid : GridEX
+        {
+            private void Point(int x, int y) { Cursor.Position = PointToScreen(new Point(x, y)); Application.DoEvents(); }
+            public void Drag(Point from, Point to)
+            {
+                Point(from.X, from.Y);
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                foreach (Point p in new[] { new Point((from.X + to.X) / 2, (from.Y + to.Y) / 2), to })
+                {
+                    Point(p.X, p.Y);
+                    OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
+                }
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            }
+        }
+
+        [Fact]
+        public void DraggingAHeaderOutRemovesTheColumnWhereAllowed()
+        {
+            MouseGrid grid = Notices.Dismissing(() => new MouseGrid());
+            grid.SetDataBinding(Products(), "");
+            grid.RetrieveStructure();
+            grid.RootTable.RowHeight = 20;
+            using Form form = new Form { ClientSize = new Size(400, 300) };
+            grid.Bounds = new Rectangle(0, 0, 400, 300);
+            form.Controls.Add(grid);
+            form.Show();
+            List<string> events = new List<string>();
+            grid.ColumnVisibleChanging += delegate(object s, ColumnActionCancelEventArgs e) { events.Add("Changing " + e.Column.Key); e.Cancel = e.Column.Key == "Name"; };
+            grid.ColumnVisibleChanged += delegate(object s, ColumnActionEventArgs e) { events.Add("Changed " + e.Column.Key); };
+            int header = RowMiddle(grid, 0) - 20;
+            grid.Drag(new Point(150, header), new Point(150, 250));
+            Assert.True(grid.RootTable.Columns["Category"].Visible);
+            grid.AllowRemoveColumns = InheritableBoolean.True;
+            grid.RootTable.Columns["Price"].AllowDrag = false;
+            grid.Drag(new Point(250, header), new Point(250, 250));
+            Assert.Empty(events);
+            grid.Drag(new Point(150, header), new Point(150, 250));
+            Assert.False(grid.RootTable.Columns["Category"].Visible);
+            grid.Drag(new Point(50, header), new Point(50, 250));
+            Assert.True(grid.RootTable.Columns["Name"].Visible);
+            Assert.Equal(new[] { "Changing Category", "Changed Category", "Changing Name" }, events);
         }
     }
 }
