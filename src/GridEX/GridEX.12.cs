@@ -941,6 +941,7 @@ namespace Janus.Windows.GridEX
 
 					// A change in totals mode requires the group caption rows to be rebuilt.
 					this.EnsureGroupsHaveCaptions();
+					this.Q();
 				}
 			}
 		}

@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX
 
         internal void Q()
         {
-            if (this.cgg == null)
+            if (this.cgg == null || this.cgg.a() == null)
                 return;
 
             this.cgg.a().MakeList();
@@ -995,6 +995,9 @@ namespace Janus.Windows.GridEX
 				return null;
 
 			GridEXRow row = ciq.a(by);
+			// A group or total row marked dirty (its records changed) is built again with its new totals.
+			if (row != null && row.IsDirty && (row.RowType == RowType.GroupHeader || row.RowType == RowType.GroupFooter || row.RowType == RowType.TotalRow))
+				row = null;
 			if (row == null)
 			{
 				if (by.RowType == InternalRowType.FilterRow)

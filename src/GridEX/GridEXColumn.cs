@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX
 		public AggregateFunction AggregateFunction
 		{
 			get { return this.aggregateFunction; }
-			set { this.aggregateFunction = value; this.Changed(); }
+			set { this.aggregateFunction = value; if (this.GridEX != null) this.GridEX.Q(); }
 		}
 
 		public ColumnPrintMode PrintMode

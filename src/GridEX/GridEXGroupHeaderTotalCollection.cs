@@ -77,7 +77,7 @@ namespace Janus.Windows.GridEX
 		
 		public void Add(GridEXGroupHeaderTotal groupHeaderTotal)
 		{
-			base.InnerList.Add(groupHeaderTotal);
+			base.List.Add(groupHeaderTotal);
 		}
 		
 		public void AddRange(GridEXGroupHeaderTotal[] groupHeaderTotals)
@@ -97,7 +97,7 @@ namespace Janus.Windows.GridEX
 				{
 					throw new System.ArgumentException();
 				}
-				base.InnerList.Add(groupHeaderTotal);
+				base.List.Add(groupHeaderTotal);
 			}
 		}
 		

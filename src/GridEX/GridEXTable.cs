@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals GroupTotals
 		{
 			get { return this.groupTotals; }
-			set { this.groupTotals = value; this.Changed(); }
+			set { this.groupTotals = value; this.TotalsChanged(); }
 		}
 
 		/// <summary>
@@ -419,7 +419,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals TotalRow
 		{
 			get { return this.totalRow; }
-			set { this.totalRow = value; this.Changed(); }
+			set { this.totalRow = value; this.TotalsChanged(); }
 		}
 
 		internal bool HasTotalRow
@@ -804,6 +804,15 @@ namespace Janus.Windows.GridEX
 			}
 			foreach (GridEXTable child in this.childTables)
 				child.gvn();
+		}
+
+		/// <summary>
+		/// The grid shows or hides the total rows and computes them again.
+		/// </summary>
+		private void TotalsChanged()
+		{
+			if (this.GridEX != null)
+				this.GridEX.Q();
 		}
 
 		private void Changed()

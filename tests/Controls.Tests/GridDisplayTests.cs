@@ -216,5 +216,39 @@ namespace Controls.Tests
             Assert.True(grid.RootTable.Columns["Name"].Visible);
             Assert.Equal(new[] { "Changing Category", "Changed Category", "Changing Name" }, events);
         }
+
+        [Fact]
+        public void GroupTotalsComputeEachAggregatePerGroup()
+        {
+            using GridEX grid = Bound(Products());
+            GridEXColumn price = grid.RootTable.Columns["Price"];
+            grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
+            Assert.Equal(9, grid.RowCount);
+            grid.RootTable.GroupTotals = GroupTotals.Always;
+            Assert.Equal(12, grid.RowCount);
+            // Rows 4 to 7: the Fruit group (P0 at 10, P3 at 7) and its total row.
+            object[,] expected = { { AggregateFunction.Count, 2.0 }, { AggregateFunction.Sum, 17.0 }, { AggregateFunction.Average, 8.5 },
+                { AggregateFunction.Min, 7.0 }, { AggregateFunction.Max, 10.0 }, { AggregateFunction.ValueCount, 2.0 }, { AggregateFunction.StdDeviation, Math.Sqrt(4.5) } };
+            for (int i = 0; i < expected.GetLength(0); i++)
+            {
+                AggregateFunction function = (AggregateFunction)expected[i, 0];
+                price.AggregateFunction = function;
+                GridEXRow total = grid.GetRow(7);
+                Assert.Equal(RowType.GroupFooter, total.RowType);
+                Assert.Equal((double)expected[i, 1], Convert.ToDouble(total.Cells["Price"].Value), 6);
+                Assert.Equal((double)expected[i, 1], Convert.ToDouble(grid.GetRow(4).GetSubTotal(price, function)), 6);
+            }
+            GridEXGroupHeaderTotal headerTotal = new GridEXGroupHeaderTotal { Column = price, AggregateFunction = AggregateFunction.Max, TotalPrefix = "(", TotalSuffix = ")" };
+            grid.RootTable.GroupHeaderTotals.Add(headerTotal);
+            Assert.Same(grid.RootTable, headerTotal.Table);
+            Assert.Contains("(10)", grid.GetRow(4).GroupCaption);
+            // The grid's setting serves a table left at Default; ExpandedGroup leaves collapsed groups without totals.
+            grid.RootTable.GroupTotals = GroupTotals.Default;
+            grid.GroupTotals = GroupTotals.Always;
+            grid.CollapseGroups();
+            Assert.Equal(6, grid.RowCount);
+            grid.GroupTotals = GroupTotals.ExpandedGroup;
+            Assert.Equal(3, grid.RowCount);
+        }
     }
 }

@@ -108,7 +108,12 @@ namespace Janus.Windows.GridEX.Internal
 		internal void c()
 		{
 			foreach (GridEXRow row in this.rows.Values)
+			{
 				row.ClearCellCaches();
+				// Group and total rows are built again (their captions and totals).
+				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.GroupFooter || row.RowType == RowType.TotalRow)
+					row.IsDirty = true;
+			}
 		}
 
 		/// <summary>
