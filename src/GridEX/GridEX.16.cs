@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX
 			if (Row == filterRowPosition)
 				return false;
 
-			GridEXColumn column = aZ();
+			GridEXColumn column = GetColumnForSearch();
 			if (column == null || RowCount == 0)
 				return false;
 

@@ -392,16 +392,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The column incremental search looks in: SearchColumn, else the current column.
-		/// </summary>
-		private GridEXColumn aZ()
-		{
-			if (this.cpe != null)
-				return this.cpe;
-			return this.cit;
-		}
-
-		/// <summary>
 		/// Clears the selection.
 		/// </summary>
 		/// <summary>
@@ -812,11 +802,11 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether a typed character starts or continues an incremental search.
+		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
-			return !char.IsControl(key);
+			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
 		}
 
 		private void ToggleCardExpanded(JNSBF record)

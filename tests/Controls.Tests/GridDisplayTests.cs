@@ -250,5 +250,35 @@ namespace Controls.Tests
             grid.GroupTotals = GroupTotals.ExpandedGroup;
             Assert.Equal(3, grid.RowCount);
         }
+    
+        private class TypingGrid : GridEX
+        {
+            public void Type(char key) { OnKeyPress(new KeyPressEventArgs(key)); }
+        }
+
+        [Fact]
+        public void TypingSearchesTheSortColumnIncrementally()
+        {
+            using Form form = new Form();
+            TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
+            form.Controls.Add(grid);
+            grid.SetDataBinding(Products(), "");
+            grid.RetrieveStructure();
+            grid.IncrementalSearchMode = IncrementalSearchMode.FirstCharacter;
+            // Without a SearchColumn the grid searches the column of its first sort key:
+            // Dairy P2, Dairy P5, Fruit P0, Fruit P3, Vegetable P1, Vegetable P4.
+            grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Category"], Janus.Windows.GridEX.SortOrder.Ascending));
+            grid.MoveFirst();
+            grid.Type('V');
+            Assert.Equal(4, grid.Row);
+            grid.Type('F');
+            Assert.Equal(2, grid.Row);
+            grid.Type('F');
+            Assert.Equal(3, grid.Row);
+            grid.Type('F');
+            Assert.Equal(2, grid.Row);
+            grid.Type('X');
+            Assert.Equal(2, grid.Row);
+        }
     }
 }
