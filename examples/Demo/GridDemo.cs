@@ -39,6 +39,14 @@ namespace Demo
             {
                 Report("GroupsChanged: " + e.Table.Groups.Count + " group(s)");
             };
+            grid.AlternatingColors = true;
+            grid.AlternatingRowFormatStyle.BackColor = System.Drawing.Color.AliceBlue;
+            grid.FrozenColumns = 1;
+            grid.AllowRemoveColumns = InheritableBoolean.True;
+            grid.GroupTotals = GroupTotals.Always;
+            grid.RootTable.Columns["Price"].AggregateFunction = AggregateFunction.Sum;
+            grid.IncrementalSearchMode = IncrementalSearchMode.FirstCharacter;
+            grid.ColumnVisibleChanged += delegate(object sender, ColumnActionEventArgs e) { Report("ColumnVisibleChanged: " + e.Column.Key); };
             AddPart("GridEX", grid);
         }
     }

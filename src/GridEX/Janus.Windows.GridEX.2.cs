@@ -1035,6 +1035,9 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.GroupValue;
                 }
+                // A group total row has the value of its group's header (its row is drawn only with one).
+                if ((this.rowType == RowType.GroupFooter) && (this.logicalRow != null) && (this.logicalRow.ParentRow != null))
+                    return this.logicalRow.ParentRow.GroupValue;
                 return null;
             }
         }

@@ -238,6 +238,14 @@ namespace Controls.Tests
                 Assert.Equal((double)expected[i, 1], Convert.ToDouble(total.Cells["Price"].Value), 6);
                 Assert.Equal((double)expected[i, 1], Convert.ToDouble(grid.GetRow(4).GetSubTotal(price, function)), 6);
             }
+            // The total row paints its total (17 under Price).
+            using (Bitmap bitmap = Draw(grid))
+            {
+                int y = 0;
+                while (y < grid.Height && grid.HitTest(250, y) != GridArea.GroupTotalRow)
+                    y++;
+                Assert.True(InkRight(bitmap, new Rectangle(201, y + 2, 97, 10)) > 0);
+            }
             GridEXGroupHeaderTotal headerTotal = new GridEXGroupHeaderTotal { Column = price, AggregateFunction = AggregateFunction.Max, TotalPrefix = "(", TotalSuffix = ")" };
             grid.RootTable.GroupHeaderTotals.Add(headerTotal);
             Assert.Same(grid.RootTable, headerTotal.Table);
