@@ -396,16 +396,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The column incremental search looks in: SearchColumn, else the current column.
-		/// </summary>
-		private GridEXColumn aZ()
-		{
-			if (this.cpe != null)
-				return this.cpe;
-			return this.cit;
-		}
-
-		/// <summary>
 		/// Clears the selection.
 		/// </summary>
 		/// <summary>

@@ -139,7 +139,17 @@ namespace Janus.Windows.GridEX
 		public bool Visible
 		{
 			get { return this.visible; }
-			set { this.visible = value; this.Changed(); }
+			set
+			{
+				// The grid's ColumnVisibleChanging may cancel the change; ColumnVisibleChanged follows it.
+				GridEX grid = this.GridEX;
+				if (value == this.visible || (grid != null && !grid.OKCancelColumnVisibleChange(this)))
+					return;
+				this.visible = value;
+				this.Changed();
+				if (grid != null)
+					grid.NotifyColumnVisibleChanged(this);
+			}
 		}
 
 		public int Width
@@ -428,7 +438,7 @@ namespace Janus.Windows.GridEX
 		public AggregateFunction AggregateFunction
 		{
 			get { return this.aggregateFunction; }
-			set { this.aggregateFunction = value; this.Changed(); }
+			set { this.aggregateFunction = value; if (this.GridEX != null) this.GridEX.Q(); }
 		}
 
 		public ColumnPrintMode PrintMode

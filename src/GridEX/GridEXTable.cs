@@ -398,7 +398,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals GroupTotals
 		{
 			get { return this.groupTotals; }
-			set { this.groupTotals = value; this.Changed(); }
+			set { this.groupTotals = value; this.TotalsChanged(); }
 		}
 
 		/// <summary>
@@ -419,7 +419,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals TotalRow
 		{
 			get { return this.totalRow; }
-			set { this.totalRow = value; this.Changed(); }
+			set { this.totalRow = value; this.TotalsChanged(); }
 		}
 
 		internal bool HasTotalRow
@@ -806,6 +806,15 @@ namespace Janus.Windows.GridEX
 				child.gvn();
 		}
 
+		/// <summary>
+		/// The grid shows or hides the total rows and computes them again.
+		/// </summary>
+		private void TotalsChanged()
+		{
+			if (this.GridEX != null)
+				this.GridEX.Q();
+		}
+
 		private void Changed()
 		{
 			GridEX grid = this.GridEX;
@@ -1023,6 +1032,10 @@ namespace Janus.Windows.GridEX
 				layout.byx.Add(item);
 				x += column.Width;
 			}
+			// With no column frozen the row header scrolls too (FrozenColumns = -1 keeps just the row header).
+			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
+				foreach (JNSCK item in layout.byx)
+					item.ExtendsOverColumns = true;
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
 		}
