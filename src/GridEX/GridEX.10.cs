@@ -203,6 +203,7 @@ namespace Janus.Windows.GridEX
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
                     cga.PositionChanged -= new EventHandler(a);
+                    foreach (JNSBF r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
 
 					InternalRowComparer c = new InternalRowComparer() ;
 	                // Rows are removed by DataIndex, and each removal can shift the indices of the
@@ -258,6 +259,7 @@ namespace Janus.Windows.GridEX
 				{
 
                 cga.PositionChanged += new EventHandler(a);
+                foreach (JNSBF r in al) r.Table.ResumeListChanged();
                 this.cix = false;
                 
 				cgg.ConfigurationInternal.InitRows();

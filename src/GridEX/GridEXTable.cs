@@ -53,7 +53,7 @@ namespace Janus.Windows.GridEX
 		private bool needsToAutoResizeColumns;
 		private bool filterApplied;
 		private int filterChanges;
-		private int listChangedSuspended;
+		internal int listChangedSuspended;
 		private int rowHeight = -1;
 		private int columnSetRowCount = 1;
 		private int imageIndex = -1;

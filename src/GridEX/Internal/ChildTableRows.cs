@@ -49,6 +49,10 @@ namespace Janus.Windows.GridEX.Internal
 					this.recordHelper = new JNSCT(this, this.dataSource);
 					if (this.table != null && this.table.SortKeys.Count > 0)
 						this.recordHelper.SortRows();
+					if (this.table != null && this.table.Groups.Count > 0)
+						this.parentRow.AddGroupHeaders(this.table);
+					if (this.dataSource is IBindingList)
+						((IBindingList)this.dataSource).ListChanged += new ListChangedEventHandler(this.OnListChanged);
 				}
 				return this.recordHelper;
 			}
@@ -152,9 +156,17 @@ namespace Janus.Windows.GridEX.Internal
 		internal object NewItem()
 		{
 			IBindingList bindingList = this.dataSource as IBindingList;
-			if (bindingList != null && bindingList.AllowNew)
+			if (bindingList == null || !bindingList.AllowNew)
+				return null;
+			this.BeginUpdate(); // the pending item is the new row's, not a record of the list
+			try
+			{
 				return bindingList.AddNew();
-			return null;
+			}
+			finally
+			{
+				this.EndUpdate();
+			}
 		}
 
 		/// <summary>
@@ -222,6 +234,55 @@ namespace Janus.Windows.GridEX.Internal
 			if (this.recordHelper != null)
 				this.recordHelper.Clear();
 			this.recordHelper = null;
+			if (this.dataSource is IBindingList)
+				((IBindingList)this.dataSource).ListChanged -= new ListChangedEventHandler(this.OnListChanged);
+		}
+
+		/// <summary>
+		/// The data source changed by itself (not through the grid, which writes between BeginUpdate
+		/// and EndUpdate or the table's SuspendListChanged): the list is made again and the grid is
+		/// told of the record added, removed or changed.
+		/// </summary>
+		private void OnListChanged(object sender, ListChangedEventArgs e)
+		{
+			GridEX grid = this.table == null ? null : this.table.GridEX;
+			if (grid == null || this.updating > 0 || this.table.listChangedSuspended > 0)
+				return;
+			JNSBF record = this.FindRecord(e.NewIndex);
+			GridEXRow current = grid.GetRow();
+			object currentItem = current == null ? null : current.DataRow;
+			// A change of the row the grid edits (its own UpdateData too) only formats that row.
+			if (e.ListChangedType == ListChangedType.ItemChanged && current != null && current.JNSBF == record && current.IsEditing)
+			{
+				grid.OnRecordChanged(record);
+				return;
+			}
+			this.Remake();
+			if (e.ListChangedType == ListChangedType.ItemAdded)
+				grid.OnRecordAdded(this.FindRecord(e.NewIndex));
+			else if (e.ListChangedType == ListChangedType.ItemDeleted)
+				grid.OnRecordRemoved(record);
+			else if (e.ListChangedType == ListChangedType.ItemChanged)
+				grid.OnRecordChanged(this.FindRecord(e.NewIndex));
+			else
+				grid.NotifyReset();
+			// The current record stays current at its new place.
+			GridEXRow moved = currentItem == null ? null : grid.GetRow(currentItem);
+			if (moved != null && grid.GetRow() != moved)
+				grid.Row = moved.Position;
+		}
+
+		/// <summary>
+		/// The record of the item at index of the data source, under group rows too.
+		/// </summary>
+		private JNSBF FindRecord(int index)
+		{
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+			{
+				if (row.BoundIndex == index)
+					return row;
+			}
+			return null;
 		}
 
 		/// <summary>
