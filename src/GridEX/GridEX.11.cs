@@ -388,10 +388,10 @@ namespace Janus.Windows.GridEX
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
                                     {
-                                        // For new records, h() is called before EndEdit and i() is
-                                        // called in the finally block. This keeps the two calls
-                                        // paired even when EndEdit throws.
-                                        if (isNewRecord)
+                                        // h() is called before EndEdit and i() is called in the
+                                        // finally block (the list's own notice of the commit is
+                                        // not followed too). This keeps the two calls paired even
+                                        // when EndEdit throws.
                                         {
                                             row.JNSBF.a().h();
                                         }
@@ -412,7 +412,6 @@ namespace Janus.Windows.GridEX
                                         }
                                         finally
                                         {
-                                            if (isNewRecord)
                                             {
                                                 row.JNSBF.a().i();
                                             }

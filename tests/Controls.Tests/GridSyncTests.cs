@@ -40,6 +40,12 @@ namespace Controls.Tests
             return grid.GetRow(row).Cells["Name"].Text;
         }
 
+        private static void Paint(GridEX grid)
+        {
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+        }
+
         private static void Group(GridEX grid)
         {
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
@@ -95,8 +101,7 @@ namespace Controls.Tests
             Assert.Equal("Meat", grid.GetRow(8).GroupValue);
             table.Rows[1]["Price"] = 100m;
             Assert.Equal(136m, Convert.ToDecimal(grid.GetTotal(price, AggregateFunction.Sum)));
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+            Paint(grid);
         }
 
         public class Item : INotifyPropertyChanged
@@ -140,12 +145,14 @@ namespace Controls.Tests
             DataTable table = Products();
             using GridEX grid = Bound(table);
             Group(grid);
+            Paint(grid);
             grid.Row = 1; // P2, the first Dairy record
             grid.SetValue("Name", "X");
             Assert.True(grid.UpdateData());
             Assert.Equal("X", table.Rows[2]["Name"]);
             Assert.Equal(9, grid.RowCount);
             Assert.Equal("X", Name(grid, 1));
+            Assert.Equal(1, grid.Row);
 
             grid.RootTable.AllowDelete = InheritableBoolean.True;
             grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
