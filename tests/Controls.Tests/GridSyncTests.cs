@@ -137,6 +137,22 @@ namespace Controls.Tests
             grid.Refetch();
             Assert.Equal(9, grid.RowCount);
             Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
+            // The rebound rows follow the list.
+            ((DataTable)grid.DataSource).Rows.Add("P6", "Meat", 1m);
+            Assert.Equal(11, grid.RowCount);
+        }
+
+        [Fact]
+        public void AFilteredGridShowsOnlyTheMatchingRowsAdded()
+        {
+            DataTable table = Products();
+            using GridEX grid = Bound(table);
+            grid.RootTable.FilterCondition = new GridEXFilterCondition(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Fruit");
+            Assert.Equal(2, grid.RowCount);
+            table.Rows.Add("P6", "Meat", 1m);
+            Assert.Equal(2, grid.RowCount);
+            table.Rows.Add("P7", "Fruit", 1m);
+            Assert.Equal(3, grid.RowCount);
         }
 
         [Fact]

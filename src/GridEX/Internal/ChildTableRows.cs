@@ -51,6 +51,8 @@ namespace Janus.Windows.GridEX.Internal
 						this.recordHelper.SortRows();
 					if (this.table != null && this.table.Groups.Count > 0)
 						this.parentRow.AddGroupHeaders(this.table);
+					if (this.table != null && this.table.IsRootTable)
+						this.parentRow.HideFilteredRows(this.table, -1);
 					if (this.dataSource is IBindingList)
 						((IBindingList)this.dataSource).ListChanged += new ListChangedEventHandler(this.OnListChanged);
 				}

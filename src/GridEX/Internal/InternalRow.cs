@@ -2783,9 +2783,6 @@ namespace Janus.Windows.GridEX.Internal
             ChildTableRows owner = recordHelper as ChildTableRows;
             if (owner != null)
                 owner.Close();
-            JNSCT list = GetInnerList(0);
-            if (list != null && list.Table != null && list.Table.Groups.Count > 0)
-                list.SortRowsByParent();
             HideFilteredRows(table, level);
         }
 
