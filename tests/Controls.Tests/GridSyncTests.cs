@@ -137,7 +137,7 @@ namespace Controls.Tests
             grid.Refetch();
             Assert.Equal(9, grid.RowCount);
             Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
-            // The rebound rows follow the list.
+            // The rebound rows follow the list; the rows Refetch dropped no longer answer it.
             ((DataTable)grid.DataSource).Rows.Add("P6", "Meat", 1m);
             Assert.Equal(11, grid.RowCount);
         }
@@ -187,6 +187,37 @@ namespace Controls.Tests
             Assert.Equal(5, table.Select().Length);
             // The new row on top, two groups and five records: the added record shows once.
             Assert.Equal(8, grid.RowCount);
+        }
+
+        [Fact]
+        public void AChildRowAddedShowsUnderItsParentAndAClearedSourceEmptiesTheGrid()
+        {
+            DataSet set = new DataSet();
+            DataTable orders = set.Tables.Add("Orders");
+            orders.Columns.Add("Id", typeof(int));
+            DataTable lines = set.Tables.Add("Lines");
+            lines.Columns.Add("OrderId", typeof(int));
+            lines.Columns.Add("Item", typeof(string));
+            for (int i = 1; i <= 3; i++)
+            {
+                orders.Rows.Add(i);
+                lines.Rows.Add(i, "I" + i);
+            }
+            set.Relations.Add("OrderLines", orders.Columns["Id"], lines.Columns["OrderId"]);
+            using GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.BindingContext = new BindingContext();
+            grid.Hierarchical = true;
+            grid.SetDataBinding(set, "Orders");
+            grid.RetrieveStructure(true);
+            grid.GetRow(0).Expanded = true;
+            Assert.Equal(4, grid.RowCount);
+            lines.Rows.Add(1, "I1b");
+            Assert.Equal(5, grid.RowCount);
+            // A reset of the lists (after a rebind, whose dropped lists no longer answer).
+            grid.Refetch();
+            lines.Clear();
+            orders.Clear();
+            Assert.Equal(0, grid.RowCount);
         }
     }
 }

@@ -250,6 +250,16 @@ namespace Janus.Windows.GridEX.Internal
 			GridEX grid = this.table == null ? null : this.table.GridEX;
 			if (grid == null || this.updating > 0 || this.table.listChangedSuspended > 0)
 				return;
+			// Lists the grid dropped (rows made again or bound anew) stop following.
+			JNSBF root = this.parentRow;
+			while (root != null && root.RowType != InternalRowType.Root)
+				root = root.ParentRow;
+			JNSCU manager = this.table.GetRowManager();
+			if (manager == null || root != manager.rootRow)
+			{
+				this.Close();
+				return;
+			}
 			JNSBF record = this.FindRecord(e.NewIndex);
 			GridEXRow current = grid.GetRow();
 			object currentItem = current == null ? null : current.DataRow;

@@ -58,10 +58,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal void Bind()
 		{
 			if (this.rows != null)
-			{
-				this.rows.rootRow.Close(); // the old rows no longer follow the list
 				this.rows.Release();
-			}
 			this.rows = new JNSCU(this);
 			GridEXTable root = this.gridEX == null ? null : this.gridEX.RootTable;
 			IList list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
@@ -98,7 +95,6 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (this.rows != null)
 			{
-				this.rows.rootRow.Close();
 				this.rows.Release();
 				this.rows = null;
 			}
