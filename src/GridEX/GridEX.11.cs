@@ -1164,7 +1164,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (c.DataChanged)
                         {
-                            c.DataChanged = false;
+                            c.RawDataChanged = false;
                         }
                     }
                     cir.SetDataChanged(false);
@@ -1193,7 +1193,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (c.DataChanged)
                     {
-                        c.DataChanged = false;
+                        c.RawDataChanged = false;
                     }
                 }
                 cir.SetDataChanged(false);

@@ -67,6 +67,7 @@ namespace Janus.Windows.GridEX
 				if (record == null)
 					continue;
 				GridEXRow row = this.g(record);
+				this.FormatRow(row, false);
 				GridEXTable table = row.Table != null ? row.Table : this.cgi;
 				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
 				layout.e = i;

@@ -130,7 +130,12 @@ namespace Janus.Windows.GridEX.Internal
 			if (grid == null || grid.FilterMode == FilterMode.None || !this.table.IsRootTable)
 				return null;
 			if (this.filterRow == null)
+			{
 				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+				this.filterRow.Position = -2;
+			}
+			// The lists are made again when the rows are filtered: the row stays in the one shown.
+			this.filterRow.RowsOwner = list;
 			return this.filterRow;
 		}
 
