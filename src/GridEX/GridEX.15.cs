@@ -734,7 +734,7 @@ namespace Janus.Windows.GridEX
 			store(writer, layout);
 
 			storeSetting(writer.juk());
-			JanusLayoutWriter.StoreInLayout("visual", writer, layout);
+			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
 
 			layout.DataMember = DataMember;
 			layout.DataSource = DataSource;

@@ -233,6 +233,10 @@ namespace Janus.Windows.GridEX
 		private void storeSetting(JanusLayoutWriter writer)
 		{
 			this.h(writer);
+			for (int i = 0; i < this.cgj.Count; i++)
+				writer.AddValue("FormatStyle" + i, this.cgj[i]);
+			if (this.cgi != null)
+				writer.AddValue("RootTable", this.cgi);
 			this.g(writer);
 		}
 
@@ -243,6 +247,15 @@ namespace Janus.Windows.GridEX
 		{
 			this.d(reader);
 			this.b(reader);
+			if ((mode & PersistenceMode.FormatStyles) != 0)
+			{
+				this.cgj.Clear();
+				for (PropertyValue style = reader["FormatStyle0"]; style != null; style = reader["FormatStyle" + this.cgj.Count])
+					this.cgj.Add((GridEXFormatStyle)style.GetValue(typeof(GridEXFormatStyle)));
+			}
+			PropertyValue table = reader["RootTable"];
+			if ((mode & PersistenceMode.TableStructure) != 0 && table != null && this.cgi != null)
+				table.DeserializeObject(this.cgi);
 			this.c(reader);
 		}
 	

@@ -704,6 +704,7 @@ namespace Janus.Windows.GridEX
 					if (this.cgk != null)
 					{
 						this.cgk.a(this);
+						this.cgk.czr = true;
 					}
 					if (this.cfz)
 					{

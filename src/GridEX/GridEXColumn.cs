@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX
 	/// <summary>
 	/// A column of a GridEXTable: the field it shows, how its cells look, edit and compare.
 	/// </summary>
-	public class GridEXColumn : Component, IJanusField
+	public class GridEXColumn : Component, IJanusField, IJanusXmlLayoutsSupport
 	{
 		internal GridEXColumnCollection collection;
 		internal int index = -1;
@@ -796,5 +796,49 @@ namespace Janus.Windows.GridEX
 			if (grid != null)
 				grid.InvalidateRecords();
 		}
+
+		#region Layout persistence
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
+			this.caption = (string)JanusLayoutReader.GetPropertyValue(reader, "Caption", typeof(string), "");
+			this.dataMember = (string)JanusLayoutReader.GetPropertyValue(reader, "DataMember", typeof(string), "");
+			this.bound = (bool)JanusLayoutReader.GetPropertyValue(reader, "Bound", typeof(bool), false);
+			this.visible = (bool)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(bool), true);
+			this.width = (int)JanusLayoutReader.GetPropertyValue(reader, "Width", typeof(int), 100);
+			this.position = (int)JanusLayoutReader.GetPropertyValue(reader, "Position", typeof(int), this.index);
+			this.Changed();
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			writer.AddValue("Key", this.key);
+			if (this.caption.Length > 0)
+				writer.AddValue("Caption", this.caption);
+			if (this.dataMember.Length > 0)
+				writer.AddValue("DataMember", this.dataMember);
+			if (this.type != null)
+				writer.AddValue("Type", this.type.AssemblyQualifiedName);
+			if (this.bound)
+				writer.AddValue("Bound", this.bound);
+			if (!this.visible)
+				writer.AddValue("Visible", this.visible);
+			if (this.width != 100)
+				writer.AddValue("Width", this.width);
+			writer.AddValue("Position", this.position);
+		}
+
+		#endregion
 	}
 }

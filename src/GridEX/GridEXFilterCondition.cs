@@ -14,7 +14,7 @@ namespace Janus.Windows.GridEX
 	/// conditions in Conditions by their logical operators. A row is included when the whole
 	/// expression holds.
 	/// </summary>
-	public class GridEXFilterCondition : Component, IFilterCondition, IJanusFilterCondition, ICloneable
+	public class GridEXFilterCondition : Component, IFilterCondition, IJanusFilterCondition, ICloneable, IJanusXmlLayoutsSupport
 	{
 		/// <summary>
 		/// The message of the error of adding a condition that belongs elsewhere.
@@ -238,5 +238,50 @@ namespace Janus.Windows.GridEX
 				copy.conditions.Add((GridEXFilterCondition)condition.Clone());
 			return copy;
 		}
+
+		#region Layout persistence
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// Reads the condition back; its column is found by index in the table of cwd.
+		/// </summary>
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader info)
+		{
+			GridEXTable table = this.cwd == null ? null : this.cwd.Table;
+			int columnIndex = (int)JanusLayoutReader.GetPropertyValue(info, bk.a("\u001956\u00134>?\""), typeof(int), -1);
+			this.column = table != null && columnIndex >= 0 && columnIndex < table.Columns.Count ? table.Columns[columnIndex] : null;
+			this.conditionOperator = (ConditionOperator)JanusLayoutReader.GetPropertyValue(info, bk.a("\u001954>3.354\u0015*?(;.5("), typeof(ConditionOperator), ConditionOperator.Equal);
+			this.value1 = JanusLayoutReader.GetPropertyValue(info, bk.a("\u000C;6/?k"), typeof(string), null);
+			this.value2 = JanusLayoutReader.GetPropertyValue(info, bk.a("\u000C;6/?h"), typeof(string), null);
+			this.logicalOperator = (LogicalOperator)JanusLayoutReader.GetPropertyValue(info, "LogicalOperator", typeof(LogicalOperator), LogicalOperator.None);
+			this.gto();
+			info.DeserializeObject("Conditions", this.conditions);
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
+		{
+			if (this.column != null)
+				info.AddValue(bk.a("\u001956\u00134>?\""), this.column.Index);
+			info.AddValue(bk.a("\u001954>3.354\u0015*?(;.5("), this.conditionOperator);
+			if (this.value1 != null)
+				info.AddValue(bk.a("\u000C;6/?k"), this.value1);
+			if (this.value2 != null)
+				info.AddValue(bk.a("\u000C;6/?h"), this.value2);
+			if (this.logicalOperator != LogicalOperator.None)
+				info.AddValue("LogicalOperator", this.logicalOperator);
+			if (this.conditions.Count > 0)
+				info.AddValue("Conditions", this.conditions);
+		}
+
+		#endregion
 	}
 }

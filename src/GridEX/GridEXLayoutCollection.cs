@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX
 				item.AddValue("Key", layout.Key);
 				item.AddValue("LayoutString", layout.LayoutString);
 				item.AddValue("IsCurrent", layout.czr);
-				writer.AddValue("Layout" + i, item);
+				writer.AddValue("Layout" + i, new RawXML(item.ToString()));
 				i++;
 			}
 		}

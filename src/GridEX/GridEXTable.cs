@@ -14,7 +14,7 @@ namespace Janus.Windows.GridEX
 	/// A table of the grid: its columns, groups, sort keys, filters and styles, and the layout of
 	/// its rows. The root table shows the bound list; child tables show the lists of a relation.
 	/// </summary>
-	public class GridEXTable : Component, IJanusFieldOwner
+	public class GridEXTable : Component, IJanusFieldOwner, IJanusXmlLayoutsSupport, JNSDC
 	{
 		private const int RowHeaderWidth = 16;
 
@@ -976,6 +976,120 @@ namespace Janus.Windows.GridEX
 			}
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
+		}
+
+		#endregion
+
+		#region Layout persistence
+
+		string IJanusXmlLayoutsSupport.Identifier
+		{
+			get { return null; }
+		}
+
+		bool IJanusXmlLayoutsSupport.IsCollection
+		{
+			get { return false; }
+		}
+
+		GridEXTable JNSDC.Table
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// Reads the table back: its columns (the ones of the same key are kept, in the saved
+		/// order), then the sort keys, groups, filter, format conditions, stored filters and child
+		/// tables, which name the columns by index.
+		/// </summary>
+		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
+		{
+			this.key = (string)JanusLayoutReader.GetPropertyValue(reader, "Key", typeof(string), "");
+			this.caption = (string)JanusLayoutReader.GetPropertyValue(reader, "Caption", typeof(string), "");
+			this.dataMember = (string)JanusLayoutReader.GetPropertyValue(reader, "DataMember", typeof(string), "");
+			ArrayList old = new ArrayList(this.columns);
+			this.columns.Clear();
+			int i = 0;
+			PropertyValue value = reader["Column" + i];
+			while (value != null)
+			{
+				JanusLayoutReader item = value.GetLayoutReader();
+				string columnKey = (string)JanusLayoutReader.GetPropertyValue(item, "Key", typeof(string), "");
+				GridEXColumn column = null;
+				foreach (GridEXColumn c in old)
+				{
+					if (c.Key == columnKey)
+						column = c;
+				}
+				if (column == null)
+				{
+					string typeName = (string)JanusLayoutReader.GetPropertyValue(item, "Type", typeof(string), "");
+					Type type = typeName.Length > 0 ? Type.GetType(typeName) : null;
+					column = new GridEXColumn(columnKey, columnKey, (string)JanusLayoutReader.GetPropertyValue(item, "DataMember", typeof(string), ""),
+						type == null ? typeof(string) : type, (bool)JanusLayoutReader.GetPropertyValue(item, "Bound", typeof(bool), false));
+				}
+				this.columns.Add(column);
+				value.DeserializeObject(column);
+				i++;
+				value = reader["Column" + i];
+			}
+			this.sortKeys.Clear();
+			reader.DeserializeObject("SortKeys", this.sortKeys);
+			this.groups.Clear();
+			i = 0;
+			value = reader["Group" + i];
+			while (value != null)
+			{
+				int index = (int)value.GetValue(typeof(int));
+				SortOrder order = (SortOrder)JanusLayoutReader.GetPropertyValue(reader, "GroupSortOrder" + i, typeof(SortOrder), SortOrder.Ascending);
+				if (index >= 0 && index < this.columns.Count)
+					this.groups.Add(new GridEXGroup(this.columns[index], order));
+				i++;
+				value = reader["Group" + i];
+			}
+			GridEXFilterCondition condition = null;
+			value = reader[bk.a("\u001C36.?(\u001954>3.354")];
+			if (value != null)
+			{
+				condition = new GridEXFilterCondition();
+				condition.cwd = this;
+				value.DeserializeObject(condition);
+				condition.cwd = null;
+			}
+			this.ApplyFilter(condition);
+			this.formatConditions.Clear();
+			reader.DeserializeObject("FormatConditions", this.formatConditions);
+			this.storedFilters.Clear();
+			reader.DeserializeObject("StoredFilters", this.storedFilters);
+			reader.DeserializeObject("ChildTables", this.childTables);
+		}
+
+		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
+		{
+			if (this.key.Length > 0)
+				writer.AddValue("Key", this.key);
+			if (this.caption.Length > 0)
+				writer.AddValue("Caption", this.caption);
+			if (this.dataMember.Length > 0)
+				writer.AddValue("DataMember", this.dataMember);
+			for (int i = 0; i < this.columns.Count; i++)
+				writer.AddValue("Column" + i, this.columns[i]);
+			if (this.sortKeys.Count > 0)
+				writer.AddValue("SortKeys", this.sortKeys);
+			for (int i = 0; i < this.groups.Count; i++)
+			{
+				writer.AddValue("Group" + i, this.groups[i].Column.Index);
+				if (this.groups[i].SortOrder != SortOrder.Ascending)
+					writer.AddValue("GroupSortOrder" + i, this.groups[i].SortOrder);
+			}
+			if (this.filterCondition != null)
+				writer.AddValue(bk.a("\u001C36.?(\u001954>3.354"), this.filterCondition);
+			if (this.formatConditions.Count > 0)
+				writer.AddValue("FormatConditions", this.formatConditions);
+			if (this.storedFilters.Count > 0)
+				writer.AddValue("StoredFilters", this.storedFilters);
+			if (this.childTables.Count > 0)
+				writer.AddValue("ChildTables", this.childTables);
 		}
 
 		#endregion

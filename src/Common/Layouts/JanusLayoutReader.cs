@@ -68,6 +68,11 @@ namespace Janus.Windows.Common.Layouts
                 {
                     return null;
                 }
+                // StoreInLayout keeps an empty key as "Layout": read it back the same way.
+                if (name.Length == 0)
+                {
+                    name = "Layout";
+                }
                 foreach (XmlNode child in node.ChildNodes)
                 {
                     if (child.NodeType == XmlNodeType.Element && XmlConvert.DecodeName(child.Name) == name)

@@ -25,6 +25,11 @@ namespace Janus.Windows.Common.Layouts
 
         public void AddValue(string name, object value)
         {
+            // An empty name can be no element: such a value is not kept.
+            if (name.Length == 0)
+            {
+                return;
+            }
             values.Add(new PropertyValue(name, value));
         }
 
