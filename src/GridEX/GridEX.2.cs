@@ -841,6 +841,7 @@ namespace Janus.Windows.GridEX
 				return;
 			if (row.IsFormatted && !force)
 				return;
+			row.ResetFormatStyles();
 
 			if (cpi)
 			{
