@@ -56,6 +56,15 @@ namespace Janus.Windows.GridEX
 				y += header.bza;
 			}
 			headerStyle.Release();
+			if (this.FilterRowCount > 0)
+			{
+				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.cgi);
+				JNSCJ filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
+				filter.SetTop(y);
+				this.cgy.Add(filter);
+				y += filter.bza;
+				filterStyle.Release();
+			}
 			this.chb = y;
 
 			int first = Math.Max(0, Math.Min(this.cgt, this.cge - 1));

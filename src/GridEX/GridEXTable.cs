@@ -934,6 +934,14 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
+		/// The layout of the filter row, under the column headers.
+		/// </summary>
+		internal JNSCJ c(Graphics graphics, GridEXRow row, GridEXFormatStyle style)
+		{
+			return this.BuildRow(graphics, row, LayoutRowType.FilterRow, LayoutItemType.FilterRowCell, style, this.LineHeight(graphics, style));
+		}
+
+		/// <summary>
 		/// The layout of the total row.
 		/// </summary>
 		internal JNSCJ b(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int frozenColumns)
