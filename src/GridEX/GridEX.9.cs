@@ -1005,6 +1005,8 @@ namespace Janus.Windows.GridEX
                 if (cell.Column.ActAsSelector) {
                     return;
                 }
+                if (cja == null)
+                    cja = new EditControls.EditControlHost();
                 ciy = cja;
                 if (HasEditorsControlStyle)
                     ciy.a(EditorsControlStyle);

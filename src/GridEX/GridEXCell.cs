@@ -87,6 +87,8 @@ namespace Janus.Windows.GridEX {
             this.cellValue = value;
 
             this.hasOwnValue = true;
+
+            this.InvalidateCache();
         }
 
         public object Value {

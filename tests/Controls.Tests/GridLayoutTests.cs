@@ -95,6 +95,47 @@ namespace Controls.Tests
             }
         }
 
+        private class KeyGrid : GridEX
+        {
+            public void Key(Keys key)
+            {
+                OnKeyDown(new KeyEventArgs(key));
+            }
+        }
+
+        private static TextBoxBase Editor(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                TextBoxBase box = child as TextBoxBase ?? Editor(child);
+                if (box != null && box.Visible)
+                    return box;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void TypingInTheFilterRowFilters()
+        {
+            KeyGrid grid = Notices.Dismissing(() => new KeyGrid());
+            using (grid)
+            {
+                grid.Size = new Size(400, 300);
+                grid.SetDataBinding(Orders(), "");
+                grid.RetrieveStructure();
+                grid.FilterMode = FilterMode.Automatic;
+                grid.Row = -2;
+                grid.Col = 0;
+                grid.Key(Keys.F2);
+                TextBoxBase editor = Editor(grid);
+                Assert.NotNull(editor);
+                editor.Text = "Da%";
+                Assert.True(grid.UpdateData());
+                Assert.Equal(2, grid.RowCount);
+                Assert.Equal("Da%", grid.FilterRow.Cells["Customer"].Text);
+            }
+        }
+
         [Fact]
         public void ApplyingFilterCanBeCancelled()
         {
