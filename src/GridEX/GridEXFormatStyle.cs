@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX
 	/// The look of a grid element. Values left empty are taken from the styles beneath it when
 	/// styles are combined; the style a builder returns is released by its caller.
 	/// </summary>
-	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport
+	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport, IJanusFormatStyle
 	{
 		internal IFormatStyleOwner cxh;
 		private PredefinedStyle predefinedStyle;
@@ -335,5 +335,125 @@ namespace Janus.Windows.GridEX
 			}
 			base.Dispose(disposing);
 		}
+
+		#region IJanusFormatStyle
+
+		// The shared format-style editors see the grid's style through this interface; what the
+		// grid's style does not hold reads as empty and cannot be set.
+
+		JanusAppearance IJanusFormatStyle.Appearance
+		{
+			get { return JNSCD.a(this.Appearance); }
+			set { this.Appearance = JNSCD.a(value); }
+		}
+
+		JanusAlphaMode IJanusFormatStyle.BackColorAlphaMode
+		{
+			get { return JanusAlphaMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusAlphaMode IJanusFormatStyle.ForeColorAlphaMode
+		{
+			get { return JanusAlphaMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusGradientMode IJanusFormatStyle.BackgroundGradientMode
+		{
+			get { return JanusGradientMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontBold
+		{
+			get { return JNSCD.a(this.FontBold); }
+			set { this.FontBold = JNSCD.a(value); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontItalic
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontUnderline
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontStrikeout
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusBackgroundImageDrawMode IJanusFormatStyle.BackgroundImageDrawMode
+		{
+			get { return JanusBackgroundImageDrawMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusImageHorizontalAlignment IJanusFormatStyle.ImageHorizontalAlign
+		{
+			get { return JNSCD.a(this.ImageHorizontalAlignment); }
+			set { this.ImageHorizontalAlignment = JNSCD.a(value); }
+		}
+
+		JanusImageVerticalAlignment IJanusFormatStyle.ImageVerticalAlign
+		{
+			get { return JanusImageVerticalAlignment.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTextAlignment IJanusFormatStyle.LineAlignment
+		{
+			get { return JNSCD.a(this.LineAlignment); }
+			set { this.LineAlignment = JNSCD.a(value); }
+		}
+
+		JanusTextAlignment IJanusFormatStyle.TexAlignment
+		{
+			get { return JNSCD.a(this.TextAlignment); }
+			set { this.TextAlignment = JNSCD.a(value); }
+		}
+
+		int IJanusFormatStyle.Alpha
+		{
+			get { return -1; }
+		}
+
+		string IJanusFormatStyle.Name
+		{
+			get { return this.Key; }
+		}
+
+		IJanusControl IJanusFormatStyle.Owner
+		{
+			get { return this.GridEX; }
+		}
+
+		object IJanusFormatStyle.PredefinedStyle
+		{
+			get { return this.PredefinedStyle; }
+		}
+
+		bool IJanusFormatStyle.Supports(FormatStyleSupportedFeature feature)
+		{
+			switch (feature)
+			{
+				case FormatStyleSupportedFeature.Font:
+				case FormatStyleSupportedFeature.FontName:
+				case FormatStyleSupportedFeature.FontSize:
+				case FormatStyleSupportedFeature.TextAlignment:
+				case FormatStyleSupportedFeature.LineAlignment:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		#endregion
 	}
 }

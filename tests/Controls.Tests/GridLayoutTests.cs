@@ -160,6 +160,8 @@ namespace Controls.Tests
                 condition.FormatStyle.ForeColor = Color.Red;
                 grid.RootTable.FormatConditions.Add(condition);
                 Assert.True(RedPixels(grid) > 0);
+                // The shared condition editors reach the same style.
+                Assert.Same(condition.FormatStyle, ((Janus.Windows.Common.IJanusFormatCondition)condition).FormatStyle);
                 grid.RootTable.FormatConditions.Clear();
                 Assert.Equal(0, RedPixels(grid));
             }
