@@ -872,7 +872,10 @@ namespace Janus.Windows.GridEX
 		{
 			JanusLayoutWriter writer = new JanusLayoutWriter();
 			this.SaveLayoutInternal(writer, mode);
-			return writer.ToString();
+			// Under the empty key, as LayoutData's setter reads it back.
+			GridEXLayout layout = new GridEXLayout();
+			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
+			return layout.LayoutString;
 		}
 
 		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)

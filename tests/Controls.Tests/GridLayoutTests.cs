@@ -241,6 +241,37 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void LayoutDataKeepsTheChildTables()
+        {
+            DataSet set = new DataSet();
+            DataTable orders = set.Tables.Add("Orders");
+            orders.Columns.Add("Id", typeof(int));
+            DataTable lines = set.Tables.Add("Lines");
+            lines.Columns.Add("OrderId", typeof(int));
+            lines.Columns.Add("Item", typeof(string));
+            set.Relations.Add("OrderLines", orders.Columns["Id"], lines.Columns["OrderId"]);
+            orders.Rows.Add(1);
+            lines.Rows.Add(1, "a");
+            using (GridEX grid = Notices.Dismissing(() => new GridEX()))
+            {
+                grid.Size = new Size(400, 300);
+                grid.Hierarchical = true;
+                grid.SetDataBinding(set, "Orders");
+                grid.RetrieveStructure(true);
+                grid.BindingContext = new BindingContext();
+                grid.RootTable.ChildTables[0].Columns["Item"].Width = 55;
+#pragma warning disable 618
+                string layout = grid.LayoutData;
+                grid.RootTable.ChildTables[0].Columns["Item"].Width = 99;
+                grid.LayoutData = layout;
+#pragma warning restore 618
+                Assert.Equal(55, grid.RootTable.ChildTables[0].Columns["Item"].Width);
+                grid.ExpandRecords();
+                Assert.Equal(2, grid.RowCount);
+            }
+        }
+
+        [Fact]
         public void StoredFiltersAndOrConditionsSurviveALayout()
         {
             using (GridEX grid = Bound())
