@@ -23,6 +23,9 @@ namespace Demo
             grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
             grid.GroupByBoxVisible = true;
+            grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
+            grid.ColumnMoved += delegate(object sender, ColumnActionEventArgs e) { Report("ColumnMoved: " + e.Column.Key); };
+            grid.SelectionChanged += delegate { Report("SelectionChanged: " + grid.SelectedItems.Count + " row(s)"); };
 
             grid.CurrentCellChanged += delegate
             {
@@ -36,6 +39,14 @@ namespace Demo
             {
                 Report("GroupsChanged: " + e.Table.Groups.Count + " group(s)");
             };
+            grid.AlternatingColors = true;
+            grid.AlternatingRowFormatStyle.BackColor = System.Drawing.Color.AliceBlue;
+            grid.FrozenColumns = 1;
+            grid.AllowRemoveColumns = InheritableBoolean.True;
+            grid.GroupTotals = GroupTotals.Always;
+            grid.RootTable.Columns["Price"].AggregateFunction = AggregateFunction.Sum;
+            grid.IncrementalSearchMode = IncrementalSearchMode.FirstCharacter;
+            grid.ColumnVisibleChanged += delegate(object sender, ColumnActionEventArgs e) { Report("ColumnVisibleChanged: " + e.Column.Key); };
             AddPart("GridEX", grid);
         }
     }

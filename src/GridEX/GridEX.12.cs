@@ -29,11 +29,11 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().CurrentRow;
-				// A rebind happens only when the bound list passes Indexable.
+				JNSBF list = this.cgg.a().NewRow;
+				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
-					this.BindInternal();
+					this.Row = list.Position;
 				}
 			}
 		}
@@ -941,6 +941,7 @@ namespace Janus.Windows.GridEX
 
 					// A change in totals mode requires the group caption rows to be rebuilt.
 					this.EnsureGroupsHaveCaptions();
+					this.Q();
 				}
 			}
 		}
@@ -1132,7 +1133,7 @@ namespace Janus.Windows.GridEX
 					// Clearing the flag can be vetoed by OnWatchForUpdateData and then nothing
 					// changes, but setting it to true always goes ahead. The editor's delayed
 					// change is settled first so it cannot re-raise the flag afterwards.
-					this.cis.SetDataChanged(value);
+					this.cis.DataChanged = value;
 
 					if (!value)
 					{
@@ -1152,6 +1153,7 @@ namespace Janus.Windows.GridEX
 								this.cis.SetDataChanged(false);
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
+								this.cis.JNSBF.gpq(null);
 								if (this.cga.Count > 0)
 									this.cga.Position = 0;
 

@@ -165,7 +165,15 @@ namespace Janus.Windows.GridEX
 						value.LayoutProvider = PersistenceMode.All;
 					else
 						value.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
-					LoadLayout(value);
+					// A layout the code holds as hidden text is no XML while the string stand-ins decode nothing
+					// (the dialogs' grids): the grid keeps its own layout then.
+					try
+					{
+						LoadLayout(value);
+					}
+					catch (System.Xml.XmlException)
+					{
+					}
 				}
 			}
 		}
@@ -504,9 +512,10 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private int DocumentX
+		protected override int DocumentX
 		{
 			get { return cgs; }
+			set { this.SetDocumentX(value); }
 		}
 
 		private void SetDocumentX(int documentX)
@@ -632,7 +641,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				awr.a(cgg.a().RootListDisplayCount);
+				b(cgg.a().b());
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -724,7 +733,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
 					visibleCards++;
-				card.Column = column;
+				card.byo = column;
 				if (column == 0)
 					firstColumnCards++;
 				cgw.a(card);

@@ -39,6 +39,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.CanMoveToRow(position))
 				return false;
+			// Leaving a row ends its edit and commits it first (not while the grid moves itself);
+			// a refused commit keeps the grid where it is.
+			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
+				return false;
 			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
 			{
 				this.SetCurrentRow(null);
@@ -49,6 +53,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			this.SetCurrentRow(row);
+			// The record navigator shows the new current record, as a move through MoveToColumn does.
+			if (this.awr != null && this.cis == row)
+				this.awr.b(record.BoundIndex);
 			return this.cis == row;
 		}
 
@@ -134,14 +141,14 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Moves to row and to its first visible cell; false when the row cannot be reached.
+		/// Moves to row and to its first selectable cell from column on (through Col); false when
+		/// the row cannot be reached.
 		/// </summary>
 		private bool FindNextVisibleCell(int row, int column)
 		{
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
-			this.cit = null;
-			this.af();
+			this.Col = column;
 			return this.cit != null;
 		}
 
@@ -402,16 +409,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The column incremental search looks in: SearchColumn, else the current column.
-		/// </summary>
-		private GridEXColumn aZ()
-		{
-			if (this.cpe != null)
-				return this.cpe;
-			return this.cit;
-		}
-
-		/// <summary>
 		/// Clears the selection.
 		/// </summary>
 		/// <summary>
@@ -524,11 +521,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list goes into the cell at once.
+		/// A value picked from the editor's value list shows in the current row; the edit goes on
+		/// until the cell is left (a filter row applies it when the drop-down closes).
 		/// </summary>
 		private void ApplyValueListSelection()
 		{
-			this.AcceptEdit();
+			this.invalidateRow(this.cis);
 		}
 
 		/// <summary>
@@ -566,17 +564,20 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// Makes item's row current (and selected when select is set). False when the row could
-		/// not become current.
+		/// Makes item's row and column current (the row selected when select is set). False when
+		/// the row could not become current. A Ctrl-click in a multiple selection leaves the
+		/// selection to the caller, which adds the row to it or takes it out.
 		/// </summary>
 		private bool a(JNSCK item, bool select)
 		{
 			if (item == null || item.Owner == null)
 				return false;
 			int position = item.Owner.e;
-			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.MoveToRow(position))
+			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.AcceptEdit() || !this.MoveToRow(position))
 				return false;
-			if (select && position >= 0)
+			if (item.Column != null)
+				this.MoveToColumn(position, item.Column);
+			if (select && position >= 0 && (this.IsSingleSelection || Control.ModifierKeys != Keys.Control))
 			{
 				this.cix = true;
 				this.ad();
@@ -587,12 +588,15 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Sets the card width and lays the cards out again.
+		/// Places the gaps between the card columns (cjp) for cards of width: filled when painted,
+		/// hit to size the cards and drawn as lines while sizing. cji stays as it is.
 		/// </summary>
 		private void UpdateCardWidth(int width)
 		{
-			this.cji = Math.Max(1, width);
-			this.InvalidateRecords();
+			ArrayList gaps = new ArrayList();
+			for (int x = width + this.cjk; x < this.ClientRectangle.Width; x += width + this.cjk)
+				gaps.Add(new Rectangle(x, 0, this.cjk, Math.Max(this.ClientRectangle.Height, this.cardsHeight + this.cjk * 2)));
+			this.cjp = (Rectangle[])gaps.ToArray(typeof(Rectangle));
 		}
 	
 		/// <summary>
@@ -671,7 +675,7 @@ namespace Janus.Windows.GridEX
 
 		private void BeginEditMode()
 		{
-			if (this.cis != null && this.cit != null && this.EditMode != EditMode.EditOff)
+			if (this.cis != null && this.cit != null)
 				this.startEditing(false, '\0', false);
 		}
 
@@ -680,7 +684,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool Indexable(int position)
 		{
-			return position >= 0 && position < this.cge;
+			return position >= 0 && this.CanMoveToRow(position);
 		}
 
 		/// <summary>
@@ -803,11 +807,6 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void Escape()
-		{
-			this.CancelCurrentEdit();
-		}
-
 		private void CommitEdit()
 		{
 			this.AcceptEdit();
@@ -819,11 +818,11 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether a typed character starts or continues an incremental search.
+		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
-			return !char.IsControl(key);
+			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
 		}
 
 		private void ToggleCardExpanded(JNSBF record)
@@ -831,15 +830,9 @@ namespace Janus.Windows.GridEX
 			this.ToggleGroupExpanded(record);
 		}
 
-		private void EnsureCardVisible(int rowPosition, GridEXColumn column)
-		{
-			if (rowPosition >= 0)
-				this.FirstRow = rowPosition;
-		}
-
 		private void ScrollDownToRow(int row)
 		{
-			this.FirstRow = row;
+			this.FirstRow = row - this.ComputeAvailableVisibleRows() + 1;
 		}
 
 		/// <summary>
@@ -903,9 +896,46 @@ namespace Janus.Windows.GridEX
 			return this.VScrollBar;
 		}
 
+		/// <summary>
+		/// Lays out the one card of the single card view: the first row's (the current row's),
+		/// CardWidth wide; the vertical bar scrolls a card taller than the client area and the
+		/// horizontal bar moves through the records.
+		/// </summary>
 		private void CalculateSingleCardBounds(Graphics graphics)
 		{
-			this.CalculateCardBounds(graphics);
+			this.cgv = true;
+			if (this.cgw == null)
+				this.cgw = new JNSCF();
+			this.cgw.Clear();
+			this.cjp = new Rectangle[0];
+			this.cardsHeight = 0;
+			if (this.cgg == null || this.cgi == null)
+				return;
+			JNSCU list = this.cgg.a();
+			list.gsg(this.cgt);
+			if (list.e() != null)
+			{
+				GridEXRow row = this.g(list.e());
+				this.FormatRow(row, false);
+				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
+				GridEXFormatStyle cardStyle = this.CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
+				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
+				rowStyle.Release();
+				cardStyle.Release();
+				card.byr = new Point(this.cjk, this.cjk);
+				this.cgw.a(card);
+				this.cgw.VisibleCount = 1;
+				this.cardsHeight = card.b();
+			}
+			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
+			if (this.VScrollBar)
+				this.SetVerticalScrollValues(0, this.cardsHeight + this.cjk * 2, this.ClientRectangle.Height, this.cgz);
+			else
+				this.cgz = 0;
+			this.HScrollBar = this.cge > 1;
+			if (this.HScrollBar)
+				this.SetHorizontalScrollValues(0, this.cge - 1, 1, this.cgt);
 		}
 
 		private GridEXFormatStyle CreateCardCaptionFormatStyle()
@@ -984,6 +1014,13 @@ namespace Janus.Windows.GridEX
 				return;
 			if (this.TryBeginHeaderMouseDown(e))
 				return;
+			int expandRow = this.h(e.X, e.Y);
+			if (expandRow >= 0)
+			{
+				GridEXRow row = this.GetRow(expandRow);
+				row.Expanded = !row.Expanded;
+				return;
+			}
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
@@ -1006,9 +1043,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void a(Point point)
 		{
-			if (!this.chd || this.chy == null || this.che.Contains(point))
+			if (this.chy == null || this.che.Contains(point))
 				return;
-			this.chd = false;
 			using (Graphics graphics = this.CreateGraphics())
 				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
 			this.cia = true;

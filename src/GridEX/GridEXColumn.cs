@@ -139,13 +139,30 @@ namespace Janus.Windows.GridEX
 		public bool Visible
 		{
 			get { return this.visible; }
-			set { this.visible = value; this.Changed(); }
+			set
+			{
+				// The grid's ColumnVisibleChanging may cancel the change; ColumnVisibleChanged follows it.
+				GridEX grid = this.GridEX;
+				if (value == this.visible || (grid != null && !grid.OKCancelColumnVisibleChange(this)))
+					return;
+				this.visible = value;
+				this.Changed();
+				if (grid != null)
+					grid.NotifyColumnVisibleChanged(this);
+			}
 		}
 
 		public int Width
 		{
-			get { return this.width; }
-			set { this.width = value; this.Changed(); }
+			get { return this.columnSet == null ? this.width : this.columnSet.GetColumnWidth(this.columnSetColumn); }
+			set
+			{
+				if (this.columnSet == null)
+					this.width = value;
+				else
+					this.columnSet.SetColumnWidth(this.columnSetColumn, value);
+				this.Changed();
+			}
 		}
 
 		public ColumnType ColumnType
@@ -402,7 +419,7 @@ namespace Janus.Windows.GridEX
 
 		public InvalidValueAction InvalidValueAction
 		{
-			get { return this.invalidValueAction; }
+			get { return this.invalidValueAction == InvalidValueAction.Default && this.Table != null && this.Table.GridEX != null ? this.Table.GridEX.InvalidValueAction : this.invalidValueAction; }
 			set { this.invalidValueAction = value; }
 		}
 
@@ -421,7 +438,7 @@ namespace Janus.Windows.GridEX
 		public AggregateFunction AggregateFunction
 		{
 			get { return this.aggregateFunction; }
-			set { this.aggregateFunction = value; this.Changed(); }
+			set { this.aggregateFunction = value; if (this.GridEX != null) this.GridEX.Q(); }
 		}
 
 		public ColumnPrintMode PrintMode

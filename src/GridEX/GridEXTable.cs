@@ -247,6 +247,7 @@ namespace Janus.Windows.GridEX
 			get { return this.columns; }
 		}
 
+		[System.ComponentModel.Editor(typeof(Janus.Windows.GridEX.Design.ColumnSetsEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public GridEXColumnSetCollection ColumnSets
 		{
 			get { return this.columnSets; }
@@ -326,11 +327,26 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal PropertyDescriptorCollection GetItemProperties()
 		{
+			// A child table's items are those of the list its data member names on its parent's items.
+			if (this.parentTable != null && this.GridEX != null && this.GridEX.cga != null)
+				return ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, this.GetListAccessors());
 			if (this.currencyManager != null)
 				return this.currencyManager.GetItemProperties();
 			if (this.GridEX != null && this.GridEX.cga != null && this.isRoot)
 				return this.GridEX.cga.GetItemProperties();
 			return null;
+		}
+
+		/// <summary>
+		/// The properties that lead from an item of the grid's list to this child table's list.
+		/// </summary>
+		private PropertyDescriptor[] GetListAccessors()
+		{
+			PropertyDescriptor[] path = this.parentTable.parentTable == null ? new PropertyDescriptor[0] : this.parentTable.GetListAccessors();
+			PropertyDescriptor[] accessors = new PropertyDescriptor[path.Length + 1];
+			path.CopyTo(accessors, 0);
+			accessors[path.Length] = ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, path).Find(this.dataMember, true);
+			return accessors;
 		}
 
 		#endregion
@@ -357,7 +373,7 @@ namespace Janus.Windows.GridEX
 
 		public NewRowPosition NewRowPosition
 		{
-			get { return this.newRowPosition; }
+			get { return this.GetNewRowPosition(); }
 			set { this.newRowPosition = value; this.Changed(); }
 		}
 
@@ -382,7 +398,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals GroupTotals
 		{
 			get { return this.groupTotals; }
-			set { this.groupTotals = value; this.Changed(); }
+			set { this.groupTotals = value; this.TotalsChanged(); }
 		}
 
 		/// <summary>
@@ -403,7 +419,7 @@ namespace Janus.Windows.GridEX
 		public GroupTotals TotalRow
 		{
 			get { return this.totalRow; }
-			set { this.totalRow = value; this.Changed(); }
+			set { this.totalRow = value; this.TotalsChanged(); }
 		}
 
 		internal bool HasTotalRow
@@ -790,6 +806,15 @@ namespace Janus.Windows.GridEX
 				child.gvn();
 		}
 
+		/// <summary>
+		/// The grid shows or hides the total rows and computes them again.
+		/// </summary>
+		private void TotalsChanged()
+		{
+			if (this.GridEX != null)
+				this.GridEX.Q();
+		}
+
 		private void Changed()
 		{
 			GridEX grid = this.GridEX;
@@ -833,6 +858,15 @@ namespace Janus.Windows.GridEX
 		internal int gvd()
 		{
 			int width = this.GetRowHeaderWidth();
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				foreach (GridEXColumnSet set in this.columnSets)
+				{
+					if (set.Visible)
+						width += set.Width;
+				}
+				return width;
+			}
 			foreach (GridEXColumn column in this.columns)
 			{
 				if (column.Visible)
@@ -972,18 +1006,106 @@ namespace Janus.Windows.GridEX
 				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
 			}
+			// In a hierarchical grid a table's rows are indented by its depth, and the records of a
+			// table with child tables start with the box that expands them.
+			if (this.GridEX != null && this.GridEX.Hierarchical)
+			{
+				for (GridEXTable parent = this.parentTable; parent != null; parent = parent.parentTable)
+					x += RowHeaderWidth;
+				if (this.childTables.Count > 0)
+				{
+					if (rowType == LayoutRowType.DataRow || rowType == LayoutRowType.ColumnHeader)
+					{
+						JNSCK box = new JNSCK(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
+						box.Format = new LayoutFormat(this.GetGridLines());
+						layout.byx.Add(box);
+					}
+					x += RowHeaderWidth;
+				}
+			}
+			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
+			{
+				this.BuildColumnSets(layout, rowType, cellType, x, height);
+				return layout;
+			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
 					continue;
 				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
+				// The columns after the frozen ones scroll with the horizontal bar.
+				item.ExtendsOverColumns = this.GridEX == null || column.Position >= this.GridEX.FrozenColumns;
 				item.SetMargins(column);
 				item.Format = new LayoutFormat(this.GetGridLines());
 				layout.byx.Add(item);
 				x += column.Width;
 			}
+			// With no column frozen the row header scrolls too (FrozenColumns = -1 keeps just the row header).
+			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
+				foreach (JNSCK item in layout.byx)
+					item.ExtendsOverColumns = true;
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
+		}
+
+		/// <summary>
+		/// Lays the row out set by set in the order shown: the set's header on top (in the column header row,
+		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
+		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
+		/// </summary>
+		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
+		{
+			bool header = rowType == LayoutRowType.ColumnHeader;
+			int setHeader = header && (this.GridEX == null || this.GridEX.AreColumnSetsVisible()) ? height : 0;
+			System.Collections.Generic.List<GridEXColumnSet> sets = new System.Collections.Generic.List<GridEXColumnSet>();
+			int rows = Math.Max(1, this.columnSetRowCount);
+			foreach (GridEXColumnSet set in this.columnSets)
+			{
+				if (!set.Visible)
+					continue;
+				sets.Add(set);
+				rows = Math.Max(rows, set.GetCells().GetLength(0));
+			}
+			sets.Sort(delegate(GridEXColumnSet a, GridEXColumnSet b) { return a.Position.CompareTo(b.Position); });
+			foreach (GridEXColumnSet set in sets)
+			{
+				if (setHeader > 0)
+				{
+					JNSCK setItem = new JNSCK(LayoutItemType.ColumnSetHeader, layout, null, new Rectangle(x, 0, set.Width, setHeader));
+					setItem.ColumnSet = set;
+					setItem.Format = new LayoutFormat(this.GetGridLines());
+					layout.byx.Add(setItem);
+				}
+				GridEXColumn[,] cells = set.GetCells();
+				for (int col = 0; col < set.ColumnCount; col++)
+				{
+					for (int row = 0; row < rows; row++)
+					{
+						Rectangle bounds = new Rectangle(x, setHeader + row * height, set.GetColumnWidth(col), height);
+						GridEXColumn column = row < cells.GetLength(0) ? cells[row, col] : null;
+						JNSCK item;
+						if (column != null && column.Visible)
+						{
+							item = new JNSCK(cellType, layout, column, bounds);
+							item.SetMargins(column);
+						}
+						else if (header)
+						{
+							item = new JNSCK(LayoutItemType.EmptyHeader, layout, null, bounds);
+							item.bzx = row;
+							item.bzw = col;
+						}
+						else
+							continue;
+						item.ColumnSet = set;
+						item.Format = new LayoutFormat(this.GetGridLines());
+						layout.byx.Add(item);
+					}
+					x += set.GetColumnWidth(col);
+				}
+			}
+			layout.bza = setHeader + rows * height;
+			layout.bzd = new Rectangle(0, 0, x, layout.bza);
 		}
 
 		#endregion

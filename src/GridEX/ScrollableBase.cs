@@ -131,9 +131,10 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The horizontal offset of the document shown.
+		/// The horizontal offset of the document shown (a control that scrolls its own way
+		/// overrides it; the horizontal bar sets it).
 		/// </summary>
-		protected int DocumentX
+		protected virtual int DocumentX
 		{
 			get { return this.documentX; }
 			set
@@ -282,16 +283,22 @@ namespace Janus.Windows.GridEX
 			return 1;
 		}
 
+		// The bar takes its new value before the control reads it (a bar sets it only after Scroll).
 		private void HScrollBarScroll(object sender, ScrollEventArgs e)
 		{
-			this.documentX = e.NewValue;
+			this.hScrollBar.Value = e.NewValue;
+			this.DocumentX = e.NewValue;
 			this.OnScrollBarScroll((int)e.Type);
 		}
 
 		private void VScrollBarScroll(object sender, ScrollEventArgs e)
 		{
+			this.vScrollBar.Value = e.NewValue;
 			this.documentY = e.NewValue;
-			this.OnScrollBarScroll((int)e.Type);
+			// The control takes four codes: a moving thumb comes as a small increment (followed
+			// only when it scrolls continuously), the thumb let go as a small decrement.
+			ScrollEventType type = e.Type == ScrollEventType.ThumbTrack ? ScrollEventType.SmallIncrement : e.Type == ScrollEventType.ThumbPosition ? ScrollEventType.SmallDecrement : e.Type;
+			this.OnScrollBarScroll((int)type);
 		}
 
 		#endregion
@@ -334,6 +341,25 @@ namespace Janus.Windows.GridEX
 			base.OnResize(e);
 			this.LayoutScrollBars();
 			this.OnClientResize();
+		}
+
+		/// <summary>
+		/// The wheel moves the vertical bar as its arrows would: by the small change, once for
+		/// each line the system scrolls per notch.
+		/// </summary>
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			int lines = -e.Delta * SystemInformation.MouseWheelScrollLines / 120;
+			if (!this.vScrollBar.Visible || lines == 0)
+				return;
+			int last = Math.Max(this.vScrollBar.Minimum, this.vScrollBar.Maximum - this.vScrollBar.LargeChange + 1);
+			int value = Math.Max(this.vScrollBar.Minimum, Math.Min(this.vScrollBar.Value + lines * this.vScrollBar.SmallChange, last));
+			if (value == this.vScrollBar.Value)
+				return;
+			this.vScrollBar.Value = value;
+			this.documentY = value;
+			this.OnScrollBarScroll((int)(lines > 0 ? ScrollEventType.SmallIncrement : ScrollEventType.SmallDecrement));
 		}
 
 		protected internal virtual void OnScrollBarScroll(int scrollCode)
@@ -398,6 +424,7 @@ namespace Janus.Windows.GridEX
 					this.navigator.SetControlStyle(this.owner.axc);
 					this.navigator.Visible = false;
 					this.navigator.AddButtonClickHandler(new NavigatorButtonEventHandler(this.ButtonClick));
+					this.navigator.AddMoveToRowHandler(new EventHandler(this.MoveToRow));
 					this.owner.Controls.Add(this.navigator);
 				}
 				return this.navigator;
@@ -475,6 +502,11 @@ namespace Janus.Windows.GridEX
 		private void ButtonClick(object sender, NavigatorButtonEventArgs e)
 		{
 			this.owner.OnNavigatorButtonClick((int)e.Button);
+		}
+
+		private void MoveToRow(object sender, EventArgs e)
+		{
+			this.owner.OnNavigatorMoveToRow(this.navigator.CurrentPosition);
 		}
 	}
 

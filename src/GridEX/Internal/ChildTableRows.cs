@@ -118,6 +118,8 @@ namespace Janus.Windows.GridEX.Internal
 				return null;
 			if (this.newRow == null)
 				this.newRow = new JNSBF(list, -1, InternalRowType.NewRecord, false, null);
+			else
+				this.newRow.SetOwner(list); // the list may have been made again
 			return this.newRow;
 		}
 
@@ -134,8 +136,8 @@ namespace Janus.Windows.GridEX.Internal
 				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
 				this.filterRow.Position = -2;
 			}
-			// The lists are made again when the rows are filtered: the row stays in the one shown.
-			this.filterRow.RowsOwner = list;
+			else
+				this.filterRow.SetOwner(list);
 			return this.filterRow;
 		}
 
@@ -226,11 +228,23 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
+		/// Drops the list and lays the grid's displayed rows out again, so none of them is a row of
+		/// the dropped list.
+		/// </summary>
+		private void Remake()
+		{
+			this.Close();
+			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
+			if (manager != null)
+				manager.MakeList();
+		}
+
+		/// <summary>
 		/// Builds the list again after a record was added to the data source.
 		/// </summary>
 		internal void grh()
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -257,7 +271,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (this.dataSource != null && !this.dataSource.Contains(item))
 				this.dataSource.Add(item);
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -265,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void b(object item)
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>
@@ -273,7 +287,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void d(int index)
 		{
-			this.Close();
+			this.Remake();
 		}
 
 		/// <summary>

@@ -47,6 +47,12 @@ namespace Janus.Windows.GridEX.Internal
         internal bool ExtendsOverColumns;
 
         /// <summary>
+        /// The row (bzx) and column (bzw) of the column set that an empty header stands for.
+        /// </summary>
+        internal int bzx;
+        internal int bzw;
+
+        /// <summary>
         /// The header button of a column header (none is laid out) and the space between the
         /// lines of a multi-line item.
         /// </summary>
@@ -64,10 +70,12 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         /// <summary>
-        /// Sizes the item to its text in font.
+        /// Sizes the item to its text in font; an item laid out already (a card's) keeps its size.
         /// </summary>
         internal void Measure(GridEXFormatStyle style, bool rightToLeft, Graphics graphics, Font font)
         {
+            if (!this.Bounds.Size.IsEmpty)
+                return;
             Font f = style == null ? font : style.GetFont(font);
             string text = this.Text;
             SizeF size = graphics.MeasureString(text == null || text.Length == 0 ? " " : text, f);
