@@ -850,6 +850,7 @@ namespace Janus.Windows.GridEX
 				return;
 			if (row.IsFormatted && !force)
 				return;
+			row.ResetFormatStyles();
 
 			if (cpi)
 			{

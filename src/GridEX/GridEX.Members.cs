@@ -240,6 +240,10 @@ namespace Janus.Windows.GridEX
 		private void storeSetting(JanusLayoutWriter writer)
 		{
 			this.h(writer);
+			for (int i = 0; i < this.cgj.Count; i++)
+				writer.AddValue("FormatStyle" + i, this.cgj[i]);
+			if (this.cgi != null)
+				writer.AddValue("RootTable", this.cgi);
 			this.g(writer);
 		}
 
@@ -250,6 +254,15 @@ namespace Janus.Windows.GridEX
 		{
 			this.d(reader);
 			this.b(reader);
+			if ((mode & PersistenceMode.FormatStyles) != 0)
+			{
+				this.cgj.Clear();
+				for (PropertyValue style = reader["FormatStyle0"]; style != null; style = reader["FormatStyle" + this.cgj.Count])
+					this.cgj.Add((GridEXFormatStyle)style.GetValue(typeof(GridEXFormatStyle)));
+			}
+			PropertyValue table = reader["RootTable"];
+			if ((mode & PersistenceMode.TableStructure) != 0 && table != null && this.cgi != null)
+				table.DeserializeObject(this.cgi);
 			this.c(reader);
 		}
 	
@@ -852,7 +865,10 @@ namespace Janus.Windows.GridEX
 		{
 			JanusLayoutWriter writer = new JanusLayoutWriter();
 			this.SaveLayoutInternal(writer, mode);
-			return writer.ToString();
+			// Under the empty key, as LayoutData's setter reads it back.
+			GridEXLayout layout = new GridEXLayout();
+			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
+			return layout.LayoutString;
 		}
 
 		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)

@@ -132,7 +132,10 @@ namespace Janus.Windows.GridEX.Internal
 			if (grid == null || grid.FilterMode == FilterMode.None || !this.table.IsRootTable)
 				return null;
 			if (this.filterRow == null)
+			{
 				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+				this.filterRow.Position = -2;
+			}
 			else
 				this.filterRow.SetOwner(list);
 			return this.filterRow;
