@@ -257,11 +257,11 @@ namespace Janus.Windows.GridEX
 					{
 						if (e.Delta < 0)
 						{
-							this.vScrollBar.Value += this.vScrollBar.LargeChange;
+							this.vScrollBar.Value = Math.Min(this.vScrollBar.Value + this.vScrollBar.LargeChange, this.vScrollBar.Maximum - this.vScrollBar.LargeChange + 1);
 						}
 						else if (e.Delta > 0)
 						{
-							this.vScrollBar.Value -= this.vScrollBar.LargeChange;
+							this.vScrollBar.Value = Math.Max(this.vScrollBar.Value - this.vScrollBar.LargeChange, this.vScrollBar.Minimum);
 						}
 					}
 					base.OnMouseWheel(e);

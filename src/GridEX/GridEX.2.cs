@@ -778,9 +778,10 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private int DocumentY
+		protected override int DocumentY
 		{
 			get { return cgz; }
+			set { if (cgr != View.TableView) this.SetDocumentY(value); }
 		}
 
 		private void SetDocumentY(int documentY)

@@ -65,14 +65,40 @@ namespace Janus.Windows.GridEX
 
 		public Color BackColor
 		{
-			get { return this.backColor; }
+			get { return this.backColor.IsEmpty ? this.DefaultBackColor : this.backColor; }
 			set { this.backColor = value; this.Changed(); }
 		}
 
 		public Color ForeColor
 		{
-			get { return this.foreColor; }
+			get { return this.foreColor.IsEmpty ? this.DefaultForeColor : this.foreColor; }
 			set { this.foreColor = value; this.Changed(); }
+		}
+
+		/// <summary>
+		/// The colour a predefined style of the grid shows while its own is empty: the system
+		/// highlight for the selection, the grid's colour of the area for the others.
+		/// </summary>
+		private Color DefaultBackColor
+		{
+			get
+			{
+				if (this.predefinedStyle == PredefinedStyle.SelectedFormatStyle)
+					return SystemColors.Highlight;
+				GridEX grid = this.GridEX;
+				return grid == null ? Color.Empty : grid.GetPredefinedBackColor(this.predefinedStyle);
+			}
+		}
+
+		private Color DefaultForeColor
+		{
+			get
+			{
+				if (this.predefinedStyle == PredefinedStyle.SelectedFormatStyle)
+					return SystemColors.HighlightText;
+				GridEX grid = this.GridEX;
+				return grid == null ? Color.Empty : grid.GetPredefinedForeColor(this.predefinedStyle);
+			}
 		}
 
 		public Font Font
@@ -199,7 +225,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.foreBrush == null)
 			{
-				this.foreBrush = new SolidBrush(this.foreColor.IsEmpty ? SystemColors.WindowText : this.foreColor);
+				this.foreBrush = new SolidBrush(this.ForeColor.IsEmpty ? SystemColors.WindowText : this.ForeColor);
 			}
 			return this.foreBrush;
 		}
@@ -208,7 +234,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.backBrush == null)
 			{
-				this.backBrush = new SolidBrush(this.backColor.IsEmpty ? SystemColors.Window : this.backColor);
+				this.backBrush = new SolidBrush(this.BackColor.IsEmpty ? SystemColors.Window : this.BackColor);
 			}
 			return this.backBrush;
 		}
@@ -259,8 +285,8 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			if (all || !source.backColor.IsEmpty) this.backColor = source.backColor;
-			if (all || !source.foreColor.IsEmpty) this.foreColor = source.foreColor;
+			if (all || !source.BackColor.IsEmpty) this.backColor = source.BackColor;
+			if (all || !source.ForeColor.IsEmpty) this.foreColor = source.ForeColor;
 			if (all || source.font != null) this.font = source.font;
 			if (all || source.fontBold != TriState.Empty) this.fontBold = source.fontBold;
 			if (all || source.textAlignment != TextAlignment.Empty) this.textAlignment = source.textAlignment;

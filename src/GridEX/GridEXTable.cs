@@ -1018,6 +1018,9 @@ namespace Janus.Windows.GridEX
 			if (this.cellLayoutMode == CellLayoutMode.UseColumnSets)
 			{
 				this.BuildColumnSets(layout, rowType, cellType, x, height);
+				// Column sets keep no frozen part (GetFrozenCellsRight): the whole row scrolls.
+				foreach (JNSCK item in layout.byx)
+					item.ExtendsOverColumns = true;
 				return layout;
 			}
 			foreach (GridEXColumn column in this.columns.GetColumnsInPosition())

@@ -146,9 +146,10 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The vertical offset of the document shown.
+		/// The vertical offset of the document shown (a control that scrolls its own way
+		/// overrides it; the vertical bar sets it).
 		/// </summary>
-		protected int DocumentY
+		protected virtual int DocumentY
 		{
 			get { return this.documentY; }
 			set
@@ -220,6 +221,7 @@ namespace Janus.Windows.GridEX
 		internal void SetVerticalScrollValues(int minimum, int maximum, int largeChange, int value)
 		{
 			SetValues(this.vScrollBar, minimum, maximum, largeChange, value);
+			this.documentY = this.vScrollBar.Value;
 		}
 
 		private static void SetValues(ScrollBar bar, int minimum, int maximum, int largeChange, int value)
@@ -295,6 +297,7 @@ namespace Janus.Windows.GridEX
 		{
 			this.vScrollBar.Value = e.NewValue;
 			this.documentY = e.NewValue;
+			this.DocumentY = e.NewValue;
 			// The control takes four codes: a moving thumb comes as a small increment (followed
 			// only when it scrolls continuously), the thumb let go as a small decrement.
 			ScrollEventType type = e.Type == ScrollEventType.ThumbTrack ? ScrollEventType.SmallIncrement : e.Type == ScrollEventType.ThumbPosition ? ScrollEventType.SmallDecrement : e.Type;
@@ -353,6 +356,14 @@ namespace Janus.Windows.GridEX
 			int lines = -e.Delta * SystemInformation.MouseWheelScrollLines / 120;
 			if (!this.vScrollBar.Visible || lines == 0)
 				return;
+			// A control that moved the bar itself for this notch (the grid pages its cards) has
+			// its document follow the bar, and the bar moves no further.
+			if (this.vScrollBar.Value != this.documentY)
+			{
+				this.documentY = this.vScrollBar.Value;
+				this.DocumentY = this.documentY;
+				return;
+			}
 			int last = Math.Max(this.vScrollBar.Minimum, this.vScrollBar.Maximum - this.vScrollBar.LargeChange + 1);
 			int value = Math.Max(this.vScrollBar.Minimum, Math.Min(this.vScrollBar.Value + lines * this.vScrollBar.SmallChange, last));
 			if (value == this.vScrollBar.Value)
