@@ -185,6 +185,12 @@ namespace Controls.Tests
             grid.Wheel(-120);
             grid.Wheel(-120);
             Assert.Equal(page, grid.VerticalScrollPosition);
+            // The bar's thumb moves the cards too.
+            ScrollBar bar = (ScrollBar)typeof(ScrollableBase).GetField("vScrollBar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
+            typeof(ScrollBar).GetMethod("OnScroll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(bar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbTrack, bar.Value, 20) });
+            Assert.Equal(20, grid.VerticalScrollPosition);
+            Assert.Equal(20, bar.Value);
         }
     }
 }
