@@ -370,6 +370,7 @@ namespace Janus.Windows.GridEX
 				return;
 			this.vScrollBar.Value = value;
 			this.documentY = value;
+			this.DocumentY = value;
 			this.OnScrollBarScroll((int)(lines > 0 ? ScrollEventType.SmallIncrement : ScrollEventType.SmallDecrement));
 		}
 

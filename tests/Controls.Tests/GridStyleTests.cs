@@ -191,6 +191,12 @@ namespace Controls.Tests
                 .Invoke(bar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbTrack, bar.Value, 20) });
             Assert.Equal(20, grid.VerticalScrollPosition);
             Assert.Equal(20, bar.Value);
+            // In single card view the wheel steps the card by lines, and the card follows the bar.
+            grid.View = Janus.Windows.GridEX.View.SingleCard;
+            Draw(grid).Dispose();
+            grid.Wheel(-120);
+            Assert.True(grid.VerticalScrollPosition > 0);
+            Assert.Equal(bar.Value, grid.VerticalScrollPosition);
         }
     }
 }
