@@ -252,8 +252,8 @@ namespace Janus.Windows.GridEX
 
 	public enum FocusStyle
 	{
-		Solid = 0,
-		Dotted = 1
+		Dotted = 0,
+		Solid = 1
 	}
 
 	public enum ColumnCompareTarget
@@ -282,8 +282,8 @@ namespace Janus.Windows.GridEX
 
 	public enum TabKeyBehavior
 	{
-		ControlNavigation = 0,
-		ColumnNavigation = 1
+		ColumnNavigation = 0,
+		ControlNavigation = 1
 	}
 
 	public enum InvalidValueAction
@@ -311,9 +311,9 @@ namespace Janus.Windows.GridEX
 
 	public enum HideSelection
 	{
-		Highlight = 0,
-		HighlightInactive = 1,
-		HideSelection = 2
+		HideSelection = 0,
+		Highlight = 1,
+		HighlightInactive = 2
 	}
 
 	public enum FilterMode
@@ -325,8 +325,8 @@ namespace Janus.Windows.GridEX
 
 	public enum EnterKeyBehavior
 	{
-		None = 0,
-		NextRow = 1,
+		NextRow = 0,
+		None = 1,
 		NextCell = 2,
 		FirstCell = 3
 	}
@@ -355,8 +355,8 @@ namespace Janus.Windows.GridEX
 
 	public enum CellSelectionMode
 	{
-		HighlightOnlyCell = 0,
-		EntireRow = 1
+		EntireRow = 0,
+		HighlightOnlyCell = 1
 	}
 
 	public enum CellButtonDisplayMode
@@ -386,8 +386,8 @@ namespace Janus.Windows.GridEX
 
 	public enum SelectionMode
 	{
-		Default = 0,
-		SingleSelection = 1,
+		SingleSelection = 0,
+		Default = 1,
 		MultipleSelection = 2,
 		MultipleSelectionSameTable = 3
 	}

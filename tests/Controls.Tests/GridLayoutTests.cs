@@ -208,6 +208,24 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void GridSettingsLeftAtTheirDefaultsComeBackFromALayout()
+        {
+            using (GridEX grid = Bound())
+            {
+                MemoryStream stream = new MemoryStream();
+                grid.SaveLayoutFile(stream);
+                stream.Position = 0;
+                grid.LoadLayoutFile(stream);
+                Assert.Equal(HideSelection.Highlight, grid.HideSelection);
+                Assert.Equal(CellSelectionMode.HighlightOnlyCell, grid.CellSelectionMode);
+                Assert.Equal(Janus.Windows.GridEX.SelectionMode.Default, grid.SelectionMode);
+                Assert.Equal(FocusStyle.Solid, grid.FocusStyle);
+                Assert.Equal(TabKeyBehavior.ControlNavigation, grid.TabKeyBehavior);
+                Assert.Equal(EnterKeyBehavior.None, grid.EnterKeyBehavior);
+            }
+        }
+
+        [Fact]
         public void LayoutsSwitchAndTheCurrentOneIsKeptInTheFile()
         {
             using (GridEX grid = Bound())
