@@ -160,6 +160,12 @@ namespace DesignHost
             grid.Dock = DockStyle.Fill;
             root.Controls.Add(grid);
 
+            // Its Mask property opens the input mask dialog.
+            Janus.Windows.GridEX.EditControls.MaskEdit maskEdit = Create<Janus.Windows.GridEX.EditControls.MaskEdit>("maskEdit1");
+            maskEdit.Dock = DockStyle.Bottom;
+            maskEdit.Mask = "(999) 000-0000";
+            root.Controls.Add(maskEdit);
+
             UITab tab = Create<UITab>("uiTab1");
             tab.Dock = DockStyle.Top;
             tab.Height = 90;

@@ -4447,7 +4447,8 @@ namespace Janus.Windows.UI.Dock
 		protected override void Dispose(bool disposing)
 		{
 			base.Events.Dispose();
-			this.DetachContainer();
+			if (disposing)
+				this.DetachContainer();
 			this.containerControl = null;
 			base.Dispose(disposing);
 		}
