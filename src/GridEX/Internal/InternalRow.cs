@@ -3120,13 +3120,16 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         /// <summary>
-        /// Drops the values and the grid row cached for sorting, grouping and formatting.
+        /// Drops the values and the grid row cached for sorting, grouping and formatting. A group
+        /// header of a list torn down leaves it with its rows, so no grid row keeps them.
         /// </summary>
         internal void ReleaseExtraData()
         {
             SortKeyValues = null;
             GroupValues = null;
             FormattingRow = null;
+            if (RowType == InternalRowType.GroupHeaderRow)
+                Close();
         }
 
         /// <summary>

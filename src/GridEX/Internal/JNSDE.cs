@@ -103,10 +103,11 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// Clears the cells' cached texts and images.
+		/// Clears the cells' cached texts and images (of the rows still in the lists).
 		/// </summary>
 		internal void c()
 		{
+			this.Refresh();
 			foreach (GridEXRow row in this.rows.Values)
 			{
 				row.ClearCellCaches();
