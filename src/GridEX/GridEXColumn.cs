@@ -721,11 +721,11 @@ namespace Janus.Windows.GridEX
 
 		/// <summary>
 		/// Compares two group values of the column under the group's interval; text compares as
-		/// the group captions do when asText is set.
+		/// the group captions do when asText is set, unless the group's interval is the value itself.
 		/// </summary>
 		internal int CompareCellValues(GridEXGroup group, object value1, object value2, bool asText)
 		{
-			if (asText)
+			if (asText && group.GroupInterval != GroupInterval.Default && group.GroupInterval != GroupInterval.Value)
 				return string.Compare(this.a(value1, true), this.a(value2, true), this.compareIgnoreCase, CultureInfo.CurrentCulture);
 			return this.a(value1, value2);
 		}

@@ -2783,10 +2783,10 @@ namespace Janus.Windows.GridEX.Internal
             ChildTableRows owner = recordHelper as ChildTableRows;
             if (owner != null)
                 owner.Close();
+            HideFilteredRows(table, level);
             JNSCT list = GetInnerList(0);
             if (list != null && list.Table != null && list.Table.Groups.Count > 0)
                 list.SortRowsByParent();
-            HideFilteredRows(table, level);
         }
 
         internal void RemoveEmptyLists(GridEXTable table)
