@@ -47,12 +47,21 @@ namespace Controls.Tests
             Paint(grid);
         }
 
-        [Fact]
-        public void ClearingGroupsAfterTheShownGroupedRowsWereRebuilt()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ClearingGroupsAfterTheShownGroupedRowsWereRebuilt(bool cardViewFirst)
         {
             GridEX grid = Shown();
             try
             {
+                if (cardViewFirst)
+                {
+                    // The card layout ends its refresh of the row cache, which then keeps dropping rows.
+                    grid.View = Janus.Windows.GridEX.View.CardView;
+                    Paint(grid);
+                    grid.View = Janus.Windows.GridEX.View.TableView;
+                }
                 GroupAndFilter(grid);
                 grid.RootTable.Groups.Clear();
                 Paint(grid);

@@ -69,17 +69,16 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal void EndUpdate()
 		{
-			if (this.updating > 0)
-				this.updating--;
-			if (this.updating == 0)
-				this.Refresh();
+			this.Refresh();
 		}
 
 		/// <summary>
-		/// Drops the cached rows whose internal row left the grid's lists.
+		/// Ends a BeginRefresh, and out of any drops the cached rows whose internal row left the grid's lists.
 		/// </summary>
 		internal void Refresh()
 		{
+			if (this.updating > 0)
+				this.updating--;
 			if (this.updating > 0)
 				return;
 			ArrayList gone = new ArrayList();
