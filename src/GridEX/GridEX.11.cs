@@ -1317,7 +1317,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(recordPosition);
+                row = cgg.a().GetRow(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
@@ -1376,7 +1376,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().a(0);
+            JNSBF row = cgg.a().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1408,7 +1408,7 @@ namespace Janus.Windows.GridEX
                 // same applies when there is no current row.
                 if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().a(cga.Count - 1);
+                    row = cgg.a().GetRow(cga.Count - 1);
                 }
                 else
                 {
@@ -1417,7 +1417,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(cga.Count - 1);
+                row = cgg.a().GetRow(cga.Count - 1);
             }
             if (row != null)
             {
@@ -1451,7 +1451,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(0);
+                row = cgg.a().GetRow(0);
             }
             if (row != null)
             {
@@ -1478,7 +1478,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().a(awr.c() - 1);
+            JNSBF row = cgg.a().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

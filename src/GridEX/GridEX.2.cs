@@ -655,7 +655,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.a(cgg.a().b());
+				awr.a(cgg.a().RootListDisplayCount);
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)

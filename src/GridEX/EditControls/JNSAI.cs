@@ -363,6 +363,8 @@ namespace Janus.Windows.GridEX.EditControls
 				CreateParams createParams = base.CreateParams;
 				// 128 is WS_EX_TOOLWINDOW, which keeps the drop-down off the taskbar.
 				createParams.ExStyle |= 128;
+				// A window of its own (WS_POPUP, not WS_CHILD): Mono keeps a parentless child window hidden.
+				createParams.Style = (createParams.Style & ~0x40000000) | unchecked((int)0x80000000);
 				return createParams;
 			}
 		}

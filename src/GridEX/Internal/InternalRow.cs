@@ -390,12 +390,12 @@ namespace Janus.Windows.GridEX.Internal
 				// A new-record row placed at the top comes before the first bound row, so the row
 				// after it is row 0.
 				if (RowType == InternalRowType.NewRecord && Table.NewRowPosition == NewRowPosition.TopRow)
-					return Table.DataManager.a().a(0);
+					return Table.DataManager.a().GetRow(0);
 				return null;
 			}
 			// The row helper is asked for the next bound index; asking past the end is left to
 			// GetRowAt.
-			return Table.DataManager.a().a(rowIndex + 1);
+			return Table.DataManager.a().GetRow(rowIndex + 1);
 		} 
 		#endregion
 		#region GetPreviousRow
@@ -410,7 +410,7 @@ namespace Janus.Windows.GridEX.Internal
 					return FindRowAfterGroup().GetPreviousRow();
 				return null;
 			}
-			return Table.DataManager.a().a(rowIndex - 1);
+			return Table.DataManager.a().GetRow(rowIndex - 1);
 		} 
 		#endregion
         #region ExpandParentRows
