@@ -31,8 +31,15 @@ namespace Janus.Windows.GridEX {
             }
         }
 
+        // A column added after the row was made gets its place among the cells.
+        private void Grow() {
+            if (row != null && cells.Length < row.Table.Columns.Count)
+                Array.Resize(ref cells, row.Table.Columns.Count);
+        }
+
         public GridEXCell this[int index] {
             get {
+                Grow();
                 if (cells[index] == null)
                     cells[index] = new GridEXCell(row, row.Table.Columns[index]);
                 return cells[index];
@@ -63,6 +70,7 @@ namespace Janus.Windows.GridEX {
 
         public int Count {
             get {
+                Grow();
                 return this.cells.Length;
             }
         }
@@ -81,6 +89,7 @@ namespace Janus.Windows.GridEX {
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
             if (row != null && row.Table != null) {
+                Grow();
                 foreach (GridEXColumn column in row.Table.Columns) {
                     if (cells[column.Index] == null)
                         cells[column.Index] = new GridEXCell(row, column);

@@ -878,5 +878,31 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			this.OnDoubleClick(e);
 		}
+
+		/// <summary>
+		/// The check box editor. A Space key-up whose key-down it did not get (the key that
+		/// started the edit in the grid and ticked the box) does not click it again, as Mono's
+		/// check box would.
+		/// </summary>
+		private class CheckBox : System.Windows.Forms.CheckBox
+		{
+			private bool spaceDown;
+
+			protected override void OnKeyDown(KeyEventArgs e)
+			{
+				this.spaceDown = e.KeyData == Keys.Space;
+				base.OnKeyDown(e);
+			}
+
+			protected override void OnKeyUp(KeyEventArgs e)
+			{
+				if (e.KeyData == Keys.Space && !this.spaceDown)
+				{
+					return;
+				}
+				this.spaceDown = false;
+				base.OnKeyUp(e);
+			}
+		}
 	}
 }
