@@ -118,6 +118,42 @@ namespace Controls.Tests
             }
         }
 
+        private static void Mouse(Control control, int msg, Point point)
+        {
+            Message m = Message.Create(control.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((point.Y << 16) | point.X));
+            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+        }
+
+        [Theory]
+        [InlineData("Status")]
+        [InlineData("Date")]
+        public void ADropDownOpenedByAClickClosesOnTheNextClickOutside(string column)
+        {
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, Orders());
+                int hides = 0;
+                grid.DropDownHide += delegate { hides++; };
+                grid.Col = grid.RootTable.Columns[column].Position;
+                grid.EditMode = EditMode.EditOn;
+                Rectangle cell = grid.RectangleToClient(form.ActiveControl.RectangleToScreen(form.ActiveControl.ClientRectangle));
+                grid.EditMode = EditMode.EditOff;
+                Mouse(grid, 0x201, new Point(cell.X + 5, cell.Y + 5)); // WM_LBUTTONDOWN: the click opens the drop-down
+                Control editor = form.ActiveControl;
+                while (editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic) == null)
+                    editor = editor.Parent; // the calendar's text box lies in it
+                Control drop = (Control)editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, null);
+                Assert.True(drop.Visible);
+                Point outside = new Point(drop.Width + 20, 5);
+                Mouse(drop, 0x202, outside); // WM_LBUTTONUP: the release reaches the drop-down, which has the capture
+                Screen(new Rectangle(0, 0, 1, 1));
+                Assert.True(drop.Capture); // so the next click anywhere comes to it
+                Mouse(drop, 0x201, outside);
+                Assert.Equal(1, hides);
+                Assert.False(drop.Visible);
+            }
+        }
+
         [Fact]
         public void RecordMovesGoFromRecordToRecordPastATopNewRow()
         {

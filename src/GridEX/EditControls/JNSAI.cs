@@ -315,6 +315,15 @@ namespace Janus.Windows.GridEX.EditControls
 					this.Close(false);
 				}
 			}
+			else if (this.shown)
+			{
+				// A release outside (the click that opened the list) takes the capture back a moment
+				// later: Mono lets the capture go on every release.
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 20;
+				timer.Tick += delegate { timer.Dispose(); if (this.shown) JNSBA.SetCapture(this, true); };
+				timer.Start();
+			}
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)

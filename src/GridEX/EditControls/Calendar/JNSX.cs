@@ -183,6 +183,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                        g(false);
                     } else StartFocusTimer();
                 }
+                // A release outside (the click that opened the drop-down) takes the capture back a
+                // moment later: Mono lets the capture go on every release.
+                else if (bgg) StartFocusTimer();
             }
             catch
             {
