@@ -155,6 +155,24 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ArrowKeysInTheDateBoxMoveTheOpenCalendar()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table);
+                grid.Col = grid.RootTable.Columns["Date"].Position;
+                grid.EditMode = EditMode.EditOn;
+                Send(form.ActiveControl, 0x100, Keys.F4);
+                Send(form.ActiveControl, 0x100, Keys.Right); // a day on
+                Send(form.ActiveControl, 0x100, Keys.Down);  // a week on
+                Send(form.ActiveControl, 0x100, Keys.Enter);
+                Assert.True(grid.UpdateData());
+                Assert.Equal(new DateTime(2026, 1, 9), table.Rows[0]["Date"]);
+            }
+        }
+
+        [Fact]
         public void RecordMovesGoFromRecordToRecordPastATopNewRow()
         {
             using (Form form = new Form())

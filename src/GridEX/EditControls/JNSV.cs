@@ -403,6 +403,13 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private void InnerEditBox_KeyDown(object sender, KeyEventArgs e)
 		{
+			// While the drop-down is open, the keys the text box keeps for itself (the arrows,
+			// Home, End, the page keys) go to the drop-down too.
+			if (this.droppedDown && this.ProcessDialogKey(e.KeyData))
+			{
+				e.Handled = true;
+				return;
+			}
 			this.OnKeyDown(e);
 		}
 
