@@ -315,6 +315,15 @@ namespace Janus.Windows.GridEX.EditControls
 					this.Close(false);
 				}
 			}
+			else if (this.shown)
+			{
+				// A release outside (the click that opened the list) takes the capture back a moment
+				// later: Mono lets the capture go on every release.
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 20;
+				timer.Tick += delegate { timer.Dispose(); if (this.shown) JNSBA.SetCapture(this, true); };
+				timer.Start();
+			}
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)
@@ -363,6 +372,8 @@ namespace Janus.Windows.GridEX.EditControls
 				CreateParams createParams = base.CreateParams;
 				// 128 is WS_EX_TOOLWINDOW, which keeps the drop-down off the taskbar.
 				createParams.ExStyle |= 128;
+				// A window of its own (WS_POPUP, not WS_CHILD): Mono keeps a parentless child window hidden.
+				createParams.Style = (createParams.Style & ~0x40000000) | unchecked((int)0x80000000);
 				return createParams;
 			}
 		}
