@@ -1163,7 +1163,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (c.DataChanged)
                         {
-                            c.DataChanged = false;
+                            c.RawDataChanged = false;
                         }
                     }
                     cir.SetDataChanged(false);
@@ -1192,7 +1192,7 @@ namespace Janus.Windows.GridEX
                 {
                     if (c.DataChanged)
                     {
-                        c.DataChanged = false;
+                        c.RawDataChanged = false;
                     }
                 }
                 cir.SetDataChanged(false);
@@ -1316,7 +1316,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(recordPosition);
+                row = cgg.a().GetRow(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
@@ -1375,7 +1375,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().a(0);
+            JNSBF row = cgg.a().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1407,7 +1407,7 @@ namespace Janus.Windows.GridEX
                 // same applies when there is no current row.
                 if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().a(cga.Count - 1);
+                    row = cgg.a().GetRow(cga.Count - 1);
                 }
                 else
                 {
@@ -1416,7 +1416,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(cga.Count - 1);
+                row = cgg.a().GetRow(cga.Count - 1);
             }
             if (row != null)
             {
@@ -1450,7 +1450,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().a(0);
+                row = cgg.a().GetRow(0);
             }
             if (row != null)
             {
@@ -1477,7 +1477,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().a(awr.c() - 1);
+            JNSBF row = cgg.a().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

@@ -655,7 +655,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.a(cgg.a().b());
+				awr.a(cgg.a().RootListDisplayCount);
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.NewRecordVisible)
@@ -778,9 +778,10 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private int DocumentY
+		protected override int DocumentY
 		{
 			get { return cgz; }
+			set { if (cgr != View.TableView) this.SetDocumentY(value); }
 		}
 
 		private void SetDocumentY(int documentY)
@@ -850,6 +851,7 @@ namespace Janus.Windows.GridEX
 				return;
 			if (row.IsFormatted && !force)
 				return;
+			row.ResetFormatStyles();
 
 			if (cpi)
 			{

@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX
 	/// The look of a grid element. Values left empty are taken from the styles beneath it when
 	/// styles are combined; the style a builder returns is released by its caller.
 	/// </summary>
-	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport
+	public class GridEXFormatStyle : Component, IJanusXmlLayoutsSupport, IJanusFormatStyle
 	{
 		internal IFormatStyleOwner cxh;
 		private PredefinedStyle predefinedStyle;
@@ -65,14 +65,40 @@ namespace Janus.Windows.GridEX
 
 		public Color BackColor
 		{
-			get { return this.backColor; }
+			get { return this.backColor.IsEmpty ? this.DefaultBackColor : this.backColor; }
 			set { this.backColor = value; this.Changed(); }
 		}
 
 		public Color ForeColor
 		{
-			get { return this.foreColor; }
+			get { return this.foreColor.IsEmpty ? this.DefaultForeColor : this.foreColor; }
 			set { this.foreColor = value; this.Changed(); }
+		}
+
+		/// <summary>
+		/// The colour a predefined style of the grid shows while its own is empty: the system
+		/// highlight for the selection, the grid's colour of the area for the others.
+		/// </summary>
+		private Color DefaultBackColor
+		{
+			get
+			{
+				if (this.predefinedStyle == PredefinedStyle.SelectedFormatStyle)
+					return SystemColors.Highlight;
+				GridEX grid = this.GridEX;
+				return grid == null ? Color.Empty : grid.GetPredefinedBackColor(this.predefinedStyle);
+			}
+		}
+
+		private Color DefaultForeColor
+		{
+			get
+			{
+				if (this.predefinedStyle == PredefinedStyle.SelectedFormatStyle)
+					return SystemColors.HighlightText;
+				GridEX grid = this.GridEX;
+				return grid == null ? Color.Empty : grid.GetPredefinedForeColor(this.predefinedStyle);
+			}
 		}
 
 		public Font Font
@@ -199,7 +225,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.foreBrush == null)
 			{
-				this.foreBrush = new SolidBrush(this.foreColor.IsEmpty ? SystemColors.WindowText : this.foreColor);
+				this.foreBrush = new SolidBrush(this.ForeColor.IsEmpty ? SystemColors.WindowText : this.ForeColor);
 			}
 			return this.foreBrush;
 		}
@@ -208,7 +234,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.backBrush == null)
 			{
-				this.backBrush = new SolidBrush(this.backColor.IsEmpty ? SystemColors.Window : this.backColor);
+				this.backBrush = new SolidBrush(this.BackColor.IsEmpty ? SystemColors.Window : this.BackColor);
 			}
 			return this.backBrush;
 		}
@@ -259,8 +285,8 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			if (all || !source.backColor.IsEmpty) this.backColor = source.backColor;
-			if (all || !source.foreColor.IsEmpty) this.foreColor = source.foreColor;
+			if (all || !source.BackColor.IsEmpty) this.backColor = source.BackColor;
+			if (all || !source.ForeColor.IsEmpty) this.foreColor = source.ForeColor;
 			if (all || source.font != null) this.font = source.font;
 			if (all || source.fontBold != TriState.Empty) this.fontBold = source.fontBold;
 			if (all || source.textAlignment != TextAlignment.Empty) this.textAlignment = source.textAlignment;
@@ -334,5 +360,125 @@ namespace Janus.Windows.GridEX
 			}
 			base.Dispose(disposing);
 		}
+
+		#region IJanusFormatStyle
+
+		// The shared format-style editors see the grid's style through this interface; what the
+		// grid's style does not hold reads as empty and cannot be set.
+
+		JanusAppearance IJanusFormatStyle.Appearance
+		{
+			get { return JNSCD.a(this.Appearance); }
+			set { this.Appearance = JNSCD.a(value); }
+		}
+
+		JanusAlphaMode IJanusFormatStyle.BackColorAlphaMode
+		{
+			get { return JanusAlphaMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusAlphaMode IJanusFormatStyle.ForeColorAlphaMode
+		{
+			get { return JanusAlphaMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusGradientMode IJanusFormatStyle.BackgroundGradientMode
+		{
+			get { return JanusGradientMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontBold
+		{
+			get { return JNSCD.a(this.FontBold); }
+			set { this.FontBold = JNSCD.a(value); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontItalic
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontUnderline
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTriState IJanusFormatStyle.FontStrikeout
+		{
+			get { return JanusTriState.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusBackgroundImageDrawMode IJanusFormatStyle.BackgroundImageDrawMode
+		{
+			get { return JanusBackgroundImageDrawMode.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusImageHorizontalAlignment IJanusFormatStyle.ImageHorizontalAlign
+		{
+			get { return JNSCD.a(this.ImageHorizontalAlignment); }
+			set { this.ImageHorizontalAlignment = JNSCD.a(value); }
+		}
+
+		JanusImageVerticalAlignment IJanusFormatStyle.ImageVerticalAlign
+		{
+			get { return JanusImageVerticalAlignment.Empty; }
+			set { throw new NotSupportedException(); }
+		}
+
+		JanusTextAlignment IJanusFormatStyle.LineAlignment
+		{
+			get { return JNSCD.a(this.LineAlignment); }
+			set { this.LineAlignment = JNSCD.a(value); }
+		}
+
+		JanusTextAlignment IJanusFormatStyle.TexAlignment
+		{
+			get { return JNSCD.a(this.TextAlignment); }
+			set { this.TextAlignment = JNSCD.a(value); }
+		}
+
+		int IJanusFormatStyle.Alpha
+		{
+			get { return -1; }
+		}
+
+		string IJanusFormatStyle.Name
+		{
+			get { return this.Key; }
+		}
+
+		IJanusControl IJanusFormatStyle.Owner
+		{
+			get { return this.GridEX; }
+		}
+
+		object IJanusFormatStyle.PredefinedStyle
+		{
+			get { return this.PredefinedStyle; }
+		}
+
+		bool IJanusFormatStyle.Supports(FormatStyleSupportedFeature feature)
+		{
+			switch (feature)
+			{
+				case FormatStyleSupportedFeature.Font:
+				case FormatStyleSupportedFeature.FontName:
+				case FormatStyleSupportedFeature.FontSize:
+				case FormatStyleSupportedFeature.TextAlignment:
+				case FormatStyleSupportedFeature.LineAlignment:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		#endregion
 	}
 }

@@ -147,12 +147,14 @@ namespace Controls.Tests
         {
             DataTable table = Products();
             using GridEX grid = Bound(table);
+            Group(grid);
             grid.RootTable.FilterCondition = new GridEXFilterCondition(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Fruit");
-            Assert.Equal(2, grid.RowCount);
-            table.Rows.Add("P6", "Meat", 1m);
-            Assert.Equal(2, grid.RowCount);
-            table.Rows.Add("P7", "Fruit", 1m);
             Assert.Equal(3, grid.RowCount);
+            table.Rows.Add("P6", "Meat", 1m);
+            Assert.Equal(3, grid.RowCount);
+            table.Rows.Add("P7", "Fruit", 1m);
+            Assert.Equal(4, grid.RowCount);
+            Assert.Equal(RowType.GroupHeader, grid.GetRow(0).RowType);
         }
 
         [Fact]

@@ -49,10 +49,11 @@ namespace Janus.Windows.GridEX.Internal
 					this.recordHelper = new JNSCT(this, this.dataSource);
 					if (this.table != null && this.table.SortKeys.Count > 0)
 						this.recordHelper.SortRows();
-					if (this.table != null && this.table.Groups.Count > 0)
-						this.parentRow.AddGroupHeaders(this.table);
+					// The filter leaves records out before they are grouped.
 					if (this.table != null && this.table.IsRootTable)
 						this.parentRow.HideFilteredRows(this.table, -1);
+					if (this.table != null && this.table.Groups.Count > 0)
+						this.parentRow.AddGroupHeaders(this.table);
 					if (this.dataSource is IBindingList)
 						((IBindingList)this.dataSource).ListChanged += new ListChangedEventHandler(this.OnListChanged);
 				}
@@ -138,7 +139,10 @@ namespace Janus.Windows.GridEX.Internal
 			if (grid == null || grid.FilterMode == FilterMode.None || !this.table.IsRootTable)
 				return null;
 			if (this.filterRow == null)
+			{
 				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+				this.filterRow.Position = -2;
+			}
 			else
 				this.filterRow.SetOwner(list);
 			return this.filterRow;

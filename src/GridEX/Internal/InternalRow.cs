@@ -390,12 +390,12 @@ namespace Janus.Windows.GridEX.Internal
 				// A new-record row placed at the top comes before the first bound row, so the row
 				// after it is row 0.
 				if (RowType == InternalRowType.NewRecord && Table.NewRowPosition == NewRowPosition.TopRow)
-					return Table.DataManager.a().a(0);
+					return Table.DataManager.a().GetRow(0);
 				return null;
 			}
 			// The row helper is asked for the next bound index; asking past the end is left to
 			// GetRowAt.
-			return Table.DataManager.a().a(rowIndex + 1);
+			return Table.DataManager.a().GetRow(rowIndex + 1);
 		} 
 		#endregion
 		#region GetPreviousRow
@@ -410,7 +410,7 @@ namespace Janus.Windows.GridEX.Internal
 					return FindRowAfterGroup().GetPreviousRow();
 				return null;
 			}
-			return Table.DataManager.a().a(rowIndex - 1);
+			return Table.DataManager.a().GetRow(rowIndex - 1);
 		} 
 		#endregion
         #region ExpandParentRows
@@ -3117,13 +3117,16 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         /// <summary>
-        /// Drops the values and the grid row cached for sorting, grouping and formatting.
+        /// Drops the values and the grid row cached for sorting, grouping and formatting. A group
+        /// header of a list torn down leaves it with its rows, so no grid row keeps them.
         /// </summary>
         internal void ReleaseExtraData()
         {
             SortKeyValues = null;
             GroupValues = null;
             FormattingRow = null;
+            if (RowType == InternalRowType.GroupHeaderRow)
+                Close();
         }
 
         /// <summary>

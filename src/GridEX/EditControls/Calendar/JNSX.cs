@@ -183,6 +183,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                        g(false);
                     } else StartFocusTimer();
                 }
+                // A release outside (the click that opened the drop-down) takes the capture back a
+                // moment later: Mono lets the capture go on every release.
+                else if (bgg) StartFocusTimer();
             }
             catch
             {
@@ -1634,6 +1637,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 CreateParams createParams = base.CreateParams;
                 // 128 is WS_EX_TOOLWINDOW, which keeps the popup window off the taskbar.
                 createParams.ExStyle |= 128;
+                // A window of its own (WS_POPUP, not WS_CHILD): Mono keeps a parentless child window hidden.
+                createParams.Style = (createParams.Style & ~0x40000000) | unchecked((int)0x80000000);
                 return createParams;
             }
         }
