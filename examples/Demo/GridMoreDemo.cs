@@ -43,6 +43,8 @@ namespace Demo
             grid.AllowEdit = InheritableBoolean.True;
             grid.AllowAddNew = InheritableBoolean.True;
             root.Columns["Customer"].EditType = EditType.TextBox;
+            root.Columns["Customer"].ButtonStyle = ButtonStyle.Ellipsis;
+            grid.ColumnButtonClick += delegate(object sender, ColumnActionEventArgs e) { Report("Button of " + e.Column.Key + " clicked"); };
             root.Columns["Date"].EditType = EditType.CalendarCombo;
             root.Columns["Quantity"].EditType = EditType.IntegerUpDown;
             GridEXColumn status = root.Columns["Status"];

@@ -859,7 +859,7 @@ namespace Janus.Windows.GridEX
 						button.Visible = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
 					else if (button.ItemType == LayoutItemType.CellColumnButton)
 						button.Visible = IsCellButtonVisible(button, button.Column.ButtonDisplayMode);
-					else if (button.d())
+					else
 						button.Visible = IsCellButtonVisible(button, button.Column.EditButtonDisplayMode);
 				}
 			}

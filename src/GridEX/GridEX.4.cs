@@ -540,6 +540,8 @@ namespace Janus.Windows.GridEX
             JNSAZ colors = this.GetScreenColorScheme();
             JNSBJ element2 = colors.GetCellPainter(element);
             bool customDraw = false;
+            if (element.ChildItems != null)
+                UpdateCellButtonsVisibility(element);
             if (RaiseDrawGridAreaEvent(element))
             {
                 Font localFont = (Font)element2.GetFont(fo).Clone();
@@ -1135,6 +1137,7 @@ namespace Janus.Windows.GridEX
             {
                 MouseDownElement.IsPressed = false;
                 chi.IsHot = false;
+                EditControlClicked(new LayoutItemHit(MouseDownElement));
                 if (chi.ItemType == LayoutItemType.CellDownButton
                     || chi.ItemType == LayoutItemType.CellUpButton)
                 {

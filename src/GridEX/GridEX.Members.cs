@@ -1024,6 +1024,20 @@ namespace Janus.Windows.GridEX
 			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
+			// A cell's button makes its cell current and is pressed: a drop-down arrow or a spinner
+			// arrow acts on the cell's editor, a column button clicks when released over it.
+			if (e.Button == MouseButtons.Left && (item.ItemType == LayoutItemType.CellColumnButton || item.ItemType == LayoutItemType.CellDropDownButton || item.ItemType == LayoutItemType.CellUpButton || item.ItemType == LayoutItemType.CellDownButton))
+			{
+				if (this.ciy == null || this.cis != item.Owner.bze || this.cit != item.Column)
+				{
+					if (!this.a(item, true))
+						return;
+					if (item.ItemType != LayoutItemType.CellColumnButton)
+						this.startEditing(true, '\0', false);
+				}
+				this.MouseDownElement = item;
+				return;
+			}
 			this.SelectItem(item, e.Button, false);
 		}
 

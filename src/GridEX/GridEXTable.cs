@@ -1047,6 +1047,16 @@ namespace Janus.Windows.GridEX
 			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
 				foreach (JNSCK item in layout.byx)
 					item.ExtendsOverColumns = true;
+			// A record's cells get their buttons (drop-down arrow, spinner, column button), which scroll with them.
+			if (row != null && cellType == LayoutItemType.Cell)
+				foreach (JNSCK item in layout.byx)
+					if (item.ItemType == LayoutItemType.Cell)
+					{
+						item.CreateButtons(new LayoutStyleInfo(), false, graphics, this.GridEX == null ? Control.DefaultFont : this.GridEX.Font);
+						if (item.ChildItems != null)
+							foreach (JNSCK button in item.ChildItems)
+								button.ExtendsOverColumns = item.ExtendsOverColumns;
+					}
 			layout.bzd = new Rectangle(0, 0, x, height);
 			return layout;
 		}

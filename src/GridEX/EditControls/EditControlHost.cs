@@ -399,6 +399,8 @@ namespace Janus.Windows.GridEX.EditControls
 				{
 					this.upDownEditor = new IntegerUpDown();
 					this.upDownEditor.BorderStyle = BorderStyle.None;
+					// The cell shows the spinner (the grid's up and down buttons), not the box.
+					this.upDownEditor.ButtonType = EditButtonType.NoButton;
 					this.upDownEditor.Minimum = int.MinValue;
 					this.upDownEditor.Maximum = int.MaxValue;
 					this.upDownEditor.ValueChanged += new EventHandler(this.OnEditorChanged);

@@ -158,6 +158,8 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void PaintAddornments(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect)
 		{
+			if (element.ChildItems != null)
+				this.PaintCellButtons(g, element, style, rect);
 			if (element.ItemType != LayoutItemType.ColumnHeader || element.Column == null || element.Column.SortOrder == SortOrder.None)
 				return;
 			int size = 4;
@@ -169,6 +171,56 @@ namespace Janus.Windows.GridEX.Internal
 				? new Point[] { new Point(cx - size, cy + size / 2), new Point(cx + size, cy + size / 2), new Point(cx, cy - size / 2) }
 				: new Point[] { new Point(cx - size, cy - size / 2), new Point(cx + size, cy - size / 2), new Point(cx, cy + size / 2) };
 			g.FillPolygon(SystemBrushes.ControlDark, glyph);
+		}
+
+		/// <summary>
+		/// Draws the visible buttons of a cell (rect is where the cell lies): its drop-down arrow,
+		/// the arrows of its spinner and its column button (ellipsis, image or text).
+		/// </summary>
+		private void PaintCellButtons(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect)
+		{
+			foreach (JNSCK button in element.ChildItems)
+			{
+				if (!button.Visible || button.ItemType == LayoutItemType.CellUpDownBackground)
+					continue;
+				Rectangle r = button.Bounds;
+				r.Offset(rect.X - element.Bounds.X, rect.Y - element.Bounds.Y);
+				if (r.Width <= 0 || r.Height <= 0)
+					continue;
+				ButtonState state = !button.IsEnabled ? ButtonState.Inactive : (button.IsPressed ? ButtonState.Pushed : ButtonState.Normal);
+				switch (button.ItemType)
+				{
+					case LayoutItemType.CellDropDownButton:
+						ControlPaint.DrawComboButton(g, r, state);
+						break;
+					case LayoutItemType.CellUpButton:
+						ControlPaint.DrawScrollButton(g, r, ScrollButton.Up, state);
+						break;
+					case LayoutItemType.CellDownButton:
+						ControlPaint.DrawScrollButton(g, r, ScrollButton.Down, state);
+						break;
+					default:
+						ControlPaint.DrawButton(g, r, state);
+						Brush brush = button.IsEnabled ? SystemBrushes.ControlText : SystemBrushes.GrayText;
+						Image image = button.Column == null ? null : button.Column.ButtonImage;
+						if (button.ItemButtonStyle == ButtonStyle.Ellipsis)
+						{
+							int x = r.Left + r.Width / 2 - 4;
+							for (int i = 0; i < 3; i++)
+								g.FillRectangle(brush, x + i * 3, r.Bottom - 6, 2, 2);
+						}
+						else if (button.ItemButtonStyle == ButtonStyle.Image && image != null)
+							g.DrawImage(image, r.Left + (r.Width - image.Width) / 2, r.Top + (r.Height - image.Height) / 2, image.Width, image.Height);
+						else if (button.Text != null && button.Text.Length > 0)
+							using (StringFormat format = new StringFormat(StringFormatFlags.NoWrap))
+							{
+								format.Alignment = StringAlignment.Center;
+								format.LineAlignment = StringAlignment.Center;
+								g.DrawString(button.Text, this.GetFont(style), brush, r, format);
+							}
+						break;
+				}
+			}
 		}
 
 		/// <summary>

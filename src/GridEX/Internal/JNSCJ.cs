@@ -89,7 +89,13 @@ namespace Janus.Windows.GridEX.Internal
 				return;
 			this.bzd.Y += dy;
 			foreach (JNSCK item in this.byx)
+			{
 				item.Bounds.Y += dy;
+				// A cell's buttons move with it.
+				if (item.ChildItems != null)
+					foreach (JNSCK button in item.ChildItems)
+						button.Bounds.Y += dy;
+			}
 		}
 
 		/// <summary>

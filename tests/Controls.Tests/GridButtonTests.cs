@@ -1,0 +1,158 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+
+namespace Controls.Tests
+{
+    // Issue 10, editing as the user sees it: a cell shows its buttons (the drop-down arrow, the
+    // spinner, the column's button) and a click on them acts.
+    public class GridButtonTests
+    {
+        private class MouseGrid : GridEX
+        {
+            public void Click(Point p)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            }
+        }
+
+        private static DataTable Orders()
+        {
+            DataTable table = new DataTable("Orders");
+            table.Columns.Add("Customer", typeof(string));
+            table.Columns.Add("Date", typeof(DateTime));
+            table.Columns.Add("Quantity", typeof(int));
+            table.Columns.Add("Status", typeof(int));
+            for (int i = 1; i <= 4; i++)
+                table.Rows.Add("C" + i, new DateTime(2026, 1, i), i * 3, i % 3);
+            return table;
+        }
+
+        // A shown, focused, editable grid over table, on its first row and on column.
+        private static MouseGrid Shown(Form form, DataTable table, string column)
+        {
+            MouseGrid grid = Notices.Dismissing(() => new MouseGrid());
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            grid.AllowEdit = InheritableBoolean.True;
+            GridEXColumn status = grid.RootTable.Columns["Status"];
+            status.HasValueList = true;
+            status.ValueList.Add(new GridEXValueListItem(0, "New", -1));
+            status.ValueList.Add(new GridEXValueListItem(1, "Sent", -1));
+            status.ValueList.Add(new GridEXValueListItem(2, "Closed", -1));
+            status.EditType = EditType.DropDownList;
+            grid.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+            grid.RootTable.Columns["Quantity"].EditType = EditType.IntegerUpDown;
+            grid.Dock = DockStyle.Fill;
+            form.Size = new Size(600, 400);
+            form.Controls.Add(grid);
+            form.Show();
+            Application.DoEvents();
+            grid.Focus();
+            grid.MoveFirst();
+            grid.Col = grid.RootTable.Columns[column].Position;
+            Paint(grid);
+            return grid;
+        }
+
+        private static Bitmap Paint(GridEX grid)
+        {
+            Bitmap bitmap = new Bitmap(grid.Width, grid.Height);
+            grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+            return bitmap;
+        }
+
+        // Whether a button lies in the right of the cell: a column of its dark edge over most of the
+        // cell's height (no letter is as tall, and the grid lines are dotted).
+        private static bool HasButton(Bitmap shot, Rectangle cell)
+        {
+            for (int x = cell.Right - 20; x < cell.Right; x++)
+            {
+                int y = cell.Top + 3;
+                while (y < cell.Bottom - 3 && shot.GetPixel(x, y).GetBrightness() < 0.6f)
+                    y++;
+                if (y == cell.Bottom - 3)
+                    return true;
+            }
+            return false;
+        }
+
+        private static Point ButtonOf(Rectangle cell)
+        {
+            return new Point(cell.Right - 8, cell.Top + cell.Height / 2);
+        }
+
+        [Theory]
+        [InlineData("Status")]
+        [InlineData("Date")]
+        public void TheCurrentCellShowsItsDropDownArrowWhichOpensTheDropDown(string column)
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), column);
+                GridEXColumn dropDown = grid.RootTable.Columns[column];
+                using (Bitmap shot = Paint(grid))
+                {
+                    Assert.True(HasButton(shot, grid.GetCellBounds(0, dropDown)));
+                    // EditButtonDisplayMode is CurrentCell: the next row's cell shows none.
+                    Assert.False(HasButton(shot, grid.GetCellBounds(1, dropDown)));
+                }
+                grid.EditMode = EditMode.EditOn;
+                Assert.False(grid.CurrentCellDroppedDown);
+                grid.Click(ButtonOf(grid.GetCellBounds(0, dropDown)));
+                Assert.True(grid.CurrentCellDroppedDown);
+                grid.Click(ButtonOf(grid.GetCellBounds(0, dropDown)));
+                Assert.False(grid.CurrentCellDroppedDown);
+            }
+        }
+
+        [Fact]
+        public void TheArrowsOfAnUpDownCellsSpinnerChangeItsValue()
+        {
+            DataTable table = Orders();
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, table, "Quantity");
+                Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Quantity"]);
+                Point up = new Point(cell.Right - 8, cell.Top + 4), down = new Point(cell.Right - 8, cell.Bottom - 5);
+                grid.Click(up);
+                grid.Click(up);
+                grid.Click(down);
+                Assert.True(grid.UpdateData());
+                Assert.Equal(4, table.Rows[0]["Quantity"]);
+            }
+        }
+
+        [Theory]
+        [InlineData(ButtonStyle.Ellipsis)]
+        [InlineData(ButtonStyle.ButtonCell)]
+        public void AColumnsButtonShowsOnEveryRowAndAClickRaisesColumnButtonClick(ButtonStyle style)
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), "Status");
+                GridEXColumn customer = grid.RootTable.Columns["Customer"];
+                customer.ButtonStyle = style;
+                string clicked = "";
+                grid.ColumnButtonClick += delegate(object sender, ColumnActionEventArgs e) { clicked += e.Column.Key; };
+                Rectangle cell;
+                using (Bitmap shot = Paint(grid))
+                {
+                    // ButtonDisplayMode is Always: a row that is not current shows it too.
+                    cell = grid.GetCellBounds(2, customer);
+                    Assert.True(HasButton(shot, cell));
+                }
+                grid.Click(ButtonOf(cell));
+                Assert.Equal("Customer", clicked);
+                Assert.Equal(2, grid.Row);
+                // A click on the cell beside the button raises nothing.
+                grid.Click(new Point(grid.GetCellBounds(2, grid.RootTable.Columns["Date"]).Left + 5, cell.Top + 3));
+                Assert.Equal("Customer", clicked);
+            }
+        }
+    }
+}
