@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
@@ -111,6 +113,40 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void TheCalendarOpenedByTheArrowHighlightsTheSelectedDay()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), "Date");
+                grid.EditMode = EditMode.EditOn;
+                grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
+                Control editor = form.ActiveControl;
+                while (editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic) == null)
+                    editor = editor.Parent;
+                Control drop = (Control)editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, null);
+                for (int i = 0; i < 5; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Rectangle area = drop.RectangleToScreen(drop.ClientRectangle);
+                int highlighted = 0;
+                using (Bitmap shot = new Bitmap(area.Width, area.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                    for (int x = 0; x < shot.Width; x++)
+                        for (int y = 0; y < shot.Height; y++)
+                            if (shot.GetPixel(x, y).ToArgb() == SystemColors.Highlight.ToArgb())
+                                highlighted++;
+                }
+                // The selected day (and only a day's cell) is filled with the highlight.
+                Assert.InRange(highlighted, 50, 800);
+                grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
+            }
+        }
+
+        [Fact]
         public void TheArrowsOfAnUpDownCellsSpinnerChangeItsValue()
         {
             DataTable table = Orders();
@@ -122,6 +158,25 @@ namespace Controls.Tests
                 grid.Click(up);
                 grid.Click(up);
                 grid.Click(down);
+                // The editor over the rest of the cell shows no spinner of its own.
+                for (int i = 0; i < 5; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Rectangle area = grid.RectangleToScreen(grid.ClientRectangle);
+                using (Bitmap shot = new Bitmap(area.Width, area.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                    Assert.True(HasButton(shot, cell));
+                    int edges = 0; // the edges and arrows of a spinner left of the cell's
+                    for (int x = cell.Right - 40; x < cell.Right - 19; x++)
+                        for (int y = cell.Top; y < cell.Bottom - 1; y++)
+                            if (shot.GetPixel(x, y).GetBrightness() < 0.7f)
+                                edges++;
+                    Assert.Equal(0, edges);
+                }
                 Assert.True(grid.UpdateData());
                 Assert.Equal(4, table.Rows[0]["Quantity"]);
             }

@@ -198,6 +198,9 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
+			// A box with no button (in a grid cell, which shows the spinner) draws none.
+			if (base.ButtonType == EditButtonType.NoButton)
+				return;
 			Rectangle area = this.ButtonArea;
 			Rectangle up = new Rectangle(area.X, area.Y, area.Width, area.Height / 2);
 			Rectangle down = new Rectangle(area.X, up.Bottom, area.Width, area.Height - up.Height);
