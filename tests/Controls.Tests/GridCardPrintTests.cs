@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -31,12 +32,6 @@ namespace Controls.Tests
             grid.SetDataBinding(Products(count), "");
             grid.RetrieveStructure();
             return grid;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         // No printer here, so the pages are printed on bitmaps as a preview controller would; each page

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -75,12 +76,6 @@ namespace Controls.Tests
         {
             foreach (char key in keys)
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         [Fact]

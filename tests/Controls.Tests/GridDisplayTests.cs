@@ -5,24 +5,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
     // Issue 9 jobs 2, 3 and 6 (display, removing columns, group totals) and issue 10 job 8 (incremental search).
     public class GridDisplayTests
     {
-        private static DataTable Products()
-        {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < 6; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
         private static GridEX Bound(DataTable table)
         {
             GridEX grid = Notices.Dismissing(() => new GridEX());

@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -30,12 +31,6 @@ namespace Controls.Tests
             form.Show();
             Paint(grid);
             return grid;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         private static void GroupAndFilter(GridEX grid)

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -47,12 +48,6 @@ namespace Controls.Tests
             grid.SetDataBinding(source, member);
             grid.RetrieveStructure();
             return grid;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -77,12 +78,6 @@ namespace Controls.Tests
             using (Graphics g = Graphics.FromImage(shot))
                 g.CopyFromScreen(area.Location, Point.Empty, area.Size);
             return shot;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         private static bool Same(Bitmap a, Bitmap b)

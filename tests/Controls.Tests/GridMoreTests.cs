@@ -5,24 +5,13 @@ using System.IO;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
     // Issue 10 jobs through the real control.
     public class GridMoreTests
     {
-        private static DataTable Products()
-        {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < 6; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
         private static GridEX Bound(object source)
         {
             GridEX grid = Notices.Dismissing(() => new GridEX());
@@ -30,12 +19,6 @@ namespace Controls.Tests
             grid.SetDataBinding(source, "");
             grid.RetrieveStructure();
             return grid;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         [Fact]

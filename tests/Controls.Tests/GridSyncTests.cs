@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -38,12 +39,6 @@ namespace Controls.Tests
         private static string Name(GridEX grid, int row)
         {
             return grid.GetRow(row).Cells["Name"].Text;
-        }
-
-        private static void Paint(GridEX grid)
-        {
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
         }
 
         private static void Group(GridEX grid)

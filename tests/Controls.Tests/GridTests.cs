@@ -4,23 +4,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
     public class GridTests
     {
-        private static DataTable Products()
-        {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < 6; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
         private static GridEX Bound(DataTable table)
         {
             GridEX grid = Notices.Dismissing(() => new GridEX());
