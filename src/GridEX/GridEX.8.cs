@@ -1417,8 +1417,8 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Clamps to -1..cge-1. -1 is kept only if a new record exists or there are no rows.
-		/// Example: -7 with no new record and cge 10 becomes 0.
+		/// Clamps to -1..RowCount-1. -1 is kept only if a new record exists or there are no rows.
+		/// Example: -7 with no new record and RowCount 10 becomes 0.
 		/// </summary>
 		internal void SetRowInRange(int row)
 		{
@@ -1427,14 +1427,14 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.a().NewRow == null && cge > 0)
+			if (row == -1 && cgg.a().NewRow == null && RowCount > 0)
 			{
 				row = 0;
 			}
 
-			if (row >= cge)
+			if (row >= RowCount)
 			{
-				row = cge - 1;
+				row = RowCount - 1;
 			}
 
 			if (row == -1 && cgg.a().NewRow == null)

@@ -104,11 +104,11 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// The record whose data item is item.
+		/// The record whose data item is item, under group rows too.
 		/// </summary>
 		internal JNSBF GetListByItem(object item)
 		{
-			foreach (JNSBF row in this.RecordHelper)
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
 			{
 				if (object.Equals(row.Data, item))
 					return row;
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal void ReconstructManager()
 		{
-			this.Close();
+			this.Remake();
 		}
 	}
 

@@ -1,0 +1,77 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+using static Controls.Tests.GridData;
+
+namespace Controls.Tests
+{
+    // Issue 10, editing: faults left in the commit of an edit, the editor's look and the cell buttons.
+    public class GridFixTests
+    {
+        private class TypingGrid : GridEX
+        {
+            public void Type(string keys)
+            {
+                foreach (char key in keys)
+                    OnKeyPress(new KeyPressEventArgs(key));
+            }
+        }
+
+        private static TypingGrid Shown(Form form, DataTable table)
+        {
+            TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            grid.AllowEdit = InheritableBoolean.True;
+            grid.Dock = DockStyle.Fill;
+            form.Size = new Size(600, 400);
+            form.Controls.Add(grid);
+            form.Show();
+            Application.DoEvents();
+            grid.Focus();
+            grid.MoveFirst();
+            return grid;
+        }
+
+        [Fact]
+        public void ARecordAddedByTheBottomNewRowOfAGroupedGridBecomesCurrent()
+        {
+            DataTable table = Products();
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table);
+                grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
+                grid.AllowAddNew = InheritableBoolean.True;
+                grid.NewRowPosition = NewRowPosition.BottomRow;
+                Paint(grid);
+                grid.Row = -1; // the grouped grid shows its new row above the groups
+                Assert.Equal(RowType.NewRecord, grid.GetRow().RowType);
+                string current = null;
+                grid.RecordAdded += delegate { current = (string)grid.GetValue("Name"); };
+                grid.SetValue("Name", "N");
+                Assert.True(grid.UpdateData());
+                Assert.Equal(7, table.Rows.Count);
+                Assert.Equal("N", current);
+            }
+        }
+
+        [Fact]
+        public void UpdateDataOnAGridNeverPaintedKeepsTheCurrentRow()
+        {
+            DataTable table = Products();
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            grid.AllowEdit = InheritableBoolean.True;
+            grid.Row = 2;
+            grid.SetValue("Name", "Z");
+            Assert.True(grid.UpdateData());
+            Assert.Equal("Z", table.Rows[2]["Name"]);
+            Assert.Equal(2, grid.Row);
+            grid.Dispose();
+        }
+    }
+}
