@@ -73,5 +73,22 @@ namespace Controls.Tests
             Assert.Equal(2, grid.Row);
             grid.Dispose();
         }
+
+        [Fact]
+        public void TheCellEditorTakesTheAlignmentTheCellShows()
+        {
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, Products());
+                grid.Col = grid.RootTable.Columns["Price"].Position;
+                grid.Type("5");
+                Assert.Equal(HorizontalAlignment.Right, ((TextBox)form.ActiveControl).TextAlign); // a number, as the cell draws it
+                grid.CancelCurrentEdit();
+                grid.Col = grid.RootTable.Columns["Name"].Position;
+                grid.RootTable.Columns["Name"].CellStyle.TextAlignment = TextAlignment.Center;
+                grid.Type("Q");
+                Assert.Equal(HorizontalAlignment.Center, ((TextBox)form.ActiveControl).TextAlign);
+            }
+        }
     }
 }

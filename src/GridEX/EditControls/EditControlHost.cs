@@ -419,12 +419,12 @@ namespace Janus.Windows.GridEX.EditControls
 				this.textEditor.IncludeLiterals = column.IncludeLiterals;
 				this.textEditor.CharacterCasing = column.CharacterCasing;
 				this.textEditor.ReadOnly = type == EditType.NoEdit;
-				switch (column.TextAlignment)
+				switch (column.GetCellFormat(style).Alignment) // the cell's alignment: its style's, its column's or its type's
 				{
-				case TextAlignment.Center:
+				case StringAlignment.Center:
 					this.textEditor.TextAlign = HorizontalAlignment.Center;
 					break;
-				case TextAlignment.Far:
+				case StringAlignment.Far:
 					this.textEditor.TextAlign = HorizontalAlignment.Right;
 					break;
 				default:
