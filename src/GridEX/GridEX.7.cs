@@ -566,7 +566,7 @@ namespace Janus.Windows.GridEX
 
         private void g(MouseEventArgs mouseEventArgs)
         {
-            if (this.MouseDownElement.d())
+            if (this.MouseDownElement.IsButton)
             {
                 if (this.CalcBounds(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {

@@ -18,14 +18,27 @@ namespace Controls.Tests
                 foreach (char key in keys)
                     OnKeyPress(new KeyPressEventArgs(key));
             }
+
+            public void Mouse(string action, Point p)
+            {
+                MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+                if (action == "down")
+                    OnMouseDown(e);
+                else if (action == "move")
+                    OnMouseMove(e);
+                else
+                    OnMouseUp(e);
+            }
         }
 
-        private static TypingGrid Shown(Form form, DataTable table)
+        private static TypingGrid Shown(Form form, DataTable table, EditType quantity = EditType.TextBox)
         {
             TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
             grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
             grid.AllowEdit = InheritableBoolean.True;
+            if (table.Columns.Contains("Quantity"))
+                grid.RootTable.Columns["Quantity"].EditType = quantity;
             grid.Dock = DockStyle.Fill;
             form.Size = new Size(600, 400);
             form.Controls.Add(grid);
@@ -88,6 +101,41 @@ namespace Controls.Tests
                 grid.RootTable.Columns["Name"].CellStyle.TextAlignment = TextAlignment.Center;
                 grid.Type("Q");
                 Assert.Equal(HorizontalAlignment.Center, ((TextBox)form.ActiveControl).TextAlign);
+            }
+        }
+
+        [Fact]
+        public void DraggingOffAPressedSpinnerArrowPausesItsRepeat()
+        {
+            DataTable table = new DataTable("Orders");
+            table.Columns.Add("Customer", typeof(string));
+            table.Columns.Add("Quantity", typeof(int));
+            table.Rows.Add("C1", 3);
+            using (Form form = new Form())
+            {
+                TypingGrid grid = Shown(form, table, EditType.IntegerUpDown);
+                grid.Col = 1;
+                Paint(grid);
+                Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Quantity"]);
+                Point up = new Point(cell.Right - 8, cell.Top + 4), off = new Point(cell.Left + 5, cell.Bottom + 40);
+                grid.Mouse("down", up); // the arrow steps once, then repeats while held over it
+                grid.Mouse("move", off);
+                Wait();
+                Assert.Equal("4", form.ActiveControl.Text);
+                grid.Mouse("move", up);
+                Wait();
+                Assert.NotEqual("4", form.ActiveControl.Text);
+                grid.Mouse("move", off);
+                grid.Mouse("up", off);
+            }
+        }
+
+        private static void Wait()
+        {
+            for (int i = 0; i < 12; i++) // the repeat steps every 50 ms after the first 300
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
             }
         }
     }
