@@ -101,6 +101,11 @@ namespace Controls.Tests
                 grid.RootTable.Columns["Name"].CellStyle.TextAlignment = TextAlignment.Center;
                 grid.Type("Q");
                 Assert.Equal(HorizontalAlignment.Center, ((TextBox)form.ActiveControl).TextAlign);
+                grid.CancelCurrentEdit();
+                grid.Col = grid.RootTable.Columns["Price"].Position;
+                grid.RootTable.Columns["Price"].EditType = EditType.IntegerUpDown;
+                grid.Type("6");
+                Assert.Equal(HorizontalAlignment.Right, ((TextBox)((ContainerControl)form.ActiveControl).ActiveControl).TextAlign); // the up-down's box
             }
         }
 

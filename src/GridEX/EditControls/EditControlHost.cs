@@ -405,6 +405,7 @@ namespace Janus.Windows.GridEX.EditControls
 					this.upDownEditor.Maximum = int.MaxValue;
 					this.upDownEditor.ValueChanged += new EventHandler(this.OnEditorChanged);
 				}
+				this.upDownEditor.TextAlignment = (TextAlignment)((int)column.GetCellFormat(style).Alignment + 1); // the cell's alignment (Near, Center, Far follow Empty)
 				editor = this.upDownEditor;
 				break;
 			default:
