@@ -153,6 +153,7 @@ namespace Controls.Tests
             using (Form form = new Form())
             {
                 MouseGrid grid = Shown(form, table, "Quantity");
+                grid.RootTable.Columns["Quantity"].TextAlignment = TextAlignment.Near; // the number keeps clear of the area looked at below
                 Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Quantity"]);
                 Point up = new Point(cell.Right - 8, cell.Top + 4), down = new Point(cell.Right - 8, cell.Bottom - 5);
                 grid.Click(up);
