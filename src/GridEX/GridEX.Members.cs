@@ -807,11 +807,6 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void CommitEdit()
-		{
-			this.AcceptEdit();
-		}
-
 		private void MoveToFirstCellOrNextRow()
 		{
 			this.af();

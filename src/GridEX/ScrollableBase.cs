@@ -486,11 +486,6 @@ namespace Janus.Windows.GridEX
 			this.individualRowMovement = individualRowMovement;
 		}
 
-		internal bool IndividualRowMovement
-		{
-			get { return this.individualRowMovement; }
-		}
-
 		/// <summary>
 		/// The record count shown.
 		/// </summary>

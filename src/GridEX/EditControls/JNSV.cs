@@ -178,11 +178,6 @@ namespace Janus.Windows.GridEX.EditControls
 			return this.showItemImage && this.imageList != null;
 		}
 
-		internal void SetShowItemImage(bool show)
-		{
-			this.showItemImage = show;
-		}
-
 		internal bool UseThemes()
 		{
 			return this.useThemes;

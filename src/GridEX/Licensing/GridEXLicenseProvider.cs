@@ -171,13 +171,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal bool DesignTime
-            {
-                get
-                {
-                    return designTime;
-                }
-            }
 
             public override string LicenseKey
             {
@@ -282,13 +275,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal bool DesignTime
-            {
-                get
-                {
-                    return designTime;
-                }
-            }
 
             internal bool Expired
             {
@@ -306,29 +292,8 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal DateTime Date
-            {
-                get
-                {
-                    return today;
-                }
-            }
 
-            internal DateTime LastSaved
-            {
-                get
-                {
-                    return lastSaved;
-                }
-            }
 
-            internal int Day
-            {
-                get
-                {
-                    return day;
-                }
-            }
 
             internal bool IsNew
             {
@@ -338,13 +303,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal int Days
-            {
-                get
-                {
-                    return days;
-                }
-            }
 
         
 
