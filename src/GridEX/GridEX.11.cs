@@ -141,7 +141,7 @@ namespace Janus.Windows.GridEX
                         DataChanged = false;
                         OnRowEditCanceled(new RowActionEventArgs(cis));
                     }
-                    aL();
+                    RefreshFocusRect();
                 }
             }
         }
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                             }
                             InvalidateRecords();
                             row.IsDirty = true;
-                            aL();
+                            RefreshFocusRect();
                             ciq.d();
 
                             // A bottom new record lands on the position of its added row. Row
@@ -528,7 +528,7 @@ namespace Janus.Windows.GridEX
                             SetRowInRange(newPosition);
                             cit = column;
                             ciu = false;
-                            aL();
+                            RefreshFocusRect();
                             EditMode = editMode;
                             return true;
                         }

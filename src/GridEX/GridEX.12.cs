@@ -1367,7 +1367,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (value == Janus.Windows.GridEX.EditMode.EditOff)
 					{
-						this.EndEdit(false, '\0', false);
+						this.AcceptEdit();
 						return;
 					}
 					this.BeginEditMode();

@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.PerformProcessGroupRowDoubleClick(this.cis.JNSBF);
+ 						this.ToggleGroupExpanded(this.cis.JNSBF);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{

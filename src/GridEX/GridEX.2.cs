@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
 					{
 						JanusLayoutReader reader = JanusLayoutReader.FromString(value);
 						PropertyValue p = reader[string.Empty];
-						LoadLayout(p.GetLayoutReader(), PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
+						LoadSetting(p.GetLayoutReader(), PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
 					}
 					catch (Exception ex)
 					{
@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					LoadLayout(new JanusLayoutReader(), PersistenceMode.All);
+					LoadSetting(new JanusLayoutReader(), PersistenceMode.All);
 				}
 			}
 		}
@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX
 					else
 						l.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
 					JanusLayoutWriter w = new JanusLayoutWriter();
-					SaveLayoutInternal(w, l.LayoutProvider);
+					storeSetting(w);
 					JanusLayoutWriter.StoreInLayout(string.Empty, w, l);
 					l.DataMember = string.Empty;
 					l.DataSource = null;
@@ -860,12 +860,12 @@ namespace Janus.Windows.GridEX
 					if (row.DataRow != null)
 					{
 						row.ErrorUpdated = false;
-						UpdateRowError(row);
+						DoRowValidation(row);
 					}
 					if (row.DataRow is IDataErrorInfo || row.DataRow is DataRow)
 					{
 						foreach (GridEXCell cell in row.Cells)
-							UpdateCellError(cell);
+							DoCellValidation(cell);
 					}
 				}
 			}
@@ -962,7 +962,7 @@ namespace Janus.Windows.GridEX
 
 			bool currentRemoved = false;
 			if (record.IsSelected)
-				RemoveSelection(record.Position);
+				removeSelectionPosition(record.Position);
 			if (cis != null && cis.JNSBF == record)
 			{
 				AcceptEdit(false);

@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
 						if (cit == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleCardExpanded(cis.JNSBF);
+								this.ToggleGroupExpanded(cis.JNSBF);
 						}
 					}
 				}
@@ -833,7 +833,7 @@ namespace Janus.Windows.GridEX
 					{
 						base.OnKeyDown(e);
 						if (!e.Handled)
-							MoveToFirstCellOrNextRow();
+							af();
 						return true;
 					}
 					else if (clf == Janus.Windows.GridEX.EnterKeyBehavior.NextCell)

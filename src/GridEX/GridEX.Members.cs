@@ -644,14 +644,6 @@ namespace Janus.Windows.GridEX
 			this.AcceptEdit();
 		}
 
-		/// <summary>
-		/// Repaints the current row after its edit ended.
-		/// </summary>
-		private void aL()
-		{
-			this.RefreshFocusRect();
-		}
-
 		private void EndUpdate()
 		{
 			this.InvalidateRecords();
@@ -663,14 +655,6 @@ namespace Janus.Windows.GridEX
 		private bool OnWatchForUpdateData(bool value)
 		{
 			return true;
-		}
-
-		/// <summary>
-		/// Leaves edit mode, committing the cell.
-		/// </summary>
-		private void EndEdit(bool displayImmediately, char keyChar, bool startTimer)
-		{
-			this.AcceptEdit();
 		}
 
 		private void BeginEditMode()
@@ -749,25 +733,12 @@ namespace Janus.Windows.GridEX
 			layout.LayoutProvider = PersistenceMode.All;
 		}
 
-		private void SaveLayoutInternal(JanusLayoutWriter writer, PersistenceMode mode)
-		{
-			this.storeSetting(writer);
-		}
-
 		/// <summary>
 		/// Applies the settings of a loaded layout.
 		/// </summary>
 		private void FillLayout(JanusLayoutReader reader)
 		{
 			this.LoadSetting(reader, PersistenceMode.All);
-			this.InvalidateRecords();
-		}
-	
-		/// <summary>
-		/// Lays the grid out again once initialization ended.
-		/// </summary>
-		private void aS()
-		{
 			this.InvalidateRecords();
 		}
 	
@@ -807,22 +778,12 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void MoveToFirstCellOrNextRow()
-		{
-			this.af();
-		}
-
 		/// <summary>
 		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
 			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
-		}
-
-		private void ToggleCardExpanded(JNSBF record)
-		{
-			this.ToggleGroupExpanded(record);
 		}
 
 		private void ScrollDownToRow(int row)
@@ -859,31 +820,11 @@ namespace Janus.Windows.GridEX
 		private string SerializeLayout(PersistenceMode mode)
 		{
 			JanusLayoutWriter writer = new JanusLayoutWriter();
-			this.SaveLayoutInternal(writer, mode);
+			this.storeSetting(writer);
 			// Under the empty key, as LayoutData's setter reads it back.
 			GridEXLayout layout = new GridEXLayout();
 			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
 			return layout.LayoutString;
-		}
-
-		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)
-		{
-			this.LoadSetting(reader, mode);
-		}
-
-		private void UpdateRowError(GridEXRow row)
-		{
-			this.DoRowValidation(row);
-		}
-
-		private void UpdateCellError(GridEXCell cell)
-		{
-			this.DoCellValidation(cell);
-		}
-
-		private void RemoveSelection(int position)
-		{
-			this.removeSelectionPosition(position);
 		}
 
 		private bool IsVerticalScrollBarShown()
@@ -1083,14 +1024,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A double click on a group row expands or collapses it.
-		/// </summary>
-		private void PerformProcessGroupRowDoubleClick(JNSBF row)
-		{
-			this.ToggleGroupExpanded(row);
-		}
-
-		/// <summary>
 		/// A double click on a card caption expands or collapses the card.
 		/// </summary>
 		private void ProcessCardCaption(JNSBF row)
@@ -1124,14 +1057,6 @@ namespace Janus.Windows.GridEX
 			}
 			else
 				row.Expanded = expanded;
-			this.InvalidateRecords();
-		}
-
-		/// <summary>
-		/// Repaints after the predefined styles were read.
-		/// </summary>
-		private void r()
-		{
 			this.InvalidateRecords();
 		}
 

@@ -114,7 +114,7 @@ namespace Janus.Windows.GridEX
 					this.cgk.a(this);
 					this.m();
 				}
-				this.aS();
+				this.InvalidateRecords();
 				this.OnLayoutLoad(EventArgs.Empty);
 				this.BindInternal();
 			}

@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
             this.a(reader, bk.a("\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmc);
             this.a(reader, bk.a("\u001C59/)\u0019?66\u001C5(7;.\t.#6?"), clt);
             cpn = (GroupRowVisualStyle)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u00085-\u000C3)/;6\t.#6?"), typeof(GroupRowVisualStyle), (object)Janus.Windows.GridEX.GroupRowVisualStyle.Standard); 
-            r(); 
+            InvalidateRecords(); 
             reader.DeserializeObject(bk.a("\r;.?(7;(1\u00137;=?"), cgq); 
             cju = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B6.?(4;.34=\u0019565()"), typeof(bool), (object)false); 
             BackgroundImage = (System.Drawing.Image)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0018;91=(5/4>\u00137;=?"), typeof(System.Drawing.Image), null); 
