@@ -128,7 +128,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (cis.RowType == RowType.NewRecord)
                             {
-                                cis.JNSBF.gpq(null);
+                                cis.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
                             cis.JNSBF.a().grh();
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX
                                     OnRecordAdded(EventArgs.Empty);
                                     if (row.JNSBF != null)
                                     {
-                                        row.JNSBF.gpq(null);
+                                        row.JNSBF.SetDataRow(null);
                                     }
                                 }
                                 else
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (isNewRecord && row.JNSBF != null)
                             {
-                                row.JNSBF.gpq(null);
+                                row.JNSBF.SetDataRow(null);
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -596,7 +596,7 @@ namespace Janus.Windows.GridEX
             {
                 ((IEditableObject)newRow).BeginEdit();
             }
-            row.JNSBF.gpq(newRow);
+            row.JNSBF.SetDataRow(newRow);
             if (raiseAddingRecord)
             {
                 CancelEventArgs e = new CancelEventArgs();
@@ -611,7 +611,7 @@ namespace Janus.Windows.GridEX
                         ((IEditableObject)newRow).CancelEdit();
                         cga.PositionChanged += new EventHandler(a);
                     }
-                    row.JNSBF.gpq(null);
+                    row.JNSBF.SetDataRow(null);
                     return false;
                 }
             }

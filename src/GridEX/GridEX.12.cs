@@ -1153,7 +1153,7 @@ namespace Janus.Windows.GridEX
 								this.cis.SetDataChanged(false);
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
-								this.cis.JNSBF.gpq(null);
+								this.cis.JNSBF.SetDataRow(null);
 								if (this.cga.Count > 0)
 									this.cga.Position = 0;
 

@@ -1041,7 +1041,7 @@ namespace Janus.Windows.GridEX
 				if (!row.inTopGroupArea())
 				{
 					this.cgg.a().listUpdatesEnabled = false;
-					row.ProceedWithExpansionPlus();
+					row.ExpandParentRows();
 					this.cgg.a().listUpdatesEnabled = true;
 					this.cgg.a().MakeList();
 				}
@@ -1102,7 +1102,7 @@ namespace Janus.Windows.GridEX
 				if (!r.inTopGroupArea())
 				{
 					this.cgg.a().listUpdatesEnabled = false;
-					r.ProceedWithExpansionPlus();
+					r.ExpandParentRows();
 					this.cgg.a().listUpdatesEnabled = true;
 					this.cgg.a().MakeList();
 				}

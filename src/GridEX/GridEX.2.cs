@@ -889,7 +889,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (row.RowType == RowType.GroupHeader)
 			{
-				ArrayList groupRecords = row.JNSBF.GetGroupChildren(row.Table);
+				ArrayList groupRecords = row.JNSBF.GetRowSet(row.Table);
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;

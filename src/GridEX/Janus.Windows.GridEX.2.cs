@@ -387,7 +387,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRecords()
         {
-            ArrayList childRecords = this.logicalRow.GetChildRecords();
+            ArrayList childRecords = this.logicalRow.GetRowSet();
             int count = childRecords.Count;
             if ((count > 0) && (((JNSBF) childRecords[count - 1]).RowType == InternalRowType.NewRecord))
             {
@@ -403,7 +403,7 @@ namespace Janus.Windows.GridEX
 
         public GridEXRow[] GetChildRecords(GridEXTable table)
         {
-            ArrayList childRecordsForTable = this.logicalRow.GetChildRecordsForTable(table);
+            ArrayList childRecordsForTable = this.logicalRow.GetRowSet(table);
             GridEXRow[] rowArray = new GridEXRow[childRecordsForTable.Count];
             for (int i = 0; i < childRecordsForTable.Count; i++)
             {
@@ -501,13 +501,13 @@ namespace Janus.Windows.GridEX
 
         public object GetSubTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
         {
-            ArrayList childRecordsForTable = this.logicalRow.GetChildRecordsForTable(column.Table);
+            ArrayList childRecordsForTable = this.logicalRow.GetRowSet(column.Table);
             return JNSBA.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
         }
 
         internal void CalculateTotalsForRow()
         {
-            ArrayList childRecordsForTable = this.logicalRow.ParentRow.GetRecordsForTotals(this.logicalRow.RowType);
+            ArrayList childRecordsForTable = this.logicalRow.ParentRow.GetRowSet();
             foreach (GridEXColumn column in this.Table.Columns)
             {
                 switch (column.AggregateFunction)

@@ -2699,14 +2699,6 @@ namespace Janus.Windows.GridEX.Internal
             return rowsOwner != null;
         }
 
-        /// <summary>
-        /// Gives the row its data item (the object of a new record).
-        /// </summary>
-        internal void gpq(object dataItem)
-        {
-            SetDataRow(dataItem);
-        }
-
         #region Tree operations the row manager runs from the root
 
         internal bool IsSelected;
@@ -2806,11 +2798,6 @@ namespace Janus.Windows.GridEX.Internal
             return list == null ? null : list.SearchRow(parentIndex);
         }
 
-        internal JNSBF GetRowAtParentIndex(int parentIndex)
-        {
-            return SearchRow(parentIndex);
-        }
-
         /// <summary>
         /// The number of rows in the root list.
         /// </summary>
@@ -2871,11 +2858,6 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal JNSBF GetSharedListDataSource(object view)
-        {
-            return GetRowChildList(view);
-        }
-
         internal CurrencyManager GetBindingManager(GridEXTable table)
         {
             return CurrencyManager;
@@ -2899,24 +2881,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal void ShowChildTableRows(GridEXTable table)
-        {
-            ExpandRows(table);
-        }
-
-        internal void HideChildTableRows(GridEXTable table)
-        {
-            CollapseRows(table);
-        }
-
         internal void Expand()
         {
             Expanded = true;
-        }
-
-        internal void SetOwnerList(JNSCT list)
-        {
-            SetRowList(list);
         }
 
         internal void SetTables(GridEXTable[] tables)
@@ -2949,11 +2916,6 @@ namespace Janus.Windows.GridEX.Internal
         internal bool inNoneGroupArea()
         {
             return RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.GroupTotalRow;
-        }
-
-        internal void ProceedWithExpansionPlus()
-        {
-            ExpandParentRows();
         }
 
         /// <summary>
@@ -3007,26 +2969,6 @@ namespace Janus.Windows.GridEX.Internal
             GridEX grid = Table == null ? null : Table.GridEX;
             if (grid != null)
                 grid.InvalidateRecords();
-        }
-
-        internal ArrayList GetChildRecords()
-        {
-            return GetRowSet();
-        }
-
-        internal ArrayList GetChildRecordsForTable(GridEXTable table)
-        {
-            return GetRowSet(table);
-        }
-
-        internal ArrayList GetRecordsForTotals(InternalRowType rowType)
-        {
-            return GetRowSet();
-        }
-
-        internal ArrayList GetGroupChildren(GridEXTable table)
-        {
-            return GetRowSet(table);
         }
 
         /// <summary>

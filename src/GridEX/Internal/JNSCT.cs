@@ -830,7 +830,7 @@ namespace Janus.Windows.GridEX.Internal
             row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
-            row.SetOwnerList(ctbl);
+            row.SetRowList(ctbl);
             row.SetTables(this.Table.GetDisplayedChildTables());
             return row;
         }

@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX.Internal
         public void OnExpandAllRows(GridEXTable table)
         {
             this.listUpdatesEnabled = false;
-            this.rootRow.ShowChildTableRows(table);
+            this.rootRow.ExpandRows(table);
             this.listUpdatesEnabled = true;
             this.MakeList();
         }
@@ -670,7 +670,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.rootRow.RemoveUnfilteredRows(table);
             }
-            this.rootRow.HideChildTableRows(table);
+            this.rootRow.CollapseRows(table);
             this.listUpdatesEnabled = true;
             this.MakeList();
         }        
@@ -716,7 +716,7 @@ namespace Janus.Windows.GridEX.Internal
         
         public JNSBF GetSharedListDataSource(object view)
         {
-            return this.rootRow.GetSharedListDataSource(view);
+            return this.rootRow.GetRowChildList(view);
         }
 
         public ArrayList GetRows(bool expandRows, bool checkedOnly)
@@ -880,7 +880,7 @@ namespace Janus.Windows.GridEX.Internal
 
         internal JNSBF GetRowAtParentIndex(int parentIndex)
         {
-            return this.rootRow.GetRowAtParentIndex(parentIndex);
+            return this.rootRow.SearchRow(parentIndex);
         }
 
         internal ArrayList GetHierarchicalItems()
