@@ -1069,7 +1069,7 @@ namespace Janus.Windows.GridEX
 				// A null table restores rows of every table.
 				if (table == null || row.Table == table)
 				{
-					row._RemoveEmptyRows();
+					row.ClearCellCaches();
 					row._needRawRow = false;
 				}
 			}
@@ -1094,7 +1094,7 @@ namespace Janus.Windows.GridEX
 				// headers are forced expanded. RecalcLayout runs only if one of these happened.
 				if (currRow.RowType == RowType.GroupFooter || currRow.RowType == RowType.TotalRow)
 				{
-					currRow.RestoreGroupCaptionRow();
+					currRow.ResetFormatStyles();
 					this.RemoveRow(currRow, true);
 					recalc = true;
 				}

@@ -938,7 +938,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1125,16 +1125,16 @@ namespace Janus.Windows.GridEX
 			}
 			SetUpPaintEventArgs();
 			if (cgr == View.TableView)
-				DrawTableView(graphics);
+				DrawColumnHeaders(graphics);
 			else
-				DrawCardView(graphics);
+				DrawAllLayoutItems(graphics);
 
 			if (dropIndicator != null && !dropIndicator.Paint(paintArgs))
-				DrawDropIndicator(graphics);
+				PaintDropTargetIndicatorRect(graphics);
 
 			base.DrawHeader(graphics);
 			if (cgi != null)
-                cgi.OnPaint();
+                cgi.AdjustAutomaticLayout();
 		}
 
 		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)

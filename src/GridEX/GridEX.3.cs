@@ -328,7 +328,7 @@ namespace Janus.Windows.GridEX
             switch (layoutRow.bzc)
             {
                 case LayoutRowType.GroupByBox:
-                    this.DrawRowGroupByBox(gfx, layoutRow);
+                    this.PaintGroupByBox(gfx, layoutRow);
                     break;
 
                 case LayoutRowType.ColumnHeader:

@@ -101,8 +101,8 @@ namespace Janus.Windows.GridEX
                 fo3 = fo2;
             }
 
-            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.GridEXRow.Table);
-            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.GridEXRow.Table);
+            GridEXFormatStyle fo1 = this.CreateNormalRowFormatStyle(element.GridEXRow.Table);
+            GridEXFormatStyle fo4 = CreateHeaderFormatStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
             Rectangle rowRect = CalcBounds(element.gqm(), true);

@@ -815,7 +815,7 @@ namespace Janus.Windows.GridEX
 				base.Invalidate();
 				if (this.cka != null)
 				{
-					this.cka.d();
+					this.cka.b();
 				}
 			}
 		}

@@ -161,21 +161,6 @@ namespace Janus.Windows.GridEX
 			return layout;
 		}
 
-		private void DrawTableView(Graphics graphics)
-		{
-			this.DrawColumnHeaders(graphics);
-		}
-
-		private void DrawCardView(Graphics graphics)
-		{
-			this.DrawAllLayoutItems(graphics);
-		}
-
-		private void DrawDropIndicator(Graphics graphics)
-		{
-			this.PaintDropTargetIndicatorRect(graphics);
-		}
-
 		/// <summary>
 		/// The editor paints itself; the cell under it needs nothing more.
 		/// </summary>
@@ -212,11 +197,6 @@ namespace Janus.Windows.GridEX
 			style.Release();
 		}
 
-		private void DrawRowGroupByBox(Graphics graphics, JNSCJ row)
-		{
-			this.PaintGroupByBox(graphics, row);
-		}
-
 		/// <summary>
 		/// Draws the focus frame around the current row.
 		/// </summary>
@@ -245,16 +225,6 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle style = row.Combine(this.cmc);
 			row.Release();
 			return style;
-		}
-
-		private GridEXFormatStyle CalcGridFormatStyle(GridEXTable root, GridEXTable table)
-		{
-			return this.CreateNormalRowFormatStyle(table);
-		}
-
-		private GridEXFormatStyle CalcColumnHeaderStyle(GridEXTable table)
-		{
-			return this.CreateHeaderFormatStyle(table);
 		}
 
 		/// <summary>

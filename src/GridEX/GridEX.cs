@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX
 					this.cgd = false;
 					this.a(this.cgf, this.cgb, true);
 				}
-				this.cgk = this.cgm.guk();
+				this.cgk = this.cgm.GetCurrentLayout();
 				if (this.cgk != null && this.cgk != this.cgl)
 				{
 					this.cgk.a(this);

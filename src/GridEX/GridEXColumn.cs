@@ -709,11 +709,6 @@ namespace Janus.Windows.GridEX
 			return string.Compare(value1.ToString(), value2.ToString(), this.compareIgnoreCase, CultureInfo.CurrentCulture);
 		}
 
-		internal int CompareCells(object value1, object value2)
-		{
-			return this.a(value1, value2);
-		}
-
 		internal int CompareRows(JNSBF row1, JNSBF row2)
 		{
 			return this.a(this.a(row1), this.a(row2));

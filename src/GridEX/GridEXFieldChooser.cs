@@ -75,14 +75,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A header drag ended: the list shows the columns now hidden.
-		/// </summary>
-		internal void d()
-		{
-			this.b();
-		}
-
-		/// <summary>
 		/// Whether the mouse is over the window (a dragged header dropped now is hidden).
 		/// </summary>
 		internal bool e()

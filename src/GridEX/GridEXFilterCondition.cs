@@ -163,11 +163,6 @@ namespace Janus.Windows.GridEX
 			return result;
 		}
 
-		internal bool IsRowIncluded(JNSBF row)
-		{
-			return this.a(row);
-		}
-
 		private bool Matches(JNSBF row)
 		{
 			object cellValue = this.column.a(row);

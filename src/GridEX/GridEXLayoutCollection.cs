@@ -61,11 +61,6 @@ namespace Janus.Windows.GridEX
 			return null;
 		}
 
-		internal GridEXLayout guk()
-		{
-			return this.GetCurrentLayout();
-		}
-
 		string IJanusXmlLayoutsSupport.Identifier
 		{
 			get { return null; }

@@ -752,11 +752,6 @@ namespace Janus.Windows.GridEX
 				this.listChangedSuspended--;
 		}
 
-		internal void GroupsChanging()
-		{
-			this.SuspendListChanged();
-		}
-
 		internal void GroupsChanged()
 		{
 			this.ResumeListChanged();
@@ -785,11 +780,6 @@ namespace Janus.Windows.GridEX
 				this.needsToAutoResizeColumns = false;
 				this.GridEX.AutoSizeColumns(this);
 			}
-		}
-
-		internal void OnPaint()
-		{
-			this.AdjustAutomaticLayout();
 		}
 
 		/// <summary>

@@ -1584,19 +1584,6 @@ namespace Janus.Windows.GridEX
             this.ClearCellCaches();
         }
 
-        /// <summary>
-        /// A group footer or total row returns to the group caption it stood for.
-        /// </summary>
-        internal void RestoreGroupCaptionRow()
-        {
-            this.ResetFormatStyles();
-        }
-
-        internal void _RemoveEmptyRows()
-        {
-            this.ClearCellCaches();
-        }
-
         #endregion
     }
 }

@@ -395,7 +395,7 @@ namespace Janus.Windows.GridEX.Internal
                         // siblings are searched from their beginning.
                         fromRow = null;
                     }
-                    else if (condition.IsRowIncluded(row))
+                    else if (condition.a(row))
                     {
                         return row;
                     }
@@ -470,7 +470,7 @@ namespace Janus.Windows.GridEX.Internal
                         }
                         fromRow = null;
                     }
-                    else if (condition.IsRowIncluded(row))
+                    else if (condition.a(row))
                     {
                         return row;
                     }
@@ -806,7 +806,7 @@ namespace Janus.Windows.GridEX.Internal
             GridEXFilterCondition fac = this.Table.FilterCondition;
             foreach (JNSBF r in this.rows)
             {
-                if (fac.IsRowIncluded(r))
+                if (fac.a(r))
                 {
                     r.Marked = false;
                     ctbl.Add(r);

@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (table != null)
             {
-                table.GroupsChanging();
+                table.SuspendListChanged();
             }
             this.rootRow.AddGroupHeaders(table);
             this.MakeList();
@@ -587,7 +587,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     group.Refresh();
                 }
-                table.GroupsChanging();
+                table.SuspendListChanged();
             }
             this.rootRow.RemoveEmptyLists(table);
             this.MakeList();

@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     GridEXSortKey key = this.table.SortKeys[i];
                     GridEXColumn column = key.Column;
-                    comparison = column.CompareCells(row.SortKeyValues[i], row2.SortKeyValues[i]);
+                    comparison = column.a(row.SortKeyValues[i], row2.SortKeyValues[i]);
                     if (comparison != 0)
                     {
                         if (key.SortOrder == SortOrder.Descending)

@@ -46,11 +46,6 @@ namespace Janus.Windows.GridEX.Internal
 				this.rows.Remove(row.JNSBF);
 		}
 
-		internal GridEXRow FindRow(JNSBF record)
-		{
-			return this.a(record);
-		}
-
 		internal void Clear()
 		{
 			ArrayList rows = new ArrayList(this.rows.Values);
