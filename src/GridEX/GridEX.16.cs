@@ -715,24 +715,24 @@ namespace Janus.Windows.GridEX
 		protected override void OnVisualStyleAreaChanged()
 		{
 			base.OnVisualStyleAreaChanged();
-			clw.gtu();
-			clr.gtu();
-			cls.gtu();
-			clx.gtu();
-			cmi.gtu();
-			cmj.gtu();
-			cmk.gtu();
-			cly.gtu();
-			clz.gtu();
-			cma.gtu();
-			cmb.gtu();
-			clv.gtu();
-			cmf.gtu();
-			clu.gtu();
-			cmg.gtu();
-			cmh.gtu();
-			cmc.gtu();
-			clt.gtu();
+			clw.Release();
+			clr.Release();
+			cls.Release();
+			clx.Release();
+			cmi.Release();
+			cmj.Release();
+			cmk.Release();
+			cly.Release();
+			clz.Release();
+			cma.Release();
+			cmb.Release();
+			clv.Release();
+			cmf.Release();
+			clu.Release();
+			cmg.Release();
+			cmh.Release();
+			cmc.Release();
+			clt.Release();
 			InvalidateRecords();
 		}
 

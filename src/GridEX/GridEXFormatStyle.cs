@@ -252,14 +252,6 @@ namespace Janus.Windows.GridEX
 			this.Changed();
 		}
 
-		/// <summary>
-		/// Drops the brushes and fonts made for drawing (after a theme or colour change).
-		/// </summary>
-		internal void gtu()
-		{
-			this.Release();
-		}
-
 		internal void Release()
 		{
 			if (this.backBrush != null)
