@@ -1104,7 +1104,7 @@ namespace Janus.Windows.GridEX
 					recalc = true;
 				}
 			}
-			this.ciq.EndUpdate();
+			this.ciq.Refresh();
 			if (recalc)
 				this.InvalidateRecords();
 		}

@@ -1145,7 +1145,7 @@ namespace Janus.Windows.GridEX
                     // released over its button.
                     if (ciy != null && ciy.UpDownControl != null)
                     {
-                        ciy.UpDownControl.OnMouseButtonReleased();
+                        ciy.UpDownControl.u();
                     }
                 }
                 invalidateRow(MouseDownElement);

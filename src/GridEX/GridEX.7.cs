@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			JNSCT recordList = this.cgg.a().gsa();
+			JNSCT recordList = this.cgg.a().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 

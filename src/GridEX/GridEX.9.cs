@@ -222,7 +222,7 @@ namespace Janus.Windows.GridEX
                         if (cgw == null) {
                             cgw = new JNSCF();
                         }
-                        cgw.gql();
+                        cgw.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
                         ciq.gus();
                         int headerSpacesCount = 0;

@@ -64,11 +64,6 @@ namespace Janus.Windows.GridEX.EditControls
 			this.DownButton();
 		}
 
-		internal void OnMouseButtonReleased()
-		{
-			this.u();
-		}
-
 		/// <summary>
 		/// Stops repeating.
 		/// </summary>
@@ -158,7 +153,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			this.OnMouseButtonReleased();
+			this.u();
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)

@@ -35,14 +35,6 @@ namespace Janus.Windows.GridEX.Internal
 			this.VisibleCount = 0;
 		}
 
-		/// <summary>
-		/// Clears the cards before a new layout.
-		/// </summary>
-		internal void gql()
-		{
-			this.Clear();
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return this.cards.GetEnumerator();

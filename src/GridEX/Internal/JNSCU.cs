@@ -470,11 +470,6 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.GetRows(false, false); }
         }
 
-        internal JNSCT gsa()
-        {
-            return this.rootRow.GetInnerList(0);
-        }
-
         internal void gsh()
         {
             this.SetGroupExpanded(null, true);

@@ -62,11 +62,6 @@ namespace Janus.Windows.GridEX.Internal
 			this.updating++;
 		}
 
-		internal void EndUpdate()
-		{
-			this.Refresh();
-		}
-
 		/// <summary>
 		/// Ends a BeginRefresh, and out of any drops the cached rows whose internal row left the grid's lists.
 		/// </summary>
