@@ -536,7 +536,7 @@ namespace Janus.Windows.GridEX
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             // The screen's painting: the same order as the print painting below, with the
-            // screen's colours (it called itself here and never painted).
+            // screen's colours.
             JNSAZ colors = this.GetScreenColorScheme();
             JNSBJ element2 = colors.GetCellPainter(element);
             bool customDraw = false;

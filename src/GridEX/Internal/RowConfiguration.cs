@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Called at the first change of a bottom new row. Its pending item was added straight to
 		/// the list (GridEX.BeginNewRecord), apart from the grid's currency manager, so no manager
-		/// is made and the rows are not bound again (that made the pending item the current record).
+		/// is made and the rows are not bound again (binding makes the pending item the current record).
 		/// </summary>
 		internal void NewCurrencyManager()
 		{
