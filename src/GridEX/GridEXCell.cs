@@ -427,10 +427,6 @@ namespace Janus.Windows.GridEX {
             this.hasError = this.errorMessage.Length > 0;
         }
 
-        internal string GetErrorMessage() {
-            return this.errorMessage;
-        }
-
         /// <summary>
         /// The edited value is now the data source's: the cell keeps no value of its own.
         /// </summary>

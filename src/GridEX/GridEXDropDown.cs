@@ -37,11 +37,6 @@ namespace Janus.Windows.GridEX
 			set { this.imageColumn = value; }
 		}
 
-		internal GridEXValueListItemCollection Items
-		{
-			get { return this.items; }
-		}
-
 		/// <summary>
 		/// The image shown for value, or null.
 		/// </summary>

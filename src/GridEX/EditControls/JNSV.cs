@@ -168,11 +168,6 @@ namespace Janus.Windows.GridEX.EditControls
 			return this.imageList;
 		}
 
-		internal void SetImageList(ImageList images)
-		{
-			this.imageList = images;
-		}
-
 		internal bool ShowItemImage()
 		{
 			return this.showItemImage && this.imageList != null;

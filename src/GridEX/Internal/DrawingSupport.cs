@@ -86,10 +86,6 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		internal VisualStyle VisualStyle;
 		internal bool WhiteStyle;
-		internal LayoutStyleInfo StyleInfo
-		{
-			get { return this; }
-		}
 	}
 
 	/// <summary>

@@ -59,8 +59,6 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class DropIndicator
 	{
-		internal Rectangle Bounds;
-
 		/// <summary>
 		/// Draws the mark with the paint pass's renderer; false when there is none, so the grid
 		/// draws the mark itself.
