@@ -300,7 +300,7 @@ namespace Janus.Windows.GridEX
                     this.SetUpdateFocusDataBinding();
                 }
                 this.DataChanged = true;
-					this.EndUpdate ();
+					this.InvalidateRecords ();
 
                  
 				}
@@ -1082,7 +1082,7 @@ set{this.cjc = value ;}
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
                                             cis.Cells[column.Index].InitValue(cis.Cells[column].Value);
-                                             cis.SyncValuesFromDataBound ();
+                                             cis.ClearCellCaches ();
                                              cis.Cells[column.Index].CommitData();
                                         }
                                         else

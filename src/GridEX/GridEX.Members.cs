@@ -644,11 +644,6 @@ namespace Janus.Windows.GridEX
 			this.AcceptEdit();
 		}
 
-		private void EndUpdate()
-		{
-			this.InvalidateRecords();
-		}
-
 		/// <summary>
 		/// Whether the current row's changed flag may change to value: it always may.
 		/// </summary>

@@ -758,14 +758,6 @@ namespace Janus.Windows.GridEX
 			this.Changed();
 		}
 
-		/// <summary>
-		/// Called after the rows were sorted or regrouped: the column layout is measured again.
-		/// </summary>
-		internal void gvs()
-		{
-			this.InvalColScrollInfo();
-		}
-
 		internal void InvalColScrollInfo()
 		{
 			GridEX grid = this.GridEX;

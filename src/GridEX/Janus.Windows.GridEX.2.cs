@@ -1576,14 +1576,6 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        /// <summary>
-        /// The cells read their values from the data source again.
-        /// </summary>
-        internal void SyncValuesFromDataBound()
-        {
-            this.ClearCellCaches();
-        }
-
         #endregion
     }
 }
