@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
                                 cis.SetDataChanged(false);
                                 cis.CancelEdit();
                                 int position = Row;
-                                cis.JNSBF.a().grh();
+                                cis.JNSBF.a().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                             cis.SetDataChanged(false);
                             cis.CancelEdit();
                             int position = Row;
-                            cis.JNSBF.a().grh();
+                            cis.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX
                                 cis.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
-                            cis.JNSBF.a().grh();
+                            cis.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().d(row.JNSBF.BoundIndex);
+                                            row.JNSBF.a().Remake();
                                         }
                                         else
                                         {
@@ -436,7 +436,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 dataRow = row.JNSBF.Data;
                                             }
-                                            row.JNSBF.a().b(dataRow);
+                                            row.JNSBF.a().Remake();
                                         }
                                     }
                                     else
@@ -448,7 +448,7 @@ namespace Janus.Windows.GridEX
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
+                                    JNSBF addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -478,11 +478,11 @@ namespace Janus.Windows.GridEX
                                 {
                                     if (newRowList != null)
                                     {
-                                        newRowList.grh();
+                                        newRowList.Remake();
                                     }
                                     if (isNewRecord && ckp == NewRowPosition.BottomRow && newRowList != null)
                                     {
-                                        cis = g(newRowList.gro(dataRow));
+                                        cis = g(newRowList.GetListByItem(dataRow));
                                     }
                                     OnRecordAdded(EventArgs.Empty);
                                 }

@@ -305,28 +305,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// Drops the list and lays the grid's displayed rows out again, so none of them is a row of
 		/// the dropped list.
 		/// </summary>
-		private void Remake()
+		internal void Remake()
 		{
 			this.Close();
 			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
 			if (manager != null)
 				manager.MakeList();
-		}
-
-		/// <summary>
-		/// Builds the list again after a record was added to the data source.
-		/// </summary>
-		internal void grh()
-		{
-			this.Remake();
-		}
-
-		/// <summary>
-		/// The record of dataRow in the list.
-		/// </summary>
-		internal JNSBF gro(object dataRow)
-		{
-			return this.GetListByItem(dataRow);
 		}
 
 		/// <summary>
@@ -345,22 +329,6 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (this.dataSource != null && !this.dataSource.Contains(item))
 				this.dataSource.Add(item);
-			this.Remake();
-		}
-
-		/// <summary>
-		/// The data source added item itself; the list is made again with it.
-		/// </summary>
-		internal void b(object item)
-		{
-			this.Remake();
-		}
-
-		/// <summary>
-		/// The item at index changed; the list is made again (its place may change).
-		/// </summary>
-		internal void d(int index)
-		{
 			this.Remake();
 		}
 
