@@ -545,7 +545,7 @@ namespace Janus.Windows.GridEX
             if (RaiseDrawGridAreaEvent(element))
             {
                 Font localFont = (Font)element2.GetFont(fo).Clone();
-                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element2.GetStringFormat(element, fo), element, this);
+                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element.GetStringFormat(fo), element, this);
                 e.Painter = element2;
                 OnDrawGridArea(e);
                 localFont.Dispose();
@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX
                     // The handler gets its own clone of the font, which is disposed as soon as the
                     // event returns. A handler must not keep it.
                     localFont = (Font)element2.GetFont(fo2).Clone();
-                    DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo2, element2.GetStringFormat(element, fo2), element, this);
+                    DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo2, element.GetStringFormat(fo2), element, this);
 
                     e.Painter = element2;
                     OnDrawGridArea(e);

@@ -17,11 +17,6 @@ namespace Janus.Windows.GridEX.Internal
 			image.MakeTransparent();
 			return image;
 		}
-
-		internal static StringFormat GetStringFormat(GridEXFormatStyle style)
-		{
-			return JNSBA.CreateStringFormat(style);
-		}
 	}
 
 	/// <summary>

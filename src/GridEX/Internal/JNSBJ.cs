@@ -42,11 +42,6 @@ namespace Janus.Windows.GridEX.Internal
 			return style.GetFont(this.scheme.Font);
 		}
 
-		internal StringFormat GetStringFormat(JNSCK element, GridEXFormatStyle style)
-		{
-			return element.GetStringFormat(style);
-		}
-
 		/// <summary>
 		/// The rectangle the content is drawn in: the item less its margins and borders.
 		/// </summary>
@@ -99,13 +94,13 @@ namespace Janus.Windows.GridEX.Internal
 				&& (element.Column.ColumnType == ColumnType.Image || element.Column.ColumnType == ColumnType.ImageAndText) && element.ItemType == LayoutItemType.Cell)
 			{
 				ImageList images = element.Owner.byy.GridEX.O();
-				using (StringFormat format = this.GetStringFormat(element, style))
+				using (StringFormat format = element.GetStringFormat(style))
 					JNSBA.DrawImageAndText(g, brush, text, element.GetIcon(images), rect, style.ImageHorizontalAlignment, ImageVerticalAlignment.Center, format, this.GetFont(style), false, element.GetImageIndex(), images, true);
 				return;
 			}
 			if (text == null || text.Length == 0)
 				return;
-			using (StringFormat format = this.GetStringFormat(element, style))
+			using (StringFormat format = element.GetStringFormat(style))
 				g.DrawString(text, this.GetFont(style), brush, rect, format);
 		}
 
