@@ -1259,7 +1259,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.cfz && this.cgi != null)
 			{
-				this.cgi.InvalColScrollInfo();
+				this.cgi.Changed();
 			}
 		}
 	}

@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
                 UpdateData();
             
 			this.cgg.a().OnSortValueChanged();
-            by.InvalColScrollInfo();
+            by.Changed();
             EnsureVisible(Row);
             this.InvalidateRecords();
         }
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
                 if (this.cgg != null && this.cgg.a() != null) 
                     this.cgg.a().OnGroupsChanged(by);
 
-				by.InvalColScrollInfo();
+				by.Changed();
 
 				cih = false;
 				

@@ -758,13 +758,6 @@ namespace Janus.Windows.GridEX
 			this.Changed();
 		}
 
-		internal void InvalColScrollInfo()
-		{
-			GridEX grid = this.GridEX;
-			if (grid != null)
-				grid.InvalidateRecords();
-		}
-
 		internal void AdjustAutomaticLayout()
 		{
 			if (this.needsToAutoResizeColumns && this.GridEX != null)
@@ -797,7 +790,7 @@ namespace Janus.Windows.GridEX
 				this.GridEX.Q();
 		}
 
-		private void Changed()
+		internal void Changed()
 		{
 			GridEX grid = this.GridEX;
 			if (grid != null)
