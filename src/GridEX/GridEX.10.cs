@@ -739,7 +739,7 @@ set{this.cjc = value ;}
                 row = GetRow(position);
                 if (this.awr != null)
                 {
-                    if (cis.Table.NewRecordVisible && cis.RowType == RowType.NewRecord)
+                    if (cis.Table.HasAddNewOption && cis.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {

@@ -980,7 +980,7 @@ namespace Janus.Windows.GridEX
                     SetRowInRange(0);
                 }
             }
-            else if (cgi != null && cgi.i())
+            else if (cgi != null && cgi.HasAddNewOption)
             {
                 MoveToNewRecord();
             }
@@ -1363,7 +1363,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1395,7 +1395,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1405,7 +1405,7 @@ namespace Janus.Windows.GridEX
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
-                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
+                if (cis.RowType == RowType.NewRecord && cis.Table.IsRootTable && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
                     row = cgg.a().GetRow(cga.Count - 1);
                 }
@@ -1471,7 +1471,7 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == cga.Count - 1)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }

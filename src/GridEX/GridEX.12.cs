@@ -22,7 +22,7 @@ namespace Janus.Windows.GridEX
 		public void MoveToNewRecord()
 		{
 			// Nothing to do when the current row is already the table's new-record row.
-			if (this.cis != null && this.cis.Table != null && this.cis.Table.HasNewRecord() && this.cis.RowType == RowType.NewRecord)
+			if (this.cis != null && this.cis.Table != null && this.cis.Table.HasAddNewOption && this.cis.RowType == RowType.NewRecord)
 				return;
 
 			// Pending edits must commit before moving. If UpdateData fails, the grid stays where

@@ -253,7 +253,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cgr == View.CardView)
 				{
-					if (this.NeedVerticalScroll())
+					if (this.VScrollBar)
 					{
 						if (e.Delta < 0)
 						{

@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX
 				else
 					this.SetRowInRange(0);
 			}
-			else if (RootTable != null && RootTable.NewRecordVisible)
+			else if (RootTable != null && RootTable.HasAddNewOption)
 			{
 				this.MoveToNewRecord();
 			}
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX
 				awr.a(cgg.a().RootListDisplayCount);
 			else
 				awr.a(0);
-			if (RootTable != null && RootTable.NewRecordVisible)
+			if (RootTable != null && RootTable.HasAddNewOption)
 				awr.b(true);
 		}
 
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
 					firstColumnCards++;
 				cgw.a(card);
 				location.Y += card.b() + cjk;
-				table.b(table.c() + 1);
+				table.gsg(table.c() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
 			ciq.Refresh();
@@ -748,7 +748,7 @@ namespace Janus.Windows.GridEX
 			{
 				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
-				if (!IsVerticalScrollBarShown())
+				if (!this.VScrollBar)
 					right -= SystemInformation.VerticalScrollBarWidth;
 				if (cardBounds.Left < right && card.b() > cardsHeight)
 					cardsHeight = card.b();

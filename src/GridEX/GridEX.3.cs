@@ -140,14 +140,14 @@ namespace Janus.Windows.GridEX
             }
             if (this.cgx != null)
             {
-                for (int i = 0; i < this.cgx.GetCount(); i++)
+                for (int i = 0; i < this.cgx.Count; i++)
                 {
                     JNSCJ jncsj2 = this.cgx.GetRow(i);
                     if (jncsj2.bzc == LayoutRowType.Space)
                     {
                         // A space row is drawn with the row that follows it. The last row in cgx
                         // gets null.
-                        if (i < (this.cgx.GetCount() - 1))
+                        if (i < (this.cgx.Count - 1))
                         {
                             this.DrawColumnHeaderSpace(gfx, jncsj2, this.cgx.GetRow(i + 1));
                         }
@@ -170,7 +170,7 @@ namespace Janus.Windows.GridEX
                 int y = 0;
                 if (this.cgy != null)
                 {
-                    JNSCJ iRow = this.cgy.GetRow(this.cgy.GetCount() - 1);
+                    JNSCJ iRow = this.cgy.GetRow(this.cgy.Count - 1);
                     y = ((iRow.bzd.Y + iRow.bza) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and

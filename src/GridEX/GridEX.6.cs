@@ -407,7 +407,7 @@ namespace Janus.Windows.GridEX
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // cgi when a() returns null.
-                        if (chx.buk.Table.s() || chx.buk.Table.t())
+                        if (chx.buk.Table.HasCollapsibleGroups() || chx.buk.Table.IsRootTable)
                         {
                             if (rowInfo.byy != chx.buk.Table)
                                 chx.a(false);

@@ -1279,7 +1279,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (cgx != null)
 				{
-					for (int i = cgx.GetCount() - 1; i >= 0; i--)
+					for (int i = cgx.Count - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);

@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
                     BindInternal();
                 }
                 if (cgi != null && awr != null) {
-                    awr.b(cgi.i());
+                    awr.b(cgi.HasAddNewOption);
                 }
                 InvalidateRecords();
             }
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
                             currentHeaderSpace.byo = headerSpacesCount;
                             cgw.a(currentHeaderSpace);
                             xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
-                            rowLister.b(rowLister.c() - 1);
+                            rowLister.gsg(rowLister.c() - 1);
                         }
                         return rowLister.c();
                         #endregion
@@ -394,7 +394,7 @@ namespace Janus.Windows.GridEX
                                         break;
                                     }
                                     lastRow = lister.e();
-                                    lister.b(lister.c() + 1);
+                                    lister.gsg(lister.c() + 1);
                                 }
                                 if (maxHeightForRowOnEachTable >= viewableHeight){
                                     break;
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
+                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.Count) {
                             return true;
                         }
                         return false;
@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
                     return  !(cjz == FilterMode.None);
                 }
                 else if (position == -1) { // is new record row ?
-                    if (cgi != null && cgi.i() && cgi.NewRowPosition == NewRowPosition.TopRow) {
+                    if (cgi != null && cgi.HasAddNewOption && cgi.NewRowPosition == NewRowPosition.TopRow) {
                         if (cgr == View.TableView) {
                             return true;
                         }
@@ -877,7 +877,7 @@ namespace Janus.Windows.GridEX
                         return false;
                     }
                     if (cell.Owner.bze.RowType == RowType.NewRecord) {
-                        return cell.Column.EditType != EditType.NoEdit && cell.Table.i();
+                        return cell.Column.EditType != EditType.NoEdit && cell.Table.HasAddNewOption;
                     }
                     return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
                 }

@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX
 			if (position == filterRowPosition)
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
-				return this.cgi != null && this.cgi.i();
+				return this.cgi != null && this.cgi.HasAddNewOption;
 			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().b() : this.cge;
 			return position >= 0 && position < count;
 		}
@@ -223,7 +223,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsNewRowVisible()
 		{
-			return this.cgi != null && this.cgi.i();
+			return this.cgi != null && this.cgi.HasAddNewOption;
 		}
 
 		/// <summary>
@@ -695,11 +695,6 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private bool NeedVerticalScroll()
-		{
-			return this.VScrollBar;
-		}
-
 		private void AddRowsCollectionIfNeeded()
 		{
 			if (this.ciq == null)
@@ -820,11 +815,6 @@ namespace Janus.Windows.GridEX
 			GridEXLayout layout = new GridEXLayout();
 			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
 			return layout.LayoutString;
-		}
-
-		private bool IsVerticalScrollBarShown()
-		{
-			return this.VScrollBar;
 		}
 
 		/// <summary>

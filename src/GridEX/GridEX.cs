@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
 				if (this.cge == 0)
 				{
 					this.SetCurrentRow(null);
-					if (this.cgi != null && this.cgi.i())
+					if (this.cgi != null && this.cgi.HasAddNewOption)
 					{
 						this.MoveToNewRecord();
 					}
@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX
 					this.awr.a(this.cgg.a().RootListDisplayCount);
 					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
-						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
+						if (this.cis.Table.IsRootTable && this.cis.RowType == RowType.NewRecord)
 						{
 							if (this.Row == -1)
 							{
@@ -602,7 +602,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (table != null && table.GridEX != null)
 			{
-				if (!table.a() || table.GridEX != this)
+				if (!table.IsRootTable || table.GridEX != this)
 				{
 					throw new InvalidOperationException();
 				}

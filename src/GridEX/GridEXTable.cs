@@ -129,11 +129,6 @@ namespace Janus.Windows.GridEX
 			get { return this.isRoot; }
 		}
 
-		internal bool a()
-		{
-			return this.isRoot;
-		}
-
 		internal void a(bool isRoot)
 		{
 			this.isRoot = isRoot;
@@ -304,19 +299,6 @@ namespace Janus.Windows.GridEX
 			return this.GridEX != null && this.GridEX.AllowEdit != InheritableBoolean.False;
 		}
 
-		internal bool s()
-		{
-			return this.groups.Count > 0;
-		}
-
-		/// <summary>
-		/// Whether the table is the grid's root table.
-		/// </summary>
-		internal bool t()
-		{
-			return this.isRoot;
-		}
-
 		internal bool HasCollapsibleGroups()
 		{
 			return this.groups.Count > 0;
@@ -469,24 +451,6 @@ namespace Janus.Windows.GridEX
 					return this.allowAddNew == InheritableBoolean.True;
 				return this.GridEX != null && this.GridEX.AllowAddNew == InheritableBoolean.True;
 			}
-		}
-
-		/// <summary>
-		/// Whether the table shows a new-record row.
-		/// </summary>
-		internal bool i()
-		{
-			return this.HasAddNewOption;
-		}
-
-		internal bool NewRecordVisible
-		{
-			get { return this.HasAddNewOption; }
-		}
-
-		internal bool HasNewRecord()
-		{
-			return this.HasAddNewOption;
 		}
 
 		public InheritableBoolean AllowDelete

@@ -211,11 +211,6 @@ namespace Janus.Windows.GridEX.Internal
 			this.ResetRecords = false;
 		}
 
-		internal void ResetGroupRecordsCount()
-		{
-			this.ResetRecords = false;
-		}
-
 		internal void OnRowRemoved()
 		{
 			this.ResetRecords = true;

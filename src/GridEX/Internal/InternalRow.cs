@@ -1243,7 +1243,7 @@ namespace Janus.Windows.GridEX.Internal
 					// expandable values are recomputed.
 					if (table.Groups.Count > 0)
 					{
-						owner.ResetGroupRecordsCount();
+						owner.ResetRecordsCount();
 						return;
 					}
 					if (table.SortKeys.Count > 0)

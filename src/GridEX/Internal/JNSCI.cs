@@ -8,22 +8,9 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class JNSCI : ArrayList
 	{
-		internal int GetCount()
-		{
-			return this.Count;
-		}
-
 		internal JNSCJ GetRow(int index)
 		{
 			return (JNSCJ)this[index];
-		}
-
-		/// <summary>
-		/// The number of rows laid out.
-		/// </summary>
-		internal int c()
-		{
-			return this.Count;
 		}
 	}
 }

@@ -481,16 +481,11 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         #region Row cursor
-        // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
+        // The layout passes walk the displayed rows with a cursor: gsg places it, e() gives
         // the row under it (null past the end), c() its index and b() the number of rows.
         private int cursor;
 
         internal void gsg(int index)
-        {
-            this.cursor = index;
-        }
-
-        internal void b(int index)
         {
             this.cursor = index;
         }
