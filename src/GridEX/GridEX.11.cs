@@ -805,7 +805,7 @@ namespace Janus.Windows.GridEX
             // runs even when cgg is null.
             if (cgg != null && cgr != View.TableView)
             {
-                for (int i = 0; i < cgg.a().b(); i++)
+                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
                     JNSBF card = cgg.a().a(i);
                     card.b(false);
@@ -818,7 +818,7 @@ namespace Janus.Windows.GridEX
         {
             if (cgg != null)
             {
-                for (int i = 0; i < cgg.a().b(); i++)
+                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
                     JNSBF card = cgg.a().a(i);
                     card.b(true);

@@ -675,9 +675,9 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
-					if (pos + MAX_ROWS > rows.b())
+					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
-						pos = rows.b() - MAX_ROWS;
+						pos = rows.ListDisplayCount - MAX_ROWS;
 					}
 					if (pos < 0)
 					{
@@ -685,7 +685,7 @@ namespace Janus.Windows.GridEX
 					}
 					if (rows != null)
 					{
-						for (; pos != -1 && pos < rows.b(); pos++)
+						for (; pos != -1 && pos < rows.ListDisplayCount; pos++)
 						{
 							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
 							GridEXRow row = null;

@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				b(cgg.a().b());
+				b(cgg.a().ListDisplayCount);
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)

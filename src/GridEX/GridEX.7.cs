@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
                             txt = by.Owner.bze.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
-                            switch (by.Column.a())
+                            switch (by.Column.CellToolTip)
                             {
                                 case CellToolTip.UseCellToolTipText:
                                     txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;

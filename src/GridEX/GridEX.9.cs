@@ -281,8 +281,8 @@ namespace Janus.Windows.GridEX
                             }
 
                             JNSCU lister = cgg.a();
-                            int[] heights = new int[lister.b()];
-                            for (int i = 0; i < lister.b(); i++) {
+                            int[] heights = new int[lister.ListDisplayCount];
+                            for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
                             }
                             int droppedRows = rowIndex;

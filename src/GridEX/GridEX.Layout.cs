@@ -35,7 +35,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			JNSCU rows = this.cgg.a();
-			this.cge = rows.b();
+			this.cge = rows.ListDisplayCount;
 
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
 			if (groupByBoxHeight > 0)

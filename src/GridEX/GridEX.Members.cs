@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
 				return this.cgi != null && this.cgi.HasAddNewOption;
-			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().b() : this.cge;
+			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().ListDisplayCount : this.cge;
 			return position >= 0 && position < count;
 		}
 

@@ -589,14 +589,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The tool tip rule for the column's cells.
-		/// </summary>
-		internal CellToolTip a()
-		{
-			return this.cellToolTip;
-		}
-
-		/// <summary>
 		/// Whether the column may be taken out of the grid by dragging its header away.
 		/// </summary>
 		internal bool c()

@@ -206,14 +206,6 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		protected TextBox TextBox
-		{
-			get
-			{
-				return this.editControl;
-			}
-		}
-
 		[DefaultValue(EditButtonType.NoButton)]
 		[Description("Determines whether the control shows a button.")]
 		public EditButtonType ButtonType

@@ -608,7 +608,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// </summary>
 		internal bool s()
 		{
-			return this.DropDownEditor != null && this.DropDownEditor.IsDroppedDown;
+			return this.DropDownEditor != null && this.DropDownEditor.DroppedDown;
 		}
 
 		internal void c(bool droppedDown)

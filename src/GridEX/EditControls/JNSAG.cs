@@ -145,7 +145,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnMouseUp(MouseEventArgs me)
 		{
 			base.OnMouseUp(me);
-			if (base.IsDroppedDown)
+			if (base.DroppedDown)
 			{
 				JNSBA.SetCapture(this.dropDownList, true);
 			}
@@ -154,7 +154,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnMouseMove(MouseEventArgs me)
 		{
 			base.OnMouseMove(me);
-			if (base.IsDroppedDown)
+			if (base.DroppedDown)
 			{
 				Point mousePosition = Control.MousePosition;
 				if (this.dropDownList.Bounds.Contains(mousePosition.X, mousePosition.Y))
@@ -217,7 +217,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			// While dropped, the list gets the key first; the base handler runs only if the list
 			// did not consume it.
-			return (!base.IsDroppedDown || this.dropDownList == null || !this.dropDownList.DropedProcessDialogKey(keyData)) && base.ProcessDialogKey(keyData);
+			return (!base.DroppedDown || this.dropDownList == null || !this.dropDownList.DropedProcessDialogKey(keyData)) && base.ProcessDialogKey(keyData);
 		}
 
 		public GridEXValueListItemCollection ValueListItems

@@ -100,14 +100,6 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal bool IsDroppedDown
-		{
-			get
-			{
-				return this.droppedDown;
-			}
-		}
-
 		/// <summary>
 		/// Opens the drop-down (capturing the mouse on it) or closes it as cancelled.
 		/// </summary>

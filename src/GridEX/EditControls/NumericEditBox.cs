@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX.EditControls
 
         private NumericEdit EditControl
         {
-            get { return (NumericEdit) this.TextBox; }
+            get { return (NumericEdit) base.EditControl; }
         }
 
         [Description("Indicates wheter user can enter parentheses for negative nuumbers.")]
@@ -148,7 +148,7 @@ namespace Janus.Windows.GridEX.EditControls
             }
             set
             {
-                TextBox.Text = value;
+                base.EditControl.Text = value;
             }
         }
     }

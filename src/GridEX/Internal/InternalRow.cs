@@ -1682,7 +1682,7 @@ namespace Janus.Windows.GridEX.Internal
 				if (rowIndex == -1)
 					return null;
 				JNSCU helper = Table.GetRowManager();
-				if (rowIndex >= helper.b() - 1)
+				if (rowIndex >= helper.ListDisplayCount - 1)
 					return null;
 				return helper.a(rowIndex + 1);
 			}

@@ -482,7 +482,7 @@ namespace Janus.Windows.GridEX.Internal
 
         #region Row cursor
         // The layout passes walk the displayed rows with a cursor: gsg places it, e() gives
-        // the row under it (null past the end), c() its index and b() the number of rows.
+        // the row under it (null past the end), c() its index and ListDisplayCount the number of rows.
         private int cursor;
 
         internal void gsg(int index)
@@ -502,11 +502,6 @@ namespace Janus.Windows.GridEX.Internal
                 return null;
             }
             return (JNSBF) this.displayRows[this.cursor];
-        }
-
-        internal int b()
-        {
-            return this.displayRows.Count;
         }
 
         internal JNSBF a(int index)

@@ -77,7 +77,7 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCU rows = this.owner.a();
 			if (rows == null)
 				return;
-			for (int i = 0; i < rows.b(); i++)
+			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
 				JNSBF row = rows.a(i);
 				if (row != null && row.BoundIndex == position)
@@ -120,7 +120,7 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCU rows = this.owner.a();
 			if (rows == null || item == null)
 				return null;
-			for (int i = 0; i < rows.b(); i++)
+			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
 				JNSBF row = rows.a(i);
 				if (row != null && object.Equals(row.Data, item))

@@ -136,7 +136,7 @@ internal class JNSW : JNSV
 	
 	protected override void OnMouseUp(MouseEventArgs me) {
 		base.OnMouseUp (me);
-		if (IsDroppedDown)
+		if (DroppedDown)
 			JNSBA.SetCapture(this.calendar, true);
 	}
 	
@@ -164,7 +164,7 @@ internal class JNSW : JNSV
 	{
 		// While the calendar is open it takes every dialog key except Tab, so Tab can still move
 		// focus out.
-		if (this.IsDroppedDown && keyData != Keys.Tab)
+		if (this.DroppedDown && keyData != Keys.Tab)
 			return this.calendar.a(keyData);
 		return base.ProcessDialogKey (keyData);
 	}
