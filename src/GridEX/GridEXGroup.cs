@@ -103,12 +103,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		[Browsable(false)]
-		public int Level
-		{
-			get { return this.index; }
-		}
-
-		[Browsable(false)]
 		public GridEXTable Table
 		{
 			get { return this.collection == null ? null : this.collection.czc; }

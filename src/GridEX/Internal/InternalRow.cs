@@ -1138,7 +1138,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// Level -1 expands every group header. Any other value expands every header at
 					// that depth or shallower, so the path down to that depth is opened.
-					if (level == -1 || Group.Level <= level)
+					if (level == -1 || Group.Index <= level)
 						Expanded = true;
 					JNSCT list = GetInnerList(0);
 					foreach (JNSBF row in list)
@@ -1180,7 +1180,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// Level -1 collapses every group header. Any other value collapses only the
 					// headers at exactly that depth.
-					if (level == -1 || Group.Level == level)
+					if (level == -1 || Group.Index == level)
 						Expanded = false;
 					JNSCT list = GetInnerList(0);
 					foreach (JNSBF row in list)
