@@ -782,7 +782,7 @@ set{this.cjc = value ;}
 
         }
 
-        private bool AcceptEdit()
+        internal bool AcceptEdit()
         {
             return AcceptEdit(true);
         }

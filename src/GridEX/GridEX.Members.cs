@@ -637,14 +637,6 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// An editor inside the grid asks it to commit the cell being edited.
-		/// </summary>
-		internal void U()
-		{
-			this.AcceptEdit();
-		}
-
-		/// <summary>
 		/// Whether the current row's changed flag may change to value: it always may.
 		/// </summary>
 		private bool OnWatchForUpdateData(bool value)
@@ -740,11 +732,6 @@ namespace Janus.Windows.GridEX
 			if (this.ciq != null)
 				this.ciq.d();
 			this.InvalidateRecords();
-		}
-
-		internal void OnRowCheckStateChanged(GridEXRow row)
-		{
-			this.invalidateRow(row);
 		}
 
 		/// <summary>

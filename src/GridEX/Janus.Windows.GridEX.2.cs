@@ -1239,7 +1239,7 @@ namespace Janus.Windows.GridEX
                     if (value != this.logicalRow.Checked)
                     {
                         this.logicalRow.SetCheckState(value);
-                        this.GridEX.OnRowCheckStateChanged(this);
+                        this.GridEX.invalidateRow(this, false);
                     }
                 }
                 else

@@ -1300,7 +1300,7 @@ namespace Janus.Windows.GridEX.EditControls
 				GridEX gridEX = this.FindParentGrid();
 				if (gridEX != null)
 				{
-					gridEX.U();
+					gridEX.AcceptEdit();
 					return true;
 				}
 			}
