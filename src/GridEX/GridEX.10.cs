@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (sender == ciy)
 			{
-				ApplyValueListSelection();
+				invalidateRow(this.cis);
 			}
 		}
 

@@ -710,7 +710,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = g(table.e());
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();

@@ -235,7 +235,7 @@ namespace Janus.Windows.GridEX
                             GridEXRow row = g(rowLister.e());
                             FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = CreateCardFormatStyle(row.JNSBF.ListIndex);
+                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();

@@ -521,15 +521,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list shows in the current row; the edit goes on
-		/// until the cell is left (a filter row applies it when the drop-down closes).
-		/// </summary>
-		private void ApplyValueListSelection()
-		{
-			this.invalidateRow(this.cis);
-		}
-
-		/// <summary>
 		/// The column to move to on row: the first visible selectable column of its table.
 		/// </summary>
 		private GridEXColumn GetDefaultColumnForRow(GridEXRow row)
@@ -826,7 +817,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = this.g(list.e());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
-				GridEXFormatStyle cardStyle = this.CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
 				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
@@ -852,11 +843,6 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle style = header.Combine(this.cma);
 			header.Release();
 			return style;
-		}
-
-		private GridEXFormatStyle CreateCardFormatStyle(int position)
-		{
-			return this.CreateAlternatingRowFormatStyle(this.cgi, position);
 		}
 
 		/// <summary>
