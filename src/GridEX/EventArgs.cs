@@ -724,7 +724,6 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle formatStyle;
 		private StringFormat stringFormat;
 		private JNSCK element;
-		private GridEX gridEX;
 		private GridEXOwnerDrawnArea area;
 		private bool handled;
 		internal JNSBJ Painter;
@@ -737,7 +736,6 @@ namespace Janus.Windows.GridEX
 			this.formatStyle = formatStyle;
 			this.stringFormat = stringFormat;
 			this.element = element;
-			this.gridEX = gridEX;
 		}
 
 		internal DrawGridAreaEventArgs(Graphics graphics, Rectangle bounds, Font font, GridEX gridEX, GridEXOwnerDrawnArea area)
@@ -745,7 +743,6 @@ namespace Janus.Windows.GridEX
 			this.graphics = graphics;
 			this.bounds = bounds;
 			this.font = font;
-			this.gridEX = gridEX;
 			this.area = area;
 		}
 

@@ -8,11 +8,8 @@ namespace Janus.Windows.GridEX
 	/// </summary>
 	public class GridEXDropDownCollection : CollectionBase
 	{
-		private GridEX gridEX;
-
 		internal GridEXDropDownCollection(GridEX gridEX)
 		{
-			this.gridEX = gridEX;
 		}
 
 		public GridEXDropDown this[int index]

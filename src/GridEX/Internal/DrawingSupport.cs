@@ -97,12 +97,10 @@ namespace Janus.Windows.GridEX.Internal
 	internal class HeaderSelector
 	{
 		private GridEX gridEX;
-		private GridEXTable table;
 
 		internal HeaderSelector(GridEX gridEX, GridEXTable table)
 		{
 			this.gridEX = gridEX;
-			this.table = table;
 		}
 
 		internal bool IsChecked()

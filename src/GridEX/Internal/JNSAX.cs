@@ -12,7 +12,6 @@ namespace Janus.Windows.GridEX.Internal
 	internal class JNSAX : IDisposable
 	{
 		private GridEX gridEX;
-		private bool designMode;
 		private CurrencyManager bindingDataSource;
 		private JNSCU rows;
 		private RowConfiguration configuration;
@@ -20,7 +19,6 @@ namespace Janus.Windows.GridEX.Internal
 		internal JNSAX(GridEX gridEX, bool designMode)
 		{
 			this.gridEX = gridEX;
-			this.designMode = designMode;
 		}
 
 		internal GridEX GridEXInternal

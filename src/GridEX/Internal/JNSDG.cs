@@ -11,11 +11,8 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class JNSDG
 	{
-		private GridEX gridEX;
-
 		internal JNSDG(GridEX gridEX)
 		{
-			this.gridEX = gridEX;
 		}
 
 		/// <summary>

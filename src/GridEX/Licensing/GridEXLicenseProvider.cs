@@ -143,10 +143,7 @@ namespace Janus.Windows.GridEX
         internal class ci : License
         {
             private readonly GridEXLicenseProvider owner;
-            private readonly Type type;
             private readonly LicenseInfo info;
-            private readonly bool designTime;
-
             internal LicenseInfo Info
             {
                 get
@@ -161,9 +158,7 @@ namespace Janus.Windows.GridEX
                 bool trial, bool designTime)
             {
                 this.owner = owner;
-                this.type = type;
                 this.unlocked = !trial;
-                this.designTime = designTime;
                 if (trial)
                 {
                     this.info = new LicenseInfo(designTime);
