@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX
 {
 	/// <summary>
-	/// The grid's context menu. Its items follow the grid's options; InvalidateMenus marks them
-	/// for rebuilding before the menu next opens.
+	/// The grid's context menu. InvalidateMenus marks its items out of date, Refresh up to date;
+	/// nothing builds or opens the menu.
 	/// </summary>
 	internal class GridEXPopupMenu
 	{
