@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (sender == ciy)
 			{
-				ApplyValueListSelection();
+				invalidateRow(this.cis);
 			}
 		}
 
@@ -300,7 +300,7 @@ namespace Janus.Windows.GridEX
                     this.SetUpdateFocusDataBinding();
                 }
                 this.DataChanged = true;
-					this.EndUpdate ();
+					this.InvalidateRecords ();
 
                  
 				}
@@ -739,7 +739,7 @@ set{this.cjc = value ;}
                 row = GetRow(position);
                 if (this.awr != null)
                 {
-                    if (cis.Table.NewRecordVisible && cis.RowType == RowType.NewRecord)
+                    if (cis.Table.HasAddNewOption && cis.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {
@@ -782,7 +782,7 @@ set{this.cjc = value ;}
 
         }
 
-        private bool AcceptEdit()
+        internal bool AcceptEdit()
         {
             return AcceptEdit(true);
         }
@@ -1082,7 +1082,7 @@ set{this.cjc = value ;}
                                             // values before the cell is committed.
                                             cis.Cells[column].Value = args.Value;
                                             cis.Cells[column.Index].InitValue(cis.Cells[column].Value);
-                                             cis.SyncValuesFromDataBound ();
+                                             cis.ClearCellCaches ();
                                              cis.Cells[column.Index].CommitData();
                                         }
                                         else

@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
                                 cis.SetDataChanged(false);
                                 cis.CancelEdit();
                                 int position = Row;
-                                cis.JNSBF.a().grh();
+                                cis.JNSBF.a().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                             cis.SetDataChanged(false);
                             cis.CancelEdit();
                             int position = Row;
-                            cis.JNSBF.a().grh();
+                            cis.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -128,10 +128,10 @@ namespace Janus.Windows.GridEX
                             }
                             if (cis.RowType == RowType.NewRecord)
                             {
-                                cis.JNSBF.gpq(null);
+                                cis.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
-                            cis.JNSBF.a().grh();
+                            cis.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -141,7 +141,7 @@ namespace Janus.Windows.GridEX
                         DataChanged = false;
                         OnRowEditCanceled(new RowActionEventArgs(cis));
                     }
-                    aL();
+                    RefreshFocusRect();
                 }
             }
         }
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().d(row.JNSBF.BoundIndex);
+                                            row.JNSBF.a().Remake();
                                         }
                                         else
                                         {
@@ -436,7 +436,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 dataRow = row.JNSBF.Data;
                                             }
-                                            row.JNSBF.a().b(dataRow);
+                                            row.JNSBF.a().Remake();
                                         }
                                     }
                                     else
@@ -448,7 +448,7 @@ namespace Janus.Windows.GridEX
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.JNSBF.a().gro(row.DataRow);
+                                    JNSBF addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -471,25 +471,25 @@ namespace Janus.Windows.GridEX
                                     OnRecordAdded(EventArgs.Empty);
                                     if (row.JNSBF != null)
                                     {
-                                        row.JNSBF.gpq(null);
+                                        row.JNSBF.SetDataRow(null);
                                     }
                                 }
                                 else
                                 {
                                     if (newRowList != null)
                                     {
-                                        newRowList.grh();
+                                        newRowList.Remake();
                                     }
                                     if (isNewRecord && ckp == NewRowPosition.BottomRow && newRowList != null)
                                     {
-                                        cis = g(newRowList.gro(dataRow));
+                                        cis = g(newRowList.GetListByItem(dataRow));
                                     }
                                     OnRecordAdded(EventArgs.Empty);
                                 }
                             }
                             InvalidateRecords();
                             row.IsDirty = true;
-                            aL();
+                            RefreshFocusRect();
                             ciq.d();
 
                             // A bottom new record lands on the position of its added row. Row
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
                             }
                             if (isNewRecord && row.JNSBF != null)
                             {
-                                row.JNSBF.gpq(null);
+                                row.JNSBF.SetDataRow(null);
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -528,7 +528,7 @@ namespace Janus.Windows.GridEX
                             SetRowInRange(newPosition);
                             cit = column;
                             ciu = false;
-                            aL();
+                            RefreshFocusRect();
                             EditMode = editMode;
                             return true;
                         }
@@ -596,7 +596,7 @@ namespace Janus.Windows.GridEX
             {
                 ((IEditableObject)newRow).BeginEdit();
             }
-            row.JNSBF.gpq(newRow);
+            row.JNSBF.SetDataRow(newRow);
             if (raiseAddingRecord)
             {
                 CancelEventArgs e = new CancelEventArgs();
@@ -611,7 +611,7 @@ namespace Janus.Windows.GridEX
                         ((IEditableObject)newRow).CancelEdit();
                         cga.PositionChanged += new EventHandler(a);
                     }
-                    row.JNSBF.gpq(null);
+                    row.JNSBF.SetDataRow(null);
                     return false;
                 }
             }
@@ -805,7 +805,7 @@ namespace Janus.Windows.GridEX
             // runs even when cgg is null.
             if (cgg != null && cgr != View.TableView)
             {
-                for (int i = 0; i < cgg.a().b(); i++)
+                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
                     JNSBF card = cgg.a().a(i);
                     card.b(false);
@@ -818,7 +818,7 @@ namespace Janus.Windows.GridEX
         {
             if (cgg != null)
             {
-                for (int i = 0; i < cgg.a().b(); i++)
+                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
                     JNSBF card = cgg.a().a(i);
                     card.b(true);
@@ -980,7 +980,7 @@ namespace Janus.Windows.GridEX
                     SetRowInRange(0);
                 }
             }
-            else if (cgi != null && cgi.i())
+            else if (cgi != null && cgi.HasAddNewOption)
             {
                 MoveToNewRecord();
             }
@@ -1363,7 +1363,7 @@ namespace Janus.Windows.GridEX
             if (cga == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and cis.Table.a() is
             // true.
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1395,7 +1395,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == 0)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
             {
                 return;
             }
@@ -1405,7 +1405,7 @@ namespace Janus.Windows.GridEX
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
-                if (cis.RowType == RowType.NewRecord && cis.Table.a() && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
+                if (cis.RowType == RowType.NewRecord && cis.Table.IsRootTable && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
                     row = cgg.a().GetRow(cga.Count - 1);
                 }
@@ -1471,7 +1471,7 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.a() && cis.JNSBF.BoundIndex == cga.Count - 1)
+            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == cga.Count - 1)
             {
                 return;
             }

@@ -22,7 +22,7 @@ namespace Janus.Windows.GridEX
 		public void MoveToNewRecord()
 		{
 			// Nothing to do when the current row is already the table's new-record row.
-			if (this.cis != null && this.cis.Table != null && this.cis.Table.HasNewRecord() && this.cis.RowType == RowType.NewRecord)
+			if (this.cis != null && this.cis.Table != null && this.cis.Table.HasAddNewOption && this.cis.RowType == RowType.NewRecord)
 				return;
 
 			// Pending edits must commit before moving. If UpdateData fails, the grid stays where
@@ -1069,7 +1069,7 @@ namespace Janus.Windows.GridEX
 				// A null table restores rows of every table.
 				if (table == null || row.Table == table)
 				{
-					row._RemoveEmptyRows();
+					row.ClearCellCaches();
 					row._needRawRow = false;
 				}
 			}
@@ -1094,7 +1094,7 @@ namespace Janus.Windows.GridEX
 				// headers are forced expanded. RecalcLayout runs only if one of these happened.
 				if (currRow.RowType == RowType.GroupFooter || currRow.RowType == RowType.TotalRow)
 				{
-					currRow.RestoreGroupCaptionRow();
+					currRow.ResetFormatStyles();
 					this.RemoveRow(currRow, true);
 					recalc = true;
 				}
@@ -1104,7 +1104,7 @@ namespace Janus.Windows.GridEX
 					recalc = true;
 				}
 			}
-			this.ciq.EndUpdate();
+			this.ciq.Refresh();
 			if (recalc)
 				this.InvalidateRecords();
 		}
@@ -1153,7 +1153,7 @@ namespace Janus.Windows.GridEX
 								this.cis.SetDataChanged(false);
 								if (this.cis.DataRow is IEditableObject)
 									((IEditableObject)this.cis.DataRow).CancelEdit();
-								this.cis.JNSBF.gpq(null);
+								this.cis.JNSBF.SetDataRow(null);
 								if (this.cga.Count > 0)
 									this.cga.Position = 0;
 
@@ -1367,7 +1367,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (value == Janus.Windows.GridEX.EditMode.EditOff)
 					{
-						this.EndEdit(false, '\0', false);
+						this.AcceptEdit();
 						return;
 					}
 					this.BeginEditMode();

@@ -253,7 +253,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cgr == View.CardView)
 				{
-					if (this.NeedVerticalScroll())
+					if (this.VScrollBar)
 					{
 						if (e.Delta < 0)
 						{
@@ -675,9 +675,9 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
-					if (pos + MAX_ROWS > rows.b())
+					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
-						pos = rows.b() - MAX_ROWS;
+						pos = rows.ListDisplayCount - MAX_ROWS;
 					}
 					if (pos < 0)
 					{
@@ -685,7 +685,7 @@ namespace Janus.Windows.GridEX
 					}
 					if (rows != null)
 					{
-						for (; pos != -1 && pos < rows.b(); pos++)
+						for (; pos != -1 && pos < rows.ListDisplayCount; pos++)
 						{
 							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
 							GridEXRow row = null;
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.PerformProcessGroupRowDoubleClick(this.cis.JNSBF);
+ 						this.ToggleGroupExpanded(this.cis.JNSBF);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{
@@ -1041,7 +1041,7 @@ namespace Janus.Windows.GridEX
 				if (!row.inTopGroupArea())
 				{
 					this.cgg.a().listUpdatesEnabled = false;
-					row.ProceedWithExpansionPlus();
+					row.ExpandParentRows();
 					this.cgg.a().listUpdatesEnabled = true;
 					this.cgg.a().MakeList();
 				}
@@ -1102,7 +1102,7 @@ namespace Janus.Windows.GridEX
 				if (!r.inTopGroupArea())
 				{
 					this.cgg.a().listUpdatesEnabled = false;
-					r.ProceedWithExpansionPlus();
+					r.ExpandParentRows();
 					this.cgg.a().listUpdatesEnabled = true;
 					this.cgg.a().MakeList();
 				}
@@ -1259,7 +1259,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (!this.cfz && this.cgi != null)
 			{
-				this.cgi.InvalColScrollInfo();
+				this.cgi.Changed();
 			}
 		}
 	}

@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
 					{
 						JanusLayoutReader reader = JanusLayoutReader.FromString(value);
 						PropertyValue p = reader[string.Empty];
-						LoadLayout(p.GetLayoutReader(), PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
+						LoadSetting(p.GetLayoutReader(), PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList);
 					}
 					catch (Exception ex)
 					{
@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					LoadLayout(new JanusLayoutReader(), PersistenceMode.All);
+					LoadSetting(new JanusLayoutReader(), PersistenceMode.All);
 				}
 			}
 		}
@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX
 					else
 						l.LayoutProvider = PersistenceMode.TableStructure | PersistenceMode.DropDowns | PersistenceMode.FormatStyles | PersistenceMode.InternalImageList;
 					JanusLayoutWriter w = new JanusLayoutWriter();
-					SaveLayoutInternal(w, l.LayoutProvider);
+					storeSetting(w);
 					JanusLayoutWriter.StoreInLayout(string.Empty, w, l);
 					l.DataMember = string.Empty;
 					l.DataSource = null;
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX
 				else
 					this.SetRowInRange(0);
 			}
-			else if (RootTable != null && RootTable.NewRecordVisible)
+			else if (RootTable != null && RootTable.HasAddNewOption)
 			{
 				this.MoveToNewRecord();
 			}
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				b(cgg.a().b());
+				b(cgg.a().ListDisplayCount);
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX
 				awr.a(cgg.a().RootListDisplayCount);
 			else
 				awr.a(0);
-			if (RootTable != null && RootTable.NewRecordVisible)
+			if (RootTable != null && RootTable.HasAddNewOption)
 				awr.b(true);
 		}
 
@@ -710,7 +710,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = g(table.e());
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
 					firstColumnCards++;
 				cgw.a(card);
 				location.Y += card.b() + cjk;
-				table.b(table.c() + 1);
+				table.gsg(table.c() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
 			ciq.Refresh();
@@ -748,7 +748,7 @@ namespace Janus.Windows.GridEX
 			{
 				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
-				if (!IsVerticalScrollBarShown())
+				if (!this.VScrollBar)
 					right -= SystemInformation.VerticalScrollBarWidth;
 				if (cardBounds.Left < right && card.b() > cardsHeight)
 					cardsHeight = card.b();
@@ -860,12 +860,12 @@ namespace Janus.Windows.GridEX
 					if (row.DataRow != null)
 					{
 						row.ErrorUpdated = false;
-						UpdateRowError(row);
+						DoRowValidation(row);
 					}
 					if (row.DataRow is IDataErrorInfo || row.DataRow is DataRow)
 					{
 						foreach (GridEXCell cell in row.Cells)
-							UpdateCellError(cell);
+							DoCellValidation(cell);
 					}
 				}
 			}
@@ -889,7 +889,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (row.RowType == RowType.GroupHeader)
 			{
-				ArrayList groupRecords = row.JNSBF.GetGroupChildren(row.Table);
+				ArrayList groupRecords = row.JNSBF.GetRowSet(row.Table);
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
@@ -938,7 +938,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -962,7 +962,7 @@ namespace Janus.Windows.GridEX
 
 			bool currentRemoved = false;
 			if (record.IsSelected)
-				RemoveSelection(record.Position);
+				removeSelectionPosition(record.Position);
 			if (cis != null && cis.JNSBF == record)
 			{
 				AcceptEdit(false);
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = ciq.a(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1125,16 +1125,16 @@ namespace Janus.Windows.GridEX
 			}
 			SetUpPaintEventArgs();
 			if (cgr == View.TableView)
-				DrawTableView(graphics);
+				DrawColumnHeaders(graphics);
 			else
-				DrawCardView(graphics);
+				DrawAllLayoutItems(graphics);
 
 			if (dropIndicator != null && !dropIndicator.Paint(paintArgs))
-				DrawDropIndicator(graphics);
+				PaintDropTargetIndicatorRect(graphics);
 
 			base.DrawHeader(graphics);
 			if (cgi != null)
-                cgi.OnPaint();
+                cgi.AdjustAutomaticLayout();
 		}
 
 		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)

@@ -101,8 +101,8 @@ namespace Janus.Windows.GridEX
                 fo3 = fo2;
             }
 
-            GridEXFormatStyle fo1 = this.CalcGridFormatStyle(this.cgi, element.GridEXRow.Table);
-            GridEXFormatStyle fo4 = CalcColumnHeaderStyle(element.GridEXRow.Table);
+            GridEXFormatStyle fo1 = this.CreateNormalRowFormatStyle(element.GridEXRow.Table);
+            GridEXFormatStyle fo4 = CreateHeaderFormatStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
             Rectangle rowRect = CalcBounds(element.gqm(), true);
@@ -536,7 +536,7 @@ namespace Janus.Windows.GridEX
         internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             // The screen's painting: the same order as the print painting below, with the
-            // screen's colours (it called itself here and never painted).
+            // screen's colours.
             JNSAZ colors = this.GetScreenColorScheme();
             JNSBJ element2 = colors.GetCellPainter(element);
             bool customDraw = false;
@@ -545,7 +545,7 @@ namespace Janus.Windows.GridEX
             if (RaiseDrawGridAreaEvent(element))
             {
                 Font localFont = (Font)element2.GetFont(fo).Clone();
-                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element2.GetStringFormat(element, fo), element, this);
+                DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo, element.GetStringFormat(fo), element, this);
                 e.Painter = element2;
                 OnDrawGridArea(e);
                 localFont.Dispose();
@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX
                     // The handler gets its own clone of the font, which is disposed as soon as the
                     // event returns. A handler must not keep it.
                     localFont = (Font)element2.GetFont(fo2).Clone();
-                    DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo2, element2.GetStringFormat(element, fo2), element, this);
+                    DrawGridAreaEventArgs e = new DrawGridAreaEventArgs(g, elementRect, localFont, fo2, element.GetStringFormat(fo2), element, this);
 
                     e.Painter = element2;
                     OnDrawGridArea(e);
@@ -1145,7 +1145,7 @@ namespace Janus.Windows.GridEX
                     // released over its button.
                     if (ciy != null && ciy.UpDownControl != null)
                     {
-                        ciy.UpDownControl.OnMouseButtonReleased();
+                        ciy.UpDownControl.u();
                     }
                 }
                 invalidateRow(MouseDownElement);

@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
                 UpdateData();
             
 			this.cgg.a().OnSortValueChanged();
-            by.gvs();
+            by.Changed();
             EnsureVisible(Row);
             this.InvalidateRecords();
         }
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
                 if (this.cgg != null && this.cgg.a() != null) 
                     this.cgg.a().OnGroupsChanged(by);
 
-				by.gvs();
+				by.Changed();
 
 				cih = false;
 				
@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
                             txt = by.Owner.bze.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
-                            switch (by.Column.a())
+                            switch (by.Column.CellToolTip)
                             {
                                 case CellToolTip.UseCellToolTipText:
                                     txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			JNSCT recordList = this.cgg.a().gsa();
+			JNSCT recordList = this.cgg.a().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 

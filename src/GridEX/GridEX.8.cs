@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
 						if (cit == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleCardExpanded(cis.JNSBF);
+								this.ToggleGroupExpanded(cis.JNSBF);
 						}
 					}
 				}
@@ -833,7 +833,7 @@ namespace Janus.Windows.GridEX
 					{
 						base.OnKeyDown(e);
 						if (!e.Handled)
-							MoveToFirstCellOrNextRow();
+							af();
 						return true;
 					}
 					else if (clf == Janus.Windows.GridEX.EnterKeyBehavior.NextCell)
@@ -1279,7 +1279,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (cgx != null)
 				{
-					for (int i = cgx.GetCount() - 1; i >= 0; i--)
+					for (int i = cgx.Count - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);

@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
                     BindInternal();
                 }
                 if (cgi != null && awr != null) {
-                    awr.b(cgi.i());
+                    awr.b(cgi.HasAddNewOption);
                 }
                 InvalidateRecords();
             }
@@ -222,7 +222,7 @@ namespace Janus.Windows.GridEX
                         if (cgw == null) {
                             cgw = new JNSCF();
                         }
-                        cgw.gql();
+                        cgw.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
                         ciq.gus();
                         int headerSpacesCount = 0;
@@ -235,7 +235,7 @@ namespace Janus.Windows.GridEX
                             GridEXRow row = g(rowLister.e());
                             FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = CreateCardFormatStyle(row.JNSBF.ListIndex);
+                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
                             currentHeaderSpace.byo = headerSpacesCount;
                             cgw.a(currentHeaderSpace);
                             xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
-                            rowLister.b(rowLister.c() - 1);
+                            rowLister.gsg(rowLister.c() - 1);
                         }
                         return rowLister.c();
                         #endregion
@@ -281,8 +281,8 @@ namespace Janus.Windows.GridEX
                             }
 
                             JNSCU lister = cgg.a();
-                            int[] heights = new int[lister.b()];
-                            for (int i = 0; i < lister.b(); i++) {
+                            int[] heights = new int[lister.ListDisplayCount];
+                            for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
                             }
                             int droppedRows = rowIndex;
@@ -394,7 +394,7 @@ namespace Janus.Windows.GridEX
                                         break;
                                     }
                                     lastRow = lister.e();
-                                    lister.b(lister.c() + 1);
+                                    lister.gsg(lister.c() + 1);
                                 }
                                 if (maxHeightForRowOnEachTable >= viewableHeight){
                                     break;
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.c()) {
+                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.Count) {
                             return true;
                         }
                         return false;
@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
                     return  !(cjz == FilterMode.None);
                 }
                 else if (position == -1) { // is new record row ?
-                    if (cgi != null && cgi.i() && cgi.NewRowPosition == NewRowPosition.TopRow) {
+                    if (cgi != null && cgi.HasAddNewOption && cgi.NewRowPosition == NewRowPosition.TopRow) {
                         if (cgr == View.TableView) {
                             return true;
                         }
@@ -877,7 +877,7 @@ namespace Janus.Windows.GridEX
                         return false;
                     }
                     if (cell.Owner.bze.RowType == RowType.NewRecord) {
-                        return cell.Column.EditType != EditType.NoEdit && cell.Table.i();
+                        return cell.Column.EditType != EditType.NoEdit && cell.Table.HasAddNewOption;
                     }
                     return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
                 }

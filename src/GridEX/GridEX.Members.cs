@@ -26,8 +26,8 @@ namespace Janus.Windows.GridEX
 			if (position == filterRowPosition)
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
-				return this.cgi != null && this.cgi.i();
-			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().b() : this.cge;
+				return this.cgi != null && this.cgi.HasAddNewOption;
+			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().ListDisplayCount : this.cge;
 			return position >= 0 && position < count;
 		}
 
@@ -223,7 +223,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsNewRowVisible()
 		{
-			return this.cgi != null && this.cgi.i();
+			return this.cgi != null && this.cgi.HasAddNewOption;
 		}
 
 		/// <summary>
@@ -521,15 +521,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A value picked from the editor's value list shows in the current row; the edit goes on
-		/// until the cell is left (a filter row applies it when the drop-down closes).
-		/// </summary>
-		private void ApplyValueListSelection()
-		{
-			this.invalidateRow(this.cis);
-		}
-
-		/// <summary>
 		/// The column to move to on row: the first visible selectable column of its table.
 		/// </summary>
 		private GridEXColumn GetDefaultColumnForRow(GridEXRow row)
@@ -637,40 +628,11 @@ namespace Janus.Windows.GridEX
 		}
 	
 		/// <summary>
-		/// An editor inside the grid asks it to commit the cell being edited.
-		/// </summary>
-		internal void U()
-		{
-			this.AcceptEdit();
-		}
-
-		/// <summary>
-		/// Repaints the current row after its edit ended.
-		/// </summary>
-		private void aL()
-		{
-			this.RefreshFocusRect();
-		}
-
-		private void EndUpdate()
-		{
-			this.InvalidateRecords();
-		}
-
-		/// <summary>
 		/// Whether the current row's changed flag may change to value: it always may.
 		/// </summary>
 		private bool OnWatchForUpdateData(bool value)
 		{
 			return true;
-		}
-
-		/// <summary>
-		/// Leaves edit mode, committing the cell.
-		/// </summary>
-		private void EndEdit(bool displayImmediately, char keyChar, bool startTimer)
-		{
-			this.AcceptEdit();
 		}
 
 		private void BeginEditMode()
@@ -716,11 +678,6 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private bool NeedVerticalScroll()
-		{
-			return this.VScrollBar;
-		}
-
 		private void AddRowsCollectionIfNeeded()
 		{
 			if (this.ciq == null)
@@ -749,25 +706,12 @@ namespace Janus.Windows.GridEX
 			layout.LayoutProvider = PersistenceMode.All;
 		}
 
-		private void SaveLayoutInternal(JanusLayoutWriter writer, PersistenceMode mode)
-		{
-			this.storeSetting(writer);
-		}
-
 		/// <summary>
 		/// Applies the settings of a loaded layout.
 		/// </summary>
 		private void FillLayout(JanusLayoutReader reader)
 		{
 			this.LoadSetting(reader, PersistenceMode.All);
-			this.InvalidateRecords();
-		}
-	
-		/// <summary>
-		/// Lays the grid out again once initialization ended.
-		/// </summary>
-		private void aS()
-		{
 			this.InvalidateRecords();
 		}
 	
@@ -779,11 +723,6 @@ namespace Janus.Windows.GridEX
 			if (this.ciq != null)
 				this.ciq.d();
 			this.InvalidateRecords();
-		}
-
-		internal void OnRowCheckStateChanged(GridEXRow row)
-		{
-			this.invalidateRow(row);
 		}
 
 		/// <summary>
@@ -807,27 +746,12 @@ namespace Janus.Windows.GridEX
 				this.ciq.Remove(row);
 		}
 
-		private void CommitEdit()
-		{
-			this.AcceptEdit();
-		}
-
-		private void MoveToFirstCellOrNextRow()
-		{
-			this.af();
-		}
-
 		/// <summary>
 		/// Whether a typed character is taken by the incremental search (IncrementalSearchMode set).
 		/// </summary>
 		private bool IsSearchKey(char key)
 		{
 			return this.cpd != IncrementalSearchMode.None && this.ProcessIncrementalSearch(key);
-		}
-
-		private void ToggleCardExpanded(JNSBF record)
-		{
-			this.ToggleGroupExpanded(record);
 		}
 
 		private void ScrollDownToRow(int row)
@@ -864,36 +788,11 @@ namespace Janus.Windows.GridEX
 		private string SerializeLayout(PersistenceMode mode)
 		{
 			JanusLayoutWriter writer = new JanusLayoutWriter();
-			this.SaveLayoutInternal(writer, mode);
+			this.storeSetting(writer);
 			// Under the empty key, as LayoutData's setter reads it back.
 			GridEXLayout layout = new GridEXLayout();
 			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
 			return layout.LayoutString;
-		}
-
-		private void LoadLayout(JanusLayoutReader reader, PersistenceMode mode)
-		{
-			this.LoadSetting(reader, mode);
-		}
-
-		private void UpdateRowError(GridEXRow row)
-		{
-			this.DoRowValidation(row);
-		}
-
-		private void UpdateCellError(GridEXCell cell)
-		{
-			this.DoCellValidation(cell);
-		}
-
-		private void RemoveSelection(int position)
-		{
-			this.removeSelectionPosition(position);
-		}
-
-		private bool IsVerticalScrollBarShown()
-		{
-			return this.VScrollBar;
 		}
 
 		/// <summary>
@@ -918,7 +817,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = this.g(list.e());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
-				GridEXFormatStyle cardStyle = this.CreateCardFormatStyle(row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
 				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
@@ -944,11 +843,6 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle style = header.Combine(this.cma);
 			header.Release();
 			return style;
-		}
-
-		private GridEXFormatStyle CreateCardFormatStyle(int position)
-		{
-			return this.CreateAlternatingRowFormatStyle(this.cgi, position);
 		}
 
 		/// <summary>
@@ -1088,14 +982,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// A double click on a group row expands or collapses it.
-		/// </summary>
-		private void PerformProcessGroupRowDoubleClick(JNSBF row)
-		{
-			this.ToggleGroupExpanded(row);
-		}
-
-		/// <summary>
 		/// A double click on a card caption expands or collapses the card.
 		/// </summary>
 		private void ProcessCardCaption(JNSBF row)
@@ -1129,14 +1015,6 @@ namespace Janus.Windows.GridEX
 			}
 			else
 				row.Expanded = expanded;
-			this.InvalidateRecords();
-		}
-
-		/// <summary>
-		/// Repaints after the predefined styles were read.
-		/// </summary>
-		private void r()
-		{
 			this.InvalidateRecords();
 		}
 

@@ -108,13 +108,13 @@ namespace Janus.Windows.GridEX
 					this.cgd = false;
 					this.a(this.cgf, this.cgb, true);
 				}
-				this.cgk = this.cgm.guk();
+				this.cgk = this.cgm.GetCurrentLayout();
 				if (this.cgk != null && this.cgk != this.cgl)
 				{
 					this.cgk.a(this);
 					this.m();
 				}
-				this.aS();
+				this.InvalidateRecords();
 				this.OnLayoutLoad(EventArgs.Empty);
 				this.BindInternal();
 			}
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
 				if (this.cge == 0)
 				{
 					this.SetCurrentRow(null);
-					if (this.cgi != null && this.cgi.i())
+					if (this.cgi != null && this.cgi.HasAddNewOption)
 					{
 						this.MoveToNewRecord();
 					}
@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX
 					this.awr.a(this.cgg.a().RootListDisplayCount);
 					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
-						if (this.cis.Table.a() && this.cis.RowType == RowType.NewRecord)
+						if (this.cis.Table.IsRootTable && this.cis.RowType == RowType.NewRecord)
 						{
 							if (this.Row == -1)
 							{
@@ -602,7 +602,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (table != null && table.GridEX != null)
 			{
-				if (!table.a() || table.GridEX != this)
+				if (!table.IsRootTable || table.GridEX != this)
 				{
 					throw new InvalidOperationException();
 				}

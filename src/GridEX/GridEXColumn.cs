@@ -589,14 +589,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The tool tip rule for the column's cells.
-		/// </summary>
-		internal CellToolTip a()
-		{
-			return this.cellToolTip;
-		}
-
-		/// <summary>
 		/// Whether the column may be taken out of the grid by dragging its header away.
 		/// </summary>
 		internal bool c()
@@ -707,11 +699,6 @@ namespace Janus.Windows.GridEX
 			if (value1 is IComparable && value1.GetType() == value2.GetType())
 				return ((IComparable)value1).CompareTo(value2);
 			return string.Compare(value1.ToString(), value2.ToString(), this.compareIgnoreCase, CultureInfo.CurrentCulture);
-		}
-
-		internal int CompareCells(object value1, object value2)
-		{
-			return this.a(value1, value2);
 		}
 
 		internal int CompareRows(JNSBF row1, JNSBF row2)

@@ -129,11 +129,6 @@ namespace Janus.Windows.GridEX
 			get { return this.isRoot; }
 		}
 
-		internal bool a()
-		{
-			return this.isRoot;
-		}
-
 		internal void a(bool isRoot)
 		{
 			this.isRoot = isRoot;
@@ -304,19 +299,6 @@ namespace Janus.Windows.GridEX
 			return this.GridEX != null && this.GridEX.AllowEdit != InheritableBoolean.False;
 		}
 
-		internal bool s()
-		{
-			return this.groups.Count > 0;
-		}
-
-		/// <summary>
-		/// Whether the table is the grid's root table.
-		/// </summary>
-		internal bool t()
-		{
-			return this.isRoot;
-		}
-
 		internal bool HasCollapsibleGroups()
 		{
 			return this.groups.Count > 0;
@@ -469,24 +451,6 @@ namespace Janus.Windows.GridEX
 					return this.allowAddNew == InheritableBoolean.True;
 				return this.GridEX != null && this.GridEX.AllowAddNew == InheritableBoolean.True;
 			}
-		}
-
-		/// <summary>
-		/// Whether the table shows a new-record row.
-		/// </summary>
-		internal bool i()
-		{
-			return this.HasAddNewOption;
-		}
-
-		internal bool NewRecordVisible
-		{
-			get { return this.HasAddNewOption; }
-		}
-
-		internal bool HasNewRecord()
-		{
-			return this.HasAddNewOption;
 		}
 
 		public InheritableBoolean AllowDelete
@@ -752,30 +716,10 @@ namespace Janus.Windows.GridEX
 				this.listChangedSuspended--;
 		}
 
-		internal void GroupsChanging()
-		{
-			this.SuspendListChanged();
-		}
-
 		internal void GroupsChanged()
 		{
 			this.ResumeListChanged();
 			this.Changed();
-		}
-
-		/// <summary>
-		/// Called after the rows were sorted or regrouped: the column layout is measured again.
-		/// </summary>
-		internal void gvs()
-		{
-			this.InvalColScrollInfo();
-		}
-
-		internal void InvalColScrollInfo()
-		{
-			GridEX grid = this.GridEX;
-			if (grid != null)
-				grid.InvalidateRecords();
 		}
 
 		internal void AdjustAutomaticLayout()
@@ -785,11 +729,6 @@ namespace Janus.Windows.GridEX
 				this.needsToAutoResizeColumns = false;
 				this.GridEX.AutoSizeColumns(this);
 			}
-		}
-
-		internal void OnPaint()
-		{
-			this.AdjustAutomaticLayout();
 		}
 
 		/// <summary>
@@ -815,7 +754,7 @@ namespace Janus.Windows.GridEX
 				this.GridEX.Q();
 		}
 
-		private void Changed()
+		internal void Changed()
 		{
 			GridEX grid = this.GridEX;
 			if (grid != null)

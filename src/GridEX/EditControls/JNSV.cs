@@ -100,14 +100,6 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal bool IsDroppedDown
-		{
-			get
-			{
-				return this.droppedDown;
-			}
-		}
-
 		/// <summary>
 		/// Opens the drop-down (capturing the mouse on it) or closes it as cancelled.
 		/// </summary>
@@ -168,19 +160,9 @@ namespace Janus.Windows.GridEX.EditControls
 			return this.imageList;
 		}
 
-		internal void SetImageList(ImageList images)
-		{
-			this.imageList = images;
-		}
-
 		internal bool ShowItemImage()
 		{
 			return this.showItemImage && this.imageList != null;
-		}
-
-		internal void SetShowItemImage(bool show)
-		{
-			this.showItemImage = show;
 		}
 
 		internal bool UseThemes()

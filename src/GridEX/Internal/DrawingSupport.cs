@@ -17,11 +17,6 @@ namespace Janus.Windows.GridEX.Internal
 			image.MakeTransparent();
 			return image;
 		}
-
-		internal static StringFormat GetStringFormat(GridEXFormatStyle style)
-		{
-			return JNSBA.CreateStringFormat(style);
-		}
 	}
 
 	/// <summary>
@@ -86,10 +81,6 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		internal VisualStyle VisualStyle;
 		internal bool WhiteStyle;
-		internal LayoutStyleInfo StyleInfo
-		{
-			get { return this; }
-		}
 	}
 
 	/// <summary>
@@ -106,12 +97,10 @@ namespace Janus.Windows.GridEX.Internal
 	internal class HeaderSelector
 	{
 		private GridEX gridEX;
-		private GridEXTable table;
 
 		internal HeaderSelector(GridEX gridEX, GridEXTable table)
 		{
 			this.gridEX = gridEX;
-			this.table = table;
 		}
 
 		internal bool IsChecked()

@@ -1138,7 +1138,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// Level -1 expands every group header. Any other value expands every header at
 					// that depth or shallower, so the path down to that depth is opened.
-					if (level == -1 || Group.Level <= level)
+					if (level == -1 || Group.Index <= level)
 						Expanded = true;
 					JNSCT list = GetInnerList(0);
 					foreach (JNSBF row in list)
@@ -1180,7 +1180,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// Level -1 collapses every group header. Any other value collapses only the
 					// headers at exactly that depth.
-					if (level == -1 || Group.Level == level)
+					if (level == -1 || Group.Index == level)
 						Expanded = false;
 					JNSCT list = GetInnerList(0);
 					foreach (JNSBF row in list)
@@ -1243,7 +1243,7 @@ namespace Janus.Windows.GridEX.Internal
 					// expandable values are recomputed.
 					if (table.Groups.Count > 0)
 					{
-						owner.ResetGroupRecordsCount();
+						owner.ResetRecordsCount();
 						return;
 					}
 					if (table.SortKeys.Count > 0)
@@ -1682,7 +1682,7 @@ namespace Janus.Windows.GridEX.Internal
 				if (rowIndex == -1)
 					return null;
 				JNSCU helper = Table.GetRowManager();
-				if (rowIndex >= helper.b() - 1)
+				if (rowIndex >= helper.ListDisplayCount - 1)
 					return null;
 				return helper.a(rowIndex + 1);
 			}
@@ -2699,14 +2699,6 @@ namespace Janus.Windows.GridEX.Internal
             return rowsOwner != null;
         }
 
-        /// <summary>
-        /// Gives the row its data item (the object of a new record).
-        /// </summary>
-        internal void gpq(object dataItem)
-        {
-            SetDataRow(dataItem);
-        }
-
         #region Tree operations the row manager runs from the root
 
         internal bool IsSelected;
@@ -2806,11 +2798,6 @@ namespace Janus.Windows.GridEX.Internal
             return list == null ? null : list.SearchRow(parentIndex);
         }
 
-        internal JNSBF GetRowAtParentIndex(int parentIndex)
-        {
-            return SearchRow(parentIndex);
-        }
-
         /// <summary>
         /// The number of rows in the root list.
         /// </summary>
@@ -2871,11 +2858,6 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal JNSBF GetSharedListDataSource(object view)
-        {
-            return GetRowChildList(view);
-        }
-
         internal CurrencyManager GetBindingManager(GridEXTable table)
         {
             return CurrencyManager;
@@ -2899,24 +2881,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal void ShowChildTableRows(GridEXTable table)
-        {
-            ExpandRows(table);
-        }
-
-        internal void HideChildTableRows(GridEXTable table)
-        {
-            CollapseRows(table);
-        }
-
         internal void Expand()
         {
             Expanded = true;
-        }
-
-        internal void SetOwnerList(JNSCT list)
-        {
-            SetRowList(list);
         }
 
         internal void SetTables(GridEXTable[] tables)
@@ -2949,11 +2916,6 @@ namespace Janus.Windows.GridEX.Internal
         internal bool inNoneGroupArea()
         {
             return RowType != InternalRowType.GroupHeaderRow && RowType != InternalRowType.GroupTotalRow;
-        }
-
-        internal void ProceedWithExpansionPlus()
-        {
-            ExpandParentRows();
         }
 
         /// <summary>
@@ -3007,26 +2969,6 @@ namespace Janus.Windows.GridEX.Internal
             GridEX grid = Table == null ? null : Table.GridEX;
             if (grid != null)
                 grid.InvalidateRecords();
-        }
-
-        internal ArrayList GetChildRecords()
-        {
-            return GetRowSet();
-        }
-
-        internal ArrayList GetChildRecordsForTable(GridEXTable table)
-        {
-            return GetRowSet(table);
-        }
-
-        internal ArrayList GetRecordsForTotals(InternalRowType rowType)
-        {
-            return GetRowSet();
-        }
-
-        internal ArrayList GetGroupChildren(GridEXTable table)
-        {
-            return GetRowSet(table);
         }
 
         /// <summary>

@@ -470,11 +470,6 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.GetRows(false, false); }
         }
 
-        internal JNSCT gsa()
-        {
-            return this.rootRow.GetInnerList(0);
-        }
-
         internal void gsh()
         {
             this.SetGroupExpanded(null, true);
@@ -486,16 +481,11 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         #region Row cursor
-        // The layout passes walk the displayed rows with a cursor: gsg/b(int) place it, e() gives
-        // the row under it (null past the end), c() its index and b() the number of rows.
+        // The layout passes walk the displayed rows with a cursor: gsg places it, e() gives
+        // the row under it (null past the end), c() its index and ListDisplayCount the number of rows.
         private int cursor;
 
         internal void gsg(int index)
-        {
-            this.cursor = index;
-        }
-
-        internal void b(int index)
         {
             this.cursor = index;
         }
@@ -512,11 +502,6 @@ namespace Janus.Windows.GridEX.Internal
                 return null;
             }
             return (JNSBF) this.displayRows[this.cursor];
-        }
-
-        internal int b()
-        {
-            return this.displayRows.Count;
         }
 
         internal JNSBF a(int index)
@@ -569,7 +554,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (table != null)
             {
-                table.GroupsChanging();
+                table.SuspendListChanged();
             }
             this.rootRow.AddGroupHeaders(table);
             this.MakeList();
@@ -587,7 +572,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     group.Refresh();
                 }
-                table.GroupsChanging();
+                table.SuspendListChanged();
             }
             this.rootRow.RemoveEmptyLists(table);
             this.MakeList();
@@ -658,7 +643,7 @@ namespace Janus.Windows.GridEX.Internal
         public void OnExpandAllRows(GridEXTable table)
         {
             this.listUpdatesEnabled = false;
-            this.rootRow.ShowChildTableRows(table);
+            this.rootRow.ExpandRows(table);
             this.listUpdatesEnabled = true;
             this.MakeList();
         }
@@ -670,7 +655,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.rootRow.RemoveUnfilteredRows(table);
             }
-            this.rootRow.HideChildTableRows(table);
+            this.rootRow.CollapseRows(table);
             this.listUpdatesEnabled = true;
             this.MakeList();
         }        
@@ -716,7 +701,7 @@ namespace Janus.Windows.GridEX.Internal
         
         public JNSBF GetSharedListDataSource(object view)
         {
-            return this.rootRow.GetSharedListDataSource(view);
+            return this.rootRow.GetRowChildList(view);
         }
 
         public ArrayList GetRows(bool expandRows, bool checkedOnly)
@@ -880,7 +865,7 @@ namespace Janus.Windows.GridEX.Internal
 
         internal JNSBF GetRowAtParentIndex(int parentIndex)
         {
-            return this.rootRow.GetRowAtParentIndex(parentIndex);
+            return this.rootRow.SearchRow(parentIndex);
         }
 
         internal ArrayList GetHierarchicalItems()

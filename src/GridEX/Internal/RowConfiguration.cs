@@ -77,7 +77,7 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCU rows = this.owner.a();
 			if (rows == null)
 				return;
-			for (int i = 0; i < rows.b(); i++)
+			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
 				JNSBF row = rows.a(i);
 				if (row != null && row.BoundIndex == position)
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Called at the first change of a bottom new row. Its pending item was added straight to
 		/// the list (GridEX.BeginNewRecord), apart from the grid's currency manager, so no manager
-		/// is made and the rows are not bound again (that made the pending item the current record).
+		/// is made and the rows are not bound again (binding makes the pending item the current record).
 		/// </summary>
 		internal void NewCurrencyManager()
 		{
@@ -120,7 +120,7 @@ namespace Janus.Windows.GridEX.Internal
 			JNSCU rows = this.owner.a();
 			if (rows == null || item == null)
 				return null;
-			for (int i = 0; i < rows.b(); i++)
+			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
 				JNSBF row = rows.a(i);
 				if (row != null && object.Equals(row.Data, item))

@@ -143,10 +143,7 @@ namespace Janus.Windows.GridEX
         internal class ci : License
         {
             private readonly GridEXLicenseProvider owner;
-            private readonly Type type;
             private readonly LicenseInfo info;
-            private readonly bool designTime;
-
             internal LicenseInfo Info
             {
                 get
@@ -161,9 +158,7 @@ namespace Janus.Windows.GridEX
                 bool trial, bool designTime)
             {
                 this.owner = owner;
-                this.type = type;
                 this.unlocked = !trial;
-                this.designTime = designTime;
                 if (trial)
                 {
                     this.info = new LicenseInfo(designTime);
@@ -171,13 +166,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal bool DesignTime
-            {
-                get
-                {
-                    return designTime;
-                }
-            }
 
             public override string LicenseKey
             {
@@ -282,13 +270,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal bool DesignTime
-            {
-                get
-                {
-                    return designTime;
-                }
-            }
 
             internal bool Expired
             {
@@ -306,29 +287,8 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal DateTime Date
-            {
-                get
-                {
-                    return today;
-                }
-            }
 
-            internal DateTime LastSaved
-            {
-                get
-                {
-                    return lastSaved;
-                }
-            }
 
-            internal int Day
-            {
-                get
-                {
-                    return day;
-                }
-            }
 
             internal bool IsNew
             {
@@ -338,13 +298,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            internal int Days
-            {
-                get
-                {
-                    return days;
-                }
-            }
 
         
 
