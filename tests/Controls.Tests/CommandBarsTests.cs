@@ -141,7 +141,9 @@ namespace Controls.Tests
                 manager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
                 Assert.True(bar.Right <= form.ClientSize.Width + 2);
 
-                // The chevron at the end of the bar opens the hidden buttons; Down, Enter clicks the first of them.
+                // The chevron at the end of the bar opens the hidden buttons; Down, Enter clicks the first of them
+                // (with the pointer away from the popup, which would otherwise make the item under it the current one).
+                Cursor.Position = new Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
                 After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
                 bar.Down(bar.Width - 5, bar.Height / 2);
                 Assert.Equal("Three;", clicks);
