@@ -20,12 +20,11 @@ namespace Janus.Windows.GridEX
             }
 
             // show the nag
-            Notice nag;
-            nag = new Notice();
+            Janus.Windows.CalendarCombo.JNSA nag;
+            nag = new Janus.Windows.CalendarCombo.JNSA();
             nag.a("Purchase Notice: " + type.Name + bh.a("z954.(56t"));
             hasWarned = true;
         }
-
 
         internal static void ThrowBadLicense(Type type, object inst)
         {
@@ -106,8 +105,8 @@ namespace Janus.Windows.GridEX
                         else if (rtLicense.Info.IsNew == true)
                         {
                             // show the nag
-                            Notice nag;
-                            nag = new Notice();
+                            Janus.Windows.CalendarCombo.JNSA nag;
+                            nag = new Janus.Windows.CalendarCombo.JNSA();
                             nag.a(rtLicense.Info.Message);
                         }
                     }
@@ -166,7 +165,6 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-
             public override string LicenseKey
             {
                 get
@@ -196,350 +194,12 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// The licence notice: a small window with the message and an OK button. It is shown
-        /// without blocking, so the program goes on while it is open.
+        /// The trial's days, counted as the calendar's licence counts them.
         /// </summary>
-        internal class Notice : System.Windows.Forms.Form
+        internal class LicenseInfo : Janus.Windows.CalendarCombo.CalendarLicenseProvider.LicenseInfo
         {
-            private readonly System.Windows.Forms.Label message = new System.Windows.Forms.Label();
-            private readonly System.Windows.Forms.Button ok = new System.Windows.Forms.Button();
-
-            internal Notice()
+            internal LicenseInfo(bool designTime) : base(designTime)
             {
-                this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-                this.MaximizeBox = false;
-                this.MinimizeBox = false;
-                this.ShowInTaskbar = false;
-                this.TopMost = true;
-                this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-                this.ClientSize = new System.Drawing.Size(360, 110);
-                this.message.SetBounds(12, 12, 336, 56);
-                this.ok.SetBounds(273, 76, 75, 23);
-                this.ok.Text = "OK";
-                this.ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-                this.ok.Click += delegate { this.Close(); };
-                this.AcceptButton = this.ok;
-                this.Controls.Add(this.message);
-                this.Controls.Add(this.ok);
-            }
-
-            internal void a(string text)
-            {
-                this.Text = "Notice";
-                this.message.Text = text;
-                this.Show();
-            }
-        }
-
-        internal class LicenseInfo
-        {
-            private readonly bool designTime;
-            private bool enableRTWarning;
-            private bool expired;
-            private DateTime today;
-            private DateTime lastSaved;
-            private int day;
-            private int days;
-            private bool isNew = true;
-
-            internal LicenseInfo(bool designTime)
-            {
-                this.designTime = designTime;
-                this.expired = false;
-                this.enableRTWarning = false;
-                this.today = DateTime.Today;
-                this.lastSaved = DateTime.Today;
-                this.day = 60;
-                this.UpdateNagInfo();
-            }
-
-            private string LetsGetKickedOut()
-            {
-                string s1 = bh.a("-+01.(#/4");
-                string s2 = bh.a("10>\"42+01");
-                string s3 = bh.a(") ;?>16*-");
-                string s4 = bh.a(". ;,.*612");
-                return s1 + s3 + s2 + s4;
-            }
-          
-            internal string Message
-            {
-                get
-                {
-                    return bh.a("\u00035/z2;,?z") + (60 - this.day) + " run time days. " + (60 - this.days) + " design time days remaining.";
-                }
-            }
-
-
-            internal bool Expired
-            {
-                get
-                {
-                    return expired;
-                }
-            }
-
-            internal bool EnableRTWarning
-            {
-                get
-                {
-                    return enableRTWarning;
-                }
-            }
-
-
-
-
-            internal bool IsNew
-            {
-                get
-                {
-                    return isNew;
-                }
-            }
-
-
-        
-
-            private void DoNagStuff(string st)
-            {
-                this.today = DecodeTheDate(st, new int[] { 12, 25, 3, 8, 33, 11, 28, 5 }, 99);
-                this.lastSaved = DecodeTheDate(st,new int[]{34, 22,6,4,15,29,19,16},109);
-                string s = st.Substring(10, 1) + st.Substring(23, 1);
-                char[] rgch = s.ToCharArray();
-                this.day = 61;
-                try
-                {
-                    int i = (int)rgch[0] - 102;
-                    int j = (int)rgch[1] - 102;
-                    this.day = i*10 + j;
-                }
-                catch
-                {
-                }
-
-                if (st.Substring(30, 1) == bh.a("-"))
-                {
-                    this.enableRTWarning = false;
-                }
-                else
-                {
-                    this.enableRTWarning = true;
-                }
-
-                this.isNew = lastSaved != DateTime.Today;
-
-                if (this.enableRTWarning == false)
-                {
-                    DateTime t = DateTime.Today;
-                    TimeSpan tsp = t.Subtract(today);
-                    this.days = 61;
-                    try
-                    {
-                        this.days = (int)tsp.TotalDays;
-                    }
-                    catch
-                    {}
- 
-                    if (this.isNew == true)
-                    {
-                        this.day = this.day + 1;
-                    }
-
-                    if (this.day > 60 || this.days > 60)
-                    {
-                        this.enableRTWarning = true;
-                    }
-
-                }
-
-            }
-
-            private string EncodeTheDate(string st)
-            {
-
-                char[] st2 = st.ToCharArray();
-
-                st2 = EncodeIntoString(st2, today, new int[] { 12, 25, 3, 8, 33, 11, 28, 5 }, 99);
-                st2 = EncodeIntoString(st2, DateTime.Today, new int[] { 34, 22, 6, 4, 15, 29, 19, 16 }, 109);
-
-                int ia = this.day / 10;
-                int ib = this.day - ia * 10;
-
-                st2[10] = (char)(ia + 102);
-                st2[23] = (char)(ib + 102);
-
-                if (this.enableRTWarning)
-                {
-                    st2[30] = 'm';
-                }
-                else
-                {
-                    st2[30] = 'w';
-                }
-
-                return new string(st2);
-
-            }
-
-            private DateTime DecodeTheDate(string st, int[] spots, int ccx)
-            {
-                string newst = "";
-
-                for (int i = 0; i < spots.Length; i++)
-                {
-                    newst = newst + st.Substring(spots[i], 1);
-                }
-
-                char[] rcg = newst.ToCharArray();
-
-                for (int i = 0; i < rcg.Length; i++)
-                {
-                    rcg[i] = (char)(rcg[i]- ccx);
-                }
-
-                int iyr = 0;
-                try
-                {
-                    int ia = (int)rcg[0];
-                    int ib = (int)rcg[1];
-                    int ic = (int)rcg[2];
-                    int id = (int)rcg[3];
-                    iyr = ia * 1000 + ib * 100 + ic * 10 + id;
-                }
-                catch
-                {
-                }
-
-                int imn = 0;
-
-                try
-                {
-                    int ia = (int)rcg[4];
-                    int ib = (int)rcg[5];
-                    imn = ia * 10 + ib;
-                }
-                catch
-                {
-                }
-
-                int idy = 0;
-
-                try
-                {
-                    int ia = (int)rcg[6];
-                    int ib = (int)rcg[7];
-                    idy = ia * 10 + ib;
-                }
-                catch
-                {
-                }
-
-                try
-                {
-                    return new DateTime(iyr, imn, idy);
-                }
-                catch
-                {
-                    return new DateTime(1, 1, 1);
-                }
-            }
-
-            private char[] EncodeIntoString(char[] st, DateTime tDate, int[] spots, int ccx)
-            {
- 
-                string myDateString = tDate.ToString(bh.a("####\u0017\u0017>>"));
-
-                char[] myBuffer = myDateString.ToCharArray();
-
-                for (int i = 0; i < myBuffer.Length; i++)
-                {
-                    int ix = (int)Int32.Parse(myBuffer[i].ToString());
-                    myBuffer[i] = (char)(ix + ccx);
-                }
-
-                int l = 0;
-                for (int j = 0; j < spots.Length; j++)
-                {
-                    st[spots[j]] = myBuffer[l];
-                    l++;
-                }
-
-                return st;
-            }
-
-            private void UpdateNagInfo()
-            {
-                string wVal = "";
-
-                RegistryKey rk = null;
-                string dayString = LetsGetKickedOut();
-                try
-                {
-                    rk = Registry.ClassesRoot.OpenSubKey(bh.a("\u001639?4)?)\u0006") + wVal, true);
-                }
-                catch
-                {
-                }
-
-
-                if (rk == null)
-                {
- 
-                    if (this.designTime)
-                    {
-                        this.enableRTWarning = false;
-                        this.today = DateTime.Today;
-                        this.lastSaved = DateTime.Today;
-                        this.day = 1;
-                        this.days = 1;
-                        this.isNew = true;
-                        this.expired = true;
-                    }
-                    else
-                    {
-                        this.expired = false;
-                    }
-                }
-                else
-                {
-                    dayString = (string)rk.GetValue("", LetsGetKickedOut());
-
-                    if (((dayString == null)) || (dayString.Length != 36))
-                    {
-                        this.enableRTWarning = true;
-                    }
-                    else if (String.Compare(dayString, LetsGetKickedOut(), true) == 0)
-                    {
-                        this.enableRTWarning = false;
-                        this.today = DateTime.Today;
-                        this.lastSaved = DateTime.Today;
-                        this.day = 1;
-                        this.days = 1;
-                        this.isNew = true;
-
-                        this.expired = true;
-                    }
-                    else
-                    {
-                        this.DoNagStuff(dayString);
-                        this.expired = true;
-                    }
-                }
-
-                if (this.designTime || this.expired)
-                {
-                    if (rk == null)
-                    {
-                        rk = Registry.ClassesRoot.CreateSubKey(bh.a("\u001639?4)?)\u0006") + wVal);
-                    }
-                    if (rk != null)
-                    {
-                        rk.SetValue(null, this.EncodeTheDate(dayString));
-                        rk.Flush();
-                        rk.Close();
-                    }
-                }
             }
         }
     }
