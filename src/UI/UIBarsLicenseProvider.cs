@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Microsoft.Win32;
 
 namespace Janus.Windows.UI
 {
