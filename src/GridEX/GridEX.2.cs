@@ -1097,9 +1097,14 @@ namespace Janus.Windows.GridEX
 			if (printDocument.PrintHierarchical && cgr == View.TableView && Hierarchical)
 				rows = list.GetHierarchicalRows(printDocument.PrintCollapsedRows, selectionOnly);
 			else if (cgr == View.TableView)
-				rows = list.GetRows(printDocument.PrintCollapsedRows, selectionOnly);
+				rows = list.GetRootTableRows(printDocument.PrintCollapsedRows, false);
 			else
-				rows = list.GetRows(false, selectionOnly);
+				rows = list.GetRows(false, false);
+			// The selection prints the rows selected (the lists' second argument keeps the checked ones).
+			if (selectionOnly)
+				for (int i = rows.Count - 1; i >= 0; i--)
+					if (!((JNSBF)rows[i]).IsSelected)
+						rows.RemoveAt(i);
 			return rows;
 		}
 

@@ -610,6 +610,8 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.GroupByBoxConnector:
                         break;
                 }
+                if (ShouldTranslateSystemColors())
+                    TranslateSystemColors(fo2);
 
                 bool customDraw = false;
 
@@ -660,6 +662,17 @@ namespace Janus.Windows.GridEX
                 return true;
 
             return false;
+        }
+
+        /// <summary>
+        /// The style's system colours as paper shows them: a system back colour white, a system fore colour black.
+        /// </summary>
+        private static void TranslateSystemColors(GridEXFormatStyle style)
+        {
+            if (style.BackColor.IsSystemColor)
+                style.BackColor = Color.White;
+            if (style.ForeColor.IsSystemColor)
+                style.ForeColor = Color.Black;
         }
 
         private bool RaiseDrawGridAreaEvent(JNSCK element)

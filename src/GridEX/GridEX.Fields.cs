@@ -116,7 +116,10 @@ namespace Janus.Windows.GridEX
 		private JNSCF cgw;
 		private Rectangle[] cjp;
 		private JNSDE ciq;
-		private GridEXPrintDocument cgp;
+		/// <summary>
+		/// The document printing the grid, while it prints.
+		/// </summary>
+		internal GridEXPrintDocument cgp;
 		private Pen cim;
 		private Pen cin;
 		private bool chh;

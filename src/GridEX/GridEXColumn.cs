@@ -576,6 +576,19 @@ namespace Janus.Windows.GridEX
 			get { return this.columnSetColumn; }
 		}
 
+		/// <summary>
+		/// The rows (m) and columns (l) of its column set the column spans: a set holds each column in one place.
+		/// </summary>
+		internal int m
+		{
+			get { return 1; }
+		}
+
+		internal int l
+		{
+			get { return 1; }
+		}
+
 		internal GridEXColumn[,] ColumnSetRows
 		{
 			get { return this.columnSet == null ? null : this.columnSet.GetCells(); }

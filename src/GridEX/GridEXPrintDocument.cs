@@ -23,6 +23,7 @@ namespace Janus.Windows.GridEX
 		private PrintingColorScheme printingColorScheme = new PrintingColorScheme();
 		private ArrayList rows;
 		private int nextRow;
+		private Hashtable layouts;
 
 		public GridEX GridEX
 		{
@@ -103,10 +104,21 @@ namespace Janus.Windows.GridEX
 			base.OnBeginPrint(e);
 			this.rows = this.gridEX == null ? new ArrayList() : this.gridEX.GetPrintRows(this);
 			this.nextRow = 0;
+			this.layouts = new Hashtable();
+			if (this.gridEX != null)
+				this.gridEX.cgp = this;
+		}
+
+		protected override void OnEndPrint(PrintEventArgs e)
+		{
+			base.OnEndPrint(e);
+			if (this.gridEX != null)
+				this.gridEX.cgp = null;
 		}
 
 		/// <summary>
-		/// Prints the rows that fit on the page, each row's cells side by side.
+		/// Prints the rows that fit on the page under the root table's headers, each in its table's layout; a
+		/// child table's rows (PrintHierarchical) come under their parent, indented, after their table's headers.
 		/// </summary>
 		protected override void OnPrintPage(PrintPageEventArgs e)
 		{
@@ -116,40 +128,144 @@ namespace Janus.Windows.GridEX
 				this.PrintCards(e);
 				return;
 			}
+			if (this.gridEX == null || this.gridEX.RootTable == null)
+				return;
 			Rectangle page = e.MarginBounds;
-			int y = page.Top;
-			Font font = this.gridEX == null ? Control.DefaultFont : this.gridEX.Font;
-			int lineHeight = (int)Math.Ceiling(font.GetHeight(e.Graphics)) + 4;
-			if (this.gridEX != null && this.gridEX.RootTable != null)
+			int lineHeight = (int)Math.Ceiling(this.gridEX.Font.GetHeight(e.Graphics)) + 4;
+			GridEXTable table = this.gridEX.RootTable;
+			int y = page.Top + this.PrintLine(e.Graphics, table, null, page, page.Top, lineHeight, false);
+			int first = this.nextRow;
+			while (this.nextRow < this.rows.Count)
 			{
-				int x = page.Left;
-				foreach (GridEXColumn column in this.gridEX.RootTable.Columns.GetColumnsInPosition())
-				{
-					if (!column.Visible)
-						continue;
-					e.Graphics.DrawString(column.Caption, font, Brushes.Black, new RectangleF(x, y, column.Width, lineHeight));
-					x += column.Width;
-				}
-				y += lineHeight;
-			}
-			while (this.nextRow < this.rows.Count && y + lineHeight <= page.Bottom)
-			{
-				GridEXRow row = this.gridEX.GetRow(this.rows[this.nextRow] as JNSBF);
-				if (row != null && row.Table != null)
-				{
-					int x = page.Left;
-					foreach (GridEXColumn column in row.Table.Columns.GetColumnsInPosition())
-					{
-						if (!column.Visible)
-							continue;
-						e.Graphics.DrawString(row.Cells[column.Index].Text, font, Brushes.Black, new RectangleF(x, y, column.Width, lineHeight));
-						x += column.Width;
-					}
-				}
-				y += lineHeight;
+				GridEXRow row = this.gridEX.GetRow((JNSBF)this.rows[this.nextRow]);
+				bool header = row.Table != table && row.Table != this.gridEX.RootTable;
+				int height = this.PrintLine(e.Graphics, row.Table, row, page, y, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, y, lineHeight, true) : 0);
+				if (this.nextRow > first && y + height > page.Bottom)
+					break;
+				if (header)
+					y += this.PrintLine(e.Graphics, row.Table, null, page, y, lineHeight, false);
+				y += this.PrintLine(e.Graphics, row.Table, row, page, y, lineHeight, false);
+				table = row.Table;
 				this.nextRow++;
 			}
 			e.HasMorePages = this.nextRow < this.rows.Count;
+		}
+
+		/// <summary>
+		/// The layout a table prints in: its columns by PrintMode, its column sets, spans and widths, after the
+		/// indent of a child table and narrowed to the page.
+		/// </summary>
+		private TableLayout GetLayout(GridEXTable table, Rectangle page)
+		{
+			TableLayout layout = (TableLayout)this.layouts[table];
+			if (layout == null)
+			{
+				int indent = 0;
+				for (GridEXTable parent = table.ParentTable; parent != null; parent = parent.ParentTable)
+					indent += 16;
+				layout = new TableLayout(table);
+				layout.a(indent, page.Width, true);
+				this.layouts[table] = layout;
+			}
+			return layout;
+		}
+
+		/// <summary>
+		/// Prints (or only measures) one line of a table at y and gives its height: with no row its headers
+		/// (under the headers of its column sets), else the row's cells in their styles and format conditions,
+		/// a group row across the table.
+		/// </summary>
+		private int PrintLine(Graphics graphics, GridEXTable table, GridEXRow row, Rectangle page, int y, int lineHeight, bool measure)
+		{
+			TableLayout layout = this.GetLayout(table, page);
+			int lines = table.CellLayoutMode == CellLayoutMode.UseColumns ? 1 : table.ColumnSetRowCount;
+			LayoutItemType type = LayoutItemType.ColumnHeader;
+			GridEXFormatStyle style = this.gridEX.CreateHeaderFormatStyle(table);
+			int top = y;
+			bool setHeaders = false;
+			if (row == null)
+			{
+				lineHeight = table.gvo(graphics, style);
+				setHeaders = table.CellLayoutMode == CellLayoutMode.UseColumnSets && this.gridEX.AreColumnSetsVisible();
+				if (setHeaders)
+					y += lineHeight;
+			}
+			else
+			{
+				this.gridEX.FormatRow(row, false);
+				style.Release();
+				switch (row.RowType)
+				{
+					case RowType.GroupHeader:
+						type = LayoutItemType.GroupHeaderRow;
+						style = this.gridEX.CreateGroupRowFormatStyle(table).Combine(row.GetFormatStyle());
+						lines = 1;
+						break;
+					case RowType.GroupFooter:
+						type = LayoutItemType.GroupTotalCell;
+						style = this.gridEX.CreateGroupTotalRowFormatStyle(table);
+						break;
+					case RowType.TotalRow:
+						type = LayoutItemType.TotalRowCell;
+						style = this.gridEX.CreateTotalRowFormatStyle(table);
+						break;
+					default:
+						type = LayoutItemType.Cell;
+						style = this.gridEX.CreateAlternatingRowFormatStyle(table, row.GetDataRowIndex());
+						break;
+				}
+			}
+			if (!measure && lineHeight > 0)
+			{
+				JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
+				owner.bze = row;
+				// The columns run from the layout's offset to its right edge.
+				int right = page.Left + layout.TotalWidth;
+				int left = right - layout.GetColumnsWidth(0, layout.ColumnCount - 1);
+				if (type == LayoutItemType.GroupHeaderRow)
+					this.Paint(graphics, owner, type, null, null, style, new Rectangle(left, y, right - left, lineHeight));
+				for (int line = 0; line < lines && type != LayoutItemType.GroupHeaderRow; line++)
+				{
+					for (int column = 0; column < layout.ColumnCount; column++)
+					{
+						int x = right - layout.GetColumnsWidth(column, layout.ColumnCount - 1);
+						GridEXColumnSet set = layout.GetColumnSet(column);
+						if (setHeaders && line == 0 && (column == 0 || layout.GetColumnSet(column - 1) != set))
+							this.Paint(graphics, owner, LayoutItemType.ColumnSetHeader, null, set, style, new Rectangle(x, top, layout.GetColumnSetWidth(set), lineHeight));
+						// A cell spanning several places is printed from its first.
+						TableCell cell = layout[line, column];
+						if (cell != null && cell.row == line && cell.col == column)
+							this.Paint(graphics, owner, type, cell.column, null, style, new Rectangle(x, y + line * lineHeight, layout.GetColumnsWidth(column, column + cell.colSpan - 1), cell.rowSpan * lineHeight));
+					}
+				}
+			}
+			style.Release();
+			return y - top + lines * lineHeight;
+		}
+
+		/// <summary>
+		/// Paints one printed item through the grid, in the style of its kind: a header in its column's header
+		/// style, a record's cell in its cell's.
+		/// </summary>
+		private void Paint(Graphics graphics, JNSCJ owner, LayoutItemType type, GridEXColumn column, GridEXColumnSet set, GridEXFormatStyle style, Rectangle bounds)
+		{
+			JNSCK item = new JNSCK(type, owner, column, bounds);
+			item.ColumnSet = set;
+			item.Format = new LayoutFormat(owner.byy.GetGridLines());
+			item.AllowedBorders = BorderFlags.Right | BorderFlags.Bottom;
+			GridEXFormatStyle itemStyle = type == LayoutItemType.ColumnHeader ? style.Combine(column.HeaderStyle) : type == LayoutItemType.Cell ? this.CellStyle(owner.bze, style, column) : style;
+			this.gridEX.PaintElement(graphics, this, item, itemStyle, bounds);
+			if (itemStyle != style)
+				itemStyle.Release();
+		}
+
+		/// <summary>
+		/// A record's cell style, layered as the screen layers it: the row's, the row's format conditions', the
+		/// column's cell style and the cell's own (its format conditions).
+		/// </summary>
+		private GridEXFormatStyle CellStyle(GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
+		{
+			return rowStyle.Combine(row.RowStyle).Combine(row.GetFormatStyle()).Combine(column.CellStyle).Combine(row.Cells[column.Index].FormatStyle);
 		}
 
 		/// <summary>
@@ -165,6 +281,7 @@ namespace Janus.Windows.GridEX
 			while (this.nextRow < this.rows.Count)
 			{
 				GridEXRow row = this.gridEX.GetRow(this.rows[this.nextRow] as JNSBF);
+				this.gridEX.FormatRow(row, false);
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
 				JNSCH card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
@@ -177,7 +294,7 @@ namespace Janus.Windows.GridEX
 					break;
 				card.byr = new Point(page.Left + column * columnWidth, y);
 				foreach (JNSCK item in card.byk)
-					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? rowStyle : headerStyle, item.Bounds);
+					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);
 				headerStyle.Release();
 				rowStyle.Release();
 				y += card.b() + this.gridEX.CardSpacing;

@@ -10,7 +10,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 10: card view, printing and the field chooser, through the real grid.
+    // Card view, printing and the field chooser, through the real grid.
     public class GridCardPrintTests
     {
         private static DataTable Products(int count)

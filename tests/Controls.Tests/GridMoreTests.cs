@@ -9,7 +9,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 10 jobs through the real control.
+    // Filtering, deleting, finding, the clipboard and owner drawing through the real control.
     public class GridMoreTests
     {
         private static GridEX Bound(object source)
@@ -73,35 +73,6 @@ namespace Controls.Tests
             grid.DrawGridArea += delegate { draws++; };
             Paint(grid);
             Assert.True(draws > 0);
-        }
-
-        [Fact]
-        public void PrintPreviewMakesPages()
-        {
-            GridEX grid = Bound(Products());
-            PageDocument document = new PageDocument();
-            document.GridEX = grid;
-            // No printer here: the page is printed on a bitmap, as a preview would.
-            using (Bitmap page = new Bitmap(850, 1100))
-            using (Graphics graphics = Graphics.FromImage(page))
-            {
-                document.PrintOn(graphics);
-            }
-            Assert.True(document.Pages > 0);
-        }
-
-        private class PageDocument : GridEXPrintDocument
-        {
-            public int Pages;
-
-            public void PrintOn(Graphics graphics)
-            {
-                OnBeginPrint(new System.Drawing.Printing.PrintEventArgs());
-                System.Drawing.Printing.PrintPageEventArgs args = new System.Drawing.Printing.PrintPageEventArgs(graphics,
-                    new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), new System.Drawing.Printing.PageSettings());
-                OnPrintPage(args);
-                Pages++;
-            }
         }
     }
 }

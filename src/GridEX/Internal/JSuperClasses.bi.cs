@@ -896,8 +896,8 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		int IComparer.Compare(object x, object y)
 		{
-			int first = ((JNSBF)x).a().HierarchyLevel;
-			int second = ((JNSBF)y).a().HierarchyLevel;
+			int first = ((JNSBF)x).TreeLevel;
+			int second = ((JNSBF)y).TreeLevel;
 			int result = - first.CompareTo(second);
 			
 			if (result == 0)
