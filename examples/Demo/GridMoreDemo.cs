@@ -74,6 +74,7 @@ namespace Demo
                 {
                     GridEXPrintDocument document = new GridEXPrintDocument();
                     document.GridEX = grid;
+                    document.PrintHierarchical = true;
                     preview.Document = document;
                     preview.ShowDialog(this);
                 }
