@@ -137,7 +137,7 @@ namespace Janus.Windows.GridEX
 			int first = this.nextRow;
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.GetRow((JNSBF)this.rows[this.nextRow]);
+				GridEXRow row = this.gridEX.g((JNSBF)this.rows[this.nextRow]);
 				bool header = row.Table != table && row.Table != this.gridEX.RootTable;
 				int height = this.PrintLine(e.Graphics, row.Table, row, page, y, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, y, lineHeight, true) : 0);
 				if (this.nextRow > first && y + height > page.Bottom)
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
 			int y = page.Top;
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.GetRow(this.rows[this.nextRow] as JNSBF);
+				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as JNSBF);
 				this.gridEX.FormatRow(row, false);
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);

@@ -1766,7 +1766,7 @@ namespace Janus.Windows.GridEX.Internal
 			// The cached formatting row is rebuilt when it belongs to another row.
 			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
-				FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
+				FormattingRow = Table.DataManager.a().GridEX.g(this);
 			}
 			return FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 		}
@@ -1782,7 +1782,7 @@ namespace Janus.Windows.GridEX.Internal
 					gridEXGroup.GroupInterval == GroupInterval.Text ||
 					gridEXGroup.GroupInterval == GroupInterval.Alphabetical)
 				{
-					FormattingRow = Table.DataManager.a().GetFormatingGridEXRow(this);
+					FormattingRow = Table.DataManager.a().GridEX.g(this);
 				}
 			}
 			Object result = null;

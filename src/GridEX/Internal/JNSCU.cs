@@ -368,18 +368,6 @@ namespace Janus.Windows.GridEX.Internal
         }
         
         /// <summary>
-        /// An index outside the list clears the current row instead of throwing. Because of that,
-        /// CurrentItemIndex reads back as -1.
-        /// </summary>
-        /// <summary>
-        /// The grid row a record is formatted with.
-        /// </summary>
-        internal GridEXRow GetFormatingGridEXRow(JNSBF row)
-        {
-            return this.GridEX.g(row);
-        }
-
-        /// <summary>
         /// Lays the displayed rows out again after row changed (expanded or collapsed).
         /// </summary>
         internal void Refresh(JNSBF row)
@@ -514,6 +502,10 @@ namespace Janus.Windows.GridEX.Internal
         }
         #endregion
 
+        /// <summary>
+        /// An index outside the list clears the current row instead of throwing. Because of that,
+        /// CurrentItemIndex reads back as -1.
+        /// </summary>
         public void VerifyCurrentItemIndex(int newCurrent)
         {
             if ((newCurrent < 0) || (newCurrent >= this.displayRows.Count))
