@@ -6,24 +6,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
     // The grid printed through its print document, on the pages a print preview makes.
     public class GridPrintTests
     {
-        private static DataTable Products(int count)
-        {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < count; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
         private static GridEX Bound(object source, string member)
         {
             GridEX grid = Notices.Dismissing(() => new GridEX());
@@ -111,7 +100,10 @@ namespace Controls.Tests
         [Fact]
         public void TablePagesPrintTheGroupsInTheirStylesWithTheColumnsThatPrint()
         {
-            GridEX grid = Bound(Products(60), "");
+            DataTable products = Products();
+            for (int i = 6; i < 60; i++)
+                products.Rows.Add("P" + i, products.Rows[i % 3]["Category"], 10m - i);
+            GridEX grid = Bound(products, "");
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
             MarkRed(grid, "P3");
             grid.RootTable.Columns["Price"].Visible = false;
@@ -128,7 +120,7 @@ namespace Controls.Tests
         [Fact]
         public void WhileADocumentPrintsTheGridTakesItsColourSettings()
         {
-            GridEX grid = Bound(Products(6), "");
+            GridEX grid = Bound(Products(), "");
             MarkRed(grid, "P3");
             GridEXPrintDocument document = Document(grid);
             // Within the third column's header.
@@ -145,7 +137,7 @@ namespace Controls.Tests
         [Fact]
         public void ASelectionPrintsTheSelectedRows()
         {
-            GridEX grid = Bound(Products(6), "");
+            GridEX grid = Bound(Products(), "");
             grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
             grid.SelectedItems.Add(1);
             grid.SelectedItems.Add(4);
@@ -155,49 +147,38 @@ namespace Controls.Tests
             Assert.Equal(3, Lines(Pages(document)[0], document.DefaultPageSettings.Margins.Left + 1, 280));
         }
 
-        private static DataSet Shop()
-        {
-            DataSet set = new DataSet();
-            DataTable orders = set.Tables.Add("Orders");
-            orders.Columns.Add("Id", typeof(int));
-            orders.Columns.Add("Customer", typeof(string));
-            DataTable lines = set.Tables.Add("Lines");
-            lines.Columns.Add("OrderId", typeof(int));
-            lines.Columns.Add("Item", typeof(string));
-            for (int i = 1; i <= 3; i++)
-            {
-                orders.Rows.Add(i, "C" + i);
-                for (int j = 1; j <= 2; j++)
-                    lines.Rows.Add(i, "I" + i + "." + j);
-            }
-            set.Relations.Add("OrderLines", orders.Columns["Id"], lines.Columns["OrderId"]);
-            return set;
-        }
-
         [Fact]
         public void PrintHierarchicalPrintsTheChildRowsUnderTheirParents()
         {
+            // The products under their categories.
+            DataSet set = new DataSet();
+            DataTable categories = set.Tables.Add("Categories");
+            categories.Columns.Add("Category", typeof(string));
+            foreach (string category in new[] { "Fruit", "Vegetable", "Dairy" })
+                categories.Rows.Add(category);
+            set.Tables.Add(Products());
+            set.Relations.Add("CategoryProducts", categories.Columns["Category"], set.Tables["Products"].Columns["Category"]);
             GridEX grid = Notices.Dismissing(() => new GridEX());
             grid.Hierarchical = true;
-            grid.SetDataBinding(Shop(), "Orders");
+            grid.SetDataBinding(set, "Categories");
             grid.RetrieveStructure(true);
             GridEXPrintDocument document = Document(grid);
             int left = document.DefaultPageSettings.Margins.Left;
-            // Alone, the orders: their headers and three rows, the full width of the page's left edge.
+            // Alone, the categories: their headers and three rows, from the page's left edge.
             Bitmap page = Pages(document)[0];
             Assert.Equal(4, Lines(page, left + 1, 12));
-            Assert.Equal(4, Lines(page, left + 20, 160));
-            // Under each order, indented, the headers of its lines and its two lines.
+            Assert.Equal(4, Lines(page, left + 20, 70));
+            // Under each category, indented, the headers of its products and its two products.
             document.PrintHierarchical = true;
             page = Pages(document)[0];
             Assert.Equal(4, Lines(page, left + 1, 12));
-            Assert.Equal(13, Lines(page, left + 20, 160));
+            Assert.Equal(13, Lines(page, left + 20, 70));
         }
 
         [Fact]
         public void CardPagesApplyTheFormatConditions()
         {
-            GridEX grid = Bound(Products(6), "");
+            GridEX grid = Bound(Products(), "");
             grid.View = Janus.Windows.GridEX.View.CardView;
             MarkRed(grid, "P3");
             Assert.True(HasRed(Pages(Document(grid))[0]));
