@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Windows.Forms;
 using Janus.Windows.ExplorerBar;
 
 namespace Demo
@@ -9,6 +11,14 @@ namespace Demo
         private void AddExplorerBar()
         {
             ExplorerBar bar = new ExplorerBar();
+            bar.ImageList = new ImageList();
+            foreach (Color color in new Color[] { Color.Goldenrod, Color.SeaGreen })
+            {
+                Bitmap image = new Bitmap(16, 16);
+                using (Graphics g = Graphics.FromImage(image))
+                    g.FillEllipse(new SolidBrush(color), 1, 1, 14, 14);
+                bar.ImageList.Images.Add(image);
+            }
 
             ExplorerBarGroup tasks = new ExplorerBarGroup();
             tasks.Text = "&Tasks";
@@ -23,6 +33,8 @@ namespace Demo
             places.Items.Add(new ExplorerBarItem("Documents"));
             places.Items.Add(new ExplorerBarItem("Pictures"));
             places.Items.Add(new ExplorerBarItem("Network"));
+            for (int i = 0; i < places.Items.Count; i++)
+                places.Items[i].ImageIndex = i % 2;
 
             ExplorerBarGroup details = new ExplorerBarGroup();
             details.Text = "&Details";

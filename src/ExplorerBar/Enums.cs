@@ -23,7 +23,7 @@ namespace Janus.Windows.ExplorerBar
 	[Flags]
 	public enum ItemState { Normal = 0, Focus = 1, Selected = 2, SelectedFocus = 3 }
 
-	public enum ItemType { LinkButton, Item, Separator, Description }
+	public enum ItemType { LinkButton, Item = LinkButton, Separator, Description }
 
 	public enum Alignment { Near, Center, Far }
 

@@ -14,16 +14,19 @@ namespace Controls.Tests
         // The real control, with its protected input and paint methods reached as a user's input would.
         public class TestBar : ExplorerBar
         {
-            public void PaintNow()
+            public Bitmap PaintNow()
             {
-                using (Bitmap b = new Bitmap(Math.Max(1, Width), Math.Max(1, Height)))
+                Bitmap b = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
                 using (Graphics g = Graphics.FromImage(b))
                     OnPaint(new PaintEventArgs(g, ClientRectangle));
+                return b;
             }
+            public void MoveTo(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0)); }
+            public void Press(Point p) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0)); }
             public void ClickAt(Point p)
             {
-                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                MoveTo(p);
+                Press(p);
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             }
             public void Key(Keys key) { OnKeyDown(new KeyEventArgs(key)); }
@@ -44,7 +47,7 @@ namespace Controls.Tests
             form.Dispose();
         }
 
-        private TestBar Make(int groups, int items, int width = 220, int height = 400, ItemType type = ItemType.LinkButton)
+        private TestBar Make(int groups, int items, int width = 220, int height = 400)
         {
             TestBar bar = Notices.Dismissing(() => new TestBar());
             for (int i = 0; i < groups; i++)
@@ -52,7 +55,7 @@ namespace Controls.Tests
                 ExplorerBarGroup group = new ExplorerBarGroup();
                 group.Text = "Group " + i;
                 for (int j = 0; j < items; j++)
-                    group.Items.Add(new ExplorerBarItem("Item " + i + "." + j, type));
+                    group.Items.Add(new ExplorerBarItem("Item " + i + "." + j));
                 bar.Groups.Add(group);
             }
             bar.ItemClick += (s, e) => events.Add("ItemClick " + e.Item.Text);
@@ -188,9 +191,9 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void TabMovesFromAGroupThroughItsItemsToTheNextGroup()
+        public void TabAndDownMoveFromAGroupThroughItsItemsToTheNextGroupAndEnterClicks()
         {
-            TestBar bar = Make(2, 2, type: ItemType.Item);
+            TestBar bar = Make(2, 2);
             bar.Focus();
             Assert.True(bar.ContainsFocus);
             bar.ClickAt(Center(Header(bar, bar.Groups[0])));
@@ -198,11 +201,12 @@ namespace Controls.Tests
             events.Clear();
             Assert.True(bar.DialogKey(Keys.Tab));
             Assert.Same(bar.Groups[0].Items[0], bar.SelectedItem);
-            Assert.True(bar.DialogKey(Keys.Tab));
+            Assert.True(bar.DialogKey(Keys.Down));
             Assert.Same(bar.Groups[0].Items[1], bar.SelectedItem);
+            bar.Key(Keys.Enter);
             Assert.True(bar.DialogKey(Keys.Tab));
             bar.Key(Keys.Enter);
-            Assert.Equal(new[] { "GroupCollapsing Group 1", "GroupCollapsed Group 1" }, events);
+            Assert.Equal(new[] { "ItemClick Item 0.1", "GroupCollapsing Group 1", "GroupCollapsed Group 1" }, events);
         }
 
         [Fact]
@@ -317,6 +321,28 @@ namespace Controls.Tests
             Assert.Same(layout, bar.CurrentLayout);
             Assert.Equal(1, changed);
             Assert.Equal(2, bar.Groups.Count);
+        }
+
+        [Fact]
+        public void AnItemDrawsItsImageAndItsHoverAndPressedStyles()
+        {
+            TestBar bar = Make(1, 2);
+            Bitmap red = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(red))
+                g.Clear(Color.Red);
+            bar.ImageList = new ImageList();
+            bar.ImageList.Images.Add(red);
+            bar.HoverItemFormatStyle.BackColor = Color.Lime;
+            bar.SelectedItemFormatStyle.BackColor = Color.Blue;
+            bar.HoverItemFormatStyle.Blend = bar.SelectedItemFormatStyle.Blend = 0f;
+            ExplorerBarItem item = bar.Groups[0].Items[0];
+            item.ImageIndex = 0;
+            Point icon = new Point(item.Bounds.Left + 12, Center(item.Bounds).Y), blank = new Point(item.Bounds.Right - 4, icon.Y);
+            Assert.Equal(Color.Red.ToArgb(), bar.PaintNow().GetPixel(icon.X, icon.Y).ToArgb());
+            bar.MoveTo(blank);
+            Assert.Equal(Color.Lime.ToArgb(), bar.PaintNow().GetPixel(blank.X, blank.Y).ToArgb());
+            bar.Press(blank);
+            Assert.Equal(Color.Blue.ToArgb(), bar.PaintNow().GetPixel(blank.X, blank.Y).ToArgb());
         }
 
         [Fact]
