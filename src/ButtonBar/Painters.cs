@@ -52,14 +52,11 @@ namespace Janus.Windows.ButtonBar
             Click += handler;
         }
 
-        // Whether the button can scroll: an inactive button shows a grey arrow and does not click.
+        // Shows the button while the items can scroll its way, and hides it otherwise.
         internal void a(bool active)
         {
-            if (this.active != active)
-            {
-                this.active = active;
-                Invalidate();
-            }
+            this.active = active;
+            Visible = active;
         }
 
         internal bool c()
@@ -146,14 +143,6 @@ namespace Janus.Windows.ButtonBar
             Invalidate();
         }
 
-        protected override void OnClick(EventArgs e)
-        {
-            if (active)
-            {
-                base.OnClick(e);
-            }
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics g = e.Graphics;
@@ -162,10 +151,10 @@ namespace Janus.Windows.ButtonBar
             {
                 return;
             }
-            ButtonBarFormatStyle style = (hot && active && rn != null) ? rn : formatStyle;
+            ButtonBarFormatStyle style = (hot && rn != null) ? rn : formatStyle;
             Color back = style != null && !style.BackColor.IsEmpty ? style.BackColor : (owner != null ? owner.BackColor : SystemColors.Control);
             ro.BackColor = back;
-            ro.DrawBackground(g, r, hot && active, pressed && active, appearance, rq, style);
+            ro.DrawBackground(g, r, hot, pressed, appearance, rq, style);
             int size = Math.Min(r.Width, r.Height) / 3;
             if (size < 2)
             {
@@ -186,7 +175,7 @@ namespace Janus.Windows.ButtonBar
                     ? new Point[] { new Point(cx + size / 2, cy - size), new Point(cx + size / 2, cy + size), new Point(cx - size / 2, cy) }
                     : new Point[] { new Point(cx - size / 2, cy - size), new Point(cx - size / 2, cy + size), new Point(cx + size / 2, cy) };
             }
-            Color fore = !active ? SystemColors.GrayText : (style != null && !style.ForeColor.IsEmpty ? style.ForeColor : SystemColors.ControlText);
+            Color fore = style != null && !style.ForeColor.IsEmpty ? style.ForeColor : SystemColors.ControlText;
             using (SolidBrush brush = new SolidBrush(fore))
             {
                 g.FillPolygon(brush, arrow);

@@ -496,6 +496,23 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        [Fact]
+        public void TheScrollButtonsShowOnlyWhenTheItemsScroll()
+        {
+            Bar few = Make(200, 300, 3);
+            Assert.DoesNotContain(ScrollButtons(few), b => b.Visible);
+            Close(few);
+            Bar bar = Make(200, 250, 12);
+            Control[] buttons = ScrollButtons(bar);
+            Control back = buttons[0].Top < buttons[1].Top ? buttons[0] : buttons[1], forward = back == buttons[0] ? buttons[1] : buttons[0];
+            Assert.False(back.Visible);
+            Assert.True(forward.Visible);
+            bar.Wheel(-120);
+            Paint(bar);
+            Assert.True(back.Visible);
+            Close(bar);
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
