@@ -188,11 +188,17 @@ namespace Controls.Tests
         public void NoMoveDragModeLeavesTheOrder()
         {
             Bar bar = Make(200, 400, 3);
+            ButtonBarGroup group = bar.Groups[0];
+            ButtonBarItem dragged = group.Items[0];
+            Point target = Center(group.Items[2].Bounds);
+            Action drag = () => { bar.Down(Center(dragged.Bounds)); bar.DragOverAt(target, dragged); bar.DropAt(target, dragged); };
             bar.DragMode = DragMode.AutomaticNoMove;
-            ButtonBarItem dragged = bar.Groups[0].Items[0];
-            bar.Down(Center(dragged.Bounds));
-            bar.DropAt(Center(bar.Groups[0].Items[2].Bounds), dragged);
-            Assert.Equal(0, dragged.Index);
+            drag();
+            Assert.Equal(new[] { "Item 0.0", "Item 0.1", "Item 0.2" }, Texts(group));
+            // The same drag moves the item once the mode allows it.
+            bar.DragMode = DragMode.Automatic;
+            drag();
+            Assert.Equal(new[] { "Item 0.1", "Item 0.0", "Item 0.2" }, Texts(group));
             Close(bar);
         }
 
