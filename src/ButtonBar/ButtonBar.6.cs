@@ -467,7 +467,7 @@ namespace Janus.Windows.ButtonBar
 				if( jw == ButtonBarOrientation.Horizontal)
 					angle = 90f;
 					
-				Brush backgroundBrush = kd.GetBackgroundBrush( ClientRectangle, visualStyle, angle);
+				Brush backgroundBrush = kd.GetBrush( ClientRectangle, visualStyle, angle);
 				
 				if( backgroundBrush != null)
 				{

@@ -719,7 +719,7 @@ namespace Janus.Windows.ExplorerBar
 				bg = System.Drawing.Graphics.FromImage(backBuffer);
 				pg = System.Drawing.Graphics.FromImage(paintBuffer);
 				System.Drawing.Rectangle fill = new System.Drawing.Rectangle(0, 0, this.xn.Width, this.xn.Bottom + group.d().Height);
-				this.PrepareGraphics(pg, this.xn);
+				this.drawBackground(pg, this.xn);
 				fore = new SolidBrush(System.Drawing.Color.Transparent);
 				bg.FillRectangle(fore, this.xn);
 				fore.Dispose();
@@ -753,7 +753,7 @@ namespace Janus.Windows.ExplorerBar
 							repeat = false;
 						}
 						yDelta += 15;
-						this.PrepareGraphics(pg, bodyPaintRectangle);
+						this.drawBackground(pg, bodyPaintRectangle);
 						pg.DrawImage(backBuffer, destRect, destRect.Left, group.c().Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
 						backGraphics.DrawImageUnscaled(paintBuffer, 0, 0);
 					}
@@ -833,7 +833,7 @@ namespace Janus.Windows.ExplorerBar
 							repeat = false;
 						}
 						yDelta += 15;
-						this.PrepareGraphics(pg, bodyPaintRectangle);
+						this.drawBackground(pg, bodyPaintRectangle);
 						pg.DrawImage(backBuffer, destRect, destRect.Left, group.c().Bottom, destRect.Width, destRect.Height, GraphicsUnit.Pixel);
 						backGraphics.DrawImageUnscaled(paintBuffer, 0, 0);
 					}

@@ -177,12 +177,6 @@ namespace Janus.Windows.ExplorerBar
 			this.Update();
 		}
 
-		/// <summary>Fills a frame of the slide effect with the background.</summary>
-		private void PrepareGraphics(Graphics g, Rectangle bounds)
-		{
-			this.drawBackground(g, bounds);
-		}
-
 		/// <summary>Clears the mouse-over state of the header buttons.</summary>
 		private void ResetGroupCaptionExtendedRects()
 		{

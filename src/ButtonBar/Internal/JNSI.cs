@@ -61,11 +61,6 @@ namespace Janus.Windows.ButtonBar.Internal
             return new SolidBrush(SystemColors.Control);
         }
 
-        internal Brush GetBackgroundBrush(Rectangle bounds, VisualStyle visualStyle, float angle)
-        {
-            return GetBrush(bounds, visualStyle, angle);
-        }
-
         /// <summary>
         /// Draws the highlight of an item under the mouse (hot) or pressed.
         /// </summary>
