@@ -293,15 +293,27 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            for (int i = 0; i < InnerList.Count; i++)
-            {
-                writer.AddValue("ButtonBarLayout" + i.ToString(CultureInfo.InvariantCulture), InnerList[i]);
-            }
+            Save(this, writer, "ButtonBarLayout");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            Clear();
+            Load(this, reader, typeof(ButtonBarLayout));
+        }
+
+        /// <summary>Writes each object of the list under the name followed by its index.</summary>
+        internal static void Save(IList list, JanusLayoutWriter writer, string name)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                writer.AddValue(name + i.ToString(CultureInfo.InvariantCulture), list[i]);
+            }
+        }
+
+        /// <summary>Fills the list again with an object of the type for each element the reader holds.</summary>
+        internal static void Load(IList list, JanusLayoutReader reader, Type type)
+        {
+            list.Clear();
             if (reader.node == null)
             {
                 return;
@@ -310,9 +322,9 @@ namespace Janus.Windows.ButtonBar
             {
                 if (child.NodeType == XmlNodeType.Element)
                 {
-                    ButtonBarLayout layout = new ButtonBarLayout();
-                    PropertyValue.FromXmlNode(child, null).DeserializeObject(layout);
-                    Add(layout);
+                    object value = Activator.CreateInstance(type);
+                    PropertyValue.FromXmlNode(child, null).DeserializeObject(value);
+                    list.Add(value);
                 }
             }
         }

@@ -113,10 +113,7 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            for (int i = 0; i < InnerList.Count; i++)
-            {
-                writer.AddValue("Group" + i.ToString(System.Globalization.CultureInfo.InvariantCulture), InnerList[i]);
-            }
+            ButtonBarLayoutCollection.Save(this, writer, "Group");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
@@ -242,28 +239,12 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            for (int i = 0; i < InnerList.Count; i++)
-            {
-                writer.AddValue("Item" + i.ToString(System.Globalization.CultureInfo.InvariantCulture), InnerList[i]);
-            }
+            ButtonBarLayoutCollection.Save(this, writer, "Item");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            Clear();
-            if (reader.node == null)
-            {
-                return;
-            }
-            foreach (XmlNode child in reader.node.ChildNodes)
-            {
-                if (child.NodeType == XmlNodeType.Element)
-                {
-                    ButtonBarItem item = new ButtonBarItem();
-                    PropertyValue.FromXmlNode(child, null).DeserializeObject(item);
-                    Add(item);
-                }
-            }
+            ButtonBarLayoutCollection.Load(this, reader, typeof(ButtonBarItem));
         }
 
         #endregion

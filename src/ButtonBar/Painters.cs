@@ -124,9 +124,7 @@ namespace Janus.Windows.ButtonBar
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            hot = false;
-            pressed = false;
-            Invalidate();
+            Reset(false);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)

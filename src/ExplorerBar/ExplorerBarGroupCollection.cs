@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Globalization;
-using System.Xml;
 using Janus.Windows.Common.Layouts;
 
 namespace Janus.Windows.ExplorerBar
@@ -112,24 +110,12 @@ namespace Janus.Windows.ExplorerBar
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
-			for (int i = 0; i < InnerList.Count; i++)
-				writer.AddValue("Group" + i.ToString(CultureInfo.InvariantCulture), InnerList[i]);
+			ExplorerBarLayoutCollection.Save(this, writer, "Group");
 		}
 
 		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
 		{
-			this.Clear();
-			if (reader.node == null)
-				return;
-			foreach (XmlNode child in reader.node.ChildNodes)
-			{
-				if (child.NodeType == XmlNodeType.Element)
-				{
-					ExplorerBarGroup group = new ExplorerBarGroup();
-					PropertyValue.FromXmlNode(child, null).DeserializeObject(group);
-					this.Add(group);
-				}
-			}
+			ExplorerBarLayoutCollection.Load(this, reader, typeof(ExplorerBarGroup));
 		}
 	}
 }

@@ -125,22 +125,34 @@ namespace Janus.Windows.ExplorerBar
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
-			for (int i = 0; i < InnerList.Count; i++)
-				writer.AddValue("Layout" + i.ToString(CultureInfo.InvariantCulture), InnerList[i]);
+			Save(this, writer, "Layout");
 		}
 
 		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
 		{
-			this.Clear();
+			Load(this, reader, typeof(ExplorerBarLayout));
+		}
+
+		/// <summary>Writes each object of the list under the name followed by its index.</summary>
+		internal static void Save(IList list, JanusLayoutWriter writer, string name)
+		{
+			for (int i = 0; i < list.Count; i++)
+				writer.AddValue(name + i.ToString(CultureInfo.InvariantCulture), list[i]);
+		}
+
+		/// <summary>Fills the list again with an object of the type for each element the reader holds.</summary>
+		internal static void Load(IList list, JanusLayoutReader reader, Type type)
+		{
+			list.Clear();
 			if (reader.node == null)
 				return;
 			foreach (XmlNode child in reader.node.ChildNodes)
 			{
 				if (child.NodeType == XmlNodeType.Element)
 				{
-					ExplorerBarLayout layout = new ExplorerBarLayout();
-					PropertyValue.FromXmlNode(child, null).DeserializeObject(layout);
-					this.Add(layout);
+					object value = Activator.CreateInstance(type);
+					PropertyValue.FromXmlNode(child, null).DeserializeObject(value);
+					list.Add(value);
 				}
 			}
 		}
