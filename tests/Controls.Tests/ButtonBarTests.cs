@@ -188,11 +188,17 @@ namespace Controls.Tests
         public void NoMoveDragModeLeavesTheOrder()
         {
             Bar bar = Make(200, 400, 3);
+            ButtonBarGroup group = bar.Groups[0];
+            ButtonBarItem dragged = group.Items[0];
+            Point target = Center(group.Items[2].Bounds);
+            Action drag = () => { bar.Down(Center(dragged.Bounds)); bar.DragOverAt(target, dragged); bar.DropAt(target, dragged); };
             bar.DragMode = DragMode.AutomaticNoMove;
-            ButtonBarItem dragged = bar.Groups[0].Items[0];
-            bar.Down(Center(dragged.Bounds));
-            bar.DropAt(Center(bar.Groups[0].Items[2].Bounds), dragged);
-            Assert.Equal(0, dragged.Index);
+            drag();
+            Assert.Equal(new[] { "Item 0.0", "Item 0.1", "Item 0.2" }, Texts(group));
+            // The same drag moves the item once the mode allows it.
+            bar.DragMode = DragMode.Automatic;
+            drag();
+            Assert.Equal(new[] { "Item 0.1", "Item 0.0", "Item 0.2" }, Texts(group));
             Close(bar);
         }
 
@@ -493,6 +499,23 @@ namespace Controls.Tests
                 }
                 Assert.True(red > 20, "drop line pixels: " + red);
             }
+            Close(bar);
+        }
+
+        [Fact]
+        public void TheScrollButtonsShowOnlyWhenTheItemsScroll()
+        {
+            Bar few = Make(200, 300, 3);
+            Assert.DoesNotContain(ScrollButtons(few), b => b.Visible);
+            Close(few);
+            Bar bar = Make(200, 250, 12);
+            Control[] buttons = ScrollButtons(bar);
+            Control back = buttons[0].Top < buttons[1].Top ? buttons[0] : buttons[1], forward = back == buttons[0] ? buttons[1] : buttons[0];
+            Assert.False(back.Visible);
+            Assert.True(forward.Visible);
+            bar.Wheel(-120);
+            Paint(bar);
+            Assert.True(back.Visible);
             Close(bar);
         }
 
