@@ -186,7 +186,7 @@ namespace Janus.Windows.UI.Dock
                 this.panel.SetFloatingWindow(this);
                 this.panel.DockState = PanelDockState.Floating;
                 this.panel.SetFloatingContainer(this);
-                this.panel.PerformSmartResize();
+                this.panel.S();
             }
             this.ResumeLayout(true);
         }
@@ -234,7 +234,7 @@ namespace Janus.Windows.UI.Dock
             this.Invalidate();
             this.Update();
             this.resizingValue = false;
-            panel.PerformSmartResize();
+            panel.S();
         }
 
         protected override void OnResize(EventArgs e)

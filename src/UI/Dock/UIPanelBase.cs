@@ -976,11 +976,6 @@ namespace Janus.Windows.UI.Dock
 			this.toolTip.SetToolTip(this, text);
 		}
 
-		internal string GetToolTipText()
-		{
-			return this.toolTipText;
-		}
-
 		#endregion
 
 		#region Styles
@@ -1295,11 +1290,6 @@ namespace Janus.Windows.UI.Dock
 			return manager == null || manager.AllowPanelResize;
 		}
 
-		internal void PerformSmartResize()
-		{
-			this.S();
-		}
-
 		/// <summary>
 		/// The splitter on the inner edge of a top-level docked panel.
 		/// </summary>
@@ -1321,18 +1311,6 @@ namespace Janus.Windows.UI.Dock
 				return new Rectangle(rect.Left, rect.Bottom - size, rect.Width, size);
 			case PanelDockStyle.Bottom:
 				return new Rectangle(rect.Left, rect.Top, rect.Width, size);
-			}
-			return Rectangle.Empty;
-		}
-
-		/// <summary>
-		/// The auto-hide window keeps a splitter on the inner edge, on the side away from the strip.
-		/// </summary>
-		internal Rectangle GetAutoHideSplitterBounds()
-		{
-			if (this.fjb == null)
-			{
-				return Rectangle.Empty;
 			}
 			return Rectangle.Empty;
 		}
@@ -1424,22 +1402,6 @@ namespace Janus.Windows.UI.Dock
 
 		internal virtual void LayoutContent()
 		{
-		}
-
-		/// <summary>
-		/// The layout is read again after a load.
-		/// </summary>
-		internal void M()
-		{
-			this.S();
-		}
-
-		/// <summary>
-		/// The caption fonts changed.
-		/// </summary>
-		internal void N()
-		{
-			this.S();
 		}
 
 		protected override void OnResize(EventArgs e)

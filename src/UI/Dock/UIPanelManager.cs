@@ -1552,7 +1552,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				foreach (UIPanelBase uIPanelBase in this.panels)
 				{
-					uIPanelBase.N();
+					uIPanelBase.S();
 				}
 			}
 			foreach (UIPanelBase uIPanelBase2 in this.panels)
@@ -3705,7 +3705,7 @@ namespace Janus.Windows.UI.Dock
 			this.RestorePanels(this.panelInfo.FloatingLayout, PanelDockState.Floating);
 			foreach (UIPanelBase uIPanelBase5 in this.panelListCache)
 			{
-				uIPanelBase5.M();
+				uIPanelBase5.S();
 			}
 			this.panelListCache = null;
 			foreach (UIPanelBase uIPanelBase6 in this.E())
