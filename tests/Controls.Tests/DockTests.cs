@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Janus.Windows.UI.Dock;
 using Xunit;
@@ -412,6 +413,69 @@ namespace Controls.Tests
                 Assert.Equal(PanelDockStyle.Left, left.DockStyle);
                 // Mono does not close owned forms with their owner: the floating window goes here.
                 floating.FloatingWindow.Dispose();
+            }
+        }
+
+        [Fact]
+        public void SplitterStopsBeforeTheNeighbouringPanelsAreCovered()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel left = NewPanel<TestPanel>("Left", PanelDockStyle.Left);
+                TestPanel right = NewPanel<TestPanel>("Right", PanelDockStyle.Right);
+                manager.Panels.Add(left);
+                manager.Panels.Add(right);
+                form.Show();
+                Pump();
+
+                right.Down(1, 100);
+                right.MoveTo(-900, 100);
+                right.Up(-900, 100);
+                Pump();
+                TextBox fill = form.Controls.OfType<TextBox>().Single();
+                Assert.True(fill.Width > 0 && fill.Right <= right.Left && fill.Left >= left.Right, "the area between the panels stays");
+            }
+        }
+
+        [Fact]
+        public void LayoutRestoresADraggedOutFloatingPanelAndTheGroupSelection()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                TestPanel tools = NewPanel<TestPanel>("Tools", PanelDockStyle.Left);
+                TestGroup group = new TestGroup { GroupStyle = PanelGroupStyle.Tab, DockStyle = PanelDockStyle.Bottom };
+                UIPanel a = NewPanel<UIPanel>("Alpha", PanelDockStyle.Left);
+                UIPanel b = NewPanel<UIPanel>("Beta", PanelDockStyle.Left);
+                group.Panels.Add(a);
+                group.Panels.Add(b);
+                manager.Panels.Add(tools);
+                manager.Panels.Add(group);
+                form.Show();
+                Pump();
+
+                tools.Drag(new Point(50, 8), tools.PointToClient(form.PointToScreen(new Point(450, 300))));
+                for (int x = 4; x < group.Width && group.SelectedPanel != b; x += 4)
+                {
+                    group.Down(x, group.Height - 6);
+                    group.Up(x, group.Height - 6);
+                }
+                Pump();
+                Size size = tools.FloatingWindow.Size;
+                MemoryStream stream = new MemoryStream();
+                manager.SaveLayoutFile(stream);
+
+                tools.DockPanel();
+                group.SelectedPanel = a;
+                Pump();
+                stream.Position = 0;
+                manager.LoadLayoutFile(stream);
+                Pump();
+                Assert.Equal(PanelDockState.Floating, tools.DockState);
+                Assert.Equal(size, tools.FloatingWindow.Size);
+                Assert.Same(b, group.SelectedPanel);
+                tools.FloatingWindow.Dispose();
             }
         }
 

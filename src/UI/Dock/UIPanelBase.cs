@@ -1672,24 +1672,27 @@ namespace Janus.Windows.UI.Dock
 		}
 
 		/// <summary>
-		/// Moves the inner edge by delta pixels (positive: right or down), within the minimum size.
+		/// Moves the inner edge by delta pixels (positive: right or down), within the minimum size. It grows at
+		/// most into the area the docked panels leave free, keeping the minimum size there, so no neighbour is covered.
 		/// </summary>
 		internal void ResizeBy(int delta)
 		{
 			Size min = this.GetMinimumSize();
+			Size room = Size.Subtract(this.PanelManager.t().Size, min);
+			room = new Size(Math.Max(0, room.Width), Math.Max(0, room.Height));
 			switch (this.dockStyle)
 			{
 			case PanelDockStyle.Left:
-				this.Width = Math.Max(min.Width, this.Width + delta);
+				this.Width = Math.Max(min.Width, this.Width + Math.Min(delta, room.Width));
 				break;
 			case PanelDockStyle.Right:
-				this.Width = Math.Max(min.Width, this.Width - delta);
+				this.Width = Math.Max(min.Width, this.Width - Math.Max(delta, -room.Width));
 				break;
 			case PanelDockStyle.Top:
-				this.Height = Math.Max(min.Height, this.Height + delta);
+				this.Height = Math.Max(min.Height, this.Height + Math.Min(delta, room.Height));
 				break;
 			case PanelDockStyle.Bottom:
-				this.Height = Math.Max(min.Height, this.Height - delta);
+				this.Height = Math.Max(min.Height, this.Height - Math.Max(delta, -room.Height));
 				break;
 			}
 		}

@@ -23,6 +23,8 @@ namespace Janus.Windows.UI.Dock
 
 		private int layoutSuspendCount;
 
+		private Guid loadedSelectedId;
+
 		public UIPanelGroup()
 		{
 			this.panels = new UIPanelCollection(this, false);
@@ -158,6 +160,15 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.layoutSuspendCount == 0)
 			{
+				// A loaded layout's selected panel is selected again once the group holds its panels.
+				foreach (UIPanelBase panel in this.panels)
+				{
+					if (panel.Id == this.loadedSelectedId)
+					{
+						this.layout.a(panel);
+					}
+				}
+				this.loadedSelectedId = Guid.Empty;
 				this.S();
 			}
 		}
@@ -271,12 +282,17 @@ namespace Janus.Windows.UI.Dock
 			{
 				writer.AddValue("StaticGroup", this.staticGroup);
 			}
+			if (this.SelectedPanel != null)
+			{
+				writer.AddValue("SelectedPanel", this.SelectedPanel.Id);
+			}
 		}
 
 		internal override void DeserializeMore(JanusLayoutReader reader)
 		{
 			this.GroupStyle = (PanelGroupStyle)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u001D(5/*\t.#6?"), typeof(PanelGroupStyle), PanelGroupStyle.HorizontalTiles);
 			this.StaticGroup = (bool)JanusLayoutReader.GetPropertyValue(reader, "StaticGroup", typeof(bool), false);
+			this.loadedSelectedId = (Guid)JanusLayoutReader.GetPropertyValue(reader, "SelectedPanel", typeof(Guid), Guid.Empty);
 		}
 
 		#region JNSBP

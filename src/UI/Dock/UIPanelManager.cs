@@ -1780,6 +1780,7 @@ namespace Janus.Windows.UI.Dock
 					if (dropInfo.dockState == PanelDockState.Floating)
 					{
 						panel.FloatingLocation = dropInfo.bounds.Location;
+						panel.FloatingSize = dropInfo.bounds.Size;
 					}
 					else
 					{
