@@ -480,6 +480,37 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void NewMdiTabGroupShowsItsDocumentBesideTheFirst()
+        {
+            using (Form form = new Form { IsMdiContainer = true, Size = new Size(800, 600) })
+            {
+                UIPanelManager manager = NewManager(form);
+                manager.TabbedMdi = true;
+                form.Show();
+                Form one = new Form { MdiParent = form, Text = "One" };
+                Form two = new Form { MdiParent = form, Text = "Two" };
+                one.Show();
+                two.Show();
+                Pump();
+
+                manager.NewMdiTabGroup(MdiGroupOrientation.Vertical);
+                Pump();
+                UIMdiTabGroup first = manager.MdiTabGroups[0], second = manager.MdiTabGroups[1];
+                // A click on the first group's tab activates its form; the second group's form stays in view beside it.
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 20, first.Height / 2, 0);
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(first, new object[] { press });
+                Pump();
+                Assert.Same(one, form.ActiveMdiChild);
+                Assert.True(one.Right <= two.Left && two.Width > 100, "the documents stand side by side");
+                Assert.True(first.Right <= second.Left && first.Top == second.Top, "each strip heads its own document");
+
+                manager.TabbedMdiSettings.GroupOrientation = MdiGroupOrientation.Horizontal;
+                Pump();
+                Assert.True(one.Bottom <= two.Top && one.Left == two.Left, "the documents stand one above the other");
+            }
+        }
+
+        [Fact]
         public void ManagerLicenceCheckGivesATrialLicence()
         {
             License license = Notices.Dismissing(() => LicenseManager.Validate(typeof(UIPanelManager), this));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.Common.Layouts;
 
@@ -19,12 +20,22 @@ namespace Janus.Windows.UI.Dock.Internal
 
 		private UIMdiTabGroup currentGroup;
 
+		private MdiClient client;
+
 		internal JNSBB(UIPanelManager manager, Form mdiForm)
 		{
 			this.manager = manager;
 			this.mdiForm = mdiForm;
 			this.groups = new ArrayList();
 			this.mdiForm.MdiChildActivate += new EventHandler(this.OnMdiChildActivate);
+			foreach (Control control in this.mdiForm.Controls)
+			{
+				if (control is MdiClient)
+				{
+					this.client = (MdiClient)control;
+					this.client.Resize += new EventHandler(this.OnClientResize);
+				}
+			}
 			foreach (Form child in this.mdiForm.MdiChildren)
 			{
 				this.AddChild(child, this.GetTargetGroup());
@@ -128,9 +139,59 @@ namespace Janus.Windows.UI.Dock.Internal
 			}
 			this.currentGroup = group;
 			group.SetSelectedTab(tab);
-			if (child.WindowState != FormWindowState.Maximized)
+			this.LayoutGroups();
+		}
+
+		private void OnClientResize(object sender, EventArgs e)
+		{
+			this.LayoutGroups();
+		}
+
+		/// <summary>
+		/// A lone group's strip docks over the maximized forms. Two or more groups tile the Mdi area, side by side
+		/// (Vertical) or one above the other (Horizontal) as GroupOrientation says; each group's strip stands at the
+		/// top of its part and its forms fill the rest.
+		/// </summary>
+		private void LayoutGroups()
+		{
+			int count = this.groups.Count;
+			foreach (UIMdiTabGroup group in this.groups)
 			{
-				child.WindowState = FormWindowState.Maximized;
+				group.Dock = count > 1 ? DockStyle.None : DockStyle.Top;
+			}
+			Form active = this.mdiForm.ActiveMdiChild;
+			if (count < 2 || this.client == null)
+			{
+				if (active != null && active.WindowState != FormWindowState.Maximized)
+				{
+					active.WindowState = FormWindowState.Maximized;
+				}
+				return;
+			}
+			this.mdiForm.PerformLayout();
+			Rectangle area = this.client.ClientRectangle;
+			bool vertical = this.manager.TabbedMdiSettings.GroupOrientation == MdiGroupOrientation.Vertical;
+			for (int i = 0; i < count; i++)
+			{
+				UIMdiTabGroup group = (UIMdiTabGroup)this.groups[i];
+				Rectangle part = vertical ? Rectangle.FromLTRB(area.Width * i / count, 0, area.Width * (i + 1) / count, area.Height) : Rectangle.FromLTRB(0, area.Height * i / count, area.Width, area.Height * (i + 1) / count);
+				group.Bounds = this.mdiForm.RectangleToClient(this.client.RectangleToScreen(new Rectangle(part.X, part.Y, part.Width, group.Height)));
+				part.Y += group.Height;
+				part.Height -= group.Height;
+				foreach (UIMdiChildTab tab in group.MdiTabs)
+				{
+					tab.Form.WindowState = FormWindowState.Normal;
+					tab.Form.Bounds = part;
+				}
+				// The form in view is the group's highest among the Mdi children (the first of the client's controls).
+				foreach (Control child in this.client.Controls)
+				{
+					if (group.FindTab(child as Form) != null)
+					{
+						group.SetSelectedTab(group.FindTab((Form)child));
+						break;
+					}
+				}
 			}
 		}
 
@@ -173,6 +234,7 @@ namespace Janus.Windows.UI.Dock.Internal
 			this.mdiForm.Controls.Remove(group);
 			this.manager.a(group);
 			group.Dispose();
+			this.LayoutGroups();
 		}
 
 		/// <summary>
@@ -204,10 +266,11 @@ namespace Janus.Windows.UI.Dock.Internal
 				oldGroup.SetSelectedTab(oldGroup.MdiTabs[0]);
 			}
 			this.manager.a(group, tab);
+			this.LayoutGroups();
 		}
 
 		/// <summary>
-		/// The colours or settings changed: the strips lay out and repaint.
+		/// The colours or settings changed: the strips lay out and repaint, and the groups tile again.
 		/// </summary>
 		internal void d()
 		{
@@ -215,6 +278,7 @@ namespace Janus.Windows.UI.Dock.Internal
 			{
 				group.RefreshTabs();
 			}
+			this.LayoutGroups();
 		}
 
 		/// <summary>
@@ -223,6 +287,10 @@ namespace Janus.Windows.UI.Dock.Internal
 		internal void gya()
 		{
 			this.mdiForm.MdiChildActivate -= new EventHandler(this.OnMdiChildActivate);
+			if (this.client != null)
+			{
+				this.client.Resize -= new EventHandler(this.OnClientResize);
+			}
 			foreach (UIMdiTabGroup group in (ArrayList)this.groups.Clone())
 			{
 				foreach (UIMdiChildTab tab in group.MdiTabs)
@@ -312,6 +380,7 @@ namespace Janus.Windows.UI.Dock.Internal
 				i++;
 				value = reader["Group" + i];
 			}
+			this.LayoutGroups();
 		}
 	}
 }
