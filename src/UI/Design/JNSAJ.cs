@@ -1,13 +1,15 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.UI.CommandBars;
+using Janus.Windows.UI.Dock;
 
 namespace Janus.Windows.UI.Design
 {
 	/// <summary>
-	/// The command manager's editor dialog: the manager's objects pane (JNSAO), its tree and the editor of the
-	/// selected object, changed in place.
+	/// The command or panel manager's editor dialog: the manager's objects pane (JNSAO), its tree and the editor
+	/// of the selected object, changed in place.
 	/// </summary>
 	internal class JNSAJ : System.Windows.Forms.Form
 	{
@@ -33,10 +35,17 @@ namespace Janus.Windows.UI.Design
 		}
 
 		/// <summary>Shows the editor of <paramref name="manager"/> until the user closes it.</summary>
-		internal void a(UICommandManager manager)
+		internal void a(IComponent manager)
 		{
 			this.Text = manager.Site != null ? manager.Site.Name : manager.GetType().Name;
-			((JNSAN)this.objects).CommandManager = manager;
+			if (manager is UIPanelManager)
+			{
+				((JNSAN)this.objects).PanelManager = (UIPanelManager)manager;
+			}
+			else
+			{
+				((JNSAN)this.objects).CommandManager = (UICommandManager)manager;
+			}
 			this.ShowDialog();
 			((JNSAN)this.objects).CommitChanges();
 			((JNSAN)this.objects).Unload();

@@ -29,12 +29,39 @@ namespace Janus.Windows.UI.Dock
 			this.Id = id;
 		}
 
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content), Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
 		public UIPanelInnerContainer InnerContainer
 		{
 			get
 			{
 				return this.innerContainer;
+			}
+		}
+
+		/// <summary>
+		/// Sited, the inner container joins the same container under the panel's name and the suffix the manager
+		/// gives it, so its designer takes the controls dropped on the panel.
+		/// </summary>
+		public override ISite Site
+		{
+			get
+			{
+				return base.Site;
+			}
+			set
+			{
+				base.Site = value;
+				if (value != null && value.Container != null && this.innerContainer.Site == null)
+				{
+					try
+					{
+						value.Container.Add(this.innerContainer, value.Name + bm.a("\u001954.;34?("));
+					}
+					catch
+					{
+						value.Container.Add(this.innerContainer);
+					}
+				}
 			}
 		}
 

@@ -39,6 +39,37 @@ namespace Janus.Windows.UI.Design
 		}
 
 		/// <summary>
+		/// As the command manager's designer does: verbs open the panels dialog (its auto-hide and closed
+		/// lists) and the manager's editor.
+		/// </summary>
+		public override DesignerVerbCollection Verbs
+		{
+			get
+			{
+				return new DesignerVerbCollection(new DesignerVerb[] { new DesignerVerb("Auto-hide Panels...", new EventHandler(this.OnAutoHidePanels)), new DesignerVerb("Closed Panels...", new EventHandler(this.OnClosedPanels)), new DesignerVerb("Edit...", new EventHandler(this.OnEdit)) });
+			}
+		}
+
+		private void OnAutoHidePanels(object sender, EventArgs e)
+		{
+			this.RaiseComponentChanging(null);
+			new JNSAW().ShowAutoHideDialog(this.manager);
+			this.RaiseComponentChanged(null, null, null);
+		}
+
+		private void OnClosedPanels(object sender, EventArgs e)
+		{
+			this.RaiseComponentChanging(null);
+			new JNSAW().ShowClosedDialog(this.manager);
+			this.RaiseComponentChanged(null, null, null);
+		}
+
+		private void OnEdit(object sender, EventArgs e)
+		{
+			new JNSAJ().a(this.manager);
+		}
+
+		/// <summary>
 		/// True while changes are passed on to the host.
 		/// </summary>
 		internal bool a()
