@@ -24,7 +24,7 @@ namespace Controls.Tests
     // The design-time parts, driven as a forms designer and its PropertyGrid drive them: a design surface loaded
     // through a CodeDom loader (as examples/DesignHost does), the editors opened with an editor service that
     // picks an entry of their drop-down list, the verbs invoked, the dialogs answered as a user would.
-    public class DesignTests
+    public partial class DesignTests
     {
         private class Loader : CodeDomDesignerLoader
         {
