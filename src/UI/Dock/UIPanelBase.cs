@@ -976,11 +976,6 @@ namespace Janus.Windows.UI.Dock
 			this.toolTip.SetToolTip(this, text);
 		}
 
-		internal string GetToolTipText()
-		{
-			return this.toolTipText;
-		}
-
 		#endregion
 
 		#region Styles
@@ -1295,11 +1290,6 @@ namespace Janus.Windows.UI.Dock
 			return manager == null || manager.AllowPanelResize;
 		}
 
-		internal void PerformSmartResize()
-		{
-			this.S();
-		}
-
 		/// <summary>
 		/// The splitter on the inner edge of a top-level docked panel.
 		/// </summary>
@@ -1321,18 +1311,6 @@ namespace Janus.Windows.UI.Dock
 				return new Rectangle(rect.Left, rect.Bottom - size, rect.Width, size);
 			case PanelDockStyle.Bottom:
 				return new Rectangle(rect.Left, rect.Top, rect.Width, size);
-			}
-			return Rectangle.Empty;
-		}
-
-		/// <summary>
-		/// The auto-hide window keeps a splitter on the inner edge, on the side away from the strip.
-		/// </summary>
-		internal Rectangle GetAutoHideSplitterBounds()
-		{
-			if (this.fjb == null)
-			{
-				return Rectangle.Empty;
 			}
 			return Rectangle.Empty;
 		}
@@ -1424,22 +1402,6 @@ namespace Janus.Windows.UI.Dock
 
 		internal virtual void LayoutContent()
 		{
-		}
-
-		/// <summary>
-		/// The layout is read again after a load.
-		/// </summary>
-		internal void M()
-		{
-			this.S();
-		}
-
-		/// <summary>
-		/// The caption fonts changed.
-		/// </summary>
-		internal void N()
-		{
-			this.S();
 		}
 
 		protected override void OnResize(EventArgs e)
@@ -1710,24 +1672,27 @@ namespace Janus.Windows.UI.Dock
 		}
 
 		/// <summary>
-		/// Moves the inner edge by delta pixels (positive: right or down), within the minimum size.
+		/// Moves the inner edge by delta pixels (positive: right or down), within the minimum size. It grows at
+		/// most into the area the docked panels leave free, keeping the minimum size there, so no neighbour is covered.
 		/// </summary>
 		internal void ResizeBy(int delta)
 		{
 			Size min = this.GetMinimumSize();
+			Size room = Size.Subtract(this.PanelManager.t().Size, min);
+			room = new Size(Math.Max(0, room.Width), Math.Max(0, room.Height));
 			switch (this.dockStyle)
 			{
 			case PanelDockStyle.Left:
-				this.Width = Math.Max(min.Width, this.Width + delta);
+				this.Width = Math.Max(min.Width, this.Width + Math.Min(delta, room.Width));
 				break;
 			case PanelDockStyle.Right:
-				this.Width = Math.Max(min.Width, this.Width - delta);
+				this.Width = Math.Max(min.Width, this.Width - Math.Max(delta, -room.Width));
 				break;
 			case PanelDockStyle.Top:
-				this.Height = Math.Max(min.Height, this.Height + delta);
+				this.Height = Math.Max(min.Height, this.Height + Math.Min(delta, room.Height));
 				break;
 			case PanelDockStyle.Bottom:
-				this.Height = Math.Max(min.Height, this.Height - delta);
+				this.Height = Math.Max(min.Height, this.Height - Math.Max(delta, -room.Height));
 				break;
 			}
 		}

@@ -1552,7 +1552,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				foreach (UIPanelBase uIPanelBase in this.panels)
 				{
-					uIPanelBase.N();
+					uIPanelBase.S();
 				}
 			}
 			foreach (UIPanelBase uIPanelBase2 in this.panels)
@@ -1780,6 +1780,7 @@ namespace Janus.Windows.UI.Dock
 					if (dropInfo.dockState == PanelDockState.Floating)
 					{
 						panel.FloatingLocation = dropInfo.bounds.Location;
+						panel.FloatingSize = dropInfo.bounds.Size;
 					}
 					else
 					{
@@ -3705,7 +3706,7 @@ namespace Janus.Windows.UI.Dock
 			this.RestorePanels(this.panelInfo.FloatingLayout, PanelDockState.Floating);
 			foreach (UIPanelBase uIPanelBase5 in this.panelListCache)
 			{
-				uIPanelBase5.M();
+				uIPanelBase5.S();
 			}
 			this.panelListCache = null;
 			foreach (UIPanelBase uIPanelBase6 in this.E())
