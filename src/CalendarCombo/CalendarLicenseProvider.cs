@@ -12,9 +12,16 @@ namespace Janus.Windows.CalendarCombo
         {
         }
 
-        internal static void TestWarn(Type type)
+        // The notice shows once for each provider: the providers that use this code keep their own flag.
+        internal virtual bool HasWarned
         {
-            if (hasWarned)
+            get { return hasWarned; }
+            set { hasWarned = value; }
+        }
+
+        internal void TestWarn(Type type)
+        {
+            if (HasWarned)
             {
                 return;
             }
@@ -23,7 +30,7 @@ namespace Janus.Windows.CalendarCombo
             JNSA nag;
             nag = new JNSA();
             nag.a("Purchase Notice: " + type.Name + bh.a("z954.(56t"));
-            hasWarned = true;
+            HasWarned = true;
         }
 
 
@@ -32,7 +39,7 @@ namespace Janus.Windows.CalendarCombo
             throw new LicenseException(type, inst, "The type " + type.FullName + " is a professional component and requires a purchased license.");
         }
 
-        private string GetKey()
+        internal virtual string GetKey()
         {
             string s1 = bh.a("-7610)\"<=");
             string s2 = bh.a("3#.(-?><4");
@@ -41,7 +48,7 @@ namespace Janus.Windows.CalendarCombo
             return s1 + s3 + s2 + s4;
         }
 
-        private string GetRegKey()
+        internal virtual string GetRegKey()
         {
             return "Components\\Calendar";
         }
@@ -61,7 +68,7 @@ namespace Janus.Windows.CalendarCombo
                 {
                     if (key == this.GetKey())
                     {
-                        rtLicense = new LicenseKeySupported(this, type, false, isDT);
+                        rtLicense = CreateLicense(type, false, isDT);
                     }
                 }
             }
@@ -80,13 +87,13 @@ namespace Janus.Windows.CalendarCombo
                 {
                 }
 
-                if (((regKey != null)) && (regKey.GetValue("") != null) && (GetKey().CompareTo(regKey.GetValue("")) == 0))
+                if (((regKey != null)) && (regKey.GetValue("") != null) && (GetKey() != null) && (GetKey().CompareTo(regKey.GetValue("")) == 0))
                 {
-                    rtLicense = new LicenseKeySupported(this, type, false, isDT);
+                    rtLicense = CreateLicense(type, false, isDT);
                 }
                 else
                 {
-                    rtLicense = new LicenseKeySupported(this, type, true, isDT);
+                    rtLicense = CreateLicense(type, true, isDT);
                 }
 
                 // only trial licenses need to do extra checks
@@ -143,6 +150,17 @@ namespace Janus.Windows.CalendarCombo
             return rtLicense;
         }
 
+        // The licence of the product whose provider this is (the providers that use this code make their own type).
+        internal virtual LicenseKeySupported CreateLicense(Type type, bool trial, bool designTime)
+        {
+            return new LicenseKeySupported(this, type, trial, designTime);
+        }
+
+        internal virtual LicenseInfo CreateInfo(bool designTime)
+        {
+            return new LicenseInfo(designTime);
+        }
+
         internal class LicenseKeySupported : License
         {
             private readonly CalendarLicenseProvider owner;
@@ -169,7 +187,7 @@ namespace Janus.Windows.CalendarCombo
                 this.designTime = designTime;
                 if (trial)
                 {
-                    this.info = new LicenseInfo(designTime);
+                    this.info = owner.CreateInfo(designTime);
 
                 }
             }
