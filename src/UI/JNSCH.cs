@@ -392,11 +392,11 @@ namespace Janus.Windows.UI
         }
 
         /// <summary>
-        /// An image among the resources of this library; missing art is a blank placeholder.
+        /// An image among the resources of this library; missing art (or no name) is a blank placeholder.
         /// </summary>
         internal static Image a(string resourceName)
         {
-            Stream stream = typeof(JNSCH).Assembly.GetManifestResourceStream(resourceName);
+            Stream stream = resourceName.Length == 0 ? null : typeof(JNSCH).Assembly.GetManifestResourceStream(resourceName);
             if (stream == null)
                 return new Bitmap(16, 16);
             return new Bitmap(stream);

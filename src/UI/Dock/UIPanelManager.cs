@@ -606,7 +606,7 @@ namespace Janus.Windows.UI.Dock
 			case 0:
 				if (settings.CloseButtonImage == null)
 				{
-					return JNSCH.a(bm.a("Dock.Close.bmp"));
+					return JNSCH.a(bm.a(""));
 				}
 				if (settings.CloseButtonImage.Width != 16 || settings.CloseButtonImage.Height != 16)
 				{
@@ -616,7 +616,7 @@ namespace Janus.Windows.UI.Dock
 			case 1:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a("Dock.Pin.bmp"));
+					return JNSCH.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -626,7 +626,7 @@ namespace Janus.Windows.UI.Dock
 			case 2:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a("Dock.Unpin.bmp"));
+					return JNSCH.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -636,7 +636,7 @@ namespace Janus.Windows.UI.Dock
 			case 3:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a("Dock.Pin.bmp"));
+					return JNSCH.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -646,7 +646,7 @@ namespace Janus.Windows.UI.Dock
 			case 4:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a("Dock.Unpin.bmp"));
+					return JNSCH.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -654,7 +654,7 @@ namespace Janus.Windows.UI.Dock
 				}
 				return settings.UnpinButtonImage;
 			case 5:
-				return JNSCH.a(bm.a("Dock.Selector.bmp"));
+				return JNSCH.a(bm.a(""));
 			default:
 				return null;
 			}
