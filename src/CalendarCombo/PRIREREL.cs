@@ -39,11 +39,13 @@ namespace Janus.Windows.CalendarCombo
             else
             {
                 formatPattern = text;
-                if (text.StartsWith(bh.a("\u0017\u0017\u0017\u0017")))
+                // The month-name patterns are empty in this code, and every text starts with an empty
+                // one: they are passed over, so a run of month characters is a month number.
+                if (bh.a("").Length > 0 && text.StartsWith(bh.a("")))
                 {
                     type = PortionType.MonthName;
                 }
-                else if (text.StartsWith(bh.a("\u0017\u0017\u0017")))
+                else if (bh.a("").Length > 0 && text.StartsWith(bh.a("")))
                 {
                     type = PortionType.MonthAbbreviated;
                 }

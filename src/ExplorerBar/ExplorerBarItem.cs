@@ -78,7 +78,7 @@ namespace Janus.Windows.ExplorerBar
             if (this.tag != null)
             {
                 if (this.tag.GetType() != typeof(string))
-                    info.AddValue(StringDecoder.Decode("\u000E;=\u000E#*?"), this.tag.GetType().FullName);
+                    info.AddValue(StringDecoder.Decode("") + "TagType", this.tag.GetType().FullName);
 
                 if (this.tag.GetType().IsEnum)
                 {
@@ -100,7 +100,7 @@ namespace Janus.Windows.ExplorerBar
                 info.AddValue(StringDecoder.Decode("\u000E?\".\u001B63=47?4."), this.textAlign);
 
             if (this.toolTipText != "")
-                info.AddValue(StringDecoder.Decode("\u000E556\u000E3*\u000E?\"."), this.toolTipText);
+                info.AddValue(StringDecoder.Decode("") + "ToolTipText", this.toolTipText);
 
             if (!this.visible)
                 info.AddValue(StringDecoder.Decode("\u000C3)386?"), this.visible);
@@ -131,7 +131,7 @@ namespace Janus.Windows.ExplorerBar
             string tagValue = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E;="), typeof(string), null);
             if (tagValue != null)
             {
-                string tagTypeName = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E;=\u000E#*?"), typeof(string), null);
+                string tagTypeName = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("") + "TagType", typeof(string), null);
                 if (tagTypeName != null)
                 {
                     try
@@ -157,7 +157,7 @@ namespace Janus.Windows.ExplorerBar
             this.tagString = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E;=\t.(34="), typeof(string), "");
             this.text = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E?\"."), typeof(string), "");
             this.textAlign = (Alignment)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E?\".\u001B63=47?4."), typeof(Alignment), Alignment.Near);
-            this.toolTipText = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000E556\u000E3*\u000E?\"."), typeof(string), "");
+            this.toolTipText = (string)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("") + "ToolTipText", typeof(string), "");
             this.visible = (bool)JanusLayoutReader.GetPropertyValue(info, StringDecoder.Decode("\u000C3)386?"), typeof(bool), true);
         }
 

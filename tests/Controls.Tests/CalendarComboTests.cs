@@ -15,9 +15,31 @@ namespace Controls.Tests
 {
     public class CalendarComboTests
     {
-        // Day, month and year segments, and hours and minutes, written in the format's own (hidden) characters.
-        private const string DayMonthYear = ">>u\u0017\u0017u####";
-        private const string HoursMinutes = "\u0012\u0012`77";
+        // Day, month and year segments, and hours and minutes (24 and 12 hours), in the characters the
+        // control's own segment class takes for each portion.
+        private static readonly string DayMonthYear = Format("Day", "Day", "DateSeparator", "Month", "Month", "DateSeparator", "Year", "Year", "Year", "Year");
+        private static readonly string HoursMinutes = Format("Hour24", "Hour24", "TimeSeparator", "Minute", "Minute");
+        private static readonly string HoursMinutes12 = Format("Hour12", "Hour12", "TimeSeparator", "Minute", "Minute");
+
+        private static string Format(params string[] portions)
+        {
+            Type segment = typeof(CalendarCombo).Assembly.GetType("Janus.Windows.CalendarCombo.PRIREREL");
+            FieldInfo type = segment.GetField("type", BindingFlags.NonPublic | BindingFlags.Instance);
+            string format = "";
+            foreach (string portion in portions)
+            {
+                for (char c = (char)1; c < (char)128; c++)
+                {
+                    object s = Activator.CreateInstance(segment, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { false, c.ToString() }, null);
+                    if (type.GetValue(s).ToString() == portion)
+                    {
+                        format += c;
+                        break;
+                    }
+                }
+            }
+            return format;
+        }
 
         // Reaches the control's own key, mouse and message handling as Windows Forms does.
         public class Combo : CalendarCombo
@@ -133,7 +155,7 @@ namespace Controls.Tests
                 Click(spin, x, spin.ClientSize.Height - 5);
                 Assert.Equal(8, spin.Value.Hour);
 
-                Combo twelve = Masked(form, "22`77", new DateTime(2026, 3, 14, 10, 0, 0));
+                Combo twelve = Masked(form, HoursMinutes12, new DateTime(2026, 3, 14, 10, 0, 0));
                 twelve.Type("12");
                 Assert.Equal(0, twelve.Value.Hour);
             }

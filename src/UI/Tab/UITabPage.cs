@@ -46,7 +46,7 @@ namespace Janus.Windows.UI.Tab
             }
             tabVisible = (bool)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E;8\u000C3)386?"), typeof(bool), (object)true);
             this.Text = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E?\"."), typeof(string), bm.a(""));
-            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("\u000E556\u000E3*\u000E?\"."), typeof(string), bm.a(""));
+            toolTipText = (string)JanusLayoutReader.GetPropertyValue(reader, bm.a("") + "ToolTipText", typeof(string), bm.a(""));
         }
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
@@ -89,7 +89,7 @@ namespace Janus.Windows.UI.Tab
             }
             if (toolTipText.Length > 0)
             {
-                info.AddValue(bm.a("\u000E556\u000E3*\u000E?\"."), (object)toolTipText);
+                info.AddValue(bm.a("") + "ToolTipText", (object)toolTipText);
             }
             if (this.Name.Length > 0)
             {
