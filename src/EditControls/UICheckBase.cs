@@ -41,11 +41,6 @@ namespace Janus.Windows.EditControls
 			this.LayoutButton();
 		}
 
-		internal UIBarsLicenseProvider.dc GetLicense()
-		{
-			return this.license.a();
-		}
-
 		/// <summary>
 		/// Validates the licence of the derived control, as UIProgressBar does.
 		/// </summary>

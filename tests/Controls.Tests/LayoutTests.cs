@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using Janus.Windows.ButtonBar;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 using Xunit;
@@ -49,18 +50,6 @@ namespace Controls.Tests
             string IJanusXmlLayoutsSupport.Identifier { get { return null; } }
 
             bool IJanusXmlLayoutsSupport.IsCollection { get { return false; } }
-        }
-
-        // A minimal layout, as UIPanelLayout and the others hold one.
-        public class Layout : IJanusLayout
-        {
-            public string LayoutString { get; set; } = "";
-            public JanusLayoutReferenceCollection LayoutReferences { get; } = new JanusLayoutReferenceCollection();
-            public void SetDataBinding(object datasource, string datamember) { }
-            public IJanusLayout Clone() { return (IJanusLayout)MemberwiseClone(); }
-            public IJanusControl Owner { get { return null; } }
-            public object DataSource { get; set; }
-            public string DataMember { get; set; }
         }
 
         private static Sample Full()
@@ -121,7 +110,7 @@ namespace Controls.Tests
         public void ImagesInALayoutGoThroughItsReferences()
         {
             Sample sample = Full();
-            Layout layout = new Layout();
+            ButtonBarLayout layout = new ButtonBarLayout();
             JanusLayoutWriter writer = new JanusLayoutWriter();
             writer.AddValue("Sample", sample);
             writer.AddValue("References", layout.LayoutReferences);
@@ -129,7 +118,7 @@ namespace Controls.Tests
             Assert.Equal(1, layout.LayoutReferences.Count);
 
             // A layout saved as text and read back keeps its references.
-            Layout copy = new Layout { LayoutString = layout.LayoutString };
+            ButtonBarLayout copy = new ButtonBarLayout { LayoutString = layout.LayoutString };
             JanusLayoutReader reader = JanusLayoutReader.FromLayout(copy)["Root"].GetLayoutReader();
             reader.DeserializeObject("References", copy.LayoutReferences);
             Sample loaded = new Sample();
@@ -151,7 +140,7 @@ namespace Controls.Tests
         public void AnIncrementalLayoutHoldsTheChangesAndMergesBack()
         {
             Sample first = Full();
-            Layout parent = new Layout();
+            ButtonBarLayout parent = new ButtonBarLayout();
             JanusLayoutWriter writer = new JanusLayoutWriter();
             writer.AddValue("Sample", first);
             JanusLayoutWriter.StoreInLayout("Root", writer, parent);
@@ -159,19 +148,19 @@ namespace Controls.Tests
             Sample changed = Full();
             changed.Child.Text = "changed";
             changed.Number = 1;
-            Layout current = new Layout();
+            ButtonBarLayout current = new ButtonBarLayout();
             writer = new JanusLayoutWriter();
             writer.AddValue("Sample", changed);
             JanusLayoutWriter.StoreInLayout("Root", writer, current);
 
-            Layout child = new Layout();
+            ButtonBarLayout child = new ButtonBarLayout();
             JanusLayoutMerger merger = new JanusLayoutMerger();
             merger.CreateIncrementalLayout(child, parent, current);
             Assert.True(JanusLayoutMerger.IsIncrementalLayout(child.LayoutString));
             Assert.False(JanusLayoutMerger.IsIncrementalLayout(parent.LayoutString));
             Assert.DoesNotContain("a &lt;b&gt;", child.LayoutString);
 
-            Layout merged = new Layout();
+            ButtonBarLayout merged = new ButtonBarLayout();
             merger.MergeLayouts(merged, parent, child);
             Sample loaded = new Sample();
             JanusLayoutReader.FromLayout(merged)["Root"].GetLayoutReader().DeserializeObject("Sample", loaded);

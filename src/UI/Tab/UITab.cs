@@ -62,11 +62,6 @@ namespace Janus.Windows.UI.Tab
 			this.Size = new Size(200, 100);
 		}
 
-		internal UIBarsLicenseProvider.dc GetLicense()
-		{
-			return this.license.a();
-		}
-
 		private void InitLicense()
 		{
 			if (LicenseManager.CurrentContext.UsageMode != LicenseUsageMode.Designtime)
