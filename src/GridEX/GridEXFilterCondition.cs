@@ -28,6 +28,9 @@ namespace Janus.Windows.GridEX
 		private object value2;
 		private LogicalOperator logicalOperator = LogicalOperator.None;
 		private GridEXFilterConditionCollection conditions;
+		private bool negation;
+		private GridEXColumn valueColumn1;
+		private GridEXColumn valueColumn2;
 
 		public GridEXFilterCondition()
 		{
@@ -79,6 +82,51 @@ namespace Janus.Windows.GridEX
 		public GridEXFilterConditionCollection Conditions
 		{
 			get { return this.conditions; }
+		}
+
+		/// <summary>
+		/// Whether the condition (with its nested conditions) is negated.
+		/// </summary>
+		internal bool Negation
+		{
+			get { return this.negation; }
+			set { this.negation = value; }
+		}
+
+		/// <summary>
+		/// The columns whose values in the same row stand for Value1 and Value2 when set.
+		/// </summary>
+		internal GridEXColumn ValueColumn1
+		{
+			get { return this.valueColumn1; }
+			set { this.valueColumn1 = value; }
+		}
+
+		internal GridEXColumn ValueColumn2
+		{
+			get { return this.valueColumn2; }
+			set { this.valueColumn2 = value; }
+		}
+
+		internal bool IsComposite
+		{
+			get { return this.conditions.Count > 0; }
+		}
+
+		/// <summary>
+		/// A group of conditions with no column of its own: its first condition takes no logical operator.
+		/// </summary>
+		internal bool TopLevelGroup
+		{
+			get { return this.column == null && this.IsComposite; }
+		}
+
+		/// <summary>
+		/// The condition whose Conditions hold this one.
+		/// </summary>
+		internal GridEXFilterCondition ParentCondition
+		{
+			get { return this.cwc == null ? null : this.cwc.Owner; }
 		}
 
 		/// <summary>
@@ -160,7 +208,7 @@ namespace Janus.Windows.GridEX
 						break;
 				}
 			}
-			return result;
+			return result != this.negation;
 		}
 
 		private bool Matches(JNSBF row)
@@ -168,6 +216,8 @@ namespace Janus.Windows.GridEX
 			object cellValue = this.column.a(row);
 			if (this.column.CompareTarget == ColumnCompareTarget.Text)
 				cellValue = this.column.a(cellValue, true);
+			object value1 = this.valueColumn1 == null ? this.value1 : this.valueColumn1.a(row);
+			object value2 = this.valueColumn2 == null ? this.value2 : this.valueColumn2.a(row);
 			bool ignoreCase = this.column.CompareIgnoreCase;
 			bool isNull = JNSBA.IsNullOrDBNull(cellValue);
 			switch (this.conditionOperator)
@@ -181,15 +231,15 @@ namespace Janus.Windows.GridEX
 				case ConditionOperator.NotIsEmpty:
 					return !(isNull || (cellValue is string && ((string)cellValue).Length == 0));
 				case ConditionOperator.Contains:
-					return JNSBA.ContainsText(cellValue, this.value1, ignoreCase);
+					return JNSBA.ContainsText(cellValue, value1, ignoreCase);
 				case ConditionOperator.NotContains:
-					return !JNSBA.ContainsText(cellValue, this.value1, ignoreCase);
+					return !JNSBA.ContainsText(cellValue, value1, ignoreCase);
 				case ConditionOperator.BeginsWith:
-					return JNSBA.StartsWithText(cellValue, this.value1, ignoreCase);
+					return JNSBA.StartsWithText(cellValue, value1, ignoreCase);
 				case ConditionOperator.EndsWith:
-					return JNSBA.EndsWithText(cellValue, this.value1, ignoreCase);
+					return JNSBA.EndsWithText(cellValue, value1, ignoreCase);
 			}
-			int c1 = JNSBA.CompareValuesWithConversion(cellValue, this.value1, null, ignoreCase);
+			int c1 = JNSBA.CompareValuesWithConversion(cellValue, value1, null, ignoreCase);
 			switch (this.conditionOperator)
 			{
 				case ConditionOperator.Equal:
@@ -205,9 +255,9 @@ namespace Janus.Windows.GridEX
 				case ConditionOperator.LessThanOrEqualTo:
 					return c1 <= 0;
 				case ConditionOperator.Between:
-					return c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, this.value2, null, ignoreCase) <= 0;
+					return c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0;
 				case ConditionOperator.NotBetween:
-					return !(c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, this.value2, null, ignoreCase) <= 0);
+					return !(c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0);
 			}
 			return false;
 		}
@@ -229,6 +279,9 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFilterCondition copy = new GridEXFilterCondition(this.column, this.conditionOperator, this.value1, this.value2);
 			copy.logicalOperator = this.logicalOperator;
+			copy.negation = this.negation;
+			copy.valueColumn1 = this.valueColumn1;
+			copy.valueColumn2 = this.valueColumn2;
 			foreach (GridEXFilterCondition condition in this.conditions)
 				copy.conditions.Add((GridEXFilterCondition)condition.Clone());
 			return copy;
@@ -253,13 +306,21 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXTable table = this.cwd == null ? null : this.cwd.Table;
 			int columnIndex = (int)JanusLayoutReader.GetPropertyValue(info, bk.a("\u001956\u00134>?\""), typeof(int), -1);
-			this.column = table != null && columnIndex >= 0 && columnIndex < table.Columns.Count ? table.Columns[columnIndex] : null;
+			this.column = this.ColumnAt(table, columnIndex);
 			this.conditionOperator = (ConditionOperator)JanusLayoutReader.GetPropertyValue(info, bk.a("\u001954>3.354\u0015*?(;.5("), typeof(ConditionOperator), ConditionOperator.Equal);
 			this.value1 = JanusLayoutReader.GetPropertyValue(info, bk.a("\u000C;6/?k"), typeof(string), null);
 			this.value2 = JanusLayoutReader.GetPropertyValue(info, bk.a("\u000C;6/?h"), typeof(string), null);
 			this.logicalOperator = (LogicalOperator)JanusLayoutReader.GetPropertyValue(info, "LogicalOperator", typeof(LogicalOperator), LogicalOperator.None);
+			this.negation = (bool)JanusLayoutReader.GetPropertyValue(info, "Negation", typeof(bool), false);
+			this.valueColumn1 = this.ColumnAt(table, (int)JanusLayoutReader.GetPropertyValue(info, "ValueColumn1", typeof(int), -1));
+			this.valueColumn2 = this.ColumnAt(table, (int)JanusLayoutReader.GetPropertyValue(info, "ValueColumn2", typeof(int), -1));
 			this.gto();
 			info.DeserializeObject("Conditions", this.conditions);
+		}
+
+		private GridEXColumn ColumnAt(GridEXTable table, int index)
+		{
+			return table != null && index >= 0 && index < table.Columns.Count ? table.Columns[index] : null;
 		}
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter info)
@@ -273,6 +334,12 @@ namespace Janus.Windows.GridEX
 				info.AddValue(bk.a("\u000C;6/?h"), this.value2);
 			if (this.logicalOperator != LogicalOperator.None)
 				info.AddValue("LogicalOperator", this.logicalOperator);
+			if (this.negation)
+				info.AddValue("Negation", true);
+			if (this.valueColumn1 != null)
+				info.AddValue("ValueColumn1", this.valueColumn1.Index);
+			if (this.valueColumn2 != null)
+				info.AddValue("ValueColumn2", this.valueColumn2.Index);
 			if (this.conditions.Count > 0)
 				info.AddValue("Conditions", this.conditions);
 		}

@@ -628,6 +628,8 @@ namespace Janus.Windows.GridEX
 
 		#region Filters
 
+		[Editor(typeof(Janus.Windows.GridEX.Design.FilterConditionEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		[TypeConverter(typeof(Janus.Windows.GridEX.Design.FilterConditionConverter))]
 		public GridEXFilterCondition FilterCondition
 		{
 			get { return this.filterCondition; }

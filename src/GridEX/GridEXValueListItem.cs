@@ -23,6 +23,10 @@ namespace Janus.Windows.GridEX
 			this.imageIndex = imageIndex;
 		}
 
+		public GridEXValueListItem(object value, string text) : this(value, text, -1)
+		{
+		}
+
 		public object Value
 		{
 			get { return this.value; }

@@ -74,10 +74,15 @@ namespace Janus.Windows.ExplorerBar.Design
 	}
 
 	/// <summary>
-	/// Shows the image of an index of the ExplorerBar's ImageList beside its value.
+	/// Shows the image of an index of the ExplorerBar's ImageList (or of the list GetImageList gives) beside its value.
 	/// </summary>
 	public class ImageIndexEditor : UITypeEditor
 	{
+		protected virtual ImageList GetImageList(ITypeDescriptorContext context)
+		{
+			return ImageListOf.Get(context);
+		}
+
 		public override bool GetPaintValueSupported(ITypeDescriptorContext context)
 		{
 			return true;
@@ -85,7 +90,7 @@ namespace Janus.Windows.ExplorerBar.Design
 
 		public override void PaintValue(PaintValueEventArgs e)
 		{
-			ImageList list = ImageListOf.Get(e.Context);
+			ImageList list = this.GetImageList(e.Context);
 			if (list != null && e.Value is int)
 			{
 				int index = (int)e.Value;

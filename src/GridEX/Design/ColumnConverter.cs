@@ -1,10 +1,24 @@
 using System;
 using System.ComponentModel;
-using System.Drawing.Design;
+using System.Globalization;
 
 namespace Janus.Windows.GridEX.Design
 {
+	/// <summary>
+	/// Shows a column by its key, and no column as (none).
+	/// </summary>
 	internal class ColumnConverter : TypeConverter
 	{
+		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+		{
+			return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
+		}
+
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (destinationType == typeof(string))
+				return value is GridEXColumn ? ((GridEXColumn)value).Key : "(none)";
+			return base.ConvertTo(context, culture, value, destinationType);
+		}
 	}
 }

@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX.EditControls
 
         private void label_MouseDown(object sender, MouseEventArgs e)
         {
-            Internal.JNSBA.gos(this);
+            Internal.JNSBA.FocusControl(this);
         }
 
         private void column_DropDown(object sender, EventArgs e)
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            Internal.JNSBA.gos(this);
+            Internal.JNSBA.FocusControl(this);
         }
         
         protected override void OnPaint(PaintEventArgs e)
@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     e.Graphics.FillRectangle(SystemBrushes.Control, rect);
                 }                
-                Internal.JNSBA.DrawRectangle(e.Graphics, SystemPens.ControlDark, rect);
+                Internal.JNSBA.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
             }
             if (value2.Visible)
             {
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     e.Graphics.FillRectangle(SystemBrushes.Control, rect);
                 }                
-                Internal.JNSBA.DrawRectangle(e.Graphics, SystemPens.ControlDark, rect);
+                Internal.JNSBA.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
             }
             DrawNotIconRectangle(e.Graphics, this.logicalOperator.Bounds.Right + 8, this.ClientRectangle.Top + 1, this.innerGroupSize.Height - 4, SystemPens.ControlDark);
             if (this.selectedInnerGroup)
@@ -470,7 +470,7 @@ namespace Janus.Windows.GridEX.EditControls
                 Rectangle rect2 = this.ClientRectangle;
                 rect2.Size = this.innerGroupSize;
                 Pen pen = SystemPens.Highlight;
-                Internal.JNSBA.DrawRectangle(e.Graphics, pen, rect2);
+                Internal.JNSBA.DrawStyledRect(e.Graphics, pen, rect2);
             }
         }
 

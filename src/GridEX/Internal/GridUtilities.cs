@@ -1478,6 +1478,13 @@ namespace Janus.Windows.GridEX.Internal {
 
         internal static string TruncateToMaxLength(string text) { return text.Substring(0, 32767); }
     
+        /// <summary>
+        /// The text a column goes by: its caption, else its key.
+        /// </summary>
+        internal static string GetColumnCaption(GridEX grid, GridEXColumn column) {
+            return column.Caption.Length > 0 ? column.Caption : column.Key;
+        }
+
         internal static void DrawStyledRect(System.Drawing.Graphics graphics, System.Drawing.Pen pen, System.Drawing.Rectangle rect) {
             graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
         }
