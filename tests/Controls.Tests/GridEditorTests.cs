@@ -108,5 +108,106 @@ namespace Controls.Tests
                 Assert.Equal("P3", grid.GetRow(0).Cells["Name"].Value);
             }
         }
+
+        private static GridEX ProductGrid()
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.SetDataBinding(GridData.Products(), "");
+            grid.RetrieveStructure();
+            return grid;
+        }
+
+        // The PropertyGrid's part for a column property: the user drops the list down and clicks the key.
+        private static void PickColumn(object instance, string property, string key, System.Collections.Generic.List<string> offered)
+        {
+            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(instance)[property];
+            UITypeEditor editor = (UITypeEditor)descriptor.GetEditor(typeof(UITypeEditor));
+            Host host = new Host { Instance = instance };
+            Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(host));
+            host.Pick = list =>
+            {
+                offered.Clear();
+                offered.AddRange(list.Items.Cast<object>().Select(o => o.ToString()));
+                list.SelectedIndex = offered.IndexOf(key);
+            };
+            descriptor.SetValue(instance, editor.EditValue(host, host, descriptor.GetValue(instance)));
+        }
+
+        [Fact]
+        public void Column_editor_offers_the_table_columns_of_a_format_condition_and_a_sort_key()
+        {
+            using (GridEX grid = ProductGrid())
+            {
+                GridEXTable table = grid.RootTable;
+                GridEXFormatCondition condition = new GridEXFormatCondition(table.Columns["Name"], ConditionOperator.Equal, "P0");
+                table.FormatConditions.Add(condition);
+                GridEXSortKey sortKey = new GridEXSortKey(table.Columns["Name"]);
+                table.SortKeys.Add(sortKey);
+                var offered = new System.Collections.Generic.List<string>();
+
+                PickColumn(condition, "Column", "Price", offered);
+                Assert.Equal(new[] { "(none)", "Name", "Category", "Price" }, offered);
+                PickColumn(condition, "TargetColumn", "Name", offered);
+                PickColumn(sortKey, "Column", "Category", offered);
+
+                Assert.Same(table.Columns["Price"], condition.Column);
+                Assert.Same(table.Columns["Name"], condition.TargetColumn);
+                Assert.Same(table.Columns["Category"], sortKey.Column);
+                Assert.Equal("Price", TypeDescriptor.GetProperties(condition)["Column"].Converter.ConvertToString(condition.Column));
+            }
+        }
+
+        [Fact]
+        public void Image_index_editor_paints_the_image_of_the_grid_image_list()
+        {
+            using (GridEX grid = ProductGrid())
+            using (Bitmap red = new Bitmap(16, 16))
+            using (Bitmap shown = new Bitmap(20, 20))
+            {
+                using (Graphics g = Graphics.FromImage(red))
+                    g.Clear(Color.Red);
+                grid.InternalImageList.Images.Add(red);
+                PropertyDescriptor property = TypeDescriptor.GetProperties(grid)["ErrorImageIndex"];
+                UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+                Host host = new Host { Instance = grid };
+                Assert.True(editor.GetPaintValueSupported(host));
+
+                using (Graphics g = Graphics.FromImage(shown))
+                    editor.PaintValue(new PaintValueEventArgs(host, 0, g, new Rectangle(0, 0, 20, 20)));
+
+                Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(10, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void Format_style_editor_edits_a_copy_of_the_condition_style_taken_on_ok()
+        {
+            using (GridEX grid = ProductGrid())
+            {
+                GridEXFormatCondition condition = new GridEXFormatCondition(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Fruit");
+                grid.RootTable.FormatConditions.Add(condition);
+                GridEXFormatStyle before = condition.FormatStyle;
+                PropertyDescriptor property = TypeDescriptor.GetProperties(condition)["FormatStyle"];
+                UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+                Host host = new Host { Instance = condition };
+                Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(host));
+                // The user sets the back colour in the dialog's property grid and presses OK.
+                Steps(() =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "EditorForm");
+                    if (dialog == null)
+                        return false;
+                    object style = ((PropertyGrid)dialog.Controls[0]).SelectedObject;
+                    TypeDescriptor.GetProperties(style)["BackColor"].SetValue(style, Color.Red);
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    return true;
+                });
+                property.SetValue(condition, editor.EditValue(host, host, condition.FormatStyle));
+
+                Assert.Equal(Color.Red, condition.FormatStyle.BackColor);
+                Assert.NotSame(before, condition.FormatStyle);
+                Assert.Equal(Color.Empty, before.BackColor);
+            }
+        }
     }
 }
