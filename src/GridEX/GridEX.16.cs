@@ -192,7 +192,7 @@ namespace Janus.Windows.GridEX
 		}
 
 		[Editor(typeof(ImageIndexEditor), typeof(UITypeEditor))]
-		[TypeConverter(typeof(ImageIndexConverter))]
+		[TypeConverter(typeof(Janus.Windows.GridEX.Design.ImageIndexConverter))]
 		[DefaultValue(-2), Description("The image list index value of the image displayed in rows and cells with errors.")]
 		public int ErrorImageIndex
 		{

@@ -158,7 +158,7 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void Image_index_editor_paints_the_image_of_the_grid_image_list()
+        public void Image_index_drop_down_offers_and_paints_the_images_of_the_grid_image_list()
         {
             using (GridEX grid = ProductGrid())
             using (Bitmap red = new Bitmap(16, 16))
@@ -171,6 +171,8 @@ namespace Controls.Tests
                 UITypeEditor editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
                 Host host = new Host { Instance = grid };
                 Assert.True(editor.GetPaintValueSupported(host));
+                // The drop-down offers none and the index of the image.
+                Assert.Equal(new[] { -1, 0 }, property.Converter.GetStandardValues(host).Cast<int>());
 
                 using (Graphics g = Graphics.FromImage(shown))
                     editor.PaintValue(new PaintValueEventArgs(host, 0, g, new Rectangle(0, 0, 20, 20)));

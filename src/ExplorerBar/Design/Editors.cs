@@ -50,10 +50,15 @@ namespace Janus.Windows.ExplorerBar.Design
 	}
 
 	/// <summary>
-	/// Offers the indexes of the ExplorerBar's ImageList, and -1 for none.
+	/// Offers the indexes of the ExplorerBar's ImageList (or of the list GetImageList gives), and -1 for none.
 	/// </summary>
 	public class ImageIndexConverter : Int32Converter
 	{
+		protected virtual ImageList GetImageList(ITypeDescriptorContext context)
+		{
+			return ImageListOf.Get(context);
+		}
+
 		public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
 		{
 			return true;
@@ -63,7 +68,7 @@ namespace Janus.Windows.ExplorerBar.Design
 		{
 			ArrayList values = new ArrayList();
 			values.Add(-1);
-			ImageList list = ImageListOf.Get(context);
+			ImageList list = this.GetImageList(context);
 			if (list != null)
 			{
 				for (int i = 0; i < list.Images.Count; i++)
