@@ -249,5 +249,14 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			this.DroppedDown = false;
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && this.popup != null)
+			{
+				this.popup.Dispose();
+			}
+			base.Dispose(disposing);
+		}
 	}
 }
