@@ -141,6 +141,12 @@ namespace Janus.Windows.GridEX
                         DataChanged = false;
                         OnRowEditCanceled(new RowActionEventArgs(cis));
                     }
+                    // A restore made the rows again: the selection takes the current row's new one.
+                    if (ciw.Count > 0 && ciw[0].Table == null)
+                    {
+                        ad();
+                        selectPosition(Row);
+                    }
                     RefreshFocusRect();
                 }
             }
@@ -514,6 +520,8 @@ namespace Janus.Windows.GridEX
                             if (isNewRecord && row.JNSBF != null)
                             {
                                 row.JNSBF.SetDataRow(null);
+                                // The new row starts again empty and unchanged.
+                                row.DataChanged = false;
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -1051,6 +1059,9 @@ namespace Janus.Windows.GridEX
             UpdateData();
 
             cir = null;
+            // A current filter row gives way to the new, empty one.
+            if (cis != null && cis.RowType == RowType.FilterRow)
+                SetCurrentRow(FilterRow);
             if (cgi != null)
             {
                 cgi.gvx();

@@ -828,7 +828,8 @@ namespace Janus.Windows.GridEX
 				case Keys.Enter:
 					// FirstCell goes to the first cell or the next row. NextCell on row -1 at the
 					// last visible column commits with UpdateData and returns to column 0 on
-					// success. Otherwise the cell advances.
+					// success. Otherwise the cell advances. Any other behaviour commits the row
+					// (or applies the filter row) through HandleEnterDown.
 					if (clf == Janus.Windows.GridEX.EnterKeyBehavior.FirstCell)
 					{
 						base.OnKeyDown(e);
@@ -859,7 +860,10 @@ namespace Janus.Windows.GridEX
 						return true;
 					}
 
-					break;
+					base.OnKeyDown(e);
+					if (!e.Handled)
+						HandleEnterDown();
+					return true;
 
 				case Keys.End:
 				case Keys.Home:
@@ -1190,9 +1194,9 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// With no current row, -1 is tried, then 0. Row 0 goes to -1 when HasInvisibleRow, else to
-		/// filterRowPosition when cjz is not None. Row -1 goes to -2 under the same cjz condition.
-		/// SingleCard ignores it.
+		/// With no current row, -1 is tried, then 0. Row 0 goes to -1 when HasInvisibleRow (unless
+		/// row 0 is that new row), else to filterRowPosition when cjz is not None. Row -1 goes to
+		/// -2 under the same cjz condition. SingleCard ignores it.
 		/// </summary>
 		private void MoveToUp(bool updateCell)
 		{
@@ -1217,7 +1221,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cgr == View.TableView)
 				{
-					if (this.HasInvisibleRow())
+					if (this.HasInvisibleRow() && this.cis.RowType != RowType.NewRecord)
 					{
 						this.MoveToRow(-1);
 						if (updateCell)

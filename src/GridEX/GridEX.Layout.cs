@@ -61,6 +61,7 @@ namespace Janus.Windows.GridEX
 			{
 				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.cgi);
 				JNSCJ filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
+				filter.e = filterRowPosition;
 				filter.SetTop(y);
 				this.cgy.Add(filter);
 				y += filter.bza;

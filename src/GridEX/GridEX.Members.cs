@@ -43,6 +43,10 @@ namespace Janus.Windows.GridEX
 			// a refused commit keeps the grid where it is.
 			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
 				return false;
+			// A commit that filtered the rows (the filter row's) can leave position past the
+			// shorter list: the last row is taken then, as MoveToColumn does.
+			if (position >= 0 && !this.CanMoveToRow(position))
+				position = this.RowCount - 1;
 			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
 			{
 				this.SetCurrentRow(null);
@@ -117,15 +121,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Records that the current edit changed the row's data.
+		/// Repaints row, whose data-changed state may have changed (its cells set that state).
 		/// </summary>
 		private void SetDataChangedInternal(GridEXRow row)
 		{
 			if (row != null)
-			{
-				row.SetDataChanged(true);
 				this.invalidateRow(row);
-			}
 		}
 
 		/// <summary>
@@ -855,6 +856,7 @@ namespace Janus.Windows.GridEX
 			int captionWidth = Math.Max(1, width / 3);
 			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
 			owner.bze = row;
+			owner.e = row.Position;
 			int y = 0;
 			JNSCK caption = new JNSCK(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
 			owner.byx.Add(caption);

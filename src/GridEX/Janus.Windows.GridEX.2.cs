@@ -1561,13 +1561,17 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Ends the edit; false when the data source refused it.
+        /// Ends the edit (an unchanged new record's is cancelled: it adds no empty record); false
+        /// when the data source refused it.
         /// </summary>
         internal bool TryEndEdit()
         {
             try
             {
-                this.EndEdit();
+                if (this.rowType == RowType.NewRecord && !this.dataChanged)
+                    this.CancelEdit();
+                else
+                    this.EndEdit();
                 return true;
             }
             catch (Exception)
