@@ -736,6 +736,20 @@ namespace Janus.Windows.GridEX
 			this.formatStyle = formatStyle;
 			this.stringFormat = stringFormat;
 			this.element = element;
+			// The grid-wide area the element is drawn for (a column's element has none).
+			switch (element.ItemType)
+			{
+				case LayoutItemType.CardCaption: this.area = GridEXOwnerDrawnArea.CardCaption; break;
+				case LayoutItemType.GroupByBoxBackground: this.area = GridEXOwnerDrawnArea.GroupByBoxBackground; break;
+				case LayoutItemType.GroupByBoxInfo: this.area = GridEXOwnerDrawnArea.GroupByBoxInfoText; break;
+				case LayoutItemType.GroupByBoxTableHeader: this.area = GridEXOwnerDrawnArea.GroupByBoxTableInfo; break;
+				case LayoutItemType.GroupHeaderRow: this.area = GridEXOwnerDrawnArea.GroupRow; break;
+				case LayoutItemType.NewRowSeparator:
+				case LayoutItemType.TotalRowSeparator: this.area = GridEXOwnerDrawnArea.NewAndTotalRowSeparators; break;
+				case LayoutItemType.PreviewRow: this.area = GridEXOwnerDrawnArea.PreviewRows; break;
+				case LayoutItemType.RowHeader: this.area = GridEXOwnerDrawnArea.RowHeaders; break;
+				case LayoutItemType.TableHeader: this.area = GridEXOwnerDrawnArea.TableHeaders; break;
+			}
 		}
 
 		internal DrawGridAreaEventArgs(Graphics graphics, Rectangle bounds, Font font, GridEX gridEX, GridEXOwnerDrawnArea area)

@@ -832,7 +832,7 @@ namespace Janus.Windows.GridEX
 					linkFormatStyleAux = altRowStyleLevel;
 				}
 				GridEXFormatStyle columnStyleLevel = linkFormatStyleAux.Combine(column.CellStyle);
-				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
+				GridEXFormatStyle conditionStyleLevel = columnStyleLevel.Combine(row.Cells[column.Index].AppliedFormatStyle);
 				GridEXFormatStyle cellLevelStyle = conditionStyleLevel.Combine(row.Cells[column.Index].FormatStyle);
 				
 				Image formValue = null;
@@ -1115,6 +1115,7 @@ namespace Janus.Windows.GridEX
 				return 0;
 			}
 			this.Row = ((JNSBF) al[0]).Position;
+			this.refreshSelection();
 
 			if (!this.IsSingleSelection)
 			{

@@ -846,7 +846,7 @@ namespace Janus.Windows.GridEX
                                     styleAux = style3;
                                 }
                                 styleCell = styleAux.Combine(jnsck.Column.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].AppliedFormatStyle);
                                 styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
@@ -936,7 +936,7 @@ namespace Janus.Windows.GridEX
                                         styleAux = style3;
                                     }
                                     styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].AppliedFormatStyle);
                                     styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }

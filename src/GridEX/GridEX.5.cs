@@ -1070,11 +1070,15 @@ namespace Janus.Windows.GridEX
 				{
 					this.CardWidth = cardsArgs.ProposedWidth;
 				}
+				else
+				{
+					this.UpdateCardWidth(this.cji);
+				}
 			}
 			else
 			{
 				// On cancel, the card width goes back to cji instead of the width reached while
-				// dragging.
+				// dragging (as when SizingCards is cancelled).
 				this.UpdateCardWidth(this.cji);
 			}
 			// chl.a is reset to -1, the value TryBeginCardResize treats as no resize.

@@ -90,11 +90,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The grid the layout is current in.
+		/// The grid the layout belongs to: its collection's (a((GridEX)null) only ends its being
+		/// current), or the grid it is current in.
 		/// </summary>
 		internal GridEX guf()
 		{
-			return this.gridEX;
+			return this.collection != null ? this.collection.gridEX : this.gridEX;
 		}
 
 		internal void a(GridEX gridEX)

@@ -10,7 +10,7 @@ namespace Janus.Windows.GridEX
 	/// </summary>
 	public class GridEXLayoutCollection : CollectionBase, IJanusXmlLayoutsSupport
 	{
-		private GridEX gridEX;
+		internal GridEX gridEX;
 
 		internal GridEXLayoutCollection(GridEX gridEX)
 		{

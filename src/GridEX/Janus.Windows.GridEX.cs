@@ -120,6 +120,25 @@ namespace Janus.Windows.GridEX
         }
         void h(JanusLayoutWriter writer)
         {
+            // The predefined styles, under the keys b() reads them back from.
+            writer.AddValue(bk.a("\u000E;86?\u0012?;>?(\u001C5(7;.\t.#6?"), clw);
+            writer.AddValue(bk.a("\u00085-\r3.2\u001F((5()\u001C5(7;.\t.#6?"), clr);
+            writer.AddValue(bk.a("\u0016341\u001C5(7;.\t.#6?"), cls);
+            writer.AddValue(bk.a("\u001B6.?(4;.34=\u00085-\u001C5(7;.\t.#6?"), clx);
+            writer.AddValue(bk.a("\u0019;(>\u0019;*.354\u001C5(7;.\t.#6?"), cmi);
+            writer.AddValue(bk.a("\u0019;(>\u001956/74\u0012?;>?(\u001C5(7;.\t.#6?"), cmj);
+            writer.AddValue(bk.a("\u001C36.?(\u00085-\u001C5(7;.\t.#6?"), cmk);
+            writer.AddValue(bk.a("\u001D(5/*\u0018#\u00185\"\u001C5(7;.\t.#6?"), cly);
+            writer.AddValue(bk.a("\u001D(5/*\u0018#\u00185\"\u00134<5\u001C5(7;.\t.#6?"), clz);
+            writer.AddValue(bk.a("\u001D(5/*\u00085-\u001C5(7;.\t.#6?"), cma);
+            writer.AddValue(bk.a("\u001D(5/*\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmb);
+            writer.AddValue(bk.a("\u0012?;>?(\u001C5(7;.\t.#6?"), clv);
+            writer.AddValue(bk.a("\n(?,3?-\u00085-\u001C5(7;.\t.#6?"), cmf);
+            writer.AddValue(bk.a("\u00085-\u001C5(7;.\t.#6?"), clu);
+            writer.AddValue(bk.a("\t?6?9.?>\u001C5(7;.\t.#6?"), cmg);
+            writer.AddValue(bk.a("\t?6?9.?>\u00134;9.3,?\u001C5(7;.\t.#6?"), cmh);
+            writer.AddValue(bk.a("\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmc);
+            writer.AddValue(bk.a("\u001C59/)\u0019?66\u001C5(7;.\t.#6?"), clt);
             if (cpk != Janus.Windows.GridEX.InvalidValueAction.DiscardChanges)
             {
                 writer.AddValue(bk.a("\u00134,;63>\u000C;6/?\u001B9.354"), (object)cpk);

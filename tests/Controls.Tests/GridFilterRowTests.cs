@@ -15,13 +15,17 @@ namespace Controls.Tests
     {
         private class MouseGrid : GridEX
         {
-            public void Click(Point p)
+            public new void Click(Point p)
             {
                 Cursor.Position = PointToScreen(p);
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                Down(p.X, p.Y);
+                Up(p.X, p.Y);
                 Application.DoEvents();
             }
+
+            public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            public new void Move(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
+            public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
         }
 
         // Orders of Ann, Bob, Carla and Dan, two each.
@@ -241,6 +245,123 @@ namespace Controls.Tests
                 Press(Keys.Delete);
                 Assert.Equal(7, table.Rows.Count);
                 Assert.Equal(7, grid.RowCount);
+            }
+        }
+
+        // Red pixels of the grid as painted, inside r.
+        private static int RedPixels(GridEX grid, Rectangle r)
+        {
+            int count = 0;
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+            {
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+                for (int x = r.Left; x < r.Right; x++)
+                    for (int y = r.Top; y < r.Bottom; y++)
+                    {
+                        Color c = bitmap.GetPixel(x, y);
+                        if (c.R > 200 && c.G < 60 && c.B < 60)
+                            count++;
+                    }
+            }
+            return count;
+        }
+
+        [Fact]
+        public void AFormatConditionPaintsItsTargetColumnOnly()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), g =>
+                {
+                    GridEXFormatCondition unpaid = new GridEXFormatCondition(g.RootTable.Columns["Paid"], ConditionOperator.Equal, false);
+                    unpaid.TargetColumn = g.RootTable.Columns["Customer"];
+                    unpaid.FormatStyle.BackColor = Color.Red;
+                    g.RootTable.FormatConditions.Add(unpaid);
+                });
+                // Row 1 is unpaid, row 0 paid.
+                Assert.True(RedPixels(grid, grid.GetCellBounds(1, grid.RootTable.Columns["Customer"])) > 100);
+                Assert.Equal(0, RedPixels(grid, grid.GetCellBounds(1, grid.RootTable.Columns["Quantity"])));
+                Assert.Equal(0, RedPixels(grid, grid.GetCellBounds(0, grid.RootTable.Columns["Customer"])));
+            }
+        }
+
+        // Drags the pointer from x to toX at y, as a user sizing the cards.
+        private static void Drag(MouseGrid grid, int x, int toX, int y)
+        {
+            Cursor.Position = grid.PointToScreen(new Point(x, y));
+            grid.Down(x, y);
+            Cursor.Position = grid.PointToScreen(new Point(toX, y));
+            grid.Move(toX, y);
+            grid.Up(toX, y);
+        }
+
+        [Fact]
+        public void CardsSizeAfterACancelledSizing()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), g => g.View = Janus.Windows.GridEX.View.CardView);
+                bool cancel = true;
+                grid.SizingCards += delegate(object sender, SizingCardsEventArgs e) { e.Cancel = cancel; };
+                // The gap after the first card column starts at CardWidth + CardSpacing (250 + 12).
+                Drag(grid, 268, 168, 40);
+                Assert.Equal(250, grid.CardWidth);
+                cancel = false;
+                Drag(grid, 268, 168, 40);
+                Assert.Equal(150, grid.CardWidth);
+            }
+        }
+
+        [Fact]
+        public void ALayoutKeepsThePredefinedStylesAndLayoutsSwitchBack()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders());
+                grid.HeaderFormatStyle.ForeColor = Color.Blue;
+                GridEXLayout blue = grid.GetLayout();
+                grid.Layouts.Add(blue);
+                grid.HeaderFormatStyle.ForeColor = Color.Green;
+                GridEXLayout green = grid.GetLayout();
+                grid.Layouts.Add(green);
+                grid.CurrentLayout = blue;
+                Assert.Equal(Color.Blue.ToArgb(), grid.HeaderFormatStyle.ForeColor.ToArgb());
+                grid.CurrentLayout = green;
+                Assert.Equal(Color.Green.ToArgb(), grid.HeaderFormatStyle.ForeColor.ToArgb());
+                grid.CurrentLayout = blue;
+                Assert.Equal(Color.Blue.ToArgb(), grid.HeaderFormatStyle.ForeColor.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void FindAllSelectsEveryMatch()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), g => g.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection);
+                Assert.Equal(2, grid.FindAll(grid.RootTable.Columns["Customer"], ConditionOperator.Equal, "Carla"));
+                Assert.Equal(2, grid.Row);
+                Assert.Equal(2, grid.SelectedItems.Count);
+                foreach (GridEXSelectedItem item in grid.SelectedItems)
+                    Assert.Equal("Carla", item.GetRow().Cells["Customer"].Value);
+            }
+        }
+
+        [Fact]
+        public void OwnerDrawHandlersAreToldTheirArea()
+        {
+            using (Form form = new Form())
+            {
+                List<GridEXOwnerDrawnArea> areas = new List<GridEXOwnerDrawnArea>();
+                MouseGrid grid = Shown(form, Orders(), g =>
+                {
+                    g.RowHeaders = InheritableBoolean.True;
+                    g.OwnerDrawnAreas = GridEXOwnerDrawnArea.RowHeaders;
+                    g.DrawGridArea += delegate(object sender, DrawGridAreaEventArgs e) { areas.Add(e.OwnerDrawnArea); };
+                });
+                RedPixels(grid, Rectangle.Empty);
+                Assert.NotEmpty(areas);
+                Assert.All(areas, area => Assert.Equal(GridEXOwnerDrawnArea.RowHeaders, area));
             }
         }
     }

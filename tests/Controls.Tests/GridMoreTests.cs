@@ -50,8 +50,8 @@ namespace Controls.Tests
             grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
             Assert.True(grid.Find(grid.RootTable.Columns["Name"], ConditionOperator.Equal, "P3", -1, 1));
             Assert.Equal(3, grid.Row);
-            // FindAll makes the first match (P2) current and selects the others (P5).
-            Assert.Equal(1, grid.FindAll(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Dairy"));
+            // FindAll makes the first match (P2) current and selects every match (P2, P5).
+            Assert.Equal(2, grid.FindAll(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Dairy"));
             Assert.Equal(2, grid.Row);
         }
 
