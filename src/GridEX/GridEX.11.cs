@@ -141,12 +141,6 @@ namespace Janus.Windows.GridEX
                         DataChanged = false;
                         OnRowEditCanceled(new RowActionEventArgs(cis));
                     }
-                    // A restore made the rows again: the selection takes the current row's new one.
-                    if (ciw.Count > 0 && ciw[0].Table == null)
-                    {
-                        ad();
-                        selectPosition(Row);
-                    }
                     RefreshFocusRect();
                 }
             }

@@ -611,12 +611,22 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// The rows' formatting is redone when they are next shown.
+		/// The rows were made again: their formatting is redone when they are next shown, and a
+		/// selected item whose row left the lists takes its record's new row.
 		/// </summary>
 		internal void FormatAllRowsFast(int count)
 		{
 			if (this.ciq != null)
 				this.ciq.d();
+			foreach (GridEXSelectedItem item in this.ciw)
+			{
+				JNSBF row = item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
+				if (row != null)
+				{
+					item.rowData = row;
+					row.e(true);
+				}
+			}
 		}
 
 		/// <summary>

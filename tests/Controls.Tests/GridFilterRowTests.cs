@@ -342,8 +342,12 @@ namespace Controls.Tests
                 Assert.Equal(2, grid.FindAll(grid.RootTable.Columns["Customer"], ConditionOperator.Equal, "Carla"));
                 Assert.Equal(2, grid.Row);
                 Assert.Equal(2, grid.SelectedItems.Count);
-                foreach (GridEXSelectedItem item in grid.SelectedItems)
-                    Assert.Equal("Carla", item.GetRow().Cells["Customer"].Value);
+                // The current match is edited and committed: the rows are made again and the
+                // selection still reads the matches.
+                Type("Cara");
+                Press(Keys.Enter);
+                Assert.Equal("Cara", grid.SelectedItems[0].GetRow().Cells["Customer"].Value);
+                Assert.Equal("Carla", grid.SelectedItems[1].GetRow().Cells["Customer"].Value);
             }
         }
 
