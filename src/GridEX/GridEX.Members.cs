@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX
 				this.ciq.d();
 			foreach (GridEXSelectedItem item in this.ciw)
 			{
-				JNSBF row = item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
+				JNSBF row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
 				if (row != null)
 				{
 					item.rowData = row;

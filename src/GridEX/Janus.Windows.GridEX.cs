@@ -15,24 +15,9 @@ namespace Janus.Windows.GridEX
     {
         void b(JanusLayoutReader reader)
         {
-            this.a(reader, bk.a("\u000E;86?\u0012?;>?(\u001C5(7;.\t.#6?"), clw);
-            this.a(reader, bk.a("\u00085-\r3.2\u001F((5()\u001C5(7;.\t.#6?"), clr);
-            this.a(reader, bk.a("\u0016341\u001C5(7;.\t.#6?"), cls);
-            this.a(reader, bk.a("\u001B6.?(4;.34=\u00085-\u001C5(7;.\t.#6?"), clx);
-            this.a(reader, bk.a("\u0019;(>\u0019;*.354\u001C5(7;.\t.#6?"), cmi);
-            this.a(reader, bk.a("\u0019;(>\u001956/74\u0012?;>?(\u001C5(7;.\t.#6?"), cmj);
-            this.a(reader, bk.a("\u001C36.?(\u00085-\u001C5(7;.\t.#6?"), cmk);
-            this.a(reader, bk.a("\u001D(5/*\u0018#\u00185\"\u001C5(7;.\t.#6?"), cly);
-            this.a(reader, bk.a("\u001D(5/*\u0018#\u00185\"\u00134<5\u001C5(7;.\t.#6?"), clz);
-            this.a(reader, bk.a("\u001D(5/*\u00085-\u001C5(7;.\t.#6?"), cma);
-            this.a(reader, bk.a("\u001D(5/*\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmb);
-            this.a(reader, bk.a("\u0012?;>?(\u001C5(7;.\t.#6?"), clv);
-            this.a(reader, bk.a("\n(?,3?-\u00085-\u001C5(7;.\t.#6?"), cmf);
-            this.a(reader, bk.a("\u00085-\u001C5(7;.\t.#6?"), clu);
-            this.a(reader, bk.a("\t?6?9.?>\u001C5(7;.\t.#6?"), cmg);
-            this.a(reader, bk.a("\t?6?9.?>\u00134;9.3,?\u001C5(7;.\t.#6?"), cmh);
-            this.a(reader, bk.a("\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmc);
-            this.a(reader, bk.a("\u001C59/)\u0019?66\u001C5(7;.\t.#6?"), clt);
+            object[] styles = this.PredefinedStyles();
+            for (int i = 0; i < styles.Length; i += 2)
+                this.a(reader, (string)styles[i], (GridEXFormatStyle)styles[i + 1]);
             cpn = (GroupRowVisualStyle)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u00085-\u000C3)/;6\t.#6?"), typeof(GroupRowVisualStyle), (object)Janus.Windows.GridEX.GroupRowVisualStyle.Standard); 
             InvalidateRecords(); 
             reader.DeserializeObject(bk.a("\r;.?(7;(1\u00137;=?"), cgq); 
@@ -118,27 +103,39 @@ namespace Janus.Windows.GridEX
                 }
             }
         }
+        /// <summary>
+        /// The predefined styles, each after the layout key b() reads it from and h() writes it under.
+        /// </summary>
+        private object[] PredefinedStyles()
+        {
+            return new object[]
+            {
+                bk.a("\u000E;86?\u0012?;>?(\u001C5(7;.\t.#6?"), clw,
+                bk.a("\u00085-\r3.2\u001F((5()\u001C5(7;.\t.#6?"), clr,
+                bk.a("\u0016341\u001C5(7;.\t.#6?"), cls,
+                bk.a("\u001B6.?(4;.34=\u00085-\u001C5(7;.\t.#6?"), clx,
+                bk.a("\u0019;(>\u0019;*.354\u001C5(7;.\t.#6?"), cmi,
+                bk.a("\u0019;(>\u001956/74\u0012?;>?(\u001C5(7;.\t.#6?"), cmj,
+                bk.a("\u001C36.?(\u00085-\u001C5(7;.\t.#6?"), cmk,
+                bk.a("\u001D(5/*\u0018#\u00185\"\u001C5(7;.\t.#6?"), cly,
+                bk.a("\u001D(5/*\u0018#\u00185\"\u00134<5\u001C5(7;.\t.#6?"), clz,
+                bk.a("\u001D(5/*\u00085-\u001C5(7;.\t.#6?"), cma,
+                bk.a("\u001D(5/*\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmb,
+                bk.a("\u0012?;>?(\u001C5(7;.\t.#6?"), clv,
+                bk.a("\n(?,3?-\u00085-\u001C5(7;.\t.#6?"), cmf,
+                bk.a("\u00085-\u001C5(7;.\t.#6?"), clu,
+                bk.a("\t?6?9.?>\u001C5(7;.\t.#6?"), cmg,
+                bk.a("\t?6?9.?>\u00134;9.3,?\u001C5(7;.\t.#6?"), cmh,
+                bk.a("\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmc,
+                bk.a("\u001C59/)\u0019?66\u001C5(7;.\t.#6?"), clt,
+            };
+        }
+
         void h(JanusLayoutWriter writer)
         {
-            // The predefined styles, under the keys b() reads them back from.
-            writer.AddValue(bk.a("\u000E;86?\u0012?;>?(\u001C5(7;.\t.#6?"), clw);
-            writer.AddValue(bk.a("\u00085-\r3.2\u001F((5()\u001C5(7;.\t.#6?"), clr);
-            writer.AddValue(bk.a("\u0016341\u001C5(7;.\t.#6?"), cls);
-            writer.AddValue(bk.a("\u001B6.?(4;.34=\u00085-\u001C5(7;.\t.#6?"), clx);
-            writer.AddValue(bk.a("\u0019;(>\u0019;*.354\u001C5(7;.\t.#6?"), cmi);
-            writer.AddValue(bk.a("\u0019;(>\u001956/74\u0012?;>?(\u001C5(7;.\t.#6?"), cmj);
-            writer.AddValue(bk.a("\u001C36.?(\u00085-\u001C5(7;.\t.#6?"), cmk);
-            writer.AddValue(bk.a("\u001D(5/*\u0018#\u00185\"\u001C5(7;.\t.#6?"), cly);
-            writer.AddValue(bk.a("\u001D(5/*\u0018#\u00185\"\u00134<5\u001C5(7;.\t.#6?"), clz);
-            writer.AddValue(bk.a("\u001D(5/*\u00085-\u001C5(7;.\t.#6?"), cma);
-            writer.AddValue(bk.a("\u001D(5/*\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmb);
-            writer.AddValue(bk.a("\u0012?;>?(\u001C5(7;.\t.#6?"), clv);
-            writer.AddValue(bk.a("\n(?,3?-\u00085-\u001C5(7;.\t.#6?"), cmf);
-            writer.AddValue(bk.a("\u00085-\u001C5(7;.\t.#6?"), clu);
-            writer.AddValue(bk.a("\t?6?9.?>\u001C5(7;.\t.#6?"), cmg);
-            writer.AddValue(bk.a("\t?6?9.?>\u00134;9.3,?\u001C5(7;.\t.#6?"), cmh);
-            writer.AddValue(bk.a("\u000E5.;6\u00085-\u001C5(7;.\t.#6?"), cmc);
-            writer.AddValue(bk.a("\u001C59/)\u0019?66\u001C5(7;.\t.#6?"), clt);
+            object[] styles = this.PredefinedStyles();
+            for (int i = 0; i < styles.Length; i += 2)
+                writer.AddValue((string)styles[i], styles[i + 1]);
             if (cpk != Janus.Windows.GridEX.InvalidValueAction.DiscardChanges)
             {
                 writer.AddValue(bk.a("\u00134,;63>\u000C;6/?\u001B9.354"), (object)cpk);
