@@ -63,36 +63,28 @@ namespace Controls.Tests
         // A key as the message loop hands it on: dialog keys first, then to the focused control.
         private static void Press(Keys key)
         {
-            Control control = Focused();
-            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
-            if (!control.PreProcessMessage(ref m))
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
-            Application.DoEvents();
+            Send(0x100, (int)key); // WM_KEYDOWN
         }
 
         // Typed characters, each to the control that has the focus then.
         private static void Type(string text)
         {
             foreach (char c in text)
-            {
-                Control control = Focused();
-                Message m = Message.Create(control.Handle, 0x102, (IntPtr)c, IntPtr.Zero); // WM_CHAR
-                if (!control.PreProcessMessage(ref m))
-                    typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
-                Application.DoEvents();
-            }
+                Send(0x102, c); // WM_CHAR
         }
 
-        private static Control Focused()
+        private static void Send(int message, int value)
         {
-            Form form = Form.ActiveForm;
+            Control control = null;
             foreach (Form open in Application.OpenForms)
                 if (open.ContainsFocus)
-                    form = open;
-            Control control = form.ActiveControl;
+                    control = open;
             while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
                 control = ((ContainerControl)control).ActiveControl;
-            return control;
+            Message m = Message.Create(control.Handle, message, (IntPtr)value, IntPtr.Zero);
+            if (!control.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+            Application.DoEvents();
         }
 
         // The middle of the cell of column in the row at position; the filter row's cell is the one
