@@ -514,6 +514,8 @@ namespace Janus.Windows.GridEX
                             if (isNewRecord && row.JNSBF != null)
                             {
                                 row.JNSBF.SetDataRow(null);
+                                // The new row starts again empty and unchanged.
+                                row.DataChanged = false;
                             }
 
                             // EditMode is saved and restored around the repositioning. cit is
@@ -1051,6 +1053,9 @@ namespace Janus.Windows.GridEX
             UpdateData();
 
             cir = null;
+            // A current filter row gives way to the new, empty one.
+            if (cis != null && cis.RowType == RowType.FilterRow)
+                SetCurrentRow(FilterRow);
             if (cgi != null)
             {
                 cgi.gvx();
