@@ -26,7 +26,7 @@ namespace Controls.Tests
 
         // Posts a real window message to the thread's queue, as the keyboard or mouse would (Mono's XplatUI
         // stands for user32 PostMessage here); the menu loop of an open popup takes it from there.
-        private static void Post(Control target, int msg, int wParam)
+        private static void Post(Control target, int msg, int wParam, int lParam = 0)
         {
             Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
             foreach (MethodInfo method in xplat.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
@@ -34,7 +34,7 @@ namespace Controls.Tests
                 if (method.Name == "PostMessage" && method.GetParameters().Length == 4)
                 {
                     Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, IntPtr.Zero });
+                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, (IntPtr)lParam });
                     return;
                 }
             }
@@ -344,6 +344,54 @@ namespace Controls.Tests
                 child.Close();
                 Application.DoEvents();
                 Assert.Equal(new[] { "File" }, KeysOf(parentMenu));
+            }
+        }
+
+        // Moves the pointer to a screen point and clicks there; the button's messages go where the pointer's go:
+        // to the window that holds the mouse capture, else to the window under the pointer.
+        private static void ClickAt(Point screen, Control under)
+        {
+            Cursor.Position = screen;
+            Application.DoEvents();
+            object[] grab = { IntPtr.Zero, false, Rectangle.Empty };
+            typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("GrabInfo", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, grab);
+            Control to = (IntPtr)grab[0] != IntPtr.Zero ? Control.FromHandle((IntPtr)grab[0]) : under;
+            Point point = to.PointToClient(screen);
+            Post(to, LeftButtonDown, 1, point.Y << 16 | point.X);
+            Post(to, LeftButtonUp, 0, point.Y << 16 | point.X);
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(3);
+            while (DateTime.Now < end && !done())
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuItemIsClickedWithTheMouse()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "Cut", "Copy");
+                Label target = new Label();
+                target.Dock = DockStyle.Fill;
+                form.Controls.Add(target);
+                UIContextMenu menu = new UIContextMenu(manager, "Context");
+                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
+                manager.SetContextMenu(target, menu);
+                form.Show();
+                string log = "";
+                manager.CommandClick += (s, e) => log += e.Command.Key + ";";
+
+                // The menu opens at the corner of the label; its second item lies about 40 pixels down.
+                After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
+                After(500, () => ClickAt(target.PointToScreen(new Point(30, 40)), (Control)typeof(UIContextMenu).GetMethod("GetMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null)));
+                WaitFor(() => log.Length > 0 && !menu.IsVisible);
+                Assert.Equal("Copy;", log);
             }
         }
 

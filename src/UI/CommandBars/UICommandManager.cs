@@ -644,8 +644,11 @@ namespace Janus.Windows.UI.CommandBars
 			if (e.Button != MouseButtons.Right)
 				return;
 			UIContextMenu menu = GetContextMenu((Component)sender);
-			if (menu != null)
-				menu.Show((Control)sender, new Point(e.X, e.Y));
+			if (menu == null)
+				return;
+			// The popup takes the mouse only once the control lets go of the capture the press gave it.
+			((Control)sender).Capture = false;
+			menu.Show((Control)sender, new Point(e.X, e.Y));
 		}
 
 		#endregion
