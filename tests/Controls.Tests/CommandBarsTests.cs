@@ -395,6 +395,41 @@ namespace Controls.Tests
             }
         }
 
+        [Fact]
+        public void BarsOfARowShrinkToAFormNarrowerThanThemAndGrowBackWhenItWidens()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "New", "Open", "Save", "Cut", "Copy", "Paste", "Undo", "Redo");
+                form.ClientSize = new Size(200, 300);
+                TestBar one = Bar(manager, "One", 0, "New", "Open", "Save", "Cut");
+                TestBar two = Bar(manager, "Two", 0, "Copy", "Paste", "Undo", "Redo");
+                form.Show();
+                string clicks = "";
+                manager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                Action click = delegate
+                {
+                    one.ClickAt(ButtonOf(one, "New").X, ButtonOf(one, "New").Y);
+                    one.ClickAt(ButtonOf(one, "Cut").X, ButtonOf(one, "Cut").Y);
+                    two.ClickAt(ButtonOf(two, "Redo").X, ButtonOf(two, "Redo").Y);
+                };
+
+                // The bars fit the narrow form side by side; the shrunk one keeps its first button, the rest go to chevrons.
+                Assert.True(one.Right <= two.Left && two.Right <= 200);
+                click();
+                Assert.Equal("New;", clicks);
+
+                // Wider, the bars show whole again; wrapped to two rows and unwrapped, they stand side by side whole.
+                foreach (int width in new[] { 800, 102, 800 })
+                    form.ClientSize = new Size(width, 300);
+                Assert.Equal(one.Top, two.Top);
+                Assert.True(one.Right <= two.Left);
+                clicks = "";
+                click();
+                Assert.Equal("New;Cut;Redo;", clicks);
+            }
+        }
+
         private static string[] KeysOf(UICommandBar bar)
         {
             string[] keys = new string[bar.Commands.Count];

@@ -524,6 +524,23 @@ namespace Janus.Windows.UI.CommandBars
                     else if (RowBounds.Height < wideWidth)
                         SplitOverflowingBars();
                 }
+
+                // The bars left in the row share its length: they shrink to fit it, or grow back while it has room.
+                int spare = horizontal ? RowBounds.Width : RowBounds.Height;
+                foreach (UICommandBar c in bars)
+                {
+                    if (c.Visible)
+                        spare -= horizontal ? c.Width : c.Height;
+                }
+                if (spare != 0)
+                {
+                    if (horizontal)
+                        ResizeBarsWidth(spare);
+                    else
+                        ResizeBarsHeight(spare);
+                    if (!IsFull)
+                        FullDown(true);
+                }
             }
 
             foreach (UICommandBar c in this.BarsCollection)

@@ -337,7 +337,7 @@ namespace Janus.Windows.UI.CommandBars
 			return fullSize;
 		}
 
-		/// <summary>Gets the smallest length of the bar along its row (its grip and first button).</summary>
+		/// <summary>Gets the smallest length of the bar along its row (its grip, first button and chevron).</summary>
 		internal int GetMinSize()
 		{
 			if (needsLayout)
@@ -552,7 +552,8 @@ namespace Janus.Windows.UI.CommandBars
 				}
 			}
 			fullSize = length + 2;
-			minSize = Math.Max(first, grip) + 2;
+			// At its smallest the bar keeps its first button and, when more follow, the chevron that shows them.
+			minSize = Math.Max(first, grip) + 2 + (items.Count > 1 ? ChevronWidth : 0);
 			rowHeight = thickness + 2;
 			if (IsVertical)
 				Width = rowHeight;
