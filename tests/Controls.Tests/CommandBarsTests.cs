@@ -430,6 +430,38 @@ namespace Controls.Tests
             }
         }
 
+        [Fact]
+        public void LayoutWithAFloatingBarLoadsIntoANewFormWithEachBarInItsPlace()
+        {
+            using (Form form = new Form())
+            using (Form other = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two", "Three");
+                TestBar one = Bar(manager, "One", 0, "One");
+                TestBar two = Bar(manager, "Two", 0, "Two");
+                TestBar three = Bar(manager, "Three", 0, "Three");
+                form.Show();
+                three.Down(3, 5);
+                three.MoveTo(3 + 100, 5);
+                three.Up(3 + 100, 5);
+                three.Down(3, 5);
+                three.MoveTo(3, 200);
+                three.FindForm().Location = new Point(400, 300);
+                Assert.Equal(BarsDockStyle.Floating, three.DockStyle);
+                string layout = manager.GetLayout().GetXmlString();
+
+                UICommandManager otherManager = Manager(other, "One", "Two", "Three");
+                TestBar[] bars = { Bar(otherManager, "One", 0, "One"), Bar(otherManager, "Two", 0, "Two"), Bar(otherManager, "Three", 0, "Three") };
+                other.Show();
+                otherManager.CurrentLayout = UICommandBarsLayout.FromXMLString(layout);
+                Assert.Equal(one.Bounds, bars[0].Bounds);
+                Assert.Equal(two.Bounds, bars[1].Bounds);
+                Assert.Equal(BarsDockStyle.Floating, bars[2].DockStyle);
+                Assert.Equal(new Point(400, 300), bars[2].FindForm().Location);
+                Assert.Equal(three.Size, bars[2].Size);
+            }
+        }
+
         private static string[] KeysOf(UICommandBar bar)
         {
             string[] keys = new string[bar.Commands.Count];

@@ -376,14 +376,14 @@ namespace Janus.Windows.UI.CommandBars
 		internal void SetLeft(int left)
 		{
 			Left = left;
-			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.Horizontal)
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.LayoutEnabled && subRow.Horizontal)
 				subRow.ArrangeHorizontal(this, 0);
 		}
 
 		internal void SetTop(int top)
 		{
 			Top = top;
-			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && !subRow.Horizontal)
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.LayoutEnabled && !subRow.Horizontal)
 				subRow.ArrangeVertical(this, 0);
 		}
 
@@ -1273,6 +1273,8 @@ namespace Janus.Windows.UI.CommandBars
 			writer.AddValue("DockStyle", dockStyle);
 			writer.AddValue("RowIndex", rowIndex);
 			writer.AddValue("Location", Location);
+			writer.AddValue("FloatingLocation", floatingLocation);
+			writer.AddValue("FloatingSize", FloatingSize);
 			writer.AddValue("Visible", Visible);
 		}
 
@@ -1282,6 +1284,8 @@ namespace Janus.Windows.UI.CommandBars
 			BarsDockStyle dock = (BarsDockStyle)JanusLayoutReader.GetPropertyValue(reader, "DockStyle", typeof(BarsDockStyle), dockStyle);
 			int row = (int)JanusLayoutReader.GetPropertyValue(reader, "RowIndex", typeof(int), rowIndex);
 			Point location = (Point)JanusLayoutReader.GetPropertyValue(reader, "Location", typeof(Point), Location);
+			FloatingLocation = (Point)JanusLayoutReader.GetPropertyValue(reader, "FloatingLocation", typeof(Point), floatingLocation);
+			floatingSize = (Size)JanusLayoutReader.GetPropertyValue(reader, "FloatingSize", typeof(Size), floatingSize);
 			Visible = (bool)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(bool), true);
 			if (dock != dockStyle || row != rowIndex)
 				MarkDockChanged = true;

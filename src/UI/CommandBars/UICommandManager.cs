@@ -869,15 +869,16 @@ namespace Janus.Windows.UI.CommandBars
 				PropertyValue value = reader[LayoutKey.CommandBarsLayout];
 				if (value != null)
 					value.DeserializeObject(this);
+				// The bars are placed while the layout is restoring, so each keeps its saved place in its row.
+				foreach (UICommandBar bar in commandBars)
+					bar.MarkDockChanged = true;
+				ArrangeCommandBars();
 			}
 			finally
 			{
 				restoringLayout = false;
 				loadingLayout = false;
 			}
-			foreach (UICommandBar bar in commandBars)
-				bar.MarkDockChanged = true;
-			ArrangeCommandBars();
 		}
 
 		string IJanusXmlLayoutsSupport.Identifier
