@@ -347,18 +347,34 @@ namespace Controls.Tests
             }
         }
 
-        // Moves the pointer to a screen point and clicks there; the button's messages go where the pointer's go:
-        // to the window that holds the mouse capture, else to the window under the pointer.
-        private static void ClickAt(Point screen, Control under)
+        // Moves the pointer to a screen point (the X server sends the motion where the pointer's go) and lets it arrive.
+        private static void MoveTo(Point screen)
         {
             Cursor.Position = screen;
-            Application.DoEvents();
+            for (int i = 0; i < 5; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        // Posts a button message at a screen point where the pointer's go: to the window that holds the mouse
+        // capture, else to the window under the pointer.
+        private static void Button(int msg, Point screen, Control under)
+        {
             object[] grab = { IntPtr.Zero, false, Rectangle.Empty };
             typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("GrabInfo", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, grab);
             Control to = (IntPtr)grab[0] != IntPtr.Zero ? Control.FromHandle((IntPtr)grab[0]) : under;
             Point point = to.PointToClient(screen);
-            Post(to, LeftButtonDown, 1, point.Y << 16 | point.X);
-            Post(to, LeftButtonUp, 0, point.Y << 16 | point.X);
+            Post(to, msg, msg == LeftButtonDown ? 1 : 0, point.Y << 16 | point.X);
+            Application.DoEvents();
+        }
+
+        private static void ClickAt(Point screen, Control under)
+        {
+            MoveTo(screen);
+            Button(LeftButtonDown, screen, under);
+            Button(LeftButtonUp, screen, under);
         }
 
         private static void WaitFor(Func<bool> done)
@@ -459,6 +475,38 @@ namespace Controls.Tests
                 Assert.Equal(BarsDockStyle.Floating, bars[2].DockStyle);
                 Assert.Equal(new Point(400, 300), bars[2].FindForm().Location);
                 Assert.Equal(three.Size, bars[2].Size);
+            }
+        }
+
+        [Fact]
+        public void OnlyBarIsDraggedOutOfItsRebarAndAFloatingBarMovesByItsGrip()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One");
+                TestBar bar = Bar(manager, "Bar", 0, "One");
+                form.Show();
+                Point grip = bar.PointToScreen(new Point(3, 5));
+
+                // Pressed on the grip and dragged down and away, the bar floats under the pointer.
+                MoveTo(grip);
+                Button(LeftButtonDown, grip, bar);
+                foreach (int down in new[] { 10, 30, 50, 80, 150 })
+                    MoveTo(new Point(grip.X + 100, grip.Y + down));
+                Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
+                Button(LeftButtonUp, new Point(grip.X + 100, grip.Y + 150), bar.FindForm());
+
+                // The grip of the floating bar moves its window with the pointer.
+                Form window = bar.FindForm();
+                Point start = window.Location;
+                grip = bar.PointToScreen(new Point(3, 5));
+                MoveTo(grip);
+                Button(LeftButtonDown, grip, bar);
+                MoveTo(new Point(grip.X + 40, grip.Y + 20));
+                MoveTo(new Point(grip.X + 80, grip.Y + 40));
+                Button(LeftButtonUp, new Point(grip.X + 80, grip.Y + 40), bar);
+                Assert.Equal(new Point(start.X + 80, start.Y + 40), window.Location);
+                Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
             }
         }
 

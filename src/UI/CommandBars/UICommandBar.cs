@@ -808,13 +808,19 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>
-		/// Moves the bar with the mouse along its row, or to another row or rebar of the form.
+		/// Moves the bar with the mouse along its row, or to another row or rebar of the form, or moves its floating window.
 		/// </summary>
 		private void DragBar(MouseEventArgs e)
 		{
 			UIRebar rebar = DockPanel;
 			if (rebar == null)
+			{
+				// The grip of a floating bar moves its window, keeping the point it was taken by under the pointer.
+				Point held = PointToScreen(dragStart);
+				if (floatingForm != null)
+					floatingForm.Location = new Point(floatingForm.Left + Cursor.Position.X - held.X, floatingForm.Top + Cursor.Position.Y - held.Y);
 				return;
+			}
 			Point screen = PointToScreen(new Point(e.X, e.Y));
 			Point inRebar = rebar.PointToClient(screen);
 			Rectangle zone = rebar.ClientRectangle;
@@ -837,7 +843,9 @@ namespace Janus.Windows.UI.CommandBars
 				return;
 			}
 			int row = rebar.GetRowIndexAt(inRebar);
-			if (row != rowIndex)
+			// A bar alone in its row keeps it rather than make a new row of its own (the only bar of a rebar would
+			// empty the rebar for a moment and lose the mouse capture); dragged on, it floats.
+			if (row != rowIndex && (subRow.BarsCollection.Count > 1 || rebar.a(row, false).Count > 0))
 			{
 				Point location = new Point(Math.Max(0, inRebar.X - dragStart.X), Math.Max(0, inRebar.Y - dragStart.Y));
 				SetDockLocation(location);
