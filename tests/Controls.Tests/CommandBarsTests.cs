@@ -510,6 +510,50 @@ namespace Controls.Tests
             }
         }
 
+        [Fact]
+        public void ToolbarOfTheActiveMdiChildShowsInTheParentAndTheNextActiveChildMergesAfterAClose()
+        {
+            using (Form parent = new Form())
+            {
+                parent.IsMdiContainer = true;
+                UICommandManager parentManager = Manager(parent, "File");
+                TestBar parentMenu = Bar(parentManager, "Menu", 0, "File");
+                parent.Show();
+                string clicks = "";
+                TestBar[] tools = new TestBar[2];
+                Form[] children = new Form[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    children[i] = new Form();
+                    children[i].MdiParent = parent;
+                    UICommandManager childManager = Notices.Dismissing(() => new UICommandManager());
+                    childManager.Commands.Add(new UICommand("Edit" + i, "Edit" + i));
+                    childManager.Commands.Add(new UICommand("Tool" + i, "Tool" + i));
+                    childManager.ContainerControl = children[i];
+                    Bar(childManager, "Menu", 0, "Edit" + i);
+                    tools[i] = Bar(childManager, "Tools" + i, 1, "Tool" + i);
+                    childManager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                    children[i].Show();
+                    Application.DoEvents();
+                }
+
+                // The toolbar of the active child stands in the parent's rebar, under the merged menu.
+                Assert.Same(parentMenu.Parent, tools[1].Parent);
+                Assert.NotSame(parentMenu.Parent, tools[0].Parent);
+                tools[1].ClickAt(ButtonOf(tools[1], "Tool1").X, ButtonOf(tools[1], "Tool1").Y);
+                Assert.Equal("Tool1;", clicks);
+
+                // Closed, it leaves; the child active now merges its menu and toolbar.
+                children[1].Close();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File", "Edit0" }, KeysOf(parentMenu));
+                Assert.Same(parentMenu.Parent, tools[0].Parent);
+                tools[0].ClickAt(ButtonOf(tools[0], "Tool0").X, ButtonOf(tools[0], "Tool0").Y);
+                Assert.Equal("Tool1;Tool0;", clicks);
+                Assert.NotSame(parentMenu.Parent, tools[1].Parent);
+            }
+        }
+
         private static string[] KeysOf(UICommandBar bar)
         {
             string[] keys = new string[bar.Commands.Count];

@@ -314,6 +314,9 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void PlaceBar(UICommandBar bar)
 		{
+			// A bar of this manager merged into an MDI parent's bars belongs to this manager again when it comes back.
+			if (bar.CommandManager != this)
+				bar.SetCommandManager(this);
 			if (bar.DockStyle == BarsDockStyle.Floating)
 			{
 				bar.MarkDockChanged = false;
@@ -359,9 +362,10 @@ namespace Janus.Windows.UI.CommandBars
 
 		internal bool NotifyBarAdding(UICommandBar commandBar)
 		{
-			if (commandBar.CommandManager != null && commandBar.CommandManager != this)
+			// A bar of another manager comes in only as the bar of an MDI child merged into this manager's bars.
+			if (commandBar.CommandManager != null && commandBar.CommandManager != this && !commandBar.MergeResetProps)
 				return false;
-			if (commandBar.CommandManager == null)
+			if (commandBar.CommandManager != this)
 				commandBar.SetCommandManager(this);
 			return true;
 		}
@@ -700,11 +704,9 @@ namespace Janus.Windows.UI.CommandBars
 		private void OnMergedChildClosed(object sender, FormClosedEventArgs e)
 		{
 			((Form)sender).FormClosed -= new FormClosedEventHandler(OnMergedChildClosed);
+			// The closed child's bars leave, and those of the child active now (no MdiChildActivate tells of it) come in.
 			if (mergedChild != null && mergedChild.GetParentForm() == sender)
-			{
-				commandBars.UnmergeCommandBars(mergedChild, true);
-				mergedChild = null;
-			}
+				OnMdiChildActivate(GetParentForm(), EventArgs.Empty);
 		}
 
 		#endregion
