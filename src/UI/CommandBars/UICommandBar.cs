@@ -75,7 +75,6 @@ namespace Janus.Windows.UI.CommandBars
 		private UIStateStyles stateStyles;
 		private bool menuMode;
 		private bool pressed;
-		private BarsDockStyle lastDockStyle = BarsDockStyle.Top;
 
 		public UICommandBar()
 		{
@@ -153,11 +152,7 @@ namespace Janus.Windows.UI.CommandBars
 			set
 			{
 				if (dockStyle != value)
-				{
 					MarkDockChanged = true;
-					if (dockStyle != BarsDockStyle.Floating)
-						lastDockStyle = dockStyle;
-				}
 				dockStyle = value;
 				if (MarkDockChanged && commandManager != null && !commandManager.IsLayoutSuspended)
 					commandManager.ArrangeCommandBars();
@@ -271,12 +266,6 @@ namespace Janus.Windows.UI.CommandBars
 				form.Close();
 				form.Dispose();
 			}
-		}
-
-		/// <summary>The edge the bar was docked to before it floated.</summary>
-		internal BarsDockStyle LastDockStyle
-		{
-			get { return lastDockStyle; }
 		}
 
 		/// <summary>

@@ -260,12 +260,6 @@ namespace Janus.Windows.UI.CommandBars
 			return containerControl.FindForm();
 		}
 
-		/// <summary>Gets the control that has the focus back when a menu closes.</summary>
-		internal Control v()
-		{
-			return GetParentForm();
-		}
-
 		/// <summary>Gets the MDI parent of the container form, if any.</summary>
 		internal Form GetMdiParent()
 		{

@@ -373,7 +373,7 @@ namespace Janus.Windows.UI.Design
 			if (band.CommandManager != null)
 			{
 				// We need to find the container control.
-				Control container = band.CommandManager.v();
+				Control container = band.CommandManager.GetParentForm();
 
 				// If there is no container, then the
 				// ContainerControl is the start guy

@@ -282,9 +282,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				frt.Command.Y();
 			}
-			if (ContainsFocus && u() != null && u().v() != null)
+			if (ContainsFocus && u() != null && u().GetParentForm() != null)
 			{
-				JNSCH.gzu(u().v());
+				JNSCH.gzu(u().GetParentForm());
 			}
 			foreach (Control control in Controls)
 			{
@@ -3070,7 +3070,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (hasImageArea)
 						{
-							Brush imageAreaBrush = fuf.b(item.ImageRectangle);
+							Brush imageAreaBrush = fuf.a(item.ImageRectangle);
 							if (imageAreaBrush != null)
 							{
 								graphics.FillRectangle(imageAreaBrush, item.ImageRectangle);

@@ -124,14 +124,6 @@ namespace Janus.Windows.UI.Internal
         }
 
         /// <summary>
-        /// The fill of the image area of one item.
-        /// </summary>
-        internal Brush b(Rectangle bounds)
-        {
-            return this.a(bounds);
-        }
-
-        /// <summary>
         /// Fills the background of a popup.
         /// </summary>
         internal void a(Graphics graphics, Rectangle bounds)
