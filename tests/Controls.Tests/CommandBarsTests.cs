@@ -290,14 +290,9 @@ namespace Controls.Tests
         {
             using (Form form = new Form())
             {
-                UICommandManager manager = Manager(form, "Cut", "Copy");
-                Label target = new Label();
-                target.Dock = DockStyle.Fill;
-                form.Controls.Add(target);
-                UIContextMenu menu = new UIContextMenu(manager, "Context");
-                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
-                manager.SetContextMenu(target, menu);
-                form.Show();
+                Label target;
+                UICommandManager manager;
+                UIContextMenu menu = ContextMenu(form, out target, out manager);
                 string log = "";
                 menu.CommandClick += (s, e) => log += "menu " + e.Command.Key + ";";
                 manager.CommandClick += (s, e) => log += "manager " + e.Command.Key + ";";
@@ -305,12 +300,7 @@ namespace Controls.Tests
 
                 After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
                 After(500, () => { log += menu.IsVisible ? "open;" : "shut;"; Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
-                DateTime end = DateTime.Now.AddSeconds(2);
-                while (DateTime.Now < end && !log.Contains("manager"))
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                WaitFor(() => log.Contains("manager"));
                 Assert.Equal("popup;open;menu Copy;manager Copy;", log);
                 Assert.False(menu.IsVisible);
                 Assert.Same(target, menu.SourceControl);
@@ -377,6 +367,20 @@ namespace Controls.Tests
             Button(LeftButtonUp, screen, under);
         }
 
+        // A shown form whose label opens a context menu of Cut and Copy when it is right-clicked.
+        private static UIContextMenu ContextMenu(Form form, out Label target, out UICommandManager manager)
+        {
+            manager = Manager(form, "Cut", "Copy");
+            target = new Label();
+            target.Dock = DockStyle.Fill;
+            form.Controls.Add(target);
+            UIContextMenu menu = new UIContextMenu(manager, "Context");
+            menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
+            manager.SetContextMenu(target, menu);
+            form.Show();
+            return menu;
+        }
+
         private static void WaitFor(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(3);
@@ -392,14 +396,9 @@ namespace Controls.Tests
         {
             using (Form form = new Form())
             {
-                UICommandManager manager = Manager(form, "Cut", "Copy");
-                Label target = new Label();
-                target.Dock = DockStyle.Fill;
-                form.Controls.Add(target);
-                UIContextMenu menu = new UIContextMenu(manager, "Context");
-                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
-                manager.SetContextMenu(target, menu);
-                form.Show();
+                Label target;
+                UICommandManager manager;
+                UIContextMenu menu = ContextMenu(form, out target, out manager);
                 string log = "";
                 manager.CommandClick += (s, e) => log += e.Command.Key + ";";
 
@@ -475,6 +474,8 @@ namespace Controls.Tests
                 Assert.Equal(BarsDockStyle.Floating, bars[2].DockStyle);
                 Assert.Equal(new Point(400, 300), bars[2].FindForm().Location);
                 Assert.Equal(three.Size, bars[2].Size);
+                manager.Dispose();
+                otherManager.Dispose();
             }
         }
 
@@ -507,6 +508,7 @@ namespace Controls.Tests
                 Button(LeftButtonUp, new Point(grip.X + 80, grip.Y + 40), bar);
                 Assert.Equal(new Point(start.X + 80, start.Y + 40), window.Location);
                 Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
+                manager.Dispose();
             }
         }
 
