@@ -26,7 +26,7 @@ namespace Controls.Tests
 
         // Posts a real window message to the thread's queue, as the keyboard or mouse would (Mono's XplatUI
         // stands for user32 PostMessage here); the menu loop of an open popup takes it from there.
-        private static void Post(Control target, int msg, int wParam)
+        private static void Post(Control target, int msg, int wParam, int lParam = 0)
         {
             Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
             foreach (MethodInfo method in xplat.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
@@ -34,7 +34,7 @@ namespace Controls.Tests
                 if (method.Name == "PostMessage" && method.GetParameters().Length == 4)
                 {
                     Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, IntPtr.Zero });
+                    method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), (IntPtr)wParam, (IntPtr)lParam });
                     return;
                 }
             }
@@ -290,14 +290,9 @@ namespace Controls.Tests
         {
             using (Form form = new Form())
             {
-                UICommandManager manager = Manager(form, "Cut", "Copy");
-                Label target = new Label();
-                target.Dock = DockStyle.Fill;
-                form.Controls.Add(target);
-                UIContextMenu menu = new UIContextMenu(manager, "Context");
-                menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
-                manager.SetContextMenu(target, menu);
-                form.Show();
+                Label target;
+                UICommandManager manager;
+                UIContextMenu menu = ContextMenu(form, out target, out manager);
                 string log = "";
                 menu.CommandClick += (s, e) => log += "menu " + e.Command.Key + ";";
                 manager.CommandClick += (s, e) => log += "manager " + e.Command.Key + ";";
@@ -305,12 +300,7 @@ namespace Controls.Tests
 
                 After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
                 After(500, () => { log += menu.IsVisible ? "open;" : "shut;"; Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
-                DateTime end = DateTime.Now.AddSeconds(2);
-                while (DateTime.Now < end && !log.Contains("manager"))
-                {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
-                }
+                WaitFor(() => log.Contains("manager"));
                 Assert.Equal("popup;open;menu Copy;manager Copy;", log);
                 Assert.False(menu.IsVisible);
                 Assert.Same(target, menu.SourceControl);
@@ -344,6 +334,225 @@ namespace Controls.Tests
                 child.Close();
                 Application.DoEvents();
                 Assert.Equal(new[] { "File" }, KeysOf(parentMenu));
+            }
+        }
+
+        // Moves the pointer to a screen point (the X server sends the motion where the pointer's go) and lets it arrive.
+        private static void MoveTo(Point screen)
+        {
+            Cursor.Position = screen;
+            for (int i = 0; i < 5; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        // Posts a button message at a screen point where the pointer's go: to the window that holds the mouse
+        // capture, else to the window under the pointer.
+        private static void Button(int msg, Point screen, Control under)
+        {
+            object[] grab = { IntPtr.Zero, false, Rectangle.Empty };
+            typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("GrabInfo", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, grab);
+            Control to = (IntPtr)grab[0] != IntPtr.Zero ? Control.FromHandle((IntPtr)grab[0]) : under;
+            Point point = to.PointToClient(screen);
+            Post(to, msg, msg == LeftButtonDown ? 1 : 0, point.Y << 16 | point.X);
+            Application.DoEvents();
+        }
+
+        private static void ClickAt(Point screen, Control under)
+        {
+            MoveTo(screen);
+            Button(LeftButtonDown, screen, under);
+            Button(LeftButtonUp, screen, under);
+        }
+
+        // A shown form whose label opens a context menu of Cut and Copy when it is right-clicked.
+        private static UIContextMenu ContextMenu(Form form, out Label target, out UICommandManager manager)
+        {
+            manager = Manager(form, "Cut", "Copy");
+            target = new Label();
+            target.Dock = DockStyle.Fill;
+            form.Controls.Add(target);
+            UIContextMenu menu = new UIContextMenu(manager, "Context");
+            menu.Commands.AddRange(new[] { new UICommand("Cut"), new UICommand("Copy") });
+            manager.SetContextMenu(target, menu);
+            form.Show();
+            return menu;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(3);
+            while (DateTime.Now < end && !done())
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuItemIsClickedWithTheMouse()
+        {
+            using (Form form = new Form())
+            {
+                Label target;
+                UICommandManager manager;
+                UIContextMenu menu = ContextMenu(form, out target, out manager);
+                string log = "";
+                manager.CommandClick += (s, e) => log += e.Command.Key + ";";
+
+                // The menu opens at the corner of the label; its second item lies about 40 pixels down.
+                After(100, () => { Post(target, RightButtonDown, 2); Post(target, RightButtonUp, 0); });
+                After(500, () => ClickAt(target.PointToScreen(new Point(30, 40)), (Control)typeof(UIContextMenu).GetMethod("GetMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null)));
+                WaitFor(() => log.Length > 0 && !menu.IsVisible);
+                Assert.Equal("Copy;", log);
+            }
+        }
+
+        [Fact]
+        public void BarsOfARowShrinkToAFormNarrowerThanThemAndGrowBackWhenItWidens()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "New", "Open", "Save", "Cut", "Copy", "Paste", "Undo", "Redo");
+                form.ClientSize = new Size(200, 300);
+                TestBar one = Bar(manager, "One", 0, "New", "Open", "Save", "Cut");
+                TestBar two = Bar(manager, "Two", 0, "Copy", "Paste", "Undo", "Redo");
+                form.Show();
+                string clicks = "";
+                manager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                Action click = delegate
+                {
+                    one.ClickAt(ButtonOf(one, "New").X, ButtonOf(one, "New").Y);
+                    one.ClickAt(ButtonOf(one, "Cut").X, ButtonOf(one, "Cut").Y);
+                    two.ClickAt(ButtonOf(two, "Redo").X, ButtonOf(two, "Redo").Y);
+                };
+
+                // The bars fit the narrow form side by side; the shrunk one keeps its first button, the rest go to chevrons.
+                Assert.True(one.Right <= two.Left && two.Right <= 200);
+                click();
+                Assert.Equal("New;", clicks);
+
+                // Wider, the bars show whole again; wrapped to two rows and unwrapped, they stand side by side whole.
+                foreach (int width in new[] { 800, 102, 800 })
+                    form.ClientSize = new Size(width, 300);
+                Assert.Equal(one.Top, two.Top);
+                Assert.True(one.Right <= two.Left);
+                clicks = "";
+                click();
+                Assert.Equal("New;Cut;Redo;", clicks);
+            }
+        }
+
+        [Fact]
+        public void LayoutWithAFloatingBarLoadsIntoANewFormWithEachBarInItsPlace()
+        {
+            using (Form form = new Form())
+            using (Form other = new Form())
+            {
+                UICommandManager manager = Manager(form, "One", "Two", "Three");
+                TestBar one = Bar(manager, "One", 0, "One");
+                TestBar two = Bar(manager, "Two", 0, "Two");
+                TestBar three = Bar(manager, "Three", 0, "Three");
+                form.Show();
+                three.Down(3, 5);
+                three.MoveTo(3 + 100, 5);
+                three.Up(3 + 100, 5);
+                three.Down(3, 5);
+                three.MoveTo(3, 200);
+                three.FindForm().Location = new Point(400, 300);
+                Assert.Equal(BarsDockStyle.Floating, three.DockStyle);
+                string layout = manager.GetLayout().GetXmlString();
+
+                UICommandManager otherManager = Manager(other, "One", "Two", "Three");
+                TestBar[] bars = { Bar(otherManager, "One", 0, "One"), Bar(otherManager, "Two", 0, "Two"), Bar(otherManager, "Three", 0, "Three") };
+                other.Show();
+                otherManager.CurrentLayout = UICommandBarsLayout.FromXMLString(layout);
+                Assert.Equal(one.Bounds, bars[0].Bounds);
+                Assert.Equal(two.Bounds, bars[1].Bounds);
+                Assert.Equal(BarsDockStyle.Floating, bars[2].DockStyle);
+                Assert.Equal(new Point(400, 300), bars[2].FindForm().Location);
+                Assert.Equal(three.Size, bars[2].Size);
+                manager.Dispose();
+                otherManager.Dispose();
+            }
+        }
+
+        [Fact]
+        public void OnlyBarIsDraggedOutOfItsRebarAndAFloatingBarMovesByItsGrip()
+        {
+            using (Form form = new Form())
+            {
+                UICommandManager manager = Manager(form, "One");
+                TestBar bar = Bar(manager, "Bar", 0, "One");
+                form.Show();
+                Point grip = bar.PointToScreen(new Point(3, 5));
+
+                // Pressed on the grip and dragged down and away, the bar floats under the pointer.
+                MoveTo(grip);
+                Button(LeftButtonDown, grip, bar);
+                foreach (int down in new[] { 10, 30, 50, 80, 150 })
+                    MoveTo(new Point(grip.X + 100, grip.Y + down));
+                Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
+                Button(LeftButtonUp, new Point(grip.X + 100, grip.Y + 150), bar.FindForm());
+
+                // The grip of the floating bar moves its window with the pointer.
+                Form window = bar.FindForm();
+                Point start = window.Location;
+                grip = bar.PointToScreen(new Point(3, 5));
+                MoveTo(grip);
+                Button(LeftButtonDown, grip, bar);
+                MoveTo(new Point(grip.X + 40, grip.Y + 20));
+                MoveTo(new Point(grip.X + 80, grip.Y + 40));
+                Button(LeftButtonUp, new Point(grip.X + 80, grip.Y + 40), bar);
+                Assert.Equal(new Point(start.X + 80, start.Y + 40), window.Location);
+                Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
+                manager.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ToolbarOfTheActiveMdiChildShowsInTheParentAndTheNextActiveChildMergesAfterAClose()
+        {
+            using (Form parent = new Form())
+            {
+                parent.IsMdiContainer = true;
+                UICommandManager parentManager = Manager(parent, "File");
+                TestBar parentMenu = Bar(parentManager, "Menu", 0, "File");
+                parent.Show();
+                string clicks = "";
+                TestBar[] tools = new TestBar[2];
+                Form[] children = new Form[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    children[i] = new Form();
+                    children[i].MdiParent = parent;
+                    UICommandManager childManager = Notices.Dismissing(() => new UICommandManager());
+                    childManager.Commands.Add(new UICommand("Edit" + i, "Edit" + i));
+                    childManager.Commands.Add(new UICommand("Tool" + i, "Tool" + i));
+                    childManager.ContainerControl = children[i];
+                    Bar(childManager, "Menu", 0, "Edit" + i);
+                    tools[i] = Bar(childManager, "Tools" + i, 1, "Tool" + i);
+                    childManager.CommandClick += (s, e) => clicks += e.Command.Key + ";";
+                    children[i].Show();
+                    Application.DoEvents();
+                }
+
+                // The toolbar of the active child stands in the parent's rebar, under the merged menu.
+                Assert.Same(parentMenu.Parent, tools[1].Parent);
+                Assert.NotSame(parentMenu.Parent, tools[0].Parent);
+                tools[1].ClickAt(ButtonOf(tools[1], "Tool1").X, ButtonOf(tools[1], "Tool1").Y);
+                Assert.Equal("Tool1;", clicks);
+
+                // Closed, it leaves; the child active now merges its menu and toolbar.
+                children[1].Close();
+                Application.DoEvents();
+                Assert.Equal(new[] { "File", "Edit0" }, KeysOf(parentMenu));
+                Assert.Same(parentMenu.Parent, tools[0].Parent);
+                tools[0].ClickAt(ButtonOf(tools[0], "Tool0").X, ButtonOf(tools[0], "Tool0").Y);
+                Assert.Equal("Tool1;Tool0;", clicks);
+                Assert.NotSame(parentMenu.Parent, tools[1].Parent);
             }
         }
 

@@ -75,7 +75,6 @@ namespace Janus.Windows.UI.CommandBars
 		private UIStateStyles stateStyles;
 		private bool menuMode;
 		private bool pressed;
-		private BarsDockStyle lastDockStyle = BarsDockStyle.Top;
 
 		public UICommandBar()
 		{
@@ -153,11 +152,7 @@ namespace Janus.Windows.UI.CommandBars
 			set
 			{
 				if (dockStyle != value)
-				{
 					MarkDockChanged = true;
-					if (dockStyle != BarsDockStyle.Floating)
-						lastDockStyle = dockStyle;
-				}
 				dockStyle = value;
 				if (MarkDockChanged && commandManager != null && !commandManager.IsLayoutSuspended)
 					commandManager.ArrangeCommandBars();
@@ -273,12 +268,6 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		/// <summary>The edge the bar was docked to before it floated.</summary>
-		internal BarsDockStyle LastDockStyle
-		{
-			get { return lastDockStyle; }
-		}
-
 		/// <summary>
 		/// The screen location of the bar's floating window.
 		/// </summary>
@@ -337,7 +326,7 @@ namespace Janus.Windows.UI.CommandBars
 			return fullSize;
 		}
 
-		/// <summary>Gets the smallest length of the bar along its row (its grip and first button).</summary>
+		/// <summary>Gets the smallest length of the bar along its row (its grip, first button and chevron).</summary>
 		internal int GetMinSize()
 		{
 			if (needsLayout)
@@ -376,14 +365,14 @@ namespace Janus.Windows.UI.CommandBars
 		internal void SetLeft(int left)
 		{
 			Left = left;
-			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.Horizontal)
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.LayoutEnabled && subRow.Horizontal)
 				subRow.ArrangeHorizontal(this, 0);
 		}
 
 		internal void SetTop(int top)
 		{
 			Top = top;
-			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && !subRow.Horizontal)
+			if (subRow != null && !isAddingToRow && !subRow.IsLayoutLocked && subRow.LayoutEnabled && !subRow.Horizontal)
 				subRow.ArrangeVertical(this, 0);
 		}
 
@@ -552,7 +541,8 @@ namespace Janus.Windows.UI.CommandBars
 				}
 			}
 			fullSize = length + 2;
-			minSize = Math.Max(first, grip) + 2;
+			// At its smallest the bar keeps its first button and, when more follow, the chevron that shows them.
+			minSize = Math.Max(first, grip) + 2 + (items.Count > 1 ? ChevronWidth : 0);
 			rowHeight = thickness + 2;
 			if (IsVertical)
 				Width = rowHeight;
@@ -807,13 +797,19 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>
-		/// Moves the bar with the mouse along its row, or to another row or rebar of the form.
+		/// Moves the bar with the mouse along its row, or to another row or rebar of the form, or moves its floating window.
 		/// </summary>
 		private void DragBar(MouseEventArgs e)
 		{
 			UIRebar rebar = DockPanel;
 			if (rebar == null)
+			{
+				// The grip of a floating bar moves its window, keeping the point it was taken by under the pointer.
+				Point held = PointToScreen(dragStart);
+				if (floatingForm != null)
+					floatingForm.Location = new Point(floatingForm.Left + Cursor.Position.X - held.X, floatingForm.Top + Cursor.Position.Y - held.Y);
 				return;
+			}
 			Point screen = PointToScreen(new Point(e.X, e.Y));
 			Point inRebar = rebar.PointToClient(screen);
 			Rectangle zone = rebar.ClientRectangle;
@@ -836,7 +832,9 @@ namespace Janus.Windows.UI.CommandBars
 				return;
 			}
 			int row = rebar.GetRowIndexAt(inRebar);
-			if (row != rowIndex)
+			// A bar alone in its row keeps it rather than make a new row of its own (the only bar of a rebar would
+			// empty the rebar for a moment and lose the mouse capture); dragged on, it floats.
+			if (row != rowIndex && (subRow.BarsCollection.Count > 1 || rebar.a(row, false).Count > 0))
 			{
 				Point location = new Point(Math.Max(0, inRebar.X - dragStart.X), Math.Max(0, inRebar.Y - dragStart.Y));
 				SetDockLocation(location);
@@ -1272,6 +1270,8 @@ namespace Janus.Windows.UI.CommandBars
 			writer.AddValue("DockStyle", dockStyle);
 			writer.AddValue("RowIndex", rowIndex);
 			writer.AddValue("Location", Location);
+			writer.AddValue("FloatingLocation", floatingLocation);
+			writer.AddValue("FloatingSize", FloatingSize);
 			writer.AddValue("Visible", Visible);
 		}
 
@@ -1281,6 +1281,8 @@ namespace Janus.Windows.UI.CommandBars
 			BarsDockStyle dock = (BarsDockStyle)JanusLayoutReader.GetPropertyValue(reader, "DockStyle", typeof(BarsDockStyle), dockStyle);
 			int row = (int)JanusLayoutReader.GetPropertyValue(reader, "RowIndex", typeof(int), rowIndex);
 			Point location = (Point)JanusLayoutReader.GetPropertyValue(reader, "Location", typeof(Point), Location);
+			FloatingLocation = (Point)JanusLayoutReader.GetPropertyValue(reader, "FloatingLocation", typeof(Point), floatingLocation);
+			floatingSize = (Size)JanusLayoutReader.GetPropertyValue(reader, "FloatingSize", typeof(Size), floatingSize);
 			Visible = (bool)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(bool), true);
 			if (dock != dockStyle || row != rowIndex)
 				MarkDockChanged = true;

@@ -260,12 +260,6 @@ namespace Janus.Windows.UI.CommandBars
 			return containerControl.FindForm();
 		}
 
-		/// <summary>Gets the control that has the focus back when a menu closes.</summary>
-		internal Control v()
-		{
-			return GetParentForm();
-		}
-
 		/// <summary>Gets the MDI parent of the container form, if any.</summary>
 		internal Form GetMdiParent()
 		{
@@ -314,6 +308,9 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void PlaceBar(UICommandBar bar)
 		{
+			// A bar of this manager merged into an MDI parent's bars belongs to this manager again when it comes back.
+			if (bar.CommandManager != this)
+				bar.SetCommandManager(this);
 			if (bar.DockStyle == BarsDockStyle.Floating)
 			{
 				bar.MarkDockChanged = false;
@@ -359,9 +356,10 @@ namespace Janus.Windows.UI.CommandBars
 
 		internal bool NotifyBarAdding(UICommandBar commandBar)
 		{
-			if (commandBar.CommandManager != null && commandBar.CommandManager != this)
+			// A bar of another manager comes in only as the bar of an MDI child merged into this manager's bars.
+			if (commandBar.CommandManager != null && commandBar.CommandManager != this && !commandBar.MergeResetProps)
 				return false;
-			if (commandBar.CommandManager == null)
+			if (commandBar.CommandManager != this)
 				commandBar.SetCommandManager(this);
 			return true;
 		}
@@ -644,8 +642,11 @@ namespace Janus.Windows.UI.CommandBars
 			if (e.Button != MouseButtons.Right)
 				return;
 			UIContextMenu menu = GetContextMenu((Component)sender);
-			if (menu != null)
-				menu.Show((Control)sender, new Point(e.X, e.Y));
+			if (menu == null)
+				return;
+			// The popup takes the mouse only once the control lets go of the capture the press gave it.
+			((Control)sender).Capture = false;
+			menu.Show((Control)sender, new Point(e.X, e.Y));
 		}
 
 		#endregion
@@ -697,11 +698,9 @@ namespace Janus.Windows.UI.CommandBars
 		private void OnMergedChildClosed(object sender, FormClosedEventArgs e)
 		{
 			((Form)sender).FormClosed -= new FormClosedEventHandler(OnMergedChildClosed);
+			// The closed child's bars leave, and those of the child active now (no MdiChildActivate tells of it) come in.
 			if (mergedChild != null && mergedChild.GetParentForm() == sender)
-			{
-				commandBars.UnmergeCommandBars(mergedChild, true);
-				mergedChild = null;
-			}
+				OnMdiChildActivate(GetParentForm(), EventArgs.Empty);
 		}
 
 		#endregion
@@ -866,15 +865,16 @@ namespace Janus.Windows.UI.CommandBars
 				PropertyValue value = reader[LayoutKey.CommandBarsLayout];
 				if (value != null)
 					value.DeserializeObject(this);
+				// The bars are placed while the layout is restoring, so each keeps its saved place in its row.
+				foreach (UICommandBar bar in commandBars)
+					bar.MarkDockChanged = true;
+				ArrangeCommandBars();
 			}
 			finally
 			{
 				restoringLayout = false;
 				loadingLayout = false;
 			}
-			foreach (UICommandBar bar in commandBars)
-				bar.MarkDockChanged = true;
-			ArrangeCommandBars();
 		}
 
 		string IJanusXmlLayoutsSupport.Identifier
