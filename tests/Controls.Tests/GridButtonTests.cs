@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Controls.Tests
 {
-    // Issue 10, editing as the user sees it: a cell shows its buttons (the drop-down arrow, the
+    // Editing as the user sees it: a cell shows its buttons (the drop-down arrow, the
     // spinner, the column's button) and a click on them acts.
     public class GridButtonTests
     {

@@ -11,7 +11,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 10, editing: a cell edits with its column's editor, typed keys start the edit, UpdateData,
+    // Editing: a cell edits with its column's editor, typed keys start the edit, UpdateData,
     // Escape and CancelCurrentEdit, InvalidValueAction, the edit events and new rows.
     public class GridCellEditTests
     {

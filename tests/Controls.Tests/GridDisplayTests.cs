@@ -9,7 +9,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 9 jobs 2, 3 and 6 (display, removing columns, group totals) and issue 10 job 8 (incremental search).
+    // Display, removing columns, group totals and incremental search.
     public class GridDisplayTests
     {
         private static GridEX Bound(DataTable table)

@@ -8,7 +8,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 9 job 5 (grouping) and issue 10 job 6 (layouts) on a shown grid whose grouped rows were painted.
+    // Grouping and layouts on a shown grid whose grouped rows were painted.
     public class GridGroupTests
     {
         // P0..P5: Fruit, Vegetable, Dairy twice; prices 10 and 9 in turn.

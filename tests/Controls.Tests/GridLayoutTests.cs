@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Controls.Tests
 {
-    // Issue 10, jobs 1 (filtering), 2 (format conditions) and 6 (layouts), through the real grid.
+    // Filtering, format conditions and layouts, through the real grid.
     public class GridLayoutTests
     {
         // Ann, Bob, Anton, Dan twice; two orders a day from 1 January, each at its own hour.

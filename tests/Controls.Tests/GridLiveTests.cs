@@ -10,7 +10,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 10, editing as a user meets it on screen: the drop-downs show, record moves with a top
+    // Editing as a user meets it on screen: the drop-downs show, record moves with a top
     // new row, Space on a check box cell, a column added to a painted grid.
     public class GridLiveTests
     {

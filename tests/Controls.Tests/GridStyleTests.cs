@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Controls.Tests
 {
-    // Issue 9 jobs 2 and 7 as the user sees them: the predefined styles' colours (selection, header,
+    // Styles and scrolling as the user sees them: the predefined styles' colours (selection, header,
     // group rows), column sets scrolling sideways, the wheel in card view.
     public class GridStyleTests
     {

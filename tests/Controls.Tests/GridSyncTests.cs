@@ -9,7 +9,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 9, binding: changes made straight to the bound source show in the grid (its rows,
+    // Binding: changes made straight to the bound source show in the grid (its rows,
     // group rows, totals and current row), and the grid's own edits are not counted twice.
     public class GridSyncTests
     {
