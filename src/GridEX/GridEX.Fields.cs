@@ -82,7 +82,7 @@ namespace Janus.Windows.GridEX
 		private ArrayList cfy;
 		private IDisposable cfx;
 		private bool cje;
-		private bool cjd;
+		private bool cjd = true;
 		private bool cih;
 		private bool cpp;
 		private GridEXRow cis;

@@ -52,11 +52,30 @@ namespace Janus.Windows.GridEX
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
+			bool moved = this.cis != row;
 			this.SetCurrentRow(row);
+			if (this.cis != row)
+				return false;
 			// The record navigator shows the new current record, as a move through MoveToColumn does.
-			if (this.awr != null && this.cis == row)
+			if (this.awr != null)
 				this.awr.b(record.BoundIndex);
-			return this.cis == row;
+			if (moved)
+			{
+				// A move with no Shift or Ctrl held takes the selection to the new row (those keys
+				// leave it to the caller); the binding position follows the row, as MoveToColumn
+				// makes it do, and the row is scrolled into view.
+				if (this.ciw.Count > 0 && Control.ModifierKeys == Keys.None)
+					this.refreshSelection();
+				if (this.cga != null && this.cjd && row.Table == this.cgi && record.BoundIndex >= 0 && this.cga.Position != record.BoundIndex)
+				{
+					this.cje = true;
+					try { this.cga.Position = record.BoundIndex; }
+					finally { this.cje = false; }
+				}
+				this.EnsureVisible(position);
+				this.OnCurrentCellChanged(EventArgs.Empty);
+			}
+			return true;
 		}
 
 		/// <summary>

@@ -315,7 +315,9 @@ namespace Janus.Windows.GridEX
 				else
 				{
 					GridEXRow row = this.GetRow(this.cga.Current);
-					if (row != null)
+					// A row whose index is not the new position is from a list that is changing
+					// (Mono's CurrencyManager moves to 0 on a delete): the list keeps its current row.
+					if (row != null && row.JNSBF.BoundIndex == this.cga.Position)
 					{
 						row.JNSBF.ExpandParentRows();
 						this.MoveToRow(row.Position);

@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
 				grid.NotifyReset();
 			// The current record stays current at its new place.
 			GridEXRow moved = currentItem == null ? null : grid.GetRow(currentItem);
-			if (moved != null && grid.GetRow() != moved)
+			if (moved != null && current != moved)
 				grid.Row = moved.Position;
 		}
 
@@ -305,7 +305,10 @@ namespace Janus.Windows.GridEX.Internal
 			this.Close();
 			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
 			if (manager != null)
+			{
 				manager.MakeList();
+				manager.GridEX.InvalidateRecords();
+			}
 		}
 
 		/// <summary>

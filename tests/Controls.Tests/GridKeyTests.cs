@@ -1,0 +1,115 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using Xunit;
+using static Controls.Tests.GridData;
+
+namespace Controls.Tests
+{
+    // The grid driven by keys and clicks: moving, the binding position, groups, the check-box column, headers.
+    public class GridKeyTests
+    {
+        private static GridEX Shown(DataTable table, Action<GridEX> arrange = null)
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            Form form = new Form();
+            form.StartPosition = FormStartPosition.Manual;
+            form.Bounds = new Rectangle(0, 0, 400, 300);
+            grid.Dock = DockStyle.Fill;
+            form.Controls.Add(grid);
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            if (arrange != null)
+                arrange(grid);
+            form.Show();
+            grid.Focus();
+            Application.DoEvents();
+            Paint(grid);
+            return grid;
+        }
+
+        private static DataTable Many(int count)
+        {
+            DataTable table = Products();
+            table.Rows.Clear();
+            for (int i = 0; i < count; i++)
+                table.Rows.Add("P" + i, i % 2 == 0 ? "Fruit" : "Dairy", 10m + i);
+            return table;
+        }
+
+        // A key as the message loop hands it on: dialog keys first, then the control's window.
+        private static void Key(Control control, Keys key)
+        {
+            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
+            if (!control.PreProcessMessage(ref m))
+                WndProc(control, m);
+            Application.DoEvents();
+        }
+
+        private static void Click(Control control, Point point)
+        {
+            Cursor.Position = control.PointToScreen(point);
+            foreach (int msg in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
+                WndProc(control, Message.Create(control.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((point.Y << 16) | point.X)));
+            Application.DoEvents();
+        }
+
+        private static void WndProc(Control control, Message m)
+        {
+            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+        }
+
+        private static Point Cell(GridEX grid, int row, string column)
+        {
+            Rectangle r = grid.GetCellBounds(row, grid.RootTable.Columns[column]);
+            return new Point(r.Left + r.Width / 2, r.Top + r.Height / 2);
+        }
+
+        [Fact]
+        public void DownKeysSelectScrollToAndReportTheRow()
+        {
+            GridEX grid = Shown(Many(40));
+            int changes = 0;
+            grid.CurrentCellChanged += delegate { changes++; };
+            Click(grid, Cell(grid, 0, "Name"));
+            for (int i = 0; i < 30; i++)
+                Key(grid, Keys.Down);
+            Assert.Equal(30, grid.Row);
+            Assert.Equal(30, ((GridEXSelectedItem)Assert.Single(grid.SelectedItems)).Position);
+            Assert.True(grid.IsCellVisible(30, 0));
+            Assert.True(changes >= 30);
+            grid.FindForm().Close();
+        }
+
+        [Fact]
+        public void AValueSetInCodeOnTheCurrentRowKeepsItCurrent()
+        {
+            DataTable table = Products();
+            GridEX grid = Shown(table);
+            Click(grid, Cell(grid, 2, "Category"));
+            table.Rows[2]["Name"] = "Changed";
+            Paint(grid);
+            Assert.Equal(2, grid.Row);
+            Assert.Equal("Changed", grid.GetValue("Name"));
+            grid.FindForm().Close();
+        }
+
+        [Fact]
+        public void TheGridAndABoundTextBoxFollowEachOther()
+        {
+            DataTable table = Products();
+            GridEX grid = Shown(table);
+            TextBox box = new TextBox();
+            box.DataBindings.Add("Text", table, "Name");
+            grid.FindForm().Controls.Add(box);
+            Click(grid, Cell(grid, 3, "Category"));
+            Assert.Equal("P3", box.Text);
+            grid.FindForm().BindingContext[table].Position = 1;
+            Assert.Equal(1, grid.Row);
+            grid.FindForm().Close();
+        }
+    }
+}
