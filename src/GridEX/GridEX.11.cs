@@ -393,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // not followed too). This keeps the two calls paired even
                                         // when EndEdit throws.
                                         {
-                                            row.JNSBF.a().h();
+                                            row.JNSBF.a().BeginUpdate();
                                         }
                                         try
                                         {
@@ -413,7 +413,7 @@ namespace Janus.Windows.GridEX
                                         finally
                                         {
                                             {
-                                                row.JNSBF.a().i();
+                                                row.JNSBF.a().EndUpdate();
                                             }
                                         }
                                     }

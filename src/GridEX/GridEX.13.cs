@@ -429,7 +429,7 @@ namespace Janus.Windows.GridEX
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
 							ChildTableRows filterManager = this.cis.JNSBF.a();
-							filterManager.ReconstructManager();
+							filterManager.Remake();
 						}
 						if (this.cis.RowType != RowType.FilterRow)
 						{

@@ -911,7 +911,7 @@ namespace Janus.Windows.GridEX
             {
                 try
                 {
-                    e.Row.UpdatingValues = true;
+                    e.Row.FormattingRow = true;
                     eh(this, e);
                 }
                 catch
@@ -919,7 +919,7 @@ namespace Janus.Windows.GridEX
                 }
                 finally
                 { 
-                    e.Row.UpdatingValues = false;
+                    e.Row.FormattingRow = false;
                 }
             }
         }
@@ -949,7 +949,7 @@ namespace Janus.Windows.GridEX
             {
                 try
                 {
-                    e.Row.HadValidationErrors = true;
+                    e.Row.FormattingRow = true;
                     eh(this, e);
                     foreach (GridEXCell cell in e.Row.Cells)
                     {
@@ -959,7 +959,7 @@ namespace Janus.Windows.GridEX
                         }
                     }
                     e.Row.HasChanged = false;
-                    e.Row.HadValidationErrors = false;
+                    e.Row.FormattingRow = false;
                 }
                 catch
                 {

@@ -1477,9 +1477,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle previewFormatStyle;
         internal bool _errorCheckCompleted;
         internal bool ErrorUpdated;
-        internal bool HadValidationErrors;
         internal bool HasChanged;
-        internal bool UpdatingValues;
         internal bool IsFormatted;
         internal bool ExpandGroupRow;
         internal bool _needRawRow;

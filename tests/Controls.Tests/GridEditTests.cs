@@ -224,10 +224,8 @@ namespace Controls.Tests
             });
         }
 
-        [LicenseProvider(typeof(Janus.Windows.GridEX.GridEXLicenseProvider))]
-        private class TestEditBox : EditBase
+        private class TestEditBox : NumericEditBox
         {
-            public TestEditBox(bool checkLicense) { if (checkLicense) ValidateLicense(); }
             public TextBox Editor { get { return EditControl; } }
             public void Press(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
             public void Release(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
@@ -236,11 +234,12 @@ namespace Controls.Tests
         [Fact]
         public void EditBoxHostsItsTextBoxAndClicksOnlyAReleasedButton()
         {
-            TestEditBox box = new TestEditBox(false);
-            box.Text = "abc";
-            Assert.Equal("abc", box.Editor.Text);
-            box.Editor.Text = "typed";
-            Assert.Equal("typed", box.Text);
+            TestEditBox box = Notices.Dismissing(() => new TestEditBox());
+            box.ValueType = NumericEditValueType.Int32;
+            box.Text = "12";
+            Assert.Equal("12", box.Editor.Text);
+            box.Editor.Text = "34";
+            Assert.Equal("34", box.Text);
             box.ReadOnly = true;
             Assert.True(box.Editor.ReadOnly);
 
@@ -390,10 +389,10 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void EachEditControlRunsTheLicenceCheckAndShowsTheTrialNotice()
+        public void TheGridAndEachEditControlRunTheLicenceCheckAndShowTheTrialNotice()
         {
             Type provider = typeof(MaskEdit).Assembly.GetType("Janus.Windows.GridEX.GridEXLicenseProvider");
-            Func<Control>[] makers = { () => new MaskEdit(), () => new NumericEdit(), () => new NumericEditBox(), () => new TestEditBox(true) };
+            Func<Control>[] makers = { () => new Janus.Windows.GridEX.GridEX(), () => new MaskEdit(), () => new NumericEdit(), () => new NumericEditBox() };
             foreach (Func<Control> make in makers)
             {
                 // The notice shows once per process: let it show again for each control.

@@ -8,7 +8,7 @@ using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
-    // Issue 10, editing: faults left in the commit of an edit, the editor's look and the cell buttons.
+    // Editing: the commit of an edit, the editor's look and the cell buttons.
     public class GridFixTests
     {
         private class TypingGrid : GridEX

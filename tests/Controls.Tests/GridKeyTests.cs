@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
+using Janus.Windows.GridEX.EditControls;
 using Xunit;
 using static Controls.Tests.GridData;
 
@@ -110,6 +111,24 @@ namespace Controls.Tests
             grid.FindForm().BindingContext[table].Position = 1;
             Assert.Equal(1, grid.Row);
             grid.FindForm().Close();
+        }
+        [Fact]
+        public void LoadingRowSetsAnUnboundCell()
+        {
+            GridEX grid = Shown(Products(), g =>
+            {
+                g.RootTable.Columns.Add("Note", "");
+                g.LoadingRow += (sender, e) => e.Row.Cells["Note"].Value = "n" + e.Row.Cells["Name"].Value;
+            });
+            Assert.Equal("nP1", grid.GetRow(1).Cells["Note"].Text);
+            grid.FindForm().Close();
+        }
+
+        [Fact]
+        public void ANewNumericEditBoxIsTallEnoughForItsTextBox()
+        {
+            using NumericEditBox box = Notices.Dismissing(() => new NumericEditBox());
+            Assert.True(box.ClientSize.Height - 4 >= ((TextBox)box.Controls[0]).PreferredHeight);
         }
     }
 }

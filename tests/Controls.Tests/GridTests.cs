@@ -169,13 +169,5 @@ namespace Controls.Tests
             grid.AutoSizeColumns();
             Assert.True(name.Width > 3);
         }
-
-        [Fact]
-        public void ConstructionRunsTheLicenceCheck()
-        {
-            using GridEX grid = Notices.Dismissing(() => new GridEX());
-            object license = typeof(GridEX).GetField("license", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
-            Assert.NotNull(license);
-        }
     }
 }

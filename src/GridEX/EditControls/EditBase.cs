@@ -357,7 +357,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			get
 			{
-				return (this.editControl != null ? this.editControl.PreferredHeight : this.Font.Height + 4) + 2;
+				return (this.editControl != null ? this.editControl.PreferredHeight : this.Font.Height + 4) + 4;
 			}
 		}
 

@@ -337,21 +337,6 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			return this.table != null && this.table.ChildTables.Count > 0;
 		}
-
-		internal void h()
-		{
-			this.BeginUpdate();
-		}
-
-		internal void i()
-		{
-			this.EndUpdate();
-		}
-
-		internal void ReconstructManager()
-		{
-			this.Remake();
-		}
 	}
 
 	/// <summary>
