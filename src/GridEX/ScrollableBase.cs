@@ -445,7 +445,7 @@ namespace Janus.Windows.GridEX
 
 		internal int PreferredWidth
 		{
-			get { return 180; }
+			get { return this.Navigator.CalculateRectangles(); }
 		}
 
 		internal void SetBounds(Rectangle bounds, bool visible)

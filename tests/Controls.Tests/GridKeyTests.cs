@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
@@ -129,6 +130,20 @@ namespace Controls.Tests
         {
             using NumericEditBox box = Notices.Dismissing(() => new NumericEditBox());
             Assert.True(box.ClientSize.Height - 4 >= ((TextBox)box.Controls[0]).PreferredHeight);
+        }
+        [Fact]
+        public void TheNavigatorShowsItsWholeCount()
+        {
+            GridEX grid = Shown(Many(1000), g => g.RecordNavigator = true);
+            Control navigator = grid.Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorCtrl");
+            using (Bitmap bitmap = new Bitmap(navigator.Width, navigator.Height))
+            {
+                navigator.DrawToBitmap(bitmap, new Rectangle(0, 0, navigator.Width, navigator.Height));
+                // The count ("1000") ends before the navigator's right edge.
+                for (int y = 0; y < bitmap.Height; y++)
+                    Assert.Equal(bitmap.GetPixel(bitmap.Width - 2, 1), bitmap.GetPixel(bitmap.Width - 2, y));
+            }
+            grid.FindForm().Close();
         }
     }
 }

@@ -24,8 +24,9 @@ namespace Janus.Windows.GridEX.EditControls
         /// Lays out, from the reading side: the first text, the first and previous buttons, the
         /// position box, the next and last buttons, the last text, the row count and, when
         /// EnableMoveTo is set, the new record button. Buttons are square, as high as the control.
+        /// Returns the width they take.
         /// </summary>
-        private void CalculateRectangles()
+        internal int CalculateRectangles()
         {
             int height = this.Height;
             Font font = CreateCurrentBoxFont();
@@ -70,6 +71,7 @@ namespace Janus.Windows.GridEX.EditControls
                 currentPositionBox.Bounds = boxRectangle;
             }
             Invalidate();
+            return x;
         }
 
         private static Rectangle Mirror(Rectangle r, int width)
