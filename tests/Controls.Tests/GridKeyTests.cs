@@ -145,5 +145,33 @@ namespace Controls.Tests
             }
             grid.FindForm().Close();
         }
+        [Fact]
+        public void TheCalendarDropDownHasTheGridsTodayButton()
+        {
+            DataTable table = Products();
+            table.Columns.Add("Date", typeof(DateTime));
+            GridEX grid = Shown(table, g =>
+            {
+                g.AllowEdit = InheritableBoolean.True;
+                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+#pragma warning disable 618
+                g.CalendarTodayText = "Today";
+                g.CalendarNoneText = "None";
+#pragma warning restore 618
+            });
+            grid.Row = 1;
+            grid.Col = grid.RootTable.Columns["Date"].Position;
+            grid.EditMode = EditMode.EditOn;
+            Control editor = grid.FindForm().ActiveControl;
+            Key(editor, Keys.F4);
+            Control calendar = (Control)editor.Parent.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(editor.Parent, null);
+            object today = calendar.GetType().GetField("todayButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(calendar);
+            Rectangle button = (Rectangle)today.GetType().GetField("bvn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today);
+            Assert.True(calendar.Visible, "shown");
+            Assert.True(button.Width > 0, "today");
+            Click(calendar, new Point(button.X + button.Width / 2, button.Y + button.Height / 2));
+            Assert.Equal(DateTime.Today, grid.GetValue("Date"));
+            grid.FindForm().Close();
+        }
     }
 }
