@@ -38,7 +38,6 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle cellStyle = null;
 		private GridEXFormatStyle headerStyle = null;
 		private GridEXFormatStyle groupRowStyle = null;
-		private SortOrder sortOrder = SortOrder.None;
 		private bool allowSort = true;
 		private bool allowSize = true;
 		private bool allowDrag = true;
@@ -213,10 +212,19 @@ namespace Janus.Windows.GridEX
 			set { this.groupRowStyle = value; this.Changed(); }
 		}
 
+		/// <summary>
+		/// The order of the table's sort key on the column, None when no key sorts by it.
+		/// </summary>
 		public SortOrder SortOrder
 		{
-			get { return this.sortOrder; }
-			set { this.sortOrder = value; this.Changed(); }
+			get
+			{
+				if (this.Table != null)
+					foreach (GridEXSortKey key in this.Table.SortKeys)
+						if (key.Column == this)
+							return key.SortOrder;
+				return SortOrder.None;
+			}
 		}
 
 		public bool AllowSort

@@ -173,5 +173,51 @@ namespace Controls.Tests
             Assert.Equal(DateTime.Today, grid.GetValue("Date"));
             grid.FindForm().Close();
         }
+        // A column's header area, found through the grid's own cell bounds and hit test.
+        private static Rectangle Header(GridEX grid, string column)
+        {
+            Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns[column]);
+            int x = cell.Left + cell.Width / 2, top = 0;
+            while (grid.HitTest(x, top) != GridArea.ColumnHeader)
+                top++;
+            int bottom = top;
+            while (grid.HitTest(x, bottom + 1) == GridArea.ColumnHeader)
+                bottom++;
+            return new Rectangle(cell.Left, top, cell.Width, bottom - top + 1);
+        }
+
+        private static bool Has(GridEX grid, Rectangle area, Color color)
+        {
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+            {
+                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+                for (int x = area.Left; x < area.Right; x++)
+                    for (int y = area.Top; y < area.Bottom; y++)
+                        if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                            return true;
+            }
+            return false;
+        }
+
+        [Fact]
+        public void HeadersShowTheSortArrowAndTheHeaderImage()
+        {
+            Bitmap red = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(red))
+                g.Clear(Color.Red);
+            GridEX grid = Shown(Products(), g =>
+            {
+                g.InternalImageList.Images.Add(red);
+                g.RootTable.Columns["Name"].HeaderImageIndex = 0;
+            });
+            Rectangle price = Header(grid, "Price");
+            Rectangle arrow = new Rectangle(price.Right - 14, price.Top + price.Height / 2 - 2, 8, 5);
+            Assert.False(Has(grid, arrow, SystemColors.ControlDark));
+            Click(grid, new Point(price.Left + price.Width / 2, price.Top + price.Height / 2));
+            Assert.Equal(Janus.Windows.GridEX.SortOrder.Ascending, grid.RootTable.Columns["Price"].SortOrder);
+            Assert.True(Has(grid, arrow, SystemColors.ControlDark));
+            Assert.True(Has(grid, Header(grid, "Name"), Color.Red));
+            grid.FindForm().Close();
+        }
     }
 }

@@ -89,9 +89,10 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			string text = element.Text;
 			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
-			// Cells of image columns show the cell's image, or the one at its ImageIndex in the grid's image list.
+			// Cells of image columns and headers with a HeaderImageIndex show the image, from the grid's image list.
 			if (element.Column != null && element.Owner != null && element.Owner.byy != null && element.Owner.byy.GridEX != null
-				&& (element.Column.ColumnType == ColumnType.Image || element.Column.ColumnType == ColumnType.ImageAndText) && element.ItemType == LayoutItemType.Cell)
+				&& ((element.Column.ColumnType == ColumnType.Image || element.Column.ColumnType == ColumnType.ImageAndText) && element.ItemType == LayoutItemType.Cell
+					|| element.ItemType == LayoutItemType.ColumnHeader && element.GetImageIndex() >= 0))
 			{
 				ImageList images = element.Owner.byy.GridEX.O();
 				using (StringFormat format = element.GetStringFormat(style))
