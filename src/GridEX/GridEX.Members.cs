@@ -219,9 +219,13 @@ namespace Janus.Windows.GridEX
 			return Appearance.Flat;
 		}
 
+		/// <summary>
+		/// The width of the rows' fixed head: the row headers, and the check boxes of a selector
+		/// column, which are drawn after the cells.
+		/// </summary>
 		private int GetRowHeaderWidth()
 		{
-			return this.IsDrawingRowHeaders() ? 16 : 0;
+			return this.IsDrawingRowHeaders() || this.ShowCheckBoxes() ? 16 : 0;
 		}
 
 		/// <summary>

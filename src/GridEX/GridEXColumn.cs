@@ -251,10 +251,22 @@ namespace Janus.Windows.GridEX
 			set { this.allowGroup = value; }
 		}
 
+		/// <summary>
+		/// A selector column shows and edits the rows' check marks in check boxes.
+		/// </summary>
 		public bool ActAsSelector
 		{
 			get { return this.actAsSelector; }
-			set { this.actAsSelector = value; this.Changed(); }
+			set
+			{
+				this.actAsSelector = value;
+				if (value)
+				{
+					this.columnType = ColumnType.CheckBox;
+					this.editType = EditType.CheckBox;
+				}
+				this.Changed();
+			}
 		}
 
 		public bool UseHeaderSelector

@@ -42,12 +42,15 @@ namespace Controls.Tests
             return table;
         }
 
-        // A key as the message loop hands it on: dialog keys first, then the control's window.
+        // A key as the message loop hands it on: dialog keys first, then the control's window
+        // (a character key goes on as WM_CHAR).
         private static void Key(Control control, Keys key)
         {
             Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
             if (!control.PreProcessMessage(ref m))
                 WndProc(control, m);
+            if (key == Keys.Space)
+                WndProc(control, Message.Create(control.Handle, 0x102, (IntPtr)' ', IntPtr.Zero)); // WM_CHAR
             Application.DoEvents();
         }
 
@@ -186,14 +189,15 @@ namespace Controls.Tests
             return new Rectangle(cell.Left, top, cell.Width, bottom - top + 1);
         }
 
-        private static bool Has(GridEX grid, Rectangle area, Color color)
+        private static bool Has(GridEX grid, Rectangle area, Func<Color, bool> match)
         {
             using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
             {
                 grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+                area.Intersect(grid.ClientRectangle);
                 for (int x = area.Left; x < area.Right; x++)
                     for (int y = area.Top; y < area.Bottom; y++)
-                        if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                        if (match(bitmap.GetPixel(x, y)))
                             return true;
             }
             return false;
@@ -212,11 +216,24 @@ namespace Controls.Tests
             });
             Rectangle price = Header(grid, "Price");
             Rectangle arrow = new Rectangle(price.Right - 14, price.Top + price.Height / 2 - 2, 8, 5);
-            Assert.False(Has(grid, arrow, SystemColors.ControlDark));
+            Assert.False(Has(grid, arrow, c => c.ToArgb() == SystemColors.ControlDark.ToArgb()));
             Click(grid, new Point(price.Left + price.Width / 2, price.Top + price.Height / 2));
             Assert.Equal(Janus.Windows.GridEX.SortOrder.Ascending, grid.RootTable.Columns["Price"].SortOrder);
-            Assert.True(Has(grid, arrow, SystemColors.ControlDark));
-            Assert.True(Has(grid, Header(grid, "Name"), Color.Red));
+            Assert.True(Has(grid, arrow, c => c.ToArgb() == SystemColors.ControlDark.ToArgb()));
+            Assert.True(Has(grid, Header(grid, "Name"), c => c.ToArgb() == Color.Red.ToArgb()));
+            grid.FindForm().Close();
+        }
+        [Fact]
+        public void TheCheckBoxColumnIsToggledByClickAndSpace()
+        {
+            GridEX grid = Shown(Products(), g => g.RootTable.Columns.Add("Check", "").ActAsSelector = true);
+            Rectangle box = grid.GetCellBounds(1, grid.RootTable.Columns["Check"]);
+            Assert.True(Has(grid, Rectangle.Inflate(box, -2, -2), c => c.GetBrightness() < 0.8), "drawn");
+            Click(grid, new Point(box.Left + box.Width / 2, box.Top + box.Height / 2));
+            Assert.Equal(1, Assert.Single(grid.GetCheckedRows()).Position);
+            Key(grid.FindForm().ActiveControl, Keys.Down);
+            Key(grid.FindForm().ActiveControl, Keys.Space);
+            Assert.Equal(2, grid.GetCheckedRows().Length);
             grid.FindForm().Close();
         }
     }

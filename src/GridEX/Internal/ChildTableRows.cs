@@ -298,10 +298,14 @@ namespace Janus.Windows.GridEX.Internal
 
 		/// <summary>
 		/// Drops the list and lays the grid's displayed rows out again, so none of them is a row of
-		/// the dropped list.
+		/// the dropped list. The records checked keep their check marks.
 		/// </summary>
 		internal void Remake()
 		{
+			ArrayList checkedItems = new ArrayList();
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+				if (row.Checked)
+					checkedItems.Add(row.Data);
 			this.Close();
 			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
 			if (manager != null)
@@ -309,6 +313,9 @@ namespace Janus.Windows.GridEX.Internal
 				manager.MakeList();
 				manager.GridEX.InvalidateRecords();
 			}
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+				if (checkedItems.Contains(row.Data))
+					row.SetCheckState(true);
 		}
 
 		/// <summary>
