@@ -1028,16 +1028,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (row == null)
 				return;
-			// Group headers show their rows through the Visible flag, records their child
-			// tables through Expanded.
-			if (row.RowType == InternalRowType.GroupHeaderRow)
-			{
-				row.Visible = expanded;
-				if (this.cgg != null && this.cgg.a() != null)
-					this.cgg.a().MakeList();
-			}
-			else
-				row.Expanded = expanded;
+			row.Expanded = expanded;
 			this.InvalidateRecords();
 		}
 

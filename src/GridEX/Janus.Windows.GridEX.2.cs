@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                return this.logicalRow.HierarchicalExpanded;
+                return this.logicalRow.Expanded;
             }
             set
             {

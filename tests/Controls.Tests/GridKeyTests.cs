@@ -236,5 +236,42 @@ namespace Controls.Tests
             Assert.Equal(2, grid.GetCheckedRows().Length);
             grid.FindForm().Close();
         }
+        // A point on a row, found through the grid's own hit test.
+        private static Point Middle(GridEX grid, int row)
+        {
+            int y = 0;
+            while (grid.RowPositionFromPoint(200, y) != row || grid.HitTest(200, y) != GridArea.GroupRow && grid.HitTest(200, y) != GridArea.Cell)
+                y++;
+            return new Point(200, y + 4);
+        }
+
+        [Fact]
+        public void AGroupRowCollapsesByKeyAndTheNextOneIsClicked()
+        {
+            GridEX grid = Shown(Products(), g => g.RootTable.Groups.Add(new GridEXGroup(g.RootTable.Columns["Category"])));
+            Assert.Equal(9, grid.RowCount);
+            Click(grid, Middle(grid, 0));
+            Key(grid, Keys.Left);
+            Paint(grid);
+            Assert.Equal(7, grid.RowCount);
+            Assert.Equal(0, grid.Row);
+            Assert.Equal(RowType.GroupHeader, grid.GetRow().RowType);
+            Click(grid, Middle(grid, 1));
+            Assert.Equal(1, grid.Row);
+            Assert.Equal(RowType.GroupHeader, grid.GetRow().RowType);
+            grid.FindForm().Close();
+        }
+
+        [Fact]
+        public void GroupModeCollapsedShowsTheGroupRowsOnly()
+        {
+            GridEX grid = Shown(Products(), g =>
+            {
+                g.GroupMode = GroupMode.Collapsed;
+                g.RootTable.Groups.Add(new GridEXGroup(g.RootTable.Columns["Category"]));
+            });
+            Assert.Equal(3, grid.RowCount);
+            grid.FindForm().Close();
+        }
     }
 }

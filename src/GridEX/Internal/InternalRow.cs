@@ -779,21 +779,6 @@ namespace Janus.Windows.GridEX.Internal
 			}
 		} 
 		#endregion
-		#region HierarchicalExpanded
-		/// <summary>
-		/// Whether the rows under this row show in table view: a group header's through Visible,
-		/// a record's child tables through Expanded.
-		/// </summary>
-		public bool HierarchicalExpanded
-		{
-			get
-			{
-				if (RowType == InternalRowType.GroupHeaderRow)
-					return Visible;
-				return Expanded;
-			}
-		}
-		#endregion
 		#region Expanded
 		/// <summary>
 		/// Gets or sets Expanded flag.

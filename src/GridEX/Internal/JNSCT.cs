@@ -826,6 +826,7 @@ namespace Janus.Windows.GridEX.Internal
         private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
         {
             JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
+            row.Expanded = this.Table.GridEX == null || this.Table.GridEX.IsGroupModeExpanded();
             row.GroupValue = referenceRecord.GetGroupDisplayValue(group);
             row.GroupValue = referenceRecord.GetGroupValue(group);
             JNSCT ctbl = new JNSCT(row, null);

@@ -255,7 +255,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.displayRows.Add(row);
                 count++;
-                if (row.HierarchicalExpanded && (this.GridEX.View == View.TableView))
+                if (row.Expanded && (this.GridEX.View == View.TableView))
                 {
                     if (this.GridEX.Hierarchical || (row.RowType == InternalRowType.GroupHeaderRow))
                     {
@@ -281,7 +281,7 @@ namespace Janus.Windows.GridEX.Internal
                 // own.
                 if (row2.LastRow != null)
                 {
-                    if (row2.HierarchicalExpanded && (this.GridEX.View == View.TableView))
+                    if (row2.Expanded && (this.GridEX.View == View.TableView))
                     {
                         if (this.GridEX.Hierarchical)
                         {
@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX.Internal
             addGroupTotals = false;
             if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = list.ParentRow.Visible && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = list.ParentRow.Expanded && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals)
                 {
                     this.displayRows.Add(list.TotalsRow);
@@ -454,8 +454,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
                 {
-                    // A group header shows its rows while its Visible flag is set (see NumerateRows).
-                    row.Visible = expanded;
+                    row.Expanded = expanded;
                 }
             }
             this.MakeList();
@@ -743,7 +742,7 @@ namespace Janus.Windows.GridEX.Internal
                     rows.Add(row);
                     count++;
                 }
-                if (row.HierarchicalExpanded || expandRows)
+                if (row.Expanded || expandRows)
                 {
                     if (expandRows)
                     {
@@ -771,7 +770,7 @@ namespace Janus.Windows.GridEX.Internal
             addGroupTotals = false;
             if (list.ParentRow.RowType == InternalRowType.GroupHeaderRow)
             {
-                addGroupTotals = (list.ParentRow.Visible || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
+                addGroupTotals = (list.ParentRow.Expanded || expandRows) && (list.Table.TotalGroups == GroupTotals.ExpandedGroup);
                 if (addGroupTotals && (!checkedOnly || list.TotalsRow.Checked))
                 {
                     rows.Add(list.TotalsRow);
