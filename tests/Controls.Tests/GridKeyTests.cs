@@ -273,5 +273,35 @@ namespace Controls.Tests
             Assert.Equal(3, grid.RowCount);
             grid.FindForm().Close();
         }
+        private class KeyMaskEdit : MaskEdit
+        {
+            public void Key(Keys keys)
+            {
+                Message m = Message.Create(Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero);
+                ProcessCmdKey(ref m, keys);
+            }
+        }
+
+        [Fact]
+        public void AMaskEditPasteGoesThroughTheMask()
+        {
+            using (Form form = new Form())
+            {
+                KeyMaskEdit box = Notices.Dismissing(() => new KeyMaskEdit());
+                box.Mask = "(jjj) jjj-jjjj";
+                form.Controls.Add(box);
+                form.Show();
+                Clipboard.SetText("555x1234567");
+                box.Key(Keys.Control | Keys.V);
+                Application.DoEvents();
+                Assert.Equal("5551234567", box.UnmaskedText);
+                box.Text = "";
+                box.Key(Keys.Shift | Keys.Insert);
+                Assert.Equal("5551234567", box.UnmaskedText);
+                box.Text = "";
+                box.Paste();
+                Assert.Equal("5551234567", box.UnmaskedText);
+            }
+        }
     }
 }

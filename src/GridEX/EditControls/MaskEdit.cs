@@ -1307,6 +1307,20 @@ namespace Janus.Windows.GridEX.EditControls
 			return base.ProcessDialogKey(keyData);
 		}
 
+		/// <summary>
+		/// Ctrl+V and Shift+Insert paste through the mask: Mono's text box pastes them itself and
+		/// sends no WM_PASTE.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Shift | Keys.Insert))
+			{
+				this.Paste();
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
 		private GridEX FindParentGrid()
 		{
 			Control control = JNSBA.GetParent(this);
@@ -1443,7 +1457,10 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void Paste()
+		/// <summary>
+		/// Pastes the clipboard text through the mask.
+		/// </summary>
+		public new void Paste()
 		{
 			if (this.ReadOnly)
 			{
