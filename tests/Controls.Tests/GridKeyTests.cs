@@ -116,6 +116,7 @@ namespace Controls.Tests
             Assert.Equal(1, grid.Row);
             grid.FindForm().Close();
         }
+
         [Fact]
         public void LoadingRowSetsAnUnboundCell()
         {
@@ -134,6 +135,7 @@ namespace Controls.Tests
             using NumericEditBox box = Notices.Dismissing(() => new NumericEditBox());
             Assert.True(box.ClientSize.Height - 4 >= ((TextBox)box.Controls[0]).PreferredHeight);
         }
+
         [Fact]
         public void TheNavigatorShowsItsWholeCount()
         {
@@ -148,6 +150,7 @@ namespace Controls.Tests
             }
             grid.FindForm().Close();
         }
+
         [Fact]
         public void TheCalendarDropDownHasTheGridsTodayButton()
         {
@@ -176,17 +179,13 @@ namespace Controls.Tests
             Assert.Equal(DateTime.Today, grid.GetValue("Date"));
             grid.FindForm().Close();
         }
-        // A column's header area, found through the grid's own cell bounds and hit test.
+
+        // A column's header area: its cell's width about the middle of its header.
         private static Rectangle Header(GridEX grid, string column)
         {
             Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns[column]);
-            int x = cell.Left + cell.Width / 2, top = 0;
-            while (grid.HitTest(x, top) != GridArea.ColumnHeader)
-                top++;
-            int bottom = top;
-            while (grid.HitTest(x, bottom + 1) == GridArea.ColumnHeader)
-                bottom++;
-            return new Rectangle(cell.Left, top, cell.Width, bottom - top + 1);
+            Point middle = GridMouseTests.Header(grid, grid.RootTable.Columns[column]);
+            return new Rectangle(cell.Left, middle.Y - 6, cell.Width, 12);
         }
 
         private static bool Has(GridEX grid, Rectangle area, Func<Color, bool> match)
@@ -223,6 +222,7 @@ namespace Controls.Tests
             Assert.True(Has(grid, Header(grid, "Name"), c => c.ToArgb() == Color.Red.ToArgb()));
             grid.FindForm().Close();
         }
+
         [Fact]
         public void TheCheckBoxColumnIsToggledByClickAndSpace()
         {
@@ -236,6 +236,7 @@ namespace Controls.Tests
             Assert.Equal(2, grid.GetCheckedRows().Length);
             grid.FindForm().Close();
         }
+
         // A point on a row, found through the grid's own hit test.
         private static Point Middle(GridEX grid, int row)
         {
@@ -273,6 +274,7 @@ namespace Controls.Tests
             Assert.Equal(3, grid.RowCount);
             grid.FindForm().Close();
         }
+
         private class KeyMaskEdit : MaskEdit
         {
             public void Key(Keys keys)

@@ -62,7 +62,7 @@ namespace Controls.Tests
         }
 
         // The middle of a column's header, found through the grid's own cell bounds and hit test.
-        private static Point Header(GridEX grid, GridEXColumn column)
+        internal static Point Header(GridEX grid, GridEXColumn column)
         {
             int row = grid.FirstRow;
             while (grid.GetRow(row).RowType != RowType.Record)
