@@ -56,11 +56,30 @@ namespace Janus.Windows.GridEX
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
+			bool moved = this.cis != row;
 			this.SetCurrentRow(row);
+			if (this.cis != row)
+				return false;
 			// The record navigator shows the new current record, as a move through MoveToColumn does.
-			if (this.awr != null && this.cis == row)
+			if (this.awr != null)
 				this.awr.b(record.BoundIndex);
-			return this.cis == row;
+			if (moved)
+			{
+				// A move with no Shift or Ctrl held takes the selection to the new row (those keys
+				// leave it to the caller); the binding position follows the row, as MoveToColumn
+				// makes it do, and the row is scrolled into view.
+				if (this.ciw.Count > 0 && Control.ModifierKeys == Keys.None)
+					this.refreshSelection();
+				if (this.cga != null && this.cjd && row.Table == this.cgi && record.BoundIndex >= 0 && this.cga.Position != record.BoundIndex)
+				{
+					this.cje = true;
+					try { this.cga.Position = record.BoundIndex; }
+					finally { this.cje = false; }
+				}
+				this.EnsureVisible(position);
+				this.OnCurrentCellChanged(EventArgs.Empty);
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -201,9 +220,13 @@ namespace Janus.Windows.GridEX
 			return Appearance.Flat;
 		}
 
+		/// <summary>
+		/// The width of the rows' fixed head: the row headers, and the check boxes of a selector
+		/// column, which are drawn after the cells.
+		/// </summary>
 		private int GetRowHeaderWidth()
 		{
-			return this.IsDrawingRowHeaders() ? 16 : 0;
+			return this.IsDrawingRowHeaders() || this.ShowCheckBoxes() ? 16 : 0;
 		}
 
 		/// <summary>
@@ -1017,16 +1040,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (row == null)
 				return;
-			// Group headers show their rows through the Visible flag, records their child
-			// tables through Expanded.
-			if (row.RowType == InternalRowType.GroupHeaderRow)
-			{
-				row.Visible = expanded;
-				if (this.cgg != null && this.cgg.a() != null)
-					this.cgg.a().MakeList();
-			}
-			else
-				row.Expanded = expanded;
+			row.Expanded = expanded;
 			this.InvalidateRecords();
 		}
 

@@ -38,7 +38,6 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle cellStyle = null;
 		private GridEXFormatStyle headerStyle = null;
 		private GridEXFormatStyle groupRowStyle = null;
-		private SortOrder sortOrder = SortOrder.None;
 		private bool allowSort = true;
 		private bool allowSize = true;
 		private bool allowDrag = true;
@@ -213,10 +212,19 @@ namespace Janus.Windows.GridEX
 			set { this.groupRowStyle = value; this.Changed(); }
 		}
 
+		/// <summary>
+		/// The order of the table's sort key on the column, None when no key sorts by it.
+		/// </summary>
 		public SortOrder SortOrder
 		{
-			get { return this.sortOrder; }
-			set { this.sortOrder = value; this.Changed(); }
+			get
+			{
+				if (this.Table != null)
+					foreach (GridEXSortKey key in this.Table.SortKeys)
+						if (key.Column == this)
+							return key.SortOrder;
+				return SortOrder.None;
+			}
 		}
 
 		public bool AllowSort
@@ -243,10 +251,22 @@ namespace Janus.Windows.GridEX
 			set { this.allowGroup = value; }
 		}
 
+		/// <summary>
+		/// A selector column shows and edits the rows' check marks in check boxes.
+		/// </summary>
 		public bool ActAsSelector
 		{
 			get { return this.actAsSelector; }
-			set { this.actAsSelector = value; this.Changed(); }
+			set
+			{
+				this.actAsSelector = value;
+				if (value)
+				{
+					this.columnType = ColumnType.CheckBox;
+					this.editType = EditType.CheckBox;
+				}
+				this.Changed();
+			}
 		}
 
 		public bool UseHeaderSelector

@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX
                 {
                     return this.logicalRow.Expanded;
                 }
-                return this.logicalRow.HierarchicalExpanded;
+                return this.logicalRow.Expanded;
             }
             set
             {
@@ -1477,9 +1477,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle previewFormatStyle;
         internal bool _errorCheckCompleted;
         internal bool ErrorUpdated;
-        internal bool HadValidationErrors;
         internal bool HasChanged;
-        internal bool UpdatingValues;
         internal bool IsFormatted;
         internal bool ExpandGroupRow;
         internal bool _needRawRow;

@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
 				grid.NotifyReset();
 			// The current record stays current at its new place.
 			GridEXRow moved = currentItem == null ? null : grid.GetRow(currentItem);
-			if (moved != null && grid.GetRow() != moved)
+			if (moved != null && current != moved)
 				grid.Row = moved.Position;
 		}
 
@@ -298,14 +298,24 @@ namespace Janus.Windows.GridEX.Internal
 
 		/// <summary>
 		/// Drops the list and lays the grid's displayed rows out again, so none of them is a row of
-		/// the dropped list.
+		/// the dropped list. The records checked keep their check marks.
 		/// </summary>
 		internal void Remake()
 		{
+			ArrayList checkedItems = new ArrayList();
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+				if (row.Checked)
+					checkedItems.Add(row.Data);
 			this.Close();
 			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
 			if (manager != null)
+			{
 				manager.MakeList();
+				manager.GridEX.InvalidateRecords();
+			}
+			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+				if (checkedItems.Contains(row.Data))
+					row.SetCheckState(true);
 		}
 
 		/// <summary>
@@ -333,21 +343,6 @@ namespace Janus.Windows.GridEX.Internal
 		internal bool q()
 		{
 			return this.table != null && this.table.ChildTables.Count > 0;
-		}
-
-		internal void h()
-		{
-			this.BeginUpdate();
-		}
-
-		internal void i()
-		{
-			this.EndUpdate();
-		}
-
-		internal void ReconstructManager()
-		{
-			this.Remake();
 		}
 	}
 
