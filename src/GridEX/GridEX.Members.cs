@@ -66,9 +66,9 @@ namespace Janus.Windows.GridEX
 			if (moved)
 			{
 				// A move with no Shift or Ctrl held takes the selection to the new row (those keys
-				// leave it to the caller); the binding position follows the row, as MoveToColumn
+				// leave it to the caller, a commit putting its row back keeps it); the binding position follows the row, as MoveToColumn
 				// makes it do, and the row is scrolled into view.
-				if (this.ciw.Count > 0 && Control.ModifierKeys == Keys.None)
+				if (this.ciw.Count > 0 && !this.ciu && Control.ModifierKeys == Keys.None)
 					this.refreshSelection();
 				if (this.cga != null && this.cjd && row.Table == this.cgi && record.BoundIndex >= 0 && this.cga.Position != record.BoundIndex)
 				{

@@ -337,7 +337,7 @@ namespace Controls.Tests
                 // The current match is edited and committed: the rows are made again and the
                 // selection still reads the matches.
                 Type("Cara");
-                Press(Keys.Enter);
+                grid.UpdateData();
                 Assert.Equal("Cara", grid.SelectedItems[0].GetRow().Cells["Customer"].Value);
                 Assert.Equal("Carla", grid.SelectedItems[1].GetRow().Cells["Customer"].Value);
             }
