@@ -46,6 +46,8 @@ namespace Demo
             root.Columns["Customer"].ButtonStyle = ButtonStyle.Ellipsis;
             grid.ColumnButtonClick += delegate(object sender, ColumnActionEventArgs e) { Report("Button of " + e.Column.Key + " clicked"); };
             root.Columns["Date"].EditType = EditType.CalendarCombo;
+            grid.CalendarTodayText = "Today";
+            grid.CalendarNoneText = "None";
             root.Columns["Quantity"].EditType = EditType.IntegerUpDown;
             GridEXColumn status = root.Columns["Status"];
             status.HasValueList = true;
