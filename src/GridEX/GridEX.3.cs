@@ -364,7 +364,7 @@ namespace Janus.Windows.GridEX
             // the record held in cis.
             if (layoutRow.bze == this.cis)
             {
-                this.DrawRecordRowBorder(gfx, layoutRow);
+                this.PaintRowSelectIndicator(gfx, layoutRow);
             }
 
         }

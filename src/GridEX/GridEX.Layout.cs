@@ -199,17 +199,6 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Draws the focus frame around the current row.
-		/// </summary>
-		private void DrawRecordRowBorder(Graphics graphics, JNSCJ row)
-		{
-			if (!this.Focused || this.cit != null)
-				return;
-			Rectangle bounds = this.CalcBounds(row.bzd, true);
-			this.PaintFocusRect(graphics, bounds, this.ckz, false);
-		}
-
-		/// <summary>
 		/// The headers of column sets stacked over the column headers; a table laid out in
 		/// plain columns has none.
 		/// </summary>

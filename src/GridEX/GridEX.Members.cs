@@ -57,6 +57,9 @@ namespace Janus.Windows.GridEX
 				return false;
 			GridEXRow row = this.g(record);
 			bool moved = this.cis != row;
+			// The old and the new current row are drawn again (their focus frames).
+			this.invalidateRow(this.cis);
+			this.invalidateRow(row);
 			this.SetCurrentRow(row);
 			if (this.cis != row)
 				return false;

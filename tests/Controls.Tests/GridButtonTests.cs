@@ -173,7 +173,7 @@ namespace Controls.Tests
                     Assert.True(HasButton(shot, cell));
                     int edges = 0; // the edges and arrows of a spinner left of the cell's
                     for (int x = cell.Right - 40; x < cell.Right - 19; x++)
-                        for (int y = cell.Top; y < cell.Bottom - 1; y++)
+                        for (int y = cell.Top + 1; y < cell.Bottom - 2; y++) // inside the current cell's focus frame
                             if (shot.GetPixel(x, y).GetBrightness() < 0.7f)
                                 edges++;
                     Assert.Equal(0, edges);

@@ -305,5 +305,17 @@ namespace Controls.Tests
                 Assert.Equal("5551234567", box.UnmaskedText);
             }
         }
+
+        [Fact]
+        public void KeyMovesShowTheCurrentCellInTheSelectionColour()
+        {
+            GridEX grid = Shown(Products(), g => g.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection);
+            Click(grid, Cell(grid, 1, "Name"));
+            Key(grid, Keys.Down);
+            Key(grid, Keys.Down);
+            Rectangle cell = grid.GetCellBounds(3, grid.RootTable.Columns["Name"]);
+            Assert.True(Has(grid, Rectangle.Inflate(cell, 1, 1), c => c.ToArgb() == SystemColors.Highlight.ToArgb()));
+            grid.FindForm().Close();
+        }
     }
 }
