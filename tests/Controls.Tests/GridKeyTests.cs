@@ -317,5 +317,15 @@ namespace Controls.Tests
             Assert.True(Has(grid, Rectangle.Inflate(cell, 1, 1), c => c.ToArgb() == SystemColors.Highlight.ToArgb()));
             grid.FindForm().Close();
         }
+
+        [Fact]
+        public void SortingAGroupedGridShowsEachGroupOnce()
+        {
+            GridEX grid = Shown(Products(), g => g.RootTable.Groups.Add(new GridEXGroup(g.RootTable.Columns["Category"])));
+            Click(grid, GridMouseTests.Header(grid, grid.RootTable.Columns["Price"]));
+            Assert.Equal(9, grid.RowCount);
+            Assert.Equal("P5", grid.GetRow(1).Cells["Name"].Value);
+            grid.FindForm().Close();
+        }
     }
 }

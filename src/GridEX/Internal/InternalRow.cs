@@ -2798,7 +2798,7 @@ namespace Janus.Windows.GridEX.Internal
             if (list != null)
             {
                 if (list.Table != null && list.Table.Groups.Count > 0)
-                    list.SortRowsByParent();
+                    AddGroupHeaders(list.Table);
                 else
                     list.SortRows();
             }
