@@ -432,7 +432,8 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				this.a(this.cgf, this.cgb, false);
+				// A context that gives another manager (the form's, for a grid bound before it was put on it) binds again.
+				this.a(this.cgf, this.cgb, this.BindingContext != null && this.cgf != null && this.cga != this.BindingContext[this.cgf, this.cgb]);
 			}
 			this.InvalidateRecords();
 		}

@@ -327,5 +327,27 @@ namespace Controls.Tests
             Assert.Equal("P5", grid.GetRow(1).Cells["Name"].Value);
             grid.FindForm().Close();
         }
+
+        [Fact]
+        public void AGridBoundBeforeItIsOnTheFormFollowsTheFormsPosition()
+        {
+            DataTable table = Products();
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.SetDataBinding(table, "");
+            grid.RetrieveStructure();
+            Form form = new Form { StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(0, 0, 400, 300) };
+            TextBox box = new TextBox { Dock = DockStyle.Bottom };
+            box.DataBindings.Add("Text", table, "Name");
+            grid.Dock = DockStyle.Fill;
+            form.Controls.Add(grid);
+            form.Controls.Add(box);
+            form.Show();
+            Paint(grid);
+            Click(grid, Cell(grid, 3, "Category"));
+            Assert.Equal("P3", box.Text);
+            form.BindingContext[table].Position = 1;
+            Assert.Equal(1, grid.Row);
+            form.Close();
+        }
     }
 }
