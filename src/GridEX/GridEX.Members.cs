@@ -964,8 +964,9 @@ namespace Janus.Windows.GridEX
 				{
 					if (!this.a(item, true))
 						return;
+					// The edit starts without the click's own opening: the arrow's press below opens the drop-down.
 					if (item.ItemType != LayoutItemType.CellColumnButton)
-						this.startEditing(true, '\0', false);
+						this.startEditing(false, '\0', false);
 				}
 				this.MouseDownElement = item;
 				return;

@@ -349,5 +349,23 @@ namespace Controls.Tests
             Assert.Equal(1, grid.Row);
             form.Close();
         }
+
+        [Fact]
+        public void TheArrowOfTheCurrentDateCellOpensTheCalendar()
+        {
+            DataTable table = Products();
+            table.Columns.Add("Date", typeof(DateTime));
+            GridEX grid = Shown(table, g =>
+            {
+                g.AllowEdit = InheritableBoolean.True;
+                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+            });
+            grid.Col = grid.RootTable.Columns["Date"].Position;
+            Paint(grid); // the current cell shows its arrow
+            Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Date"]);
+            Click(grid, new Point(cell.Right - 8, cell.Top + cell.Height / 2));
+            Assert.True(grid.CurrentCellDroppedDown);
+            grid.FindForm().Close();
+        }
     }
 }
