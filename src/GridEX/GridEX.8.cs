@@ -871,8 +871,9 @@ namespace Janus.Windows.GridEX
 				case Keys.Up:
 				case Keys.Right:
 				case Keys.Down:
-					// Arrow, Home and End are routed to OnKeyDown here, otherwise dialog-key
-					// processing would move focus.
+				case Keys.Down | Keys.Alt:
+					// Arrow, Home and End (and Alt+Down, which opens the drop-down) are routed to
+					// OnKeyDown here, otherwise dialog-key processing would move focus.
 					OnKeyDown(e);
 					return true;
 

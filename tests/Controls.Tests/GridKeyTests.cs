@@ -367,5 +367,23 @@ namespace Controls.Tests
             Assert.True(grid.CurrentCellDroppedDown);
             grid.FindForm().Close();
         }
+
+        [Fact]
+        public void AltDownOnTheCurrentDateCellOpensTheCalendar()
+        {
+            DataTable table = Products();
+            table.Columns.Add("Date", typeof(DateTime));
+            GridEX grid = Shown(table, g =>
+            {
+                g.AllowEdit = InheritableBoolean.True;
+                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+            });
+            grid.Col = grid.RootTable.Columns["Date"].Position;
+            GridMouseTests.Hold(Keys.Menu, true);
+            try { Key(grid, Keys.Down); }
+            finally { GridMouseTests.Hold(Keys.Menu, false); }
+            Assert.True(grid.CurrentCellDroppedDown);
+            grid.FindForm().Close();
+        }
     }
 }

@@ -84,7 +84,7 @@ namespace Controls.Tests
 
         // Holds Shift or Ctrl down as Mono's X11 keyboard records a key press (Control.ModifierKeys reads
         // that record); Windows Forms has no public way to press a key for a mouse click.
-        private static void Hold(Keys key, bool down)
+        internal static void Hold(Keys key, bool down)
         {
             BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
             object driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", statics).GetValue(null);
