@@ -1,11 +1,9 @@
-using System;
 using System.Data;
 using System.Drawing;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -13,61 +11,6 @@ namespace Controls.Tests
     // spinner, the column's button) and a click on them acts.
     public class GridButtonTests
     {
-        private class MouseGrid : GridEX
-        {
-            public void Click(Point p)
-            {
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-            }
-        }
-
-        private static DataTable Orders()
-        {
-            DataTable table = new DataTable("Orders");
-            table.Columns.Add("Customer", typeof(string));
-            table.Columns.Add("Date", typeof(DateTime));
-            table.Columns.Add("Quantity", typeof(int));
-            table.Columns.Add("Status", typeof(int));
-            for (int i = 1; i <= 4; i++)
-                table.Rows.Add("C" + i, new DateTime(2026, 1, i), i * 3, i % 3);
-            return table;
-        }
-
-        // A shown, focused, editable grid over table, on its first row and on column.
-        private static MouseGrid Shown(Form form, DataTable table, string column)
-        {
-            MouseGrid grid = Notices.Dismissing(() => new MouseGrid());
-            grid.SetDataBinding(table, "");
-            grid.RetrieveStructure();
-            grid.AllowEdit = InheritableBoolean.True;
-            GridEXColumn status = grid.RootTable.Columns["Status"];
-            status.HasValueList = true;
-            status.ValueList.Add(new GridEXValueListItem(0, "New", -1));
-            status.ValueList.Add(new GridEXValueListItem(1, "Sent", -1));
-            status.ValueList.Add(new GridEXValueListItem(2, "Closed", -1));
-            status.EditType = EditType.DropDownList;
-            grid.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
-            grid.RootTable.Columns["Quantity"].EditType = EditType.IntegerUpDown;
-            grid.Dock = DockStyle.Fill;
-            form.Size = new Size(600, 400);
-            form.Controls.Add(grid);
-            form.Show();
-            Application.DoEvents();
-            grid.Focus();
-            grid.MoveFirst();
-            grid.Col = grid.RootTable.Columns[column].Position;
-            Paint(grid);
-            return grid;
-        }
-
-        private static Bitmap Paint(GridEX grid)
-        {
-            Bitmap bitmap = new Bitmap(grid.Width, grid.Height);
-            grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
-            return bitmap;
-        }
-
         // Whether a button lies in the right of the cell: a column of its dark edge over most of the
         // cell's height (no letter is as tall, and the grid lines are dotted).
         private static bool HasButton(Bitmap shot, Rectangle cell)
@@ -97,7 +40,7 @@ namespace Controls.Tests
             {
                 MouseGrid grid = Shown(form, Orders(), column);
                 GridEXColumn dropDown = grid.RootTable.Columns[column];
-                using (Bitmap shot = Paint(grid))
+                using (Bitmap shot = Draw(grid))
                 {
                     Assert.True(HasButton(shot, grid.GetCellBounds(0, dropDown)));
                     // EditButtonDisplayMode is CurrentCell: the next row's cell shows none.
@@ -120,21 +63,10 @@ namespace Controls.Tests
                 MouseGrid grid = Shown(form, Orders(), "Date");
                 grid.EditMode = EditMode.EditOn;
                 grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
-                Control editor = form.ActiveControl;
-                while (editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic) == null)
-                    editor = editor.Parent;
-                Control drop = (Control)editor.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, null);
-                for (int i = 0; i < 5; i++)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-                Rectangle area = drop.RectangleToScreen(drop.ClientRectangle);
+                Control drop = DropDown(form.ActiveControl);
                 int highlighted = 0;
-                using (Bitmap shot = new Bitmap(area.Width, area.Height))
+                using (Bitmap shot = Screen(drop.RectangleToScreen(drop.ClientRectangle)))
                 {
-                    using (Graphics g = Graphics.FromImage(shot))
-                        g.CopyFromScreen(area.Location, Point.Empty, area.Size);
                     for (int x = 0; x < shot.Width; x++)
                         for (int y = 0; y < shot.Height; y++)
                             if (shot.GetPixel(x, y).ToArgb() == SystemColors.Highlight.ToArgb())
@@ -160,16 +92,8 @@ namespace Controls.Tests
                 grid.Click(up);
                 grid.Click(down);
                 // The editor over the rest of the cell shows no spinner of its own.
-                for (int i = 0; i < 5; i++)
+                using (Bitmap shot = Screen(grid.RectangleToScreen(grid.ClientRectangle)))
                 {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-                Rectangle area = grid.RectangleToScreen(grid.ClientRectangle);
-                using (Bitmap shot = new Bitmap(area.Width, area.Height))
-                {
-                    using (Graphics g = Graphics.FromImage(shot))
-                        g.CopyFromScreen(area.Location, Point.Empty, area.Size);
                     Assert.True(HasButton(shot, cell));
                     int edges = 0; // the edges and arrows of a spinner left of the cell's
                     for (int x = cell.Right - 40; x < cell.Right - 19; x++)
@@ -196,7 +120,7 @@ namespace Controls.Tests
                 string clicked = "";
                 grid.ColumnButtonClick += delegate(object sender, ColumnActionEventArgs e) { clicked += e.Column.Key; };
                 Rectangle cell;
-                using (Bitmap shot = Paint(grid))
+                using (Bitmap shot = Draw(grid))
                 {
                     // ButtonDisplayMode is Always: a row that is not current shows it too.
                     cell = grid.GetCellBounds(2, customer);

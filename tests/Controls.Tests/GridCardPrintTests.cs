@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
@@ -13,18 +12,6 @@ namespace Controls.Tests
     // Card view, printing and the field chooser, through the real grid.
     public class GridCardPrintTests
     {
-        private static DataTable Products(int count)
-        {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < count; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
-            return table;
-        }
-
         private static GridEX Bound(int count)
         {
             GridEX grid = Notices.Dismissing(() => new GridEX());

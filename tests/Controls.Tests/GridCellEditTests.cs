@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
-using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
@@ -15,76 +14,13 @@ namespace Controls.Tests
     // Escape and CancelCurrentEdit, InvalidValueAction, the edit events and new rows.
     public class GridCellEditTests
     {
-        private class TypingGrid : GridEX
-        {
-            public void Type(string keys)
-            {
-                foreach (char key in keys)
-                    OnKeyPress(new KeyPressEventArgs(key));
-            }
-        }
-
-        private static DataTable Orders()
-        {
-            DataTable table = new DataTable("Orders");
-            table.Columns.Add("Customer", typeof(string));
-            table.Columns.Add("Date", typeof(DateTime));
-            table.Columns.Add("Quantity", typeof(int));
-            table.Columns.Add("Status", typeof(int));
-            table.Columns.Add("Paid", typeof(bool));
-            for (int i = 1; i <= 4; i++)
-                table.Rows.Add("C" + i, new DateTime(2026, 1, i), i * 3, i % 3, i % 2 == 0);
-            return table;
-        }
-
-        // A shown, focused, editable grid over table, on its first row and on column.
-        private static TypingGrid Shown(Form form, DataTable table, string column)
-        {
-            TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
-            grid.SetDataBinding(table, "");
-            grid.RetrieveStructure();
-            grid.AllowEdit = InheritableBoolean.True;
-            GridEXColumn status = grid.RootTable.Columns["Status"];
-            status.HasValueList = true;
-            status.ValueList.Add(new GridEXValueListItem(0, "New", -1));
-            status.ValueList.Add(new GridEXValueListItem(1, "Sent", -1));
-            status.ValueList.Add(new GridEXValueListItem(2, "Closed", -1));
-            status.EditType = EditType.DropDownList;
-            grid.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
-            grid.RootTable.Columns["Quantity"].EditType = EditType.IntegerUpDown;
-            grid.RootTable.Columns["Paid"].EditType = EditType.CheckBox;
-            grid.Dock = DockStyle.Fill;
-            form.Size = new Size(600, 400);
-            form.Controls.Add(grid);
-            form.Show();
-            Application.DoEvents();
-            grid.Focus();
-            grid.MoveFirst();
-            grid.Col = grid.RootTable.Columns[column].Position;
-            return grid;
-        }
-
-        // A key as the message loop hands it on: dialog keys first, then to the focused control.
-        private static void Press(Control control, Keys key)
-        {
-            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
-            if (!control.PreProcessMessage(ref m))
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
-        }
-
-        private static void TypeInto(Control control, string keys)
-        {
-            foreach (char key in keys)
-                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
-        }
-
         [Fact]
         public void TypingIntoACellEditsItAndUpdateDataWritesTheSource()
         {
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Customer");
+                GridEX grid = Shown(form, table, "Customer");
                 List<string> events = new List<string>();
                 grid.EditingCell += delegate { events.Add("EditingCell"); };
                 grid.CellValueChanged += delegate { events.Add("CellValueChanged"); };
@@ -92,7 +28,7 @@ namespace Controls.Tests
                 grid.CellUpdated += delegate { events.Add("CellUpdated"); };
                 grid.UpdatingRecord += delegate { events.Add("UpdatingRecord"); };
                 grid.RecordUpdated += delegate { events.Add("RecordUpdated"); };
-                grid.Type("Z");
+                TypeInto(grid, "Z");
                 Assert.Equal(EditMode.EditOn, grid.EditMode);
                 ((TextBoxBase)form.ActiveControl).SelectedText = "oe";
                 Assert.True(grid.UpdateData());
@@ -110,12 +46,12 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Customer");
+                GridEX grid = Shown(form, table, "Customer");
                 Press(grid, Keys.Right);
                 Assert.Equal("Date", grid.CurrentColumn.Key);
                 Press(grid, Keys.Left);
                 Assert.Equal("Customer", grid.CurrentColumn.Key);
-                grid.Type("Z");
+                TypeInto(grid, "Z");
                 Press(form.ActiveControl, Keys.Down);
                 Assert.Equal(1, grid.Row);
                 Assert.Equal(EditMode.EditOff, grid.EditMode);
@@ -133,7 +69,7 @@ namespace Controls.Tests
             };
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, Orders(), "Customer");
+                GridEX grid = Shown(form, Orders(), "Customer");
                 foreach (var column in expected)
                 {
                     grid.Col = grid.RootTable.Columns[column.Item1].Position;
@@ -151,16 +87,16 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Customer");
+                GridEX grid = Shown(form, table, "Customer");
                 grid.RootTable.Columns["Customer"].InputMask = "jjj"; // 'j' is the stand-ins' required digit
-                grid.Type("1");
+                TypeInto(grid, "1");
                 TypeInto(form.ActiveControl, "2x3");
                 Assert.Equal("123", form.ActiveControl.Text);
 
                 grid.Col = grid.RootTable.Columns["Quantity"].Position;
-                grid.Type("7");
+                TypeInto(grid, "7");
                 grid.Col = grid.RootTable.Columns["Paid"].Position;
-                grid.Type(" ");
+                TypeInto(grid, " ");
                 Assert.True(grid.UpdateData());
                 Assert.Equal(new object[] { "123", 7, true }, new[] { table.Rows[0]["Customer"], table.Rows[0]["Quantity"], table.Rows[0]["Paid"] });
             }
@@ -176,7 +112,7 @@ namespace Controls.Tests
             {
                 using (Form form = new Form())
                 {
-                    TypingGrid grid = Shown(form, table, "Status");
+                    GridEX grid = Shown(form, table, "Status");
                     int drops = 0, hides = 0;
                     grid.DropDown += delegate { drops++; };
                     grid.DropDownHide += delegate { hides++; };
@@ -213,19 +149,19 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Customer");
+                GridEX grid = Shown(form, table, "Customer");
                 int canceled = 0;
                 grid.CellEditCanceled += delegate { canceled++; };
-                grid.Type("Q");
+                TypeInto(grid, "Q");
                 Press(form.ActiveControl, Keys.Escape);
                 Assert.Equal(EditMode.EditOff, grid.EditMode);
                 Assert.Equal(1, canceled);
                 Assert.Equal("C1", grid.GetValue("Customer"));
 
                 // A value already taken by the row, and one still in the editor.
-                grid.Type("Q");
+                TypeInto(grid, "Q");
                 grid.Col = grid.RootTable.Columns["Quantity"].Position;
-                grid.Type("9");
+                TypeInto(grid, "9");
                 grid.CancelCurrentEdit();
                 Assert.Equal(EditMode.EditOff, grid.EditMode);
                 Assert.Equal("C1", grid.GetValue("Customer"));
@@ -240,13 +176,13 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Quantity");
+                GridEX grid = Shown(form, table, "Quantity");
                 grid.RootTable.Columns["Quantity"].EditType = EditType.TextBox;
                 grid.UpdateMode = UpdateMode.ImmediateUpdate;
                 grid.InvalidValueAction = InvalidValueAction.CancelUpdate;
                 List<string> errors = new List<string>();
                 grid.Error += (sender, e) => { errors.Add(e.ErrorMessage); e.DisplayErrorMessage = false; };
-                grid.Type("x");
+                TypeInto(grid, "x");
                 Assert.False(grid.UpdateData());
                 Assert.Equal(EditMode.EditOn, grid.EditMode);
                 Assert.False(string.IsNullOrEmpty(Assert.Single(errors))); // the parse error's message
@@ -266,7 +202,7 @@ namespace Controls.Tests
             DataTable table = Orders();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, "Customer");
+                GridEX grid = Shown(form, table, "Customer");
                 grid.AllowAddNew = InheritableBoolean.True;
                 grid.NewRowPosition = position;
                 int added = 0;
@@ -275,7 +211,7 @@ namespace Controls.Tests
                 Assert.Equal(newRow, grid.Row);
                 Assert.Equal(RowType.NewRecord, grid.GetRow().RowType);
                 grid.Col = 0;
-                grid.Type("N");
+                TypeInto(grid, "N");
                 Assert.True(grid.UpdateData());
                 Assert.Equal(1, added);
                 Assert.Equal("N", table.Rows[4]["Customer"]);
@@ -284,7 +220,7 @@ namespace Controls.Tests
 
                 // A second new record, cancelled by Escape or CancelCurrentEdit.
                 grid.MoveToNewRecord();
-                grid.Type("X");
+                TypeInto(grid, "X");
                 if (escape)
                     Press(form.ActiveControl, Keys.Escape);
                 else
@@ -303,10 +239,10 @@ namespace Controls.Tests
         {
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, Orders(), "Customer");
+                GridEX grid = Shown(form, Orders(), "Customer");
                 grid.IncrementalSearchMode = IncrementalSearchMode.FirstCharacter;
                 grid.SearchColumn = grid.RootTable.Columns["Customer"];
-                grid.Type("C");
+                TypeInto(grid, "C");
                 Assert.Equal(EditMode.EditOff, grid.EditMode);
                 Assert.Equal(1, grid.Row); // the next row from the current one starting with "C"
             }

@@ -22,13 +22,6 @@ namespace Controls.Tests
             return grid;
         }
 
-        private static Bitmap Draw(GridEX grid)
-        {
-            Bitmap bitmap = new Bitmap(grid.Width, grid.Height);
-            grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
-            return bitmap;
-        }
-
         // The middle of row `row` (rows are 20 pixels high).
         private static int RowMiddle(GridEX grid, int row)
         {
@@ -160,24 +153,6 @@ namespace Controls.Tests
             }
         }
     
-        // The real grid with its protected mouse handlers reachable; the pointer moves on the screen too,
-        // since the grid reads it when a header drag ends.
-        private class MouseGrid : GridEX
-        {
-            private void Point(int x, int y) { Cursor.Position = PointToScreen(new Point(x, y)); Application.DoEvents(); }
-            public void Drag(Point from, Point to)
-            {
-                Point(from.X, from.Y);
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-                foreach (Point p in new[] { new Point((from.X + to.X) / 2, (from.Y + to.Y) / 2), to })
-                {
-                    Point(p.X, p.Y);
-                    OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
-                }
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
-            }
-        }
-
         [Fact]
         public void DraggingAHeaderOutRemovesTheColumnWhereAllowed()
         {
@@ -248,16 +223,11 @@ namespace Controls.Tests
             Assert.Equal(3, grid.RowCount);
         }
     
-        private class TypingGrid : GridEX
-        {
-            public void Type(char key) { OnKeyPress(new KeyPressEventArgs(key)); }
-        }
-
         [Fact]
         public void TypingSearchesTheSortColumnIncrementally()
         {
             using Form form = new Form();
-            TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
+            GridEX grid = Notices.Dismissing(() => new GridEX());
             form.Controls.Add(grid);
             grid.SetDataBinding(Products(), "");
             grid.RetrieveStructure();
@@ -266,15 +236,15 @@ namespace Controls.Tests
             // Dairy P2, Dairy P5, Fruit P0, Fruit P3, Vegetable P1, Vegetable P4.
             grid.RootTable.SortKeys.Add(new GridEXSortKey(grid.RootTable.Columns["Category"], Janus.Windows.GridEX.SortOrder.Ascending));
             grid.MoveFirst();
-            grid.Type('V');
+            TypeInto(grid, "V");
             Assert.Equal(4, grid.Row);
-            grid.Type('F');
+            TypeInto(grid, "F");
             Assert.Equal(2, grid.Row);
-            grid.Type('F');
+            TypeInto(grid, "F");
             Assert.Equal(3, grid.Row);
-            grid.Type('F');
+            TypeInto(grid, "F");
             Assert.Equal(2, grid.Row);
-            grid.Type('X');
+            TypeInto(grid, "X");
             Assert.Equal(2, grid.Row);
         }
     }

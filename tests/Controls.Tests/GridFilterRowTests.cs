@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
@@ -13,21 +13,6 @@ namespace Controls.Tests
     // driven through the grid's mouse and key messages.
     public class GridFilterRowTests
     {
-        private class MouseGrid : GridEX
-        {
-            public new void Click(Point p)
-            {
-                Cursor.Position = PointToScreen(p);
-                Down(p.X, p.Y);
-                Up(p.X, p.Y);
-                Application.DoEvents();
-            }
-
-            public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-            public new void Move(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
-            public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-        }
-
         // Orders of Ann, Bob, Carla and Dan, two each.
         private static DataTable Orders()
         {
@@ -81,9 +66,7 @@ namespace Controls.Tests
                     control = open;
             while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
                 control = ((ContainerControl)control).ActiveControl;
-            Message m = Message.Create(control.Handle, message, (IntPtr)value, IntPtr.Zero);
-            if (!control.PreProcessMessage(ref m))
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+            GridData.Send(control, message, (Keys)value);
             Application.DoEvents();
         }
 
@@ -244,9 +227,8 @@ namespace Controls.Tests
         private static int RedPixels(GridEX grid, Rectangle r)
         {
             int count = 0;
-            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+            using (Bitmap bitmap = Draw(grid))
             {
-                grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
                 for (int x = r.Left; x < r.Right; x++)
                     for (int y = r.Top; y < r.Bottom; y++)
                     {
@@ -277,16 +259,6 @@ namespace Controls.Tests
             }
         }
 
-        // Drags the pointer from x to toX at y, as a user sizing the cards.
-        private static void Drag(MouseGrid grid, int x, int toX, int y)
-        {
-            Cursor.Position = grid.PointToScreen(new Point(x, y));
-            grid.Down(x, y);
-            Cursor.Position = grid.PointToScreen(new Point(toX, y));
-            grid.Move(toX, y);
-            grid.Up(toX, y);
-        }
-
         [Fact]
         public void CardsSizeAfterACancelledSizing()
         {
@@ -296,10 +268,10 @@ namespace Controls.Tests
                 bool cancel = true;
                 grid.SizingCards += delegate(object sender, SizingCardsEventArgs e) { e.Cancel = cancel; };
                 // The gap after the first card column starts at CardWidth + CardSpacing (250 + 12).
-                Drag(grid, 268, 168, 40);
+                grid.Drag(new Point(268, 40), new Point(168, 40));
                 Assert.Equal(250, grid.CardWidth);
                 cancel = false;
-                Drag(grid, 268, 168, 40);
+                grid.Drag(new Point(268, 40), new Point(168, 40));
                 Assert.Equal(150, grid.CardWidth);
             }
         }

@@ -1,40 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
+using static Controls.Tests.GridData;
 
 namespace Controls.Tests
 {
     public class GridMouseTests
     {
-        // The real grid with its protected mouse handlers reachable. The pointer is moved on the screen
-        // too, since the grid reads it while a resize or a header drag runs.
-        private class MouseGrid : GridEX
-        {
-            private void Point(int x, int y) { Cursor.Position = PointToScreen(new Point(x, y)); Application.DoEvents(); }
-            public void Down(int x, int y) { Point(x, y); OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-            public new void Move(int x, int y) { Point(x, y); OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
-            public void Up(int x, int y) { Point(x, y); OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-            public new void Click(int x, int y) { Down(x, y); Up(x, y); }
-            public void Drag(Point from, Point to) { Down(from.X, from.Y); Move((from.X + to.X) / 2, (from.Y + to.Y) / 2); Move(to.X, to.Y); Up(to.X, to.Y); }
-            public void Wheel(int delta) { OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 10, 100, delta)); }
-        }
-
         private static MouseGrid Shown(int count, Action<GridEX> arrange = null)
         {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < count; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
             MouseGrid grid = Notices.Dismissing(() => new MouseGrid());
-            grid.SetDataBinding(table, "");
+            grid.SetDataBinding(Products(count), "");
             grid.RetrieveStructure();
             if (arrange != null)
                 arrange(grid);
@@ -96,7 +76,7 @@ namespace Controls.Tests
         private static void ClickHolding(MouseGrid grid, Keys key, Point p)
         {
             Hold(key, true);
-            try { grid.Click(p.X, p.Y); }
+            try { grid.Click(p); }
             finally { Hold(key, false); }
         }
 
@@ -160,7 +140,7 @@ namespace Controls.Tests
                 grid.SortKeysChanged += delegate { changes++; };
                 GridEXColumn category = grid.RootTable.Columns["Category"], price = grid.RootTable.Columns["Price"];
                 Point c = Header(grid, category), p = Header(grid, price);
-                grid.Click(c.X, c.Y);
+                grid.Click(c);
                 ClickHolding(grid, Keys.ShiftKey, p);
                 Assert.Equal(2, grid.RootTable.SortKeys.Count);
                 // Dairy first, and within it the lower price (P5 at 5 before P2 at 8).
@@ -208,7 +188,7 @@ namespace Controls.Tests
             {
                 grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
                 GridEXColumn price = grid.RootTable.Columns["Price"];
-                grid.Click(Middle(grid.GetCellBounds(1, price)).X, Middle(grid.GetCellBounds(1, price)).Y);
+                grid.Click(Middle(grid.GetCellBounds(1, price)));
                 Assert.Equal(1, grid.Row);
                 Assert.Same(price, grid.CurrentColumn);
                 ClickHolding(grid, Keys.ShiftKey, Middle(grid.GetCellBounds(4, price)));
@@ -249,7 +229,7 @@ namespace Controls.Tests
                 Assert.Equal(3, scrolls);
                 // A click on a row in view leaves the rows where they are.
                 Point row = Middle(grid.GetCellBounds(first + 2, name));
-                grid.Click(row.X, row.Y);
+                grid.Click(row);
                 Assert.Equal(first + 2, grid.Row);
                 Assert.Equal(first, grid.FirstRow);
                 // A row below the shown ones comes in at the bottom.
@@ -315,7 +295,7 @@ namespace Controls.Tests
                 foreach (int row in new[] { 3, 1 })
                 {
                     Point p = Middle(grid.GetCellBounds(row, check));
-                    grid.Click(p.X, p.Y);
+                    grid.Click(p);
                     Paint(grid);
                 }
                 List<string> names = new List<string>();

@@ -15,13 +15,7 @@ namespace Controls.Tests
     {
         private static DataTable Products()
         {
-            DataTable table = new DataTable("Products");
-            table.Columns.Add("Name", typeof(string));
-            table.Columns.Add("Category", typeof(string));
-            table.Columns.Add("Price", typeof(decimal));
-            string[] categories = { "Fruit", "Vegetable", "Dairy" };
-            for (int i = 0; i < 6; i++)
-                table.Rows.Add("P" + i, categories[i % 3], 10m - i);
+            DataTable table = GridData.Products();
             table.AcceptChanges();
             return table;
         }
