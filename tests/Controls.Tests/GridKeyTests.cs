@@ -219,6 +219,7 @@ namespace Controls.Tests
             Click(grid, new Point(price.Left + price.Width / 2, price.Top + price.Height / 2));
             Assert.Equal(Janus.Windows.GridEX.SortOrder.Ascending, grid.RootTable.Columns["Price"].SortOrder);
             Assert.True(Has(grid, arrow, c => c.ToArgb() == SystemColors.ControlDark.ToArgb()));
+            Assert.False(Has(grid, arrow, c => c.GetBrightness() < 0.3), "the header's text keeps clear of the arrow");
             Assert.True(Has(grid, Header(grid, "Name"), c => c.ToArgb() == Color.Red.ToArgb()));
             grid.FindForm().Close();
         }

@@ -87,6 +87,9 @@ namespace Janus.Windows.GridEX.Internal
 				this.PaintBoundImage(g, element.Value, rect);
 				return;
 			}
+			// A sorted column's header keeps its right end for the sort glyph (PaintAddornments).
+			if (element.ItemType == LayoutItemType.ColumnHeader && element.Column != null && element.Column.SortOrder != SortOrder.None)
+				rect.Width -= 16;
 			string text = element.Text;
 			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
 			// Cells of image columns and headers with a HeaderImageIndex show the image, from the grid's image list.
