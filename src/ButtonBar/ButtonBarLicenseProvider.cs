@@ -9,19 +9,6 @@ namespace Janus.Windows.ButtonBar
     /// </summary>
     public class ButtonBarLicenseProvider : CalendarLicenseProvider
     {
-        static bool hasWarned = false;
-
-        internal override bool HasWarned
-        {
-            get { return hasWarned; }
-            set { hasWarned = value; }
-        }
-
-        internal override string GetKey()
-        {
-            return null;
-        }
-
         internal override string GetRegKey()
         {
             return "Components\\ButtonBar";

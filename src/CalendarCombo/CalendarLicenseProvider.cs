@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using Microsoft.Win32;
 
@@ -6,22 +7,16 @@ namespace Janus.Windows.CalendarCombo
 {
     public class CalendarLicenseProvider : System.ComponentModel.LicenseProvider
     {
-        static bool hasWarned = false;
+        // The notice shows once for each provider type (the providers derived from this one share the code).
+        static readonly ArrayList warned = new ArrayList();
 
         public CalendarLicenseProvider()
         {
         }
 
-        // The notice shows once for each provider: the providers that use this code keep their own flag.
-        internal virtual bool HasWarned
-        {
-            get { return hasWarned; }
-            set { hasWarned = value; }
-        }
-
         internal void TestWarn(Type type)
         {
-            if (HasWarned)
+            if (warned.Contains(GetType()))
             {
                 return;
             }
@@ -30,7 +25,7 @@ namespace Janus.Windows.CalendarCombo
             JNSA nag;
             nag = new JNSA();
             nag.a("Purchase Notice: " + type.Name + bh.a("z954.(56t"));
-            HasWarned = true;
+            warned.Add(GetType());
         }
 
 
@@ -39,8 +34,13 @@ namespace Janus.Windows.CalendarCombo
             throw new LicenseException(type, inst, "The type " + type.FullName + " is a professional component and requires a purchased license.");
         }
 
-        internal virtual string GetKey()
+        private string GetKey()
         {
+            // The calendar's key: the providers derived from this one have none in the code.
+            if (GetType() != typeof(CalendarLicenseProvider))
+            {
+                return null;
+            }
             string s1 = bh.a("-7610)\"<=");
             string s2 = bh.a("3#.(-?><4");
             string s3 = bh.a("02> ;8-+*");

@@ -9,19 +9,6 @@ namespace Janus.Windows.ExplorerBar
     /// </summary>
     public class ExplorerBarLicenseProvider : CalendarLicenseProvider
     {
-        static bool hasWarned = false;
-
-        internal override bool HasWarned
-        {
-            get { return hasWarned; }
-            set { hasWarned = value; }
-        }
-
-        internal override string GetKey()
-        {
-            return null;
-        }
-
         internal override string GetRegKey()
         {
             return "Components\\ExplorerBar";

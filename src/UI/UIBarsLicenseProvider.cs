@@ -9,19 +9,6 @@ namespace Janus.Windows.UI
     /// </summary>
     public class UIBarsLicenseProvider : CalendarLicenseProvider
     {
-        static bool hasWarned = false;
-
-        internal override bool HasWarned
-        {
-            get { return hasWarned; }
-            set { hasWarned = value; }
-        }
-
-        internal override string GetKey()
-        {
-            return null;
-        }
-
         internal override CalendarLicenseProvider.LicenseKeySupported CreateLicense(Type type, bool trial, bool designTime)
         {
             return new db(this, type, trial, designTime);

@@ -448,9 +448,7 @@ namespace Controls.Tests
         [Fact]
         public void TheRunTimeLicenceCheckShowsThePurchaseNotice()
         {
-            // The provider warns once per process; the test arms it again as for a first start.
-            typeof(ButtonBarLicenseProvider).GetField("hasWarned", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                .SetValue(null, false);
+            Notices.Rearm(typeof(ButtonBarLicenseProvider));
             ButtonBar bar = new ButtonBar();
             Form notice = null;
             foreach (Form form in Application.OpenForms)

@@ -358,7 +358,7 @@ namespace Controls.Tests
         [Fact]
         public void The_licence_check_runs_and_shows_the_purchase_notice()
         {
-            typeof(CalendarLicenseProvider).GetField("hasWarned", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            Notices.Rearm(typeof(CalendarLicenseProvider));
             using (CalendarCombo combo = new CalendarCombo())
             {
                 Form notice = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text != null && f.Text.StartsWith("Purchase Notice: CalendarCombo"));

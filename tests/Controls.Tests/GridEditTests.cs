@@ -396,7 +396,7 @@ namespace Controls.Tests
             foreach (Func<Control> make in makers)
             {
                 // The notice shows once per process: let it show again for each control.
-                provider.GetField("hasWarned", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+                Notices.Rearm(provider);
                 Control control = make();
                 Form notice = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Assembly == typeof(MaskEdit).Assembly);
                 Assert.Contains(control.GetType().Name, notice.Controls.OfType<Label>().Single().Text);
