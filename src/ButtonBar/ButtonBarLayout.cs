@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using System.Globalization;
 using System.IO;
 using System.Xml;
 using Janus.Windows.Common;
@@ -293,40 +292,12 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            Save(this, writer, "ButtonBarLayout");
+            writer.AddList(this, "ButtonBarLayout");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            Load(this, reader, typeof(ButtonBarLayout));
-        }
-
-        /// <summary>Writes each object of the list under the name followed by its index.</summary>
-        internal static void Save(IList list, JanusLayoutWriter writer, string name)
-        {
-            for (int i = 0; i < list.Count; i++)
-            {
-                writer.AddValue(name + i.ToString(CultureInfo.InvariantCulture), list[i]);
-            }
-        }
-
-        /// <summary>Fills the list again with an object of the type for each element the reader holds.</summary>
-        internal static void Load(IList list, JanusLayoutReader reader, Type type)
-        {
-            list.Clear();
-            if (reader.node == null)
-            {
-                return;
-            }
-            foreach (XmlNode child in reader.node.ChildNodes)
-            {
-                if (child.NodeType == XmlNodeType.Element)
-                {
-                    object value = Activator.CreateInstance(type);
-                    PropertyValue.FromXmlNode(child, null).DeserializeObject(value);
-                    list.Add(value);
-                }
-            }
+            reader.ReadList(this, typeof(ButtonBarLayout));
         }
 
         #endregion

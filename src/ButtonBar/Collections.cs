@@ -113,7 +113,7 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            ButtonBarLayoutCollection.Save(this, writer, "Group");
+            writer.AddList(this, "Group");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
@@ -239,12 +239,12 @@ namespace Janus.Windows.ButtonBar
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            ButtonBarLayoutCollection.Save(this, writer, "Item");
+            writer.AddList(this, "Item");
         }
 
         void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
         {
-            ButtonBarLayoutCollection.Load(this, reader, typeof(ButtonBarItem));
+            reader.ReadList(this, typeof(ButtonBarItem));
         }
 
         #endregion

@@ -110,12 +110,12 @@ namespace Janus.Windows.ExplorerBar
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
-			ExplorerBarLayoutCollection.Save(this, writer, "Group");
+			writer.AddList(this, "Group");
 		}
 
 		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
 		{
-			ExplorerBarLayoutCollection.Load(this, reader, typeof(ExplorerBarGroup));
+			reader.ReadList(this, typeof(ExplorerBarGroup));
 		}
 	}
 }

@@ -117,12 +117,12 @@ namespace Janus.Windows.ExplorerBar
 
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
-			ExplorerBarLayoutCollection.Save(this, writer, "Item");
+			writer.AddList(this, "Item");
 		}
 
 		void IJanusXmlLayoutsSupport.Deserialize(JanusLayoutReader reader)
 		{
-			ExplorerBarLayoutCollection.Load(this, reader, typeof(ExplorerBarItem));
+			reader.ReadList(this, typeof(ExplorerBarItem));
 		}
 	}
 }

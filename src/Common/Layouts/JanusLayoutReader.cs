@@ -26,6 +26,25 @@ namespace Janus.Windows.Common.Layouts
             return reader;
         }
 
+        // Fills the list again with an object of the type for each element of this level (the layouts' collections).
+        internal void ReadList(System.Collections.IList list, Type type)
+        {
+            list.Clear();
+            if (node == null)
+            {
+                return;
+            }
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                if (child.NodeType == XmlNodeType.Element)
+                {
+                    object value = Activator.CreateInstance(type);
+                    PropertyValue.FromXmlNode(child, null).DeserializeObject(value);
+                    list.Add(value);
+                }
+            }
+        }
+
         internal static XmlDocument Load(TextReader text)
         {
             XmlReaderSettings settings = new XmlReaderSettings();

@@ -33,6 +33,15 @@ namespace Janus.Windows.Common.Layouts
             values.Add(new PropertyValue(name, value));
         }
 
+        // Adds each object of the list under the name followed by its index (the layouts' collections).
+        internal void AddList(IList list, string name)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                AddValue(name + i.ToString(System.Globalization.CultureInfo.InvariantCulture), list[i]);
+            }
+        }
+
         // Adds a value that is written into the XML itself, never as a layout reference.
         internal void a(string name, object value)
         {
