@@ -12,15 +12,6 @@ namespace Controls.Tests
     // Card view, printing and the field chooser, through the real grid.
     public class GridCardPrintTests
     {
-        private static GridEX Bound(int count)
-        {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.Size = new Size(400, 300);
-            grid.SetDataBinding(Products(count), "");
-            grid.RetrieveStructure();
-            return grid;
-        }
-
         // No printer here, so the pages are printed on bitmaps as a preview controller would; each page
         // tells whether its header line (at the top margin) and the area below it were printed on.
         private class PageDocument : GridEXPrintDocument
@@ -66,7 +57,7 @@ namespace Controls.Tests
         [Fact]
         public void PrintingGivesPagesWithTheHeadersOnEach()
         {
-            GridEX grid = Bound(100);
+            GridEX grid = Bound(Products(100), "");
             PageDocument document = new PageDocument();
             document.GridEX = grid;
             document.PrintAll();
@@ -78,7 +69,7 @@ namespace Controls.Tests
         [Fact]
         public void CardViewPrintsCards()
         {
-            GridEX grid = Bound(20);
+            GridEX grid = Bound(Products(20), "");
             grid.View = Janus.Windows.GridEX.View.CardView;
             // A card is four lines (caption, three fields): ten cards to a column of the page.
             PageDocument document = new PageDocument();
@@ -101,7 +92,7 @@ namespace Controls.Tests
         [Fact]
         public void AHiddenColumnIsDraggedFromTheFieldChooserOntoAHeader()
         {
-            GridEX grid = Bound(6);
+            GridEX grid = Bound(Products(6), "");
             grid.RootTable.Columns["Price"].Visible = false;
             using (Form form = new Form())
             {

@@ -58,6 +58,17 @@ namespace Controls.Tests
             public void Wheel(int delta) { OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 10, 100, delta)); }
         }
 
+        // A grid bound to source on a form not shown.
+        internal static GridEX Bound(object source, string member)
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(400, 300);
+            new Form().Controls.Add(grid);
+            grid.SetDataBinding(source, member);
+            grid.RetrieveStructure();
+            return grid;
+        }
+
         // A shown, focused, editable grid over the orders, on its first row and on column; the form
         // stands in the screen's corner, where a look at the screen finds it.
         internal static MouseGrid Shown(Form form, DataTable table, string column)

@@ -14,10 +14,7 @@ namespace Controls.Tests
     {
         private static GridEX Bound(DataTable table)
         {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.Size = new Size(400, 300);
-            grid.SetDataBinding(table, "");
-            grid.RetrieveStructure();
+            GridEX grid = GridData.Bound(table, "");
             grid.RootTable.RowHeight = 20;
             return grid;
         }

@@ -40,16 +40,6 @@ namespace Controls.Tests
             return set;
         }
 
-        private static GridEX Bound(object source, string member)
-        {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.Size = new Size(400, 300);
-            new Form().Controls.Add(grid);
-            grid.SetDataBinding(source, member);
-            grid.RetrieveStructure();
-            return grid;
-        }
-
         [Fact]
         public void DataSetTableBinds()
         {

@@ -33,22 +33,10 @@ namespace Controls.Tests
             return grid;
         }
 
-        private static DataTable Many(int count)
-        {
-            DataTable table = Products();
-            table.Rows.Clear();
-            for (int i = 0; i < count; i++)
-                table.Rows.Add("P" + i, i % 2 == 0 ? "Fruit" : "Dairy", 10m + i);
-            return table;
-        }
-
-        // A key as the message loop hands it on: dialog keys first, then the control's window
-        // (a character key goes on as WM_CHAR).
+        // A key as the message loop hands it on (a character key goes on as WM_CHAR).
         private static void Key(Control control, Keys key)
         {
-            Message m = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero); // WM_KEYDOWN
-            if (!control.PreProcessMessage(ref m))
-                WndProc(control, m);
+            Press(control, key);
             if (key == Keys.Space)
                 WndProc(control, Message.Create(control.Handle, 0x102, (IntPtr)' ', IntPtr.Zero)); // WM_CHAR
             Application.DoEvents();
@@ -76,7 +64,7 @@ namespace Controls.Tests
         [Fact]
         public void DownKeysSelectScrollToAndReportTheRow()
         {
-            GridEX grid = Shown(Many(40));
+            GridEX grid = Shown(Products(40));
             int changes = 0;
             grid.CurrentCellChanged += delegate { changes++; };
             Click(grid, Cell(grid, 0, "Name"));
@@ -139,7 +127,7 @@ namespace Controls.Tests
         [Fact]
         public void TheNavigatorShowsItsWholeCount()
         {
-            GridEX grid = Shown(Many(1000), g => g.RecordNavigator = true);
+            GridEX grid = Shown(Products(1000), g => g.RecordNavigator = true);
             Control navigator = grid.Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorCtrl");
             using (Bitmap bitmap = new Bitmap(navigator.Width, navigator.Height))
             {
@@ -154,19 +142,12 @@ namespace Controls.Tests
         [Fact]
         public void TheCalendarDropDownHasTheGridsTodayButton()
         {
-            DataTable table = Products();
-            table.Columns.Add("Date", typeof(DateTime));
-            GridEX grid = Shown(table, g =>
-            {
-                g.AllowEdit = InheritableBoolean.True;
-                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
+            GridEX grid = GridData.Shown(new Form(), Orders(), "Date");
 #pragma warning disable 618
-                g.CalendarTodayText = "Today";
-                g.CalendarNoneText = "None";
+            grid.CalendarTodayText = "Today";
+            grid.CalendarNoneText = "None";
 #pragma warning restore 618
-            });
             grid.Row = 1;
-            grid.Col = grid.RootTable.Columns["Date"].Position;
             grid.EditMode = EditMode.EditOn;
             Control editor = grid.FindForm().ActiveControl;
             Key(editor, Keys.F4);
@@ -354,15 +335,7 @@ namespace Controls.Tests
         [Fact]
         public void TheArrowOfTheCurrentDateCellOpensTheCalendar()
         {
-            DataTable table = Products();
-            table.Columns.Add("Date", typeof(DateTime));
-            GridEX grid = Shown(table, g =>
-            {
-                g.AllowEdit = InheritableBoolean.True;
-                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
-            });
-            grid.Col = grid.RootTable.Columns["Date"].Position;
-            Paint(grid); // the current cell shows its arrow
+            GridEX grid = GridData.Shown(new Form(), Orders(), "Date"); // painted: the current cell shows its arrow
             Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Date"]);
             Click(grid, new Point(cell.Right - 8, cell.Top + cell.Height / 2));
             Assert.True(grid.CurrentCellDroppedDown);
@@ -372,14 +345,7 @@ namespace Controls.Tests
         [Fact]
         public void AltDownOnTheCurrentDateCellOpensTheCalendar()
         {
-            DataTable table = Products();
-            table.Columns.Add("Date", typeof(DateTime));
-            GridEX grid = Shown(table, g =>
-            {
-                g.AllowEdit = InheritableBoolean.True;
-                g.RootTable.Columns["Date"].EditType = EditType.CalendarCombo;
-            });
-            grid.Col = grid.RootTable.Columns["Date"].Position;
+            GridEX grid = GridData.Shown(new Form(), Orders(), "Date");
             GridMouseTests.Hold(Keys.Menu, true);
             try { Key(grid, Keys.Down); }
             finally { GridMouseTests.Hold(Keys.Menu, false); }

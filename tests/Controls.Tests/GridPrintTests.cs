@@ -13,16 +13,6 @@ namespace Controls.Tests
     // The grid printed through its print document, on the pages a print preview makes.
     public class GridPrintTests
     {
-        private static GridEX Bound(object source, string member)
-        {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.Size = new Size(400, 300);
-            new Form().Controls.Add(grid);
-            grid.SetDataBinding(source, member);
-            grid.RetrieveStructure();
-            return grid;
-        }
-
         // The pages as a print preview makes them, each drawn on a bitmap a pixel to a hundredth of an inch.
         private static Bitmap[] Pages(GridEXPrintDocument document)
         {
