@@ -26,6 +26,35 @@ namespace Controls.Tests
             public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
             public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0)); }
             public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+            // Clicks along the tabs at the bottom of the group until done says the wanted tab was hit.
+            public void ClickTabs(Func<bool> done)
+            {
+                for (int x = 4; x < Width && !done(); x += 4)
+                {
+                    Down(x, Height - 6);
+                    Up(x, Height - 6);
+                }
+            }
+        }
+
+        // Shows the tabbed MDI parent with its documents One and Two.
+        private static void ShowDocuments(Form form, UIPanelManager manager, out Form one, out Form two)
+        {
+            manager.TabbedMdi = true;
+            form.Show();
+            one = new Form { MdiParent = form, Text = "One" };
+            two = new Form { MdiParent = form, Text = "Two" };
+            one.Show();
+            two.Show();
+            Pump();
+        }
+
+        // A left press at x on a tab group's strip.
+        private static void PressStrip(UIMdiTabGroup group, int x)
+        {
+            MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, x, group.Height / 2, 0);
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(group, new object[] { press });
+            Pump();
         }
 
         private static void Pump()
@@ -121,22 +150,13 @@ namespace Controls.Tests
                 Assert.Same(a, group.SelectedPanel);
 
                 // The tabs run along the bottom of the group: click along them until Beta's tab is hit.
-                int y = group.Height - 6;
-                for (int x = 4; x < group.Width && log.Length == 0; x += 4)
-                {
-                    group.Down(x, y);
-                    group.Up(x, y);
-                }
+                group.ClickTabs(() => log.Length > 0);
                 Assert.Equal("changing Beta;", log);
                 Assert.Same(a, group.SelectedPanel);
 
                 cancel = false;
                 log = "";
-                for (int x = 4; x < group.Width && group.SelectedPanel != b; x += 4)
-                {
-                    group.Down(x, y);
-                    group.Up(x, y);
-                }
+                group.ClickTabs(() => group.SelectedPanel == b);
                 Assert.Same(b, group.SelectedPanel);
                 Assert.Equal("changing Beta;changed Beta;", log);
                 Assert.Equal(b.Bounds, a.Bounds);
@@ -328,13 +348,8 @@ namespace Controls.Tests
                 manager.MdiTabClosing += (s, e) => log += "closing " + e.Tab.Text + ";";
                 manager.MdiTabClosed += (s, e) => log += "closed " + e.Tab.Text + ";";
                 manager.MdiTabGroupDestroyed += (s, e) => log += "destroyed;";
-                manager.TabbedMdi = true;
-                form.Show();
-                Form one = new Form { MdiParent = form, Text = "One" };
-                Form two = new Form { MdiParent = form, Text = "Two" };
-                one.Show();
-                two.Show();
-                Pump();
+                Form one, two;
+                ShowDocuments(form, manager, out one, out two);
 
                 Assert.Single(manager.MdiTabGroups);
                 Assert.Equal(new[] { "One", "Two" }, Array.ConvertAll(manager.MdiTabGroups[0].MdiTabs, t => t.Text));
@@ -351,9 +366,7 @@ namespace Controls.Tests
                 Assert.Same(two, form.ActiveMdiChild);
                 UIMdiTabGroup second = manager.MdiTabGroups[1];
                 // The close button stands at the right end of the strip.
-                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, second.Width - 3 - 8, second.Height / 2, 0);
-                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(second, new object[] { press });
-                Pump();
+                PressStrip(second, second.Width - 3 - 8);
                 Assert.True(two.IsDisposed);
                 Assert.Equal("closing Two;destroyed;closed Two;", log);
                 Assert.Single(manager.MdiTabGroups);
@@ -456,11 +469,7 @@ namespace Controls.Tests
                 Pump();
 
                 tools.Drag(new Point(50, 8), tools.PointToClient(form.PointToScreen(new Point(450, 300))));
-                for (int x = 4; x < group.Width && group.SelectedPanel != b; x += 4)
-                {
-                    group.Down(x, group.Height - 6);
-                    group.Up(x, group.Height - 6);
-                }
+                group.ClickTabs(() => group.SelectedPanel == b);
                 Pump();
                 Size size = tools.FloatingWindow.Size;
                 MemoryStream stream = new MemoryStream();
@@ -485,21 +494,14 @@ namespace Controls.Tests
             using (Form form = new Form { IsMdiContainer = true, Size = new Size(800, 600) })
             {
                 UIPanelManager manager = NewManager(form);
-                manager.TabbedMdi = true;
-                form.Show();
-                Form one = new Form { MdiParent = form, Text = "One" };
-                Form two = new Form { MdiParent = form, Text = "Two" };
-                one.Show();
-                two.Show();
-                Pump();
+                Form one, two;
+                ShowDocuments(form, manager, out one, out two);
 
                 manager.NewMdiTabGroup(MdiGroupOrientation.Vertical);
                 Pump();
                 UIMdiTabGroup first = manager.MdiTabGroups[0], second = manager.MdiTabGroups[1];
                 // A click on the first group's tab activates its form; the second group's form stays in view beside it.
-                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 20, first.Height / 2, 0);
-                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(first, new object[] { press });
-                Pump();
+                PressStrip(first, 20);
                 Assert.Same(one, form.ActiveMdiChild);
                 Assert.True(one.Right <= two.Left && two.Width > 100, "the documents stand side by side");
                 Assert.True(first.Right <= second.Left && first.Top == second.Top, "each strip heads its own document");
