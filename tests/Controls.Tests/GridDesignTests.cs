@@ -285,14 +285,6 @@ namespace Controls.Tests
 
         // The editors and converters of the grid's column, filter, format style and image index properties.
 
-        private static GridEX ProductGrid()
-        {
-            GridEX grid = Notices.Dismissing(() => new GridEX());
-            grid.SetDataBinding(GridData.Products(), "");
-            grid.RetrieveStructure();
-            return grid;
-        }
-
         private static UITypeEditor EditorOf(object instance, string property)
         {
             return (UITypeEditor)TypeDescriptor.GetProperties(instance)[property].GetEditor(typeof(UITypeEditor));
@@ -323,7 +315,7 @@ namespace Controls.Tests
         [Fact]
         public void Column_editor_offers_the_table_columns_of_a_format_condition_and_a_sort_key()
         {
-            using (GridEX grid = ProductGrid())
+            using (GridEX grid = GridData.Bound(GridData.Products(), ""))
             {
                 GridEXTable table = grid.RootTable;
                 GridEXFormatCondition condition = new GridEXFormatCondition(table.Columns["Name"], ConditionOperator.Equal, "P0");
@@ -347,7 +339,7 @@ namespace Controls.Tests
         [Fact]
         public void Image_index_drop_down_offers_and_paints_the_images_of_the_grid_image_list()
         {
-            using (GridEX grid = ProductGrid())
+            using (GridEX grid = GridData.Bound(GridData.Products(), ""))
             using (Bitmap red = new Bitmap(16, 16))
             using (Bitmap shown = new Bitmap(20, 20))
             {
@@ -371,7 +363,7 @@ namespace Controls.Tests
         [Fact]
         public void Format_style_editor_edits_a_copy_of_the_condition_style_taken_on_ok()
         {
-            using (GridEX grid = ProductGrid())
+            using (GridEX grid = GridData.Bound(GridData.Products(), ""))
             {
                 GridEXFormatCondition condition = new GridEXFormatCondition(grid.RootTable.Columns["Category"], ConditionOperator.Equal, "Fruit");
                 grid.RootTable.FormatConditions.Add(condition);
@@ -414,7 +406,7 @@ namespace Controls.Tests
         [Fact]
         public void Filter_builder_joins_two_conditions_one_negated_and_the_table_filters_its_rows()
         {
-            using (GridEX grid = ProductGrid())
+            using (GridEX grid = GridData.Bound(GridData.Products(), ""))
             {
                 GridEXTable table = grid.RootTable;
                 PropertyDescriptor property = TypeDescriptor.GetProperties(table)["FilterCondition"];

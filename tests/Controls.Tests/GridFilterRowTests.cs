@@ -327,7 +327,7 @@ namespace Controls.Tests
                     g.OwnerDrawnAreas = GridEXOwnerDrawnArea.RowHeaders;
                     g.DrawGridArea += delegate(object sender, DrawGridAreaEventArgs e) { areas.Add(e.OwnerDrawnArea); };
                 });
-                RedPixels(grid, Rectangle.Empty);
+                Paint(grid);
                 Assert.NotEmpty(areas);
                 Assert.All(areas, area => Assert.Equal(GridEXOwnerDrawnArea.RowHeaders, area));
             }
