@@ -11,14 +11,9 @@ namespace Controls.Tests
     // Editing: the commit of an edit, the editor's look and the cell buttons.
     public class GridFixTests
     {
-        private class TypingGrid : GridEX
+        // The grid's mouse handlers, reached without moving the pointer.
+        private class HandlerGrid : GridEX
         {
-            public void Type(string keys)
-            {
-                foreach (char key in keys)
-                    OnKeyPress(new KeyPressEventArgs(key));
-            }
-
             public void Mouse(string action, Point p)
             {
                 MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
@@ -31,9 +26,9 @@ namespace Controls.Tests
             }
         }
 
-        private static TypingGrid Shown(Form form, DataTable table, EditType quantity = EditType.TextBox)
+        private static HandlerGrid Shown(Form form, DataTable table, EditType quantity = EditType.TextBox)
         {
-            TypingGrid grid = Notices.Dismissing(() => new TypingGrid());
+            HandlerGrid grid = Notices.Dismissing(() => new HandlerGrid());
             grid.SetDataBinding(table, "");
             grid.RetrieveStructure();
             grid.AllowEdit = InheritableBoolean.True;
@@ -55,7 +50,7 @@ namespace Controls.Tests
             DataTable table = Products();
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table);
+                HandlerGrid grid = Shown(form, table);
                 grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
                 grid.AllowAddNew = InheritableBoolean.True;
                 grid.NewRowPosition = NewRowPosition.BottomRow;
@@ -92,19 +87,19 @@ namespace Controls.Tests
         {
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, Products());
+                HandlerGrid grid = Shown(form, Products());
                 grid.Col = grid.RootTable.Columns["Price"].Position;
-                grid.Type("5");
+                TypeInto(grid, "5");
                 Assert.Equal(HorizontalAlignment.Right, ((TextBox)form.ActiveControl).TextAlign); // a number, as the cell draws it
                 grid.CancelCurrentEdit();
                 grid.Col = grid.RootTable.Columns["Name"].Position;
                 grid.RootTable.Columns["Name"].CellStyle.TextAlignment = TextAlignment.Center;
-                grid.Type("Q");
+                TypeInto(grid, "Q");
                 Assert.Equal(HorizontalAlignment.Center, ((TextBox)form.ActiveControl).TextAlign);
                 grid.CancelCurrentEdit();
                 grid.Col = grid.RootTable.Columns["Price"].Position;
                 grid.RootTable.Columns["Price"].EditType = EditType.IntegerUpDown;
-                grid.Type("6");
+                TypeInto(grid, "6");
                 Assert.Equal(HorizontalAlignment.Right, ((TextBox)((ContainerControl)form.ActiveControl).ActiveControl).TextAlign); // the up-down's box
             }
         }
@@ -118,7 +113,7 @@ namespace Controls.Tests
             table.Rows.Add("C1", 3);
             using (Form form = new Form())
             {
-                TypingGrid grid = Shown(form, table, EditType.IntegerUpDown);
+                HandlerGrid grid = Shown(form, table, EditType.IntegerUpDown);
                 grid.Col = 1;
                 Paint(grid);
                 Rectangle cell = grid.GetCellBounds(0, grid.RootTable.Columns["Quantity"]);

@@ -90,10 +90,7 @@ namespace Controls.Tests
         [Fact]
         public void TablePagesPrintTheGroupsInTheirStylesWithTheColumnsThatPrint()
         {
-            DataTable products = Products();
-            for (int i = 6; i < 60; i++)
-                products.Rows.Add("P" + i, products.Rows[i % 3]["Category"], 10m - i);
-            GridEX grid = Bound(products, "");
+            GridEX grid = Bound(Products(60), "");
             grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Category"]));
             MarkRed(grid, "P3");
             grid.RootTable.Columns["Price"].Visible = false;
