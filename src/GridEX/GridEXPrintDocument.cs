@@ -261,11 +261,12 @@ namespace Janus.Windows.GridEX
 
 		/// <summary>
 		/// A record's cell style, layered as the screen layers it: the row's, the row's format conditions', the
-		/// column's cell style and the cell's own (its format conditions).
+		/// column's cell style, the format conditions' on the column (AppliedFormatStyle) and the cell's own.
 		/// </summary>
 		private GridEXFormatStyle CellStyle(GridEXRow row, GridEXFormatStyle rowStyle, GridEXColumn column)
 		{
-			return rowStyle.Combine(row.RowStyle).Combine(row.GetFormatStyle()).Combine(column.CellStyle).Combine(row.Cells[column.Index].FormatStyle);
+			GridEXCell cell = row.Cells[column.Index];
+			return rowStyle.Combine(row.RowStyle).Combine(row.GetFormatStyle()).Combine(column.CellStyle).Combine(cell.AppliedFormatStyle).Combine(cell.FormatStyle);
 		}
 
 		/// <summary>

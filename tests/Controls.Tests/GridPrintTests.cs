@@ -181,6 +181,8 @@ namespace Controls.Tests
             GridEX grid = Bound(Products(), "");
             grid.View = Janus.Windows.GridEX.View.CardView;
             MarkRed(grid, "P3");
+            // The condition paints its target column's cell (the table pages test paints the whole row).
+            grid.RootTable.FormatConditions[0].TargetColumn = grid.RootTable.Columns["Name"];
             Assert.True(HasRed(Pages(Document(grid))[0]));
         }
     }
