@@ -18,7 +18,7 @@ namespace Janus.Windows.GridEX.Design
 		/// The table whose columns the object names: a format condition's, group total's, stored filter's or
 		/// sort key's, or the grid's root table.
 		/// </summary>
-		internal static GridEXTable TableOf(object instance)
+		private static GridEXTable TableOf(object instance)
 		{
 			if (instance is JNSDC)
 				return ((JNSDC)instance).Table;

@@ -77,13 +77,13 @@ namespace Janus.Windows.GridEX.EditControls
 		public Color FlatBorderColor
 		{
 			get { return this.flatBorderColor; }
-			set { this.flatBorderColor = value; this.Invalidate(); }
+			set { this.flatBorderColor = value; }
 		}
 
 		public ImageVerticalAlignment ImageVerticalAlignment
 		{
 			get { return this.imageVerticalAlignment; }
-			set { this.imageVerticalAlignment = value; this.Invalidate(); }
+			set { this.imageVerticalAlignment = value; }
 		}
 
 		public ControlStyle ControlStyle
@@ -178,18 +178,23 @@ namespace Janus.Windows.GridEX.EditControls
 			return text ? Convert.ToString(item) : item;
 		}
 
-		private void ShowValue()
+		private int IndexOfValue()
 		{
-			string text = "";
-			foreach (object item in this.Items)
+			IList items = this.Items;
+			for (int i = 0; i < items.Count; i++)
 			{
-				if (object.Equals(Field(item, this.valueMember, false), this.value))
+				if (object.Equals(Field(items[i], this.valueMember, false), this.value))
 				{
-					text = Convert.ToString(Field(item, this.displayMember, true));
-					break;
+					return i;
 				}
 			}
-			this.Text = text;
+			return -1;
+		}
+
+		private void ShowValue()
+		{
+			int index = this.IndexOfValue();
+			this.Text = index < 0 ? "" : Convert.ToString(Field(this.Items[index], this.displayMember, true));
 			this.Invalidate();
 		}
 
@@ -201,13 +206,10 @@ namespace Janus.Windows.GridEX.EditControls
 			{
 				this.DropDown(this, EventArgs.Empty);
 			}
-			IList items = this.Items;
-			for (int i = 0; i < items.Count; i++)
+			int index = this.IndexOfValue();
+			if (index >= 0)
 			{
-				if (object.Equals(Field(items[i], this.valueMember, false), this.value))
-				{
-					grid.MoveTo(i);
-				}
+				grid.MoveTo(index);
 			}
 			int width = 0;
 			if (grid.RootTable != null)
