@@ -10,11 +10,6 @@ namespace Janus.Windows.GridEX.Design
 	/// </summary>
 	internal class FilterConditionConverter : TypeConverter
 	{
-		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
-		{
-			return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
-		}
-
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
 			if (destinationType == typeof(string))
