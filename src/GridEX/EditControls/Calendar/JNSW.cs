@@ -43,7 +43,7 @@ internal class JNSW : JNSV
 	}
 	
 	/// <summary>
-	/// Gets or sets the value that determines the format (Long/Short) of the day of the week.
+	/// Gets or sets the text of the drop-down calendar's Today button.
 	/// </summary>
 	public string ShortDayOfWeekFormat
 	{
@@ -59,7 +59,7 @@ internal class JNSW : JNSV
 
 
 	/// <summary>
-	/// Gets or sets value that determines the format of the SingleMonth and DoubleMonth.
+	/// Gets or sets the text of the drop-down calendar's None button.
 	/// </summary>
 	public string BigNavigationFormat
 	{		
