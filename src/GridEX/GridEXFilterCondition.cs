@@ -180,7 +180,7 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Whether row meets the condition and its nested conditions.
+		/// Whether row meets the condition and its nested conditions (fails them, when negated).
 		/// </summary>
 		internal bool a(JNSBF row)
 		{
