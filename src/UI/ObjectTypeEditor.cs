@@ -37,7 +37,7 @@ namespace Janus.Windows.Common.Design
             typeBox.DropDownStyle = ComboBoxStyle.DropDownList;
             typeBox.SetBounds(2, 2, 196, 21);
             foreach (Type type in types)
-                typeBox.Items.Add(type == null ? "(none)" : type.Name);
+                typeBox.Items.Add(type == null ? bm.a("r454?s") : type.Name);
             TextBox valueBox = new TextBox();
             valueBox.SetBounds(2, 27, 196, 21);
             int index = value == null ? 0 : Array.IndexOf(types, value.GetType());

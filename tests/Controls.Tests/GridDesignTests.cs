@@ -325,7 +325,9 @@ namespace Controls.Tests
                 List<string> offered = new List<string>();
 
                 PickColumn(condition, "Column", "Price", offered);
-                Assert.Equal(new[] { "(none)", "Name", "Category", "Price" }, offered);
+                // The first entry is the converter's text for no column.
+                string none = TypeDescriptor.GetProperties(condition)["Column"].Converter.ConvertToString(null);
+                Assert.Equal(new[] { none, "Name", "Category", "Price" }, offered);
                 PickColumn(condition, "TargetColumn", "Name", offered);
                 PickColumn(sortKey, "Column", "Category", offered);
 

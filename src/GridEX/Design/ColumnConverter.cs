@@ -12,7 +12,7 @@ namespace Janus.Windows.GridEX.Design
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
 			if (destinationType == typeof(string))
-				return value is GridEXColumn ? ((GridEXColumn)value).Key : "(none)";
+				return value is GridEXColumn ? ((GridEXColumn)value).Key : bm.a("r454?s");
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
 	}

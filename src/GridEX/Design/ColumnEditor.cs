@@ -38,7 +38,7 @@ namespace Janus.Windows.GridEX.Design
 			ListBox lb = new ListBox();
 			lb.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			lb.MouseUp += new MouseEventHandler(OnMouseUp);
-			lb.Items.Add(new ON(null, "(none)"));
+			lb.Items.Add(new ON(null, bm.a("r454?s")));
 			lb.SelectedIndex = 0;
 			foreach (GridEXColumn column in table.Columns)
 			{

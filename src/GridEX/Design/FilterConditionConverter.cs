@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX.Design
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
 			if (destinationType == typeof(string))
-				return value is GridEXFilterCondition ? Text((GridEXFilterCondition)value) : "(none)";
+				return value is GridEXFilterCondition ? Text((GridEXFilterCondition)value) : bm.a("r454?s");
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
 

@@ -46,7 +46,7 @@ namespace Janus.Windows.UI.Design
 		{
 			get
 			{
-				return new DesignerVerbCollection(new DesignerVerb[] { new DesignerVerb("Auto-hide Panels...", new EventHandler(this.OnAutoHidePanels)), new DesignerVerb("Closed Panels...", new EventHandler(this.OnClosedPanels)), new DesignerVerb("Edit...", new EventHandler(this.OnEdit)) });
+				return new DesignerVerbCollection(new DesignerVerb[] { new DesignerVerb("Auto-hide Panels...", new EventHandler(this.OnAutoHidePanels)), new DesignerVerb("Closed Panels...", new EventHandler(this.OnClosedPanels)), new DesignerVerb(bm.a("\u001B85/."), new EventHandler(this.OnEdit)) });
 			}
 		}
 
