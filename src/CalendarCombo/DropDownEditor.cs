@@ -41,7 +41,7 @@ namespace Janus.Windows.CalendarCombo
 				form.StartPosition = FormStartPosition.CenterParent;
 				form.ClientSize = new Size(320, 400);
 
-				ok.Text = "OK";
+				ok.Text = bm.a("\u0015\u0011");
 				ok.DialogResult = DialogResult.OK;
 				ok.Dock = DockStyle.Bottom;
 

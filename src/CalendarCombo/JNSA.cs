@@ -21,7 +21,7 @@ namespace Janus.Windows.CalendarCombo
 			this.message.Location = new Point(12, 12);
 			this.message.Size = new Size(316, 60);
 
-			this.ok.Text = "OK";
+			this.ok.Text = bm.a("\u0015\u0011");
 			this.ok.Location = new Point(253, 80);
 			this.ok.DialogResult = DialogResult.OK;
 			this.ok.Click += new EventHandler(this.OnOkClick);

@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX.Design
 
 			this.okButton.Dock = DockStyle.Bottom;
 			this.okButton.DialogResult = DialogResult.OK;
-			this.okButton.Text = "OK";
+			this.okButton.Text = bm.a("\u0015\u0011");
 
 			this.Text = table.Caption;
 			this.ClientSize = new Size(520, 420);

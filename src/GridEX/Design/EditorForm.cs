@@ -12,10 +12,10 @@ namespace Janus.Windows.GridEX.Design
 		internal EditorForm(string text, Control content, Size size)
 		{
 			Button okButton = new Button();
-			okButton.Text = "OK";
+			okButton.Text = bm.a("\u0015\u0011");
 			okButton.DialogResult = DialogResult.OK;
 			Button cancelButton = new Button();
-			cancelButton.Text = "Cancel";
+			cancelButton.Text = bm.a("\u0019;49?6");
 			cancelButton.DialogResult = DialogResult.Cancel;
 			FlowLayoutPanel buttons = new FlowLayoutPanel();
 			buttons.FlowDirection = FlowDirection.RightToLeft;

@@ -25,7 +25,7 @@ namespace Janus.Windows.UI.Design
 			this.closeButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.closeButton.DialogResult = DialogResult.OK;
 			this.closeButton.SetBounds(604, 432, 76, 24);
-			this.closeButton.Text = "OK";
+			this.closeButton.Text = bm.a("\u0015\u0011");
 			this.AcceptButton = this.closeButton;
 			this.CancelButton = this.closeButton;
 			this.ClientSize = new Size(688, 464);

@@ -26,11 +26,11 @@ namespace Janus.Windows.UI.Design
 			this.okButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.okButton.DialogResult = DialogResult.OK;
 			this.okButton.SetBounds(96, 192, 76, 24);
-			this.okButton.Text = "OK";
+			this.okButton.Text = bm.a("\u0015\u0011");
 			this.cancelButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.cancelButton.DialogResult = DialogResult.Cancel;
 			this.cancelButton.SetBounds(180, 192, 76, 24);
-			this.cancelButton.Text = "Cancel";
+			this.cancelButton.Text = bm.a("\u0019;49?6");
 			this.AcceptButton = this.okButton;
 			this.CancelButton = this.cancelButton;
 			this.ClientSize = new Size(264, 224);
