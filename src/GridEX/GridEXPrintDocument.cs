@@ -133,18 +133,19 @@ namespace Janus.Windows.GridEX
 			Rectangle page = e.MarginBounds;
 			int lineHeight = (int)Math.Ceiling(this.gridEX.Font.GetHeight(e.Graphics)) + 4;
 			GridEXTable table = this.gridEX.RootTable;
-			int y = page.Top + this.PrintLine(e.Graphics, table, null, page, page.Top, lineHeight, false);
+			TablePager pager = new TablePager(page, 1f);
+			pager.a(this.PrintLine(e.Graphics, table, null, page, pager.Top, lineHeight, false));
 			int first = this.nextRow;
 			while (this.nextRow < this.rows.Count)
 			{
 				GridEXRow row = this.gridEX.g((JNSBF)this.rows[this.nextRow]);
 				bool header = row.Table != table && row.Table != this.gridEX.RootTable;
-				int height = this.PrintLine(e.Graphics, row.Table, row, page, y, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, y, lineHeight, true) : 0);
-				if (this.nextRow > first && y + height > page.Bottom)
+				int height = this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, true) : 0);
+				if (this.nextRow > first && height > pager.AvailableHeight)
 					break;
 				if (header)
-					y += this.PrintLine(e.Graphics, row.Table, null, page, y, lineHeight, false);
-				y += this.PrintLine(e.Graphics, row.Table, row, page, y, lineHeight, false);
+					pager.a(this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, false));
+				pager.a(this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, false));
 				table = row.Table;
 				this.nextRow++;
 			}
@@ -276,9 +277,7 @@ namespace Janus.Windows.GridEX
 		private void PrintCards(PrintPageEventArgs e)
 		{
 			Rectangle page = e.MarginBounds;
-			int columnWidth = page.Width / this.cardColumnsPerPage;
-			int column = 0;
-			int y = page.Top;
+			CardPager pager = new CardPager(this.cardColumnsPerPage, this.gridEX.CardSpacing, page, 1f);
 			while (this.nextRow < this.rows.Count)
 			{
 				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as JNSBF);
@@ -286,19 +285,12 @@ namespace Janus.Windows.GridEX
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
 				JNSCH card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
-				if (y > page.Top && y + card.b() > page.Bottom)
-				{
-					column++;
-					y = page.Top;
-				}
-				if (column == this.cardColumnsPerPage)
+				if (!pager.a(card))
 					break;
-				card.byr = new Point(page.Left + column * columnWidth, y);
 				foreach (JNSCK item in card.byk)
 					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);
 				headerStyle.Release();
 				rowStyle.Release();
-				y += card.b() + this.gridEX.CardSpacing;
 				this.nextRow++;
 			}
 			e.HasMorePages = this.nextRow < this.rows.Count;

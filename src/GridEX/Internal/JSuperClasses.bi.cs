@@ -835,7 +835,24 @@ namespace Janus.Windows.GridEX.Internal
 			get { return pageHeight - usedHeight; }
 		}
 
+		/// <summary>
+		/// The y the next line prints at.
+		/// </summary>
+		internal int Top
+		{
+			get { return top + usedHeight; }
+		}
+
 		#endregion
+
+		/// <summary>
+		/// Takes a printed line of the given height onto the page.
+		/// </summary>
+		internal void a(int height)
+		{
+			usedHeight += height;
+			rowCount++;
+		}
 	}
 
 	/// <summary>
@@ -877,6 +894,29 @@ namespace Janus.Windows.GridEX.Internal
 
 			this.cardColumns = cardColumns;
 			this.cardSpacing = cardSpacing;
+		}
+
+		/// <summary>
+		/// Places the card under the last one, or at the top of the next card column when it does not fit there;
+		/// false when the page's card columns are full.
+		/// </summary>
+		internal bool a(JNSCH card)
+		{
+			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).byo;
+			if (currentY > headerTop && currentY + card.b() > headerTop + pageHeight)
+			{
+				column++;
+				currentX += card.c() + cardSpacing;
+				currentY = headerTop;
+			}
+			if (column == cardColumns)
+				return false;
+			card.byo = column;
+			card.byr = new Point(currentX, currentY);
+			pages.a(card);
+			cardIndex++;
+			currentY += card.b() + cardSpacing;
+			return true;
 		}
 	}
 
