@@ -172,5 +172,23 @@ namespace Controls.Tests
             grid.RootTable.FormatConditions[0].TargetColumn = grid.RootTable.Columns["Name"];
             Assert.True(HasRed(Pages(Document(grid))[0]));
         }
+
+        [Fact]
+        public void CardPagesFillACardColumnThenTheNext()
+        {
+            GridEX grid = Bound(Products(40), "");
+            grid.View = Janus.Windows.GridEX.View.CardView;
+            GridEXPrintDocument document = Document(grid);
+            int pages = Pages(document).Length;
+            document.CardColumnsPerPage = 2;
+            Bitmap[] twoColumns = Pages(document);
+            Assert.Equal((pages + 1) / 2, twoColumns.Length);
+            // The card captions down each column of the first page, right of the caption text.
+            Margins margins = document.DefaultPageSettings.Margins;
+            int column = (twoColumns[0].Width - margins.Left - margins.Right) / 2;
+            int captions = ShadedBands(twoColumns[0], margins.Left + column * 7 / 10);
+            Assert.True(captions > 1);
+            Assert.Equal(captions, ShadedBands(twoColumns[0], margins.Left + column * 17 / 10));
+        }
     }
 }
