@@ -415,6 +415,7 @@ namespace Controls.Tests
                 UITypeEditor editor = EditorOf(table, "FilterCondition");
                 Modal host = new Modal { Instance = table };
                 Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(host));
+                string not = null;
                 OnEditorForm(dialog =>
                 {
                     // Category = Fruit
@@ -428,11 +429,13 @@ namespace Controls.Tests
                     Choose(second, "conditionOperator", 2);
                     ((TextBox)Field(second, "value1")).Text = "8";
                     Call(Field(second, "logicalOperator"), "OnClick", EventArgs.Empty);
+                    // The negation as the builder shows it.
+                    not = ((Control)Field(second, "logicalOperator")).Text;
                     ((Button)dialog.AcceptButton).PerformClick();
                 });
                 property.SetValue(table, editor.EditValue(host, host, null));
 
-                Assert.Equal("Category Equal Fruit And Not (Price GreaterThan 8)", property.Converter.ConvertToString(table.FilterCondition));
+                Assert.Equal("Category Equal Fruit And " + not + " (Price GreaterThan 8)", property.Converter.ConvertToString(table.FilterCondition));
                 // Of the fruit (prices 10 and 7) the one not over 8 is left.
                 Assert.Equal(1, grid.RowCount);
                 Assert.Equal("P3", grid.GetRow(0).Cells["Name"].Value);

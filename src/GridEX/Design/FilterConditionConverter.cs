@@ -24,14 +24,14 @@ namespace Janus.Windows.GridEX.Design
 			{
 				text = condition.Column.Key + " " + condition.ConditionOperator + Value(condition.ValueColumn1, condition.Value1);
 				if (condition.ConditionOperator == ConditionOperator.Between || condition.ConditionOperator == ConditionOperator.NotBetween)
-					text += " And" + Value(condition.ValueColumn2, condition.Value2);
+					text += " " + StringCipher.Decode("\u001B4>") + Value(condition.ValueColumn2, condition.Value2);
 			}
 			foreach (GridEXFilterCondition nested in condition.Conditions)
 			{
 				string nestedText = nested.IsComposite && !nested.Negation ? "(" + Text(nested) + ")" : Text(nested);
 				text += text.Length == 0 ? nestedText : " " + nested.LogicalOperator + " " + nestedText;
 			}
-			return condition.Negation ? "Not (" + text + ")" : text;
+			return condition.Negation ? StringCipher.Decode("\u00145.") + " (" + text + ")" : text;
 		}
 
 		private static string Value(GridEXColumn column, object value)

@@ -31,8 +31,7 @@ namespace Janus.Windows.GridEX.Design
 			addButton.Dock = DockStyle.Bottom;
 			addButton.Click += delegate
 			{
-				GridEXFilterCondition selected = builder.SelectedFilterCondition;
-				(selected == null ? condition : selected).AddCondition(LogicalOperator.And, new GridEXFilterCondition());
+				builder.SelectedFilterCondition.AddCondition(LogicalOperator.And, new GridEXFilterCondition());
 				builder.InnerGroup = condition;
 			};
 			Panel content = new Panel();
