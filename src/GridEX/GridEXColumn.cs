@@ -219,11 +219,8 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (this.Table != null)
-					foreach (GridEXSortKey key in this.Table.SortKeys)
-						if (key.Column == this)
-							return key.SortOrder;
-				return SortOrder.None;
+				GridEXSortKey key = this.Table == null ? null : this.Table.SortKeys[this];
+				return key == null ? SortOrder.None : key.SortOrder;
 			}
 		}
 
