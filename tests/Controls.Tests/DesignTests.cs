@@ -38,6 +38,8 @@ namespace Controls.Tests
 
             protected override CodeCompileUnit Parse()
             {
+                if (Unit != null)
+                    return Unit;
                 CodeTypeDeclaration type = new CodeTypeDeclaration("DesignedForm");
                 type.BaseTypes.Add(typeof(Form));
                 CodeMemberMethod initialize = new CodeMemberMethod();

@@ -85,6 +85,24 @@ namespace Controls.Tests
                 Assert.StartsWith("uiPanel1", container);
                 Assert.Contains("this." + container + ".Controls.Add(this." + button.Site.Name + ");", code.ToString());
                 Assert.Contains("this.uiPanel1.Controls.Add(this." + container + ");", code.ToString());
+
+                // As the generated code runs: the container it adds to a new panel takes the place of the panel's own.
+                UIPanel running = new UIPanel();
+                UIPanelInnerContainer added = new UIPanelInnerContainer();
+                running.Controls.Add(added);
+                added.Controls.Add(new Button());
+                Assert.Same(added, running.InnerContainer);
+                Assert.Single(running.Controls.OfType<UIPanelInnerContainer>());
+
+                // The generated code loaded back into a designer.
+                Loader reloader = new Loader { Unit = loader.Unit };
+                using (DesignSurface reloaded = new DesignSurface())
+                {
+                    Notices.Dismissing(() => { reloaded.BeginLoad(reloader); return 0; });
+                    Assert.Empty(reloaded.LoadErrors);
+                    UIPanel again = reloaded.ComponentContainer.Components.OfType<UIPanel>().Single();
+                    Assert.Single(again.InnerContainer.Controls.OfType<Button>());
+                }
             }
         }
     }

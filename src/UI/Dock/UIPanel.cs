@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using Janus.Windows.UI.Dock.Internal;
@@ -40,7 +41,8 @@ namespace Janus.Windows.UI.Dock
 
 		/// <summary>
 		/// Sited, the inner container joins the same container under the panel's name and the suffix the manager
-		/// gives it, so its designer takes the controls dropped on the panel.
+		/// gives it, so its designer takes the controls dropped on the panel. While a designer loads, the
+		/// container comes from the loaded code instead (see OnControlAdded).
 		/// </summary>
 		public override ISite Site
 		{
@@ -51,7 +53,8 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				base.Site = value;
-				if (value != null && value.Container != null && this.innerContainer.Site == null)
+				IDesignerHost host = value == null ? null : (IDesignerHost)value.GetService(typeof(IDesignerHost));
+				if (value != null && value.Container != null && this.innerContainer.Site == null && (host == null || !host.Loading))
 				{
 					try
 					{
@@ -62,6 +65,22 @@ namespace Janus.Windows.UI.Dock
 						value.Container.Add(this.innerContainer);
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// The inner container that the designer's code adds to the panel takes the place of the panel's own.
+		/// </summary>
+		protected override void OnControlAdded(ControlEventArgs e)
+		{
+			base.OnControlAdded(e);
+			UIPanelInnerContainer given = e.Control as UIPanelInnerContainer;
+			if (given != null && given != this.innerContainer && this.innerContainer.Site == null)
+			{
+				this.Controls.Remove(this.innerContainer);
+				this.innerContainer.Dispose();
+				this.innerContainer = given;
+				given.Panel = this;
 			}
 		}
 
