@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Globalization;
 using System.Xml;
 using Janus.Windows.Common.Layouts;
 
@@ -45,10 +44,7 @@ namespace Janus.Windows.Common
 
         void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
         {
-            for (int i = 0; i < InnerList.Count; i++)
-            {
-                writer.AddValue("Property" + i.ToString(CultureInfo.InvariantCulture), InnerList[i]);
-            }
+            writer.AddList(InnerList, "Property");
         }
 
         string IJanusXmlLayoutsSupport.Identifier

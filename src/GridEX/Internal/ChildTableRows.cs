@@ -311,7 +311,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (manager != null)
 			{
 				manager.MakeList();
-				manager.GridEX.InvalidateRecords();
+				manager.Invalidate();
 			}
 			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
 				if (checkedItems.Contains(row.Data))

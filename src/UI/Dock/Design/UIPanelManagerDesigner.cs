@@ -53,15 +53,15 @@ namespace Janus.Windows.UI.Design
 		private void OnAutoHidePanels(object sender, EventArgs e)
 		{
 			this.RaiseComponentChanging(null);
-			new JNSAW().ShowAutoHideDialog(this.manager);
-			this.RaiseComponentChanged(null, null, null);
+			if (new JNSAW().ShowAutoHideDialog(this.manager) == System.Windows.Forms.DialogResult.OK)
+				this.RaiseComponentChanged(null, null, null);
 		}
 
 		private void OnClosedPanels(object sender, EventArgs e)
 		{
 			this.RaiseComponentChanging(null);
-			new JNSAW().ShowClosedDialog(this.manager);
-			this.RaiseComponentChanged(null, null, null);
+			if (new JNSAW().ShowClosedDialog(this.manager) == System.Windows.Forms.DialogResult.OK)
+				this.RaiseComponentChanged(null, null, null);
 		}
 
 		private void OnEdit(object sender, EventArgs e)

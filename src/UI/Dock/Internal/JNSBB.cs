@@ -221,6 +221,7 @@ namespace Janus.Windows.UI.Dock.Internal
 			if (group.MdiTabs.Length == 0)
 			{
 				this.DestroyGroup(group);
+				this.LayoutGroups();
 			}
 		}
 
@@ -234,7 +235,6 @@ namespace Janus.Windows.UI.Dock.Internal
 			this.mdiForm.Controls.Remove(group);
 			this.manager.a(group);
 			group.Dispose();
-			this.LayoutGroups();
 		}
 
 		/// <summary>
