@@ -505,9 +505,20 @@ namespace Controls.Tests
                 Button(LeftButtonDown, grip, bar);
                 MoveTo(new Point(grip.X + 40, grip.Y + 20));
                 MoveTo(new Point(grip.X + 80, grip.Y + 40));
-                Button(LeftButtonUp, new Point(grip.X + 80, grip.Y + 40), bar);
+                Button(LeftButtonUp, new Point(grip.X + 80, grip.Y + 40), window);
                 Assert.Equal(new Point(start.X + 80, start.Y + 40), window.Location);
                 Assert.Equal(BarsDockStyle.Floating, bar.DockStyle);
+
+                // Dropped by its grip on the top edge of the form, the bar docks there again.
+                Point edge = form.PointToScreen(new Point(20, 0));
+                grip = bar.PointToScreen(new Point(3, 5));
+                Point drop = new Point(grip.X + edge.X - window.Left, grip.Y + edge.Y - window.Top);
+                MoveTo(grip);
+                Button(LeftButtonDown, grip, bar);
+                MoveTo(new Point(grip.X + 10, grip.Y - 10));
+                MoveTo(drop);
+                Button(LeftButtonUp, drop, window);
+                Assert.Equal(BarsDockStyle.Top, bar.DockStyle);
                 manager.Dispose();
             }
         }

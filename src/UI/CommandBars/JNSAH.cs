@@ -15,7 +15,7 @@ namespace Janus.Windows.UI.CommandBars
 		private JNSCK hotButton;
 		// How the window is being resized or moved by the mouse.
 		internal ResizeMode emr = ResizeMode.None;
-		// The move that follows the mouse after a menu was torn off into this bar.
+		// The move that follows the mouse: the bar torn off a menu or out of its rebar, or taken by its grip.
 		internal JNSU ems;
 		// Where the mouse went down for that move.
 		internal Point emt;

@@ -802,15 +802,25 @@ namespace Janus.Windows.UI.CommandBars
 		private void DragBar(MouseEventArgs e)
 		{
 			UIRebar rebar = DockPanel;
+			Point screen = PointToScreen(new Point(e.X, e.Y));
 			if (rebar == null)
 			{
-				// The grip of a floating bar moves its window, keeping the point it was taken by under the pointer.
-				Point held = PointToScreen(dragStart);
+				// The grip of a floating bar hands the move to its window, which keeps the point it was taken by under
+				// the pointer and docks the bar when it is dropped on an edge of the form.
+				dragging = false;
+				Capture = false;
 				if (floatingForm != null)
-					floatingForm.Location = new Point(floatingForm.Left + Cursor.Position.X - held.X, floatingForm.Top + Cursor.Position.Y - held.Y);
+				{
+					Point held = PointToScreen(dragStart);
+					Point offset = new Point(held.X - floatingForm.Left, held.Y - floatingForm.Top);
+					floatingForm.Location = new Point(screen.X - offset.X, screen.Y - offset.Y);
+					floatingForm.ems = new JNSU(this, ResizeMode.Floating, held, offset);
+					floatingForm.emr = ResizeMode.Floating;
+					floatingForm.emt = held;
+					floatingForm.Capture = true;
+				}
 				return;
 			}
-			Point screen = PointToScreen(new Point(e.X, e.Y));
 			Point inRebar = rebar.PointToClient(screen);
 			Rectangle zone = rebar.ClientRectangle;
 			zone.Inflate(rowHeight, rowHeight);
