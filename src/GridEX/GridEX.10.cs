@@ -299,7 +299,7 @@ namespace Janus.Windows.GridEX
                     }
                     this.SetUpdateFocusDataBinding();
                 }
-                this.DataChanged = true;
+                this.SetDataChanged();
 					this.InvalidateRecords ();
 
                  
@@ -1178,7 +1178,7 @@ set{this.cjc = value ;}
                                     OnCellUpdated(
                                         new ColumnActionEventArgs(locale.Column));
                                 }
-                                this.DataChanged = true;
+                                this.SetDataChanged();
                             }
                             else
                             {

@@ -143,6 +143,24 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
+		/// Marks the current row changed when one of its cells holds an edit, so a row that
+		/// becomes current untouched (after a delete) stays unchanged.
+		/// </summary>
+		private void SetDataChanged()
+		{
+			if (this.cis == null)
+				return;
+			foreach (GridEXCell cell in this.cis.Cells)
+			{
+				if (cell.DataChanged)
+				{
+					this.DataChanged = true;
+					return;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Repaints row, whose data-changed state may have changed (its cells set that state).
 		/// </summary>
 		private void SetDataChangedInternal(GridEXRow row)

@@ -775,10 +775,7 @@ namespace Janus.Windows.GridEX
 				builder.Append(column.Caption);
 				first = false;
 			}
-			if (first)
-				return false;
-			builder.Append(rowDelimiter);
-			return true;
+			return !first;
 		}
 
 		#endregion

@@ -215,11 +215,17 @@ namespace Controls.Tests
             using (Form form = new Form())
             {
                 MouseGrid grid = Shown(form, table, g => g.AllowDelete = InheritableBoolean.True);
+                int updates = 0;
+                grid.UpdatingRecord += delegate { updates++; };
+                grid.RecordUpdated += delegate { updates++; };
                 grid.Click(Cell(grid, 3, "Customer"));
                 Press(Keys.Escape);
                 Press(Keys.Delete);
                 Assert.Equal(7, table.Rows.Count);
                 Assert.Equal(7, grid.RowCount);
+                // The row that became current is left untouched: no update.
+                Press(Keys.Down);
+                Assert.Equal(0, updates);
             }
         }
 

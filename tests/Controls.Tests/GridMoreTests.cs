@@ -56,12 +56,20 @@ namespace Controls.Tests
         }
 
         [Fact]
-        public void ClipStringHasTheSelectedRow()
+        public void ClipStringHasAHeaderLineAndALinePerSelectedRow()
         {
             GridEX grid = Bound(Products());
+            grid.SelectionMode = Janus.Windows.GridEX.SelectionMode.MultipleSelection;
             grid.MoveFirst();
             grid.SelectedItems.Add(0);
-            Assert.Contains("P0", grid.GetClipString());
+            grid.SelectedItems.Add(1);
+            // One line per row under the header line.
+            string[] lines = grid.GetClipString(false, true, '\t', '\r').Split('\r');
+            Assert.Equal(3, lines.Length);
+            Assert.Equal("Name\tCategory\tPrice", lines[0]);
+            Assert.StartsWith("\"P0\"", lines[1]);
+            Assert.StartsWith("\"P1\"", lines[2]);
+            Assert.Equal(2, grid.GetRow(0).GetClipString(true).Split('\r').Length);
         }
 
         [Fact]
