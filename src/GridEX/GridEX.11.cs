@@ -1053,9 +1053,6 @@ namespace Janus.Windows.GridEX
             UpdateData();
 
             cir = null;
-            // A current filter row gives way to the new, empty one.
-            if (cis != null && cis.RowType == RowType.FilterRow)
-                SetCurrentRow(FilterRow);
             if (cgi != null)
             {
                 cgi.gvx();
@@ -1070,6 +1067,9 @@ namespace Janus.Windows.GridEX
             {
                 cgi.gvy();
             }
+            // A current filter row gives way to the new, empty one of the rebuilt lists.
+            if (cis != null && cis.RowType == RowType.FilterRow)
+                SetCurrentRow(FilterRow);
         }
         /// <summary>
         /// Builds a filter from the filter row and applies it when FilterMode is Automatic. Returns

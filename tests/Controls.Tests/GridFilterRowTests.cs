@@ -153,6 +153,21 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void RemoveFiltersOnTheCurrentFilterRowLeavesItFiltering()
+        {
+            using (Form form = new Form())
+            {
+                MouseGrid grid = Shown(form, Orders(), Filtering);
+                grid.Click(Cell(grid, -2, "Customer"));
+                grid.RemoveFilters();
+                Type("Ann");
+                Press(Keys.Down);
+                Assert.Equal(2, grid.RowCount);
+                Paint(grid);
+            }
+        }
+
+        [Fact]
         public void ClickingACardMakesItsRecordCurrent()
         {
             using (Form form = new Form())
