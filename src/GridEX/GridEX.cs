@@ -287,11 +287,13 @@ namespace Janus.Windows.GridEX
 			if (this.cga != null)
 			{
 				this.cga.PositionChanged -= new EventHandler(this.a);
+				this.cga.ItemChanged -= new ItemChangedEventHandler(this.a);
 			}
 			this.cga = manager;
 			if (this.cga != null)
 			{
 				this.cga.PositionChanged += new EventHandler(this.a);
+				this.cga.ItemChanged += new ItemChangedEventHandler(this.a);
 			}
 			if (this.awr != null)
 			{
@@ -324,6 +326,14 @@ namespace Janus.Windows.GridEX
 						this.af();
 					}
 				}
+			}
+		}
+		private void a(object sender, ItemChangedEventArgs e)
+		{
+			// A related manager hands another list when its parent row moves: the grid binds to it again.
+			if (this.cgg != null && this.cga.List != this.cgg.List)
+			{
+				this.a(this.cgf, this.cgb, true);
 			}
 		}
 		[Description("The name of a list in a data source for which the control displays its data."), Category("Data"), DefaultValue(""), Editor("System.Windows.Forms.Design.DataMemberListEditor, System.Design", typeof(UITypeEditor))]

@@ -76,6 +76,35 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ADetailGridOnTheRelationFollowsItsMaster()
+        {
+            DataSet set = Shop();
+            set.Tables["Lines"].Rows.Add(2, "I2.3");
+            using (Form form = new Form())
+            {
+                MouseGrid master = Notices.Dismissing(() => new MouseGrid());
+                GridEX detail = Notices.Dismissing(() => new GridEX());
+                master.Bounds = new Rectangle(0, 0, 300, 150);
+                detail.Bounds = new Rectangle(0, 160, 300, 150);
+                form.Controls.Add(master);
+                form.Controls.Add(detail);
+                master.SetDataBinding(set, "Orders");
+                master.RetrieveStructure();
+                detail.SetDataBinding(set, "Orders.OrderLines");
+                detail.RetrieveStructure();
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(2, detail.RowCount);
+                Rectangle cell = master.GetCellBounds(1, master.RootTable.Columns["Customer"]);
+                master.Click(new Point(cell.Left + 5, cell.Top + 3));
+                Assert.Equal(1, master.Row);
+                Assert.Equal(3, detail.RowCount);
+                Assert.Equal("I2.3", detail.GetRow(2).Cells["Item"].Text);
+                Paint(detail);
+            }
+        }
+
+        [Fact]
         public void ObjectListBinds()
         {
             List<Item> list = new List<Item> { new Item { Name = "a", Count = 1 }, new Item { Name = "b", Count = 2 } };
