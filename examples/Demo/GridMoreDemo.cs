@@ -10,7 +10,7 @@ namespace Demo
     public partial class MainForm
     {
         // The grid's further jobs: filter row, a format condition, editable columns, a child table,
-        // card view, print preview, field chooser and a layout saved and loaded back.
+        // a record navigator, a detail grid on the relation, card view, print preview, field chooser and a layout saved and loaded back.
         private void AddGridMore()
         {
             DataSet data = new DataSet("Shop");
@@ -42,6 +42,8 @@ namespace Demo
             GridEXTable root = grid.RootTable;
             grid.AllowEdit = InheritableBoolean.True;
             grid.AllowAddNew = InheritableBoolean.True;
+            grid.AllowDelete = InheritableBoolean.True;
+            grid.RecordNavigator = true;
             root.Columns["Customer"].EditType = EditType.TextBox;
             root.Columns["Customer"].ButtonStyle = ButtonStyle.Ellipsis;
             grid.ColumnButtonClick += delegate(object sender, ColumnActionEventArgs e) { Report("Button of " + e.Column.Key + " clicked"); };
@@ -93,9 +95,17 @@ namespace Demo
                 }
             });
 
+            // A second grid on the relation path follows the first grid's current order.
+            GridEX orderLines = new GridEX();
+            orderLines.SetDataBinding(data, "Orders.OrderLines");
+            orderLines.RetrieveStructure();
+            orderLines.Dock = DockStyle.Bottom;
+            orderLines.Height = 90;
+
             Panel panel = new Panel();
             grid.Dock = DockStyle.Fill;
             panel.Controls.Add(grid);
+            panel.Controls.Add(orderLines);
             panel.Controls.Add(buttons);
             AddPart("GridEX features", panel);
         }
