@@ -435,6 +435,7 @@ namespace Janus.Windows.GridEX
 					this.navigator = new NavigatorCtrl();
 					this.navigator.SetControlStyle(this.owner.axc);
 					this.navigator.Visible = false;
+					this.navigator.Height = SystemInformation.HorizontalScrollBarHeight;
 					this.navigator.AddButtonClickHandler(new NavigatorButtonEventHandler(this.ButtonClick));
 					this.navigator.AddMoveToRowHandler(new EventHandler(this.MoveToRow));
 					this.owner.Controls.Add(this.navigator);

@@ -345,6 +345,57 @@ namespace Controls.Tests
             grid.Dispose();
         }
 
+        // A shown grid over eight products with the navigator on from the start, and its navigator.
+        private static Control ShownNavigator(out GridEX grid)
+        {
+            grid = Notices.Dismissing(() => new GridEX());
+            grid.Size = new Size(600, 300);
+            grid.RecordNavigator = true;
+            grid.SetDataBinding(GridData.Products(8), "");
+            grid.RetrieveStructure();
+            Form form = new Form();
+            form.Controls.Add(grid);
+            form.Show();
+            Application.DoEvents();
+            return grid.Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorCtrl");
+        }
+
+        [Fact]
+        public void TheNavigatorHoldsItsButtonsOnFirstShowAndItsLastButtonMoves()
+        {
+            Control navigator = ShownNavigator(out GridEX grid);
+            Assert.True(navigator.ClientRectangle.Contains((Rectangle)Field(navigator, "currentPositionRectangle")));
+            // A click where Last shows goes to the window under it there.
+            object last = ((Array)Field(navigator, "buttons")).GetValue(3);
+            Rectangle r = (Rectangle)last.GetType().GetField("ButtonRectangle").GetValue(last);
+            Point p = new Point(navigator.Left + r.X + r.Width / 2, navigator.Top + r.Y + r.Height / 2);
+            Control under = grid.GetChildAtPoint(p) ?? grid;
+            p = under.PointToClient(grid.PointToScreen(p));
+            foreach (int message in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
+                Call(under, "WndProc", Message.Create(under.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(p.Y << 16 | p.X)));
+            Assert.Equal(7, grid.Row);
+            grid.FindForm().Close();
+        }
+
+        [Fact]
+        public void TheNavigatorMovesToATypedPositionAndReportsABadOne()
+        {
+            TextBox box = ShownNavigator(out GridEX grid).Controls.OfType<TextBox>().Single();
+            int errors = 0;
+            grid.Error += (s, e) => { errors++; e.DisplayErrorMessage = false; };
+            foreach (string typed in new[] { "5", "99" })
+            {
+                box.Focus();
+                box.SelectAll();
+                foreach (char c in typed)
+                    GridData.Send(box, 0x102, (Keys)c); // WM_CHAR
+                GridData.Press(box, Keys.Return);
+            }
+            Assert.Equal(4, grid.Row);
+            Assert.Equal(1, errors);
+            grid.FindForm().Close();
+        }
+
         [Fact]
         public void CalendarDropDownPicksDaysMonthsAndToday()
         {

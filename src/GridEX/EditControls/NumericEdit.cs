@@ -505,7 +505,9 @@ namespace Janus.Windows.GridEX.EditControls {
 
         [SpecialName]
         internal void SetReadOnly (bool p) {
-            base.ReadOnly = p;
+            // Read only for the box itself: it takes typed text but leaves it to its owner (the
+            // navigator reads it on Return) instead of committing it on leaving.
+            this.validateOnLostFocus = !p;
         }
 
         [SpecialName]
