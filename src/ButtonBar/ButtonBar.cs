@@ -569,7 +569,7 @@ namespace Janus.Windows.ButtonBar
                 return ;
             }
             System.Drawing.Rectangle bounds ;
-            if (jr.View == ButtonBarView.LargeIcons)
+            if (jr.View == ButtonBarView.SmallIcons)
             {
                 bounds = previousItem.Bounds;
                 int itemHeight ;
@@ -711,7 +711,7 @@ namespace Janus.Windows.ButtonBar
                 ButtonBarItem nextItem ;
                 nextItem = GetNextVisibleItem(jj.od);
                 System.Drawing.Rectangle bounds ;
-                if (jr.View == ButtonBarView.LargeIcons)
+                if (jr.View == ButtonBarView.SmallIcons)
                 {
                     foreach (ButtonBarItem item in jr.Items)
                     {
@@ -746,7 +746,7 @@ namespace Janus.Windows.ButtonBar
                         if (lastItem != null)
                         {
                             bounds = lastItem.Bounds;
-                            if (bounds.Bottom < hv.Bottom)
+                            if (bounds.Bottom <= hv.Bottom)
                             {
                                 gz.a(false);
                             }
@@ -833,7 +833,7 @@ namespace Janus.Windows.ButtonBar
                     if (horizontal == false)
                     {
                         bounds = lastItem.ItemTextBounds;
-                        if (bounds.Bottom < hv.Bottom)
+                        if (bounds.Bottom <= hv.Bottom || jj == lastItem)
                         {
                             gz.a(false);
                         }

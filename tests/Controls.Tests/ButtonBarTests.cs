@@ -517,6 +517,50 @@ namespace Controls.Tests
             Close(bar);
         }
 
+        // At 222 px (large icons) and 208 px (small icons) the last label or row can end exactly at
+        // the items area's bottom; at 70 px a large item is taller than the area.
+        [Theory]
+        [InlineData(ButtonBarView.LargeIcons, 222)]
+        [InlineData(ButtonBarView.SmallIcons, 208)]
+        [InlineData(ButtonBarView.LargeIcons, 70)]
+        public void TheScrollButtonsStepOneItemAClickToTheLastItemAndBack(ButtonBarView view, int height)
+        {
+            Bar bar = Make(200, height, 12);
+            bar.Groups[0].View = view;
+            Paint(bar);
+            ButtonBarItemCollection items = bar.Groups[0].Items;
+            Control[] buttons = ScrollButtons(bar);
+            Control back = buttons[0].Top < buttons[1].Top ? buttons[0] : buttons[1], forward = back == buttons[0] ? buttons[1] : buttons[0];
+            int top = items[0].Bounds.Top, clicks = 0;
+            while (forward.Visible)
+            {
+                ClickOn(forward);
+                Assert.Equal(top, items[++clicks].Bounds.Top);
+                Assert.True(back.Visible);
+            }
+            Rectangle last = view == ButtonBarView.LargeIcons ? (Rectangle)typeof(ButtonBarItem).GetProperty("ItemTextBounds", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(items[11], null) : items[11].Bounds;
+            Assert.True(last.Bottom < height || clicks == 11);
+            while (back.Visible)
+            {
+                ClickOn(back);
+                Assert.Equal(top, items[--clicks].Bounds.Top);
+                Assert.True(forward.Visible);
+            }
+            Assert.Equal(0, clicks);
+            Close(bar);
+        }
+
+        // A left click on a control, as its window gets the mouse messages.
+        private static void ClickOn(Control control)
+        {
+            foreach (int msg in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
+            {
+                Message m = Message.Create(control.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((5 << 16) | 5));
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { m });
+            }
+            Paint(control.Parent);
+        }
+
         private static Control[] ScrollButtons(ButtonBar bar)
         {
             List<Control> list = new List<Control>();
