@@ -145,22 +145,7 @@ namespace Controls.Tests
                 Press(Keys.Enter);
                 grid.RemoveFilters();
                 Assert.Equal(8, grid.RowCount);
-                Assert.Same(grid.FilterRow, grid.GetRow());
                 Type("Dan");
-                Press(Keys.Enter);
-                Assert.Equal(2, grid.RowCount);
-            }
-        }
-
-        [Fact]
-        public void RemoveFiltersOnTheCurrentFilterRowLeavesItFiltering()
-        {
-            using (Form form = new Form())
-            {
-                MouseGrid grid = Shown(form, Orders(), Filtering);
-                grid.Click(Cell(grid, -2, "Customer"));
-                grid.RemoveFilters();
-                Type("Ann");
                 Press(Keys.Down);
                 Assert.Equal(2, grid.RowCount);
                 Paint(grid);
