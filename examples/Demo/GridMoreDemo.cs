@@ -10,7 +10,8 @@ namespace Demo
     public partial class MainForm
     {
         // The grid's further jobs: filter row, a format condition, editable columns, a child table,
-        // a record navigator, a detail grid on the relation, card view, print preview, field chooser and a layout saved and loaded back.
+        // a record navigator, a detail grid on the relation, card view, print preview, field chooser
+        // and a layout saved and loaded back.
         private void AddGridMore()
         {
             DataSet data = new DataSet("Shop");

@@ -331,7 +331,8 @@ namespace Janus.Windows.GridEX
 		private void a(object sender, ItemChangedEventArgs e)
 		{
 			// A related manager hands another list when its parent row moves: the grid binds to it again.
-			if (this.cgg != null && this.cga.List != this.cgg.List)
+			ChildTableRows rows = this.cgg == null || this.cgg.a() == null ? null : this.cgg.a().rootRow.GetChildTable(this.RootTable);
+			if (rows != null && this.cga.List != rows.DataSource)
 			{
 				this.a(this.cgf, this.cgb, true);
 			}

@@ -13,7 +13,6 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		private GridEX gridEX;
 		private CurrencyManager bindingDataSource;
-		private IList list;
 		private JNSCU rows;
 		private RowConfiguration configuration;
 
@@ -31,14 +30,6 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get { return this.bindingDataSource; }
 			set { this.bindingDataSource = value; }
-		}
-
-		/// <summary>
-		/// The manager's list the rows were built over.
-		/// </summary>
-		internal IList List
-		{
-			get { return this.list; }
 		}
 
 		internal RowConfiguration ConfigurationInternal
@@ -68,8 +59,8 @@ namespace Janus.Windows.GridEX.Internal
 				this.rows.Release();
 			this.rows = new JNSCU(this);
 			GridEXTable root = this.gridEX == null ? null : this.gridEX.RootTable;
-			this.list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
-			this.rows.rootRow.SetParentRowOwner(new ChildTableRows(this.rows.rootRow, root, this.list));
+			IList list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
+			this.rows.rootRow.SetParentRowOwner(new ChildTableRows(this.rows.rootRow, root, list));
 			if (this.bindingDataSource != null)
 				this.rows.MakeList(this.bindingDataSource);
 			else
