@@ -597,7 +597,7 @@ namespace Janus.Windows.ButtonBar
                 return;
 
             ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.lb);
-            ButtonBarFormatStyle groupBoundFormatStyle = boundaryFormatStyle.Combine(group.FormatStyle);
+            ButtonBarFormatStyle groupBoundFormatStyle = boundaryFormatStyle.Combine(group.ItemsFormatStyle);
             // Empty or hidden groups release their styles and lay out nothing.
             if (group.Items.Count <= 0 || group.Visible == false)
             {
