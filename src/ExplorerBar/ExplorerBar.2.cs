@@ -625,7 +625,7 @@ namespace Janus.Windows.ExplorerBar
 					Control aCtrl = GetActiveControlChildren(ParentForm.ActiveControl);
 					bool isIn = SelectedItem.ContainerControl.SelectNextControl(aCtrl, false, true, true, false);
 					if (isIn)
-						return false;
+						return true;
 				}
 			
 				endGroup = zr.Group;
@@ -640,7 +640,7 @@ namespace Janus.Windows.ExplorerBar
 					Control aCtrl = GetActiveControlChildren(ParentForm.ActiveControl);
 					bool isIn = SelectedGroup.ContainerControl.SelectNextControl(aCtrl, false, true, true, false);
 					if (isIn)
-						return false;
+						return true;
 				}
 			}
 			else 

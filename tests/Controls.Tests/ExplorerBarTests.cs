@@ -257,6 +257,13 @@ namespace Controls.Tests
             Assert.Equal(Header(bar, group).Bottom, container.Top);
             Assert.Equal(100, container.Height);
             Assert.True(Header(bar, bar.Groups[1]).Top >= container.Bottom);
+            // Up inside the container moves to its previous control and is handled there.
+            TextBox first = new TextBox(), second = new TextBox();
+            container.Controls.Add(first);
+            container.Controls.Add(second);
+            second.Focus();
+            Assert.True(bar.DialogKey(Keys.Up));
+            Assert.True(first.Focused);
         }
 
         [Fact]
