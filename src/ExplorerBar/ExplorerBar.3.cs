@@ -403,6 +403,7 @@ namespace Janus.Windows.ExplorerBar
             }
             if (this.yy == VerticalScrollBar.Never)
             {
+                this.yz = 0;
                 if (this.wy.Visible)
                 {
                     this.wy.Visible = false;
@@ -415,6 +416,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else if (!this.wy.Enabled && this.yy == VerticalScrollBar.Auto)
             {
+                this.yz = 0;
                 if (this.wy.Visible)
                 {
                     this.wy.Visible = false;

@@ -113,6 +113,17 @@ namespace Controls.Tests
             Assert.Equal(first.Top, second.Top);
             Assert.True(second.Left >= first.Right + 10 - 2);
             Assert.Throws<InvalidOperationException>(() => bar.Columns = 0);
+            // Scrolled down, then set to show no scroll bar: the groups come back to the top.
+            int top = Header(bar, bar.Groups[0]).Top;
+            bar.Height = 60;
+            bar.PaintNow();
+            bar.Key(Keys.PageDown);
+            bar.PaintNow();
+            Assert.True(Header(bar, bar.Groups[0]).Top < top);
+            bar.VerticalScrollBar = VerticalScrollBar.Never;
+            bar.PaintNow();
+            bar.PaintNow(); // the paint that hiding the scroll bar asks for
+            Assert.Equal(top, Header(bar, bar.Groups[0]).Top);
         }
 
         [Fact]
