@@ -19,7 +19,7 @@ internal class JNSW : JNSV
 	private bool modified;
 
 	private IFormatProvider formatProvider;
-	private string formatString = "{0}";
+	private string formatString = "";
 	private bool reformatting = false;
 
 	public JNSW()
