@@ -444,6 +444,7 @@ namespace Janus.Windows.GridEX.EditControls
 								}
 								catch
 								{
+									this.SelectedItem = null;
 								}
 							}
 							if (this.SelectedItem == null)
