@@ -729,7 +729,7 @@ namespace Janus.Windows.GridEX
 					if (!e.Handled)
 					{
 						if (this.TopLevelControl != null)
-							this.TopLevelControl.SelectNextControl(this, true, true, true, true);
+							this.TopLevelControl.SelectNextControl(this, false, true, true, true);
 					}
 					return true;
 				}

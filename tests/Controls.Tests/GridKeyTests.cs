@@ -106,6 +106,21 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ShiftTabMovesFocusToThePreviousControl()
+        {
+            GridEX grid = Shown(Products());
+            TextBox before = new TextBox(), after = new TextBox();
+            before.TabIndex = 0;
+            grid.TabIndex = 1;
+            after.TabIndex = 2;
+            grid.FindForm().Controls.AddRange(new Control[] { before, after });
+            grid.Focus();
+            Key(grid, Keys.Tab | Keys.Shift);
+            Assert.True(before.Focused);
+            grid.FindForm().Close();
+        }
+
+        [Fact]
         public void LoadingRowSetsAnUnboundCell()
         {
             GridEX grid = Shown(Products(), g =>
