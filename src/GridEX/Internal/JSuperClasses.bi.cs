@@ -47,18 +47,36 @@ namespace Janus.Windows.GridEX.Internal
 		}
 
 		/// <summary>
-		/// Uses the same search as insertion, so it depends on the list being sorted by the current
-		/// comparer and direction.
+		/// Returns the item equal to value, or null. The binary search depends on the list being
+		/// sorted by the current comparer and direction.
 		/// </summary>
 		internal object Find(object value)
 		{
 			if (Count == 0)
 				return null;
 
-			int position = SearchPosition(value, 0, Count - 1);
+			int position = IndexOfEqual(value);
 			if (position != - 1 && position < Count)
 				return this[position];
 			return null;
+		}
+
+		private int IndexOfEqual(object value)
+		{
+			int low = 0;
+			int high = Count - 1;
+			while (low <= high)
+			{
+				int middle = low + (high - low) / 2;
+				int result = CompareItems(value, this[middle]);
+				if (result == 0)
+					return middle;
+				if (result > 0)
+					low = middle + 1;
+				else
+					high = middle - 1;
+			}
+			return - 1;
 		}
 		
 		private int GetInsertPosition(object value)
