@@ -111,8 +111,8 @@ namespace Janus.Windows.UI.Internal
 			get
 			{
 				if (Image!=null) return true;
-				// Command is dereferenced without a null check, so a pressable test on an item
-				// with no command and no own image throws.
+				// An item with no command and no own image is not pressable.
+				if (Command==null) return false;
 				if (Command.IsChecked) return true;
 				if (Command.Image!=null) return true;
 				return false;
