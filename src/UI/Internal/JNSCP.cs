@@ -7,7 +7,7 @@ namespace Janus.Windows.UI.Internal
 {
 	/// <summary>
 	/// Like the position comparer, but on ties between a placed command and an unplaced one, the
-	/// result is fixed at 1.
+	/// placed command sorts after the unplaced one.
 	/// </summary>
 	internal class JNSCP : IComparer 
 	{
@@ -45,8 +45,8 @@ namespace Janus.Windows.UI.Internal
 					result = p1.CompareTo(c2);
 					if (result == 0)
 					{
-						// Returns 1 whichever argument holds the Position, so swapping the
-						// arguments does not reverse the result.
+						// The placed command sorts after the unplaced one, so swapping the
+						// arguments reverses the result.
 						return 1;
 					}
 				}
@@ -58,7 +58,7 @@ namespace Janus.Windows.UI.Internal
 					result = uiCommand1.VisibleIndex.CompareTo(p2);
 					if (result == 0)
 					{
-						return 1;
+						return -1;
 					}
 
 				}
