@@ -72,10 +72,10 @@ namespace Janus.Windows.UI.Internal
 					}
 
 					// When the placed second command's VisibleIndex is below its Position, the
-					// unplaced first command is put after it.
+					// unplaced first command is put before it.
 					if (result > 0 && v2 < p2)
 					{
-						return 1;
+						return -1;
 					}
 
 				}
