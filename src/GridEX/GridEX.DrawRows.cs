@@ -66,19 +66,19 @@ namespace Janus.Windows.GridEX
             return style2;
         }
         /// <summary>
-        /// Alternating style of cgi for rowIndex, layered with cmj. The caller must release the
+        /// Alternating style of rootTable for rowIndex, layered with cmj. The caller must release the
         /// result.
         /// </summary>
         internal GridEXFormatStyle GetRowStyle(int rowIndex)
         {
-            GridEXFormatStyle style = this.CreateAlternatingRowFormatStyle(this.cgi, rowIndex);
+            GridEXFormatStyle style = this.CreateAlternatingRowFormatStyle(this.rootTable, rowIndex);
             GridEXFormatStyle style2 = style.Combine(this.cmj);
             style.Release();
             return style2;
         }
 
         /// <summary>
-        /// Draws the card-view items with the group-by box style. Then the cit cell of the card
+        /// Draws the card-view items with the group-by box style. Then the currentColumn cell of the card
         /// whose row index equals Row is drawn a second time on its own, so it sits on top of its
         /// card.
         /// </summary>
@@ -90,12 +90,12 @@ namespace Janus.Windows.GridEX
                 foreach (JNSCH jnsch in this.cgw)
                 {
                     this.PaintHeaderElement(gfx, jnsch, style);
-                    if (this.cit != null && jnsch.GetRowIndex() == this.Row)
+                    if (this.currentColumn != null && jnsch.GetRowIndex() == this.Row)
                     {
                         foreach (JNSCK jnsck in jnsch.byk)
                         {
                             if (jnsck.ItemType == LayoutItemType.CardCell
-                                && jnsck.Column == this.cit)
+                                && jnsck.Column == this.currentColumn)
                             {
                                 this.PaintElement(gfx, jnsck, style);
                                 break;
@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX
 
             // The gap rectangles in cjp are filled with the theme gridline colour, except in
             // SingleCard view.
-            if (this.cgr != View.SingleCard)
+            if (this.view != View.SingleCard)
             {
                 Brush brush = new SolidBrush(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.Gridline));
                 foreach (Rectangle rectangle in this.cjp)
@@ -164,7 +164,7 @@ namespace Janus.Windows.GridEX
             }
 
             // Empty
-            if (this.RowCount == 0 && this.cgi != null &&
+            if (this.RowCount == 0 && this.rootTable != null &&
                 cpo[GridEXBuiltInText.EmptyGridInfo].Length > 0)
             {
                 int y = 0;
@@ -181,7 +181,7 @@ namespace Janus.Windows.GridEX
                     StringFormat stringFormat = new StringFormat();
                     stringFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                     stringFormat.Alignment = StringAlignment.Center;
-                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.cgi, 0);
+                    GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, 0);
 
 
                     gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
@@ -195,14 +195,14 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// The hint is skipped on the cis row and when the table has no text. It starts at the
+        /// The hint is skipped on the currentRow row and when the table has no text. It starts at the
         /// first editable Text or ImageAndText cell in layout order and runs to one pixel short of
         /// the row's right edge, across any following cells. Example: cell Left 120 and row Right
         /// 500 give a width of 379. If no such cell exists, nothing is drawn.
         /// </summary>
         private void DrawNewRowInfoText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.bze != this.cis) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
+            if ((layoutRow.bze != this.currentRow) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
             {
                 JNSCK jnsckLoc = null;
                 foreach (JNSCK jncsk in layoutRow.byx)
@@ -240,11 +240,11 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Same placement as the new-row hint, using the first editable Text or ImageAndText filter
-        /// cell. It is only drawn when the row exists, is not cis, cjy is set and clk is non-empty.
+        /// cell. It is only drawn when the row exists, is not currentRow, cjy is set and clk is non-empty.
         /// </summary>
         private void DrawFilterRowText(Graphics gfx, JNSCJ layoutRow)
         {
-            if ((layoutRow.bze != null) && (layoutRow.bze != this.cis) && this.cjy && (this.clk.Length > 0))
+            if ((layoutRow.bze != null) && (layoutRow.bze != this.currentRow) && this.cjy && (this.clk.Length > 0))
             {
                 JNSCK jnsckLoc = null;
                 foreach (JNSCK jnsck in layoutRow.byx)
@@ -361,8 +361,8 @@ namespace Janus.Windows.GridEX
             }
 
             // The border goes on after the cells so it is painted over them. It is only drawn for
-            // the record held in cis.
-            if (layoutRow.bze == this.cis)
+            // the record held in currentRow.
+            if (layoutRow.bze == this.currentRow)
             {
                 this.PaintRowSelectIndicator(gfx, layoutRow);
             }
@@ -390,7 +390,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Draws the grand total row. Layers: GetTotalStyle, Record.RowStyle, column CellStyle,
         /// cell FormatStyle, then selection. Only EmptyCell and TotalRowCell items take the
-        /// selection layer. In the cis row the cit column is left unselected.
+        /// selection layer. In the currentRow row the currentColumn column is left unselected.
         /// </summary>
         private void DrawRecordTotalRow(Graphics gfx, JNSCJ layoutRow)
         {
@@ -412,7 +412,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -450,9 +450,9 @@ namespace Janus.Windows.GridEX
                             if ((layoutRow.bze.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                             {
-                                if (layoutRow.bze == this.cis)
+                                if (layoutRow.bze == this.currentRow)
                                 {
-                                    if ((this.cit == null) || (jnsck.Column != this.cit))
+                                    if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn))
                                     {
                                         style = style4.Combine(selStyle);
                                     }
@@ -521,9 +521,9 @@ namespace Janus.Windows.GridEX
                                 if ((layoutRow.bze.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                                 {
-                                    if (layoutRow.bze == this.cis)
+                                    if (layoutRow.bze == this.currentRow)
                                     {
-                                        if ((this.cit == null) || (jnsck.Column != this.cit))
+                                        if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn))
                                         {
                                             style2 = style7.Combine(selStyle);
                                         }
@@ -793,7 +793,7 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle selStyle = null;
                 // Outside RowSelect mode a selected row only gets the selection layer when ciw
-                // holds more than one entry or cit is null. Otherwise selStyle stays null.
+                // holds more than one entry or currentColumn is null. Otherwise selStyle stays null.
                 if (layoutRow.bze.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
@@ -802,7 +802,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -870,15 +870,15 @@ namespace Janus.Windows.GridEX
 
                             if ((layoutRow.bze.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
-                                // Rows match cis by data row index, not by reference, so a
+                                // Rows match currentRow by data row index, not by reference, so a
                                 // different row object over the same data row still counts as
                                 // current.
-                                if (this.IsCurrentRow(layoutRow.bze, this.cis))
+                                if (this.IsCurrentRow(layoutRow.bze, this.currentRow))
                                 {
-                                    // In the current row the cit cell gets clt instead of the
+                                    // In the current row the currentColumn cell gets clt instead of the
                                     // selection layer, but only while the control holds focus.
                                     // Without focus it is drawn like any other selected cell.
-                                    if ((this.cit == null) || (jnsck.Column != this.cit) || (false == this.ContainsFocus))
+                                    if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn) || (false == this.ContainsFocus))
                                     {
                                         drawStyle = style2.Combine(selStyle);
                                     }
@@ -960,9 +960,9 @@ namespace Janus.Windows.GridEX
                                 GridEXFormatStyle style7;
                                 if ((layoutRow.bze.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.IsCurrentRow(layoutRow.bze, this.cis))
+                                    if (this.IsCurrentRow(layoutRow.bze, this.currentRow))
                                     {
-                                        if ((this.cit == null) || (jnsck0.Column != this.cit) || (false == this.ContainsFocus))
+                                        if ((this.currentColumn == null) || (jnsck0.Column != this.currentColumn) || (false == this.ContainsFocus))
                                         {
                                             style7 = style5.Combine(selStyle);
                                         }
@@ -1048,7 +1048,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -1076,11 +1076,11 @@ namespace Janus.Windows.GridEX
                             if ((layoutRow.bze.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
-                                // Here cis is compared to the GridEXRow by reference, not by data
+                                // Here currentRow is compared to the GridEXRow by reference, not by data
                                 // row index as in DrawRecord.
-                                if (this.cis == layoutRow.bze)
+                                if (this.currentRow == layoutRow.bze)
                                 {
-                                    if ((this.cit == null) || (jnsck.Column != this.cit))
+                                    if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn))
                                     {
                                         style4 = loRowStyle.Combine(selStyle);
                                     }
@@ -1127,9 +1127,9 @@ namespace Janus.Windows.GridEX
                                 if ((layoutRow.bze.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.cis == layoutRow.bze)
+                                    if (this.currentRow == layoutRow.bze)
                                     {
-                                        if ((this.cit == null) || (jnsck.Column != this.cit))
+                                        if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn))
                                         {
                                             style4 = loRowStyle.Combine(selStyle);
                                         }
@@ -1210,7 +1210,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.cit == null))
+                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }

@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
 					// set again, and any error from that is ignored.
 					AcceptEdit();
                     this.Row = GridEX.filterRowPosition ;
-                    this.cis .Cells [click.Column].InitValue(null);
+                    this.currentRow .Cells [click.Column].InitValue(null);
                     @as();
 					SetDataChangedInternal(this.cir);
                     try
@@ -103,11 +103,11 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void OnEditControlChanged(object sender, EventArgs e)
         {
-            if (cit != null && cis != null)
+            if (currentColumn != null && currentRow != null)
             {
-                if (cit.ActAsSelector)
+                if (currentColumn.ActAsSelector)
                 {
-					cis.IsChecked = (bool)ciy.ConvertedValue;
+					currentRow.IsChecked = (bool)ciy.ConvertedValue;
 					
                 }
                 else
@@ -115,28 +115,28 @@ namespace Janus.Windows.GridEX
                     
                     this.EnsureVisible();
                     
-                    if (!cis.DataChanged)
+                    if (!currentRow.DataChanged)
                     {
-                        if (cis.RowType == RowType.NewRecord && 
-                            cis.Table.NewRowPosition == NewRowPosition.BottomRow )
+                        if (currentRow.RowType == RowType.NewRecord && 
+                            currentRow.Table.NewRowPosition == NewRowPosition.BottomRow )
                         {
-                            RowConfiguration config = cis.JNSBF.ConfigurationInternal;
+                            RowConfiguration config = currentRow.JNSBF.ConfigurationInternal;
                             config.NewCurrencyManager();
                         }
-                        if (cis.RowType != RowType.FilterRow)
+                        if (currentRow.RowType != RowType.FilterRow)
                         {
-                            cis.Cells[cit].DataChanged = true;
-                            OnFirstChange(new RowActionEventArgs(cis));
+                            currentRow.Cells[currentColumn].DataChanged = true;
+                            OnFirstChange(new RowActionEventArgs(currentRow));
                         }
-                            SetDataChangedInternal(cis); 
+                            SetDataChangedInternal(currentRow); 
                         
                     }
-                    cis.Cells [cit].DataChanged = true;
+                    currentRow.Cells [currentColumn].DataChanged = true;
                 }
-                if (cis.RowType != RowType.FilterRow)
+                if (currentRow.RowType != RowType.FilterRow)
                 {
                     OnCellValueChanged(
-                        new ColumnActionEventArgs(cit));
+                        new ColumnActionEventArgs(currentColumn));
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (sender == ciy)
 			{
-				invalidateRow(this.cis);
+				invalidateRow(this.currentRow);
 			}
 		}
 
@@ -178,8 +178,8 @@ namespace Janus.Windows.GridEX
                 {
                 int pos = this.Row;
                 JNSBF current = null;
-                if (cis != null)
-                    current = cis.JNSBF.GetRecordInternal();
+                if (currentRow != null)
+                    current = currentRow.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
                 foreach (GridEXSelectedItem i in this.ciw)
                 {
@@ -202,7 +202,7 @@ namespace Janus.Windows.GridEX
 
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
-                    cga.PositionChanged -= new EventHandler(a);
+                    currencyManager.PositionChanged -= new EventHandler(a);
                     foreach (JNSBF r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
 
 					InternalRowComparer c = new InternalRowComparer() ;
@@ -258,16 +258,16 @@ namespace Janus.Windows.GridEX
 				finally
 				{
 
-                cga.PositionChanged += new EventHandler(a);
+                currencyManager.PositionChanged += new EventHandler(a);
                 foreach (JNSBF r in al) r.Table.ResumeListChanged();
                 this.cix = false;
                 
-				cgg.ConfigurationInternal.InitRows();
+				dataManager.ConfigurationInternal.InitRows();
 
                 
                 // Picks the new current row. The earlier current record is kept if it still has
                 // pending changes. Otherwise the same position is kept while it is in range. An
-                // empty grid gets -3. Past the end, the position moves back: with pos 9 and cge 8
+                // empty grid gets -3. Past the end, the position moves back: with pos 9 and rowCount 8
                 // after deleting two of ten rows, Row becomes 7.
                 if (current != null && current.HasChanges)
                 {
@@ -289,13 +289,13 @@ namespace Janus.Windows.GridEX
                 else
                 {
 
-                    if (pos - 1 < this.cge)
+                    if (pos - 1 < this.rowCount)
                     {
                         this.Row = pos - 1;
                     }
                     else
                     {
-                        this.Row = this.cge - 1;
+                        this.Row = this.rowCount - 1;
                     }
                     this.SetUpdateFocusDataBinding();
                 }
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX
             {
 				EditControlHost editControl = this.ciy ;
                 Control editButton = null;
-                if (this.ciy != null && cit != null && cit.EditType == EditType.Custom)
+                if (this.ciy != null && currentColumn != null && currentColumn.EditType == EditType.Custom)
                 {
                     editButton = ciy.EditControl;
                 }
@@ -443,12 +443,12 @@ set{this.cjc = value ;}
 
         private bool MoveToColumn(int column)
         {
-            return this.MoveToColumn(column, this.cit);
+            return this.MoveToColumn(column, this.currentColumn);
         }
 
         private bool MoveToColumn(GridEXColumn column)
         {
-            return this.MoveToColumn(this.cis.Position, column);
+            return this.MoveToColumn(this.currentRow.Position, column);
         }
 
         /// <summary>
@@ -464,10 +464,10 @@ set{this.cjc = value ;}
             if (position < -2 || (position == -1 && !this.IsNewRowVisible()))
                 row = null;
             else
-                if (position > (cge - 1))
+                if (position > (rowCount - 1))
                     row = null;
                 else
-                    row = g(cgg.ConfigurationInternal.GetRecord(position));
+                    row = g(dataManager.ConfigurationInternal.GetRecord(position));
 
             if (row != null && column >= 0 && column < row.Table.Columns.Count)
             {
@@ -541,7 +541,7 @@ set{this.cjc = value ;}
 
         /// <summary>
         /// Maps a position to a row. -2 gives the filter row, but only when filtering is on. -1
-        /// gives the new row only when it is visible. Records are 0 to cge-1: with cge 5, position
+        /// gives the new row only when it is visible. Records are 0 to rowCount-1: with rowCount 5, position
         /// 5 gives null.
         /// </summary>
         private GridEXRow GetRowForToolTip(int recordIndex)
@@ -551,11 +551,11 @@ set{this.cjc = value ;}
                 if (recordIndex == -2 && this.cjz != FilterMode.None)
                     return R();
                 if (recordIndex == -1 && IsNewRowVisible())
-                    return g(cgg.ConfigurationInternal.GetRecord(-1));
+                    return g(dataManager.ConfigurationInternal.GetRecord(-1));
                 return null;
             }
-            if (recordIndex <= cge - 1)
-                return g(cgg.ConfigurationInternal.GetRecord(recordIndex));
+            if (recordIndex <= rowCount - 1)
+                return g(dataManager.ConfigurationInternal.GetRecord(recordIndex));
             return null;
         }
 
@@ -605,7 +605,7 @@ set{this.cjc = value ;}
 
         /// <summary>
         /// Resolves the row from a position: -2 is the filter row, -1 is the new row, and 0 to
-        /// cge-1 are records. If the column cannot be selected in that row, the next selectable
+        /// rowCount-1 are records. If the column cannot be selected in that row, the next selectable
         /// cell to its right is used. A column from another table is replaced by the row's current
         /// column. Moving to the cell that is already current returns true without raising any
         /// events.
@@ -635,7 +635,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (cgr != View.TableView && row.JNSBF.IsDataBoundRow == false)
+                    if (view != View.TableView && row.JNSBF.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -644,7 +644,7 @@ set{this.cjc = value ;}
                 gexcolumnToMove = null;
             }
 
-            if(row == this.cis && gexcolumnToMove == this.cit)
+            if(row == this.currentRow && gexcolumnToMove == this.currentColumn)
                 return true;
 
             System.ComponentModel.CancelEventArgs ea = new CurrentCellChangingEventArgs(row, gexcolumnToMove, false);
@@ -659,7 +659,7 @@ set{this.cjc = value ;}
             if (chp != -1)
                 gexcolumnToMove = null;
 
-            if (row != this.cis)
+            if (row != this.currentRow)
             {
 	    		                
 	            // Changing rows commits the old row first. If that commit fails, the move is
@@ -669,66 +669,66 @@ set{this.cjc = value ;}
                     return false;
                 }
 
-                // A position where the new row cannot go is moved to the last record, cge-1.
+                // A position where the new row cannot go is moved to the last record, rowCount-1.
                 if (!CanMoveToRow(position) 
                     && position != GridEX.emptyCurrentRow )
-					position = this.cge - 1;
+					position = this.rowCount - 1;
 				
 				if (position != GridEX.emptyCurrentRow )
 				{
 					row = GetRowForToolTip(position);
-					this.SetDataChangedInternal(this.cis );
+					this.SetDataChangedInternal(this.currentRow );
                     
                     SetNonCurrentDataBound(row);
-					this.SetDataChangedInternal(this.cis );
+					this.SetDataChangedInternal(this.currentRow );
 				}else
 				{
 					
-					this.SetDataChangedInternal(this.cis );
+					this.SetDataChangedInternal(this.currentRow );
                     SetNonCurrentDataBound(null);
 
 				}
             }
-            else if (cit != gexcolumnToMove)
+            else if (currentColumn != gexcolumnToMove)
             {
-                this.SetDataChangedInternal(this.cis);
+                this.SetDataChangedInternal(this.currentRow);
             }
             AcceptEdit();
 
-            if (this.cis != null && gexcolumnToMove != null && this.cis.Table == gexcolumnToMove.Table)
-                cit = gexcolumnToMove;
+            if (this.currentRow != null && gexcolumnToMove != null && this.currentRow.Table == gexcolumnToMove.Table)
+                currentColumn = gexcolumnToMove;
             else
-                cit = null;
+                currentColumn = null;
             if (row != null)
             {
 
                 if (row.Position == -1)
                 {
-                    row = this.cis;
+                    row = this.currentRow;
                 }
 
-                if (this.cga != null && cjd)
+                if (this.currencyManager != null && cjd)
                 {
                     Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
                     int newPosition = internalRow.BoundIndex;
 
-                    // cje stays set only while cga.Position is assigned. If the assignment throws,
+                    // cje stays set only while currencyManager.Position is assigned. If the assignment throws,
                     // the error is reported and OnPositionChanged is called directly with cje
                     // cleared.
-                    if (newPosition != -1 && this.cga.Position != internalRow.BoundIndex)
+                    if (newPosition != -1 && this.currencyManager.Position != internalRow.BoundIndex)
                     {
                         cje = true;
                         if (internalRow.CurrencyManager != null)
                         {
                             try
                             {
-                                cga.Position = internalRow.BoundIndex;
+                                currencyManager.Position = internalRow.BoundIndex;
                             }
                             catch (System.Exception e)
                             {
                                 HandleError(e, true);
                                 cje = false;
-                                this.a(cga, EventArgs.Empty);
+                                this.a(currencyManager, EventArgs.Empty);
                             }
                         }
                         cje = false;
@@ -739,7 +739,7 @@ set{this.cjc = value ;}
                 row = GetRow(position);
                 if (this.awr != null)
                 {
-                    if (cis.Table.HasAddNewOption && cis.RowType == RowType.NewRecord)
+                    if (currentRow.Table.HasAddNewOption && currentRow.RowType == RowType.NewRecord)
                     {
                         if (Row == -1)
                         {
@@ -773,7 +773,7 @@ set{this.cjc = value ;}
             {
                 // With AutoEdit on, the editor is reopened unless loseFocus was requested and the
                 // current column equals the one asked for.
-                if (cit != column || !loseFocus)
+                if (currentColumn != column || !loseFocus)
                     startEditing(false, '\0', false);
 
             }
@@ -803,16 +803,16 @@ set{this.cjc = value ;}
                 // once. Every path that keeps the editor open puts locale back into ciy.
                 ciy = null;
                 
-                if (cis != null && cis.JNSBF != null && cit != null)
+                if (currentRow != null && currentRow.JNSBF != null && currentColumn != null)
                 {
-                    GridEXColumn column = cit;
+                    GridEXColumn column = currentColumn;
                     object value = null;
                     bool setValue = false;
                     bool UpdateToMissmatch = false;
                     System.Exception parseException = null;
                     if (locale.EditType == EditType.Custom)
                     {
-                        EndCustomEditEventArgs args = new EndCustomEditEventArgs(cis, locale.Column, locale.EditControl, locale.EmbeddedControl);
+                        EndCustomEditEventArgs args = new EndCustomEditEventArgs(currentRow, locale.Column, locale.EditControl, locale.EmbeddedControl);
                         // With throwOnParseErrors false, CancelUpdate starts out true. The check
                         // below also needs throwOnParseErrors, so the editor still closes, and the
                         // write at 902 is skipped.
@@ -877,10 +877,10 @@ set{this.cjc = value ;}
                                         // and something was typed. Otherwise the value falls
                                         // through to ConvertedValue. IncludeLiterals decides
                                         // whether the mask's literal characters are kept.
-                                        if (cit.InputMask.Length > 0 &&
+                                        if (currentColumn.InputMask.Length > 0 &&
                                             editMasked.UnmaskedText.Length > 0)
                                         {
-                                            if (cit.IncludeLiterals)
+                                            if (currentColumn.IncludeLiterals)
                                             {
                                                 value = editMasked.Text;
                                             }
@@ -896,7 +896,7 @@ set{this.cjc = value ;}
                             if (throwOnParseErrors &&
                                 locale.NotInListEventUsed() &&
                                 locale.Column.LimitToList && 
-                                cis.RowType != RowType.FilterRow)
+                                currentRow.RowType != RowType.FilterRow)
                             {
                                 string text = "";
                                 if (locale.ConvertedValue != null)
@@ -925,7 +925,7 @@ set{this.cjc = value ;}
                                 value = locale.ConvertedValue;
                                 // In a filter row comparing on Text, the editor's text is used as
                                 // typed, and 824 forces the target type to string.
-                                if (cis.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text
+                                if (currentRow.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text
                                     && locale.EditControl != null)
                                 {
                                     value = locale.EditControl.Text;
@@ -937,9 +937,9 @@ set{this.cjc = value ;}
                             Type colType ; 
                             try
                             {
-                                colType = locale.Column.GetTypeForDataSource(cis.JNSBF.CurrencyManager);
+                                colType = locale.Column.GetTypeForDataSource(currentRow.JNSBF.CurrencyManager);
 
-                                if (cis.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
+                                if (currentRow.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
                                     colType = typeof(System.String);
 
                                 // Conversion rules: a value already of colType, and DBNull, pass
@@ -952,7 +952,7 @@ set{this.cjc = value ;}
 									{
 										if (((string) value).Length == 0)
 										{
-											convertedValue = locale.Column.GetEditValue (this.cis .DataRow );
+											convertedValue = locale.Column.GetEditValue (this.currentRow .DataRow );
 										}
 										else
 										{
@@ -996,7 +996,7 @@ set{this.cjc = value ;}
 								else
 								if (value == null)
 								{
-									convertedValue = locale.Column.GetEditValue(cis.DataRow);
+									convertedValue = locale.Column.GetEditValue(currentRow.DataRow);
 								}
 								else convertedValue = value ;
 
@@ -1021,7 +1021,7 @@ set{this.cjc = value ;}
                             }
                         
                             ParseEditValueEventArgs args = new ParseEditValueEventArgs(
-                                cis, locale.Column, convertedValue, value);
+                                currentRow, locale.Column, convertedValue, value);
                             args.ParseException = parseException;
                             OnParseEditValue(args);
                             value = args.ConvertedValue;
@@ -1041,12 +1041,12 @@ set{this.cjc = value ;}
                             if (value == null || 
                                 (value is string && ((string)value).Length == 0))
                             {
-                                value = column.GetEditValue(cis.DataRow);
+                                value = column.GetEditValue(currentRow.DataRow);
                             }
                         	
                             UpdatingCellEventArgs args = new UpdatingCellEventArgs(
                                 locale.Column, locale.EmbeddedControl, value);
-                            if (cis.RowType != RowType.FilterRow)
+                            if (currentRow.RowType != RowType.FilterRow)
                             {
                                 OnUpdatingCell(args);
                                 // If an UpdatingCell handler substitutes a different non-null
@@ -1063,15 +1063,15 @@ set{this.cjc = value ;}
                                 // handled by the column's InvalidValueAction: both CancelUpdate
                                 // variants keep the editor open, and both Discard variants go on
                                 // to CellUpdated. The filter row never takes this path.
-                                if (cph == UpdateMode.CellUpdate && this .cis .RowType != RowType.FilterRow)
+                                if (cph == UpdateMode.CellUpdate && this .currentRow .RowType != RowType.FilterRow)
                                 {
                                     try
                                     {
-                                        if (cis.IsBoundInternal == false)
+                                        if (currentRow.IsBoundInternal == false)
                                         {
-                                            if (cis.RowType == RowType.Record ||
-                                                cis.RowType == RowType.NewRecord)
-                                                cis.BeginEdit();
+                                            if (currentRow.RowType == RowType.Record ||
+                                                currentRow.RowType == RowType.NewRecord)
+                                                currentRow.BeginEdit();
                                         }
                                         
                                         if (column.Bound)
@@ -1080,14 +1080,14 @@ set{this.cjc = value ;}
                                             // the internal cell, so the cell holds what the data
                                             // source stored. The row then re-reads its bound
                                             // values before the cell is committed.
-                                            cis.Cells[column].Value = args.Value;
-                                            cis.Cells[column.Index].InitValue(cis.Cells[column].Value);
-                                             cis.ClearCellCaches ();
-                                             cis.Cells[column.Index].CommitData();
+                                            currentRow.Cells[column].Value = args.Value;
+                                            currentRow.Cells[column.Index].InitValue(currentRow.Cells[column].Value);
+                                             currentRow.ClearCellCaches ();
+                                             currentRow.Cells[column.Index].CommitData();
                                         }
                                         else
                                         {
-                                            cis.Cells[column.Index].InitValue(args.Value);
+                                            currentRow.Cells[column.Index].InitValue(args.Value);
                                         }
                                     }
                                     catch (System.Exception e)
@@ -1169,11 +1169,11 @@ set{this.cjc = value ;}
                                             Janus.Windows.GridEX.InvalidValueAction.DiscardChangesAndShowErrorMessage;
                                     }
                                     if (UpdateToMissmatch == false || 
-                                        (cis.RowType == RowType.FilterRow && 
+                                        (currentRow.RowType == RowType.FilterRow && 
                                         cjz == Janus.Windows.GridEX.FilterMode.Manual) )
-									    cis.Cells[column.Index].InitValue(args.Value);
+									    currentRow.Cells[column.Index].InitValue(args.Value);
                                 }
-                                if (cis.RowType != RowType.FilterRow)
+                                if (currentRow.RowType != RowType.FilterRow)
                                 {
                                     OnCellUpdated(
                                         new ColumnActionEventArgs(locale.Column));
@@ -1222,7 +1222,7 @@ set{this.cjc = value ;}
                 locale.RaiseCloseEditing();
             }
             
-            if (cis != null && cis.RowType != RowType.FilterRow)
+            if (currentRow != null && currentRow.RowType != RowType.FilterRow)
             {
                 OnCellEdited(new ColumnActionEventArgs(locale.Column));
             }
@@ -1325,8 +1325,8 @@ set{this.cjc = value ;}
         /// </summary>
         private void HandleEnterDown()
         {
-            if(this.cis != null)
-                switch (this.cis.RowType)
+            if(this.currentRow != null)
+                switch (this.currentRow.RowType)
                 {
                     case RowType.GroupFooter:
                     case RowType.TotalRow:
@@ -1339,7 +1339,7 @@ set{this.cjc = value ;}
                     case RowType.Record:
                         if (this.UpdateData())
                         {
-                            if (this.cgr == View.TableView )
+                            if (this.view == View.TableView )
                             {
                                 InvalidateRowInternal(true);
                                 this.Update();
@@ -1349,9 +1349,9 @@ set{this.cjc = value ;}
                             {
                                 // In card views, with no current column, Enter toggles expansion
                                 // instead of repainting.
-                                if (cit == null && ExpandableCards)
+                                if (currentColumn == null && ExpandableCards)
                                 {
-                                    cis.Expanded = !cis.Expanded;
+                                    currentRow.Expanded = !currentRow.Expanded;
                                     return;
                                 }
                                 else
@@ -1370,15 +1370,15 @@ set{this.cjc = value ;}
                         if (!DataChanged)
                             return;
 
-                        if (cis.Table.NewRowPosition == NewRowPosition.BottomRow)
+                        if (currentRow.Table.NewRowPosition == NewRowPosition.BottomRow)
                         {
                             int row = this.Row;
                             if (this.UpdateData())
                             {
                                 EditMode oldEditMode = EditMode;
 								// The move to the next record is skipped when there is none: with
-								// Row 4 and cge 5, the current row stays.
-								if ((row + 1) < cge)
+								// Row 4 and rowCount 5, the current row stays.
+								if ((row + 1) < rowCount)
                                     MoveToFirstRecord(row + 1);
                                 // Edit mode is put back after the move, so entry continues in the
                                 // same mode.
@@ -1402,7 +1402,7 @@ set{this.cjc = value ;}
                                 if (!this.DataChanged && this.Row == newTopRowPosition )
                                 {
                                     RowConfiguration sender = RootConfiguration()
-                                        .Configurations.Find(cgi );
+                                        .Configurations.Find(rootTable );
 
 
                                     if (sender != null && sender.CurrentItem != null)
@@ -1431,7 +1431,7 @@ set{this.cjc = value ;}
 
                         break;
                     case RowType.GroupHeader:
-                        ExpandInternalGroup(cis.JNSBF);
+                        ExpandInternalGroup(currentRow.JNSBF);
                         return;
                 }
 

@@ -63,13 +63,13 @@ namespace Janus.Windows.GridEX
 
 		private bool cfz;
 		private bool cgd;
-		internal CurrencyManager cga;
+		internal CurrencyManager currencyManager;
 		private object cgf;
 		private string cgb;
 		private bool cgc;
-		internal JNSAX cgg;
-		private int cge;
-		private GridEXTable cgi;
+		internal JNSAX dataManager;
+		private int rowCount;
+		private GridEXTable rootTable;
 		private GridEXTableCollection civ;
 		private GridEXFormatStyleCollection cgj;
 		private GridEXDropDownCollection clb;
@@ -85,9 +85,9 @@ namespace Janus.Windows.GridEX
 		private bool cjd = true;
 		private bool cih;
 		private bool cpp;
-		private GridEXRow cis;
+		private GridEXRow currentRow;
 		private GridEXRow cir;
-		private GridEXColumn cit;
+		private GridEXColumn currentColumn;
 		private GridEXSelectedItemCollection ciw;
 		private bool cix;
 		private bool ciu;
@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX
 		private bool cjx;
 		private bool cjy;
 		private EventHandler cjw;
-		private View cgr = View.TableView;
+		private View view = View.TableView;
 		private bool cgv;
 		private Rectangle cgn;
 		private int cgt;

@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
-                        // cgi when a() returns null.
+                        // rootTable when a() returns null.
                         if (chx.buk.Table.HasCollapsibleGroups() || chx.buk.Table.IsRootTable)
                         {
                             if (rowInfo.byy != chx.buk.Table)
@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
                         {
                             GridEXTable tst = chx.buk.Table.ParentTable;
                             if (tst == null)
-                                tst = cgi;
+                                tst = rootTable;
                             if (tst !=
                                 rowInfo.byy)
                             {
@@ -731,7 +731,7 @@ namespace Janus.Windows.GridEX
         public int RowPositionFromPoint(int x, int y)
         {
             // List view resolves through rows, and every other view through cards.
-            if (cgr == View.TableView)
+            if (view == View.TableView)
             {
                 JNSCJ row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
@@ -793,7 +793,7 @@ namespace Janus.Windows.GridEX
                     return GridArea.GroupByBox;
                 return GridArea.BackGround;
             }
-            switch (cgr)
+            switch (view)
             {
                 case View.TableView:
                     switch (item.ItemType)
@@ -894,7 +894,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private JNSCK GetColumnAtPoint(int x, int y)
         {
-            if ((cgr == View.TableView) && (cgy != null))
+            if ((view == View.TableView) && (cgy != null))
             {
                 foreach (JNSCJ de in cgy)
                 {
@@ -932,7 +932,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr == View.TableView) && (cgx != null))
+            if ((view == View.TableView) && (cgx != null))
             {
                 foreach (JNSCJ de in cgx)
                 {
@@ -963,7 +963,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((cgr != View.TableView) && (cgw != null))
+            if ((view != View.TableView) && (cgw != null))
             {
                 foreach (JNSCH de in cgw)
                 {

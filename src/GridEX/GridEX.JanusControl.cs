@@ -50,7 +50,7 @@ namespace Janus.Windows.GridEX
 
 				cpf = string.Concat(cpf, character);
 
-				bool sortedByColumn = cgi.Groups.Count == 0 && cgi.SortKeys.Count > 0 && cgi.SortKeys[0].Column == column;
+				bool sortedByColumn = rootTable.Groups.Count == 0 && rootTable.SortKeys.Count > 0 && rootTable.SortKeys[0].Column == column;
 				if (sortedByColumn)
 				{
 					if (!Find(column, ConditionOperator.BeginsWith, cpf, -1, 1))
@@ -99,10 +99,10 @@ namespace Janus.Windows.GridEX
 
 		public object GetTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
 		{
-			if (column == null || column.Table != cgi)
+			if (column == null || column.Table != rootTable)
 				throw new ArgumentException();
 
-			ArrayList rows = cgg.a().GetRows(true, false);
+			ArrayList rows = dataManager.a().GetRows(true, false);
 			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
@@ -222,7 +222,7 @@ namespace Janus.Windows.GridEX
 			while (!cgv)
 				RecalcRowCount();
 
-			if (cgr != View.TableView)
+			if (view != View.TableView)
 			{
 				foreach (JNSCH tableDrawing in cgw)
 				{
@@ -355,7 +355,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgi;
+				return this.rootTable;
 			}
 			set
 			{
@@ -559,7 +559,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 				{
 					if (cio && civ.Count > 1)
 						return 0;
@@ -582,7 +582,7 @@ namespace Janus.Windows.GridEX
 
 		private int GetFrozenCellsRight(JNSCJ column)
 		{
-			if (cgr == View.TableView && FrozenColumnsDrawingArea != 0)
+			if (view == View.TableView && FrozenColumnsDrawingArea != 0)
 			{
 				if (column.byy.CellLayoutMode == CellLayoutMode.UseColumns)
 				{
@@ -643,7 +643,7 @@ namespace Janus.Windows.GridEX
 			Cursor cursor = null;
 			Point point = PointToClient(System.Windows.Forms.Cursor.Position);
 
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (d(point.X, point.Y))
 					cursor = JNSBA.GetCachedCursor();
@@ -870,19 +870,19 @@ namespace Janus.Windows.GridEX
 			switch (displayMode)
 			{
 				case CellButtonDisplayMode.CurrentRow:
-					return item.Owner.bze == cis;
+					return item.Owner.bze == currentRow;
 				case CellButtonDisplayMode.Always:
 					if (item.Owner.bze.RowType == RowType.NewRecord)
-						return item.Owner.bze == cis;
+						return item.Owner.bze == currentRow;
 
-					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == cis;
+					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == currentRow;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.Owner.bze == cis && item.Column == cit;
+						return item.Owner.bze == currentRow && item.Column == currentColumn;
 
-					return cit != null && cit.EditType == EditType.NoEdit && item.Owner.bze == cis && item.Column == cit;
+					return currentColumn != null && currentColumn.EditType == EditType.NoEdit && item.Owner.bze == currentRow && item.Column == currentColumn;
 				default:
-					return item.Owner.bze == cis && item.Column == cit;
+					return item.Owner.bze == currentRow && item.Column == currentColumn;
 			}
 		}
 

@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				// becomes Up.
 				if (RightToLeft == System.Windows.Forms.RightToLeft.Yes)
 				{
-					if (this.cgr == View.TableView)
+					if (this.view == View.TableView)
 					{
 						if (keyCode == Keys.Left)
 						{
@@ -72,16 +72,16 @@ namespace Janus.Windows.GridEX
 						e.Handled = true;
 						return;
 					case Keys.Right:
-						if (cgr == View.TableView)
+						if (view == View.TableView)
 						{
-							if (cis != null)
+							if (currentRow != null)
 							{
-								if (cis.RowType == RowType.GroupHeader)
+								if (currentRow.RowType == RowType.GroupHeader)
 								{
-									if (!cis.Expanded)
+									if (!currentRow.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.JNSBF);
+										this.ToggleGroupExpanded(this.currentRow.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -116,16 +116,16 @@ namespace Janus.Windows.GridEX
 
 						break;
 					case Keys.Left:
-						if (cgr == View.TableView)
+						if (view == View.TableView)
 						{
-							if (cis != null)
+							if (currentRow != null)
 							{
-								if (cis.RowType == RowType.GroupHeader)
+								if (currentRow.RowType == RowType.GroupHeader)
 								{
-									if (cis.Expanded)
+									if (currentRow.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.cis.JNSBF);
+										this.ToggleGroupExpanded(this.currentRow.JNSBF);
 										e.Handled = true;
 										return;
 									}
@@ -388,15 +388,15 @@ namespace Janus.Windows.GridEX
 							// visible ActAsSelector column, IsChecked is flipped and
 							// CellValueChanged raised for that column.
 							af();
-							if (cit == null)
+							if (currentColumn == null)
 							{
-								if (this.cis != null && (this.cis.RowType == RowType.NewRecord || this.cis.RowType == RowType.Record) && this.cis.Table != null)
+								if (this.currentRow != null && (this.currentRow.RowType == RowType.NewRecord || this.currentRow.RowType == RowType.Record) && this.currentRow.Table != null)
 								{
-									foreach (GridEXColumn c in this.cis.Table.Columns)
+									foreach (GridEXColumn c in this.currentRow.Table.Columns)
 									{
 										if (c.ActAsSelector && c.Visible)
 										{
-											this.cis.IsChecked = !this.cis.IsChecked;
+											this.currentRow.IsChecked = !this.currentRow.IsChecked;
 											this.OnCellValueChanged(new ColumnActionEventArgs(c));
 										}
 									}
@@ -418,12 +418,12 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// True when a new-record row exists and cgi places it at TopRow, which makes position -1
+		/// True when a new-record row exists and rootTable places it at TopRow, which makes position -1
 		/// reachable.
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.a().NewRow != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.dataManager.a().NewRow != null && this.rootTable.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -435,7 +435,7 @@ namespace Janus.Windows.GridEX
 		private JNSBF GetNextVisibleRow(int n, GridEXTable currentTable)
 		{
 
-			// Negative n becomes -1 when a top new row exists, otherwise 0. n above cge-1 is
+			// Negative n becomes -1 when a top new row exists, otherwise 0. n above rowCount-1 is
 			// clamped. Row n itself is never returned. Example: n=5 scans 6 upward. Returns null
 			// when no row of the table is found.
 			if (n < 0)
@@ -446,12 +446,12 @@ namespace Janus.Windows.GridEX
 					n = 0;
 			}
 
-			if (n > cge - 1)
-				n = cge - 1;
+			if (n > rowCount - 1)
+				n = rowCount - 1;
 
-			JNSCU rows = cgg.a();
+			JNSCU rows = dataManager.a();
 
-			for (int i = n + 1; i < cge; i++)
+			for (int i = n + 1; i < rowCount; i++)
 				if (rows.a(i).Table == currentTable)
 					return rows.a(i);
 
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = cgg.a();
+			JNSCU rows = dataManager.a();
 
 			for (int i = n - 1; i >= 0; i--)
 				if (rows.a(i).Table == currentTable)
@@ -488,7 +488,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Replaces the whole selection with the inclusive range, in either order. Example: (8,3)
 		/// selects 3..8. cix is true only while rows are added, and one SelectionChanged is raised
-		/// at the end. Same-table mode compares with cis.Table, so cis must be set.
+		/// at the end. Same-table mode compares with currentRow.Table, so currentRow must be set.
 		/// </summary>
 		private void SelectRows(int FirstRowPosition, int SecondRowPosition, bool OnlySameTable)
 		{
@@ -504,10 +504,10 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = cgg.a();
+				JNSCU rows = dataManager.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.a(i).Table == this.cis.Table)
+					if (rows.a(i).Table == this.currentRow.Table)
 					{
 						this.SelectRow(i, true);
 					}
@@ -536,24 +536,24 @@ namespace Janus.Windows.GridEX
 			base.OnKeyPress(e);
 			if (ciy == null && !e.Handled)
 			{
-				if (cis != null)
+				if (currentRow != null)
 				{
 					// '+' and '-' expand or collapse a group header only when the table has
 					// collapsible groups. In card views they toggle the card when no column is
 					// current.
-					if (cis.RowType == RowType.GroupHeader && this.CurrentTable.HasCollapsibleGroups())
+					if (currentRow.RowType == RowType.GroupHeader && this.CurrentTable.HasCollapsibleGroups())
 					{
 						if (e.KeyChar == '+')
-							cis.Expanded = true;
+							currentRow.Expanded = true;
 						else if (e.KeyChar == '-')
-							cis.Expanded = false;
+							currentRow.Expanded = false;
 					}
-					else if (cgr != View.TableView)
+					else if (view != View.TableView)
 					{
-						if (cit == null)
+						if (currentColumn == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleGroupExpanded(cis.JNSBF);
+								this.ToggleGroupExpanded(currentRow.JNSBF);
 						}
 					}
 				}
@@ -618,8 +618,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.JNSBF.IsExpandableRow && cis.Expanded)
-							this.ToggleGroupExpanded(cis.JNSBF);
+						if (currentRow != null && currentRow.JNSBF.IsExpandableRow && currentRow.Expanded)
+							this.ToggleGroupExpanded(currentRow.JNSBF);
 					}
 					return true;
 				}
@@ -628,8 +628,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (cis != null && cis.JNSBF.IsExpandableRow && !cis.Expanded)
-							this.ToggleGroupExpanded(cis.JNSBF);
+						if (currentRow != null && currentRow.JNSBF.IsExpandableRow && !currentRow.Expanded)
+							this.ToggleGroupExpanded(currentRow.JNSBF);
 					}
 					return true;
 				}
@@ -733,13 +733,13 @@ namespace Janus.Windows.GridEX
 					}
 					return true;
 				}
-				else if (keyData == (Keys.Space | Keys.Shift) && !this.IsSingleSelection && this.cis != null)
+				else if (keyData == (Keys.Space | Keys.Shift) && !this.IsSingleSelection && this.currentRow != null)
 				{
 					// Invert row selection on shift+space
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (this.cis.Selected)
+						if (this.currentRow.Selected)
 							this.removeSelectionPosition(Row);
 						else
 							this.SelectRow(Row, true);
@@ -844,7 +844,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (Row == -1)
 							{
-								if (CurrentColumn != null && CurrentColumn == GetLastVisibleColumn(this.cis))
+								if (CurrentColumn != null && CurrentColumn == GetLastVisibleColumn(this.currentRow))
 								{
 									if (UpdateData())
 										this.Col = 0;
@@ -919,7 +919,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveDown()
 		{
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -930,7 +930,7 @@ namespace Janus.Windows.GridEX
 					}
 					else
 					{
-						if (cit == null)
+						if (currentColumn == null)
 						{
 							this.MoveToDown(true);
 							this.Update();
@@ -939,12 +939,12 @@ namespace Janus.Windows.GridEX
 
 						// look for a column below the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRow + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
+                        for (int row = this.currentColumn.ColumnSetRow + 1; row < this.CurrentTable.ColumnSetRowCount; row++)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn]; 
-							// The same column can fill more than one slot, so slots holding cit
+                            col = this.currentColumn.ColumnSetRows[row, this.currentColumn.ColumnSetColumn]; 
+							// The same column can fill more than one slot, so slots holding currentColumn
 							// are skipped.
-							if (col != null && col != this.cit)
+							if (col != null && col != this.currentColumn)
 								break;
 
 							col = null;
@@ -961,11 +961,11 @@ namespace Janus.Windows.GridEX
 							// search for the topmost cell of the column set in the next row
 							for (int row = 0; row < this.CurrentTable.ColumnSetRowCount; row ++)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
+                                col = this.currentColumn.ColumnSetRows[row, this.currentColumn.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break
-									if (this.Row < cge - 1)
+									if (this.Row < rowCount - 1)
 									{
 										this.EnsureCurrentColumn(this.Row + 1, col);
 										this.af();
@@ -985,15 +985,15 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				if (this.cis == null)
+				if (this.currentRow == null)
 				{
 					this.FindNextVisibleCell(0, 0);
 					this.af();
 					this.Update();
 				}
-				else if (this.cit == null)
+				else if (this.currentColumn == null)
 				{
-					if (cis.JNSBF.Expanded)
+					if (currentRow.JNSBF.Expanded)
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}
@@ -1011,7 +1011,7 @@ namespace Janus.Windows.GridEX
 		}
 		private void MoveUp()
 		{
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (this.CurrentTable != null)
 				{
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
 					}
 					else
 					{
-						if (cit == null)
+						if (currentColumn == null)
 						{
 							this.MoveToUp(true);
 							this.Update();
@@ -1031,10 +1031,10 @@ namespace Janus.Windows.GridEX
 
 						// look for a column above the current one in the same column set
 						GridEXColumn col = null;
-                        for (int row = this.cit.ColumnSetRow - 1; row >= 0; row--)
+                        for (int row = this.currentColumn.ColumnSetRow - 1; row >= 0; row--)
                         {
-                            col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
-							if (col != null && col != this.cit)
+                            col = this.currentColumn.ColumnSetRows[row, this.currentColumn.ColumnSetColumn];
+							if (col != null && col != this.currentColumn)
 								break;
 
 							col = null;
@@ -1052,7 +1052,7 @@ namespace Janus.Windows.GridEX
 								 row >= 0;
 								 row--)
 							{
-                                col = this.cit.ColumnSetRows[row, this.cit.ColumnSetColumn];
+                                col = this.currentColumn.ColumnSetRows[row, this.currentColumn.ColumnSetColumn];
 								if (col != null)
 								{
 									// we have a cell in this row, break
@@ -1085,7 +1085,7 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				if (this.cis == null)
+				if (this.currentRow == null)
 				{
 					FindNextVisibleCell(0, 0);
 					this.af();
@@ -1102,14 +1102,14 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveRightToLeft()
 		{
-			if (this.cis == null)
+			if (this.currentRow == null)
 			{
 				FindNextVisibleCell(0, 0);
 				af();
 				return;
 			}
 
-			if (cis.RowType == RowType.GroupHeader)
+			if (currentRow.RowType == RowType.GroupHeader)
 			{
 				SetDocumentX(0);
 				FindNextVisibleCell(Row + 1, 0);
@@ -1117,12 +1117,12 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXColumn visibleColumn = this.GetLastVisibleColumn(this.cis);
-			if (this.cit == visibleColumn)
+			GridEXColumn visibleColumn = this.GetLastVisibleColumn(this.currentRow);
+			if (this.currentColumn == visibleColumn)
 			{
-				if (Row != cge - 1)
+				if (Row != rowCount - 1)
 				{
-					if (cgr == View.TableView)
+					if (view == View.TableView)
 						this.SetDocumentX(0);
 					else
 						this.SetDocumentY(0);
@@ -1132,7 +1132,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					if (this.cis != null && this.cis.RowType == RowType.NewRecord && this.DataChanged == true)
+					if (this.currentRow != null && this.currentRow.RowType == RowType.NewRecord && this.DataChanged == true)
 					{
 						if (UpdateData())
 							this.Col = 0;
@@ -1154,7 +1154,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.cgg.a().a(row));
+			GridEXRow gridRow = this.g(this.dataManager.a().a(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1173,16 +1173,16 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveToDown(bool updateCell)
 		{
-			if (this.cgr == View.SingleCard)
+			if (this.view == View.SingleCard)
 				return;
 
-			if (this.cis == null)
+			if (this.currentRow == null)
 			{
 				this.MoveToRow(0);
 				if (updateCell)
 					this.af();
 			}
-			else if (this.Row < cge - 1)
+			else if (this.Row < rowCount - 1)
 			{
 				if (this.Row == filterRowPosition)
 					this.MoveToRow(0);
@@ -1201,10 +1201,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveToUp(bool updateCell)
 		{
-			if (this.cgr == View.SingleCard)
+			if (this.view == View.SingleCard)
 				return;
 
-			if (this.cis == null)
+			if (this.currentRow == null)
 			{
 				if (this.CanMoveToRow(-1))
 				{
@@ -1220,9 +1220,9 @@ namespace Janus.Windows.GridEX
 
 			if (this.Row == 0)
 			{
-				if (this.cgr == View.TableView)
+				if (this.view == View.TableView)
 				{
-					if (this.HasInvisibleRow() && this.cis.RowType != RowType.NewRecord)
+					if (this.HasInvisibleRow() && this.currentRow.RowType != RowType.NewRecord)
 					{
 						this.MoveToRow(-1);
 						if (updateCell)
@@ -1251,8 +1251,8 @@ namespace Janus.Windows.GridEX
 		}
 
 		/// <summary>
-		/// Editable grids move one page: Row plus visible rows minus one, clamped to cge-1.
-		/// Example: Row 10 with 15 visible rows gives 24, or 19 when cge is 20. Otherwise the
+		/// Editable grids move one page: Row plus visible rows minus one, clamped to rowCount-1.
+		/// Example: Row 10 with 15 visible rows gives 24, or 19 when rowCount is 20. Otherwise the
 		/// result is the last row.
 		/// </summary>
 		private int GetLastRowPosition()
@@ -1260,16 +1260,16 @@ namespace Janus.Windows.GridEX
 			if (base.IsUserEditable())
 			{
 				int n = this.Row + this.ComputeAvailableVisibleRows() - 1;
-				if (n >= cge)
+				if (n >= rowCount)
 				{
-					n = cge - 1;	
+					n = rowCount - 1;	
 				}
 
 				return n;
 			}
 			else
 			{
-				return cge - 1;
+				return rowCount - 1;
 			}
 		}
 
@@ -1280,7 +1280,7 @@ namespace Janus.Windows.GridEX
 		public int LastVisibleRow(bool includePartialRows)
 		{
 			int lastRow = FirstRow;
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (cgx != null)
 				{
@@ -1307,7 +1307,7 @@ namespace Janus.Windows.GridEX
 					}
 				}
 			}
-			else if (cgr == View.CardView && cgw != null)
+			else if (view == View.CardView && cgw != null)
 			{
 				for(int i = cgw.b()-1; i>=0; i--)
 				{
@@ -1379,10 +1379,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void MoveToPreviousCell()
 		{
-			if (this.cis == null)
+			if (this.currentRow == null)
 				return;
 
-			if (this.cis.RowType == RowType.GroupHeader)
+			if (this.currentRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToLastCell(Row - 1);
 				return;
@@ -1393,20 +1393,20 @@ namespace Janus.Windows.GridEX
 			for (i = 0; i < CurrentTable.Columns.Count; i++)
 			{
 				firstColumn = this.CurrentTable.Columns.GetColumnInPosition(i);
-				if (MoveToColumn(this.cis, firstColumn))
+				if (MoveToColumn(this.currentRow, firstColumn))
 				{
 					break;
 				}
 			}
 
 			GridEXColumn col = null;
-			if (this.cit != null && this.cit != firstColumn)
+			if (this.currentColumn != null && this.currentColumn != firstColumn)
 			{
 				// Cell is selected, not the whole row, go to the previous cell.
 				for (int j = this.Col - 1; j >= 0; j--)
 				{
 					GridEXColumn column2 = this.CurrentTable.Columns.GetColumnInPosition(j);
-					if (MoveToColumn(this.cis, column2))
+					if (MoveToColumn(this.currentRow, column2))
 					{
 						col = column2;
 						break;
@@ -1415,7 +1415,7 @@ namespace Janus.Windows.GridEX
 
 				this.EnsureCurrentColumn(col);
 			}
-			else if (cgr != View.SingleCard)
+			else if (view != View.SingleCard)
 			{
 				MoveToLastCell(Row - 1);
 			}
@@ -1432,7 +1432,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.a().NewRow == null && RowCount > 0)
+			if (row == -1 && dataManager.a().NewRow == null && RowCount > 0)
 			{
 				row = 0;
 			}
@@ -1442,7 +1442,7 @@ namespace Janus.Windows.GridEX
 				row = RowCount - 1;
 			}
 
-			if (row == -1 && cgg.a().NewRow == null)
+			if (row == -1 && dataManager.a().NewRow == null)
 				row = emptyCurrentRow;
 			this.Row = row;
 		}
@@ -1466,15 +1466,15 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void SetCurrentRow(GridEXRow newCurrentRow)
 		{
-			if (this.cis != newCurrentRow)
+			if (this.currentRow != newCurrentRow)
 			{
-				if (this.cis != null && !this.cis.TryEndEdit())
-					this.cis.CancelEdit();
+				if (this.currentRow != null && !this.currentRow.TryEndEdit())
+					this.currentRow.CancelEdit();
 
 				if (newCurrentRow != null && newCurrentRow.RowType == RowType.NewRecord)
 					newCurrentRow.BeginNewRecordEdit();
 
-				this.cis = newCurrentRow;
+				this.currentRow = newCurrentRow;
 			}
 		}
 		#endregion
@@ -1501,13 +1501,13 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (cis != null)
-					return cis.Position;
+				if (currentRow != null)
+					return currentRow.Position;
 				else
 					return -3;
 			}
 			// Any row CanMoveToRow refuses throws ArgumentOutOfRangeException, except -3, which is
-			// accepted as is. -3 is also what the getter reports when cis is null.
+			// accepted as is. -3 is also what the getter reports when currentRow is null.
 			set
 			{
 				if (!this.CanMoveToRow(value) && value != -3)
@@ -1525,12 +1525,12 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (this.cit == null)
+				if (this.currentColumn == null)
 					return -1;
 				else
-					return this.cit.Position;
+					return this.currentColumn.Position;
 			}
-			// -1 clears cit. A value at or beyond the last visible column clamps to it. A
+			// -1 clears currentColumn. A value at or beyond the last visible column clamps to it. A
 			// non-selectable column recurses forward. Example: with column 3 unselectable and 4
 			// selectable, Col=3 lands on 4.
 			set
@@ -1543,20 +1543,20 @@ namespace Janus.Windows.GridEX
 
 				if(value == -1)
 				{
-					this.cit = null;
+					this.currentColumn = null;
 					return;
 				}
 
 				if (this.CurrentTable == null)
 					return;
 
-				GridEXColumn lastCol = GetLastVisibleColumn(this.cis);
+				GridEXColumn lastCol = GetLastVisibleColumn(this.currentRow);
 				if (lastCol != null)
 				{
 					if (value < lastCol.Position)
 					{
 						GridEXColumn column = this.CurrentTable.Columns.GetColumnInPosition(value);
-						if (MoveToColumn(this.cis, column))
+						if (MoveToColumn(this.currentRow, column))
 							this.CurrentColumn = column;
 						else
 							this.Col = value + 1;							
@@ -1575,10 +1575,10 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (this.cis == null)
-					return this.cgi;
+				if (this.currentRow == null)
+					return this.rootTable;
 				else
-					return this.cis.Table;
+					return this.currentRow.Table;
 			}
 		}
 
@@ -1587,22 +1587,22 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cit;
+				return this.currentColumn;
 			}
 			// Order matters. A column from another table is redirected through Col by position.
-			// CurrentCellChanging may cancel. CommitCurrentCell must succeed before cit changes,
+			// CurrentCellChanging may cancel. CommitCurrentCell must succeed before currentColumn changes,
 			// and only then is the cell scrolled into view.
 			set
 			{
-				if (value != this.cit)
+				if (value != this.currentColumn)
 				{
-					if (this.cis != null && value != null && this.cis.Table != value.Table)
+					if (this.currentRow != null && value != null && this.currentRow.Table != value.Table)
 					{
 						this.Col = value.Position;
 						return;
 					}
 
-					CurrentCellChangingEventArgs args = new CurrentCellChangingEventArgs(this.cis, value, false);
+					CurrentCellChangingEventArgs args = new CurrentCellChangingEventArgs(this.currentRow, value, false);
 					this.OnCurrentCellChanging(args);
 					if (args.Cancel)
 						return;
@@ -1610,11 +1610,11 @@ namespace Janus.Windows.GridEX
 					if (!this.AcceptEdit())
 						return;
 
-					this.cit = value;
-					if (this.cis != null && this.cis.RowType != RowType.GroupHeader)
+					this.currentColumn = value;
+					if (this.currentRow != null && this.currentRow.RowType != RowType.GroupHeader)
 						this.EnsureVisible();
 
-					this.invalidateRow(this.cis);
+					this.invalidateRow(this.currentRow);
 					this.OnCurrentCellChanged(EventArgs.Empty);
 				}
 			}
@@ -1626,7 +1626,7 @@ namespace Janus.Windows.GridEX
 
 		public void EnsureVisible()
 		{
-			this.EnsureVisible(this.Row, this.cit);
+			this.EnsureVisible(this.Row, this.currentColumn);
 		}
 
 		public void EnsureVisible(int rowPosition)
@@ -1642,13 +1642,13 @@ namespace Janus.Windows.GridEX
 			if (this.ciu)
 				return;
 
-			if (this.cgr == View.TableView)
+			if (this.view == View.TableView)
 			{
 				this.MoveCell(rowPosition, column);
 				return;
 			}
 
-			if (this.cgr == View.CardView || this.cgr == View.SingleCard)
+			if (this.view == View.CardView || this.view == View.SingleCard)
 			{
 				this.ensureCellVisible(rowPosition, column);
 				return;
@@ -1671,7 +1671,7 @@ namespace Janus.Windows.GridEX
 
 			// Out-of-range rows are ignored. -1 is accepted, and -2 only when cjz is not
 			// FilterMode.None.
-			if (row < -1 || row >= cge)
+			if (row < -1 || row >= rowCount)
 			{
 				if (row != -2 || this.cjz == Janus.Windows.GridEX.FilterMode.None)
 					return;

@@ -26,21 +26,21 @@ namespace Janus.Windows.GridEX
 			this.cjp = new Rectangle[0];
 			Rectangle client = this.ClientRectangle;
 			int y = client.Top;
-			if (this.cgi == null || this.cgg == null || this.cgg.a() == null)
+			if (this.rootTable == null || this.dataManager == null || this.dataManager.a() == null)
 			{
-				this.cge = 0;
+				this.rowCount = 0;
 				this.chb = y;
 				this.HScrollBar = false;
 				this.VScrollBar = false;
 				return;
 			}
-			JNSCU rows = this.cgg.a();
-			this.cge = rows.ListDisplayCount;
+			JNSCU rows = this.dataManager.a();
+			this.rowCount = rows.ListDisplayCount;
 
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
 			if (groupByBoxHeight > 0)
 			{
-				JNSCJ groupByBox = new JNSCJ(this.cgi, LayoutRowType.GroupByBox);
+				JNSCJ groupByBox = new JNSCJ(this.rootTable, LayoutRowType.GroupByBox);
 				groupByBox.bza = groupByBoxHeight;
 				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
 				this.LayoutGroupByBox(graphics, groupByBox);
@@ -48,10 +48,10 @@ namespace Janus.Windows.GridEX
 				y += groupByBoxHeight;
 			}
 
-			GridEXFormatStyle headerStyle = this.CreateHeaderFormatStyle(this.cgi);
-			if (this.cgi.gvo(graphics, headerStyle) > 0)
+			GridEXFormatStyle headerStyle = this.CreateHeaderFormatStyle(this.rootTable);
+			if (this.rootTable.gvo(graphics, headerStyle) > 0)
 			{
-				JNSCJ header = this.cgi.a(graphics, headerStyle);
+				JNSCJ header = this.rootTable.a(graphics, headerStyle);
 				header.SetTop(y);
 				this.cgy.Add(header);
 				y += header.bza;
@@ -59,8 +59,8 @@ namespace Janus.Windows.GridEX
 			headerStyle.Release();
 			if (this.FilterRowCount > 0)
 			{
-				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.cgi);
-				JNSCJ filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
+				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.rootTable);
+				JNSCJ filter = this.rootTable.c(graphics, this.FilterRow, filterStyle);
 				filter.e = filterRowPosition;
 				filter.SetTop(y);
 				this.cgy.Add(filter);
@@ -69,17 +69,17 @@ namespace Janus.Windows.GridEX
 			}
 			this.chb = y;
 
-			int first = Math.Max(0, Math.Min(this.cgt, this.cge - 1));
+			int first = Math.Max(0, Math.Min(this.cgt, this.rowCount - 1));
 			int frozen = this.FrozenColumnsDrawingArea;
 			int shown = 0;
-			for (int i = first; i < this.cge && y < client.Bottom; i++)
+			for (int i = first; i < this.rowCount && y < client.Bottom; i++)
 			{
 				JNSBF record = rows.a(i);
 				if (record == null)
 					continue;
 				GridEXRow row = this.g(record);
 				this.FormatRow(row, false);
-				GridEXTable table = row.Table != null ? row.Table : this.cgi;
+				GridEXTable table = row.Table != null ? row.Table : this.rootTable;
 				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
 				layout.e = i;
 				layout.SetTop(y);
@@ -89,11 +89,11 @@ namespace Janus.Windows.GridEX
 					shown++;
 			}
 
-			this.horizontalDocumentWidth = this.cgi.gvd();
-			bool needV = first > 0 || shown < this.cge - first;
+			this.horizontalDocumentWidth = this.rootTable.gvd();
+			bool needV = first > 0 || shown < this.rowCount - first;
 			this.VScrollBar = needV;
 			if (needV)
-				this.SetVerticalScrollValues(0, Math.Max(0, this.cge - 1), Math.Max(1, shown), first);
+				this.SetVerticalScrollValues(0, Math.Max(0, this.rowCount - 1), Math.Max(1, shown), first);
 			bool needH = this.horizontalDocumentWidth > client.Width;
 			this.HScrollBar = needH;
 			if (needH)
@@ -107,10 +107,10 @@ namespace Janus.Windows.GridEX
 		private void LayoutGroupByBox(Graphics graphics, JNSCJ box)
 		{
 			int x = box.bzd.Left + 8;
-			if (this.cgi.Groups.Count == 0)
+			if (this.rootTable.Groups.Count == 0)
 			{
 				JNSCK info = new JNSCK(LayoutItemType.GroupByBoxInfo, box, null);
-				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.cgi);
+				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.rootTable);
 				info.Measure(infoStyle, false, graphics, this.Font);
 				infoStyle.Release();
 				info.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - info.Bounds.Height) / 2);
@@ -118,8 +118,8 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 			this.EnsureGroupsHaveCaptions();
-			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
-			foreach (GridEXGroup group in this.cgi.Groups)
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.rootTable);
+			foreach (GridEXGroup group in this.rootTable.Groups)
 			{
 				JNSCK header = new JNSCK(LayoutItemType.GroupByBoxHeader, box, group.Column);
 				header.Group = group;

@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX
 
         void c(JanusLayoutReader reader)
         {
-            if (this.cgi != null && cir != null)
+            if (this.rootTable != null && cir != null)
             {
                 int num = 0;
                 object obj;
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 
         void g(JanusLayoutWriter writer)
         {
-            if (cgi != null && cir != null)
+            if (rootTable != null && cir != null)
             {
                 foreach (GridEXCell item in cir.Cells)
                 {
@@ -328,9 +328,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u000E(??\u001634?)"), (object)cik);  
             }
-            if (cgr != default(View)) 
+            if (view != default(View)) 
             { 
-                writer.AddValue(bk.a("\u000C3?-"), (object)cgr);  
+                writer.AddValue(bk.a("\u000C3?-"), (object)view);  
             }
             if (RecordNavigator) 
             { 

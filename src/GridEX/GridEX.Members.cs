@@ -24,10 +24,10 @@ namespace Janus.Windows.GridEX
 			if (position == emptyCurrentRow)
 				return true;
 			if (position == filterRowPosition)
-				return this.cjz != FilterMode.None && this.cgi != null;
+				return this.cjz != FilterMode.None && this.rootTable != null;
 			if (position == newTopRowPosition)
-				return this.cgi != null && this.cgi.HasAddNewOption;
-			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().ListDisplayCount : this.cge;
+				return this.rootTable != null && this.rootTable.HasAddNewOption;
+			int count = this.dataManager != null && this.dataManager.a() != null ? this.dataManager.a().ListDisplayCount : this.rowCount;
 			return position >= 0 && position < count;
 		}
 
@@ -41,27 +41,27 @@ namespace Janus.Windows.GridEX
 				return false;
 			// Leaving a row ends its edit and commits it first (not while the grid moves itself);
 			// a refused commit keeps the grid where it is.
-			if (!this.ciu && this.cis != null && position != this.Row && !this.UpdateData())
+			if (!this.ciu && this.currentRow != null && position != this.Row && !this.UpdateData())
 				return false;
 			// A commit that filtered the rows (the filter row's) can leave position past the
 			// shorter list: the last row is taken then, as MoveToColumn does.
 			if (position >= 0 && !this.CanMoveToRow(position))
 				position = this.RowCount - 1;
-			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
+			if (position == emptyCurrentRow || this.dataManager == null || this.dataManager.a() == null)
 			{
 				this.SetCurrentRow(null);
 				return position == emptyCurrentRow;
 			}
-			JNSBF record = this.cgg.a()[position];
+			JNSBF record = this.dataManager.a()[position];
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
-			bool moved = this.cis != row;
+			bool moved = this.currentRow != row;
 			// The old and the new current row are drawn again (their focus frames).
-			this.invalidateRow(this.cis);
+			this.invalidateRow(this.currentRow);
 			this.invalidateRow(row);
 			this.SetCurrentRow(row);
-			if (this.cis != row)
+			if (this.currentRow != row)
 				return false;
 			// The record navigator shows the new current record, as a move through MoveToColumn does.
 			if (this.awr != null)
@@ -73,10 +73,10 @@ namespace Janus.Windows.GridEX
 				// makes it do, and the row is scrolled into view.
 				if (this.ciw.Count > 0 && !this.ciu && Control.ModifierKeys == Keys.None)
 					this.refreshSelection();
-				if (this.cga != null && this.cjd && row.Table == this.cgi && record.BoundIndex >= 0 && this.cga.Position != record.BoundIndex)
+				if (this.currencyManager != null && this.cjd && row.Table == this.rootTable && record.BoundIndex >= 0 && this.currencyManager.Position != record.BoundIndex)
 				{
 					this.cje = true;
-					try { this.cga.Position = record.BoundIndex; }
+					try { this.currencyManager.Position = record.BoundIndex; }
 					finally { this.cje = false; }
 				}
 				this.EnsureVisible(position);
@@ -90,22 +90,22 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void af()
 		{
-			if (this.cis == null || this.cis.Table == null)
+			if (this.currentRow == null || this.currentRow.Table == null)
 			{
-				this.cit = null;
+				this.currentColumn = null;
 				return;
 			}
-			if (this.cit != null && this.cit.Table == this.cis.Table && this.cit.Visible)
+			if (this.currentColumn != null && this.currentColumn.Table == this.currentRow.Table && this.currentColumn.Visible)
 				return;
-			foreach (GridEXColumn column in this.cis.Table.Columns.GetColumnsInPosition())
+			foreach (GridEXColumn column in this.currentRow.Table.Columns.GetColumnsInPosition())
 			{
 				if (column.Visible && column.Selectable && !column.ActAsSelector)
 				{
-					this.cit = column;
+					this.currentColumn = column;
 					return;
 				}
 			}
-			this.cit = null;
+			this.currentColumn = null;
 		}
 
 		/// <summary>
@@ -148,9 +148,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void SetDataChanged()
 		{
-			if (this.cis == null)
+			if (this.currentRow == null)
 				return;
-			foreach (GridEXCell cell in this.cis.Cells)
+			foreach (GridEXCell cell in this.currentRow.Cells)
 			{
 				if (cell.DataChanged)
 				{
@@ -190,12 +190,12 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row) || !this.MoveToRow(row))
 				return false;
 			this.Col = column;
-			return this.cit != null;
+			return this.currentColumn != null;
 		}
 
 		private void EnsureCurrentColumn(GridEXColumn column)
 		{
-			if (column != null && this.cis != null && column.Table == this.cis.Table && column.Visible)
+			if (column != null && this.currentRow != null && column.Table == this.currentRow.Table && column.Visible)
 				this.CurrentColumn = column;
 			else
 				this.af();
@@ -255,7 +255,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool ShowCheckBoxes()
 		{
-			GridEXTable table = this.cgi;
+			GridEXTable table = this.rootTable;
 			if (table == null)
 				return false;
 			foreach (GridEXColumn column in table.Columns)
@@ -268,7 +268,7 @@ namespace Janus.Windows.GridEX
 
 		private bool IsNewRowVisible()
 		{
-			return this.cgi != null && this.cgi.HasAddNewOption;
+			return this.rootTable != null && this.rootTable.HasAddNewOption;
 		}
 
 		/// <summary>
@@ -276,7 +276,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private int FilterRowCount
 		{
-			get { return this.cjz != FilterMode.None && this.cgi != null ? 1 : 0; }
+			get { return this.cjz != FilterMode.None && this.rootTable != null ? 1 : 0; }
 		}
 
 		/// <summary>
@@ -287,8 +287,8 @@ namespace Janus.Windows.GridEX
 			this.h(writer);
 			for (int i = 0; i < this.cgj.Count; i++)
 				writer.AddValue("FormatStyle" + i, this.cgj[i]);
-			if (this.cgi != null)
-				writer.AddValue("RootTable", this.cgi);
+			if (this.rootTable != null)
+				writer.AddValue("RootTable", this.rootTable);
 			this.g(writer);
 		}
 
@@ -306,8 +306,8 @@ namespace Janus.Windows.GridEX
 					this.cgj.Add((GridEXFormatStyle)style.GetValue(typeof(GridEXFormatStyle)));
 			}
 			PropertyValue table = reader["RootTable"];
-			if ((mode & PersistenceMode.TableStructure) != 0 && table != null && this.cgi != null)
-				table.DeserializeObject(this.cgi);
+			if ((mode & PersistenceMode.TableStructure) != 0 && table != null && this.rootTable != null)
+				table.DeserializeObject(this.rootTable);
 			this.c(reader);
 		}
 	
@@ -336,10 +336,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void SetUpdateFocusDataBinding()
 		{
-			if (this.cga != null)
+			if (this.currencyManager != null)
 			{
-				this.cga.PositionChanged -= new EventHandler(a);
-				this.cga.PositionChanged += new EventHandler(a);
+				this.currencyManager.PositionChanged -= new EventHandler(a);
+				this.currencyManager.PositionChanged += new EventHandler(a);
 			}
 		}
 
@@ -348,23 +348,23 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RefreshRows()
 		{
-			if (this.cgg != null && this.cgg.a() != null)
-				this.cgg.a().MakeList();
+			if (this.dataManager != null && this.dataManager.a() != null)
+				this.dataManager.a().MakeList();
 			this.InvalidateRecords();
 		}
 
 		private void RefreshFocusRect()
 		{
-			if (this.cis != null)
-				this.invalidateRow(this.cis);
+			if (this.currentRow != null)
+				this.invalidateRow(this.currentRow);
 		}
 
 		private void InvalidateRowInternal(bool all)
 		{
-			if (all || this.cis == null)
+			if (all || this.currentRow == null)
 				this.Invalidate();
 			else
-				this.invalidateRow(this.cis);
+				this.invalidateRow(this.currentRow);
 		}
 
 		/// <summary>
@@ -372,8 +372,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RecreatePositionFirstRow()
 		{
-			if (this.cgt >= this.cge)
-				this.cgt = this.cge - 1;
+			if (this.cgt >= this.rowCount)
+				this.cgt = this.rowCount - 1;
 			if (this.cgt < 0)
 				this.cgt = 0;
 		}
@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void SetScrollBarValues()
 		{
-			if (!this.IsHandleCreated || this.cgi == null)
+			if (!this.IsHandleCreated || this.rootTable == null)
 				return;
 			using (Graphics graphics = this.CreateGraphics())
 				this.CalculateScrollBars(graphics);
@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX
 	
 		private RowConfiguration RootConfiguration()
 		{
-			return this.cgg == null ? null : this.cgg.ConfigurationInternal;
+			return this.dataManager == null ? null : this.dataManager.ConfigurationInternal;
 		}
 	
 		/// <summary>
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void EditControl_ValidateString(object sender, Janus.Windows.GridEX.EditControls.ValidateStringEventArgs e)
 		{
-			GridEXColumn column = this.cit;
+			GridEXColumn column = this.currentColumn;
 			if (column == null || !column.HasValueList || !column.LimitToList || e.Text == null || e.Text.Length == 0)
 				return;
 			foreach (GridEXValueListItem item in column.ValueList)
@@ -585,8 +585,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private GridEXColumn GetCurrentColumnForRow(GridEXRow row)
 		{
-			if (this.cit != null && row != null && this.cit.Table == row.Table)
-				return this.cit;
+			if (this.currentColumn != null && row != null && this.currentColumn.Table == row.Table)
+				return this.currentColumn;
 			return this.GetDefaultColumnForRow(row);
 		}
 
@@ -595,7 +595,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void SetNonCurrentDataBound(GridEXRow row)
 		{
-			if (row != null && row != this.cis)
+			if (row != null && row != this.currentRow)
 				row.ClearCellCaches();
 		}
 	
@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void UpdateCurrentRow(CurrencyManager currencyManager)
 		{
-			if (currencyManager != null && currencyManager == this.cga)
+			if (currencyManager != null && currencyManager == this.currencyManager)
 				this.a(currencyManager, EventArgs.Empty);
 		}
 	
@@ -692,7 +692,7 @@ namespace Janus.Windows.GridEX
 
 		private void BeginEditMode()
 		{
-			if (this.cis != null && this.cit != null)
+			if (this.currentRow != null && this.currentColumn != null)
 				this.startEditing(false, '\0', false);
 		}
 
@@ -709,7 +709,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RemoveRow(GridEXRow row, bool release)
 		{
-			if (row != null && release && row != this.cis)
+			if (row != null && release && row != this.currentRow)
 				row.Release();
 		}
 
@@ -827,14 +827,14 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void ApplyFilter()
 		{
-			if (this.cgi != null)
-				this.cgi.ApplyFilter(this.cgi.FilterCondition);
+			if (this.rootTable != null)
+				this.rootTable.ApplyFilter(this.rootTable.FilterCondition);
 		}
 
 		private void AdjustTableLayout()
 		{
-			if (this.cgi != null)
-				this.cgi.AdjustAutomaticLayout();
+			if (this.rootTable != null)
+				this.rootTable.AdjustAutomaticLayout();
 		}
 
 		/// <summary>
@@ -863,17 +863,17 @@ namespace Janus.Windows.GridEX
 			this.cgw.Clear();
 			this.cjp = new Rectangle[0];
 			this.cardsHeight = 0;
-			if (this.cgg == null || this.cgi == null)
+			if (this.dataManager == null || this.rootTable == null)
 				return;
-			JNSCU list = this.cgg.a();
+			JNSCU list = this.dataManager.a();
 			list.gsg(this.cgt);
 			if (list.e() != null)
 			{
 				GridEXRow row = this.g(list.e());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
-				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
-				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
 				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
@@ -887,14 +887,14 @@ namespace Janus.Windows.GridEX
 				this.SetVerticalScrollValues(0, this.cardsHeight + this.cjk * 2, this.ClientRectangle.Height, this.cgz);
 			else
 				this.cgz = 0;
-			this.HScrollBar = this.cge > 1;
+			this.HScrollBar = this.rowCount > 1;
 			if (this.HScrollBar)
-				this.SetHorizontalScrollValues(0, this.cge - 1, 1, this.cgt);
+				this.SetHorizontalScrollValues(0, this.rowCount - 1, 1, this.cgt);
 		}
 
 		private GridEXFormatStyle CreateCardCaptionFormatStyle()
 		{
-			GridEXFormatStyle header = this.CreateHeaderFormatStyle(this.cgi);
+			GridEXFormatStyle header = this.CreateHeaderFormatStyle(this.rootTable);
 			GridEXFormatStyle style = header.Combine(this.cma);
 			header.Release();
 			return style;
@@ -905,7 +905,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
 		{
-			GridEXTable table = row.Table != null ? row.Table : this.cgi;
+			GridEXTable table = row.Table != null ? row.Table : this.rootTable;
 			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
 			int captionWidth = Math.Max(1, width / 3);
 			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
@@ -978,7 +978,7 @@ namespace Janus.Windows.GridEX
 			// arrow acts on the cell's editor, a column button clicks when released over it.
 			if (e.Button == MouseButtons.Left && (item.ItemType == LayoutItemType.CellColumnButton || item.ItemType == LayoutItemType.CellDropDownButton || item.ItemType == LayoutItemType.CellUpButton || item.ItemType == LayoutItemType.CellDownButton))
 			{
-				if (this.ciy == null || this.cis != item.Owner.bze || this.cit != item.Column)
+				if (this.ciy == null || this.currentRow != item.Owner.bze || this.currentColumn != item.Column)
 				{
 					if (!this.a(item, true))
 						return;

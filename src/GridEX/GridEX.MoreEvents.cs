@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateEditControls(GridEXRow row)
 		{
-			if (cis != null && row.DataRow == cis.DataRow && cit != null && cit.ActAsSelector &&
+			if (currentRow != null && row.DataRow == currentRow.DataRow && currentColumn != null && currentColumn.ActAsSelector &&
 				ciy != null)
 			{
 				ciy.SetValue(row.IsChecked);
@@ -872,7 +872,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().CheckAll(true);
+				dataManager.a().CheckAll(true);
 				Refresh();
 			}
 		}
@@ -881,14 +881,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().CheckAll(false);
+				dataManager.a().CheckAll(false);
 				Refresh();
 			}
 		}
 
 		public GridEXRow[] GetCheckedRows()
 		{
-			ArrayList rows = cgg.a().GetCheckedRows();
+			ArrayList rows = dataManager.a().GetCheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
@@ -901,7 +901,7 @@ namespace Janus.Windows.GridEX
 
 		public GridEXRow[] GetUncheckedRows()
 		{
-			ArrayList rows = cgg.a().GetUncheckedRows();
+			ArrayList rows = dataManager.a().GetUncheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
@@ -1057,7 +1057,7 @@ namespace Janus.Windows.GridEX
 			get { return cpe; }
 			set
 			{
-				if (value != null && value.Table != cgi)
+				if (value != null && value.Table != rootTable)
 				{
 					throw new ArgumentException("The column does not belong to the table.");
 				}
@@ -1067,13 +1067,13 @@ namespace Janus.Windows.GridEX
 
 		private GridEXColumn GetColumnForSearch()
 		{
-			if (cgi != null && cpd != IncrementalSearchMode.None)
+			if (rootTable != null && cpd != IncrementalSearchMode.None)
 			{
 				if (cpe == null)
 				{
-					if (cgi.SortKeys.Count > 0)
+					if (rootTable.SortKeys.Count > 0)
 					{
-						return cgi.SortKeys[0].Column;
+						return rootTable.SortKeys[0].Column;
 					}
 				}
 				else

@@ -241,15 +241,15 @@ namespace Janus.Windows.GridEX
 			}
 			else if (y > this.ClientRectangle.Bottom)
 			{
-				if (!this.IsRowVisible_TableView(this.cge - 1))
+				if (!this.IsRowVisible_TableView(this.rowCount - 1))
 				{
 					this.FirstRow = this.cgt + 1;
 				}
 				position = this.RowPositionFromPoint(x, this.ClientRectangle.Bottom - 1);
-				// When no row is found at the bottom edge, the last position, cge - 1, is used.
+				// When no row is found at the bottom edge, the last position, rowCount - 1, is used.
 				if (position == -1)
 				{
-					position = this.cge - 1;
+					position = this.rowCount - 1;
 				}
 				scrolling = true;
 			}
@@ -381,7 +381,7 @@ namespace Janus.Windows.GridEX
 				if (this.a(item, true))
 				{
 					this.af();
-					if (item.Column == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.currentColumn && button == MouseButtons.Left)
 					{
 						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
 					}
@@ -440,7 +440,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.chj = this.Row;
 					this.af();
-					if (item.Column == this.cit && button == MouseButtons.Left)
+					if (item.Column == this.currentColumn && button == MouseButtons.Left)
 					{
 						this.startEditing(true, '\0', this.cpa && !item.c());
 					}
@@ -475,7 +475,7 @@ namespace Janus.Windows.GridEX
 					{
 						this.chj = this.Row;
 						this.af();
-						if (item.Column == this.cit && button == MouseButtons.Left)
+						if (item.Column == this.currentColumn && button == MouseButtons.Left)
 						{
 							this.startEditing(true, '\0', this.cpa && !item.c());
 						}
@@ -566,44 +566,44 @@ namespace Janus.Windows.GridEX
 		}
 		internal int GetHeaderHeight(Graphics graphics)
 		{
-			if (this.cgi == null)
+			if (this.rootTable == null)
 			{
 				return 0;
 			}
-			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
-			int height = this.cgi.gvo(graphics, style);
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.rootTable);
+			int height = this.rootTable.gvo(graphics, style);
 			style.Release();
 			return height;
 		}
 		internal int GetRowHeight(Graphics graphics)
 		{
-			if (this.cgi == null)
+			if (this.rootTable == null)
 			{
-				// With no cgi, the height is the font height truncated plus 4. A height of 13.6
+				// With no rootTable, the height is the font height truncated plus 4. A height of 13.6
 				// gives 17.
 				return (int)this.Font.GetHeight() + 4;
 			}
 			// A RowHeight of -1 means the height is measured from a laid-out row. The first row is
 			// used, or a row from g when there are no records.
-			if (this.cgi.RowHeight == -1)
+			if (this.rootTable.RowHeight == -1)
 			{
-				GridEXFormatStyle style = this.CreateNormalRowFormatStyle(this.cgi);
+				GridEXFormatStyle style = this.CreateNormalRowFormatStyle(this.rootTable);
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{
-					row = this.g(this.cgg.a().NewRow);
+					row = this.g(this.dataManager.a().NewRow);
 				}
 				else
 				{
 					row = this.GetRow(0);
 				}
-				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
+				JNSCJ rowLayout = this.rootTable.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
 				int height = rowLayout.bza;
 				rowLayout.gqr();
 				style.Release();
 				return height;
 			}
-			return this.cgi.RowHeight;
+			return this.rootTable.RowHeight;
 		}
 		private void EndHeaderDrag(bool cancel)
 		{

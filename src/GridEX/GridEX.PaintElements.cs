@@ -305,7 +305,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
 
-                invalidateRow(cis);
+                invalidateRow(currentRow);
                 RefreshFocusRect();
                 
                 return;
@@ -348,7 +348,7 @@ namespace Janus.Windows.GridEX
 
                 base.OnLostFocus(e);
 
-                invalidateRow(cis);
+                invalidateRow(currentRow);
 
                 RefreshFocusRect();
             }
@@ -825,9 +825,9 @@ namespace Janus.Windows.GridEX
 
         private void PaintRowSelectIndicator(Graphics graphics, JNSCJ element)
         {
-            // Draws nothing unless cis is set and focus is within the control. Without a Graphics,
+            // Draws nothing unless currentRow is set and focus is within the control. Without a Graphics,
             // one is created here and disposed at the end. This step is skipped while disposing.
-            if (cis == null || !ContainsFocus)
+            if (currentRow == null || !ContainsFocus)
                 return;
 
             bool ourGraphics = false;
@@ -843,10 +843,10 @@ namespace Janus.Windows.GridEX
 
             Rectangle rect;
 
-            // The whole-row rectangle is drawn for EntireRow mode, when cit is null, when ciw
+            // The whole-row rectangle is drawn for EntireRow mode, when currentColumn is null, when ciw
             // holds more than one item, or for group header rows. A cell rectangle is then added
-            // when cit has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
+            // when currentColumn has an element in this row, so both can appear.
+            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
                 rect = CalcBounds(element.bzd, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
@@ -877,9 +877,9 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            if (cit != null)
+            if (currentColumn != null)
             {
-                JNSCK columnElement = element.GetColumnElement(cit);
+                JNSCK columnElement = element.GetColumnElement(currentColumn);
 
                 if (columnElement != null)
                 {
@@ -941,7 +941,7 @@ namespace Janus.Windows.GridEX
 
         private void PaintRowSelectIndicator(Graphics graphics, JNSCK element)
         {
-            // Same as the row overload, without the cis check or the gridline trimming.
+            // Same as the row overload, without the currentRow check or the gridline trimming.
             if (!ContainsFocus)
                 return;
 
@@ -980,7 +980,7 @@ namespace Janus.Windows.GridEX
         {
             // Only the four step codes are handled. ckt gates SmallIncrement in table view and
             // LargeIncrement in the other views.
-            if (cgr == View.TableView)
+            if (view == View.TableView)
             {
                 switch ((System.Windows.Forms.ScrollEventType)scrollCode)
                 {

@@ -26,14 +26,14 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void Escape()
         {
-            if (cis != null)
+            if (currentRow != null)
             {
-                if (cis.RowType == RowType.FilterRow)
+                if (currentRow.RowType == RowType.FilterRow)
                 {
                     AcceptEdit(false);
                     return;
                 }
-                if (cis.RowType == RowType.Record || cis.RowType == RowType.NewRecord)
+                if (currentRow.RowType == RowType.Record || currentRow.RowType == RowType.NewRecord)
                 {
                     if (EditMode == EditMode.EditOn)
                     {
@@ -41,9 +41,9 @@ namespace Janus.Windows.GridEX
                         // only changed cell. If any other cell also changed, only the cell edit is
                         // cancelled and the row keeps its other edits.
                         bool onlyCurrentCellChanged = true;
-                        foreach (GridEXCell c in cis.Cells)
+                        foreach (GridEXCell c in currentRow.Cells)
                         {
-                            if (c.DataChanged && c.Column != cit)
+                            if (c.DataChanged && c.Column != currentColumn)
                             {
                                 onlyCurrentCellChanged = false;
                                 break;
@@ -52,54 +52,54 @@ namespace Janus.Windows.GridEX
 
                         // CancelingCellEdit is raised before CancelingRowEdit. A handler that
                         // cancels either one returns before anything is changed.
-                        ColumnActionCancelEventArgs cellArgs = new ColumnActionCancelEventArgs(cit, false);
+                        ColumnActionCancelEventArgs cellArgs = new ColumnActionCancelEventArgs(currentColumn, false);
                         OnCancelingCellEdit(cellArgs);
                         if (cellArgs.Cancel) return;
 
                         if (onlyCurrentCellChanged)
                         {
-                            RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(cis);
+                            RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(currentRow);
                             OnCancelingRowEdit(rowArgs);
                             if (rowArgs.Cancel) return;
                         }
                         if (AcceptEdit(false))
                         {
-                            if (cis != null && cit != null)
+                            if (currentRow != null && currentColumn != null)
                             {
                                 // The current cell's DataChanged flag is set back from cjh once
                                 // the editor text is dropped.
-                                cis.Cells[cit].DataChanged = cjh;
+                                currentRow.Cells[currentColumn].DataChanged = cjh;
                             }
-                            cis.UpdateDataChanged();
-                            if (!cis.DataChanged)
+                            currentRow.UpdateDataChanged();
+                            if (!currentRow.DataChanged)
                             {
                                 // cje stays true for the whole restore and is cleared afterwards.
                                 // Row is read before the list call so that the same position can
                                 // be passed to k afterwards.
                                 cje = true;
-                                cis.SetDataChanged(false);
-                                cis.CancelEdit();
+                                currentRow.SetDataChanged(false);
+                                currentRow.CancelEdit();
                                 int position = Row;
-                                cis.JNSBF.a().Remake();
+                                currentRow.JNSBF.a().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
                             }
                             else
                             {
-                                invalidateRow(cis);
+                                invalidateRow(currentRow);
                             }
-                            invalidateRow(cis);
+                            invalidateRow(currentRow);
                         }
-                        OnCellEditCanceled(new ColumnActionEventArgs(cit));
+                        OnCellEditCanceled(new ColumnActionEventArgs(currentColumn));
                         if (onlyCurrentCellChanged)
                         {
-                            OnRowEditCanceled(new RowActionEventArgs(cis));
+                            OnRowEditCanceled(new RowActionEventArgs(currentRow));
                         }
                     }
                     else if (DataChanged)
                     {
-                        RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(cis);
+                        RowActionCancelEventArgs rowArgs = new RowActionCancelEventArgs(currentRow);
                         OnCancelingRowEdit(rowArgs);
                         if (rowArgs.Cancel) return;
 
@@ -107,31 +107,31 @@ namespace Janus.Windows.GridEX
                         // through its own CancelEdit. Otherwise the bound object gets
                         // IEditableObject.CancelEdit, and a new record also has its pending data
                         // row cleared.
-                        if (cis.IsEditing)
+                        if (currentRow.IsEditing)
                         {
                             cje = true;
-                            cis.SetDataChanged(false);
-                            cis.CancelEdit();
+                            currentRow.SetDataChanged(false);
+                            currentRow.CancelEdit();
                             int position = Row;
-                            cis.JNSBF.a().Remake();
+                            currentRow.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
                         }
-                        else if (cis.DataRow != null)
+                        else if (currentRow.DataRow != null)
                         {
                             cje = true;
-                            cis.SetDataChanged(false);
-                            if (cis.DataRow is IEditableObject)
+                            currentRow.SetDataChanged(false);
+                            if (currentRow.DataRow is IEditableObject)
                             {
-                                ((IEditableObject)cis.DataRow).CancelEdit();
+                                ((IEditableObject)currentRow.DataRow).CancelEdit();
                             }
-                            if (cis.RowType == RowType.NewRecord)
+                            if (currentRow.RowType == RowType.NewRecord)
                             {
-                                cis.JNSBF.SetDataRow(null);
+                                currentRow.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
-                            cis.JNSBF.a().Remake();
+                            currentRow.JNSBF.a().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
                         // DataChanged is cleared on both restore paths before RowEditCanceled is
                         // raised.
                         DataChanged = false;
-                        OnRowEditCanceled(new RowActionEventArgs(cis));
+                        OnRowEditCanceled(new RowActionEventArgs(currentRow));
                     }
                     RefreshFocusRect();
                 }
@@ -168,16 +168,16 @@ namespace Janus.Windows.GridEX
         {
             if (ciz != null) return;
 
-            if (ciy != null && cis != null && cit != null)
+            if (ciy != null && currentRow != null && currentColumn != null)
             {
                 JNSCK cell;
-                if (cis.RowType == RowType.FilterRow)
+                if (currentRow.RowType == RowType.FilterRow)
                 {
-                    cell = calcEditFilterCell(cis, cit);
+                    cell = calcEditFilterCell(currentRow, currentColumn);
                 }
                 else
                 {
-                    cell = calcEditCell(cis, cit);
+                    cell = calcEditCell(currentRow, currentColumn);
                 }
                 if (cell != null)
                 {
@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX
         {
             object dataRow = null;
             bool isChecked = false;
-            GridEXRow row = cis;
+            GridEXRow row = currentRow;
             if (row == null || row.JNSBF == null || row.JNSBF.a() == null || !row.JNSBF.o())
             {
                 return true;
@@ -312,7 +312,7 @@ namespace Janus.Windows.GridEX
                     {
                         if (row.DataChanged)
                         {
-                            GridEXColumn column = cit;
+                            GridEXColumn column = currentColumn;
                             int position = Row;
                             bool isNewRecord = false;
                             // In RowUpdate mode the bound object is taken now. For new records it
@@ -482,7 +482,7 @@ namespace Janus.Windows.GridEX
                                     }
                                     if (isNewRecord && ckp == NewRowPosition.BottomRow && newRowList != null)
                                     {
-                                        cis = g(newRowList.GetListByItem(dataRow));
+                                        currentRow = g(newRowList.GetListByItem(dataRow));
                                     }
                                     OnRecordAdded(EventArgs.Empty);
                                 }
@@ -518,17 +518,17 @@ namespace Janus.Windows.GridEX
                                 row.DataChanged = false;
                             }
 
-                            // EditMode is saved and restored around the repositioning. cit is
+                            // EditMode is saved and restored around the repositioning. currentColumn is
                             // cleared while SetRowInRange(newPosition) runs with ciu set, and is put back
                             // afterwards.
                             EditMode editMode = EditMode;
-                            column = cit;
-                            cit = null;
+                            column = currentColumn;
+                            currentColumn = null;
                             SetCurrentRow(null);
                             invalidateRow(row.JNSBF);
                             ciu = true;
                             SetRowInRange(newPosition);
-                            cit = column;
+                            currentColumn = column;
                             ciu = false;
                             RefreshFocusRect();
                             EditMode = editMode;
@@ -560,7 +560,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         internal bool b(GridEXRow row, bool raiseAddingRecord)
         {
-            if (cga == null) return false;
+            if (currencyManager == null) return false;
 
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
@@ -577,11 +577,11 @@ namespace Janus.Windows.GridEX
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
-                    cga.PositionChanged -= new EventHandler(a);
+                    currencyManager.PositionChanged -= new EventHandler(a);
                     newRow = row.JNSBF.GetNewRow();
                     int position = manager.Position;
                     row.JNSBF.a(position);
-                    cga.PositionChanged += new EventHandler(a);
+                    currencyManager.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
                 else
@@ -609,9 +609,9 @@ namespace Janus.Windows.GridEX
                     {
                         // The handler is detached again while CancelEdit removes the added object.
                         // The pending data row is then cleared.
-                        cga.PositionChanged -= new EventHandler(a);
+                        currencyManager.PositionChanged -= new EventHandler(a);
                         ((IEditableObject)newRow).CancelEdit();
-                        cga.PositionChanged += new EventHandler(a);
+                        currencyManager.PositionChanged += new EventHandler(a);
                     }
                     row.JNSBF.SetDataRow(null);
                     return false;
@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX
                 // In SingleCard view the width follows the client area, leaving CardSpacing on
                 // both sides. For example, 500 − 2 × 12 = 476. The stored value is used only by
                 // the other views.
-                if (cgr == View.SingleCard)
+                if (view == View.SingleCard)
                 {
                     return ClientRectangle.Width - CardSpacing * 2;
                 }
@@ -661,7 +661,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjj)
                 {
                     cjj = value;
-                    if (cgr == View.CardView) InvalidateRecords();
+                    if (view == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -680,7 +680,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjk)
                 {
                     cjk = value;
-                    if (cgr != View.TableView) InvalidateRecords();
+                    if (view != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -699,7 +699,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjl)
                 {
                     cjl = value;
-                    if (cgr != View.TableView) Invalidate();
+                    if (view != View.TableView) Invalidate();
                 }
             }
         }
@@ -718,7 +718,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjm)
                 {
                     cjm = value;
-                    if (cgr == View.CardView) InvalidateRecords();
+                    if (view == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -755,7 +755,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjo)
                 {
                     cjo = value;
-                    if (cgr == View.CardView) InvalidateRecords();
+                    if (view == View.CardView) InvalidateRecords();
                 }
             }
         }
@@ -777,7 +777,7 @@ namespace Janus.Windows.GridEX
                     // Turning expandable cards off expands every card first, so no card is left
                     // collapsed when cards can no longer be expanded.
                     if (!cjq) ExpandCards();
-                    if (cgr != View.TableView) InvalidateRecords();
+                    if (view != View.TableView) InvalidateRecords();
                 }
             }
         }
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
                 if (value != cjr)
                 {
                     cjr = value;
-                    if (cgr != View.SingleCard) InvalidateRecords();
+                    if (view != View.SingleCard) InvalidateRecords();
                 }
             }
         }
@@ -804,12 +804,12 @@ namespace Janus.Windows.GridEX
         public void CollapseCards()
         {
             // Cards are collapsed only outside table view. ExpandCards has no such view check. o()
-            // runs even when cgg is null.
-            if (cgg != null && cgr != View.TableView)
+            // runs even when dataManager is null.
+            if (dataManager != null && view != View.TableView)
             {
-                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
+                for (int i = 0; i < dataManager.a().ListDisplayCount; i++)
                 {
-                    JNSBF card = cgg.a().a(i);
+                    JNSBF card = dataManager.a().a(i);
                     card.b(false);
                 }
             }
@@ -818,11 +818,11 @@ namespace Janus.Windows.GridEX
 
         public void ExpandCards()
         {
-            if (cgg != null)
+            if (dataManager != null)
             {
-                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
+                for (int i = 0; i < dataManager.a().ListDisplayCount; i++)
                 {
-                    JNSBF card = cgg.a().a(i);
+                    JNSBF card = dataManager.a().a(i);
                     card.b(true);
                 }
             }
@@ -924,22 +924,22 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Commits the current record, runs ciq.c(), and re-enters the same position with cis
+        /// Commits the current record, runs ciq.c(), and re-enters the same position with currentRow
         /// cleared. Any exception is swallowed, and o() always runs.
         /// </summary>
         internal void aq()
         {
             try
             {
-                if (cis != null && cis.RowType == RowType.Record)
+                if (currentRow != null && currentRow.RowType == RowType.Record)
                 {
                     UpdateData();
                 }
                 ciq.c();
-                if (cis != null && cis.RowType == RowType.Record)
+                if (currentRow != null && currentRow.RowType == RowType.Record)
                 {
                     int position = Row;
-                    cis = null;
+                    currentRow = null;
                     SetRowInRange(position);
                 }
             }
@@ -957,20 +957,20 @@ namespace Janus.Windows.GridEX
         /// </summary>
         internal void b(System.Windows.Forms.CurrencyManager manager)
         {
-            if (manager != cga)
+            if (manager != currencyManager)
             {
                 aq();
 
                 return;
             }
             g();
-            cis = null;
-            if (cga != null && cga.Count > 0)
+            currentRow = null;
+            if (currencyManager != null && currencyManager.Count > 0)
             {
                 // A list with items but Position −1 is refreshed before reading Current.
-                if (cga.Position == -1) cga.Refresh();
+                if (currencyManager.Position == -1) currencyManager.Refresh();
 
-                GridEXRow row = GetRow(cga.Current);
+                GridEXRow row = GetRow(currencyManager.Current);
                 // The current item's row is used only if it is visible. Otherwise the first row
                 // becomes current.
                 if (row != null && row.IsVisible)
@@ -982,7 +982,7 @@ namespace Janus.Windows.GridEX
                     SetRowInRange(0);
                 }
             }
-            else if (cgi != null && cgi.HasAddNewOption)
+            else if (rootTable != null && rootTable.HasAddNewOption)
             {
                 MoveToNewRecord();
             }
@@ -1017,20 +1017,20 @@ namespace Janus.Windows.GridEX
         }
         internal void ar()
         {
-            if (cgg != null)
+            if (dataManager != null)
             {
                 // gvx and gvy enclose the filter changes here, in the same way as in
                 // RemoveFilters.
-                cgi.gvx();
+                rootTable.gvx();
                 ciw.Clear();
 
-                cgg.a().RedisplayUnfilteredRows();
-                if (cgi != null)
+                dataManager.a().RedisplayUnfilteredRows();
+                if (rootTable != null)
                 {
-                    cgi.gvu();
+                    rootTable.gvu();
                 }
-                cgg.a().MakeList();
-                cgi.gvy();
+                dataManager.a().MakeList();
+                rootTable.gvy();
                 InvalidateRecords();
                 aq();
                 // A failure to move to the first row is ignored, and the layout still runs.
@@ -1053,22 +1053,22 @@ namespace Janus.Windows.GridEX
             UpdateData();
 
             cir = null;
-            if (cgi != null)
+            if (rootTable != null)
             {
-                cgi.gvx();
-                cgi.gvt();
+                rootTable.gvx();
+                rootTable.gvt();
             }
-            if (cgg != null)
+            if (dataManager != null)
             {
-                cgg.a().RedisplayUnfilteredRows();
+                dataManager.a().RedisplayUnfilteredRows();
                 aq();
             }
-            if (cgi != null)
+            if (rootTable != null)
             {
-                cgi.gvy();
+                rootTable.gvy();
             }
             // A current filter row gives way to the new, empty one of the rebuilt lists.
-            if (cis != null && cis.RowType == RowType.FilterRow)
+            if (currentRow != null && currentRow.RowType == RowType.FilterRow)
                 SetCurrentRow(FilterRow);
         }
         /// <summary>
@@ -1080,7 +1080,7 @@ namespace Janus.Windows.GridEX
             // cjx keeps ApplyingFilter from being raised again while a handler is still running.
             if (!cjx)
             {
-                if (cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
+                if (currentRow != null && currentRow.RowType == RowType.FilterRow && currentRow.DataChanged)
                 {
                     cjx = true;
                     CancelEventArgs e = new CancelEventArgs(false);
@@ -1090,7 +1090,7 @@ namespace Janus.Windows.GridEX
                     if (e.Cancel) return false;
                 }
             }
-            if (cjz == FilterMode.Automatic && cis != null && cis.RowType == RowType.FilterRow && cis.DataChanged)
+            if (cjz == FilterMode.Automatic && currentRow != null && currentRow.RowType == RowType.FilterRow && currentRow.DataChanged)
             {
                 GridEXFilterCondition condition = new GridEXFilterCondition();
 
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.GridEX
                 if (condition.Conditions.Count > 0)
                 {
                     cjy = false;
-                    cgi.ApplyFilter(condition);
+                    rootTable.ApplyFilter(condition);
                     SetCurrentRow(cir);
                     Row = -2;
                     RecalcRowCount();
@@ -1186,7 +1186,7 @@ namespace Janus.Windows.GridEX
                 else
                 {
                     cjy = true;
-                    cgi.RemoveFilter();
+                    rootTable.RemoveFilter();
                 }
 
                 OnFilterApplied(EventArgs.Empty);
@@ -1207,11 +1207,11 @@ namespace Janus.Windows.GridEX
         }
         internal void p(GridEXTable q)
         {
-            cgg.a().OnTableColumnsChanged(q);
+            dataManager.a().OnTableColumnsChanged(q);
         }
         internal void a(GridEXTable q, GridEXTable r)
         {
-            cgg.a().OnChildTablesChanged(q, r);
+            dataManager.a().OnChildTablesChanged(q, r);
         }
 
         /// <summary>
@@ -1232,7 +1232,7 @@ namespace Janus.Windows.GridEX
                 {
                     // A pending filter-row edit is handled by aj() before the mode changes.
                     // Switching to None also removes all filters.
-                    if (cis != null && cis.RowType == RowType.FilterRow)
+                    if (currentRow != null && currentRow.RowType == RowType.FilterRow)
                     {
                         AcceptEdit();
                     }
@@ -1267,9 +1267,9 @@ namespace Janus.Windows.GridEX
             }
             catch
             {
-                if (cis != null)
+                if (currentRow != null)
                 {
-                    awr.b(cis.JNSBF.BoundIndex);
+                    awr.b(currentRow.JNSBF.BoundIndex);
                 }
                 else
                 {
@@ -1290,13 +1290,13 @@ namespace Janus.Windows.GridEX
         {
             // Setting Position to its current value would not raise PositionChanged, so handler a
             // is invoked directly.
-            if (cga.Position != rowIndex)
+            if (currencyManager.Position != rowIndex)
             {
-                cga.Position = rowIndex;
+                currencyManager.Position = rowIndex;
             }
             else
             {
-                this.a(cga, EventArgs.Empty);
+                this.a(currencyManager, EventArgs.Empty);
             }
         }
         /// <summary>
@@ -1311,17 +1311,17 @@ namespace Janus.Windows.GridEX
         /// </exception>
         public void MoveTo(int recordPosition)
         {
-            if (cga == null) throw new InvalidOperationException();
+            if (currencyManager == null) throw new InvalidOperationException();
             JNSBF row = null;
-            // −1 takes the row from cgg.a().a() instead of looking up a record position. A
+            // −1 takes the row from dataManager.a().a() instead of looking up a record position. A
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
             {
-                row = cgg.a().CurrentRow;
+                row = dataManager.a().CurrentRow;
             }
             else
             {
-                row = cgg.a().GetRow(recordPosition);
+                row = dataManager.a().GetRow(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
@@ -1365,22 +1365,22 @@ namespace Janus.Windows.GridEX
         /// </exception>
         public void MoveFirst()
         {
-            if (cga == null) throw new InvalidOperationException();
-            // Nothing happens when the current row is already at index 0 and cis.Table.a() is
+            if (currencyManager == null) throw new InvalidOperationException();
+            // Nothing happens when the current row is already at index 0 and currentRow.Table.a() is
             // true.
-            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == 0)
             {
                 return;
             }
 
             // In SingleCard view only FirstRow is reset.
-            if (cgr == View.SingleCard)
+            if (view == View.SingleCard)
             {
                 FirstRow = 0;
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().GetRow(0);
+            JNSBF row = dataManager.a().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1399,29 +1399,29 @@ namespace Janus.Windows.GridEX
         /// </exception>
         public void MovePrevious()
         {
-            if (cga == null) throw new InvalidOperationException();
-            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == 0)
+            if (currencyManager == null) throw new InvalidOperationException();
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == 0)
             {
                 return;
             }
 
             JNSBF row = null;
-            if (cis != null)
+            if (currentRow != null)
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
-                if (cis.RowType == RowType.NewRecord && cis.Table.IsRootTable && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
+                if (currentRow.RowType == RowType.NewRecord && currentRow.Table.IsRootTable && currentRow.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().GetRow(cga.Count - 1);
+                    row = dataManager.a().GetRow(currencyManager.Count - 1);
                 }
                 else
                 {
-                    row = cis.JNSBF.GetPreviousRow();
+                    row = currentRow.JNSBF.GetPreviousRow();
                 }
             }
             else
             {
-                row = cgg.a().GetRow(cga.Count - 1);
+                row = dataManager.a().GetRow(currencyManager.Count - 1);
             }
             if (row != null)
             {
@@ -1440,22 +1440,22 @@ namespace Janus.Windows.GridEX
         /// </exception>
         public void MoveNext()
         {
-            if (cga == null) throw new InvalidOperationException();
-            // This check does not depend on cis.Table.a(), unlike the other moves. With no current
+            if (currencyManager == null) throw new InvalidOperationException();
+            // This check does not depend on currentRow.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (cis != null && cis.JNSBF.BoundIndex == cga.Count - 1)
+            if (currentRow != null && currentRow.JNSBF.BoundIndex == currencyManager.Count - 1)
             {
                 return;
             }
 
             JNSBF row = null;
-            if (cis != null)
+            if (currentRow != null)
             {
-                row = cis.JNSBF.GetNextRow();
+                row = currentRow.JNSBF.GetNextRow();
             }
             else
             {
-                row = cgg.a().GetRow(0);
+                row = dataManager.a().GetRow(0);
             }
             if (row != null)
             {
@@ -1474,15 +1474,15 @@ namespace Janus.Windows.GridEX
         /// </exception>
         public void MoveLast()
         {
-            if (cga == null) throw new InvalidOperationException();
+            if (currencyManager == null) throw new InvalidOperationException();
 
-            if (cis != null && cis.Table.IsRootTable && cis.JNSBF.BoundIndex == cga.Count - 1)
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == currencyManager.Count - 1)
             {
                 return;
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().GetRow(awr.c() - 1);
+            JNSBF row = dataManager.a().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

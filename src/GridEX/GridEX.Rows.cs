@@ -30,10 +30,10 @@ namespace Janus.Windows.GridEX
         internal void k(GridEXTable by)
         {
             this.AcceptEdit();
-            if (this.cis != null && this.cis.DataChanged) 
+            if (this.currentRow != null && this.currentRow.DataChanged) 
                 UpdateData();
             
-			this.cgg.a().OnSortValueChanged();
+			this.dataManager.a().OnSortValueChanged();
             by.Changed();
             EnsureVisible(Row);
             this.InvalidateRecords();
@@ -42,35 +42,35 @@ namespace Janus.Windows.GridEX
         {
             try
             {
-                GridEXColumn hf = this.cit;
+                GridEXColumn hf = this.currentColumn;
                 DateTime currentDateTime = DateTime.Now;
                 long st1 = currentDateTime.Ticks;
                 JNSBF ry = null;
-                if (this.cis != null) 
-                    ry = this.cis.JNSBF;
+                if (this.currentRow != null) 
+                    ry = this.currentRow.JNSBF;
 
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
 				this.AcceptEdit();
 
-				if (this.cis != null && this.cis.DataChanged) UpdateData();
+				if (this.currentRow != null && this.currentRow.DataChanged) UpdateData();
 
 				cih = true;
 				this.SetCurrentRow(null);
-                this.cit = null;
+                this.currentColumn = null;
                 this.cix = true;
                 this.SelectedItems.Clear();
                 this.cix = false;
-                if (this.cgg != null && this.cgg.a() != null) 
-                    this.cgg.a().OnGroupsChanged(by);
+                if (this.dataManager != null && this.dataManager.a() != null) 
+                    this.dataManager.a().OnGroupsChanged(by);
 
 				by.Changed();
 
 				cih = false;
 				
-                this.cit = hf;
-                if (this.cge > 0)
+                this.currentColumn = hf;
+                if (this.rowCount > 0)
                 {
                     if (ry != null && ry.Visible)
                     {
@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
                 else
                     this.SetRowInRange(-1);
 
-				this.p(this.cgi);
+				this.p(this.rootTable);
 
 				Cursor.Current = c;
 				
@@ -108,19 +108,19 @@ namespace Janus.Windows.GridEX
 
         internal void Q()
         {
-            if (this.cgg == null || this.cgg.a() == null)
+            if (this.dataManager == null || this.dataManager.a() == null)
                 return;
 
-            this.cgg.a().MakeList();
+            this.dataManager.a().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
                     cachedRow.IsDirty = true;
             }
             this.ciq.d();
-            if (this.cis != null)
+            if (this.currentRow != null)
             {
-                if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
+                if (this.currentRow.RowType == RowType.GroupFooter || this.currentRow.RowType == RowType.TotalRow)
                 {
                     int position = this.Row;
                     this.SetCurrentRow(null);
@@ -247,8 +247,8 @@ namespace Janus.Windows.GridEX
                 this.cin.Dispose();
                 this.cin = null;
             }
-            if (this.cgi != null)
-                this.cgi.gvn();
+            if (this.rootTable != null)
+                this.rootTable.gvn();
             this.axc.gsk();
         }
 
@@ -269,9 +269,9 @@ namespace Janus.Windows.GridEX
 				if (value != this.cio)
 				{
 					this.cio = value;
-					if (this.cgg != null && this.cgg.a() != null)
+					if (this.dataManager != null && this.dataManager.a() != null)
 					{
-						this.cgg.a().MakeList();
+						this.dataManager.a().MakeList();
 						this.InvalidateRecords();
 					}
  
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
             if (this.cib != by)
             {
                 this.cib = by;
-                if (this.cib == null || (this.cib == this.calcEditCell(this.cis, this.cit) && this.EditMode == EditMode.OnMouseDown))
+                if (this.cib == null || (this.cib == this.calcEditCell(this.currentRow, this.currentColumn) && this.EditMode == EditMode.OnMouseDown))
                 {
                     this.J();
                     return;
@@ -756,7 +756,7 @@ namespace Janus.Windows.GridEX
 		#region Expand / Collapse row
 		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
 		{
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (by.c() != @do)
 					this.d(by);
@@ -898,7 +898,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="rowPosition">An integer that identifies the zero-based index of the row position.</param>
 		public GridEXRow GetRow(int rowPosition)
 		{
-			JNSBF record = this.cgg.a().a(rowPosition);
+			JNSBF record = this.dataManager.a().a(rowPosition);
 			return this.g(record);
 		}
 
@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			JNSCT recordList = this.cgg.a().GetInternalListDataSource();
+			JNSCT recordList = this.dataManager.a().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 
@@ -944,9 +944,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow GetTotalRow()
 		{
-			if (this.cgi != null && this.cgi.m())
+			if (this.rootTable != null && this.rootTable.m())
 			{
-				JNSBF record = this.cgg.a().TotalRow;
+				JNSBF record = this.dataManager.a().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -976,8 +976,8 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow f(JNSBF by)
         {
-            if (this.cis != null && by == this.cis.JNSBF)
-                return this.cis;
+            if (this.currentRow != null && by == this.currentRow.JNSBF)
+                return this.currentRow;
             if (by == null)
                 return null;
             GridEXRow row = new GridEXRow(by, this);
@@ -989,8 +989,8 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow g(JNSBF by)
         {
-			if (this.cis != null && by == this.cis.JNSBF)
-				return this.cis;
+			if (this.currentRow != null && by == this.currentRow.JNSBF)
+				return this.currentRow;
 			if (by == null)
 				return null;
 
@@ -1002,8 +1002,8 @@ namespace Janus.Windows.GridEX
 			{
 				if (by.RowType == InternalRowType.FilterRow)
 					row = R();
-				else if (this.cis != null && by == this.cis.JNSBF)
-					row = this.cis;
+				else if (this.currentRow != null && by == this.currentRow.JNSBF)
+					row = this.currentRow;
 				else
 				{
 					row = new GridEXRow(by, this);
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
+                this.cir = new GridEXRow(this.dataManager.a().FilterRow, this);
             return this.cir;
         }
         /// <summary>

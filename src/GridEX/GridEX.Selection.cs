@@ -15,7 +15,7 @@ namespace Janus.Windows.GridEX
     {
 		#region Internal
             private void ensureCellVisible(int rowIndex, GridEXColumn column) {
-                if (rowIndex < 0 || rowIndex >= cge) {
+                if (rowIndex < 0 || rowIndex >= rowCount) {
                     return;
                 }
                 while (!cgv) {
@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 if (column != null && column.Visible) {
-                    if (column == getFirstEditableColumn(cis) && DocumentY != 0)
+                    if (column == getFirstEditableColumn(currentRow) && DocumentY != 0)
                         SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
@@ -130,8 +130,8 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 ciq.d();
-                if (cis != null) {
-                    JNSBF currentData = cis.JNSBF;
+                if (currentRow != null) {
+                    JNSBF currentData = currentRow.JNSBF;
                     SetCurrentRow(null);
                     SetCurrentRow(g(currentData));
                 }
@@ -146,14 +146,14 @@ namespace Janus.Windows.GridEX
                 InvalidateRecords();
             }
             internal void refreshData() {
-                if (cgg.a() != null) {
-                    cgg.a().MakeList();
+                if (dataManager.a() != null) {
+                    dataManager.a().MakeList();
                 }
                 else if (DesignMode) {
                     BindInternal();
                 }
-                if (cgi != null && awr != null) {
-                    awr.b(cgi.HasAddNewOption);
+                if (rootTable != null && awr != null) {
+                    awr.b(rootTable.HasAddNewOption);
                 }
                 InvalidateRecords();
             }
@@ -176,7 +176,7 @@ namespace Janus.Windows.GridEX
                         if (IsDisposed || Disposing) {
                             return;
                         }
-                        if (cgr == View.CardView) {
+                        if (view == View.CardView) {
                             Graphics g = CreateGraphics();
                             int i = setupForDisplayFromRowCardView(g, rowIndex);
                             g.Dispose();
@@ -188,7 +188,7 @@ namespace Janus.Windows.GridEX
                         }
                     }
                     private int setupForDisplayFromRowCardView(Graphics paintGraphics, int rowIndex) {
-                        if (cgg == null) {
+                        if (dataManager == null) {
                             return  0;
                         }
                         while (!cgv) {
@@ -228,15 +228,15 @@ namespace Janus.Windows.GridEX
                         int headerSpacesCount = 0;
                         GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
-                        JNSCU rowLister = cgg.a();
+                        JNSCU rowLister = dataManager.a();
                         Point xy = new Point(cjk, cjk);
                         rowLister.gsg(rowIndex);
                         while (rowLister.e() != null) {
                             GridEXRow row = g(rowLister.e());
                             FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
-                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
+                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
                             JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
@@ -268,7 +268,7 @@ namespace Janus.Windows.GridEX
 
                 #region Table View
                     private int setupForDisplayFromRowTableView(Graphics paintGraphics, int rowIndex) {
-                        if (cgg == null) {
+                        if (dataManager == null) {
                             return  0;
                         }
                         #region find first row to display so we won't have empty rows at the end
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
                                 return rowIndex;
                             }
 
-                            JNSCU lister = cgg.a();
+                            JNSCU lister = dataManager.a();
                             int[] heights = new int[lister.ListDisplayCount];
                             for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
@@ -289,7 +289,7 @@ namespace Janus.Windows.GridEX
                             int initialDroppedRows = rowIndex;
 
                             do {
-                                GridEXTable lastTable = cgi;
+                                GridEXTable lastTable = rootTable;
                                 int maxHeightForRowOnEachTable = 0;
                                 int tableTotalHeight = chb;
                                 lister.gsg(droppedRows);
@@ -443,8 +443,8 @@ namespace Janus.Windows.GridEX
             }
             internal void resetTablesCollection() {
                 civ = new GridEXTableCollection();
-                if (cgi != null) {
-                    civ.a(cgi);
+                if (rootTable != null) {
+                    civ.a(rootTable);
                 }
                 g();
                 InvalidateRecords();
@@ -459,7 +459,7 @@ namespace Janus.Windows.GridEX
                     throw new System.ArgumentNullException();
                 }
 
-                JNSBF row = cgg.a().a(position);
+                JNSBF row = dataManager.a().a(position);
                 if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
                     row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
@@ -481,26 +481,26 @@ namespace Janus.Windows.GridEX
                 return item;
             }
             public void ExpandGroups() {
-                cgg.a().gsh();
+                dataManager.a().gsh();
             }
             internal void expandGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                cgg.a().a(group);
+                dataManager.a().a(group);
 
             }
             internal void collapseGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                cgg.a().b(group);
+                dataManager.a().b(group);
             }
             public void CollapseGroups() {
-                cgg.a().f();
+                dataManager.a().f();
             }
             public void ExpandRecords() {
-                cgg.a().OnExpandAllRows((GridEXTable)null);
+                dataManager.a().OnExpandAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
 
@@ -508,12 +508,12 @@ namespace Janus.Windows.GridEX
                 if (table != null && table.GridEX != this) {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().OnExpandAllRows(table);
+                dataManager.a().OnExpandAllRows(table);
                 InvalidateRecords();
             }
 
             public void CollapseRecords() {
-                cgg.a().OnCollscaleAllRows((GridEXTable)null);
+                dataManager.a().OnCollscaleAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
@@ -522,7 +522,7 @@ namespace Janus.Windows.GridEX
                 {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().OnCollscaleAllRows(table);
+                dataManager.a().OnCollscaleAllRows(table);
                 InvalidateRecords();
             }
 
@@ -565,7 +565,7 @@ namespace Janus.Windows.GridEX
                 if (row == null) {
                     return;
                 }
-                if (cgr == View.TableView) {
+                if (view == View.TableView) {
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX
                 if (row == null) {
                     return;
                 }
-                if (cgr == View.TableView) { // table-view version
+                if (view == View.TableView) { // table-view version
                     JNSCJ matchingRow = null;
                     if (cgx != null) {
                         foreach (JNSCJ tempLine in cgx) {
@@ -678,8 +678,8 @@ namespace Janus.Windows.GridEX
                     return  !(cjz == FilterMode.None);
                 }
                 else if (position == -1) { // is new record row ?
-                    if (cgi != null && cgi.HasAddNewOption && cgi.NewRowPosition == NewRowPosition.TopRow) {
-                        if (cgr == View.TableView) {
+                    if (rootTable != null && rootTable.HasAddNewOption && rootTable.NewRowPosition == NewRowPosition.TopRow) {
+                        if (view == View.TableView) {
                             return true;
                         }
                         else {
@@ -734,7 +734,7 @@ namespace Janus.Windows.GridEX
                         return null;
                     }
 
-                    if (cgr == View.TableView) {
+                    if (view == View.TableView) {
                         if (cgy != null) {
                             foreach (JNSCJ line in cgy) {
                                 if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
@@ -780,7 +780,7 @@ namespace Janus.Windows.GridEX
                         return null;
                     }
 
-                    if (cgr == View.TableView && cgy != null) {
+                    if (view == View.TableView && cgy != null) {
                         foreach (JNSCJ line in cgy) {
                             if (line.bze == row) {
                                 foreach (JNSCK cell in line.byx) {
@@ -885,7 +885,7 @@ namespace Janus.Windows.GridEX
             }
 
             private void startEditing(bool displayImmediately, char keyChar, bool startTimer) {
-                if (ciy != null || cga == null){ // do not start edit
+                if (ciy != null || currencyManager == null){ // do not start edit
                     return;
                 }
 
@@ -897,7 +897,7 @@ namespace Janus.Windows.GridEX
                     catch { }
                 }
 
-                JNSCK editCell = calcEditCell(cis, cit);
+                JNSCK editCell = calcEditCell(currentRow, currentColumn);
 
                 if (canStartEditing2(editCell)) {
                     cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
@@ -909,9 +909,9 @@ namespace Janus.Windows.GridEX
                          (editCell.Column.DropDown == null || editCell.Column.DropDown.ReplaceValues == false) &&
                          (editCell.Column.EditType != EditType.CheckBox))
                         val = editCell.Text;
-                    if(cit != null)
+                    if(currentColumn != null)
                     {
-                        EditingCellEventArgs e = new EditingCellEventArgs(cit, val);
+                        EditingCellEventArgs e = new EditingCellEventArgs(currentColumn, val);
                         OnEditingCell(e);
                         cancel = e.Cancel;
                         val = e.Value;
@@ -959,7 +959,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 else {
-                    editCell = calcEditFilterCell(cis, cit);
+                    editCell = calcEditFilterCell(currentRow, currentColumn);
                     if (editCell != null && editCell.Column.FilterEditType != FilterEditType.NoEdit) {
                         if (editCell.Column.FilterEditType != FilterEditType.SameAsEditType ||
                             editCell.Column.EditType != EditType.NoEdit) {
@@ -980,15 +980,15 @@ namespace Janus.Windows.GridEX
                 }
             }
             private void activateCurrentCell() {
-                if (this.UpdateMode == UpdateMode.CellUpdate && cis != null) {
-                    if (cis.RowType == RowType.Record) {
-                        if (cis.IsEditing == false) {
-                            cis.BeginEdit();
+                if (this.UpdateMode == UpdateMode.CellUpdate && currentRow != null) {
+                    if (currentRow.RowType == RowType.Record) {
+                        if (currentRow.IsEditing == false) {
+                            currentRow.BeginEdit();
                         }
                     }
-                    else if (cis.RowType == RowType.NewRecord) {
-                        cis.BeginNewRecordEdit();
-                        invalidateRow(cis);
+                    else if (currentRow.RowType == RowType.NewRecord) {
+                        currentRow.BeginNewRecordEdit();
+                        invalidateRow(currentRow);
                     }
                 }
             }
@@ -997,7 +997,7 @@ namespace Janus.Windows.GridEX
                 if (style2.Font == null) {
                     style2.Font = (Font)style2.GetFont(Font).Clone();
                 }
-                InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
+                InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
                 ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
@@ -1024,7 +1024,7 @@ namespace Janus.Windows.GridEX
                     if (style3.Font == null) {
                         style3.Font = (Font)style3.GetFont(Font).Clone();
                     }
-                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style3, val, keyChar);
+                    InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
                     ciy.a(this, cell.Column, style3, val, cjz, false, e.EditControl);
                 }
@@ -1041,16 +1041,16 @@ namespace Janus.Windows.GridEX
                 }
             }
             internal GridEXValueListItemCollection getRootTableColumnValueList(GridEXColumn column) {
-                if (column.Table != cgi) {
+                if (column.Table != rootTable) {
                     return null;
                 }
-                return cgg.a().GetValueList(column.Table, column);
+                return dataManager.a().GetValueList(column.Table, column);
             }
             #region Delegates
             private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
                 if (sender == ciy) {
                     MouseDownElement = null;
-                    if (cis.RowType != RowType.FilterRow) {
+                    if (currentRow.RowType != RowType.FilterRow) {
                         OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
                     }
                     else {

@@ -22,14 +22,14 @@ namespace Janus.Windows.GridEX
 		public void MoveToNewRecord()
 		{
 			// Nothing to do when the current row is already the table's new-record row.
-			if (this.cis != null && this.cis.Table != null && this.cis.Table.HasAddNewOption && this.cis.RowType == RowType.NewRecord)
+			if (this.currentRow != null && this.currentRow.Table != null && this.currentRow.Table.HasAddNewOption && this.currentRow.RowType == RowType.NewRecord)
 				return;
 
 			// Pending edits must commit before moving. If UpdateData fails, the grid stays where
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().NewRow;
+				JNSBF list = this.dataManager.a().NewRow;
 				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
@@ -49,12 +49,12 @@ namespace Janus.Windows.GridEX
 		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser()
 		{
-			if (this.cgr != View.TableView)
+			if (this.view != View.TableView)
 				throw new InvalidOperationException();
 
 			// One chooser instance is reused across calls until DestroyFieldChooser clears it.
 			this.CreateFieldChooser();
-			this.cka.SetGridEX(this, this.cgi, true);
+			this.cka.SetGridEX(this, this.rootTable, true);
 			return this.cka;
 		}
 
@@ -66,12 +66,12 @@ namespace Janus.Windows.GridEX
 		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner)
 		{
-			if (this.cgr != View.TableView)
+			if (this.view != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
 			this.cka.Owner = owner;
-			this.cka.SetGridEX(this, this.cgi, true);
+			this.cka.SetGridEX(this, this.rootTable, true);
 			return this.cka;
 		}
 
@@ -84,13 +84,13 @@ namespace Janus.Windows.GridEX
 		/// <exception cref="InvalidOperationException"><b>FieldChooser</b> is supported only in <see cref="View.TableView"/> views.</exception>
 		public GridEXFieldChooser ShowFieldChooser(Form owner, string caption)
 		{
-			if (this.cgr != View.TableView)
+			if (this.view != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
 			this.cka.Owner = owner;
 			this.cka.Text = caption;
-			this.cka.SetGridEX(this, this.cgi, true);
+			this.cka.SetGridEX(this, this.rootTable, true);
 			return this.cka;
 		}
 
@@ -110,7 +110,7 @@ namespace Janus.Windows.GridEX
 			// ArgumentException even outside DetailsView.
 			if (table != null && table.GridEX != this)
 				throw new ArgumentException();
-			if (this.cgr != View.TableView)
+			if (this.view != View.TableView)
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX
 		{
 			// Auto-sizing acts only in DetailsView with ColumnAutoResize on. Turning the option
 			// off leaves column widths as they are.
-			if (this.cgr == View.TableView && this.ckb)
+			if (this.view == View.TableView && this.ckb)
 			{
 				foreach (GridEXTable table in this.civ)
 				{
@@ -254,7 +254,7 @@ namespace Janus.Windows.GridEX
 			if (sender == this.ciy)
 			{
 				this.EnsureVisible();
-				if (this.cis.RowType != RowType.FilterRow)
+				if (this.currentRow.RowType != RowType.FilterRow)
 					this.OnDropDown(new ColumnActionEventArgs(this.ciy.biy));
 			}
 		}
@@ -269,8 +269,8 @@ namespace Janus.Windows.GridEX
 		/// <returns>True if the cell is displayed completely, false otherwise.</returns>
 		public bool IsCellVisible(int rowPosition, int colPosition)
 		{
-			// The column is resolved in cgi's columns, whatever table the row belongs to.
-			GridEXColumn col = this.cgi.Columns.GetColumnInPosition(colPosition);
+			// The column is resolved in rootTable's columns, whatever table the row belongs to.
+			GridEXColumn col = this.rootTable.Columns.GetColumnInPosition(colPosition);
 
 			return IsCellVisible(rowPosition, col);
 		}
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 			// A pending new record on a table with no data has to be committed before new-row
 			// settings change. If the commit fails, the change is vetoed. A null table means the
 			// change is grid-wide.
-			if (this.cis != null && this.cis.RowType == RowType.NewRecord && !this.CurrentTable.HasData())
+			if (this.currentRow != null && this.currentRow.RowType == RowType.NewRecord && !this.CurrentTable.HasData())
 				if (table == null || table == this.CurrentTable)
 				{
 					if (this.UpdateData())
@@ -1118,11 +1118,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cis != null && this.cis.RowType != RowType.FilterRow && this.cis.DataChanged;
+				return this.currentRow != null && this.currentRow.RowType != RowType.FilterRow && this.currentRow.DataChanged;
 			}
 			set
 			{
-				if (this.cis != null && value != this.cis.DataChanged)
+				if (this.currentRow != null && value != this.currentRow.DataChanged)
 				{
 					if (this.ciy != null)
 						this.ciy.ChangeDelayed(false);
@@ -1133,7 +1133,7 @@ namespace Janus.Windows.GridEX
 					// Clearing the flag can be vetoed by OnWatchForUpdateData and then nothing
 					// changes, but setting it to true always goes ahead. The editor's delayed
 					// change is settled first so it cannot re-raise the flag afterwards.
-					this.cis.DataChanged = value;
+					this.currentRow.DataChanged = value;
 
 					if (!value)
 					{
@@ -1142,26 +1142,26 @@ namespace Janus.Windows.GridEX
 						// internal.
 						bool oldBinding = this.cjg;
 						this.cjg = false;
-						if (this.cis.RowType == RowType.NewRecord)
+						if (this.currentRow.RowType == RowType.NewRecord)
 						{
 							// A bottom-row new record only cancels its data item. A top-row new
 							// record also cancels the row's own edit and clears its buddy with
 							// SetNewBuddy(null).
-							if (this.cis.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
+							if (this.currentRow.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 							{
 								this.cje = true;
-								this.cis.SetDataChanged(false);
-								if (this.cis.DataRow is IEditableObject)
-									((IEditableObject)this.cis.DataRow).CancelEdit();
-								this.cis.JNSBF.SetDataRow(null);
-								if (this.cga.Count > 0)
-									this.cga.Position = 0;
+								this.currentRow.SetDataChanged(false);
+								if (this.currentRow.DataRow is IEditableObject)
+									((IEditableObject)this.currentRow.DataRow).CancelEdit();
+								this.currentRow.JNSBF.SetDataRow(null);
+								if (this.currencyManager.Count > 0)
+									this.currencyManager.Position = 0;
 
-								// The position is read before cis is cleared, so the grid returns
+								// The position is read before currentRow is cleared, so the grid returns
 								// to the same row index once the new-record row is gone.
 								int position = this.Row;
-								this.cis.Table.AddRowTable = null;
-								this.cis = null;
+								this.currentRow.Table.AddRowTable = null;
+								this.currentRow = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();
 								this.cje = false;
@@ -1169,16 +1169,16 @@ namespace Janus.Windows.GridEX
 							else
 							{
 								this.cje = true;
-								this.cis.SetDataChanged(false);
-								this.cis.CancelEdit();
-								if (this.cis.DataRow is IEditableObject)
-									((IEditableObject)this.cis.DataRow).CancelEdit();
-								if (this.cga.Count > 0)
-									this.cga.Position = 0;
-								this.cis.Table.SetNewBuddy(null);
+								this.currentRow.SetDataChanged(false);
+								this.currentRow.CancelEdit();
+								if (this.currentRow.DataRow is IEditableObject)
+									((IEditableObject)this.currentRow.DataRow).CancelEdit();
+								if (this.currencyManager.Count > 0)
+									this.currencyManager.Position = 0;
+								this.currentRow.Table.SetNewBuddy(null);
 								int position = this.Row;
-								this.cis.Table.AddRowTable = null;
-								this.cis = null;
+								this.currentRow.Table.AddRowTable = null;
+								this.currentRow = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();
 								this.cje = false;
@@ -1188,7 +1188,7 @@ namespace Janus.Windows.GridEX
 						this.cjg = oldBinding;
 					}
 
-					this.SetCurrentRow(this.cis);
+					this.SetCurrentRow(this.currentRow);
 
 					this.RestoreGroupRows();
 				}
@@ -1259,8 +1259,8 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				// Without a binding manager the count is 0.
-				if (this.cga != null)
-					return this.cga.Count;
+				if (this.currencyManager != null)
+					return this.currencyManager.Count;
 
 				return 0;
 			}
@@ -1275,9 +1275,9 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				// A layout left invalid (by a group or sort change) is worked out again first.
-				if (!this.cgv && !this.cfz && this.cgg != null && !this.IsDisposed)
+				if (!this.cgv && !this.cfz && this.dataManager != null && !this.IsDisposed)
 					this.RecalcRowCount();
-				return this.cge;
+				return this.rowCount;
 			}
 		}
 

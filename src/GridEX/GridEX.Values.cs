@@ -211,7 +211,7 @@ namespace Janus.Windows.GridEX
 				if (value != this.clj)
 				{
 					this.clj = value;
-					if (this.cgr == Janus.Windows.GridEX.View.SingleCard)
+					if (this.view == Janus.Windows.GridEX.View.SingleCard)
 					{
 						this.InvalidateRecords();
 					}
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				if (this.cgr == View.CardView)
+				if (this.view == View.CardView)
 				{
 					if (this.VScrollBar)
 					{
@@ -309,14 +309,14 @@ namespace Janus.Windows.GridEX
 		/// <returns>The value for the specified column.</returns>
 		public object GetValue(GridEXColumn column)
 		{
-			if (this.cis != null)
+			if (this.currentRow != null)
 			{
-				if (this.cit == column && this.EditMode == EditMode.EditOn && column != null && column.EditType != EditType.NoEdit)
+				if (this.currentColumn == column && this.EditMode == EditMode.EditOn && column != null && column.EditType != EditType.NoEdit)
 				{
 					return this.ciy.Value;
 				}
 
-				object value = this.cis.Cells[column].Value;
+				object value = this.currentRow.Cells[column].Value;
 				return value;
 			}
 			else
@@ -355,13 +355,13 @@ namespace Janus.Windows.GridEX
 		/// <exception cref="InvalidOperationException">When the specified column cannot be set in the current row.</exception>
 		public void SetValue(GridEXColumn column, object value)
 		{
-			if (this.cis != null)
+			if (this.currentRow != null)
 			{
-				if (this.cis.RowType == RowType.Record ||
-					this.cis.RowType == RowType.NewRecord ||
-					this.cis.RowType == RowType.FilterRow)
+				if (this.currentRow.RowType == RowType.Record ||
+					this.currentRow.RowType == RowType.NewRecord ||
+					this.currentRow.RowType == RowType.FilterRow)
 				{
-					if (this.cit == column && this.EditMode == EditMode.EditOn && column.EditType != EditType.NoEdit)
+					if (this.currentColumn == column && this.EditMode == EditMode.EditOn && column.EditType != EditType.NoEdit)
 					{
 						this.ciy.Value = value;
 						return;
@@ -380,18 +380,18 @@ namespace Janus.Windows.GridEX
 					bool dataChanged = this.DataChanged;
 					if (this.cph == UpdateMode.CellUpdate)
 					{
-						if (!this.cis.IsEditing)
+						if (!this.currentRow.IsEditing)
 						{
-							if (this.cis.RowType == RowType.Record)
+							if (this.currentRow.RowType == RowType.Record)
 							{
-								this.cis.BeginEdit();
+								this.currentRow.BeginEdit();
 							}
-							else if (this.cis.RowType == RowType.NewRecord)
+							else if (this.currentRow.RowType == RowType.NewRecord)
 							{
-								this.cis.BeginNewRecordEdit();
+								this.currentRow.BeginNewRecordEdit();
 							}
 						}
-						GridEXCell c = this.cis.Cells[column];
+						GridEXCell c = this.currentRow.Cells[column];
 						if (c.Column.ColumnType == ColumnType.BoundImage)
 						{
 							if (value == null)
@@ -423,23 +423,23 @@ namespace Janus.Windows.GridEX
 							c.Value = value;
 						}
 					}
-					this.cis.Cells[column].ChangeValue((object) value);
+					this.currentRow.Cells[column].ChangeValue((object) value);
 					if (!dataChanged)
 					{
-						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
+						if (this.currentRow.RowType == RowType.NewRecord && this.currentRow.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.cis.JNSBF.a();
+							ChildTableRows filterManager = this.currentRow.JNSBF.a();
 							filterManager.Remake();
 						}
-						if (this.cis.RowType != RowType.FilterRow)
+						if (this.currentRow.RowType != RowType.FilterRow)
 						{
-							this.OnFirstChange(new RowActionEventArgs(this.cis));
+							this.OnFirstChange(new RowActionEventArgs(this.currentRow));
 						}
 					}
 
-					if (this.cit == column && this.EditMode == EditMode.EditOn && this.cit.EditType == EditType.NoEdit)
+					if (this.currentColumn == column && this.EditMode == EditMode.EditOn && this.currentColumn.EditType == EditType.NoEdit)
 					{
-						this.ciy.Value = this.cis.Cells[column].Text;
+						this.ciy.Value = this.currentRow.Cells[column].Text;
 					}
 					
 					this.Invalidate();
@@ -466,7 +466,7 @@ namespace Janus.Windows.GridEX
 			
 			AddRowsCollectionIfNeeded();
 			
-			if (this.cga == null)
+			if (this.currencyManager == null)
 			{
 				return new PropertyDescriptor[0];
 			}
@@ -661,7 +661,7 @@ namespace Janus.Windows.GridEX
 			formatF.Release();
 			formatF = null;
 			
-			if (this.cgg != null)
+			if (this.dataManager != null)
 			{
  				if (column.ColumnType == ColumnType.BoundImage && !column.BoundImageSize.IsEmpty)
  				{
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
+					Janus.Windows.GridEX.Internal.JNSCU rows = this.dataManager.a();
 					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
 						pos = rows.ListDisplayCount - MAX_ROWS;
@@ -901,16 +901,16 @@ namespace Janus.Windows.GridEX
  					return;
  				}
 				
- 				if (this.cis != null)
+ 				if (this.currentRow != null)
  				{
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.ToggleGroupExpanded(this.cis.JNSBF);
+ 						this.ToggleGroupExpanded(this.currentRow.JNSBF);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{
- 						this.ProcessCardCaption(this.cis.JNSBF);
+ 						this.ProcessCardCaption(this.currentRow.JNSBF);
  					}
  				}
  			}
@@ -951,7 +951,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public void AutoSizeColumns()
 		{
-			this.AutoSizeColumns(this.cgi);
+			this.AutoSizeColumns(this.rootTable);
 		}
 
 		/// <summary>
@@ -1030,20 +1030,20 @@ namespace Janus.Windows.GridEX
 				throw new ArgumentException(bk.a("络堞䐠椢䠤夦琨横倬債䴮地嵲"), bk.a("954>3.354"));
 			}
 
-			if (this.cga == null || this.cgg == null || this.cga.Count == 0)
+			if (this.currencyManager == null || this.dataManager == null || this.currencyManager.Count == 0)
 			{
 				return false;
 			}
 
-			JNSBF row = this.cgg.a().GetMatch(condition, start, direction);
+			JNSBF row = this.dataManager.a().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.a().listUpdatesEnabled = false;
+					this.dataManager.a().listUpdatesEnabled = false;
 					row.ExpandParentRows();
-					this.cgg.a().listUpdatesEnabled = true;
-					this.cgg.a().MakeList();
+					this.dataManager.a().listUpdatesEnabled = true;
+					this.dataManager.a().MakeList();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1096,18 +1096,18 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.a().GetMatch(condition, -1 , 1);
+			JNSBF r = this.dataManager.a().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.a().listUpdatesEnabled = false;
+					this.dataManager.a().listUpdatesEnabled = false;
 					r.ExpandParentRows();
-					this.cgg.a().listUpdatesEnabled = true;
-					this.cgg.a().MakeList();
+					this.dataManager.a().listUpdatesEnabled = true;
+					this.dataManager.a().MakeList();
 				}
 				al.Add(r);
-				r = this.cgg.a().GetMatch(condition, r.Position, 1);
+				r = this.dataManager.a().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1145,13 +1145,13 @@ namespace Janus.Windows.GridEX
 		/// <param name="rowDelimeter">Char that will be used to delimit the rows.</param>
 		public string GetClipString(bool includeParentRows, bool includeHeaders, char columnDelimeter, char rowDelimeter)
 		{
-			if (this.cgg == null)
+			if (this.dataManager == null)
 			{
 				return string.Empty;
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			JNSCU man = this.cgg.a();
+			JNSCU man = this.dataManager.a();
 			if (this.ciw.Count == 0)
 			{
 				return string.Empty;
@@ -1226,9 +1226,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void ProcessRows()
 		{
-		    if (!this.cfz && this.cgi != null)
+		    if (!this.cfz && this.rootTable != null)
 		    {
-                this.cgi.ProcessRows();
+                this.rootTable.ProcessRows();
 			}
 		}
 
@@ -1237,9 +1237,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void AdjustAutomaticLayout()
 		{
-			if (!this.cfz && this.cgi != null)
+			if (!this.cfz && this.rootTable != null)
 			{
-				this.cgi.AdjustAutomaticLayout();
+				this.rootTable.AdjustAutomaticLayout();
 			}
 		}
 		
@@ -1258,9 +1258,9 @@ namespace Janus.Windows.GridEX
 		
 		internal void InvalColScrollInfo()
 		{
-			if (!this.cfz && this.cgi != null)
+			if (!this.cfz && this.rootTable != null)
 			{
-				this.cgi.Changed();
+				this.rootTable.Changed();
 			}
 		}
 	}

@@ -186,7 +186,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (layoutReferenceProvider != null)
 				layoutReferenceProvider.Update();
-			if (cgi != null)
+			if (rootTable != null)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.TableStructure) == 0)
 					return true;
@@ -230,23 +230,23 @@ namespace Janus.Windows.GridEX
 				lastFindRecords.Clear();
 
 			nullValues = null;
-			GridEXRow lastCurrentRow = cis;
+			GridEXRow lastCurrentRow = currentRow;
 			SetCurrentRow(null);
 			resettingRows = false;
-			if (cgg != null)
+			if (dataManager != null)
 			{
-				cgg.Dispose();
-				cgg = null;
+				dataManager.Dispose();
+				dataManager = null;
 			}
 
-			cgg = new JNSAX(this, DesignMode);
-			cgg.BindingDataSource = cga;
-			cgg.Bind();
-			awr.a(cgg.a().RootListDisplayCount);
+			dataManager = new JNSAX(this, DesignMode);
+			dataManager.BindingDataSource = currencyManager;
+			dataManager.Bind();
+			awr.a(dataManager.a().RootListDisplayCount);
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
-				manualFilterItems.SetSource(cgg.a().Items);
+				manualFilterItems.SetSource(dataManager.a().Items);
 			}
 
 			// Restore Filter Conditions
@@ -258,12 +258,12 @@ namespace Janus.Windows.GridEX
 				ApplyFilter();
 
 			cgt = 0;
-			if (cga != null && cga.Count > 0)
+			if (currencyManager != null && currencyManager.Count > 0)
 			{
-				if (cga.Position == -1)
-					cga.Refresh();
+				if (currencyManager.Position == -1)
+					currencyManager.Refresh();
 
-				GridEXRow r = GetRow(cga.Current);
+				GridEXRow r = GetRow(currencyManager.Current);
 				if (r != null && r.IsVisible)
 					this.Row = r.Position;
 				else
@@ -318,7 +318,7 @@ namespace Janus.Windows.GridEX
 			paintArgs.LayoutBounds = ClientRectangle;
 			paintArgs.DropTargetColumn =dropTargetColumn;
 			paintArgs.DropTargetGroup = dropTargetGroup;
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 				paintArgs.GroupByBoxAlignment = TextAlignment.Center;
 			else
 				paintArgs.GroupByBoxAlignment = TextAlignment.Near;
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
 
 			SetUpPaintEventArgs();
 			DrawBackground(g, this.ClientRectangle, cgn, false, true);
-			if (cgi == null)
+			if (rootTable == null)
 			{
 				HScrollBar = false;
 				VScrollBar = false;
@@ -437,29 +437,29 @@ namespace Janus.Windows.GridEX
 		[Description("Determines how GridEX control presents the records.")]
 		public View View
 		{
-			get { return cgr; }
+			get { return view; }
 			set
 			{
 				if (!Enum.IsDefined(typeof(View), value))
 					throw new ArgumentOutOfRangeException();
-				if (value != cgr)
+				if (value != view)
 				{
 					UpdateData();
 					if (value != View.TableView)
 					{
 						this.HideFieldChooser();
-						if (cgi != null)
-							cgi.Groups.Clear();
+						if (rootTable != null)
+							rootTable.Groups.Clear();
 					}
-					cgr = value;
+					view = value;
 					cgs = 0;
 					cgz = 0;
-					if (cgi != null)
+					if (rootTable != null)
 						RootTable.ColumnSets.ResetBounds();
 					AdjustTableLayout();
 					this.SetScrollBarValues();
 					InvalidateRecords();
-					if (cgr != View.TableView && cis != null && cis.Table != cgi)
+					if (view != View.TableView && currentRow != null && currentRow.Table != rootTable)
 						this.Row = 0;
 					this.EnsureVisible();
 				}
@@ -475,14 +475,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 					return DocumentX;
 				else
 					return FirstRow;
 			}
 			set
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 					this.SetDocumentX(value);
 				else
 					this.FirstRow = value;
@@ -498,14 +498,14 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 					return FirstRow;
 				else
 					return DocumentY;
 			}
 			set
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 					this.FirstRow = value;
 				else
 					this.SetDocumentY(value);
@@ -550,15 +550,15 @@ namespace Janus.Windows.GridEX
 			get { return cgt; }
 			set
 			{
-				if (value > cge - 1)
-					value = cge - 1;
+				if (value > rowCount - 1)
+					value = rowCount - 1;
 				if (value < 0)
 					value = 0;
 				if (value != cgt)
 				{
 					RecreatePositionFirstRow();
 					cgt = value;
-					if (cgr == View.SingleCard)
+					if (view == View.SingleCard)
 					{
 						this.SetRowInRange(cgt);
 						cgt = Row;
@@ -574,7 +574,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (RightToLeft == RightToLeft.No)
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 				{
 					if (applyVScroll)
 						rect.Offset(-cgs, 0);
@@ -587,7 +587,7 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				if (cgr == View.TableView)
+				if (view == View.TableView)
 				{
 					rect.X = rect.X - ClientRectangle.Left;
 					if (applyVScroll)
@@ -605,7 +605,7 @@ namespace Janus.Windows.GridEX
 
 		private Rectangle CalcBounds(Rectangle rect, bool applyOffset)
 		{
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 			{
 				if (applyOffset)
 					rect.Offset(-cgs, 0);
@@ -638,13 +638,13 @@ namespace Janus.Windows.GridEX
 		private void RecalcRowCount(Graphics graphics)
 		{
 
-			if (cgg == null)
+			if (dataManager == null)
 				awr.a(0);
 			else
-				b(cgg.a().ListDisplayCount);
-			if (cgr == View.TableView)
+				b(dataManager.a().ListDisplayCount);
+			if (view == View.TableView)
 				CalculateScrollBars(graphics);
-			else if (cgr == View.CardView)
+			else if (view == View.CardView)
 				CalculateCardBounds(graphics);
 			else
 				CalculateSingleCardBounds(graphics);
@@ -654,8 +654,8 @@ namespace Janus.Windows.GridEX
 			MeasureItems(cgw, graphics);
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
-			if (cgg != null)
-				awr.a(cgg.a().RootListDisplayCount);
+			if (dataManager != null)
+				awr.a(dataManager.a().RootListDisplayCount);
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.HasAddNewOption)
@@ -693,7 +693,7 @@ namespace Janus.Windows.GridEX
 				cgw = new JNSCF();
 			cgw.Clear();
 			UpdateCardWidth(CardWidth);
-			if (cgg == null || cgi == null)
+			if (dataManager == null || rootTable == null)
 				return;
 
 			Rectangle clientArea = ClientRectangle;
@@ -702,7 +702,7 @@ namespace Janus.Windows.GridEX
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = cgg.a();
+			JNSCU table = dataManager.a();
 			Point location = new Point(cjk, cjk);
 			table.gsg(cgt);
 			while (table.e() != null)
@@ -710,8 +710,8 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = g(table.e());
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
 				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
@@ -766,9 +766,9 @@ namespace Janus.Windows.GridEX
 				VScrollBar = false;
 			}
 
-			if (visibleCards < cge)
+			if (visibleCards < rowCount)
 			{
-				SetHorizontalScrollValues(0, cge - 1, visibleCards, cgt);
+				SetHorizontalScrollValues(0, rowCount - 1, visibleCards, cgt);
 				HorizontalScrollSmallChange = firstColumnCards;
 				HScrollBar = true;
 			}
@@ -781,12 +781,12 @@ namespace Janus.Windows.GridEX
 		protected override int DocumentY
 		{
 			get { return cgz; }
-			set { if (cgr != View.TableView) this.SetDocumentY(value); }
+			set { if (view != View.TableView) this.SetDocumentY(value); }
 		}
 
 		private void SetDocumentY(int documentY)
 		{
-			if (cgr != View.TableView && !cgv)
+			if (view != View.TableView && !cgv)
 				RecalcRowCount();
 			int documentHeight = cardsHeight + cjk * 2;
 			if (documentY + ClientRectangle.Height > documentHeight)
@@ -841,7 +841,7 @@ namespace Janus.Windows.GridEX
 
 		internal void UpdateCurrentRow(GridEXRow row)
 		{
-			cis = row;
+			currentRow = row;
 			InvalidateRecords();
 		}
 
@@ -963,7 +963,7 @@ namespace Janus.Windows.GridEX
 			bool currentRemoved = false;
 			if (record.IsSelected)
 				removeSelectionPosition(record.Position);
-			if (cis != null && cis.JNSBF == record)
+			if (currentRow != null && currentRow.JNSBF == record)
 			{
 				AcceptEdit(false);
 				currentRemoved = true;
@@ -974,14 +974,14 @@ namespace Janus.Windows.GridEX
 			{
 				if (currentRemoved)
 				{
-					if (record.Position < cge)
+					if (record.Position < rowCount)
 						SetRowInRange(record.Position);
 					else
 						SetRowInRange(record.Position - 1);
 				}
-				else if (cis != null)
+				else if (currentRow != null)
 				{
-					SetRowInRange(cis.Position);
+					SetRowInRange(currentRow.Position);
 				}
 			}
 			catch
@@ -1029,9 +1029,9 @@ namespace Janus.Windows.GridEX
 
 		internal void OnRecordChanged(JNSBF record)
 		{
-			if (cis != null && cis.JNSBF == record && cis.IsEditing)
+			if (currentRow != null && currentRow.JNSBF == record && currentRow.IsEditing)
 			{
-				cis.Format();
+				currentRow.Format();
 				return;
 			}
 
@@ -1052,18 +1052,18 @@ namespace Janus.Windows.GridEX
 			}
 
 			bool refreshCurrent = false;
-			if (cis != null)
+			if (currentRow != null)
 			{
-				if (cis.JNSBF == record)
-					recordRow = cis;
-				else if (cis.RowType == RowType.TotalRow || cis.RowType == RowType.GroupFooter || cis.RowType == RowType.GroupHeader)
+				if (currentRow.JNSBF == record)
+					recordRow = currentRow;
+				else if (currentRow.RowType == RowType.TotalRow || currentRow.RowType == RowType.GroupFooter || currentRow.RowType == RowType.GroupHeader)
 					refreshCurrent = true;
 			}
 			if (recordRow != null)
 			{
 				recordRow.IsDirty = true;
 				needsRefresh = true;
-				if (recordRow == cis)
+				if (recordRow == currentRow)
 					refreshCurrent = true;
 			}
 			if (needsRefresh)
@@ -1075,28 +1075,28 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.EditMode == EditMode.EditOff)
 					AcceptEdit(false);
-				if (!cis.IsLoaded)
+				if (!currentRow.IsLoaded)
 				{
 					SetCurrentRow(null);
 					SetCurrentRow(g(record));
 					return;
 				}
-				foreach (GridEXCell cell in cis.Cells)
+				foreach (GridEXCell cell in currentRow.Cells)
 					cell.IsFormatted = false;
-				FormatRow(cis, true);
+				FormatRow(currentRow, true);
 			}
 		}
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			JNSCU list = cgg.a();
+			JNSCU list = dataManager.a();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
 			ArrayList rows;
-			if (printDocument.PrintHierarchical && cgr == View.TableView && Hierarchical)
+			if (printDocument.PrintHierarchical && view == View.TableView && Hierarchical)
 				rows = list.GetHierarchicalRows(printDocument.PrintCollapsedRows, selectionOnly);
-			else if (cgr == View.TableView)
+			else if (view == View.TableView)
 				rows = list.GetRootTableRows(printDocument.PrintCollapsedRows, false);
 			else
 				rows = list.GetRows(false, false);
@@ -1112,12 +1112,12 @@ namespace Janus.Windows.GridEX
 		{
 			int height = 0;
 			int top = ClientRectangle.Top;
-			if (!GroupByBoxVisible || cgi == null)
+			if (!GroupByBoxVisible || rootTable == null)
 			{
 				chc = 0;
 				return height;
 			}
-			height = MeasureGroupByBox(info, graphics, cgi, groupByBoxState, top);
+			height = MeasureGroupByBox(info, graphics, rootTable, groupByBoxState, top);
 			chc = height;
 			return height;
 		}
@@ -1129,7 +1129,7 @@ namespace Janus.Windows.GridEX
 				RecalcRowCount(graphics);
 			}
 			SetUpPaintEventArgs();
-			if (cgr == View.TableView)
+			if (view == View.TableView)
 				DrawColumnHeaders(graphics);
 			else
 				DrawAllLayoutItems(graphics);
@@ -1138,8 +1138,8 @@ namespace Janus.Windows.GridEX
 				PaintDropTargetIndicatorRect(graphics);
 
 			base.DrawHeader(graphics);
-			if (cgi != null)
-                cgi.AdjustAutomaticLayout();
+			if (rootTable != null)
+                rootTable.AdjustAutomaticLayout();
 		}
 
 		private GridEXFormatStyle CreateCascadedRowFormatStyle(GridEXTable table)

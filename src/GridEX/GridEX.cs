@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX
 			this.cjv = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;86?\t*;934="), typeof(int), 4);
 			this.ckr = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E5.;6\u00085-"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.cik = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E(??\u001634?)"), typeof(bool), true);
-			this.cgr = (View)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000C3?-"), typeof(View), View.TableView);
+			this.view = (View)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000C3?-"), typeof(View), View.TableView);
 			this.RecordNavigator = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5("), typeof(bool), false);
 			this.ScrollBars = (ScrollBars)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t9(566\u0018;()"), typeof(ScrollBars), ScrollBars.Automatic);
 			this.cle = (TabKeyBehavior)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;8\u0011?#\u0018?2;,35("), typeof(TabKeyBehavior), TabKeyBehavior.ColumnNavigation);
@@ -255,56 +255,56 @@ namespace Janus.Windows.GridEX
 		}
 		internal void g()
 		{
-			if (this.cga != null && this.cgi != null)
+			if (this.currencyManager != null && this.rootTable != null)
 			{
 				if (this.cir != null)
 				{
-					this.cir.JNSBF = this.cgg.a().FilterRow;
+					this.cir.JNSBF = this.dataManager.a().FilterRow;
 				}
 				foreach (GridEXTable table in this.civ)
 				{
-					table.a(this.cga);
+					table.a(this.currencyManager);
 				}
 			}
 		}
 		internal CurrencyManager h()
 		{
-			return this.cga;
+			return this.currencyManager;
 		}
 		protected CurrencyManager CurrencyManager
 		{
 			get
 			{
-				return this.cga;
+				return this.currencyManager;
 			}
 		}
 		internal CurrencyManager i()
 		{
-			return this.cga;
+			return this.currencyManager;
 		}
 		internal void a(CurrencyManager manager)
 		{
-			if (this.cga != null)
+			if (this.currencyManager != null)
 			{
-				this.cga.PositionChanged -= new EventHandler(this.a);
-				this.cga.ItemChanged -= new ItemChangedEventHandler(this.a);
+				this.currencyManager.PositionChanged -= new EventHandler(this.a);
+				this.currencyManager.ItemChanged -= new ItemChangedEventHandler(this.a);
 			}
-			this.cga = manager;
-			if (this.cga != null)
+			this.currencyManager = manager;
+			if (this.currencyManager != null)
 			{
-				this.cga.PositionChanged += new EventHandler(this.a);
-				this.cga.ItemChanged += new ItemChangedEventHandler(this.a);
+				this.currencyManager.PositionChanged += new EventHandler(this.a);
+				this.currencyManager.ItemChanged += new ItemChangedEventHandler(this.a);
 			}
 			if (this.awr != null)
 			{
-				this.awr.Enabled = (this.cga != null);
+				this.awr.Enabled = (this.currencyManager != null);
 			}
 		}
 		private void a(object sender, EventArgs e)
 		{
-			if (!this.cje && this.cjd && this.cga != null)
+			if (!this.cje && this.cjd && this.currencyManager != null)
 			{
-				if (this.cga.Position == -1)
+				if (this.currencyManager.Position == -1)
 				{
 					if (this.IsNewRowVisible())
 					{
@@ -316,10 +316,10 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					GridEXRow row = this.GetRow(this.cga.Current);
+					GridEXRow row = this.GetRow(this.currencyManager.Current);
 					// A row whose index is not the new position is from a list that is changing
 					// (Mono's CurrencyManager moves to 0 on a delete): the list keeps its current row.
-					if (row != null && row.JNSBF.BoundIndex == this.cga.Position)
+					if (row != null && row.JNSBF.BoundIndex == this.currencyManager.Position)
 					{
 						row.JNSBF.ExpandParentRows();
 						this.MoveToRow(row.Position);
@@ -331,8 +331,8 @@ namespace Janus.Windows.GridEX
 		private void a(object sender, ItemChangedEventArgs e)
 		{
 			// A related manager hands another list when its parent row moves: the grid binds to it again.
-			ChildTableRows rows = this.cgg == null || this.cgg.a() == null ? null : this.cgg.a().rootRow.GetChildTable(this.RootTable);
-			if (rows != null && this.cga.List != rows.DataSource)
+			ChildTableRows rows = this.dataManager == null || this.dataManager.a() == null ? null : this.dataManager.a().rootRow.GetChildTable(this.RootTable);
+			if (rows != null && this.currencyManager.List != rows.DataSource)
 			{
 				this.a(this.cgf, this.cgb, true);
 			}
@@ -380,7 +380,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.cgc = false;
 			}
-			if (this.cga == null)
+			if (this.currencyManager == null)
 			{
 				force = true;
 			}
@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.cgc = false;
 				}
-				if (this.cga != manager || force)
+				if (this.currencyManager != manager || force)
 				{
 					this.a(manager);
 					this.g();
@@ -444,13 +444,13 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				// A context that gives another manager (the form's, for a grid bound before it was put on it) binds again.
-				this.a(this.cgf, this.cgb, this.BindingContext != null && this.cgf != null && this.cga != this.BindingContext[this.cgf, this.cgb]);
+				this.a(this.cgf, this.cgb, this.BindingContext != null && this.cgf != null && this.currencyManager != this.BindingContext[this.cgf, this.cgb]);
 			}
 			this.InvalidateRecords();
 		}
 		internal int j()
 		{
-			return this.cge;
+			return this.rowCount;
 		}
 		internal void b(int count)
 		{
@@ -458,15 +458,15 @@ namespace Janus.Windows.GridEX
 			{
 				throw new ArgumentOutOfRangeException();
 			}
-			if (count != this.cge)
+			if (count != this.rowCount)
 			{
 				bool noCurrentRow = false;
-				if (this.cis == null)
+				if (this.currentRow == null)
 				{
 					noCurrentRow = true;
 				}
-				this.cge = count;
-				if (this.cge > 0 && this.cgt < 0)
+				this.rowCount = count;
+				if (this.rowCount > 0 && this.cgt < 0)
 				{
 					this.cgt = 0;
 				}
@@ -474,10 +474,10 @@ namespace Janus.Windows.GridEX
 				{
 					this.a(null, EventArgs.Empty);
 				}
-				if (this.cge == 0)
+				if (this.rowCount == 0)
 				{
 					this.SetCurrentRow(null);
-					if (this.cgi != null && this.cgi.HasAddNewOption)
+					if (this.rootTable != null && this.rootTable.HasAddNewOption)
 					{
 						this.MoveToNewRecord();
 					}
@@ -488,10 +488,10 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.cgg.a().RootListDisplayCount);
-					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
+					this.awr.a(this.dataManager.a().RootListDisplayCount);
+					if (this.currentRow != null && this.currentRow.JNSBF != null && this.currentRow.JNSBF.a() != null)
 					{
-						if (this.cis.Table.IsRootTable && this.cis.RowType == RowType.NewRecord)
+						if (this.currentRow.Table.IsRootTable && this.currentRow.RowType == RowType.NewRecord)
 						{
 							if (this.Row == -1)
 							{
@@ -499,13 +499,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.cis.JNSBF.BoundIndex == -1)
+								if (this.currentRow.JNSBF.BoundIndex == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.cis.JNSBF.BoundIndex);
+									this.awr.b(this.currentRow.JNSBF.BoundIndex);
 								}
 							}
 							this.awr.b(true);
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.cis.JNSBF.BoundIndex);
+							this.awr.b(this.currentRow.JNSBF.BoundIndex);
 						}
 					}
 					else
@@ -562,7 +562,7 @@ namespace Janus.Windows.GridEX
 		public void RetrieveStructure(bool retrieveChildTables)
 		{
 			JNSDG builder = new JNSDG(this);
-			if (this.cga == null)
+			if (this.currencyManager == null)
 			{
 				try
 				{
@@ -573,9 +573,9 @@ namespace Janus.Windows.GridEX
 				{
 				}
 			}
-			if (this.cga != null)
+			if (this.currencyManager != null)
 			{
-				CurrencyManager manager = this.cga;
+				CurrencyManager manager = this.currencyManager;
 				this.a((GridEXTable)null);
 				this.a(builder.a(manager, retrieveChildTables));
 			}
@@ -590,7 +590,7 @@ namespace Janus.Windows.GridEX
 			this.cfy = new ArrayList();
 			this.cld = new Janus.Windows.GridEX.ControlStyle(this);
 			this.ciw = new GridEXSelectedItemCollection(this);
-			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
+			this.dataManager = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
 			this.resetTablesCollection();
 			this.cgj = new GridEXFormatStyleCollection(this);
@@ -605,7 +605,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgi;
+				return this.rootTable;
 			}
 			set
 			{
@@ -621,18 +621,18 @@ namespace Janus.Windows.GridEX
 					throw new InvalidOperationException();
 				}
 			}
-			if (table != this.cgi)
+			if (table != this.rootTable)
 			{
-				if (this.cgi != null)
+				if (this.rootTable != null)
 				{
-					this.cgi.a(false);
-					this.cgi.a((GridEX)null);
+					this.rootTable.a(false);
+					this.rootTable.a((GridEX)null);
 				}
-				this.cgi = table;
-				if (this.cgi != null)
+				this.rootTable = table;
+				if (this.rootTable != null)
 				{
-					this.cgi.a(true);
-					this.cgi.a(this);
+					this.rootTable.a(true);
+					this.rootTable.a(this);
 				}
 				this.l();
 				this.InvalidateRecords();

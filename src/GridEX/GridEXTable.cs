@@ -158,7 +158,7 @@ namespace Janus.Windows.GridEX
 
 		internal JNSAX DataManager
 		{
-			get { return this.GridEX == null ? null : this.GridEX.cgg; }
+			get { return this.GridEX == null ? null : this.GridEX.dataManager; }
 		}
 
 		internal JNSCU GetRowManager()
@@ -310,12 +310,12 @@ namespace Janus.Windows.GridEX
 		internal PropertyDescriptorCollection GetItemProperties()
 		{
 			// A child table's items are those of the list its data member names on its parent's items.
-			if (this.parentTable != null && this.GridEX != null && this.GridEX.cga != null)
-				return ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, this.GetListAccessors());
+			if (this.parentTable != null && this.GridEX != null && this.GridEX.currencyManager != null)
+				return ListBindingHelper.GetListItemProperties(this.GridEX.currencyManager.List, this.GetListAccessors());
 			if (this.currencyManager != null)
 				return this.currencyManager.GetItemProperties();
-			if (this.GridEX != null && this.GridEX.cga != null && this.isRoot)
-				return this.GridEX.cga.GetItemProperties();
+			if (this.GridEX != null && this.GridEX.currencyManager != null && this.isRoot)
+				return this.GridEX.currencyManager.GetItemProperties();
 			return null;
 		}
 
@@ -327,7 +327,7 @@ namespace Janus.Windows.GridEX
 			PropertyDescriptor[] path = this.parentTable.parentTable == null ? new PropertyDescriptor[0] : this.parentTable.GetListAccessors();
 			PropertyDescriptor[] accessors = new PropertyDescriptor[path.Length + 1];
 			path.CopyTo(accessors, 0);
-			accessors[path.Length] = ListBindingHelper.GetListItemProperties(this.GridEX.cga.List, path).Find(this.dataMember, true);
+			accessors[path.Length] = ListBindingHelper.GetListItemProperties(this.GridEX.currencyManager.List, path).Find(this.dataMember, true);
 			return accessors;
 		}
 
@@ -534,7 +534,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal bool HasData()
 		{
-			CurrencyManager manager = this.currencyManager != null ? this.currencyManager : (this.GridEX == null ? null : this.GridEX.cga);
+			CurrencyManager manager = this.currencyManager != null ? this.currencyManager : (this.GridEX == null ? null : this.GridEX.currencyManager);
 			return manager != null && manager.Count > 0;
 		}
 
@@ -696,9 +696,9 @@ namespace Janus.Windows.GridEX
 		internal void ProcessRows()
 		{
 			GridEX grid = this.GridEX;
-			if (grid != null && grid.cgg != null && grid.cgg.a() != null)
+			if (grid != null && grid.dataManager != null && grid.dataManager.a() != null)
 			{
-				grid.cgg.a().RedisplayUnfilteredRows();
+				grid.dataManager.a().RedisplayUnfilteredRows();
 				grid.InvalidateRecords();
 			}
 		}
