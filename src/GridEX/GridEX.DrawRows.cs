@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX
 
             // Empty
             if (this.RowCount == 0 && this.rootTable != null &&
-                cpo[GridEXBuiltInText.EmptyGridInfo].Length > 0)
+                builtInTexts[GridEXBuiltInText.EmptyGridInfo].Length > 0)
             {
                 int y = 0;
                 if (this.cgy != null)
@@ -184,7 +184,7 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle groupHeaderStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, 0);
 
 
-                    gfx.DrawString(cpo[GridEXBuiltInText.EmptyGridInfo],
+                    gfx.DrawString(builtInTexts[GridEXBuiltInText.EmptyGridInfo],
                         groupHeaderStyle.GetFont(Font),
                         groupHeaderStyle.GetForeBrush(),
                         textRectangle, stringFormat);
@@ -412,7 +412,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
+                        if ((this.selectedItems.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -792,7 +792,7 @@ namespace Janus.Windows.GridEX
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
-                // Outside RowSelect mode a selected row only gets the selection layer when ciw
+                // Outside RowSelect mode a selected row only gets the selection layer when selectedItems
                 // holds more than one entry or currentColumn is null. Otherwise selStyle stays null.
                 if (layoutRow.bze.Selected)
                 {
@@ -802,7 +802,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
+                        if ((this.selectedItems.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -1048,7 +1048,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
+                        if ((this.selectedItems.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }
@@ -1210,7 +1210,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        if ((this.ciw.Count > 1) || (this.currentColumn == null))
+                        if ((this.selectedItems.Count > 1) || (this.currentColumn == null))
                         {
                             selStyle = this.GetSelectedStyle();
                         }

@@ -174,14 +174,14 @@ namespace Janus.Windows.GridEX
        public void Delete()
         //	Deletes the selected records.
 		{
-                if (this.ciw.Count > 0)
+                if (this.selectedItems.Count > 0)
                 {
                 int pos = this.Row;
                 JNSBF current = null;
                 if (currentRow != null)
                     current = currentRow.JNSBF.GetRecordInternal();
-                ArrayList al = new ArrayList(this.ciw.Count);
-                foreach (GridEXSelectedItem i in this.ciw)
+                ArrayList al = new ArrayList(this.selectedItems.Count);
+                foreach (GridEXSelectedItem i in this.selectedItems)
                 {
                     if (i.rowData.RowType == InternalRowType.Record && i.Table.AllowDelete != InheritableBoolean.False)
                         al.Add(i.rowData);
@@ -548,7 +548,7 @@ set{this.cjc = value ;}
         {
             if (recordIndex < 0)
             {
-                if (recordIndex == -2 && this.cjz != FilterMode.None)
+                if (recordIndex == -2 && this.filterMode != FilterMode.None)
                     return R();
                 if (recordIndex == -1 && IsNewRowVisible())
                     return g(dataManager.ConfigurationInternal.GetRecord(-1));
@@ -1063,7 +1063,7 @@ set{this.cjc = value ;}
                                 // handled by the column's InvalidValueAction: both CancelUpdate
                                 // variants keep the editor open, and both Discard variants go on
                                 // to CellUpdated. The filter row never takes this path.
-                                if (cph == UpdateMode.CellUpdate && this .currentRow .RowType != RowType.FilterRow)
+                                if (updateMode == UpdateMode.CellUpdate && this .currentRow .RowType != RowType.FilterRow)
                                 {
                                     try
                                     {
@@ -1118,7 +1118,7 @@ set{this.cjc = value ;}
                                     // Parse errors are acted on here only in ImmediateUpdate mode.
                                     // In the other modes the value is stored even if parsing
                                     // failed.
-                                    if (parseException != null && cph == UpdateMode.ImmediateUpdate)
+                                    if (parseException != null && updateMode == UpdateMode.ImmediateUpdate)
                                     {
                                         bool discardFlag = false;
 
@@ -1170,7 +1170,7 @@ set{this.cjc = value ;}
                                     }
                                     if (UpdateToMissmatch == false || 
                                         (currentRow.RowType == RowType.FilterRow && 
-                                        cjz == Janus.Windows.GridEX.FilterMode.Manual) )
+                                        filterMode == Janus.Windows.GridEX.FilterMode.Manual) )
 									    currentRow.Cells[column.Index].InitValue(args.Value);
                                 }
                                 if (currentRow.RowType != RowType.FilterRow)

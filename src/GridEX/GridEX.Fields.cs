@@ -70,14 +70,14 @@ namespace Janus.Windows.GridEX
 		internal JNSAX dataManager;
 		private int rowCount;
 		private GridEXTable rootTable;
-		private GridEXTableCollection civ;
-		private GridEXFormatStyleCollection cgj;
+		private GridEXTableCollection tables;
+		private GridEXFormatStyleCollection formatStyles;
 		private GridEXDropDownCollection clb;
-		private GridEXLayoutCollection cgm;
-		private GridEXLayout cgk;
+		private GridEXLayoutCollection layouts;
+		private GridEXLayout currentLayout;
 		private GridEXLayout cgl;
 		private GridEXWatermarkImage cgq;
-		internal GridEXBuiltInTextList cpo;
+		internal GridEXBuiltInTextList builtInTexts;
 		private ControlStyle cld;
 		private ArrayList cfy;
 		private IDisposable cfx;
@@ -88,7 +88,7 @@ namespace Janus.Windows.GridEX
 		private GridEXRow currentRow;
 		private GridEXRow cir;
 		private GridEXColumn currentColumn;
-		private GridEXSelectedItemCollection ciw;
+		private GridEXSelectedItemCollection selectedItems;
 		private bool cix;
 		private bool ciu;
 		private int chj;
@@ -150,7 +150,7 @@ namespace Janus.Windows.GridEX
 		private bool cie = true;
 		private int cif = 18;
 		private int cig = 16;
-		private SelectionMode cii = SelectionMode.Default;
+		private SelectionMode selectionMode = SelectionMode.Default;
 		private CellSelectionMode cij = CellSelectionMode.HighlightOnlyCell;
 		private bool cik = true;
 		private Color cil;
@@ -171,8 +171,8 @@ namespace Janus.Windows.GridEX
 		private BackgroundImageDrawMode cjt = BackgroundImageDrawMode.TiledCenter;
 		private bool cju = false;
 		private int cjv = 4;
-		private FilterMode cjz = FilterMode.None;
-		private GridEXFieldChooser cka;
+		private FilterMode filterMode = FilterMode.None;
+		private GridEXFieldChooser fieldChooser;
 		private bool ckb = false;
 		private InheritableBoolean ckc = InheritableBoolean.False;
 		private InheritableBoolean ckd = InheritableBoolean.False;
@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 		private CellToolTip cpc;
 		private IncrementalSearchMode cpd = IncrementalSearchMode.None;
 		private GridEXColumn cpe;
-		private UpdateMode cph = UpdateMode.RowUpdate;
+		private UpdateMode updateMode = UpdateMode.RowUpdate;
 		private bool cpi = true;
 		private int cpj = -2;
 		private InvalidValueAction cpk = InvalidValueAction.DiscardChanges;
@@ -329,7 +329,7 @@ namespace Janus.Windows.GridEX
 		void IJanusXmlLayoutsSupport.Serialize(JanusLayoutWriter writer)
 		{
 			storeSetting(writer);
-			writer.AddValue("layouts", cgm);
+			writer.AddValue("layouts", layouts);
 		}
 	}
 }

@@ -28,9 +28,9 @@ namespace Janus.Windows.GridEX
             Point mousePosision = Control.MousePosition;
             chx.Move();
             mousePosision = PointToClient(mousePosision);
-            // When cka is shown and cka.e() is true, the drop is accepted at once. No arrows are
+            // When fieldChooser is shown and fieldChooser.e() is true, the drop is accepted at once. No arrows are
             // placed and no scrolling happens.
-            if (cka != null && cka.Visible && cka.e())
+            if (fieldChooser != null && fieldChooser.Visible && fieldChooser.e())
             {
                 chx.a(true);
                 return;
@@ -1061,10 +1061,10 @@ namespace Janus.Windows.GridEX
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
-            // Keeps cka's visibility in step with the grid. Any dropped-down cell is closed on
+            // Keeps fieldChooser's visibility in step with the grid. Any dropped-down cell is closed on
             // both show and hide.
-            if (cka != null)
-                cka.Visible = Visible;
+            if (fieldChooser != null)
+                fieldChooser.Visible = Visible;
             CurrentCellDroppedDown = false;
         }
         #endregion

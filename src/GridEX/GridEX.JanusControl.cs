@@ -124,20 +124,20 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return cph;
+				return updateMode;
 			}
 			set
 			{
 				if (!Enum.IsDefined(typeof(UpdateMode), value))
 					throw new InvalidEnumArgumentException();
 
-				if (cph != value)
+				if (updateMode != value)
 				{
-					if (cph == UpdateMode.CellUpdate)
+					if (updateMode == UpdateMode.CellUpdate)
 						UpdateData();
 
-					cph = value;
-					if (cph == UpdateMode.CellUpdate)
+					updateMode = value;
+					if (updateMode == UpdateMode.CellUpdate)
 					{
 						if (cpk == InvalidValueAction.Continue)
 						{
@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX
 				if (!Enum.IsDefined(typeof(InvalidValueAction), value))
 					throw new InvalidEnumArgumentException();
 
-				if (cph == UpdateMode.CellUpdate && !cfz)
+				if (updateMode == UpdateMode.CellUpdate && !cfz)
 				{
 					if (value == InvalidValueAction.Continue || value == InvalidValueAction.ContinueAndShowErrorMessage)
 						throw new InvalidOperationException(bk.a(""));
@@ -370,13 +370,13 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return civ.Count;
+				return tables.Count;
 			}
 		}
 
 		IJanusFieldOwner IJanusControl.GetFieldOwner(int index)
 		{
-			return civ[index];
+			return tables[index];
 		}
 
 		IList IJanusControl.FormatStyles
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgm;
+				return this.layouts;
 			}
 		}
 
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (view == View.TableView)
 				{
-					if (cio && civ.Count > 1)
+					if (cio && tables.Count > 1)
 						return 0;
 
 					return cpl;

@@ -249,7 +249,7 @@ namespace Janus.Windows.GridEX
 								e.Handled = true;
 								return;
 							}
-							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
 								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
 								if (value == null || !MoveToRow(value.Position))
@@ -339,7 +339,7 @@ namespace Janus.Windows.GridEX
 								e.Handled = true;
 								return;
 							}
-							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+							else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
 								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
 
@@ -493,7 +493,7 @@ namespace Janus.Windows.GridEX
 		private void SelectRows(int FirstRowPosition, int SecondRowPosition, bool OnlySameTable)
 		{
 			this.cix = true;
-			ciw.Clear();
+			selectedItems.Clear();
 
 			if (FirstRowPosition > SecondRowPosition)
 			{
@@ -643,7 +643,7 @@ namespace Janus.Windows.GridEX
 
 					return true;
 				}
-				else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+				else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
 				{
 					if (keyData == (Keys.Up | Keys.Control))
 					{
@@ -668,7 +668,7 @@ namespace Janus.Windows.GridEX
 						return true;
 					}
 				}
-				else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
+				else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 				{
 					if (keyData == (Keys.Up|Keys.Control))
 					{
@@ -746,7 +746,7 @@ namespace Janus.Windows.GridEX
 					}
 					return true;
 				}
-				else if (cii == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
+				else if (selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelection)
 				{
 					if (keyData == (Keys.Up | Keys.Shift))
 					{
@@ -1196,8 +1196,8 @@ namespace Janus.Windows.GridEX
 
 		/// <summary>
 		/// With no current row, -1 is tried, then 0. Row 0 goes to -1 when HasInvisibleRow (unless
-		/// row 0 is that new row), else to filterRowPosition when cjz is not None. Row -1 goes to
-		/// -2 under the same cjz condition. SingleCard ignores it.
+		/// row 0 is that new row), else to filterRowPosition when filterMode is not None. Row -1 goes to
+		/// -2 under the same filterMode condition. SingleCard ignores it.
 		/// </summary>
 		private void MoveToUp(bool updateCell)
 		{
@@ -1228,7 +1228,7 @@ namespace Janus.Windows.GridEX
 						if (updateCell)
 							this.af();
 					}
-					else if (this.cjz != Janus.Windows.GridEX.FilterMode.None)
+					else if (this.filterMode != Janus.Windows.GridEX.FilterMode.None)
 					{
 						this.MoveToRow(filterRowPosition);
 						if (updateCell)
@@ -1242,7 +1242,7 @@ namespace Janus.Windows.GridEX
 				if (updateCell)
 					this.af();
 			}
-			else if (this.Row == -1 && this.cjz != Janus.Windows.GridEX.FilterMode.None)
+			else if (this.Row == -1 && this.filterMode != Janus.Windows.GridEX.FilterMode.None)
 			{
 				this.MoveToRow(-2);
 				if (updateCell)
@@ -1669,11 +1669,11 @@ namespace Janus.Windows.GridEX
 			if (this.IsDisposed || this.Disposing)
 				return;
 
-			// Out-of-range rows are ignored. -1 is accepted, and -2 only when cjz is not
+			// Out-of-range rows are ignored. -1 is accepted, and -2 only when filterMode is not
 			// FilterMode.None.
 			if (row < -1 || row >= rowCount)
 			{
-				if (row != -2 || this.cjz == Janus.Windows.GridEX.FilterMode.None)
+				if (row != -2 || this.filterMode == Janus.Windows.GridEX.FilterMode.None)
 					return;
 			}
 

@@ -144,9 +144,9 @@ namespace Janus.Windows.GridEX
             {
                 writer.AddValue(bk.a("\t25-\u001F((5()"), (object)cpi);  
             }
-            if (cph != default(UpdateMode))
+            if (updateMode != default(UpdateMode))
             {
-                writer.AddValue(bk.a("\u000F*>;.?\u00175>?"), (object)cph);  
+                writer.AddValue(bk.a("\u000F*>;.?\u00175>?"), (object)updateMode);  
             }
             if (cpd != default(IncrementalSearchMode))
             {
@@ -244,9 +244,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u001F\"*;4>;86?\u001D(5/*)"), (object)ckw);  
             } 
-            if (cjz != default(FilterMode))
+            if (filterMode != default(FilterMode))
             { 
-                writer.AddValue(bk.a("\u001C36.?(\u00175>?"), (object)cjz);  
+                writer.AddValue(bk.a("\u001C36.?(\u00175>?"), (object)filterMode);  
             }
             if (clk != bk.a(""))
             { 
@@ -308,9 +308,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u00085-\u0012?;>?()"), (object)ckf);  
             }
-            if (cii != default(SelectionMode)) 
+            if (selectionMode != default(SelectionMode)) 
             { 
-                writer.AddValue(bk.a("\t?6?9.354\u00175>?"), (object)cii);  
+                writer.AddValue(bk.a("\t?6?9.354\u00175>?"), (object)selectionMode);  
             } 
             if (!cjm) 
             { 
@@ -372,9 +372,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u0019?66\t?6?9.354\u00175>?"), (object)cij);  
             }
-            if (cpo.gsw())   
+            if (builtInTexts.gsw())   
             { 
-                writer.AddValue(bk.a(""), (object)cpo);   
+                writer.AddValue(bk.a(""), (object)builtInTexts);   
             } 
             if (cpp)  
             { 

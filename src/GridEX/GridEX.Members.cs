@@ -24,7 +24,7 @@ namespace Janus.Windows.GridEX
 			if (position == emptyCurrentRow)
 				return true;
 			if (position == filterRowPosition)
-				return this.cjz != FilterMode.None && this.rootTable != null;
+				return this.filterMode != FilterMode.None && this.rootTable != null;
 			if (position == newTopRowPosition)
 				return this.rootTable != null && this.rootTable.HasAddNewOption;
 			int count = this.dataManager != null && this.dataManager.a() != null ? this.dataManager.a().ListDisplayCount : this.rowCount;
@@ -71,7 +71,7 @@ namespace Janus.Windows.GridEX
 				// A move with no Shift or Ctrl held takes the selection to the new row (those keys
 				// leave it to the caller, a commit putting its row back keeps it); the binding position follows the row, as MoveToColumn
 				// makes it do, and the row is scrolled into view.
-				if (this.ciw.Count > 0 && !this.ciu && Control.ModifierKeys == Keys.None)
+				if (this.selectedItems.Count > 0 && !this.ciu && Control.ModifierKeys == Keys.None)
 					this.refreshSelection();
 				if (this.currencyManager != null && this.cjd && row.Table == this.rootTable && record.BoundIndex >= 0 && this.currencyManager.Position != record.BoundIndex)
 				{
@@ -276,7 +276,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private int FilterRowCount
 		{
-			get { return this.cjz != FilterMode.None && this.rootTable != null ? 1 : 0; }
+			get { return this.filterMode != FilterMode.None && this.rootTable != null ? 1 : 0; }
 		}
 
 		/// <summary>
@@ -285,8 +285,8 @@ namespace Janus.Windows.GridEX
 		private void storeSetting(JanusLayoutWriter writer)
 		{
 			this.h(writer);
-			for (int i = 0; i < this.cgj.Count; i++)
-				writer.AddValue("FormatStyle" + i, this.cgj[i]);
+			for (int i = 0; i < this.formatStyles.Count; i++)
+				writer.AddValue("FormatStyle" + i, this.formatStyles[i]);
 			if (this.rootTable != null)
 				writer.AddValue("RootTable", this.rootTable);
 			this.g(writer);
@@ -301,9 +301,9 @@ namespace Janus.Windows.GridEX
 			this.b(reader);
 			if ((mode & PersistenceMode.FormatStyles) != 0)
 			{
-				this.cgj.Clear();
-				for (PropertyValue style = reader["FormatStyle0"]; style != null; style = reader["FormatStyle" + this.cgj.Count])
-					this.cgj.Add((GridEXFormatStyle)style.GetValue(typeof(GridEXFormatStyle)));
+				this.formatStyles.Clear();
+				for (PropertyValue style = reader["FormatStyle0"]; style != null; style = reader["FormatStyle" + this.formatStyles.Count])
+					this.formatStyles.Add((GridEXFormatStyle)style.GetValue(typeof(GridEXFormatStyle)));
 			}
 			PropertyValue table = reader["RootTable"];
 			if ((mode & PersistenceMode.TableStructure) != 0 && table != null && this.rootTable != null)
@@ -320,14 +320,14 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				JanusLayoutWriter writer = new JanusLayoutWriter();
-				((IJanusXmlLayoutsSupport)this.cpo).Serialize(writer);
+				((IJanusXmlLayoutsSupport)this.builtInTexts).Serialize(writer);
 				return writer.ToString();
 			}
 			set
 			{
-				this.cpo.Reset();
+				this.builtInTexts.Reset();
 				if (value != null && value.Length > 0)
-					((IJanusXmlLayoutsSupport)this.cpo).Deserialize(JanusLayoutReader.FromString("<BuiltInTexts>" + value + "</BuiltInTexts>"));
+					((IJanusXmlLayoutsSupport)this.builtInTexts).Deserialize(JanusLayoutReader.FromString("<BuiltInTexts>" + value + "</BuiltInTexts>"));
 			}
 		}
 	
@@ -461,15 +461,15 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool IsSingleSelection
 		{
-			get { return this.cii == SelectionMode.Default || this.cii == SelectionMode.SingleSelection; }
+			get { return this.selectionMode == SelectionMode.Default || this.selectionMode == SelectionMode.SingleSelection; }
 		}
 
 		internal void ad()
 		{
-			foreach (GridEXSelectedItem item in this.ciw)
+			foreach (GridEXSelectedItem item in this.selectedItems)
 				if (item.rowData != null)
 					item.rowData.e(false);
-			this.ciw.ClearInternal();
+			this.selectedItems.ClearInternal();
 			this.invalidateAllSelection();
 			if (!this.cix)
 				this.OnSelectionChanged(EventArgs.Empty);
@@ -662,7 +662,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.ciq != null)
 				this.ciq.d();
-			foreach (GridEXSelectedItem item in this.ciw)
+			foreach (GridEXSelectedItem item in this.selectedItems)
 			{
 				JNSBF row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
 				if (row != null)
@@ -723,7 +723,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void EnsureGroupsHaveCaptions()
 		{
-			foreach (GridEXTable table in this.civ)
+			foreach (GridEXTable table in this.tables)
 			{
 				foreach (GridEXGroup group in table.Groups)
 				{
@@ -940,7 +940,7 @@ namespace Janus.Windows.GridEX
 			GridEXSelectedItem added = this.addItemToSelection(position);
 			if (added != null)
 				return added;
-			foreach (GridEXSelectedItem item in this.ciw)
+			foreach (GridEXSelectedItem item in this.selectedItems)
 			{
 				if (item.rowData != null && item.rowData.Position == position)
 					return item;

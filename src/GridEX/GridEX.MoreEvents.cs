@@ -756,14 +756,14 @@ namespace Janus.Windows.GridEX
 
 				LoadSetting(reader, PersistenceMode.All);
 
-				cgm.Clear();
+				layouts.Clear();
 				val = reader["layouts"];
 				if (val != null)
 				{
-					val.DeserializeObject(cgm);
+					val.DeserializeObject(layouts);
 				}
 
-				GridEXLayout layout = cgm.GetCurrentLayout();
+				GridEXLayout layout = layouts.GetCurrentLayout();
 				if (layout != null)
 				{
 					layout.DataSource = cgf;
@@ -791,9 +791,9 @@ namespace Janus.Windows.GridEX
 
 		public void SaveLayoutFile(System.IO.Stream stream)
 		{
-			if (cgk != null)
+			if (currentLayout != null)
 			{
-				cgk.Update();
+				currentLayout.Update();
 			}
 
 			PropertyValue cust = new PropertyValue("visual", this);
@@ -844,9 +844,9 @@ namespace Janus.Windows.GridEX
 		{
 			base.OnSystemColorsChanged(e);
 
-			if (cka != null)
+			if (fieldChooser != null)
 			{
-				cka.UpdateColorTable();
+				fieldChooser.UpdateColorTable();
 			}
 		}
 
@@ -972,9 +972,9 @@ namespace Janus.Windows.GridEX
 		{
 			base.OnThemedAreasChanged();
 
-			if (cka != null)
+			if (fieldChooser != null)
 			{
-				cka.Invalidate(true);
+				fieldChooser.Invalidate(true);
 			}
 
 			if (ciy != null)

@@ -274,7 +274,7 @@ namespace Janus.Windows.GridEX
 			if (!this.IsSingleSelection && this.chq != position)
 			{
 				this.chq = position;
-				this.SelectRows(this.chp, this.chq, this.cii == SelectionMode.MultipleSelectionSameTable);
+				this.SelectRows(this.chp, this.chq, this.selectionMode == SelectionMode.MultipleSelectionSameTable);
 				if (this.GetRow(position).Selected)
 				{
 					this.MoveToRow(position);
@@ -368,7 +368,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.ciu = true;
 			}
-			switch (this.cii)
+			switch (this.selectionMode)
 			{
 			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
@@ -624,7 +624,7 @@ namespace Janus.Windows.GridEX
 					bool droppedOnFieldChooser = false;
 					// A drop on the field chooser hides a column only when c() holds for it and
 					// its table uses FitSize layout. Column sets are always hidden.
-					if (this.cka != null && this.cka.Visible && this.cka.e())
+					if (this.fieldChooser != null && this.fieldChooser.Visible && this.fieldChooser.e())
 					{
 						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
 						{
@@ -813,9 +813,9 @@ namespace Janus.Windows.GridEX
 				}
 				this.cia = false;
 				base.Invalidate();
-				if (this.cka != null)
+				if (this.fieldChooser != null)
 				{
-					this.cka.b();
+					this.fieldChooser.b();
 				}
 			}
 		}

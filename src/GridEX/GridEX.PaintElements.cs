@@ -843,10 +843,10 @@ namespace Janus.Windows.GridEX
 
             Rectangle rect;
 
-            // The whole-row rectangle is drawn for EntireRow mode, when currentColumn is null, when ciw
+            // The whole-row rectangle is drawn for EntireRow mode, when currentColumn is null, when selectedItems
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when currentColumn has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || selectedItems.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
                 rect = CalcBounds(element.bzd, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
@@ -1039,10 +1039,10 @@ namespace Janus.Windows.GridEX
 
                     bool cellRemoved = false;
 
-                    // Every table in civ that groups by this column has that group's sort order
+                    // Every table in tables that groups by this column has that group's sort order
                     // flipped, unless a GroupsChanging handler cancels it. A match also sets
                     // cellRemoved, which stops a new sort key being added below.
-                    foreach (GridEXTable t in this.civ)
+                    foreach (GridEXTable t in this.tables)
                     {
                         GridEXGroup gridEXGroup = t.GetGroupByColumn(column);
                         if (gridEXGroup != null)

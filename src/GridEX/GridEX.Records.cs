@@ -292,7 +292,7 @@ namespace Janus.Windows.GridEX
                 isChecked = row.IsChecked;
                 // In CellUpdate mode the row has already been written cell by cell. An unchanged
                 // row only has its edit cancelled and returns here.
-                if (cph == UpdateMode.CellUpdate && row.RowType != RowType.FilterRow)
+                if (updateMode == UpdateMode.CellUpdate && row.RowType != RowType.FilterRow)
                 {
                     if (row.DataChanged)
                     {
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX
                             bool isNewRecord = false;
                             // In RowUpdate mode the bound object is taken now. For new records it
                             // is taken after b() has created or fetched it.
-                            if (cph == UpdateMode.RowUpdate)
+                            if (updateMode == UpdateMode.RowUpdate)
                             {
                                 dataRow = row.DataRow;
                             }
@@ -328,7 +328,7 @@ namespace Janus.Windows.GridEX
                                 // Outside CellUpdate mode, b() supplies the new data row and
                                 // raises AddingRecord. A cancelled event returns false. IsChecked
                                 // is read again because the new row may have changed it.
-                                if (cph != UpdateMode.CellUpdate)
+                                if (updateMode != UpdateMode.CellUpdate)
                                 {
                                     if (!b(row, true)) return false;
                                     if (!DataChanged) return true;
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
                 // gvx and gvy enclose the filter changes here, in the same way as in
                 // RemoveFilters.
                 rootTable.gvx();
-                ciw.Clear();
+                selectedItems.Clear();
 
                 dataManager.a().RedisplayUnfilteredRows();
                 if (rootTable != null)
@@ -1090,7 +1090,7 @@ namespace Janus.Windows.GridEX
                     if (e.Cancel) return false;
                 }
             }
-            if (cjz == FilterMode.Automatic && currentRow != null && currentRow.RowType == RowType.FilterRow && currentRow.DataChanged)
+            if (filterMode == FilterMode.Automatic && currentRow != null && currentRow.RowType == RowType.FilterRow && currentRow.DataChanged)
             {
                 GridEXFilterCondition condition = new GridEXFilterCondition();
 
@@ -1224,11 +1224,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return cjz;
+                return filterMode;
             }
             set
             {
-                if (value != cjz)
+                if (value != filterMode)
                 {
                     // A pending filter-row edit is handled by aj() before the mode changes.
                     // Switching to None also removes all filters.
@@ -1236,8 +1236,8 @@ namespace Janus.Windows.GridEX
                     {
                         AcceptEdit();
                     }
-                    cjz = value;
-                    if (cjz == FilterMode.None) RemoveFilters();
+                    filterMode = value;
+                    if (filterMode == FilterMode.None) RemoveFilters();
                     InvalidateRecords();
                 }
             }
@@ -1275,7 +1275,7 @@ namespace Janus.Windows.GridEX
                 {
                     awr.b(-1);
                 }
-                var g = new System.Exception(cpo[GridEXBuiltInText.RecordNavigatorError]);
+                var g = new System.Exception(builtInTexts[GridEXBuiltInText.RecordNavigatorError]);
                 this.HandleError(g, true);
             }
 

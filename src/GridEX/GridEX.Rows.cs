@@ -139,13 +139,13 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.cii;
+                return this.selectionMode;
             }
             set
             {
-				if (value != this.cii)
+				if (value != this.selectionMode)
 				{
-					this.cii = value;
+					this.selectionMode = value;
 				}
             }
         }
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
 						this.InvalidateRecords();
 					}
  
-					if (this.cka != null) 
+					if (this.fieldChooser != null) 
 						this.ShowFieldChooser();
 
                     this.SetScrollBarValues();
@@ -797,11 +797,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.cpo[GridEXBuiltInText.GroupByBoxInfo];
+                return this.builtInTexts[GridEXBuiltInText.GroupByBoxInfo];
             }
             set
             {
-                this.cpo[GridEXBuiltInText.GroupByBoxInfo] = value;
+                this.builtInTexts[GridEXBuiltInText.GroupByBoxInfo] = value;
             }
         }
 
@@ -1033,7 +1033,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                if (this.cir == null && this.cjz != 0)
+                if (this.cir == null && this.filterMode != 0)
                     this.cir = this.R();
                 return this.cir;
             }

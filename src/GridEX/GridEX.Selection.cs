@@ -115,8 +115,8 @@ namespace Janus.Windows.GridEX
                 return null; // row does not have editable columns
             }
             internal void resetTableRows(GridEXTable table) {
-                if (cka != null) {
-                    cka.b();
+                if (fieldChooser != null) {
+                    fieldChooser.b();
                 }
                 AcceptEdit();
                 cir = null;
@@ -139,8 +139,8 @@ namespace Janus.Windows.GridEX
                 g();
             }
             internal void refreshTable(GridEXTable table) {
-                if (cka != null) {
-                    cka.b();
+                if (fieldChooser != null) {
+                    fieldChooser.b();
                 }
                 AcceptEdit();
                 InvalidateRecords();
@@ -438,13 +438,13 @@ namespace Janus.Windows.GridEX
             [Browsable(false)]
             public GridEXTableCollection Tables {
                 get {
-                    return civ;
+                    return tables;
                 }
             }
             internal void resetTablesCollection() {
-                civ = new GridEXTableCollection();
+                tables = new GridEXTableCollection();
                 if (rootTable != null) {
-                    civ.a(rootTable);
+                    tables.a(rootTable);
                 }
                 g();
                 InvalidateRecords();
@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX
             #region · Selection ·
             internal GridEXSelectedItem addItemToSelection(int position) {
                 if (IsSingleSelection &&
-                    ciw.Count > 0) {
+                    selectedItems.Count > 0) {
                     throw new System.InvalidOperationException();
                 }
                 if (IsValidPosition(position) == false) {
@@ -460,7 +460,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 JNSBF row = dataManager.a().a(position);
-                if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
+                if (selectionMode == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
                     row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
                 }
@@ -472,7 +472,7 @@ namespace Janus.Windows.GridEX
                     row.e(true);
 
                     invalidateRow(row);
-                    ciw.AddInternal(item);
+                    selectedItems.AddInternal(item);
                 }
 
                 if (cix == false) {
@@ -536,15 +536,15 @@ namespace Janus.Windows.GridEX
                 }
             }
             internal void cancelSelection() {
-                if (ciw.Count == 0) {
+                if (selectedItems.Count == 0) {
                     return;
                 }
-                foreach (GridEXSelectedItem item in ciw) {
+                foreach (GridEXSelectedItem item in selectedItems) {
                     item.rowData.e(false);
                     invalidateRow(item.rowData);
                     item.isValid = false;
                 }
-                ciw.RemoveInvalid();
+                selectedItems.RemoveInvalid();
                 if (cix == false) {
                     OnSelectionChanged(EventArgs.Empty);
                 }
@@ -554,7 +554,7 @@ namespace Janus.Windows.GridEX
                 [Browsable(false)]
                 public GridEXSelectedItemCollection SelectedItems {
                     get {
-                        return ciw;
+                        return selectedItems;
                     }
                 }
 
@@ -675,7 +675,7 @@ namespace Janus.Windows.GridEX
             #endregion
             private bool IsValidPosition(int position) {
                 if (position == -2) { // is filter row?
-                    return  !(cjz == FilterMode.None);
+                    return  !(filterMode == FilterMode.None);
                 }
                 else if (position == -1) { // is new record row ?
                     if (rootTable != null && rootTable.HasAddNewOption && rootTable.NewRowPosition == NewRowPosition.TopRow) {
@@ -697,26 +697,26 @@ namespace Janus.Windows.GridEX
             }
             private void selectPosition(int position) {
                 if (IsValidPosition(position)) {
-                    ciw.Add(position);
+                    selectedItems.Add(position);
                 }
             }
             private void removeSelectionPosition(int position) {
-                foreach (GridEXSelectedItem item in ciw) {
+                foreach (GridEXSelectedItem item in selectedItems) {
                     if (item.Position == position) {
-                        ciw.Remove(item);
+                        selectedItems.Remove(item);
                         break;
                     }
                 }
             }
             private void refreshSelection() {
-                if (Row == emptyCurrentRow && ciw.Count == 0) {
+                if (Row == emptyCurrentRow && selectedItems.Count == 0) {
                     return;
                 }
-                if (ciw.Count == 1 && ciw[0].Position == Row) {
+                if (selectedItems.Count == 1 && selectedItems[0].Position == Row) {
                     return;
                 }
                 cix = true;
-                ciw.Clear();
+                selectedItems.Clear();
                 selectPosition(Row);
                 if (Row == -2) { // filter row, start from 0
                     chj = 0;
@@ -1026,10 +1026,10 @@ namespace Janus.Windows.GridEX
                     }
                     InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.a(this, cell.Column, style3, val, cjz, false, e.EditControl);
+                    ciy.a(this, cell.Column, style3, val, filterMode, false, e.EditControl);
                 }
                 else {
-                    ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
+                    ciy.a(this, cell.Column, style2, val, filterMode, displayImmediately, (Control)null);
                 }
                 ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 BindEditControl();

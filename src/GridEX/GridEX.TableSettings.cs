@@ -54,8 +54,8 @@ namespace Janus.Windows.GridEX
 
 			// One chooser instance is reused across calls until DestroyFieldChooser clears it.
 			this.CreateFieldChooser();
-			this.cka.SetGridEX(this, this.rootTable, true);
-			return this.cka;
+			this.fieldChooser.SetGridEX(this, this.rootTable, true);
+			return this.fieldChooser;
 		}
 
 		/// <summary>
@@ -70,9 +70,9 @@ namespace Janus.Windows.GridEX
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
-			this.cka.Owner = owner;
-			this.cka.SetGridEX(this, this.rootTable, true);
-			return this.cka;
+			this.fieldChooser.Owner = owner;
+			this.fieldChooser.SetGridEX(this, this.rootTable, true);
+			return this.fieldChooser;
 		}
 
 		/// <summary>
@@ -88,10 +88,10 @@ namespace Janus.Windows.GridEX
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
-			this.cka.Owner = owner;
-			this.cka.Text = caption;
-			this.cka.SetGridEX(this, this.rootTable, true);
-			return this.cka;
+			this.fieldChooser.Owner = owner;
+			this.fieldChooser.Text = caption;
+			this.fieldChooser.SetGridEX(this, this.rootTable, true);
+			return this.fieldChooser;
 		}
 
 		/// <summary>
@@ -114,11 +114,11 @@ namespace Janus.Windows.GridEX
 				throw new InvalidOperationException();
 
 			this.CreateFieldChooser();
-			this.cka.Owner = owner;
-			this.cka.Text = caption;
+			this.fieldChooser.Owner = owner;
+			this.fieldChooser.Text = caption;
 			// A null table is passed through so the chooser can pick one.
-			this.cka.SetGridEX(this, table, showTableList);
-			return this.cka;
+			this.fieldChooser.SetGridEX(this, table, showTableList);
+			return this.fieldChooser;
 		}
 
 		/// <summary>
@@ -126,19 +126,19 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public void HideFieldChooser()
 		{
-			if (this.cka != null)
+			if (this.fieldChooser != null)
 			{
-				cka.Close();
+				fieldChooser.Close();
 			}
 		}
 
 		private void CreateFieldChooser()
 		{
-			if (this.cka == null)
+			if (this.fieldChooser == null)
 			{
-				this.cka = new Janus.Windows.GridEX.GridEXFieldChooser();
+				this.fieldChooser = new Janus.Windows.GridEX.GridEXFieldChooser();
 				// The chooser is a separate form, so it is kept off the taskbar.
-				this.cka.ShowInTaskbar = false;
+				this.fieldChooser.ShowInTaskbar = false;
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX
 		/// <remarks>The <see cref="ShowFieldChooser()"/> method can be used to show the FieldChooser.</remarks>
 		public bool IsFieldChooserVisible()
 		{
-			if (this.cka != null && cka.Visible)
+			if (this.fieldChooser != null && fieldChooser.Visible)
 				return true;
 			else
 				return false;
@@ -157,14 +157,14 @@ namespace Janus.Windows.GridEX
 
 		internal void DestroyFieldChooser()
 		{
-			// FieldChooserClosed is raised while the chooser still exists. Clearing cka makes the
+			// FieldChooserClosed is raised while the chooser still exists. Clearing fieldChooser makes the
 			// next Show create a new one.
 			this.OnFieldChooserClosed(EventArgs.Empty);
 
-			if (this.cka != null)
-				cka.Dispose();
+			if (this.fieldChooser != null)
+				fieldChooser.Dispose();
 
-			this.cka = null;
+			this.fieldChooser = null;
 		}
 		#endregion
 
@@ -196,7 +196,7 @@ namespace Janus.Windows.GridEX
 			// off leaves column widths as they are.
 			if (this.view == View.TableView && this.ckb)
 			{
-				foreach (GridEXTable table in this.civ)
+				foreach (GridEXTable table in this.tables)
 				{
 					table.NeedsToAutoResizeColumns = true;
 				}
@@ -598,9 +598,9 @@ namespace Janus.Windows.GridEX
 					this.ckf = value;
 
 					// Something changed the column sizes.
-					if (this.ckb && this.civ != null)
+					if (this.ckb && this.tables != null)
 					{
-						foreach (GridEXTable table in this.civ)
+						foreach (GridEXTable table in this.tables)
 						{
 							// Should do a recalc.
 							table.NeedsToAutoResizeColumns = true;
@@ -803,7 +803,7 @@ namespace Janus.Windows.GridEX
 
 					// Column-set navigation affects which sets are shown, so every table updates
 					// its sets. No layout recalculation happens here.
-					foreach (GridEXTable table in this.civ)
+					foreach (GridEXTable table in this.tables)
 					{
 						table.ColumnSets.UpdateColumnSetsVisibility();
 					}
@@ -1205,8 +1205,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarNoneText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarNoneButton) instead.")]
 		public string CalendarNoneText
 		{
-			get { return this.cpo[GridEXBuiltInText.CalendarNoneButton]; }
-			set { this.cpo[GridEXBuiltInText.CalendarNoneButton] = value; }
+			get { return this.builtInTexts[GridEXBuiltInText.CalendarNoneButton]; }
+			set { this.builtInTexts[GridEXBuiltInText.CalendarNoneButton] = value; }
 		}
 
 		/// <summary>
@@ -1219,8 +1219,8 @@ namespace Janus.Windows.GridEX
 		Browsable(false), Obsolete("'CalendarTodayText' will be removed in future versions. Use GridEX.BuiltInTexts(GridEXBuiltInText.CalendarTodayButton) instead.")]
 		public string CalendarTodayText
 		{
-			get { return this.cpo[GridEXBuiltInText.CalendarTodayButton]; }
-			set { this.cpo[GridEXBuiltInText.CalendarTodayButton] = value; }
+			get { return this.builtInTexts[GridEXBuiltInText.CalendarTodayButton]; }
+			set { this.builtInTexts[GridEXBuiltInText.CalendarTodayButton] = value; }
 		}
 
 		/// <summary>
@@ -1339,8 +1339,8 @@ namespace Janus.Windows.GridEX
 		{
 			// The record navigator text is applied again from the current built-in texts, then the
 			// layout is refreshed.
-			if (this.cpo != null)
-				this.SetRecordNavigatorText(this.cpo[GridEXBuiltInText.RecordNavigator]);
+			if (this.builtInTexts != null)
+				this.SetRecordNavigatorText(this.builtInTexts[GridEXBuiltInText.RecordNavigator]);
 
 			this.InvalidateRecords();
 		}

@@ -378,7 +378,7 @@ namespace Janus.Windows.GridEX
 						{};
 					}
 					bool dataChanged = this.DataChanged;
-					if (this.cph == UpdateMode.CellUpdate)
+					if (this.updateMode == UpdateMode.CellUpdate)
 					{
 						if (!this.currentRow.IsEditing)
 						{
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
 			
 			try
 			{
-				if (oldUnchangedRow != null && this.cjz == FilterMode.Automatic)
+				if (oldUnchangedRow != null && this.filterMode == FilterMode.Automatic)
 				{
 					this.cir = this.R();
 					foreach (GridEXCell c in this.cir.Cells)
@@ -1152,12 +1152,12 @@ namespace Janus.Windows.GridEX
 			
 			ArrayList selectedRowsMan = new ArrayList();
 			JNSCU man = this.dataManager.a();
-			if (this.ciw.Count == 0)
+			if (this.selectedItems.Count == 0)
 			{
 				return string.Empty;
 			}
 			
-			this.ciw.Sort();
+			this.selectedItems.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
 				JNSBF irController = man.a(selItem.Position);

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 		/// <returns></returns>
 		public GridEXLayout FindLayout(string key)
 		{
-			return FindLayout(cgm, key);
+			return FindLayout(layouts, key);
 		}
 
 		/// <summary>
@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public GridEXLayoutCollection Layouts
 		{
-			get { return this.cgm; }
+			get { return this.layouts; }
 		}
 		#endregion
 
@@ -191,7 +191,7 @@ namespace Janus.Windows.GridEX
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.TableStructure) == 0)
 					return true;
 			}
-			if (cgj.Count > 0)
+			if (formatStyles.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.FormatStyles) == 0)
 					return true;
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 
 			// Restore Filter Conditions
 			bool filterApplied = false;
-			foreach (GridEXTable table in civ)
+			foreach (GridEXTable table in tables)
 				if (table.FilterCondition != null)
 					filterApplied = true;
 			if (filterApplied)

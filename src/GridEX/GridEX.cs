@@ -21,7 +21,7 @@ namespace Janus.Windows.GridEX
 			this.cpp = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E#4;739\u001C36.?(34="), typeof(bool), false);
 			this.cpk = (InvalidValueAction)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00134,;63>\u000C;6/?\u001B9.354"), typeof(InvalidValueAction), InvalidValueAction.DiscardChanges);
 			this.cpi = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t25-\u001F((5()"), typeof(bool), true);
-			this.cph = (UpdateMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000F*>;.?\u00175>?"), typeof(UpdateMode), UpdateMode.RowUpdate);
+			this.updateMode = (UpdateMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000F*>;.?\u00175>?"), typeof(UpdateMode), UpdateMode.RowUpdate);
 			this.cpd = (IncrementalSearchMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001349(?7?4.;6\t?;(92\u00175>?"), typeof(IncrementalSearchMode), IncrementalSearchMode.None);
 			this.cke = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u001B>>\u0014?-"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.AllowCardSizing = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B665-\u0019;(>\t3 34="), typeof(bool), true);
@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX
 			this.cjc = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F,?4.\u001F((5(\u0012;4>634="), typeof(bool), true);
 			this.cjq = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F\"*;4>;86?\u0019;(>)"), typeof(bool), true);
 			this.ckw = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001F\"*;4>;86?\u001D(5/*)"), typeof(InheritableBoolean), InheritableBoolean.True);
-			this.cjz = (FilterMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u00175>?"), typeof(FilterMode), FilterMode.None);
+			this.filterMode = (FilterMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u00175>?"), typeof(FilterMode), FilterMode.None);
 			this.clk = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u00085-\u00134<5\u000E?\"."), typeof(string), bk.a(""));
 			this.ckz = (FocusStyle)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C59/)\t.#6?"), typeof(FocusStyle), FocusStyle.Dotted);
 			this.cpl = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C(5 ?4\u001956/74)"), typeof(int), 0);
@@ -63,7 +63,7 @@ namespace Janus.Windows.GridEX
 			this.SetRecordNavigatorText((string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?95(>\u0014;,3=;.5(\u000E?\"."), typeof(string), bk.a("\u0008?95(>`&5<")));
 			this.ckq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0008?*?;.\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
 			this.ckf = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u00085-\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
-			this.cii = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
+			this.selectionMode = (SelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t?6?9.354\u00175>?"), typeof(SelectionMode), SelectionMode.SingleSelection);
 			this.cjm = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\t25-\u001F7*.#\u001C3?6>)"), typeof(bool), true);
 			this.cjv = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;86?\t*;934="), typeof(int), 4);
 			this.ckr = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E5.;6\u00085-"), typeof(InheritableBoolean), InheritableBoolean.False);
@@ -82,11 +82,11 @@ namespace Janus.Windows.GridEX
 			PropertyValue builtInTexts = reader[bk.a("")];
 			if (builtInTexts != null)
 			{
-				builtInTexts.DeserializeObject(this.cpo);
+				builtInTexts.DeserializeObject(this.builtInTexts);
 			}
 			else
 			{
-				this.cpo.Reset();
+				this.builtInTexts.Reset();
 			}
 			this.UpdateDefaultLocalizedTexts();
 		}
@@ -108,10 +108,10 @@ namespace Janus.Windows.GridEX
 					this.cgd = false;
 					this.a(this.cgf, this.cgb, true);
 				}
-				this.cgk = this.cgm.GetCurrentLayout();
-				if (this.cgk != null && this.cgk != this.cgl)
+				this.currentLayout = this.layouts.GetCurrentLayout();
+				if (this.currentLayout != null && this.currentLayout != this.cgl)
 				{
-					this.cgk.a(this);
+					this.currentLayout.a(this);
 					this.m();
 				}
 				this.InvalidateRecords();
@@ -129,10 +129,10 @@ namespace Janus.Windows.GridEX
 					this.cfx.Dispose();
 					this.cfx = null;
 				}
-				if (this.cka != null)
+				if (this.fieldChooser != null)
 				{
-					this.cka.Close();
-					this.cka = null;
+					this.fieldChooser.Close();
+					this.fieldChooser = null;
 				}
 				if (this.cgq != null)
 				{
@@ -261,7 +261,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.cir.JNSBF = this.dataManager.a().FilterRow;
 				}
-				foreach (GridEXTable table in this.civ)
+				foreach (GridEXTable table in this.tables)
 				{
 					table.a(this.currencyManager);
 				}
@@ -350,10 +350,10 @@ namespace Janus.Windows.GridEX
 				try
 				{
 					this.a(this.cgf, value, false);
-					if (this.cgk != null)
+					if (this.currentLayout != null)
 					{
-						this.cgk.DataSource = this.cgf;
-						this.cgk.DataMember = this.cgb;
+						this.currentLayout.DataSource = this.cgf;
+						this.currentLayout.DataMember = this.cgb;
 					}
 				}
 				catch (Exception)
@@ -539,10 +539,10 @@ namespace Janus.Windows.GridEX
 				{
 					this.cgb = bk.a("");
 				}
-				if (this.cgk != null)
+				if (this.currentLayout != null)
 				{
-					this.cgk.DataSource = this.cgf;
-					this.cgk.DataMember = this.cgb;
+					this.currentLayout.DataSource = this.cgf;
+					this.currentLayout.DataMember = this.cgb;
 				}
 			}
 		}
@@ -581,21 +581,21 @@ namespace Janus.Windows.GridEX
 			}
 			if (!this.cio)
 			{
-				this.cio = (this.civ.Count > 1);
+				this.cio = (this.tables.Count > 1);
 			}
 		}
 		private void k()
 		{
-			this.cpo = new GridEXBuiltInTextList(this);
+			this.builtInTexts = new GridEXBuiltInTextList(this);
 			this.cfy = new ArrayList();
 			this.cld = new Janus.Windows.GridEX.ControlStyle(this);
-			this.ciw = new GridEXSelectedItemCollection(this);
+			this.selectedItems = new GridEXSelectedItemCollection(this);
 			this.dataManager = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
 			this.resetTablesCollection();
-			this.cgj = new GridEXFormatStyleCollection(this);
+			this.formatStyles = new GridEXFormatStyleCollection(this);
 			this.clb = new GridEXDropDownCollection(this);
-			this.cgm = new GridEXLayoutCollection(this);
+			this.layouts = new GridEXLayoutCollection(this);
 			this.cgq = new GridEXWatermarkImage(this);
 			this.InitPredefinedStyles();
 			this.UpdateDefaultLocalizedTexts();
@@ -645,7 +645,7 @@ namespace Janus.Windows.GridEX
 			this.BindInternal();
 			this.cgs = 0;
 			this.cgz = 0;
-			if (this.cka != null)
+			if (this.fieldChooser != null)
 			{
 				this.ShowFieldChooser();
 			}
@@ -660,7 +660,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgj;
+				return this.formatStyles;
 			}
 			set
 			{
@@ -668,9 +668,9 @@ namespace Janus.Windows.GridEX
 				{
 					throw new ArgumentNullException();
 				}
-				this.cgj.cyq = null;
-				this.cgj = value;
-				this.cgj.cyq = this;
+				this.formatStyles.cyq = null;
+				this.formatStyles = value;
+				this.formatStyles.cyq = this;
 			}
 		}
 		public void Reset()
@@ -685,7 +685,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgk;
+				return this.currentLayout;
 			}
 			set
 			{
@@ -701,7 +701,7 @@ namespace Janus.Windows.GridEX
 				{
 					this.DataChanged = false;
 				}
-				if (this.cgk != value)
+				if (this.currentLayout != value)
 				{
 					CancelEventArgs args = new CancelEventArgs(false);
 					this.OnCurrentLayoutChanging(args);
@@ -709,16 +709,16 @@ namespace Janus.Windows.GridEX
 					{
 						return;
 					}
-					if (this.cgk != null)
+					if (this.currentLayout != null)
 					{
-						this.cgk.a((GridEX)null);
-						this.cgk.czr = false;
+						this.currentLayout.a((GridEX)null);
+						this.currentLayout.czr = false;
 					}
-					this.cgk = value;
-					if (this.cgk != null)
+					this.currentLayout = value;
+					if (this.currentLayout != null)
 					{
-						this.cgk.a(this);
-						this.cgk.czr = true;
+						this.currentLayout.a(this);
+						this.currentLayout.czr = true;
 					}
 					if (this.cfz)
 					{
@@ -730,11 +730,11 @@ namespace Janus.Windows.GridEX
 		}
 		private void m()
 		{
-			this.cgl = this.cgk;
+			this.cgl = this.currentLayout;
 			GridEXLayout layout = null;
-			if (this.cgk != null)
+			if (this.currentLayout != null)
 			{
-				layout = this.cgk.gug();
+				layout = this.currentLayout.gug();
 			}
 			if (layout == null || layout.LayoutString == bk.a(""))
 			{
@@ -750,7 +750,7 @@ namespace Janus.Windows.GridEX
 			}
 			else
 			{
-				this.a(this.cgk.DataSource, this.cgk.DataMember, true);
+				this.a(this.currentLayout.DataSource, this.currentLayout.DataMember, true);
 				JanusLayoutReader reader = JanusLayoutReader.FromLayout(layout);
 				PropertyValue value = reader[bk.a("")];
 				if (value != null)

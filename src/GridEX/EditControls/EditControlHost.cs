@@ -389,8 +389,8 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				this.calendarEditor.DropDownStyle = type == EditType.CalendarCombo ? EditStyle.Combo : EditStyle.DropDownList;
 				this.calendarEditor.FormatString = column.FormatString;
-				this.calendarEditor.ShortDayOfWeekFormat = grid.cpo[GridEXBuiltInText.CalendarTodayButton];
-				this.calendarEditor.BigNavigationFormat = grid.cpo[GridEXBuiltInText.CalendarNoneButton];
+				this.calendarEditor.ShortDayOfWeekFormat = grid.builtInTexts[GridEXBuiltInText.CalendarTodayButton];
+				this.calendarEditor.BigNavigationFormat = grid.builtInTexts[GridEXBuiltInText.CalendarNoneButton];
 				this.calendarEditor.SetColorScheme(this.controlStyle);
 				this.calendarEditor.SetUseThemes(this.useThemes);
 				editor = this.calendarEditor;

@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX.Internal
 					break;
 			}
 			
-			return grid.cpo[text];
+			return grid.builtInTexts[text];
 		}
 
 		#endregion

@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.byy.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.byy.GridEX.builtInTexts[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
