@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX
 		/// The message of the error of adding a condition that belongs elsewhere.
 		/// </summary>
 		internal static readonly string cwb = bk.a("");
-		internal JNSDC cwd;
+		internal ITableProvider cwd;
 		internal GridEXFilterConditionCollection cwc;
 		private GridEXColumn column;
 		private ConditionOperator conditionOperator = ConditionOperator.Equal;

@@ -158,7 +158,7 @@ namespace Janus.Windows.GridEX {
 	}
 	[
 	  System.ComponentModel.TypeConverterAttribute(typeof(System.ComponentModel.ExpandableObjectConverter))]
-	public class GridEXFormatCondition: Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.GridEX.Internal.IFormatStyleOwner, JNSDC, Janus.Windows.Common.IJanusFormatCondition {
+	public class GridEXFormatCondition: Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.GridEX.Internal.IFormatStyleOwner, ITableProvider, Janus.Windows.Common.IJanusFormatCondition {
 		internal GridEXTable table;
 		private GridEXFormatConditionCollection collection;
 		internal int index = -1;

@@ -5,7 +5,7 @@ using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
 namespace Janus.Windows.GridEX
 {
-	public class GridEXGroupHeaderTotal : IJanusXmlLayoutsSupport, JNSDC, IJanusGroupHeaderTotal
+	public class GridEXGroupHeaderTotal : IJanusXmlLayoutsSupport, ITableProvider, IJanusGroupHeaderTotal
 	{
 		private GridEXGroupHeaderTotalCollection collection;
 		
@@ -25,7 +25,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 		
-		GridEXTable JNSDC.Table
+		GridEXTable ITableProvider.Table
 		{
 			get
 			{

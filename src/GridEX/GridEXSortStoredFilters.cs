@@ -12,7 +12,7 @@ namespace Janus.Windows.GridEX
 	/// <summary>
 	/// Represents a filter condition stored in a table.
 	/// </summary>
-    public class GridEXStoredFilter : JNSDC, IFilterCondition, IJanusXmlLayoutsSupport, IJanusStoredFilter
+    public class GridEXStoredFilter : ITableProvider, IFilterCondition, IJanusXmlLayoutsSupport, IJanusStoredFilter
     {
         private string key = Objects.Empty;
         private object tag;
@@ -176,7 +176,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Gets the GridEXTable instance that owns thhis instance.
         /// </summary>
-        GridEXTable JNSDC.Table
+        GridEXTable ITableProvider.Table
         {
             get
             {

@@ -14,7 +14,7 @@ namespace Janus.Windows.GridEX
 	/// A table of the grid: its columns, groups, sort keys, filters and styles, and the layout of
 	/// its rows. The root table shows the bound list; child tables show the lists of a relation.
 	/// </summary>
-	public class GridEXTable : Component, IJanusFieldOwner, IJanusXmlLayoutsSupport, JNSDC
+	public class GridEXTable : Component, IJanusFieldOwner, IJanusXmlLayoutsSupport, ITableProvider
 	{
 		private const int RowHeaderWidth = 16;
 
@@ -1073,7 +1073,7 @@ namespace Janus.Windows.GridEX
 			get { return false; }
 		}
 
-		GridEXTable JNSDC.Table
+		GridEXTable ITableProvider.Table
 		{
 			get { return this; }
 		}

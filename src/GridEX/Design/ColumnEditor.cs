@@ -20,8 +20,8 @@ namespace Janus.Windows.GridEX.Design
 		/// </summary>
 		private static GridEXTable TableOf(object instance)
 		{
-			if (instance is JNSDC)
-				return ((JNSDC)instance).Table;
+			if (instance is ITableProvider)
+				return ((ITableProvider)instance).Table;
 			if (instance is GridEXSortKey)
 				return ((GridEXSortKey)instance).Table;
 			if (instance is GridEX)

@@ -16,7 +16,7 @@ namespace Janus.Windows.GridEX.Design
 	{
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			GridEXTable table = context == null || !(context.Instance is JNSDC) ? null : ((JNSDC)context.Instance).Table;
+			GridEXTable table = context == null || !(context.Instance is ITableProvider) ? null : ((ITableProvider)context.Instance).Table;
 			IWindowsFormsEditorService editorService = provider == null ? null : (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 			if (table == null || editorService == null)
 				return value;
