@@ -85,9 +85,9 @@ namespace Janus.Windows.GridEX
         private void DrawAllLayoutItems(Graphics gfx)
         {
             GridEXFormatStyle style = GetGroupByBoxStyle();
-            if (this.cgw != null)
+            if (this.cards != null)
             {
-                foreach (JNSCH jnsch in this.cgw)
+                foreach (JNSCH jnsch in this.cards)
                 {
                     this.PaintHeaderElement(gfx, jnsch, style);
                     if (this.currentColumn != null && jnsch.GetRowIndex() == this.Row)
@@ -125,31 +125,31 @@ namespace Janus.Windows.GridEX
 
 
         /// <summary>
-        /// Order matters: stacked headers first, then the rows in cgy, then the rows in cgx. Later
+        /// Order matters: stacked headers first, then the rows in headerRows, then the rows in visibleRows. Later
         /// rows paint over earlier ones where they overlap.
         /// </summary>
         private void DrawColumnHeaders(Graphics gfx)
         {
             this.DrawStackedColumnHeaders(gfx, false);
-            if (this.cgy != null)
+            if (this.headerRows != null)
             {
-                foreach (JNSCJ jncsj in this.cgy)
+                foreach (JNSCJ jncsj in this.headerRows)
                 {
                     this.DrawRecords(gfx, jncsj);
                 }
             }
-            if (this.cgx != null)
+            if (this.visibleRows != null)
             {
-                for (int i = 0; i < this.cgx.Count; i++)
+                for (int i = 0; i < this.visibleRows.Count; i++)
                 {
-                    JNSCJ jncsj2 = this.cgx.GetRow(i);
+                    JNSCJ jncsj2 = this.visibleRows.GetRow(i);
                     if (jncsj2.bzc == LayoutRowType.Space)
                     {
-                        // A space row is drawn with the row that follows it. The last row in cgx
+                        // A space row is drawn with the row that follows it. The last row in visibleRows
                         // gets null.
-                        if (i < (this.cgx.Count - 1))
+                        if (i < (this.visibleRows.Count - 1))
                         {
-                            this.DrawColumnHeaderSpace(gfx, jncsj2, this.cgx.GetRow(i + 1));
+                            this.DrawColumnHeaderSpace(gfx, jncsj2, this.visibleRows.GetRow(i + 1));
                         }
                         else
                         {
@@ -168,9 +168,9 @@ namespace Janus.Windows.GridEX
                 builtInTexts[GridEXBuiltInText.EmptyGridInfo].Length > 0)
             {
                 int y = 0;
-                if (this.cgy != null)
+                if (this.headerRows != null)
                 {
-                    JNSCJ iRow = this.cgy.GetRow(this.cgy.Count - 1);
+                    JNSCJ iRow = this.headerRows.GetRow(this.headerRows.Count - 1);
                     y = ((iRow.bzd.Y + iRow.bza) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and

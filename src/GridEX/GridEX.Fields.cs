@@ -111,9 +111,9 @@ namespace Janus.Windows.GridEX
 		private int cgz;
 		private int chb;
 		private int chc;
-		private JNSCI cgx;
-		private JNSCI cgy;
-		private JNSCF cgw;
+		private JNSCI visibleRows;
+		private JNSCI headerRows;
+		private JNSCF cards;
 		private Rectangle[] cjp;
 		private JNSDE ciq;
 		/// <summary>
@@ -141,7 +141,7 @@ namespace Janus.Windows.GridEX
 		private Rectangle cht;
 		private MouseButtons cho;
 		private int chr;
-		private JNSAY chx;
+		private JNSAY dragHeader;
 		private JNSBC chl;
 		private Timer chn;
 		private JNSCE cic;

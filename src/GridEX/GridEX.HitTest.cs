@@ -17,48 +17,48 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Runs on each move while a header is dragged. It accepts or refuses the drop through
-        /// chx.a(bool), records the target row in chx.buj and the insertion index in chx.bui (-1
+        /// dragHeader.a(bool), records the target row in dragHeader.buj and the insertion index in dragHeader.bui (-1
         /// for none), scrolls 80 pixels at a time near the edges, and draws or erases the drop
         /// arrows.
         /// </summary>
         private void ProcessDragMovements()
         {
-            // The screen position is taken before chx.Move() runs. It is converted to client
+            // The screen position is taken before dragHeader.Move() runs. It is converted to client
             // coordinates only afterwards, and every hit test below uses those client coordinates.
             Point mousePosision = Control.MousePosition;
-            chx.Move();
+            dragHeader.Move();
             mousePosision = PointToClient(mousePosision);
             // When fieldChooser is shown and fieldChooser.e() is true, the drop is accepted at once. No arrows are
             // placed and no scrolling happens.
             if (fieldChooser != null && fieldChooser.Visible && fieldChooser.e())
             {
-                chx.a(true);
+                dragHeader.a(true);
                 return;
             }
             JNSCJ rowInfo = GetRowAtPoint(mousePosision);
-            chx.buj = rowInfo;
+            dragHeader.buj = rowInfo;
             if (rowInfo != null)
             {
                 LayoutRowType lrt = rowInfo.bzc;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.byy == chx.buk.Column.Table);
+                        dragHeader.a(rowInfo.byy == dragHeader.buk.Column.Table);
                     }
-                    else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
+                    else if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.Column.Position < FrozenColumnsDrawingArea)
-                            chx.a(!chx.buk.Column.Visible);
+                        if (dragHeader.buk.Column.Position < FrozenColumnsDrawingArea)
+                            dragHeader.a(!dragHeader.buk.Column.Visible);
                         else
-                            chx.a(rowInfo.byy == chx.buk.Column.Table);
+                            dragHeader.a(rowInfo.byy == dragHeader.buk.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.byy == chx.buk.ColumnSet.Table);
+                        dragHeader.a(rowInfo.byy == dragHeader.buk.ColumnSet.Table);
                     }
 
-                    if (chx.a())
+                    if (dragHeader.a())
                     {
                         int x = 0;
 
@@ -90,17 +90,17 @@ namespace Janus.Windows.GridEX
                             {
                                 // The arrows are erased before scrolling because their screen
                                 // position no longer matches once the grid moves.
-                                chx.EraseArrows();
+                                dragHeader.EraseArrows();
 
-                                chx.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
+                                dragHeader.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
                                 SetDocumentX(cgs - 80);
 
-                                // Update() paints the scrolled area now, so chx.Move() below draws
+                                // Update() paints the scrolled area now, so dragHeader.Move() below draws
                                 // over a finished paint rather than being painted over later.
                                 Update();
 
-                                chx.Move();
+                                dragHeader.Move();
                             }
                         }
                         else
@@ -126,9 +126,9 @@ namespace Janus.Windows.GridEX
                                 // scrolls.
                                 if (gc - cgs > ClientRectangle.Width)
                                 {
-                                    chx.EraseArrows();
+                                    dragHeader.EraseArrows();
 
-                                    chx.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
+                                    dragHeader.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
                                     int newPos = cgs + 80;
 
@@ -144,7 +144,7 @@ namespace Janus.Windows.GridEX
 
                                     Update();
 
-                                    chx.Move();
+                                    dragHeader.Move();
                                 }
                             }
                         }
@@ -152,18 +152,18 @@ namespace Janus.Windows.GridEX
                         Rectangle best = Rectangle.Empty;
                         // -1 means no insertion point. The loop below stops at the first header
                         // containing the pointer, whatever the outcome.
-                        chx.bui = -1;
+                        dragHeader.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
                             best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
-                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader
-                                || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader
+                                || dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
                                     // Hovering over the dragged header itself leaves bui at -1, so
                                     // the arrows are erased unless the fallback below applies.
-                                    if (de == chx.buk)
+                                    if (de == dragHeader.buk)
                                     {
                                         break;
                                     }
@@ -179,34 +179,34 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position + 1;
+                                                dragHeader.bui = de.Column.Position + 1;
                                                 // An index below bb() is refused.
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
-                                                    chx.a(false);
+                                                    dragHeader.bui = -1;
+                                                    dragHeader.a(false);
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
-                                                chx.a(false);
+                                                dragHeader.bui = -1;
+                                                dragHeader.a(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.bui = de.Column.Position;
+                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
-                                                    chx.a(false);
+                                                    dragHeader.bui = -1;
+                                                    dragHeader.a(false);
                                                 }
                                                 else
                                                 {
@@ -221,16 +221,16 @@ namespace Janus.Windows.GridEX
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            chx.bui = -1;
-                                                            chx.a(false);
+                                                            dragHeader.bui = -1;
+                                                            dragHeader.a(false);
                                                         }
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
-                                                chx.a(false);
+                                                dragHeader.bui = -1;
+                                                dragHeader.a(false);
                                             }
                                         }
                                     }
@@ -242,33 +242,33 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position + 1;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.bui = de.Column.Position + 1;
+                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
-                                                    chx.a(false);
+                                                    dragHeader.bui = -1;
+                                                    dragHeader.a(false);
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
-                                                chx.a(false);
+                                                dragHeader.bui = -1;
+                                                dragHeader.a(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.bui = de.Column.Position;
+                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
-                                                    chx.a(false);
+                                                    dragHeader.bui = -1;
+                                                    dragHeader.a(false);
                                                 }
                                                 else
                                                 {
@@ -282,23 +282,23 @@ namespace Janus.Windows.GridEX
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            chx.bui = -1;
-                                                            chx.a(false);
+                                                            dragHeader.bui = -1;
+                                                            dragHeader.a(false);
                                                         }
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
-                                                chx.a(false);
+                                                dragHeader.bui = -1;
+                                                dragHeader.a(false);
                                             }
                                         }
                                     }
                                     break;
                                 }
                             }
-                            else if (chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+                            else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
@@ -306,19 +306,19 @@ namespace Janus.Windows.GridEX
                                 if (de.ItemType == LayoutItemType.ColumnSetHeader
                                     && best.Contains(mousePosision))
                                 {
-                                    if (de != chx.buk)
+                                    if (de != dragHeader.buk)
                                     {
                                         if (RightToLeft != RightToLeft.Yes)
                                         {
                                             if (mousePosision.X - best.X > best.Right - mousePosision.X)
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position + 1;
+                                                dragHeader.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position;
+                                                dragHeader.bui = de.ColumnSet.Position;
                                             }
                                         }
                                         else
@@ -326,12 +326,12 @@ namespace Janus.Windows.GridEX
                                             if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position + 1;
+                                                dragHeader.bui = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position;
+                                                dragHeader.bui = de.ColumnSet.Position;
                                             }
                                         }
                                     }
@@ -339,7 +339,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         // Dropping a column set on itself gives no insertion
                                         // point.
-                                        chx.bui = -1;
+                                        dragHeader.bui = -1;
                                     }
                                     break;
                                 }
@@ -348,18 +348,18 @@ namespace Janus.Windows.GridEX
                         // In AutoArrange, when nothing matched and Columns.a() returns null, the
                         // drop goes to index 0. The marker comes from the row's gqq() rectangle,
                         // with its height taken from the dragged item's bzv.
-                        if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+                        if (dragHeader.bui == -1 && dragHeader.buj.byy.CellLayoutMode == CellLayoutMode.UseColumns)
                         {
-                            if (chx.buj.byy.Columns.a() == null)
+                            if (dragHeader.buj.byy.Columns.a() == null)
                             {
-                                chx.bui = 0;
-                                best = chx.buj.gqq();
-                                best.Height = chx.buk.Bounds.Height;
+                                dragHeader.bui = 0;
+                                best = dragHeader.buj.gqq();
+                                best.Height = dragHeader.buk.Bounds.Height;
                             }
                         }
-                        if (chx.bui != -1)
+                        if (dragHeader.bui != -1)
                         {
-                            Rectangle drawingRectangle = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
+                            Rectangle drawingRectangle = CalcBounds(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -375,16 +375,16 @@ namespace Janus.Windows.GridEX
                                 if (best.X > ClientRectangle.Right)
                                     best.X = ClientRectangle.Right;
                                 best.Location = PointToScreen(best.Location);
-                                chx.DrawArrows(best);
+                                dragHeader.DrawArrows(best);
                             }
                             else
                             {
-                                chx.EraseArrows();
+                                dragHeader.EraseArrows();
                             }
                         }
                         else
                         {
-                            chx.EraseArrows();
+                            dragHeader.EraseArrows();
                         }
                     }
                     // A column header row always ends the pass here, whether or not the drop is
@@ -393,34 +393,34 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (chx.buk.ItemType == LayoutItemType.ColumnHeader
-                        || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader
+                        || dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.Table.AllowGroup != InheritableBoolean.False);
-                        if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
-                            !chx.buk.Column.AllowGroup)
+                        dragHeader.a(dragHeader.buk.Table.AllowGroup != InheritableBoolean.False);
+                        if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader &&
+                            !dragHeader.buk.Column.AllowGroup)
                         {
-                            chx.a(false);
+                            dragHeader.a(false);
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // rootTable when a() returns null.
-                        if (chx.buk.Table.HasCollapsibleGroups() || chx.buk.Table.IsRootTable)
+                        if (dragHeader.buk.Table.HasCollapsibleGroups() || dragHeader.buk.Table.IsRootTable)
                         {
-                            if (rowInfo.byy != chx.buk.Table)
-                                chx.a(false);
+                            if (rowInfo.byy != dragHeader.buk.Table)
+                                dragHeader.a(false);
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.Table.ParentTable;
+                            GridEXTable tst = dragHeader.buk.Table.ParentTable;
                             if (tst == null)
                                 tst = rootTable;
                             if (tst !=
                                 rowInfo.byy)
                             {
-                                chx.a(false);
+                                dragHeader.a(false);
                             }
                         }
                     }
@@ -428,12 +428,12 @@ namespace Janus.Windows.GridEX
                     {
                         // Any other dragged item, such as a column set header, cannot be dropped
                         // into the group-by box.
-                        chx.a(false);
+                        dragHeader.a(false);
                     }
-                    if (chx.a())
+                    if (dragHeader.a())
                     {
                         Rectangle drawingRectangle = Rectangle.Empty;
-                        chx.bui = -1;
+                        dragHeader.bui = -1;
                         foreach (JNSCK de in rowInfo.byx)
                         {
                             // Left-to-right: headers that are not group headers, or that end at or
@@ -453,7 +453,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.Group.Index;
+                                        dragHeader.bui = de.Group.Index;
                                     }
                                     else
                                     {
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.Group.Index + 1;
+                                    dragHeader.bui = de.Group.Index + 1;
                                 }
                                 break;
                             }
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.Group.Index + 1;
+                                        dragHeader.bui = de.Group.Index + 1;
                                     }
                                     else
                                     {
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.Group.Index;
+                                    dragHeader.bui = de.Group.Index;
                                 }
                                 break;
                             }
@@ -498,20 +498,20 @@ namespace Janus.Windows.GridEX
                         // present the index is the last group's Index + 1 and the marker sits on
                         // that header's trailing edge. With none, the index is 0 and the marker
                         // sits on the left edge of the GroupByBoxInfo item whose bzp is null.
-                        if (chx.bui == -1)
+                        if (dragHeader.bui == -1)
                         {
-                            chx.bui = rowInfo.byy.Groups.Count;
+                            dragHeader.bui = rowInfo.byy.Groups.Count;
                             GridEXGroup lc = null;
                             LayoutItemType lit = LayoutItemType.GroupByBoxInfo;
                             if (rowInfo.byy.Groups.Count > 0)
                             {
                                 lc = rowInfo.byy.Groups[rowInfo.byy.Groups.Count - 1];
                                 lit = LayoutItemType.GroupByBoxHeader;
-                                chx.bui = lc.Index + 1;
+                                dragHeader.bui = lc.Index + 1;
                             }
                             else
                             {
-                                chx.bui = 0;
+                                dragHeader.bui = 0;
                             }
 
                             foreach (JNSCK de in rowInfo.byx)
@@ -539,11 +539,11 @@ namespace Janus.Windows.GridEX
                             }
                         }
 
-                        if (chx.bui != -1)
+                        if (dragHeader.bui != -1)
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
+                            if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -552,16 +552,16 @@ namespace Janus.Windows.GridEX
                                 if (drawingRectangle.X > ClientRectangle.Right)
                                     drawingRectangle.X = ClientRectangle.Right;
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
-                                chx.DrawArrows(drawingRectangle);
+                                dragHeader.DrawArrows(drawingRectangle);
                             }
-                            else if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            else if (dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.Table == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
+                                if (dragHeader.buk.Table == dragHeader.buj.byy && dragHeader.buk.Group.Index != dragHeader.bui && dragHeader.buk.Group.Index + 1 != dragHeader.bui)
                                 {
-                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
+                                    Rectangle drawingRectangle2 = CalcBounds(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -571,11 +571,11 @@ namespace Janus.Windows.GridEX
                                         if (drawingRectangle.X > ClientRectangle.Right)
                                             drawingRectangle.X = ClientRectangle.Right;
                                         drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
-                                        chx.DrawArrows(drawingRectangle);
+                                        dragHeader.DrawArrows(drawingRectangle);
                                     }
                                     else
                                     {
-                                        chx.EraseArrows();
+                                        dragHeader.EraseArrows();
                                     }
                                 }
                                 else
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                                     // A group header from another table is always shown its
                                     // insertion point. The remaining same-table case, where the
                                     // index equals Index or Index + 1, erases the arrows.
-                                    if (chx.buk.Table != chx.buj.byy)
+                                    if (dragHeader.buk.Table != dragHeader.buj.byy)
                                     {
                                         if (drawingRectangle.X < 0)
                                         {
@@ -594,14 +594,14 @@ namespace Janus.Windows.GridEX
 
                                         drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
 
-                                        chx.DrawArrows(drawingRectangle);
+                                        dragHeader.DrawArrows(drawingRectangle);
                                     }
                                     else
                                     {
-                                        chx.EraseArrows();
+                                        dragHeader.EraseArrows();
                                     }
                                 }
-                            } // chx.buk.cad == LayoutItemType.GroupByBoxHeader
+                            } // dragHeader.buk.cad == LayoutItemType.GroupByBoxHeader
                         }
 
                     }
@@ -610,12 +610,12 @@ namespace Janus.Windows.GridEX
                 }
 
                 // Any other row type refuses the drop.
-                chx.a(false);
+                dragHeader.a(false);
                 return;
             }
             // No row under the pointer, including a pointer outside the client area, refuses the
             // drop.
-            chx.a(false);
+            dragHeader.a(false);
         }
         #endregion
 
@@ -890,17 +890,17 @@ namespace Janus.Windows.GridEX
         #region GetColumnAtPoint, GetRowAtPoint, GetCardAtPoint
 
         /// <summary>
-        /// List view searches the cgy rows, then the cgx rows. Other views search the cards in cgw.
+        /// List view searches headerRows, then visibleRows. Other views search cards.
         /// </summary>
         private JNSCK GetColumnAtPoint(int x, int y)
         {
-            if ((view == View.TableView) && (cgy != null))
+            if ((view == View.TableView) && (headerRows != null))
             {
-                foreach (JNSCJ de in cgy)
+                foreach (JNSCJ de in headerRows)
                 {
                     // The row test includes the bottom edge (<=), while GetRowAtPoint excludes it.
                     // With bzd.Y = 20 and bza = 18, Y = 38 matches here but not there. On a shared
-                    // edge the row found first wins, and cgy is searched before cgx.
+                    // edge the row found first wins, and headerRows is searched before visibleRows.
                     if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
                     {
                         for (int i = 0; i < de.byx.Count; i++)
@@ -932,9 +932,9 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((view == View.TableView) && (cgx != null))
+            if ((view == View.TableView) && (visibleRows != null))
             {
-                foreach (JNSCJ de in cgx)
+                foreach (JNSCJ de in visibleRows)
                 {
                     if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
                     {
@@ -963,9 +963,9 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if ((view != View.TableView) && (cgw != null))
+            if ((view != View.TableView) && (cards != null))
             {
-                foreach (JNSCH de in cgw)
+                foreach (JNSCH de in cards)
                 {
                     Rectangle crd = CalcBounds(de.gqm(), false);
                     if (crd.Contains(x, y))
@@ -1011,9 +1011,9 @@ namespace Janus.Windows.GridEX
             Rectangle r = ClientRectangle;
             if (!r.Contains(mousePosision))
                 return null;
-            if (cgy != null)
+            if (headerRows != null)
             {
-                foreach (JNSCJ rf in cgy)
+                foreach (JNSCJ rf in headerRows)
                 {
                     if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
                     {
@@ -1021,9 +1021,9 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            if (cgx != null)
+            if (visibleRows != null)
             {
-                foreach (JNSCJ rf in cgx)
+                foreach (JNSCJ rf in visibleRows)
                 {
                     if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
                     {
@@ -1035,16 +1035,16 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Matches the first card in cgw whose gqm() rectangle contains the point. Points outside
+        /// Matches the first card in cards whose gqm() rectangle contains the point. Points outside
         /// the client area give null.
         /// </summary>
         private JNSCH GetCardAtPoint(Point mousePosision)
         {
             if (ClientRectangle.Contains(mousePosision))
             {
-                if (cgw != null)
+                if (cards != null)
                 {
-                    foreach (JNSCH crd in cgw)
+                    foreach (JNSCH crd in cards)
                     {
                         if (crd.gqm().Contains(mousePosision))
                         {

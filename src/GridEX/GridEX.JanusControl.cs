@@ -224,7 +224,7 @@ namespace Janus.Windows.GridEX
 
 			if (view != View.TableView)
 			{
-				foreach (JNSCH tableDrawing in cgw)
+				foreach (JNSCH tableDrawing in cards)
 				{
 					if (tableDrawing.bys.Position == rowPosition)
 						return CalcBounds(tableDrawing.gqm(), true);

@@ -1282,11 +1282,11 @@ namespace Janus.Windows.GridEX
 			int lastRow = FirstRow;
 			if (view == View.TableView)
 			{
-				if (cgx != null)
+				if (visibleRows != null)
 				{
-					for (int i = cgx.Count - 1; i >= 0; i--)
+					for (int i = visibleRows.Count - 1; i >= 0; i--)
 					{
-						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
+						Janus.Windows.GridEX.Internal.JNSCJ fg = visibleRows.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{
@@ -1307,11 +1307,11 @@ namespace Janus.Windows.GridEX
 					}
 				}
 			}
-			else if (view == View.CardView && cgw != null)
+			else if (view == View.CardView && cards != null)
 			{
-				for(int i = cgw.b()-1; i>=0; i--)
+				for(int i = cards.b()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.JNSCH card = cgw.a(i);
+					Janus.Windows.GridEX.Internal.JNSCH card = cards.a(i);
 					Rectangle r = CalcBounds(card.gqm(), true);
 					if (includePartialRows)
 					{

@@ -9,7 +9,7 @@ using Janus.Windows.GridEX.Internal;
 namespace Janus.Windows.GridEX
 {
 	/// <summary>
-	/// The table view's layout pass (header rows in cgy, the rows shown in cgx, the scroll bars)
+	/// The table view's layout pass (header rows in headerRows, the rows shown in visibleRows, the scroll bars)
 	/// and the draw entry points the paint code calls.
 	/// </summary>
 	public partial class GridEX
@@ -21,8 +21,8 @@ namespace Janus.Windows.GridEX
 		private void CalculateScrollBars(Graphics graphics)
 		{
 			this.cgv = true;
-			this.cgy = new JNSCI();
-			this.cgx = new JNSCI();
+			this.headerRows = new JNSCI();
+			this.visibleRows = new JNSCI();
 			this.cjp = new Rectangle[0];
 			Rectangle client = this.ClientRectangle;
 			int y = client.Top;
@@ -44,7 +44,7 @@ namespace Janus.Windows.GridEX
 				groupByBox.bza = groupByBoxHeight;
 				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
 				this.LayoutGroupByBox(graphics, groupByBox);
-				this.cgy.Add(groupByBox);
+				this.headerRows.Add(groupByBox);
 				y += groupByBoxHeight;
 			}
 
@@ -53,7 +53,7 @@ namespace Janus.Windows.GridEX
 			{
 				JNSCJ header = this.rootTable.a(graphics, headerStyle);
 				header.SetTop(y);
-				this.cgy.Add(header);
+				this.headerRows.Add(header);
 				y += header.bza;
 			}
 			headerStyle.Release();
@@ -63,7 +63,7 @@ namespace Janus.Windows.GridEX
 				JNSCJ filter = this.rootTable.c(graphics, this.FilterRow, filterStyle);
 				filter.e = filterRowPosition;
 				filter.SetTop(y);
-				this.cgy.Add(filter);
+				this.headerRows.Add(filter);
 				y += filter.bza;
 				filterStyle.Release();
 			}
@@ -83,7 +83,7 @@ namespace Janus.Windows.GridEX
 				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
 				layout.e = i;
 				layout.SetTop(y);
-				this.cgx.Add(layout);
+				this.visibleRows.Add(layout);
 				y += layout.bza;
 				if (y <= client.Bottom)
 					shown++;

@@ -858,9 +858,9 @@ namespace Janus.Windows.GridEX
 		private void CalculateSingleCardBounds(Graphics graphics)
 		{
 			this.cgv = true;
-			if (this.cgw == null)
-				this.cgw = new JNSCF();
-			this.cgw.Clear();
+			if (this.cards == null)
+				this.cards = new JNSCF();
+			this.cards.Clear();
 			this.cjp = new Rectangle[0];
 			this.cardsHeight = 0;
 			if (this.dataManager == null || this.rootTable == null)
@@ -878,8 +878,8 @@ namespace Janus.Windows.GridEX
 				rowStyle.Release();
 				cardStyle.Release();
 				card.byr = new Point(this.cjk, this.cjk);
-				this.cgw.a(card);
-				this.cgw.VisibleCount = 1;
+				this.cards.a(card);
+				this.cards.VisibleCount = 1;
 				this.cardsHeight = card.b();
 			}
 			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
@@ -1011,9 +1011,9 @@ namespace Janus.Windows.GridEX
 			if (this.chy == null || this.che.Contains(point))
 				return;
 			using (Graphics graphics = this.CreateGraphics())
-				this.chx = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
+				this.dragHeader = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
 			this.cia = true;
-			this.chx.Move();
+			this.dragHeader.Move();
 		}
 
 		/// <summary>

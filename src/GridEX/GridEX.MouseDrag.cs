@@ -610,15 +610,15 @@ namespace Janus.Windows.GridEX
 			// The cursor position is read first, because the hit tests below use where the drag
 			// ended.
 			Point cursorPoint = base.PointToClient(Cursor.Position);
-			if (this.chx != null)
+			if (this.dragHeader != null)
 			{
 				if (this.chy != null)
 				{
 					this.chy.IsPressed = false;
 					this.chy = null;
 				}
-				this.chx.EraseArrows();
-				this.chx.EraseHeader();
+				this.dragHeader.EraseArrows();
+				this.dragHeader.EraseHeader();
 				if (!cancel)
 				{
 					bool droppedOnFieldChooser = false;
@@ -626,56 +626,56 @@ namespace Janus.Windows.GridEX
 					// its table uses FitSize layout. Column sets are always hidden.
 					if (this.fieldChooser != null && this.fieldChooser.Visible && this.fieldChooser.e())
 					{
-						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
+						if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
+							if (this.dragHeader.buk.Column.c() && this.dragHeader.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
-								this.chx.buk.Column.Visible = false;
+								this.dragHeader.buk.Column.Visible = false;
 								droppedOnFieldChooser = true;
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+						else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							this.chx.buk.ColumnSet.Visible = false;
+							this.dragHeader.buk.ColumnSet.Visible = false;
 							droppedOnFieldChooser = true;
 						}
 					}
 					if (!droppedOnFieldChooser)
 					{
-						if (this.chx.a())
+						if (this.dragHeader.a())
 						{
-							if (this.chx.buj != null && this.chx.bui != -1)
+							if (this.dragHeader.buj != null && this.dragHeader.bui != -1)
 							{
-								if (this.chx.buj.bzc == LayoutRowType.ColumnHeader)
+								if (this.dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
 								{
-									if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Table, GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Table, GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.chx.buk.Table.Groups.Remove(this.chx.buk.Group);
+											this.dragHeader.buk.Table.Groups.Remove(this.dragHeader.buk.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
-									if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+									if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
 									{
 										// A drop slot past the set's current position counts the
 										// set's own slot. Moving position 2 to slot 5 therefore
 										// stores 4.
-										if (this.chx.bui <= this.chx.buk.ColumnSet.Position)
+										if (this.dragHeader.bui <= this.dragHeader.buk.ColumnSet.Position)
 										{
-											this.chx.buk.ColumnSet.Position = this.chx.bui;
+											this.dragHeader.buk.ColumnSet.Position = this.dragHeader.bui;
 										}
 										else
 										{
-											this.chx.buk.ColumnSet.Position = this.chx.bui - 1;
+											this.dragHeader.buk.ColumnSet.Position = this.dragHeader.bui - 1;
 										}
-										this.chx.buk.ColumnSet.Visible = true;
+										this.dragHeader.buk.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
+									else if (this.dragHeader.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.dragHeader.bui != this.dragHeader.buk.Column.Position || !this.dragHeader.buk.Column.Visible))
 									{
-										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.dragHeader.buk.Column, this.dragHeader.bui);
 										this.OnMovingColumn(moveArgs);
 										if (!moveArgs.Cancel)
 										{
@@ -683,49 +683,49 @@ namespace Janus.Windows.GridEX
 											// and one beyond crh is reduced by one. Anything in
 											// between leaves the position unchanged but still
 											// makes the column visible.
-											if (moveArgs.ProposedPosition < this.chx.buk.Column.Position)
+											if (moveArgs.ProposedPosition < this.dragHeader.buk.Column.Position)
 											{
-												this.chx.buk.Column.Position = moveArgs.ProposedPosition;
+												this.dragHeader.buk.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.chx.buk.Column.Position)
+											else if (moveArgs.ProposedPosition > this.dragHeader.buk.Column.Position)
 											{
-												this.chx.buk.Column.Position = moveArgs.ProposedPosition - 1;
+												this.dragHeader.buk.Column.Position = moveArgs.ProposedPosition - 1;
 											}
-											this.chx.buk.Column.Visible = true;
-											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.Column));
+											this.dragHeader.buk.Column.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.dragHeader.buk.Column));
 										}
 									}
 								}
-								else if (this.chx.buj.bzc == LayoutRowType.GroupByBox)
+								else if (this.dragHeader.buj.bzc == LayoutRowType.GroupByBox)
 								{
-									if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
+									if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
 									{
-										GridEXGroup group = new GridEXGroup(this.chx.buk.Column);
-										if (this.chx.buk.Column.SortOrder != SortOrder.None)
+										GridEXGroup group = new GridEXGroup(this.dragHeader.buk.Column);
+										if (this.dragHeader.buk.Column.SortOrder != SortOrder.None)
 										{
-											group.SortOrder = this.chx.buk.Column.SortOrder;
+											group.SortOrder = this.dragHeader.buk.Column.SortOrder;
 										}
-										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.bui);
+										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.dragHeader.bui);
 										this.OnGroupsChanging(addArgs);
 										if (!addArgs.Cancel)
 										{
-											this.chx.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
+											this.dragHeader.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
-									else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
 										// A group dragged within its own table is moved. A group
 										// dragged into another table is removed and re-added, and
 										// each step raises its own GroupsChanging that can be
 										// cancelled separately.
-										if (this.chx.buk.Table == this.chx.buj.byy)
+										if (this.dragHeader.buk.Table == this.dragHeader.buj.byy)
 										{
-											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buj.byy, GroupChangeAction.Move, this.dragHeader.bui);
 											this.OnGroupsChanging(moveGroupArgs);
 											if (!moveGroupArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.Group);
+												this.dragHeader.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.dragHeader.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
 											}
 										}
@@ -733,83 +733,83 @@ namespace Janus.Windows.GridEX
 										{
 											// The new group is built before the removal so it
 											// keeps the old group's column and sort order.
-											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.Column, this.chx.buk.Group.SortOrder);
-											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.a().czc, GroupChangeAction.Remove, -1);
+											GridEXGroup newGroup = new GridEXGroup(this.dragHeader.buk.Column, this.dragHeader.buk.Group.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.a().czc, GroupChangeAction.Remove, -1);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+												this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
-											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.buj.byy, GroupChangeAction.Add, this.chx.bui);
+											changeArgs = new GroupsChangingEventArgs(newGroup, this.dragHeader.buj.byy, GroupChangeAction.Add, this.dragHeader.bui);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.Insert(changeArgs.ProposedPosition, newGroup);
+												this.dragHeader.buj.byy.Groups.Insert(changeArgs.ProposedPosition, newGroup);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
 										}
 									}
 								}
 							}
-							else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+							else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 							{
-								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
 								this.OnGroupsChanging(removeArgs);
 								if (!removeArgs.Cancel)
 								{
-									this.chx.buk.Column.Visible = true;
-									this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+									this.dragHeader.buk.Column.Visible = true;
+									this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
 									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
 								}
 							}
-							else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 							{
-								this.chx.buk.Column.Visible = false;
+								this.dragHeader.buk.Column.Visible = false;
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+						else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 						{
-							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
 							this.OnGroupsChanging(removeOutsideArgs);
 							if (!removeOutsideArgs.Cancel)
 							{
-								if (!this.chx.buk.Column.c())
+								if (!this.dragHeader.buk.Column.c())
 								{
-									this.chx.buk.Column.Visible = true;
+									this.dragHeader.buk.Column.Visible = true;
 								}
-								this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+								this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
 								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 						{
-							this.chx.buk.Column.Visible = false;
+							this.dragHeader.buk.Column.Visible = false;
 						}
 					}
 				}
-				else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+				else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
 				{
-					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
 					this.OnGroupsChanging(cancelRemoveArgs);
 					if (!cancelRemoveArgs.Cancel)
 					{
-						if (!this.chx.buk.Column.c())
+						if (!this.dragHeader.buk.Column.c())
 						{
-							this.chx.buk.Column.Visible = true;
+							this.dragHeader.buk.Column.Visible = true;
 						}
-						this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+						this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
 						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
 					}
 				}
-				else if (this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				else if (this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 				{
-					this.chx.buk.Column.Visible = false;
+					this.dragHeader.buk.Column.Visible = false;
 				}
-				if (this.chx != null)
+				if (this.dragHeader != null)
 				{
-					this.chx.Dispose();
-					this.chx = null;
+					this.dragHeader.Dispose();
+					this.dragHeader = null;
 				}
 				this.cia = false;
 				base.Invalidate();

@@ -714,10 +714,10 @@ namespace Janus.Windows.GridEX
         
 		private int h(int by, int @do)
 		{
-			if (this.cgx == null)
+			if (this.visibleRows == null)
 				return -1;
 
-			foreach (JNSCJ jnscj in this.cgx)
+			foreach (JNSCJ jnscj in this.visibleRows)
 			{
 				foreach (JNSCK jnsck in jnscj.byx)
 				{
@@ -734,10 +734,10 @@ namespace Janus.Windows.GridEX
 
 		private int i(int by, int @do)
 		{
-			if (this.cgw == null)
+			if (this.cards == null)
 				return -1;
 
-			foreach (JNSCH jnsch in this.cgw)
+			foreach (JNSCH jnsch in this.cards)
 			{
 				foreach (JNSCK jnsck in jnsch.byk)
 				{

@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
                         SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
-                    foreach (JNSCH headerSpace in cgw){
+                    foreach (JNSCH headerSpace in cards){
                         if (headerSpace.GetRowIndex() == rowIndex){
                             foreach (JNSCK cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
@@ -197,7 +197,7 @@ namespace Janus.Windows.GridEX
                         #region check if rowIndex is already visible
                         {
                             JNSCH headerSpace = null;
-                            foreach (JNSCH hs in cgw) {
+                            foreach (JNSCH hs in cards) {
                                 if (hs.GetRowIndex() == rowIndex) {
                                     headerSpace = hs;
                                     break;
@@ -208,7 +208,7 @@ namespace Janus.Windows.GridEX
                                     return cgt;
                                 }
                                 else {
-                                    foreach (JNSCH hs in cgw) {
+                                    foreach (JNSCH hs in cards) {
                                         if (hs.byo == 1 && hs.byr.Y == cjk) {
                                             return hs.GetRowIndex();
                                         }
@@ -219,10 +219,10 @@ namespace Janus.Windows.GridEX
                         #endregion
 
                         #region re-calculate displayElements
-                        if (cgw == null) {
-                            cgw = new JNSCF();
+                        if (cards == null) {
+                            cards = new JNSCF();
                         }
-                        cgw.Clear();
+                        cards.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
                         ciq.gus();
                         int headerSpacesCount = 0;
@@ -257,7 +257,7 @@ namespace Janus.Windows.GridEX
                             }
                             #endregion
                             currentHeaderSpace.byo = headerSpacesCount;
-                            cgw.a(currentHeaderSpace);
+                            cards.a(currentHeaderSpace);
                             xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
                             rowLister.gsg(rowLister.c() - 1);
                         }
@@ -412,13 +412,13 @@ namespace Janus.Windows.GridEX
                     }
                 #endregion
                     private bool IsRowVisible_CardView(int rowIndex) {
-                        if (cgw == null) {
+                        if (cards == null) {
                             return  true;
                         }
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
+                        if (rowIndex >= cgt && rowIndex < cgt + cards.b()) {
                             return  true;
                         }
                         return  false;
@@ -427,7 +427,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (cgx != null && rowIndex >= cgt && rowIndex < cgt + cgx.Count) {
+                        if (visibleRows != null && rowIndex >= cgt && rowIndex < cgt + visibleRows.Count) {
                             return true;
                         }
                         return false;
@@ -567,16 +567,16 @@ namespace Janus.Windows.GridEX
                 }
                 if (view == View.TableView) {
                     JNSCJ matchingRow = null;
-                    if (cgx != null) {
-                        foreach (JNSCJ tempLine in cgx) {
+                    if (visibleRows != null) {
+                        foreach (JNSCJ tempLine in visibleRows) {
                             if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
-                    if (matchingRow == null && cgy != null) {
-                        foreach (JNSCJ tempLine in cgy) {
+                    if (matchingRow == null && headerRows != null) {
+                        foreach (JNSCJ tempLine in headerRows) {
                             if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -592,8 +592,8 @@ namespace Janus.Windows.GridEX
                 }
                 else {
                     JNSCH matchingHeaderSpace = null;
-                    if (cgw != null) {
-                        foreach (JNSCH headerSpace in cgw) {
+                    if (cards != null) {
+                        foreach (JNSCH headerSpace in cards) {
                             if (headerSpace.bys != null && headerSpace.bys == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
@@ -622,16 +622,16 @@ namespace Janus.Windows.GridEX
                 }
                 if (view == View.TableView) { // table-view version
                     JNSCJ matchingRow = null;
-                    if (cgx != null) {
-                        foreach (JNSCJ tempLine in cgx) {
+                    if (visibleRows != null) {
+                        foreach (JNSCJ tempLine in visibleRows) {
                             if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
-                    if (matchingRow == null && cgy != null) {
-                        foreach (JNSCJ tempLine in cgy) {
+                    if (matchingRow == null && headerRows != null) {
+                        foreach (JNSCJ tempLine in headerRows) {
                             if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -653,8 +653,8 @@ namespace Janus.Windows.GridEX
                 if (!cgv) {
                     return;
                 }
-                if (cgx != null) {
-                    foreach (JNSCJ line in cgx) {
+                if (visibleRows != null) {
+                    foreach (JNSCJ line in visibleRows) {
                         if (line.bze != null && line.bze.Selected) {
                             Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.bzd.Y,
                                 ClientRectangle.Width, line.bza);
@@ -662,8 +662,8 @@ namespace Janus.Windows.GridEX
                         }
                     }
                 }
-                if (cgy != null) {
-                    foreach (JNSCJ line in cgy) {
+                if (headerRows != null) {
+                    foreach (JNSCJ line in headerRows) {
                         if (line.bze != null && line.bze.Selected) {
                             Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.bzd.Y,
                                 ClientRectangle.Width, line.bza);
@@ -735,8 +735,8 @@ namespace Janus.Windows.GridEX
                     }
 
                     if (view == View.TableView) {
-                        if (cgy != null) {
-                            foreach (JNSCJ line in cgy) {
+                        if (headerRows != null) {
+                            foreach (JNSCJ line in headerRows) {
                                 if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
@@ -747,8 +747,8 @@ namespace Janus.Windows.GridEX
                             }
                         }
 
-                        if (cgx != null) {
-                            foreach (JNSCJ line in cgx) {
+                        if (visibleRows != null) {
+                            foreach (JNSCJ line in visibleRows) {
                                 if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
                                     foreach (JNSCK cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
@@ -761,8 +761,8 @@ namespace Janus.Windows.GridEX
                     } 
 
                     else {
-                        if (cgw != null) {
-                            foreach (JNSCH headerSpace in cgw) {
+                        if (cards != null) {
+                            foreach (JNSCH headerSpace in cards) {
                                 if (headerSpace.bys == row.JNSBF) {
                                     foreach (JNSCK header in headerSpace.byk) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
@@ -780,8 +780,8 @@ namespace Janus.Windows.GridEX
                         return null;
                     }
 
-                    if (view == View.TableView && cgy != null) {
-                        foreach (JNSCJ line in cgy) {
+                    if (view == View.TableView && headerRows != null) {
+                        foreach (JNSCJ line in headerRows) {
                             if (line.bze == row) {
                                 foreach (JNSCK cell in line.byx) {
                                     if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {

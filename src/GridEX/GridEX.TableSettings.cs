@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX
 			{
 				JNSCJ selectorCell = null;
 
-				foreach (JNSCJ rowElements in this.cgx)
+				foreach (JNSCJ rowElements in this.visibleRows)
 				{
 					if (rowElements.bze == row)
 					{

@@ -222,8 +222,8 @@ namespace Janus.Windows.GridEX
 				clipboardManager.Reset();
 			if (sortManager != null)
 				sortManager.Reset();
-			if (cgw != null)
-				cgw.Clear();
+			if (cards != null)
+				cards.Clear();
 
 			resettingRows = true;
 			if (lastFindRecords != null)
@@ -651,7 +651,7 @@ namespace Janus.Windows.GridEX
 			
 			rowsWithFilter = null;
 			MeasureItems(clipboardManager, graphics);
-			MeasureItems(cgw, graphics);
+			MeasureItems(cards, graphics);
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (dataManager != null)
@@ -689,9 +689,9 @@ namespace Janus.Windows.GridEX
 		private void CalculateCardBounds(Graphics graphics)
 		{
 			cgv = true;
-			if (cgw == null)
-				cgw = new JNSCF();
-			cgw.Clear();
+			if (cards == null)
+				cards = new JNSCF();
+			cards.Clear();
 			UpdateCardWidth(CardWidth);
 			if (dataManager == null || rootTable == null)
 				return;
@@ -736,15 +736,15 @@ namespace Janus.Windows.GridEX
 				card.byo = column;
 				if (column == 0)
 					firstColumnCards++;
-				cgw.a(card);
+				cards.a(card);
 				location.Y += card.b() + cjk;
 				table.gsg(table.c() + 1);
 			}
-			cgw.VisibleCount = visibleCards;
+			cards.VisibleCount = visibleCards;
 			ciq.Refresh();
 
 			cardsHeight = 0;
-			foreach (JNSCH card in cgw)
+			foreach (JNSCH card in cards)
 			{
 				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
