@@ -72,13 +72,13 @@ namespace Janus.Windows.GridEX
 		private GridEXTable rootTable;
 		private GridEXTableCollection tables;
 		private GridEXFormatStyleCollection formatStyles;
-		private GridEXDropDownCollection clb;
+		private GridEXDropDownCollection dropDowns;
 		private GridEXLayoutCollection layouts;
 		private GridEXLayout currentLayout;
 		private GridEXLayout cgl;
-		private GridEXWatermarkImage cgq;
+		private GridEXWatermarkImage watermarkImage;
 		internal GridEXBuiltInTextList builtInTexts;
-		private ControlStyle cld;
+		private ControlStyle editorsControlStyle;
 		private ArrayList cfy;
 		private IDisposable cfx;
 		private bool cje;
@@ -119,7 +119,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The document printing the grid, while it prints.
 		/// </summary>
-		internal GridEXPrintDocument cgp;
+		internal GridEXPrintDocument printDocument;
 		private Pen cim;
 		private Pen cin;
 		private bool chh;
@@ -186,7 +186,7 @@ namespace Janus.Windows.GridEX
 		private InheritableBoolean ckr = InheritableBoolean.False;
 		private InheritableBoolean ckw = InheritableBoolean.True;
 		private InheritableBoolean cll = InheritableBoolean.Default;
-		private ColumnSetNavigation ckk;
+		private ColumnSetNavigation columnSetNavigation;
 		private Color ckl;
 		private GridLines ckm = Janus.Windows.GridEX.GridLines.Both;
 		private GridLineStyle ckn = Janus.Windows.GridEX.GridLineStyle.SmallDots;
@@ -205,7 +205,7 @@ namespace Janus.Windows.GridEX
 		private EnterKeyBehavior clf = EnterKeyBehavior.None;
 		private bool clg = true;
 		private ImageSource clh = ImageSource.Internal;
-		private ImageList cli;
+		private ImageList internalImageList;
 		private bool clj = true;
 		private string clk = "";
 		private GridEXOwnerDrawnArea clm = GridEXOwnerDrawnArea.None;
@@ -216,9 +216,9 @@ namespace Janus.Windows.GridEX
 		private bool coz = true;
 		private bool cpa;
 		private string cpb = "";
-		private CellToolTip cpc;
+		private CellToolTip cellToolTip;
 		private IncrementalSearchMode cpd = IncrementalSearchMode.None;
-		private GridEXColumn cpe;
+		private GridEXColumn searchColumn;
 		private UpdateMode updateMode = UpdateMode.RowUpdate;
 		private bool cpi = true;
 		private int cpj = -2;

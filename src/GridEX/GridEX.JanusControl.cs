@@ -454,7 +454,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgq;
+				return this.watermarkImage;
 			}
 		}
 

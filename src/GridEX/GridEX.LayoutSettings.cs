@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX
                 this.a(reader, (string)styles[i], (GridEXFormatStyle)styles[i + 1]);
             cpn = (GroupRowVisualStyle)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(5/*\u00085-\u000C3)/;6\t.#6?"), typeof(GroupRowVisualStyle), (object)Janus.Windows.GridEX.GroupRowVisualStyle.Standard); 
             InvalidateRecords(); 
-            reader.DeserializeObject(bk.a("\r;.?(7;(1\u00137;=?"), cgq); 
+            reader.DeserializeObject(bk.a("\r;.?(7;(1\u00137;=?"), watermarkImage); 
             cju = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B6.?(4;.34=\u0019565()"), typeof(bool), (object)false); 
             BackgroundImage = (System.Drawing.Image)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0018;91=(5/4>\u00137;=?"), typeof(System.Drawing.Image), null); 
             cjt = (BackgroundImageDrawMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(BackgroundImageDrawMode), (object)Janus.Windows.GridEX.BackgroundImageDrawMode.Center); 
@@ -47,8 +47,8 @@ namespace Janus.Windows.GridEX
             axc.Reset();
             reader.DeserializeObject(bk.a("\u001954.(56\t.#6?"), axc);
             clc = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0012;)\u001F>3.5()\u001954.(56\t.#6?"), typeof(bool), (object)false); 
-            cld.Reset();
-            reader.DeserializeObject(bk.a("\u001F>3.5()\u001954.(56\t.#6?"), cld); 
+            editorsControlStyle.Reset();
+            reader.DeserializeObject(bk.a("\u001F>3.5()\u001954.(56\t.#6?"), editorsControlStyle); 
             PropertyValue prop = reader[bk.a("\u000C3)/;6\t.#6?")];
             if (prop != null) 
             { 
@@ -204,9 +204,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u0019;(>\r3>.2"), (object)cji);  
             } 
-            if (cpc != Janus.Windows.GridEX.CellToolTip.UseCellToolTipText) 
+            if (cellToolTip != Janus.Windows.GridEX.CellToolTip.UseCellToolTipText) 
             { 
-                writer.AddValue(bk.a(""), (object)cpc);  
+                writer.AddValue(bk.a(""), (object)cellToolTip);  
             } 
             if (cpb != bk.a("")) 
             { 

@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.clh == ImageSource.ExternalImageList)
 				return this.cip;
-			return this.cli;
+			return this.internalImageList;
 		}
 
 		/// <summary>

@@ -1008,7 +1008,7 @@ namespace Janus.Windows.GridEX
 		]
 		public CellToolTip CellToolTip
 		{
-			get { return this.cpc; }
+			get { return this.cellToolTip; }
 			set
 			{
 				if (!Enum.IsDefined(typeof (CellToolTip), value))
@@ -1019,7 +1019,7 @@ namespace Janus.Windows.GridEX
 				{
 					value = CellToolTip.UseCellToolTipText;
 				}
-				this.cpc = value;
+				this.cellToolTip = value;
 			}
 		}
 
@@ -1054,14 +1054,14 @@ namespace Janus.Windows.GridEX
 		[DefaultValue(null)]
 		public GridEXColumn SearchColumn
 		{
-			get { return cpe; }
+			get { return searchColumn; }
 			set
 			{
 				if (value != null && value.Table != rootTable)
 				{
 					throw new ArgumentException("The column does not belong to the table.");
 				}
-				cpe = value;
+				searchColumn = value;
 			}
 		}
 
@@ -1069,7 +1069,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (rootTable != null && cpd != IncrementalSearchMode.None)
 			{
-				if (cpe == null)
+				if (searchColumn == null)
 				{
 					if (rootTable.SortKeys.Count > 0)
 					{
@@ -1078,7 +1078,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					return cpe;
+					return searchColumn;
 				}
 			}
 			return null;

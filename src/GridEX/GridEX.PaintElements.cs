@@ -514,8 +514,8 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                // True when cgp is null or asks for cell backgrounds.
-                return cgp == null || cgp.PrintCellBackground;
+                // True when printDocument is null or asks for cell backgrounds.
+                return printDocument == null || printDocument.PrintCellBackground;
             }
         }
 
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX
 
         private bool ShouldTranslateSystemColors()
         {
-            if (cgp != null && cgp.TranslateSystemColors)
+            if (printDocument != null && printDocument.TranslateSystemColors)
                 return true;
 
             return false;

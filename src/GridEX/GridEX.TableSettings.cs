@@ -790,16 +790,16 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.ckk;
+				return this.columnSetNavigation;
 			}
 			set
 			{
 				if (!Enum.IsDefined(typeof(ColumnSetNavigation), value))
 					throw new System.ComponentModel.InvalidEnumArgumentException();
 
-				if (value != this.ckk)
+				if (value != this.columnSetNavigation)
 				{
-					this.ckk = value;
+					this.columnSetNavigation = value;
 
 					// Column-set navigation affects which sets are shown, so every table updates
 					// its sets. No layout recalculation happens here.

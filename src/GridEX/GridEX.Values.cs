@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.clb;
+				return this.dropDowns;
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cld;
+				return this.editorsControlStyle;
 			}
 		}
 
@@ -189,11 +189,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (this.cli == null)
+				if (this.internalImageList == null)
 				{
-					this.cli = new ImageList();
+					this.internalImageList = new ImageList();
 				}
-				return this.cli;
+				return this.internalImageList;
 			}
 		}
 

@@ -196,12 +196,12 @@ namespace Janus.Windows.GridEX
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.FormatStyles) == 0)
 					return true;
 			}
-			if (clb.Count > 0)
+			if (dropDowns.Count > 0)
 			{
 				if (layoutReferenceProvider == null || (layoutReferenceProvider.LayoutProvider & PersistenceMode.DropDowns) == 0)
 					return true;
 			}
-			if (layoutReferenceProvider == null && cli != null && cli.Images.Count > 0)
+			if (layoutReferenceProvider == null && internalImageList != null && internalImageList.Images.Count > 0)
 				return true;
 
 			return false;
@@ -390,8 +390,8 @@ namespace Janus.Windows.GridEX
 			backBrush = null;
 			
 			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
-			if (this.cgq.Image != null)
-				this.cgq.Draw(graphics, this.ClientRectangle);
+			if (this.watermarkImage.Image != null)
+				this.watermarkImage.Draw(graphics, this.ClientRectangle);
 		}
 
 		#region GridWatermarkImage
@@ -404,15 +404,15 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return this.cgq;
+				return this.watermarkImage;
 			}
 		}
 
 		private void CreateWatermarkImage()
 		{
-			if (this.cgq != null)
-				this.cgq.Dispose();
-			this.cgq = new GridEXWatermarkImage(this);				
+			if (this.watermarkImage != null)
+				this.watermarkImage.Dispose();
+			this.watermarkImage = new GridEXWatermarkImage(this);				
 		}
 		#endregion
 

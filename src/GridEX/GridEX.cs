@@ -36,7 +36,7 @@ namespace Janus.Windows.GridEX
 			this.cjr = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u0012?;>?()"), typeof(bool), true);
 			this.cjk = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\t*;934="), typeof(int), 12);
 			this.cji = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\r3>.2"), typeof(int), 250);
-			this.cpc = (CellToolTip)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(CellToolTip), CellToolTip.UseCellToolTipText);
+			this.cellToolTip = (CellToolTip)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(CellToolTip), CellToolTip.UseCellToolTipText);
 			this.cpb = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(string), bk.a(""));
 			this.ckb = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001956/74\u001B/.5\u0008?)3 ?"), typeof(bool), false);
 			this.cki = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001956/74\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.True);
@@ -134,9 +134,9 @@ namespace Janus.Windows.GridEX
 					this.fieldChooser.Close();
 					this.fieldChooser = null;
 				}
-				if (this.cgq != null)
+				if (this.watermarkImage != null)
 				{
-					this.cgq.a();
+					this.watermarkImage.a();
 				}
 				if (this.cja != null)
 				{
@@ -588,15 +588,15 @@ namespace Janus.Windows.GridEX
 		{
 			this.builtInTexts = new GridEXBuiltInTextList(this);
 			this.cfy = new ArrayList();
-			this.cld = new Janus.Windows.GridEX.ControlStyle(this);
+			this.editorsControlStyle = new Janus.Windows.GridEX.ControlStyle(this);
 			this.selectedItems = new GridEXSelectedItemCollection(this);
 			this.dataManager = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
 			this.ciq = new JNSDE(this);
 			this.resetTablesCollection();
 			this.formatStyles = new GridEXFormatStyleCollection(this);
-			this.clb = new GridEXDropDownCollection(this);
+			this.dropDowns = new GridEXDropDownCollection(this);
 			this.layouts = new GridEXLayoutCollection(this);
-			this.cgq = new GridEXWatermarkImage(this);
+			this.watermarkImage = new GridEXWatermarkImage(this);
 			this.InitPredefinedStyles();
 			this.UpdateDefaultLocalizedTexts();
 		}

@@ -106,14 +106,14 @@ namespace Janus.Windows.GridEX
 			this.nextRow = 0;
 			this.layouts = new Hashtable();
 			if (this.gridEX != null)
-				this.gridEX.cgp = this;
+				this.gridEX.printDocument = this;
 		}
 
 		protected override void OnEndPrint(PrintEventArgs e)
 		{
 			base.OnEndPrint(e);
 			if (this.gridEX != null)
-				this.gridEX.cgp = null;
+				this.gridEX.printDocument = null;
 		}
 
 		/// <summary>
