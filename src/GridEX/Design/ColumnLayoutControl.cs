@@ -244,7 +244,7 @@ namespace Janus.Windows.GridEX.Design
 				this.SetSelectedObject(obj);
               
 				if (jnsck != null && obj != null)
-					this.a(e, jnsck);
+					this.BeginHeaderDrag(e, jnsck);
 			}
 		}
       
