@@ -179,7 +179,7 @@ namespace Controls.Tests
         }
 
         private static readonly Type JNSAW = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAW");
-        private static readonly Type JNSAY = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAY");
+        private static readonly Type RebarLayoutForm = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.RebarLayoutForm");
 
         [Fact]
         public void Designers_attach_on_the_surface_and_the_manager_verb_opens_the_rebar_layout()
@@ -213,7 +213,7 @@ namespace Controls.Tests
 
                 // The first verb: the rebar layout dialog lists the bars; the user unchecks the bar and presses OK.
                 List<string> listed = new List<string>();
-                Answer(JNSAY, dialog =>
+                Answer(RebarLayoutForm, dialog =>
                 {
                     CheckedListBox list = (CheckedListBox)Field(dialog, "barList");
                     foreach (object item in list.Items)
@@ -227,7 +227,7 @@ namespace Controls.Tests
 
                 // The second verb: the manager's editor shows the manager's objects.
                 object edited = null;
-                Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAJ"), dialog =>
+                Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.ManagerEditorForm"), dialog =>
                 {
                     edited = ((TreeView)Field(Field(dialog, "objects"), "tree")).Nodes[0].Tag;
                     ((Button)Field(dialog, "closeButton")).PerformClick();
@@ -529,7 +529,7 @@ namespace Controls.Tests
         public void Objects_pane_shows_the_manager_commands_bars_and_panels()
         {
             Type jnsao = typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAO");
-            Type jnsan = jnsao.GetInterface("Janus.Windows.UI.Design.JNSAN");
+            Type jnsan = jnsao.GetInterface("Janus.Windows.UI.Design.IManagerObjectsPane");
             using (Container container = new Container())
             using (Form form = new Form())
             {

@@ -54,7 +54,7 @@ namespace Controls.Tests
 
                 // The editor shows the manager's objects, the panel among them.
                 string shown = "";
-                Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.JNSAJ"), dialog =>
+                Answer(typeof(PanelManagerSerializer).Assembly.GetType("Janus.Windows.UI.Design.ManagerEditorForm"), dialog =>
                 {
                     shown = string.Join(";", Captions(((TreeView)Field(Field(dialog, "objects"), "tree")).Nodes));
                     ((Button)Field(dialog, "closeButton")).PerformClick();

@@ -21,9 +21,9 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Gets the windows the floating bars are in.</summary>
-		internal List<JNSAH> z()
+		internal List<FloatingBarWindow> z()
 		{
-			List<JNSAH> windows = new List<JNSAH>();
+			List<FloatingBarWindow> windows = new List<FloatingBarWindow>();
 			foreach (UICommandBar bar in commandBars)
 			{
 				if (bar.B() != null)

@@ -31,17 +31,17 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// Provides data for a command added to or removed from a collection.
 	/// </summary>
-	internal class JNSW : EventArgs
+	internal class CommandCollectionChangedEventArgs : EventArgs
 	{
 		internal UICommand Command;
 		internal UICommand ParentCommand;
 
-		internal JNSW(UICommand command, UICommand parentCommand)
+		internal CommandCollectionChangedEventArgs(UICommand command, UICommand parentCommand)
 		{
 			Command = command;
 			ParentCommand = parentCommand;
 		}
 	}
 
-	internal delegate void JNSX(object sender, JNSW e);
+	internal delegate void CommandCollectionChangedEventHandler(object sender, CommandCollectionChangedEventArgs e);
 }

@@ -22,9 +22,9 @@ namespace Janus.Windows.UI.CommandBars
 
 		void OnInvalidateCommand();
 
-		void OnCommandAdded(JNSW e);
+		void OnCommandAdded(CommandCollectionChangedEventArgs e);
 
-		void OnCommandRemoved(JNSW e);
+		void OnCommandRemoved(CommandCollectionChangedEventArgs e);
 
 		void OnCommandClicked(CommandEventArgs e);
 
@@ -100,7 +100,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// Implemented by the controls that lay out command items (bars and popups).
 	/// </summary>
-	internal interface JNSY
+	internal interface ICommandItemsOwner
 	{
 		Control Control { get; }
 

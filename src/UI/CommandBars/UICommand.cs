@@ -889,10 +889,10 @@ namespace Janus.Windows.UI.CommandBars
 		// Internal events a collection hooks: invalidated, child added/removed, and the events of the subcommands.
 		internal void a(EventHandler handler) { Events.AddHandler(InvalidatedEvent, handler); }
 		internal void b(EventHandler handler) { Events.RemoveHandler(InvalidatedEvent, handler); }
-		internal void c(JNSX handler) { Events.AddHandler(ChildAddedEvent, handler); }
-		internal void d(JNSX handler) { Events.RemoveHandler(ChildAddedEvent, handler); }
-		internal void a(JNSX handler) { Events.AddHandler(ChildRemovedEvent, handler); }
-		internal void b(JNSX handler) { Events.RemoveHandler(ChildRemovedEvent, handler); }
+		internal void c(CommandCollectionChangedEventHandler handler) { Events.AddHandler(ChildAddedEvent, handler); }
+		internal void d(CommandCollectionChangedEventHandler handler) { Events.RemoveHandler(ChildAddedEvent, handler); }
+		internal void a(CommandCollectionChangedEventHandler handler) { Events.AddHandler(ChildRemovedEvent, handler); }
+		internal void b(CommandCollectionChangedEventHandler handler) { Events.RemoveHandler(ChildRemovedEvent, handler); }
 		internal void a(CommandEventHandler handler) { Events.AddHandler(ChildHoverEvent, handler); }
 		internal void b(CommandEventHandler handler) { Events.RemoveHandler(ChildHoverEvent, handler); }
 		internal void c(CommandEventHandler handler) { Events.AddHandler(ChildMouseLeaveEvent, handler); }
@@ -953,16 +953,16 @@ namespace Janus.Windows.UI.CommandBars
 			a();
 		}
 
-		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
 		{
-			JNSX eh = (JNSX)Events[ChildAddedEvent];
+			CommandCollectionChangedEventHandler eh = (CommandCollectionChangedEventHandler)Events[ChildAddedEvent];
 			if (eh != null)
 				eh(this, e);
 		}
 
-		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
 		{
-			JNSX eh = (JNSX)Events[ChildRemovedEvent];
+			CommandCollectionChangedEventHandler eh = (CommandCollectionChangedEventHandler)Events[ChildRemovedEvent];
 			if (eh != null)
 				eh(this, e);
 		}

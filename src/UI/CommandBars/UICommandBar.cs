@@ -12,7 +12,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// </summary>
 	[ToolboxItem(false)]
 	[DefaultEvent("CommandClick")]
-	public partial class UICommandBar : Control, ICommandCollectionOwner, IContextMenuEditor, JNSY, IJanusXmlLayoutsSupport
+	public partial class UICommandBar : Control, ICommandCollectionOwner, IContextMenuEditor, ICommandItemsOwner, IJanusXmlLayoutsSupport
 	{
 		private const int GripWidth = 8;
 		private const int SeparatorWidth = 6;
@@ -69,7 +69,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal bool ecf;
 		// Set when the bar is made to float by dragging it out of its row.
 		internal bool edi;
-		private JNSAH floatingForm;
+		private FloatingBarWindow floatingForm;
 		private Point floatingLocation = Point.Empty;
 		private Size floatingSize = Size.Empty;
 		private UIStateStyles stateStyles;
@@ -233,7 +233,7 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Gets the window the bar floats in, or null while it is docked.</summary>
-		internal JNSAH B()
+		internal FloatingBarWindow B()
 		{
 			return floatingForm;
 		}
@@ -249,7 +249,7 @@ namespace Janus.Windows.UI.CommandBars
 					subRow.BarsCollection.Remove(this);
 				if (floatingForm == null)
 				{
-					floatingForm = new JNSAH(this);
+					floatingForm = new FloatingBarWindow(this);
 					if (commandManager != null)
 						floatingForm.Owner = commandManager.GetParentForm();
 				}
@@ -260,7 +260,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 			else if (floatingForm != null)
 			{
-				JNSAH form = floatingForm;
+				FloatingBarWindow form = floatingForm;
 				floatingForm = null;
 				form.Controls.Remove(this);
 				form.Close();
@@ -814,7 +814,7 @@ namespace Janus.Windows.UI.CommandBars
 					Point held = PointToScreen(dragStart);
 					Point offset = new Point(held.X - floatingForm.Left, held.Y - floatingForm.Top);
 					floatingForm.Location = new Point(screen.X - offset.X, screen.Y - offset.Y);
-					floatingForm.ems = new JNSU(this, ResizeMode.Floating, held, offset);
+					floatingForm.ems = new FloatingBarMove(this, ResizeMode.Floating, held, offset);
 					floatingForm.emr = ResizeMode.Floating;
 					floatingForm.emt = held;
 					floatingForm.Capture = true;
@@ -834,7 +834,7 @@ namespace Janus.Windows.UI.CommandBars
 				DockStyle = BarsDockStyle.Floating;
 				if (floatingForm != null)
 				{
-					floatingForm.ems = new JNSU(this, ResizeMode.Floating, screen, dragStart);
+					floatingForm.ems = new FloatingBarMove(this, ResizeMode.Floating, screen, dragStart);
 					floatingForm.emr = ResizeMode.Floating;
 					floatingForm.emt = screen;
 					floatingForm.Capture = true;
@@ -1074,7 +1074,7 @@ namespace Janus.Windows.UI.CommandBars
 			RecalcBounds();
 		}
 
-		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
 		{
 			if (e.ParentCommand == null && commandManager != null)
 				ResolveCommands(commands);
@@ -1083,7 +1083,7 @@ namespace Janus.Windows.UI.CommandBars
 				((ICommandBarOwner)subRow).Invalidate();
 		}
 
-		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
 		{
 			RecalcBounds();
 			if (subRow != null)
@@ -1242,19 +1242,19 @@ namespace Janus.Windows.UI.CommandBars
 
 		#endregion
 
-		#region JNSY
+		#region ICommandItemsOwner
 
-		Control JNSY.Control
+		Control ICommandItemsOwner.Control
 		{
 			get { return this; }
 		}
 
-		JNSCM JNSY.LayoutItems
+		JNSCM ICommandItemsOwner.LayoutItems
 		{
 			get { return items; }
 		}
 
-		UICommand JNSY.SelectedCommand
+		UICommand ICommandItemsOwner.SelectedCommand
 		{
 			get { return selectedCommand; }
 			set { selectedCommand = value; }

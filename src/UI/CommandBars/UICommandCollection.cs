@@ -486,8 +486,8 @@ namespace Janus.Windows.UI.CommandBars
                 cmd.p(new CommandEventHandler(HandleCommandPopup));
                 cmd.n(new CommandEventHandler(HandleCommandCloseUp));
                 cmd.b(new EventHandler(HandleCommandInvalidated));
-                cmd.d(new JNSX(HandleChildCommandAdded));
-                cmd.b(new JNSX(HandleChildCommandRemoved));
+                cmd.d(new CommandCollectionChangedEventHandler(HandleChildCommandAdded));
+                cmd.b(new CommandCollectionChangedEventHandler(HandleChildCommandRemoved));
                 cmd.t(new CommandEventHandler(HandleCommandExpanded));
                 cmd.v(new CommandEventHandler(HandleCommandCollapsed));
                 cmd.b(new EventHandler(HandleCommandInvalidated));
@@ -653,8 +653,8 @@ namespace Janus.Windows.UI.CommandBars
                 cmd.p(new CommandEventHandler(HandleCommandPopup));
                 cmd.n(new CommandEventHandler(HandleCommandCloseUp));
                 cmd.b(new EventHandler(HandleCommandInvalidated));
-                cmd.d(new JNSX(HandleChildCommandAdded));
-                cmd.b(new JNSX(HandleChildCommandRemoved));
+                cmd.d(new CommandCollectionChangedEventHandler(HandleChildCommandAdded));
+                cmd.b(new CommandCollectionChangedEventHandler(HandleChildCommandRemoved));
                 cmd.b(new EventHandler(HandleCommandInvalidated));
                 cmd.r(new CommandEventHandler(HandleCommandRemoveRequest));
                 cmd.t(new CommandEventHandler(HandleCommandExpanded));
@@ -895,7 +895,7 @@ namespace Janus.Windows.UI.CommandBars
             {
                 c = owner as UICommand;
             }
-            JNSW arg = new JNSW(command, c);
+            CommandCollectionChangedEventArgs arg = new CommandCollectionChangedEventArgs(command, c);
             owner.OnCommandAdded(arg);
             if (command.Container == null && owner.OwnerSite != null && owner.OwnerSite.Container != null)
             {
@@ -1061,8 +1061,8 @@ namespace Janus.Windows.UI.CommandBars
                 command.i(new CommandEventHandler(HandleCommandExpanded));
                 command.k(new CommandEventHandler(HandleCommandCollapsed));
             }
-            command.c(new JNSX(HandleChildCommandAdded));
-            command.a(new JNSX(HandleChildCommandRemoved));
+            command.c(new CommandCollectionChangedEventHandler(HandleChildCommandAdded));
+            command.a(new CommandCollectionChangedEventHandler(HandleChildCommandRemoved));
         }
 
         private void UnhookCommand(UICommand command)
@@ -1082,8 +1082,8 @@ namespace Janus.Windows.UI.CommandBars
             command.p(new CommandEventHandler(HandleCommandPopup));
             command.n(new CommandEventHandler(HandleCommandCloseUp));
             command.b(new EventHandler(HandleCommandInvalidated));
-            command.d(new JNSX(HandleChildCommandAdded));
-            command.b(new JNSX(HandleChildCommandRemoved));
+            command.d(new CommandCollectionChangedEventHandler(HandleChildCommandAdded));
+            command.b(new CommandCollectionChangedEventHandler(HandleChildCommandRemoved));
             command.r(new CommandEventHandler(HandleCommandRemoveRequest));
             command.t(new CommandEventHandler(HandleCommandExpanded));
             command.v(new CommandEventHandler(HandleCommandCollapsed));
@@ -1107,7 +1107,7 @@ namespace Janus.Windows.UI.CommandBars
             {
                 c = owner as UICommand;
             }
-            JNSW arg = new JNSW(command, c);
+            CommandCollectionChangedEventArgs arg = new CommandCollectionChangedEventArgs(command, c);
             owner.OnCommandRemoved(arg);
             if (command.Container != null)
             {
@@ -1214,7 +1214,7 @@ namespace Janus.Windows.UI.CommandBars
             owner.OnCommandControlValueChanged(e);
         }
 
-        private void HandleChildCommandAdded(object sender, JNSW e)
+        private void HandleChildCommandAdded(object sender, CommandCollectionChangedEventArgs e)
         {
             if (owner != null)
             {
@@ -1222,7 +1222,7 @@ namespace Janus.Windows.UI.CommandBars
             }
         }
 
-        private void HandleChildCommandRemoved(object sender, JNSW e)
+        private void HandleChildCommandRemoved(object sender, CommandCollectionChangedEventArgs e)
         {
             if (owner != null)
             {

@@ -952,11 +952,11 @@ namespace Janus.Windows.UI.CommandBars
 				bar.RecalcBounds();
 		}
 
-		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
 		{
 		}
 
-		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
 		{
 		}
 

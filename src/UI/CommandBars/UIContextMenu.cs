@@ -566,12 +566,12 @@ namespace Janus.Windows.UI.CommandBars
 			Show(sourceControl, Cursor.Position, 0);
 		}
 		
-		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
 		{
 			OnPropertyChange();
 		}
 		
-		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
 		{
 			OnPropertyChange();
 		}

@@ -204,7 +204,7 @@ namespace Janus.Windows.UI.Design
 			if (Component != null)
 			{
 				UICommandManager ucm = (UICommandManager)Component;
-				foreach (JNSAH cb in ucm.z())
+				foreach (FloatingBarWindow cb in ucm.z())
 				{
                     cb.Hide();
 				}
@@ -221,7 +221,7 @@ namespace Janus.Windows.UI.Design
 			if (Component != null)
 			{
 				UICommandManager ucm = (UICommandManager)Component;
-				foreach (JNSAH cb in ucm.z())
+				foreach (FloatingBarWindow cb in ucm.z())
 				{
                     cb.Show();
 				}
@@ -235,7 +235,7 @@ namespace Janus.Windows.UI.Design
 		/// <param name="e">A EventArgs that contains the event data.</param>
 		private void onEdit(object sender, EventArgs e)
 		{
-			JNSAJ frm = new JNSAJ();
+			ManagerEditorForm frm = new ManagerEditorForm();
 			frm.a((UICommandManager)Component);
 		}				
 
@@ -249,7 +249,7 @@ namespace Janus.Windows.UI.Design
 			if (Component is UICommandManager)
 			{
 				// Show dialog first.
-				JNSAY frm = new JNSAY();
+				RebarLayoutForm frm = new RebarLayoutForm();
 				UICommandManager ucm = (UICommandManager)Component;
                 ucm.a(true);
 				frm.a(ucm);

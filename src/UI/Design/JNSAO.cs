@@ -11,7 +11,7 @@ using System.Resources;
 namespace Janus.Windows.UI.Design
 {
     [System.ComponentModel.ToolboxItem(false)]
-    internal class JNSAO : System.Windows.Forms.UserControl, JNSAN
+    internal class JNSAO : System.Windows.Forms.UserControl, IManagerObjectsPane
     {
         static object selectTabEventKey = new object();
         System.ComponentModel.IContainer components;
@@ -26,7 +26,7 @@ namespace Janus.Windows.UI.Design
         System.Windows.Forms.Splitter splitter;
         System.Windows.Forms.TreeView tree;
         object selectedObject;
-		JNSAK editor;
+		IObjectEditorPane editor;
 		Janus.Windows.UI.Dock.UIPanelManager panelManager = null;
 		Janus.Windows.UI.CommandBars.UICommandManager commandManager = null;
 		bool selectingByText = false;
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Design
             }
         }
 
-		Janus.Windows.UI.Dock.UIPanelManager JNSAN.PanelManager
+		Janus.Windows.UI.Dock.UIPanelManager IManagerObjectsPane.PanelManager
 		{
 			set
 			{
@@ -105,7 +105,7 @@ namespace Janus.Windows.UI.Design
 				return this.panelManager;
 			}
 		}
-		Janus.Windows.UI.CommandBars.UICommandManager JNSAN.CommandManager
+		Janus.Windows.UI.CommandBars.UICommandManager IManagerObjectsPane.CommandManager
 		{
 			set
 			{
@@ -121,12 +121,12 @@ namespace Janus.Windows.UI.Design
 			}
 		}
 
-		void JNSAN.Unload()
+		void IManagerObjectsPane.Unload()
 		{
-			this.SetEditor((JNSAK)null);
+			this.SetEditor((IObjectEditorPane)null);
 		}
 
-		System.Boolean JNSAN.CommitChanges()
+		System.Boolean IManagerObjectsPane.CommitChanges()
 		{
 			return ((this.editor == null) || this.editor.CommitChanges());
 		}
@@ -714,7 +714,7 @@ namespace Janus.Windows.UI.Design
 				this.selectedObject = value;
 				if (this.selectedObject == null)
 				{
-					this.SetEditor((JNSAK)null);
+					this.SetEditor((IObjectEditorPane)null);
 				}
 				else
 				{
@@ -724,16 +724,16 @@ namespace Janus.Windows.UI.Design
 						{
 							if (this.commandManager != null)
 							{
-								this.SetEditor((JNSAK)new JNSAL(this.commandManager.BuiltInTexts));
+								this.SetEditor((IObjectEditorPane)new BuiltInTextsPane(this.commandManager.BuiltInTexts));
 							}
 							else
 							{
-								this.SetEditor((JNSAK)new JNSAL(this.panelManager.BuiltInTexts));
+								this.SetEditor((IObjectEditorPane)new BuiltInTextsPane(this.panelManager.BuiltInTexts));
 							}
 						}
 						else
 						{
-							this.SetEditor((JNSAK)new JNSAT());
+							this.SetEditor((IObjectEditorPane)new ObjectEditorPane());
 						}
 					}
 					else
@@ -742,11 +742,11 @@ namespace Janus.Windows.UI.Design
 						{
 							if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommandManager)
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.commandManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.commandManager));
 							}
 							else
 							{
-								JNSAS commandsEditor = new JNSAS(this.commandManager);
+								CommandsPane commandsEditor = new CommandsPane(this.commandManager);
 								if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommand)
 								{
 									commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommand)this.tree.SelectedNode.Parent.Tag).AllowChangeCollectionByUser();
@@ -765,18 +765,18 @@ namespace Janus.Windows.UI.Design
 										}
 									}
 								}
-								this.SetEditor((JNSAK)commandsEditor);
+								this.SetEditor((IObjectEditorPane)commandsEditor);
 							}
 						}
 						else
 						{
 							if (this.commandManager != null)
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.commandManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.commandManager));
 							}
 							else
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.panelManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.panelManager));
 							}
 						}
 					}
@@ -802,12 +802,12 @@ namespace Janus.Windows.UI.Design
 			return null;
 		}
 
-		JNSAK GetEditor()
+		IObjectEditorPane GetEditor()
 		{
 			return this.editor;
 		}
 
-		void SetEditor(JNSAK value)
+		void SetEditor(IObjectEditorPane value)
 		{
 			if (this.editor != value)
 			{
@@ -974,7 +974,7 @@ namespace Janus.Windows.UI.Design
 			}
 		}
 
-		event EventHandler JNSAN.SelectTab
+		event EventHandler IManagerObjectsPane.SelectTab
 		{
 			add
 			{

@@ -35,7 +35,7 @@ namespace Janus.Windows.UI.Design
 		{
 			if (this.Control is Janus.Windows.UI.CommandBars.UIRebar)
 			{
-				JNSAY frmRebarLayout = new JNSAY();
+				RebarLayoutForm frmRebarLayout = new RebarLayoutForm();
 				frmRebarLayout.a(((Janus.Windows.UI.CommandBars.UIRebar) this.Control).CommandManager);
 				if (frmRebarLayout.DialogResult == System.Windows.Forms.DialogResult.OK)
 				{

@@ -15,7 +15,7 @@ namespace Janus.Windows.UI.Design
 		private System.ComponentModel.Container components = null;
 		private System.Windows.Forms.Button okButton;
 		private System.Windows.Forms.Button cancelButton;
-		private JNSAM pageEditor = null;
+		private TabPagesEditorControl pageEditor = null;
 
 		public TabPagesEditorForm(Janus.Windows.UI.Tab.UITab tabControl)
 		{
@@ -37,7 +37,7 @@ namespace Janus.Windows.UI.Design
 
 		private void InitializeComponent()
 		{
-			pageEditor = new JNSAM();
+			pageEditor = new TabPagesEditorControl();
 			this.okButton = new System.Windows.Forms.Button();
 			this.cancelButton = new System.Windows.Forms.Button();
 			this.SuspendLayout();

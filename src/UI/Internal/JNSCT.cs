@@ -13,7 +13,7 @@ using View = Janus.Windows.UI.CommandBars.View;
 
 namespace Janus.Windows.UI.Internal
 {
-	internal partial class JNSCT : Control, IContextMenuEditor, JNSY
+	internal partial class JNSCT : Control, IContextMenuEditor, ICommandItemsOwner
 	{
 		#region Variables
 
@@ -234,9 +234,9 @@ namespace Janus.Windows.UI.Internal
 
 		#endregion
 
-		#region JNSY Members
+		#region ICommandItemsOwner Members
 
-		Control JNSY.Control
+		Control ICommandItemsOwner.Control
 		{
 			get
 			{
@@ -244,7 +244,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		JNSCM JNSY.LayoutItems
+		JNSCM ICommandItemsOwner.LayoutItems
 		{
 			get
 			{
@@ -252,7 +252,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		UICommand JNSY.SelectedCommand
+		UICommand ICommandItemsOwner.SelectedCommand
 		{
 			get
 			{
@@ -2094,7 +2094,7 @@ namespace Janus.Windows.UI.Internal
 				b(item.Command);
 				Rectangle bounds = item.Bounds;
 				bounds.Location = PointToScreen(bounds.Location);
-				Janus.Windows.UI.CommandBars.JNSV dragger = new Janus.Windows.UI.CommandBars.JNSV(t().CommandManager, item.Command, Commands, bounds);
+				Janus.Windows.UI.CommandBars.CommandDragger dragger = new Janus.Windows.UI.CommandBars.CommandDragger(t().CommandManager, item.Command, Commands, bounds);
 				dragger.gwz();
 				return item;
 			}
@@ -2659,7 +2659,7 @@ namespace Janus.Windows.UI.Internal
                     JNSCH.a(commandBar.B(), true);
 					commandBar.B().emt = cursorPosition;
 					// Starts moving the floating bar with the mouse.
-					commandBar.B().ems = new Janus.Windows.UI.CommandBars.JNSU(commandBar, ResizeMode.Floating, cursorPosition, fte);
+					commandBar.B().ems = new Janus.Windows.UI.CommandBars.FloatingBarMove(commandBar, ResizeMode.Floating, cursorPosition, fte);
 					commandBar.B().ems.dwr.X = (int) ((fte.X / ((float) Width)) * commandBar.FloatingSize.Width);
 					commandBar.B().ems.dwq = gripBounds;
 					commandBar.B().ems.dwp = this;

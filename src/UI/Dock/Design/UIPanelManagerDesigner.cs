@@ -66,7 +66,7 @@ namespace Janus.Windows.UI.Design
 
 		private void OnEdit(object sender, EventArgs e)
 		{
-			new JNSAJ().a(this.manager);
+			new ManagerEditorForm().a(this.manager);
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// A move of a floating bar's window with the mouse (as after a menu was torn off into the bar).
 	/// </summary>
-	internal class JNSU
+	internal class FloatingBarMove
 	{
 		private UICommandBar bar;
 		private ResizeMode mode;
@@ -18,7 +18,7 @@ namespace Janus.Windows.UI.CommandBars
 		// Where the mouse holds the window, from its top-left corner.
 		internal Point dwr;
 
-		internal JNSU(UICommandBar bar, ResizeMode mode, Point start, Point offset)
+		internal FloatingBarMove(UICommandBar bar, ResizeMode mode, Point start, Point offset)
 		{
 			this.bar = bar;
 			this.mode = mode;

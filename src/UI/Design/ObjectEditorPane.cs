@@ -10,14 +10,14 @@ namespace Janus.Windows.UI.Design
 	/// The editor pane of the objects editor (JNSAO) for one object: its properties in a property grid, changed in
 	/// place; a collection shows its items in a list and the properties of the selected item.
 	/// </summary>
-	internal class JNSAT : System.Windows.Forms.UserControl, JNSAK
+	internal class ObjectEditorPane : System.Windows.Forms.UserControl, IObjectEditorPane
 	{
 		private object selectedObject;
 		private System.Windows.Forms.Label titleLabel;
 		private System.Windows.Forms.ListBox itemList;
 		private System.Windows.Forms.PropertyGrid grid;
 
-		internal JNSAT()
+		internal ObjectEditorPane()
 		{
 			this.titleLabel = new System.Windows.Forms.Label();
 			this.itemList = new System.Windows.Forms.ListBox();

@@ -9,13 +9,13 @@ namespace Janus.Windows.UI.Design
 	/// The rebar layout dialog of the command-bar designers: lists the manager's bars, checked when shown;
 	/// OK shows or hides them and arranges the bars again.
 	/// </summary>
-	internal class JNSAY : System.Windows.Forms.Form
+	internal class RebarLayoutForm : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.CheckedListBox barList;
 		private System.Windows.Forms.Button okButton;
 		private System.Windows.Forms.Button cancelButton;
 
-		internal JNSAY()
+		internal RebarLayoutForm()
 		{
 			this.barList = new System.Windows.Forms.CheckedListBox();
 			this.okButton = new System.Windows.Forms.Button();

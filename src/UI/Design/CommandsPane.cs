@@ -6,9 +6,9 @@ namespace Janus.Windows.UI.Design
 	/// The editor pane of the commands of a bar, a context menu or a command: their list and properties; disabled
 	/// when the owner's commands may not be changed (Enabled).
 	/// </summary>
-	internal class JNSAS : JNSAT
+	internal class CommandsPane : ObjectEditorPane
 	{
-		internal JNSAS(Janus.Windows.UI.CommandBars.UICommandManager manager)
+		internal CommandsPane(Janus.Windows.UI.CommandBars.UICommandManager manager)
 		{
 		}
 	}

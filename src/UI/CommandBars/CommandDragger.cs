@@ -6,14 +6,14 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// A drag of a command out of a menu or bar while the commands are being customized.
 	/// </summary>
-	internal class JNSV
+	internal class CommandDragger
 	{
 		private UICommandManager manager;
 		private UICommand command;
 		private UICommandCollection source;
 		private Rectangle bounds;
 
-		internal JNSV(UICommandManager manager, UICommand command, UICommandCollection source, Rectangle bounds)
+		internal CommandDragger(UICommandManager manager, UICommand command, UICommandCollection source, Rectangle bounds)
 		{
 			this.manager = manager;
 			this.command = command;

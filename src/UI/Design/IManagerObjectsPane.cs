@@ -7,7 +7,7 @@ namespace Janus.Windows.UI.Design
 	/// <summary>
 	/// A pane of the managers' editor (JNSAO): shows the objects of a command manager or a panel manager.
 	/// </summary>
-	internal interface JNSAN
+	internal interface IManagerObjectsPane
 	{
 		Janus.Windows.UI.Dock.UIPanelManager PanelManager { get; set; }
 
@@ -23,7 +23,7 @@ namespace Janus.Windows.UI.Design
 	/// <summary>
 	/// An editor control that JNSAO shows for the object selected in its tree.
 	/// </summary>
-	internal interface JNSAK
+	internal interface IObjectEditorPane
 	{
 		bool CommitChanges();
 

@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// The small window a command bar floats in. Dropping the window on an edge of the form docks the bar there again.
 	/// </summary>
-	internal class JNSAH : Form
+	internal class FloatingBarWindow : Form
 	{
 		private const int DockDistance = 12;
 		private UICommandBar bar;
@@ -16,11 +16,11 @@ namespace Janus.Windows.UI.CommandBars
 		// How the window is being resized or moved by the mouse.
 		internal ResizeMode emr = ResizeMode.None;
 		// The move that follows the mouse: the bar torn off a menu or out of its rebar, or taken by its grip.
-		internal JNSU ems;
+		internal FloatingBarMove ems;
 		// Where the mouse went down for that move.
 		internal Point emt;
 
-		internal JNSAH(UICommandBar bar)
+		internal FloatingBarWindow(UICommandBar bar)
 		{
 			this.bar = bar;
 			FormBorderStyle = FormBorderStyle.FixedToolWindow;

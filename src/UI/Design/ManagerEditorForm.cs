@@ -11,12 +11,12 @@ namespace Janus.Windows.UI.Design
 	/// The command or panel manager's editor dialog: the manager's objects pane (JNSAO), its tree and the editor
 	/// of the selected object, changed in place.
 	/// </summary>
-	internal class JNSAJ : System.Windows.Forms.Form
+	internal class ManagerEditorForm : System.Windows.Forms.Form
 	{
 		private JNSAO objects;
 		private System.Windows.Forms.Button closeButton;
 
-		internal JNSAJ()
+		internal ManagerEditorForm()
 		{
 			this.objects = new JNSAO();
 			this.closeButton = new System.Windows.Forms.Button();
@@ -40,15 +40,15 @@ namespace Janus.Windows.UI.Design
 			this.Text = manager.Site != null ? manager.Site.Name : manager.GetType().Name;
 			if (manager is UIPanelManager)
 			{
-				((JNSAN)this.objects).PanelManager = (UIPanelManager)manager;
+				((IManagerObjectsPane)this.objects).PanelManager = (UIPanelManager)manager;
 			}
 			else
 			{
-				((JNSAN)this.objects).CommandManager = (UICommandManager)manager;
+				((IManagerObjectsPane)this.objects).CommandManager = (UICommandManager)manager;
 			}
 			this.ShowDialog();
-			((JNSAN)this.objects).CommitChanges();
-			((JNSAN)this.objects).Unload();
+			((IManagerObjectsPane)this.objects).CommitChanges();
+			((IManagerObjectsPane)this.objects).Unload();
 		}
 	}
 }

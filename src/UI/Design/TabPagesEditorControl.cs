@@ -12,7 +12,7 @@ namespace Janus.Windows.UI.Design
 	/// properties of the selected page. f() hands the added and removed pages to the tab (and to the designer host).
 	/// As a pane of the objects editor (JNSAO) it shows the items of a collection of a command or panel manager.
 	/// </summary>
-	internal class JNSAM : System.Windows.Forms.UserControl, JNSAK
+	internal class TabPagesEditorControl : System.Windows.Forms.UserControl, IObjectEditorPane
 	{
 		private UITab tab;
 		private ArrayList pages = new ArrayList();
@@ -21,7 +21,7 @@ namespace Janus.Windows.UI.Design
 		private System.Windows.Forms.Button removeButton;
 		private System.Windows.Forms.PropertyGrid pageProperties;
 
-		internal JNSAM()
+		internal TabPagesEditorControl()
 		{
 			this.pageList = new System.Windows.Forms.ListBox();
 			this.addButton = new System.Windows.Forms.Button();
@@ -45,13 +45,13 @@ namespace Janus.Windows.UI.Design
 			this.Controls.AddRange(new Control[] { this.pageProperties, this.removeButton, this.addButton, this.pageList });
 		}
 
-		internal JNSAM(Janus.Windows.UI.CommandBars.UICommandManager manager) : this()
+		internal TabPagesEditorControl(Janus.Windows.UI.CommandBars.UICommandManager manager) : this()
 		{
 			this.addButton.Visible = false;
 			this.removeButton.Visible = false;
 		}
 
-		internal JNSAM(Janus.Windows.UI.Dock.UIPanelManager manager) : this()
+		internal TabPagesEditorControl(Janus.Windows.UI.Dock.UIPanelManager manager) : this()
 		{
 			this.addButton.Visible = false;
 			this.removeButton.Visible = false;
