@@ -71,7 +71,7 @@ namespace Janus.Windows.UI.Design
                     CodeExpression _invokeExpression = new CodeMethodInvokeExpression(_this, StringDecoder.Decode("\u0018?=34\n;4?6\u00134<5"));
                     _codeStatements.Add(_invokeExpression);
 
-                    var _layout = (JNSBP)_uiPanelManager;
+                    var _layout = (IPanelOwner)_uiPanelManager;
 
                     _layout.GetPanelInfo(PanelDockState.Docked).NormalizeChildren();
                     SerializeDockedPanels(_layout.GetPanelInfo(PanelDockState.Docked).Panels, _codeStatements, _this);

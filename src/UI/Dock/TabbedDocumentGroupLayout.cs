@@ -8,7 +8,7 @@ using Janus.Windows.UI.Dock.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	// A PanelGroupLayout that is used instead of the default for when the GroupStyle is TabbedDocument
-	internal class TabbedDocumentGroupLayout : JNSBQ
+	internal class TabbedDocumentGroupLayout : PanelGroupLayout
 	{
 		// Variables for managing the tab strip
 		PanelButtonCollection tabStrip;
@@ -414,7 +414,7 @@ namespace Janus.Windows.UI.Dock
 		{
             if (this.tabStrip != null)
             {
-                JNSBY painter;
+                PanelPainter painter;
 
                 painter = feo.PanelManager.g();
 
@@ -448,7 +448,7 @@ namespace Janus.Windows.UI.Dock
 
 		// Draws a tab
 		// Рисует вкладку
-		void DrawTab(Graphics g, JNSBY painter, PanelButton tab)
+		void DrawTab(Graphics g, PanelPainter painter, PanelButton tab)
 		{
 			Rectangle bounds = tab.Bounds;
 			Rectangle bounds2 = this.tabStrip.Bounds;

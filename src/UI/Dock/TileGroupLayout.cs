@@ -10,7 +10,7 @@ using Janus.Windows.UI.Dock.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	// A PanelGroupLayout that is used when the GroupStyle is VerticalTiles or HorizontalTiles
-	internal class TileGroupLayout: JNSBQ, IMessageFilter
+	internal class TileGroupLayout: PanelGroupLayout, IMessageFilter
 	{
 		// Group Style
         internal enum TileOrientation
@@ -237,7 +237,7 @@ namespace Janus.Windows.UI.Dock
 
 				if (uIPanelManager != null)
                 {
-                    JNSBY ps = uIPanelManager.g();
+                    PanelPainter ps = uIPanelManager.g();
                     foreach (SplitterInfo i in splitters)
                     {
                         // Only the splitter and caption strips are painted here; the panels paint
@@ -745,7 +745,7 @@ namespace Janus.Windows.UI.Dock
             outlineBounds.Location = feo.PointToScreen(outlineBounds.Location);
 			// The first inverted draw shows the outline. Drawing the same rectangle again erases
 			// it, so every draw must be paired.
-			JNSAZ.a(outlineBounds, feo.h());
+			SplitterOutline.a(outlineBounds, feo.h());
             // dragStart is the outline's starting point. EndSplitterDrag measures the size change
             // as the distance the outline moved from here.
             dragStart = outlineBounds.Location;
@@ -822,17 +822,17 @@ namespace Janus.Windows.UI.Dock
                 // The old outline is erased by drawing it again, unless a WM_PAINT already hid it,
                 // where a second draw would bring it back.
                 if (this.outlineHidden == false)
-                    JNSAZ.a(this.outlineBounds, feo.h());
+                    SplitterOutline.a(this.outlineBounds, feo.h());
               
                 this.outlineBounds = rectangle;
-                JNSAZ.a(this.outlineBounds, feo.h());
+                SplitterOutline.a(this.outlineBounds, feo.h());
                 this.outlineHidden = false;
             }
             else if (this.outlineHidden == true)
             {
                 // Draw the resize outline the if only the IsDrawn flag has changed
 				// Рисует внешний контур для изменения размера если только флаг Drawn изменился
-				JNSAZ.a(this.outlineBounds, feo.h());
+				SplitterOutline.a(this.outlineBounds, feo.h());
                 this.outlineHidden = false;
             }
         }
@@ -846,7 +846,7 @@ namespace Janus.Windows.UI.Dock
             {
                 // Notice that, internally, our drawing is inverted
 				// Обратите внимание что, во внутренней части, наше рисование перевернуто
-				JNSAZ.a(this.outlineBounds, feo.h());
+				SplitterOutline.a(this.outlineBounds, feo.h());
                 this.outlineHidden = true;
             }
         }

@@ -8,7 +8,7 @@ using Janus.Windows.UI.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	// A PanelGroupLayout that is used instead of the default for when the GroupStyle is ToolWindow
-	internal class ToolWindowGroupLayout : JNSBQ
+	internal class ToolWindowGroupLayout : PanelGroupLayout
 	{
 		/// <summary>
 		/// This flag is true only while the panel menu is open, so the caption button is painted

@@ -438,7 +438,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			try
 			{
-				JNSBY renderer = panelManager.g();
+				PanelPainter renderer = panelManager.g();
 				if (panels2 == null || panels2.Count == 0)
 				{
 					renderer.DrawBackground(e.Graphics,ClientRectangle);
@@ -509,7 +509,7 @@ namespace Janus.Windows.UI.Dock
 			catch (Exception){}
 		}
 
-		private void DrawPotion(Graphics g, JNSBY renderer, PotionDescriptor descriptor)
+		private void DrawPotion(Graphics g, PanelPainter renderer, PotionDescriptor descriptor)
 		{
 			// Size is recomputed on every paint, so tab bounds follow font and text changes.
 			descriptor.CalculateSize();

@@ -16,7 +16,7 @@ namespace Janus.Windows.UI.Dock
 	{
 		private UIPanelManager manager;
 
-		private JNSBB mdiManager;
+		private MdiManager mdiManager;
 
 		private ArrayList tabs;
 
@@ -26,7 +26,7 @@ namespace Janus.Windows.UI.Dock
 
 		private UIMdiChildTab selectedTab;
 
-		internal UIMdiTabGroup(UIPanelManager manager, JNSBB mdiManager)
+		internal UIMdiTabGroup(UIPanelManager manager, MdiManager mdiManager)
 		{
 			this.SetStyle(ControlStyles.UserPaint, true);
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
@@ -170,7 +170,7 @@ namespace Janus.Windows.UI.Dock
 			this.items = new MdiTabItemCollection(this);
 			foreach (UIMdiChildTab tab in this.tabs)
 			{
-				this.items.Add(new JNSBA(TabButtonType.Tab, tab));
+				this.items.Add(new MdiTabItem(TabButtonType.Tab, tab));
 			}
 			Graphics g = this.CreateGraphics();
 			try
@@ -196,7 +196,7 @@ namespace Janus.Windows.UI.Dock
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			JNSBY painter = this.manager.h();
+			PanelPainter painter = this.manager.h();
 			painter.DrawTabStrip(e.Graphics, this.ClientRectangle, this.manager.j(), Color.Empty, PanelDockStyle.Top);
 			if (this.items == null)
 			{
@@ -204,7 +204,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			for (int i = 0; i < this.items.Count; i++)
 			{
-				JNSBA item = this.items[i];
+				MdiTabItem item = this.items[i];
 				Rectangle bounds = this.items.GetItemBounds(i, false);
 				if (bounds.IsEmpty)
 				{
@@ -250,7 +250,7 @@ namespace Janus.Windows.UI.Dock
 			this.DrawScrollButton(e.Graphics, this.items.ScrollRightButton, false);
 		}
 
-		private void DrawScrollButton(Graphics g, JNSBA button, bool left)
+		private void DrawScrollButton(Graphics g, MdiTabItem button, bool left)
 		{
 			if (button == null)
 			{
@@ -265,7 +265,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private JNSBA HitTest(int x, int y)
+		private MdiTabItem HitTest(int x, int y)
 		{
 			if (this.items == null)
 			{
@@ -278,7 +278,7 @@ namespace Janus.Windows.UI.Dock
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
-			JNSBA item = this.HitTest(e.X, e.Y);
+			MdiTabItem item = this.HitTest(e.X, e.Y);
 			if (item == null)
 			{
 				return;
@@ -312,7 +312,7 @@ namespace Janus.Windows.UI.Dock
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			JNSBA item = this.HitTest(e.X, e.Y);
+			MdiTabItem item = this.HitTest(e.X, e.Y);
 			if (item != null && item.Type == TabButtonType.Tab)
 			{
 				this.manager.b(item.Tab, e);
@@ -335,7 +335,7 @@ namespace Janus.Windows.UI.Dock
 			base.OnMouseMove(e);
 			if (this.items != null)
 			{
-				JNSBA item = this.HitTest(e.X, e.Y);
+				MdiTabItem item = this.HitTest(e.X, e.Y);
 				if (this.items.HighlightedItem != item)
 				{
 					this.items.HighlightedItem = item;

@@ -168,7 +168,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		internal override void PaintContent(PaintEventArgs e, JNSBY painter)
+		internal override void PaintContent(PaintEventArgs e, PanelPainter painter)
 		{
 			Rectangle rect = this.GetInnerRectangle();
 			if (rect.Width > 2 && rect.Height > 2 && this.ParentGroup == null && this.DockState == PanelDockState.Docked)

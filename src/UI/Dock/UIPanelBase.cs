@@ -17,11 +17,11 @@ namespace Janus.Windows.UI.Dock
 	/// its inner edge and the layout nodes (docked and floating) that remember its place.
 	/// </summary>
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public class UIPanelBase : Control, ISupportInitialize, JNSBO, ISizingFilterOwner, IJanusXmlLayoutsSupport
+	public class UIPanelBase : Control, ISupportInitialize, IPanelDropTarget, ISizingFilterOwner, IJanusXmlLayoutsSupport
 	{
 		private Guid id;
 
-		private JNSBP owner;
+		private IPanelOwner owner;
 
 		internal UIPanelManager fkm;
 
@@ -149,7 +149,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		internal JNSBP al()
+		internal IPanelOwner al()
 		{
 			return this.owner;
 		}
@@ -157,7 +157,7 @@ namespace Janus.Windows.UI.Dock
 		/// <summary>
 		/// Sets the holder and moves the control where the holder shows it.
 		/// </summary>
-		internal void b(JNSBP newOwner)
+		internal void b(IPanelOwner newOwner)
 		{
 			this.owner = newOwner;
 			this.H();
@@ -289,7 +289,7 @@ namespace Janus.Windows.UI.Dock
 				{
 					if (!this.flc)
 					{
-						info.Parent = ((JNSBP)manager).GetPanelInfo(state);
+						info.Parent = ((IPanelOwner)manager).GetPanelInfo(state);
 					}
 					if (!manager.Panels.Contains(this))
 					{
@@ -1193,7 +1193,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal void a(PanelButtonType buttonType)
 		{
-			JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+			PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 			switch (buttonType)
 			{
 			case PanelButtonType.CloseButton:
@@ -1227,7 +1227,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (buttonType == PanelButtonType.CaptionButton)
 			{
-				JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+				PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 				if (layout != null)
 				{
 					layout.ProcessCaptionButtonDown(this, buttonBounds);
@@ -1416,7 +1416,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.ParentGroup != null && !this.flc)
 			{
-				JNSBQ layout = this.ParentGroup.ah();
+				PanelGroupLayout layout = this.ParentGroup.ah();
 				if (layout != null && !layout.IsSuspended)
 				{
 					layout.OnPanelResize(this);
@@ -1449,7 +1449,7 @@ namespace Janus.Windows.UI.Dock
 				base.OnPaint(e);
 				return;
 			}
-			JNSBY painter = manager.g();
+			PanelPainter painter = manager.g();
 			Rectangle splitter = this.GetSplitterBounds();
 			if (!splitter.IsEmpty)
 			{
@@ -1471,7 +1471,7 @@ namespace Janus.Windows.UI.Dock
 			base.OnPaint(e);
 		}
 
-		internal virtual void PaintContent(PaintEventArgs e, JNSBY painter)
+		internal virtual void PaintContent(PaintEventArgs e, PanelPainter painter)
 		{
 		}
 
@@ -1522,7 +1522,7 @@ namespace Janus.Windows.UI.Dock
 				this.MoveSizingBar(e.X, e.Y);
 				return;
 			}
-			JNSBW drag = this.PanelManager != null ? this.PanelManager.u() : null;
+			PanelDrag drag = this.PanelManager != null ? this.PanelManager.u() : null;
 			if (drag != null)
 			{
 				return;
@@ -1583,7 +1583,7 @@ namespace Janus.Windows.UI.Dock
 			Point pt = this.PointToClient(Control.MousePosition);
 			if (this.caption.Bounds.Contains(pt))
 			{
-				JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+				PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 				if (layout != null && layout.ProcessCaptionDoubleClick(this))
 				{
 					return;
@@ -1612,7 +1612,7 @@ namespace Janus.Windows.UI.Dock
 			this.sizingStart = new Point(x, y);
 			this.sizingBar = this.GetSplitterBounds();
 			this.sizingBar.Location = this.PointToScreen(this.sizingBar.Location);
-			JNSAZ.a(this.sizingBar, this.h());
+			SplitterOutline.a(this.sizingBar, this.h());
 			this.Capture = true;
 			this.sizingFilter = new SizingMessageFilter(this);
 			Application.AddMessageFilter(this.sizingFilter);
@@ -1632,9 +1632,9 @@ namespace Janus.Windows.UI.Dock
 			bar.Location = this.PointToScreen(bar.Location);
 			if (bar != this.sizingBar)
 			{
-				JNSAZ.a(this.sizingBar, this.h());
+				SplitterOutline.a(this.sizingBar, this.h());
 				this.sizingBar = bar;
-				JNSAZ.a(this.sizingBar, this.h());
+				SplitterOutline.a(this.sizingBar, this.h());
 			}
 		}
 
@@ -1646,7 +1646,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			this.sizing = false;
 			this.Capture = false;
-			JNSAZ.a(this.sizingBar, this.h());
+			SplitterOutline.a(this.sizingBar, this.h());
 			if (this.sizingFilter != null)
 			{
 				Application.RemoveMessageFilter(this.sizingFilter);
@@ -1756,7 +1756,7 @@ namespace Janus.Windows.UI.Dock
 			return dropInfo;
 		}
 
-		PanelDropInfo JNSBO.GetDropInfo(UIPanelBase panel, Point screenPoint)
+		PanelDropInfo IPanelDropTarget.GetDropInfo(UIPanelBase panel, Point screenPoint)
 		{
 			return this.GetDropInfo(panel, screenPoint);
 		}
@@ -1767,7 +1767,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal void a(PanelGroupStyle groupStyle, UIPanelBase panel, int index)
 		{
-			JNSBP holder = this.owner;
+			IPanelOwner holder = this.owner;
 			UIPanelManager manager = this.PanelManager;
 			if (holder == null || manager == null)
 			{

@@ -10,13 +10,13 @@ namespace Janus.Windows.UI.Dock
 	/// </summary>
 	public class UIPanelCollection : IEnumerable
 	{
-		private JNSBP owner;
+		private IPanelOwner owner;
 
 		private bool topLevel;
 
 		private ArrayList items;
 
-		internal UIPanelCollection(JNSBP owner, bool topLevel)
+		internal UIPanelCollection(IPanelOwner owner, bool topLevel)
 		{
 			this.owner = owner;
 			this.topLevel = topLevel;
@@ -92,7 +92,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				return;
 			}
-			JNSBP oldOwner = panel.al();
+			IPanelOwner oldOwner = panel.al();
 			if (oldOwner != null && oldOwner != this.owner)
 			{
 				bool moving = panel.flc;
@@ -153,7 +153,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				panel.fkm = this.owner.PanelManager;
 			}
-			panel.b((JNSBP)null);
+			panel.b((IPanelOwner)null);
 			this.owner.OnPanelRemoved(panel);
 		}
 
@@ -198,7 +198,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				return;
 			}
-			JNSBP newOwner = newPanel.al();
+			IPanelOwner newOwner = newPanel.al();
 			if (newOwner != null && newOwner != this.owner)
 			{
 				bool moving = newPanel.flc;
@@ -209,7 +209,7 @@ namespace Janus.Windows.UI.Dock
 			index = this.items.IndexOf(oldPanel);
 			this.items[index] = newPanel;
 			newPanel.TakePlaceOf(oldPanel);
-			oldPanel.b((JNSBP)null);
+			oldPanel.b((IPanelOwner)null);
 			newPanel.b(this.owner);
 			this.owner.OnPanelAdded(newPanel);
 		}

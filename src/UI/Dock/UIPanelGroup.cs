@@ -8,10 +8,10 @@ using Janus.Windows.UI.Dock.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	/// <summary>
-	/// A group of panels shown as tiles or tabs; its layout (JNSBQ) follows GroupStyle.
+	/// A group of panels shown as tiles or tabs; its layout (PanelGroupLayout) follows GroupStyle.
 	/// </summary>
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public class UIPanelGroup : UIPanelBase, JNSBP
+	public class UIPanelGroup : UIPanelBase, IPanelOwner
 	{
 		private UIPanelCollection panels;
 
@@ -19,7 +19,7 @@ namespace Janus.Windows.UI.Dock
 
 		private PanelGroupStyle groupStyle = PanelGroupStyle.HorizontalTiles;
 
-		private JNSBQ layout;
+		private PanelGroupLayout layout;
 
 		private int layoutSuspendCount;
 
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private JNSBQ CreateLayout()
+		private PanelGroupLayout CreateLayout()
 		{
 			switch (this.groupStyle)
 			{
@@ -104,7 +104,7 @@ namespace Janus.Windows.UI.Dock
 			return new TabbedDocumentGroupLayout(this);
 		}
 
-		internal JNSBQ ah()
+		internal PanelGroupLayout ah()
 		{
 			return this.layout;
 		}
@@ -223,7 +223,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		internal override void PaintContent(PaintEventArgs e, JNSBY painter)
+		internal override void PaintContent(PaintEventArgs e, PanelPainter painter)
 		{
 			this.layout.ProcessPaint(e);
 		}
@@ -295,9 +295,9 @@ namespace Janus.Windows.UI.Dock
 			this.loadedSelectedId = (Guid)JanusLayoutReader.GetPropertyValue(reader, "SelectedPanel", typeof(Guid), Guid.Empty);
 		}
 
-		#region JNSBP
+		#region IPanelOwner
 
-		PanelLayoutInfo JNSBP.GetPanelInfo(PanelDockState dockState)
+		PanelLayoutInfo IPanelOwner.GetPanelInfo(PanelDockState dockState)
 		{
 			if (dockState == PanelDockState.Floating)
 			{
@@ -306,12 +306,12 @@ namespace Janus.Windows.UI.Dock
 			return this.fla;
 		}
 
-		bool JNSBP.OnPanelAdd(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelAdd(UIPanelBase panel, int index)
 		{
 			return panel != this;
 		}
 
-		void JNSBP.OnPanelAdded(UIPanelBase panel)
+		void IPanelOwner.OnPanelAdded(UIPanelBase panel)
 		{
 			bool moving = panel.flc;
 			panel.flc = true;
@@ -355,22 +355,22 @@ namespace Janus.Windows.UI.Dock
 			return total;
 		}
 
-		bool JNSBP.OnPanelMove(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelMove(UIPanelBase panel, int index)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelMoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelMoved(UIPanelBase panel)
 		{
 			this.S();
 		}
 
-		bool JNSBP.OnPanelRemove(UIPanelBase panel)
+		bool IPanelOwner.OnPanelRemove(UIPanelBase panel)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelRemoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelRemoved(UIPanelBase panel)
 		{
 			if (this.SelectedPanel == panel)
 			{
@@ -383,7 +383,7 @@ namespace Janus.Windows.UI.Dock
 			this.S();
 		}
 
-		UIPanelManager JNSBP.PanelManager
+		UIPanelManager IPanelOwner.PanelManager
 		{
 			get
 			{
@@ -391,7 +391,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		UIPanelCollection JNSBP.Panels
+		UIPanelCollection IPanelOwner.Panels
 		{
 			get
 			{
@@ -399,7 +399,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		Guid JNSBP.Id
+		Guid IPanelOwner.Id
 		{
 			get
 			{
@@ -407,7 +407,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		void JNSBP.InvalidateLayout()
+		void IPanelOwner.InvalidateLayout()
 		{
 			this.S();
 		}

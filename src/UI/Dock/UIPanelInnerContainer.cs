@@ -129,7 +129,7 @@ namespace Janus.Windows.UI.Dock {
 
 		private void DrawInnerArea(Graphics graphics, PanelInnerAreaStyle style) {
 			if (this.panel.PanelManager != null) {
-				JNSBY controlPainter = this.panel.PanelManager.g();
+				PanelPainter controlPainter = this.panel.PanelManager.g();
 				controlPainter.DrawInnerAreaBackground(graphics, base.ClientRectangle, style);
 			}
 		}

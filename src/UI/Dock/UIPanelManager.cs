@@ -18,7 +18,7 @@ using Janus.Windows.UI.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	[DesignerSerializer("Janus.Windows.UI.Design.PanelManagerSerializer", typeof(CodeDomSerializer)), Designer(typeof(UIPanelManagerDesigner)), LicenseProvider(typeof(UIBarsLicenseProvider)), ToolboxItem(true)]
-	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, JNSBP
+	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, IPanelOwner
 	{
 		private static readonly object LicenseContextKey = new object();
 
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Dock
 
 		private PanelVisualStyle visualStyle;
 
-		private JNSBY colorScheme;
+		private PanelPainter colorScheme;
 
 		private TabGroupStyle defaultTabGroupStyle;
 
@@ -100,7 +100,7 @@ namespace Janus.Windows.UI.Dock
 
 		private TabbedMdiSettings tabbedMdiSettings;
 
-		private JNSBW panelDrag;
+		private PanelDrag panelDrag;
 
 		private Rectangle panelArea;
 
@@ -118,7 +118,7 @@ namespace Janus.Windows.UI.Dock
 
 		private Color backColorSplitter;
 
-		private JNSBY mdiColorScheme;
+		private PanelPainter mdiColorScheme;
 
 		private int layoutSuspendCount;
 
@@ -140,7 +140,7 @@ namespace Janus.Windows.UI.Dock
 
 		private bool tabbedMdi;
 
-		private JNSBB mdiManager;
+		private MdiManager mdiManager;
 
 		private BuiltInTextList builtInTexts;
 
@@ -233,22 +233,22 @@ namespace Janus.Windows.UI.Dock
 			{
 				if (this.IsThemed())
 				{
-					this.colorScheme = new JNSCA(this);
+					this.colorScheme = new Office2003ThemedPainter(this);
 				}
 				else
 				{
-					this.colorScheme = new JNSBZ(this);
+					this.colorScheme = new Office2003Painter(this);
 				}
 			}
 			else
 			{
 				if (this.IsThemed())
 				{
-					this.colorScheme = new JNSCB(this);
+					this.colorScheme = new StandardThemedPainter(this);
 				}
 				else
 				{
-					this.colorScheme = new JNSBY(this);
+					this.colorScheme = new PanelPainter(this);
 				}
 			}
 			this.e();
@@ -909,30 +909,30 @@ namespace Janus.Windows.UI.Dock
 				{
 					if (this.tabbedMdiSettings.gzn())
 					{
-						this.mdiColorScheme = new JNSCA(this);
+						this.mdiColorScheme = new Office2003ThemedPainter(this);
 						return;
 					}
-					this.mdiColorScheme = new JNSBZ(this);
+					this.mdiColorScheme = new Office2003Painter(this);
 					return;
 				}
 				else
 				{
 					if (this.tabbedMdiSettings.gzn())
 					{
-						this.mdiColorScheme = new JNSCB(this);
+						this.mdiColorScheme = new StandardThemedPainter(this);
 						return;
 					}
-					this.mdiColorScheme = new JNSBY(this);
+					this.mdiColorScheme = new PanelPainter(this);
 				}
 			}
 		}
 
-		internal JNSBY g()
+		internal PanelPainter g()
 		{
 			return this.colorScheme;
 		}
 
-		internal JNSBY h()
+		internal PanelPainter h()
 		{
 			if (this.mdiColorScheme == null)
 			{
@@ -975,7 +975,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle i()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.TabStrip);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.TabStripGradient);
@@ -984,7 +984,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle j()
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.TabStrip);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.TabStripGradient);
@@ -1063,7 +1063,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle a(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (disabled)
 			{
@@ -1114,7 +1114,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle b(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (!disabled)
 			{
@@ -1159,7 +1159,7 @@ namespace Janus.Windows.UI.Dock
 		internal UIFormatStyle c(bool hot, bool selected, bool pressed, bool disabled)
 		{
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			if (disabled)
 			{
 				uIFormatStyle.ForeColor = colors.a(PanelColors.DisabledText);
@@ -1220,19 +1220,19 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private JNSBV GetMdiColors()
+		private VisualStyleColors GetMdiColors()
 		{
 			return this.h().a();
 		}
 
-		private JNSBV GetColors()
+		private VisualStyleColors GetColors()
 		{
 			return this.colorScheme.a();
 		}
 
 		internal UIFormatStyle a(ButtonState state, bool outlookStyle)
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			PanelVisualStyle panelVisualStyle = this.TabbedMdiSettings.a();
 			if (panelVisualStyle == PanelVisualStyle.Office2003)
@@ -1321,7 +1321,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle b(ButtonState state)
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			PanelVisualStyle panelVisualStyle = this.TabbedMdiSettings.a();
 			if (state == ButtonState.Disabled)
 			{
@@ -1363,7 +1363,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle d(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (disabled)
 			{
@@ -1407,7 +1407,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle m()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.ActiveCaption);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.ActiveCaptionGradient);
@@ -1417,7 +1417,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle n()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.ForeColor = colors.a(PanelColors.DisabledText);
 			return uIFormatStyle;
@@ -1425,7 +1425,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle a(PanelCaptionStyle captionStyle, bool mdiColors)
 		{
-			JNSBV colors;
+			VisualStyleColors colors;
 			if (mdiColors)
 			{
 				colors = this.GetMdiColors();
@@ -1477,7 +1477,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				visualStyle = PanelVisualStyle.Standard;
 			}
-			return new JNSBV(visualStyle, useThemes).a(panelColor);
+			return new VisualStyleColors(visualStyle, useThemes).a(panelColor);
 		}
 
 		private void DetachContainer()
@@ -1591,12 +1591,12 @@ namespace Janus.Windows.UI.Dock
 					y = panel.DisplayRectangle.Y + 4;
 				}
 				Point startPoint = new Point(x, y);
-				this.panelDrag = new JNSBW(this, panel, startPoint);
+				this.panelDrag = new PanelDrag(this, panel, startPoint);
 				this.panelDrag.gzh();
 			}
 		}
 
-		internal JNSBW u()
+		internal PanelDrag u()
 		{
 			return this.panelDrag;
 		}
@@ -1708,7 +1708,7 @@ namespace Janus.Windows.UI.Dock
 					rectangle.Location = uIPanelBase.PointToScreen(rectangle.Location);
 					if (rectangle.Contains(screenPoint))
 					{
-						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = ((JNSBO)uIPanelBase).GetDropInfo(panel, screenPoint);
+						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = ((IPanelDropTarget)uIPanelBase).GetDropInfo(panel, screenPoint);
 						if (dropInfo != null)
 						{
 							return dropInfo;
@@ -1733,7 +1733,7 @@ namespace Janus.Windows.UI.Dock
 					rectangle3.Location = uIPanelBase2.PointToScreen(rectangle3.Location);
 					if (rectangle3.Contains(screenPoint))
 					{
-						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo2 = ((JNSBO)uIPanelBase2).GetDropInfo(panel, screenPoint);
+						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo2 = ((IPanelDropTarget)uIPanelBase2).GetDropInfo(panel, screenPoint);
 						if (dropInfo2 != null)
 						{
 							return dropInfo2;
@@ -3352,7 +3352,7 @@ namespace Janus.Windows.UI.Dock
 					UIPanelBase remainingPanel = group.Panels[0];
 					remainingPanel.flc = true;
 					group.flc = true;
-					remainingPanel.b((JNSBP)this);
+					remainingPanel.b((IPanelOwner)this);
 					group.al().Panels.a(group, remainingPanel);
 					remainingPanel.Size = group.Size;
 					if (group.Container != null)
@@ -4293,12 +4293,12 @@ namespace Janus.Windows.UI.Dock
 			this.BuiltInTexts.Reset();
 		}
 
-		private JNSBB GetMdiManager()
+		private MdiManager GetMdiManager()
 		{
 			return this.mdiManager;
 		}
 
-		private void SetMdiManager(JNSBB manager)
+		private void SetMdiManager(MdiManager manager)
 		{
 			if (this.mdiManager != manager)
 			{
@@ -4316,7 +4316,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				Form form = (Form)this.containerControl;
 				this.SetMdiManager(null);
-				this.SetMdiManager(new JNSBB(this, form));
+				this.SetMdiManager(new MdiManager(this, form));
 				return;
 			}
 			this.SetMdiManager(null);
@@ -4335,40 +4335,40 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		PanelLayoutInfo JNSBP.GetPanelInfo(PanelDockState dockState)
+		PanelLayoutInfo IPanelOwner.GetPanelInfo(PanelDockState dockState)
 		{
 			return this.panelInfo[dockState];
 		}
 
-		bool JNSBP.OnPanelAdd(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelAdd(UIPanelBase panel, int index)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelAdded(UIPanelBase panel)
+		void IPanelOwner.OnPanelAdded(UIPanelBase panel)
 		{
 			this.a(panel, panel.AutoHide);
 			this.UpdatePanelIndexes();
 			this.ArrangeControls(true);
 		}
 
-		bool JNSBP.OnPanelMove(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelMove(UIPanelBase panel, int index)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelMoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelMoved(UIPanelBase panel)
 		{
 			this.UpdatePanelIndexes();
 			this.ArrangeControls(true);
 		}
 
-		bool JNSBP.OnPanelRemove(UIPanelBase panel)
+		bool IPanelOwner.OnPanelRemove(UIPanelBase panel)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelRemoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelRemoved(UIPanelBase panel)
 		{
 			this.autoHideBottomStrip.UpdatePanels();
 			this.autoHideLeftStrip.UpdatePanels();
@@ -4377,7 +4377,7 @@ namespace Janus.Windows.UI.Dock
 			this.ArrangeControls(true);
 		}
 
-		UIPanelManager JNSBP.PanelManager
+		UIPanelManager IPanelOwner.PanelManager
 		{
 			get
 			{
@@ -4385,7 +4385,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		UIPanelCollection JNSBP.Panels
+		UIPanelCollection IPanelOwner.Panels
 		{
 			get
 			{
@@ -4393,7 +4393,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		Guid JNSBP.Id
+		Guid IPanelOwner.Id
 		{
 			get
 			{
@@ -4401,7 +4401,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		void JNSBP.InvalidateLayout()
+		void IPanelOwner.InvalidateLayout()
 		{
 			this.ArrangeControls(true);
 		}

@@ -27,7 +27,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// Draws and erases the splitter outline while a splitter is dragged: drawing the same
 	/// rectangle twice restores the screen.
 	/// </summary>
-	internal class JNSAZ
+	internal class SplitterOutline
 	{
 		internal static void a(Rectangle bounds, int size)
 		{

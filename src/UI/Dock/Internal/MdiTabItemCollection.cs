@@ -11,7 +11,7 @@ namespace Janus.Windows.UI.Dock.Internal {
     internal class MdiTabItemCollection : IEnumerable {
         internal bool showCloseButton;
 
-        private JNSBA closeButton;
+        private MdiTabItem closeButton;
         private UIMdiTabGroup tabGroup;
         private ArrayList items;
         private ItemOrientation orientation;
@@ -20,13 +20,13 @@ namespace Janus.Windows.UI.Dock.Internal {
         private TabScrollButtons scrollButtons;
         private int firstVisibleIndex;
         private Rectangle tabsArea;
-        private JNSBA scrollLeftButton, scrollRightButton;
+        private MdiTabItem scrollLeftButton, scrollRightButton;
         private bool hasButtons;
 
         private int margin;
 
         private Rectangle bounds;
-        private JNSBA highlightedItem;
+        private MdiTabItem highlightedItem;
 
         internal MdiTabItemCollection(UIMdiTabGroup tabControl) {
             this.showCloseButton = tabControl.PanelManager.TabbedMdiSettings.ShowCloseButton;
@@ -37,7 +37,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             this.items = new ArrayList();
         }
 
-        internal JNSBA CloseButton {
+        internal MdiTabItem CloseButton {
             get {
                 if (showCloseButton) {
                     return closeButton;
@@ -55,12 +55,12 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// Moves item beside target, then re-packs every tab from the strip's old starting X so no
         /// gaps or overlaps remain.
         /// </summary>
-        internal void MoveItem(JNSBA item, JNSBA target) {
+        internal void MoveItem(MdiTabItem item, MdiTabItem target) {
             int startX = 0;
             // The start X is read before the removal, so the strip keeps its start even when the
             // moved tab was the first one.
             if (this.Count > 0) {
-                startX = ((JNSBA)items[0]).Bounds.X;
+                startX = ((MdiTabItem)items[0]).Bounds.X;
             }
             items.Remove(item);
             int i = items.IndexOf(target);
@@ -73,13 +73,13 @@ namespace Janus.Windows.UI.Dock.Internal {
             items.Insert(i, item);
             // Each X is the previous X plus width plus the spacing from a(). For example, start 4,
             // width 80 and spacing 2 put the next tab at 86.
-            foreach (JNSBA handler in items) {
+            foreach (MdiTabItem handler in items) {
                 handler.a(new Point(startX, handler.Bounds.Y));
                 startX += handler.Bounds.Width + handler.Spacing;
             }
         }
 
-        internal void Add(JNSBA item) {
+        internal void Add(MdiTabItem item) {
             items.Add(item);
         }
 
@@ -187,7 +187,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             return r;
         }
 
-        internal Rectangle GetItemBounds(JNSBA item, bool contentBounds) {
+        internal Rectangle GetItemBounds(MdiTabItem item, bool contentBounds) {
             int i = items.IndexOf(item);
             return this.GetItemBounds(i, contentBounds);
         }
@@ -274,14 +274,14 @@ namespace Janus.Windows.UI.Dock.Internal {
             if (fixedHeight != -1) {
                 y = fixedHeight;
             } else {
-                foreach (JNSBA item in items) {
+                foreach (MdiTabItem item in items) {
                     int m = item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation);
                     if (m > y) {
                         y = m;
                     }
                 }
             }
-            foreach (JNSBA item in items) {
+            foreach (MdiTabItem item in items) {
                 item.a(new Point(w, 0));
                 item.a(item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation, y));
                 // A MaxTabSize of zero or less means tabs are not capped.
@@ -304,7 +304,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             int v = 16;
             if (showCloseButton) {
                 x -= u;
-                this.closeButton = new JNSBA(TabButtonType.Close, null);
+                this.closeButton = new MdiTabItem(TabButtonType.Close, null);
                 this.closeButton.a(new Point(x, 1 + area.Y + (y - v) / 2));
                 this.closeButton.a(new Size(u, v));
                 hasButtons = true;
@@ -315,11 +315,11 @@ namespace Janus.Windows.UI.Dock.Internal {
             // buttons appear only when what is left is narrower than the strip.
             if (scrollButtons == TabScrollButtons.Always || (scrollButtons == TabScrollButtons.Automatic && x < w)) {
                 x -= u;
-                this.scrollRightButton = new JNSBA(TabButtonType.ScrollRight, null);
+                this.scrollRightButton = new MdiTabItem(TabButtonType.ScrollRight, null);
                 this.scrollRightButton.a(new Point(x, 1 + area.Y + (y - v) / 2));
                 this.scrollRightButton.a(new Size(u, v));
                 x -= u;
-                scrollLeftButton = new JNSBA(TabButtonType.ScrollLeft, null);
+                scrollLeftButton = new MdiTabItem(TabButtonType.ScrollLeft, null);
                 scrollLeftButton.a(new Point(x, 1 + area.Y + (y - v) / 2));
                 scrollLeftButton.a(new Size(u, v));
                 hasButtons = true;
@@ -349,13 +349,13 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
         }
 
-        internal JNSBA ScrollLeftButton {
+        internal MdiTabItem ScrollLeftButton {
             get {
                 return this.scrollLeftButton;
             }
         }
 
-        internal JNSBA ScrollRightButton {
+        internal MdiTabItem ScrollRightButton {
             get {
                 return this.scrollRightButton;
             }
@@ -365,9 +365,9 @@ namespace Janus.Windows.UI.Dock.Internal {
             return items.GetEnumerator();
         }
 
-        internal JNSBA this[int index] {
+        internal MdiTabItem this[int index] {
             get {
-                return (JNSBA)this.items[index];
+                return (MdiTabItem)this.items[index];
             }
         }
 
@@ -392,7 +392,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// <summary>
         /// Only one tab carries the eys flag at a time, because the previous one is cleared first.
         /// </summary>
-        internal JNSBA HighlightedItem {
+        internal MdiTabItem HighlightedItem {
             get {
                 return this.highlightedItem;
             }
@@ -410,8 +410,8 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
         }
 
-        internal JNSBA FindItem(Form form) {
-            foreach (JNSBA item in items) {
+        internal MdiTabItem FindItem(Form form) {
+            foreach (MdiTabItem item in items) {
                 if (item.Tab.Form == form) {
                     return item;
                 }
@@ -433,7 +433,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         /// where it overlaps a neighbour. When showCloseButton is true, LayoutItems must have run
         /// first so closeButton exists.
         /// </summary>
-        internal JNSBA HitTest(Form selectedForm, int x, int y) {
+        internal MdiTabItem HitTest(Form selectedForm, int x, int y) {
             if (showCloseButton && closeButton.a(false, x, y)) {
                 return closeButton;
             }
@@ -446,14 +446,14 @@ namespace Janus.Windows.UI.Dock.Internal {
 
             int i = IndexOf(selectedForm);
             if (i != -1) {
-                JNSBA item = this[i];
+                MdiTabItem item = this[i];
                 if (item.a(this.GetItemBounds(i, false), office2003Style, x, y)) {
                     return item;
                 }
             }
 
             for (int j = 0; j < this.Count; j++) {
-                JNSBA item = this[j];
+                MdiTabItem item = this[j];
                 if (item.a(this.GetItemBounds(j, false), office2003Style, x, y)) {
                     return item;
                 }

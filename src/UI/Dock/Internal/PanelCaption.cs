@@ -213,7 +213,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             UIFormatStyle infoStyle = panel.a(panel.ContainsFocus, panel.D(), panel.Enabled);
             Font font = panel.GetFont(infoStyle);
 
-            JNSBY pm = this.panel.PanelManager.g();
+            PanelPainter pm = this.panel.PanelManager.g();
 
             if (selectorButton == null) {
                 int maxX = bounds.Right;

@@ -7,7 +7,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// A holder of panels: the manager for the top-level panels, a group for its children.
 	/// UIPanelCollection asks it before and tells it after each change.
 	/// </summary>
-	internal interface JNSBP
+	internal interface IPanelOwner
 	{
 		PanelLayoutInfo GetPanelInfo(PanelDockState dockState);
 
@@ -35,7 +35,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// <summary>
 	/// A panel that can tell where a dragged panel would land over it.
 	/// </summary>
-	internal interface JNSBO
+	internal interface IPanelDropTarget
 	{
 		PanelDropInfo GetDropInfo(UIPanelBase panel, Point screenPoint);
 	}

@@ -11,13 +11,13 @@ namespace Janus.Windows.UI.Dock
 	/// The colours of one visual style (Standard or Office2003), taken from the system colours so
 	/// they follow the desktop scheme.
 	/// </summary>
-	internal class JNSBV
+	internal class VisualStyleColors
 	{
 		private PanelVisualStyle visualStyle;
 
 		private bool themed;
 
-		internal JNSBV(PanelVisualStyle visualStyle, bool themed)
+		internal VisualStyleColors(PanelVisualStyle visualStyle, bool themed)
 		{
 			this.visualStyle = visualStyle;
 			this.themed = themed;
@@ -110,28 +110,28 @@ namespace Janus.Windows.UI.Dock
 
 	/// <summary>
 	/// The classic (unthemed) painter of panels, captions, tabs, auto-hide strips and floating
-	/// borders. JNSBZ, JNSCA and JNSCB change the colours or single parts.
+	/// borders. Office2003Painter, Office2003ThemedPainter and StandardThemedPainter change the colours or single parts.
 	/// </summary>
-	internal class JNSBY
+	internal class PanelPainter
 	{
 		protected UIPanelManager manager;
 
-		internal JNSBV ffz;
+		internal VisualStyleColors ffz;
 
-		internal JNSBY(UIPanelManager manager) : this(manager, true)
+		internal PanelPainter(UIPanelManager manager) : this(manager, true)
 		{
 		}
 
-		internal JNSBY(UIPanelManager manager, bool createColors)
+		internal PanelPainter(UIPanelManager manager, bool createColors)
 		{
 			this.manager = manager;
 			if (createColors)
 			{
-				this.ffz = new JNSBV(PanelVisualStyle.Standard, false);
+				this.ffz = new VisualStyleColors(PanelVisualStyle.Standard, false);
 			}
 		}
 
-		internal JNSBV a()
+		internal VisualStyleColors a()
 		{
 			return this.ffz;
 		}
@@ -489,17 +489,17 @@ namespace Janus.Windows.UI.Dock
 	/// <summary>
 	/// The Office2003 painter with themes off.
 	/// </summary>
-	internal class JNSBZ : JNSBY
+	internal class Office2003Painter : PanelPainter
 	{
-		internal JNSBZ(UIPanelManager manager) : this(manager, true)
+		internal Office2003Painter(UIPanelManager manager) : this(manager, true)
 		{
 		}
 
-		internal JNSBZ(UIPanelManager manager, bool createColors) : base(manager, false)
+		internal Office2003Painter(UIPanelManager manager, bool createColors) : base(manager, false)
 		{
 			if (createColors)
 			{
-				this.ffz = new JNSBV(PanelVisualStyle.Office2003, false);
+				this.ffz = new VisualStyleColors(PanelVisualStyle.Office2003, false);
 			}
 		}
 	}

@@ -11,7 +11,7 @@ namespace Janus.Windows.UI.Dock
 	/// the button clicks the group hands on. TileGroupLayout, TabbedDocumentGroupLayout and
 	/// ToolWindowGroupLayout override it.
 	/// </summary>
-	internal class JNSBQ
+	internal class PanelGroupLayout
 	{
 		internal UIPanelGroup feo;
 
@@ -19,7 +19,7 @@ namespace Janus.Windows.UI.Dock
 
 		private int suspendCount;
 
-		internal JNSBQ(UIPanelGroup group)
+		internal PanelGroupLayout(UIPanelGroup group)
 		{
 			this.feo = group;
 		}

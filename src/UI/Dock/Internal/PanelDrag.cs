@@ -9,7 +9,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// the panel would land (DraggingPanel), shows that place as an outline, and on release
 	/// applies the drop (PanelDrop). Escape or a lost capture cancels it.
 	/// </summary>
-	internal class JNSBW : IMessageFilter
+	internal class PanelDrag : IMessageFilter
 	{
 		private UIPanelManager manager;
 
@@ -23,7 +23,7 @@ namespace Janus.Windows.UI.Dock.Internal
 
 		private Rectangle outline;
 
-		internal JNSBW(UIPanelManager manager, UIPanelBase panel, Point startPoint)
+		internal PanelDrag(UIPanelManager manager, UIPanelBase panel, Point startPoint)
 		{
 			this.manager = manager;
 			this.panel = panel;

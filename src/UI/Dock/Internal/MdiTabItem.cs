@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// One item of an Mdi tab strip: a tab that stands for a child form, or one of the strip's
 	/// buttons (close, scroll left, scroll right).
 	/// </summary>
-	internal class JNSBA
+	internal class MdiTabItem
 	{
 		private TabButtonType type;
 
@@ -28,7 +28,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// </summary>
 		internal bool eys;
 
-		internal JNSBA(TabButtonType type, UIMdiChildTab tab)
+		internal MdiTabItem(TabButtonType type, UIMdiChildTab tab)
 		{
 			this.type = type;
 			this.tab = tab;

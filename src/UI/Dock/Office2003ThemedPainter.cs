@@ -4,13 +4,13 @@ using System.Windows.Forms;
 
 namespace Janus.Windows.UI.Dock
 {
-    internal class JNSCA : JNSBZ
+    internal class Office2003ThemedPainter : Office2003Painter
     {
         // Methods
-        internal JNSCA(UIPanelManager manager)
+        internal Office2003ThemedPainter(UIPanelManager manager)
             : base(manager, false)
         {
-            ffz = new JNSBV(PanelVisualStyle.Office2003, true);
+            ffz = new VisualStyleColors(PanelVisualStyle.Office2003, true);
         }
 
         public override void DrawPanelCaptionBackground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle captionBounds, UIFormatStyle captionFormatStyle)
@@ -166,7 +166,7 @@ namespace Janus.Windows.UI.Dock
         public override void DrawCaptionBorder(Graphics g, UIPanelBase panel, Rectangle captionBounds)
         {
             Color borderColor = base.a().a(PanelColors.Border);
-            JNSBY.a(g, captionBounds, borderColor);
+            PanelPainter.a(g, captionBounds, borderColor);
         }
 
         public override void DrawTabStrip(Graphics g, Rectangle bounds, UIFormatStyle formatStyle, Color borderColor,
@@ -212,7 +212,7 @@ namespace Janus.Windows.UI.Dock
 
         public override void DrawPanelBorder(Graphics g, UIPanelBase panel, Rectangle borderRect)
         {
-            JNSBY.b(g, borderRect, base.a().a(PanelColors.Border));
+            PanelPainter.b(g, borderRect, base.a().a(PanelColors.Border));
         }
     }
 

@@ -10,7 +10,7 @@ namespace Janus.Windows.UI.Dock.Internal
 	/// The tabbed Mdi engine of a manager whose container is an Mdi form: every Mdi child gets a
 	/// tab in a tab group; groups are created on demand and go away when they empty.
 	/// </summary>
-	internal class JNSBB : IJanusXmlLayoutsSupport
+	internal class MdiManager : IJanusXmlLayoutsSupport
 	{
 		private UIPanelManager manager;
 
@@ -22,7 +22,7 @@ namespace Janus.Windows.UI.Dock.Internal
 
 		private MdiClient client;
 
-		internal JNSBB(UIPanelManager manager, Form mdiForm)
+		internal MdiManager(UIPanelManager manager, Form mdiForm)
 		{
 			this.manager = manager;
 			this.mdiForm = mdiForm;
