@@ -25,7 +25,7 @@ namespace Janus.Windows.EditControls
 		private bool isHot = false;
 		private bool isPressed = false;
 		internal bool highlightFocus = false;
-		internal JNSCX butonturi = null;
+		internal ThemeRenderer butonturi = null;
 		internal Rectangle buttonBounds = Rectangle.Empty;
 		internal JNSE colors = new JNSE();
 

@@ -51,7 +51,7 @@ partial class UIColorPicker
 		if (this.showAutomaticButton)
 		{
 			if (this.automaticButton == null)
-				this.automaticButton = new JNSCK(this);
+				this.automaticButton = new ItemBase(this);
 			this.automaticButton.Text = this.automaticButtonText;
 			this.automaticButton.Bounds = new Rectangle(x, y, gridWidth, buttonHeight);
 			this.automaticButton.ImageRectangle = new Rectangle(x + 4, y + (buttonHeight - this.colorItemSize.Height) / 2, this.colorItemSize.Width, this.colorItemSize.Height);
@@ -73,7 +73,7 @@ partial class UIColorPicker
 		{
 			y += padding;
 			if (this.moreColorsButton == null)
-				this.moreColorsButton = new JNSCK(this);
+				this.moreColorsButton = new ItemBase(this);
 			this.moreColorsButton.Text = this.moreColorsButtonText;
 			this.moreColorsButton.Bounds = new Rectangle(x, y, gridWidth, buttonHeight);
 			y += buttonHeight;

@@ -14,8 +14,8 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 {
 	private JNSE officeColors;
 	private System.ComponentModel.Container components;
-	private JNSCK automaticButton;
-	private JNSCK moreColorsButton;
+	private ItemBase automaticButton;
+	private ItemBase moreColorsButton;
 	private UIBarsLicenseProvider.db license;
 	private bool layoutPending;
 	private System.Drawing.Size colorItemSize;
@@ -30,7 +30,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	private System.Drawing.Color automaticColor;
 	private System.Drawing.Color selectedColor;
 	private UIColorEntry selectedEntry;
-	private JNSCY themedToolTip;
+	private ThemedToolTip themedToolTip;
 	private System.Windows.Forms.ToolTip toolTip;
 	private UIColorEntry hotEntry;
 	private bool showToolTips;
@@ -38,7 +38,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	private Janus.Windows.UI.VisualStyle visualStyle;
 	private bool useThemes;
 	private Janus.Windows.UI.BorderStyle borderStyle;
-	private JNSCX theme;
+	private ThemeRenderer theme;
 	private bool automaticSelected;
 	private Janus.Windows.UI.UIFormatStyle automaticButtonFormatStyle;
 	private Janus.Windows.UI.UIFormatStyle moreColorsButtonFormatStyle;
@@ -429,11 +429,11 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			return ;
 		}
-		if (Janus.Windows.UI.Internal.JNSCW.c())
+		if (Janus.Windows.UI.Internal.ThemeHelper.c())
 		{
 			if (this.themedToolTip == null)
 			{
-				this.themedToolTip = new Janus.Windows.UI.Internal.JNSCY(this.Font);
+				this.themedToolTip = new Janus.Windows.UI.Internal.ThemedToolTip(this.Font);
 				this.themedToolTip.a(entry.ColorName, this);
 				return ;
 			}
@@ -927,9 +927,9 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			this.a(e.Graphics, stringFormat);
 		}
-		if (this.useThemes && Janus.Windows.UI.Internal.JNSCW.a())
+		if (this.useThemes && Janus.Windows.UI.Internal.ThemeHelper.a())
 		{
-			this.theme = new Janus.Windows.UI.Internal.JNSCX(bm.a("\u000E556\u0018;("), this.visualStyle == Janus.Windows.UI.VisualStyle.Office2003);
+			this.theme = new Janus.Windows.UI.Internal.ThemeRenderer(bm.a("\u000E556\u0018;("), this.visualStyle == Janus.Windows.UI.VisualStyle.Office2003);
 		}
 		UIStateStyles uIStateStyles = this.GetStateStyles();
 		foreach (UIColorEntry current in this.colorEntries)
@@ -1074,7 +1074,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 	}
 	private
-	void DrawAutomaticButton(System.Drawing.Graphics graphics, Janus.Windows.UI.Internal.JNSCK buttonElements, System.Drawing.StringFormat sTextFormat, System.Drawing.Rectangle styleRectangle, Janus.Windows.UI.UIStateStyles uIStateStyles)
+	void DrawAutomaticButton(System.Drawing.Graphics graphics, Janus.Windows.UI.Internal.ItemBase buttonElements, System.Drawing.StringFormat sTextFormat, System.Drawing.Rectangle styleRectangle, Janus.Windows.UI.UIStateStyles uIStateStyles)
 	{
 		Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
 		uIFormatStyle = uIFormatStyle.a(this.AutomaticButtonFormatStyle);
@@ -1140,7 +1140,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		uIFormatStyle.hbh();
 	}
 	private
-	void DrawMoreColorsButton(System.Drawing.Graphics graphics, Janus.Windows.UI.Internal.JNSCK buttonElements, System.Drawing.StringFormat sTextFormat, System.Drawing.Rectangle styleRectangle, Janus.Windows.UI.UIStateStyles uIStateStyles)
+	void DrawMoreColorsButton(System.Drawing.Graphics graphics, Janus.Windows.UI.Internal.ItemBase buttonElements, System.Drawing.StringFormat sTextFormat, System.Drawing.Rectangle styleRectangle, Janus.Windows.UI.UIStateStyles uIStateStyles)
 	{
 		Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
 		uIFormatStyle = uIFormatStyle.a(this.MoreColorsButtonFormatStyle);

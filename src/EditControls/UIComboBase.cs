@@ -76,7 +76,7 @@ namespace Janus.Windows.EditControls
 		/// </summary>
 		private void UpdateFlatStyle()
 		{
-			if (this.useThemes && Janus.Windows.UI.Internal.JNSCW.a())
+			if (this.useThemes && Janus.Windows.UI.Internal.ThemeHelper.a())
 				this.comboBox.FlatStyle = FlatStyle.System;
 			else if (this.visualStyle == VisualStyle.OfficeXP || this.visualStyle == VisualStyle.Office2003)
 				this.comboBox.FlatStyle = FlatStyle.Flat;

@@ -33,7 +33,7 @@ namespace Janus.Windows.EditControls
 		private bool showPercentage = false;
 		private StringAlignment stringAlignment = StringAlignment.Center;
 		private VisualStyle visualStyle = VisualStyle.Standard;
-		private JNSCX themeRenderer = null;
+		private ThemeRenderer themeRenderer = null;
 
 		public UIProgressBar() : base()
 		{
@@ -359,9 +359,9 @@ namespace Janus.Windows.EditControls
 		}
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			if (useThemes && JNSCW.b(VisualStyle == VisualStyle.Office2003))
+			if (useThemes && ThemeHelper.b(VisualStyle == VisualStyle.Office2003))
 			{
-				themeRenderer = new JNSCX("Progress", VisualStyle == VisualStyle.Office2003);
+				themeRenderer = new ThemeRenderer("Progress", VisualStyle == VisualStyle.Office2003);
 			}
 
 			int drawValue = this.Value;

@@ -261,9 +261,9 @@ namespace Janus.Windows.EditControls
 				this.DrawHighlightFocus(e.Graphics, mergeStyle, textformatflags);
 			}
 			
-			if (this.UseThemes && JNSCW.b(this.VisualStyle == VisualStyle.Office2003))
+			if (this.UseThemes && ThemeHelper.b(this.VisualStyle == VisualStyle.Office2003))
 			{
-				butonturi = new JNSCX(StringConstants.VisualStyleRadio, this.VisualStyle == VisualStyle.Office2003);
+				butonturi = new ThemeRenderer(StringConstants.VisualStyleRadio, this.VisualStyle == VisualStyle.Office2003);
 			}
 			
 			if (this.Appearance == Appearance.Normal)

@@ -13,7 +13,7 @@ namespace Janus.Windows.UI
         /// <summary>
         /// Gets the image of a command item: its own image, else the one at its image index in the list.
         /// </summary>
-        internal static Image gzv(ImageList imageList, JNSCL item, View view)
+        internal static Image gzv(ImageList imageList, CommandBarItem item, View view)
         {
             if (item.Image != null)
                 return item.Image;
@@ -30,7 +30,7 @@ namespace Janus.Windows.UI
         /// <summary>
         /// Gets the index of a command item's image in the list, or -1 when the list has none for it.
         /// </summary>
-        internal static int a(ImageList imageList, JNSCL item, View view)
+        internal static int a(ImageList imageList, CommandBarItem item, View view)
         {
             if (imageList == null || item.Command == null)
                 return -1;

@@ -305,7 +305,7 @@ namespace Janus.Windows.UI
                 cache = new Bitmap(bounds.Width, bounds.Height);
                 using (Graphics cacheGraphics = Graphics.FromImage(cache))
                 {
-                    Color page = Janus.Windows.UI.Internal.JNSCX.b();
+                    Color page = Janus.Windows.UI.Internal.ThemeRenderer.b();
                     Color light = a(page, SystemColors.Window, 0.35f);
                     bool horizontal = alignment == TabStripAlignment.Left || alignment == TabStripAlignment.Right;
                     Rectangle all = new Rectangle(Point.Empty, bounds.Size);

@@ -12,7 +12,7 @@ namespace Janus.Windows.UI.CommandBars
 		private ResizeMode mode;
 		private Point start;
 		// The popup the bar was torn off from.
-		internal JNSCT dwp;
+		internal UIContextMenuPopup dwp;
 		// The screen area of the grip the move started on.
 		internal Rectangle dwq;
 		// Where the mouse holds the window, from its top-left corner.

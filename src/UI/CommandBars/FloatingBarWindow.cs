@@ -12,7 +12,7 @@ namespace Janus.Windows.UI.CommandBars
 	{
 		private const int DockDistance = 12;
 		private UICommandBar bar;
-		private JNSCK hotButton;
+		private ItemBase hotButton;
 		// How the window is being resized or moved by the mouse.
 		internal ResizeMode emr = ResizeMode.None;
 		// The move that follows the mouse: the bar torn off a menu or out of its rebar, or taken by its grip.
@@ -49,7 +49,7 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Sets the button of the window that the mouse is over (null for none).</summary>
-		internal void b(JNSCK button)
+		internal void b(ItemBase button)
 		{
 			if (hotButton != null)
 				hotButton.c(false);

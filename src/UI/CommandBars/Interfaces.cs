@@ -92,7 +92,7 @@ namespace Janus.Windows.UI.CommandBars
 
 		UICommand SelectedCommand { get; set; }
 
-		JNSCT ChildMenu { get; set; }
+		UIContextMenuPopup ChildMenu { get; set; }
 
 		bool ShowInfrequentItems { get; set; }
 	}
@@ -104,7 +104,7 @@ namespace Janus.Windows.UI.CommandBars
 	{
 		Control Control { get; }
 
-		JNSCM LayoutItems { get; }
+		ItemCollection LayoutItems { get; }
 
 		UICommand SelectedCommand { get; set; }
 	}

@@ -25,15 +25,15 @@ namespace Janus.Windows.UI.CommandBars
 		private CommandBarType commandBarType = CommandBarType.ToolBar;
 		private UICommandManager commandManager;
 		private UICommandCollection commands;
-		private JNSCM items;
+		private ItemCollection items;
 		private BarsDockStyle dockStyle = BarsDockStyle.Top;
 		private int rowIndex;
 		private Point dockLocation = Point.Empty;
 		private Point mergeLocation = Point.Empty;
 		private SubRow subRow;
-		private JNSCL hotItem;
-		private JNSCL pressedItem;
-		private JNSCT childMenu;
+		private CommandBarItem hotItem;
+		private CommandBarItem pressedItem;
+		private UIContextMenuPopup childMenu;
 		private Point mousePoint = Point.Empty;
 		private UICommand selectedCommand;
 		private bool showInfrequentItems = true;
@@ -57,12 +57,12 @@ namespace Janus.Windows.UI.CommandBars
 		internal bool isAddingToRow;
 		internal object surrogateRowBreakItem;
 		internal UICommand OwnerCommand;
-		internal JNSCL CustomizeItem;
+		internal CommandBarItem CustomizeItem;
 		internal bool IsCustomized = true;
 		internal bool IsMdiContainer;
 		internal InheritableBoolean Wrappable = InheritableBoolean.Default;
 		// The buttons that do not fit the bar; the overflow popup shows them.
-		internal JNSCM efe;
+		internal ItemCollection efe;
 		// Set while a command clicked in a menu of the bar runs.
 		internal bool efm;
 		// Set while the bar's menus are opened from the keyboard.
@@ -80,7 +80,7 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
 			commands = new UICommandCollection(this);
-			items = new JNSCM(this);
+			items = new ItemCollection(this);
 			Height = 24;
 		}
 
@@ -140,7 +140,7 @@ namespace Janus.Windows.UI.CommandBars
 			RecalcBounds();
 		}
 
-		internal JNSCM Items
+		internal ItemCollection Items
 		{
 			get { return items; }
 		}
@@ -518,7 +518,7 @@ namespace Janus.Windows.UI.CommandBars
 				{
 					if (!command.IsVisible)
 						continue;
-					JNSCL item = new JNSCL(command, command.Text);
+					CommandBarItem item = new CommandBarItem(command, command.Text);
 					item.CommandBar = this;
 					item.Enabled = command.IsEnabled;
 					item.IsChecked = command.IsChecked;
@@ -575,7 +575,7 @@ namespace Janus.Windows.UI.CommandBars
 			efe = null;
 			int length = IsVertical ? Height : Width;
 			bool overflows = false;
-			foreach (JNSCL item in items)
+			foreach (CommandBarItem item in items)
 			{
 				if ((IsVertical ? item.Bounds.Bottom : item.Bounds.Right) > length)
 					overflows = true;
@@ -587,11 +587,11 @@ namespace Janus.Windows.UI.CommandBars
 				length -= ChevronWidth;
 				if (overflowCommand == null)
 					overflowCommand = new UICommand();
-				CustomizeItem = new JNSCL(overflowCommand, "");
+				CustomizeItem = new CommandBarItem(overflowCommand, "");
 				CustomizeItem.CommandBar = this;
 				CustomizeItem.Bounds = IsVertical ? new Rectangle(1, length, Width - 2, ChevronWidth) : new Rectangle(length, 1, ChevronWidth, Height - 2);
 			}
-			foreach (JNSCL item in items)
+			foreach (CommandBarItem item in items)
 			{
 				Rectangle bounds = item.Bounds;
 				if (IsVertical)
@@ -603,8 +603,8 @@ namespace Janus.Windows.UI.CommandBars
 				if (!item.Visible)
 				{
 					if (efe == null)
-						efe = new JNSCM(this);
-					JNSCL hidden = new JNSCL(item.Command, item.Text);
+						efe = new ItemCollection(this);
+					CommandBarItem hidden = new CommandBarItem(item.Command, item.Text);
 					hidden.CommandBar = this;
 					hidden.Enabled = item.Enabled;
 					hidden.IsChecked = item.IsChecked;
@@ -629,7 +629,7 @@ namespace Janus.Windows.UI.CommandBars
 					graphics.FillRectangle(SystemBrushes.ControlDark, dot);
 				}
 			}
-			foreach (JNSCL item in items)
+			foreach (CommandBarItem item in items)
 			{
 				if (item.Visible)
 					PaintItem(graphics, item);
@@ -651,7 +651,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		private void PaintItem(Graphics graphics, JNSCL item)
+		private void PaintItem(Graphics graphics, CommandBarItem item)
 		{
 			UICommand command = item.Command;
 			Rectangle bounds = item.Bounds;
@@ -700,9 +700,9 @@ namespace Janus.Windows.UI.CommandBars
 		#region Mouse
 
 		/// <summary>Gets the button at a point of the bar.</summary>
-		internal JNSCL a(int x, int y)
+		internal CommandBarItem a(int x, int y)
 		{
-			foreach (JNSCL item in items)
+			foreach (CommandBarItem item in items)
 			{
 				if (item.Visible && item.Bounds.Contains(x, y) && item.Command.CommandType != CommandType.Separator)
 					return item;
@@ -712,7 +712,7 @@ namespace Janus.Windows.UI.CommandBars
 			return null;
 		}
 
-		private void SetHotItem(JNSCL item)
+		private void SetHotItem(CommandBarItem item)
 		{
 			if (hotItem == item)
 				return;
@@ -733,7 +733,7 @@ namespace Janus.Windows.UI.CommandBars
 				DragBar(e);
 				return;
 			}
-			JNSCL item = a(e.X, e.Y);
+			CommandBarItem item = a(e.X, e.Y);
 			SetHotItem(item);
 			if (item != null && childMenu != null && item.Command.IsParent && selectedCommand != item.Command)
 				OpenMenu(item);
@@ -751,7 +751,7 @@ namespace Janus.Windows.UI.CommandBars
 			base.OnMouseDown(e);
 			if (e.Button != MouseButtons.Left)
 				return;
-			JNSCL item = a(e.X, e.Y);
+			CommandBarItem item = a(e.X, e.Y);
 			if (item == null)
 			{
 				bool onGrip = IsVertical ? e.Y < GripWidth : e.X < GripWidth;
@@ -789,7 +789,7 @@ namespace Janus.Windows.UI.CommandBars
 					subRow.FullDown(true);
 				return;
 			}
-			JNSCL item = pressedItem;
+			CommandBarItem item = pressedItem;
 			pressedItem = null;
 			Invalidate();
 			if (item != null && item == a(e.X, e.Y) && item.Enabled)
@@ -861,12 +861,12 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Opens the drop-down menu of a button under it.
 		/// </summary>
-		private void OpenMenu(JNSCL item)
+		private void OpenMenu(CommandBarItem item)
 		{
 			ChildMenu = null;
 			UIPopupSettings settings = commandManager != null ? commandManager.GetPopupSettings(commandManager.VisualStyle) : new UIPopupSettings();
 			selectedCommand = item.Command;
-			JNSCT menu = new JNSCT(item.Command.Commands, item, this, settings, true);
+			UIContextMenuPopup menu = new UIContextMenuPopup(item.Command.Commands, item, this, settings, true);
 			childMenu = menu;
 			Invalidate();
 			if (IsVertical)
@@ -942,7 +942,7 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Sets the menu open under a button of the bar (null closes it).</summary>
-		internal void a(JNSCT menu)
+		internal void a(UIContextMenuPopup menu)
 		{
 			ChildMenu = menu;
 		}
@@ -963,9 +963,9 @@ namespace Janus.Windows.UI.CommandBars
 		/// After the menu of <paramref name="item"/> closed from the keyboard: opens the menu of the next
 		/// (<paramref name="next"/>) or previous (<paramref name="previous"/>) button, or keeps the button selected.
 		/// </summary>
-		internal void a(JNSCL item, bool next, bool previous)
+		internal void a(CommandBarItem item, bool next, bool previous)
 		{
-			JNSCL current = item == null ? null : items[item.Command];
+			CommandBarItem current = item == null ? null : items[item.Command];
 			if (current == null || (!next && !previous))
 			{
 				e(current != null);
@@ -976,7 +976,7 @@ namespace Janus.Windows.UI.CommandBars
 			int index = items.IndexOf(current);
 			for (int i = 1; i < count; i++)
 			{
-				JNSCL candidate = items.GetItemAt(((next ? index + i : index - i) % count + count) % count);
+				CommandBarItem candidate = items.GetItemAt(((next ? index + i : index - i) % count + count) % count);
 				if (candidate.Visible && candidate.Enabled && candidate.Command.CommandType != CommandType.Separator)
 				{
 					SetHotItem(candidate);
@@ -999,7 +999,7 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Lays out a button of the bar at (x, y), as the overflow popup shows it; returns its size.
 		/// </summary>
-		internal Size a(Graphics graphics, JNSCL item, int x, int y, StringFormat format, UIFormatStyle style, bool inPopup)
+		internal Size a(Graphics graphics, CommandBarItem item, int x, int y, StringFormat format, UIFormatStyle style, bool inPopup)
 		{
 			Size size = MeasureItem(item.Command);
 			if (item.Command.CommandType == CommandType.Separator)
@@ -1016,9 +1016,9 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Gives the buttons of a row the row's height, keeping their images and texts centred.
 		/// </summary>
-		internal static void a(int rowHeight, JNSCM row, TextAlign align)
+		internal static void a(int rowHeight, ItemCollection row, TextAlign align)
 		{
-			foreach (JNSCK item in row)
+			foreach (ItemBase item in row)
 			{
 				int offset = (rowHeight - item.Bounds.Height) / 2;
 				item.Bounds.Height = rowHeight;
@@ -1032,7 +1032,7 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Draws a button of the bar where a popup shows it.
 		/// </summary>
-		internal void a(Graphics graphics, JNSCX renderer, JNSCL item, UIStateStyles styles, StringFormat format, Rectangle clip)
+		internal void a(Graphics graphics, ThemeRenderer renderer, CommandBarItem item, UIStateStyles styles, StringFormat format, Rectangle clip)
 		{
 			if (!Rectangle.Intersect(clip, item.Bounds).IsEmpty)
 				PaintItem(graphics, item);
@@ -1152,7 +1152,7 @@ namespace Janus.Windows.UI.CommandBars
 
 		bool IContextMenuEditor.CanUseThemes
 		{
-			get { return commandManager != null && commandManager.UseThemes && JNSCW.b(commandManager.VisualStyle != VisualStyle.Office2003); }
+			get { return commandManager != null && commandManager.UseThemes && ThemeHelper.b(commandManager.VisualStyle != VisualStyle.Office2003); }
 		}
 
 		UICommandManager IContextMenuEditor.CommandManagerOwner
@@ -1210,19 +1210,19 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 
-		JNSCT IContextMenuEditor.ChildMenu
+		UIContextMenuPopup IContextMenuEditor.ChildMenu
 		{
 			get { return childMenu; }
 			set { ChildMenu = value; }
 		}
 
-		private JNSCT ChildMenu
+		private UIContextMenuPopup ChildMenu
 		{
 			set
 			{
 				if (childMenu == value)
 					return;
-				JNSCT old = childMenu;
+				UIContextMenuPopup old = childMenu;
 				childMenu = value;
 				if (old != null)
 				{
@@ -1249,7 +1249,7 @@ namespace Janus.Windows.UI.CommandBars
 			get { return this; }
 		}
 
-		JNSCM ICommandItemsOwner.LayoutItems
+		ItemCollection ICommandItemsOwner.LayoutItems
 		{
 			get { return items; }
 		}

@@ -355,19 +355,19 @@ namespace Janus.Windows.UI.CommandBars
                 }
             }
             trackRanks = true;
-            JNSCQ commandRetriveRankComparer = new JNSCQ(this);
+            CommandRetrieveRankComparer commandRetriveRankComparer = new CommandRetrieveRankComparer(this);
             InnerList.Sort(commandRetriveRankComparer);
             UpdatePositions();
-            JNSCP tagRankComparer = new JNSCP(this);
+            TagRankComparer tagRankComparer = new TagRankComparer(this);
             InnerList.Sort(tagRankComparer);
             UpdatePositions();
-            JNSCR visualRankComparer = new JNSCR(this);
+            VisualRankComparer visualRankComparer = new VisualRankComparer(this);
             InnerList.Sort(visualRankComparer);
         }
 
         internal void SortByTagRank()
         {
-            JNSCP tagRankComparer = new JNSCP(this);
+            TagRankComparer tagRankComparer = new TagRankComparer(this);
             InnerList.Sort(tagRankComparer);
             UpdatePositions();
         }
@@ -421,7 +421,7 @@ namespace Janus.Windows.UI.CommandBars
             }
             newCommands.trackRanks = false;
             newCommands.hiddenCommands = hiddenCommands;
-            JNSCO sortComparer = new JNSCO(this);
+            PositionComparer sortComparer = new PositionComparer(this);
             newCommands.InnerList.Sort(sortComparer);
             newCommands.UpdatePositions();
             return newCommands;

@@ -60,7 +60,7 @@ namespace Janus.Windows.UI.CommandBars
 		private bool alwaysShowFullMenus = true;
 		private bool useFontInFontNames = true;
 		private UICommandBar menuModeBar;
-		private JNSCT activeMenu;
+		private UIContextMenuPopup activeMenu;
 		private UICommand selectedMenuCommand;
 		private UIPopupSettings popupSettings;
 		private bool initializing;
@@ -718,7 +718,7 @@ namespace Janus.Windows.UI.CommandBars
 			menuModeBar = bar;
 			if (previous != null)
 			{
-				previous.a((JNSCT)null);
+				previous.a((UIContextMenuPopup)null);
 				previous.e(false);
 			}
 			if (bar != null)
@@ -751,7 +751,7 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Notes the menu in which a command was selected last.</summary>
-		internal void a(JNSCT menu)
+		internal void a(UIContextMenuPopup menu)
 		{
 			activeMenu = menu;
 		}

@@ -45,7 +45,7 @@ namespace Janus.Windows.UI.CommandBars
 		private View _view = View.Default;
 		private InheritableBoolean useThemes = InheritableBoolean.Default;
 		private DropDownAnimation _animation = DropDownAnimation.Default;
-		private JNSCT _mnuPopup = null;
+		private UIContextMenuPopup _mnuPopup = null;
 		internal bool reuseMenu = false;
         internal int selectedItemIndex = -1;
 		private InheritableBoolean showToolTips;
@@ -685,7 +685,7 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			get
 			{
-				if (JNSCW.b(GetPopupVisualStyle() != VisualStyle.Office2003))
+				if (ThemeHelper.b(GetPopupVisualStyle() != VisualStyle.Office2003))
 				{
 					if (UseThemes == InheritableBoolean.Default && commandManager != null)
 						return commandManager.UseThemes;
@@ -766,7 +766,7 @@ namespace Janus.Windows.UI.CommandBars
 			}
 		}
 		
-		JNSCT IContextMenuEditor.ChildMenu
+		UIContextMenuPopup IContextMenuEditor.ChildMenu
 		{
 			get { return GetMenu(); }
 			set { SetMenu(value); }
@@ -863,19 +863,19 @@ namespace Janus.Windows.UI.CommandBars
 
 			reuseMenu = true;
 			UIPopupSettings popupSettings = GetCommandSettings();
-			JNSCT childMenu = null;
+			UIContextMenuPopup childMenu = null;
 			if (commands.Count == 1)
 			{
 				UICommand command1 = commands[0];
 				if (command1.CommandType == CommandType.ColorPickerCommand || command1.CommandType == CommandType.ControlPopup)
 				{
-					JNSCL virtualCommand = new JNSCL(command1, "");
-					childMenu = new JNSCT(command1.Commands, virtualCommand, this, popupSettings, true);
+					CommandBarItem virtualCommand = new CommandBarItem(command1, "");
+					childMenu = new UIContextMenuPopup(command1.Commands, virtualCommand, this, popupSettings, true);
 				}
 			}
 
 			if (childMenu == null)
-				childMenu = new JNSCT(commands, null, this, popupSettings, true);
+				childMenu = new UIContextMenuPopup(commands, null, this, popupSettings, true);
 			childMenu.ftq = this.selectedItemIndex;
 			childMenu.ftm = excludeExpanded;
 			this.SetMenu(childMenu);
@@ -1467,12 +1467,12 @@ namespace Janus.Windows.UI.CommandBars
 			return this.Animation;
 		}
 
-		internal JNSCT GetMenu()
+		internal UIContextMenuPopup GetMenu()
 		{
 			return _mnuPopup;
 		}
 		
-		internal void SetMenu(JNSCT value)
+		internal void SetMenu(UIContextMenuPopup value)
 		{
 			if (_mnuPopup != value)
 			{

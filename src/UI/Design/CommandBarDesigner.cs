@@ -38,7 +38,7 @@ namespace Janus.Windows.UI.Design
             {
                 UICommandBar cll = (UICommandBar)Control;
                 if (cll.H())
-                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
+                    cll.a((Janus.Windows.UI.Internal.UIContextMenuPopup)null);
             }
 		}
 
@@ -53,7 +53,7 @@ namespace Janus.Windows.UI.Design
             {
                 UICommandBar cll = (UICommandBar)Control;
                 if (cll.H())
-                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
+                    cll.a((Janus.Windows.UI.Internal.UIContextMenuPopup)null);
             }
 		}
 

@@ -282,7 +282,7 @@ namespace Janus.Windows.UI.Dock
 		public virtual void DrawPanelCaptionForeground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle textBounds, Font font, UIFormatStyle captionFormatStyle, UIFormatStyle infoTextFormatStyle)
 		{
 			Rectangle rect = textBounds;
-			JNSCI image = panel.aj();
+			ImageInfo image = panel.aj();
 			if (image != null && !image.IsEmpty)
 			{
 				Rectangle imageRect = new Rectangle(rect.X, rect.Y + (rect.Height - 16) / 2, 16, 16);
@@ -415,7 +415,7 @@ namespace Janus.Windows.UI.Dock
 			this.DrawTabHorizontalBackground(g, panel, formatStyle, state, bounds);
 			Rectangle rect = bounds;
 			rect.Inflate(-4, 0);
-			JNSCI image = panel.aj();
+			ImageInfo image = panel.aj();
 			if (image != null && !image.IsEmpty)
 			{
 				image.Draw(g, new Rectangle(rect.X, rect.Y + (rect.Height - 16) / 2, 16, 16), panel.Enabled);
@@ -454,7 +454,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			this.FillStyle(g, bounds, style, this.ffz.a(PanelColors.Caption));
 			a(g, bounds, this.ffz.a(PanelColors.Border));
-			JNSCI image = panel.aj();
+			ImageInfo image = panel.aj();
 			if (image != null && !image.IsEmpty)
 			{
 				Rectangle imageRect = vertical ? new Rectangle(bounds.X + (bounds.Width - 16) / 2, bounds.Y + 3, 16, 16) : new Rectangle(bounds.X + 3, bounds.Y + (bounds.Height - 16) / 2, 16, 16);

@@ -139,7 +139,7 @@ namespace Janus.Windows.UI.Dock
                     result = this.panelManager.UseThemes;
                     break;
             }
-            return (result && JNSCW.a());
+            return (result && ThemeHelper.a());
         }
 
         internal PanelVisualStyle a()

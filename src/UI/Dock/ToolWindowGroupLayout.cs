@@ -224,7 +224,7 @@ namespace Janus.Windows.UI.Dock
 				command.Text = p.Text;
 				command.Tag = p;
 
-				JNSCI imageInfo = p.aj();
+				ImageInfo imageInfo = p.aj();
 
                 // Icon takes priority over Image, then the image list. The shared ImageList is
                 // overwritten per panel, so the last panel's list is the one kept.

@@ -926,9 +926,9 @@ namespace Janus.Windows.UI.Dock
 		/// <summary>
 		/// The image of the panel: its icon, else its image, else its index in the manager's list.
 		/// </summary>
-		internal JNSCI aj()
+		internal ImageInfo aj()
 		{
-			JNSCI info = new JNSCI();
+			ImageInfo info = new ImageInfo();
 			info.icon = this.icon;
 			info.image = this.image;
 			info.imageIndex = this.imageIndex;

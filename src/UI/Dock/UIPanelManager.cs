@@ -224,7 +224,7 @@ namespace Janus.Windows.UI.Dock
 
 		private bool IsThemed()
 		{
-			return this.useThemes && JNSCW.a();
+			return this.useThemes && ThemeHelper.a();
 		}
 
 		private void CreateColorSchemes()
@@ -487,7 +487,7 @@ namespace Janus.Windows.UI.Dock
 			return null;
 		}
 
-		internal Size a(JNSCI image)
+		internal Size a(ImageInfo image)
 		{
 			if (this.defaultPanelSettings.ImageSize.IsEmpty)
 			{

@@ -5,9 +5,9 @@ namespace Janus.Windows.UI.Tab
 {
     class TabItemAccessibleObject : AccessibleObject
     {
-        private JNSCN tabItem = null;
+        private TabItem tabItem = null;
 
-        public TabItemAccessibleObject(JNSCN tabItem)
+        public TabItemAccessibleObject(TabItem tabItem)
         {
             this.tabItem = tabItem;
         }

@@ -33,16 +33,16 @@ namespace Janus.Windows.UI.Tab
 		private UIFormatStyle panelFormatStyle;
 		private ImageList imageList = null;
 		// The tab items, in the order of the pages, and the two scroll buttons, items with no page.
-		private JNSCM items;
-		private JNSCN scrollBack;
-		private JNSCN scrollForward;
+		private ItemCollection items;
+		private TabItem scrollBack;
+		private TabItem scrollForward;
 		private Rectangle closeBounds = Rectangle.Empty;
 		private Rectangle tabArea = Rectangle.Empty;
 		private Rectangle pageArea = Rectangle.Empty;
 		private int firstTab = 0;
 		private bool scrollVisible = false;
 		private bool canScrollForward = false;
-		private JNSCN hotItem = null;
+		private TabItem hotItem = null;
 		private bool closeHot = false;
 		private bool showSelected = true;
 
@@ -54,9 +54,9 @@ namespace Janus.Windows.UI.Tab
 			SetStyle(ControlStyles.DoubleBuffer, true);
 			SetStyle(ControlStyles.ResizeRedraw, true);
 			SetStyle(ControlStyles.Selectable, true);
-			this.items = new JNSCM(this);
-			this.scrollBack = new JNSCN(this);
-			this.scrollForward = new JNSCN(this);
+			this.items = new ItemCollection(this);
+			this.scrollBack = new TabItem(this);
+			this.scrollForward = new TabItem(this);
 			this.tabPages = new UITabPageCollection(this);
 			this.panelFormatStyle = new UIFormatStyle(this);
 			this.Size = new Size(200, 100);
@@ -193,7 +193,7 @@ namespace Janus.Windows.UI.Tab
 				if (this.tabStripAlignment != value)
 				{
 					this.tabStripAlignment = value;
-					foreach (JNSCN item in this.items)
+					foreach (TabItem item in this.items)
 						item.TabAlignment = value;
 					this.scrollBack.TabAlignment = value;
 					this.scrollForward.TabAlignment = value;
@@ -279,7 +279,7 @@ namespace Janus.Windows.UI.Tab
 			page.Visible = false;
 			if (!this.Controls.Contains(page))
 				this.Controls.Add(page);
-			JNSCN item = new JNSCN(page.Text, page, this.tabStripAlignment);
+			TabItem item = new TabItem(page.Text, page, this.tabStripAlignment);
 			this.items.Insert(page.Index, item);
 			if (this.selectedTab == null && page.TabVisible)
 				this.SelectedTab = page;
@@ -291,7 +291,7 @@ namespace Janus.Windows.UI.Tab
 		/// </summary>
 		internal void c(UITabPage page)
 		{
-			JNSCN item = this.items[page];
+			TabItem item = this.items[page];
 			if (item != null)
 				this.items.Remove(item);
 			if (this.hotItem == item)
@@ -314,7 +314,7 @@ namespace Janus.Windows.UI.Tab
 		{
 			for (int i = 0; i < this.tabPages.Count; i++)
 			{
-				JNSCN item = this.items[this.tabPages[i]];
+				TabItem item = this.items[this.tabPages[i]];
 				if (item != null && this.items.IndexOf(item) != i)
 				{
 					this.items.Remove(item);
@@ -430,7 +430,7 @@ namespace Janus.Windows.UI.Tab
 			{
 				for (int i = 0; i < this.items.Count; i++)
 				{
-					JNSCN item = (JNSCN)this.items[i];
+					TabItem item = (TabItem)this.items[i];
 					item.Text = item.Tab.Text;
 					item.TabVisualStyle3D = threeD;
 					if (!item.Tab.TabVisible)
@@ -482,7 +482,7 @@ namespace Janus.Windows.UI.Tab
 			this.canScrollForward = false;
 			for (int i = 0; i < this.items.Count; i++)
 			{
-				JNSCN item = (JNSCN)this.items[i];
+				TabItem item = (TabItem)this.items[i];
 				item.Bounds = Rectangle.Empty;
 				item.ImageRectangle = Rectangle.Empty;
 				item.TextRectangle = Rectangle.Empty;
@@ -622,9 +622,9 @@ namespace Janus.Windows.UI.Tab
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics graphics = e.Graphics;
-			JNSCX theme = null;
-			if (this.useThemes && JNSCW.b(this.visualStyle == TabVisualStyle.Office2003))
-				theme = new JNSCX("Tab", this.visualStyle == TabVisualStyle.Office2003);
+			ThemeRenderer theme = null;
+			if (this.useThemes && ThemeHelper.b(this.visualStyle == TabVisualStyle.Office2003))
+				theme = new ThemeRenderer("Tab", this.visualStyle == TabVisualStyle.Office2003);
 
 			Rectangle border = this.pageArea;
 			if (border.Width > 0 && border.Height > 0)
@@ -633,10 +633,10 @@ namespace Janus.Windows.UI.Tab
 			Region oldClip = graphics.Clip;
 			graphics.SetClip(this.Vertical ? Rectangle.Inflate(this.tabArea, 2, 0) : Rectangle.Inflate(this.tabArea, 0, 2));
 			graphics.IntersectClip(e.ClipRectangle);
-			JNSCN selectedItem = null;
+			TabItem selectedItem = null;
 			for (int i = this.items.Count - 1; i >= 0; i--)
 			{
-				JNSCN item = (JNSCN)this.items[i];
+				TabItem item = (TabItem)this.items[i];
 				if (!item.Visible || item.Bounds.IsEmpty)
 					continue;
 				if (item.Tab == this.selectedTab)
@@ -697,7 +697,7 @@ namespace Janus.Windows.UI.Tab
 			}
 		}
 
-		private void PaintTab(Graphics graphics, JNSCN item, bool selected, JNSCX theme)
+		private void PaintTab(Graphics graphics, TabItem item, bool selected, ThemeRenderer theme)
 		{
 			UITabPage page = item.Tab;
 			UIFormatStyle style = this.GetTabStyle(page, selected, item == this.hotItem);
@@ -709,7 +709,7 @@ namespace Janus.Windows.UI.Tab
 					graphics.DrawIcon(page.Icon, item.ImageRectangle);
 				else
 				{
-					JNSCI image = new JNSCI(page.Image);
+					ImageInfo image = new ImageInfo(page.Image);
 					image.imageList = this.imageList;
 					image.imageIndex = page.Image != null ? -1 : page.ImageIndex;
 					image.Draw(graphics, item.ImageRectangle, page.Enabled && this.Enabled);
@@ -750,16 +750,16 @@ namespace Janus.Windows.UI.Tab
 		/// The tab under the point: the selected tab is on top, then the later tabs over the
 		/// earlier ones.
 		/// </summary>
-		private JNSCN HitTest(int x, int y)
+		private TabItem HitTest(int x, int y)
 		{
 			if (!this.tabArea.Contains(x, y))
 				return null;
-			JNSCN selectedItem = this.selectedTab == null ? null : this.items[this.selectedTab];
+			TabItem selectedItem = this.selectedTab == null ? null : this.items[this.selectedTab];
 			if (selectedItem != null && selectedItem.Visible && selectedItem.HitTest(x, y, true))
 				return selectedItem;
 			for (int i = this.items.Count - 1; i >= 0; i--)
 			{
-				JNSCN item = (JNSCN)this.items[i];
+				TabItem item = (TabItem)this.items[i];
 				if (item.Visible && item != selectedItem && item.HitTest(x, y, false))
 					return item;
 			}
@@ -794,7 +794,7 @@ namespace Janus.Windows.UI.Tab
 				this.CloseTab(this.selectedTab);
 				return;
 			}
-			JNSCN item = this.HitTest(e.X, e.Y);
+			TabItem item = this.HitTest(e.X, e.Y);
 			if (item != null && item.Tab.Enabled)
 			{
 				this.SelectedTab = item.Tab;
@@ -820,7 +820,7 @@ namespace Janus.Windows.UI.Tab
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			JNSCN hot = this.HitTest(e.X, e.Y);
+			TabItem hot = this.HitTest(e.X, e.Y);
 			if (hot == null && this.scrollVisible)
 			{
 				if (this.scrollBack.Bounds.Contains(e.X, e.Y))
@@ -955,7 +955,7 @@ namespace Janus.Windows.UI.Tab
 			{
 				if (index < 0 || index >= this.tab.items.Count)
 					return null;
-				return ((JNSCN)this.tab.items[index]).TabAccessibilityObject;
+				return ((TabItem)this.tab.items[index]).TabAccessibilityObject;
 			}
 		}
 		#endregion

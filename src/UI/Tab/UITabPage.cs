@@ -515,7 +515,7 @@ namespace Janus.Windows.UI.Tab
             if ((object)TabControl != null)
             {
                 base.OnPaintBackground(e);
-                bool flag = TabControl.UseThemes && JNSCW.b(TabControl.VisualStyle == TabVisualStyle.Office2003);
+                bool flag = TabControl.UseThemes && ThemeHelper.b(TabControl.VisualStyle == TabVisualStyle.Office2003);
                 if (TabControl.VisualStyle == TabVisualStyle.Office2003)
                 {
                     UIFormatStyle uIFormatStyle = new UIFormatStyle(TabControl.PanelFormatStyle);
@@ -527,7 +527,7 @@ namespace Janus.Windows.UI.Tab
                     {
                         if (flag)
                         {
-                            backColor = JNSCX.b();
+                            backColor = ThemeRenderer.b();
                         }
                         else
                         {

@@ -14,7 +14,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		private ItemOrientation orientation;
 		private int textSpacing;
 		private int imageSpacing;
-		private JNSCI itemInfo;
+		private ImageInfo itemInfo;
 		private Point location;
 		private string text;
 		internal bool hot;
@@ -76,7 +76,7 @@ namespace Janus.Windows.UI.Dock.Internal
 					text						= value;
 			}
 		}
-		internal JNSCI ItemInfo
+		internal ImageInfo ItemInfo
 		{
 			get
 			{

@@ -15,7 +15,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         private bool isPushed;
         private bool isChecked;
         private string text;
-        private JNSCI image;
+        private ImageInfo image;
 
         internal bool visible;
         internal bool enabled;
@@ -107,7 +107,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
         }
 
-        internal JNSCI Image {
+        internal ImageInfo Image {
             get {
                 return image;
             }

@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.Internal
     /// A command-bar item that adds its command, checked, split-button and drop-down state, plus
     /// accessibility data, to the base item.
     /// </summary>
-    internal class JNSCL : JNSCK
+    internal class CommandBarItem : ItemBase
     {
         #region Declarations Variables
         /// <summary>
@@ -58,13 +58,13 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Constructor
         /// </summary>
-        public JNSCL() : base()
+        public CommandBarItem() : base()
         {
         }
         /// <summary>
         /// Constructor
         /// </summary>
-        public JNSCL(UICommand command,string text) : base()
+        public CommandBarItem(UICommand command,string text) : base()
         {
             Text=text;
             Command=command;
@@ -146,7 +146,7 @@ namespace Janus.Windows.UI.Internal
                         parent =Collection.Parent;
                     else
                         parent= Parent;
-                    m_AccessibilityObject = new JNSAC(this,parent);
+                    m_AccessibilityObject = new CommandItemAccessibleObject(this,parent);
                 }
                 return m_AccessibilityObject;
             }

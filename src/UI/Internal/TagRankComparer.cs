@@ -9,11 +9,11 @@ namespace Janus.Windows.UI.Internal
 	/// Like the position comparer, but on ties between a placed command and an unplaced one, the
 	/// placed command sorts after the unplaced one.
 	/// </summary>
-	internal class JNSCP : IComparer 
+	internal class TagRankComparer : IComparer 
 	{
 		private UICommandCollection ownerCollection = null;
 
-		internal JNSCP(UICommandCollection ownerCollection)
+		internal TagRankComparer(UICommandCollection ownerCollection)
 		{		
 			this.ownerCollection = ownerCollection;
 		}

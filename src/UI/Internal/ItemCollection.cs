@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.Internal
     /// <summary>
     /// Collection of items.
     /// </summary>
-    internal partial class JNSCM : CollectionBase
+    internal partial class ItemCollection : CollectionBase
     {
         /// <summary>
         /// Every item in the collection repaints through this control, so it must be set before
@@ -19,7 +19,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Class Constructor
         /// </summary>
-        internal JNSCM(System.Windows.Forms.Control parent)
+        internal ItemCollection(System.Windows.Forms.Control parent)
         {
             Parent=parent;
         }
@@ -30,9 +30,9 @@ namespace Janus.Windows.UI.Internal
             Parent.Invalidate(bounds,true);
         }
         /// <summary>
-        /// Adds new JNSCK to end of the Collection and assigns the JNSCK to it's owner.
+        /// Adds new ItemBase to end of the Collection and assigns the ItemBase to it's owner.
         /// </summary>
-        public void Add(JNSCK value)
+        public void Add(ItemBase value)
         {
             // The new item's id equals its index, since it is appended at the end.
             value.Collection =this;
@@ -42,7 +42,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Inserts a new Item in the colleciton.
         /// </summary>
-        public void Insert(int index ,JNSCK value)
+        public void Insert(int index ,ItemBase value)
         {
             // An index past the end is clamped to an append; negative indexes are not clamped.
             if (index>List.Count) index=List.Count;
@@ -52,16 +52,16 @@ namespace Janus.Windows.UI.Internal
             RestoreOrder();
         }
         /// <summary>
-        /// Gets index of the JNSCK.
+        /// Gets index of the ItemBase.
         /// </summary>
-        public int IndexOf(JNSCK value)
+        public int IndexOf(ItemBase value)
         {
             return List.IndexOf(value);
         }
         /// <summary>
-        /// Removes the JNSCK from collection and assigns the JNSCK to an non-collection owner.
+        /// Removes the ItemBase from collection and assigns the ItemBase to an non-collection owner.
         /// </summary>
-        public void Remove(JNSCK value)
+        public void Remove(ItemBase value)
         {
             if (List.Contains(value))
             {
@@ -73,7 +73,7 @@ namespace Janus.Windows.UI.Internal
             }
         }
         /// <summary>
-        /// Called after a JNSCK has been removed from the Collection.
+        /// Called after a ItemBase has been removed from the Collection.
         /// </summary>
         protected override void OnRemoveComplete(int index, object value)
         {
@@ -83,26 +83,26 @@ namespace Janus.Windows.UI.Internal
         private void RestoreOrder()
         {
             // Keeps the rule that every item's ControlId equals its position in the list.
-            for (int i=0;i<Count;i++){((JNSCK) InnerList [i]).ControlId =i;}
+            for (int i=0;i<Count;i++){((ItemBase) InnerList [i]).ControlId =i;}
         }
         /// <summary>
         /// Gets item of the collection after specified index.
         /// </summary>
-        public JNSCL GetItemAt(int index)
+        public CommandBarItem GetItemAt(int index)
         {
             // The cast throws if the entry is a different item type.
-            return (JNSCL) List[index];
+            return (CommandBarItem) List[index];
         }
         /// <summary>
         /// Gets Item of specified Command.
         /// </summary>
-        public JNSCL this[UICommand command]
+        public CommandBarItem this[UICommand command]
         {
 
             get
             {
                 // Every entry must be a command item with a command, or the loop throws.
-                foreach (JNSCL item in List)
+                foreach (CommandBarItem item in List)
                     if (item.Command.Equals(command))
                         return item;
                 return null; 
@@ -112,22 +112,22 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Gets Item of specified index
         /// </summary>
-        public JNSCK this[int index]
+        public ItemBase this[int index]
         {
             get
             {
                 // Lookup goes by ControlId first; the plain positional index is only a fallback,
                 // which throws when out of range.
-                foreach (JNSCK item in List)
+                foreach (ItemBase item in List)
                     if (item.ControlId==index)
                         return item;
-                return (JNSCK) List[index];
+                return (ItemBase) List[index];
             }
         }
         /// <summary>
-        /// Indicates that the Item list contains a JNSCK Object.
+        /// Indicates that the Item list contains a ItemBase Object.
         /// </summary>
-        public bool Contains(JNSCK value)
+        public bool Contains(ItemBase value)
         {
             return List.Contains (value);
         }

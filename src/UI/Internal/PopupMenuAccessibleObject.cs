@@ -5,11 +5,11 @@ namespace Janus.Windows.UI.Internal
     /// <summary>
     /// The accessible object of a popup menu: a menu whose children are its items.
     /// </summary>
-    internal class JNSCU : Control.ControlAccessibleObject
+    internal class PopupMenuAccessibleObject : Control.ControlAccessibleObject
     {
-        private JNSCT popup;
+        private UIContextMenuPopup popup;
 
-        internal JNSCU(JNSCT popup) : base(popup)
+        internal PopupMenuAccessibleObject(UIContextMenuPopup popup) : base(popup)
         {
             this.popup = popup;
         }

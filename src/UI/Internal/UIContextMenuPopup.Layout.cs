@@ -8,7 +8,7 @@ using View = Janus.Windows.UI.CommandBars.View;
 namespace Janus.Windows.UI.Internal
 {
 	// The rest of the popup menu window: its constructor, the layout of its items and its showing at a point.
-	internal partial class JNSCT
+	internal partial class UIContextMenuPopup
 	{
 		// Room at the right of an item for the arrow of a parent command.
 		private const int ArrowWidth = 19;
@@ -18,7 +18,7 @@ namespace Janus.Windows.UI.Internal
 		/// menu) of <paramref name="owner"/>. <paramref name="topLevel"/> marks a popup that is not a submenu of
 		/// another one opened by the mouse: it closes when the application loses the activation and casts a shadow.
 		/// </summary>
-		internal JNSCT(UICommandCollection commands, JNSCL item, IContextMenuEditor owner, UIPopupSettings settings, bool topLevel)
+		internal UIContextMenuPopup(UICommandCollection commands, CommandBarItem item, IContextMenuEditor owner, UIPopupSettings settings, bool topLevel)
 		{
 			q();
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
@@ -28,7 +28,7 @@ namespace Janus.Windows.UI.Internal
 			fub = owner;
 			fsm = settings != null ? settings : new UIPopupSettings();
 			ftd = topLevel;
-			fsa = new JNSCM(this);
+			fsa = new ItemCollection(this);
 			fui = owner.RealStyle;
 			fuh = owner.RealAnimation;
 			fug = owner.CanUseThemes;
@@ -72,7 +72,7 @@ namespace Janus.Windows.UI.Internal
 					continue;
 				if (fub != null && !fub.ShowInfrequentItems && command.V())
 					continue;
-				JNSCL item = new JNSCL(command, command.Text);
+				CommandBarItem item = new CommandBarItem(command, command.Text);
 				item.CommandBar = t();
 				item.Enabled = command.IsEnabled;
 				item.IsChecked = command.IsChecked;
@@ -83,7 +83,7 @@ namespace Janus.Windows.UI.Internal
 					width = size.Width;
 			}
 			int shortcutWidth = 0;
-			foreach (JNSCL item in items)
+			foreach (CommandBarItem item in items)
 			{
 				string shortcut = item.a();
 				if (shortcut.Length > 0)
@@ -93,7 +93,7 @@ namespace Janus.Windows.UI.Internal
 			int y = top;
 			for (int i = 0; i < items.Count; i++)
 			{
-				JNSCL item = (JNSCL)items[i];
+				CommandBarItem item = (CommandBarItem)items[i];
 				Size size = (Size)sizes[i];
 				item.Bounds = new Rectangle(2, y, itemWidth, size.Height);
 				item.ImageRectangle = new Rectangle(2, y, imageWidth, size.Height);

@@ -2,12 +2,12 @@ using System.Drawing;
 
 namespace Janus.Windows.UI.Internal
 {
-    internal partial class JNSCX
+    internal partial class ThemeRenderer
     {
         /// <summary>
         /// Draws a button of a popup (its grip or scroll buttons) in its hot or pressed state.
         /// </summary>
-        internal void a(Graphics graphics, JNSCK button)
+        internal void a(Graphics graphics, ItemBase button)
         {
             Brush brush = this.a(button.b(), button.d(), button.c());
             if (brush != null)
@@ -20,7 +20,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Draws the box behind the check mark of a checked menu item.
         /// </summary>
-        internal void a(Graphics graphics, Rectangle bounds, JNSCL item)
+        internal void a(Graphics graphics, Rectangle bounds, CommandBarItem item)
         {
             using (Brush brush = new SolidBrush(item.c() ? this.pressedColor1 : this.checkedColor1))
             {

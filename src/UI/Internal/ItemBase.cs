@@ -7,7 +7,7 @@ namespace Janus.Windows.UI.Internal
 	/// <summary>
 	///    Base class of the items.
 	/// </summary>
-    internal class JNSCK
+    internal class ItemBase
 	{
 		/// <summary>
 		/// Index of the item within its collection
@@ -26,7 +26,7 @@ namespace Janus.Windows.UI.Internal
 		/// <summary>
 		/// Collection that holds the item
 		/// </summary>
-		public JNSCM Collection=null;
+		public ItemCollection Collection=null;
 		/// <summary>
 		/// If this flag is set to True, it won't respect language settings.
 		/// </summary>
@@ -64,12 +64,12 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Class Constructor
         /// </summary>
-		public JNSCK()
+		public ItemBase()
 		{}
 		/// <summary>
 		/// Class Constructor
 		/// </summary>
-		public JNSCK(string text, Control parentControl)
+		public ItemBase(string text, Control parentControl)
 		{
 			// Parent is used for repaints only when the item has no collection.
 			Parent =parentControl;
@@ -80,7 +80,7 @@ namespace Janus.Windows.UI.Internal
 		/// Class Constructor
 		/// </summary>
 		/// <param name="parentControl"></param>
-		public JNSCK(Control parentControl)
+		public ItemBase(Control parentControl)
 		{
 			Parent=parentControl;
 		}
@@ -89,7 +89,7 @@ namespace Janus.Windows.UI.Internal
 		/// Class Constructor
 		/// </summary>
 		/// <param name="text"></param>
-		public JNSCK(string text)
+		public ItemBase(string text)
 		{
 			Text=text;
 		}
@@ -99,7 +99,7 @@ namespace Janus.Windows.UI.Internal
 		/// </summary>
 		/// <param name="text"></param>
 		/// <param name="bounds"></param>
-		public JNSCK(string text, Rectangle bounds)
+		public ItemBase(string text, Rectangle bounds)
 		{
 			Text=text;
 			Bounds=bounds;

@@ -10,11 +10,11 @@ namespace Janus.Windows.UI.Internal
 	/// Orders commands by explicit Position, with -1 meaning none, comparing against the other
 	/// command's VisibleIndex when only one has a Position.
 	/// </summary>
-	internal class JNSCO : IComparer 
+	internal class PositionComparer : IComparer 
 	{
 		private UICommandCollection ownerCollection = null;
 
-		internal JNSCO(UICommandCollection ownerCollection)
+		internal PositionComparer(UICommandCollection ownerCollection)
 		{		
 			this.ownerCollection = ownerCollection;
 		}

@@ -13,7 +13,7 @@ using View = Janus.Windows.UI.CommandBars.View;
 
 namespace Janus.Windows.UI.Internal
 {
-	internal partial class JNSCT : Control, IContextMenuEditor, ICommandItemsOwner
+	internal partial class UIContextMenuPopup : Control, IContextMenuEditor, ICommandItemsOwner
 	{
 		#region Variables
 
@@ -26,7 +26,7 @@ namespace Janus.Windows.UI.Internal
 		private Point frs;
 
 		// Stores the active command
-		internal JNSCL frt;
+		internal CommandBarItem frt;
 		// Opens the popup below the command bar
 		internal bool fru = true;
 
@@ -37,11 +37,11 @@ namespace Janus.Windows.UI.Internal
 		private Timer fry;
 		private System.ComponentModel.IContainer frz;
 
-		internal JNSCM fsa;
-		private JNSCK fsb;
-		private JNSCK fsc;
-		private JNSCK fsd;
-		private JNSCK fse;
+		internal ItemCollection fsa;
+		private ItemBase fsb;
+		private ItemBase fsc;
+		private ItemBase fsd;
+		private ItemBase fse;
 		private int fsf;
 		private int fsg;
 		// The maximum height available for the popup.
@@ -55,7 +55,7 @@ namespace Janus.Windows.UI.Internal
 		private Rectangle fso;
 		private bool fsp = false;
 		private Rectangle fsq;
-		private JNSCV fsr;
+		private DropShadowWindow fsr;
 		private Size fss;
 		private int fst = 65;
 		private int fsu;
@@ -94,27 +94,27 @@ namespace Janus.Windows.UI.Internal
 		private UICommand ftw;
 		internal bool ftx;
 		// Contains the layout of the toolbar buttons if the popup is a tool button popup.
-		internal JNSCM fty;
+		internal ItemCollection fty;
 		private UICommandCollection ftz;
 		private bool fua;
 		private IContextMenuEditor fub;
-		private JNSCT fuc;
+		private UIContextMenuPopup fuc;
 		private bool fud;
 		private bool fue;
-		private JNSCX fuf;
+		private ThemeRenderer fuf;
 		
 		private bool fug;
 		private DropDownAnimation fuh;
 		
 		private VisualStyle fui = VisualStyle.Standard;
 		// The current selected line in the popup.
-		private JNSCL fuj;
-		private JNSCL fuk;
+		private CommandBarItem fuj;
+		private CommandBarItem fuk;
 		
 		// Stores the tooltip for the popup.
-		private JNSCY ful;
+		private ThemedToolTip ful;
 		private System.Windows.Forms.ToolTip fum;
-		private JNSCK fun;
+		private ItemBase fun;
 
 		#endregion
 
@@ -244,7 +244,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 
-		JNSCM ICommandItemsOwner.LayoutItems
+		ItemCollection ICommandItemsOwner.LayoutItems
 		{
 			get
 			{
@@ -300,9 +300,9 @@ namespace Janus.Windows.UI.Internal
 				fsr.DestroyHandle();
 				fsr = null;
 			}
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				((JNSCT) fub).a((JNSCL) null);
+				((UIContextMenuPopup) fub).a((CommandBarItem) null);
 			}
 			else if (frt != null && fub.SelectedCommand == frt.Command)
 			{
@@ -312,7 +312,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (t().B() != null)
 				{
-					t().B().b((JNSCK) null);
+					t().B().b((ItemBase) null);
 				}
 			}
 			b();
@@ -389,7 +389,7 @@ namespace Janus.Windows.UI.Internal
 			return null;
 		}
 		
-	    private UIFormatStyle a(JNSCK button, UIFormatStyle baseStyle)
+	    private UIFormatStyle a(ItemBase button, UIFormatStyle baseStyle)
 		{
 			UIFormatStyle style = new UIFormatStyle(baseStyle);
 			if (button.d() && button.c())
@@ -407,7 +407,7 @@ namespace Janus.Windows.UI.Internal
 			return style;
 		}
 		
-		internal UIFormatStyle a(JNSCL item, UIFormatStyle baseStyle, bool isDown, bool isHot, bool isInfrequent, bool isChecked, bool applyAll)
+		internal UIFormatStyle a(CommandBarItem item, UIFormatStyle baseStyle, bool isDown, bool isHot, bool isInfrequent, bool isChecked, bool applyAll)
 		{
 			UIFormatStyle style = new UIFormatStyle(baseStyle);
 			bool inherit;
@@ -424,7 +424,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				style = style.a(item.Command.O().FormatStyle, applyAll);
 			}
-			bool enabled = ((JNSCK) item).b() || (!fug && fui == VisualStyle.Standard);
+			bool enabled = ((ItemBase) item).b() || (!fug && fui == VisualStyle.Standard);
 			if (!enabled)
 			{
 				style = style.a(fsm.StateStyles.DisabledFormatStyle, applyAll);
@@ -499,7 +499,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 		
-		private Size a(Graphics graphics, JNSCL item, string text, UICommand command, StringFormat format, UIFormatStyle baseStyle, ref int imageWidth)
+		private Size a(Graphics graphics, CommandBarItem item, string text, UICommand command, StringFormat format, UIFormatStyle baseStyle, ref int imageWidth)
 		{
 			if (command.R())
 			{
@@ -779,9 +779,9 @@ namespace Janus.Windows.UI.Internal
                     {
                         fsj.X -= 3;
                     }
-                    else if (fub is JNSCT)
+                    else if (fub is UIContextMenuPopup)
 					{
-						JNSCT parent = (JNSCT) fub;
+						UIContextMenuPopup parent = (UIContextMenuPopup) fub;
 						if (parent.ftc)
 						{
 							fsj.X -= 3;
@@ -795,9 +795,9 @@ namespace Janus.Windows.UI.Internal
                     {
                         fsj.X += 3;
                     }
-				    else if (fub is JNSCT)
+				    else if (fub is UIContextMenuPopup)
 					{
-						JNSCT parent = (JNSCT) fub;
+						UIContextMenuPopup parent = (UIContextMenuPopup) fub;
 						if (parent.ftc)
 						{
 							fsj.X += 3;
@@ -874,14 +874,14 @@ namespace Janus.Windows.UI.Internal
 			{
 				return true;
 			}
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				return ((JNSCT) fub).a(point);
+				return ((UIContextMenuPopup) fub).a(point);
 			}
 			return false;
 		}
 		// Returns the popup window under the screen point.
-		internal JNSCT a(Point screenPoint)
+		internal UIContextMenuPopup a(Point screenPoint)
 		{
 			Rectangle client = ClientRectangle;
 			Point clientPoint = PointToClient(screenPoint);
@@ -909,7 +909,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				UICommandBar commandBar = t();
 				{
-					commandBar.a((JNSCT) null);
+					commandBar.a((UIContextMenuPopup) null);
 					if (commandBar.z())
 					{
 						commandBar.a(frt, false, true);
@@ -920,9 +920,9 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 			}
-			else if (fub is JNSCT)
+			else if (fub is UIContextMenuPopup)
 			{
-				((JNSCT) fub).ChildMenu = null;
+				((UIContextMenuPopup) fub).ChildMenu = null;
 			}
 			return true;
 		}
@@ -934,7 +934,7 @@ namespace Janus.Windows.UI.Internal
 		//     Returns true if is a selectable command found with the Up key.
 		private bool e()
 		{
-			if (ftc && fuk != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
 			{
 				JNSCS.cu message = default(JNSCS.cu);
 			    JNSCS.a(ref message, IntPtr.Zero, 0, 0);
@@ -967,12 +967,12 @@ namespace Janus.Windows.UI.Internal
 			int lastVisible = fsa.Count - 1 - fsx;
 			for (int index = start; index >= 0; index--)
 			{
-				JNSCL item = (JNSCL) fsa[index];
+				CommandBarItem item = (CommandBarItem) fsa[index];
 				if (!item.Command.R())
 				{
-					if (!((JNSCK) item).a())
+					if (!((ItemBase) item).a())
 					{
-						b((JNSCL) null);
+						b((CommandBarItem) null);
 						fsu = start;
 						if (start < fsg)
 						{
@@ -1020,7 +1020,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				return false;
 			}
-			JNSCL lastItem = (JNSCL) fsa[count - 1];
+			CommandBarItem lastItem = (CommandBarItem) fsa[count - 1];
 			if (lastItem.Command.R())
 			{
 				count --;
@@ -1052,12 +1052,12 @@ namespace Janus.Windows.UI.Internal
 						return true;
 					}
 				}
-				JNSCL item = (JNSCL) fsa[index];
+				CommandBarItem item = (CommandBarItem) fsa[index];
 				if (!item.Command.R())
 				{
-					if (!((JNSCK) item).a())
+					if (!((ItemBase) item).a())
 					{
-						b((JNSCL) null);
+						b((CommandBarItem) null);
 						fsu = start;
 						if (start < fsg)
 						{
@@ -1082,7 +1082,7 @@ namespace Janus.Windows.UI.Internal
 		
 		private bool h()
 		{
-			if (ftc && fuk != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
 			{
 				JNSCS.cu message = default(JNSCS.cu);
 				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.UI.Internal
 					g();
 					return true;
 				}
-				if (F() != null && fuk.Command.IsParent && ((JNSCK) fuk).b())
+				if (F() != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
 				{
 					a(fuk, true);
 					return true;
@@ -1118,7 +1118,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (commandBar.z())
 					{
-						commandBar.a((JNSCT) null);
+						commandBar.a((UIContextMenuPopup) null);
 						commandBar.a(frt, true, false);
 					}
 					else
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.UI.Internal
 		// Returns the command whose control is or contains the control passed.
 		private UICommand a(Control control, ref bool isDropWindow)
 		{
-			foreach (JNSCL item in fsa)
+			foreach (CommandBarItem item in fsa)
 			{
 				UICommand command = item.Command;
 				if (command != null && command.D() && command.Control != null)
@@ -1194,18 +1194,18 @@ namespace Janus.Windows.UI.Internal
 		// Gets a value indicating whether the handle passed belongs to one of the parent popups.
 		private bool a(IntPtr handle)
 		{
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				JNSCT parent = (JNSCT) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
 				while (parent != null)
 				{
 					if (parent.Handle == handle)
 					{
 						return true;
 					}
-					else if (parent.fub is JNSCT)
+					else if (parent.fub is UIContextMenuPopup)
 					{
-						parent = (JNSCT) parent.fub;
+						parent = (UIContextMenuPopup) parent.fub;
 					}
 					else
 					{
@@ -1226,9 +1226,9 @@ namespace Janus.Windows.UI.Internal
 				{
 					return true;
 				}
-				if (owner is JNSCT)
+				if (owner is UIContextMenuPopup)
 				{
-					owner = ((JNSCT) owner).fub;
+					owner = ((UIContextMenuPopup) owner).fub;
 				}
 				else
 				{
@@ -1264,10 +1264,10 @@ namespace Janus.Windows.UI.Internal
 							Rectangle clientArea = this.ClientRectangle;
 							if (clientArea.Contains(clientPoint))
 							{
-								JNSCL hoverItem = this.a(clientPoint.X, clientPoint.Y);
+								CommandBarItem hoverItem = this.a(clientPoint.X, clientPoint.Y);
 								if (hoverItem != null)
 								{
-									if (!((JNSCK) hoverItem).b() || hoverItem.Command.R())
+									if (!((ItemBase) hoverItem).b() || hoverItem.Command.R())
 									{
 										hoverItem = null;
 									}
@@ -1306,13 +1306,13 @@ namespace Janus.Windows.UI.Internal
 								{
 									CodeAccessPermission.RevertAssert();
 								}
-								if (target is JNSCT)
+								if (target is UIContextMenuPopup)
 								{
 									break;
 								}
 								else if (fto)
 								{
-									this.b((JNSCL) null);
+									this.b((CommandBarItem) null);
 									fto = false;
 								}
 								UIContextMenu contextMenu = fub as UIContextMenu;
@@ -1460,7 +1460,7 @@ namespace Janus.Windows.UI.Internal
 							    UICommandBar barUnderMouse = t();
                                 if (barUnderMouse != null) {
                                     Point barPoint = barUnderMouse.PointToClient(new Point(point.a, point.b));
-								    JNSCL barItem = barUnderMouse.a(barPoint.X, barPoint.Y);
+								    CommandBarItem barItem = barUnderMouse.a(barPoint.X, barPoint.Y);
 								    if (barItem != null && barItem.Equals(frt)) {
                                         break;
                                     }
@@ -1485,7 +1485,7 @@ namespace Janus.Windows.UI.Internal
 									break;
 								}
 								Point popupPoint = PointToClient(mousePosition);
-								JNSCL clickedItem = null;
+								CommandBarItem clickedItem = null;
 								Rectangle popupArea = ClientRectangle;
 								// The point is inside popup area.
 								if (popupArea.Contains(popupPoint))
@@ -1493,7 +1493,7 @@ namespace Janus.Windows.UI.Internal
 									clickedItem = this.a(popupPoint.X, popupPoint.Y);
 									if (clickedItem != null)
 									{
-										if (!((JNSCK) clickedItem).b() || clickedItem.Command.R())
+										if (!((ItemBase) clickedItem).b() || clickedItem.Command.R())
 										{
 											clickedItem = null;
 										}
@@ -1600,7 +1600,7 @@ namespace Janus.Windows.UI.Internal
                                         {
                                             break;
                                         }
-                                        if (((JNSCK) F()).b())
+                                        if (((ItemBase) F()).b())
                                         {
                                             // Moves the focus to the control of the command.
                                             if ((F().Command.Control != null && F().Command.D()))
@@ -1609,7 +1609,7 @@ namespace Janus.Windows.UI.Internal
                                                 break;
                                             }
                                             // Navigates to a Parent command
-                                            if (ChildMenu == null && F().Command.IsParent && ((JNSCK) F()).b() && !F().Command.R())
+                                            if (ChildMenu == null && F().Command.IsParent && ((ItemBase) F()).b() && !F().Command.R())
                                             {
                                                 removed = new JNSCS.cu();
                                                 JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
@@ -1663,10 +1663,10 @@ namespace Janus.Windows.UI.Internal
                                             break;
                                         }
                                         // Navigating back to parent menu
-										JNSCT parentPopup;
-                                        if (fub is JNSCT)
+										UIContextMenuPopup parentPopup;
+                                        if (fub is UIContextMenuPopup)
                                         {
-                                            parentPopup = (JNSCT) fub;
+                                            parentPopup = (UIContextMenuPopup) fub;
                                             parentPopup.ChildMenu = null;
                                             break;
                                         }
@@ -1761,7 +1761,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				for (int index = 0; index < fsa.Count; index++)
 				{
-					UICommand command = ((JNSCL) fsa[index]).Command;
+					UICommand command = ((CommandBarItem) fsa[index]).Command;
 					if ((command.IsEnabled && command.S() && Enabled && (command.CommandType != CommandType.Separator)))
 					{
 						char commandMnemonic = char.ToLower(command.Mnemonic);
@@ -1819,7 +1819,7 @@ namespace Janus.Windows.UI.Internal
 				return;
 			}
 			Point clientPoint = PointToClient(screenPoint);
-			JNSCL target = b(clientPoint.Y);
+			CommandBarItem target = b(clientPoint.Y);
 			int index = -1;
 			bool after = false;
 			if (target != null)
@@ -1883,7 +1883,7 @@ namespace Janus.Windows.UI.Internal
 			if (isOwnCommand && !copy)
 			{
 				// Getting the command position.
-				JNSCL existing = fsa[command];
+				CommandBarItem existing = fsa[command];
 				if (existing != null)
 				{
 					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
@@ -1955,7 +1955,7 @@ namespace Janus.Windows.UI.Internal
 			ChildMenu = null;
 			if (isBarCommand && t() != null)
 			{
-				t().a((JNSCT) null);
+				t().a((UIContextMenuPopup) null);
 			}
 		}
 		// Hides the drop mark.
@@ -1974,13 +1974,13 @@ namespace Janus.Windows.UI.Internal
 			{
 				t().g(-1);
 			}
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				JNSCT parent = (JNSCT) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
 				parent.a(-1);
 			}
 			Point clientPoint = PointToClient(screenPoint);
-			JNSCL target = b(clientPoint.Y);
+			CommandBarItem target = b(clientPoint.Y);
 			int index = -1;
 			bool after = false;
 			bool isOwnCommand = false;
@@ -2030,7 +2030,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (isOwnCommand && copy == false)
 			{
-				JNSCL existing = fsa[command];
+				CommandBarItem existing = fsa[command];
 				if (existing != null)
 				{
 					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
@@ -2066,7 +2066,7 @@ namespace Janus.Windows.UI.Internal
 				ChildMenu = null;
 			}
 			Point clientPoint = PointToClient(screenPoint);
-			JNSCL item = b(clientPoint.Y);
+			CommandBarItem item = b(clientPoint.Y);
 			if (item != null && !item.Command.R())
 			{
 				ftw = null;
@@ -2076,11 +2076,11 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 		//Simple command drag & drop.
-		internal JNSCL d(Point screenPoint)
+		internal CommandBarItem d(Point screenPoint)
 		{
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				JNSCT parent = (JNSCT) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
 				parent.b((UICommand) null);
 			}
 			if (ChildMenu != null)
@@ -2088,7 +2088,7 @@ namespace Janus.Windows.UI.Internal
 				fuc.b((UICommand) null);
 			}
 			Point clientPoint = PointToClient(screenPoint);
-			JNSCL item = b(clientPoint.Y);
+			CommandBarItem item = b(clientPoint.Y);
 			if (item != null && !item.Command.R())
 			{
 				b(item.Command);
@@ -2153,10 +2153,10 @@ namespace Janus.Windows.UI.Internal
 		//     Test for selected item.
 		//
 		// Returns:
-		//     The selected JNSCL.
+		//     The selected CommandBarItem.
 		
 		[System.Runtime.CompilerServices.SpecialName]
-		internal JNSCL o()
+		internal CommandBarItem o()
 		{
 			if (ftw != null)
 			{
@@ -2176,7 +2176,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					return Cursors.SizeAll;
 				}
-				JNSCL item = this.a(clientPoint.X, clientPoint.Y);
+				CommandBarItem item = this.a(clientPoint.X, clientPoint.Y);
 				if (item != null && item.Command != null && item.Command.Cursor != null)
 				{
 					return item.Command.Cursor;
@@ -2215,23 +2215,23 @@ namespace Janus.Windows.UI.Internal
 			if (fub is UICommandBar)
 			{
 				UICommandBar commandBar = (UICommandBar) fub;
-				commandBar.a((JNSCT) null);
+				commandBar.a((UIContextMenuPopup) null);
 				commandBar.e(false);
 				return;
 			}
-			if (fub is JNSCT)
+			if (fub is UIContextMenuPopup)
 			{
-				((JNSCT) fub).p();
+				((UIContextMenuPopup) fub).p();
 				return;
 			}
 			if (fub is UIContextMenu)
 			{
 				UIContextMenu contextMenu = (UIContextMenu) fub;
-				contextMenu.SetMenu((JNSCT) null);
+				contextMenu.SetMenu((UIContextMenuPopup) null);
 				contextMenu.SetShowFullMenus(false);
 				return;
 			}
-			((UICommandBar) fub).a((JNSCT) null);
+			((UICommandBar) fub).a((UIContextMenuPopup) null);
 		}
 		
 		private void q()
@@ -2246,7 +2246,7 @@ namespace Janus.Windows.UI.Internal
 
 		internal int a(Graphics graphics, ref int width, int left, int top, StringFormat format)
 		{
-			fty = new JNSCM(this);
+			fty = new ItemCollection(this);
 			ArrayList bars = new ArrayList();
 			if (t().GetSubRow() != null)
 			{
@@ -2267,7 +2267,7 @@ namespace Janus.Windows.UI.Internal
 			int totalHeight = 0;
 			int maxRight = width - 2; 
 			// Row used only for calculation
-			JNSCM row = new JNSCM(null);
+			ItemCollection row = new ItemCollection(null);
 			UIFormatStyle barStyle = null;
 			UIFormatStyle itemStyle = null;
 			int position = 0;
@@ -2279,7 +2279,7 @@ namespace Janus.Windows.UI.Internal
 					itemStyle = null;
 					for (int index = 0; index < bar.efe.Count; index++)
 					{
-						JNSCL item = bar.efe.GetItemAt(index);
+						CommandBarItem item = bar.efe.GetItemAt(index);
 						item.c(false);
 						item.CommandBar = bar;
 						itemStyle = barStyle;
@@ -2317,7 +2317,7 @@ namespace Janus.Windows.UI.Internal
 								rowHeight = size.Height;
 							}
 							item.IsDropDown = item.Command.IsParent;
-							if (item.Command.Control != null && !((JNSCK) item).a())
+							if (item.Command.Control != null && !((ItemBase) item).a())
 							{
 								/* Positioning the control in the middle of 
 								 * its available area.
@@ -2326,7 +2326,7 @@ namespace Janus.Windows.UI.Internal
 								int controlX = item.Bounds.X + (item.Bounds.Width - control.Width) / 2;
 								int controlY = item.Bounds.Y + (item.Bounds.Height - control.Height) / 2;
 								Rectangle controlBounds = new Rectangle(controlX, controlY, control.Width, control.Height);
-								control.Enabled = ((JNSCK) item).b();
+								control.Enabled = ((ItemBase) item).b();
 								control.Font = Font;
                                 if (!(Controls.Contains(control))) {
 								    control.Resize += new EventHandler(a);
@@ -2342,10 +2342,10 @@ namespace Janus.Windows.UI.Internal
 								control.Bounds = controlBounds;
 							}
 							// Adds the command to calculate the maximum height of the row.
-							row.Add((JNSCK) item);
+							row.Add((ItemBase) item);
 							item.IsToolButton = true;
-							fty.Add((JNSCK) item);
-							fsa.Insert(position, (JNSCK) item);
+							fty.Add((ItemBase) item);
+							fsa.Insert(position, (ItemBase) item);
 							position ++;
 						}
 					}
@@ -2359,7 +2359,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			/* Moving the popup commands below the toolbar buttons.
 			 */
-			foreach (JNSCL popupItem in fsa)
+			foreach (CommandBarItem popupItem in fsa)
 			{
 				if (!popupItem.IsToolButton)
 				{
@@ -2440,9 +2440,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				return ((UICommandBar) fub);
 			}
-			else if (fub is JNSCT)
+			else if (fub is UIContextMenuPopup)
 			{
-				return ((JNSCT) fub).t();
+				return ((UIContextMenuPopup) fub).t();
 			}
 			return null;
 		}
@@ -2467,7 +2467,7 @@ namespace Janus.Windows.UI.Internal
 			return View.SmallIcons;
 		}
 
-		public JNSCT ChildMenu
+		public UIContextMenuPopup ChildMenu
 		{
 			get
 			{
@@ -2507,18 +2507,18 @@ namespace Janus.Windows.UI.Internal
 			N();
 		}
 		// Returns the command in the popup at the position relative to the popup.
-		private JNSCL a(int x, int y)
+		private CommandBarItem a(int x, int y)
 		{
-			foreach (JNSCL item in fsa)
+			foreach (CommandBarItem item in fsa)
 			{
-				if (((JNSCK) item).a() && item.Bounds.Contains(x, y))
+				if (((ItemBase) item).a() && item.Bounds.Contains(x, y))
 				{
 					return item;
 				}
 			}
 			if (ftc && fty != null && fty.Count > 0)
 			{
-				foreach (JNSCL toolItem in fty)
+				foreach (CommandBarItem toolItem in fty)
 				{
 					if (toolItem.Bounds.Contains(x, y))
 					{
@@ -2529,11 +2529,11 @@ namespace Janus.Windows.UI.Internal
 			return null;
 		}
 		// Returns the command in the popup at the vertical position relative to the popup.
-		private JNSCL b(int y)
+		private CommandBarItem b(int y)
 		{
-			foreach (JNSCL item in fsa)
+			foreach (CommandBarItem item in fsa)
 			{
-				if (((JNSCK) item).a() && item.Bounds.Contains(item.Bounds.X, y))
+				if (((ItemBase) item).a() && item.Bounds.Contains(item.Bounds.X, y))
 				{
 					return item;
 				}
@@ -2541,7 +2541,7 @@ namespace Janus.Windows.UI.Internal
 			return null;
 		}
 		// Get the scroll button at the position.
-		private JNSCK b(int x, int y)
+		private ItemBase b(int x, int y)
 		{
 			if (fsd != null && fsd.Bounds.Contains(x, y))
 			{
@@ -2612,9 +2612,9 @@ namespace Janus.Windows.UI.Internal
             {
                 if (ftd && (fug || fui != VisualStyle.Standard))
                 {
-                    if (JNSCW.b())
+                    if (ThemeHelper.b())
                     {
-                        fsr = new JNSCV();
+                        fsr = new DropShadowWindow();
                         fsr.a(new Rectangle(Location, new Size(Bounds.Width + 4, Bounds.Height + 4)), fug, fui);
                     }
                 }
@@ -2696,16 +2696,16 @@ namespace Janus.Windows.UI.Internal
 			{
 				fub.SelectedCommand = frt.Command;
 			}
-			JNSCK scrollButton = b(e.X, e.Y);
+			ItemBase scrollButton = b(e.X, e.Y);
 			a(scrollButton);
 			if (scrollButton != null)
 			{
-				b((JNSCL) null);
+				b((CommandBarItem) null);
 				// Checking the case when we hover over the scroll button.
-				a((JNSCL) null);
+				a((CommandBarItem) null);
 				return;
 			}
-			JNSCL item = this.a(e.X, e.Y);
+			CommandBarItem item = this.a(e.X, e.Y);
 			if (item != null && !item.Command.d())
 			{
 				item = null;
@@ -2725,15 +2725,15 @@ namespace Janus.Windows.UI.Internal
 
 		protected override AccessibleObject CreateAccessibilityInstance()
 		{
-			return new JNSCU(this);
+			return new PopupMenuAccessibleObject(this);
 		}
 
 		protected override void OnDoubleClick(EventArgs e)
 		{
 			base.OnDoubleClick(e);
 			Point clientPoint = PointToClient(System.Windows.Forms.Cursor.Position);
-			JNSCL item = this.a(clientPoint.X, clientPoint.Y);
-			if (item != null && ((JNSCK) item).b() && item.Command.IsParent)
+			CommandBarItem item = this.a(clientPoint.X, clientPoint.Y);
+			if (item != null && ((ItemBase) item).b() && item.Command.IsParent)
 			{
 				foreach (UICommand command in item.Command.Commands)
 				{
@@ -2752,7 +2752,7 @@ namespace Janus.Windows.UI.Internal
 			fte = Point.Empty;
 			if (e.Button == MouseButtons.Left && fsp)
 			{
-				JNSCL item = this.a(e.X, e.Y);
+				CommandBarItem item = this.a(e.X, e.Y);
 				if (item != null && item.Command.d())
 				{
 					if (!item.Command.IsParent || (fty != null && fty.Contains(item)))
@@ -2806,9 +2806,9 @@ namespace Janus.Windows.UI.Internal
 			base.OnMouseLeave(e);
 			if (J() != null && !fua)
 			{
-				a((JNSCK) null);
+				a((ItemBase) null);
 			}
-			b((JNSCL) null);
+			b((CommandBarItem) null);
 		}
 
 		private Brush a(Color color1, Color color2, float ratio)
@@ -2818,7 +2818,7 @@ namespace Janus.Windows.UI.Internal
 			return brush;
 		}
 		
-		private void a(Graphics graphics, JNSCL item)
+		private void a(Graphics graphics, CommandBarItem item)
 		{
 			if (!fug || !ftf)
 			{
@@ -2852,7 +2852,7 @@ namespace Janus.Windows.UI.Internal
 			}		
 		}
 		
-		private void a(Graphics graphics, JNSCL item, StringFormat format, UIFormatStyle itemStyle, UIFormatStyle baseStyle)
+		private void a(Graphics graphics, CommandBarItem item, StringFormat format, UIFormatStyle itemStyle, UIFormatStyle baseStyle)
 		{
             UIFormatStyle backStyle = null;
 
@@ -2886,7 +2886,7 @@ namespace Janus.Windows.UI.Internal
 					else
 					{
 						bool isActive = item == fuj || item.c();
-						brush = fuf.a(((JNSCK) item).b(), isActive, isActive);
+						brush = fuf.a(((ItemBase) item).b(), isActive, isActive);
 					}
 				}
 				else
@@ -2944,7 +2944,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		} 
 		
-		private void a(Graphics graphics, JNSCL item, UIFormatStyle style, bool hasImageArea, UIFormatStyle infrequentStyle)
+		private void a(Graphics graphics, CommandBarItem item, UIFormatStyle style, bool hasImageArea, UIFormatStyle infrequentStyle)
 		{
 			if (!hasImageArea || item.c() || item.d())
 			{
@@ -3012,7 +3012,7 @@ namespace Janus.Windows.UI.Internal
 				if (fuf != null)
 				{
 					borderPen = fuf.a();
-					brush = fuf.a(((JNSCK) item).b(), false, item == fuj || item.c());
+					brush = fuf.a(((ItemBase) item).b(), false, item == fuj || item.c());
 					if (brush != null)
 					{
 						graphics.FillRectangle(brush, bounds);
@@ -3143,11 +3143,11 @@ namespace Janus.Windows.UI.Internal
 			bool hasImageArea;
 			hasImageArea = a(graphics, clip);
 			UIFormatStyle infrequentStyle = new UIFormatStyle(fsm.InfrequentItemsFormatStyle);
-			foreach (JNSCL item in fsa)
+			foreach (CommandBarItem item in fsa)
 			{
 				if (!item.IsToolButton)
 				{
-					if (((JNSCK) item).a())
+					if (((ItemBase) item).a())
 					{
 						// Infrequent items are hidden while they are being expanded.
 						if (!fsk || !item.Command.V())
@@ -3294,9 +3294,9 @@ namespace Janus.Windows.UI.Internal
 			UIFormatStyle highlightStyle = new UIFormatStyle(baseStyle);
 			highlightStyle.ForeColor = SystemColors.HighlightText;
             highlightStyle.BackColor = SystemColors.Highlight;
-			foreach (JNSCL item in fsa)
+			foreach (CommandBarItem item in fsa)
 			{
-				if (((JNSCK) item).a())
+				if (((ItemBase) item).a())
 				{
 					// Infrequent items are hidden while they are being expanded.
 					if (!fsk || !item.Command.V())
@@ -3372,7 +3372,7 @@ namespace Janus.Windows.UI.Internal
 				{
                     graphics.FillRectangle(SystemBrushes.Highlight, fse.Bounds);					
 				}
-				JNSCX.a(graphics, gripBounds, false);
+				ThemeRenderer.a(graphics, gripBounds, false);
 			}
 			highlightStyle.hbh();
 		}
@@ -3391,7 +3391,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			// Mark draw position.
 			int y = 0;
-			JNSCL item = null;
+			CommandBarItem item = null;
 			// There are no commands.
 			if (fsa.Count == 0)
 			{
@@ -3402,20 +3402,20 @@ namespace Janus.Windows.UI.Internal
 			}
 			else if (ftv >= fsa.Count)
 			{
-				item = (JNSCL) fsa[fsa.Count - 1];
+				item = (CommandBarItem) fsa[fsa.Count - 1];
 			}
 			else
 			{
-				item = (JNSCL) fsa[ftv];
+				item = (CommandBarItem) fsa[ftv];
 			}
-			JNSCL nextItem;
+			CommandBarItem nextItem;
 			if (item != null)
 			{
 				if (ftu)
 				{
 					if (ftv < fsa.Count - 1)
 					{
-						nextItem = (JNSCL) fsa[ftv + 1];
+						nextItem = (CommandBarItem) fsa[ftv + 1];
 						if (!nextItem.Command.R())
 						{
 							y = nextItem.Bounds.Top;
@@ -3488,7 +3488,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (fuf == null)
 					{
-						fuf = new JNSCX(bm.a("\u0017?4/"), true);
+						fuf = new ThemeRenderer(bm.a("\u0017?4/"), true);
 					}
                     style = new UIFormatStyle(fsm.StateStyles.FormatStyle);
 				}
@@ -3529,7 +3529,7 @@ namespace Janus.Windows.UI.Internal
 				// Draws the tool button popup buttons.
 				if (fty != null && fty.Count > 0)
 				{
-					foreach (JNSCL toolItem in fty)
+					foreach (CommandBarItem toolItem in fty)
 					{
 						toolItem.CommandBar.a(e.Graphics, fuf, toolItem, toolItem.CommandBar.O(), format, e.ClipRectangle);
 					}
@@ -3619,7 +3619,7 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 				// Child popup of a tool button popup.
-				else if (fub is JNSCT && fui == VisualStyle.OfficeXP && ((JNSCT) fub).ftc && !frt.IsToolButton)
+				else if (fub is UIContextMenuPopup && fui == VisualStyle.OfficeXP && ((UIContextMenuPopup) fub).ftc && !frt.IsToolButton)
 				{
 					pen = new Pen(fsm.ImageAreaFormatStyle.a());
 					Point parentLocation = fsj.Location;	
@@ -3664,7 +3664,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 		
-		private void b(Graphics graphics, JNSCL item, StringFormat format, UIFormatStyle style, UIFormatStyle baseStyle)
+		private void b(Graphics graphics, CommandBarItem item, StringFormat format, UIFormatStyle style, UIFormatStyle baseStyle)
 		{
 			if (item.Command.IsDefault && item.Command.IsEnabled)
 			{
@@ -3673,7 +3673,7 @@ namespace Janus.Windows.UI.Internal
             this.a(graphics, item, format, style.hbi(Font), style.ComputedForegroundBrush, baseStyle, style.BackColor, style.ForeColor);
 		}
 		
-		private void a(Graphics graphics, JNSCL item, Rectangle bounds, UIFormatStyle baseStyle, Color backColor)
+		private void a(Graphics graphics, CommandBarItem item, Rectangle bounds, UIFormatStyle baseStyle, Color backColor)
 		{
 			UIFormatStyle checkStyle = null;
 			if (fui != VisualStyle.Standard)
@@ -3688,12 +3688,12 @@ namespace Janus.Windows.UI.Internal
 					{
 						checkStyle = a(item, baseStyle, true, item.c(), item.Command.V(), true, false);
 					}
-					JNSCH.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((JNSCK) item).b());
+					JNSCH.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((ItemBase) item).b());
 				}
 			}		
 			else
 			{
-				if (((JNSCK) item).b())
+				if (((ItemBase) item).b())
 				{
 					if (!item.c() || item.d())
 					{
@@ -3714,7 +3714,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 		
-		private void a(Graphics graphics, JNSCL item, StringFormat format, Font font, Brush textBrush, UIFormatStyle baseStyle, Color backColor, Color foreColor)
+		private void a(Graphics graphics, CommandBarItem item, StringFormat format, Font font, Brush textBrush, UIFormatStyle baseStyle, Color backColor, Color foreColor)
 		{
 			try
 			{
@@ -3755,12 +3755,12 @@ namespace Janus.Windows.UI.Internal
 						colorMaps = new ColorMap[1];
 						colorMaps[0] = colorMap;
 						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
-						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
+						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
 						attributes.Dispose();
 					}
 					else
 					{
-						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
 					}
 				}
 				else
@@ -3811,16 +3811,16 @@ namespace Janus.Windows.UI.Internal
 							ColorMap[] remapTable = new ColorMap[1];
 							remapTable[0] = remap;
 							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
-							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
+							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
 							remapAttributes.Dispose();
 						}
 						else
 						{
-							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((JNSCK) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
 						}
 					}
 				}
-				if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+				if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
 				{
 					if (item.c() || item.d())
 					{
@@ -3870,7 +3870,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (foreColor == Color.Empty)
 						{
-							if (!((JNSCK) item).b())
+							if (!((ItemBase) item).b())
 							{
 								foreColor = SystemColors.ControlDark;
 							}
@@ -3887,7 +3887,7 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+						if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
 						{
 							if (item.c() || item.d() || fug)
 							{
@@ -3919,7 +3919,7 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((JNSCK) item).b() && fui == VisualStyle.Standard)
+						if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
 						{
 							if (item.c() || item.d() || fug)
 							{
@@ -3981,7 +3981,7 @@ namespace Janus.Windows.UI.Internal
 			}
 		}
 		
-		private void a(Graphics graphics, JNSCK button, UIFormatStyle style, bool hasImageArea)
+		private void a(Graphics graphics, ItemBase button, UIFormatStyle style, bool hasImageArea)
 		{
 			Brush brush = style.a(button.Bounds);
 			if (style.ForeColor.IsEmpty)
@@ -3991,7 +3991,7 @@ namespace Janus.Windows.UI.Internal
 			this.a(graphics, button, brush, style.BackColor, style.GetAccessibilityColor(button.c() || button.d(), false), style.ForeColor, hasImageArea);
 		}
 		
-		private void a(Graphics graphics, JNSCK button, Brush brush, Color backColor, Color borderColor, Color foreColor, bool hasImageArea)
+		private void a(Graphics graphics, ItemBase button, Brush brush, Color backColor, Color borderColor, Color foreColor, bool hasImageArea)
 		{
 			Rectangle bounds = button.Bounds;
 			Pen pen;
@@ -4318,13 +4318,13 @@ namespace Janus.Windows.UI.Internal
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public JNSCL E()
+		public CommandBarItem E()
 		{
 			return fuj;
 		}
 	
 		[System.Runtime.CompilerServices.SpecialName]
-		public void a(JNSCL item)
+		public void a(CommandBarItem item)
 		{
 			if (fuj != item)
 			{
@@ -4342,13 +4342,13 @@ namespace Janus.Windows.UI.Internal
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal JNSCL F()
+		internal CommandBarItem F()
 		{
 			return fuk;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void b(JNSCL item)
+		internal void b(CommandBarItem item)
 		{
 			if (fuk != item)
 			{
@@ -4414,7 +4414,7 @@ namespace Janus.Windows.UI.Internal
 						}
 						else
 						{
-							a((JNSCL) null);
+							a((CommandBarItem) null);
 						}
 					}
 					if (fuk.Command != null)
@@ -4469,11 +4469,11 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (G())
 			{
-				if (JNSCW.c())
+				if (ThemeHelper.c())
 				{
 					if (ful == null)
 					{
-						ful = new JNSCY(this.Font);
+						ful = new ThemedToolTip(this.Font);
 						ful.a(text, this);
 					}
 					else
@@ -4494,13 +4494,13 @@ namespace Janus.Windows.UI.Internal
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
-		private JNSCK J()
+		private ItemBase J()
 		{
 			return fun;
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
-		private void a(JNSCK button)
+		private void a(ItemBase button)
 		{
 			if (fun != button)
 			{
@@ -4652,12 +4652,12 @@ namespace Janus.Windows.UI.Internal
 			ChildMenu = null;
 		}
 
-		internal void a(JNSCL item, bool selectFirst)
+		internal void a(CommandBarItem item, bool selectFirst)
 		{
 			if (ChildMenu == null || ChildMenu.frt.Command != item.Command)
 			{
 				UIPopupSettings settings = fsm.a(item.Command.P(), (UIStateStyles) null);
-				JNSCT popup = new JNSCT(item.Command.Commands, item, this, settings, ftd);
+				UIContextMenuPopup popup = new UIContextMenuPopup(item.Command.Commands, item, this, settings, ftd);
 				popup.fru = false;
 				popup.fsi = false;
 				ChildMenu = popup;
@@ -4671,7 +4671,7 @@ namespace Janus.Windows.UI.Internal
 			ftd = false;
 			this.b(location);
 			// Testing if the popup has got the command.
-			JNSCL item = fsa[command];
+			CommandBarItem item = fsa[command];
 			if (item != null)
 			{
 				ftd = true;
@@ -4679,7 +4679,7 @@ namespace Janus.Windows.UI.Internal
 				return;
 			}
 			// Testing parent commands.
-			foreach (JNSCL candidate in fsa)
+			foreach (CommandBarItem candidate in fsa)
 			{
 				if (candidate.Command.R())
 				{
@@ -4694,7 +4694,7 @@ namespace Janus.Windows.UI.Internal
 			if (item != null)
 			{
 				UIPopupSettings settings = fsm.a(item.Command.P(), (UIStateStyles) null);
-				JNSCT popup = new JNSCT(item.Command.Commands, item, this, settings, ftd);
+				UIContextMenuPopup popup = new UIContextMenuPopup(item.Command.Commands, item, this, settings, ftd);
 				popup.fru = false;
 				ChildMenu = popup;
 				popup.frp = true;

@@ -5,9 +5,9 @@ namespace Janus.Windows.UI.Internal
 {
     /// <summary>
     /// The drop shadow window drawn under a popup. It is only made where the system supports it
-    /// (JNSCW.b()), and it is a plain top-level tool window of the given bounds.
+    /// (ThemeHelper.b()), and it is a plain top-level tool window of the given bounds.
     /// </summary>
-    internal class JNSCV : NativeWindow
+    internal class DropShadowWindow : NativeWindow
     {
         private bool office2003;
         private VisualStyle visualStyle;

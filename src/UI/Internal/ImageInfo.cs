@@ -8,15 +8,15 @@ namespace Janus.Windows.UI.Internal
 	/// Holds an image from one of three sources, an icon, a standalone image or an image list
 	/// entry; icon wins over image, which wins over the list.
 	/// </summary>
-	internal class JNSCI
+	internal class ImageInfo
 	{
 		internal ImageList imageList;
 		internal int imageIndex;
 		internal Image image;
 		internal Icon icon;
-		internal JNSCI ()
+		internal ImageInfo ()
 		{}
-		internal JNSCI (Image img)
+		internal ImageInfo (Image img)
 		{
 			image=img;
 		}

@@ -9,9 +9,9 @@ namespace Janus.Windows.UI.Internal
     /// Draws with the theme of a window class (uxtheme), or with the Office 2003 colour scheme of
     /// the theme. There is no uxtheme under Mono: no theme data opens, the theme parts draw
     /// nothing, and the scheme colours are the classic ones made from the system colours. Callers
-    /// make one only when JNSCW says a theme applies.
+    /// make one only when ThemeHelper says a theme applies.
     /// </summary>
-    internal partial class JNSCX
+    internal partial class ThemeRenderer
     {
         private readonly string className;
         private readonly bool office2003;
@@ -34,7 +34,7 @@ namespace Janus.Windows.UI.Internal
         internal Color enabledBackColor;
         internal Color enabledBorderColor;
 
-        internal JNSCX(string className, bool office2003)
+        internal ThemeRenderer(string className, bool office2003)
         {
             this.className = className;
             this.office2003 = office2003;

@@ -10,11 +10,11 @@ namespace Janus.Windows.UI.Internal
 	/// A position comparer that also looks at whether a placed command's own VisibleIndex already
 	/// lies before its Position.
 	/// </summary>
-	internal class JNSCR : IComparer 
+	internal class VisualRankComparer : IComparer 
 	{
 		private UICommandCollection ownerCollection = null;
 
-		internal JNSCR(UICommandCollection ownerCollection)
+		internal VisualRankComparer(UICommandCollection ownerCollection)
 		{		
 			this.ownerCollection = ownerCollection;
 		}

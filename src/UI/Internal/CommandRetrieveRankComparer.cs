@@ -9,11 +9,11 @@ namespace Janus.Windows.UI.Internal
 	/// Ignores Position entirely and orders by MergeOrder, then hot-key-only state with false
 	/// first, then VisibleIndex.
 	/// </summary>
-	internal class JNSCQ : IComparer 
+	internal class CommandRetrieveRankComparer : IComparer 
 	{
 		private UICommandCollection ownerCollection = null;
 
-		internal JNSCQ(UICommandCollection ownerCollection)
+		internal CommandRetrieveRankComparer(UICommandCollection ownerCollection)
 		{		
 			this.ownerCollection = ownerCollection;
 		}

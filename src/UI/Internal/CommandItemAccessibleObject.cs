@@ -7,12 +7,12 @@ namespace Janus.Windows.UI.Internal
 	/// <summary>
 	/// The accessible object of a command item of a bar or a menu.
 	/// </summary>
-	internal class JNSAC : AccessibleObject
+	internal class CommandItemAccessibleObject : AccessibleObject
 	{
-		private JNSCL item;
+		private CommandBarItem item;
 		private Control parent;
 
-		internal JNSAC(JNSCL item, Control parent)
+		internal CommandItemAccessibleObject(CommandBarItem item, Control parent)
 		{
 			this.item = item;
 			this.parent = parent;

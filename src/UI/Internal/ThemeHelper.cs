@@ -4,7 +4,7 @@ namespace Janus.Windows.UI.Internal
     /// Theme checks. The visual-styles library (uxtheme) does not exist under Mono, so every check
     /// answers "no theme", as Windows does with themes off, and the classic drawing paths run.
     /// </summary>
-    internal static class JNSCW
+    internal static class ThemeHelper
     {
         /// <summary>
         /// Whether themes are active for the application.

@@ -6,13 +6,13 @@ namespace Janus.Windows.UI.Internal
     /// <summary>
     /// Themed tooltip: a ToolTip in the given font shown on a control; o() hides it.
     /// </summary>
-    internal class JNSCY
+    internal class ThemedToolTip
     {
         private readonly ToolTip toolTip = new ToolTip();
         private readonly Font font;
         private Control control;
 
-        internal JNSCY(Font font)
+        internal ThemedToolTip(Font font)
         {
             this.font = font;
             this.toolTip.ShowAlways = true;

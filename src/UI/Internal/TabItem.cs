@@ -11,20 +11,20 @@ namespace Janus.Windows.UI.Internal
     /// A tab item that stores its page, its strip side and its selection state, and draws and
     /// hit-tests a slanted tab shape.
     /// </summary>
-    internal class JNSCN : JNSCK
+    internal class TabItem : ItemBase
     {
         #region Constructors
         /// <summary>
         /// Class Constructor 
         /// </summary>
-        public JNSCN() : base()
+        public TabItem() : base()
         {
         }
 
         /// <summary>
         /// Class Constructor
         /// </summary>
-        public JNSCN(Control parentControl) : base()
+        public TabItem(Control parentControl) : base()
         {
             Parent =parentControl;
         }
@@ -32,7 +32,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Class Constructor
         /// </summary>
-        public JNSCN(string text, UITabPage tabPage, TabStripAlignment tabAlignment) : base()
+        public TabItem(string text, UITabPage tabPage, TabStripAlignment tabAlignment) : base()
         {
             Text=text;
             Tab=tabPage;
@@ -80,7 +80,7 @@ namespace Janus.Windows.UI.Internal
 	    public int SelectedOrder = -1;
         #endregion
 
-        #region JNSCN Methods
+        #region TabItem Methods
 
          /// <summary>
          /// Gets the tab managed by this item
@@ -241,7 +241,7 @@ namespace Janus.Windows.UI.Internal
 	    /// <summary>
         /// Peforms the paint action on a single Tag Item.
         /// </summary>
-	    public void PerformPaint(Graphics g, TabStripAlignment tabStripAlignment,Color borderColor, UIFormatStyle formatStyle, Color backColor, JNSCX tabVisualStyle, bool selected, bool highlighted)
+	    public void PerformPaint(Graphics g, TabStripAlignment tabStripAlignment,Color borderColor, UIFormatStyle formatStyle, Color backColor, ThemeRenderer tabVisualStyle, bool selected, bool highlighted)
 	    {
 	        // A zero or negative size would give an empty path and a degenerate gradient brush, so
 	        // painting stops early.
