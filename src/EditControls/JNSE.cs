@@ -25,9 +25,9 @@ namespace Janus.Windows.EditControls
         {
             if (visualStyle == VisualStyle.OfficeXP || visualStyle == VisualStyle.Office2003)
             {
-                this.c = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-                this.d = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
-                this.e = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.2f);
+                this.c = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+                this.d = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
+                this.e = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.2f);
             }
             else
             {

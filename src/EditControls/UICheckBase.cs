@@ -308,7 +308,7 @@ namespace Janus.Windows.EditControls
 		/// </summary>
 		internal void DrawNormalRadioButton(Graphics graphics, UIFormatStyle style, Rectangle clip, bool isChecked, bool hot)
 		{
-			JNSCH.a(graphics, style, clip, this.ClientRectangle);
+			UIHelper.a(graphics, style, clip, this.ClientRectangle);
 			if (this.visualStyle == VisualStyle.Standard || this.visualStyle == VisualStyle.Default)
 			{
 				ButtonState state = ButtonState.Normal;
@@ -340,7 +340,7 @@ namespace Janus.Windows.EditControls
 			{
 				using (Pen pen = new Pen(SystemColors.Highlight))
 				{
-					JNSCH.a(graphics, pen, this.ClientRectangle);
+					UIHelper.a(graphics, pen, this.ClientRectangle);
 				}
 			}
 		}

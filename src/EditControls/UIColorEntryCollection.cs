@@ -101,7 +101,7 @@ namespace Janus.Windows.EditControls
 			get
 			{
 				foreach (UIColorEntry _ce in base.List)
-					if (Janus.Windows.UI.JNSCH.a(_ce.Color, color))
+					if (Janus.Windows.UI.UIHelper.a(_ce.Color, color))
 						return _ce;
 				return null;
 			}

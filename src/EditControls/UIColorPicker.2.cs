@@ -30,7 +30,7 @@ partial class UIColorPicker
 		this.visualStyle = Janus.Windows.UI.VisualStyle.Office2003;
 		this.useThemes = true;
 		this.InitializeComponent();
-		this.BackColor = Janus.Windows.UI.JNSCH.a(SystemColors.Control, SystemColors.Window, 0.15f);
+		this.BackColor = Janus.Windows.UI.UIHelper.a(SystemColors.Control, SystemColors.Window, 0.15f);
 		this.layoutPending = true;
 	}
 

@@ -359,7 +359,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		set
 		{
-			if (Janus.Windows.UI.JNSCH.a(this.selectedColor, value))
+			if (Janus.Windows.UI.UIHelper.a(this.selectedColor, value))
 			{
 				return ;
 			}
@@ -372,7 +372,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	public
 	bool ShouldSerializeSelectedColor()
 	{
-		return !Janus.Windows.UI.JNSCH.a(this.selectedColor, this.automaticColor);
+		return !Janus.Windows.UI.UIHelper.a(this.selectedColor, this.automaticColor);
 	}
 	public
 	void ResetSelectedColor()
@@ -557,7 +557,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				}
 				else
 				{
-					BackColor = Janus.Windows.UI.JNSCH.a(System.Drawing.SystemColors.Control, System.Drawing.SystemColors.Window, 0.15f);
+					BackColor = Janus.Windows.UI.UIHelper.a(System.Drawing.SystemColors.Control, System.Drawing.SystemColors.Window, 0.15f);
 				}
 				this.officeColors.a(this.visualStyle);
 				this.Invalidate();
@@ -939,7 +939,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				if (this.VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 				{
-					int state = Janus.Windows.UI.JNSCH.b(true, current.c, current.b || current == this.selectedEntry);
+					int state = Janus.Windows.UI.UIHelper.b(true, current.c, current.b || current == this.selectedEntry);
 					this.theme.a(e.Graphics, current.dmf, state, false, System.Drawing.Rectangle.Empty);
 				}
 				else
@@ -969,7 +969,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.SelectedFormatStyle);
 				}
-				Janus.Windows.UI.JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, current.dmf);
+				Janus.Windows.UI.UIHelper.a(e.Graphics, uIFormatStyle, e.ClipRectangle, current.dmf);
 				this.DrawItemBorder(e.Graphics, current.dmf, uIFormatStyle, current.c, flag);
 			}
 			if (brush != null)
@@ -978,7 +978,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				rectangle.Inflate(-3, -3);
 				e.Graphics.FillRectangle(brush, rectangle);
 				System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Color.Gray);
-				Janus.Windows.UI.JNSCH.a(e.Graphics, p, rectangle);
+				Janus.Windows.UI.UIHelper.a(e.Graphics, p, rectangle);
 				p.Dispose();
 				p = null;
 			}
@@ -991,7 +991,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			this.DrawMoreColorsButton(e.Graphics, this.moreColorsButton, stringFormat, e.ClipRectangle, uIStateStyles);
 		}
-		Janus.Windows.UI.JNSCH.a(e.Graphics, this.BackColor, this.flatBorderColor, base.ClientRectangle, this.borderStyle);
+		Janus.Windows.UI.UIHelper.a(e.Graphics, this.BackColor, this.flatBorderColor, base.ClientRectangle, this.borderStyle);
 		if (this.theme != null)
 		{
 			this.theme.har();
@@ -1042,7 +1042,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			if (selected && !hot)
 			{
 				System.Drawing.Brush brush;
-				if ((brush = Janus.Windows.UI.JNSCH.a(color)) != null)
+				if ((brush = Janus.Windows.UI.UIHelper.a(color)) != null)
 				{
 					graphics.FillRectangle(brush, drawRectangle);
 					brush.Dispose();
@@ -1051,12 +1051,12 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			}
 			if (selected)
 			{
-				Janus.Windows.UI.JNSCH.a(graphics, color, this.flatBorderColor, drawRectangle, Janus.Windows.UI.BorderStyle.SunkenLight3D);
+				Janus.Windows.UI.UIHelper.a(graphics, color, this.flatBorderColor, drawRectangle, Janus.Windows.UI.BorderStyle.SunkenLight3D);
 				return ;
 			}
 			else
 			{
-				Janus.Windows.UI.JNSCH.a(graphics, color, this.flatBorderColor, drawRectangle, Janus.Windows.UI.BorderStyle.RaisedLight3D);
+				Janus.Windows.UI.UIHelper.a(graphics, color, this.flatBorderColor, drawRectangle, Janus.Windows.UI.BorderStyle.RaisedLight3D);
 				return ;
 			}
 		}
@@ -1066,7 +1066,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			if (brush2 != null)
 			{
 				System.Drawing.Pen p = new System.Drawing.Pen(formatStyle.GetAccessibilityColor(hot, selected));
-				Janus.Windows.UI.JNSCH.a(graphics, p, drawRectangle);
+				Janus.Windows.UI.UIHelper.a(graphics, p, drawRectangle);
 				p.Dispose();
 				p = null;
 			}
@@ -1102,7 +1102,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
-				int state2 = Janus.Windows.UI.JNSCH.b(true, buttonElements.c(), state);
+				int state2 = Janus.Windows.UI.UIHelper.b(true, buttonElements.c(), state);
 				this.theme.a(graphics, buttonElements.Bounds, state2, false, System.Drawing.Rectangle.Empty);
 			}
 			else
@@ -1118,7 +1118,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		else
 		{
-			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, buttonElements.Bounds);
+			Janus.Windows.UI.UIHelper.a(graphics, uIFormatStyle, styleRectangle, buttonElements.Bounds);
 			this.DrawItemBorder(graphics, buttonElements.Bounds, uIFormatStyle, buttonElements.c(), state);
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)
@@ -1130,7 +1130,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			graphics.FillRectangle(brush2, buttonElements.ImageRectangle);
 			System.Drawing.Pen p2 = new System.Drawing.Pen(System.Drawing.Color.Gray);
-			Janus.Windows.UI.JNSCH.a(graphics, p2, buttonElements.ImageRectangle);
+			Janus.Windows.UI.UIHelper.a(graphics, p2, buttonElements.ImageRectangle);
 			p2.Dispose();
 			p2 = null;
 			brush2.Dispose();
@@ -1167,7 +1167,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (this.VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
-				int state = Janus.Windows.UI.JNSCH.b(true, buttonElements.c(), buttonElements.d());
+				int state = Janus.Windows.UI.UIHelper.b(true, buttonElements.c(), buttonElements.d());
 				this.theme.a(graphics, buttonElements.Bounds, state, false, System.Drawing.Rectangle.Empty);
 			}
 			else
@@ -1183,7 +1183,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		else
 		{
-			Janus.Windows.UI.JNSCH.a(graphics, uIFormatStyle, styleRectangle, this.moreColorsButton.Bounds);
+			Janus.Windows.UI.UIHelper.a(graphics, uIFormatStyle, styleRectangle, this.moreColorsButton.Bounds);
 			this.DrawItemBorder(graphics, this.moreColorsButton.Bounds, uIFormatStyle, this.moreColorsButton.c(), this.moreColorsButton.d());
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)

@@ -324,7 +324,7 @@ namespace Janus.Windows.EditControls
 			
 			if (VisualStyle == VisualStyle.Office2003)
 			{
-				backstyle.BackColor = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.25f);
+				backstyle.BackColor = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.25f);
 				backstyle.BackColorGradient = SystemColors.Control;
 				backstyle.BackgroundGradientMode = BackgroundGradientMode.Horizontal;
 			}
@@ -338,13 +338,13 @@ namespace Janus.Windows.EditControls
 			UIFormatStyle gradientstyle = new UIFormatStyle();
 			if (visualStyle == VisualStyle.OfficeXP || visualStyle == VisualStyle.Office2003)
 			{
-				Color boxBorder = JNSCH.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
-				Color backColor = JNSCH.a(boxBorder, SystemColors.Window, 0.33f);
+				Color boxBorder = UIHelper.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
+				Color backColor = UIHelper.a(boxBorder, SystemColors.Window, 0.33f);
 				float gray = (backColor.R + backColor.G + backColor.B) / 3.0f / 255.0f;
 				if (gray >= 0.85f)
 				{
 					float BColorChecked = gray - 0.45f;
-					backColor = JNSCH.a(JNSCH.a(boxBorder, Color.Black, 1.0f - BColorChecked), SystemColors.Window, 0.33f);
+					backColor = UIHelper.a(UIHelper.a(boxBorder, Color.Black, 1.0f - BColorChecked), SystemColors.Window, 0.33f);
 				}
 				gradientstyle.BackColor = backColor;
 				gradientstyle.ForeColor = SystemColors.ControlText;
@@ -413,19 +413,19 @@ namespace Janus.Windows.EditControls
 			{
 				UIFormatStyle boxStyle = GetBackGroundStyle();
 				
-				JNSCH.a(gph, boxStyle, e.ClipRectangle, this.ClientRectangle);
+				UIHelper.a(gph, boxStyle, e.ClipRectangle, this.ClientRectangle);
 				
 				Rectangle newRec = this.ClientRectangle;
 				if (this.BorderStyle != Janus.Windows.UI.BorderStyle.None)
 				{
 					if (this.visualStyle == VisualStyle.Standard)
 					{
-						newRec = JNSCH.a(gph, boxStyle.BackColor, this.borderColor, 
+						newRec = UIHelper.a(gph, boxStyle.BackColor, this.borderColor, 
 							this.ClientRectangle, this.BorderStyle);
 					}
 					else
 					{
-						newRec = JNSCH.a(gph, boxStyle.BackColor, this.borderColor, 
+						newRec = UIHelper.a(gph, boxStyle.BackColor, this.borderColor, 
 							this.ClientRectangle, Janus.Windows.UI.BorderStyle.Flat);
 					}
 				}
@@ -446,7 +446,7 @@ namespace Janus.Windows.EditControls
 				
 				if (newRec.Width > 0)
 				{
-					JNSCH.a(gph, visualStyle, e.ClipRectangle, newRec);
+					UIHelper.a(gph, visualStyle, e.ClipRectangle, newRec);
 					
 					if (this.visualStyle != VisualStyle.Standard)
 					{

@@ -143,7 +143,7 @@ namespace Janus.Windows.EditControls
 
 		private UIRadioButton GetActiveRadioControl()
 		{
-			Control c = JNSCH.b(this);
+			Control c = UIHelper.b(this);
 			if (c != null)
 			{
 				foreach (Control ctl in c.Controls)
@@ -163,7 +163,7 @@ namespace Janus.Windows.EditControls
 
 		private void SetRadiosValue(object value)
 		{
-			Control c = JNSCH.b(this);
+			Control c = UIHelper.b(this);
 			if (c != null)
 			{
 				foreach (Control ctl in c.Controls)
@@ -230,7 +230,7 @@ namespace Janus.Windows.EditControls
 			{
 				case Keys.Left:
 				case Keys.Up:
-					Control container = JNSCH.b(this);
+					Control container = UIHelper.b(this);
 					Control nextCtl = container.GetNextControl(this, false);
 					if (nextCtl != null && nextCtl is UIRadioButton && ((UIRadioButton)nextCtl).AutoCheck)
 					{
@@ -239,7 +239,7 @@ namespace Janus.Windows.EditControls
 					break;
 				case Keys.Right:
 				case Keys.Down:
-					container = JNSCH.b(this);
+					container = UIHelper.b(this);
 					nextCtl = container.GetNextControl(this, true);
 					if (nextCtl != null && nextCtl is UIRadioButton && ((UIRadioButton)nextCtl).AutoCheck)
 					{
@@ -291,7 +291,7 @@ namespace Janus.Windows.EditControls
 		{
 			if (this.VisualStyle == VisualStyle.Office2003)
 			{
-				JNSCH.a(graph, style, clip, this.ClientRectangle);
+				UIHelper.a(graph, style, clip, this.ClientRectangle);
 
 				DrawRadioButtonO2003(graph);
 			}
@@ -301,7 +301,7 @@ namespace Janus.Windows.EditControls
 			}
 			else
 			{
-				JNSCH.a(graph, style, clip, this.ClientRectangle);
+				UIHelper.a(graph, style, clip, this.ClientRectangle);
 
 				// Draw Radio Button
 				ButtonState buttonState = ButtonState.Normal;
@@ -371,7 +371,7 @@ namespace Janus.Windows.EditControls
 			if (!this.Enabled)
 			{
 				fillColor = new SolidBrush(SystemColors.Window);
-				checkedColor = JNSCH.a(Color.Black, SystemColors.Control, 0.14f);
+				checkedColor = UIHelper.a(Color.Black, SystemColors.Control, 0.14f);
 				borderColor = new Pen(checkedColor);
 			}
 			else   
@@ -445,7 +445,7 @@ namespace Janus.Windows.EditControls
 			if (this.Enabled)
 			{
 				if (checkedColor.GetBrightness() > .4)
-					checkedColor = JNSCH.a(checkedColor, Color.Black, 0.75f);
+					checkedColor = UIHelper.a(checkedColor, Color.Black, 0.75f);
 			}
 
 			if (this.Checked)

@@ -944,7 +944,7 @@ namespace Janus.Windows.UI
 					// A zero-sized area gets no new gradient brush, and lastBackgroundColor stays
 					// null after the earlier dispose, so the caller can receive null.
 					if ((bounds.Width > 0) && (bounds.Height > 0))
-						this.lastBackgroundColor = JNSCH.a(
+						this.lastBackgroundColor = UIHelper.a(
 						this.GetBlendedColor(
 						this.ComputedWindowColor(),
 						BackColor,
@@ -966,7 +966,7 @@ namespace Janus.Windows.UI
 					{
 						if (!BackColor.IsEmpty)
 						{
-							this.lastBackgroundColor = JNSCH.a(
+							this.lastBackgroundColor = UIHelper.a(
 								this.GetBlendedColor(
 								this.ComputedWindowColor(),
 								BackColor,
@@ -977,13 +977,13 @@ namespace Janus.Windows.UI
 						{
 							// BackColor is empty here, so blending would have nothing to mix. The
 							// empty color goes to the brush factory as it is.
-							this.lastBackgroundColor = JNSCH.a(
+							this.lastBackgroundColor = UIHelper.a(
 								BackColor, Alpha, this.BackColorAlphaMode);
 						}
 					}
 					else
 					{
-						this.lastBackgroundColor = JNSCH.a(
+						this.lastBackgroundColor = UIHelper.a(
 							BackColor, Alpha, this.BackColorAlphaMode);
 					}
 				}
@@ -1072,7 +1072,7 @@ namespace Janus.Windows.UI
 			{
 				if (this.lastForegroundColor == null)
 				{
-					this.lastForegroundColor = JNSCH.a(
+					this.lastForegroundColor = UIHelper.a(
 						this.ForeColor,
 						this.alpha,
 						this.foreColorAlpha);
@@ -1093,26 +1093,26 @@ namespace Janus.Windows.UI
 
 			if (isReadOnly && accessibleSelector)
 			{
-				avgColor = JNSCH.a(SystemColors.Highlight, SystemColors.Window, .5f);
-				if (JNSCH.a(avgColor, BackColor))
+				avgColor = UIHelper.a(SystemColors.Highlight, SystemColors.Window, .5f);
+				if (UIHelper.a(avgColor, BackColor))
 					return SystemColors.Highlight;
 				return BackColor;
 			}
 
-			if (JNSCH.a(SystemColors.Highlight, BackColor))
+			if (UIHelper.a(SystemColors.Highlight, BackColor))
 				return BackColor;
 
 			if (accessibleSelector)
 			{
-				avgColor = JNSCH.a(SystemColors.Control, SystemColors.Highlight, .8f);
-				avgColor = JNSCH.a(avgColor, SystemColors.Window, .53f);
-				if (JNSCH.a(avgColor, BackColor))
+				avgColor = UIHelper.a(SystemColors.Control, SystemColors.Highlight, .8f);
+				avgColor = UIHelper.a(avgColor, SystemColors.Window, .53f);
+				if (UIHelper.a(avgColor, BackColor))
 					return SystemColors.Highlight;
 			}
 			else if (isReadOnly)
 			{
-				avgColor = JNSCH.a(SystemColors.Control, SystemColors.Highlight, .1f);
-				Color readOnlyColor = JNSCH.a(avgColor, SystemColors.Window, .33f);
+				avgColor = UIHelper.a(SystemColors.Control, SystemColors.Highlight, .1f);
+				Color readOnlyColor = UIHelper.a(avgColor, SystemColors.Window, .33f);
 
 				// This is the average channel brightness on a 0..1 scale. For example, RGB
 				// (240,240,240) gives 240/255, about 0.94, which is at or above 0.85, so the color
@@ -1125,13 +1125,13 @@ namespace Janus.Windows.UI
 					// 1 - factor = 0.51 goes to BlendColors as its weight for Black.
 					float factor = intensity - .45f;
 
-					readOnlyColor = JNSCH.a(
-						JNSCH.a(avgColor, Color.Black, 1f - factor),
+					readOnlyColor = UIHelper.a(
+						UIHelper.a(avgColor, Color.Black, 1f - factor),
 						SystemColors.Window,
 						.33f);
 				}
 
-				if (JNSCH.a(readOnlyColor, BackColor))
+				if (UIHelper.a(readOnlyColor, BackColor))
 					return SystemColors.Highlight;
 			}
 

@@ -32,14 +32,14 @@ namespace Janus.Windows.UI.CommandBars
 			}
 			else
 			{
-				MenuCheckBackgroundLight = JNSCH.a(SystemColors.Window, SystemColors.Highlight, 0.8f);
-				MenuCheckBackgroundDark = JNSCH.a(SystemColors.Window, SystemColors.Highlight, 0.6f);
+				MenuCheckBackgroundLight = UIHelper.a(SystemColors.Window, SystemColors.Highlight, 0.8f);
+				MenuCheckBackgroundDark = UIHelper.a(SystemColors.Window, SystemColors.Highlight, 0.6f);
 				MenuImageBackground = SystemColors.Control;
 				MenuImageBackgroundGradient = style == VisualStyle.Office2003 ? SystemColors.ControlDark : SystemColors.Control;
 				MenuInfrequentBackground = SystemColors.ControlLight;
 				MenuInfrequentBackgroundGradient = SystemColors.ControlLight;
-				MenuHotBackground = JNSCH.a(SystemColors.Window, SystemColors.Highlight, 0.7f);
-				MenuSelectedBackground = JNSCH.a(SystemColors.Window, SystemColors.Highlight, 0.7f);
+				MenuHotBackground = UIHelper.a(SystemColors.Window, SystemColors.Highlight, 0.7f);
+				MenuSelectedBackground = UIHelper.a(SystemColors.Window, SystemColors.Highlight, 0.7f);
 			}
 		}
 	}

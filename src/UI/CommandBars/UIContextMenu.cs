@@ -643,7 +643,7 @@ namespace Janus.Windows.UI.CommandBars
 			get
 			{
 				if (SourceControl != null)
-					return JNSCH.a(sourceControl);
+					return UIHelper.a(sourceControl);
 				else if (commandManager != null)
 					return commandManager.GetParentForm();
 				return null;
@@ -656,7 +656,7 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (sourceControl != null)
 				{
-					Control parentControl = JNSCH.a(sourceControl);
+					Control parentControl = UIHelper.a(sourceControl);
 					if (parentControl != null)
 						return parentControl.Font;
 					else
@@ -829,7 +829,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal UIStateStyles GetStateStyles(ColorScheme cs)
 		{
 			UIStateStyles stateStyles = new UIStateStyles();
-			stateStyles.DisabledFormatStyle.ForeColor = JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.9f);
+			stateStyles.DisabledFormatStyle.ForeColor = UIHelper.a(SystemColors.ControlDark, SystemColors.Window, 0.9f);
 			stateStyles.HotFormatStyle.BackColor = cs.MenuHotBackground;
 			stateStyles.PressedFormatStyle.BackColor = cs.MenuCheckBackgroundDark;
 			stateStyles.SelectedFormatStyle.BackColor = cs.MenuSelectedBackground;

@@ -424,7 +424,7 @@ namespace Janus.Windows.UI.Design
 
             // If there is no form, look up another container.
             if (container == null)
-                container = JNSCH.b(pager);
+                container = UIHelper.b(pager);
 			
 			if (container != null)
             {
@@ -581,7 +581,7 @@ namespace Janus.Windows.UI.Design
             // Fill the rest.
             if (panel.fzn != null)
             {
-				Control container = JNSCH.b(panel.fzn.fzo);
+				Control container = UIHelper.b(panel.fzn.fzo);
                 if (panel.fzn != null && container!=null)
                 {
                     FillStatusControlList(panel.Control, container, lb);

@@ -434,7 +434,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCommandsNode(Janus.Windows.UI.CommandBars.UICommandCollection commands)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commands), 3, 3);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commands), 3, 3);
 			foreach (Janus.Windows.UI.CommandBars.UICommand command in commands)
 			{
 				command.a(commands.owner);
@@ -471,7 +471,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCommandBarsNode(Janus.Windows.UI.CommandBars.UICommandBarCollection commandBars)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commandBars), 1, 1);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commandBars), 1, 1);
 			foreach (Janus.Windows.UI.CommandBars.UICommandBar commandBar in commandBars)
 			{
 				node.Nodes.Add(this.CreateNode(commandBar));
@@ -481,7 +481,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateContextMenusNode(Janus.Windows.UI.CommandBars.UIContextMenuCollection contextMenus)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, contextMenus), 5, 5);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, contextMenus), 5, 5);
 			foreach (Janus.Windows.UI.CommandBars.UIContextMenu contextMenu in contextMenus)
 			{
 				node.Nodes.Add(this.CreateNode(contextMenu));
@@ -491,13 +491,13 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCategoryNode(Janus.Windows.UI.CommandBars.UICommandCategory category)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, category), 13, 13);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, category), 13, 13);
 			return node;
 		}
 
 		System.Windows.Forms.TreeNode CreateCommandBarNode(Janus.Windows.UI.CommandBars.UICommandBar commandBar)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commandBar), 2, 2);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commandBar), 2, 2);
 			node.Nodes.Add(this.CreateNode(commandBar.Commands));
 			return node;
 		}
@@ -511,14 +511,14 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateContextMenuNode(Janus.Windows.UI.CommandBars.UIContextMenu contextMenu)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, contextMenu), 6, 6);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, contextMenu), 6, 6);
 			node.Nodes.Add(this.CreateNode(contextMenu.Commands));
 			return node;
 		}
 
 		System.Windows.Forms.TreeNode CreateCommandNode(Janus.Windows.UI.CommandBars.UICommand command)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, command), 4, 4);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, command), 4, 4);
 			node.Nodes.Add(this.CreateNode(command.Commands));
 			return node;
 		}
@@ -543,7 +543,7 @@ namespace Janus.Windows.UI.Design
 		{
 			try
 			{
-				System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(manager, this.commandManager), 0, 0);
+				System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(manager, this.commandManager), 0, 0);
 				node.Nodes.Add(this.CreateNode(manager.CommandBars));
 				node.Nodes.Add(this.CreateNode(manager.Commands));
 				node.Nodes.Add(this.CreateNode(manager.ContextMenus));

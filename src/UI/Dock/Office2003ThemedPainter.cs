@@ -206,7 +206,7 @@ namespace Janus.Windows.UI.Dock
         {
             Color borderColor = base.a().a(PanelColors.Border);
             Pen pen = new Pen(borderColor);
-            JNSCH.a(g, pen, bounds);
+            UIHelper.a(g, pen, bounds);
             pen.Dispose();
         }
 

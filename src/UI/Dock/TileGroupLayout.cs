@@ -930,7 +930,7 @@ namespace Janus.Windows.UI.Dock
             {
                 // Restore the drag operation cursor
 				// Восстанавливает курсор операции перетаскивания
-                JNSCH.a(feo, false);
+                UIHelper.a(feo, false);
             }
 
             // Clear state

@@ -42,7 +42,7 @@ namespace Janus.Windows.UI.Dock
             
             if (panelManager.ContainerControl != null)
             {
-               form = JNSCH.a(this.panelManager.ContainerControl);
+               form = UIHelper.a(this.panelManager.ContainerControl);
                 if (form != null)
                 {
                     // For an MDI child, the owner becomes the MDI parent, and the floating window
@@ -153,7 +153,7 @@ namespace Janus.Windows.UI.Dock
                 if (this.ActiveControl == content ||
                     content.Contains(this.ActiveControl))
                 {
-                    JNSCH.gzu(this);
+                    UIHelper.gzu(this);
                 }
             }
 
@@ -461,7 +461,7 @@ namespace Janus.Windows.UI.Dock
             }
             m_resizing = false;
 
-            JNSCH.a(this, false);
+            UIHelper.a(this, false);
 
             SecurityPermission permission = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);
             permission.Assert();

@@ -117,7 +117,7 @@ namespace Janus.Windows.UI.Dock {
 					break;
 				default:
 					UIFormatStyle uiFormatStyle = this.panel.c();
-					JNSCH.a(e.Graphics, uiFormatStyle, base.ClientRectangle, base.ClientRectangle);
+					UIHelper.a(e.Graphics, uiFormatStyle, base.ClientRectangle, base.ClientRectangle);
 					uiFormatStyle.hbh();
 					break;
 			}

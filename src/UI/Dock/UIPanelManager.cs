@@ -590,10 +590,10 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.containerControl != null)
 			{
-				Form form = JNSCH.a(this.containerControl);
+				Form form = UIHelper.a(this.containerControl);
 				if (form != null && form.ActiveControl != null && (form.ActiveControl == control || control.Contains(form.ActiveControl)))
 				{
-					JNSCH.gzu(form);
+					UIHelper.gzu(form);
 				}
 				this.containerControl.Controls.Remove(control);
 			}
@@ -606,7 +606,7 @@ namespace Janus.Windows.UI.Dock
 			case 0:
 				if (settings.CloseButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.CloseButtonImage.Width != 16 || settings.CloseButtonImage.Height != 16)
 				{
@@ -616,7 +616,7 @@ namespace Janus.Windows.UI.Dock
 			case 1:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -626,7 +626,7 @@ namespace Janus.Windows.UI.Dock
 			case 2:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -636,7 +636,7 @@ namespace Janus.Windows.UI.Dock
 			case 3:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -646,7 +646,7 @@ namespace Janus.Windows.UI.Dock
 			case 4:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -654,7 +654,7 @@ namespace Janus.Windows.UI.Dock
 				}
 				return settings.UnpinButtonImage;
 			case 5:
-				return JNSCH.a(bm.a(""));
+				return UIHelper.a(bm.a(""));
 			default:
 				return null;
 			}
@@ -1240,11 +1240,11 @@ namespace Janus.Windows.UI.Dock
 				uIFormatStyle = uIFormatStyle.a(this.a(PanelCaptionStyle.Standard, true));
 				if (!uIFormatStyle.BackColor.IsEmpty)
 				{
-					uIFormatStyle.BackColor = JNSCH.a(uIFormatStyle.BackColor, Color.White, 0.5f);
+					uIFormatStyle.BackColor = UIHelper.a(uIFormatStyle.BackColor, Color.White, 0.5f);
 				}
 				if (!uIFormatStyle.BackColorGradient.IsEmpty)
 				{
-					uIFormatStyle.BackColorGradient = JNSCH.a(uIFormatStyle.BackColorGradient, Color.White, 0.5f);
+					uIFormatStyle.BackColorGradient = UIHelper.a(uIFormatStyle.BackColorGradient, Color.White, 0.5f);
 				}
 			}
 			else
@@ -3215,7 +3215,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.containerControl != null)
 			{
-				Form form = JNSCH.a(this.containerControl);
+				Form form = UIHelper.a(this.containerControl);
 				if (form != null)
 				{
 					new UIPermission(UIPermissionWindow.AllWindows).Assert();
@@ -3295,7 +3295,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.containerControl != null && this.containerControl.ContainsFocus)
 			{
-				JNSCH.gzu(this.containerControl);
+				UIHelper.gzu(this.containerControl);
 			}
 			this.panelInfo.DockedLayout.NormalizeChildren();
 			this.panelInfo.FloatingLayout.NormalizeChildren();
@@ -3387,10 +3387,10 @@ namespace Janus.Windows.UI.Dock
 				}
 				if (focusTarget == null)
 				{
-					JNSCH.gzu(this.autoHideLeftStrip);
+					UIHelper.gzu(this.autoHideLeftStrip);
 					return;
 				}
-				JNSCH.gzu(focusTarget);
+				UIHelper.gzu(focusTarget);
 			}
 		}
 
@@ -3564,7 +3564,7 @@ namespace Janus.Windows.UI.Dock
 			this.ClearAutoHideStrip(this.autoHideRightStrip);
 			if (this.containerControl != null && this.containerControl.ContainsFocus)
 			{
-				JNSCH.gzu(this.containerControl);
+				UIHelper.gzu(this.containerControl);
 			}
 			ArrayList arrayList = this.E();
 			foreach (UIPanelBase uIPanelBase in arrayList)

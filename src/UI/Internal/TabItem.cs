@@ -276,7 +276,7 @@ namespace Janus.Windows.UI.Internal
                 {
                     // The light colour is blended 30 percent toward the window colour; a Solid
                     // mode makes both ends equal, giving a flat fill.
-                    c2 = JNSCH.a(c1,SystemColors.Window,0.3f);
+                    c2 = UIHelper.a(c1,SystemColors.Window,0.3f);
                     if (formatStyle.BackgroundGradientMode != BackgroundGradientMode.Solid)
                     {
                         if (!formatStyle.BackColorGradient.IsEmpty)

@@ -38,18 +38,18 @@ namespace Janus.Windows.UI.Internal
         {
             this.className = className;
             this.office2003 = office2003;
-            this.u = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.15f);
-            this.v = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.2f);
+            this.u = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.15f);
+            this.v = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.2f);
             this.w = SystemColors.Control;
             this.E = SystemColors.ControlDark;
             this.F = SystemColors.Control;
             this.fut = SystemColors.Highlight;
-            this.fux = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
-            this.fuy = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-            this.pressedColor1 = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
-            this.pressedColor2 = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.35f);
-            this.checkedColor1 = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-            this.checkedColor2 = JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
+            this.fux = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
+            this.fuy = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+            this.pressedColor1 = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
+            this.pressedColor2 = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.35f);
+            this.checkedColor1 = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+            this.checkedColor2 = UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
             this.enabledBackColor = SystemColors.Control;
             this.enabledBorderColor = SystemColors.ControlDark;
         }
@@ -59,7 +59,7 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal static Color b()
         {
-            return JNSCH.a(SystemColors.Control, SystemColors.Window, 0.5f);
+            return UIHelper.a(SystemColors.Control, SystemColors.Window, 0.5f);
         }
 
         /// <summary>

@@ -284,7 +284,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (ContainsFocus && u() != null && u().GetParentForm() != null)
 			{
-				JNSCH.gzu(u().GetParentForm());
+				UIHelper.gzu(u().GetParentForm());
 			}
 			foreach (Control control in Controls)
 			{
@@ -1351,7 +1351,7 @@ namespace Janus.Windows.UI.Internal
 							if (Capture)
 							{
 								// Releasing the mouse capture.
-								JNSCH.a(this, false);
+								UIHelper.a(this, false);
 								if (fse != null)
 								{
 									// Getting the grip area.
@@ -1605,7 +1605,7 @@ namespace Janus.Windows.UI.Internal
                                             // Moves the focus to the control of the command.
                                             if ((F().Command.Control != null && F().Command.D()))
                                             {
-                                                JNSCH.gzu(F().Command.Control);
+                                                UIHelper.gzu(F().Command.Control);
                                                 break;
                                             }
                                             // Navigates to a Parent command
@@ -1701,7 +1701,7 @@ namespace Janus.Windows.UI.Internal
 								{
 									break;
 								}
-								JNSCH.gzu(this);
+								UIHelper.gzu(this);
 							}
 							break;
 							// Key up.
@@ -2586,7 +2586,7 @@ namespace Janus.Windows.UI.Internal
 
 		private void a(Object sender, MouseEventArgs e)
 		{
-			OnMouseMove(JNSCH.a((Control) sender, this, e));
+			OnMouseMove(UIHelper.a((Control) sender, this, e));
 		}
 
 		private void c(Object sender, System.EventArgs e)
@@ -2656,7 +2656,7 @@ namespace Janus.Windows.UI.Internal
 					gripBounds.Location = PointToScreen(gripBounds.Location);
 					Visible = false;
 					commandBar.B().emr = ResizeMode.Floating;
-                    JNSCH.a(commandBar.B(), true);
+                    UIHelper.a(commandBar.B(), true);
 					commandBar.B().emt = cursorPosition;
 					// Starts moving the floating bar with the mouse.
 					commandBar.B().ems = new Janus.Windows.UI.CommandBars.FloatingBarMove(commandBar, ResizeMode.Floating, cursorPosition, fte);
@@ -2813,8 +2813,8 @@ namespace Janus.Windows.UI.Internal
 
 		private Brush a(Color color1, Color color2, float ratio)
 		{
-			Color blended = JNSCH.a(color2, color1, ratio);
-			SolidBrush brush = JNSCH.a(blended, 255, AlphaMode.Opaque);
+			Color blended = UIHelper.a(color2, color1, ratio);
+			SolidBrush brush = UIHelper.a(blended, 255, AlphaMode.Opaque);
 			return brush;
 		}
 		
@@ -2836,7 +2836,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
+						pen = new Pen(UIHelper.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
 					}
 					graphics.DrawLine(pen, item.Bounds.X + item.ImageRectangle.Width + 8, item.Bounds.Y + 1, item.Bounds.Right, item.Bounds.Y + 1);
 					pen.Dispose();
@@ -2845,7 +2845,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			else
 			{
-				Pen pen = new Pen(JNSCH.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
+				Pen pen = new Pen(UIHelper.a(SystemColors.ControlDark, SystemColors.Window, 0.7f));
 				graphics.DrawLine(pen, item.Bounds.X + 1, item.Bounds.Y + 3, item.Bounds.Right - 2, item.Bounds.Y + 3);
 				pen.Dispose();
 				pen = null;
@@ -2880,7 +2880,7 @@ namespace Janus.Windows.UI.Internal
 					borderColor = fuf.fut;
 					if (fuc != null)
 					{
-						Color color = JNSCH.a(fuf.v, fuf.w, 0.8f);
+						Color color = UIHelper.a(fuf.v, fuf.w, 0.8f);
 						brush = new SolidBrush(color);
 					}
 					else
@@ -2913,7 +2913,7 @@ namespace Janus.Windows.UI.Internal
 				if (item.c() || fuc != null)
 				{
 					Color backColor = baseStyle.BackColor;
-					JNSCH.a(graphics, backColor, ControlPaint.Dark(backColor, 0f), bounds, BorderStyle.SunkenLight3D);
+					UIHelper.a(graphics, backColor, ControlPaint.Dark(backColor, 0f), bounds, BorderStyle.SunkenLight3D);
 				}
 			}
 			if (brush != null)
@@ -2925,7 +2925,7 @@ namespace Janus.Windows.UI.Internal
 				if (RealStyle != VisualStyle.Standard)
 				{
 					Pen pen = new Pen(borderColor);
-					JNSCH.a(graphics, pen, bounds);
+					UIHelper.a(graphics, pen, bounds);
 					pen.Dispose();
 					pen = null;
 				}
@@ -2984,7 +2984,7 @@ namespace Janus.Windows.UI.Internal
 								view = View.SmallIcons;
 							}
 						}
-						Image image = JNSCH.gzv(ImageList(item.Command), item, view);
+						Image image = UIHelper.gzv(ImageList(item.Command), item, view);
 						if (image != null)
 						{
 							bounds.X += fsn.Width - 1;
@@ -3022,7 +3022,7 @@ namespace Janus.Windows.UI.Internal
 				else
 				{
 					borderPen = new Pen(style.GetAccessibilityColor(item.c() || item.d(), false));
-					JNSCH.a(graphics, style, fsq, bounds);
+					UIHelper.a(graphics, style, fsq, bounds);
 				}
 				if (fui != VisualStyle.Standard)
 				{
@@ -3030,7 +3030,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (!fsk)
 						{
-							JNSCH.a(graphics, borderPen, bounds);
+							UIHelper.a(graphics, borderPen, bounds);
 						}
 					}
 				}
@@ -3055,12 +3055,12 @@ namespace Janus.Windows.UI.Internal
 					Rectangle textArea = item.TextRectangle;
 					textArea.Width += item.Bounds.Right - item.TextRectangle.Right;
 					textArea.Inflate(-1, -1);
-					JNSCH.a(graphics, style, fsq, textArea);
+					UIHelper.a(graphics, style, fsq, textArea);
 					if (item.Command.V())
 					{
 						if (hasImageArea && fui != VisualStyle.Standard)
 						{
-							JNSCH.a(graphics, infrequentStyle, fsq, item.ImageRectangle);
+							UIHelper.a(graphics, infrequentStyle, fsq, item.ImageRectangle);
 						}
 					}
 				}
@@ -3106,7 +3106,7 @@ namespace Janus.Windows.UI.Internal
 							Rectangle area = fsn;
 							area.Width = 24;
 							brush = fsm.ImageAreaFormatStyle.a(area);
-							JNSCH.a(graphics, fsm.ImageAreaFormatStyle, clip, area);
+							UIHelper.a(graphics, fsm.ImageAreaFormatStyle, clip, area);
 							// Drawing the right empty area.
 							if (fsn.Width > 24)
 							{
@@ -3124,7 +3124,7 @@ namespace Janus.Windows.UI.Internal
 						else
 						{
 							brush = fsm.ImageAreaFormatStyle.a(fsn);
-							JNSCH.a(graphics, fsm.ImageAreaFormatStyle, clip, fsn);
+							UIHelper.a(graphics, fsm.ImageAreaFormatStyle, clip, fsn);
 						}
 					}
 					if (brush != null)
@@ -3215,7 +3215,7 @@ namespace Janus.Windows.UI.Internal
                             UIFormatStyle gripStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
 							if (!gripStyle.BackColorGradient.IsEmpty)
 							{
-								gripStyle.BackColor = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.87f);
+								gripStyle.BackColor = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.87f);
 								gripStyle.BackgroundGradientMode = BackgroundGradientMode.Solid;
 							}
 							this.a(graphics, fse, gripStyle, false);
@@ -3249,9 +3249,9 @@ namespace Janus.Windows.UI.Internal
 						}
 						if (fsd.d() || fsd.c())
 						{
-							JNSCH.a(graphics, fuf.a(), buttonBounds);
+							UIHelper.a(graphics, fuf.a(), buttonBounds);
 						}
-						Image image = JNSCH.a(bm.a(""));
+						Image image = UIHelper.a(bm.a(""));
 						buttonBounds.Inflate(0, -1);
 						this.a(graphics, buttonBounds, false, image);
 					}		
@@ -3382,7 +3382,7 @@ namespace Janus.Windows.UI.Internal
 			bounds.X = fsq.Left + fss.Width;
 			bounds.Width = fsq.Width - fss.Width * 2;
 			Pen pen = new Pen(Color.Black, 2);
-			JNSCH.a(graphics, pen, bounds);
+			UIHelper.a(graphics, pen, bounds);
 			pen.Dispose();
 			pen = null;
 		}
@@ -3500,7 +3500,7 @@ namespace Janus.Windows.UI.Internal
 			// Setting popup background.
 			if (fuf == null)
 			{
-				JNSCH.a(e.Graphics, style, e.ClipRectangle, fsq);
+				UIHelper.a(e.Graphics, style, e.ClipRectangle, fsq);
 			}
 			else
 			{
@@ -3510,7 +3510,7 @@ namespace Janus.Windows.UI.Internal
 			if (!fso.IsEmpty)
 			{
 				UIFormatStyle sidebarStyle = new UIFormatStyle(fsm.SidebarFormatStyle);
-				JNSCH.a(e.Graphics, sidebarStyle, fsq, fso);
+				UIHelper.a(e.Graphics, sidebarStyle, fsq, fso);
 				sidebarStyle.hbh();
 			}
 			// Native Standard theme.
@@ -3522,7 +3522,7 @@ namespace Janus.Windows.UI.Internal
 			else
 			{
 				this.b(e.Graphics, style, format, e.ClipRectangle);
-				JNSCH.a(e.Graphics, SystemPens.ControlDark, fsq);
+				UIHelper.a(e.Graphics, SystemPens.ControlDark, fsq);
 			}
 			if (ftc)
 			{
@@ -3572,7 +3572,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					pen = new Pen(ControlPaint.Dark(backColor, 0.40f));
 				}
-				JNSCH.a(graphics, pen, fsq);				
+				UIHelper.a(graphics, pen, fsq);				
 				if (disposePen)
 				{
 					pen.Dispose();
@@ -3688,7 +3688,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						checkStyle = a(item, baseStyle, true, item.c(), item.Command.V(), true, false);
 					}
-					JNSCH.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((ItemBase) item).b());
+					UIHelper.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((ItemBase) item).b());
 				}
 			}		
 			else
@@ -3697,7 +3697,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (!item.c() || item.d())
 					{
-						Brush brush = JNSCH.a(SystemColors.Control);
+						Brush brush = UIHelper.a(SystemColors.Control);
 						if (brush != null)
 						{
 							graphics.FillRectangle(brush, bounds);
@@ -3706,7 +3706,7 @@ namespace Janus.Windows.UI.Internal
 						}
 					}
 				}
-				JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.SunkenLight3D);
+				UIHelper.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.SunkenLight3D);
 			}
 			if (checkStyle != null)
 			{
@@ -3755,12 +3755,12 @@ namespace Janus.Windows.UI.Internal
 						colorMaps = new ColorMap[1];
 						colorMaps[0] = colorMap;
 						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
-						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
 						attributes.Dispose();
 					}
 					else
 					{
-						JNSCH.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
 					}
 				}
 				else
@@ -3774,8 +3774,8 @@ namespace Janus.Windows.UI.Internal
 						}
 					}
 					ImageList imageList = ImageList(item.Command);
-					Image image = JNSCH.gzv(imageList, item, view);
-					int imageIndex = JNSCH.a(imageList, item, view);
+					Image image = UIHelper.gzv(imageList, item, view);
+					int imageIndex = UIHelper.a(imageList, item, view);
 					if (image != null)
 					{
 						imageSize = this.a(v(), item.Command);
@@ -3798,7 +3798,7 @@ namespace Janus.Windows.UI.Internal
 							{
 								Rectangle frameBounds = imageBounds;
                                 frameBounds.Inflate(2, 2);
-								JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, frameBounds, BorderStyle.RaisedLight3D);
+								UIHelper.a(graphics, SystemColors.Control, SystemColors.ControlDark, frameBounds, BorderStyle.RaisedLight3D);
 							}
 						}
 						maskColor = item.Command.m();
@@ -3811,12 +3811,12 @@ namespace Janus.Windows.UI.Internal
 							ColorMap[] remapTable = new ColorMap[1];
 							remapTable[0] = remap;
 							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
-							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
 							remapAttributes.Dispose();
 						}
 						else
 						{
-							JNSCH.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
 						}
 					}
 				}
@@ -3892,19 +3892,19 @@ namespace Janus.Windows.UI.Internal
 							if (item.c() || item.d() || fug)
 							{
 								Pen arrowPen = new Pen(SystemColors.GrayText);
-								JNSCH.b(graphics, 10, arrowBounds, 1, arrowPen);
+								UIHelper.b(graphics, 10, arrowBounds, 1, arrowPen);
 								arrowPen.Dispose();
 								arrowPen = null;
 							}
 							else
 							{
-								JNSCH.b(graphics, 10, arrowBounds, 1, backColor);
+								UIHelper.b(graphics, 10, arrowBounds, 1, backColor);
 							}
 						}
 						else
 						{
 							Pen arrowPen = new Pen(foreColor);
-							JNSCH.b(graphics, 10, arrowBounds, 1, arrowPen);
+							UIHelper.b(graphics, 10, arrowBounds, 1, arrowPen);
 							arrowPen.Dispose();
 							arrowPen = null;
 						}
@@ -3924,19 +3924,19 @@ namespace Janus.Windows.UI.Internal
 							if (item.c() || item.d() || fug)
 							{
 								Pen arrowPen = new Pen(SystemColors.GrayText);
-								JNSCH.a(graphics, 17, arrowBounds, 1, arrowPen);
+								UIHelper.a(graphics, 17, arrowBounds, 1, arrowPen);
 								arrowPen.Dispose();
 								arrowPen = null;
 							}
 							else
 							{
-								JNSCH.a(graphics, 17, arrowBounds, 1, backColor);
+								UIHelper.a(graphics, 17, arrowBounds, 1, backColor);
 							}
 						}
 						else
 						{
 							Pen arrowPen = new Pen(foreColor);
-							JNSCH.a(graphics, 17, arrowBounds, 1, arrowPen);
+							UIHelper.a(graphics, 17, arrowBounds, 1, arrowPen);
 							arrowPen.Dispose();
 							arrowPen = null;
 						}
@@ -3969,10 +3969,10 @@ namespace Janus.Windows.UI.Internal
 					{
 						this.a(graphics, item, imageBounds, baseStyle, SystemColors.Control);
 					}
-					Image checkImage = JNSCH.a(bm.a(""));
+					Image checkImage = UIHelper.a(bm.a(""));
 					if (checkImage != null)
 					{
-						JNSCH.a(graphics, checkImage, imageBounds, foreColor);
+						UIHelper.a(graphics, checkImage, imageBounds, foreColor);
 					}
 				}
 			}
@@ -4004,7 +4004,7 @@ namespace Janus.Windows.UI.Internal
 					if (fui != VisualStyle.Standard && (button.c() || button.d()) && !fsk)
 					{
 						pen = new Pen(borderColor);
-						JNSCH.a(graphics, pen, bounds);
+						UIHelper.a(graphics, pen, bounds);
 						pen.Dispose();
 						pen = null;
 					}
@@ -4036,7 +4036,7 @@ namespace Janus.Windows.UI.Internal
 				}
 				else
 				{
-					Brush lineBrush = new SolidBrush(JNSCH.a(foreColor, backColor, 0.2f));
+					Brush lineBrush = new SolidBrush(UIHelper.a(foreColor, backColor, 0.2f));
 					pen = new Pen(lineBrush);
 					lineBrush.Dispose(); 
 					lineBrush = null;
@@ -4063,11 +4063,11 @@ namespace Janus.Windows.UI.Internal
 					{
                         if (button.c())
                         {
-                            JNSCH.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.RaisedLight3D);
+                            UIHelper.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.RaisedLight3D);
                         }
                     }
 				}
-				image = JNSCH.a(bm.a(""));
+				image = UIHelper.a(bm.a(""));
 				if (fui == VisualStyle.Office2003)
 				{
 					Rectangle ballBounds = button.Bounds;
@@ -4078,16 +4078,16 @@ namespace Janus.Windows.UI.Internal
 			}		
 			else if (button.Text == bm.a("\u00185..57\u0008?8;("))
 			{
-				image = JNSCH.a(bm.a(""));
+				image = UIHelper.a(bm.a(""));
 			}
 			else if (button.Text == bm.a("\u000E5*\u0008?8;("))
 			{
-				image = JNSCH.a(bm.a("\u000F*\u001B((5-t87*"));
+				image = UIHelper.a(bm.a("\u000F*\u001B((5-t87*"));
 			}
 			if (image != null)
 			{
 				bounds = button.Bounds;
-				JNSCH.a(graphics, image, bounds, foreColor);
+				UIHelper.a(graphics, image, bounds, foreColor);
 			}
 		}
 		
@@ -4103,11 +4103,11 @@ namespace Janus.Windows.UI.Internal
 			Color surroundColor;
 			if (fuf == null)
 			{
-				surroundColor = JNSCH.a(fsm.ImageAreaFormatStyle.a(), fsm.ImageAreaFormatStyle.b(), 0.5f);
+				surroundColor = UIHelper.a(fsm.ImageAreaFormatStyle.a(), fsm.ImageAreaFormatStyle.b(), 0.5f);
 			}
 			else
 			{
-				surroundColor = JNSCH.a(fuf.v, fuf.w, 0.5f);
+				surroundColor = UIHelper.a(fuf.v, fuf.w, 0.5f);
 			}
 			PathGradientBrush gradient = new PathGradientBrush(path);
 			gradient.CenterPoint = new Point(bounds.X, bounds.Y);

@@ -604,7 +604,7 @@ namespace Janus.Windows.UI.Tab
 			if (selected)
 				style.BackColor = page.BackColor;
 			else if (this.visualStyle == TabVisualStyle.Office2003)
-				style.BackColor = JNSCH.a(SystemColors.Control, SystemColors.Window, 0.6f);
+				style.BackColor = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.6f);
 			else
 				style.BackColor = this.BackColor;
 			style.ForeColor = page.Enabled && this.Enabled ? this.ForeColor : SystemColors.GrayText;
@@ -628,7 +628,7 @@ namespace Janus.Windows.UI.Tab
 
 			Rectangle border = this.pageArea;
 			if (border.Width > 0 && border.Height > 0)
-				JNSCH.a(graphics, SystemPens.ControlDark, border);
+				UIHelper.a(graphics, SystemPens.ControlDark, border);
 
 			Region oldClip = graphics.Clip;
 			graphics.SetClip(this.Vertical ? Rectangle.Inflate(this.tabArea, 2, 0) : Rectangle.Inflate(this.tabArea, 0, 2));
@@ -659,13 +659,13 @@ namespace Janus.Windows.UI.Tab
 				{
 					if (this.Vertical)
 					{
-						JNSCH.b(graphics, ButtonSize, this.scrollBack.Bounds, -1, back);
-						JNSCH.b(graphics, ButtonSize, this.scrollForward.Bounds, 1, forward);
+						UIHelper.b(graphics, ButtonSize, this.scrollBack.Bounds, -1, back);
+						UIHelper.b(graphics, ButtonSize, this.scrollForward.Bounds, 1, forward);
 					}
 					else
 					{
-						JNSCH.a(graphics, ButtonSize, this.scrollBack.Bounds, -1, back);
-						JNSCH.a(graphics, ButtonSize, this.scrollForward.Bounds, 1, forward);
+						UIHelper.a(graphics, ButtonSize, this.scrollBack.Bounds, -1, back);
+						UIHelper.a(graphics, ButtonSize, this.scrollForward.Bounds, 1, forward);
 					}
 				}
 			}
@@ -689,11 +689,11 @@ namespace Janus.Windows.UI.Tab
 		{
 			if (hot && enabled)
 			{
-				using (Brush brush = new SolidBrush(JNSCH.a(SystemColors.Highlight, SystemColors.Window, 0.3f)))
+				using (Brush brush = new SolidBrush(UIHelper.a(SystemColors.Highlight, SystemColors.Window, 0.3f)))
 				{
 					graphics.FillRectangle(brush, bounds);
 				}
-				JNSCH.a(graphics, SystemPens.Highlight, bounds);
+				UIHelper.a(graphics, SystemPens.Highlight, bounds);
 			}
 		}
 

@@ -141,7 +141,7 @@ namespace Janus.Windows.UI.Tab
             DisposeBackgroundCache();
             if (disposing && (object)collection != null)
             {
-                Form form = JNSCH.a(this);
+                Form form = UIHelper.a(this);
                 if ((object)form != null && !form.Disposing && form.Visible)
                 {
                     collection.Remove(this);
@@ -498,7 +498,7 @@ namespace Janus.Windows.UI.Tab
             System.Drawing.Color backColor = base.BackColor;
             if (backColor == System.Drawing.Color.Transparent)
             {
-                for (Control parent = JNSCH.b(this); (object)parent != null; parent = JNSCH.b(parent.Parent))
+                for (Control parent = UIHelper.b(this); (object)parent != null; parent = UIHelper.b(parent.Parent))
                 {
                     backColor = parent.BackColor;
                     if (backColor != System.Drawing.Color.Transparent)
@@ -539,21 +539,21 @@ namespace Janus.Windows.UI.Tab
                         switch (TabControl.TabStripAlignment)
                         {
                             case TabStripAlignment.Top:
-                                color = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                color = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Vertical;
                                 break;
                             case TabStripAlignment.Bottom:
                                 color = backColor;
-                                backColor = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                backColor = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Vertical;
                                 break;
                             case TabStripAlignment.Left:
-                                color = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                color = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Horizontal;
                                 break;
                             case TabStripAlignment.Right:
                                 color = backColor;
-                                backColor = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                backColor = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Horizontal;
                                 break;
                         }
@@ -561,14 +561,14 @@ namespace Janus.Windows.UI.Tab
                     uIFormatStyle.BackColorGradient = color;
                     uIFormatStyle.BackgroundGradientMode = backgroundGradientMode;
                     uIFormatStyle.BackColor = backColor;
-                    JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, base.ClientRectangle);
+                    UIHelper.a(e.Graphics, uIFormatStyle, e.ClipRectangle, base.ClientRectangle);
                     uIFormatStyle.hbh();
                     return;
                 }
                 if (flag)
                 {
                     int num = 10;
-                    JNSCH.a(e.Graphics, ref backgroundCache, base.ClientRectangle, e.ClipRectangle, TabControl.TabStripAlignment, num);
+                    UIHelper.a(e.Graphics, ref backgroundCache, base.ClientRectangle, e.ClipRectangle, TabControl.TabStripAlignment, num);
                 }
                 else
                 {
@@ -578,7 +578,7 @@ namespace Janus.Windows.UI.Tab
                     {
                         uIFormatStyle2.BackColor = GetEffectiveBackColor();
                     }
-                    JNSCH.a(e.Graphics, uIFormatStyle2, e.ClipRectangle, base.ClientRectangle);
+                    UIHelper.a(e.Graphics, uIFormatStyle2, e.ClipRectangle, base.ClientRectangle);
                     uIFormatStyle2.hbh();
                 }
             }

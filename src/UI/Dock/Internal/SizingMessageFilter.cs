@@ -25,7 +25,7 @@ namespace Janus.Windows.UI.Dock.Internal
 			// to drop the handler.
 			if (owner is Control)
 			{
-				form = JNSCH.a((Control)owner);
+				form = UIHelper.a((Control)owner);
 				if (form != null)
 					form.Deactivate += new EventHandler(this.Form_Deactivate);
 			}

@@ -11,7 +11,7 @@ namespace Janus.Windows.UI
     /// <summary>
     /// Colour, drawing and control helpers shared by the UI controls.
     /// </summary>
-    internal static partial class JNSCH
+    internal static partial class UIHelper
     {
         #region Colours and brushes
 
@@ -396,7 +396,7 @@ namespace Janus.Windows.UI
         /// </summary>
         internal static Image a(string resourceName)
         {
-            Stream stream = resourceName.Length == 0 ? null : typeof(JNSCH).Assembly.GetManifestResourceStream(resourceName);
+            Stream stream = resourceName.Length == 0 ? null : typeof(UIHelper).Assembly.GetManifestResourceStream(resourceName);
             if (stream == null)
                 return new Bitmap(16, 16);
             return new Bitmap(stream);

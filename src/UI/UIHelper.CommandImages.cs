@@ -8,7 +8,7 @@ using View = Janus.Windows.UI.CommandBars.View;
 namespace Janus.Windows.UI
 {
     // The helpers that draw the images of command items.
-    internal static partial class JNSCH
+    internal static partial class UIHelper
     {
         /// <summary>
         /// Gets the image of a command item: its own image, else the one at its image index in the list.
