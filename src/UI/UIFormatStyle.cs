@@ -15,11 +15,11 @@ namespace Janus.Windows.UI
 	public class UIFormatStyle : IJanusXmlLayoutsSupport, IJanusFormatStyle
 	{
 		#region Internal members.
-		internal IFormatStyleOwner gdj;
+		internal IFormatStyleOwner owner;
 
 		internal object Owner
 		{
-			get { return this.gdj; }
+			get { return this.owner; }
 		}
 		#endregion
 
@@ -30,7 +30,7 @@ namespace Janus.Windows.UI
 
 		internal UIFormatStyle(IFormatStyleOwner owner)
 		{
-			this.gdj = owner;
+			this.owner = owner;
 			this.Reset();
 		}
 		#endregion
@@ -880,8 +880,8 @@ namespace Janus.Windows.UI
 			else if (this.isEmpty == false)
 				this.isEmpty = this.GetIsEmpty();
 
-			if (this.gdj != null)
-				this.gdj.PropertyChange();
+			if (this.owner != null)
+				this.owner.PropertyChange();
 		}
 
 		/// <summary>

@@ -40,11 +40,11 @@ namespace Janus.Windows.UI
             set
             {
                 this.owner = value;
-                this.formatStyle.gdj = value;
-                this.hotFormatStyle.gdj = value;
-                this.pressedFormatStyle.gdj = value;
-                this.selectedFormatStyle.gdj = value;
-                this.disabledFormatStyle.gdj = value;
+                this.formatStyle.owner = value;
+                this.hotFormatStyle.owner = value;
+                this.pressedFormatStyle.owner = value;
+                this.selectedFormatStyle.owner = value;
+                this.disabledFormatStyle.owner = value;
             }
         }
 

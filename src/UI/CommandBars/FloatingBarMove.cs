@@ -12,18 +12,18 @@ namespace Janus.Windows.UI.CommandBars
 		private ResizeMode mode;
 		private Point start;
 		// The popup the bar was torn off from.
-		internal UIContextMenuPopup dwp;
+		internal UIContextMenuPopup sourcePopup;
 		// The screen area of the grip the move started on.
-		internal Rectangle dwq;
+		internal Rectangle gripBounds;
 		// Where the mouse holds the window, from its top-left corner.
-		internal Point dwr;
+		internal Point mouseOffset;
 
 		internal FloatingBarMove(UICommandBar bar, ResizeMode mode, Point start, Point offset)
 		{
 			this.bar = bar;
 			this.mode = mode;
 			this.start = start;
-			dwr = offset;
+			mouseOffset = offset;
 		}
 	}
 }

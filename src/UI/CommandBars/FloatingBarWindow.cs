@@ -14,11 +14,11 @@ namespace Janus.Windows.UI.CommandBars
 		private UICommandBar bar;
 		private ItemBase hotButton;
 		// How the window is being resized or moved by the mouse.
-		internal ResizeMode emr = ResizeMode.None;
+		internal ResizeMode resizeMode = ResizeMode.None;
 		// The move that follows the mouse: the bar torn off a menu or out of its rebar, or taken by its grip.
-		internal FloatingBarMove ems;
+		internal FloatingBarMove move;
 		// Where the mouse went down for that move.
-		internal Point emt;
+		internal Point moveStart;
 
 		internal FloatingBarWindow(UICommandBar bar)
 		{
@@ -62,17 +62,17 @@ namespace Janus.Windows.UI.CommandBars
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			if (ems != null)
-				Location = new Point(Cursor.Position.X - ems.dwr.X, Cursor.Position.Y - ems.dwr.Y);
+			if (move != null)
+				Location = new Point(Cursor.Position.X - move.mouseOffset.X, Cursor.Position.Y - move.mouseOffset.Y);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			if (ems != null)
+			if (move != null)
 			{
-				ems = null;
-				emr = ResizeMode.None;
+				move = null;
+				resizeMode = ResizeMode.None;
 				Capture = false;
 				OnMoveEnd();
 			}

@@ -36,9 +36,9 @@ namespace Janus.Windows.UI.CommandBars
 		private int imageIndex = -1;
 		private InheritableBoolean isChecked = InheritableBoolean.Default;
 		private InheritableBoolean enabled = InheritableBoolean.Default;
-		internal InheritableBoolean eaq = InheritableBoolean.Default;
+		internal InheritableBoolean visible = InheritableBoolean.Default;
 		private Shortcut shortcut = Shortcut.None;
-		internal CommandMergeType dzi = CommandMergeType.Default;
+		internal CommandMergeType mergeType = CommandMergeType.Default;
 		private int mergeOrder = -1;
 		private int position = -1;
 		private int visibleIndex = -1;
@@ -51,7 +51,7 @@ namespace Janus.Windows.UI.CommandBars
 		private Guid mergeId = Guid.Empty;
 		private UICommand replacedCommand;
 		internal bool dzd;
-		internal UICommandManager ebb;
+		internal UICommandManager commandManager;
 
 		private static readonly object ClickEvent = new object();
 		private static readonly object ControlValueChangedEvent = new object();
@@ -110,7 +110,7 @@ namespace Janus.Windows.UI.CommandBars
 					value = "";
 				if (key != value)
 				{
-					if (ebb != null && !ebb.b(this, value))
+					if (commandManager != null && !commandManager.b(this, value))
 						throw new ArgumentException(string.Format("A command with the key {0} already exists.", value));
 					key = value;
 				}
@@ -203,8 +203,8 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			get
 			{
-				if (ebb != null)
-					return ebb;
+				if (commandManager != null)
+					return commandManager;
 				if (baseCommand != null)
 					return baseCommand.CommandManager;
 				return null;
@@ -358,12 +358,12 @@ namespace Janus.Windows.UI.CommandBars
 		[DefaultValue(InheritableBoolean.Default)]
 		public InheritableBoolean Visible
 		{
-			get { return eaq; }
+			get { return visible; }
 			set
 			{
-				if (eaq != value)
+				if (visible != value)
 				{
-					eaq = value;
+					visible = value;
 					a();
 				}
 			}
@@ -376,9 +376,9 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				if (hiddenByMerge)
 					return false;
-				if (eaq == InheritableBoolean.Default)
+				if (visible == InheritableBoolean.Default)
 					return baseCommand == null || baseCommand.IsVisible;
-				return eaq == InheritableBoolean.True;
+				return visible == InheritableBoolean.True;
 			}
 		}
 
@@ -451,8 +451,8 @@ namespace Janus.Windows.UI.CommandBars
 		[DefaultValue(CommandMergeType.Default)]
 		public CommandMergeType MergeType
 		{
-			get { return dzi; }
-			set { dzi = value; }
+			get { return mergeType; }
+			set { mergeType = value; }
 		}
 
 		[DefaultValue(-1)]
@@ -541,7 +541,7 @@ namespace Janus.Windows.UI.CommandBars
 			return collectionIndex;
 		}
 
-		/// <summary>Sets the eaq index of the command.</summary>
+		/// <summary>Sets the visible index of the command.</summary>
 		internal void c(int value)
 		{
 			visibleIndex = value;
@@ -740,9 +740,9 @@ namespace Janus.Windows.UI.CommandBars
 			clone.imageIndex = imageIndex;
 			clone.isChecked = isChecked;
 			clone.enabled = enabled;
-			clone.eaq = eaq;
+			clone.visible = visible;
 			clone.shortcut = shortcut;
-			clone.dzi = dzi;
+			clone.mergeType = mergeType;
 			clone.mergeOrder = mergeOrder;
 			clone.position = position;
 			clone.isDefault = isDefault;
@@ -864,7 +864,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal void a(ICommandCollectionOwner owner)
 		{
 			if (owner is UICommandManager)
-				ebb = (UICommandManager)owner;
+				commandManager = (UICommandManager)owner;
 		}
 
 		/// <summary>Whether the designer may change the command's commands: not when it is inherited read-only.</summary>
@@ -1029,7 +1029,7 @@ namespace Janus.Windows.UI.CommandBars
 			commandType = (CommandType)JanusLayoutReader.GetPropertyValue(reader, "CommandType", typeof(CommandType), CommandType.Command);
 			isChecked = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Checked", typeof(InheritableBoolean), InheritableBoolean.Default);
 			enabled = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Enabled", typeof(InheritableBoolean), InheritableBoolean.Default);
-			eaq = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(InheritableBoolean), InheritableBoolean.Default);
+			visible = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, "Visible", typeof(InheritableBoolean), InheritableBoolean.Default);
 			reader.DeserializeObject(bm.a("\u0019577;4>)"), commands);
 		}
 
@@ -1046,8 +1046,8 @@ namespace Janus.Windows.UI.CommandBars
 				writer.AddValue("Checked", isChecked);
 			if (enabled != InheritableBoolean.Default)
 				writer.AddValue("Enabled", enabled);
-			if (eaq != InheritableBoolean.Default)
-				writer.AddValue("Visible", eaq);
+			if (visible != InheritableBoolean.Default)
+				writer.AddValue("Visible", visible);
 			if (commands.Count > 0)
 				writer.AddValue(bm.a("\u0019577;4>)"), commands);
 		}

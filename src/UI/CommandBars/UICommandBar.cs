@@ -814,9 +814,9 @@ namespace Janus.Windows.UI.CommandBars
 					Point held = PointToScreen(dragStart);
 					Point offset = new Point(held.X - floatingForm.Left, held.Y - floatingForm.Top);
 					floatingForm.Location = new Point(screen.X - offset.X, screen.Y - offset.Y);
-					floatingForm.ems = new FloatingBarMove(this, ResizeMode.Floating, held, offset);
-					floatingForm.emr = ResizeMode.Floating;
-					floatingForm.emt = held;
+					floatingForm.move = new FloatingBarMove(this, ResizeMode.Floating, held, offset);
+					floatingForm.resizeMode = ResizeMode.Floating;
+					floatingForm.moveStart = held;
 					floatingForm.Capture = true;
 				}
 				return;
@@ -834,9 +834,9 @@ namespace Janus.Windows.UI.CommandBars
 				DockStyle = BarsDockStyle.Floating;
 				if (floatingForm != null)
 				{
-					floatingForm.ems = new FloatingBarMove(this, ResizeMode.Floating, screen, dragStart);
-					floatingForm.emr = ResizeMode.Floating;
-					floatingForm.emt = screen;
+					floatingForm.move = new FloatingBarMove(this, ResizeMode.Floating, screen, dragStart);
+					floatingForm.resizeMode = ResizeMode.Floating;
+					floatingForm.moveStart = screen;
 					floatingForm.Capture = true;
 				}
 				return;

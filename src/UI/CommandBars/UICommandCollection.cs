@@ -887,7 +887,7 @@ namespace Janus.Windows.UI.CommandBars
             UICommand command = (UICommand)value;
             if (owner is UICommandManager)
             {
-                command.ebb = (UICommandManager)owner;
+                command.commandManager = (UICommandManager)owner;
             }
             HookCommand(command);
             UICommand c = null;
@@ -1092,14 +1092,14 @@ namespace Janus.Windows.UI.CommandBars
         protected override void OnRemoveComplete(int index, object value)
         {
             UICommand command = (UICommand)value;
-            if (command.BaseCommand == null && command.ebb != null)
+            if (command.BaseCommand == null && command.commandManager != null)
             {
                 command.Dispose();
                 return;
             }
             if (owner is UICommandManager)
             {
-                command.ebb = null;
+                command.commandManager = null;
             }
             UnhookCommand(command);
             UICommand c = null;

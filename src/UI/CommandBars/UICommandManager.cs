@@ -198,7 +198,7 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				separator = new UICommand();
 				separator.CommandType = CommandType.Separator;
-				separator.ebb = this;
+				separator.commandManager = this;
 			}
 			return separator;
 		}

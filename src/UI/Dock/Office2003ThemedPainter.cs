@@ -10,7 +10,7 @@ namespace Janus.Windows.UI.Dock
         internal Office2003ThemedPainter(UIPanelManager manager)
             : base(manager, false)
         {
-            ffz = new VisualStyleColors(PanelVisualStyle.Office2003, true);
+            colors = new VisualStyleColors(PanelVisualStyle.Office2003, true);
         }
 
         public override void DrawPanelCaptionBackground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle captionBounds, UIFormatStyle captionFormatStyle)

@@ -13,7 +13,7 @@ namespace Janus.Windows.UI.Dock
 	/// </summary>
 	internal class PanelGroupLayout
 	{
-		internal UIPanelGroup feo;
+		internal UIPanelGroup panelGroup;
 
 		private UIPanelBase activePanel;
 
@@ -21,7 +21,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal PanelGroupLayout(UIPanelGroup group)
 		{
-			this.feo = group;
+			this.panelGroup = group;
 		}
 
 		/// <summary>
@@ -30,7 +30,7 @@ namespace Janus.Windows.UI.Dock
 		internal ArrayList ff()
 		{
 			ArrayList list = new ArrayList();
-			foreach (UIPanelBase panel in this.feo.Panels)
+			foreach (UIPanelBase panel in this.panelGroup.Panels)
 			{
 				if (!panel.Closed)
 				{
@@ -49,10 +49,10 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.activePanel != panel)
 			{
-				if (panel != null && this.feo.PanelManager != null && !this.feo.flc)
+				if (panel != null && this.panelGroup.PanelManager != null && !this.panelGroup.flc)
 				{
-					GroupSelectedPanelChangingEventArgs changing = new GroupSelectedPanelChangingEventArgs(this.feo, panel);
-					this.feo.PanelManager.a(changing);
+					GroupSelectedPanelChangingEventArgs changing = new GroupSelectedPanelChangingEventArgs(this.panelGroup, panel);
+					this.panelGroup.PanelManager.a(changing);
 					if (changing.Cancel)
 					{
 						return;
@@ -60,9 +60,9 @@ namespace Janus.Windows.UI.Dock
 				}
 				this.activePanel = panel;
 				this.OnSelectedPanelChanged(false);
-				if (panel != null && this.feo.PanelManager != null && !this.feo.flc)
+				if (panel != null && this.panelGroup.PanelManager != null && !this.panelGroup.flc)
 				{
-					this.feo.PanelManager.a(new GroupSelectedPanelChangedEventArgs(this.feo, panel));
+					this.panelGroup.PanelManager.a(new GroupSelectedPanelChangedEventArgs(this.panelGroup, panel));
 				}
 			}
 		}
@@ -95,7 +95,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			get
 			{
-				return this.feo.GetInnerRectangle();
+				return this.panelGroup.GetInnerRectangle();
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			get
 			{
-				return this.feo.D();
+				return this.panelGroup.D();
 			}
 		}
 

@@ -116,7 +116,7 @@ namespace Janus.Windows.UI.Dock
 	{
 		protected UIPanelManager manager;
 
-		internal VisualStyleColors ffz;
+		internal VisualStyleColors colors;
 
 		internal PanelPainter(UIPanelManager manager) : this(manager, true)
 		{
@@ -127,13 +127,13 @@ namespace Janus.Windows.UI.Dock
 			this.manager = manager;
 			if (createColors)
 			{
-				this.ffz = new VisualStyleColors(PanelVisualStyle.Standard, false);
+				this.colors = new VisualStyleColors(PanelVisualStyle.Standard, false);
 			}
 		}
 
 		internal VisualStyleColors a()
 		{
-			return this.ffz;
+			return this.colors;
 		}
 
 		internal static void a(Graphics g, Rectangle rect, Color color)
@@ -266,7 +266,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (color.IsEmpty)
 			{
-				color = this.ffz.a(PanelColors.Border);
+				color = this.colors.a(PanelColors.Border);
 			}
 			using (Pen pen = new Pen(color))
 			{
@@ -276,7 +276,7 @@ namespace Janus.Windows.UI.Dock
 
 		public virtual void DrawPanelCaptionBackground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle captionBounds, UIFormatStyle captionFormatStyle)
 		{
-			this.FillStyle(g, captionBounds, captionFormatStyle, this.ffz.a(PanelColors.Caption));
+			this.FillStyle(g, captionBounds, captionFormatStyle, this.colors.a(PanelColors.Caption));
 		}
 
 		public virtual void DrawPanelCaptionForeground(Graphics g, PanelCaptionStyle captionStyle, UIPanelBase panel, Rectangle textBounds, Font font, UIFormatStyle captionFormatStyle, UIFormatStyle infoTextFormatStyle)
@@ -291,13 +291,13 @@ namespace Janus.Windows.UI.Dock
 				rect.Width -= 20;
 			}
 			string text = panel.CaptionText;
-			DrawText(g, text, font, ForeColorOf(captionFormatStyle, this.ffz.a(PanelColors.CaptionText)), rect, false);
+			DrawText(g, text, font, ForeColorOf(captionFormatStyle, this.colors.a(PanelColors.CaptionText)), rect, false);
 			if (infoTextFormatStyle != null && panel.InfoText.Length > 0)
 			{
 				int width = (int)g.MeasureString(text, font).Width + 4;
 				rect.X += width;
 				rect.Width -= width;
-				DrawText(g, panel.InfoText, font, ForeColorOf(infoTextFormatStyle, this.ffz.a(PanelColors.DisabledText)), rect, false);
+				DrawText(g, panel.InfoText, font, ForeColorOf(infoTextFormatStyle, this.colors.a(PanelColors.DisabledText)), rect, false);
 			}
 		}
 
@@ -306,13 +306,13 @@ namespace Janus.Windows.UI.Dock
 			if ((state & (ButtonState.Hot | ButtonState.Pressed)) != 0 && captionFormatStyle != null && !captionFormatStyle.BackColor.IsEmpty)
 			{
 				this.FillStyle(g, buttonBounds, captionFormatStyle, Color.Empty);
-				a(g, buttonBounds, this.ffz.a(PanelColors.Border));
+				a(g, buttonBounds, this.colors.a(PanelColors.Border));
 			}
 			if (buttonType == PanelButtonType.CaptionButton)
 			{
 				// The panel menu button: the caption text, then the arrow image at its right end.
 				Rectangle textRect = Rectangle.FromLTRB(buttonBounds.Left + 2, buttonBounds.Top - 2, buttonBounds.Right - 18, buttonBounds.Bottom + 2);
-				DrawText(g, panel.CaptionText, font, ForeColorOf(captionFormatStyle, this.ffz.a(PanelColors.CaptionText)), textRect, false);
+				DrawText(g, panel.CaptionText, font, ForeColorOf(captionFormatStyle, this.colors.a(PanelColors.CaptionText)), textRect, false);
 				DrawImage(g, buttonImage, Rectangle.FromLTRB(buttonBounds.Right - 16, buttonBounds.Top, buttonBounds.Right, buttonBounds.Bottom));
 				return;
 			}
@@ -321,7 +321,7 @@ namespace Janus.Windows.UI.Dock
 
 		public virtual void DrawCaptionBorder(Graphics g, UIPanelBase panel, Rectangle captionBounds)
 		{
-			a(g, captionBounds, this.ffz.a(PanelColors.Border));
+			a(g, captionBounds, this.colors.a(PanelColors.Border));
 		}
 
 		public virtual void DrawGrabItem(Graphics g, Rectangle bounds)
@@ -339,7 +339,7 @@ namespace Janus.Windows.UI.Dock
 
 		public virtual void DrawPanelBorder(Graphics g, UIPanelBase panel, Rectangle borderRect)
 		{
-			b(g, borderRect, this.ffz.a(PanelColors.Border));
+			b(g, borderRect, this.colors.a(PanelColors.Border));
 		}
 
 		public virtual void DrawInnerAreaBackground(Graphics g, Rectangle bounds, PanelInnerAreaStyle style)
@@ -366,20 +366,20 @@ namespace Janus.Windows.UI.Dock
 
 		public virtual void DrawBarGroupButtonBackground(Graphics g, UIPanelBase panel, Rectangle bounds, ButtonState state, UIFormatStyle formatStyle)
 		{
-			this.FillStyle(g, bounds, formatStyle, this.ffz.a(PanelColors.OutlookButton));
+			this.FillStyle(g, bounds, formatStyle, this.colors.a(PanelColors.OutlookButton));
 		}
 
 		public virtual void DrawBarGroupButtonBorder(Graphics g, UIPanelBase panel, Rectangle bounds, ButtonState state)
 		{
-			a(g, bounds, this.ffz.a(PanelColors.Border));
+			a(g, bounds, this.colors.a(PanelColors.Border));
 		}
 
 		public virtual void DrawTabStrip(Graphics g, Rectangle bounds, UIFormatStyle formatStyle, Color borderColor, PanelDockStyle dockStyle)
 		{
-			this.FillStyle(g, bounds, formatStyle, this.ffz.a(PanelColors.TabStrip));
+			this.FillStyle(g, bounds, formatStyle, this.colors.a(PanelColors.TabStrip));
 			if (borderColor.IsEmpty)
 			{
-				borderColor = this.ffz.a(PanelColors.Border);
+				borderColor = this.colors.a(PanelColors.Border);
 			}
 			using (Pen pen = new Pen(borderColor))
 			{
@@ -398,8 +398,8 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (state == ButtonState.Selected || state == ButtonState.Pressed)
 			{
-				this.FillStyle(g, bounds, formatStyle, this.ffz.a(PanelColors.SelectedTab));
-				using (Pen pen = new Pen(this.ffz.a(PanelColors.Border)))
+				this.FillStyle(g, bounds, formatStyle, this.colors.a(PanelColors.SelectedTab));
+				using (Pen pen = new Pen(this.colors.a(PanelColors.Border)))
 				{
 					g.DrawLines(pen, new Point[] { new Point(bounds.Left, bounds.Top), new Point(bounds.Left, bounds.Bottom - 1), new Point(bounds.Right - 1, bounds.Bottom - 1), new Point(bounds.Right - 1, bounds.Top) });
 				}
@@ -423,7 +423,7 @@ namespace Janus.Windows.UI.Dock
 				rect.Width -= 20;
 			}
 			Font font = panel.GetFont(formatStyle);
-			DrawText(g, panel.Text, font, ForeColorOf(formatStyle, this.ffz.a(PanelColors.TabText)), rect, false);
+			DrawText(g, panel.Text, font, ForeColorOf(formatStyle, this.colors.a(PanelColors.TabText)), rect, false);
 		}
 
 		public virtual void DrawAutoHideStripCorner(Graphics g, Rectangle bounds, ContentAlignment corner)
@@ -452,8 +452,8 @@ namespace Janus.Windows.UI.Dock
 			{
 				return;
 			}
-			this.FillStyle(g, bounds, style, this.ffz.a(PanelColors.Caption));
-			a(g, bounds, this.ffz.a(PanelColors.Border));
+			this.FillStyle(g, bounds, style, this.colors.a(PanelColors.Caption));
+			a(g, bounds, this.colors.a(PanelColors.Border));
 			ImageInfo image = panel.aj();
 			if (image != null && !image.IsEmpty)
 			{
@@ -462,7 +462,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (!textBounds.IsEmpty)
 			{
-				DrawText(g, panel.Text, font, ForeColorOf(style, this.ffz.a(PanelColors.AutoHideTabText)), textBounds, vertical);
+				DrawText(g, panel.Text, font, ForeColorOf(style, this.colors.a(PanelColors.AutoHideTabText)), textBounds, vertical);
 			}
 		}
 
@@ -478,11 +478,11 @@ namespace Janus.Windows.UI.Dock
 
 		public virtual void DrawFloatingBorder(Graphics g, UIPanelBase panel, Rectangle bounds)
 		{
-			using (Brush brush = new SolidBrush(this.ffz.a(PanelColors.Caption)))
+			using (Brush brush = new SolidBrush(this.colors.a(PanelColors.Caption)))
 			{
 				g.FillRectangle(brush, bounds);
 			}
-			a(g, bounds, this.ffz.a(PanelColors.Border));
+			a(g, bounds, this.colors.a(PanelColors.Border));
 		}
 	}
 
@@ -499,7 +499,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (createColors)
 			{
-				this.ffz = new VisualStyleColors(PanelVisualStyle.Office2003, false);
+				this.colors = new VisualStyleColors(PanelVisualStyle.Office2003, false);
 			}
 		}
 	}

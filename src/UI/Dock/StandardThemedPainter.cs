@@ -9,7 +9,7 @@ namespace Janus.Windows.UI.Dock
         internal StandardThemedPainter(UIPanelManager manager)
             : base(manager, false)
         {
-            ffz = new VisualStyleColors(PanelVisualStyle.Standard, true);
+            colors = new VisualStyleColors(PanelVisualStyle.Standard, true);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				// The active panel is replaced by the first panel when it is missing, closed or
 				// now belongs to another group.
-				if (this.a() == null || this.a().Closed || this.a().ParentGroup != this.feo)
+				if (this.a() == null || this.a().Closed || this.a().ParentGroup != this.panelGroup)
 				{
 					a((UIPanelBase)ff()[0]);
 				}
@@ -46,7 +46,7 @@ namespace Janus.Windows.UI.Dock
 
 			// Configure the tab strip
 			// Настраивает вкладку полосы
-			if (ff().Count > 1 && this.feo.ae() == null)
+			if (ff().Count > 1 && this.panelGroup.ae() == null)
 			{
 				// Generate the tabs for our panels
 				// Генерирует закладки для наших панелей
@@ -62,7 +62,7 @@ namespace Janus.Windows.UI.Dock
 					if (tab.Panel == hotPanel)
 						tab.hot = true;
 
-					if (tab.Panel == feo.SelectedPanel)
+					if (tab.Panel == panelGroup.SelectedPanel)
 						tab.pressed = true;
 
 					tabStrip.Add(tab);
@@ -70,8 +70,8 @@ namespace Janus.Windows.UI.Dock
 
 				// Measure the tabs
 				// Измеряет закладки
-				Graphics graphics = this.feo.CreateGraphics();
-				Size size = tabStrip.Measure(graphics, this.feo.Font, 1);
+				Graphics graphics = this.panelGroup.CreateGraphics();
+				Size size = tabStrip.Measure(graphics, this.panelGroup.Font, 1);
 				graphics.Dispose();
                 // The extra pixel leaves a one-pixel gap above the tabs; the panels are shrunk by
                 // this full height below.
@@ -112,7 +112,7 @@ namespace Janus.Windows.UI.Dock
         {
             if (!(panel.AutoHide))
             {
-                if (this.feo.ad())
+                if (this.panelGroup.ad())
 					return BorderEdges.None;
                 
                 if (this.tabStrip == null)
@@ -212,15 +212,15 @@ namespace Janus.Windows.UI.Dock
         {
 			if (this.tabStrip != null)
 			{
-				Point p = this.feo.PointToClient(screenPoint);
+				Point p = this.panelGroup.PointToClient(screenPoint);
 
 				if (this.tabStrip.Bounds.Contains(p))
 				{
 					Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = new Janus.Windows.UI.Dock.Internal.PanelDropInfo();
 					dropInfo.dropInGroup = false;
-					dropInfo.targetPanel = this.feo;
+					dropInfo.targetPanel = this.panelGroup;
 					dropInfo.bounds = ((UIPanelBase)ff()[0]).Bounds;
-					dropInfo.bounds.Location = this.feo.PointToScreen(dropInfo.bounds.Location);
+					dropInfo.bounds.Location = this.panelGroup.PointToScreen(dropInfo.bounds.Location);
 					dropInfo.previewBounds = Rectangle.Empty;
 
 					// A point at or left of b() is an insert before the first tab; the marker is
@@ -241,7 +241,7 @@ namespace Janus.Windows.UI.Dock
 							// When the panel is moved within the same group from a lower index,
 							// its removal shifts later indices down by one; the +1 makes up for
 							// that.
-							if (panel.ParentGroup == this.feo && panel.x() < dropInfo.index)
+							if (panel.ParentGroup == this.panelGroup && panel.x() < dropInfo.index)
 								dropInfo.index += 1;
 
 							dropInfo.previewBounds = tab.Bounds;
@@ -250,10 +250,10 @@ namespace Janus.Windows.UI.Dock
 						{
 							// A point past the last tab appends the panel. For a foreign panel,
 							// the marker is moved just beyond the last tab.
-							dropInfo.index = this.feo.Panels.Count;
+							dropInfo.index = this.panelGroup.Panels.Count;
 
 							Rectangle rect = this.tabStrip[this.tabStrip.Count - 1].Bounds;
-							if (panel.ParentGroup != this.feo)
+							if (panel.ParentGroup != this.panelGroup)
 								rect.X = rect.Right;
 
 							dropInfo.previewBounds = rect;
@@ -261,7 +261,7 @@ namespace Janus.Windows.UI.Dock
 					}
 
 					dropInfo.previewBounds.Offset(this.tabStrip.Bounds.Location);
-					dropInfo.previewBounds.Location = this.feo.PointToScreen(dropInfo.previewBounds.Location);
+					dropInfo.previewBounds.Location = this.panelGroup.PointToScreen(dropInfo.previewBounds.Location);
 
 					// The marker is clipped to the width of the panel area and pushed back inside
 					// its right edge.
@@ -297,8 +297,8 @@ namespace Janus.Windows.UI.Dock
 
                 rect.Offset(this.tabStrip.Bounds.Location);       
 
-                if ((this.feo != null))
-                    rect.Location = this.feo.PointToScreen(rect.Location);
+                if ((this.panelGroup != null))
+                    rect.Location = this.panelGroup.PointToScreen(rect.Location);
 
                 return rect;
             }
@@ -328,7 +328,7 @@ namespace Janus.Windows.UI.Dock
 
 							// Allow dragging
 							// Разрешает перетаскивание
-							if (this.feo.StaticGroup == false)
+							if (this.panelGroup.StaticGroup == false)
 							{
 								// Convert tab coordinates to screen relative values
 								// Конвертирует координаты вкладки в относительные выражения по отношению к экрану
@@ -365,7 +365,7 @@ namespace Janus.Windows.UI.Dock
                     this.pressedTab = null;
 
 					if (panel.O())
-						this.feo.PanelManager.a(panel, 0, 0);
+						this.panelGroup.PanelManager.a(panel, 0, 0);
 				}
 			}
 			else if (e.Button == MouseButtons.None)
@@ -379,13 +379,13 @@ namespace Janus.Windows.UI.Dock
 					if (this.hotPanel != null)
 					{
 						this.hotPanel = null;
-						this.feo.S();
+						this.panelGroup.S();
 					}
 				}
 				else if (this.hotPanel != hoverTab.Panel)
 				{
 					this.hotPanel = hoverTab.Panel;
-					this.feo.S();
+					this.panelGroup.S();
 				}
 			}
 
@@ -416,11 +416,11 @@ namespace Janus.Windows.UI.Dock
             {
                 PanelPainter painter;
 
-                painter = feo.PanelManager.g();
+                painter = panelGroup.PanelManager.g();
 
 				// This dereferences SelectedPanel without a null check, so a tab strip is expected
 				// to exist only while a panel is selected.
-				painter.DrawTabStrip(e.Graphics, this.tabStrip.Bounds, this.feo.PanelManager.i(), this.feo.SelectedPanel.ac(), Janus.Windows.UI.Dock.PanelDockStyle.Bottom);
+				painter.DrawTabStrip(e.Graphics, this.tabStrip.Bounds, this.panelGroup.PanelManager.i(), this.panelGroup.SelectedPanel.ac(), Janus.Windows.UI.Dock.PanelDockStyle.Bottom);
 
 				PanelButton tabActive = null;
 
@@ -502,7 +502,7 @@ namespace Janus.Windows.UI.Dock
 				this.a().BringToFront();
 			}
 
-            this.feo.Invalidate();
+            this.panelGroup.Invalidate();
             RefreshGroupLayout();
             
 			base.OnSelectedPanelChanged(activate);
@@ -529,7 +529,7 @@ namespace Janus.Windows.UI.Dock
 					dropInfo.index = this.ff().Count;
                 }
 
-                dropInfo.targetPanel = this.feo;
+                dropInfo.targetPanel = this.panelGroup;
             }
         }
 
@@ -537,9 +537,9 @@ namespace Janus.Windows.UI.Dock
 		// Реагирует на события CloseButtonClick над captionbar группы
 		internal override bool ProcessCloseButtonClick(UIPanelBase panel)
 		{
-			if (this.feo.E())
+			if (this.panelGroup.E())
 			{
-				this.feo.Closed = true;
+				this.panelGroup.Closed = true;
 				return true;
 			}
 
@@ -552,22 +552,22 @@ namespace Janus.Windows.UI.Dock
 		{
 			// When the group and panel share the AutoHide state the whole group toggles; otherwise
 			// only the panel does, which brings it back into line with the group.
-			if (this.feo.AutoHide == panel.AutoHide)
+			if (this.panelGroup.AutoHide == panel.AutoHide)
 			{
-				this.feo.AutoHide = (!this.feo.AutoHide);
+				this.panelGroup.AutoHide = (!this.panelGroup.AutoHide);
 			}
 			else
 			{
 				panel.AutoHide = (!panel.AutoHide);
 			}
 
-			if (this.feo.PanelManager != null)
+			if (this.panelGroup.PanelManager != null)
 			{
-				this.feo.PanelManager.K();
+				this.panelGroup.PanelManager.K();
 			}
 
-			this.feo.SelectedPanel = panel;
-			this.feo.S();
+			this.panelGroup.SelectedPanel = panel;
+			this.panelGroup.S();
 
 			if (!panel.AutoHide)
 			{
@@ -583,9 +583,9 @@ namespace Janus.Windows.UI.Dock
 		{
 			// Convert the cursor location to group-client coordinates
 			// Конвертирует курсор области к группе – клиента координат
-			if (!this.feo.StaticGroup)
+			if (!this.panelGroup.StaticGroup)
 			{
-				Point p = this.feo.PointToClient(Cursor.Position);
+				Point p = this.panelGroup.PointToClient(Cursor.Position);
 
 				PanelButton tab = this.GetTabAt(p.X, p.Y);
 

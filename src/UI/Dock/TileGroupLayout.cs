@@ -63,9 +63,9 @@ namespace Janus.Windows.UI.Dock
         internal override bool ShouldDragGroup()
         {
 			// The whole group is dragged only when it floats on its own, holds exactly one panel
-			// and the fjb reference is null; every other tile group lets its panels be dragged one
+			// and the autoHidePanel reference is null; every other tile group lets its panels be dragged one
 			// at a time.
-			if (ff().Count == 1 && feo.fjb == null && feo.DockState == PanelDockState.Floating)
+			if (ff().Count == 1 && panelGroup.autoHidePanel == null && panelGroup.DockState == PanelDockState.Floating)
                 return true;
 
             return false;
@@ -164,11 +164,11 @@ namespace Janus.Windows.UI.Dock
             // A drop whose style matches this group's own tiling is merged into this group instead
             // of nesting a new group. The insert index is shifted by the target panel's position
             // x(), so it counts within this group.
-            if (dropInfo.dropInGroup && dropInfo.groupStyle == feo.GroupStyle)
+            if (dropInfo.dropInGroup && dropInfo.groupStyle == panelGroup.GroupStyle)
             {
                 dropInfo.dropInGroup = false;
 				dropInfo.index = dropInfo.targetPanel.x() + dropInfo.index;
-                dropInfo.targetPanel = feo;
+                dropInfo.targetPanel = panelGroup;
             }
         }
 
@@ -190,7 +190,7 @@ namespace Janus.Windows.UI.Dock
             {
                 // A caption bar is shown only when D() allows it and more than one panel is tiled;
                 // a single panel shows its own caption.
-                return feo.D() && ff().Count > 1;
+                return panelGroup.D() && ff().Count > 1;
             }
 		}
 
@@ -232,8 +232,8 @@ namespace Janus.Windows.UI.Dock
             {
 				UIPanelManager uIPanelManager = null;
 
-                if (feo != null)
-                    uIPanelManager = feo.PanelManager;
+                if (panelGroup != null)
+                    uIPanelManager = panelGroup.PanelManager;
 
 				if (uIPanelManager != null)
                 {
@@ -308,7 +308,7 @@ namespace Janus.Windows.UI.Dock
 
             // Subtract the size of the splitters between panels from the dimension
 			// Вычитает размер разделителей между панелями из всех остальных
-			availableSize -= feo.h() * (ff().Count - 1);
+			availableSize -= panelGroup.h() * (ff().Count - 1);
 			
             // Determine the dimension change that we should apply to the rest of the panels
 			// Определяет изменение размерности, которое мы должны применить к остальным панелям
@@ -384,7 +384,7 @@ namespace Janus.Windows.UI.Dock
 				return;
 			}
 
-			int splitterSize = feo.h();
+			int splitterSize = panelGroup.h();
 			int available = (IsVertical() ? rect.Width : rect.Height) - splitterSize * (list.Count - 1);
 			if (available < 0)
 				available = 0;
@@ -516,12 +516,12 @@ namespace Janus.Windows.UI.Dock
 
 				// Add splitters size to the minimums
 				// Добавляет размер разделителя к минимумам
-				width += (ff().Count - 1) * feo.h();
+				width += (ff().Count - 1) * panelGroup.h();
 
                 // d() is added to the height, apparently for caption space, only when some height
                 // minimum exists.
                 if (height > 0)
-                    height += feo.d();
+                    height += panelGroup.d();
 
                 return new Size(width, height);
             }
@@ -561,12 +561,12 @@ namespace Janus.Windows.UI.Dock
                 {
 					// Add splitters size to the maximums
 				// Добавляет размер разделителя к максимуму
-				width += (ff().Count - 1) * feo.h();
+				width += (ff().Count - 1) * panelGroup.h();
 
                     // When the width sum is abandoned, the splitter and caption allowances are not
                     // added, so width may be a partial sum.
                     if (height > 0)
-                        height += feo.d();
+                        height += panelGroup.d();
                 }
 
                 return new Size(width, height);
@@ -737,15 +737,15 @@ namespace Janus.Windows.UI.Dock
 
             // Convert coordinates to screen scale
 			// Конвертирует координаты в масштабе экрана
-			this.dragBounds.Location = feo.PointToScreen(this.dragBounds.Location);
+			this.dragBounds.Location = panelGroup.PointToScreen(this.dragBounds.Location);
 
             // Draw the initial resize outline
 			// Рисует начальный наружный контур для измения размера
 			outlineBounds = splitter.Bounds;
-            outlineBounds.Location = feo.PointToScreen(outlineBounds.Location);
+            outlineBounds.Location = panelGroup.PointToScreen(outlineBounds.Location);
 			// The first inverted draw shows the outline. Drawing the same rectangle again erases
 			// it, so every draw must be paired.
-			SplitterOutline.a(outlineBounds, feo.h());
+			SplitterOutline.a(outlineBounds, panelGroup.h());
             // dragStart is the outline's starting point. EndSplitterDrag measures the size change
             // as the distance the outline moved from here.
             dragStart = outlineBounds.Location;
@@ -771,7 +771,7 @@ namespace Janus.Windows.UI.Dock
         {
             // Convert coordinates to screen scale
 			// Конвертирует координаты в масштабе экрана
-            Point point = feo.PointToScreen(new Point(x, y));
+            Point point = panelGroup.PointToScreen(new Point(x, y));
 
             // Calculate new resize outline bounds
 			// Вычисляет новые внешние контур ограниченности для изменения размера
@@ -781,25 +781,25 @@ namespace Janus.Windows.UI.Dock
             {
                 // The outline is centred on the cursor along the drag axis and clamped so its full
                 // h() thickness stays inside dragBounds.
-                int position = point.Y - feo.h() / 2;
+                int position = point.Y - panelGroup.h() / 2;
 
                 if (position < this.dragBounds.Y)
                     position = this.dragBounds.Y;
-                else if ((position + feo.h()) > this.dragBounds.Bottom)
-                    position = this.dragBounds.Bottom - feo.h();
+                else if ((position + panelGroup.h()) > this.dragBounds.Bottom)
+                    position = this.dragBounds.Bottom - panelGroup.h();
                 
-				rectangle = new Rectangle(this.dragBounds.X, position, this.dragBounds.Width, feo.h());
+				rectangle = new Rectangle(this.dragBounds.X, position, this.dragBounds.Width, panelGroup.h());
             }
             else
             {
-                int position = point.X - feo.h() / 2;
+                int position = point.X - panelGroup.h() / 2;
 
                 if (position < this.dragBounds.Left)
                     position = this.dragBounds.Left;
-                else if ((position + feo.h()) > this.dragBounds.Right)
-                    position = this.dragBounds.Right - feo.h();
+                else if ((position + panelGroup.h()) > this.dragBounds.Right)
+                    position = this.dragBounds.Right - panelGroup.h();
                 
-				rectangle = new Rectangle(position, this.dragBounds.Y, feo.h(), this.dragBounds.Height);
+				rectangle = new Rectangle(position, this.dragBounds.Y, panelGroup.h(), this.dragBounds.Height);
             }
 
             // Return calculated rectangle
@@ -822,17 +822,17 @@ namespace Janus.Windows.UI.Dock
                 // The old outline is erased by drawing it again, unless a WM_PAINT already hid it,
                 // where a second draw would bring it back.
                 if (this.outlineHidden == false)
-                    SplitterOutline.a(this.outlineBounds, feo.h());
+                    SplitterOutline.a(this.outlineBounds, panelGroup.h());
               
                 this.outlineBounds = rectangle;
-                SplitterOutline.a(this.outlineBounds, feo.h());
+                SplitterOutline.a(this.outlineBounds, panelGroup.h());
                 this.outlineHidden = false;
             }
             else if (this.outlineHidden == true)
             {
                 // Draw the resize outline the if only the IsDrawn flag has changed
 				// Рисует внешний контур для изменения размера если только флаг Drawn изменился
-				SplitterOutline.a(this.outlineBounds, feo.h());
+				SplitterOutline.a(this.outlineBounds, panelGroup.h());
                 this.outlineHidden = false;
             }
         }
@@ -846,7 +846,7 @@ namespace Janus.Windows.UI.Dock
             {
                 // Notice that, internally, our drawing is inverted
 				// Обратите внимание что, во внутренней части, наше рисование перевернуто
-				SplitterOutline.a(this.outlineBounds, feo.h());
+				SplitterOutline.a(this.outlineBounds, panelGroup.h());
                 this.outlineHidden = true;
             }
         }
@@ -867,8 +867,8 @@ namespace Janus.Windows.UI.Dock
 
                 // Clear the operation
 				// Очищения операции
-				if (feo.PanelManager != null)
-                    feo.PanelManager.R();
+				if (panelGroup.PanelManager != null)
+                    panelGroup.PanelManager.R();
 
 				c();
 
@@ -923,14 +923,14 @@ namespace Janus.Windows.UI.Dock
 
                 RefreshGroupLayout();
 
-                if (feo.PanelManager != null)
-                    feo.PanelManager.S();
+                if (panelGroup.PanelManager != null)
+                    panelGroup.PanelManager.S();
             }
             else
             {
                 // Restore the drag operation cursor
 				// Восстанавливает курсор операции перетаскивания
-                UIHelper.a(feo, false);
+                UIHelper.a(panelGroup, false);
             }
 
             // Clear state

@@ -123,7 +123,7 @@ namespace Janus.Windows.UI.Dock
 				this.a().BringToFront();
 			}
 
-			this.feo.Invalidate();
+			this.panelGroup.Invalidate();
 			
 			base.OnSelectedPanelChanged (activate);
 		}
@@ -139,7 +139,7 @@ namespace Janus.Windows.UI.Dock
 		// Реагирует на события CloseButtonClick над captionbar группы
 		internal override bool ProcessCloseButtonClick(UIPanelBase panel)
 		{
-            this.feo.Closed = true;
+            this.panelGroup.Closed = true;
 			return true;
         }
 
@@ -169,13 +169,13 @@ namespace Janus.Windows.UI.Dock
 		// Реагирует на события CaptionDoubleClick над captionbar группы
 		internal override bool ProcessCaptionDoubleClick(UIPanelBase panel)
 		{
-			if (this.feo.E())
+			if (this.panelGroup.E())
 			{
-				this.feo.DockPanel();
+				this.panelGroup.DockPanel();
 			}
 			else
 			{
-				this.feo.UndockPanel();
+				this.panelGroup.UndockPanel();
 			}
 
 			return true;
@@ -188,9 +188,9 @@ namespace Janus.Windows.UI.Dock
 			UICommandManager uICommandManager = new UICommandManager();
 			UIContextMenu uIContextMenu = new UIContextMenu();
 			uICommandManager.ContextMenus.Add(uIContextMenu);
-			uICommandManager.SmallImageSize = this.feo.PanelManager.G();
+			uICommandManager.SmallImageSize = this.panelGroup.PanelManager.G();
 
-			if (this.feo.PanelManager.UseThemes)
+			if (this.panelGroup.PanelManager.UseThemes)
 			{
 			    uIContextMenu.UseThemes = InheritableBoolean.True;
 			}
@@ -199,7 +199,7 @@ namespace Janus.Windows.UI.Dock
 			    uIContextMenu.UseThemes = InheritableBoolean.False;
 			}
 
-            if (this.feo.PanelManager.VisualStyle == PanelVisualStyle.Standard)
+            if (this.panelGroup.PanelManager.VisualStyle == PanelVisualStyle.Standard)
             {
                 uIContextMenu.VisualStyle = VisualStyle.OfficeXP;
             }
@@ -285,22 +285,22 @@ namespace Janus.Windows.UI.Dock
 		// Реагирует на события AutoHideButtonClick над captionbar группы
 		internal override bool ProcessAutoHideButtonClick(UIPanelBase panel) 
 		{
-			if (this.feo.AutoHide == panel.AutoHide)
+			if (this.panelGroup.AutoHide == panel.AutoHide)
 			{
-				this.feo.AutoHide = (!this.feo.AutoHide);
+				this.panelGroup.AutoHide = (!this.panelGroup.AutoHide);
 			}
 			else
 			{
 				panel.AutoHide = (!panel.AutoHide);
 			}
 
-			if (this.feo.PanelManager != null)
+			if (this.panelGroup.PanelManager != null)
 			{
-				this.feo.PanelManager.K();
+				this.panelGroup.PanelManager.K();
 			}
 
-			this.feo.SelectedPanel = panel;
-			this.feo.S();
+			this.panelGroup.SelectedPanel = panel;
+			this.panelGroup.S();
 
 			if (!panel.AutoHide)
 			{

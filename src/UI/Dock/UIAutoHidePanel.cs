@@ -48,7 +48,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			Rectangle bounds = this.manager.a(this.strip.AutoHideDock, this.panel);
 			this.Bounds = bounds;
-			this.panel.fjb = this;
+			this.panel.autoHidePanel = this;
 			this.panel.Dock = DockStyle.None;
 			this.panel.Parent = this;
 			this.panel.Bounds = new Rectangle(0, 0, bounds.Width - 1, bounds.Height - 1);
@@ -91,7 +91,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				this.panel.Parent = null;
 			}
-			this.panel.fjb = null;
+			this.panel.autoHidePanel = null;
 			if (this.Parent != null)
 			{
 				this.Parent.Controls.Remove(this);

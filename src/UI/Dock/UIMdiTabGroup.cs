@@ -211,8 +211,8 @@ namespace Janus.Windows.UI.Dock
 					continue;
 				}
 				bool selected = item.Tab == this.selectedTab;
-				ButtonState state = selected ? ButtonState.Selected : (item.eys ? ButtonState.Hot : ButtonState.Normal);
-				UIFormatStyle style = this.a(item.Tab, item.eys, false);
+				ButtonState state = selected ? ButtonState.Selected : (item.hot ? ButtonState.Hot : ButtonState.Normal);
+				UIFormatStyle style = this.a(item.Tab, item.hot, false);
 				Color back = style.BackColor.IsEmpty ? (selected ? SystemColors.Window : Color.Empty) : style.BackColor;
 				if (!back.IsEmpty)
 				{
@@ -259,7 +259,7 @@ namespace Janus.Windows.UI.Dock
 			Rectangle r = button.Bounds;
 			int cy = r.Top + r.Height / 2;
 			Point[] arrow = left ? new Point[] { new Point(r.Right - 3, cy - 4), new Point(r.Right - 3, cy + 4), new Point(r.Left + 2, cy) } : new Point[] { new Point(r.Left + 3, cy - 4), new Point(r.Left + 3, cy + 4), new Point(r.Right - 2, cy) };
-			using (Brush brush = new SolidBrush(button.eyw ? SystemColors.GrayText : SystemColors.ControlText))
+			using (Brush brush = new SolidBrush(button.disabled ? SystemColors.GrayText : SystemColors.ControlText))
 			{
 				g.FillPolygon(brush, arrow);
 			}

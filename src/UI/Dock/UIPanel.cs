@@ -136,7 +136,7 @@ namespace Janus.Windows.UI.Dock
 				return false;
 			}
 			UIPanelGroup group = this.ParentGroup;
-			if (group != null && this.fjb == null && group.ah() != null && group.ah().IsTab && !group.ah().TreatChildPanelTextAsButton())
+			if (group != null && this.autoHidePanel == null && group.ah() != null && group.ah().IsTab && !group.ah().TreatChildPanelTextAsButton())
 			{
 				return false;
 			}

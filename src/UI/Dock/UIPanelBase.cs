@@ -23,17 +23,17 @@ namespace Janus.Windows.UI.Dock
 
 		private IPanelOwner owner;
 
-		internal UIPanelManager fkm;
+		internal UIPanelManager panelManager;
 
-		internal PanelLayoutInfo fla;
+		internal PanelLayoutInfo dockedInfo;
 
-		internal PanelLayoutInfo flb;
+		internal PanelLayoutInfo floatingInfo;
 
 		internal bool flc;
 
 		internal UIFloatingWindow floatingWindow;
 
-		internal UIAutoHidePanel fjb;
+		internal UIAutoHidePanel autoHidePanel;
 
 		private PanelDockState dockState = PanelDockState.Docked;
 
@@ -98,10 +98,10 @@ namespace Janus.Windows.UI.Dock
 			this.SetStyle(ControlStyles.DoubleBuffer, true);
 			this.SetStyle(ControlStyles.ResizeRedraw, true);
 			this.id = Guid.NewGuid();
-			this.fla = new PanelLayoutInfo(this);
-			this.fla.Size = this.Size;
-			this.flb = new PanelLayoutInfo(this);
-			this.flb.Visible = false;
+			this.dockedInfo = new PanelLayoutInfo(this);
+			this.dockedInfo.Size = this.Size;
+			this.floatingInfo = new PanelLayoutInfo(this);
+			this.floatingInfo.Visible = false;
 			this.caption = new PanelCaption(this);
 		}
 
@@ -122,8 +122,8 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.id = value;
-				this.fla.Id = value;
-				this.flb.Id = value;
+				this.dockedInfo.Id = value;
+				this.floatingInfo.Id = value;
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace Janus.Windows.UI.Dock
 				{
 					return this.owner.PanelManager;
 				}
-				return this.fkm;
+				return this.panelManager;
 			}
 		}
 
@@ -221,8 +221,8 @@ namespace Janus.Windows.UI.Dock
 		{
 			bool changed = this.dockState != state;
 			this.dockState = state;
-			this.fla.Visible = state == PanelDockState.Docked;
-			this.flb.Visible = state == PanelDockState.Floating;
+			this.dockedInfo.Visible = state == PanelDockState.Docked;
+			this.floatingInfo.Visible = state == PanelDockState.Floating;
 			UIPanelGroup group = this as UIPanelGroup;
 			if (group != null && changed)
 			{
@@ -258,7 +258,7 @@ namespace Janus.Windows.UI.Dock
 				if (this.dockStyle != value)
 				{
 					this.dockStyle = value;
-					this.fla.DockStyle = value;
+					this.dockedInfo.DockStyle = value;
 					this.H();
 					if (this.PanelManager != null)
 					{
@@ -293,7 +293,7 @@ namespace Janus.Windows.UI.Dock
 					}
 					if (!manager.Panels.Contains(this))
 					{
-						this.fkm = manager;
+						this.panelManager = manager;
 						manager.Panels.Add(this);
 					}
 					else
@@ -325,9 +325,9 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.dockState == PanelDockState.Floating)
 			{
-				return this.flb;
+				return this.floatingInfo;
 			}
-			return this.fla;
+			return this.dockedInfo;
 		}
 
 		/// <summary>
@@ -360,16 +360,16 @@ namespace Janus.Windows.UI.Dock
 			}
 			manager.y();
 			UIPanelGroup group = this.ParentGroup;
-			if (group != null && this.fla.Parent != null && this.fla.Parent.Id == group.Id)
+			if (group != null && this.dockedInfo.Parent != null && this.dockedInfo.Parent.Id == group.Id)
 			{
 				group.DockPanel();
 			}
 			else
 			{
-				this.a((UIPanelGroup)null, PanelDockState.Docked, this.fla.DockStyle);
-				if (this.fla.Size.Width > 0 && this.fla.Size.Height > 0)
+				this.a((UIPanelGroup)null, PanelDockState.Docked, this.dockedInfo.DockStyle);
+				if (this.dockedInfo.Size.Width > 0 && this.dockedInfo.Size.Height > 0)
 				{
-					this.Size = this.fla.Size;
+					this.Size = this.dockedInfo.Size;
 				}
 			}
 			this.CloseFloatingWindow();
@@ -415,7 +415,7 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.floatingLocation = value;
-				this.flb.Location = value;
+				this.floatingInfo.Location = value;
 				if (this.floatingWindow != null && this.floatingWindow.Location != value && value != new Point(-1, -1))
 				{
 					this.floatingWindow.Location = value;
@@ -433,7 +433,7 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.floatingSize = value;
-				this.flb.Size = value;
+				this.floatingInfo.Size = value;
 			}
 		}
 
@@ -559,7 +559,7 @@ namespace Janus.Windows.UI.Dock
 			this.CloseFloatingWindow();
 			if (this.autoHide)
 			{
-				if (this.fjb == null && this.Parent == manager.ContainerControl)
+				if (this.autoHidePanel == null && this.Parent == manager.ContainerControl)
 				{
 					this.Parent = null;
 				}
@@ -609,9 +609,9 @@ namespace Janus.Windows.UI.Dock
 				this.autoHide = value;
 				if (manager != null)
 				{
-					if (!value && this.fjb != null)
+					if (!value && this.autoHidePanel != null)
 					{
-						this.fjb.InvokeFree();
+						this.autoHidePanel.InvokeFree();
 					}
 					this.H();
 					if (UIPanelManager.k(this) || this.v())
@@ -651,9 +651,9 @@ namespace Janus.Windows.UI.Dock
 					return;
 				}
 				this.closed = value;
-				if (value && this.fjb != null)
+				if (value && this.autoHidePanel != null)
 				{
-					this.fjb.InvokeFree();
+					this.autoHidePanel.InvokeFree();
 				}
 				this.Visible = !value;
 				if (this.floatingWindow != null)
@@ -714,7 +714,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				this.ParentGroup.SelectedPanel = this;
 			}
-			if (this.autoHide && this.autoHideStrip != null && this.fjb == null)
+			if (this.autoHide && this.autoHideStrip != null && this.autoHidePanel == null)
 			{
 				this.autoHideStrip.Activate(this, true);
 			}
@@ -1093,7 +1093,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal bool ad()
 		{
-			return this.fjb != null;
+			return this.autoHidePanel != null;
 		}
 
 		#endregion
@@ -1295,7 +1295,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal Rectangle GetSplitterBounds()
 		{
-			if (!this.v() || this.dockState != PanelDockState.Docked || this.fjb != null)
+			if (!this.v() || this.dockState != PanelDockState.Docked || this.autoHidePanel != null)
 			{
 				return Rectangle.Empty;
 			}
@@ -1409,9 +1409,9 @@ namespace Janus.Windows.UI.Dock
 			base.OnResize(e);
 			if (this.v() && !this.flc && this.Width > 0 && this.Height > 0)
 			{
-				if (this.dockState == PanelDockState.Docked && this.fjb == null && !this.autoHide)
+				if (this.dockState == PanelDockState.Docked && this.autoHidePanel == null && !this.autoHide)
 				{
-					this.fla.Size = this.Size;
+					this.dockedInfo.Size = this.Size;
 				}
 			}
 			if (this.ParentGroup != null && !this.flc)
@@ -1782,10 +1782,10 @@ namespace Janus.Windows.UI.Dock
 				panel.al().Panels.Remove(panel);
 			}
 			UIPanelGroup group = new UIPanelGroup();
-			group.fkm = manager;
+			group.panelManager = manager;
 			group.GroupStyle = groupStyle;
 			group.dockStyle = this.dockStyle;
-			group.fla.DockStyle = this.dockStyle;
+			group.dockedInfo.DockStyle = this.dockStyle;
 			group.b(this.dockState);
 			group.Size = this.Size;
 			group.FloatingLocation = this.floatingLocation;
@@ -1812,8 +1812,8 @@ namespace Janus.Windows.UI.Dock
 				index = group.Panels.Count;
 			}
 			panel.dockState = this.dockState;
-			panel.fla.Visible = this.dockState == PanelDockState.Docked;
-			panel.flb.Visible = this.dockState == PanelDockState.Floating;
+			panel.dockedInfo.Visible = this.dockState == PanelDockState.Docked;
+			panel.floatingInfo.Visible = this.dockState == PanelDockState.Floating;
 			group.Panels.Insert(index, panel);
 			panel.CloseFloatingWindow();
 			group.ResumeGroupLayout();

@@ -151,7 +151,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.topLevel)
 			{
-				panel.fkm = this.owner.PanelManager;
+				panel.panelManager = this.owner.PanelManager;
 			}
 			panel.b((IPanelOwner)null);
 			this.owner.OnPanelRemoved(panel);

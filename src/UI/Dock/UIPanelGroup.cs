@@ -56,8 +56,8 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.staticGroup = value;
-				this.fla.StaticGroup = value;
-				this.flb.StaticGroup = value;
+				this.dockedInfo.StaticGroup = value;
+				this.floatingInfo.StaticGroup = value;
 			}
 		}
 
@@ -74,8 +74,8 @@ namespace Janus.Windows.UI.Dock
 				{
 					throw new InvalidEnumArgumentException();
 				}
-				this.fla.GroupStyle = value;
-				this.flb.GroupStyle = value;
+				this.dockedInfo.GroupStyle = value;
+				this.floatingInfo.GroupStyle = value;
 				if (this.groupStyle != value)
 				{
 					UIPanelBase selected = this.SelectedPanel;
@@ -301,9 +301,9 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (dockState == PanelDockState.Floating)
 			{
-				return this.flb;
+				return this.floatingInfo;
 			}
-			return this.fla;
+			return this.dockedInfo;
 		}
 
 		bool IPanelOwner.OnPanelAdd(UIPanelBase panel, int index)

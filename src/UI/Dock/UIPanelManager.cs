@@ -3279,7 +3279,7 @@ namespace Janus.Windows.UI.Dock
 					uIPanelBase.Size = uIPanelBase.an().Root.Size;
 					uIPanelBase.Visible = !uIPanelBase.Closed;
 					this.panels.Insert(index, uIPanelBase);
-					uIPanelBase.fkm = null;
+					uIPanelBase.panelManager = null;
 					uIPanelBase.flc = false;
 					index++;
 				}
@@ -3414,23 +3414,23 @@ namespace Janus.Windows.UI.Dock
 					if (uIPanelBase == null)
 					{
 						uIPanelGroup = new UIPanelGroup(info.Id);
-						uIPanelGroup.fkm = this;
+						uIPanelGroup.panelManager = this;
 						if (dockState == PanelDockState.Docked)
 						{
-							uIPanelGroup.fla = info;
+							uIPanelGroup.dockedInfo = info;
 							PanelLayoutInfo floatingInfo = this.panelInfo.FloatingLayout.Panels[info.Id];
 							if (floatingInfo != null)
 							{
-								uIPanelGroup.flb = floatingInfo;
+								uIPanelGroup.floatingInfo = floatingInfo;
 							}
 						}
 						else
 						{
-							uIPanelGroup.flb = info;
+							uIPanelGroup.floatingInfo = info;
 							PanelLayoutInfo dockedInfo = this.panelInfo.DockedLayout.Panels[info.Id];
 							if (dockedInfo != null)
 							{
-								uIPanelGroup.fla = dockedInfo;
+								uIPanelGroup.dockedInfo = dockedInfo;
 							}
 						}
 						if (uIPanelGroup.Panels.Count > 0 || uIPanelGroup.StaticGroup)
@@ -3570,7 +3570,7 @@ namespace Janus.Windows.UI.Dock
 			foreach (UIPanelBase uIPanelBase in arrayList)
 			{
 				uIPanelBase.a(bm.a("\u0008?75,?"));
-				uIPanelBase.fkm = this;
+				uIPanelBase.panelManager = this;
 			}
 			PropertyValue propertyValue = reader[bm.a("\u001E591\u00134<5")];
 			this.panelInfo = new PanelLayoutStore(this);
@@ -3613,7 +3613,7 @@ namespace Janus.Windows.UI.Dock
 					{
 						jNSBI.StaticGroup = uIPanelGroup.StaticGroup;
 					}
-					uIPanelBase2.fla = jNSBI;
+					uIPanelBase2.dockedInfo = jNSBI;
 				}
 				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase2.Id);
 				if (jNSBI != null)
@@ -3623,7 +3623,7 @@ namespace Janus.Windows.UI.Dock
 					{
 						jNSBI.StaticGroup = uIPanelGroup2.StaticGroup;
 					}
-					uIPanelBase2.flb = jNSBI;
+					uIPanelBase2.floatingInfo = jNSBI;
 				}
 				uIPanelBase2.Visible = !uIPanelBase2.Closed;
 				num++;
@@ -3634,7 +3634,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				if ((string)uIPanelBase3.ak() == bm.a("\u0008?75,?"))
 				{
-					uIPanelBase3.fkm = null;
+					uIPanelBase3.panelManager = null;
 					uIPanelBase3.AutoHide = false;
 					uIPanelBase3.b(null);
 					arrayList3.Add(uIPanelBase3);
@@ -3711,7 +3711,7 @@ namespace Janus.Windows.UI.Dock
 			this.panelListCache = null;
 			foreach (UIPanelBase uIPanelBase6 in this.E())
 			{
-				uIPanelBase6.fkm = null;
+				uIPanelBase6.panelManager = null;
 			}
 			foreach (UIPanelBase uIPanelBase7 in arrayList3)
 			{
@@ -4724,33 +4724,33 @@ namespace Janus.Windows.UI.Dock
 				PanelLayoutInfo jNSBI = this.panelInfo.DockedLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
-					uIPanelBase.fla = jNSBI;
+					uIPanelBase.dockedInfo = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.fla.Parent = this.panelInfo.DockedLayout;
-					uIPanelBase.fla.Visible = false;
+					uIPanelBase.dockedInfo.Parent = this.panelInfo.DockedLayout;
+					uIPanelBase.dockedInfo.Visible = false;
 				}
 				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
-					uIPanelBase.flb = jNSBI;
+					uIPanelBase.floatingInfo = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.flb.Parent = this.panelInfo.FloatingLayout;
+					uIPanelBase.floatingInfo.Parent = this.panelInfo.FloatingLayout;
 				}
-				if (!uIPanelBase.fla.Visible && !uIPanelBase.flb.Visible)
+				if (!uIPanelBase.dockedInfo.Visible && !uIPanelBase.floatingInfo.Visible)
 				{
-					uIPanelBase.fla.Visible = true;
+					uIPanelBase.dockedInfo.Visible = true;
 				}
-				if (uIPanelBase.fla.Visible)
+				if (uIPanelBase.dockedInfo.Visible)
 				{
 					uIPanelBase.b(PanelDockState.Docked);
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.fla.StaticGroup;
+						uIPanelGroup.StaticGroup = uIPanelBase.dockedInfo.StaticGroup;
 					}
 				}
 				else
@@ -4759,7 +4759,7 @@ namespace Janus.Windows.UI.Dock
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.flb.StaticGroup;
+						uIPanelGroup.StaticGroup = uIPanelBase.floatingInfo.StaticGroup;
 					}
 				}
 			}

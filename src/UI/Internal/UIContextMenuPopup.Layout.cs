@@ -25,11 +25,11 @@ namespace Janus.Windows.UI.Internal
 			SetStyle(ControlStyles.Selectable, false);
 			ftz = commands;
 			frt = item;
-			fub = owner;
+			this.owner = owner;
 			fsm = settings != null ? settings : new UIPopupSettings();
 			ftd = topLevel;
 			fsa = new ItemCollection(this);
-			fui = owner.RealStyle;
+			visualStyle = owner.RealStyle;
 			fuh = owner.RealAnimation;
 			fug = owner.CanUseThemes;
 			ftf = false;
@@ -61,7 +61,7 @@ namespace Janus.Windows.UI.Internal
 			fse = null;
 			fso = Rectangle.Empty;
 			UIFormatStyle baseStyle = new UIFormatStyle(fsm.StateStyles.FormatStyle);
-			int imageWidth = fui == VisualStyle.Standard ? 0 : 22;
+			int imageWidth = visualStyle == VisualStyle.Standard ? 0 : 22;
 			int top = 2;
 			int width = 0;
 			ArrayList items = new ArrayList();
@@ -70,7 +70,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (!command.IsVisible)
 					continue;
-				if (fub != null && !fub.ShowInfrequentItems && command.V())
+				if (owner != null && !owner.ShowInfrequentItems && command.V())
 					continue;
 				CommandBarItem item = new CommandBarItem(command, command.Text);
 				item.CommandBar = t();
@@ -159,8 +159,8 @@ namespace Janus.Windows.UI.Internal
 			Location = a(Size);
 			if (frt != null && frt.Command != null)
 				frt.Command.OnPopup();
-			if (fub is UIContextMenu)
-				((UIContextMenu)fub).OnPopupInternal();
+			if (owner is UIContextMenu)
+				((UIContextMenu)owner).OnPopupInternal();
 			fsp = true;
 			Visible = true;
 			CreateControl();
@@ -174,7 +174,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (frp)
 				g();
-			else if (fub is UIContextMenu && ftq >= 0 && ftq < fsa.Count)
+			else if (owner is UIContextMenu && ftq >= 0 && ftq < fsa.Count)
 				b(fsa.GetItemAt(ftq));
 			JNSCS.c();
 			try

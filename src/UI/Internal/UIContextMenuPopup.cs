@@ -97,7 +97,7 @@ namespace Janus.Windows.UI.Internal
 		internal ItemCollection fty;
 		private UICommandCollection ftz;
 		private bool fua;
-		private IContextMenuEditor fub;
+		private IContextMenuEditor owner;
 		private UIContextMenuPopup fuc;
 		private bool fud;
 		private bool fue;
@@ -106,7 +106,7 @@ namespace Janus.Windows.UI.Internal
 		private bool fug;
 		private DropDownAnimation fuh;
 		
-		private VisualStyle fui = VisualStyle.Standard;
+		private VisualStyle visualStyle = VisualStyle.Standard;
 		// The current selected line in the popup.
 		private CommandBarItem fuj;
 		private CommandBarItem fuk;
@@ -140,11 +140,11 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				return fub.MousePoint;
+				return owner.MousePoint;
 			}
 			set
 			{
-				fub.MousePoint = value;
+				owner.MousePoint = value;
 			}
 		}
 
@@ -152,9 +152,9 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				if (fub != null)
+				if (owner != null)
 				{
-					return fub.LargeImageSize;
+					return owner.LargeImageSize;
 				}
 				else
 				{
@@ -167,9 +167,9 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				if (fub != null)
+				if (owner != null)
 				{
-					return fub.SmallImageSize;
+					return owner.SmallImageSize;
 				}
 				else
 				{
@@ -182,7 +182,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				return fub == null || fub.UseSmallImages;
+				return owner == null || owner.UseSmallImages;
 			}
 		}
 
@@ -190,7 +190,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				return fub.FindForm;
+				return owner.FindForm;
 			}
 		}
 
@@ -214,9 +214,9 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				if (fub != null)
+				if (owner != null)
 				{
-					return fub.ShowInfrequentItems;
+					return owner.ShowInfrequentItems;
 				}
 				else
 				{
@@ -225,9 +225,9 @@ namespace Janus.Windows.UI.Internal
 			}
 			set
 			{
-				if (fub != null) 
+				if (owner != null) 
                 {
-					fub.ShowInfrequentItems = value;
+					owner.ShowInfrequentItems = value;
 				}
 			}
 		}
@@ -300,15 +300,15 @@ namespace Janus.Windows.UI.Internal
 				fsr.DestroyHandle();
 				fsr = null;
 			}
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				((UIContextMenuPopup) fub).a((CommandBarItem) null);
+				((UIContextMenuPopup) owner).a((CommandBarItem) null);
 			}
-			else if (frt != null && fub.SelectedCommand == frt.Command)
+			else if (frt != null && owner.SelectedCommand == frt.Command)
 			{
-				fub.SelectedCommand = null;
+				owner.SelectedCommand = null;
 			}
-			else if (fub is UICommandBar)
+			else if (owner is UICommandBar)
 			{
 				if (t().B() != null)
 				{
@@ -327,10 +327,10 @@ namespace Janus.Windows.UI.Internal
 			{
 				frz.Dispose();
 			}
-            if (fub != null && fub.FindForm != null)
+            if (owner != null && owner.FindForm != null)
             {
-                fub.FindForm.Invalidate();
-                fub.FindForm.Update();
+                owner.FindForm.Invalidate();
+                owner.FindForm.Update();
             }
 		    Events.Dispose();
             base.Dispose(disposing);
@@ -414,7 +414,7 @@ namespace Janus.Windows.UI.Internal
 			if (isInfrequent)
 			{
 				inherit = false;
-				if (fui != VisualStyle.Standard || applyAll)
+				if (visualStyle != VisualStyle.Standard || applyAll)
 				{
 					inherit = true;
 				}
@@ -424,7 +424,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				style = style.a(item.Command.O().FormatStyle, applyAll);
 			}
-			bool enabled = ((ItemBase) item).b() || (!fug && fui == VisualStyle.Standard);
+			bool enabled = ((ItemBase) item).b() || (!fug && visualStyle == VisualStyle.Standard);
 			if (!enabled)
 			{
 				style = style.a(fsm.StateStyles.DisabledFormatStyle, applyAll);
@@ -470,10 +470,10 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (view == View.SmallIcons)
 			{
-				Size size = fub.SmallImageSize;
+				Size size = owner.SmallImageSize;
 				if (!size.IsEmpty)
 				{
-					return fub.SmallImageSize;
+					return owner.SmallImageSize;
 				}
 				else if (command.p() != null)
 				{
@@ -495,7 +495,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			else
 			{
-				return fub.LargeImageSize;
+				return owner.LargeImageSize;
 			}
 		}
 		
@@ -509,7 +509,7 @@ namespace Janus.Windows.UI.Internal
 				}
 				else
 				{
-					if (fui == VisualStyle.Standard)
+					if (visualStyle == VisualStyle.Standard)
 					{
 						return new Size(0, 10);
 					}
@@ -539,7 +539,7 @@ namespace Janus.Windows.UI.Internal
 			int height = (int) Font.GetHeight(graphics);
 			if (!fug || !ftf)
 			{
-				if (fui == VisualStyle.Standard)
+				if (visualStyle == VisualStyle.Standard)
 				{
 					height += 2;
 				}
@@ -549,7 +549,7 @@ namespace Janus.Windows.UI.Internal
 				}
 			}
 			int imageGap = 8;
-			if (fui == VisualStyle.Standard)
+			if (visualStyle == VisualStyle.Standard)
 			{
 				imageGap = 6;
 			}
@@ -595,7 +595,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					Janus.Windows.EditControls.UIComboBase combo = (Janus.Windows.EditControls.UIComboBase) command.Control;
 					combo.UseThemes = fug;
-					combo.VisualStyle = fui;
+					combo.VisualStyle = visualStyle;
 					combo.a(graphics);
 				}
 				if (command.Control.Height + 2 > height)
@@ -713,7 +713,7 @@ namespace Janus.Windows.UI.Internal
 					location.Y = fsj.Bottom;
 					// Calculating the maximium height available for the popup.
 					fsh = workingArea.Bottom - fsj.Bottom;
-					if (frt == null && fui != VisualStyle.Standard)
+					if (frt == null && visualStyle != VisualStyle.Standard)
 					{
 						location.Y -= 3;
 					}
@@ -731,7 +731,7 @@ namespace Janus.Windows.UI.Internal
 						size.Height = location.Y;
 						location.Y = 0;
 					}
-					if (frt == null && fui == VisualStyle.Standard)
+					if (frt == null && visualStyle == VisualStyle.Standard)
 					{
 						location.Y = location.Y + 3;
 					}
@@ -748,7 +748,7 @@ namespace Janus.Windows.UI.Internal
 					/* If is a context menu than adjusting its position 
 					 * relative to left side popup command.
 					 */
-					if (fub is UIContextMenu)
+					if (owner is UIContextMenu)
 					{
 						location.X = fsj.X - size.Width;
 					}
@@ -779,9 +779,9 @@ namespace Janus.Windows.UI.Internal
                     {
                         fsj.X -= 3;
                     }
-                    else if (fub is UIContextMenuPopup)
+                    else if (owner is UIContextMenuPopup)
 					{
-						UIContextMenuPopup parent = (UIContextMenuPopup) fub;
+						UIContextMenuPopup parent = (UIContextMenuPopup) owner;
 						if (parent.ftc)
 						{
 							fsj.X -= 3;
@@ -795,9 +795,9 @@ namespace Janus.Windows.UI.Internal
                     {
                         fsj.X += 3;
                     }
-				    else if (fub is UIContextMenuPopup)
+				    else if (owner is UIContextMenuPopup)
 					{
-						UIContextMenuPopup parent = (UIContextMenuPopup) fub;
+						UIContextMenuPopup parent = (UIContextMenuPopup) owner;
 						if (parent.ftc)
 						{
 							fsj.X += 3;
@@ -874,9 +874,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				return true;
 			}
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				return ((UIContextMenuPopup) fub).a(point);
+				return ((UIContextMenuPopup) owner).a(point);
 			}
 			return false;
 		}
@@ -905,7 +905,7 @@ namespace Janus.Windows.UI.Internal
 				f();
 				return true;
 			}
-			if (fub is UICommandBar)
+			if (owner is UICommandBar)
 			{
 				UICommandBar commandBar = t();
 				{
@@ -920,9 +920,9 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 			}
-			else if (fub is UIContextMenuPopup)
+			else if (owner is UIContextMenuPopup)
 			{
-				((UIContextMenuPopup) fub).ChildMenu = null;
+				((UIContextMenuPopup) owner).ChildMenu = null;
 			}
 			return true;
 		}
@@ -1044,9 +1044,9 @@ namespace Janus.Windows.UI.Internal
 					{
 						fuk = null;
 						frp = true;
-						if (fub != null)
+						if (owner != null)
 						{
-							fub.ShowInfrequentItems = true;
+							owner.ShowInfrequentItems = true;
 						}
 						N();
 						return true;
@@ -1194,18 +1194,18 @@ namespace Janus.Windows.UI.Internal
 		// Gets a value indicating whether the handle passed belongs to one of the parent popups.
 		private bool a(IntPtr handle)
 		{
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) owner;
 				while (parent != null)
 				{
 					if (parent.Handle == handle)
 					{
 						return true;
 					}
-					else if (parent.fub is UIContextMenuPopup)
+					else if (parent.owner is UIContextMenuPopup)
 					{
-						parent = (UIContextMenuPopup) parent.fub;
+						parent = (UIContextMenuPopup) parent.owner;
 					}
 					else
 					{
@@ -1219,7 +1219,7 @@ namespace Janus.Windows.UI.Internal
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool j()
 		{
-			IContextMenuEditor owner = fub;
+			IContextMenuEditor owner = this.owner;
 			while (owner != null)
 			{
 				if (owner is UIContextMenu)
@@ -1228,7 +1228,7 @@ namespace Janus.Windows.UI.Internal
 				}
 				if (owner is UIContextMenuPopup)
 				{
-					owner = ((UIContextMenuPopup) owner).fub;
+					owner = ((UIContextMenuPopup) owner).owner;
 				}
 				else
 				{
@@ -1315,7 +1315,7 @@ namespace Janus.Windows.UI.Internal
 									this.b((CommandBarItem) null);
 									fto = false;
 								}
-								UIContextMenu contextMenu = fub as UIContextMenu;
+								UIContextMenu contextMenu = owner as UIContextMenu;
 								if (contextMenu == null || (contextMenu.SourceControl == target))
 								{
 									break;
@@ -1470,7 +1470,7 @@ namespace Janus.Windows.UI.Internal
 								{
 									break;
 								}
-								fub.MousePoint = System.Windows.Forms.Cursor.Position;
+								owner.MousePoint = System.Windows.Forms.Cursor.Position;
 								if ((t() != null))
 								{
 									t().CommandManager.d((UICommandBar) null);
@@ -1540,7 +1540,7 @@ namespace Janus.Windows.UI.Internal
 									case 38:
                                     {
                                         // Navigating in the popup with the Up key.
-                                        fub.MousePoint = System.Windows.Forms.Cursor.Position;
+                                        owner.MousePoint = System.Windows.Forms.Cursor.Position;
                                         e();
                                         break;
                                     }
@@ -1556,7 +1556,7 @@ namespace Janus.Windows.UI.Internal
                                                 break;
                                             }
                                             // Navigating in the popup with the Tab key.
-                                            fub.MousePoint = System.Windows.Forms.Cursor.Position;
+                                            owner.MousePoint = System.Windows.Forms.Cursor.Position;
 									        h();
                                             break;
 									    }
@@ -1572,12 +1572,12 @@ namespace Janus.Windows.UI.Internal
 											break;
 										}
                                         // Navigating in the popup with the Down key.
-                                        fub.MousePoint = System.Windows.Forms.Cursor.Position;
+                                        owner.MousePoint = System.Windows.Forms.Cursor.Position;
                                         h();
                                         break;
 									case 37:
 										// Navigating to the left by pressing Left key.
-										fub.MousePoint = System.Windows.Forms.Cursor.Position;
+										owner.MousePoint = System.Windows.Forms.Cursor.Position;
 										if (!d())
 										{
 											break;
@@ -1587,7 +1587,7 @@ namespace Janus.Windows.UI.Internal
                                         break;
                                      case 39:
 										// Navigating to the right by pressing Right key.
-										fub.MousePoint = System.Windows.Forms.Cursor.Position;
+										owner.MousePoint = System.Windows.Forms.Cursor.Position;
 										if (!i())
 										{
 											break;
@@ -1655,7 +1655,7 @@ namespace Janus.Windows.UI.Internal
                                             break;
                                         }
                                         // Menubars Escape
-                                        if (fub is UICommandBar)
+                                        if (owner is UICommandBar)
                                         {
                                             t().a(frt, false, false);
                                             t().ecf = false;
@@ -1664,9 +1664,9 @@ namespace Janus.Windows.UI.Internal
                                         }
                                         // Navigating back to parent menu
 										UIContextMenuPopup parentPopup;
-                                        if (fub is UIContextMenuPopup)
+                                        if (owner is UIContextMenuPopup)
                                         {
-                                            parentPopup = (UIContextMenuPopup) fub;
+                                            parentPopup = (UIContextMenuPopup) owner;
                                             parentPopup.ChildMenu = null;
                                             break;
                                         }
@@ -1712,7 +1712,7 @@ namespace Janus.Windows.UI.Internal
 									{
 										discard = true;
 									}
-									fub.MousePoint = System.Windows.Forms.Cursor.Position;
+									owner.MousePoint = System.Windows.Forms.Cursor.Position;
 								}
 								break;
 							default:
@@ -1864,7 +1864,7 @@ namespace Janus.Windows.UI.Internal
                 newCommand = command.Clone();
                 if (command.k())
                 {
-                    newCommand.dzi = CommandMergeType.Add;
+                    newCommand.mergeType = CommandMergeType.Add;
                 }
             }
 			// Indicates whether the command is in the destination collection.
@@ -1910,10 +1910,10 @@ namespace Janus.Windows.UI.Internal
 					else
 					{
 						newCommand = command.Clone();
-						newCommand.dzi = CommandMergeType.Add;
-						InheritableBoolean visibility = command.eaq;
+						newCommand.mergeType = CommandMergeType.Add;
+						InheritableBoolean visibility = command.visible;
 						command.Visible = InheritableBoolean.False;
-						newCommand.eaq = visibility;
+						newCommand.visible = visibility;
 						newCommand.b((UICommand) null);
 					}
 				}
@@ -1974,9 +1974,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				t().g(-1);
 			}
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) owner;
 				parent.a(-1);
 			}
 			Point clientPoint = PointToClient(screenPoint);
@@ -2078,9 +2078,9 @@ namespace Janus.Windows.UI.Internal
 		//Simple command drag & drop.
 		internal CommandBarItem d(Point screenPoint)
 		{
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				UIContextMenuPopup parent = (UIContextMenuPopup) fub;
+				UIContextMenuPopup parent = (UIContextMenuPopup) owner;
 				parent.b((UICommand) null);
 			}
 			if (ChildMenu != null)
@@ -2212,26 +2212,26 @@ namespace Janus.Windows.UI.Internal
 		// Closes the popup and the whole popup hierarchy.
 		public void p()
 		{
-			if (fub is UICommandBar)
+			if (owner is UICommandBar)
 			{
-				UICommandBar commandBar = (UICommandBar) fub;
+				UICommandBar commandBar = (UICommandBar) owner;
 				commandBar.a((UIContextMenuPopup) null);
 				commandBar.e(false);
 				return;
 			}
-			if (fub is UIContextMenuPopup)
+			if (owner is UIContextMenuPopup)
 			{
-				((UIContextMenuPopup) fub).p();
+				((UIContextMenuPopup) owner).p();
 				return;
 			}
-			if (fub is UIContextMenu)
+			if (owner is UIContextMenu)
 			{
-				UIContextMenu contextMenu = (UIContextMenu) fub;
+				UIContextMenu contextMenu = (UIContextMenu) owner;
 				contextMenu.SetMenu((UIContextMenuPopup) null);
 				contextMenu.SetShowFullMenus(false);
 				return;
 			}
-			((UICommandBar) fub).a((UIContextMenuPopup) null);
+			((UICommandBar) owner).a((UIContextMenuPopup) null);
 		}
 		
 		private void q()
@@ -2424,25 +2424,25 @@ namespace Janus.Windows.UI.Internal
 		[System.Runtime.CompilerServices.SpecialName]
 		public IContextMenuEditor s()
 		{
-			return fub;
+			return owner;
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
 		public void a(IContextMenuEditor owner)
 		{
-			fub = owner;
+			this.owner = owner;
 		}
 		
 		[System.Runtime.CompilerServices.SpecialName]
 		public UICommandBar t()
 		{
-			if (fub is UICommandBar)
+			if (owner is UICommandBar)
 			{
-				return ((UICommandBar) fub);
+				return ((UICommandBar) owner);
 			}
-			else if (fub is UIContextMenuPopup)
+			else if (owner is UIContextMenuPopup)
 			{
-				return ((UIContextMenuPopup) fub).t();
+				return ((UIContextMenuPopup) owner).t();
 			}
 			return null;
 		}
@@ -2450,7 +2450,7 @@ namespace Janus.Windows.UI.Internal
 		[System.Runtime.CompilerServices.SpecialName]
 		public UICommandManager u()
 		{
-			return fub.CommandManagerOwner;
+			return owner.CommandManagerOwner;
 		}
 		// Getting the View of the owner command bar or context menu.
 		[System.Runtime.CompilerServices.SpecialName]
@@ -2460,9 +2460,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				return t().u();
 			}
-			if (fub is UIContextMenu)
+			if (owner is UIContextMenu)
 			{
-				return ((UIContextMenu) fub).GetView();
+				return ((UIContextMenu) owner).GetView();
 			}
 			return View.SmallIcons;
 		}
@@ -2610,12 +2610,12 @@ namespace Janus.Windows.UI.Internal
             }
             else if (fsr == null)
             {
-                if (ftd && (fug || fui != VisualStyle.Standard))
+                if (ftd && (fug || visualStyle != VisualStyle.Standard))
                 {
                     if (ThemeHelper.b())
                     {
                         fsr = new DropShadowWindow();
-                        fsr.a(new Rectangle(Location, new Size(Bounds.Width + 4, Bounds.Height + 4)), fug, fui);
+                        fsr.a(new Rectangle(Location, new Size(Bounds.Width + 4, Bounds.Height + 4)), fug, visualStyle);
                     }
                 }
             }    
@@ -2655,14 +2655,14 @@ namespace Janus.Windows.UI.Internal
 					gripBounds.Inflate(10, 10);
 					gripBounds.Location = PointToScreen(gripBounds.Location);
 					Visible = false;
-					commandBar.B().emr = ResizeMode.Floating;
+					commandBar.B().resizeMode = ResizeMode.Floating;
                     UIHelper.a(commandBar.B(), true);
-					commandBar.B().emt = cursorPosition;
+					commandBar.B().moveStart = cursorPosition;
 					// Starts moving the floating bar with the mouse.
-					commandBar.B().ems = new Janus.Windows.UI.CommandBars.FloatingBarMove(commandBar, ResizeMode.Floating, cursorPosition, fte);
-					commandBar.B().ems.dwr.X = (int) ((fte.X / ((float) Width)) * commandBar.FloatingSize.Width);
-					commandBar.B().ems.dwq = gripBounds;
-					commandBar.B().ems.dwp = this;
+					commandBar.B().move = new Janus.Windows.UI.CommandBars.FloatingBarMove(commandBar, ResizeMode.Floating, cursorPosition, fte);
+					commandBar.B().move.mouseOffset.X = (int) ((fte.X / ((float) Width)) * commandBar.FloatingSize.Width);
+					commandBar.B().move.gripBounds = gripBounds;
+					commandBar.B().move.sourcePopup = this;
 				}
 			}
 		}
@@ -2694,7 +2694,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (frt != null)
 			{
-				fub.SelectedCommand = frt.Command;
+				owner.SelectedCommand = frt.Command;
 			}
 			ItemBase scrollButton = b(e.X, e.Y);
 			a(scrollButton);
@@ -2822,7 +2822,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (!fug || !ftf)
 			{
-				if (fui == VisualStyle.Standard)
+				if (visualStyle == VisualStyle.Standard)
 				{
 					graphics.DrawLine(SystemPens.ControlDark, item.Bounds.X + 13, item.Bounds.Y + 5, item.Bounds.Right - 13, item.Bounds.Y + 5);
 					graphics.DrawLine(SystemPens.ControlLightLight, item.Bounds.X + 13, item.Bounds.Y + 6, item.Bounds.Right - 13, item.Bounds.Y + 6);
@@ -2930,7 +2930,7 @@ namespace Janus.Windows.UI.Internal
 					pen = null;
 				}
 			}
-			if (fui != VisualStyle.Standard)
+			if (visualStyle != VisualStyle.Standard)
 			{
 				this.b(graphics, item, format, itemStyle, itemStyle);
 			}
@@ -2967,7 +2967,7 @@ namespace Janus.Windows.UI.Internal
 					bounds.Y += 1;
 					bounds.Height -= 1;
 				}
-				if (fui != VisualStyle.Standard)
+				if (visualStyle != VisualStyle.Standard)
 				{
 					bounds.Inflate(-1, -1);
 				}
@@ -3024,7 +3024,7 @@ namespace Janus.Windows.UI.Internal
 					borderPen = new Pen(style.GetAccessibilityColor(item.c() || item.d(), false));
 					UIHelper.a(graphics, style, fsq, bounds);
 				}
-				if (fui != VisualStyle.Standard)
+				if (visualStyle != VisualStyle.Standard)
 				{
 					if (item.c() || item.d())
 					{
@@ -3058,7 +3058,7 @@ namespace Janus.Windows.UI.Internal
 					UIHelper.a(graphics, style, fsq, textArea);
 					if (item.Command.V())
 					{
-						if (hasImageArea && fui != VisualStyle.Standard)
+						if (hasImageArea && visualStyle != VisualStyle.Standard)
 						{
 							UIHelper.a(graphics, infrequentStyle, fsq, item.ImageRectangle);
 						}
@@ -3089,7 +3089,7 @@ namespace Janus.Windows.UI.Internal
 			// Draws the image area of the popup.
 			if (!ftc && fsn.Height > 0 && fsn.Width > 0)
 			{
-				if (fui != VisualStyle.Standard)
+				if (visualStyle != VisualStyle.Standard)
 				{
 					if (fuf != null)
 					{
@@ -3101,7 +3101,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						if (fui == VisualStyle.Office2003)
+						if (visualStyle == VisualStyle.Office2003)
 						{
 							Rectangle area = fsn;
 							area.Width = 24;
@@ -3168,7 +3168,7 @@ namespace Janus.Windows.UI.Internal
 								{
 									this.a(graphics, item, itemStyle, hasImageArea, infrequentStyle);
 									this.b(graphics, item, format, itemStyle, baseStyle);
-									if (ftc && fui == VisualStyle.OfficeXP)
+									if (ftc && visualStyle == VisualStyle.OfficeXP)
 									{				
 										Color backColor = baseStyle.BackColor;
 										if (backColor.IsEmpty)
@@ -3195,7 +3195,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						fuf.a(graphics, fse);
 					}
-					else if (fui == VisualStyle.Standard)
+					else if (visualStyle == VisualStyle.Standard)
 					{
 						Rectangle gripBounds = fse.Bounds;
 						gripBounds.Inflate(-1, -1);
@@ -3210,7 +3210,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						if (fui == VisualStyle.Office2003 && !fse.c() && !fse.d())
+						if (visualStyle == VisualStyle.Office2003 && !fse.c() && !fse.d())
 						{
                             UIFormatStyle gripStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
 							if (!gripStyle.BackColorGradient.IsEmpty)
@@ -3258,7 +3258,7 @@ namespace Janus.Windows.UI.Internal
 					else
 					{
 						UIFormatStyle buttonStyle = this.a(fsd, baseStyle);
-                        if (fui == VisualStyle.Standard)
+                        if (visualStyle == VisualStyle.Standard)
                         {
                             buttonStyle = buttonStyle.a(fsm.InfrequentItemsFormatStyle);
                         }
@@ -3559,7 +3559,7 @@ namespace Janus.Windows.UI.Internal
 				backColor = SystemColors.Control;
 			}
 			bool disposePen = true;
-			if (fui != VisualStyle.Standard)
+			if (visualStyle != VisualStyle.Standard)
 			{
 				Pen pen = null;
 				if (fuf != null && RealStyle == VisualStyle.Office2003)
@@ -3578,7 +3578,7 @@ namespace Janus.Windows.UI.Internal
 					pen.Dispose();
 					pen = null;			
 				}
-				if (fub is UICommandBar)
+				if (owner is UICommandBar)
 				{
 					if (RealStyle != VisualStyle.Office2003 || !ftc)
 					{
@@ -3619,7 +3619,7 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 				// Child popup of a tool button popup.
-				else if (fub is UIContextMenuPopup && fui == VisualStyle.OfficeXP && ((UIContextMenuPopup) fub).ftc && !frt.IsToolButton)
+				else if (owner is UIContextMenuPopup && visualStyle == VisualStyle.OfficeXP && ((UIContextMenuPopup) owner).ftc && !frt.IsToolButton)
 				{
 					pen = new Pen(fsm.ImageAreaFormatStyle.a());
 					Point parentLocation = fsj.Location;	
@@ -3676,7 +3676,7 @@ namespace Janus.Windows.UI.Internal
 		private void a(Graphics graphics, CommandBarItem item, Rectangle bounds, UIFormatStyle baseStyle, Color backColor)
 		{
 			UIFormatStyle checkStyle = null;
-			if (fui != VisualStyle.Standard)
+			if (visualStyle != VisualStyle.Standard)
 			{
 				if (fuf != null)
 				{
@@ -3755,12 +3755,12 @@ namespace Janus.Windows.UI.Internal
 						colorMaps = new ColorMap[1];
 						colorMaps[0] = colorMap;
 						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
-						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, attributes);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, attributes);
 						attributes.Dispose();
 					}
 					else
 					{
-						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, null);
 					}
 				}
 				else
@@ -3785,7 +3785,7 @@ namespace Janus.Windows.UI.Internal
 						if (drawCheck && fue != true)
 						{
 							Rectangle checkBounds = imageBounds;
-							if (!fug && fui == VisualStyle.Standard)
+							if (!fug && visualStyle == VisualStyle.Standard)
 							{
 								checkBounds.Inflate(2, 2);
 							}
@@ -3794,7 +3794,7 @@ namespace Janus.Windows.UI.Internal
 						}
 						else if (!fug && item.c())
 						{
-							if (fui == VisualStyle.Standard)
+							if (visualStyle == VisualStyle.Standard)
 							{
 								Rectangle frameBounds = imageBounds;
                                 frameBounds.Inflate(2, 2);
@@ -3811,16 +3811,16 @@ namespace Janus.Windows.UI.Internal
 							ColorMap[] remapTable = new ColorMap[1];
 							remapTable[0] = remap;
 							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
-							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, remapAttributes);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, remapAttributes);
 							remapAttributes.Dispose();
 						}
 						else
 						{
-							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, fui, fug, null);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, null);
 						}
 					}
 				}
-				if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
+				if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
 				{
 					if (item.c() || item.d())
 					{
@@ -3887,7 +3887,7 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
+						if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
 						{
 							if (item.c() || item.d() || fug)
 							{
@@ -3919,7 +3919,7 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((ItemBase) item).b() && fui == VisualStyle.Standard)
+						if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
 						{
 							if (item.c() || item.d() || fug)
 							{
@@ -3945,14 +3945,14 @@ namespace Janus.Windows.UI.Internal
 				if (drawCheck)
 				{
 					imageSize = new Size(16, 16);
-					if (!fug && fui == VisualStyle.Standard)
+					if (!fug && visualStyle == VisualStyle.Standard)
 					{
 						imageSize = new Size(20, 20);
 					}
 					if (v() == View.LargeIcons)
 					{
 						imageSize = new Size(imageBounds.Size.Height, imageBounds.Size.Height);
-						if (fug || fui != VisualStyle.Standard)
+						if (fug || visualStyle != VisualStyle.Standard)
 						{
 							imageSize.Height -= 8;
 							imageSize.Width -= 8;
@@ -3997,11 +3997,11 @@ namespace Janus.Windows.UI.Internal
 			Pen pen;
 			if (brush != null)
 			{
-				if ((!hasImageArea && fui != VisualStyle.Standard) || button.c() || button.d())
+				if ((!hasImageArea && visualStyle != VisualStyle.Standard) || button.c() || button.d())
 				{
 					bounds.Inflate(-1, -1);
 					graphics.FillRectangle(brush, bounds);					
-					if (fui != VisualStyle.Standard && (button.c() || button.d()) && !fsk)
+					if (visualStyle != VisualStyle.Standard && (button.c() || button.d()) && !fsk)
 					{
 						pen = new Pen(borderColor);
 						UIHelper.a(graphics, pen, bounds);
@@ -4012,7 +4012,7 @@ namespace Janus.Windows.UI.Internal
 				/* Janus popup with an image area:
 				 * the button is filled beside the image area.
 				 */
-				else if (fui != VisualStyle.Standard && !fug)
+				else if (visualStyle != VisualStyle.Standard && !fug)
 				{
 					bounds.Width -= fsn.Width;
 					bounds.X += fsn.Width;
@@ -4057,7 +4057,7 @@ namespace Janus.Windows.UI.Internal
 			Image image = null;
 			if (button.Text == bm.a("\u00134<(?+/?4.\u0013.?7)\u0018;("))
 			{
-				if (fui == VisualStyle.Standard)
+				if (visualStyle == VisualStyle.Standard)
 				{
 					if (button.c())
 					{
@@ -4068,7 +4068,7 @@ namespace Janus.Windows.UI.Internal
                     }
 				}
 				image = UIHelper.a(bm.a(""));
-				if (fui == VisualStyle.Office2003)
+				if (visualStyle == VisualStyle.Office2003)
 				{
 					Rectangle ballBounds = button.Bounds;
 					ballBounds.Inflate(0, -2);
@@ -4274,7 +4274,7 @@ namespace Janus.Windows.UI.Internal
 		
     	public ImageList ImageList(UICommand cmd)
 		{
-			return fub.ImageList(cmd);
+			return owner.ImageList(cmd);
 		}
 
 		public bool CanUseThemes
@@ -4297,7 +4297,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				return fui;
+				return visualStyle;
 			}
 		}
 		
@@ -4438,7 +4438,7 @@ namespace Janus.Windows.UI.Internal
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool G()
 		{
-			return fub != null && fub.ShowToolTips;
+			return owner != null && owner.ShowToolTips;
 		}
 		
 		internal void H()
@@ -4741,7 +4741,7 @@ namespace Janus.Windows.UI.Internal
 		// Shows the infrequent items if they are hidden.
 		private void M()
 		{
-			if (fub != null && fub.ShowInfrequentItems == false)
+			if (owner != null && owner.ShowInfrequentItems == false)
 			{
 				/* Closing the child popup because the coordinates
 				 * will change.
@@ -4757,9 +4757,9 @@ namespace Janus.Windows.UI.Internal
 					frw = new Timer();
 					frw.Interval = 25;
 					frw.Tick += new EventHandler(d);
-					if (fub != null)
+					if (owner != null)
 					{
-						fub.ShowInfrequentItems = true;
+						owner.ShowInfrequentItems = true;
 					}
 					fsf = 1;
 					frw.Enabled = true;
@@ -4775,9 +4775,9 @@ namespace Janus.Windows.UI.Internal
 						fuk = null;
 					}
 				}
-				if (fub != null)
+				if (owner != null)
 				{
-					fub.ShowInfrequentItems = true;
+					owner.ShowInfrequentItems = true;
 				}
 				fsf = -1;
 				N();

@@ -36,7 +36,7 @@ namespace Janus.Windows.UI.Tab
             panelFormatStyle = (UIFormatStyle)JanusLayoutReader.GetPropertyValue(reader, bm.a("\n;4?6\u001C5(7;.\t.#6?"), typeof(UIFormatStyle), null);
             if (panelFormatStyle != null && (object)collection != null)
             {
-                panelFormatStyle.gdj = collection.owner;
+                panelFormatStyle.owner = collection.owner;
             }
             stateStyles = null;
             PropertyValue stateStylesValue = reader[bm.a("\t.;.?\t.#6?)")];
@@ -370,11 +370,11 @@ namespace Janus.Windows.UI.Tab
             {
                 if ((object)collection != null)
                 {
-                    panelFormatStyle.gdj = collection.owner;
+                    panelFormatStyle.owner = collection.owner;
                 }
                 else
                 {
-                    panelFormatStyle.gdj = null;
+                    panelFormatStyle.owner = null;
                 }
             }
         }

@@ -21,12 +21,12 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// <summary>
 		/// A button that cannot be used now (a scroll button at its end).
 		/// </summary>
-		internal bool eyw;
+		internal bool disabled;
 
 		/// <summary>
 		/// The item under the mouse.
 		/// </summary>
-		internal bool eys;
+		internal bool hot;
 
 		internal MdiTabItem(TabButtonType type, UIMdiChildTab tab)
 		{
@@ -141,7 +141,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// </summary>
 		internal bool a(bool includeDisabled, int x, int y)
 		{
-			if (this.eyw && !includeDisabled)
+			if (this.disabled && !includeDisabled)
 			{
 				return false;
 			}

@@ -140,24 +140,24 @@ namespace Janus.Windows.UI.Dock.Internal {
         }
 
         /// <summary>
-        /// The left button's eyw is set when the first visible tab sits at the margin. The right
-        /// button's eyw is set when the last tab ends inside the tabs area, or when there are no
+        /// The left button's disabled is set when the first visible tab sits at the margin. The right
+        /// button's disabled is set when the last tab ends inside the tabs area, or when there are no
         /// tabs.
         /// </summary>
         private void UpdateScrollButtons() {
             if (scrollLeftButton != null) {
-                scrollLeftButton.eyw = (ScrollOffset == 0);
+                scrollLeftButton.disabled = (ScrollOffset == 0);
             }
 
             if (scrollRightButton != null) {
                 if (this.Count == 0) {
-                    scrollRightButton.eyw = true;
+                    scrollRightButton.disabled = true;
                 } else {
                     Rectangle rect = this.GetItemBounds(this.Count - 1, false);
                     if (rect.IsEmpty) {
-                        scrollRightButton.eyw = false;
+                        scrollRightButton.disabled = false;
                     } else {
-                        scrollRightButton.eyw = (rect.Right < tabsArea.Right);
+                        scrollRightButton.disabled = (rect.Right < tabsArea.Right);
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace Janus.Windows.UI.Dock.Internal {
                 y = fixedHeight;
             } else {
                 foreach (MdiTabItem item in items) {
-                    int m = item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation);
+                    int m = item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.hot, false), font, option, this.orientation);
                     if (m > y) {
                         y = m;
                     }
@@ -283,7 +283,7 @@ namespace Janus.Windows.UI.Dock.Internal {
             }
             foreach (MdiTabItem item in items) {
                 item.a(new Point(w, 0));
-                item.a(item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.eys, false), font, option, this.orientation, y));
+                item.a(item.a(graphics, this.office2003Style, tabGroup.a(item.Tab, item.hot, false), font, option, this.orientation, y));
                 // A MaxTabSize of zero or less means tabs are not capped.
                 if ((k > 0) && (item.Bounds.Width > k)) {
                     item.a(new Size(k, item.Bounds.Height));
@@ -390,7 +390,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         }
 
         /// <summary>
-        /// Only one tab carries the eys flag at a time, because the previous one is cleared first.
+        /// Only one tab carries the hot flag at a time, because the previous one is cleared first.
         /// </summary>
         internal MdiTabItem HighlightedItem {
             get {
@@ -399,12 +399,12 @@ namespace Janus.Windows.UI.Dock.Internal {
             set {
                 if (this.highlightedItem != value) {
                     if (this.highlightedItem != null) {
-                        this.highlightedItem.eys = false;
+                        this.highlightedItem.hot = false;
                     }
 
                     this.highlightedItem = value;
                     if (this.highlightedItem != null) {
-                        this.highlightedItem.eys = true;
+                        this.highlightedItem.hot = true;
                     }
                 }
             }
