@@ -62,7 +62,7 @@ namespace Janus.Windows.UI.CommandBars
 		internal bool IsMdiContainer;
 		internal InheritableBoolean Wrappable = InheritableBoolean.Default;
 		// The buttons that do not fit the bar; the overflow popup shows them.
-		internal ItemCollection efe;
+		internal ItemCollection hiddenItems;
 		// Set while a command clicked in a menu of the bar runs.
 		internal bool efm;
 		// Set while the bar's menus are opened from the keyboard.
@@ -572,7 +572,7 @@ namespace Janus.Windows.UI.CommandBars
 
 		private void LayoutItems()
 		{
-			efe = null;
+			hiddenItems = null;
 			int length = IsVertical ? Height : Width;
 			bool overflows = false;
 			foreach (CommandBarItem item in items)
@@ -602,13 +602,13 @@ namespace Janus.Windows.UI.CommandBars
 				item.Visible = IsVertical ? bounds.Bottom <= length : bounds.Right <= length;
 				if (!item.Visible)
 				{
-					if (efe == null)
-						efe = new ItemCollection(this);
+					if (hiddenItems == null)
+						hiddenItems = new ItemCollection(this);
 					CommandBarItem hidden = new CommandBarItem(item.Command, item.Text);
 					hidden.CommandBar = this;
 					hidden.Enabled = item.Enabled;
 					hidden.IsChecked = item.IsChecked;
-					efe.Add(hidden);
+					hiddenItems.Add(hidden);
 				}
 			}
 		}

@@ -21,14 +21,14 @@ namespace Janus.Windows.UI.Internal
 
         public override int GetChildCount()
         {
-            return popup.fsa == null ? 0 : popup.fsa.Count;
+            return popup.layoutItems == null ? 0 : popup.layoutItems.Count;
         }
 
         public override AccessibleObject GetChild(int index)
         {
-            if (popup.fsa == null || index < 0 || index >= popup.fsa.Count)
+            if (popup.layoutItems == null || index < 0 || index >= popup.layoutItems.Count)
                 return null;
-            return popup.fsa.GetItemAt(index).AccessibilityObject;
+            return popup.layoutItems.GetItemAt(index).AccessibilityObject;
         }
     }
 }

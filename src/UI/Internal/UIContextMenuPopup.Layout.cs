@@ -28,7 +28,7 @@ namespace Janus.Windows.UI.Internal
 			this.owner = owner;
 			fsm = settings != null ? settings : new UIPopupSettings();
 			ftd = topLevel;
-			fsa = new ItemCollection(this);
+			layoutItems = new ItemCollection(this);
 			visualStyle = owner.RealStyle;
 			fuh = owner.RealAnimation;
 			fug = owner.CanUseThemes;
@@ -52,8 +52,8 @@ namespace Janus.Windows.UI.Internal
 		internal void a(Graphics graphics, StringFormat format)
 		{
 			frq = false;
-			fsa.Clear();
-			fty = null;
+			layoutItems.Clear();
+			toolbarButtons = null;
 			ftg = false;
 			fsb = null;
 			fsc = null;
@@ -116,7 +116,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					control.Bounds = controlBounds;
 				}
-				fsa.Add(item);
+				layoutItems.Add(item);
 				y += size.Height;
 			}
 			int totalWidth = itemWidth + 4;
@@ -174,8 +174,8 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (frp)
 				g();
-			else if (owner is UIContextMenu && ftq >= 0 && ftq < fsa.Count)
-				b(fsa.GetItemAt(ftq));
+			else if (owner is UIContextMenu && ftq >= 0 && ftq < layoutItems.Count)
+				b(layoutItems.GetItemAt(ftq));
 			JNSCS.c();
 			try
 			{

@@ -37,7 +37,7 @@ namespace Janus.Windows.UI.Internal
 		private Timer fry;
 		private System.ComponentModel.IContainer frz;
 
-		internal ItemCollection fsa;
+		internal ItemCollection layoutItems;
 		private ItemBase fsb;
 		private ItemBase fsc;
 		private ItemBase fsd;
@@ -94,7 +94,7 @@ namespace Janus.Windows.UI.Internal
 		private UICommand ftw;
 		internal bool ftx;
 		// Contains the layout of the toolbar buttons if the popup is a tool button popup.
-		internal ItemCollection fty;
+		internal ItemCollection toolbarButtons;
 		private UICommandCollection ftz;
 		private bool fua;
 		private IContextMenuEditor owner;
@@ -248,7 +248,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			get
 			{
-				return fsa;
+				return layoutItems;
 			}
 		}
 
@@ -900,7 +900,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			JNSCS.cu message = default(JNSCS.cu);
 			JNSCS.a(ref message, IntPtr.Zero, 0, 0);
-			if (fty != null && fty.Count > 0)
+			if (toolbarButtons != null && toolbarButtons.Count > 0)
 			{
 				f();
 				return true;
@@ -956,18 +956,18 @@ namespace Janus.Windows.UI.Internal
 			{
 				start = fuk.ControlId - 1;
 			}
-			if (fsa.Count == 0)
+			if (layoutItems.Count == 0)
 			{
 				return false;
 			}
 			if (start < 0)
 			{
-				start = fsa.Count - 1;
+				start = layoutItems.Count - 1;
 			}
-			int lastVisible = fsa.Count - 1 - fsx;
+			int lastVisible = layoutItems.Count - 1 - fsx;
 			for (int index = start; index >= 0; index--)
 			{
-				CommandBarItem item = (CommandBarItem) fsa[index];
+				CommandBarItem item = (CommandBarItem) layoutItems[index];
 				if (!item.Command.R())
 				{
 					if (!((ItemBase) item).a())
@@ -1015,12 +1015,12 @@ namespace Janus.Windows.UI.Internal
 				start = fuk.ControlId + 1;
 			}
 			bool hasExpandButton = false;
-			int count = fsa.Count;
+			int count = layoutItems.Count;
 			if (count <= 0)
 			{
 				return false;
 			}
-			CommandBarItem lastItem = (CommandBarItem) fsa[count - 1];
+			CommandBarItem lastItem = (CommandBarItem) layoutItems[count - 1];
 			if (lastItem.Command.R())
 			{
 				count --;
@@ -1052,7 +1052,7 @@ namespace Janus.Windows.UI.Internal
 						return true;
 					}
 				}
-				CommandBarItem item = (CommandBarItem) fsa[index];
+				CommandBarItem item = (CommandBarItem) layoutItems[index];
 				if (!item.Command.R())
 				{
 					if (!((ItemBase) item).a())
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				JNSCS.cu message = default(JNSCS.cu);
 				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
-				if (fty != null && fty.Count > 0)
+				if (toolbarButtons != null && toolbarButtons.Count > 0)
 				{
 					g();
 					return true;
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.UI.Internal
 		// Returns the command whose control is or contains the control passed.
 		private UICommand a(Control control, ref bool isDropWindow)
 		{
-			foreach (CommandBarItem item in fsa)
+			foreach (CommandBarItem item in layoutItems)
 			{
 				UICommand command = item.Command;
 				if (command != null && command.D() && command.Control != null)
@@ -1759,15 +1759,15 @@ namespace Janus.Windows.UI.Internal
 			mnemonic = char.ToLower(mnemonic);
 			if (ChildMenu == null)
 			{
-				for (int index = 0; index < fsa.Count; index++)
+				for (int index = 0; index < layoutItems.Count; index++)
 				{
-					UICommand command = ((CommandBarItem) fsa[index]).Command;
+					UICommand command = ((CommandBarItem) layoutItems[index]).Command;
 					if ((command.IsEnabled && command.S() && Enabled && (command.CommandType != CommandType.Separator)))
 					{
 						char commandMnemonic = char.ToLower(command.Mnemonic);
 						if (mnemonic == commandMnemonic)
 						{
-							b(fsa[command]);
+							b(layoutItems[command]);
 							if (command.IsParent)
 							{
 								a(F(), true);
@@ -1883,7 +1883,7 @@ namespace Janus.Windows.UI.Internal
 			if (isOwnCommand && !copy)
 			{
 				// Getting the command position.
-				CommandBarItem existing = fsa[command];
+				CommandBarItem existing = layoutItems[command];
 				if (existing != null)
 				{
 					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
@@ -2030,7 +2030,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			if (isOwnCommand && copy == false)
 			{
-				CommandBarItem existing = fsa[command];
+				CommandBarItem existing = layoutItems[command];
 				if (existing != null)
 				{
 					if (existing.ControlId == index || (existing.ControlId - 1 == index && after != false) || (existing.ControlId + 1 == index && after == false))
@@ -2160,7 +2160,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (ftw != null)
 			{
-				return fsa[ftw];
+				return layoutItems[ftw];
 			}
 			return null;
 		}
@@ -2246,7 +2246,7 @@ namespace Janus.Windows.UI.Internal
 
 		internal int a(Graphics graphics, ref int width, int left, int top, StringFormat format)
 		{
-			fty = new ItemCollection(this);
+			toolbarButtons = new ItemCollection(this);
 			ArrayList bars = new ArrayList();
 			if (t().GetSubRow() != null)
 			{
@@ -2273,13 +2273,13 @@ namespace Janus.Windows.UI.Internal
 			int position = 0;
 			foreach (UICommandBar bar in bars)
 			{
-				if (!bar.IsFullShown && bar.efe != null)
+				if (!bar.IsFullShown && bar.hiddenItems != null)
 				{
 					barStyle = bar.O().FormatStyle;
 					itemStyle = null;
-					for (int index = 0; index < bar.efe.Count; index++)
+					for (int index = 0; index < bar.hiddenItems.Count; index++)
 					{
-						CommandBarItem item = bar.efe.GetItemAt(index);
+						CommandBarItem item = bar.hiddenItems.GetItemAt(index);
 						item.c(false);
 						item.CommandBar = bar;
 						itemStyle = barStyle;
@@ -2344,8 +2344,8 @@ namespace Janus.Windows.UI.Internal
 							// Adds the command to calculate the maximum height of the row.
 							row.Add((ItemBase) item);
 							item.IsToolButton = true;
-							fty.Add((ItemBase) item);
-							fsa.Insert(position, (ItemBase) item);
+							toolbarButtons.Add((ItemBase) item);
+							layoutItems.Insert(position, (ItemBase) item);
 							position ++;
 						}
 					}
@@ -2359,7 +2359,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			/* Moving the popup commands below the toolbar buttons.
 			 */
-			foreach (CommandBarItem popupItem in fsa)
+			foreach (CommandBarItem popupItem in layoutItems)
 			{
 				if (!popupItem.IsToolButton)
 				{
@@ -2509,16 +2509,16 @@ namespace Janus.Windows.UI.Internal
 		// Returns the command in the popup at the position relative to the popup.
 		private CommandBarItem a(int x, int y)
 		{
-			foreach (CommandBarItem item in fsa)
+			foreach (CommandBarItem item in layoutItems)
 			{
 				if (((ItemBase) item).a() && item.Bounds.Contains(x, y))
 				{
 					return item;
 				}
 			}
-			if (ftc && fty != null && fty.Count > 0)
+			if (ftc && toolbarButtons != null && toolbarButtons.Count > 0)
 			{
-				foreach (CommandBarItem toolItem in fty)
+				foreach (CommandBarItem toolItem in toolbarButtons)
 				{
 					if (toolItem.Bounds.Contains(x, y))
 					{
@@ -2531,7 +2531,7 @@ namespace Janus.Windows.UI.Internal
 		// Returns the command in the popup at the vertical position relative to the popup.
 		private CommandBarItem b(int y)
 		{
-			foreach (CommandBarItem item in fsa)
+			foreach (CommandBarItem item in layoutItems)
 			{
 				if (((ItemBase) item).a() && item.Bounds.Contains(item.Bounds.X, y))
 				{
@@ -2755,7 +2755,7 @@ namespace Janus.Windows.UI.Internal
 				CommandBarItem item = this.a(e.X, e.Y);
 				if (item != null && item.Command.d())
 				{
-					if (!item.Command.IsParent || (fty != null && fty.Contains(item)))
+					if (!item.Command.IsParent || (toolbarButtons != null && toolbarButtons.Contains(item)))
 					{
 						if (item.Command.CommandManager != null)
 						{
@@ -3143,7 +3143,7 @@ namespace Janus.Windows.UI.Internal
 			bool hasImageArea;
 			hasImageArea = a(graphics, clip);
 			UIFormatStyle infrequentStyle = new UIFormatStyle(fsm.InfrequentItemsFormatStyle);
-			foreach (CommandBarItem item in fsa)
+			foreach (CommandBarItem item in layoutItems)
 			{
 				if (!item.IsToolButton)
 				{
@@ -3294,7 +3294,7 @@ namespace Janus.Windows.UI.Internal
 			UIFormatStyle highlightStyle = new UIFormatStyle(baseStyle);
 			highlightStyle.ForeColor = SystemColors.HighlightText;
             highlightStyle.BackColor = SystemColors.Highlight;
-			foreach (CommandBarItem item in fsa)
+			foreach (CommandBarItem item in layoutItems)
 			{
 				if (((ItemBase) item).a())
 				{
@@ -3393,29 +3393,29 @@ namespace Janus.Windows.UI.Internal
 			int y = 0;
 			CommandBarItem item = null;
 			// There are no commands.
-			if (fsa.Count == 0)
+			if (layoutItems.Count == 0)
 			{
 				if (fse != null)
 				{
 					y += fse.Bounds.Height;
 				}
 			}
-			else if (ftv >= fsa.Count)
+			else if (ftv >= layoutItems.Count)
 			{
-				item = (CommandBarItem) fsa[fsa.Count - 1];
+				item = (CommandBarItem) layoutItems[layoutItems.Count - 1];
 			}
 			else
 			{
-				item = (CommandBarItem) fsa[ftv];
+				item = (CommandBarItem) layoutItems[ftv];
 			}
 			CommandBarItem nextItem;
 			if (item != null)
 			{
 				if (ftu)
 				{
-					if (ftv < fsa.Count - 1)
+					if (ftv < layoutItems.Count - 1)
 					{
-						nextItem = (CommandBarItem) fsa[ftv + 1];
+						nextItem = (CommandBarItem) layoutItems[ftv + 1];
 						if (!nextItem.Command.R())
 						{
 							y = nextItem.Bounds.Top;
@@ -3472,7 +3472,7 @@ namespace Janus.Windows.UI.Internal
 				this.a(e.Graphics, format);
 				if (selected != null)
 				{
-					this.b(fsa[selected]);
+					this.b(layoutItems[selected]);
 				}
 			}
 			UIFormatStyle style = null;
@@ -3527,9 +3527,9 @@ namespace Janus.Windows.UI.Internal
 			if (ftc)
 			{
 				// Draws the tool button popup buttons.
-				if (fty != null && fty.Count > 0)
+				if (toolbarButtons != null && toolbarButtons.Count > 0)
 				{
-					foreach (CommandBarItem toolItem in fty)
+					foreach (CommandBarItem toolItem in toolbarButtons)
 					{
 						toolItem.CommandBar.a(e.Graphics, fuf, toolItem, toolItem.CommandBar.O(), format, e.ClipRectangle);
 					}
@@ -4139,7 +4139,7 @@ namespace Janus.Windows.UI.Internal
 			if (frv == null)
 			{
 				frv = new Timer();
-				if (fty != null && fty.Contains(fuk))
+				if (toolbarButtons != null && toolbarButtons.Contains(fuk))
 				{
 					frv.Interval = 600;
 				}
@@ -4313,7 +4313,7 @@ namespace Janus.Windows.UI.Internal
 			}
 			set
 			{
-				a(fsa[value]);
+				a(layoutItems[value]);
 			}
 		}
 
@@ -4671,7 +4671,7 @@ namespace Janus.Windows.UI.Internal
 			ftd = false;
 			this.b(location);
 			// Testing if the popup has got the command.
-			CommandBarItem item = fsa[command];
+			CommandBarItem item = layoutItems[command];
 			if (item != null)
 			{
 				ftd = true;
@@ -4679,7 +4679,7 @@ namespace Janus.Windows.UI.Internal
 				return;
 			}
 			// Testing parent commands.
-			foreach (CommandBarItem candidate in fsa)
+			foreach (CommandBarItem candidate in layoutItems)
 			{
 				if (candidate.Command.R())
 				{
