@@ -13,7 +13,7 @@ namespace Janus.Windows.UI
         /// <summary>
         /// Gets the image of a command item: its own image, else the one at its image index in the list.
         /// </summary>
-        internal static Image gzv(ImageList imageList, CommandBarItem item, View view)
+        internal static Image GetItemImage(ImageList imageList, CommandBarItem item, View view)
         {
             if (item.Image != null)
                 return item.Image;

@@ -24,7 +24,7 @@ namespace Janus.Windows.UI.CommandBars
 		/// <summary>
 		/// Starts the drag: the command moves to where it is dropped, or leaves its collection when dropped elsewhere.
 		/// </summary>
-		internal void gwz()
+		internal void StartDrag()
 		{
 			Form form = manager == null ? null : manager.GetParentForm();
 			if (form == null)

@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.Dock
 		/// <summary>
 		/// Creates the owned styles and padding, then sets every default.
 		/// </summary>
-		private void gzm()
+		private void Initialize()
 		{
 			this.windowPadding = new PanelPadding(this, 0, 0, 0, 0);
 			this.tabStripFormatStyle = new UIFormatStyle(this);

@@ -36,7 +36,7 @@ namespace Janus.Windows.UI.Dock
         internal TabbedMdiSettings(UIPanelManager panelManager)
         {
             this.panelManager = panelManager;
-            this.gzm();
+            this.Initialize();
         }
 
         private void OnSettingChanged()

@@ -2095,7 +2095,7 @@ namespace Janus.Windows.UI.Internal
 				Rectangle bounds = item.Bounds;
 				bounds.Location = PointToScreen(bounds.Location);
 				Janus.Windows.UI.CommandBars.CommandDragger dragger = new Janus.Windows.UI.CommandBars.CommandDragger(t().CommandManager, item.Command, Commands, bounds);
-				dragger.gwz();
+				dragger.StartDrag();
 				return item;
 			}
 			else
@@ -2984,7 +2984,7 @@ namespace Janus.Windows.UI.Internal
 								view = View.SmallIcons;
 							}
 						}
-						Image image = UIHelper.gzv(ImageList(item.Command), item, view);
+						Image image = UIHelper.GetItemImage(ImageList(item.Command), item, view);
 						if (image != null)
 						{
 							bounds.X += fsn.Width - 1;
@@ -3774,7 +3774,7 @@ namespace Janus.Windows.UI.Internal
 						}
 					}
 					ImageList imageList = ImageList(item.Command);
-					Image image = UIHelper.gzv(imageList, item, view);
+					Image image = UIHelper.GetItemImage(imageList, item, view);
 					int imageIndex = UIHelper.a(imageList, item, view);
 					if (image != null)
 					{

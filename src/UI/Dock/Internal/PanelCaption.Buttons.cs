@@ -10,7 +10,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// <summary>
 		/// Creates the caption buttons, owned by the panel so they repaint it.
 		/// </summary>
-		private void gyj()
+		private void CreateButtons()
 		{
 			this.closeButton = this.CreateButton(PanelButtonType.CloseButton);
 			this.autoHideButton = this.CreateButton(PanelButtonType.AutoHideButton);

@@ -191,7 +191,7 @@ namespace Janus.Windows.UI.Dock.Internal {
         }
 
         private void Initialize() {
-            gyj();
+            CreateButtons();
         }
 
         internal Rectangle Bounds {

@@ -8,7 +8,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// <summary>
 		/// Shared initialisation: an empty child list, visible, and no size or place yet (-1).
 		/// </summary>
-		private void gyl()
+		private void Initialize()
 		{
 			this.panels = new PanelLayoutInfoCollection(this);
 			this.visible = true;

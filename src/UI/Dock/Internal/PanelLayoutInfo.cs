@@ -55,7 +55,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		{
 			// Shared initialisation runs first, so the assignments below override anything it
 			// sets.
-			gyl();
+			Initialize();
 			this.id				= id;
 		}
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.UI.Dock.Internal
 		/// </summary>
 		internal PanelLayoutInfo(UIPanelBase panel)
 		{
-			gyl();
+			Initialize();
 			if (panel != null)
 			{
 				id = panel.Id;
