@@ -25,7 +25,7 @@ namespace Janus.Windows.EditControls
 		private bool isHot = false;
 		private bool isPressed = false;
 		internal bool highlightFocus = false;
-		internal JNSCX butonturi = null;
+		internal ThemeRenderer butonturi = null;
 		internal Rectangle buttonBounds = Rectangle.Empty;
 		internal JNSE colors = new JNSE();
 
@@ -308,7 +308,7 @@ namespace Janus.Windows.EditControls
 		/// </summary>
 		internal void DrawNormalRadioButton(Graphics graphics, UIFormatStyle style, Rectangle clip, bool isChecked, bool hot)
 		{
-			JNSCH.a(graphics, style, clip, this.ClientRectangle);
+			UIHelper.a(graphics, style, clip, this.ClientRectangle);
 			if (this.visualStyle == VisualStyle.Standard || this.visualStyle == VisualStyle.Default)
 			{
 				ButtonState state = ButtonState.Normal;
@@ -340,7 +340,7 @@ namespace Janus.Windows.EditControls
 			{
 				using (Pen pen = new Pen(SystemColors.Highlight))
 				{
-					JNSCH.a(graphics, pen, this.ClientRectangle);
+					UIHelper.a(graphics, pen, this.ClientRectangle);
 				}
 			}
 		}

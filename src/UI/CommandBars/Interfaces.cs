@@ -22,9 +22,9 @@ namespace Janus.Windows.UI.CommandBars
 
 		void OnInvalidateCommand();
 
-		void OnCommandAdded(JNSW e);
+		void OnCommandAdded(CommandCollectionChangedEventArgs e);
 
-		void OnCommandRemoved(JNSW e);
+		void OnCommandRemoved(CommandCollectionChangedEventArgs e);
 
 		void OnCommandClicked(CommandEventArgs e);
 
@@ -92,7 +92,7 @@ namespace Janus.Windows.UI.CommandBars
 
 		UICommand SelectedCommand { get; set; }
 
-		JNSCT ChildMenu { get; set; }
+		UIContextMenuPopup ChildMenu { get; set; }
 
 		bool ShowInfrequentItems { get; set; }
 	}
@@ -100,11 +100,11 @@ namespace Janus.Windows.UI.CommandBars
 	/// <summary>
 	/// Implemented by the controls that lay out command items (bars and popups).
 	/// </summary>
-	internal interface JNSY
+	internal interface ICommandItemsOwner
 	{
 		Control Control { get; }
 
-		JNSCM LayoutItems { get; }
+		ItemCollection LayoutItems { get; }
 
 		UICommand SelectedCommand { get; set; }
 	}

@@ -60,7 +60,7 @@ namespace Janus.Windows.UI.CommandBars
 		private bool alwaysShowFullMenus = true;
 		private bool useFontInFontNames = true;
 		private UICommandBar menuModeBar;
-		private JNSCT activeMenu;
+		private UIContextMenuPopup activeMenu;
 		private UICommand selectedMenuCommand;
 		private UIPopupSettings popupSettings;
 		private bool initializing;
@@ -198,7 +198,7 @@ namespace Janus.Windows.UI.CommandBars
 			{
 				separator = new UICommand();
 				separator.CommandType = CommandType.Separator;
-				separator.ebb = this;
+				separator.commandManager = this;
 			}
 			return separator;
 		}
@@ -718,7 +718,7 @@ namespace Janus.Windows.UI.CommandBars
 			menuModeBar = bar;
 			if (previous != null)
 			{
-				previous.a((JNSCT)null);
+				previous.a((UIContextMenuPopup)null);
 				previous.e(false);
 			}
 			if (bar != null)
@@ -751,7 +751,7 @@ namespace Janus.Windows.UI.CommandBars
 		}
 
 		/// <summary>Notes the menu in which a command was selected last.</summary>
-		internal void a(JNSCT menu)
+		internal void a(UIContextMenuPopup menu)
 		{
 			activeMenu = menu;
 		}
@@ -952,11 +952,11 @@ namespace Janus.Windows.UI.CommandBars
 				bar.RecalcBounds();
 		}
 
-		void ICommandCollectionOwner.OnCommandAdded(JNSW e)
+		void ICommandCollectionOwner.OnCommandAdded(CommandCollectionChangedEventArgs e)
 		{
 		}
 
-		void ICommandCollectionOwner.OnCommandRemoved(JNSW e)
+		void ICommandCollectionOwner.OnCommandRemoved(CommandCollectionChangedEventArgs e)
 		{
 		}
 

@@ -38,7 +38,7 @@ namespace Janus.Windows.UI.Design
             {
                 UICommandBar cll = (UICommandBar)Control;
                 if (cll.H())
-                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
+                    cll.a((Janus.Windows.UI.Internal.UIContextMenuPopup)null);
             }
 		}
 
@@ -53,7 +53,7 @@ namespace Janus.Windows.UI.Design
             {
                 UICommandBar cll = (UICommandBar)Control;
                 if (cll.H())
-                    cll.a((Janus.Windows.UI.Internal.JNSCT)null);
+                    cll.a((Janus.Windows.UI.Internal.UIContextMenuPopup)null);
             }
 		}
 
@@ -204,7 +204,7 @@ namespace Janus.Windows.UI.Design
 			if (Component != null)
 			{
 				UICommandManager ucm = (UICommandManager)Component;
-				foreach (JNSAH cb in ucm.z())
+				foreach (FloatingBarWindow cb in ucm.z())
 				{
                     cb.Hide();
 				}
@@ -221,7 +221,7 @@ namespace Janus.Windows.UI.Design
 			if (Component != null)
 			{
 				UICommandManager ucm = (UICommandManager)Component;
-				foreach (JNSAH cb in ucm.z())
+				foreach (FloatingBarWindow cb in ucm.z())
 				{
                     cb.Show();
 				}
@@ -235,7 +235,7 @@ namespace Janus.Windows.UI.Design
 		/// <param name="e">A EventArgs that contains the event data.</param>
 		private void onEdit(object sender, EventArgs e)
 		{
-			JNSAJ frm = new JNSAJ();
+			ManagerEditorForm frm = new ManagerEditorForm();
 			frm.a((UICommandManager)Component);
 		}				
 
@@ -249,7 +249,7 @@ namespace Janus.Windows.UI.Design
 			if (Component is UICommandManager)
 			{
 				// Show dialog first.
-				JNSAY frm = new JNSAY();
+				RebarLayoutForm frm = new RebarLayoutForm();
 				UICommandManager ucm = (UICommandManager)Component;
                 ucm.a(true);
 				frm.a(ucm);
@@ -424,7 +424,7 @@ namespace Janus.Windows.UI.Design
 
             // If there is no form, look up another container.
             if (container == null)
-                container = JNSCH.b(pager);
+                container = UIHelper.b(pager);
 			
 			if (container != null)
             {
@@ -581,7 +581,7 @@ namespace Janus.Windows.UI.Design
             // Fill the rest.
             if (panel.fzn != null)
             {
-				Control container = JNSCH.b(panel.fzn.fzo);
+				Control container = UIHelper.b(panel.fzn.fzo);
                 if (panel.fzn != null && container!=null)
                 {
                     FillStatusControlList(panel.Control, container, lb);

@@ -11,7 +11,7 @@ using System.Resources;
 namespace Janus.Windows.UI.Design
 {
     [System.ComponentModel.ToolboxItem(false)]
-    internal class JNSAO : System.Windows.Forms.UserControl, JNSAN
+    internal class JNSAO : System.Windows.Forms.UserControl, IManagerObjectsPane
     {
         static object selectTabEventKey = new object();
         System.ComponentModel.IContainer components;
@@ -26,7 +26,7 @@ namespace Janus.Windows.UI.Design
         System.Windows.Forms.Splitter splitter;
         System.Windows.Forms.TreeView tree;
         object selectedObject;
-		JNSAK editor;
+		IObjectEditorPane editor;
 		Janus.Windows.UI.Dock.UIPanelManager panelManager = null;
 		Janus.Windows.UI.CommandBars.UICommandManager commandManager = null;
 		bool selectingByText = false;
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Design
             }
         }
 
-		Janus.Windows.UI.Dock.UIPanelManager JNSAN.PanelManager
+		Janus.Windows.UI.Dock.UIPanelManager IManagerObjectsPane.PanelManager
 		{
 			set
 			{
@@ -105,7 +105,7 @@ namespace Janus.Windows.UI.Design
 				return this.panelManager;
 			}
 		}
-		Janus.Windows.UI.CommandBars.UICommandManager JNSAN.CommandManager
+		Janus.Windows.UI.CommandBars.UICommandManager IManagerObjectsPane.CommandManager
 		{
 			set
 			{
@@ -121,12 +121,12 @@ namespace Janus.Windows.UI.Design
 			}
 		}
 
-		void JNSAN.Unload()
+		void IManagerObjectsPane.Unload()
 		{
-			this.SetEditor((JNSAK)null);
+			this.SetEditor((IObjectEditorPane)null);
 		}
 
-		System.Boolean JNSAN.CommitChanges()
+		System.Boolean IManagerObjectsPane.CommitChanges()
 		{
 			return ((this.editor == null) || this.editor.CommitChanges());
 		}
@@ -434,7 +434,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCommandsNode(Janus.Windows.UI.CommandBars.UICommandCollection commands)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commands), 3, 3);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commands), 3, 3);
 			foreach (Janus.Windows.UI.CommandBars.UICommand command in commands)
 			{
 				command.a(commands.owner);
@@ -471,7 +471,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCommandBarsNode(Janus.Windows.UI.CommandBars.UICommandBarCollection commandBars)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commandBars), 1, 1);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commandBars), 1, 1);
 			foreach (Janus.Windows.UI.CommandBars.UICommandBar commandBar in commandBars)
 			{
 				node.Nodes.Add(this.CreateNode(commandBar));
@@ -481,7 +481,7 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateContextMenusNode(Janus.Windows.UI.CommandBars.UIContextMenuCollection contextMenus)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, contextMenus), 5, 5);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, contextMenus), 5, 5);
 			foreach (Janus.Windows.UI.CommandBars.UIContextMenu contextMenu in contextMenus)
 			{
 				node.Nodes.Add(this.CreateNode(contextMenu));
@@ -491,13 +491,13 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateCategoryNode(Janus.Windows.UI.CommandBars.UICommandCategory category)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, category), 13, 13);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, category), 13, 13);
 			return node;
 		}
 
 		System.Windows.Forms.TreeNode CreateCommandBarNode(Janus.Windows.UI.CommandBars.UICommandBar commandBar)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, commandBar), 2, 2);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, commandBar), 2, 2);
 			node.Nodes.Add(this.CreateNode(commandBar.Commands));
 			return node;
 		}
@@ -511,14 +511,14 @@ namespace Janus.Windows.UI.Design
 
 		System.Windows.Forms.TreeNode CreateContextMenuNode(Janus.Windows.UI.CommandBars.UIContextMenu contextMenu)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, contextMenu), 6, 6);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, contextMenu), 6, 6);
 			node.Nodes.Add(this.CreateNode(contextMenu.Commands));
 			return node;
 		}
 
 		System.Windows.Forms.TreeNode CreateCommandNode(Janus.Windows.UI.CommandBars.UICommand command)
 		{
-			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(this.commandManager, command), 4, 4);
+			System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(this.commandManager, command), 4, 4);
 			node.Nodes.Add(this.CreateNode(command.Commands));
 			return node;
 		}
@@ -543,7 +543,7 @@ namespace Janus.Windows.UI.Design
 		{
 			try
 			{
-				System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(JNSCH.a(manager, this.commandManager), 0, 0);
+				System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(UIHelper.a(manager, this.commandManager), 0, 0);
 				node.Nodes.Add(this.CreateNode(manager.CommandBars));
 				node.Nodes.Add(this.CreateNode(manager.Commands));
 				node.Nodes.Add(this.CreateNode(manager.ContextMenus));
@@ -714,7 +714,7 @@ namespace Janus.Windows.UI.Design
 				this.selectedObject = value;
 				if (this.selectedObject == null)
 				{
-					this.SetEditor((JNSAK)null);
+					this.SetEditor((IObjectEditorPane)null);
 				}
 				else
 				{
@@ -724,16 +724,16 @@ namespace Janus.Windows.UI.Design
 						{
 							if (this.commandManager != null)
 							{
-								this.SetEditor((JNSAK)new JNSAL(this.commandManager.BuiltInTexts));
+								this.SetEditor((IObjectEditorPane)new BuiltInTextsPane(this.commandManager.BuiltInTexts));
 							}
 							else
 							{
-								this.SetEditor((JNSAK)new JNSAL(this.panelManager.BuiltInTexts));
+								this.SetEditor((IObjectEditorPane)new BuiltInTextsPane(this.panelManager.BuiltInTexts));
 							}
 						}
 						else
 						{
-							this.SetEditor((JNSAK)new JNSAT());
+							this.SetEditor((IObjectEditorPane)new ObjectEditorPane());
 						}
 					}
 					else
@@ -742,11 +742,11 @@ namespace Janus.Windows.UI.Design
 						{
 							if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommandManager)
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.commandManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.commandManager));
 							}
 							else
 							{
-								JNSAS commandsEditor = new JNSAS(this.commandManager);
+								CommandsPane commandsEditor = new CommandsPane(this.commandManager);
 								if (this.tree.SelectedNode.Parent.Tag is Janus.Windows.UI.CommandBars.UICommand)
 								{
 									commandsEditor.Enabled = ((Janus.Windows.UI.CommandBars.UICommand)this.tree.SelectedNode.Parent.Tag).AllowChangeCollectionByUser();
@@ -765,18 +765,18 @@ namespace Janus.Windows.UI.Design
 										}
 									}
 								}
-								this.SetEditor((JNSAK)commandsEditor);
+								this.SetEditor((IObjectEditorPane)commandsEditor);
 							}
 						}
 						else
 						{
 							if (this.commandManager != null)
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.commandManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.commandManager));
 							}
 							else
 							{
-								this.SetEditor((JNSAK)new JNSAM(this.panelManager));
+								this.SetEditor((IObjectEditorPane)new TabPagesEditorControl(this.panelManager));
 							}
 						}
 					}
@@ -802,12 +802,12 @@ namespace Janus.Windows.UI.Design
 			return null;
 		}
 
-		JNSAK GetEditor()
+		IObjectEditorPane GetEditor()
 		{
 			return this.editor;
 		}
 
-		void SetEditor(JNSAK value)
+		void SetEditor(IObjectEditorPane value)
 		{
 			if (this.editor != value)
 			{
@@ -974,7 +974,7 @@ namespace Janus.Windows.UI.Design
 			}
 		}
 
-		event EventHandler JNSAN.SelectTab
+		event EventHandler IManagerObjectsPane.SelectTab
 		{
 			add
 			{

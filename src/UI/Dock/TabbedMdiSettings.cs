@@ -36,7 +36,7 @@ namespace Janus.Windows.UI.Dock
         internal TabbedMdiSettings(UIPanelManager panelManager)
         {
             this.panelManager = panelManager;
-            this.gzm();
+            this.Initialize();
         }
 
         private void OnSettingChanged()
@@ -139,7 +139,7 @@ namespace Janus.Windows.UI.Dock
                     result = this.panelManager.UseThemes;
                     break;
             }
-            return (result && JNSCW.a());
+            return (result && ThemeHelper.a());
         }
 
         internal PanelVisualStyle a()

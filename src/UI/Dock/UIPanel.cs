@@ -136,7 +136,7 @@ namespace Janus.Windows.UI.Dock
 				return false;
 			}
 			UIPanelGroup group = this.ParentGroup;
-			if (group != null && this.fjb == null && group.ah() != null && group.ah().IsTab && !group.ah().TreatChildPanelTextAsButton())
+			if (group != null && this.autoHidePanel == null && group.ah() != null && group.ah().IsTab && !group.ah().TreatChildPanelTextAsButton())
 			{
 				return false;
 			}
@@ -168,7 +168,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		internal override void PaintContent(PaintEventArgs e, JNSBY painter)
+		internal override void PaintContent(PaintEventArgs e, PanelPainter painter)
 		{
 			Rectangle rect = this.GetInnerRectangle();
 			if (rect.Width > 2 && rect.Height > 2 && this.ParentGroup == null && this.DockState == PanelDockState.Docked)

@@ -17,23 +17,23 @@ namespace Janus.Windows.UI.Dock
 	/// its inner edge and the layout nodes (docked and floating) that remember its place.
 	/// </summary>
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public class UIPanelBase : Control, ISupportInitialize, JNSBO, ISizingFilterOwner, IJanusXmlLayoutsSupport
+	public class UIPanelBase : Control, ISupportInitialize, IPanelDropTarget, ISizingFilterOwner, IJanusXmlLayoutsSupport
 	{
 		private Guid id;
 
-		private JNSBP owner;
+		private IPanelOwner owner;
 
-		internal UIPanelManager fkm;
+		internal UIPanelManager panelManager;
 
-		internal PanelLayoutInfo fla;
+		internal PanelLayoutInfo dockedInfo;
 
-		internal PanelLayoutInfo flb;
+		internal PanelLayoutInfo floatingInfo;
 
 		internal bool flc;
 
 		internal UIFloatingWindow floatingWindow;
 
-		internal UIAutoHidePanel fjb;
+		internal UIAutoHidePanel autoHidePanel;
 
 		private PanelDockState dockState = PanelDockState.Docked;
 
@@ -98,10 +98,10 @@ namespace Janus.Windows.UI.Dock
 			this.SetStyle(ControlStyles.DoubleBuffer, true);
 			this.SetStyle(ControlStyles.ResizeRedraw, true);
 			this.id = Guid.NewGuid();
-			this.fla = new PanelLayoutInfo(this);
-			this.fla.Size = this.Size;
-			this.flb = new PanelLayoutInfo(this);
-			this.flb.Visible = false;
+			this.dockedInfo = new PanelLayoutInfo(this);
+			this.dockedInfo.Size = this.Size;
+			this.floatingInfo = new PanelLayoutInfo(this);
+			this.floatingInfo.Visible = false;
 			this.caption = new PanelCaption(this);
 		}
 
@@ -122,8 +122,8 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.id = value;
-				this.fla.Id = value;
-				this.flb.Id = value;
+				this.dockedInfo.Id = value;
+				this.floatingInfo.Id = value;
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace Janus.Windows.UI.Dock
 				{
 					return this.owner.PanelManager;
 				}
-				return this.fkm;
+				return this.panelManager;
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		internal JNSBP al()
+		internal IPanelOwner al()
 		{
 			return this.owner;
 		}
@@ -157,7 +157,7 @@ namespace Janus.Windows.UI.Dock
 		/// <summary>
 		/// Sets the holder and moves the control where the holder shows it.
 		/// </summary>
-		internal void b(JNSBP newOwner)
+		internal void b(IPanelOwner newOwner)
 		{
 			this.owner = newOwner;
 			this.H();
@@ -221,8 +221,8 @@ namespace Janus.Windows.UI.Dock
 		{
 			bool changed = this.dockState != state;
 			this.dockState = state;
-			this.fla.Visible = state == PanelDockState.Docked;
-			this.flb.Visible = state == PanelDockState.Floating;
+			this.dockedInfo.Visible = state == PanelDockState.Docked;
+			this.floatingInfo.Visible = state == PanelDockState.Floating;
 			UIPanelGroup group = this as UIPanelGroup;
 			if (group != null && changed)
 			{
@@ -258,7 +258,7 @@ namespace Janus.Windows.UI.Dock
 				if (this.dockStyle != value)
 				{
 					this.dockStyle = value;
-					this.fla.DockStyle = value;
+					this.dockedInfo.DockStyle = value;
 					this.H();
 					if (this.PanelManager != null)
 					{
@@ -289,11 +289,11 @@ namespace Janus.Windows.UI.Dock
 				{
 					if (!this.flc)
 					{
-						info.Parent = ((JNSBP)manager).GetPanelInfo(state);
+						info.Parent = ((IPanelOwner)manager).GetPanelInfo(state);
 					}
 					if (!manager.Panels.Contains(this))
 					{
-						this.fkm = manager;
+						this.panelManager = manager;
 						manager.Panels.Add(this);
 					}
 					else
@@ -325,9 +325,9 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.dockState == PanelDockState.Floating)
 			{
-				return this.flb;
+				return this.floatingInfo;
 			}
-			return this.fla;
+			return this.dockedInfo;
 		}
 
 		/// <summary>
@@ -360,16 +360,16 @@ namespace Janus.Windows.UI.Dock
 			}
 			manager.y();
 			UIPanelGroup group = this.ParentGroup;
-			if (group != null && this.fla.Parent != null && this.fla.Parent.Id == group.Id)
+			if (group != null && this.dockedInfo.Parent != null && this.dockedInfo.Parent.Id == group.Id)
 			{
 				group.DockPanel();
 			}
 			else
 			{
-				this.a((UIPanelGroup)null, PanelDockState.Docked, this.fla.DockStyle);
-				if (this.fla.Size.Width > 0 && this.fla.Size.Height > 0)
+				this.a((UIPanelGroup)null, PanelDockState.Docked, this.dockedInfo.DockStyle);
+				if (this.dockedInfo.Size.Width > 0 && this.dockedInfo.Size.Height > 0)
 				{
-					this.Size = this.fla.Size;
+					this.Size = this.dockedInfo.Size;
 				}
 			}
 			this.CloseFloatingWindow();
@@ -415,7 +415,7 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.floatingLocation = value;
-				this.flb.Location = value;
+				this.floatingInfo.Location = value;
 				if (this.floatingWindow != null && this.floatingWindow.Location != value && value != new Point(-1, -1))
 				{
 					this.floatingWindow.Location = value;
@@ -433,7 +433,7 @@ namespace Janus.Windows.UI.Dock
 			set
 			{
 				this.floatingSize = value;
-				this.flb.Size = value;
+				this.floatingInfo.Size = value;
 			}
 		}
 
@@ -559,7 +559,7 @@ namespace Janus.Windows.UI.Dock
 			this.CloseFloatingWindow();
 			if (this.autoHide)
 			{
-				if (this.fjb == null && this.Parent == manager.ContainerControl)
+				if (this.autoHidePanel == null && this.Parent == manager.ContainerControl)
 				{
 					this.Parent = null;
 				}
@@ -609,9 +609,9 @@ namespace Janus.Windows.UI.Dock
 				this.autoHide = value;
 				if (manager != null)
 				{
-					if (!value && this.fjb != null)
+					if (!value && this.autoHidePanel != null)
 					{
-						this.fjb.InvokeFree();
+						this.autoHidePanel.InvokeFree();
 					}
 					this.H();
 					if (UIPanelManager.k(this) || this.v())
@@ -651,9 +651,9 @@ namespace Janus.Windows.UI.Dock
 					return;
 				}
 				this.closed = value;
-				if (value && this.fjb != null)
+				if (value && this.autoHidePanel != null)
 				{
-					this.fjb.InvokeFree();
+					this.autoHidePanel.InvokeFree();
 				}
 				this.Visible = !value;
 				if (this.floatingWindow != null)
@@ -714,7 +714,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				this.ParentGroup.SelectedPanel = this;
 			}
-			if (this.autoHide && this.autoHideStrip != null && this.fjb == null)
+			if (this.autoHide && this.autoHideStrip != null && this.autoHidePanel == null)
 			{
 				this.autoHideStrip.Activate(this, true);
 			}
@@ -926,9 +926,9 @@ namespace Janus.Windows.UI.Dock
 		/// <summary>
 		/// The image of the panel: its icon, else its image, else its index in the manager's list.
 		/// </summary>
-		internal JNSCI aj()
+		internal ImageInfo aj()
 		{
-			JNSCI info = new JNSCI();
+			ImageInfo info = new ImageInfo();
 			info.icon = this.icon;
 			info.image = this.image;
 			info.imageIndex = this.imageIndex;
@@ -1093,7 +1093,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal bool ad()
 		{
-			return this.fjb != null;
+			return this.autoHidePanel != null;
 		}
 
 		#endregion
@@ -1193,7 +1193,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal void a(PanelButtonType buttonType)
 		{
-			JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+			PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 			switch (buttonType)
 			{
 			case PanelButtonType.CloseButton:
@@ -1227,7 +1227,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (buttonType == PanelButtonType.CaptionButton)
 			{
-				JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+				PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 				if (layout != null)
 				{
 					layout.ProcessCaptionButtonDown(this, buttonBounds);
@@ -1295,7 +1295,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal Rectangle GetSplitterBounds()
 		{
-			if (!this.v() || this.dockState != PanelDockState.Docked || this.fjb != null)
+			if (!this.v() || this.dockState != PanelDockState.Docked || this.autoHidePanel != null)
 			{
 				return Rectangle.Empty;
 			}
@@ -1409,14 +1409,14 @@ namespace Janus.Windows.UI.Dock
 			base.OnResize(e);
 			if (this.v() && !this.flc && this.Width > 0 && this.Height > 0)
 			{
-				if (this.dockState == PanelDockState.Docked && this.fjb == null && !this.autoHide)
+				if (this.dockState == PanelDockState.Docked && this.autoHidePanel == null && !this.autoHide)
 				{
-					this.fla.Size = this.Size;
+					this.dockedInfo.Size = this.Size;
 				}
 			}
 			if (this.ParentGroup != null && !this.flc)
 			{
-				JNSBQ layout = this.ParentGroup.ah();
+				PanelGroupLayout layout = this.ParentGroup.ah();
 				if (layout != null && !layout.IsSuspended)
 				{
 					layout.OnPanelResize(this);
@@ -1449,7 +1449,7 @@ namespace Janus.Windows.UI.Dock
 				base.OnPaint(e);
 				return;
 			}
-			JNSBY painter = manager.g();
+			PanelPainter painter = manager.g();
 			Rectangle splitter = this.GetSplitterBounds();
 			if (!splitter.IsEmpty)
 			{
@@ -1471,7 +1471,7 @@ namespace Janus.Windows.UI.Dock
 			base.OnPaint(e);
 		}
 
-		internal virtual void PaintContent(PaintEventArgs e, JNSBY painter)
+		internal virtual void PaintContent(PaintEventArgs e, PanelPainter painter)
 		{
 		}
 
@@ -1522,7 +1522,7 @@ namespace Janus.Windows.UI.Dock
 				this.MoveSizingBar(e.X, e.Y);
 				return;
 			}
-			JNSBW drag = this.PanelManager != null ? this.PanelManager.u() : null;
+			PanelDrag drag = this.PanelManager != null ? this.PanelManager.u() : null;
 			if (drag != null)
 			{
 				return;
@@ -1583,7 +1583,7 @@ namespace Janus.Windows.UI.Dock
 			Point pt = this.PointToClient(Control.MousePosition);
 			if (this.caption.Bounds.Contains(pt))
 			{
-				JNSBQ layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
+				PanelGroupLayout layout = this.ParentGroup != null ? this.ParentGroup.ah() : null;
 				if (layout != null && layout.ProcessCaptionDoubleClick(this))
 				{
 					return;
@@ -1612,7 +1612,7 @@ namespace Janus.Windows.UI.Dock
 			this.sizingStart = new Point(x, y);
 			this.sizingBar = this.GetSplitterBounds();
 			this.sizingBar.Location = this.PointToScreen(this.sizingBar.Location);
-			JNSAZ.a(this.sizingBar, this.h());
+			SplitterOutline.a(this.sizingBar, this.h());
 			this.Capture = true;
 			this.sizingFilter = new SizingMessageFilter(this);
 			Application.AddMessageFilter(this.sizingFilter);
@@ -1632,9 +1632,9 @@ namespace Janus.Windows.UI.Dock
 			bar.Location = this.PointToScreen(bar.Location);
 			if (bar != this.sizingBar)
 			{
-				JNSAZ.a(this.sizingBar, this.h());
+				SplitterOutline.a(this.sizingBar, this.h());
 				this.sizingBar = bar;
-				JNSAZ.a(this.sizingBar, this.h());
+				SplitterOutline.a(this.sizingBar, this.h());
 			}
 		}
 
@@ -1646,7 +1646,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			this.sizing = false;
 			this.Capture = false;
-			JNSAZ.a(this.sizingBar, this.h());
+			SplitterOutline.a(this.sizingBar, this.h());
 			if (this.sizingFilter != null)
 			{
 				Application.RemoveMessageFilter(this.sizingFilter);
@@ -1756,7 +1756,7 @@ namespace Janus.Windows.UI.Dock
 			return dropInfo;
 		}
 
-		PanelDropInfo JNSBO.GetDropInfo(UIPanelBase panel, Point screenPoint)
+		PanelDropInfo IPanelDropTarget.GetDropInfo(UIPanelBase panel, Point screenPoint)
 		{
 			return this.GetDropInfo(panel, screenPoint);
 		}
@@ -1767,7 +1767,7 @@ namespace Janus.Windows.UI.Dock
 		/// </summary>
 		internal void a(PanelGroupStyle groupStyle, UIPanelBase panel, int index)
 		{
-			JNSBP holder = this.owner;
+			IPanelOwner holder = this.owner;
 			UIPanelManager manager = this.PanelManager;
 			if (holder == null || manager == null)
 			{
@@ -1782,10 +1782,10 @@ namespace Janus.Windows.UI.Dock
 				panel.al().Panels.Remove(panel);
 			}
 			UIPanelGroup group = new UIPanelGroup();
-			group.fkm = manager;
+			group.panelManager = manager;
 			group.GroupStyle = groupStyle;
 			group.dockStyle = this.dockStyle;
-			group.fla.DockStyle = this.dockStyle;
+			group.dockedInfo.DockStyle = this.dockStyle;
 			group.b(this.dockState);
 			group.Size = this.Size;
 			group.FloatingLocation = this.floatingLocation;
@@ -1812,8 +1812,8 @@ namespace Janus.Windows.UI.Dock
 				index = group.Panels.Count;
 			}
 			panel.dockState = this.dockState;
-			panel.fla.Visible = this.dockState == PanelDockState.Docked;
-			panel.flb.Visible = this.dockState == PanelDockState.Floating;
+			panel.dockedInfo.Visible = this.dockState == PanelDockState.Docked;
+			panel.floatingInfo.Visible = this.dockState == PanelDockState.Floating;
 			group.Panels.Insert(index, panel);
 			panel.CloseFloatingWindow();
 			group.ResumeGroupLayout();

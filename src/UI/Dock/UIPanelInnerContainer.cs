@@ -117,7 +117,7 @@ namespace Janus.Windows.UI.Dock {
 					break;
 				default:
 					UIFormatStyle uiFormatStyle = this.panel.c();
-					JNSCH.a(e.Graphics, uiFormatStyle, base.ClientRectangle, base.ClientRectangle);
+					UIHelper.a(e.Graphics, uiFormatStyle, base.ClientRectangle, base.ClientRectangle);
 					uiFormatStyle.hbh();
 					break;
 			}
@@ -129,7 +129,7 @@ namespace Janus.Windows.UI.Dock {
 
 		private void DrawInnerArea(Graphics graphics, PanelInnerAreaStyle style) {
 			if (this.panel.PanelManager != null) {
-				JNSBY controlPainter = this.panel.PanelManager.g();
+				PanelPainter controlPainter = this.panel.PanelManager.g();
 				controlPainter.DrawInnerAreaBackground(graphics, base.ClientRectangle, style);
 			}
 		}

@@ -18,7 +18,7 @@ using Janus.Windows.UI.Internal;
 namespace Janus.Windows.UI.Dock
 {
 	[DesignerSerializer("Janus.Windows.UI.Design.PanelManagerSerializer", typeof(CodeDomSerializer)), Designer(typeof(UIPanelManagerDesigner)), LicenseProvider(typeof(UIBarsLicenseProvider)), ToolboxItem(true)]
-	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, JNSBP
+	public partial class UIPanelManager : Component, ISupportInitialize, IFormatStyleOwner, IJanusControl, IJanusXmlLayoutsSupport, IPanelOwner
 	{
 		private static readonly object LicenseContextKey = new object();
 
@@ -90,7 +90,7 @@ namespace Janus.Windows.UI.Dock
 
 		private PanelVisualStyle visualStyle;
 
-		private JNSBY colorScheme;
+		private PanelPainter colorScheme;
 
 		private TabGroupStyle defaultTabGroupStyle;
 
@@ -100,7 +100,7 @@ namespace Janus.Windows.UI.Dock
 
 		private TabbedMdiSettings tabbedMdiSettings;
 
-		private JNSBW panelDrag;
+		private PanelDrag panelDrag;
 
 		private Rectangle panelArea;
 
@@ -118,7 +118,7 @@ namespace Janus.Windows.UI.Dock
 
 		private Color backColorSplitter;
 
-		private JNSBY mdiColorScheme;
+		private PanelPainter mdiColorScheme;
 
 		private int layoutSuspendCount;
 
@@ -140,7 +140,7 @@ namespace Janus.Windows.UI.Dock
 
 		private bool tabbedMdi;
 
-		private JNSBB mdiManager;
+		private MdiManager mdiManager;
 
 		private BuiltInTextList builtInTexts;
 
@@ -224,7 +224,7 @@ namespace Janus.Windows.UI.Dock
 
 		private bool IsThemed()
 		{
-			return this.useThemes && JNSCW.a();
+			return this.useThemes && ThemeHelper.a();
 		}
 
 		private void CreateColorSchemes()
@@ -233,22 +233,22 @@ namespace Janus.Windows.UI.Dock
 			{
 				if (this.IsThemed())
 				{
-					this.colorScheme = new JNSCA(this);
+					this.colorScheme = new Office2003ThemedPainter(this);
 				}
 				else
 				{
-					this.colorScheme = new JNSBZ(this);
+					this.colorScheme = new Office2003Painter(this);
 				}
 			}
 			else
 			{
 				if (this.IsThemed())
 				{
-					this.colorScheme = new JNSCB(this);
+					this.colorScheme = new StandardThemedPainter(this);
 				}
 				else
 				{
-					this.colorScheme = new JNSBY(this);
+					this.colorScheme = new PanelPainter(this);
 				}
 			}
 			this.e();
@@ -487,7 +487,7 @@ namespace Janus.Windows.UI.Dock
 			return null;
 		}
 
-		internal Size a(JNSCI image)
+		internal Size a(ImageInfo image)
 		{
 			if (this.defaultPanelSettings.ImageSize.IsEmpty)
 			{
@@ -590,10 +590,10 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.containerControl != null)
 			{
-				Form form = JNSCH.a(this.containerControl);
+				Form form = UIHelper.a(this.containerControl);
 				if (form != null && form.ActiveControl != null && (form.ActiveControl == control || control.Contains(form.ActiveControl)))
 				{
-					JNSCH.gzu(form);
+					UIHelper.gzu(form);
 				}
 				this.containerControl.Controls.Remove(control);
 			}
@@ -606,7 +606,7 @@ namespace Janus.Windows.UI.Dock
 			case 0:
 				if (settings.CloseButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.CloseButtonImage.Width != 16 || settings.CloseButtonImage.Height != 16)
 				{
@@ -616,7 +616,7 @@ namespace Janus.Windows.UI.Dock
 			case 1:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -626,7 +626,7 @@ namespace Janus.Windows.UI.Dock
 			case 2:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -636,7 +636,7 @@ namespace Janus.Windows.UI.Dock
 			case 3:
 				if (settings.PinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.PinButtonImage.Width != 16 || settings.PinButtonImage.Height != 16)
 				{
@@ -646,7 +646,7 @@ namespace Janus.Windows.UI.Dock
 			case 4:
 				if (settings.UnpinButtonImage == null)
 				{
-					return JNSCH.a(bm.a(""));
+					return UIHelper.a(bm.a(""));
 				}
 				if (settings.UnpinButtonImage.Width != 16 || settings.UnpinButtonImage.Height != 16)
 				{
@@ -654,7 +654,7 @@ namespace Janus.Windows.UI.Dock
 				}
 				return settings.UnpinButtonImage;
 			case 5:
-				return JNSCH.a(bm.a(""));
+				return UIHelper.a(bm.a(""));
 			default:
 				return null;
 			}
@@ -909,30 +909,30 @@ namespace Janus.Windows.UI.Dock
 				{
 					if (this.tabbedMdiSettings.gzn())
 					{
-						this.mdiColorScheme = new JNSCA(this);
+						this.mdiColorScheme = new Office2003ThemedPainter(this);
 						return;
 					}
-					this.mdiColorScheme = new JNSBZ(this);
+					this.mdiColorScheme = new Office2003Painter(this);
 					return;
 				}
 				else
 				{
 					if (this.tabbedMdiSettings.gzn())
 					{
-						this.mdiColorScheme = new JNSCB(this);
+						this.mdiColorScheme = new StandardThemedPainter(this);
 						return;
 					}
-					this.mdiColorScheme = new JNSBY(this);
+					this.mdiColorScheme = new PanelPainter(this);
 				}
 			}
 		}
 
-		internal JNSBY g()
+		internal PanelPainter g()
 		{
 			return this.colorScheme;
 		}
 
-		internal JNSBY h()
+		internal PanelPainter h()
 		{
 			if (this.mdiColorScheme == null)
 			{
@@ -975,7 +975,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle i()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.TabStrip);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.TabStripGradient);
@@ -984,7 +984,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle j()
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.TabStrip);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.TabStripGradient);
@@ -1063,7 +1063,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle a(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (disabled)
 			{
@@ -1114,7 +1114,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle b(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (!disabled)
 			{
@@ -1159,7 +1159,7 @@ namespace Janus.Windows.UI.Dock
 		internal UIFormatStyle c(bool hot, bool selected, bool pressed, bool disabled)
 		{
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			if (disabled)
 			{
 				uIFormatStyle.ForeColor = colors.a(PanelColors.DisabledText);
@@ -1220,19 +1220,19 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		private JNSBV GetMdiColors()
+		private VisualStyleColors GetMdiColors()
 		{
 			return this.h().a();
 		}
 
-		private JNSBV GetColors()
+		private VisualStyleColors GetColors()
 		{
 			return this.colorScheme.a();
 		}
 
 		internal UIFormatStyle a(ButtonState state, bool outlookStyle)
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			PanelVisualStyle panelVisualStyle = this.TabbedMdiSettings.a();
 			if (panelVisualStyle == PanelVisualStyle.Office2003)
@@ -1240,11 +1240,11 @@ namespace Janus.Windows.UI.Dock
 				uIFormatStyle = uIFormatStyle.a(this.a(PanelCaptionStyle.Standard, true));
 				if (!uIFormatStyle.BackColor.IsEmpty)
 				{
-					uIFormatStyle.BackColor = JNSCH.a(uIFormatStyle.BackColor, Color.White, 0.5f);
+					uIFormatStyle.BackColor = UIHelper.a(uIFormatStyle.BackColor, Color.White, 0.5f);
 				}
 				if (!uIFormatStyle.BackColorGradient.IsEmpty)
 				{
-					uIFormatStyle.BackColorGradient = JNSCH.a(uIFormatStyle.BackColorGradient, Color.White, 0.5f);
+					uIFormatStyle.BackColorGradient = UIHelper.a(uIFormatStyle.BackColorGradient, Color.White, 0.5f);
 				}
 			}
 			else
@@ -1321,7 +1321,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle b(ButtonState state)
 		{
-			JNSBV colors = this.GetMdiColors();
+			VisualStyleColors colors = this.GetMdiColors();
 			PanelVisualStyle panelVisualStyle = this.TabbedMdiSettings.a();
 			if (state == ButtonState.Disabled)
 			{
@@ -1363,7 +1363,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle d(bool hot, bool selected, bool pressed, bool disabled)
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			if (disabled)
 			{
@@ -1407,7 +1407,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle m()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.BackColor = colors.a(PanelColors.ActiveCaption);
 			uIFormatStyle.BackColorGradient = colors.a(PanelColors.ActiveCaptionGradient);
@@ -1417,7 +1417,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle n()
 		{
-			JNSBV colors = this.GetColors();
+			VisualStyleColors colors = this.GetColors();
 			UIFormatStyle uIFormatStyle = new UIFormatStyle();
 			uIFormatStyle.ForeColor = colors.a(PanelColors.DisabledText);
 			return uIFormatStyle;
@@ -1425,7 +1425,7 @@ namespace Janus.Windows.UI.Dock
 
 		internal UIFormatStyle a(PanelCaptionStyle captionStyle, bool mdiColors)
 		{
-			JNSBV colors;
+			VisualStyleColors colors;
 			if (mdiColors)
 			{
 				colors = this.GetMdiColors();
@@ -1477,7 +1477,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				visualStyle = PanelVisualStyle.Standard;
 			}
-			return new JNSBV(visualStyle, useThemes).a(panelColor);
+			return new VisualStyleColors(visualStyle, useThemes).a(panelColor);
 		}
 
 		private void DetachContainer()
@@ -1591,12 +1591,12 @@ namespace Janus.Windows.UI.Dock
 					y = panel.DisplayRectangle.Y + 4;
 				}
 				Point startPoint = new Point(x, y);
-				this.panelDrag = new JNSBW(this, panel, startPoint);
+				this.panelDrag = new PanelDrag(this, panel, startPoint);
 				this.panelDrag.gzh();
 			}
 		}
 
-		internal JNSBW u()
+		internal PanelDrag u()
 		{
 			return this.panelDrag;
 		}
@@ -1708,7 +1708,7 @@ namespace Janus.Windows.UI.Dock
 					rectangle.Location = uIPanelBase.PointToScreen(rectangle.Location);
 					if (rectangle.Contains(screenPoint))
 					{
-						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = ((JNSBO)uIPanelBase).GetDropInfo(panel, screenPoint);
+						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo = ((IPanelDropTarget)uIPanelBase).GetDropInfo(panel, screenPoint);
 						if (dropInfo != null)
 						{
 							return dropInfo;
@@ -1733,7 +1733,7 @@ namespace Janus.Windows.UI.Dock
 					rectangle3.Location = uIPanelBase2.PointToScreen(rectangle3.Location);
 					if (rectangle3.Contains(screenPoint))
 					{
-						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo2 = ((JNSBO)uIPanelBase2).GetDropInfo(panel, screenPoint);
+						Janus.Windows.UI.Dock.Internal.PanelDropInfo dropInfo2 = ((IPanelDropTarget)uIPanelBase2).GetDropInfo(panel, screenPoint);
 						if (dropInfo2 != null)
 						{
 							return dropInfo2;
@@ -3215,7 +3215,7 @@ namespace Janus.Windows.UI.Dock
 		{
 			if (this.containerControl != null)
 			{
-				Form form = JNSCH.a(this.containerControl);
+				Form form = UIHelper.a(this.containerControl);
 				if (form != null)
 				{
 					new UIPermission(UIPermissionWindow.AllWindows).Assert();
@@ -3279,7 +3279,7 @@ namespace Janus.Windows.UI.Dock
 					uIPanelBase.Size = uIPanelBase.an().Root.Size;
 					uIPanelBase.Visible = !uIPanelBase.Closed;
 					this.panels.Insert(index, uIPanelBase);
-					uIPanelBase.fkm = null;
+					uIPanelBase.panelManager = null;
 					uIPanelBase.flc = false;
 					index++;
 				}
@@ -3295,7 +3295,7 @@ namespace Janus.Windows.UI.Dock
 			}
 			if (this.containerControl != null && this.containerControl.ContainsFocus)
 			{
-				JNSCH.gzu(this.containerControl);
+				UIHelper.gzu(this.containerControl);
 			}
 			this.panelInfo.DockedLayout.NormalizeChildren();
 			this.panelInfo.FloatingLayout.NormalizeChildren();
@@ -3352,7 +3352,7 @@ namespace Janus.Windows.UI.Dock
 					UIPanelBase remainingPanel = group.Panels[0];
 					remainingPanel.flc = true;
 					group.flc = true;
-					remainingPanel.b((JNSBP)this);
+					remainingPanel.b((IPanelOwner)this);
 					group.al().Panels.a(group, remainingPanel);
 					remainingPanel.Size = group.Size;
 					if (group.Container != null)
@@ -3387,10 +3387,10 @@ namespace Janus.Windows.UI.Dock
 				}
 				if (focusTarget == null)
 				{
-					JNSCH.gzu(this.autoHideLeftStrip);
+					UIHelper.gzu(this.autoHideLeftStrip);
 					return;
 				}
-				JNSCH.gzu(focusTarget);
+				UIHelper.gzu(focusTarget);
 			}
 		}
 
@@ -3414,23 +3414,23 @@ namespace Janus.Windows.UI.Dock
 					if (uIPanelBase == null)
 					{
 						uIPanelGroup = new UIPanelGroup(info.Id);
-						uIPanelGroup.fkm = this;
+						uIPanelGroup.panelManager = this;
 						if (dockState == PanelDockState.Docked)
 						{
-							uIPanelGroup.fla = info;
+							uIPanelGroup.dockedInfo = info;
 							PanelLayoutInfo floatingInfo = this.panelInfo.FloatingLayout.Panels[info.Id];
 							if (floatingInfo != null)
 							{
-								uIPanelGroup.flb = floatingInfo;
+								uIPanelGroup.floatingInfo = floatingInfo;
 							}
 						}
 						else
 						{
-							uIPanelGroup.flb = info;
+							uIPanelGroup.floatingInfo = info;
 							PanelLayoutInfo dockedInfo = this.panelInfo.DockedLayout.Panels[info.Id];
 							if (dockedInfo != null)
 							{
-								uIPanelGroup.fla = dockedInfo;
+								uIPanelGroup.dockedInfo = dockedInfo;
 							}
 						}
 						if (uIPanelGroup.Panels.Count > 0 || uIPanelGroup.StaticGroup)
@@ -3564,13 +3564,13 @@ namespace Janus.Windows.UI.Dock
 			this.ClearAutoHideStrip(this.autoHideRightStrip);
 			if (this.containerControl != null && this.containerControl.ContainsFocus)
 			{
-				JNSCH.gzu(this.containerControl);
+				UIHelper.gzu(this.containerControl);
 			}
 			ArrayList arrayList = this.E();
 			foreach (UIPanelBase uIPanelBase in arrayList)
 			{
 				uIPanelBase.a(bm.a("\u0008?75,?"));
-				uIPanelBase.fkm = this;
+				uIPanelBase.panelManager = this;
 			}
 			PropertyValue propertyValue = reader[bm.a("\u001E591\u00134<5")];
 			this.panelInfo = new PanelLayoutStore(this);
@@ -3613,7 +3613,7 @@ namespace Janus.Windows.UI.Dock
 					{
 						jNSBI.StaticGroup = uIPanelGroup.StaticGroup;
 					}
-					uIPanelBase2.fla = jNSBI;
+					uIPanelBase2.dockedInfo = jNSBI;
 				}
 				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase2.Id);
 				if (jNSBI != null)
@@ -3623,7 +3623,7 @@ namespace Janus.Windows.UI.Dock
 					{
 						jNSBI.StaticGroup = uIPanelGroup2.StaticGroup;
 					}
-					uIPanelBase2.flb = jNSBI;
+					uIPanelBase2.floatingInfo = jNSBI;
 				}
 				uIPanelBase2.Visible = !uIPanelBase2.Closed;
 				num++;
@@ -3634,7 +3634,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				if ((string)uIPanelBase3.ak() == bm.a("\u0008?75,?"))
 				{
-					uIPanelBase3.fkm = null;
+					uIPanelBase3.panelManager = null;
 					uIPanelBase3.AutoHide = false;
 					uIPanelBase3.b(null);
 					arrayList3.Add(uIPanelBase3);
@@ -3711,7 +3711,7 @@ namespace Janus.Windows.UI.Dock
 			this.panelListCache = null;
 			foreach (UIPanelBase uIPanelBase6 in this.E())
 			{
-				uIPanelBase6.fkm = null;
+				uIPanelBase6.panelManager = null;
 			}
 			foreach (UIPanelBase uIPanelBase7 in arrayList3)
 			{
@@ -4293,12 +4293,12 @@ namespace Janus.Windows.UI.Dock
 			this.BuiltInTexts.Reset();
 		}
 
-		private JNSBB GetMdiManager()
+		private MdiManager GetMdiManager()
 		{
 			return this.mdiManager;
 		}
 
-		private void SetMdiManager(JNSBB manager)
+		private void SetMdiManager(MdiManager manager)
 		{
 			if (this.mdiManager != manager)
 			{
@@ -4316,7 +4316,7 @@ namespace Janus.Windows.UI.Dock
 			{
 				Form form = (Form)this.containerControl;
 				this.SetMdiManager(null);
-				this.SetMdiManager(new JNSBB(this, form));
+				this.SetMdiManager(new MdiManager(this, form));
 				return;
 			}
 			this.SetMdiManager(null);
@@ -4335,40 +4335,40 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		PanelLayoutInfo JNSBP.GetPanelInfo(PanelDockState dockState)
+		PanelLayoutInfo IPanelOwner.GetPanelInfo(PanelDockState dockState)
 		{
 			return this.panelInfo[dockState];
 		}
 
-		bool JNSBP.OnPanelAdd(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelAdd(UIPanelBase panel, int index)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelAdded(UIPanelBase panel)
+		void IPanelOwner.OnPanelAdded(UIPanelBase panel)
 		{
 			this.a(panel, panel.AutoHide);
 			this.UpdatePanelIndexes();
 			this.ArrangeControls(true);
 		}
 
-		bool JNSBP.OnPanelMove(UIPanelBase panel, int index)
+		bool IPanelOwner.OnPanelMove(UIPanelBase panel, int index)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelMoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelMoved(UIPanelBase panel)
 		{
 			this.UpdatePanelIndexes();
 			this.ArrangeControls(true);
 		}
 
-		bool JNSBP.OnPanelRemove(UIPanelBase panel)
+		bool IPanelOwner.OnPanelRemove(UIPanelBase panel)
 		{
 			return true;
 		}
 
-		void JNSBP.OnPanelRemoved(UIPanelBase panel)
+		void IPanelOwner.OnPanelRemoved(UIPanelBase panel)
 		{
 			this.autoHideBottomStrip.UpdatePanels();
 			this.autoHideLeftStrip.UpdatePanels();
@@ -4377,7 +4377,7 @@ namespace Janus.Windows.UI.Dock
 			this.ArrangeControls(true);
 		}
 
-		UIPanelManager JNSBP.PanelManager
+		UIPanelManager IPanelOwner.PanelManager
 		{
 			get
 			{
@@ -4385,7 +4385,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		UIPanelCollection JNSBP.Panels
+		UIPanelCollection IPanelOwner.Panels
 		{
 			get
 			{
@@ -4393,7 +4393,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		Guid JNSBP.Id
+		Guid IPanelOwner.Id
 		{
 			get
 			{
@@ -4401,7 +4401,7 @@ namespace Janus.Windows.UI.Dock
 			}
 		}
 
-		void JNSBP.InvalidateLayout()
+		void IPanelOwner.InvalidateLayout()
 		{
 			this.ArrangeControls(true);
 		}
@@ -4724,33 +4724,33 @@ namespace Janus.Windows.UI.Dock
 				PanelLayoutInfo jNSBI = this.panelInfo.DockedLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
-					uIPanelBase.fla = jNSBI;
+					uIPanelBase.dockedInfo = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.fla.Parent = this.panelInfo.DockedLayout;
-					uIPanelBase.fla.Visible = false;
+					uIPanelBase.dockedInfo.Parent = this.panelInfo.DockedLayout;
+					uIPanelBase.dockedInfo.Visible = false;
 				}
 				jNSBI = this.panelInfo.FloatingLayout.Find(uIPanelBase.Id);
 				if (jNSBI != null)
 				{
-					uIPanelBase.flb = jNSBI;
+					uIPanelBase.floatingInfo = jNSBI;
 				}
 				else
 				{
-					uIPanelBase.flb.Parent = this.panelInfo.FloatingLayout;
+					uIPanelBase.floatingInfo.Parent = this.panelInfo.FloatingLayout;
 				}
-				if (!uIPanelBase.fla.Visible && !uIPanelBase.flb.Visible)
+				if (!uIPanelBase.dockedInfo.Visible && !uIPanelBase.floatingInfo.Visible)
 				{
-					uIPanelBase.fla.Visible = true;
+					uIPanelBase.dockedInfo.Visible = true;
 				}
-				if (uIPanelBase.fla.Visible)
+				if (uIPanelBase.dockedInfo.Visible)
 				{
 					uIPanelBase.b(PanelDockState.Docked);
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.fla.StaticGroup;
+						uIPanelGroup.StaticGroup = uIPanelBase.dockedInfo.StaticGroup;
 					}
 				}
 				else
@@ -4759,7 +4759,7 @@ namespace Janus.Windows.UI.Dock
 					UIPanelGroup uIPanelGroup = uIPanelBase as UIPanelGroup;
 					if (uIPanelGroup != null)
 					{
-						uIPanelGroup.StaticGroup = uIPanelBase.flb.StaticGroup;
+						uIPanelGroup.StaticGroup = uIPanelBase.floatingInfo.StaticGroup;
 					}
 				}
 			}

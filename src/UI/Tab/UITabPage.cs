@@ -36,7 +36,7 @@ namespace Janus.Windows.UI.Tab
             panelFormatStyle = (UIFormatStyle)JanusLayoutReader.GetPropertyValue(reader, bm.a("\n;4?6\u001C5(7;.\t.#6?"), typeof(UIFormatStyle), null);
             if (panelFormatStyle != null && (object)collection != null)
             {
-                panelFormatStyle.gdj = collection.owner;
+                panelFormatStyle.owner = collection.owner;
             }
             stateStyles = null;
             PropertyValue stateStylesValue = reader[bm.a("\t.;.?\t.#6?)")];
@@ -141,7 +141,7 @@ namespace Janus.Windows.UI.Tab
             DisposeBackgroundCache();
             if (disposing && (object)collection != null)
             {
-                Form form = JNSCH.a(this);
+                Form form = UIHelper.a(this);
                 if ((object)form != null && !form.Disposing && form.Visible)
                 {
                     collection.Remove(this);
@@ -370,11 +370,11 @@ namespace Janus.Windows.UI.Tab
             {
                 if ((object)collection != null)
                 {
-                    panelFormatStyle.gdj = collection.owner;
+                    panelFormatStyle.owner = collection.owner;
                 }
                 else
                 {
-                    panelFormatStyle.gdj = null;
+                    panelFormatStyle.owner = null;
                 }
             }
         }
@@ -498,7 +498,7 @@ namespace Janus.Windows.UI.Tab
             System.Drawing.Color backColor = base.BackColor;
             if (backColor == System.Drawing.Color.Transparent)
             {
-                for (Control parent = JNSCH.b(this); (object)parent != null; parent = JNSCH.b(parent.Parent))
+                for (Control parent = UIHelper.b(this); (object)parent != null; parent = UIHelper.b(parent.Parent))
                 {
                     backColor = parent.BackColor;
                     if (backColor != System.Drawing.Color.Transparent)
@@ -515,7 +515,7 @@ namespace Janus.Windows.UI.Tab
             if ((object)TabControl != null)
             {
                 base.OnPaintBackground(e);
-                bool flag = TabControl.UseThemes && JNSCW.b(TabControl.VisualStyle == TabVisualStyle.Office2003);
+                bool flag = TabControl.UseThemes && ThemeHelper.b(TabControl.VisualStyle == TabVisualStyle.Office2003);
                 if (TabControl.VisualStyle == TabVisualStyle.Office2003)
                 {
                     UIFormatStyle uIFormatStyle = new UIFormatStyle(TabControl.PanelFormatStyle);
@@ -527,7 +527,7 @@ namespace Janus.Windows.UI.Tab
                     {
                         if (flag)
                         {
-                            backColor = JNSCX.b();
+                            backColor = ThemeRenderer.b();
                         }
                         else
                         {
@@ -539,21 +539,21 @@ namespace Janus.Windows.UI.Tab
                         switch (TabControl.TabStripAlignment)
                         {
                             case TabStripAlignment.Top:
-                                color = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                color = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Vertical;
                                 break;
                             case TabStripAlignment.Bottom:
                                 color = backColor;
-                                backColor = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                backColor = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Vertical;
                                 break;
                             case TabStripAlignment.Left:
-                                color = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                color = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Horizontal;
                                 break;
                             case TabStripAlignment.Right:
                                 color = backColor;
-                                backColor = JNSCH.a(backColor, SystemColors.Window, 0.35f);
+                                backColor = UIHelper.a(backColor, SystemColors.Window, 0.35f);
                                 backgroundGradientMode = BackgroundGradientMode.Horizontal;
                                 break;
                         }
@@ -561,14 +561,14 @@ namespace Janus.Windows.UI.Tab
                     uIFormatStyle.BackColorGradient = color;
                     uIFormatStyle.BackgroundGradientMode = backgroundGradientMode;
                     uIFormatStyle.BackColor = backColor;
-                    JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, base.ClientRectangle);
+                    UIHelper.a(e.Graphics, uIFormatStyle, e.ClipRectangle, base.ClientRectangle);
                     uIFormatStyle.hbh();
                     return;
                 }
                 if (flag)
                 {
                     int num = 10;
-                    JNSCH.a(e.Graphics, ref backgroundCache, base.ClientRectangle, e.ClipRectangle, TabControl.TabStripAlignment, num);
+                    UIHelper.a(e.Graphics, ref backgroundCache, base.ClientRectangle, e.ClipRectangle, TabControl.TabStripAlignment, num);
                 }
                 else
                 {
@@ -578,7 +578,7 @@ namespace Janus.Windows.UI.Tab
                     {
                         uIFormatStyle2.BackColor = GetEffectiveBackColor();
                     }
-                    JNSCH.a(e.Graphics, uIFormatStyle2, e.ClipRectangle, base.ClientRectangle);
+                    UIHelper.a(e.Graphics, uIFormatStyle2, e.ClipRectangle, base.ClientRectangle);
                     uIFormatStyle2.hbh();
                 }
             }
