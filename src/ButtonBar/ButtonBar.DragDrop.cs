@@ -6,7 +6,7 @@ namespace Janus.Windows.ButtonBar
 	public partial class ButtonBar : System.Windows.Forms.Control, IButtonBarOwner, System.ComponentModel.ISupportInitialize, Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport, Janus.Windows.Common.IJanusControl
 	{
 		/// <summary>
-		/// Sets which edges gw (top or left scroll button) and gz (bottom or right) draw. Partial
+		/// Sets which edges scrollBackButton (top or left scroll button) and scrollForwardButton (bottom or right) draw. Partial
 		/// edge sets apply only with ScrollLocation.GroupsLevel and Flat or PopUp groups or an
 		/// Office2003 scroll style; every other case draws all four.
 		/// </summary>
@@ -15,16 +15,16 @@ namespace Janus.Windows.ButtonBar
 			Janus.Windows.ButtonBar.VisualStyle scrollStyle = this.GetVisualStyle(Janus.Windows.ButtonBar.ThemedArea.ScrollButton);
 			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 			{
-				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
+				if (this.scrollLocation == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 				{
-					if (this.js == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.js == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+					if (this.groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					{
 						Janus.Windows.ButtonBar.BorderFlags borders = Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						if (this.BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 						{
-							// A top edge is added only with no control border and gw flush with
-							// hu's top.
-							if (this.gw.Bounds.Top == this.hu.Top)
+							// A top edge is added only with no control border and scrollBackButton flush with
+							// clientArea's top.
+							if (this.scrollBackButton.Bounds.Top == this.clientArea.Top)
 							{
 								borders |= Janus.Windows.ButtonBar.BorderFlags.Top;
 							}
@@ -35,21 +35,21 @@ namespace Janus.Windows.ButtonBar
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 						}
 
-						if (!this.hw || this.je.Count == 0)
+						if (!this.groupHeadersVisible || this.je.Count == 0)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 						}
 
-						this.gw.rq = borders;
+						this.scrollBackButton.rq = borders;
 						borders = Janus.Windows.ButtonBar.BorderFlags.Top;
 						if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 						}
 
-						// gz omits its bottom edge only when it is flush with hu's bottom and the
+						// scrollForwardButton omits its bottom edge only when it is flush with clientArea's bottom and the
 						// border style is Flat.
-						if (this.gz.Bounds.Bottom != this.hu.Bottom)
+						if (this.scrollForwardButton.Bounds.Bottom != this.clientArea.Bottom)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						}
@@ -58,39 +58,39 @@ namespace Janus.Windows.ButtonBar
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						}
 
-						if (!this.hw || this.je.Count == 0)
+						if (!this.groupHeadersVisible || this.je.Count == 0)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 						}
 						else
 						{
 							Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
-							// With visible groups, gz gets a left edge only when jr is the group
+							// With visible groups, scrollForwardButton gets a left edge only when selectedGroup is the group
 							// p() returns.
-							if ((object)this.jr == (object)lastGroup)
+							if ((object)this.selectedGroup == (object)lastGroup)
 							{
 								borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 							}
 						}
 
-						this.gz.rq = borders;
+						this.scrollForwardButton.rq = borders;
 						return;
 					}
 				}
 
-				this.gz.rq = Janus.Windows.ButtonBar.BorderFlags.All;
-				this.gw.rq = Janus.Windows.ButtonBar.BorderFlags.All;
+				this.scrollForwardButton.rq = Janus.Windows.ButtonBar.BorderFlags.All;
+				this.scrollBackButton.rq = Janus.Windows.ButtonBar.BorderFlags.All;
 				return;
 			}
 
-			if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
+			if (this.scrollLocation == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 			{
-				if (this.js == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.js == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+				if (this.groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.Flat || this.groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.PopUp || scrollStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				{
 					Janus.Windows.ButtonBar.BorderFlags borders = Janus.Windows.ButtonBar.BorderFlags.Right;
 					if (this.BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None)
 					{
-						if (this.gw.Bounds.Left == this.hu.Left)
+						if (this.scrollBackButton.Bounds.Left == this.clientArea.Left)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 						}
@@ -102,16 +102,16 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
-					this.gw.rq = borders;
+					this.scrollBackButton.rq = borders;
 					borders = Janus.Windows.ButtonBar.BorderFlags.Left;
 					if (this.BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat)
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Top;
 					}
 
-					// gz omits its right edge only when flush with hu's right edge and the border
+					// scrollForwardButton omits its right edge only when flush with clientArea's right edge and the border
 					// style is Flat.
-					if (this.gz.Bounds.Right != this.hu.Right)
+					if (this.scrollForwardButton.Bounds.Right != this.clientArea.Right)
 					{
 						borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 					}
@@ -121,21 +121,21 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
-					this.gz.rq = borders;
+					this.scrollForwardButton.rq = borders;
 					return;
 				}
 			}
 
-			this.gz.rq = Janus.Windows.ButtonBar.BorderFlags.All;
-			this.gw.rq = Janus.Windows.ButtonBar.BorderFlags.All;
+			this.scrollForwardButton.rq = Janus.Windows.ButtonBar.BorderFlags.All;
+			this.scrollBackButton.rq = Janus.Windows.ButtonBar.BorderFlags.All;
 		}
 
 		private void d(System.Drawing.Graphics graphics, Janus.Windows.ButtonBar.ButtonBarFormatStyle formatStyle)
 		{
 			try
 			{
-				this.kr = false;
-				int top = this.hu.Top;
+				this.extendBackgroundToEdge = false;
+				int top = this.clientArea.Top;
 				this.hx = false;
 				if (this.Orientation == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal)
 				{
@@ -143,10 +143,10 @@ namespace Janus.Windows.ButtonBar
 					return;
 				}
 
-				Janus.Windows.ButtonBar.ButtonBarFormatStyle barStyle = formatStyle.Combine(this.kz);
+				Janus.Windows.ButtonBar.ButtonBarFormatStyle barStyle = formatStyle.Combine(this.groupsFormatStyle);
 				int arrowHeight = System.Windows.Forms.SystemInformation.VerticalScrollBarArrowHeight;
 				int scrollBarWidth = System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
-				if (this.hw && this.jr != null)
+				if (this.groupHeadersVisible && this.selectedGroup != null)
 				{
 					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
 					{
@@ -161,14 +161,14 @@ namespace Janus.Windows.ButtonBar
 								groupStyle.Dispose();
 							}
 
-							System.Drawing.Rectangle groupBounds = new System.Drawing.Rectangle(this.hu.Left, top, this.hu.Width, groupHeight);
+							System.Drawing.Rectangle groupBounds = new System.Drawing.Rectangle(this.clientArea.Left, top, this.clientArea.Width, groupHeight);
 							group.Bounds = groupBounds;
 							if (group.Container)
 							{
 								this.hx = true;
 								// A container group gets its control on first layout and is bound
 								// to this bar and group once. All containers are hidden here; only
-								// jr's is shown again, sized to hv.
+								// selectedGroup's is shown again, sized to itemsArea.
 								if ((object)group.ContainerControl == null)
 								{
 									this.SetContainer(group);
@@ -185,13 +185,13 @@ namespace Janus.Windows.ButtonBar
 							}
 
 							// Index counts hidden groups too. Groups after the selected one are
-							// not stacked here: hv starts below the selected header and
+							// not stacked here: itemsArea starts below the selected header and
 							// b(graphics, barStyle) handles the rest.
 							if (group.Selected && group.Index != this.je.Count - 1)
 							{
-								this.hv.X = this.hu.Left;
-								this.hv.Width = this.hu.Width;
-								this.hv.Y = group.Bounds.Bottom;
+								this.itemsArea.X = this.clientArea.Left;
+								this.itemsArea.Width = this.clientArea.Width;
+								this.itemsArea.Y = group.Bounds.Bottom;
 								this.PostVertical(graphics, barStyle);
 								top += groupHeight;
 								break;
@@ -213,110 +213,110 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					// Without visible headers (hw false) or a selected group, the whole of hu is
+					// Without visible headers (groupHeadersVisible false) or a selected group, the whole of clientArea is
 					// content and every group gets empty bounds.
-					this.hv = this.hu;
+					this.itemsArea = this.clientArea;
 					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
 					{
 						group.Bounds = System.Drawing.Rectangle.Empty;
 					}
 
-					this.gz.FormatStyle = barStyle;
-					this.gw.FormatStyle = barStyle;
-					if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
+					this.scrollForwardButton.FormatStyle = barStyle;
+					this.scrollBackButton.FormatStyle = barStyle;
+					if (this.scrollLocation == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 					{
-						this.gw.Location = new System.Drawing.Point(this.hv.Right - scrollBarWidth, this.hv.Top);
-						this.gw.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
-						this.gz.Location = new System.Drawing.Point(this.hv.Right - scrollBarWidth, this.hv.Bottom - arrowHeight);
-						this.gz.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+						this.scrollBackButton.Location = new System.Drawing.Point(this.itemsArea.Right - scrollBarWidth, this.itemsArea.Top);
+						this.scrollBackButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+						this.scrollForwardButton.Location = new System.Drawing.Point(this.itemsArea.Right - scrollBarWidth, this.itemsArea.Bottom - arrowHeight);
+						this.scrollForwardButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
 					}
 					else
 					{
-						this.gw.Location = new System.Drawing.Point(this.hv.Right - (scrollBarWidth + 5), this.hv.Top + 6);
-						this.gw.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
-						this.gz.Location = new System.Drawing.Point(this.hv.Right - (scrollBarWidth + 5), this.hv.Bottom - (arrowHeight + 5));
-						this.gz.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+						this.scrollBackButton.Location = new System.Drawing.Point(this.itemsArea.Right - (scrollBarWidth + 5), this.itemsArea.Top + 6);
+						this.scrollBackButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+						this.scrollForwardButton.Location = new System.Drawing.Point(this.itemsArea.Right - (scrollBarWidth + 5), this.itemsArea.Bottom - (arrowHeight + 5));
+						this.scrollForwardButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
 					}
 
 					this.r();
-					if (this.jr != null && this.jr.no && (object)this.jr.ContainerControl != null)
+					if (this.selectedGroup != null && this.selectedGroup.no && (object)this.selectedGroup.ContainerControl != null)
 					{
-						this.jr.ContainerControl.Bounds = this.hv;
-						this.jr.ContainerControl.Visible = true;
+						this.selectedGroup.ContainerControl.Bounds = this.itemsArea;
+						this.selectedGroup.ContainerControl.Visible = true;
 					}
 
 					return;
 				}
 
-				if (this.hr == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
+				if (this.scrollLocation == Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel)
 				{
 					// In Boundaries mode the scroll buttons are squares as tall as a group header,
 					// cut from the header's right end. Example: a 200x24 header becomes 176 wide
-					// and gw fills the 24x24 square at its right.
-					System.Drawing.Rectangle bounds = this.jr.Bounds;
+					// and scrollBackButton fills the 24x24 square at its right.
+					System.Drawing.Rectangle bounds = this.selectedGroup.Bounds;
 					int buttonSize = bounds.Height;
 					bounds.Width -= buttonSize;
-					this.jr.Bounds = bounds;
-					this.gw.Location = new System.Drawing.Point(this.jr.Bounds.Right, this.jr.Bounds.Top);
-					this.gw.Size = new System.Drawing.Size(buttonSize, buttonSize);
-					this.gw.FormatStyle = barStyle.Combine(this.jr.FormatStyle);
+					this.selectedGroup.Bounds = bounds;
+					this.scrollBackButton.Location = new System.Drawing.Point(this.selectedGroup.Bounds.Right, this.selectedGroup.Bounds.Top);
+					this.scrollBackButton.Size = new System.Drawing.Size(buttonSize, buttonSize);
+					this.scrollBackButton.FormatStyle = barStyle.Combine(this.selectedGroup.FormatStyle);
 					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
-					if ((object)this.jr == (object)lastGroup)
+					if ((object)this.selectedGroup == (object)lastGroup)
 					{
-						this.kr = true;
-						this.hv.X = this.hu.Left;
-						this.hv.Width = this.hu.Width;
-						this.hv.Y = this.jr.Bounds.Bottom;
-						// hv runs from below jr's header to hu's bottom minus one button height,
-						// leaving a strip for gz underneath. kr is set only in this layout.
-						this.hv.Height = this.hu.Bottom - this.hv.Top - buttonSize;
-						this.gz.Location = new System.Drawing.Point(this.gw.Left, this.hv.Bottom);
-						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.FormatStyle = this.gw.FormatStyle;
+						this.extendBackgroundToEdge = true;
+						this.itemsArea.X = this.clientArea.Left;
+						this.itemsArea.Width = this.clientArea.Width;
+						this.itemsArea.Y = this.selectedGroup.Bounds.Bottom;
+						// itemsArea runs from below selectedGroup's header to clientArea's bottom minus one button height,
+						// leaving a strip for scrollForwardButton underneath. extendBackgroundToEdge is set only in this layout.
+						this.itemsArea.Height = this.clientArea.Bottom - this.itemsArea.Top - buttonSize;
+						this.scrollForwardButton.Location = new System.Drawing.Point(this.scrollBackButton.Left, this.itemsArea.Bottom);
+						this.scrollForwardButton.Size = new System.Drawing.Size(buttonSize, buttonSize);
+						this.scrollForwardButton.FormatStyle = this.scrollBackButton.FormatStyle;
 					}
 					else
 					{
-						// Otherwise gz sits at the right end of the header of the group p()
-						// returns, narrowed the same way and aligned with hv's bottom.
+						// Otherwise scrollForwardButton sits at the right end of the header of the group p()
+						// returns, narrowed the same way and aligned with itemsArea's bottom.
 						bounds = lastGroup.Bounds;
 						buttonSize = bounds.Height;
 						bounds.Width -= buttonSize;
 						lastGroup.Bounds = bounds;
-						this.gz.Location = new System.Drawing.Point(lastGroup.Bounds.Right, this.hv.Bottom);
-						this.gz.Size = new System.Drawing.Size(buttonSize, buttonSize);
-						this.gz.FormatStyle = barStyle.Combine(lastGroup.FormatStyle);
+						this.scrollForwardButton.Location = new System.Drawing.Point(lastGroup.Bounds.Right, this.itemsArea.Bottom);
+						this.scrollForwardButton.Size = new System.Drawing.Size(buttonSize, buttonSize);
+						this.scrollForwardButton.FormatStyle = barStyle.Combine(lastGroup.FormatStyle);
 					}
 				}
 				else
 				{
 					Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
-					if ((object)this.jr == (object)lastGroup)
+					if ((object)this.selectedGroup == (object)lastGroup)
 					{
-						this.hv.X = this.hu.Left;
-						this.hv.Width = this.hu.Width;
-						this.hv.Y = top;
-						this.hv.Height = this.hu.Bottom - this.hv.Top;
+						this.itemsArea.X = this.clientArea.Left;
+						this.itemsArea.Width = this.clientArea.Width;
+						this.itemsArea.Y = top;
+						this.itemsArea.Height = this.clientArea.Bottom - this.itemsArea.Top;
 					}
 
 					// Buttons are inset 5 pixels from the right, 6 from the top and 5 from the
-					// bottom. Example: with hv.Right = 200 and a 17-pixel scroll bar width, gw's
+					// bottom. Example: with itemsArea.Right = 200 and a 17-pixel scroll bar width, scrollBackButton's
 					// left edge is 178.
-					this.gw.Location = new System.Drawing.Point(this.hv.Right - (scrollBarWidth + 5), this.hv.Top + 6);
-					this.gw.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
-					this.gz.Location = new System.Drawing.Point(this.hv.Right - (scrollBarWidth + 5), this.hv.Bottom - (arrowHeight + 5));
-					this.gz.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
-					this.gz.FormatStyle = barStyle;
-					this.gw.FormatStyle = barStyle;
+					this.scrollBackButton.Location = new System.Drawing.Point(this.itemsArea.Right - (scrollBarWidth + 5), this.itemsArea.Top + 6);
+					this.scrollBackButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+					this.scrollForwardButton.Location = new System.Drawing.Point(this.itemsArea.Right - (scrollBarWidth + 5), this.itemsArea.Bottom - (arrowHeight + 5));
+					this.scrollForwardButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
+					this.scrollForwardButton.FormatStyle = barStyle;
+					this.scrollBackButton.FormatStyle = barStyle;
 				}
 
-				if (this.jr != null && this.jr.no && (object)this.jr.ContainerControl != null)
+				if (this.selectedGroup != null && this.selectedGroup.no && (object)this.selectedGroup.ContainerControl != null)
 				{
-					this.jr.ContainerControl.Bounds = this.hv;
-					this.jr.ContainerControl.Visible = true;
+					this.selectedGroup.ContainerControl.Bounds = this.itemsArea;
+					this.selectedGroup.ContainerControl.Visible = true;
 				}
 
 				this.r();
-				// d() is called on barStyle only when a(kz) produced a different object; the
+				// d() is called on barStyle only when a(groupsFormatStyle) produced a different object; the
 				// caller's formatStyle is left alone.
 				if ((object)formatStyle != (object)barStyle)
 				{
@@ -331,25 +331,25 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Hit-tests jr's items, only inside hv. Returns the first match in Items order, or null.
+		/// Hit-tests selectedGroup's items, only inside itemsArea. Returns the first match in Items order, or null.
 		/// </summary>
 		private Janus.Windows.ButtonBar.ButtonBarItem a(int x, int y)
 		{
-			if (this.jr == null)
+			if (this.selectedGroup == null)
 			{
 				return null;
 			}
 
-			if (this.hv.Contains(x, y))
+			if (this.itemsArea.Contains(x, y))
 			{
-				foreach (Janus.Windows.ButtonBar.ButtonBarItem item in this.jr.Items)
+				foreach (Janus.Windows.ButtonBar.ButtonBarItem item in this.selectedGroup.Items)
 				{
 					if (item.Bounds.Contains(x, y))
 					{
 						return item;
 					}
 
-					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
 						System.Drawing.Rectangle largeBounds = item.ItemTextBounds;
 						// In LargeIcons view the b() bounds also count, grown by 2 pixels above
@@ -385,12 +385,12 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnDragDrop(System.Windows.Forms.DragEventArgs e)
 		{
 			base.OnDragDrop(e);
-			if (this.io || this.jr.Container && this.ji != null)
+			if (this.io || this.selectedGroup.Container && this.ji != null)
 			{
 				return;
 			}
 
-			if (this.jp == Janus.Windows.ButtonBar.DragMode.AutomaticNoMove)
+			if (this.dragMode == Janus.Windows.ButtonBar.DragMode.AutomaticNoMove)
 			{
 				return;
 			}
@@ -406,21 +406,21 @@ namespace Janus.Windows.ButtonBar
 				adjustIndex = false;
 			}
 
-			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && this.jj != null)
+			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && this.topItem != null)
 			{
 				adjustIndex = false;
-				if (this.ji.od < this.jj.od)
+				if (this.ji.od < this.topItem.od)
 				{
-					this.jj = this.GetNextVisibleItem(this.jj.od);
+					this.topItem = this.GetNextVisibleItem(this.topItem.od);
 				}
 			}
 
 			if (this.ji != null)
 			{
 				this.a(null, (Janus.Windows.ButtonBar.ButtonBarItem)null);
-				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.jr);
-				// Item drops outside hv change nothing.
-				if (this.hv.Contains(point))
+				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.selectedGroup);
+				// Item drops outside itemsArea change nothing.
+				if (this.itemsArea.Contains(point))
 				{
 					Janus.Windows.ButtonBar.ButtonBarItem target = this.a(point.X, point.Y);
 					if ((object)target == (object)this.ji)
@@ -431,7 +431,7 @@ namespace Janus.Windows.ButtonBar
 					if (target != null)
 					{
 						int sourceIndex = this.ji.od;
-						int topIndex = this.jj.od;
+						int topIndex = this.topItem.od;
 						int targetIndex = target.od;
 						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.oa.a();
 						if (targetIndex > sourceIndex)
@@ -447,7 +447,7 @@ namespace Janus.Windows.ButtonBar
 						}
 
 						sourceGroup.Items.Remove(this.ji);
-						if ((object)sourceGroup == (object)this.jr)
+						if ((object)sourceGroup == (object)this.selectedGroup)
 						{
 							// il set means the drop line sits after the item, so dropping past the
 							// last item inserts one slot further.
@@ -455,44 +455,44 @@ namespace Janus.Windows.ButtonBar
 							{
 								if (!this.il)
 								{
-									this.jr.Items.Insert(targetIndex, this.ji);
+									this.selectedGroup.Items.Insert(targetIndex, this.ji);
 								}
 								else
 								{
-									this.jr.Items.Insert(targetIndex + 1, this.ji);
+									this.selectedGroup.Items.Insert(targetIndex + 1, this.ji);
 								}
 							}
 							else
 							{
-								this.jr.Items.Insert(targetIndex, this.ji);
+								this.selectedGroup.Items.Insert(targetIndex, this.ji);
 							}
 
-							// Keeps jj on the same visible slot: if the target was jj, the dragged
+							// Keeps topItem on the same visible slot: if the target was topItem, the dragged
 							// item replaces it at the target's position; if the dragged item was
-							// jj, the item now at its old index takes over at the dragged item's
+							// topItem, the item now at its old index takes over at the dragged item's
 							// position.
-							if ((object)target == (object)this.jj)
+							if ((object)target == (object)this.topItem)
 							{
-								this.jj = this.ji;
+								this.topItem = this.ji;
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(target.Bounds.Top);
+									this.topItem.h(target.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(target.Bounds.Left);
+									this.topItem.g(target.Bounds.Left);
 								}
 							}
-							else if ((object)this.ji == (object)this.jj)
+							else if ((object)this.ji == (object)this.topItem)
 							{
-								this.jj = this.jr.Items[topIndex];
+								this.topItem = this.selectedGroup.Items[topIndex];
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(this.ji.Bounds.Top);
+									this.topItem.h(this.ji.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(this.ji.Bounds.Left);
+									this.topItem.g(this.ji.Bounds.Left);
 								}
 							}
 						}
@@ -500,38 +500,38 @@ namespace Janus.Windows.ButtonBar
 						{
 							if (target.od == lastItem.od && this.il)
 							{
-								this.jr.Items.Insert(targetIndex + 1, this.ji);
+								this.selectedGroup.Items.Insert(targetIndex + 1, this.ji);
 								// il is cleared once used for a cross-group drop after the last
 								// item.
 								this.il = false;
 							}
 							else
 							{
-								this.jr.Items.Insert(targetIndex, this.ji);
+								this.selectedGroup.Items.Insert(targetIndex, this.ji);
 							}
 
-							if ((object)target == (object)this.jj)
+							if ((object)target == (object)this.topItem)
 							{
-								this.jj = this.jr.Items[topIndex];
+								this.topItem = this.selectedGroup.Items[topIndex];
 								if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 								{
-									this.jj.h(target.Bounds.Top);
+									this.topItem.h(target.Bounds.Top);
 								}
 								else
 								{
-									this.jj.g(target.Bounds.Left);
+									this.topItem.g(target.Bounds.Left);
 								}
 							}
 						}
 					}
 					else
 					{
-						// Dropped on empty space in hv: the item is appended to the end of jr and
-						// jj is cleared.
-						this.jj = null;
+						// Dropped on empty space in itemsArea: the item is appended to the end of selectedGroup and
+						// topItem is cleared.
+						this.topItem = null;
 						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.oa.a();
 						sourceGroup.Items.Remove(this.ji);
-						this.jr.Items.Add(this.ji);
+						this.selectedGroup.Items.Add(this.ji);
 					}
 
 					if (this.ii != -1)
@@ -566,7 +566,7 @@ namespace Janus.Windows.ButtonBar
 						this.jn.Selected = true;
 					}
 
-					this.jj = null;
+					this.topItem = null;
 				}
 			}
 
@@ -586,16 +586,16 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return this.hy;
+				return this.defaultGroupImageIndex;
 			}
 
 			set
 			{
 				// -1, the default, means none; the lookups skip any index outside the image list.
 				// Only a real change calls a(false).
-				if (this.hy != value)
+				if (this.defaultGroupImageIndex != value)
 				{
-					this.hy = value;
+					this.defaultGroupImageIndex = value;
 					this.RecreateScrollers(false);
 				}
 			}
@@ -612,14 +612,14 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return this.hz;
+				return this.defaultItemSmallImageIndex;
 			}
 
 			set
 			{
-				if (this.hz != value)
+				if (this.defaultItemSmallImageIndex != value)
 				{
-					this.hz = value;
+					this.defaultItemSmallImageIndex = value;
 					this.RecreateScrollers(false);
 				}
 			}
@@ -683,9 +683,9 @@ namespace Janus.Windows.ButtonBar
 							return group.ImageIndex;
 						}
 
-						if (this.hy >= 0 && this.hy < this.hq.Images.Count)
+						if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.hq.Images.Count)
 						{
-							return this.hy;
+							return this.defaultGroupImageIndex;
 						}
 					}
 				}
@@ -733,9 +733,9 @@ namespace Janus.Windows.ButtonBar
 						return this.hq.Images[group.ImageIndex];
 					}
 
-					if (this.hy >= 0 && this.hy < this.hq.Images.Count)
+					if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.hq.Images.Count)
 					{
-						return this.hq.Images[this.hy];
+						return this.hq.Images[this.defaultGroupImageIndex];
 					}
 				}
 			}
@@ -748,10 +748,10 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Item lookup: disabled means the item, the control or jr is disabled. LargeIcons reads hs
+		/// Item lookup: disabled means the item, the control or selectedGroup is disabled. LargeIcons reads hs
 		/// and the LargeImage indexes, falling back to DefaultItemLargeImageIndex; otherwise hq and
 		/// the SmallImage indexes with DefaultItemSmallImageIndex. The small disabled index applies
-		/// only in SmallIcons view. A null jr ends in the catch and gives -1.
+		/// only in SmallIcons view. A null selectedGroup ends in the catch and gives -1.
 		/// </summary>
 		private int b(Janus.Windows.ButtonBar.ButtonBarItem item)
 		{
@@ -759,20 +759,20 @@ namespace Janus.Windows.ButtonBar
 			{
 				try
 				{
-					if (!item.Enabled || !this.Enabled || !this.jr.Enabled)
+					if (!item.Enabled || !this.Enabled || !this.selectedGroup.Enabled)
 					{
-						if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
+						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
 						{
 							return item.LargeImageDisabledIndex;
 						}
-						else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
+						else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
 						{
 							return item.SmallImageDisabledIndex;
 						}
 					}
 					else if (item.ox == Janus.Windows.ButtonBar.ItemState.Focus || item.ox == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 					{
-						if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 						{
 							if ((object)this.hs != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.hs.Images.Count)
 							{
@@ -785,7 +785,7 @@ namespace Janus.Windows.ButtonBar
 						}
 					}
 
-					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
 						if ((object)this.hs != null)
 						{
@@ -807,9 +807,9 @@ namespace Janus.Windows.ButtonBar
 							return item.SmallImageIndex;
 						}
 
-						if (this.hz >= 0 && this.hz < this.hq.Images.Count)
+						if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.hq.Images.Count)
 						{
-							return this.hz;
+							return this.defaultItemSmallImageIndex;
 						}
 					}
 				}
@@ -834,20 +834,20 @@ namespace Janus.Windows.ButtonBar
 
 			try
 			{
-				if (!item.Enabled || !this.Enabled || !this.jr.Enabled)
+				if (!item.Enabled || !this.Enabled || !this.selectedGroup.Enabled)
 				{
-					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
 					{
 						return this.hs.Images[item.LargeImageDisabledIndex];
 					}
-					else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
+					else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
 					{
 						return this.hq.Images[item.SmallImageDisabledIndex];
 					}
 				}
 				else if (item.ox == Janus.Windows.ButtonBar.ItemState.Focus || item.ox == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 				{
-					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
 						if ((object)this.hs != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.hs.Images.Count)
 						{
@@ -860,7 +860,7 @@ namespace Janus.Windows.ButtonBar
 					}
 				}
 
-				if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+				if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 				{
 					if ((object)this.hs != null)
 					{
@@ -882,9 +882,9 @@ namespace Janus.Windows.ButtonBar
 						return this.hq.Images[item.SmallImageIndex];
 					}
 
-					if (this.hz >= 0 && this.hz < this.hq.Images.Count)
+					if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.hq.Images.Count)
 					{
-						return this.hq.Images[this.hz];
+						return this.hq.Images[this.defaultItemSmallImageIndex];
 					}
 				}
 			}
@@ -904,14 +904,14 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return this.ib;
+				return this.dropLineColor;
 			}
 
 			set
 			{
-				if (!object.Equals(this.ib, value))
+				if (!object.Equals(this.dropLineColor, value))
 				{
-					this.ib = value;
+					this.dropLineColor = value;
 				}
 			}
 		}
@@ -932,7 +932,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			// Red is the default, matching ResetDropLineColor; the designer persists the color
 			// only when it differs.
-			return this.ib.Equals(System.Drawing.Color.Red) == false;
+			return this.dropLineColor.Equals(System.Drawing.Color.Red) == false;
 		}
 
 		/// <summary>
@@ -944,22 +944,22 @@ namespace Janus.Windows.ButtonBar
 			int position = 0;
 			int previousLeft = this.ie;
 			bool horizontal = false;
-			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 			{
 				horizontal = true;
 			}
 
-			// Dropping before jj puts the line 8 pixels inside hv rather than on the item's edge.
-			// jj must be set here.
-			if (index == this.jj.od && !this.il)
+			// Dropping before topItem puts the line 8 pixels inside itemsArea rather than on the item's edge.
+			// topItem must be set here.
+			if (index == this.topItem.od && !this.il)
 			{
 				if (!horizontal)
 				{
-					position = this.hv.Top + 8;
+					position = this.itemsArea.Top + 8;
 				}
 				else
 				{
-					position = this.hv.Left + 8;
+					position = this.itemsArea.Left + 8;
 				}
 			}
 			else if (index != -1)
@@ -970,9 +970,9 @@ namespace Janus.Windows.ButtonBar
 					{
 						// Before the item the line is at its top. In SmallIcons it is inset 3
 						// pixels at each end.
-						System.Drawing.Rectangle bounds = this.jr.Items[index].Bounds;
+						System.Drawing.Rectangle bounds = this.selectedGroup.Items[index].Bounds;
 						position = bounds.Top;
-						if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons)
+						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons)
 						{
 							this.ie = bounds.Left + 3;
 							this.ig = bounds.Right - 3;
@@ -982,13 +982,13 @@ namespace Janus.Windows.ButtonBar
 							}
 						}
 					}
-					else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+					else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						position = this.jr.Items[index].ItemTextBounds.Bottom;
+						position = this.selectedGroup.Items[index].ItemTextBounds.Bottom;
 					}
 					else
 					{
-						System.Drawing.Rectangle bounds = this.jr.Items[index].Bounds;
+						System.Drawing.Rectangle bounds = this.selectedGroup.Items[index].Bounds;
 						position = bounds.Bottom;
 						this.ie = bounds.Left + 3;
 						this.ig = bounds.Right - 3;
@@ -996,22 +996,22 @@ namespace Janus.Windows.ButtonBar
 				}
 				else if (!this.il)
 				{
-					if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						position = this.jr.Items[index].ItemTextBounds.Left - 3;
+						position = this.selectedGroup.Items[index].ItemTextBounds.Left - 3;
 					}
 					else
 					{
-						position = this.jr.Items[index].Bounds.Left - 3;
+						position = this.selectedGroup.Items[index].Bounds.Left - 3;
 					}
 				}
-				else if (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
+				else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 				{
-					position = this.jr.Items[index].ItemTextBounds.Right;
+					position = this.selectedGroup.Items[index].ItemTextBounds.Right;
 				}
 				else
 				{
-					position = this.jr.Items[index].Bounds.Right;
+					position = this.selectedGroup.Items[index].Bounds.Right;
 				}
 			}
 			else if (this.ic != -1)
@@ -1019,23 +1019,23 @@ namespace Janus.Windows.ButtonBar
 				if (!horizontal)
 				{
 					// Erases a 20-pixel band starting 8 pixels before the line. ic is clamped
-					// first so the band never starts outside hv. Example: ic = hv.Top + 3 becomes
-					// hv.Top + 8, invalidating hv.Top to hv.Top + 20.
-					if (this.ic - 8 < this.hv.Top)
+					// first so the band never starts outside itemsArea. Example: ic = itemsArea.Top + 3 becomes
+					// itemsArea.Top + 8, invalidating itemsArea.Top to itemsArea.Top + 20.
+					if (this.ic - 8 < this.itemsArea.Top)
 					{
-						this.ic = this.hv.Top + 8;
+						this.ic = this.itemsArea.Top + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.hv.Left, this.ic - 8, this.hv.Width, 20));
+					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 20));
 				}
 				else
 				{
-					if (this.ic - 8 < this.hv.Left)
+					if (this.ic - 8 < this.itemsArea.Left)
 					{
-						this.ic = this.hv.Left + 8;
+						this.ic = this.itemsArea.Left + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.hv.Top, 20, this.hv.Height));
+					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
 				}
 
 				this.ic = -1;
@@ -1051,21 +1051,21 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (!horizontal)
 					{
-						if (this.ic - 8 < this.hv.Top)
+						if (this.ic - 8 < this.itemsArea.Top)
 						{
-							this.ic = this.hv.Top + 8;
+							this.ic = this.itemsArea.Top + 8;
 						}
 
-						this.Invalidate(new System.Drawing.Rectangle(this.hv.Left, this.ic - 8, this.hv.Width, 20));
+						this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 20));
 					}
 					else
 					{
-						if (this.ic - 8 < this.hv.Left)
+						if (this.ic - 8 < this.itemsArea.Left)
 						{
-							this.ic = this.hv.Left + 8;
+							this.ic = this.itemsArea.Left + 8;
 						}
 
-						this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.hv.Top, 20, this.hv.Height));
+						this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
 					}
 
 					this.ic = -1;
@@ -1131,13 +1131,13 @@ namespace Janus.Windows.ButtonBar
 			System.Drawing.Rectangle bounds;
 			if (this.ih != -1)
 			{
-				bounds = this.jr.Items[this.ih].Bounds;
+				bounds = this.selectedGroup.Items[this.ih].Bounds;
 				if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Items))
 				{
-					// The highlight is clipped at hv's right edge.
-					if (bounds.Right > this.hv.Right)
+					// The highlight is clipped at itemsArea's right edge.
+					if (bounds.Right > this.itemsArea.Right)
 					{
-						bounds.Width = this.hv.Right - bounds.Left;
+						bounds.Width = this.itemsArea.Right - bounds.Left;
 					}
 
 					this.a(graphics, bounds);
@@ -1158,9 +1158,9 @@ namespace Janus.Windows.ButtonBar
 
 			this.ih = item.od;
 			bounds = item.Bounds;
-			if (bounds.Right > this.hv.Right)
+			if (bounds.Right > this.itemsArea.Right)
 			{
-				bounds.Width = this.hv.Right - bounds.Left;
+				bounds.Width = this.itemsArea.Right - bounds.Left;
 			}
 
 			this.a(graphics, bounds);
@@ -1182,7 +1182,7 @@ namespace Janus.Windows.ButtonBar
 
 		/// <summary>
 		/// Resets all drag state and repaints the whole control to clear leftover feedback. jo
-		/// returns to Normal unless ho is set.
+		/// returns to Normal unless keepSelection is set.
 		/// </summary>
 		private void t()
 		{
@@ -1195,10 +1195,10 @@ namespace Janus.Windows.ButtonBar
 			this.il = false;
 			this.ii = -1;
 			this.ic = -1;
-			this.ik = true;
+			this.dragging = true;
 			this.jn = null;
 			this.ji = null;
-			if (this.jo != null && !this.ho)
+			if (this.jo != null && !this.keepSelection)
 			{
 				this.jo.ox = Janus.Windows.ButtonBar.ItemState.Normal;
 			}
@@ -1241,34 +1241,34 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnDragLeave(System.EventArgs e)
 		{
 			base.OnDragLeave(e);
-			if (this.jp == Janus.Windows.ButtonBar.DragMode.AutomaticNoMove || this.io)
+			if (this.dragMode == Janus.Windows.ButtonBar.DragMode.AutomaticNoMove || this.io)
 			{
 				return;
 			}
 
 			// Erases the drop line with a 15-pixel band, narrower than the 20 used in a(graphics,
 			// index). The band is vertical in horizontal orientation with LargeIcons, or when
-			// i(jr) returns null.
+			// i(selectedGroup) returns null.
 			if (this.ic != -1)
 			{
-				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.jr);
-				if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && (this.jr.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons || lastItem == null))
+				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.selectedGroup);
+				if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons || lastItem == null))
 				{
-					if (this.ic - 8 < this.hv.Left)
+					if (this.ic - 8 < this.itemsArea.Left)
 					{
-						this.ic = this.hv.Left + 8;
+						this.ic = this.itemsArea.Left + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.hv.Top, 15, this.hv.Height));
+					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 15, this.itemsArea.Height));
 				}
 				else
 				{
-					if (this.ic - 8 < this.hv.Top)
+					if (this.ic - 8 < this.itemsArea.Top)
 					{
-						this.ic = this.hv.Top + 8;
+						this.ic = this.itemsArea.Top + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.hv.Left, this.ic - 8, this.hv.Width, 15));
+					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 15));
 				}
 
 				this.ic = -1;
@@ -1298,33 +1298,33 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Returns 2 within 10 pixels of hv's bottom (or right) edge when gz.c() holds, 1 within 10
-		/// pixels of the top (or left) edge when gw.c() holds, else -1. The end edge is tested
+		/// Returns 2 within 10 pixels of itemsArea's bottom (or right) edge when scrollForwardButton.c() holds, 1 within 10
+		/// pixels of the top (or left) edge when scrollBackButton.c() holds, else -1. The end edge is tested
 		/// first, so in an area 20 pixels tall or less both can match and 2 wins. Example:
-		/// hv.Bottom = 300 gives 2 for any y from 290.
+		/// itemsArea.Bottom = 300 gives 2 for any y from 290.
 		/// </summary>
 		private int c(int x, int y)
 		{
 			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 			{
-				if (y + 10 >= this.hv.Bottom && this.gz.c())
+				if (y + 10 >= this.itemsArea.Bottom && this.scrollForwardButton.c())
 				{
 					return 2;
 				}
 
-				if (y - 10 <= this.hv.Top && this.gw.c())
+				if (y - 10 <= this.itemsArea.Top && this.scrollBackButton.c())
 				{
 					return 1;
 				}
 			}
 			else
 			{
-				if (x + 10 >= this.hv.Right && this.gz.c())
+				if (x + 10 >= this.itemsArea.Right && this.scrollForwardButton.c())
 				{
 					return 2;
 				}
 
-				if (x - 10 <= this.hv.Left && this.gw.c())
+				if (x - 10 <= this.itemsArea.Left && this.scrollBackButton.c())
 				{
 					return 1;
 				}

@@ -25,12 +25,12 @@ namespace Janus.Windows.ButtonBar
 	{
 		private void DragFlowMove(int x, int y)
 		{
-			if (jp == DragMode.AutomaticNoMove || io)
+			if (dragMode == DragMode.AutomaticNoMove || io)
 			{
 				return;
 			}
 			Point p = new Point(x, y);
-			if (!hv.Contains(p))
+			if (!itemsArea.Contains(p))
 			{
 				if (hj && gv.Enabled)
 				{
@@ -42,31 +42,31 @@ namespace Janus.Windows.ButtonBar
 					hl = false;
 					hp = null;
 				}
-				ButtonBarGroup selectedGroup = b(p.X, p.Y);
+				ButtonBarGroup groupAtPoint = b(p.X, p.Y);
 				Graphics g = CreateGraphics();
 				a(g, (ButtonBarItem)null);
-				if (ji != null && jp == DragMode.Automatic)
+				if (ji != null && dragMode == DragMode.Automatic)
 				{
-					if (selectedGroup != jr && selectedGroup != null)
+					if (groupAtPoint != selectedGroup && groupAtPoint != null)
 					{
-						if (ii != selectedGroup.mu)
+						if (ii != groupAtPoint.mu)
 						{
-							a(g, selectedGroup);
+							a(g, groupAtPoint);
 						}
 						gv.Interval = 400;
-						hp = selectedGroup;
+						hp = groupAtPoint;
 						hk = true;
 						gv.Start();
 					}
 				}
-				else if (jn != null && jn != selectedGroup && selectedGroup != null)
+				else if (jn != null && jn != groupAtPoint && groupAtPoint != null)
 				{
-					if(selectedGroup.mu != ii)
+					if(groupAtPoint.mu != ii)
 					{
-						a(g, selectedGroup);
+						a(g, groupAtPoint);
 					}
 				}
-				else if (jn == selectedGroup && ii != -1)
+				else if (jn == groupAtPoint && ii != -1)
 				{
 					a(g, (ButtonBarGroup)null);
 				}
@@ -75,7 +75,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				if (ji != null && !jr.Container)
+				if (ji != null && !selectedGroup.Container)
 				{
 					if (gv.Enabled && hk)
 					{
@@ -125,7 +125,7 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					ButtonBarItem hoverItem = this.a(p.X, p.Y);
-					ButtonBarItem lastItemMatch = GetLastVisibleItem(jr);
+					ButtonBarItem lastItemMatch = GetLastVisibleItem(selectedGroup);
 					if (hoverItem == null && lastItemMatch != null)
 					{
 						hoverItem = lastItemMatch;
@@ -144,7 +144,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							r = hoverItem.ItemTextBounds;
 							int Right = r.Right;
-							if (jr.View == ButtonBarView.SmallIcons)
+							if (selectedGroup.View == ButtonBarView.SmallIcons)
 							{
 								r = hoverItem.Bounds;
 								Right = r.Right;									
@@ -158,31 +158,31 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					Graphics g = CreateGraphics();
-					if (ii != jr.mu)
+					if (ii != selectedGroup.mu)
 					{
-						a(g, jr);
+						a(g, selectedGroup);
 					}
 					if (hoverItem != null && hoverItem != ji)
 					{
 						Rectangle r = hoverItem.ItemTextBounds;
 						int location = r.Bottom;
-						if (jr.View == ButtonBarView.SmallIcons || kt == SelectionArea.FullItem)
+						if (selectedGroup.View == ButtonBarView.SmallIcons || selectionArea == SelectionArea.FullItem)
 						{
 							r = hoverItem.Bounds;
 							location = r.Bottom;
 						}
-						if (hn == DragStyle.InvertedRect)
+						if (dragStyle == DragStyle.InvertedRect)
 						{
 							if (hoverItem.od != ih)
 							{
 								a(g, hoverItem);
 							}
 						}
-						else if (location <= hv.Bottom)
+						else if (location <= itemsArea.Bottom)
 						{
 							int newInsertionPoint = hoverItem.od;
 							if (newInsertionPoint != ji.od + 1 ||
-								jr != ji.oa.a())
+								selectedGroup != ji.oa.a())
 							{
 								if (hoverItem == lastItemMatch)
 								{
@@ -266,7 +266,7 @@ namespace Janus.Windows.ButtonBar
 		private bool DragFlowCloseToOrigin(int x, int y)
 		{
 			Size dragSize = SystemInformation.DragSize;
-			Rectangle dragRect = new Rectangle(iy.X - dragSize.Width,iy.Y - dragSize.Height,dragSize.Width * 2,dragSize.Height * 2);
+			Rectangle dragRect = new Rectangle(mouseDownPoint.X - dragSize.Width,mouseDownPoint.Y - dragSize.Height,dragSize.Width * 2,dragSize.Height * 2);
 			if (!dragRect.Contains(x, y))
 			{
 				return true;
@@ -284,7 +284,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			if (e.Action != DragAction.Continue && ji != null)
 			{
-				if (ji != jo || !ho)
+				if (ji != jo || !keepSelection)
 				{
 					ji.ox = ItemState.Normal;
 				}
@@ -298,7 +298,7 @@ namespace Janus.Windows.ButtonBar
 				p = PointToClient(p);
 				DragFlowMove(p.X, p.Y);
 
-				if (ik)
+				if (dragging)
 				{
 					e.Action = DragAction.Cancel;
 				}
@@ -370,15 +370,15 @@ namespace Janus.Windows.ButtonBar
 			base.OnEnabledChanged(e);
 			if (Enabled)
 			{
-				gz.a(this.iq);
-				gw.a(this.ip);
+				scrollForwardButton.a(this.iq);
+				scrollBackButton.a(this.ip);
 			}
 			else
 			{
-				this.iq = gz.c();
-				this.ip = gw.c();
-				gz.a(false);
-				gw.a(false);
+				this.iq = scrollForwardButton.c();
+				this.ip = scrollBackButton.c();
+				scrollForwardButton.a(false);
+				scrollBackButton.a(false);
 			}
 			RecreateScrollers(false);
 		}
@@ -388,8 +388,8 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(true)]
 		public bool ShowToolTips
 		{
-			get { return ir; }
-			set { ir = value; }
+			get { return showToolTips; }
+			set { showToolTips = value; }
 		}
 
 		private void SetCurrentCursor(Cursor cursor)
@@ -415,7 +415,7 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			if (e.Button == MouseButtons.Left && iy != Point.Empty && jp != DragMode.AutomaticNoMove)
+			if (e.Button == MouseButtons.Left && mouseDownPoint != Point.Empty && dragMode != DragMode.AutomaticNoMove)
 			{
 				if (DragFlowCloseToOrigin(Cursor.Position.X, Cursor.Position.Y))
 				{
@@ -426,24 +426,24 @@ namespace Janus.Windows.ButtonBar
 						this.DoDragDrop(ji, DragDropEffects.All);
 						this.t();
 						JNSN.a(this, b);
-						iy = Point.Empty;
-						ik = false;
+						mouseDownPoint = Point.Empty;
+						dragging = false;
 					}
-					else if (jn != null && iw)
+					else if (jn != null && allowGroupDrag)
 					{
 						bool b = AllowDrop;
 						JNSN.a(this, true);
 						this.DoDragDrop(jn, DragDropEffects.All);
 						this.t();
 						JNSN.a(this, b);
-						iy = Point.Empty;
-						ik = false;
+						mouseDownPoint = Point.Empty;
+						dragging = false;
 					}
 				}
 			}
 			else
 			{
-				if (hv.Contains(e.X, e.Y))
+				if (itemsArea.Contains(e.X, e.Y))
 				{
 					ButtonBarItem hoverItem = a(e.X, e.Y);
 					CurrentGroup = null;
@@ -520,8 +520,8 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(true)]
 		public bool AllowDragGroups
 		{
-			get { return iw; }
-			set { iw = value; }
+			get { return allowGroupDrag; }
+			set { allowGroupDrag = value; }
 		}
 
 		/// <summary>
@@ -544,11 +544,11 @@ namespace Janus.Windows.ButtonBar
 			this.gy.Tag = item;
 			this.gy.Text = item.Text;
 			Rectangle r = item.ItemTextBounds;
-			if (jr.View == ButtonBarView.SmallIcons)
+			if (selectedGroup.View == ButtonBarView.SmallIcons)
 			{
 				r = item.Bounds;
 			}
-			else if (kt == SelectionArea.FullItem)
+			else if (selectionArea == SelectionArea.FullItem)
 			{
 				r.Height += 6;
 			}
@@ -658,7 +658,7 @@ namespace Janus.Windows.ButtonBar
 		private ButtonBarFormatStyle FlattenFormatStyle(ButtonBarGroup group)
 		{
 			ButtonBarFormatStyle defaultStyle = createDefaultFormatStyle();
-			ButtonBarFormatStyle controlStyle = defaultStyle.Combine(kz);
+			ButtonBarFormatStyle controlStyle = defaultStyle.Combine(groupsFormatStyle);
 			ButtonBarFormatStyle groupStyle = controlStyle.Combine(group.FormatStyle);
 			if (controlStyle != groupStyle)
 			{
@@ -681,14 +681,14 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (direction < 0)
 						{
-							if (this.gz != null && this.gz.Visible && this.gz.c())
+							if (this.scrollForwardButton != null && this.scrollForwardButton.Visible && this.scrollForwardButton.c())
 							{
 								ScrollDown();
 							}
 						}
 						else if (direction > 0)
 						{
-							if (this.gw != null && this.gw.Visible && this.gw.c())
+							if (this.scrollBackButton != null && this.scrollBackButton.Visible && this.scrollBackButton.c())
 							{
 								ScrollUp();
 							}
@@ -723,10 +723,10 @@ namespace Janus.Windows.ButtonBar
 			base.OnMouseDown(e);
 			JNSN.a(this);
 			TextBoxDone();
-			iy = Cursor.Position;
+			mouseDownPoint = Cursor.Position;
 			if (e.Button == MouseButtons.Left)
 			{
-				if (hv.Contains(e.X, e.Y))
+				if (itemsArea.Contains(e.X, e.Y))
 				{
 					ButtonBarItem clickedItem = a(e.X, e.Y);
 					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
@@ -755,7 +755,7 @@ namespace Janus.Windows.ButtonBar
 
 		internal bool IsDefinedArea(OwnerDrawnArea area)
 		{
-			if ((iz & area) != 0)
+			if ((ownerDrawnArea & area) != 0)
 			{
 				return true;
 			}
@@ -769,8 +769,8 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(OwnerDrawnArea.None)]
 		public OwnerDrawnArea OwnerDrawnArea
 		{
-			get { return iz; }
-			set { iz = value; }
+			get { return ownerDrawnArea; }
+			set { ownerDrawnArea = value; }
 		}
 
 		/// <summary>Gets or sets a value specifying which parts of the ButtonBar will be drawn using Windows XP Visual Styles.</summary>
@@ -780,16 +780,16 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(ThemedArea.All)]
 		public ThemedArea ThemedAreas
 		{
-			get { return ja; }
+			get { return themedArea; }
 			set
 			{
-				if (ja != value)
+				if (themedArea != value)
 				{
-					if ((ja & ThemedArea.AnyHeader) != (value & ThemedArea.AnyHeader))
+					if ((themedArea & ThemedArea.AnyHeader) != (value & ThemedArea.AnyHeader))
 					{
 						RecreateScrollers(false);
 					}
-					ja = value;
+					themedArea = value;
 					Invalidate();
 				}
 			}
@@ -809,8 +809,8 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			iy = Point.Empty;
-			if (hv.Contains(e.X, e.Y))
+			mouseDownPoint = Point.Empty;
+			if (itemsArea.Contains(e.X, e.Y))
 			{
 				ButtonBarItem clickedItem = a(e.X, e.Y);
 				if (clickedItem != null)
@@ -851,10 +851,10 @@ namespace Janus.Windows.ButtonBar
 						Update();
 						if (mouseUpGroup != this.SelectedGroup)
 						{
-							jj = null;
+							topItem = null;
 							SelectItem(null);
-							if (!hx && hv.Height > 0
-								&& hv.Width > 0 && he == UnfoldEffect.Automatic)
+							if (!hx && itemsArea.Height > 0
+								&& itemsArea.Width > 0 && unfoldEffect == UnfoldEffect.Automatic)
 							{
 								ScrollToGroup(mouseUpGroup);
 							}
@@ -869,7 +869,7 @@ namespace Janus.Windows.ButtonBar
         
 			jn = null;
 			ji = null;
-			if (jo != null && jo.ox != ItemState.Normal && !ho)
+			if (jo != null && jo.ox != ItemState.Normal && !keepSelection)
 			{
 				SelectItem(jo);
 				SelectItem(null);
@@ -900,7 +900,7 @@ namespace Janus.Windows.ButtonBar
 
 		internal void InvalidateDesignMode()
 		{
-			jf = false;
+			groupsLayoutApplied = false;
 			Invalidate();
 		}
 
@@ -943,10 +943,10 @@ namespace Janus.Windows.ButtonBar
 			SelectItem(null);
 			if (clearFocus)
 			{
-				jj = null;
+				topItem = null;
 			}
-			jf = false;
-			jg = false;
+			groupsLayoutApplied = false;
+			selectedGroupLayoutApplied = false;
 
 			Invalidate(base.ClientRectangle, true);
 		}
@@ -960,22 +960,22 @@ namespace Janus.Windows.ButtonBar
 		[Description("The color of the border of the control and headers when its border style is flat.")]
 		public Color FlatBorderColor
 		{
-			get { return jh; }
+			get { return flatBorderColor; }
 			set
 			{
-				if (jh != value)
+				if (flatBorderColor != value)
 				{
-					jh = value;
-					kc.i(value);
-					if (gw != null)
+					flatBorderColor = value;
+					framePainter.i(value);
+					if (scrollBackButton != null)
 					{
-						gw.ro.i(value);
-						gw.Invalidate();
+						scrollBackButton.ro.i(value);
+						scrollBackButton.Invalidate();
 					}
-					if (gz != null)
+					if (scrollForwardButton != null)
 					{
-						gz.ro.i(value);
-						gz.Invalidate();
+						scrollForwardButton.ro.i(value);
+						scrollForwardButton.Invalidate();
 					}
 					Invalidate(base.ClientRectangle);
 				}
@@ -985,7 +985,7 @@ namespace Janus.Windows.ButtonBar
 		/// <exclude />
 		public bool ShouldSerializeFlatBorderColor()
 		{
-			return (!this.jh.Equals(SystemColors.ControlDark));
+			return (!this.flatBorderColor.Equals(SystemColors.ControlDark));
 		}
 
 		/// <exclude />
@@ -1071,12 +1071,12 @@ namespace Janus.Windows.ButtonBar
 
 					if (jo != null)
 					{
-						if (jo.oa.a() != jr)
+						if (jo.oa.a() != selectedGroup)
 						{
 							SelectedGroup = jo.oa.a();
 							this.Update();
 						}
-						if (ho)
+						if (keepSelection)
 						{
 							jo.ox = ItemState.Selected;
 						}
@@ -1093,8 +1093,8 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(DragMode.Automatic)]
 		public DragMode DragMode
 		{
-			get { return jp; }
-			set { jp = value; }
+			get { return dragMode; }
+			set { dragMode = value; }
 		}
 
 		/// <summary>
@@ -1122,12 +1122,12 @@ namespace Janus.Windows.ButtonBar
 			}
 			if (this.jw == ButtonBarOrientation.Vertical)
 			{
-				while (item.g() > this.hv.Bottom)
+				while (item.g() > this.itemsArea.Bottom)
 				{
 					ScrollDown();
 				}
 
-				while (item.Bounds.Top < this.hv.Top)
+				while (item.Bounds.Top < this.itemsArea.Top)
 				{
 
 					ScrollUp();
@@ -1136,11 +1136,11 @@ namespace Janus.Windows.ButtonBar
 
 			else // Horizontal
 			{
-				while (item.Bounds.Right > this.hv.Right)
+				while (item.Bounds.Right > this.itemsArea.Right)
 				{
 					ScrollDown();
 				}
-				while (item.Bounds.Left < this.hv.Left)
+				while (item.Bounds.Left < this.itemsArea.Left)
 				{
 					ScrollUp();
 				}
@@ -1156,10 +1156,10 @@ namespace Janus.Windows.ButtonBar
 		[Description("The ButtonBarGroup object currently selected.")]
 		public ButtonBarGroup SelectedGroup
 		{
-			get { return jr; }
+			get { return selectedGroup; }
 			set
 			{
-				if (value != jr)
+				if (value != selectedGroup)
 				{
 					if (value == null && this.je.Count > 0)
 					{
@@ -1177,7 +1177,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						SelectedGroup.a(false);
 					}
-					this.jr = value;
+					this.selectedGroup = value;
 
 					EventArgs e = new EventArgs();
 
@@ -1187,7 +1187,7 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					this.SelectItem(null);
-					this.jj = null;
+					this.topItem = null;
 					this.OnGroupSelected(e);
 
 					if (this.SelectedGroup != null && !this.SelectedGroup.Visible)
@@ -1207,19 +1207,19 @@ namespace Janus.Windows.ButtonBar
 		[DefaultValue(GroupAppearance.Light3D)]
 		public GroupAppearance GroupAppearance
 		{
-			get { return js; }
+			get { return groupAppearance; }
 			set
 			{
-				if (js != value)
+				if (groupAppearance != value)
 				{
-					js = value;
-					if (this.gz != null)
+					groupAppearance = value;
+					if (this.scrollForwardButton != null)
 					{
-						this.gz.b(value);
+						this.scrollForwardButton.b(value);
 					}
-					if (this.gw != null)
+					if (this.scrollBackButton != null)
 					{
-						this.gw.b(value);
+						this.scrollBackButton.b(value);
 					}
 					this.RecreateScrollers(false);
 				}
@@ -1249,19 +1249,19 @@ namespace Janus.Windows.ButtonBar
 		[Description("The ButtonBar's border style.")]
 		public BorderStyle BorderStyle
 		{
-			get { return jt; }
+			get { return borderStyle; }
 			set
 			{
-				if (jt != value)
+				if (borderStyle != value)
 				{
-					jt = value;
-					if (this.gz != null)
+					borderStyle = value;
+					if (this.scrollForwardButton != null)
 					{
-						this.gz.a(value);
+						this.scrollForwardButton.a(value);
 					}
-					if (this.gw != null)
+					if (this.scrollBackButton != null)
 					{
-						this.gw.a(value);
+						this.scrollBackButton.a(value);
 					}
 					this.RecreateScrollers(false);
 				}
@@ -1272,9 +1272,9 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				if (jr != null && jr.BackgroundImage != null)
+				if (selectedGroup != null && selectedGroup.BackgroundImage != null)
 				{
-					return jr.BackgroundImage;
+					return selectedGroup.BackgroundImage;
 				}
 				// Then fallback to the buttonbar's background image
 				if (this.BackgroundImage != null)
@@ -1289,18 +1289,18 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				if (jr != null && this.SelectedGroup.BackgroundImage != null)
+				if (selectedGroup != null && this.SelectedGroup.BackgroundImage != null)
 				{
-					return jr.BackGroundImageDrawMode;
+					return selectedGroup.BackGroundImageDrawMode;
 				}
 				// Fallback to the buttonbar
-				return this.ks;
+				return this.backgroundImageDrawMode;
 			}
 		}
 
 		internal bool IsThemedArea(ThemedArea area)
 		{
-			if (ju && (this.ja & area) != 0)
+			if (ju && (this.themedArea & area) != 0)
 			{
 				return true;
 			}

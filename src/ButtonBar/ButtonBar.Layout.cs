@@ -41,22 +41,22 @@ namespace Janus.Windows.ButtonBar
         [Description("Indicates the location of the scroll buttons in the ButtonBar.")]
         public ScrollLocation ScrollLocation
         {
-            get { return hr; }
+            get { return scrollLocation; }
             set
             {
-                if (hr != value)
+                if (scrollLocation != value)
                 {
-                    hr = value;
+                    scrollLocation = value;
 
                     // Both scroll buttons are reset and their bounds cleared, so the next layout
                     // places them for the new location.
-                    gz.Reset(true);
-                    gz.Bounds = Rectangle.Empty;
-                    gz.ScrollLocation = value;
+                    scrollForwardButton.Reset(true);
+                    scrollForwardButton.Bounds = Rectangle.Empty;
+                    scrollForwardButton.ScrollLocation = value;
 
-                    gw.Reset(true);
-                    gw.Bounds = Rectangle.Empty;
-                    gw.ScrollLocation = value;
+                    scrollBackButton.Reset(true);
+                    scrollBackButton.Bounds = Rectangle.Empty;
+                    scrollBackButton.ScrollLocation = value;
 
                     RecreateScrollers(true);
                 }
@@ -108,15 +108,15 @@ namespace Janus.Windows.ButtonBar
 
 
         /// <summary>
-        /// Large icons use kb, then Icon, Image, LargeImageList, then 32x32. Other views use the
+        /// Large icons use largeImageSize, then Icon, Image, LargeImageList, then 32x32. Other views use the
         /// small chain ending in 16x16.
         /// </summary>
         private Size GetSize(ButtonBarItem item)
         {
             if (item.Group.View == ButtonBarView.LargeIcons)
             {
-                if (kb != Size.Empty)
-                    return kb;
+                if (largeImageSize != Size.Empty)
+                    return largeImageSize;
                 else
                 {
                     if (item.Icon != null)
@@ -188,26 +188,26 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         private void PostHorizontal(Graphics g, ButtonBarGroup group, ButtonBarFormatStyle barStyle)
         {
-            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.lb);
+            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.itemsFormatStyle);
             ButtonBarFormatStyle groupBoundFormatStyle = boundaryFormatStyle.Combine(group.ItemsFormatStyle);
             ButtonBarFormatStyle itemFormatStyle = null;
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
-            int top = hv.Top;
+            int top = itemsArea.Top;
             Font f = null;
             int left;
-            if (jj == null || !jj.Visible)
+            if (topItem == null || !topItem.Visible)
             {
-                jj = GetFirstVisibleItem(jr);
-                left = hv.Left;
+                topItem = GetFirstVisibleItem(selectedGroup);
+                left = itemsArea.Left;
             }
             else
             {
-                Rectangle bounds = jj.Bounds;
+                Rectangle bounds = topItem.Bounds;
                 left = bounds.Left;
             }
-            if (jj == null)
+            if (topItem == null)
                 return;
             if (group.View == ButtonBarView.LargeIcons)
             {
@@ -215,11 +215,11 @@ namespace Janus.Windows.ButtonBar
                 int height = 32;
                 int labelHeight = (int) groupBoundFormatStyle.GetFont(Font).GetHeight(g);
                 // This centers an icon and a two-line label, with a 3 px gap between them, using a
-                // fixed 32 px icon height. For example, hv.Height 100 with a 13 px font gives (100
+                // fixed 32 px icon height. For example, itemsArea.Height 100 with a 13 px font gives (100
                 // - (32 + 3 + 26)) / 2 = 19.
-                top = (hv.Height - (height + 3 + (labelHeight*2)))/2;
-                left = hv.Left + 12;
-                for (int i = jj.od; i < group.Items.Count; i++)
+                top = (itemsArea.Height - (height + 3 + (labelHeight*2)))/2;
+                left = itemsArea.Left + 12;
+                for (int i = topItem.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -234,11 +234,11 @@ namespace Janus.Windows.ButtonBar
                     r.Inflate(2, 2);
                     item.Bounds = r;
                     // The text box is 10 px wider than the inflated icon on each side. It first
-                    // runs down to hv.Bottom, then is cut to the measured text height plus 6.
+                    // runs down to itemsArea.Bottom, then is cut to the measured text height plus 6.
                     int x = r.Left - 10;
                     int y = item.Bounds.Bottom;
                     int w = item.Bounds.Width + 20;
-                    int h = hv.Bottom - item.Bounds.Bottom;
+                    int h = itemsArea.Bottom - item.Bounds.Bottom;
                     r = new Rectangle(x, y, w, h);
                     r.Height = (int) g.MeasureString(item.Text, f, r.Width, sf).Height + 6;
                     item.ItemTextBounds = r;
@@ -248,10 +248,10 @@ namespace Janus.Windows.ButtonBar
 
                 // Items before the scroll position are placed right to left, ending left of the
                 // first visible item.
-                if (jj.od > 0)
+                if (topItem.od > 0)
                 {
-                    left = jj.ItemTextBounds.Left - 5;
-                    for (int i = jj.od - 1; i >= 0; i--)
+                    left = topItem.ItemTextBounds.Left - 5;
+                    for (int i = topItem.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -267,7 +267,7 @@ namespace Janus.Windows.ButtonBar
                         int x = left;
                         int y = item.Bounds.Bottom;
                         int w = item.Bounds.Width + 20;
-                        int h = hv.Bottom - item.Bounds.Bottom;
+                        int h = itemsArea.Bottom - item.Bounds.Bottom;
                         Rectangle textBounds = new Rectangle(x, y, w, h);
                         item.ItemTextBounds = textBounds;
                         left = r.Left - 15;
@@ -282,7 +282,7 @@ namespace Janus.Windows.ButtonBar
                 int height;
                 int maxHeight = 0;
                 ArrayList allitems = new ArrayList();
-                for (int i = jj.od; i < group.Items.Count; i++)
+                for (int i = topItem.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -302,15 +302,15 @@ namespace Janus.Windows.ButtonBar
 
                     item.MaxitemWidth = 0;
                     height = GetHorizontalItemHeight(g, item, itemFormatStyle);
-                    if (height + top > hv.Bottom)
+                    if (height + top > itemsArea.Bottom)
                     {
-                        // A column is closed when the next item would pass hv.Bottom. The layout
+                        // A column is closed when the next item would pass itemsArea.Bottom. The layout
                         // moves left past the column by its widest item, and every item in that
                         // column gets the same width as ItemWidth so the column lines up. Despite
                         // its name, maxHeight holds a width here. For example, a column with items
                         // 60, 84 and 72 wide moves left by 84.
                         left += maxHeight;
-                        top = hv.Top;
+                        top = itemsArea.Top;
                         foreach (ButtonBarItem bitem in allitems)
                             bitem.ItemWidth = maxHeight;
                         // The item that caused the wrap opens the new column, so its width seeds
@@ -333,13 +333,13 @@ namespace Janus.Windows.ButtonBar
                     it.ItemWidth = maxHeight;
                 allitems.Clear();
 
-                if (jj.od > 0)
+                if (topItem.od > 0)
                 {
                     maxHeight = 0;
-                    top = hv.Bottom;
-                    left = hv.Left;
+                    top = itemsArea.Bottom;
+                    left = itemsArea.Left;
 
-                    for (int i = jj.od - 1; i >= 0; i--)
+                    for (int i = topItem.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -363,13 +363,13 @@ namespace Janus.Windows.ButtonBar
                         item.Bounds = new Rectangle(left, top, width, height);
                         allitems.Add(item);
 
-                        // Items before the scroll position fill columns upward from hv.Bottom. A
+                        // Items before the scroll position fill columns upward from itemsArea.Bottom. A
                         // column closes when one more item of the same height would rise above
-                        // hv.Top, and the next column starts to its left.
-                        if (top - height < hv.Top)
+                        // itemsArea.Top, and the next column starts to its left.
+                        if (top - height < itemsArea.Top)
                         {
                             left -= maxHeight;
-                            int dis = top - hv.Top;
+                            int dis = top - itemsArea.Top;
                             foreach (ButtonBarItem it in allitems)
                             {
                                 it.ItemWidth = maxHeight;
@@ -378,7 +378,7 @@ namespace Janus.Windows.ButtonBar
                                 it.VerticalTextLocation -= maxHeight;
                                 it.VerticalImageLocation -= Math.Abs(dis);
                             }
-                            top = hv.Bottom;
+                            top = itemsArea.Bottom;
                             maxHeight = 0;
                             allitems.Clear();
                         }
@@ -389,7 +389,7 @@ namespace Janus.Windows.ButtonBar
                     }
                 }
                 // The last, partly filled column is closed the same way once the loop ends.
-                int dis1 = top - hv.Top;
+                int dis1 = top - itemsArea.Top;
                 foreach (ButtonBarItem it in allitems)
                 {
                     it.ItemWidth = maxHeight;
@@ -410,12 +410,12 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         private void PostVertical(Graphics g, ButtonBarGroup group, ButtonBarFormatStyle barStyle)
         {
-            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.lb);
+            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.itemsFormatStyle);
             ButtonBarFormatStyle groupBoundFormatStyle = boundaryFormatStyle.Combine(group.ItemsFormatStyle);
-            int top = hv.Top;
-            int left = hv.Left;
-            if (jj == null || !jj.Visible)
-                jj = GetFirstVisibleItem(jr);
+            int top = itemsArea.Top;
+            int left = itemsArea.Left;
+            if (topItem == null || !topItem.Visible)
+                topItem = GetFirstVisibleItem(selectedGroup);
             int width;
             int height;
             if (hs != null)
@@ -430,15 +430,15 @@ namespace Janus.Windows.ButtonBar
                 width = 32;
                 height = 32;
             }
-            if (jj == null)
+            if (topItem == null)
                 return;
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             sf.FormatFlags |= StringFormatFlags.FitBlackBox;
             if (jw == ButtonBarOrientation.Vertical)
             {
-                int availableWidth = hv.Width;
-                for (int i = jj.od; i < group.Items.Count; i++)
+                int availableWidth = itemsArea.Width;
+                for (int i = topItem.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -470,13 +470,13 @@ namespace Janus.Windows.ButtonBar
                         itemFormatStyle.Dispose();
                     itemFormatStyle = null;
                 }
-                // Earlier items stack upward from jj's top. Each one takes the label height, plus
+                // Earlier items stack upward from topItem's top. Each one takes the label height, plus
                 // the image height, plus 12 px.
-                if (jj.od > 0)
+                if (topItem.od > 0)
                 {
-                    Rectangle bounds3 = jj.Bounds;
+                    Rectangle bounds3 = topItem.Bounds;
                     top = bounds3.Top;
-                    for (int i = jj.od - 1; i >= 0; i--)
+                    for (int i = topItem.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -512,7 +512,7 @@ namespace Janus.Windows.ButtonBar
             }
             else
             {
-                int availableHeight = hv.Bottom - hv.Top;
+                int availableHeight = itemsArea.Bottom - itemsArea.Top;
                 int labelHeight = (int) groupBoundFormatStyle.GetFont(Font).GetHeight(g)*2;
                 int v = top;
                 // This centers the image and a two-line label in the available height. It uses the
@@ -520,7 +520,7 @@ namespace Janus.Windows.ButtonBar
                 // height 100, image 32 and a 13 px font give v = top + (100 - 32 - 26) / 2 = top +
                 // 21.
                 v += (availableHeight - height - labelHeight)/2;
-                for (int i = jj.od; i < group.Items.Count; i++)
+                for (int i = topItem.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
@@ -548,11 +548,11 @@ namespace Janus.Windows.ButtonBar
                         itemFormatStyle.Dispose();
                     itemFormatStyle = null;
                 }
-                if (jj.od > 0)
+                if (topItem.od > 0)
                 {
-                    Rectangle bounds3 = jj.Bounds;
+                    Rectangle bounds3 = topItem.Bounds;
                     left = bounds3.Left;
-                    for (int i = jj.od - 1; i >= 0; i--)
+                    for (int i = topItem.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -564,7 +564,7 @@ namespace Janus.Windows.ButtonBar
                         width = size.Width;
                         height = size.Height;
                         int availableWidth = width + 24;
-                        // Items before the scroll position are placed leftward from jj's left
+                        // Items before the scroll position are placed leftward from topItem's left
                         // edge.
                         left -= availableWidth;
                         int x = (availableWidth - width)/2 + left;
@@ -596,7 +596,7 @@ namespace Janus.Windows.ButtonBar
             if (group == null || group.Container)
                 return;
 
-            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.lb);
+            ButtonBarFormatStyle boundaryFormatStyle = barStyle.Combine(this.itemsFormatStyle);
             ButtonBarFormatStyle groupBoundFormatStyle = boundaryFormatStyle.Combine(group.ItemsFormatStyle);
             // Empty or hidden groups release their styles and lay out nothing.
             if (group.Items.Count <= 0 || group.Visible == false)
@@ -611,7 +611,7 @@ namespace Janus.Windows.ButtonBar
             // Large icons with full-item selection use the column layout of PostVertical in both
             // orientations.
             if (group.View == ButtonBarView.LargeIcons &&
-                kt == SelectionArea.FullItem)
+                selectionArea == SelectionArea.FullItem)
             {
                 PostVertical(g, group, barStyle);
                 return;
@@ -622,33 +622,33 @@ namespace Janus.Windows.ButtonBar
                 return;
             }
             int top;
-            // When jj is set and visible, layout restarts at its current top, so the scroll offset
-            // is kept. Otherwise the top visible item of jr is used and layout starts at hv.Top.
-            if (jj == null || !jj.Visible)
+            // When topItem is set and visible, layout restarts at its current top, so the scroll offset
+            // is kept. Otherwise the top visible item of selectedGroup is used and layout starts at itemsArea.Top.
+            if (topItem == null || !topItem.Visible)
             {
-                jj = GetFirstVisibleItem(jr);
-                top = hv.Top;
+                topItem = GetFirstVisibleItem(selectedGroup);
+                top = itemsArea.Top;
             }
             else
             {
-                Rectangle bounds = jj.Bounds;
+                Rectangle bounds = topItem.Bounds;
                 top = bounds.Top;
             }
             // With no visible item there is nothing to lay out.
-            if (jj == null)
+            if (topItem == null)
                 return;
             if (group.View == ButtonBarView.SmallIcons)
             {
                 StringFormat sf = new StringFormat();
                 sf.FormatFlags |= StringFormatFlags.NoWrap;
-                for (int i = jj.od; i < group.Items.Count; i++)
+                for (int i = topItem.od; i < group.Items.Count; i++)
                 {
                     ButtonBarItem item = group.Items[i];
                     if (item.Visible == false)
                         continue;
 
                     ButtonBarFormatStyle itemFormatStyle = groupBoundFormatStyle.Combine(item.FormatStyle);
-                    ButtonBarFormatStyle selectedItemFormatStyle = itemFormatStyle.Combine(ld);
+                    ButtonBarFormatStyle selectedItemFormatStyle = itemFormatStyle.Combine(hoverItemFormatStyle);
                     Size size = GetSize(item);
                     int length = size.Width + 9;
                     if (item.Text.Length > 0)
@@ -658,7 +658,7 @@ namespace Janus.Windows.ButtonBar
                     }
                     item.MaxitemWidth = length;
                     int height = GetHorizontalItemHeight(g, item, itemFormatStyle);
-                    item.Bounds = new Rectangle(hv.Left, top, hv.Width, height);
+                    item.Bounds = new Rectangle(itemsArea.Left, top, itemsArea.Width, height);
                     top += height;
                     if (selectedItemFormatStyle != itemFormatStyle)
                         selectedItemFormatStyle.Dispose();
@@ -667,13 +667,13 @@ namespace Janus.Windows.ButtonBar
                     itemFormatStyle = null;
                 }
 
-                // Items before the scroll position stack upward from jj's top, so they end up
+                // Items before the scroll position stack upward from topItem's top, so they end up
                 // above the visible area.
-                if (jj.od > 0)
+                if (topItem.od > 0)
                 {
-                    Rectangle bounds = jj.Bounds;
+                    Rectangle bounds = topItem.Bounds;
                     top = bounds.Top;
-                    for (int i = jj.od - 1; i >= 0; i--)
+                    for (int i = topItem.od - 1; i >= 0; i--)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -692,7 +692,7 @@ namespace Janus.Windows.ButtonBar
                         item.MaxitemWidth = width;
                         int height = GetHorizontalItemHeight(g, item, itemFormatStyle);
                         top -= height;
-                        item.Bounds = new Rectangle(hv.Left, top, hv.Width, height);
+                        item.Bounds = new Rectangle(itemsArea.Left, top, itemsArea.Width, height);
                         if (itemFormatStyle != groupBoundFormatStyle)
                             itemFormatStyle.Dispose();
                         itemFormatStyle = null;
@@ -718,10 +718,10 @@ namespace Janus.Windows.ButtonBar
                         width = 32;
                         height = 32;
                     }
-                    int x = (hu.Width - width)/2;
+                    int x = (clientArea.Width - width)/2;
                     // The first item in the area gets 10 px of padding from the top; a scrolled
                     // item gets only 2.
-                    if (top == hv.Top)
+                    if (top == itemsArea.Top)
                         top += 10;
                     else
                         top += 2;
@@ -729,7 +729,7 @@ namespace Janus.Windows.ButtonBar
                     sf.Alignment = StringAlignment.Center;
                     sf.FormatFlags = StringFormatFlags.FitBlackBox;
                     Size size2 = Size.Empty;
-                    for (int i = jj.od; i < group.Items.Count; i++)
+                    for (int i = topItem.od; i < group.Items.Count; i++)
                     {
                         ButtonBarItem item = group.Items[i];
                         if (item.Visible == false)
@@ -738,16 +738,16 @@ namespace Janus.Windows.ButtonBar
                         size2 = GetSize(item);
                         width = size2.Width;
                         height = size2.Height;
-                        x = (hu.Width - width)/2;
+                        x = (clientArea.Width - width)/2;
                         Rectangle bounds2 = new Rectangle(x, top, width, height);
                         bounds2.Inflate(2, 2);
                         item.Bounds = bounds2;
                         Font tf = itemFormatStyle.GetFont(Font);
-                        // The label sits 5 px under the inflated icon and is centered across hv,
+                        // The label sits 5 px under the inflated icon and is centered across itemsArea,
                         // then grows by 3 px on each side. The next item starts 10 px below it.
-                        Rectangle srect = new Rectangle(0, item.Bounds.Bottom + 5, hv.Width, (int) tf.GetHeight(g));
+                        Rectangle srect = new Rectangle(0, item.Bounds.Bottom + 5, itemsArea.Width, (int) tf.GetHeight(g));
                         srect.Size = g.MeasureString(item.Text, tf, srect.Width, sf).ToSize();
-                        srect.X = hv.Left + (hv.Width - srect.Width)/2;
+                        srect.X = itemsArea.Left + (itemsArea.Width - srect.Width)/2;
                         srect.Inflate(3, 3);
                         item.ItemTextBounds = srect;
                         Rectangle bounds3 = item.ItemTextBounds;
@@ -756,11 +756,11 @@ namespace Janus.Windows.ButtonBar
                             itemFormatStyle.Dispose();
                         itemFormatStyle = null;
                     }
-                    if (jj.od > 0)
+                    if (topItem.od > 0)
                     {
-                        Rectangle bounds3 = jj.Bounds;
+                        Rectangle bounds3 = topItem.Bounds;
                         top = bounds3.Top;
-                        for (int i = jj.od - 1; i >= 0; i--)
+                        for (int i = topItem.od - 1; i >= 0; i--)
                         {
                             ButtonBarItem item = group.Items[i];
                             if (item.Visible == false)
@@ -771,15 +771,15 @@ namespace Janus.Windows.ButtonBar
                             size2 = GetSize(item);
                             width = size2.Width;
                             height = size2.Height;
-                            x = (hu.Width - width)/2;
+                            x = (clientArea.Width - width)/2;
                             Rectangle bounds2 = new Rectangle(x, top, width, height);
                             bounds2.Inflate(2, 2);
                             item.Bounds = bounds2;
                             Font tf = itemFormatStyle.GetFont(Font);
-                            Rectangle srect = new Rectangle(0, item.Bounds.Bottom + 5, hv.Width,
+                            Rectangle srect = new Rectangle(0, item.Bounds.Bottom + 5, itemsArea.Width,
                                                             (int) tf.GetHeight(g));
                             srect.Size = g.MeasureString(item.Text, tf, srect.Width, sf).ToSize();
-                            srect.X = hv.Left + (hv.Width - srect.Width)/2;
+                            srect.X = itemsArea.Left + (itemsArea.Width - srect.Width)/2;
                             srect.Inflate(3, 3);
                             item.ItemTextBounds = srect;
                             // This moves up by one full item: label, plus icon, plus a 10 px gap.
@@ -803,11 +803,11 @@ namespace Janus.Windows.ButtonBar
 
         private void PostHorizontal(Graphics graphics, ButtonBarFormatStyle barStyle)
         {
-            int top = hu.Top;
-            int rightlimit = hu.Right;
-            int height = hu.Height;
+            int top = clientArea.Top;
+            int rightlimit = clientArea.Right;
+            int height = clientArea.Height;
             // This walks from the last group back to the selected one and stacks headers leftward
-            // from hu.Right. The content area then ends where these headers begin.
+            // from clientArea.Right. The content area then ends where these headers begin.
             for (int i = je.Count - 1; i >= 0; i--)
             {
                 ButtonBarGroup group = je[i];
@@ -822,7 +822,7 @@ namespace Janus.Windows.ButtonBar
                     group.Bounds = bounds;
                     // A container group's control is created once and linked to this bar. It is
                     // hidden here; after layout only the selected group's control is shown, sized
-                    // to hv.
+                    // to itemsArea.
                     if (group.Container)
                     {
                         hx = true;
@@ -845,14 +845,14 @@ namespace Janus.Windows.ButtonBar
                     group.Bounds = Rectangle.Empty;
                 }
             }
-            hv.Width = rightlimit - hv.Left;
+            itemsArea.Width = rightlimit - itemsArea.Left;
         }
 
         private void PostVertical(Graphics graphics, ButtonBarFormatStyle barStyle)
         {
-            int bottom = hu.Bottom;
+            int bottom = clientArea.Bottom;
             int groupheight = 0;
-            // This works like the horizontal case, but headers stack upward from hu.Bottom and the
+            // This works like the horizontal case, but headers stack upward from clientArea.Bottom and the
             // content height shrinks to match.
             for (int i = je.Count - 1; i >= 0; i--)
             {
@@ -864,7 +864,7 @@ namespace Janus.Windows.ButtonBar
                     groupheight = GetHorizontalGroupHeaderHeight(graphics, je[i], barStyle);
                     bottom -= groupheight;
                     Rectangle bounds;
-                    bounds = new Rectangle(hu.Left, bottom, hu.Width, groupheight);
+                    bounds = new Rectangle(clientArea.Left, bottom, clientArea.Width, groupheight);
                     je[i].Bounds = bounds;
                     if (group.Container)
                     {
@@ -888,19 +888,19 @@ namespace Janus.Windows.ButtonBar
                     je[i].Bounds = Rectangle.Empty;
                 }
             }
-            hv.Height = bottom - hv.Top;
+            itemsArea.Height = bottom - itemsArea.Top;
         }
 
         [DefaultValue(true)]
         [Description("Gets or sets a value indicating whether the header of the groups are visible.")]
         public bool HeaderGroupVisible
         {
-            get { return hw; }
+            get { return groupHeadersVisible; }
             set
             {
-                if (hw != value)
+                if (groupHeadersVisible != value)
                 {
-                    hw = value;
+                    groupHeadersVisible = value;
 
                     RecreateScrollers(false);
                 }
@@ -908,19 +908,19 @@ namespace Janus.Windows.ButtonBar
         }
 
         /// <summary>
-        /// Places group headers, sets the content area hv and the scroll buttons, and shows the
+        /// Places group headers, sets the content area itemsArea and the scroll buttons, and shows the
         /// selected group's container.
         /// </summary>
         private void Post(Graphics graphics, ButtonBarFormatStyle barStyle)
         {
-            int left = hu.Left;
-            int top = hu.Top;
-            int height = hu.Height;
-            ButtonBarFormatStyle arrowFormatStyle = barStyle.Combine(this.kz);
+            int left = clientArea.Left;
+            int top = clientArea.Top;
+            int height = clientArea.Height;
+            ButtonBarFormatStyle arrowFormatStyle = barStyle.Combine(this.groupsFormatStyle);
             int width = SystemInformation.HorizontalScrollBarArrowWidth;
             int scrollHeight = SystemInformation.HorizontalScrollBarHeight;
 
-            if (HeaderGroupVisible && jr != null)
+            if (HeaderGroupVisible && selectedGroup != null)
             {
                 foreach (ButtonBarGroup group in je)
                 {
@@ -948,9 +948,9 @@ namespace Janus.Windows.ButtonBar
                         // there are no trailing headers.
                         if (group.Selected == true && group.Index != je.Count - 1)
                         {
-                            hv.X = group.Bounds.Right;
-                            hv.Height = hu.Height;
-                            hv.Y = top;
+                            itemsArea.X = group.Bounds.Right;
+                            itemsArea.Height = clientArea.Height;
+                            itemsArea.Y = top;
                             PostHorizontal(graphics, arrowFormatStyle);
                             break;
                         }
@@ -969,35 +969,35 @@ namespace Janus.Windows.ButtonBar
             else
             {
                 // When headers are hidden or no group is selected, the content area takes all of
-                // hu. All group bounds are cleared so headers take no space.
-                hv = hu;
+                // clientArea. All group bounds are cleared so headers take no space.
+                itemsArea = clientArea;
                 foreach (ButtonBarGroup group in je)
                 {
                     group.Bounds = Rectangle.Empty;
                 }
-                gz.FormatStyle = arrowFormatStyle;
-                gw.FormatStyle = arrowFormatStyle;
+                scrollForwardButton.FormatStyle = arrowFormatStyle;
+                scrollBackButton.FormatStyle = arrowFormatStyle;
 
                 // With BottomRight, the buttons sit in the top corners at scroll bar arrow size.
                 // Otherwise they are inset 5 px from the sides and 6 px from the top.
                 if (ScrollLocation == ScrollLocation.GroupsLevel)
                 {
-                    gw.Location = new Point(hv.Left, top);
-                    gw.Size = new Size(width, scrollHeight);
-                    gz.Location = new Point(hv.Right - width, top);
-                    gz.Size = new Size(width, scrollHeight);
+                    scrollBackButton.Location = new Point(itemsArea.Left, top);
+                    scrollBackButton.Size = new Size(width, scrollHeight);
+                    scrollForwardButton.Location = new Point(itemsArea.Right - width, top);
+                    scrollForwardButton.Size = new Size(width, scrollHeight);
                 }
                 else
                 {
-                    gw.Location = new Point(hv.Left + 5, hv.Top + 6);
-                    gw.Size = new Size(width, scrollHeight);
-                    gz.Location = new Point(hv.Right - width - 5, hv.Top + 6);
-                    gz.Size = new Size(width, scrollHeight);
+                    scrollBackButton.Location = new Point(itemsArea.Left + 5, itemsArea.Top + 6);
+                    scrollBackButton.Size = new Size(width, scrollHeight);
+                    scrollForwardButton.Location = new Point(itemsArea.Right - width - 5, itemsArea.Top + 6);
+                    scrollForwardButton.Size = new Size(width, scrollHeight);
                 }
-                if (jr != null && jr.Selected && jr.ContainerControl != null)
+                if (selectedGroup != null && selectedGroup.Selected && selectedGroup.ContainerControl != null)
                 {
-                    jr.ContainerControl.Bounds = hv;
-                    jr.ContainerControl.Visible = true;
+                    selectedGroup.ContainerControl.Bounds = itemsArea;
+                    selectedGroup.ContainerControl.Visible = true;
                 }
 
                 r();
@@ -1007,29 +1007,29 @@ namespace Janus.Windows.ButtonBar
             {
                 // With BottomRight, the selected header gives up a square of its own width at its
                 // top, and the back button goes there.
-                Rectangle bounds = jr.Bounds;
-                int tmpWidth = jr.Bounds.Width;
+                Rectangle bounds = selectedGroup.Bounds;
+                int tmpWidth = selectedGroup.Bounds.Width;
                 bounds.Height -= tmpWidth;
                 bounds.Y += tmpWidth;
-                jr.Bounds = bounds;
-                gw.Location = new Point(jr.Bounds.Left, hu.Top);
-                gw.Size = new Size(tmpWidth, tmpWidth);
-                gw.FormatStyle = arrowFormatStyle.Combine(jr.FormatStyle);
+                selectedGroup.Bounds = bounds;
+                scrollBackButton.Location = new Point(selectedGroup.Bounds.Left, clientArea.Top);
+                scrollBackButton.Size = new Size(tmpWidth, tmpWidth);
+                scrollBackButton.FormatStyle = arrowFormatStyle.Combine(selectedGroup.FormatStyle);
                 ButtonBarGroup otherGroup = GetGroupToCollapse();
 
                 // When no visible group follows the selected one, the content area narrows by one
                 // square and the forward button sits to its right.
-                if (jr == otherGroup)
+                if (selectedGroup == otherGroup)
                 {
-                    kr = true;
-                    hv.X = jr.Bounds.Right;
-                    hv.Width = hu.Right - hv.X - tmpWidth;
-                    hv.Y = top;
-                    hv.Height = hu.Height;
+                    extendBackgroundToEdge = true;
+                    itemsArea.X = selectedGroup.Bounds.Right;
+                    itemsArea.Width = clientArea.Right - itemsArea.X - tmpWidth;
+                    itemsArea.Y = top;
+                    itemsArea.Height = clientArea.Height;
 
-                    gz.Location = new Point(hv.Right, gw.Top);
-                    gz.Size = new Size(tmpWidth, tmpWidth);
-                    gz.FormatStyle = gw.FormatStyle;
+                    scrollForwardButton.Location = new Point(itemsArea.Right, scrollBackButton.Top);
+                    scrollForwardButton.Size = new Size(tmpWidth, tmpWidth);
+                    scrollForwardButton.FormatStyle = scrollBackButton.FormatStyle;
                 }
                 else
                 {
@@ -1040,35 +1040,35 @@ namespace Janus.Windows.ButtonBar
                     bounds.Y += tmpWidth;
                     bounds.Height -= tmpWidth;
                     otherGroup.Bounds = bounds;
-                    gz.Location = new Point(otherGroup.Bounds.Left, hu.Top);
-                    gz.Size = new Size(tmpWidth, tmpWidth);
-                    gz.FormatStyle = arrowFormatStyle.Combine(otherGroup.FormatStyle);
+                    scrollForwardButton.Location = new Point(otherGroup.Bounds.Left, clientArea.Top);
+                    scrollForwardButton.Size = new Size(tmpWidth, tmpWidth);
+                    scrollForwardButton.FormatStyle = arrowFormatStyle.Combine(otherGroup.FormatStyle);
                 }
             }
             else
             {
                 // When the selected group is last, the content area spans from its header to the
-                // right. In the other cases hv was already set during header layout.
-                if (jr.Index == je.Count - 1)
+                // right. In the other cases itemsArea was already set during header layout.
+                if (selectedGroup.Index == je.Count - 1)
                 {
-                    hv.X = jr.Bounds.Right;
-                    hv.Width = hu.Right - hv.X;
-                    hv.Y = hu.Top;
-                    hv.Height = hu.Height;
+                    itemsArea.X = selectedGroup.Bounds.Right;
+                    itemsArea.Width = clientArea.Right - itemsArea.X;
+                    itemsArea.Y = clientArea.Top;
+                    itemsArea.Height = clientArea.Height;
 
                 }
-                gw.Location = new Point(hv.Left + 5, hv.Top + 6);
-                gw.Size = new Size(width, scrollHeight);
-                gw.FormatStyle = arrowFormatStyle;
-                gz.Location = new Point(hv.Right - width - 5, hv.Top + 6);
-                gz.Size = new Size(width, scrollHeight);
-                gz.FormatStyle = arrowFormatStyle;
+                scrollBackButton.Location = new Point(itemsArea.Left + 5, itemsArea.Top + 6);
+                scrollBackButton.Size = new Size(width, scrollHeight);
+                scrollBackButton.FormatStyle = arrowFormatStyle;
+                scrollForwardButton.Location = new Point(itemsArea.Right - width - 5, itemsArea.Top + 6);
+                scrollForwardButton.Size = new Size(width, scrollHeight);
+                scrollForwardButton.FormatStyle = arrowFormatStyle;
             }
             // The container is sized only after layout, so it fills the final content area.
-            if (jr != null && jr.Selected && jr.ContainerControl != null)
+            if (selectedGroup != null && selectedGroup.Selected && selectedGroup.ContainerControl != null)
             {
-                jr.ContainerControl.Bounds = hv;
-                jr.ContainerControl.Visible = true;
+                selectedGroup.ContainerControl.Bounds = itemsArea;
+                selectedGroup.ContainerControl.Visible = true;
             }
             r();
             // Combine can return the same instance, so a style is disposed only when a new one was
@@ -1080,45 +1080,45 @@ namespace Janus.Windows.ButtonBar
         internal void SetSelectedGroup(ButtonBarGroup group, bool selected)
         {
             // When the selected group is deselected, the next visible group is selected, or the
-            // previous one if none follows. With no other visible group, jr is selected again.
-            if (!selected && group == jr)
+            // previous one if none follows. With no other visible group, selectedGroup is selected again.
+            if (!selected && group == selectedGroup)
             {
                 ButtonBarGroup otherGroup = GetGroupToCollapse();
-                if (jr == otherGroup)
+                if (selectedGroup == otherGroup)
                     otherGroup = GetPreviousGroupToCollapse();
                 SelectedGroup = otherGroup;
             }
-            else if (selected && jr == null)
+            else if (selected && selectedGroup == null)
                 SelectedGroup = group;
             RecreateScrollers(true);
         }
 
         /// <summary>
-        /// Returns the first visible group after jr, or jr itself when none follows. jr.Index is
-        /// read first, so jr must be set.
+        /// Returns the first visible group after selectedGroup, or selectedGroup itself when none follows. selectedGroup.Index is
+        /// read first, so selectedGroup must be set.
         /// </summary>
         private ButtonBarGroup GetGroupToCollapse()
         {
-            for (int i = jr.Index + 1; i < je.Count; i++)
+            for (int i = selectedGroup.Index + 1; i < je.Count; i++)
                 if (je[i].Visible)
                     return je[i];
 
-            if (jr != null)
-                return jr;
+            if (selectedGroup != null)
+                return selectedGroup;
 
             return null;
         }
 
         /// <summary>
-        /// Returns the nearest visible group before jr, or jr itself when there is none.
+        /// Returns the nearest visible group before selectedGroup, or selectedGroup itself when there is none.
         /// </summary>
         private ButtonBarGroup GetPreviousGroupToCollapse()
         {
-            for (int i = jr.Index - 1; i >= 0; i--)
+            for (int i = selectedGroup.Index - 1; i >= 0; i--)
                 if (je[i].Visible)
                     return je[i];
 
-            return jr;
+            return selectedGroup;
         }
     }
 }

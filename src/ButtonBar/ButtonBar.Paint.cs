@@ -32,7 +32,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return jv;
+				return defaultBlend;
 			}
 
 			set
@@ -45,9 +45,9 @@ namespace Janus.Windows.ButtonBar
 				}
 
 				// Setting the same value again does not repaint.
-				if (value != jv)
+				if (value != defaultBlend)
 				{
-					jv = value;
+					defaultBlend = value;
 					Invalidate();
 				}
 			}
@@ -66,9 +66,9 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-            // Background colours are set up again before every paint, depending on whether ja is
+            // Background colours are set up again before every paint, depending on whether themedArea is
             // not None and GetSystemSupport returns true.
-            if (ja != ThemedArea.None &&
+            if (themedArea != ThemedArea.None &&
                 Janus.Windows.ButtonBar.Internal.JNSI.GetSystemSupport(this.VisualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003))
             {
                 this.InitializeBackgroundColor(true);
@@ -78,11 +78,11 @@ namespace Janus.Windows.ButtonBar
                 this.InitializeBackgroundColor(false);
             }
 
-			// kd is built on first use from entries 0 to 3 of gx.Images, which must exist.
+			// officePainter is built on first use from entries 0 to 3 of gx.Images, which must exist.
 			// PaintGroup and PaintBarArea build it the same way when it is still null.
-			if (kd == null && this.ju)
+			if (officePainter == null && this.ju)
 			{
-				this.kd = new Janus.Windows.ButtonBar.Internal.JNSI(
+				this.officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
 					this.gx.Images[0],
 					this.gx.Images[1],
 					this.gx.Images[2],
@@ -139,9 +139,9 @@ namespace Janus.Windows.ButtonBar
 				if (this.jw != value)
 				{
 					this.jw = value;
-					// gz and gw both get the new orientation before LoadBounds(true) runs.
-					this.gz.SetOrientation(this.jw);
-					this.gw.SetOrientation(this.jw);
+					// scrollForwardButton and scrollBackButton both get the new orientation before LoadBounds(true) runs.
+					this.scrollForwardButton.SetOrientation(this.jw);
+					this.scrollBackButton.SetOrientation(this.jw);
 					this.RecreateScrollers(true);
 				}
 			}
@@ -240,13 +240,13 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return kb;
+				return largeImageSize;
 			}
 			set 
 			{
-				if (kb != value)
+				if (largeImageSize != value)
 				{
-					kb = value;
+					largeImageSize = value;
 					RecreateScrollers(false);
 				}
 			}
@@ -257,7 +257,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		public bool ShouldSerializeLargeImageSize()
 		{
-			return (! (kb.Equals(Size.Empty)));
+			return (! (largeImageSize.Equals(Size.Empty)));
 		}
 
 		/// <summary>
@@ -275,7 +275,7 @@ namespace Janus.Windows.ButtonBar
 
 		private ButtonBarFormatStyle GetPaintStyle(ButtonBarArea area, object areaItem)
 		{
-			// Layers are combined in a fixed order: the RefreshPaintStyle() result, kz, the
+			// Layers are combined in a fixed order: the RefreshPaintStyle() result, groupsFormatStyle, the
 			// group's FormatStyle, then le on focus. areaItem must be a ButtonBarItem for the Item
 			// area and a ButtonBarGroup for every other area, or the cast throws.
 			ButtonBarFormatStyle p = createDefaultFormatStyle();
@@ -285,7 +285,7 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarGroup g = (ButtonBarGroup)areaItem;
 
 				ButtonBarFormatStyle oFont = null;
-				oFont = p.Combine(kz);
+				oFont = p.Combine(groupsFormatStyle);
 				ButtonBarFormatStyle oGroupStyle = oFont.Combine(g.FormatStyle);
 
 				// The focus layer le is added only when both the control and the group are
@@ -317,28 +317,28 @@ namespace Janus.Windows.ButtonBar
 					group = (ButtonBarGroup)areaItem;
 				}
 
-				ButtonBarFormatStyle oItemTextsFormatStyle = p.Combine(lb);
+				ButtonBarFormatStyle oItemTextsFormatStyle = p.Combine(itemsFormatStyle);
 				oItemTextsFormatStyle = oItemTextsFormatStyle.Combine(group.ItemsFormatStyle);
 
 				if (area == ButtonBarArea.Item)
 				{
 					ButtonBarFormatStyle oItemStyle = oItemTextsFormatStyle.Combine(item.FormatStyle);
 
-					// Item layers go in this order: the RefreshPaintStyle() result, lb, the
-					// group's ItemsFormatStyle, the item's FormatStyle, then lc for Selected, ld
-					// for Focus, and lc followed by ld for SelectedFocus.
+					// Item layers go in this order: the RefreshPaintStyle() result, itemsFormatStyle, the
+					// group's ItemsFormatStyle, the item's FormatStyle, then selectedItemFormatStyle for Selected, hoverItemFormatStyle
+					// for Focus, and selectedItemFormatStyle followed by hoverItemFormatStyle for SelectedFocus.
 					if (item.ox == ItemState.Selected)
 					{
-						oItemStyle = oItemStyle.Combine(lc);
+						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
 					}
 					else if (item.ox == ItemState.Focus)
 					{
-						oItemStyle = oItemStyle.Combine(ld);
+						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);
 					}
 					else if (item.ox == ItemState.SelectedFocus)
 					{
-						oItemStyle = oItemStyle.Combine(lc);
-						oItemStyle = oItemStyle.Combine(ld);
+						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
+						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);
 					}
 
 					return oItemStyle;
@@ -354,12 +354,12 @@ namespace Janus.Windows.ButtonBar
 
 		internal Brush GetBackgroundBrush(ButtonBarArea area, object areaItem)
 		{
-			// The Group area builds its brush from la over hv and ignores areaItem. Unmatched
+			// The Group area builds its brush from groupsBackgroundFormatStyle over itemsArea and ignores areaItem. Unmatched
 			// areas return null.
 			if (area == ButtonBarArea.Group)
 			{
-				ButtonBarFormatStyle oStyle = new ButtonBarFormatStyle(la);
-				return oStyle.GetBrush(hv);
+				ButtonBarFormatStyle oStyle = new ButtonBarFormatStyle(groupsBackgroundFormatStyle);
+				return oStyle.GetBrush(itemsArea);
 			}
 			else if (area == ButtonBarArea.GroupHeader)
 			{
@@ -382,7 +382,7 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarGroup oGroup = null;
 				oGroup = (ButtonBarGroup)areaItem;
 				ButtonBarFormatStyle oStyle = GetPaintStyle(area, areaItem);
-				return oStyle.GetBrush(hv);
+				return oStyle.GetBrush(itemsArea);
 			}
 
 			return null;
@@ -487,7 +487,7 @@ namespace Janus.Windows.ButtonBar
 			if (area == ButtonBarArea.GroupHeader)
 			{
 				ButtonBarFormatStyle localPaintStyle = null;
-				localPaintStyle = paintStyle.Combine(kz);
+				localPaintStyle = paintStyle.Combine(groupsFormatStyle);
 				
 				ButtonBarFormatStyle localGroupPaintStyle = localPaintStyle.Combine(group.FormatStyle);
 				PaintGroup(g, group, group.Bounds, localGroupPaintStyle, false);
@@ -497,7 +497,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				ButtonBarFormatStyle itemTextsFormatStyle = paintStyle.Combine(lb);
+				ButtonBarFormatStyle itemTextsFormatStyle = paintStyle.Combine(itemsFormatStyle);
 				itemTextsFormatStyle = itemTextsFormatStyle.Combine(group.ItemsFormatStyle);
 
 				if (area == ButtonBarArea.GroupBackground)
@@ -505,34 +505,34 @@ namespace Janus.Windows.ButtonBar
                     // The caller's clip is saved and restored after painting, so later drawing on
                     // g is not confined to this region.
                     System.Drawing.Region oldRegion = g.Clip;
-                    Region rep = new Region(hv);
+                    Region rep = new Region(itemsArea);
 				    g.Clip = rep;
 
-					if (this.kr)
+					if (this.extendBackgroundToEdge)
 					{
-						// With kr set, the area stretches from hv to the far edge of hu. A
-						// horizontal bar with hv.Left 0 and hu.Right 200 gives a width of 200; a
-						// vertical bar with hv.Top 30 and hu.Bottom 300 gives a height of 270.
-						Rectangle groupRect = hv;
+						// With extendBackgroundToEdge set, the area stretches from itemsArea to the far edge of clientArea. A
+						// horizontal bar with itemsArea.Left 0 and clientArea.Right 200 gives a width of 200; a
+						// vertical bar with itemsArea.Top 30 and clientArea.Bottom 300 gives a height of 270.
+						Rectangle groupRect = itemsArea;
 
 						if (jw == ButtonBarOrientation.Horizontal)
 						{
-							groupRect.Width = hu.Right - hv.Left;
+							groupRect.Width = clientArea.Right - itemsArea.Left;
 						}
 						else
 						{
-							groupRect.Height = hu.Bottom - hv.Top;
+							groupRect.Height = clientArea.Bottom - itemsArea.Top;
 						}
 
 						rep.Dispose();
 						rep = new Region(groupRect);
 						g.Clip = rep;
 
-						PaintBarArea(g, groupRect, itemTextsFormatStyle.GetBrush(groupRect), hv);
+						PaintBarArea(g, groupRect, itemTextsFormatStyle.GetBrush(groupRect), itemsArea);
 					}
 					else
 					{
-						PaintBarArea(g, hv, itemTextsFormatStyle.GetBrush(hv), hv);
+						PaintBarArea(g, itemsArea, itemTextsFormatStyle.GetBrush(itemsArea), itemsArea);
 					}
 					
 					g.Clip = oldRegion;
@@ -592,7 +592,7 @@ namespace Janus.Windows.ButtonBar
 
 			float textRotation = 90;
 
-			GroupAppearance localGroupAppearance = js;
+			GroupAppearance localGroupAppearance = groupAppearance;
 
 			ButtonBarFormatStyle stateStyle = groupStyle;
 			Rectangle actualTextBounds = Rectangle.Empty;
@@ -603,7 +603,7 @@ namespace Janus.Windows.ButtonBar
 
 				// PopUp headers stay PopUp on hover only in Office2003. Other styles draw the
 				// hovered header as Standard.
-				if (js == GroupAppearance.PopUp &&
+				if (groupAppearance == GroupAppearance.PopUp &&
 					visualStyle != Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					localGroupAppearance = GroupAppearance.Standard;
 
@@ -624,7 +624,7 @@ namespace Janus.Windows.ButtonBar
 					paintStateSelected = true;
 			}
 
-			this.kc.SetBackColor(stateStyle.BackColor);
+			this.framePainter.SetBackColor(stateStyle.BackColor);
 			// The border test below reads as (not focused and PopUp) or Flat or Office2003,
 			// because && binds tighter than ||. A focused PopUp header outside Office2003 was
 			// already switched to Standard above, so it takes the all-edges branch.
@@ -650,27 +650,27 @@ namespace Janus.Windows.ButtonBar
 					}
 
                     // Determine if the top needs to be painted...
-                    if (groupRect.Top == hv.Bottom)
+                    if (groupRect.Top == itemsArea.Bottom)
                     {
                         borderFlagsResult |= BorderFlags.Top;
                     }
 
                     // Determine if the bottom needs to be painted...
 					if ((BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
-						 groupRect.Bottom == hu.Bottom) ||
-						(groupRect.Bottom != hu.Bottom))
+						 groupRect.Bottom == clientArea.Bottom) ||
+						(groupRect.Bottom != clientArea.Bottom))
 					{
 						// Taken together this adds the bottom edge unless the header ends exactly
-						// at hu.Bottom while the effective border style is Flat.
+						// at clientArea.Bottom while the effective border style is Flat.
 						borderFlagsResult |= BorderFlags.Bottom;
 					}
 					
 					// Determine if the right needs to be painted...
-					if ((groupRect.Right != hu.Right) ||
+					if ((groupRect.Right != clientArea.Right) ||
 						(BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
 						 visualStyle != Janus.Windows.ButtonBar.VisualStyle.Office2003))
 					{
-						// The right edge is left off only when the header ends exactly at hu.Right
+						// The right edge is left off only when the header ends exactly at clientArea.Right
 						// and either the border style is Flat or the visual style is Office2003.
 						borderFlagsResult |= BorderFlags.Right;
 					}
@@ -690,38 +690,38 @@ namespace Janus.Windows.ButtonBar
 
 					// We need to draw the left border , if we are at the
 					// right size of a group
-                    if (groupRect.Left == hv.Right)
+                    if (groupRect.Left == itemsArea.Right)
 					{
 						borderFlagsResult |= BorderFlags.Left;
 					}
 
 					// Right Border
 					if ((BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.Flat &&
- 						 groupRect.Right == hu.Right ||
-						 groupRect.Right != hu.Right)
+ 						 groupRect.Right == clientArea.Right ||
+						 groupRect.Right != clientArea.Right)
 						)
 					{
 						// As with the bottom edge of a vertical bar, the right edge is added
-						// unless the header ends at hu.Right with a Flat effective border.
+						// unless the header ends at clientArea.Right with a Flat effective border.
 						borderFlagsResult |= BorderFlags.Right;
 					}
 
 					// Top border
-					if (groupRect.Top == hu.Top &&
+					if (groupRect.Top == clientArea.Top &&
 						BorderStyle == Janus.Windows.ButtonBar.BorderStyle.None)
 					{
 						borderFlagsResult |= BorderFlags.Top;
 					}
 				}
 
-				// With sliced theming kd.DrawText draws the whole header further down, so the kc
+				// With sliced theming officePainter.DrawText draws the whole header further down, so the framePainter
 				// background is skipped here. Office2003 always draws with Flat appearance,
-				// whatever js holds.
+				// whatever groupAppearance holds.
 				if (!IsThemedArea(ThemedArea.Groups))
 				{
 					if (visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 					{
-						this.kc.DrawBackground(g, 
+						this.framePainter.DrawBackground(g, 
 							groupRect, 
 							paintStateFocused,
 							paintStateSelected,
@@ -731,7 +731,7 @@ namespace Janus.Windows.ButtonBar
 					}
 					else
 					{
-						this.kc.DrawBackground(g, 
+						this.framePainter.DrawBackground(g, 
 							groupRect, 
 							paintStateFocused,
 							paintStateSelected,
@@ -748,7 +748,7 @@ namespace Janus.Windows.ButtonBar
 
 				if (!IsThemedArea(ThemedArea.Groups))
 				{
-					this.kc.DrawBackground(g, 
+					this.framePainter.DrawBackground(g, 
 						groupRect, 
 						paintStateFocused,
 						paintStateSelected,
@@ -818,7 +818,7 @@ namespace Janus.Windows.ButtonBar
 				}
 
 				// The image is drawn here only without sliced theming. Otherwise it is handed to
-				// kd.DrawText below together with the text.
+				// officePainter.DrawText below together with the text.
 				if (!IsThemedArea(ThemedArea.Groups))
 				{
 					int nTextIndex = b(group);
@@ -879,9 +879,9 @@ namespace Janus.Windows.ButtonBar
 
 			if (IsThemedArea(ThemedArea.Groups))
 			{
-				if (kd == null)
+				if (officePainter == null)
 				{
-					kd = new Janus.Windows.ButtonBar.Internal.JNSI(
+					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
 						gx.Images[0],
 						gx.Images[1],
 						gx.Images[2],
@@ -889,7 +889,7 @@ namespace Janus.Windows.ButtonBar
 						);
 				}
 
-				kd.DrawText(g,
+				officePainter.DrawText(g,
 									   groupRect,
 									   actualTextBounds,
 									   textBounds,
@@ -939,7 +939,7 @@ namespace Janus.Windows.ButtonBar
 						textBounds.Offset(1, 1);
 
 						bool flat = false;
-						if (js == Janus.Windows.ButtonBar.GroupAppearance.Flat)
+						if (groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.Flat)
 							flat = true;
 
 						// flat goes in as the disabled argument. A disabled group with Flat
@@ -956,11 +956,11 @@ namespace Janus.Windows.ButtonBar
 
 		private void InvalidateItemImage(ButtonBarItem item)
 		{
-			// Nothing is invalidated while jr is null.
-			if (jr != null)
+			// Nothing is invalidated while selectedGroup is null.
+			if (selectedGroup != null)
 			{
 				Invalidate(item.GetActualBounds());
-				if (jr.View == ButtonBarView.LargeIcons)
+				if (selectedGroup.View == ButtonBarView.LargeIcons)
 				{
 					// Large icon items also invalidate GetBounds(), not just the image area.
 					Invalidate(item.GetBounds());
@@ -1031,16 +1031,16 @@ namespace Janus.Windows.ButtonBar
 
 		internal void PaintBar(Graphics g, Rectangle paintRectangle, Rectangle innerRectangle)
 		{
-			// With sliced theming no brush is needed, because PaintBarArea draws from kd.
+			// With sliced theming no brush is needed, because PaintBarArea draws from officePainter.
 			if (IsThemedArea(ThemedArea.Background))
 			{
 				PaintBarArea(g, paintRectangle, null, innerRectangle);
 			}
 			else
 			{
-				if (jr == null)
+				if (selectedGroup == null)
 				{
-					// Nothing is painted while jr is null.
+					// Nothing is painted while selectedGroup is null.
 					return;
 				}
 
@@ -1067,9 +1067,9 @@ namespace Janus.Windows.ButtonBar
 					return;
 				}
 
-				if (kd == null)
+				if (officePainter == null)
 				{
-					kd = new Janus.Windows.ButtonBar.Internal.JNSI(
+					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
 						gx.Images[0],
 						gx.Images[1],
 						gx.Images[2],
@@ -1084,7 +1084,7 @@ namespace Janus.Windows.ButtonBar
 					// Horizontal bars rotate the themed brush by 90 degrees.
 					rotation = 90;
 				}
-				System.Drawing.Brush textBrush = kd.GetBrush(hu, oVisualStyle, rotation);
+				System.Drawing.Brush textBrush = officePainter.GetBrush(clientArea, oVisualStyle, rotation);
 
 				if (textBrush != null)
 				{

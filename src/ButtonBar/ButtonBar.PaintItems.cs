@@ -18,7 +18,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private void PaintGroupHeaders( Graphics graphics, Rectangle clipRectangle, ButtonBarFormatStyle parentStyle)
 		{
-			if( ! hw)
+			if( ! groupHeadersVisible)
 				return;
 			
 			bool handled = false;
@@ -26,7 +26,7 @@ namespace Janus.Windows.ButtonBar
 			// Release only the styles that Combine produced. When Combine hands back the same
 			// instance, that instance still belongs to the caller, so every Release below is
 			// guarded by an identity check.
-			ButtonBarFormatStyle groupsStyle = parentStyle.Combine( kz);
+			ButtonBarFormatStyle groupsStyle = parentStyle.Combine( groupsFormatStyle);
 			
 			foreach( ButtonBarGroup group in je)
 				if( group.Visible)
@@ -72,19 +72,19 @@ namespace Janus.Windows.ButtonBar
 			// that a partly scrolled item never paints outside itemsArea.
 			Region OriginalRegion = graphics.Clip;
 			
-			Region itemsRegion = new Region( hv);
+			Region itemsRegion = new Region( itemsArea);
 			graphics.Clip = itemsRegion;
 			
 			bool doDrawGroupsBackground = this.IsDefinedArea( OwnerDrawnArea.GroupBackground);
 			bool doDrawItems = this.IsDefinedArea( OwnerDrawnArea.Items);
 			bool handled = false;
 			
-			ButtonBarFormatStyle backgroundStyle = parentStyle.Combine( la);
+			ButtonBarFormatStyle backgroundStyle = parentStyle.Combine( groupsBackgroundFormatStyle);
 			backgroundStyle = backgroundStyle.Combine( SelectedGroup.BackgroundFormatStyle);
 			
 			// Built as a new object so that an empty ForeColor can be filled from the parent style
 			// for this paint only.
-			ButtonBarFormatStyle borderStyle = new ButtonBarFormatStyle( lb);
+			ButtonBarFormatStyle borderStyle = new ButtonBarFormatStyle( itemsFormatStyle);
 			Color borderStyleForeColor = borderStyle.ForeColor;
 			if( borderStyleForeColor.IsEmpty)
 				borderStyle.ForeColor = parentStyle.ForeColor;
@@ -95,13 +95,13 @@ namespace Janus.Windows.ButtonBar
 			// clip is widened for the background and narrowed back to itemsArea before the items
 			// are drawn. Example: vertical, itemsArea.Top 40, clientArea.Bottom 300 gives a
 			// background height of 260.
-			if( kr)
+			if( extendBackgroundToEdge)
 			{
-				Rectangle layoutAreaRectangle = hv;
+				Rectangle layoutAreaRectangle = itemsArea;
 				if( jw == ButtonBarOrientation.Horizontal)
-					layoutAreaRectangle.Width = hu.Right - hv.Left;
+					layoutAreaRectangle.Width = clientArea.Right - itemsArea.Left;
 				else
-					layoutAreaRectangle.Height = hu.Bottom - hv.Top;
+					layoutAreaRectangle.Height = clientArea.Bottom - itemsArea.Top;
 				
 				// Each Region is disposed before the variable is reassigned, so no GDI+ region is
 				// left undisposed.
@@ -121,33 +121,33 @@ namespace Janus.Windows.ButtonBar
 					this.PaintBarArea( graphics, layoutAreaRectangle, backgroundStyle.GetBrush( layoutAreaRectangle), clipRectangle);
 				
 				itemsRegion.Dispose();
-				itemsRegion = new Region( hv);
+				itemsRegion = new Region( itemsArea);
 				graphics.Clip = itemsRegion;
 			}
 			else
 			{
 				if( doDrawGroupsBackground)
 				{
-					DrawButtonBarAreaEventArgs d = new DrawButtonBarAreaEventArgs( graphics, this, ButtonBarArea.GroupBackground, hv, null);
+					DrawButtonBarAreaEventArgs d = new DrawButtonBarAreaEventArgs( graphics, this, ButtonBarArea.GroupBackground, itemsArea, null);
 					this.OnDrawButtonBarArea( d);
 					
 					handled = d.Handled;
 				}
 				
 				if( ! handled)
-					this.PaintBarArea( graphics, hv, backgroundStyle.GetBrush( hv), clipRectangle);
+					this.PaintBarArea( graphics, itemsArea, backgroundStyle.GetBrush( itemsArea), clipRectangle);
 			}
 			
 			// Reset so that an owner-drawn background does not suppress painting of the items.
 			handled = false;
 			
-			Rectangle clipBounds = Rectangle.Intersect( clipRectangle, hv);
+			Rectangle clipBounds = Rectangle.Intersect( clipRectangle, itemsArea);
 			
 			// The Default view draws small-icon rows. Any other view draws large icons, whose text
 			// lies outside item.Bounds; that is why the test below unions Bounds with TextBounds.
-			if( jr.View == ButtonBarView.SmallIcons)
+			if( selectedGroup.View == ButtonBarView.SmallIcons)
 			{
-				foreach( ButtonBarItem item in jr.Items)
+				foreach( ButtonBarItem item in selectedGroup.Items)
 				{
 					if( item.Visible)
 					{
@@ -184,7 +184,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				foreach( ButtonBarItem item in jr.Items)
+				foreach( ButtonBarItem item in selectedGroup.Items)
 				{
 					if( item.Visible)
 					{
@@ -264,7 +264,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private ButtonBarItem GetNextVisibleItem( int startIndex)
 		{
-			ButtonBarGroup group = jr;
+			ButtonBarGroup group = selectedGroup;
 			
 			if( group == null)
 				return null;
@@ -285,7 +285,7 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private ButtonBarItem GetPreviousVisibleItem( int startIndex)
 		{
-			ButtonBarGroup group = jr;
+			ButtonBarGroup group = selectedGroup;
 			
 			if( group == null)
 				return null;
@@ -307,82 +307,82 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		private void UpdateScrollButtons()
 		{
-			ButtonBarItem firstVisibleItemInGroup = GetFirstVisibleItem( jr);
-			ButtonBarItem lastVisibleItemInGroup = GetLastVisibleItem( jr);
+			ButtonBarItem firstVisibleItemInGroup = GetFirstVisibleItem( selectedGroup);
+			ButtonBarItem lastVisibleItemInGroup = GetLastVisibleItem( selectedGroup);
 
 			if( jw == ButtonBarOrientation.Vertical)
 			{
 				// An items area with no height leaves nothing to scroll, so both buttons are
 				// hidden.
-				if( hv.Height <= 0 )
+				if( itemsArea.Height <= 0 )
 				{
-					gw.a(false);
-					gz.a(false);
+					scrollBackButton.a(false);
+					scrollForwardButton.a(false);
 					return;
 				}
 				
 				// The back button is hidden only when topItem is the first visible item and its
 				// leading edge lies inside itemsArea.
-				if( jj == null || firstVisibleItemInGroup == null)
-					gw.a( false);
-				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Top >= hv.Top)
-					gw.a( false);
+				if( topItem == null || firstVisibleItemInGroup == null)
+					scrollBackButton.a( false);
+				else if( topItem.od == firstVisibleItemInGroup.od && topItem.Bounds.Top >= itemsArea.Top)
+					scrollBackButton.a( false);
 				else
-					gw.a( true);
+					scrollBackButton.a( true);
 
-				if( jr != null && lastVisibleItemInGroup != null)
-					if( jr.View == ButtonBarView.LargeIcons)
+				if( selectedGroup != null && lastVisibleItemInGroup != null)
+					if( selectedGroup.View == ButtonBarView.LargeIcons)
 					{
-						if( jj == null)
-							gz.a( false);
-						else if( lastVisibleItemInGroup.ItemTextBounds.Bottom <= hv.Bottom || jj.od == lastVisibleItemInGroup.od)
-							gz.a( false);
+						if( topItem == null)
+							scrollForwardButton.a( false);
+						else if( lastVisibleItemInGroup.ItemTextBounds.Bottom <= itemsArea.Bottom || topItem.od == lastVisibleItemInGroup.od)
+							scrollForwardButton.a( false);
 						else
-							gz.a( true);
+							scrollForwardButton.a( true);
 					}
-					else if( lastVisibleItemInGroup.Bounds.Bottom <= hv.Bottom)
-						gz.a( false);
+					else if( lastVisibleItemInGroup.Bounds.Bottom <= itemsArea.Bottom)
+						scrollForwardButton.a( false);
 					else
-						gz.a( true);
+						scrollForwardButton.a( true);
 				else
-					gz.a( false);
+					scrollForwardButton.a( false);
 			}
 			else
 			{
 				// An items area with no width leaves nothing to scroll, so both buttons are
 				// hidden.
-				if( hv.Width <= 0 )
+				if( itemsArea.Width <= 0 )
 				{
-					gw.a(false);
-					gz.a(false);
+					scrollBackButton.a(false);
+					scrollForwardButton.a(false);
 					return;
 				}
 				
-				if( jj == null || firstVisibleItemInGroup == null)
-					gw.a( false);
-				else if( jj.od == firstVisibleItemInGroup.od && jj.Bounds.Left >= hv.Left)
-					gw.a( false);
+				if( topItem == null || firstVisibleItemInGroup == null)
+					scrollBackButton.a( false);
+				else if( topItem.od == firstVisibleItemInGroup.od && topItem.Bounds.Left >= itemsArea.Left)
+					scrollBackButton.a( false);
 				else
-					gw.a( true);
+					scrollBackButton.a( true);
 
-				if( jr != null && jr.Items.Count > 0)
+				if( selectedGroup != null && selectedGroup.Items.Count > 0)
 				{
-					ButtonBarItem lastItemInGroup = GetLastVisibleItem( jr);
+					ButtonBarItem lastItemInGroup = GetLastVisibleItem( selectedGroup);
 					
 					if( lastItemInGroup != null)
-						if( lastItemInGroup.Bounds.Right + 10 <= hv.Right || jj == lastItemInGroup)
-							gz.a( false);
-						else if( jj == null)
-							gz.a( false);
-						else if( lastItemInGroup.Bounds.Left != jj.Bounds.Left)
-							gz.a( true);
+						if( lastItemInGroup.Bounds.Right + 10 <= itemsArea.Right || topItem == lastItemInGroup)
+							scrollForwardButton.a( false);
+						else if( topItem == null)
+							scrollForwardButton.a( false);
+						else if( lastItemInGroup.Bounds.Left != topItem.Bounds.Left)
+							scrollForwardButton.a( true);
 						else
-							gz.a( false);
+							scrollForwardButton.a( false);
 					else
-						gz.a( false);
+						scrollForwardButton.a( false);
 				}
 				else
-					gz.a( false);
+					scrollForwardButton.a( false);
 			}
 		}
 		
@@ -458,8 +458,8 @@ namespace Janus.Windows.ButtonBar
 			{
 				// Created on first use from the first four theme images. The same lazy creation
 				// appears in each themed paint path.
-				if( kd == null)
-					kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+				if( officePainter == null)
+					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 				
 				float angle = 0f;
 				// For horizontal orientation the gradient is turned 90 degrees to follow the
@@ -467,7 +467,7 @@ namespace Janus.Windows.ButtonBar
 				if( jw == ButtonBarOrientation.Horizontal)
 					angle = 90f;
 					
-				Brush backgroundBrush = kd.GetBrush( ClientRectangle, visualStyle, angle);
+				Brush backgroundBrush = officePainter.GetBrush( ClientRectangle, visualStyle, angle);
 				
 				if( backgroundBrush != null)
 				{
@@ -494,14 +494,14 @@ namespace Janus.Windows.ButtonBar
 				}
 			}
 			
-			hu = clientRectangle;
+			clientArea = clientRectangle;
 			
 			newBorderStyle borderStyle = newBorderStyle.SunkenLight3D;
 
 			if( this.IsThemedArea( ThemedArea.Border) && BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
-				if( kd == null)
-					kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+				if( officePainter == null)
+					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 				// The themed border takes one pixel on each side, so content is inset by one.
 				clientRectangle.Inflate( -1, -1);
 			}
@@ -514,35 +514,35 @@ namespace Janus.Windows.ButtonBar
 				
 				if( BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 				{					
-					kc.BackColor = BackColor;
-					kc.BorderColor = jh;
+					framePainter.BackColor = BackColor;
+					framePainter.BorderColor = flatBorderColor;
 					// Paint returns the rectangle inside the border, which becomes the content
 					// area.
-					clientRectangle = kc.Paint( graphics, kc, ClientRectangle, borderStyle);
+					clientRectangle = framePainter.Paint( graphics, framePainter, ClientRectangle, borderStyle);
 				}
 			}
 			
-			hu = clientRectangle;
+			clientArea = clientRectangle;
 			
 			if( doPaintBackground)
 			{
 				// Layout runs only while its flag is cleared. Once set, later paints reuse the
 				// previous layout.
-				if( ! jf)
+				if( ! groupsLayoutApplied)
 				{
 					this.d( graphics, formatStyle);
-					jf = true;
+					groupsLayoutApplied = true;
 				}
 				
-				if( ! jg)
+				if( ! selectedGroupLayoutApplied)
 				{
-					this.PaintGroupContent( graphics, this.jr, formatStyle);
-					jg = true;
+					this.PaintGroupContent( graphics, this.selectedGroup, formatStyle);
+					selectedGroupLayoutApplied = true;
 					UpdateScrollButtons();
 				}
 				
 				// A container group gets no items area.
-				if( this.jr != null && ! this.jr.Container)
+				if( this.selectedGroup != null && ! this.selectedGroup.Container)
 					PaintItemsArea( graphics, clipRectangle, formatStyle);
 				
 				PaintGroupHeaders( graphics, clipRectangle, formatStyle);
@@ -551,13 +551,13 @@ namespace Janus.Windows.ButtonBar
 			// Reset to the full client rectangle so the final border pass draws at the control's
 			// outer edge.
 			clientRectangle = ClientRectangle;
-			hu = clientRectangle;
+			clientArea = clientRectangle;
 			
 			if( this.IsThemedArea( ThemedArea.Border) && BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
 				if( this.GetVisualStyle( ThemedArea.Border) == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				{
-					Pen ss = new Pen( kd.BorderColor);
+					Pen ss = new Pen( officePainter.BorderColor);
 				
 					clientRectangle = DrawingHelper.DrawBorder( graphics, ss, clientRectangle);
 					
@@ -565,16 +565,16 @@ namespace Janus.Windows.ButtonBar
 					ss = null;
 				}
 				else
-					clientRectangle = DrawingHelper.DrawBorder( graphics, kd.GetBorderPen(), clientRectangle);
+					clientRectangle = DrawingHelper.DrawBorder( graphics, officePainter.GetBorderPen(), clientRectangle);
 			}
 			else if(  BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
-				kc.BackColor = BackColor;
-				kc.BorderColor = jh;
-				clientRectangle = kc.Paint( graphics, kc, ClientRectangle, borderStyle);
+				framePainter.BackColor = BackColor;
+				framePainter.BorderColor = flatBorderColor;
+				clientRectangle = framePainter.Paint( graphics, framePainter, ClientRectangle, borderStyle);
 			}
 			
-			hu = clientRectangle;
+			clientArea = clientRectangle;
 			formatStyle.Dispose();
 		}
 
@@ -584,7 +584,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return ks;
+				return backgroundImageDrawMode;
 			}
 			set
 			{
@@ -592,11 +592,11 @@ namespace Janus.Windows.ButtonBar
 				if( ! Enum.IsDefined( typeof( ImageDrawMode), value))
 					throw new InvalidEnumArgumentException();
 				
-				if( value != ks)
+				if( value != backgroundImageDrawMode)
 				{
-					ks = value;
+					backgroundImageDrawMode = value;
 					
-					this.Invalidate( hv);
+					this.Invalidate( itemsArea);
 				}
 			}
 		}
@@ -607,13 +607,13 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return kt;
+				return selectionArea;
 			}
 			set
 			{
-				if( this.kt != value)
+				if( this.selectionArea != value)
 				{
-					this.kt = value;
+					this.selectionArea = value;
 					
 					this.RecreateScrollers(false);
 				}
@@ -657,7 +657,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return ku;
+				return visualStyleAreas;
 			}
 		}
 		
@@ -695,14 +695,14 @@ namespace Janus.Windows.ButtonBar
 					{
 						// The Office2003 ButtonBarStyle is not kept under other visual styles;
 						// Office2000 takes its place.
-						if( hb == ButtonBarStyle.Office2003)
-							hb = ButtonBarStyle.Office2000;
+						if( buttonBarStyle == ButtonBarStyle.Office2003)
+							buttonBarStyle = ButtonBarStyle.Office2000;
 						
-						SelectedItemFormatStyle.ApplyStyle( hb);
-						HoverItemFormatStyle.ApplyStyle( hb);
-						GroupsFormatStyle.ApplyStyle( hb);
+						SelectedItemFormatStyle.ApplyStyle( buttonBarStyle);
+						HoverItemFormatStyle.ApplyStyle( buttonBarStyle);
+						GroupsFormatStyle.ApplyStyle( buttonBarStyle);
 						
-						le.ApplyStyle( hb);
+						le.ApplyStyle( buttonBarStyle);
 					}
 					
 					this.RecreateScrollers( false);
@@ -716,13 +716,13 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return kw;
+				return itemAppearance;
 			}
 			set
 			{
-				if( kw != value)
+				if( itemAppearance != value)
 				{
-					kw = value;
+					itemAppearance = value;
 					
 					this.Invalidate();
 				}
@@ -741,7 +741,7 @@ namespace Janus.Windows.ButtonBar
 			bool drawDown = false;
 
 			bool doPaintBackground = this.IsThemedArea( ThemedArea.Items);
-			bool active = item.Enabled && Enabled && jr.Enabled;
+			bool active = item.Enabled && Enabled && selectedGroup.Enabled;
 			
 			VisualStyle visualStyle = this.GetVisualStyle( ThemedArea.Items);
 
@@ -754,7 +754,7 @@ namespace Janus.Windows.ButtonBar
 			bool doDrawContent = true;
 
 			// FullItem highlights FullBounds; otherwise the image rectangle is inset by 2 pixels.
-			if( kt == SelectionArea.FullItem)
+			if( selectionArea == SelectionArea.FullItem)
 				imageRectangle = item.FullBounds;
 			else
 				imageRectangle.Inflate( -2, -2);
@@ -763,22 +763,22 @@ namespace Janus.Windows.ButtonBar
 			
 			if( item.ox == ItemState.Selected && active)
 			{
-				style = formatStyle.Combine(lc);
+				style = formatStyle.Combine(selectedItemFormatStyle);
 				drawDown = true;
 
 				doDrawPicture = true;
 			}
 			else if( item.ox == ItemState.Focus && active)
 			{
-				style = formatStyle.Combine(ld);
+				style = formatStyle.Combine(hoverItemFormatStyle);
 				
 				doDrawText = true;
 			}
 			else if( item.ox == ItemState.SelectedFocus)
 				if( active)
 				{
-					ButtonBarFormatStyle temp1 = formatStyle.Combine(lc);
-					style = temp1.Combine( ld);
+					ButtonBarFormatStyle temp1 = formatStyle.Combine(selectedItemFormatStyle);
+					style = temp1.Combine( hoverItemFormatStyle);
 					
 					if( temp1 != style)
 						temp1.Dispose();
@@ -790,40 +790,40 @@ namespace Janus.Windows.ButtonBar
 				}
 			
 			if( doDrawPicture || doDrawText)
-				if( kw == ItemAppearance.PopUp)
+				if( itemAppearance == ItemAppearance.PopUp)
 					appearance = GroupAppearance.PopUp;
 
 			if( ! doPaintBackground)
 			{
 				if( style.BackColor.IsEmpty)
 				{
-					kc.BackColor = GroupsBackgroundFormatStyle.BackColor;
-					kc.BorderColor = FlatBorderColor;
+					framePainter.BackColor = GroupsBackgroundFormatStyle.BackColor;
+					framePainter.BorderColor = FlatBorderColor;
 				}
 				else
 				{
-					kc.BackColor = style.BackColor; 
-					kc.BorderColor = SystemColors.Highlight;
+					framePainter.BackColor = style.BackColor; 
+					framePainter.BorderColor = SystemColors.Highlight;
 				}
 			
 				// With no border colour the control BackColor and FlatBorderColor are used
 				// instead.
-				if( kc.BorderColor.IsEmpty)
+				if( framePainter.BorderColor.IsEmpty)
 				{
-					kc.BackColor = BackColor;
-					kc.BorderColor = FlatBorderColor;	
+					framePainter.BackColor = BackColor;
+					framePainter.BorderColor = FlatBorderColor;	
 				}
 			
-				kc.Paint( graphics, itemBounds, doDrawText, drawDown, appearance, style);
+				framePainter.Paint( graphics, itemBounds, doDrawText, drawDown, appearance, style);
 			}
 			else if( visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 			{
 				if( doDrawText || doDrawPicture)
 				{
-					if( kd == null)
-						kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+					if( officePainter == null)
+						officePainter = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 					
-					kd.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture);
+					officePainter.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture);
 				}
 			}
 			else
@@ -875,7 +875,7 @@ namespace Janus.Windows.ButtonBar
 				location.Offset(1, 1);
 				
 				bool forceTransparent = false;
-				if( js == Janus.Windows.ButtonBar.GroupAppearance.Flat)
+				if( groupAppearance == Janus.Windows.ButtonBar.GroupAppearance.Flat)
 					forceTransparent = true;
 				
 				this.DrawText( graphics, formatStyle.BackColor, group.Text, font, stringFormat, location, forceTransparent, formatStyle.ForeColorAlphaMode);
@@ -894,7 +894,7 @@ namespace Janus.Windows.ButtonBar
 		private void DrawLargeIconText( Graphics graphics, ButtonBarItem item, ButtonBarFormatStyle formatStyle, VisualStyle visualStyle)
 		{
 			bool transparent = false;
-			if( kw == ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+			if( itemAppearance == ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 				transparent = true;
 			
 			Rectangle location = item.ItemTextBounds;
@@ -909,7 +909,7 @@ namespace Janus.Windows.ButtonBar
 			stringFormat.FormatFlags |= StringFormatFlags.LineLimit;
 			stringFormat.FormatFlags |= StringFormatFlags.FitBlackBox;
 			
-			if( ! item.Enabled || ! Enabled || ! jr.Enabled)
+			if( ! item.Enabled || ! Enabled || ! selectedGroup.Enabled)
 			{
 				location.Offset(1, 1);
 				
@@ -940,8 +940,8 @@ namespace Janus.Windows.ButtonBar
 			StringFormat stringFormat = new StringFormat();
 			
 			// In horizontal layout the item is cut at the right edge of itemsArea.
-			if( jw == ButtonBarOrientation.Horizontal && imageArea.Right > hv.Right)
-				imageArea.Width = hv.Right - imageArea.X;
+			if( jw == ButtonBarOrientation.Horizontal && imageArea.Right > itemsArea.Right)
+				imageArea.Width = itemsArea.Right - imageArea.X;
 			
 			Rectangle textRectangle = imageArea;
 			Rectangle pictureRectangle = imageArea;
@@ -958,7 +958,7 @@ namespace Janus.Windows.ButtonBar
 			bool drawDown = false;
 
 			bool doPaintBackground = this.IsThemedArea( ThemedArea.Items);
-			bool active = item.Enabled && Enabled && jr.Enabled;
+			bool active = item.Enabled && Enabled && selectedGroup.Enabled;
 			
 			Size imageSize = this.GetSize( item);
 			int height = imageSize.Height;
@@ -995,7 +995,7 @@ namespace Janus.Windows.ButtonBar
 			
 			// PictureAndText highlights only the picture with a 2-pixel margin, plus 2 extra
 			// pixels of height.
-			if( kt == SelectionArea.Image)
+			if( selectionArea == SelectionArea.Image)
 			{
 				imageArea = pictureRectangle;
 				imageArea.Inflate( 2, 2);
@@ -1006,7 +1006,7 @@ namespace Janus.Windows.ButtonBar
 			
 			if( item.ox == ItemState.Selected)
 			{
-				style = formatStyle.Combine(lc);
+				style = formatStyle.Combine(selectedItemFormatStyle);
 				drawDown = true;
 
 				doDrawPicture = true;
@@ -1016,15 +1016,15 @@ namespace Janus.Windows.ButtonBar
 			}
 			else if( item.ox == ItemState.Focus)
 			{
-				style = formatStyle.Combine(ld);
+				style = formatStyle.Combine(hoverItemFormatStyle);
 				
 				drawUp = true;
 			}
 			else if( item.ox == ItemState.SelectedFocus)
 			{
-				ButtonBarFormatStyle style1 = formatStyle.Combine(lc);
+				ButtonBarFormatStyle style1 = formatStyle.Combine(selectedItemFormatStyle);
 				
-				style = style1.Combine(ld);
+				style = style1.Combine(hoverItemFormatStyle);
 				if( style1 != style)
 					style1.Dispose();
 				
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			
 			if( drawUp || doDrawPicture)
-				if( kw == ItemAppearance.PopUp)
+				if( itemAppearance == ItemAppearance.PopUp)
 					appearance = GroupAppearance.PopUp;
 
 			if( ! doPaintBackground)
@@ -1043,33 +1043,33 @@ namespace Janus.Windows.ButtonBar
 				Color temp1 = style.BackColor;
 				if( ! temp1.IsEmpty)
 				{	
-					kc.BackColor = style.BackColor;
-					kc.BorderColor = SystemColors.Highlight;
+					framePainter.BackColor = style.BackColor;
+					framePainter.BorderColor = SystemColors.Highlight;
 				}
 				else
 				{
-					kc.BackColor = GroupsBackgroundFormatStyle.BackColor;
-					kc.BorderColor = FlatBorderColor;
+					framePainter.BackColor = GroupsBackgroundFormatStyle.BackColor;
+					framePainter.BorderColor = FlatBorderColor;
 				}			
 			
-				Color temp2 = kc.BorderColor;
+				Color temp2 = framePainter.BorderColor;
 				if( temp2.IsEmpty)
 				{
-					kc.BackColor = BackColor;
-					kc.BorderColor = FlatBorderColor;
+					framePainter.BackColor = BackColor;
+					framePainter.BorderColor = FlatBorderColor;
 				}
 				
-				kc.Paint( graphics, imageArea, drawUp, drawDown, appearance, style);
+				framePainter.Paint( graphics, imageArea, drawUp, drawDown, appearance, style);
 			}
 			else if( visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 			{
 				if( drawUp || doDrawPicture)
 				{
 
-                    if( kd == null)
-						kd = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+                    if( officePainter == null)
+						officePainter = new Janus.Windows.ButtonBar.Internal.JNSI( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
 					
-					kd.PaintItem( graphics, imageArea, drawUp, doDrawPicture);
+					officePainter.PaintItem( graphics, imageArea, drawUp, doDrawPicture);
 				}
 			}
 			else
@@ -1082,7 +1082,7 @@ namespace Janus.Windows.ButtonBar
 				if( ItemAppearance == ItemAppearance.PopUp || doPaintBackground)
 				{
 					pictureRectangle.Offset( 1, 1);
-					if( kt == SelectionArea.FullItem)
+					if( selectionArea == SelectionArea.FullItem)
 						textRectangle.Offset( 1, 1);
 				}
 			}
@@ -1129,7 +1129,7 @@ namespace Janus.Windows.ButtonBar
 					textRectangle.Offset(1, 1);
 					
 					bool forceTransparent = false;
-					if( kw == Janus.Windows.ButtonBar.ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
+					if( itemAppearance == Janus.Windows.ButtonBar.ItemAppearance.Flat || visualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003)
 						forceTransparent = true;
 					
 					this.DrawText( graphics, formatStyle.BackColor, item.Text, font, stringFormat, textRectangle, forceTransparent, formatStyle.ForeColorAlphaMode);
@@ -1144,13 +1144,13 @@ namespace Janus.Windows.ButtonBar
         {
 			get
 			{
-				return ky;
+				return blendColor;
 			}
 			set
 			{
-				if( ! ky.Equals( value))
+				if( ! blendColor.Equals( value))
 				{
-					ky = value;
+					blendColor = value;
 					this.Invalidate();
 				}
 			}
@@ -1167,7 +1167,7 @@ namespace Janus.Windows.ButtonBar
 		
 		public bool ShouldSerializeBlendColor()
 		{
-			return ! ky.Equals( SystemColors.Window);
+			return ! blendColor.Equals( SystemColors.Window);
 		}
 		
 		ButtonBar IButtonBarOwner.ButtonBar
@@ -1185,14 +1185,14 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return kz;
+				return groupsFormatStyle;
 			}
 
 		}
 		
 		public bool ShouldSerializeGroupsFormatStyle()
 		{
-			return kz.ShouldSerialize();
+			return groupsFormatStyle.ShouldSerialize();
 		}
 		
 		/// <summary>
@@ -1201,9 +1201,9 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		public void ResetGroupsFormatStyle()
 		{
-			if( kz.ShouldSerialize())
+			if( groupsFormatStyle.ShouldSerialize())
 			{
-				kz.Reset();
+				groupsFormatStyle.Reset();
 				
 				this.RecreateScrollers( false);
 			}
@@ -1216,20 +1216,20 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return la;
+				return groupsBackgroundFormatStyle;
 			}
 		}
 		
 		public bool ShouldSerializeGroupsBackgroundFormatStyle()
 		{
-			return la.ShouldSerialize();
+			return groupsBackgroundFormatStyle.ShouldSerialize();
 		}
 		
 		public void ResetGroupsBackgroundFormatStyle()
 		{
-			if( la.ShouldSerialize())
+			if( groupsBackgroundFormatStyle.ShouldSerialize())
 			{
-				la.Reset();
+				groupsBackgroundFormatStyle.Reset();
 				
 				this.Invalidate();
 			}
@@ -1242,13 +1242,13 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return lb;
+				return itemsFormatStyle;
 			}
 		}
 		
 		public bool ShouldSerializeItemsFormatStyle()
 		{
-			return lb.ShouldSerialize();
+			return itemsFormatStyle.ShouldSerialize();
 		}
 		
 		/// <summary>
@@ -1256,9 +1256,9 @@ namespace Janus.Windows.ButtonBar
 		/// </summary>
 		public void ResetItemsFormatStyle()
 		{
-			if( lb.ShouldSerialize())
+			if( itemsFormatStyle.ShouldSerialize())
 			{
-				lb.Reset();
+				itemsFormatStyle.Reset();
 				
 				this.RecreateScrollers(false);
 			}
@@ -1271,7 +1271,7 @@ namespace Janus.Windows.ButtonBar
 		{
 			get
 			{
-				return lc;
+				return selectedItemFormatStyle;
 			}
 		}
 	}

@@ -42,16 +42,16 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         public bool ShouldSerializeSelectedItemFormatStyle()
         {
-            return this.lc.ShouldSerialize();
+            return this.selectedItemFormatStyle.ShouldSerialize();
         }
 
         public void ResetSelectedItemFormatStyle()
         {
             // Reset and repaint only when the style differs from its defaults, so resetting an
             // unchanged style costs no redraw.
-            if (this.lc.ShouldSerialize())
+            if (this.selectedItemFormatStyle.ShouldSerialize())
             {
-                this.lc.Reset();
+                this.selectedItemFormatStyle.Reset();
                 this.Invalidate();
             }
         }
@@ -69,20 +69,20 @@ namespace Janus.Windows.ButtonBar
         {
             get
             {
-                return this.ld;
+                return this.hoverItemFormatStyle;
             }
         }
 
         public bool ShouldSerializeHoverItemFormatStyle()
         {
-            return this.ld.ShouldSerialize();
+            return this.hoverItemFormatStyle.ShouldSerialize();
         }
 
         public void ResetHoverItemFormatStyle()
         {
-            if (this.ld.ShouldSerialize())
+            if (this.hoverItemFormatStyle.ShouldSerialize())
             {
-                this.ld.Reset();
+                this.hoverItemFormatStyle.Reset();
                 this.OnHoverItemFormatStyleChanged();
             }
         }
@@ -159,7 +159,7 @@ namespace Janus.Windows.ButtonBar
         {
             get
             {
-                return this.lg;
+                return this.alphaMode;
             }
             set
             {
@@ -167,9 +167,9 @@ namespace Janus.Windows.ButtonBar
                 // UseAlpha is refused here because AlphaMode is the value that BackColorAlphaMode
                 // and ForeColorAlphaMode fall back to when they are UseAlpha.
                 if (value == AlphaMode.Empty) { throw new ArgumentException(); }
-                if (this.lg != value)
+                if (this.alphaMode != value)
                 {
-                    this.lg = value;
+                    this.alphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -183,7 +183,7 @@ namespace Janus.Windows.ButtonBar
         {
             get
             {
-                return this.lh;
+                return this.backColorAlphaMode;
             }
             set
             {
@@ -191,9 +191,9 @@ namespace Janus.Windows.ButtonBar
                 {
                     throw new InvalidEnumArgumentException();
                 }
-                if (value != this.lh)
+                if (value != this.backColorAlphaMode)
                 {
-                    this.lh = value;
+                    this.backColorAlphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -211,14 +211,14 @@ namespace Janus.Windows.ButtonBar
         {
             get
             {
-                return this.li;
+                return this.foreColorAlphaMode;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value)) { throw new InvalidEnumArgumentException(); }
-                if (this.li != value)
+                if (this.foreColorAlphaMode != value)
                 {
-                    this.li = value;
+                    this.foreColorAlphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -234,10 +234,10 @@ namespace Janus.Windows.ButtonBar
         {
             get
             {
-                // UseAlpha means "inherit": the shared AlphaMode is used instead. For example, lh
-                // = UseAlpha with lg = Opaque gives Opaque, while lh = Opaque always gives Opaque
-                // whatever lg is.
-                return (this.lh == AlphaMode.Empty) ? this.lg : this.lh;
+                // UseAlpha means "inherit": the shared AlphaMode is used instead. For example, backColorAlphaMode
+                // = UseAlpha with alphaMode = Opaque gives Opaque, while backColorAlphaMode = Opaque always gives Opaque
+                // whatever alphaMode is.
+                return (this.backColorAlphaMode == AlphaMode.Empty) ? this.alphaMode : this.backColorAlphaMode;
             }
         }
 
@@ -251,7 +251,7 @@ namespace Janus.Windows.ButtonBar
             {
                 // Same fallback rule as the background: a ForeColorAlphaMode of UseAlpha resolves
                 // to AlphaMode.
-                return (this.li == AlphaMode.Empty) ? this.lg : this.li;
+                return (this.foreColorAlphaMode == AlphaMode.Empty) ? this.alphaMode : this.foreColorAlphaMode;
             }
         }
         #endregion

@@ -22,34 +22,34 @@ namespace Janus.Windows.ButtonBar
         private void ReadLayoutProperties(JanusLayoutReader reader)
         {
             BackColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565("), typeof(Color), SystemColors.Control))) );
-            ky = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
-            ib = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
-            jh = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
+            blendColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
+            dropLineColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
+            flatBorderColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
             this.LoadLayout(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
             this.LoadLayout(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
             this.LoadLayout(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
-            kb = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
+            largeImageSize = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
             this.LoadLayout(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
-            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
+            this.LoadLayout(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), groupsBackgroundFormatStyle);
             ka = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
             reader.DeserializeObject(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), VisualStyleAreas);
             VisualStyle = ( ((VisualStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard))) );
-            iw = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), typeof(Boolean), true))) );
+            allowGroupDrag = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), typeof(Boolean), true))) );
             lf = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;"), typeof(Int32), 255))) );
-            lg = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Opaque))) );
-            lh = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
+            alphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Opaque))) );
+            backColorAlphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
             BackgroundImage = ( ((Image)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?"), typeof(Image), null))) );
-            ks = ( ((ImageDrawMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(ImageDrawMode), ImageDrawMode.Stretched))) );
-            jt = ( ((BorderStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00185(>?(\t.#6?"), typeof(BorderStyle), Janus.Windows.ButtonBar.BorderStyle.Light3D))) );
-            jv = ( ((Single)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u00186?4>"), typeof(Single), 0.0f))) );
-            hy = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
+            backgroundImageDrawMode = ( ((ImageDrawMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(ImageDrawMode), ImageDrawMode.Stretched))) );
+            borderStyle = ( ((BorderStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00185(>?(\t.#6?"), typeof(BorderStyle), Janus.Windows.ButtonBar.BorderStyle.Light3D))) );
+            defaultBlend = ( ((Single)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u00186?4>"), typeof(Single), 0.0f))) );
+            defaultGroupImageIndex = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
             ia = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
-            hz = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
-            jp = ( ((DragMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\u00175>?"), typeof(DragMode), DragMode.Automatic))) );
-            hn = ( ((DragStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\t.#6?"), typeof(DragStyle), Janus.Windows.ButtonBar.DragStyle.DropLine))) );
+            defaultItemSmallImageIndex = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
+            dragMode = ( ((DragMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\u00175>?"), typeof(DragMode), DragMode.Automatic))) );
+            dragStyle = ( ((DragStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\t.#6?"), typeof(DragStyle), Janus.Windows.ButtonBar.DragStyle.DropLine))) );
             Font = ( ((Font)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C54."), typeof(Font), DefaultFont))) );
-            li = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
-            js = ( ((GroupAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D))) );
+            foreColorAlphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
+            groupAppearance = ( ((GroupAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D))) );
             PropertyValue groupsValue = reader[ global::b.a("\u001D(5/*)")];
             je.Clear();
             je = new ButtonBarGroupCollection(this);
@@ -57,16 +57,16 @@ namespace Janus.Windows.ButtonBar
             {
                 groupsValue.DeserializeObject(je);
             }
-            hw = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true))) );
-            kw = ( ((ItemAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp))) );
-            ho = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0011??*\t?6?9.354"), typeof(Boolean), true))) );
+            groupHeadersVisible = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true))) );
+            itemAppearance = ( ((ItemAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp))) );
+            keepSelection = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0011??*\t?6?9.354"), typeof(Boolean), true))) );
             jw = ( ((ButtonBarOrientation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015(3?4.;.354"), typeof(ButtonBarOrientation), ButtonBarOrientation.Vertical))) );
-            iz = ( ((OwnerDrawnArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), typeof(OwnerDrawnArea), OwnerDrawnArea.None))) );
+            ownerDrawnArea = ( ((OwnerDrawnArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), typeof(OwnerDrawnArea), OwnerDrawnArea.None))) );
             ScrollLocation = ( ((ScrollLocation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t9(566\u001659;.354"), typeof(ScrollLocation), Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel))) );
-            kt = ( ((SelectionArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t?6?9.354\u001B(?;"), typeof(SelectionArea), Janus.Windows.ButtonBar.SelectionArea.FullItem))) );
+            selectionArea = ( ((SelectionArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t?6?9.354\u001B(?;"), typeof(SelectionArea), Janus.Windows.ButtonBar.SelectionArea.FullItem))) );
             ke = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false))) );
-            ir = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
-            ja = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
+            showToolTips = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
+            themedArea = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
             RecreateScrollers(true);
         }
 
@@ -91,13 +91,13 @@ namespace Janus.Windows.ButtonBar
                 CurrentLayout = ( null);
                 JanusLayoutReader layoutReader = fileValue.GetLayoutReader();
                 this.ReadLayout(layoutReader);
-                hg.Clear();
+                layouts.Clear();
                 fileValue = layoutReader[ global::b.a("\u0016;#5/.)")];
                 if ((fileValue != null))
                 {
-                    fileValue.DeserializeObject(hg);
+                    fileValue.DeserializeObject(layouts);
                 }
-                ButtonBarLayout layout = hg.gkw();
+                ButtonBarLayout layout = layouts.gkw();
                 if ((layout != null))
                 {
                     CurrentLayout = ( (layout));
@@ -112,9 +112,9 @@ namespace Janus.Windows.ButtonBar
 
         public void SaveLayoutFile(Stream stream)
         {
-            if ((hh != null))
+            if ((currentLayout != null))
             {
-                hh.Update();
+                currentLayout.Update();
             }
             PropertyValue fileValue = new PropertyValue(global::b.a("\u0018/..54\u0018;(\u0016;#5/.\u001C36?"), this);
             fileValue.LayoutType = ( global::b.a(""));
@@ -146,50 +146,50 @@ namespace Janus.Windows.ButtonBar
             {
                 gx.Images.Add(fourthImage);
             }
-            ku = new ButtonBarVisualStyleAreas(this);
+            visualStyleAreas = new ButtonBarVisualStyleAreas(this);
             je = new ButtonBarGroupCollection(this);
-            jt = Janus.Windows.ButtonBar.BorderStyle.Light3D;
-            hg = new ButtonBarLayoutCollection(this);
+            borderStyle = Janus.Windows.ButtonBar.BorderStyle.Light3D;
+            layouts = new ButtonBarLayoutCollection(this);
             v();
             RecreateScrollers(true);
             ht = null;
-            hu = Rectangle.Empty;
-            gw = new JNSP(this, -1, jw, GroupAppearance, jt, jh, gx);
-            gz = new JNSP(this, 1, jw, GroupAppearance, jt, jh, gx);
-            gw.a(new EventHandler(OnScrollUpButtonClick));
-            gz.Visible = ( true);
-            gw.Visible = ( (true));
-            gz.Bounds = ( Rectangle.Empty);
-            gw.Bounds = ( (Rectangle.Empty));
-            gz.a(new EventHandler(OnScrollDownButtonClick));
-            la = new ButtonBarFormatStyle(( (IButtonBarOwner)this), PredefinedStyle.GroupBackground);
-            kz = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
-            lb = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
+            clientArea = Rectangle.Empty;
+            scrollBackButton = new JNSP(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
+            scrollForwardButton = new JNSP(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
+            scrollBackButton.a(new EventHandler(OnScrollUpButtonClick));
+            scrollForwardButton.Visible = ( true);
+            scrollBackButton.Visible = ( (true));
+            scrollForwardButton.Bounds = ( Rectangle.Empty);
+            scrollBackButton.Bounds = ( (Rectangle.Empty));
+            scrollForwardButton.a(new EventHandler(OnScrollDownButtonClick));
+            groupsBackgroundFormatStyle = new ButtonBarFormatStyle(( (IButtonBarOwner)this), PredefinedStyle.GroupBackground);
+            groupsFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
+            itemsFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
             le = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
-            ld = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
-            lc = new ButtonBarFormatStyle( (this), PredefinedStyle.Selected);
-            gz.rn = le;
-            gw.rn = ( (le));
-            Controls.Add(( (Control)gw));
-            Controls.Add(( (Control)gz));
-            gz.BringToFront();
+            hoverItemFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
+            selectedItemFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Selected);
+            scrollForwardButton.rn = le;
+            scrollBackButton.rn = ( (le));
+            Controls.Add(( (Control)scrollBackButton));
+            Controls.Add(( (Control)scrollForwardButton));
+            scrollForwardButton.BringToFront();
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && ((System.ComponentModel.Container)gu) != null)
+            if (disposing && ((System.ComponentModel.Container)components) != null)
             {
-                gu.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
-            gu = new System.ComponentModel.Container();
-            gv = new Timer(gu);
-            gx = new ImageList(gu);
+            components = new System.ComponentModel.Container();
+            gv = new Timer(components);
+            gx = new ImageList(components);
             gy = new TextBox();
             gv.Tick += new EventHandler(OnTimerTick);
             gx.ColorDepth = ( ((ColorDepth)(((int)(ColorDepth.Depth8Bit)))));
@@ -224,9 +224,9 @@ namespace Janus.Windows.ButtonBar
             else if (hk && hp.Enabled)
             {
                 gv.Start();
-                jj = ( (ButtonBarItem)(null));
+                topItem = ( (ButtonBarItem)(null));
                 SelectItem( (ButtonBarItem)(null));
-                if (!hx && hv.Height > 0 && hv.Width > 0 && ((int)(he)) == 0)
+                if (!hx && itemsArea.Height > 0 && itemsArea.Width > 0 && ((int)(unfoldEffect)) == 0)
                 {
                     ScrollToGroup(hp);
                 }
@@ -262,12 +262,12 @@ namespace Janus.Windows.ButtonBar
             ResetSelectedItemFormatStyle();
             ResetGroupsBackgroundFormatStyle();
             ForeColor = SystemColors.ControlText;
-            li = AlphaMode.Empty;
-            lh = AlphaMode.Empty;
+            foreColorAlphaMode = AlphaMode.Empty;
+            backColorAlphaMode = AlphaMode.Empty;
 
             ResetBlendColor();
 
-            hb = style;
+            buttonBarStyle = style;
             if (style == ButtonBarStyle.Office2003)
                 kv = Janus.Windows.ButtonBar.VisualStyle.Office2003;
             else
@@ -351,8 +351,8 @@ namespace Janus.Windows.ButtonBar
             DragStyle = Janus.Windows.ButtonBar.DragStyle.InvertedRect;
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel;
             KeepSelection = ( true);
-            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
-            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.VisualStudio);
             ke = false;
             RecreateScrollers(true);
@@ -362,25 +362,25 @@ namespace Janus.Windows.ButtonBar
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
             KeepSelection = ( true);
-            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
-            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             ke = false;
         }
         private void ApplyOffice2000Style()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
             KeepSelection = ( false);
-            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
-            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
-            kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
+            itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+            itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             ke = false;
         }
         private void ApplyOfficeXPStyle()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
             KeepSelection = ( (false));
-            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
-            kw = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
+            itemAppearance = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
             ke = ( (true));
@@ -389,9 +389,9 @@ namespace Janus.Windows.ButtonBar
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
             KeepSelection = ( (true));
-            kt = Janus.Windows.ButtonBar.SelectionArea.Image;
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
             ke = ( (true));
-            kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
+            itemAppearance = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
             GroupsFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
@@ -402,8 +402,8 @@ namespace Janus.Windows.ButtonBar
             HeaderGroupVisible = ( (false));
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
             KeepSelection = ( (true));
-            kt = Janus.Windows.ButtonBar.SelectionArea.FullItem;
-            kw = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
+            selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
+            itemAppearance = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
             ke = ( (true));
@@ -419,12 +419,12 @@ namespace Janus.Windows.ButtonBar
         [DefaultValue(DragStyle.DropLine), Description("Specifies how the drop target will be represented in a drag operation.")]
         public DragStyle DragStyle
         {
-            get { return hn; }
+            get { return dragStyle; }
             set
             {
-                if (hn != value)
+                if (dragStyle != value)
                 {
-                    hn = value;
+                    dragStyle = value;
                 }
             }
         }
@@ -445,7 +445,7 @@ namespace Janus.Windows.ButtonBar
 
         public HitTest HitTest(System.Drawing.Point point)
         {
-            if (point.Y < hv.Top || point.Y > hv.Bottom)
+            if (point.Y < itemsArea.Top || point.Y > itemsArea.Bottom)
             {
                 if (b(point.X, point.Y) != null)
                 {
@@ -497,12 +497,12 @@ namespace Janus.Windows.ButtonBar
         [DefaultValue(true), Description("Indicates if the ButtonBarItem appears sunken while its selected.")]
         public bool KeepSelection
         {
-            get { return  ho; }
+            get { return  keepSelection; }
             set
             {
-                if (ho != value)
+                if (keepSelection != value)
                 {
-                    ho = ( value);
+                    keepSelection = ( value);
                     if ((jo != null))
                     {
                         if (value == false)
@@ -521,7 +521,7 @@ namespace Janus.Windows.ButtonBar
 
         private void ReleaseCachedDrawing()
         {
-            kc.gle();
+            framePainter.gle();
             if (jx != null)
             {
                 jx.Dispose();
@@ -533,10 +533,10 @@ namespace Janus.Windows.ButtonBar
                 jy.Dispose();
                 jy = null;
             }
-            if (kd != null)
+            if (officePainter != null)
             {
-                kd.gjz();
-                kd = null;
+                officePainter.gjz();
+                officePainter = null;
             }
         }
 
@@ -557,19 +557,19 @@ namespace Janus.Windows.ButtonBar
                 horizontal = ( (true));
             }
             ButtonBarItem lastItem ;
-            lastItem = GetLastVisibleItem(jr);
-            if (jj == null)
+            lastItem = GetLastVisibleItem(selectedGroup);
+            if (topItem == null)
             {
                 return ;
             }
             ButtonBarItem previousItem ;
-            previousItem = GetPreviousVisibleItem(jj.od);
+            previousItem = GetPreviousVisibleItem(topItem.od);
             if (previousItem == null)
             {
                 return ;
             }
             System.Drawing.Rectangle bounds ;
-            if (jr.View == ButtonBarView.SmallIcons)
+            if (selectedGroup.View == ButtonBarView.SmallIcons)
             {
                 bounds = previousItem.Bounds;
                 int itemHeight ;
@@ -577,7 +577,7 @@ namespace Janus.Windows.ButtonBar
                 bounds = previousItem.Bounds;
                 System.Int32 itemWidth ;
                 itemWidth = ( bounds.Width + 0);
-                foreach (ButtonBarItem item in jr.Items)
+                foreach (ButtonBarItem item in selectedGroup.Items)
                 {
                     if (horizontal == false)
                     {
@@ -588,26 +588,26 @@ namespace Janus.Windows.ButtonBar
                         item.g( (item.h() + itemWidth));
                     }
                 }
-                this.Invalidate(hv);
+                this.Invalidate(itemsArea);
                 ReleaseCachedDrawing();
                 if (lastItem == null)
                 {
-                    gz.a(false);
+                    scrollForwardButton.a(false);
                 }
                 else if (horizontal == false)
                 {
                     bounds = lastItem.Bounds;
-                    if (bounds.Bottom > hv.Bottom && gz.c() == false)
+                    if (bounds.Bottom > itemsArea.Bottom && scrollForwardButton.c() == false)
                     {
-                        gz.a(true);
+                        scrollForwardButton.a(true);
                     }
                 }
                 else
                 {
                     bounds = lastItem.Bounds;
-                    if (bounds.Right > hv.Right && gz.c() == false)
+                    if (bounds.Right > itemsArea.Right && scrollForwardButton.c() == false)
                     {
-                        gz.a(true);
+                        scrollForwardButton.a(true);
                     }
                 }
             }
@@ -631,7 +631,7 @@ namespace Janus.Windows.ButtonBar
                     offsetY = ( bounds.Height);
                     offsetX = ( (offsetX - 25));
                 }
-                foreach (ButtonBarItem item in jr.Items)
+                foreach (ButtonBarItem item in selectedGroup.Items)
                 {
                     if (horizontal == false)
                     {
@@ -660,35 +660,35 @@ namespace Janus.Windows.ButtonBar
                         }
                     }
                 }
-                this.Invalidate(hv);
+                this.Invalidate(itemsArea);
                 if (horizontal == false)
                 {
                     bounds = lastItem.ItemTextBounds;
-                    if (bounds.Bottom > hv.Bottom && gz.c() == false)
+                    if (bounds.Bottom > itemsArea.Bottom && scrollForwardButton.c() == false)
                     {
-                        gz.a(true);
+                        scrollForwardButton.a(true);
                     }
                 }
                 else
                 {
                     bounds = lastItem.ItemTextBounds;
-                    if (bounds.Right > hv.Right && gz.c() == false)
+                    if (bounds.Right > itemsArea.Right && scrollForwardButton.c() == false)
                     {
-                        gz.a(true);
+                        scrollForwardButton.a(true);
                     }
                 }
             }
-            if (horizontal == false || jr.View == ButtonBarView.LargeIcons)
+            if (horizontal == false || selectedGroup.View == ButtonBarView.LargeIcons)
             {
-                jj = previousItem;
+                topItem = previousItem;
             }
             else
             {
-                jj = a(hv.Left + 1, hv.Top + 1);
+                topItem = a(itemsArea.Left + 1, itemsArea.Top + 1);
             }
-            if (jj != null && jj.Index == 0)
+            if (topItem != null && topItem.Index == 0)
             {
-                gw.a(false);
+                scrollBackButton.a(false);
             }
         }
 
@@ -703,57 +703,57 @@ namespace Janus.Windows.ButtonBar
                     horizontal = ( (true));
                 }
                 ButtonBarItem lastItem ;
-                lastItem = GetLastVisibleItem(jr);
-                if (jj == null)
+                lastItem = GetLastVisibleItem(selectedGroup);
+                if (topItem == null)
                 {
                     return ;
                 }
                 ButtonBarItem nextItem ;
-                nextItem = GetNextVisibleItem(jj.od);
+                nextItem = GetNextVisibleItem(topItem.od);
                 System.Drawing.Rectangle bounds ;
-                if (jr.View == ButtonBarView.SmallIcons)
+                if (selectedGroup.View == ButtonBarView.SmallIcons)
                 {
-                    foreach (ButtonBarItem item in jr.Items)
+                    foreach (ButtonBarItem item in selectedGroup.Items)
                     {
                         if (horizontal == false)
                         {
-                            item.h( (item.i() - (jj.Bounds.Height + 0)));
+                            item.h( (item.i() - (topItem.Bounds.Height + 0)));
                         }
                         else
                         {
-                            item.g( (item.h() - (jj.Bounds.Width + 0)));
+                            item.g( (item.h() - (topItem.Bounds.Width + 0)));
                         }
                     }
-                    this.Invalidate(hv);
+                    this.Invalidate(itemsArea);
                     ReleaseCachedDrawing();
-                    if (jj.Index < lastItem.od)
+                    if (topItem.Index < lastItem.od)
                     {
                         if (horizontal == false)
                         {
-                            jj = nextItem;
+                            topItem = nextItem;
                         }
                         else
                         {
-                            jj = a(hv.Left + 1, hv.Top + 1);
+                            topItem = a(itemsArea.Left + 1, itemsArea.Top + 1);
                         }
                     }
-                    if (jj.Index > 0 && gw.c() == false)
+                    if (topItem.Index > 0 && scrollBackButton.c() == false)
                     {
-                        gw.a(true);
+                        scrollBackButton.a(true);
                     }
                     if (horizontal == false)
                     {
                         if (lastItem != null)
                         {
                             bounds = lastItem.Bounds;
-                            if (bounds.Bottom <= hv.Bottom)
+                            if (bounds.Bottom <= itemsArea.Bottom)
                             {
-                                gz.a(false);
+                                scrollForwardButton.a(false);
                             }
                         }
                         else
                         {
-                            gz.a(false);
+                            scrollForwardButton.a(false);
                         }
                     }
                     else
@@ -761,26 +761,26 @@ namespace Janus.Windows.ButtonBar
                         if (lastItem != null)
                         {
                             bounds = lastItem.Bounds;
-                            if (bounds.Right < hv.Right)
+                            if (bounds.Right < itemsArea.Right)
                             {
-                                gz.a(false);
+                                scrollForwardButton.a(false);
                             }
                         }
                         else
                         {
-                            gz.a(false);
+                            scrollForwardButton.a(false);
                         }
                     }
                 }
                 else
                 {
                     System.Int32 boundsHeight ;
-                    bounds = jj.Bounds;
+                    bounds = topItem.Bounds;
                     boundsHeight = (bounds.Height + 0);
-                    bounds = jj.ItemTextBounds;
+                    bounds = topItem.ItemTextBounds;
                     int offsetY ;
                     offsetY = boundsHeight + bounds.Height + 10;
-                    bounds = jj.Bounds;
+                    bounds = topItem.Bounds;
                     System.Int32 offsetX ;
                     offsetX = (bounds.Width + 0) + 25;
                     System.Boolean fullItemSelection ;
@@ -788,11 +788,11 @@ namespace Janus.Windows.ButtonBar
                     if (SelectionArea == SelectionArea.FullItem)
                     {
                         fullItemSelection = ( (true));
-                        bounds = jj.Bounds;
+                        bounds = topItem.Bounds;
                         offsetY = ( bounds.Height);
                         offsetX = ( offsetX - 25);
                     }
-                    foreach (ButtonBarItem item in jr.Items)
+                    foreach (ButtonBarItem item in selectedGroup.Items)
                     {
                         if (horizontal == false)
                         {
@@ -821,29 +821,29 @@ namespace Janus.Windows.ButtonBar
                             }
                         }
                     }
-                    this.Invalidate(hv);
-                    if (nextItem != null && jj.Index < nextItem.od)
+                    this.Invalidate(itemsArea);
+                    if (nextItem != null && topItem.Index < nextItem.od)
                     {
-                        jj = nextItem;
+                        topItem = nextItem;
                     }
-                    if (jj != null && jj.Index > 0 && gw.c() == false)
+                    if (topItem != null && topItem.Index > 0 && scrollBackButton.c() == false)
                     {
-                        gw.a(true);
+                        scrollBackButton.a(true);
                     }
                     if (horizontal == false)
                     {
                         bounds = lastItem.ItemTextBounds;
-                        if (bounds.Bottom <= hv.Bottom || jj == lastItem)
+                        if (bounds.Bottom <= itemsArea.Bottom || topItem == lastItem)
                         {
-                            gz.a(false);
+                            scrollForwardButton.a(false);
                         }
                     }
                     else
                     {
                         bounds = lastItem.ItemTextBounds;
-                        if (bounds.Right < hv.Right)
+                        if (bounds.Right < itemsArea.Right)
                         {
-                            gz.a(false);
+                            scrollForwardButton.a(false);
                         }
                     }
                 }

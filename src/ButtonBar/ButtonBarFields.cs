@@ -21,7 +21,7 @@ namespace Janus.Windows.ButtonBar
         private static readonly object kq = new object();
 
         private ButtonBarItem ht;
-        private Rectangle hv;
+        private Rectangle itemsArea;
         private bool hx;
         private int ie;
         private int ig;
@@ -32,14 +32,14 @@ namespace Janus.Windows.ButtonBar
         private bool ip;
         private bool iq;
         private int iu = -1;
-        private bool jf;
-        private bool jg;
-        private ButtonBarItem jj;
+        private bool groupsLayoutApplied;
+        private bool selectedGroupLayoutApplied;
+        private ButtonBarItem topItem;
         private ButtonBarItem jo;
         private bool jq;
-        private ButtonBarGroup jr;
+        private ButtonBarGroup selectedGroup;
         private bool ju;
         private Point kx;
-        private bool kr;
+        private bool extendBackgroundToEdge;
     }
 }

@@ -22,13 +22,13 @@ namespace Janus.Windows.ButtonBar
             }
             if (ht != null)
             {
-                ht.ox = (ht == jo && ho) ? ItemState.Selected : ItemState.Normal;
+                ht.ox = (ht == jo && keepSelection) ? ItemState.Selected : ItemState.Normal;
                 Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
             }
             ht = item;
             if (ht != null)
             {
-                ht.ox = (ht == jo && ho) ? ItemState.SelectedFocus : ItemState.Focus;
+                ht.ox = (ht == jo && keepSelection) ? ItemState.SelectedFocus : ItemState.Focus;
                 Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
             }
         }
@@ -39,7 +39,7 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         private void ScrollToGroup(ButtonBarGroup group)
         {
-            int oldIndex = jr == null ? -1 : jr.Index;
+            int oldIndex = selectedGroup == null ? -1 : selectedGroup.Index;
             if (!IsHandleCreated || !Visible || Width <= 0 || Height <= 0)
             {
                 SelectedGroup = group;
@@ -51,7 +51,7 @@ namespace Janus.Windows.ButtonBar
             {
                 DrawToBitmap(before, all);
                 SelectedGroup = group;
-                if (jr != group)
+                if (selectedGroup != group)
                 {
                     return;
                 }
@@ -80,29 +80,29 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         private void PaintDropPoint(Graphics graphics, int position, bool erase)
         {
-            if (position == 0 || jr == null)
+            if (position == 0 || selectedGroup == null)
             {
                 return;
             }
             Rectangle line;
-            if (jw == ButtonBarOrientation.Horizontal && jr.View == ButtonBarView.LargeIcons)
+            if (jw == ButtonBarOrientation.Horizontal && selectedGroup.View == ButtonBarView.LargeIcons)
             {
-                line = new Rectangle(position - 1, hv.Top + 2, 2, hv.Height - 4);
+                line = new Rectangle(position - 1, itemsArea.Top + 2, 2, itemsArea.Height - 4);
             }
-            else if (jr.View == ButtonBarView.SmallIcons && ig > ie)
+            else if (selectedGroup.View == ButtonBarView.SmallIcons && ig > ie)
             {
                 line = new Rectangle(ie, position - 1, ig - ie, 2);
             }
             else
             {
-                line = new Rectangle(hv.Left + 2, position - 1, hv.Width - 4, 2);
+                line = new Rectangle(itemsArea.Left + 2, position - 1, itemsArea.Width - 4, 2);
             }
             if (erase || graphics == null)
             {
                 Invalidate(Rectangle.Inflate(line, 4, 4));
                 return;
             }
-            using (SolidBrush brush = new SolidBrush(ib))
+            using (SolidBrush brush = new SolidBrush(dropLineColor))
             {
                 graphics.FillRectangle(brush, line);
             }

@@ -18,22 +18,22 @@ namespace Janus.Windows.ButtonBar {
     public partial class ButtonBar : Control, IButtonBarOwner, ISupportInitialize, IJanusXmlLayoutsSupport, IJanusControl {
         public const int AlphaEmpty = -1;
 
-        private IContainer gu;
+        private IContainer components;
         private System.Windows.Forms.Timer gv;
-        internal JNSP gw;
+        internal JNSP scrollBackButton;
         private ImageList gx;
         private System.Windows.Forms.TextBox gy;
-        internal JNSP gz;
+        internal JNSP scrollForwardButton;
         private ButtonBarLicenseProvider.bn license;
         private bool initializing;
-        private ButtonBarLayoutCollection hg;
+        private ButtonBarLayoutCollection layouts;
         private ButtonBarLayout appliedLayout;
         private ButtonBarGroup hp;
         private ImageList hq;
-        private ScrollLocation hr;
+        private ScrollLocation scrollLocation;
         private ImageList hs;
         private SolidBrush ij;
-        private Rectangle hu;
+        private Rectangle clientArea;
         private Cursor iv;
         private ButtonBarItem focusedItem;
         private ButtonBarGroupCollection je;
@@ -46,32 +46,32 @@ namespace Janus.Windows.ButtonBar {
         private ButtonBarGroup jn;
         internal ButtonBarItem ji;
         internal ButtonBarGroup dropGroup;
-        private BorderStyle jt;
-        private JNSI kd;
+        private BorderStyle borderStyle;
+        private JNSI officePainter;
         private Point dragStartPoint;
-        private ButtonBarFormatStyle kz;
-        private ButtonBarFormatStyle lb;
-        private ButtonBarFormatStyle lc;
-        private ButtonBarFormatStyle ld;
+        private ButtonBarFormatStyle groupsFormatStyle;
+        private ButtonBarFormatStyle itemsFormatStyle;
+        private ButtonBarFormatStyle selectedItemFormatStyle;
+        private ButtonBarFormatStyle hoverItemFormatStyle;
         private ButtonBarFormatStyle le;
 
-        private ButtonBarStyle hb = ButtonBarStyle.Office2000;
+        private ButtonBarStyle buttonBarStyle = ButtonBarStyle.Office2000;
         private bool paintEnabled = true;
-        private UnfoldEffect he = UnfoldEffect.Slide;
-        private ButtonBarLayout hh = null;
+        private UnfoldEffect unfoldEffect = UnfoldEffect.Slide;
+        private ButtonBarLayout currentLayout = null;
         private bool layoutDirty = false;
         private bool hk = false;
         private bool capturing = false;
         private bool hj = false;
-        private DragStyle hn = Janus.Windows.ButtonBar.DragStyle.DropLine;
-        private bool ho = true;
+        private DragStyle dragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
+        private bool keepSelection = true;
         internal Rectangle dropLineBounds = Rectangle.Empty;
-        private bool hw = true;
-        private bool ik = false;
-        private int hy = -1;
-        private int hz = -1;
+        private bool groupHeadersVisible = true;
+        private bool dragging = false;
+        private int defaultGroupImageIndex = -1;
+        private int defaultItemSmallImageIndex = -1;
         private int ia = -1;
-        private Color ib = Color.Red;
+        private Color dropLineColor = Color.Red;
         private int ic = -1;
         private int scrollOffset = 0;
         private int scrollMax = 0;
@@ -84,42 +84,42 @@ namespace Janus.Windows.ButtonBar {
         private bool editing = false;
         private bool focusPending = false;
         private bool closingEdit = false;
-        private bool ir = true;
+        private bool showToolTips = true;
         private int editGroupIndex = -1;
         private int editItemIndex = -1;
-        private bool iw = true;
-        private Point iy = Point.Empty;
-        private OwnerDrawnArea iz = Janus.Windows.ButtonBar.OwnerDrawnArea.None;
-        private ThemedArea ja = ThemedArea.All;
+        private bool allowGroupDrag = true;
+        private Point mouseDownPoint = Point.Empty;
+        private OwnerDrawnArea ownerDrawnArea = Janus.Windows.ButtonBar.OwnerDrawnArea.None;
+        private ThemedArea themedArea = ThemedArea.All;
         private Bitmap backBuffer = null;
         private Bitmap dragImage = null;
         private Rectangle dragRectangle = Rectangle.Empty;
-        private Color jh = SystemColors.ControlDark;
-        private DragMode jp = Janus.Windows.ButtonBar.DragMode.Automatic;
+        private Color flatBorderColor = SystemColors.ControlDark;
+        private DragMode dragMode = Janus.Windows.ButtonBar.DragMode.Automatic;
         private bool dragCanceled = false;
-        private GroupAppearance js = Janus.Windows.ButtonBar.GroupAppearance.Light3D;
+        private GroupAppearance groupAppearance = Janus.Windows.ButtonBar.GroupAppearance.Light3D;
         private bool animate = true;
-        private float jv = 0;
+        private float defaultBlend = 0;
         private ButtonBarOrientation jw = ButtonBarOrientation.Vertical;
         private Brush jx = null;
         private Brush jy = null;
         private Color jz = Color.Empty;
         private Size ka = Size.Empty;
-        private Size kb = Size.Empty;
-        private JNSM kc = new JNSM();
+        private Size largeImageSize = Size.Empty;
+        private JNSM framePainter = new JNSM();
         private bool ke = false;
         private bool themesInitialized = false;
-        private ImageDrawMode ks = Janus.Windows.ButtonBar.ImageDrawMode.Stretched;
-        private SelectionArea kt = Janus.Windows.ButtonBar.SelectionArea.Image;
-        private ButtonBarVisualStyleAreas ku = null;
+        private ImageDrawMode backgroundImageDrawMode = Janus.Windows.ButtonBar.ImageDrawMode.Stretched;
+        private SelectionArea selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
+        private ButtonBarVisualStyleAreas visualStyleAreas = null;
         private VisualStyle kv = Janus.Windows.ButtonBar.VisualStyle.Standard;
-        private ItemAppearance kw = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
-        private Color ky = SystemColors.Window;
-        private ButtonBarFormatStyle la = null;
+        private ItemAppearance itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
+        private Color blendColor = SystemColors.Window;
+        private ButtonBarFormatStyle groupsBackgroundFormatStyle = null;
         private int lf = -1;
-        private AlphaMode lg = Janus.Windows.ButtonBar.AlphaMode.Opaque;
-        private AlphaMode lh = Janus.Windows.ButtonBar.AlphaMode.Empty;
-        private AlphaMode li = Janus.Windows.ButtonBar.AlphaMode.Empty;
+        private AlphaMode alphaMode = Janus.Windows.ButtonBar.AlphaMode.Opaque;
+        private AlphaMode backColorAlphaMode = Janus.Windows.ButtonBar.AlphaMode.Empty;
+        private AlphaMode foreColorAlphaMode = Janus.Windows.ButtonBar.AlphaMode.Empty;
 
         public ButtonBar() {
             this.ValidateLicense();
@@ -157,8 +157,8 @@ namespace Janus.Windows.ButtonBar {
 
         void Janus.Windows.Common.Layouts.IJanusXmlLayoutsSupport.Serialize(Janus.Windows.Common.Layouts.JanusLayoutWriter info) {
             this.SaveLayout(info);
-            if (hg.Count > 0) {
-                info.AddValue(global::b.a("\u0016;#5/.)"), hg);
+            if (layouts.Count > 0) {
+                info.AddValue(global::b.a("\u0016;#5/.)"), layouts);
             }
         }
 
@@ -172,9 +172,9 @@ namespace Janus.Windows.ButtonBar {
 
         void ISupportInitialize.EndInit() {
             if (initializing) {
-                hh = hg.gkw();
-                if (hh != null) {
-                    hh.a(this);
+                currentLayout = layouts.gkw();
+                if (currentLayout != null) {
+                    currentLayout.a(this);
                 }
 
                 OnLayoutLoad(EventArgs.Empty);
@@ -188,10 +188,10 @@ namespace Janus.Windows.ButtonBar {
         [DefaultValue(UnfoldEffect.Slide)]
         public UnfoldEffect UnfoldEffect {
             get {
-                return this.he;
+                return this.unfoldEffect;
             }
             set {
-                this.he = value;
+                this.unfoldEffect = value;
             }
         }
 
@@ -284,7 +284,7 @@ namespace Janus.Windows.ButtonBar {
 
         IList Janus.Windows.Common.IJanusControl.Layouts {
             get {
-                return this.hg;
+                return this.layouts;
             }
         }
 
@@ -385,14 +385,14 @@ namespace Janus.Windows.ButtonBar {
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public ButtonBarLayoutCollection Layouts {
             get {
-                return hg;
+                return layouts;
             }
         }
 
         [Browsable(false), DefaultValue(null), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ButtonBarLayout CurrentLayout {
             get {
-                return hh;
+                return currentLayout;
             }
 
             set {
@@ -404,21 +404,21 @@ namespace Janus.Windows.ButtonBar {
                     throw new InvalidOperationException("The value of ButtonBarLayout.AllowEdit property must be true.");
                 }
 
-                if (hh != value) {
+                if (currentLayout != value) {
                     System.ComponentModel.CancelEventArgs ce = new System.ComponentModel.CancelEventArgs(false);
                     OnCurrentLayoutChanging(ce);
                     if (ce.Cancel) {
                         return;
                     }
 
-                    if (hh != null) {
-                        hh.a((ButtonBar) null);
-                        hh.ph = false;
+                    if (currentLayout != null) {
+                        currentLayout.a((ButtonBar) null);
+                        currentLayout.ph = false;
                     }
 
-                    hh = value;
-                    if (hh != null) {
-                        hh.a(this);
+                    currentLayout = value;
+                    if (currentLayout != null) {
+                        currentLayout.a(this);
                     }
 
                     if (initializing) {
@@ -431,10 +431,10 @@ namespace Janus.Windows.ButtonBar {
         }
 
         private void ApplyCurrentLayout() {
-            appliedLayout = hh;
+            appliedLayout = currentLayout;
             ButtonBarLayout l = null;
-            if (hh != null) {
-                l = hh.gks();
+            if (currentLayout != null) {
+                l = currentLayout.gks();
             }
 
             if (l == null || l.LayoutString == "") {
@@ -503,151 +503,151 @@ namespace Janus.Windows.ButtonBar {
             }
 
             if (ShouldSerializeBlendColor()) {
-                info.AddValue(global::b.a("\u00186?4>\u0019565("), ky);
+                info.AddValue(global::b.a("\u00186?4>\u0019565("), blendColor);
             }
 
             if (ShouldSerializeDropLineColor()) {
-                info.AddValue(global::b.a("\u001E(5*\u001634?\u0019565("), ib);
+                info.AddValue(global::b.a("\u001E(5*\u001634?\u0019565("), dropLineColor);
             }
 
             if (ShouldSerializeFlatBorderColor()) {
-                info.AddValue(global::b.a("\u001C6;.\u00185(>?(\u0019565("), jh);
+                info.AddValue(global::b.a("\u001C6;.\u00185(>?(\u0019565("), flatBorderColor);
             }
 
             if (ShouldSerializeGroupsFormatStyle()) {
-                info.AddValue(global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), kz);
+                info.AddValue(global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), groupsFormatStyle);
             }
 
             if (ShouldSerializeHoverItemFormatStyle()) {
-                info.AddValue(global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), ld);
+                info.AddValue(global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), hoverItemFormatStyle);
             }
 
             if (ShouldSerializeItemsFormatStyle()) {
-                info.AddValue(global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), lb);
+                info.AddValue(global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), itemsFormatStyle);
             }
 
             if (ShouldSerializeGroupsBackgroundFormatStyle()) {
-                info.AddValue(global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), la);
+                info.AddValue(global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), groupsBackgroundFormatStyle);
             }
 
             if (ShouldSerializeLargeImageSize()) {
-                info.AddValue(global::b.a("\u0016;(=?\u00137;=?\t3 ?"), kb);
+                info.AddValue(global::b.a("\u0016;(=?\u00137;=?\t3 ?"), largeImageSize);
             }
 
             if (ShouldSerializeSelectedItemFormatStyle()) {
-                info.AddValue(global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), lc);
+                info.AddValue(global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), selectedItemFormatStyle);
             }
 
             if (ShouldSerializeSmallImageSize()) {
                 info.AddValue(global::b.a("\t7;66\u00137;=?\t3 ?"), ka);
             }
 
-            if (!this.iw) {
-                info.AddValue(global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), iw);
+            if (!this.allowGroupDrag) {
+                info.AddValue(global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), allowGroupDrag);
             }
 
             if (this.lf != 255) {
                 info.AddValue(global::b.a("\u001B6*2;"), lf);
             }
 
-            if (this.lg != Janus.Windows.ButtonBar.AlphaMode.Opaque) {
-                info.AddValue(global::b.a("\u001B6*2;\u00175>?"), lg);
+            if (this.alphaMode != Janus.Windows.ButtonBar.AlphaMode.Opaque) {
+                info.AddValue(global::b.a("\u001B6*2;\u00175>?"), alphaMode);
             }
 
-            if (lh != Janus.Windows.ButtonBar.AlphaMode.Empty) {
-                info.AddValue(global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), lh);
+            if (backColorAlphaMode != Janus.Windows.ButtonBar.AlphaMode.Empty) {
+                info.AddValue(global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), backColorAlphaMode);
             }
 
             if (this.BackgroundImage != null) {
                 info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?"), BackgroundImage);
             }
 
-            if (this.ks != Janus.Windows.ButtonBar.ImageDrawMode.Stretched) {
-                info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), ks);
+            if (this.backgroundImageDrawMode != Janus.Windows.ButtonBar.ImageDrawMode.Stretched) {
+                info.AddValue(global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), backgroundImageDrawMode);
             }
 
-            if (this.jt != default(BorderStyle)) {
-                info.AddValue(global::b.a("\u00185(>?(\t.#6?"), jt);
+            if (this.borderStyle != default(BorderStyle)) {
+                info.AddValue(global::b.a("\u00185(>?(\t.#6?"), borderStyle);
             }
 
-            if (this.jv != 0) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u00186?4>"), jv);
+            if (this.defaultBlend != 0) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u00186?4>"), defaultBlend);
             }
 
-            if (this.hy != -1) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), hy);
+            if (this.defaultGroupImageIndex != -1) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), defaultGroupImageIndex);
             }
 
             if (this.ia != -1) {
                 info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), ia);
             }
 
-            if (this.hz != -1) {
-                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), hz);
+            if (this.defaultItemSmallImageIndex != -1) {
+                info.AddValue(global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), defaultItemSmallImageIndex);
             }
 
             if (this.DragMode != Janus.Windows.ButtonBar.DragMode.Automatic) {
-                info.AddValue(global::b.a("\u001E(;=\u00175>?"), jp);
+                info.AddValue(global::b.a("\u001E(;=\u00175>?"), dragMode);
             }
 
-            if (hn != Janus.Windows.ButtonBar.DragStyle.DropLine) {
-                info.AddValue(global::b.a("\u001E(;=\t.#6?"), hn);
+            if (dragStyle != Janus.Windows.ButtonBar.DragStyle.DropLine) {
+                info.AddValue(global::b.a("\u001E(;=\t.#6?"), dragStyle);
             }
 
             if (this.Font != Control.DefaultFont) {
                 info.AddValue(global::b.a("\u001C54."), Font);
             }
 
-            if (this.li != Janus.Windows.ButtonBar.AlphaMode.Empty) {
-                info.AddValue(global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), li);
+            if (this.foreColorAlphaMode != Janus.Windows.ButtonBar.AlphaMode.Empty) {
+                info.AddValue(global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), foreColorAlphaMode);
             }
 
-            if (this.js != Janus.Windows.ButtonBar.GroupAppearance.Light3D) {
-                info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), js);
+            if (this.groupAppearance != Janus.Windows.ButtonBar.GroupAppearance.Light3D) {
+                info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), groupAppearance);
             }
 
             if (this.je.Count > 0) {
                 info.AddValue(global::b.a("\u001D(5/*)"), je);
             }
 
-            if (!this.hw) {
-                info.AddValue(global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), hw);
+            if (!this.groupHeadersVisible) {
+                info.AddValue(global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), groupHeadersVisible);
             }
 
-            if (this.kw != Janus.Windows.ButtonBar.ItemAppearance.PopUp) {
-                info.AddValue(global::b.a("\u0013.?7\u001B**?;(;49?"), kw);
+            if (this.itemAppearance != Janus.Windows.ButtonBar.ItemAppearance.PopUp) {
+                info.AddValue(global::b.a("\u0013.?7\u001B**?;(;49?"), itemAppearance);
             }
 
-            if (!this.ho) {
-                info.AddValue(global::b.a("\u0011??*\t?6?9.354"), ho);
+            if (!this.keepSelection) {
+                info.AddValue(global::b.a("\u0011??*\t?6?9.354"), keepSelection);
             }
 
             if (this.jw != ButtonBarOrientation.Vertical) {
                 info.AddValue(global::b.a("\u0015(3?4.;.354"), jw);
             }
 
-            if (this.iz != Janus.Windows.ButtonBar.OwnerDrawnArea.None) {
-                info.AddValue(global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), iz);
+            if (this.ownerDrawnArea != Janus.Windows.ButtonBar.OwnerDrawnArea.None) {
+                info.AddValue(global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), ownerDrawnArea);
             }
 
-            if (this.hr != default(ScrollLocation)) {
-                info.AddValue(global::b.a("\t9(566\u001659;.354"), hr);
+            if (this.scrollLocation != default(ScrollLocation)) {
+                info.AddValue(global::b.a("\t9(566\u001659;.354"), scrollLocation);
             }
 
-            if (this.kt != Janus.Windows.ButtonBar.SelectionArea.FullItem) {
-                info.AddValue(global::b.a("\t?6?9.354\u001B(?;"), kt);
+            if (this.selectionArea != Janus.Windows.ButtonBar.SelectionArea.FullItem) {
+                info.AddValue(global::b.a("\t?6?9.354\u001B(?;"), selectionArea);
             }
 
             if (this.ke) {
                 info.AddValue(global::b.a("\t2;>5-\u00154\u00125,?("), ke);
             }
 
-            if (!this.ir) {
-                info.AddValue(global::b.a("\t25-\u000E556\u000E3*)"), ir);
+            if (!this.showToolTips) {
+                info.AddValue(global::b.a("\t25-\u000E556\u000E3*)"), showToolTips);
             }
 
-            if (ja != ThemedArea.All) {
-                info.AddValue(global::b.a("\u000E2?7?>\u001B(?;)"), ja);
+            if (themedArea != ThemedArea.All) {
+                info.AddValue(global::b.a("\u000E2?7?>\u001B(?;)"), themedArea);
             }
 
             if (this.VisualStyle != Janus.Windows.ButtonBar.VisualStyle.Standard) {
