@@ -26,12 +26,12 @@ namespace Janus.Windows.ExplorerBar
 
 		public bool ShouldSerializeSelectedItemFormatStyle()
 		{
-			return yf.ShouldSerialize();
+			return selectedItemFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetSelectedItemFormatStyle()
 		{
-			yf.Reset();
+			selectedItemFormatStyle.Reset();
 		}
 
 		/// <summary>
@@ -44,17 +44,17 @@ namespace Janus.Windows.ExplorerBar
 		]
 		public ExplorerBarFormatStyle HoverItemFormatStyle
 		{
-			get { return yl; }
+			get { return hoverItemFormatStyle; }
 		}
 
 		public bool ShouldSerializeHoverItemFormatStyle()
 		{
-			return yl.ShouldSerialize();
+			return hoverItemFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetHoverItemFormatStyle()
 		{
-			yl.Reset();
+			hoverItemFormatStyle.Reset();
 		}
 
 		/// <summary>
@@ -67,17 +67,17 @@ namespace Janus.Windows.ExplorerBar
 		]
 		public ExplorerBarFormatStyle HoverGroupFormatStyle
 		{
-			get { return ym; }
+			get { return hoverGroupFormatStyle; }
 		}
 
 		public void ResetHoverGroupFormatStyle()
 		{
-			ym.Reset();
+			hoverGroupFormatStyle.Reset();
 		}
 
 		public bool ShouldSerializeHoverGroupFormatStyle()
 		{
-			return ym.ShouldSerialize();
+			return hoverGroupFormatStyle.ShouldSerialize();
 		}
 
 		/// <summary>
@@ -90,17 +90,17 @@ namespace Janus.Windows.ExplorerBar
 		]
 		public ExplorerBarFormatStyle HoverSpecialGroupFormatStyle
 		{
-			get { return yn; }
+			get { return hoverSpecialGroupFormatStyle; }
 		}
 
 		public void ResetHoverSpecialGroupFormatStyle()
 		{
-			yn.Reset();
+			hoverSpecialGroupFormatStyle.Reset();
 		}
 
 		public bool ShouldSerializeHoverSpecialGroupFormatStyle()
 		{
-			return yn.ShouldSerialize();
+			return hoverSpecialGroupFormatStyle.ShouldSerialize();
 		}
 
 		/// <summary>
@@ -260,22 +260,22 @@ namespace Janus.Windows.ExplorerBar
 			int offset = 0;
 			int offset2 = 0;
 
-			// When wy appears, every visible header, panel and expanded item narrows by its width;
+			// When verticalScrollBar appears, every visible header, panel and expanded item narrows by its width;
 			// when it hides, they widen by it. With a 17-pixel bar, a 200-pixel header becomes
 			// 183.
-			if (wy.Visible)
-				offset -= wy.Width;
+			if (verticalScrollBar.Visible)
+				offset -= verticalScrollBar.Width;
 			else
-				offset += wy.Width;
+				offset += verticalScrollBar.Width;
 
 			// In right-to-left layout the same width is also added to X while the bar shows and
 			// taken off when it hides.
 			if (RightToLeft == RightToLeft.Yes)
 			{
-				if (wy.Visible)
-					offset2 += wy.Width;
+				if (verticalScrollBar.Visible)
+					offset2 += verticalScrollBar.Width;
 				else
-					offset2 -= wy.Width;
+					offset2 -= verticalScrollBar.Width;
 			}
 
 			foreach (ExplorerBarGroup group in Groups)
@@ -336,14 +336,14 @@ namespace Janus.Windows.ExplorerBar
 			}
 				
 			// Scrolls up in 8-pixel steps, the same unit vScroll_Scroll uses. A header 20 pixels
-			// above xn.Top takes 3 steps (24 pixels), so yz drops by 3. The top check wins over
+			// above clientRectangle.Top takes 3 steps (24 pixels), so yz drops by 3. The top check wins over
 			// the bottom check when both apply.
-			if (group.c().Y < xn.Top && yz > 0) 
+			if (group.c().Y < clientRectangle.Top && yz > 0) 
 			{
 				int top = group.c().Y;
 				// find how many pixels must be scrolled
 				int bounds = yz;
-				while (top < xn.Top  || yz == 0)
+				while (top < clientRectangle.Top  || yz == 0)
 				{
 					top+= 8;
 					bounds--;
@@ -354,14 +354,14 @@ namespace Janus.Windows.ExplorerBar
 				//Update bounds and repaint control
 				clearListBox();
 			} 
-			else if(b.Bottom > xn.Bottom)
+			else if(b.Bottom > clientRectangle.Bottom)
 			{
-				// Scrolls down the same way: a bottom edge 10 pixels past xn.Bottom takes 2 steps,
+				// Scrolls down the same way: a bottom edge 10 pixels past clientRectangle.Bottom takes 2 steps,
 				// so yz grows by 2.
 				int bottom = b.Bottom;
 				// find how many pixels must be scrolled
 				int bounds = yz;
-				while (bottom > xn.Bottom && bounds < wy.Maximum) 
+				while (bottom > clientRectangle.Bottom && bounds < verticalScrollBar.Maximum) 
 				{
 					bottom -= 8;
 					bounds++;
@@ -389,12 +389,12 @@ namespace Janus.Windows.ExplorerBar
                 Update();
             }
 
-			if (item.Bounds.Y < xn.Top && yz > 0) 
+			if (item.Bounds.Y < clientRectangle.Top && yz > 0) 
 			{
 				int top = item.Bounds.Y;
 				// find how many pixels must be scrolled
 				int value = yz;
-				while (top < xn.Top || yz == 0)
+				while (top < clientRectangle.Top || yz == 0)
 				{
 					top+= 8;
 					value--;
@@ -405,12 +405,12 @@ namespace Janus.Windows.ExplorerBar
 				//Update bounds and repaint control
 				clearListBox();
 			} 
-			else if(item.Bounds.Bottom > xn.Bottom)
+			else if(item.Bounds.Bottom > clientRectangle.Bottom)
 			{
 				int bottom = item.Bounds.Bottom;
 				// find how many pixels must be scrolled
 				int value = yz;
-				while (bottom > xn.Bottom && value < wy.Maximum) 
+				while (bottom > clientRectangle.Bottom && value < verticalScrollBar.Maximum) 
 				{
 					bottom-= 8;
 					value++;
@@ -434,18 +434,18 @@ namespace Janus.Windows.ExplorerBar
 				{
 					if (ClientRectangle.Height > 0)
 					{
-						// A negative movement raises wy.Value and a positive one lowers it, by
+						// A negative movement raises verticalScrollBar.Value and a positive one lowers it, by
 						// exactly one unit per call. Nothing happens before the handle exists or
 						// while the client area has no size.
 						if (movement < 0)
 						{
-							if (wy.Visible)
-								wy.Value = wy.Value + 1;
+							if (verticalScrollBar.Visible)
+								verticalScrollBar.Value = verticalScrollBar.Value + 1;
 						} 
 						else if (movement > 0)
 						{
-							if (wy.Visible)
-								wy.Value = wy.Value - 1;
+							if (verticalScrollBar.Visible)
+								verticalScrollBar.Value = verticalScrollBar.Value - 1;
 						}
 					}
 				}
@@ -471,11 +471,11 @@ namespace Janus.Windows.ExplorerBar
 
 		private void vScroll_Scroll(object sender, System.EventArgs e)
 		{
-			// One unit of wy.Value is 8 pixels. Going from yz = 3 to a value of 5 gives delta =
+			// One unit of verticalScrollBar.Value is 8 pixels. Going from yz = 3 to a value of 5 gives delta =
 			// -16, so every visible header, panel and item moves up 16 pixels. delta must be
 			// computed before yz is overwritten.
-			int delta = (yz - wy.Value) * 8;
-			yz = wy.Value;
+			int delta = (yz - verticalScrollBar.Value) * 8;
+			yz = verticalScrollBar.Value;
 			foreach (ExplorerBarGroup group in Groups)
 			{
 				if (group.Visible)
@@ -847,13 +847,13 @@ namespace Janus.Windows.ExplorerBar
 			switch (e.KeyData)
 			{
 				case Keys.PageUp:
-					if (this.wy != null && this.wy.Visible)
-						this.wy.Value -= this.wy.LargeChange;
+					if (this.verticalScrollBar != null && this.verticalScrollBar.Visible)
+						this.verticalScrollBar.Value -= this.verticalScrollBar.LargeChange;
 					break;
 
 				case Keys.PageDown:
-					if (this.wy != null && this.wy.Visible)
-						this.wy.Value += this.wy.LargeChange;
+					if (this.verticalScrollBar != null && this.verticalScrollBar.Visible)
+						this.verticalScrollBar.Value += this.verticalScrollBar.LargeChange;
 					break;
 
 				case Keys.Enter:

@@ -41,7 +41,7 @@ namespace Janus.Windows.ExplorerBar
 	
 		/// <summary>
 		/// Office2003 headers, or headers without a theme, get a frame and a recoloured glyph.
-		/// Themed headers in other styles leave the whole button to zb.
+		/// Themed headers in other styles leave the whole button to vStyle.
 		/// </summary>
 		private void DrawCloseButton(Graphics graphics, ExplorerBarGroup group, ExplorerBarFormatStyle style)
 		{
@@ -56,7 +56,7 @@ namespace Janus.Windows.ExplorerBar
 					if (groupHeaderVisualStyle == VisualStyle.Office2003)
 					{
 						if (visualStyle)
-							this.zb.DrawButtonBackground(graphics, group.CloseButtonBounds, mouseDown, enabled);
+							this.vStyle.DrawButtonBackground(graphics, group.CloseButtonBounds, mouseDown, enabled);
 						else
 						{
 							if (mouseDown)
@@ -73,7 +73,7 @@ namespace Janus.Windows.ExplorerBar
 						JNSL.a(graphics, group.CloseButtonBounds, mouseDown, style, false);
 
 
-					Image img = xq.Images[2];
+					Image img = imageList.Images[2];
 					if (enabled)
 					{
 						if (mouseDown && group.SpecialGroup)
@@ -85,7 +85,7 @@ namespace Janus.Windows.ExplorerBar
 						this.RemapRender(graphics, img, group.CloseButtonBounds, SystemColors.GrayText);
 				}
 				else
-					this.zb.DrawCloseButton(graphics, group.CloseButtonBounds, group.SpecialGroup, mouseDown, enabled);
+					this.vStyle.DrawCloseButton(graphics, group.CloseButtonBounds, group.SpecialGroup, mouseDown, enabled);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Janus.Windows.ExplorerBar
 						if (groupHeaderVisualStyle == VisualStyle.Office2003)
 						{
 							if (visualStyle)
-								this.zb.DrawButtonBackground(graphics, group.ExpandButtonBounds, mouseDown, enabled);
+								this.vStyle.DrawButtonBackground(graphics, group.ExpandButtonBounds, mouseDown, enabled);
 							else
 							{
 								if (mouseDown)
@@ -179,7 +179,7 @@ namespace Janus.Windows.ExplorerBar
 						{
 							try
 							{
-								img = this.xq.Images[1];
+								img = this.imageList.Images[1];
 							}
 							catch {}
 						}
@@ -187,7 +187,7 @@ namespace Janus.Windows.ExplorerBar
 						{
 							try
 							{
-								img = this.xq.Images[0];
+								img = this.imageList.Images[0];
 							}
 							catch {}
 						}
@@ -213,7 +213,7 @@ namespace Janus.Windows.ExplorerBar
 						}
 					}
 					else
-						this.zb.DrawExpandButton(graphics, group.ExpandButtonBounds, group.SpecialGroup, expanded, mouseDown, enabled);
+						this.vStyle.DrawExpandButton(graphics, group.ExpandButtonBounds, group.SpecialGroup, expanded, mouseDown, enabled);
 				}
 			}
 		}
@@ -289,7 +289,7 @@ namespace Janus.Windows.ExplorerBar
 			if (groupHeaderVisualStyle == VisualStyle.Office2003)
 				r = 4;
 
-			HeaderRoundCorners effectiveRoundCorners = this.xj;
+			HeaderRoundCorners effectiveRoundCorners = this.headerRoundedCorners;
 			if (effectiveRoundCorners == HeaderRoundCorners.Default)
 			{
 				if (groupHeaderVisualStyle == VisualStyle.Office2003)											
@@ -402,7 +402,7 @@ namespace Janus.Windows.ExplorerBar
 			bool groupSelected = false;
 				
 			ExplorerBarFormatStyle newStyle = style.Merge(group.FormatStyle);
-			// A focused, enabled group swaps in the hot style, yn for special groups and ym for
+			// A focused, enabled group swaps in the hot style, hoverSpecialGroupFormatStyle for special groups and hoverGroupFormatStyle for
 			// others. The themed Item foreground also gets underlined.
 			if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus)
 			{
@@ -410,9 +410,9 @@ namespace Janus.Windows.ExplorerBar
 				{
 					groupSelected = true;
 					if (group.SpecialGroup)
-						newStyle = style.Merge(yn);
+						newStyle = style.Merge(hoverSpecialGroupFormatStyle);
 					else
-						newStyle = style.Merge(ym);
+						newStyle = style.Merge(hoverGroupFormatStyle);
 
 					if (newStyle.ForegroundThemeStyle  == ForegroundThemeStyle.Default)
 						newStyle.ForegroundThemeStyle = this.zj;
@@ -517,7 +517,7 @@ namespace Janus.Windows.ExplorerBar
 			}
 
 			StringFormat textFormat = new StringFormat();
-			if (this.yi)
+			if (this.useMnemonic)
 				textFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
 			else
 				textFormat.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
@@ -655,46 +655,46 @@ namespace Janus.Windows.ExplorerBar
 			System.Drawing.Bitmap backBuffer = null;
 			bool focusChange = false;
 			System.Drawing.Rectangle invalidRect;
-			// When yw is 1 the repainted strip spans the full width of xn. Otherwise it only spans
+			// When yw is 1 the repainted strip spans the full width of clientRectangle. Otherwise it only spans
 			// the caption width.
 			if (this.yw != 1)
 				invalidRect = 
-					new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.xn.Bottom + group.d().Height);
+					new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.clientRectangle.Bottom + group.d().Height);
 			else
 				invalidRect = 
-					new System.Drawing.Rectangle(this.xn.Left, group.c().Bottom, this.xn.Width, this.xn.Bottom + group.d().Height);
+					new System.Drawing.Rectangle(this.clientRectangle.Left, group.c().Bottom, this.clientRectangle.Width, this.clientRectangle.Bottom + group.d().Height);
 
 			System.Drawing.Region invalidRegion = new System.Drawing.Region(invalidRect);
 			Graphics bg = null;
 			Graphics pg = null;
 			System.Drawing.Bitmap paintBuffer = null;
-			System.Drawing.Rectangle bodyPaintRectangle = this.xn;
+			System.Drawing.Rectangle bodyPaintRectangle = this.clientRectangle;
 			Brush fore = null;
 			Graphics formGraphics = base.CreateGraphics();
 			Graphics backGraphics = base.CreateGraphics();
-			backGraphics.Clip = new System.Drawing.Region(this.xn);
+			backGraphics.Clip = new System.Drawing.Region(this.clientRectangle);
 			this.ResetGroupCaptionExtendedRects();
 			bool repeat = true;
 			int yDelta = 0;
 			// JNSG is built from the three glyphs: collapsed, expanded and close.
-			if (this.zo && this.zb == null)
-				this.zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
+			if (this.zo && this.vStyle == null)
+				this.vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			ExplorerBarFormatStyle groupTextStyle;
 			ExplorerBarFormatStyle groupBodyStyle;
 			if (group.SpecialGroup)
 			{
-				groupTextStyle = defaultFormatStyle.Merge(yd);
-				groupBodyStyle = groupTextStyle.Merge(yn);
+				groupTextStyle = defaultFormatStyle.Merge(specialGroupsFormatStyle);
+				groupBodyStyle = groupTextStyle.Merge(hoverSpecialGroupFormatStyle);
 			}
 			else
 			{
-				groupTextStyle = defaultFormatStyle.Merge(yc);
-				groupBodyStyle = groupTextStyle.Merge(ym);
+				groupTextStyle = defaultFormatStyle.Merge(groupsFormatStyle);
+				groupBodyStyle = groupTextStyle.Merge(hoverGroupFormatStyle);
 			}
 			if (this.isThemedArea(ThemedArea.Background))
 			{
-				if (this.zb == null)
-					this.zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
+				if (this.vStyle == null)
+					this.vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			}
 			// Expanded is already false here, so this branch slides the body shut.
 			// IsBodyStillVisible keeps the body painted into the buffer while it slides.
@@ -707,21 +707,21 @@ namespace Janus.Windows.ExplorerBar
 					this.DrawCloseButton(formGraphics, group, groupBodyStyle);
 
 				Region buffer = new Region(invalidRect);
-				// The method returns before any buffer is made when xn has no width or no height.
-				if (this.xn.Width <= 0 || this.xn.Height <= 0)
+				// The method returns before any buffer is made when clientRectangle has no width or no height.
+				if (this.clientRectangle.Width <= 0 || this.clientRectangle.Height <= 0)
 				{
 					group.IsBodyStillVisible = false;
 					this.zd = false;
 					return;
 				}
-				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Height, formGraphics);
-				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Height, formGraphics);
+				backBuffer = new System.Drawing.Bitmap(this.clientRectangle.Width, this.clientRectangle.Height + group.d().Height, formGraphics);
+				paintBuffer = new System.Drawing.Bitmap(this.clientRectangle.Width, this.clientRectangle.Height + group.d().Height, formGraphics);
 				bg = System.Drawing.Graphics.FromImage(backBuffer);
 				pg = System.Drawing.Graphics.FromImage(paintBuffer);
-				System.Drawing.Rectangle fill = new System.Drawing.Rectangle(0, 0, this.xn.Width, this.xn.Bottom + group.d().Height);
-				this.drawBackground(pg, this.xn);
+				System.Drawing.Rectangle fill = new System.Drawing.Rectangle(0, 0, this.clientRectangle.Width, this.clientRectangle.Bottom + group.d().Height);
+				this.drawBackground(pg, this.clientRectangle);
 				fore = new SolidBrush(System.Drawing.Color.Transparent);
-				bg.FillRectangle(fore, this.xn);
+				bg.FillRectangle(fore, this.clientRectangle);
 				fore.Dispose();
 				fore = null;
 				bg.Clip = buffer;
@@ -758,9 +758,9 @@ namespace Janus.Windows.ExplorerBar
 						backGraphics.DrawImageUnscaled(paintBuffer, 0, 0);
 					}
 				}
-				// xn has to lose the body height before PaintBody, which lays out the remaining
+				// clientRectangle has to lose the body height before PaintBody, which lays out the remaining
 				// area at its collapsed size.
-				this.xn.Height -= group.d().Height;
+				this.clientRectangle.Height -= group.d().Height;
 				group.IsBodyStillVisible = false;
 				this.zd = false;
 				this.LayoutGroups(formGraphics, defaultFormatStyle);
@@ -775,12 +775,12 @@ namespace Janus.Windows.ExplorerBar
 				// PaintBody runs first to learn whether expanding makes the scroll bar appear. If
 				// it newly appears, it stays hidden during the slide, and RefreshLayout runs
 				// afterwards so the layout takes it into account.
-				bool original = this.wy.Visible;
+				bool original = this.verticalScrollBar.Visible;
 				this.LayoutGroups(formGraphics, defaultFormatStyle);
-				bool scrollVisible = this.wy.Visible;
+				bool scrollVisible = this.verticalScrollBar.Visible;
 				if (scrollVisible != original && scrollVisible)
 				{
-					this.wy.Visible = false;
+					this.verticalScrollBar.Visible = false;
 					this.xu = true;
 					focusChange = true;
 				}
@@ -790,11 +790,11 @@ namespace Janus.Windows.ExplorerBar
 
 				System.Drawing.Rectangle bufferBounds;
 				if (this.yw == 1)
-					bufferBounds = new System.Drawing.Rectangle(0, group.c().Bottom, base.ClientRectangle.Width, this.xn.Height + group.d().Bottom);
+					bufferBounds = new System.Drawing.Rectangle(0, group.c().Bottom, base.ClientRectangle.Width, this.clientRectangle.Height + group.d().Bottom);
 				else
-					bufferBounds = new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.xn.Height + group.d().Bottom);
+					bufferBounds = new System.Drawing.Rectangle(group.c().Left, group.c().Bottom, group.c().Width, this.clientRectangle.Height + group.d().Bottom);
 				System.Drawing.Region bufferRegion = new System.Drawing.Region(bufferBounds);
-				if (this.xn.Width <= 0 || this.xn.Height <= 0)
+				if (this.clientRectangle.Width <= 0 || this.clientRectangle.Height <= 0)
 				{
 					this.zd = false;
 					return;
@@ -802,11 +802,11 @@ namespace Janus.Windows.ExplorerBar
 				// The expand slide starts one body height above the caption bottom and moves down
 				// 15 px per frame until it reaches the caption bottom.
 				int startY = group.c().Bottom - group.d().Height;
-				backBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Bottom, formGraphics);
+				backBuffer = new System.Drawing.Bitmap(this.clientRectangle.Width, this.clientRectangle.Height + group.d().Bottom, formGraphics);
 				bg = System.Drawing.Graphics.FromImage(backBuffer);
-				paintBuffer = new System.Drawing.Bitmap(this.xn.Width, this.xn.Height + group.d().Bottom, formGraphics);
+				paintBuffer = new System.Drawing.Bitmap(this.clientRectangle.Width, this.clientRectangle.Height + group.d().Bottom, formGraphics);
 				pg = System.Drawing.Graphics.FromImage(paintBuffer);
-				System.Drawing.Rectangle paintBounds = new System.Drawing.Rectangle(0, 0, base.ClientRectangle.Width, this.xn.Height + group.d().Bottom);
+				System.Drawing.Rectangle paintBounds = new System.Drawing.Rectangle(0, 0, base.ClientRectangle.Width, this.clientRectangle.Height + group.d().Bottom);
 				bg.Clip = bufferRegion;
 				fore = new SolidBrush(System.Drawing.Color.Transparent);
 				bg.FillRectangle(fore, paintBounds);
@@ -839,8 +839,8 @@ namespace Janus.Windows.ExplorerBar
 					}
 				}
 				this.zd = false;
-				this.wy.Visible = scrollVisible;
-				this.xn.Height -= group.d().Height;
+				this.verticalScrollBar.Visible = scrollVisible;
+				this.clientRectangle.Height -= group.d().Height;
 				if (focusChange)
 				{
 					this.clearListBox();

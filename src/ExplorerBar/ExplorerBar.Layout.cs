@@ -50,14 +50,14 @@ namespace Janus.Windows.ExplorerBar
             {
                 columnWidth = 0;
             }
-            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.yc);
-            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.ye);
+            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.groupsFormatStyle);
+            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.itemsFormatStyle);
             this.yt = false;
             int[] columnBottoms = new int[columns];
             // yz is the value handed to SetScrollRange, counted in 8-pixel rows, so every group is
             // shifted up by yz*8 pixels. Lines 342 and 660 add this back to get an unscrolled
             // content height.
-            int top = this.xn.Top + this.ys - this.yz * 8;
+            int top = this.clientRectangle.Top + this.ys - this.yz * 8;
             for (int i = 0; i < columns; i++)
             {
                 columnBottoms[i] = top;
@@ -65,7 +65,7 @@ namespace Janus.Windows.ExplorerBar
             int rowTop = top;
             int firstTop = top;
             int column = 1;
-            int left = this.xn.Left + this.yq;
+            int left = this.clientRectangle.Left + this.yq;
             // This is the pixels lost to integer division, e.g. 205 - 20 - 61*3 = 2. They are
             // given to the last column of a row.
             int remainingWidth = availableWidth - (columns - 1) * this.yo - columnWidth * columns;
@@ -94,7 +94,7 @@ namespace Janus.Windows.ExplorerBar
                     }
                     if (column == 1)
                     {
-                        left = this.xn.Left + this.yq;
+                        left = this.clientRectangle.Left + this.yq;
                     }
                     else
                     {
@@ -379,65 +379,65 @@ namespace Janus.Windows.ExplorerBar
             this.yv = bottom;
             // The bottom is never below the area's bottom, so short content never yields a scroll
             // range smaller than one page.
-            if (bottom < this.xn.Bottom)
+            if (bottom < this.clientRectangle.Bottom)
             {
-                bottom = this.xn.Bottom;
+                bottom = this.clientRectangle.Bottom;
             }
             // Rows are 8 pixels tall for scrolling. For example, a height of 400 gives 50 visible
             // rows, and a bottom of 408 gives lastRow 408/8 - 1 = 50. That equals visibleRows and
             // overflows the area, so it is bumped to 51 and the scroll bar becomes enabled.
-            int visibleRows = this.xn.Height / 8;
+            int visibleRows = this.clientRectangle.Height / 8;
             int lastRow = bottom / 8 - 1;
-            if (lastRow == visibleRows && bottom > this.xn.Bottom)
+            if (lastRow == visibleRows && bottom > this.clientRectangle.Bottom)
             {
                 lastRow++;
             }
             this.SetScrollRange(0, lastRow, visibleRows, this.yz);
             if (visibleRows >= lastRow)
             {
-                this.wy.Enabled = false;
+                this.verticalScrollBar.Enabled = false;
             }
             else
             {
-                this.wy.Enabled = true;
+                this.verticalScrollBar.Enabled = true;
             }
             if (this.yy == VerticalScrollBar.Never)
             {
                 this.yz = 0;
-                if (this.wy.Visible)
+                if (this.verticalScrollBar.Visible)
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                     this.clearListBox();
                 }
                 else
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                 }
             }
-            else if (!this.wy.Enabled && this.yy == VerticalScrollBar.Auto)
+            else if (!this.verticalScrollBar.Enabled && this.yy == VerticalScrollBar.Auto)
             {
                 this.yz = 0;
-                if (this.wy.Visible)
+                if (this.verticalScrollBar.Visible)
                 {
-                    this.wy.Visible = false;
-                    if (!this.zd && !this.wy.Visible)
+                    this.verticalScrollBar.Visible = false;
+                    if (!this.zd && !this.verticalScrollBar.Visible)
                     {
                         if (this.xw)
                         {
-                            this.xv = 30 + this.wy.Width + 1;
+                            this.xv = 30 + this.verticalScrollBar.Width + 1;
                         }
                         this.LayoutGroups(graphics, baseStyle);
                     }
                 }
                 else
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                 }
             }
-            else if (!this.wy.Visible)
+            else if (!this.verticalScrollBar.Visible)
             {
-                this.wy.Visible = true;
-                if (!this.zd && this.wy.Visible)
+                this.verticalScrollBar.Visible = true;
+                if (!this.zd && this.verticalScrollBar.Visible)
                 {
                     if (this.xw)
                     {
@@ -448,7 +448,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else
             {
-                this.wy.Visible = true;
+                this.verticalScrollBar.Visible = true;
             }
         }
         /// <summary>
@@ -491,20 +491,20 @@ namespace Janus.Windows.ExplorerBar
             // that case the groups start after it.
             if (this.RightToLeft == RightToLeft.No)
             {
-                this.wy.SetBounds(this.xn.Right - scrollBarWidth, this.xn.Top, scrollBarWidth, this.xn.Height);
+                this.verticalScrollBar.SetBounds(this.clientRectangle.Right - scrollBarWidth, this.clientRectangle.Top, scrollBarWidth, this.clientRectangle.Height);
             }
             else
             {
-                this.wy.SetBounds(this.xn.Left, this.xn.Top, scrollBarWidth, this.xn.Height);
+                this.verticalScrollBar.SetBounds(this.clientRectangle.Left, this.clientRectangle.Top, scrollBarWidth, this.clientRectangle.Height);
             }
             // yz is the scroll value in 8-pixel rows, so layout starts yz*8 pixels above the top
             // and scrolled-off groups get negative coordinates.
-            int top = this.xn.Top + this.ys - this.yz * 8;
-            int left = this.xn.Left + this.yq;
+            int top = this.clientRectangle.Top + this.ys - this.yz * 8;
+            int left = this.clientRectangle.Left + this.yq;
             int width = 0;
-            if (this.wy.Visible)
+            if (this.verticalScrollBar.Visible)
             {
-                width = this.xn.Width - this.yq - this.yr - scrollBarWidth;
+                width = this.clientRectangle.Width - this.yq - this.yr - scrollBarWidth;
                 if (this.RightToLeft == RightToLeft.Yes)
                 {
                     left += scrollBarWidth;
@@ -512,7 +512,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else
             {
-                width = this.xn.Width - this.yq - this.yr;
+                width = this.clientRectangle.Width - this.yq - this.yr;
             }
             // The column layout is used only when Columns is not 1 and there are groups. With no
             // groups, the single-column path runs and sets up the scroll state.
@@ -521,8 +521,8 @@ namespace Janus.Windows.ExplorerBar
                 this.LayoutGroupsInColumns(graphics, baseStyle, width);
                 return;
             }
-            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.yc);
-            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.ye);
+            ExplorerBarFormatStyle groupsStyle = baseStyle.Merge(this.groupsFormatStyle);
+            ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.itemsFormatStyle);
             bool hasContent = false;
             foreach (ExplorerBarGroup group in this.xp)
             {
@@ -722,65 +722,65 @@ namespace Janus.Windows.ExplorerBar
             top -= this.yp;
             top += this.yz * 8;
             this.yv = top;
-            if (top < this.xn.Bottom)
+            if (top < this.clientRectangle.Bottom)
             {
-                top = this.xn.Bottom;
+                top = this.clientRectangle.Bottom;
             }
             // Rows are 8 pixels tall for scrolling. For example, a height of 400 gives 50 visible
             // rows, and a bottom of 408 gives lastRow 50. That equals visibleRows and overflows
             // the area, so it is bumped to 51 and scrolling is enabled.
-            int visibleRows = this.xn.Height / 8;
+            int visibleRows = this.clientRectangle.Height / 8;
             int lastRow = top / 8 - 1;
-            if (lastRow == visibleRows && top > this.xn.Bottom)
+            if (lastRow == visibleRows && top > this.clientRectangle.Bottom)
             {
                 lastRow++;
             }
             this.SetScrollRange(0, lastRow, visibleRows, this.yz);
             if (visibleRows >= lastRow)
             {
-                this.wy.Enabled = false;
+                this.verticalScrollBar.Enabled = false;
             }
             else
             {
-                this.wy.Enabled = true;
+                this.verticalScrollBar.Enabled = true;
             }
             if (this.yy == VerticalScrollBar.Never)
             {
                 this.yz = 0;
-                if (this.wy.Visible)
+                if (this.verticalScrollBar.Visible)
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                     this.clearListBox();
                 }
                 else
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                 }
             }
-            else if (!this.wy.Enabled && this.yy == VerticalScrollBar.Auto)
+            else if (!this.verticalScrollBar.Enabled && this.yy == VerticalScrollBar.Auto)
             {
                 this.yz = 0;
-                if (this.wy.Visible)
+                if (this.verticalScrollBar.Visible)
                 {
-                    this.wy.Visible = false;
-                    if (!this.wy.Visible)
+                    this.verticalScrollBar.Visible = false;
+                    if (!this.verticalScrollBar.Visible)
                     {
                         if (this.xw)
                         {
-                            this.xv = 30 + this.wy.Width;
+                            this.xv = 30 + this.verticalScrollBar.Width;
                         }
                         this.LayoutGroups(graphics, baseStyle);
                     }
                 }
                 else
                 {
-                    this.wy.Visible = false;
+                    this.verticalScrollBar.Visible = false;
                 }
             }
-            else if (!this.wy.Visible)
+            else if (!this.verticalScrollBar.Visible)
             {
-                this.wy.Visible = true;
-                if (this.wy.Visible)
+                this.verticalScrollBar.Visible = true;
+                if (this.verticalScrollBar.Visible)
                 {
                     if (this.xw)
                     {
@@ -791,7 +791,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else
             {
-                this.wy.Visible = true;
+                this.verticalScrollBar.Visible = true;
             }
             // This is brought to front after layout, so container controls made visible during the
             // pass do not cover it.
@@ -866,19 +866,19 @@ namespace Janus.Windows.ExplorerBar
             // Any exception from the scroll bar calls is discarded, so layout continues.
             try
             {
-                this.wy.b(minimum);
-                this.wy.c(maximum);
+                this.verticalScrollBar.b(minimum);
+                this.verticalScrollBar.c(maximum);
                 // The page size is at least 1. An area shorter than 8 pixels yields 0 visible
                 // rows.
                 if (largeChange > 0)
                 {
-                    this.wy.a(largeChange);
+                    this.verticalScrollBar.a(largeChange);
                 }
                 else
                 {
-                    this.wy.a(1);
+                    this.verticalScrollBar.a(1);
                 }
-                this.wy.d(value);
+                this.verticalScrollBar.d(value);
             }
             catch
             {
@@ -940,12 +940,12 @@ namespace Janus.Windows.ExplorerBar
         /// </summary>
         private void UpdateVisualStyles()
         {
-            this.yb.a(VisualStyle);
-            this.yc.a(VisualStyle);
-            this.ye.a(VisualStyle);
-            this.yd.a(VisualStyle);
-            this.yl.a(VisualStyle);
-            this.yf.a(VisualStyle);            
+            this.backgroundFormatStyle.a(VisualStyle);
+            this.groupsFormatStyle.a(VisualStyle);
+            this.itemsFormatStyle.a(VisualStyle);
+            this.specialGroupsFormatStyle.a(VisualStyle);
+            this.hoverItemFormatStyle.a(VisualStyle);
+            this.selectedItemFormatStyle.a(VisualStyle);            
         }
 		#endregion		
 		private void PaintGroups(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipRectangle)
@@ -964,14 +964,14 @@ namespace Janus.Windows.ExplorerBar
 		/// <summary>
 		/// The style chain is control, then items style, then the group's items style, then the
 		/// item's style when an item is given. The background helper is built lazily from the first
-		/// three images of xq, which must hold at least three.
+		/// three images of imageList, which must hold at least three.
 		/// </summary>
 		internal void ApplyContainerFormatStyle(ExplorerBarContainerControl container, ExplorerBarGroup group, ExplorerBarItem item)
 		{
 			this.FigureRelatedThemeFunctions();			
 			bool themed = this.isThemedArea(ThemedArea.Items); 
 			ExplorerBarFormatStyle fs = this.CreateControlFormatStyle();			
-			ExplorerBarFormatStyle fs2 = fs.Merge(this.ye);
+			ExplorerBarFormatStyle fs2 = fs.Merge(this.itemsFormatStyle);
 			fs2=fs2.Merge(group.ItemsFormatStyle);			
 			if(item!=null)
 			{
@@ -982,9 +982,9 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if(fs2.BackgroundThemeStyle != BackgroundThemeStyle.None)
 				{
-					if(this.zb==null)
+					if(this.vStyle==null)
 					{
-						this.zb=new JNSG(this.xq.Images[0],this.xq.Images[1],this.xq.Images[2]);
+						this.vStyle=new JNSG(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
 					}
 				}
 			}					
@@ -1012,11 +1012,11 @@ namespace Janus.Windows.ExplorerBar
 			System.Drawing.Color borderColor = System.Drawing.Color.Empty;
 			bool ownerDrawn = this.isOwnerDrawnArea(OwnerDrawnArea.GroupHeader);
 			bool handled = false;			
-			if(zb==null)
+			if(vStyle==null)
 			{
 				if(zo)
 				{
-					this.zb=new JNSG(this.xq.Images[0],this.xq.Images[1],this.xq.Images[2]);
+					this.vStyle=new JNSG(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
 				}
 			}
 			foreach(ExplorerBarGroup group in this.xp)
@@ -1025,11 +1025,11 @@ namespace Janus.Windows.ExplorerBar
 				{
 					if(group.SpecialGroup)
 					{
-						groupBaseStyle = baseStyle.Merge(this.yd);
+						groupBaseStyle = baseStyle.Merge(this.specialGroupsFormatStyle);
 					}
 					else
 					{
-						groupBaseStyle = baseStyle.Merge(this.yc);
+						groupBaseStyle = baseStyle.Merge(this.groupsFormatStyle);
 					}
 					System.Drawing.Rectangle rectangle = System.Drawing.Rectangle.Intersect(clipRectangle, group.c());										
 					ExplorerBarFormatStyle groupStyle = groupBaseStyle.Merge(group.FormatStyle);
@@ -1061,7 +1061,7 @@ namespace Janus.Windows.ExplorerBar
 						rectangle = System.Drawing.Rectangle.Intersect(clipRectangle, group.d());
 						if(!rectangle.IsEmpty)
 						{
-							ExplorerBarFormatStyle itemsStyle = baseStyle.Merge(this.ye);
+							ExplorerBarFormatStyle itemsStyle = baseStyle.Merge(this.itemsFormatStyle);
 							itemsStyle=itemsStyle.Merge(group.ItemsFormatStyle);
 							if(ownerDrawn)
 							{

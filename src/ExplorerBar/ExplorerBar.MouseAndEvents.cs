@@ -69,7 +69,7 @@ namespace Janus.Windows.ExplorerBar
                         // toggled, so handlers see the state from before the click.
                         OnGroupClick(eClick);
 
-                        // This has no effect when xl is false (see SelectedGroupField_Set).
+                        // This has no effect when selectable is false (see SelectedGroupField_Set).
                         // Expanding still happens.
                         this.SelectedGroupField_Set(hoveringGroup);
 
@@ -118,7 +118,7 @@ namespace Janus.Windows.ExplorerBar
 
             if (e.Button == MouseButtons.Left)
             {
-                if (this.xl == true)
+                if (this.selectable == true)
                 {
                     TabStops.SelectControl(this);
                 }
@@ -165,14 +165,14 @@ namespace Janus.Windows.ExplorerBar
         }
 
         /// <summary>
-        /// Layers the control style, then yc, then the group's FormatStyle, each through Inherit.
+        /// Layers the control style, then groupsFormatStyle, then the group's FormatStyle, each through Inherit.
         /// Intermediate styles are released unless they are the same object as the result. The
         /// returned style is not released here.
         /// </summary>
         private ExplorerBarFormatStyle GetStyle(ExplorerBarGroup expander)
         {
             ExplorerBarFormatStyle stye1 = this.CreateControlFormatStyle();
-            ExplorerBarFormatStyle style = stye1.Merge(this.yc);
+            ExplorerBarFormatStyle style = stye1.Merge(this.groupsFormatStyle);
             ExplorerBarFormatStyle style2 = style.Merge(expander.FormatStyle);
 
             if (style != style2)
@@ -246,7 +246,7 @@ namespace Janus.Windows.ExplorerBar
         }
 
         /// <summary>
-        /// When xl is false, only clearing to null is accepted. A non-null item takes keyboard
+        /// When selectable is false, only clearing to null is accepted. A non-null item takes keyboard
         /// focus for the control unless it is a container. It also clears zs, so SelectedGroup
         /// falls back to the item's group.
         /// </summary>
@@ -254,7 +254,7 @@ namespace Janus.Windows.ExplorerBar
         {
             if (this.zr != item)
             {
-                if (this.xl == false && item != null)
+                if (this.selectable == false && item != null)
                     return;
 
                 zr = item;
@@ -297,13 +297,13 @@ namespace Janus.Windows.ExplorerBar
 
         /// <summary>
         /// Counterpart of HoveringItem_Set. Selecting a group clears zr so that SelectedGroup
-        /// reports this group. When xl is false, only null is accepted.
+        /// reports this group. When selectable is false, only null is accepted.
         /// </summary>
         private void SelectedGroupField_Set(ExplorerBarGroup group)
         {
             if (this.zs != group)
             {
-                if (this.xl == false && group != null)
+                if (this.selectable == false && group != null)
                     return;
 
                 zs = group;
@@ -539,7 +539,7 @@ namespace Janus.Windows.ExplorerBar
         public HitTest HitTest(Point pt)
         {
             // Checks the ScrollBar.
-            if (wy.Bounds.Contains(pt) && wy.Visible)
+            if (verticalScrollBar.Bounds.Contains(pt) && verticalScrollBar.Visible)
             {
                 return Janus.Windows.ExplorerBar.HitTest.ScrollBar;
             }

@@ -44,7 +44,7 @@ namespace Janus.Windows.ExplorerBar {
 						if (!item.Enabled || !base.Enabled || !item.Group.Enabled) {
 							if (item.ImageDisabledIndex >= 0 && item.ImageDisabledIndex < ya.Images.Count)
 								return item.ImageDisabledIndex;
-						} else if (item == yj) {
+						} else if (item == selectedItem) {
 							if (item.ImageSelectedIndex >= 0 && item.ImageSelectedIndex < ya.Images.Count)
 								return item.ImageSelectedIndex;
 						} else if (item.itemState == ItemState.Focus || item.itemState == ItemState.SelectedFocus) {
@@ -76,7 +76,7 @@ namespace Janus.Windows.ExplorerBar {
 					if (!item.Enabled || !base.Enabled || !item.Group.Enabled) {
 						if (item.ImageDisabledIndex >= 0 && item.ImageDisabledIndex < ya.Images.Count)
 							return ya.Images[item.ImageDisabledIndex];
-					} else if (item == yj) {
+					} else if (item == selectedItem) {
 						if (item.ImageSelectedIndex >= 0 && item.ImageSelectedIndex < ya.Images.Count)
 							return ya.Images[item.ImageSelectedIndex];
 					} else if (item.itemState == ItemState.Focus || item.itemState == ItemState.SelectedFocus) {
@@ -100,17 +100,17 @@ namespace Janus.Windows.ExplorerBar {
 
 			switch (foregroundThemeStyle) {
 				case ForegroundThemeStyle.GroupHeader:
-					zb.DrawStringCore(gfx, font, text, currentVisualStyle, false, layout, format, focus, enabled);
+					vStyle.DrawStringCore(gfx, font, text, currentVisualStyle, false, layout, format, focus, enabled);
 					break;
 				case ForegroundThemeStyle.SpecialGroupHeader:
-					zb.DrawStringCore(gfx, font, text, currentVisualStyle, true, layout, format, focus, enabled);
+					vStyle.DrawStringCore(gfx, font, text, currentVisualStyle, true, layout, format, focus, enabled);
 					break;
 				case ForegroundThemeStyle.Item:
 					if (enabled) {
 						if (currentVisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
-							brush = new SolidBrush(zb.Office2003ItemForeColor);
+							brush = new SolidBrush(vStyle.Office2003ItemForeColor);
 						else
-							brush = zb.GetItemForeColorBrush(focus);
+							brush = vStyle.GetItemForeColorBrush(focus);
 
 						if (brush != null)
 							gfx.DrawString(text, font, brush, layout, format);
@@ -123,7 +123,7 @@ namespace Janus.Windows.ExplorerBar {
 			}
 
 
-			// Disposes only the brush obtained in this method. Header styles draw through zb and
+			// Disposes only the brush obtained in this method. Header styles draw through vStyle and
 			// leave brush null.
 			if (brush != null) {
 				brush.Dispose();
@@ -167,17 +167,17 @@ namespace Janus.Windows.ExplorerBar {
 
 			switch (backgroundThemeStyle) {
 				case BackgroundThemeStyle.ControlBackground:
-					zb.DrawBackground(gfx, totalBounds, layout, currentVisualStyle);
+					vStyle.DrawBackground(gfx, totalBounds, layout, currentVisualStyle);
 					break;
 				case BackgroundThemeStyle.Items:
-					zb.DrawBackground(gfx, totalBounds, layout, currentVisualStyle, hot, selected);
+					vStyle.DrawBackground(gfx, totalBounds, layout, currentVisualStyle, hot, selected);
 					break;
 				case BackgroundThemeStyle.GroupHeader:
 				case BackgroundThemeStyle.SpecialGroupHeader:
-					HeaderRoundCorners roundCorners = xj;
+					HeaderRoundCorners roundCorners = headerRoundedCorners;
 					// Default corners resolve per style: Office2003 rounds only the left, others
 					// round both.
-					if (xj == HeaderRoundCorners.Default) {
+					if (headerRoundedCorners == HeaderRoundCorners.Default) {
 						if (currentVisualStyle == VisualStyle.Office2003)
 							roundCorners = HeaderRoundCorners.Left;
 						else
@@ -185,19 +185,19 @@ namespace Janus.Windows.ExplorerBar {
 					}
 
 					if (backgroundThemeStyle == BackgroundThemeStyle.SpecialGroupHeader)
-						zb.DrawHeader(gfx, totalBounds, true, currentVisualStyle, roundCorners);
+						vStyle.DrawHeader(gfx, totalBounds, true, currentVisualStyle, roundCorners);
 					else
-						zb.DrawHeader(gfx, totalBounds, false, currentVisualStyle, roundCorners);
+						vStyle.DrawHeader(gfx, totalBounds, false, currentVisualStyle, roundCorners);
 					break;
 				case BackgroundThemeStyle.GroupHeaderInverted:
-					zb.DrawHeader(gfx, totalBounds, false, focused, hot, enabled);
+					vStyle.DrawHeader(gfx, totalBounds, false, focused, hot, enabled);
 					break;
 			};
 		}
 
 		private void DrawItem(Graphics gfx, ExplorerBarItem item, Rectangle bounds, ExplorerBarFormatStyle style, bool focus) {
 			StringFormat format = new StringFormat();
-			if (yi)
+			if (useMnemonic)
 				format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
 
 			bounds.Inflate(-1, 0);
@@ -266,7 +266,7 @@ namespace Janus.Windows.ExplorerBar {
 
 				if (itemEnabled) {
 					if (item.itemState == ItemState.Focus) {
-						itemStyle = style.Merge(yl);
+						itemStyle = style.Merge(hoverItemFormatStyle);
 						if (itemStyle.ForegroundThemeStyle == ForegroundThemeStyle.None)
 							itemStyle.ForegroundThemeStyle = zj;
 
@@ -278,11 +278,11 @@ namespace Janus.Windows.ExplorerBar {
 						isHover = true;
 					}
 
-					// Selection replaces the hover merge: it merges yf into the base style, not
+					// Selection replaces the hover merge: it merges selectedItemFormatStyle into the base style, not
 					// into the hovered one. isHover stays true, so hover cues passed to the theme
 					// still apply.
-					if ((yk && item == yj) || (item == yg && item.itemState == ItemState.Focus)) {
-						itemStyle = style.Merge(yf);
+					if ((keepSelection && item == selectedItem) || (item == yg && item.itemState == ItemState.Focus)) {
+						itemStyle = style.Merge(selectedItemFormatStyle);
 						if (itemStyle.ForegroundThemeStyle == ForegroundThemeStyle.None)
 							itemStyle.ForegroundThemeStyle = zj;
 						isSelected = true;
@@ -460,15 +460,15 @@ namespace Janus.Windows.ExplorerBar {
 			ExplorerBarFormatStyle parentStyle = CreateControlFormatStyle();
 			ExplorerBarFormatStyle groupStyle;
 
-			// Header style merges, in order: parent, role (yd for special groups, yc otherwise),
-			// the group's own style, then ym or yn when the header is focused and enabled.
+			// Header style merges, in order: parent, role (specialGroupsFormatStyle for special groups, groupsFormatStyle otherwise),
+			// the group's own style, then hoverGroupFormatStyle or hoverSpecialGroupFormatStyle when the header is focused and enabled.
 			if (area == ExplorerArea.GroupHeader) {
 				ExplorerBarGroup group = (ExplorerBarGroup)item;
 				ExplorerBarFormatStyle roleStyle = null;
 				if (group.SpecialGroup)
-					roleStyle = parentStyle.Merge(yd);
+					roleStyle = parentStyle.Merge(specialGroupsFormatStyle);
 				else
-					roleStyle = parentStyle.Merge(yc);
+					roleStyle = parentStyle.Merge(groupsFormatStyle);
 				groupStyle = roleStyle.Merge(group.FormatStyle);
 
 
@@ -476,9 +476,9 @@ namespace Janus.Windows.ExplorerBar {
 				if (group.State == ItemState.Focus || group.State == ItemState.SelectedFocus) {
 					if (groupEnabled) {
 						if (group.SpecialGroup)
-							groupStyle = groupStyle.Merge(yn);
+							groupStyle = groupStyle.Merge(hoverSpecialGroupFormatStyle);
 						else
-							groupStyle = groupStyle.Merge(ym);
+							groupStyle = groupStyle.Merge(hoverGroupFormatStyle);
 					}
 				}
 				return groupStyle;
@@ -494,9 +494,9 @@ namespace Janus.Windows.ExplorerBar {
 				itemGroup = ((ExplorerBarGroup)item);
 			}
 
-			// Item style merges, in order: parent, ye, the group's items style, the item's style,
-			// then yl when the item is focused and enabled. For other areas item must be a group.
-			ExplorerBarFormatStyle roleStyle2 = parentStyle.Merge(ye);
+			// Item style merges, in order: parent, itemsFormatStyle, the group's items style, the item's style,
+			// then hoverItemFormatStyle when the item is focused and enabled. For other areas item must be a group.
+			ExplorerBarFormatStyle roleStyle2 = parentStyle.Merge(itemsFormatStyle);
 			roleStyle2 = roleStyle2.Merge(itemGroup.ItemsFormatStyle);
 
 			if (area == ExplorerArea.Items) {
@@ -505,7 +505,7 @@ namespace Janus.Windows.ExplorerBar {
 				bool itemEnabled = base.Enabled && itemGroup.Enabled && explorerBarItem.Enabled;
 				if (explorerBarItem.itemState == ItemState.Focus || explorerBarItem.itemState == ItemState.SelectedFocus) {
 					if (itemEnabled)
-						roleStyle2 = roleStyle2.Merge(yl);
+						roleStyle2 = roleStyle2.Merge(hoverItemFormatStyle);
 				}
 
 				return roleStyle2;
@@ -614,25 +614,25 @@ namespace Janus.Windows.ExplorerBar {
 				if (area == ExplorerArea.GroupHeader) {
 					ExplorerBarFormatStyle roleStyle = null;
 					if (itemGroup.SpecialGroup)
-						roleStyle = parentStyle.Merge(yd);
+						roleStyle = parentStyle.Merge(specialGroupsFormatStyle);
 					else
-						roleStyle = parentStyle.Merge(yc);
+						roleStyle = parentStyle.Merge(groupsFormatStyle);
 					ExplorerBarFormatStyle groupStyle = roleStyle.Merge(itemGroup.FormatStyle);
 					DrawGroup(gfx, itemGroup, itemGroup.c(), groupStyle, false);
 					groupStyle.Dispose();
 					roleStyle.Dispose();
 				}	else {
-					ExplorerBarFormatStyle roleStyle = parentStyle.Merge(ye);
+					ExplorerBarFormatStyle roleStyle = parentStyle.Merge(itemsFormatStyle);
 					roleStyle = roleStyle.Merge(itemGroup.ItemsFormatStyle);
 					if (area == ExplorerArea.Items) {
 						if (!isThemedArea(ThemedArea.Items))
 							drawItemsBackground(gfx, itemGroup, itemGroup.d(), roleStyle.BackBrush(itemGroup.d()), itemGroup.d());
 						else {
-							// zb may be null outside OnPaint, so it is created here on demand.
-							if (zb == null)
-								zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
+							// vStyle may be null outside OnPaint, so it is created here on demand.
+							if (vStyle == null)
+								vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 							
-              drawItemsBackground(gfx, itemGroup, itemGroup.d(), zb.GetItemsBackBrush(), itemGroup.d());
+              drawItemsBackground(gfx, itemGroup, itemGroup.d(), vStyle.GetItemsBackBrush(), itemGroup.d());
 						}
 						itemGroup.WatermarkImage.Draw(gfx, itemGroup.d());
 					}	else {
@@ -749,26 +749,26 @@ namespace Janus.Windows.ExplorerBar {
 		protected override void OnPaint(PaintEventArgs e) {
 			ExplorerBarFormatStyle parentStyle = this.CreateControlFormatStyle();
 			FigureRelatedThemeFunctions();
-			if (zb == null && zo)
-				zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
+			if (vStyle == null && zo)
+				vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			
 			Region clip = e.Graphics.Clip;
-			// xn is reset to the client area on each paint. DrawBorder later narrows it to the
+			// clientRectangle is reset to the client area on each paint. DrawBorder later narrows it to the
 			// area inside the border.
-			xn = base.ClientRectangle;
+			clientRectangle = base.ClientRectangle;
 
 			// Draw Background
 			bool handled = false;
 			if (this.isOwnerDrawnArea(OwnerDrawnArea.Background)) {
-				DrawExplorerBarAreaEventArgs args = new DrawExplorerBarAreaEventArgs(e.Graphics, this, ExplorerBarArea.Background, xn, null);
+				DrawExplorerBarAreaEventArgs args = new DrawExplorerBarAreaEventArgs(e.Graphics, this, ExplorerBarArea.Background, clientRectangle, null);
 				OnDrawExplorerBarArea(args);
 				handled = args.Handled;
 			}
 
 			if (!handled)
-				drawBackground(e.Graphics, xn, e.ClipRectangle, true);
+				drawBackground(e.Graphics, clientRectangle, e.ClipRectangle, true);
 
-			Region backgroundRegion = new Region(xn);
+			Region backgroundRegion = new Region(clientRectangle);
 			e.Graphics.Clip = backgroundRegion;
 
 			// Draw Groups
@@ -781,11 +781,11 @@ namespace Janus.Windows.ExplorerBar {
 			// Draw Border
 			DrawBorder(e.Graphics);
 			parentStyle.Dispose();
-			// zb is released at the end of each paint. Helpers that run outside OnPaint create it
+			// vStyle is released at the end of each paint. Helpers that run outside OnPaint create it
 			// again when they find it null.
-			if (zb != null) {
-				zb.Dispose();
-				zb = null;
+			if (vStyle != null) {
+				vStyle.Dispose();
+				vStyle = null;
 			}
 
 			base.OnPaint(e);
@@ -799,23 +799,23 @@ namespace Janus.Windows.ExplorerBar {
 
 			if (!isThemedArea(ThemedArea.Border)) {
 				Color paintColor = BackColor;
-				xn = JNSL.a(gfx, paintColor, xs, this.ClientRectangle, GetBorderStyle);
+				clientRectangle = JNSL.a(gfx, paintColor, flatBorderColor, this.ClientRectangle, GetBorderStyle);
 			} else {
-				if (zb == null)
-					zb = new JNSG(xq.Images[0], xq.Images[1], xq.Images[2]);
+				if (vStyle == null)
+					vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 
 				// Office2003 applies when the border area says so, or when it is Default and the
 				// control is Office2003.
 				if (VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003 || (this.VisualStyleAreas.BorderStyle == VisualStyle.Default && this.VisualStyle == VisualStyle.Office2003)) {
-					Pen borderPen = new Pen(zb.Office2003_Border_Light);
-					xn = JNSL.a(gfx, borderPen, this.ClientRectangle);
+					Pen borderPen = new Pen(vStyle.Office2003_Border_Light);
+					clientRectangle = JNSL.a(gfx, borderPen, this.ClientRectangle);
 					borderPen.Dispose();
 					borderPen = null;
 				} else {
 					// Two passes: an outer theme-colored line, then a light line inside the
 					// rectangle the first pass returns.
-					xn = JNSL.a(gfx, zb.GetThemeColor(), this.ClientRectangle);
-					xn = JNSL.a(gfx, SystemPens.ControlLightLight, xn);
+					clientRectangle = JNSL.a(gfx, vStyle.GetThemeColor(), this.ClientRectangle);
+					clientRectangle = JNSL.a(gfx, SystemPens.ControlLightLight, clientRectangle);
 				}
 			}
 		}

@@ -25,14 +25,14 @@ namespace Janus.Windows.ExplorerBar
 		private object contextKey = new object();
 
 		/// <summary>Client area inside the border.</summary>
-		private Rectangle xn;
-		private ScrollBar wy;
+		private Rectangle clientRectangle;
+		private ScrollBar verticalScrollBar;
 		private ExplorerBarGroupCollection xp;
 		/// <summary>The glyphs: collapsed, expanded, close.</summary>
-		private ImageList xq;
+		private ImageList imageList;
 		/// <summary>The ImageList property.</summary>
 		private ImageList ya;
-		private JNSG zb;
+		private JNSG vStyle;
 		private ExplorerBarVisualStyleAreas styleAreas;
 		private VisualStyle visualStyle = VisualStyle.Standard;
 		private BorderStyle borderStyle = BorderStyle.SunkenLight3D;
@@ -41,31 +41,31 @@ namespace Janus.Windows.ExplorerBar
 		private bool zo;
 		private OwnerDrawnArea zl = OwnerDrawnArea.None;
 		private ThemedArea zm = ThemedArea.All;
-		private Color xs = SystemColors.ControlDark;
+		private Color flatBorderColor = SystemColors.ControlDark;
 		private Color blendColor = SystemColors.Window;
 		private float defaultBlend = 0f;
-		private HeaderRoundCorners xj = HeaderRoundCorners.None;
+		private HeaderRoundCorners headerRoundedCorners = HeaderRoundCorners.None;
 		private bool showFocusRectangle = true;
-		private bool xl = true;
+		private bool selectable = true;
 		/// <summary>Whether the groups are laid out (cleared to lay them out again).</summary>
 		private bool xu;
 		private int xv = 30;
 		private bool xw;
-		private bool yi = true;
-		private ExplorerBarItem yj;
-		private bool yk;
+		private bool useMnemonic = true;
+		private ExplorerBarItem selectedItem;
+		private bool keepSelection;
 		private Size imageSize = Size.Empty;
 		private ImageDrawMode backgroundImageDrawMode = ImageDrawMode.Stretched;
 		private ExplorerBarWatermarkImage watermarkImage;
 
-		private ExplorerBarFormatStyle yb;
-		private ExplorerBarFormatStyle yc;
-		private ExplorerBarFormatStyle yd;
-		private ExplorerBarFormatStyle ye;
-		private ExplorerBarFormatStyle yf;
-		private ExplorerBarFormatStyle yl;
-		private ExplorerBarFormatStyle ym;
-		private ExplorerBarFormatStyle yn;
+		private ExplorerBarFormatStyle backgroundFormatStyle;
+		private ExplorerBarFormatStyle groupsFormatStyle;
+		private ExplorerBarFormatStyle specialGroupsFormatStyle;
+		private ExplorerBarFormatStyle itemsFormatStyle;
+		private ExplorerBarFormatStyle selectedItemFormatStyle;
+		private ExplorerBarFormatStyle hoverItemFormatStyle;
+		private ExplorerBarFormatStyle hoverGroupFormatStyle;
+		private ExplorerBarFormatStyle hoverSpecialGroupFormatStyle;
 		internal ExplorerBarFormatStyle paintStyle;
 
 		/// <summary>The overlay panel and its state.</summary>
@@ -134,7 +134,7 @@ namespace Janus.Windows.ExplorerBar
 			this.initImageList();
 			// The glyphs (collapsed, expanded, close) are blank placeholders.
 			for (int i = 0; i < 3; i++)
-				this.xq.Images.Add(new Bitmap(15, 15));
+				this.imageList.Images.Add(new Bitmap(15, 15));
 			this.init();
 			base.SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer |
 				ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
@@ -166,9 +166,9 @@ namespace Janus.Windows.ExplorerBar
 			this.updateClientRectangle();
 			int width = SystemInformation.VerticalScrollBarArrowHeight;
 			if (this.RightToLeft == RightToLeft.No)
-				this.wy.SetBounds(this.xn.Right - width, this.xn.Top, width, this.xn.Height);
+				this.verticalScrollBar.SetBounds(this.clientRectangle.Right - width, this.clientRectangle.Top, width, this.clientRectangle.Height);
 			else
-				this.wy.SetBounds(this.xn.Left, this.xn.Top, width, this.xn.Height);
+				this.verticalScrollBar.SetBounds(this.clientRectangle.Left, this.clientRectangle.Top, width, this.clientRectangle.Height);
 		}
 
 		/// <summary>Paints what is pending before the slide effect draws on the screen.</summary>
@@ -214,7 +214,7 @@ namespace Janus.Windows.ExplorerBar
 		/// <summary>Whether the scroll bar shows, so a container leaves room for it.</summary>
 		internal bool ValidateScrollBarRequired(ExplorerBarGroup group)
 		{
-			return this.wy.Visible;
+			return this.verticalScrollBar.Visible;
 		}
 
 		#endregion
@@ -265,17 +265,17 @@ namespace Janus.Windows.ExplorerBar
 			writer.AddValue("TopMargin", this.ys);
 			writer.AddValue("ShowGroupBorder", this.zf);
 			writer.AddValue("Effect", this.zg);
-			writer.AddValue("UseMnemonic", this.yi);
-			writer.AddValue("KeepSelection", this.yk);
+			writer.AddValue("UseMnemonic", this.useMnemonic);
+			writer.AddValue("KeepSelection", this.keepSelection);
 			writer.AddValue("ShowToolTips", this.zv);
-			if (this.yb.ShouldSerialize()) writer.AddValue("BackgroundFormatStyle", this.yb);
-			if (this.yc.ShouldSerialize()) writer.AddValue("GroupsFormatStyle", this.yc);
-			if (this.yd.ShouldSerialize()) writer.AddValue("SpecialGroupsFormatStyle", this.yd);
-			if (this.ye.ShouldSerialize()) writer.AddValue("ItemsFormatStyle", this.ye);
-			if (this.yf.ShouldSerialize()) writer.AddValue("SelectedItemFormatStyle", this.yf);
-			if (this.yl.ShouldSerialize()) writer.AddValue("HoverItemFormatStyle", this.yl);
-			if (this.ym.ShouldSerialize()) writer.AddValue("HoverGroupFormatStyle", this.ym);
-			if (this.yn.ShouldSerialize()) writer.AddValue("HoverSpecialGroupFormatStyle", this.yn);
+			if (this.backgroundFormatStyle.ShouldSerialize()) writer.AddValue("BackgroundFormatStyle", this.backgroundFormatStyle);
+			if (this.groupsFormatStyle.ShouldSerialize()) writer.AddValue("GroupsFormatStyle", this.groupsFormatStyle);
+			if (this.specialGroupsFormatStyle.ShouldSerialize()) writer.AddValue("SpecialGroupsFormatStyle", this.specialGroupsFormatStyle);
+			if (this.itemsFormatStyle.ShouldSerialize()) writer.AddValue("ItemsFormatStyle", this.itemsFormatStyle);
+			if (this.selectedItemFormatStyle.ShouldSerialize()) writer.AddValue("SelectedItemFormatStyle", this.selectedItemFormatStyle);
+			if (this.hoverItemFormatStyle.ShouldSerialize()) writer.AddValue("HoverItemFormatStyle", this.hoverItemFormatStyle);
+			if (this.hoverGroupFormatStyle.ShouldSerialize()) writer.AddValue("HoverGroupFormatStyle", this.hoverGroupFormatStyle);
+			if (this.hoverSpecialGroupFormatStyle.ShouldSerialize()) writer.AddValue("HoverSpecialGroupFormatStyle", this.hoverSpecialGroupFormatStyle);
 			writer.AddValue("Groups", this.xp);
 		}
 
@@ -292,10 +292,10 @@ namespace Janus.Windows.ExplorerBar
 			this.ys = (int)JanusLayoutReader.GetPropertyValue(reader, "TopMargin", typeof(int), 6);
 			this.zf = (bool)JanusLayoutReader.GetPropertyValue(reader, "ShowGroupBorder", typeof(bool), true);
 			this.zg = (Effect)JanusLayoutReader.GetPropertyValue(reader, "Effect", typeof(Effect), Effect.None);
-			this.yi = (bool)JanusLayoutReader.GetPropertyValue(reader, "UseMnemonic", typeof(bool), true);
-			this.yk = (bool)JanusLayoutReader.GetPropertyValue(reader, "KeepSelection", typeof(bool), false);
+			this.useMnemonic = (bool)JanusLayoutReader.GetPropertyValue(reader, "UseMnemonic", typeof(bool), true);
+			this.keepSelection = (bool)JanusLayoutReader.GetPropertyValue(reader, "KeepSelection", typeof(bool), false);
 			this.zv = (bool)JanusLayoutReader.GetPropertyValue(reader, "ShowToolTips", typeof(bool), true);
-			ExplorerBarFormatStyle[] styles = { yb, yc, yd, ye, yf, yl, ym, yn };
+			ExplorerBarFormatStyle[] styles = { backgroundFormatStyle, groupsFormatStyle, specialGroupsFormatStyle, itemsFormatStyle, selectedItemFormatStyle, hoverItemFormatStyle, hoverGroupFormatStyle, hoverSpecialGroupFormatStyle };
 			string[] names = { "BackgroundFormatStyle", "GroupsFormatStyle", "SpecialGroupsFormatStyle", "ItemsFormatStyle",
 				"SelectedItemFormatStyle", "HoverItemFormatStyle", "HoverGroupFormatStyle", "HoverSpecialGroupFormatStyle" };
 			for (int i = 0; i < styles.Length; i++)
@@ -360,7 +360,7 @@ namespace Janus.Windows.ExplorerBar
 
 		IList IJanusControl.FormatStyles
 		{
-			get { return new ExplorerBarFormatStyle[] { yb, yc, yd, ye, yf, yl, ym, yn }; }
+			get { return new ExplorerBarFormatStyle[] { backgroundFormatStyle, groupsFormatStyle, specialGroupsFormatStyle, itemsFormatStyle, selectedItemFormatStyle, hoverItemFormatStyle, hoverGroupFormatStyle, hoverSpecialGroupFormatStyle }; }
 		}
 
 		IList IJanusControl.Layouts { get { return this.serializer; } }

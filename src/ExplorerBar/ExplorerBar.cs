@@ -100,27 +100,27 @@ namespace Janus.Windows.ExplorerBar
 			this.clearListBox();
 			this.BackColor = SystemColors.Window;
 			this.serializer = new ExplorerBarLayoutCollection(this);
-			this.yb = new ExplorerBarFormatStyle(this, PredefinedStyle.ControlBackground);
-			this.yc = new ExplorerBarFormatStyle(this, PredefinedStyle.Group);
-			this.ym = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
-			this.yl = new ExplorerBarFormatStyle(this, PredefinedStyle.Hot);
-			this.yf = new ExplorerBarFormatStyle(this, PredefinedStyle.Selected);
-			this.yl.FontUnderline = TriState.True;
-			this.ye = new ExplorerBarFormatStyle(this, PredefinedStyle.GroupBackground);
-			this.yn = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
-			this.yd = new ExplorerBarFormatStyle(this, PredefinedStyle.SpecialGroup);
+			this.backgroundFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.ControlBackground);
+			this.groupsFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Group);
+			this.hoverGroupFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
+			this.hoverItemFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Hot);
+			this.selectedItemFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.Selected);
+			this.hoverItemFormatStyle.FontUnderline = TriState.True;
+			this.itemsFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.GroupBackground);
+			this.hoverSpecialGroupFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.None);
+			this.specialGroupsFormatStyle = new ExplorerBarFormatStyle(this, PredefinedStyle.SpecialGroup);
 
 			// Initialize the vertical scrollbar.
-			this.wy = new ScrollBar(ScrollBarType.Vertical);
-			this.wy.Visible = false;
+			this.verticalScrollBar = new ScrollBar(ScrollBarType.Vertical);
+			this.verticalScrollBar.Visible = false;
 
-			this.wy.ValueChanged += new EventHandler(vScroll_Scroll);
-			this.wy.VisibleChanged += new EventHandler(VScrollBarEx_VisibleChanged);
-			this.wy.MouseDown += new MouseEventHandler(VScrollBarEx_MouseDown);
-			this.wy.MouseMove += new MouseEventHandler(VScrollBarEx_MouseMove);
-			this.wy.MouseUp += new MouseEventHandler(VScrollBarEx_MouseUp);
+			this.verticalScrollBar.ValueChanged += new EventHandler(vScroll_Scroll);
+			this.verticalScrollBar.VisibleChanged += new EventHandler(VScrollBarEx_VisibleChanged);
+			this.verticalScrollBar.MouseDown += new MouseEventHandler(VScrollBarEx_MouseDown);
+			this.verticalScrollBar.MouseMove += new MouseEventHandler(VScrollBarEx_MouseMove);
+			this.verticalScrollBar.MouseUp += new MouseEventHandler(VScrollBarEx_MouseUp);
 
-			this.Controls.Add(wy);
+			this.Controls.Add(verticalScrollBar);
 		}
 
 		[
@@ -146,13 +146,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return xj;
+				return headerRoundedCorners;
 			}
 			set
 			{
-				if (xj != value)
+				if (headerRoundedCorners != value)
 				{
-					xj = value;
+					headerRoundedCorners = value;
 					this.Invalidate();
 				}
 			}
@@ -188,14 +188,14 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return xl;
+				return selectable;
 			}
 			set
 			{
-				if (xl != value)
+				if (selectable != value)
 				{
-					xl = value;
-					if (!xl)
+					selectable = value;
+					if (!selectable)
 					{
 						if (SelectedGroup != null)
 						{
@@ -252,7 +252,7 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return wy.ScrollBarStyle;
+				return verticalScrollBar.ScrollBarStyle;
 			}
 		}
 		internal Janus.Windows.ExplorerBar.BorderStyle GetBorderStyle
@@ -357,21 +357,21 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.xs;
+				return this.flatBorderColor;
 			}
 			set
 			{
-				if (!this.xs.Equals(value))
+				if (!this.flatBorderColor.Equals(value))
 				{
-					this.xs = value;
-					this.wy.ScrollBarStyle.ButtonsBorderColor = xs;
+					this.flatBorderColor = value;
+					this.verticalScrollBar.ScrollBarStyle.ButtonsBorderColor = flatBorderColor;
 					this.Invalidate(true);
 				}
 			}
 		}
 		public bool ShouldSerializeFlatBorderColor()
 		{
-			return !this.xs.Equals(SystemColors.ControlDark);
+			return !this.flatBorderColor.Equals(SystemColors.ControlDark);
 		}
 		public void ResetFlatBorderColor()
 		{
@@ -478,10 +478,10 @@ namespace Janus.Windows.ExplorerBar
 		private void initImageList()
 		{
 			components = new System.ComponentModel.Container();
-			xq = new ImageList(this.components);
-			xq.ColorDepth = ColorDepth.Depth8Bit;
-			xq.ImageSize = new Size(15, 15);
-			xq.TransparentColor = Color.Magenta;
+			imageList = new ImageList(this.components);
+			imageList.ColorDepth = ColorDepth.Depth8Bit;
+			imageList.ImageSize = new Size(15, 15);
+			imageList.TransparentColor = Color.Magenta;
 		}
 
 		private int groupHeight(Graphics g, ExplorerBarGroup group, ExplorerBarFormatStyle style)
@@ -489,7 +489,7 @@ namespace Janus.Windows.ExplorerBar
 			ExplorerBarFormatStyle tmpStyle = style.Merge(group.FormatStyle);
 
 			if ((group.State & ItemState.Focus) != 0)
-				tmpStyle = tmpStyle.Merge(this.ym);
+				tmpStyle = tmpStyle.Merge(this.hoverGroupFormatStyle);
 
 			Font font = tmpStyle.GetFont(this.Font);
 			int fontHeight = (int)font.GetHeight(g);
@@ -558,7 +558,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				StringFormat format = new StringFormat();
 
-				if (this.yi)
+				if (this.useMnemonic)
 					format.HotkeyPrefix = HotkeyPrefix.Show;
 
 				format.LineAlignment = StringAlignment.Center;
@@ -649,34 +649,34 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (zb == null)
+				if (vStyle == null)
 				{
-					zb = new JNSG(xq.Images[0] as Bitmap,
-						xq.Images[1] as Bitmap,
-						xq.Images[2] as Bitmap);
+					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+						imageList.Images[1] as Bitmap,
+						imageList.Images[2] as Bitmap);
 				}
 
 				switch (za)
 				{
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.GroupHeader:
-						zb.drawGroupBG(g, xn, drawingRectangle, false, alpha);
+						vStyle.drawGroupBG(g, clientRectangle, drawingRectangle, false, alpha);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.ControlBackground:
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(xn,
-							Color.FromArgb(alpha, zb.highLightColor),
-							Color.FromArgb(alpha, zb.lightColor),
+						brush = new System.Drawing.Drawing2D.LinearGradientBrush(clientRectangle,
+							Color.FromArgb(alpha, vStyle.highLightColor),
+							Color.FromArgb(alpha, vStyle.lightColor),
 							90.0f);
 						g.FillRectangle(brush, drawingRectangle);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.Items:
-						brush = new SolidBrush(Color.FromArgb(alpha, zb.GetThemeColor()));
+						brush = new SolidBrush(Color.FromArgb(alpha, vStyle.GetThemeColor()));
 						g.FillRectangle(brush, drawingRectangle);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.GroupHeaderInverted:
-						zb.drawInvertedGroupBG(g, xn, drawingRectangle, true, alpha);
+						vStyle.drawInvertedGroupBG(g, clientRectangle, drawingRectangle, true, alpha);
 						break;
 					case Janus.Windows.ExplorerBar.BackgroundThemeStyle.SpecialGroupHeader:
-						zb.drawGroupBG(g, xn, drawingRectangle, true, alpha);
+						vStyle.drawGroupBG(g, clientRectangle, drawingRectangle, true, alpha);
 						break;
 				}
 			}
@@ -698,24 +698,24 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (zb == null)
+				if (vStyle == null)
 				{
-					zb = new JNSG(xq.Images[0] as Bitmap,
-						xq.Images[1] as Bitmap,
-						xq.Images[2] as Bitmap);
+					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+						imageList.Images[1] as Bitmap,
+						imageList.Images[2] as Bitmap);
 				}
 
-				DrawBackground(g, this.BackgroundThemeStyle, xn, drawingRectangle,
+				DrawBackground(g, this.BackgroundThemeStyle, clientRectangle, drawingRectangle,
 					ExplorerArea.Background, false, false, this.Enabled, false);
 			}
 			else
 			{
-				brush = yb.BackBrush(this.ClientRectangle);
+				brush = backgroundFormatStyle.BackBrush(this.ClientRectangle);
 
 				if (brush != null)
 				{
 					g.FillRectangle(brush, drawingRectangle);
-					yb.Dispose();
+					backgroundFormatStyle.Dispose();
 				}
 			}
 			if (BackgroundImage != null)
@@ -729,7 +729,7 @@ namespace Janus.Windows.ExplorerBar
 						this.drawBackgroundImageStretched(g, BackgroundImage, this.ClientRectangle, drawingRectangle);
 						break;
 					case ImageDrawMode.Tiled:
-						this.drawBackgroundImageTiled(g, BackgroundImage, xn, drawingRectangle);
+						this.drawBackgroundImageTiled(g, BackgroundImage, clientRectangle, drawingRectangle);
 						break;
 				}
 			}
@@ -738,7 +738,7 @@ namespace Janus.Windows.ExplorerBar
 
 		private void updateClientRectangle()
 		{
-			this.xn = this.ClientRectangle;
+			this.clientRectangle = this.ClientRectangle;
 
 			if (GetBorderStyle != Janus.Windows.ExplorerBar.BorderStyle.Default)
 			{
@@ -766,7 +766,7 @@ namespace Janus.Windows.ExplorerBar
 						this.borderWidth = -2;
 					}
 				}
-				this.xn.Inflate(this.borderWidth, this.borderWidth);
+				this.clientRectangle.Inflate(this.borderWidth, this.borderWidth);
 			}
 			else
 			{
@@ -786,24 +786,24 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background) &&
 				(this.BackgroundThemeStyle != Janus.Windows.ExplorerBar.BackgroundThemeStyle.None))
 			{
-				if (zb == null)
+				if (vStyle == null)
 				{
-					zb = new JNSG(xq.Images[0] as Bitmap,
-						xq.Images[1] as Bitmap,
-						xq.Images[2] as Bitmap);
+					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+						imageList.Images[1] as Bitmap,
+						imageList.Images[2] as Bitmap);
 				}
 
-				DrawBackground(g, this.BackgroundThemeStyle, this.xn, intersectedRectangle,
+				DrawBackground(g, this.BackgroundThemeStyle, this.clientRectangle, intersectedRectangle,
 					ExplorerArea.Background, false, false, this.Enabled, false);
 			}
 			else
 			{
-				brush = yb.BackBrush(this.ClientRectangle);
+				brush = backgroundFormatStyle.BackBrush(this.ClientRectangle);
 
 				if (brush != null)
 				{
 					g.FillRectangle(brush, intersectedRectangle);
-					yb.Dispose();
+					backgroundFormatStyle.Dispose();
 				}
 			}
 
@@ -831,7 +831,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					Color c = this.BackgroundFormatStyle.BackColor;
 
-					this.xn = JNSL.a(g,
+					this.clientRectangle = JNSL.a(g,
 						c,
 						this.FlatBorderColor,
 						this.ClientRectangle,
@@ -839,33 +839,33 @@ namespace Janus.Windows.ExplorerBar
 				}
 				else
 				{
-					if (zb == null)
+					if (vStyle == null)
 					{
-						zb = new JNSG(xq.Images[0] as Bitmap,
-							xq.Images[1] as Bitmap,
-							xq.Images[2] as Bitmap);
+						vStyle = new JNSG(imageList.Images[0] as Bitmap,
+							imageList.Images[1] as Bitmap,
+							imageList.Images[2] as Bitmap);
 					}
 
 					if ((VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003) ||
 						(VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Default &&
 						this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
 					{
-						this.xn = JNSL.a(g,
+						this.clientRectangle = JNSL.a(g,
 							SystemPens.ControlLightLight,
 							this.ClientRectangle);
 					}
 					else
 					{
-						this.xn = JNSL.a(g, zb.GetThemeColor(),
+						this.clientRectangle = JNSL.a(g, vStyle.GetThemeColor(),
 							this.ClientRectangle);
 
-						this.xn = JNSL.a(g,
+						this.clientRectangle = JNSL.a(g,
 							SystemPens.ControlLightLight,
-							this.xn);
+							this.clientRectangle);
 					}
 				}
 			}
-			WatermarkImage.Draw(g, this.xn);
+			WatermarkImage.Draw(g, this.clientRectangle);
 
 			if (brush != null)
 			{
@@ -1043,20 +1043,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return yb;
+				return backgroundFormatStyle;
 			}
 		}
 
 		public bool ShouldSerializeBackgroundFormatStyle()
 		{
-			return yb.ShouldSerialize();
+			return backgroundFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetBackgroundFormatStyle()
 		{
-			if (yb.ShouldSerialize())
+			if (backgroundFormatStyle.ShouldSerialize())
 			{
-				yb.Reset();
+				backgroundFormatStyle.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1073,20 +1073,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return yc;
+				return groupsFormatStyle;
 			}
 		}
 
 		public bool ShouldSerializeGroupsFormatStyle()
 		{
-			return yc.ShouldSerialize();
+			return groupsFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetGroupsFormatStyle()
 		{
-			if (yc.ShouldSerialize())
+			if (groupsFormatStyle.ShouldSerialize())
 			{
-				yc.Reset();
+				groupsFormatStyle.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1101,20 +1101,20 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return yd;
+				return specialGroupsFormatStyle;
 			}
 		}
 
 		public bool ShouldSerializeSpecialGroupsFormatStyle()
 		{
-			return yd.ShouldSerialize();
+			return specialGroupsFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetSpecialGroupsFormatStyle()
 		{
-			if (yd.ShouldSerialize())
+			if (specialGroupsFormatStyle.ShouldSerialize())
 			{
-				yd.Reset();
+				specialGroupsFormatStyle.Reset();
 				this.clearListBox();
 			}
 		}
@@ -1131,21 +1131,21 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return ye;
+				return itemsFormatStyle;
 			}
 		}
 
 		public bool ShouldSerializeItemsFormatStyle()
 		{
-			return ye.ShouldSerialize();
+			return itemsFormatStyle.ShouldSerialize();
 		}
 
 		public void ResetItemsFormatStyle()
 		{
-			if (ye.ShouldSerialize())
+			if (itemsFormatStyle.ShouldSerialize())
 			{
-				ye.Reset();
-				ye.Blend = (float)0.55;
+				itemsFormatStyle.Reset();
+				itemsFormatStyle.Blend = (float)0.55;
 				this.clearListBox();
 			}
 		}
@@ -1162,7 +1162,7 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return yf;
+				return selectedItemFormatStyle;
 			}
 		}
 
@@ -1201,13 +1201,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.yi;
+				return this.useMnemonic;
 			}
 			set
 			{
-				if (this.yi != value)
+				if (this.useMnemonic != value)
 				{
-					this.yi = value;
+					this.useMnemonic = value;
 					this.clearListBox();
 				}
 			}
@@ -1221,17 +1221,17 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.yj;
+				return this.selectedItem;
 			}
 			set
 			{
-				if (this.yj != value)
+				if (this.selectedItem != value)
 				{
-					if (yj != null)
-						yj.selected = false;
-					yj = value;
-					if (yj != null)
-						yj.selected = true;
+					if (selectedItem != null)
+						selectedItem.selected = false;
+					selectedItem = value;
+					if (selectedItem != null)
+						selectedItem.selected = true;
 					this.Invalidate();
 				}
 			}
@@ -1245,13 +1245,13 @@ namespace Janus.Windows.ExplorerBar
 		{
 			get
 			{
-				return this.yk;
+				return this.keepSelection;
 			}
 			set
 			{
-				if (this.yk != value)
+				if (this.keepSelection != value)
 				{
-					this.yk = value;
+					this.keepSelection = value;
 					this.Invalidate();
 				}
 			}
