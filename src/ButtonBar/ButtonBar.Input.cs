@@ -764,7 +764,7 @@ namespace Janus.Windows.ButtonBar
 
 		/// <summary>Gets or sets a value specifying which area of a ButtonBar control needs to be drawn manually.</summary>
 		[Description("Gets or sets a value specifying which area of a ButtonBar control needs to be drawn manually.")]
-		[Editor(typeof(JNSB), typeof(UITypeEditor))]
+		[Editor(typeof(FlagsEnumEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		[DefaultValue(OwnerDrawnArea.None)]
 		public OwnerDrawnArea OwnerDrawnArea
@@ -775,7 +775,7 @@ namespace Janus.Windows.ButtonBar
 
 		/// <summary>Gets or sets a value specifying which parts of the ButtonBar will be drawn using Windows XP Visual Styles.</summary>
 		[Description("Gets or sets a value specifying which parts of the ButtonBar will be drawn using Windows XP Visual Styles.")]
-		[Editor(typeof(JNSB), typeof(UITypeEditor))]
+		[Editor(typeof(FlagsEnumEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(FlagsEnumConverter))]
 		[DefaultValue(ThemedArea.All)]
 		public ThemedArea ThemedAreas

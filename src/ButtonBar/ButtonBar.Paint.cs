@@ -69,7 +69,7 @@ namespace Janus.Windows.ButtonBar
             // Background colours are set up again before every paint, depending on whether themedArea is
             // not None and GetSystemSupport returns true.
             if (themedArea != ThemedArea.None &&
-                Janus.Windows.ButtonBar.Internal.JNSI.GetSystemSupport(this.VisualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003))
+                Janus.Windows.ButtonBar.Internal.Office2003Painter.GetSystemSupport(this.VisualStyle == Janus.Windows.ButtonBar.VisualStyle.Office2003))
             {
                 this.InitializeBackgroundColor(true);
             }
@@ -82,7 +82,7 @@ namespace Janus.Windows.ButtonBar
 			// PaintGroup and PaintBarArea build it the same way when it is still null.
 			if (officePainter == null && this.ju)
 			{
-				this.officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
+				this.officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
 					this.gx.Images[0],
 					this.gx.Images[1],
 					this.gx.Images[2],
@@ -742,7 +742,7 @@ namespace Janus.Windows.ButtonBar
 				}
 			}
 			else  // Standard or office Here. Notice we pass all edges in, which will force
-				// JNSM to draw all edges.
+				// FramePainter to draw all edges.
 			{
 				borderFlagsResult = BorderFlags.All;
 
@@ -881,7 +881,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (officePainter == null)
 				{
-					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
+					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
 						gx.Images[0],
 						gx.Images[1],
 						gx.Images[2],
@@ -1069,7 +1069,7 @@ namespace Janus.Windows.ButtonBar
 
 				if (officePainter == null)
 				{
-					officePainter = new Janus.Windows.ButtonBar.Internal.JNSI(
+					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
 						gx.Images[0],
 						gx.Images[1],
 						gx.Images[2],

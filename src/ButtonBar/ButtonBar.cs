@@ -154,8 +154,8 @@ namespace Janus.Windows.ButtonBar
             RecreateScrollers(true);
             ht = null;
             clientArea = Rectangle.Empty;
-            scrollBackButton = new JNSP(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
-            scrollForwardButton = new JNSP(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
+            scrollBackButton = new ScrollButton(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
+            scrollForwardButton = new ScrollButton(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
             scrollBackButton.a(new EventHandler(OnScrollUpButtonClick));
             scrollForwardButton.Visible = ( true);
             scrollBackButton.Visible = ( (true));

@@ -20,10 +20,10 @@ namespace Janus.Windows.ButtonBar {
 
         private IContainer components;
         private System.Windows.Forms.Timer gv;
-        internal JNSP scrollBackButton;
+        internal ScrollButton scrollBackButton;
         private ImageList gx;
         private System.Windows.Forms.TextBox gy;
-        internal JNSP scrollForwardButton;
+        internal ScrollButton scrollForwardButton;
         private ButtonBarLicenseProvider.bn license;
         private bool initializing;
         private ButtonBarLayoutCollection layouts;
@@ -47,7 +47,7 @@ namespace Janus.Windows.ButtonBar {
         internal ButtonBarItem ji;
         internal ButtonBarGroup dropGroup;
         private BorderStyle borderStyle;
-        private JNSI officePainter;
+        private Office2003Painter officePainter;
         private Point dragStartPoint;
         private ButtonBarFormatStyle groupsFormatStyle;
         private ButtonBarFormatStyle itemsFormatStyle;
@@ -106,7 +106,7 @@ namespace Janus.Windows.ButtonBar {
         private Color jz = Color.Empty;
         private Size ka = Size.Empty;
         private Size largeImageSize = Size.Empty;
-        private JNSM framePainter = new JNSM();
+        private FramePainter framePainter = new FramePainter();
         private bool ke = false;
         private bool themesInitialized = false;
         private ImageDrawMode backgroundImageDrawMode = Janus.Windows.ButtonBar.ImageDrawMode.Stretched;

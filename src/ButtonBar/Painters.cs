@@ -11,7 +11,7 @@ namespace Janus.Windows.ButtonBar
     /// A scroll button of the ButtonBar: an arrow up (or left) for direction -1, down (or right) for 1.
     /// </summary>
     [ToolboxItem(false)]
-    internal class JNSP : Control
+    internal class ScrollButton : Control
     {
         private ButtonBar owner;
         private int direction;
@@ -32,9 +32,9 @@ namespace Janus.Windows.ButtonBar
         internal ButtonBarFormatStyle rn;
 
         // The frame painter of the button.
-        internal JNSM ro = new JNSM();
+        internal FramePainter ro = new FramePainter();
 
-        internal JNSP(ButtonBar owner, int direction, ButtonBarOrientation orientation, GroupAppearance appearance, BorderStyle borderStyle, Color flatBorderColor, ImageList images)
+        internal ScrollButton(ButtonBar owner, int direction, ButtonBarOrientation orientation, GroupAppearance appearance, BorderStyle borderStyle, Color flatBorderColor, ImageList images)
         {
             this.owner = owner;
             this.direction = direction;
@@ -184,7 +184,7 @@ namespace Janus.Windows.ButtonBar
     /// <summary>
     /// Draws the frames and backgrounds of the control, its headers and its items with the colours it holds.
     /// </summary>
-    internal class JNSM
+    internal class FramePainter
     {
         private Color backColor = SystemColors.Control;
         private Color borderColor = SystemColors.ControlDark;
@@ -220,7 +220,7 @@ namespace Janus.Windows.ButtonBar
         /// <summary>
         /// Draws the border of the control in the given style and returns the area inside it.
         /// </summary>
-        internal Rectangle Paint(Graphics g, JNSM colors, Rectangle bounds, newBorderStyle style)
+        internal Rectangle Paint(Graphics g, FramePainter colors, Rectangle bounds, newBorderStyle style)
         {
             if (style == newBorderStyle.Flat)
             {

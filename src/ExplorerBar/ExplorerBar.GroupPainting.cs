@@ -63,14 +63,14 @@ namespace Janus.Windows.ExplorerBar
 							{
 								Brush brush = new SolidBrush(GetPressedColor());
 								graphics.FillRectangle(brush, group.CloseButtonBounds);
-								JNSL.a(graphics, System.Drawing.SystemPens.Highlight, group.CloseButtonBounds);
+								BorderPainter.a(graphics, System.Drawing.SystemPens.Highlight, group.CloseButtonBounds);
 								brush.Dispose();
 								brush = null;
 							}
 						}
 					}
 					else
-						JNSL.a(graphics, group.CloseButtonBounds, mouseDown, style, false);
+						BorderPainter.a(graphics, group.CloseButtonBounds, mouseDown, style, false);
 
 
 					Image img = imageList.Images[2];
@@ -98,13 +98,13 @@ namespace Janus.Windows.ExplorerBar
 		/// </summary>
 		private Color GetPressedColor()
 		{
-			Color bodyColor = JNSL.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
-			Color pressedColor = JNSL.a(bodyColor, SystemColors.Window, 0.33f);
+			Color bodyColor = BorderPainter.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
+			Color pressedColor = BorderPainter.a(bodyColor, SystemColors.Window, 0.33f);
 			float avg = (pressedColor.R + pressedColor.G + pressedColor.B) / 3f / 255f;
 			if (avg >= 0.85f)
 			{
 				float delta = avg - 0.45f;
-				return JNSL.a(JNSL.a(bodyColor, Color.Black, 1f - delta), SystemColors.Window, 0.33f);
+				return BorderPainter.a(BorderPainter.a(bodyColor, Color.Black, 1f - delta), SystemColors.Window, 0.33f);
 			}
 			return pressedColor;
 		}
@@ -162,14 +162,14 @@ namespace Janus.Windows.ExplorerBar
 								{
 									Brush brush = new SolidBrush(GetPressedColor());
 									graphics.FillRectangle(brush, group.ExpandButtonBounds);
-									JNSL.a(graphics, System.Drawing.SystemPens.Highlight, group.ExpandButtonBounds);
+									BorderPainter.a(graphics, System.Drawing.SystemPens.Highlight, group.ExpandButtonBounds);
 									brush.Dispose();
 									brush = null;
 								}
 							}
 						}
 						else
-							JNSL.a(graphics, group.ExpandButtonBounds, mouseDown, style, false);
+							BorderPainter.a(graphics, group.ExpandButtonBounds, mouseDown, style, false);
 
 
 						// Built-in glyphs: index 1 when expanded, 0 when collapsed. The close
@@ -297,7 +297,7 @@ namespace Janus.Windows.ExplorerBar
 				else
 					effectiveRoundCorners = HeaderRoundCorners.None;
 			}
-			System.Drawing.Drawing2D.GraphicsPath path = JNSL.a(bounds, effectiveRoundCorners, r);
+			System.Drawing.Drawing2D.GraphicsPath path = BorderPainter.a(bounds, effectiveRoundCorners, r);
 			if (baseBrush != null)
 				graphics.FillPath(baseBrush, path);
 			System.Drawing.Drawing2D.SmoothingMode oldcmode = graphics.SmoothingMode;
@@ -624,7 +624,7 @@ namespace Janus.Windows.ExplorerBar
 				pen.DashStyle = DashStyle.Dot;
 				System.Drawing.Rectangle rectangle1 = groupRect;
 				rectangle1.Inflate(-2, -2);
-				JNSL.a(graphics, pen, rectangle1);
+				BorderPainter.a(graphics, pen, rectangle1);
 				pen.Dispose();
 				pen = null;
 			}
@@ -676,9 +676,9 @@ namespace Janus.Windows.ExplorerBar
 			this.ResetGroupCaptionExtendedRects();
 			bool repeat = true;
 			int yDelta = 0;
-			// JNSG is built from the three glyphs: collapsed, expanded and close.
+			// VisualStyleClasses is built from the three glyphs: collapsed, expanded and close.
 			if (this.zo && this.vStyle == null)
-				this.vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
+				this.vStyle = new VisualStyleClasses(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			ExplorerBarFormatStyle groupTextStyle;
 			ExplorerBarFormatStyle groupBodyStyle;
 			if (group.SpecialGroup)
@@ -694,7 +694,7 @@ namespace Janus.Windows.ExplorerBar
 			if (this.isThemedArea(ThemedArea.Background))
 			{
 				if (this.vStyle == null)
-					this.vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
+					this.vStyle = new VisualStyleClasses(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			}
 			// Expanded is already false here, so this branch slides the body shut.
 			// IsBodyStillVisible keeps the body painted into the buffer while it slides.

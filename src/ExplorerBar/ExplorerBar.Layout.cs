@@ -478,7 +478,7 @@ namespace Janus.Windows.ExplorerBar
             this.updateClientRectangle();
             if (this.xa == null)
             {
-                this.xa = new JNSI(this);
+                this.xa = new OverlayPanel(this);
             }
             // xa is re-added and resized to the whole client area on each layout. It is shown only
             // while xb is non-zero.
@@ -984,7 +984,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					if(this.vStyle==null)
 					{
-						this.vStyle=new JNSG(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
+						this.vStyle=new VisualStyleClasses(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
 					}
 				}
 			}					
@@ -1016,7 +1016,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if(zo)
 				{
-					this.vStyle=new JNSG(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
+					this.vStyle=new VisualStyleClasses(this.imageList.Images[0],this.imageList.Images[1],this.imageList.Images[2]);
 				}
 			}
 			foreach(ExplorerBarGroup group in this.xp)
@@ -1137,7 +1137,7 @@ namespace Janus.Windows.ExplorerBar
 					bounds.Y-=1;
 					bounds.Height+=1;
 				}
-				JNSL.a(graphics, pen, bounds);
+				BorderPainter.a(graphics, pen, bounds);
 			}
 			else if(visualStyle == VisualStyle.Office2003)
 			{

@@ -304,7 +304,7 @@ namespace Janus.Windows.ExplorerBar {
 				if (itemStyle.BackBrush(bounds) != null) {
 					gfx.FillRectangle(itemStyle.BackBrush(relativeBounds), bounds);
 					if ((isHover || isSelected) && GetVisualStyleByArea(ExplorerArea.HoverItem) == Janus.Windows.ExplorerBar.VisualStyle.Office2003)
-						JNSL.a(gfx, SystemPens.Highlight, bounds);
+						BorderPainter.a(gfx, SystemPens.Highlight, bounds);
 				}
 			} else {
 				Rectangle layoutRectangle = bounds;
@@ -422,7 +422,7 @@ namespace Janus.Windows.ExplorerBar {
 							// Shrinks by one pixel so the dotted border stays inside the item.
 							rectangle1.Inflate(-1, -1);
 							pen.DashStyle = DashStyle.Dot;
-							JNSL.a(gfx, pen, rectangle1);
+							BorderPainter.a(gfx, pen, rectangle1);
 							pen.Dispose();
 							pen = null;
 						}
@@ -630,7 +630,7 @@ namespace Janus.Windows.ExplorerBar {
 						else {
 							// vStyle may be null outside OnPaint, so it is created here on demand.
 							if (vStyle == null)
-								vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
+								vStyle = new VisualStyleClasses(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 							
               drawItemsBackground(gfx, itemGroup, itemGroup.d(), vStyle.GetItemsBackBrush(), itemGroup.d());
 						}
@@ -694,7 +694,7 @@ namespace Janus.Windows.ExplorerBar {
 			// The brush is built on the first call and reused, so the alpha and color used then
 			// apply to every later call.
 			if (zn == null)
-				zn = JNSL.GetGDIBrush(SystemColors.GrayText, zz, alpha);
+				zn = BorderPainter.GetGDIBrush(SystemColors.GrayText, zz, alpha);
 			
 			if (zn != null)
 				gfx.DrawString(text, font, zn, layout, format);
@@ -750,7 +750,7 @@ namespace Janus.Windows.ExplorerBar {
 			ExplorerBarFormatStyle parentStyle = this.CreateControlFormatStyle();
 			FigureRelatedThemeFunctions();
 			if (vStyle == null && zo)
-				vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
+				vStyle = new VisualStyleClasses(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 			
 			Region clip = e.Graphics.Clip;
 			// clientRectangle is reset to the client area on each paint. DrawBorder later narrows it to the
@@ -799,23 +799,23 @@ namespace Janus.Windows.ExplorerBar {
 
 			if (!isThemedArea(ThemedArea.Border)) {
 				Color paintColor = BackColor;
-				clientRectangle = JNSL.a(gfx, paintColor, flatBorderColor, this.ClientRectangle, GetBorderStyle);
+				clientRectangle = BorderPainter.a(gfx, paintColor, flatBorderColor, this.ClientRectangle, GetBorderStyle);
 			} else {
 				if (vStyle == null)
-					vStyle = new JNSG(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
+					vStyle = new VisualStyleClasses(imageList.Images[0], imageList.Images[1], imageList.Images[2]);
 
 				// Office2003 applies when the border area says so, or when it is Default and the
 				// control is Office2003.
 				if (VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003 || (this.VisualStyleAreas.BorderStyle == VisualStyle.Default && this.VisualStyle == VisualStyle.Office2003)) {
 					Pen borderPen = new Pen(vStyle.Office2003_Border_Light);
-					clientRectangle = JNSL.a(gfx, borderPen, this.ClientRectangle);
+					clientRectangle = BorderPainter.a(gfx, borderPen, this.ClientRectangle);
 					borderPen.Dispose();
 					borderPen = null;
 				} else {
 					// Two passes: an outer theme-colored line, then a light line inside the
 					// rectangle the first pass returns.
-					clientRectangle = JNSL.a(gfx, vStyle.GetThemeColor(), this.ClientRectangle);
-					clientRectangle = JNSL.a(gfx, SystemPens.ControlLightLight, clientRectangle);
+					clientRectangle = BorderPainter.a(gfx, vStyle.GetThemeColor(), this.ClientRectangle);
+					clientRectangle = BorderPainter.a(gfx, SystemPens.ControlLightLight, clientRectangle);
 				}
 			}
 		}
@@ -823,7 +823,7 @@ namespace Janus.Windows.ExplorerBar {
 		private void FigureRelatedThemeFunctions() {
 			// Visual styles are used only when some area is themed and the platform reports them
 			// available.
-			if (zm != ThemedArea.None && JNSG.VisualStylesAvailable(this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
+			if (zm != ThemedArea.None && VisualStyleClasses.VisualStylesAvailable(this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
 				this.UseVisualStyles = true;
 			else
 				this.UseVisualStyles = false;

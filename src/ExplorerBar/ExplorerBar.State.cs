@@ -32,7 +32,7 @@ namespace Janus.Windows.ExplorerBar
 		private ImageList imageList;
 		/// <summary>The ImageList property.</summary>
 		private ImageList ya;
-		private JNSG vStyle;
+		private VisualStyleClasses vStyle;
 		private ExplorerBarVisualStyleAreas styleAreas;
 		private VisualStyle visualStyle = VisualStyle.Standard;
 		private BorderStyle borderStyle = BorderStyle.SunkenLight3D;
@@ -69,7 +69,7 @@ namespace Janus.Windows.ExplorerBar
 		internal ExplorerBarFormatStyle paintStyle;
 
 		/// <summary>The overlay panel and its state.</summary>
-		private JNSI xa;
+		private OverlayPanel xa;
 		private int xb;
 		/// <summary>Whether the focus cue shows (set by keyboard navigation).</summary>
 		private bool xh;

@@ -651,7 +651,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if (vStyle == null)
 				{
-					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
 						imageList.Images[1] as Bitmap,
 						imageList.Images[2] as Bitmap);
 				}
@@ -700,7 +700,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if (vStyle == null)
 				{
-					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
 						imageList.Images[1] as Bitmap,
 						imageList.Images[2] as Bitmap);
 				}
@@ -788,7 +788,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				if (vStyle == null)
 				{
-					vStyle = new JNSG(imageList.Images[0] as Bitmap,
+					vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
 						imageList.Images[1] as Bitmap,
 						imageList.Images[2] as Bitmap);
 				}
@@ -831,7 +831,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					Color c = this.BackgroundFormatStyle.BackColor;
 
-					this.clientRectangle = JNSL.a(g,
+					this.clientRectangle = BorderPainter.a(g,
 						c,
 						this.FlatBorderColor,
 						this.ClientRectangle,
@@ -841,7 +841,7 @@ namespace Janus.Windows.ExplorerBar
 				{
 					if (vStyle == null)
 					{
-						vStyle = new JNSG(imageList.Images[0] as Bitmap,
+						vStyle = new VisualStyleClasses(imageList.Images[0] as Bitmap,
 							imageList.Images[1] as Bitmap,
 							imageList.Images[2] as Bitmap);
 					}
@@ -850,16 +850,16 @@ namespace Janus.Windows.ExplorerBar
 						(VisualStyleAreas.BorderStyle == Janus.Windows.ExplorerBar.VisualStyle.Default &&
 						this.VisualStyle == Janus.Windows.ExplorerBar.VisualStyle.Office2003))
 					{
-						this.clientRectangle = JNSL.a(g,
+						this.clientRectangle = BorderPainter.a(g,
 							SystemPens.ControlLightLight,
 							this.ClientRectangle);
 					}
 					else
 					{
-						this.clientRectangle = JNSL.a(g, vStyle.GetThemeColor(),
+						this.clientRectangle = BorderPainter.a(g, vStyle.GetThemeColor(),
 							this.ClientRectangle);
 
-						this.clientRectangle = JNSL.a(g,
+						this.clientRectangle = BorderPainter.a(g,
 							SystemPens.ControlLightLight,
 							this.clientRectangle);
 					}

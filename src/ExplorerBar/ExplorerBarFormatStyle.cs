@@ -419,7 +419,7 @@ namespace Janus.Windows.ExplorerBar
 			}
 			if (b <= 0f || color.IsEmpty)
 				return color;
-			return JNSL.a(color, blendColor, b);
+			return BorderPainter.a(color, blendColor, b);
 		}
 
 		private Brush CreateBrush(Rectangle bounds, LinearGradientMode mode)

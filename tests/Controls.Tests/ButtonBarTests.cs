@@ -566,7 +566,7 @@ namespace Controls.Tests
             List<Control> list = new List<Control>();
             foreach (Control c in bar.Controls)
             {
-                if (c.GetType().Name == "JNSP") list.Add(c);
+                if (c.GetType().Name == "ScrollButton") list.Add(c);
             }
             return list.ToArray();
         }

@@ -25,7 +25,7 @@ namespace Janus.Windows.ButtonBar.Design
     /// <summary>
     /// Edits a flags enumeration in a drop-down list of check boxes.
     /// </summary>
-    internal class JNSB : UITypeEditor
+    internal class FlagsEnumEditor : UITypeEditor
     {
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {

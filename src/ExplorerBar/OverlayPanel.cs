@@ -8,11 +8,11 @@ namespace Janus.Windows.ExplorerBar
 	/// A panel laid over the whole client area of its owner; the owner shows it only while its
 	/// state (vk) is not zero.
 	/// </summary>
-	internal class JNSI : Control
+	internal class OverlayPanel : Control
 	{
 		internal int vk;
 
-		internal JNSI(Control owner)
+		internal OverlayPanel(Control owner)
 		{
 			this.Visible = false;
 			this.BackColor = owner.BackColor;

@@ -11,7 +11,7 @@ namespace Janus.Windows.ExplorerBar
 	/// styles are available, so VisualStylesAvailable answers false and the control takes its
 	/// classic drawing paths.
 	/// </summary>
-	internal class JNSG : IDisposable
+	internal class VisualStyleClasses : IDisposable
 	{
 		private Image collapsedGlyph;
 		private Image expandedGlyph;
@@ -20,7 +20,7 @@ namespace Janus.Windows.ExplorerBar
 		internal Color highLightColor = SystemColors.ControlLightLight;
 		internal Color lightColor = SystemColors.InactiveCaption;
 
-		internal JNSG(Image collapsed, Image expanded, Image close)
+		internal VisualStyleClasses(Image collapsed, Image expanded, Image close)
 		{
 			this.collapsedGlyph = collapsed;
 			this.expandedGlyph = expanded;
@@ -105,7 +105,7 @@ namespace Janus.Windows.ExplorerBar
 			if (bounds.Width <= 0 || bounds.Height <= 0)
 				return;
 			int radius = visualStyle == VisualStyle.Office2003 ? 4 : 2;
-			using (GraphicsPath path = JNSL.a(bounds, corners, radius))
+			using (GraphicsPath path = BorderPainter.a(bounds, corners, radius))
 			using (Brush brush = new LinearGradientBrush(bounds,
 				special ? SystemColors.ActiveCaption : highLightColor,
 				special ? SystemColors.Highlight : lightColor, LinearGradientMode.Horizontal))
@@ -130,7 +130,7 @@ namespace Janus.Windows.ExplorerBar
 			if (pressed && enabled)
 			{
 				g.FillRectangle(SystemBrushes.ControlLight, bounds);
-				JNSL.a(g, SystemPens.Highlight, bounds);
+				BorderPainter.a(g, SystemPens.Highlight, bounds);
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace Janus.Windows.ExplorerBar
 	/// Drawing helpers: borders, button frames, colour blends and rounded header outlines, done
 	/// with GDI+.
 	/// </summary>
-	internal static class JNSL
+	internal static class BorderPainter
 	{
 		/// <summary>
 		/// Draws a one-pixel frame just inside bounds and returns the area inside it.

@@ -8,7 +8,7 @@ namespace Janus.Windows.ButtonBar.Internal
     /// <summary>
     /// The painter of the Office 2003 look and of the sliced (themed) look, made from the control's four theme images.
     /// </summary>
-    internal class JNSI
+    internal class Office2003Painter
     {
         private static readonly Color Office2003Light = Color.FromArgb(227, 239, 255);
         private static readonly Color Office2003Dark = Color.FromArgb(135, 173, 228);
@@ -21,7 +21,7 @@ namespace Janus.Windows.ButtonBar.Internal
 
         private Image[] images;
 
-        internal JNSI(Image image0, Image image1, Image image2, Image image3)
+        internal Office2003Painter(Image image0, Image image1, Image image2, Image image3)
         {
             images = new Image[] { image0, image1, image2, image3 };
         }
