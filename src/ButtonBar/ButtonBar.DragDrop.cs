@@ -10,7 +10,7 @@ namespace Janus.Windows.ButtonBar
 		/// edge sets apply only with ScrollLocation.GroupsLevel and Flat or PopUp groups or an
 		/// Office2003 scroll style; every other case draws all four.
 		/// </summary>
-		private void r()
+		private void SetScrollButtonBorders()
 		{
 			Janus.Windows.ButtonBar.VisualStyle scrollStyle = this.GetVisualStyle(Janus.Windows.ButtonBar.ThemedArea.ScrollButton);
 			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
@@ -66,7 +66,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							Janus.Windows.ButtonBar.ButtonBarGroup lastGroup = this.GetGroupToCollapse();
 							// With visible groups, scrollForwardButton gets a left edge only when selectedGroup is the group
-							// p() returns.
+							// GetGroupToCollapse returns.
 							if ((object)this.selectedGroup == (object)lastGroup)
 							{
 								borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
@@ -130,7 +130,7 @@ namespace Janus.Windows.ButtonBar
 			this.scrollBackButton.rq = Janus.Windows.ButtonBar.BorderFlags.All;
 		}
 
-		private void d(System.Drawing.Graphics graphics, Janus.Windows.ButtonBar.ButtonBarFormatStyle formatStyle)
+		private void LayoutGroups(System.Drawing.Graphics graphics, Janus.Windows.ButtonBar.ButtonBarFormatStyle formatStyle)
 		{
 			try
 			{
@@ -201,7 +201,7 @@ namespace Janus.Windows.ButtonBar
 						}
 						else
 						{
-							// A hidden group gets empty bounds, so b(x, y) never returns it.
+							// A hidden group gets empty bounds, so GroupAt(x, y) never returns it.
 							if (group.no && (object)group.ContainerControl != null)
 							{
 								group.ContainerControl.Visible = false;
@@ -238,7 +238,7 @@ namespace Janus.Windows.ButtonBar
 						this.scrollForwardButton.Size = new System.Drawing.Size(scrollBarWidth, arrowHeight);
 					}
 
-					this.r();
+					this.SetScrollButtonBorders();
 					if (this.selectedGroup != null && this.selectedGroup.no && (object)this.selectedGroup.ContainerControl != null)
 					{
 						this.selectedGroup.ContainerControl.Bounds = this.itemsArea;
@@ -315,7 +315,7 @@ namespace Janus.Windows.ButtonBar
 					this.selectedGroup.ContainerControl.Visible = true;
 				}
 
-				this.r();
+				this.SetScrollButtonBorders();
 				// d() is called on barStyle only when a(groupsFormatStyle) produced a different object; the
 				// caller's formatStyle is left alone.
 				if ((object)formatStyle != (object)barStyle)
@@ -333,7 +333,7 @@ namespace Janus.Windows.ButtonBar
 		/// <summary>
 		/// Hit-tests selectedGroup's items, only inside itemsArea. Returns the first match in Items order, or null.
 		/// </summary>
-		private Janus.Windows.ButtonBar.ButtonBarItem a(int x, int y)
+		private Janus.Windows.ButtonBar.ButtonBarItem ButtonBarItemAt(int x, int y)
 		{
 			if (this.selectedGroup == null)
 			{
@@ -366,7 +366,7 @@ namespace Janus.Windows.ButtonBar
 			return null;
 		}
 
-		private Janus.Windows.ButtonBar.ButtonBarGroup b(int x, int y)
+		private Janus.Windows.ButtonBar.ButtonBarGroup GroupAt(int x, int y)
 		{
 			foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
 			{
@@ -422,7 +422,7 @@ namespace Janus.Windows.ButtonBar
 				// Item drops outside itemsArea change nothing.
 				if (this.itemsArea.Contains(point))
 				{
-					Janus.Windows.ButtonBar.ButtonBarItem target = this.a(point.X, point.Y);
+					Janus.Windows.ButtonBar.ButtonBarItem target = this.ButtonBarItemAt(point.X, point.Y);
 					if ((object)target == (object)this.ji)
 					{
 						return;
@@ -542,7 +542,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else if (this.jn != null)
 			{
-				Janus.Windows.ButtonBar.ButtonBarGroup targetGroup = this.b(point.X, point.Y);
+				Janus.Windows.ButtonBar.ButtonBarGroup targetGroup = this.GroupAt(point.X, point.Y);
 				if (targetGroup != null)
 				{
 					bool wasSelected = false;
@@ -1168,28 +1168,28 @@ namespace Janus.Windows.ButtonBar
 
 		/// <summary>
 		/// Shared highlight brush: the Highlight color at alpha 100 of 255, about 39% opaque.
-		/// Created on demand and disposed by t().
+		/// Created on demand and disposed by ClearIndicators().
 		/// </summary>
-		internal System.Drawing.Brush s()
+		internal System.Drawing.Brush GetHighlightBrush()
 		{
-			if (this.ij == null)
+			if (this.highlightBrush == null)
 			{
-				this.ij = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(100, System.Drawing.SystemColors.Highlight));
+				this.highlightBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(100, System.Drawing.SystemColors.Highlight));
 			}
 
-			return this.ij;
+			return this.highlightBrush;
 		}
 
 		/// <summary>
 		/// Resets all drag state and repaints the whole control to clear leftover feedback. jo
 		/// returns to Normal unless keepSelection is set.
 		/// </summary>
-		private void t()
+		private void ClearIndicators()
 		{
-			if (this.ij != null)
+			if (this.highlightBrush != null)
 			{
-				this.ij.Dispose();
-				this.ij = null;
+				this.highlightBrush.Dispose();
+				this.highlightBrush = null;
 			}
 
 			this.il = false;
@@ -1225,7 +1225,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				graphics.FillRectangle(this.s(), bounds);
+				graphics.FillRectangle(this.GetHighlightBrush(), bounds);
 			}
 
 			if (ownsGraphics)
@@ -1303,7 +1303,7 @@ namespace Janus.Windows.ButtonBar
 		/// first, so in an area 20 pixels tall or less both can match and 2 wins. Example:
 		/// itemsArea.Bottom = 300 gives 2 for any y from 290.
 		/// </summary>
-		private int c(int x, int y)
+		private int GetAutoScrollMode(int x, int y)
 		{
 			if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Vertical)
 			{

@@ -42,7 +42,7 @@ namespace Janus.Windows.ButtonBar
 					hl = false;
 					hp = null;
 				}
-				ButtonBarGroup groupAtPoint = b(p.X, p.Y);
+				ButtonBarGroup groupAtPoint = GroupAt(p.X, p.Y);
 				Graphics g = CreateGraphics();
 				a(g, (ButtonBarItem)null);
 				if (ji != null && dragMode == DragMode.Automatic)
@@ -88,7 +88,7 @@ namespace Janus.Windows.ButtonBar
 						hl = false;
 						hp = null;
 					}
-					int y2 = c(p.X, p.Y);
+					int y2 = GetAutoScrollMode(p.X, p.Y);
 					if (y2 == 2)
 					{
 						if (!gv.Enabled)
@@ -124,7 +124,7 @@ namespace Janus.Windows.ButtonBar
 						}
 					}
 
-					ButtonBarItem hoverItem = this.a(p.X, p.Y);
+					ButtonBarItem hoverItem = this.ButtonBarItemAt(p.X, p.Y);
 					ButtonBarItem lastItemMatch = GetLastVisibleItem(selectedGroup);
 					if (hoverItem == null && lastItemMatch != null)
 					{
@@ -424,7 +424,7 @@ namespace Janus.Windows.ButtonBar
 						bool b = AllowDrop;
 						JNSN.a(this, true);
 						this.DoDragDrop(ji, DragDropEffects.All);
-						this.t();
+						this.ClearIndicators();
 						JNSN.a(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
@@ -434,7 +434,7 @@ namespace Janus.Windows.ButtonBar
 						bool b = AllowDrop;
 						JNSN.a(this, true);
 						this.DoDragDrop(jn, DragDropEffects.All);
-						this.t();
+						this.ClearIndicators();
 						JNSN.a(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
@@ -445,7 +445,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (itemsArea.Contains(e.X, e.Y))
 				{
-					ButtonBarItem hoverItem = a(e.X, e.Y);
+					ButtonBarItem hoverItem = ButtonBarItemAt(e.X, e.Y);
 					CurrentGroup = null;
 					if (hoverItem != null && (e.Button != MouseButtons.Left || hoverItem == ji) && hoverItem.Enabled && SelectedGroup.Enabled)
 					{
@@ -479,7 +479,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					ButtonBarGroup hoverGroup = b(e.X, e.Y);
+					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
 					if (hoverGroup != null && (e.Button != MouseButtons.Left || hoverGroup == jn) && hoverGroup.Enabled)
 					{
 						SetCurrentCursor(hoverGroup.Cursor);
@@ -728,7 +728,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (itemsArea.Contains(e.X, e.Y))
 				{
-					ButtonBarItem clickedItem = a(e.X, e.Y);
+					ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
 					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
 					{
 						SelectItem(null);
@@ -740,7 +740,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					ButtonBarGroup hoverGroup = b(e.X, e.Y);
+					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
 					if (hoverGroup != null && hoverGroup.Enabled)
 					{
 						hoverGroup.nb = ItemState.Selected;
@@ -812,7 +812,7 @@ namespace Janus.Windows.ButtonBar
 			mouseDownPoint = Point.Empty;
 			if (itemsArea.Contains(e.X, e.Y))
 			{
-				ButtonBarItem clickedItem = a(e.X, e.Y);
+				ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
 				if (clickedItem != null)
 				{
 					if (clickedItem == ix)
@@ -839,7 +839,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				ButtonBarGroup mouseUpGroup = b(e.X, e.Y);
+				ButtonBarGroup mouseUpGroup = GroupAt(e.X, e.Y);
 				if (mouseUpGroup != null)
 				{
 					if (mouseUpGroup.nb == ItemState.Selected)

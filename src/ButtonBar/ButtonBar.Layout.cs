@@ -1000,7 +1000,7 @@ namespace Janus.Windows.ButtonBar
                     selectedGroup.ContainerControl.Visible = true;
                 }
 
-                r();
+                SetScrollButtonBorders();
                 return;
             }
             if (ScrollLocation == ScrollLocation.GroupsLevel)
@@ -1070,7 +1070,7 @@ namespace Janus.Windows.ButtonBar
                 selectedGroup.ContainerControl.Bounds = itemsArea;
                 selectedGroup.ContainerControl.Visible = true;
             }
-            r();
+            SetScrollButtonBorders();
             // Combine can return the same instance, so a style is disposed only when a new one was
             // made.
             if (arrowFormatStyle != barStyle)

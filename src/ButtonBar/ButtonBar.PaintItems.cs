@@ -530,7 +530,7 @@ namespace Janus.Windows.ButtonBar
 				// previous layout.
 				if( ! groupsLayoutApplied)
 				{
-					this.d( graphics, formatStyle);
+					this.LayoutGroups( graphics, formatStyle);
 					groupsLayoutApplied = true;
 				}
 				

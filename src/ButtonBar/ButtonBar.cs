@@ -447,12 +447,12 @@ namespace Janus.Windows.ButtonBar
         {
             if (point.Y < itemsArea.Top || point.Y > itemsArea.Bottom)
             {
-                if (b(point.X, point.Y) != null)
+                if (GroupAt(point.X, point.Y) != null)
                 {
                     return Janus.Windows.ButtonBar.HitTest.ButtonBarGroup;
                 }
             }
-            else if (a(point.X, point.Y) != null)
+            else if (ButtonBarItemAt(point.X, point.Y) != null)
             {
                 return Janus.Windows.ButtonBar.HitTest.ButtonBarItem;
             }
@@ -462,32 +462,32 @@ namespace Janus.Windows.ButtonBar
         {
             Point point = System.Windows.Forms.Cursor.Position;
             point = PointToClient(point);
-            return  a(point.X, point.Y);
+            return  ButtonBarItemAt(point.X, point.Y);
         }
         public ButtonBarItem GetItemFromPoint(int x, int y)
         {
-            return  a(x, y);
+            return  ButtonBarItemAt(x, y);
         }
 
         public ButtonBarItem GetItemFromPoint(Point point)
         {
-            return a(point.X, point.Y);
+            return ButtonBarItemAt(point.X, point.Y);
         }
         public ButtonBarGroup GetGroupFromPoint()
         {
             Point point = System.Windows.Forms.Cursor.Position;
             point = PointToClient(point);
-            return  b(point.X, point.Y);
+            return  GroupAt(point.X, point.Y);
         }
 
         public ButtonBarGroup GetGroupFromPoint(int x, int y)
         {
-            return  b(x, y);
+            return  GroupAt(x, y);
         }
 
         public ButtonBarGroup GetGroupFromPoint(Point point)
         {
-            return  b(point.X, point.Y);
+            return  GroupAt(point.X, point.Y);
         }
         #endregion
 
@@ -684,7 +684,7 @@ namespace Janus.Windows.ButtonBar
             }
             else
             {
-                topItem = a(itemsArea.Left + 1, itemsArea.Top + 1);
+                topItem = ButtonBarItemAt(itemsArea.Left + 1, itemsArea.Top + 1);
             }
             if (topItem != null && topItem.Index == 0)
             {
@@ -734,7 +734,7 @@ namespace Janus.Windows.ButtonBar
                         }
                         else
                         {
-                            topItem = a(itemsArea.Left + 1, itemsArea.Top + 1);
+                            topItem = ButtonBarItemAt(itemsArea.Left + 1, itemsArea.Top + 1);
                         }
                     }
                     if (topItem.Index > 0 && scrollBackButton.c() == false)

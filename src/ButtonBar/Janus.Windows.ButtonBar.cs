@@ -32,7 +32,7 @@ namespace Janus.Windows.ButtonBar {
         private ImageList hq;
         private ScrollLocation scrollLocation;
         private ImageList hs;
-        private SolidBrush ij;
+        private SolidBrush highlightBrush;
         private Rectangle clientArea;
         private Cursor iv;
         private ButtonBarItem focusedItem;
