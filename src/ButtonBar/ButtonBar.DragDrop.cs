@@ -652,8 +652,8 @@ namespace Janus.Windows.ButtonBar
 		/// <summary>
 		/// Image-list index for a group with neither Image nor Icon. Order: DisabledImageIndex when
 		/// the group or control is disabled, FocusImageIndex in a focus state, then ImageIndex,
-		/// then DefaultGroupImageIndex. Each is used only if it lies within hq's image count, else
-		/// the next is tried. -1 when none fits, hq is null or the lookup throws.
+		/// then DefaultGroupImageIndex. Each is used only if it lies within smallImageList's image count, else
+		/// the next is tried. -1 when none fits, smallImageList is null or the lookup throws.
 		/// </summary>
 		private int b(Janus.Windows.ButtonBar.ButtonBarGroup group)
 		{
@@ -661,29 +661,29 @@ namespace Janus.Windows.ButtonBar
 			{
 				try
 				{
-					if ((object)this.hq != null)
+					if ((object)this.smallImageList != null)
 					{
 						if (!group.Enabled || !this.Enabled)
 						{
-							if (group.DisabledImageIndex >= 0 && group.DisabledImageIndex < this.hq.Images.Count)
+							if (group.DisabledImageIndex >= 0 && group.DisabledImageIndex < this.smallImageList.Images.Count)
 							{
 								return group.DisabledImageIndex;
 							}
 						}
 						else if (group.nb == Janus.Windows.ButtonBar.ItemState.Focus || group.nb == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 						{
-							if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.hq.Images.Count)
+							if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.smallImageList.Images.Count)
 							{
 								return group.FocusImageIndex;
 							}
 						}
 
-						if (group.ImageIndex >= 0 && group.ImageIndex < this.hq.Images.Count)
+						if (group.ImageIndex >= 0 && group.ImageIndex < this.smallImageList.Images.Count)
 						{
 							return group.ImageIndex;
 						}
 
-						if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.hq.Images.Count)
+						if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.smallImageList.Images.Count)
 						{
 							return this.defaultGroupImageIndex;
 						}
@@ -711,31 +711,31 @@ namespace Janus.Windows.ButtonBar
 
 			try
 			{
-				if ((object)this.hq != null)
+				if ((object)this.smallImageList != null)
 				{
 					if (!group.Enabled || !this.Enabled)
 					{
-						if (group.DisabledImageIndex >= 0 && group.DisabledImageIndex < this.hq.Images.Count)
+						if (group.DisabledImageIndex >= 0 && group.DisabledImageIndex < this.smallImageList.Images.Count)
 						{
-							return this.hq.Images[group.DisabledImageIndex];
+							return this.smallImageList.Images[group.DisabledImageIndex];
 						}
 					}
 					else if (group.nb == Janus.Windows.ButtonBar.ItemState.Focus || group.nb == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 					{
-						if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.hq.Images.Count)
+						if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.smallImageList.Images.Count)
 						{
-							return this.hq.Images[group.FocusImageIndex];
+							return this.smallImageList.Images[group.FocusImageIndex];
 						}
 					}
 
-					if (group.ImageIndex >= 0 && group.ImageIndex < this.hq.Images.Count)
+					if (group.ImageIndex >= 0 && group.ImageIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[group.ImageIndex];
+						return this.smallImageList.Images[group.ImageIndex];
 					}
 
-					if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.hq.Images.Count)
+					if (this.defaultGroupImageIndex >= 0 && this.defaultGroupImageIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[this.defaultGroupImageIndex];
+						return this.smallImageList.Images[this.defaultGroupImageIndex];
 					}
 				}
 			}
@@ -748,8 +748,8 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Item lookup: disabled means the item, the control or selectedGroup is disabled. LargeIcons reads hs
-		/// and the LargeImage indexes, falling back to DefaultItemLargeImageIndex; otherwise hq and
+		/// Item lookup: disabled means the item, the control or selectedGroup is disabled. LargeIcons reads largeImageList
+		/// and the LargeImage indexes, falling back to DefaultItemLargeImageIndex; otherwise smallImageList and
 		/// the SmallImage indexes with DefaultItemSmallImageIndex. The small disabled index applies
 		/// only in SmallIcons view. A null selectedGroup ends in the catch and gives -1.
 		/// </summary>
@@ -761,11 +761,11 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (!item.Enabled || !this.Enabled || !this.selectedGroup.Enabled)
 					{
-						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
+						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.largeImageList != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.largeImageList.Images.Count)
 						{
 							return item.LargeImageDisabledIndex;
 						}
-						else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
+						else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.smallImageList != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.smallImageList.Images.Count)
 						{
 							return item.SmallImageDisabledIndex;
 						}
@@ -774,12 +774,12 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 						{
-							if ((object)this.hs != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.hs.Images.Count)
+							if ((object)this.largeImageList != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.largeImageList.Images.Count)
 							{
 								return item.LargeImageFocusIndex;
 							}
 						}
-						else if ((object)this.hq != null && item.SmallImageFocusIndex >= 0 && item.SmallImageFocusIndex < this.hq.Images.Count)
+						else if ((object)this.smallImageList != null && item.SmallImageFocusIndex >= 0 && item.SmallImageFocusIndex < this.smallImageList.Images.Count)
 						{
 							return item.SmallImageFocusIndex;
 						}
@@ -787,27 +787,27 @@ namespace Janus.Windows.ButtonBar
 
 					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						if ((object)this.hs != null)
+						if ((object)this.largeImageList != null)
 						{
-							if (item.LargeImageIndex >= 0 && item.LargeImageIndex < this.hs.Images.Count)
+							if (item.LargeImageIndex >= 0 && item.LargeImageIndex < this.largeImageList.Images.Count)
 							{
 								return item.LargeImageIndex;
 							}
 
-							if (this.ia >= 0 && this.ia < this.hs.Images.Count)
+							if (this.ia >= 0 && this.ia < this.largeImageList.Images.Count)
 							{
 								return this.ia;
 							}
 						}
 					}
-					else if ((object)this.hq != null)
+					else if ((object)this.smallImageList != null)
 					{
-						if (item.SmallImageIndex >= 0 && item.SmallImageIndex < this.hq.Images.Count)
+						if (item.SmallImageIndex >= 0 && item.SmallImageIndex < this.smallImageList.Images.Count)
 						{
 							return item.SmallImageIndex;
 						}
 
-						if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.hq.Images.Count)
+						if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.smallImageList.Images.Count)
 						{
 							return this.defaultItemSmallImageIndex;
 						}
@@ -836,55 +836,55 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (!item.Enabled || !this.Enabled || !this.selectedGroup.Enabled)
 				{
-					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.hs != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.hs.Images.Count)
+					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons && (object)this.largeImageList != null && item.LargeImageDisabledIndex >= 0 && item.LargeImageDisabledIndex < this.largeImageList.Images.Count)
 					{
-						return this.hs.Images[item.LargeImageDisabledIndex];
+						return this.largeImageList.Images[item.LargeImageDisabledIndex];
 					}
-					else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.hq != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.hq.Images.Count)
+					else if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.SmallIcons && (object)this.smallImageList != null && item.SmallImageDisabledIndex >= 0 && item.SmallImageDisabledIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[item.SmallImageDisabledIndex];
+						return this.smallImageList.Images[item.SmallImageDisabledIndex];
 					}
 				}
 				else if (item.ox == Janus.Windows.ButtonBar.ItemState.Focus || item.ox == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 				{
 					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
-						if ((object)this.hs != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.hs.Images.Count)
+						if ((object)this.largeImageList != null && item.LargeImageFocusIndex >= 0 && item.LargeImageFocusIndex < this.largeImageList.Images.Count)
 						{
-							return this.hs.Images[item.LargeImageFocusIndex];
+							return this.largeImageList.Images[item.LargeImageFocusIndex];
 						}
 					}
-					else if ((object)this.hq != null && item.SmallImageFocusIndex >= 0 && item.SmallImageFocusIndex < this.hq.Images.Count)
+					else if ((object)this.smallImageList != null && item.SmallImageFocusIndex >= 0 && item.SmallImageFocusIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[item.SmallImageFocusIndex];
+						return this.smallImageList.Images[item.SmallImageFocusIndex];
 					}
 				}
 
 				if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 				{
-					if ((object)this.hs != null)
+					if ((object)this.largeImageList != null)
 					{
-						if (item.LargeImageIndex >= 0 && item.LargeImageIndex < this.hs.Images.Count)
+						if (item.LargeImageIndex >= 0 && item.LargeImageIndex < this.largeImageList.Images.Count)
 						{
-							return this.hs.Images[item.LargeImageIndex];
+							return this.largeImageList.Images[item.LargeImageIndex];
 						}
 
-						if (this.ia >= 0 && this.ia < this.hs.Images.Count)
+						if (this.ia >= 0 && this.ia < this.largeImageList.Images.Count)
 						{
-							return this.hs.Images[this.ia];
+							return this.largeImageList.Images[this.ia];
 						}
 					}
 				}
-				else if ((object)this.hq != null)
+				else if ((object)this.smallImageList != null)
 				{
-					if (item.SmallImageIndex >= 0 && item.SmallImageIndex < this.hq.Images.Count)
+					if (item.SmallImageIndex >= 0 && item.SmallImageIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[item.SmallImageIndex];
+						return this.smallImageList.Images[item.SmallImageIndex];
 					}
 
-					if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.hq.Images.Count)
+					if (this.defaultItemSmallImageIndex >= 0 && this.defaultItemSmallImageIndex < this.smallImageList.Images.Count)
 					{
-						return this.hq.Images[this.defaultItemSmallImageIndex];
+						return this.smallImageList.Images[this.defaultItemSmallImageIndex];
 					}
 				}
 			}

@@ -20,13 +20,13 @@ namespace Janus.Windows.ButtonBar
             )]
         public ImageList SmallImageList
         {
-            get { return hq; }
+            get { return smallImageList; }
 
             set
             {
-                if (hq != value)
+                if (smallImageList != value)
                 {
-                    hq = value;
+                    smallImageList = value;
 
                     RecreateScrollers(false);
                 }
@@ -72,12 +72,12 @@ namespace Janus.Windows.ButtonBar
             )]
         public ImageList LargeImageList
         {
-            get { return hs; }
+            get { return largeImageList; }
             set
             {
-                if (hs != value)
+                if (largeImageList != value)
                 {
-                    hs = value;
+                    largeImageList = value;
 
                     RecreateScrollers(false);
                 }
@@ -99,8 +99,8 @@ namespace Janus.Windows.ButtonBar
                     return group.Icon.Size;
                 else if (group.Image != null)
                     return group.Image.Size;
-                else if (hq != null)
-                    return hq.ImageSize;
+                else if (smallImageList != null)
+                    return smallImageList.ImageSize;
                 else
                     return new Size(16, 16);
             }
@@ -123,8 +123,8 @@ namespace Janus.Windows.ButtonBar
                         return item.Icon.Size;
                     else if (item.Image != null)
                         return item.Image.Size;
-                    else if (hs != null)
-                        return hs.ImageSize;
+                    else if (largeImageList != null)
+                        return largeImageList.ImageSize;
                     else
                         return new Size(32, 32);
                 }
@@ -139,8 +139,8 @@ namespace Janus.Windows.ButtonBar
                         return item.Icon.Size;
                     else if (item.Image != null)
                         return item.Image.Size;
-                    else if (hq != null)
-                        return hq.ImageSize;
+                    else if (smallImageList != null)
+                        return smallImageList.ImageSize;
                     else
                         return new Size(16, 16);
                 }
@@ -418,11 +418,11 @@ namespace Janus.Windows.ButtonBar
                 topItem = GetFirstVisibleItem(selectedGroup);
             int width;
             int height;
-            if (hs != null)
+            if (largeImageList != null)
             {
-                Size size = hs.ImageSize;
+                Size size = largeImageList.ImageSize;
                 width = size.Width;
-                size = hs.ImageSize;
+                size = largeImageList.ImageSize;
                 height = size.Height;
             }
             else
@@ -706,11 +706,11 @@ namespace Janus.Windows.ButtonBar
                 {
                     int width;
                     int height;
-                    if (hs != null)
+                    if (largeImageList != null)
                     {
-                        Size size = hs.ImageSize;
+                        Size size = largeImageList.ImageSize;
                         width = size.Width;
-                        size = hs.ImageSize;
+                        size = largeImageList.ImageSize;
                         height = size.Height;
                     }
                     else

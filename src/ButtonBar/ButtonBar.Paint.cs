@@ -826,7 +826,7 @@ namespace Janus.Windows.ButtonBar
 										 group.Icon, 
 										 lposSmallImage,
 										 nTextIndex,
-										 this.hq,
+										 this.smallImageList,
 										 enabledGroup, 
 										 actualTextBounds,
 										 groupStyle.BackColor);

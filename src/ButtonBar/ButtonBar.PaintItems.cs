@@ -848,7 +848,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				int imageIndex = this.b( item);
 				
-				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, hs, active, imageRectangle, formatStyle.BackColor);
+				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, largeImageList, active, imageRectangle, formatStyle.BackColor);
 			}
 			
 			if( doDrawContent)
@@ -1093,11 +1093,11 @@ namespace Janus.Windows.ButtonBar
 				pictureRectangle.Offset( 1, 1);
 				DrawingHelper.DrawImage( graphics, item.Icon, image, pictureRectangle);
 			}
-			else if(  (this.hq != null))
+			else if(  (this.smallImageList != null))
 			{
 				int imageIndex = this.b( item);
 				
-				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, hq, active, pictureRectangle, formatStyle.BackColor);
+				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, smallImageList, active, pictureRectangle, formatStyle.BackColor);
 			}
 			else
 				DrawingHelper.DrawImage( graphics, item.Icon, image, - 1, null, active, pictureRectangle, formatStyle.BackColor);

@@ -29,9 +29,9 @@ namespace Janus.Windows.ButtonBar {
         private ButtonBarLayoutCollection layouts;
         private ButtonBarLayout appliedLayout;
         private ButtonBarGroup hp;
-        private ImageList hq;
+        private ImageList smallImageList;
         private ScrollLocation scrollLocation;
-        private ImageList hs;
+        private ImageList largeImageList;
         private SolidBrush highlightBrush;
         private Rectangle clientArea;
         private Cursor iv;
@@ -272,13 +272,13 @@ namespace Janus.Windows.ButtonBar {
 
         ImageList Janus.Windows.Common.IJanusControl.ImageList {
             get {
-                return this.hq;
+                return this.smallImageList;
             }
         }
 
         ImageList Janus.Windows.Common.IJanusControl.LargeImageList {
             get {
-                return this.hs;
+                return this.largeImageList;
             }
         }
 
