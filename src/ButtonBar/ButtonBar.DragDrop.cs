@@ -655,7 +655,7 @@ namespace Janus.Windows.ButtonBar
 		/// then DefaultGroupImageIndex. Each is used only if it lies within smallImageList's image count, else
 		/// the next is tried. -1 when none fits, smallImageList is null or the lookup throws.
 		/// </summary>
-		private int b(Janus.Windows.ButtonBar.ButtonBarGroup group)
+		private int GetImageIndex(Janus.Windows.ButtonBar.ButtonBarGroup group)
 		{
 			if ((object)group.Image == null && (object)group.Icon == null)
 			{
@@ -699,10 +699,10 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Same order as b(group), returning the image. A set Image is returned outright; Icon is
+		/// Same order as GetImageIndex(group), returning the image. A set Image is returned outright; Icon is
 		/// not consulted.
 		/// </summary>
-		private System.Drawing.Image c(Janus.Windows.ButtonBar.ButtonBarGroup group)
+		private System.Drawing.Image GetImage(Janus.Windows.ButtonBar.ButtonBarGroup group)
 		{
 			if ((object)group.Image != null)
 			{
@@ -753,7 +753,7 @@ namespace Janus.Windows.ButtonBar
 		/// the SmallImage indexes with DefaultItemSmallImageIndex. The small disabled index applies
 		/// only in SmallIcons view. A null selectedGroup ends in the catch and gives -1.
 		/// </summary>
-		private int b(Janus.Windows.ButtonBar.ButtonBarItem item)
+		private int GetImageIndex(Janus.Windows.ButtonBar.ButtonBarItem item)
 		{
 			if ((object)item.Image == null || (object)item.Icon == null)
 			{
@@ -823,9 +823,9 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Image counterpart of b(item) with the same order; a set Image is returned first.
+		/// Image counterpart of GetImageIndex(item) with the same order; a set Image is returned first.
 		/// </summary>
-		private System.Drawing.Image c(Janus.Windows.ButtonBar.ButtonBarItem item)
+		private System.Drawing.Image GetImage(Janus.Windows.ButtonBar.ButtonBarItem item)
 		{
 			if ((object)item.Image != null)
 			{

@@ -758,7 +758,7 @@ namespace Janus.Windows.ButtonBar
 				}
 			}
 
-			Image lposSmallImage = c(group);
+			Image lposSmallImage = GetImage(group);
 			if (lposSmallImage != null ||
 				group.Icon != null)
 			{
@@ -821,7 +821,7 @@ namespace Janus.Windows.ButtonBar
 				// officePainter.DrawText below together with the text.
 				if (!IsThemedArea(ThemedArea.Groups))
 				{
-					int nTextIndex = b(group);
+					int nTextIndex = GetImageIndex(group);
 					DrawingHelper.DrawImage(g, 
 										 group.Icon, 
 										 lposSmallImage,

@@ -838,7 +838,7 @@ namespace Janus.Windows.ButtonBar
 					imageRectangle.Offset( 1, 1);
 			}
 			
-			Image image = c( item);
+			Image image = GetImage( item);
 			
 			// The hot image is used only while the item is hovered, active, and drawHotImage is
 			// set.
@@ -846,7 +846,7 @@ namespace Janus.Windows.ButtonBar
 				DrawingHelper.DrawImage( graphics, item.Icon, image, imageRectangle);
 			else
 			{
-				int imageIndex = this.b( item);
+				int imageIndex = this.GetImageIndex( item);
 				
 				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, largeImageList, active, imageRectangle, formatStyle.BackColor);
 			}
@@ -949,7 +949,7 @@ namespace Janus.Windows.ButtonBar
 			textRectangle.X += 2;
 			textRectangle.Width -= 2;
 			
-			Image image = c( item);
+			Image image = GetImage( item);
 			
 			bool doDrawPicture = false;
 			GroupAppearance appearance = GroupAppearance.Flat;
@@ -1095,7 +1095,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else if(  (this.smallImageList != null))
 			{
-				int imageIndex = this.b( item);
+				int imageIndex = this.GetImageIndex( item);
 				
 				DrawingHelper.DrawImage( graphics, item.Icon, image, imageIndex, smallImageList, active, pictureRectangle, formatStyle.BackColor);
 			}
