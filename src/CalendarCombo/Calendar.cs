@@ -10,10 +10,10 @@ namespace Janus.Windows.CalendarCombo
 	/// The month calendar: a grid of DropDownColumns x DropDownRows months, each with its header
 	/// (month and year, the navigation buttons on the first and last header), the day names and six
 	/// weeks of days, and below them the Today and None buttons. A day or a button picks a date (or
-	/// none); while dropped down under a CalendarCombo the pick closes it and goes back through JNSE.
+	/// none); while dropped down under a CalendarCombo the pick closes it and goes back through ICalendarDropDownOwner.
 	/// </summary>
 	[ToolboxItem(false)]
-	public class Calendar : Control, JNSB
+	public class Calendar : Control, ICalendarFormatStyleOwner
 	{
 		private const int PartPrevious = 0;
 		private const int PartNext = 1;
@@ -77,7 +77,7 @@ namespace Janus.Windows.CalendarCombo
 			this.Size = this.GetCalendarSize();
 		}
 
-		Calendar JNSB.Calendar
+		Calendar ICalendarFormatStyleOwner.Calendar
 		{
 			get { return this; }
 		}
@@ -336,7 +336,7 @@ namespace Janus.Windows.CalendarCombo
 				this.mouseDownInside = false;
 				this.pressedPart = -1;
 				this.hotPart = -1;
-				JNSM.a(this, false);
+				CalendarUtils.a(this, false);
 				this.Visible = false;
 			}
 		}
@@ -348,7 +348,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			if (this.api)
 			{
-				JNSE listener = this.owner as JNSE;
+				ICalendarDropDownOwner listener = this.owner as ICalendarDropDownOwner;
 				if (listener != null)
 				{
 					listener.OnDropListHide(cancel);
@@ -571,13 +571,13 @@ namespace Janus.Windows.CalendarCombo
 
 					for (int col = 0; col < 7; col++)
 					{
-						JNSK header = mi.GetDayHeader(col);
+						CalendarDay header = mi.GetDayHeader(col);
 						header.Bounds = new Rectangle(x + col * cell.Width, y + headerHeight, cell.Width, dayHeaderHeight);
 						header.Text = dayNames[col];
 
 						for (int row = 0; row < 6; row++)
 						{
-							JNSK day = mi.GetDay(row, col);
+							CalendarDay day = mi.GetDay(row, col);
 							DateTime date = gridStart.AddDays(row * 7 + col);
 							day.Value = date;
 							day.Bounds = new Rectangle(x + col * cell.Width, daysTop + row * cell.Height, cell.Width, cell.Height);
@@ -638,13 +638,13 @@ namespace Janus.Windows.CalendarCombo
 			return -1;
 		}
 
-		private JNSK GetDayAt(int x, int y)
+		private CalendarDay GetDayAt(int x, int y)
 		{
 			foreach (CalendarMonthInfo mi in this.months)
 			{
 				if (mi.DaysBounds.Contains(x, y))
 				{
-					JNSK day = mi.HitTest(x, y, false);
+					CalendarDay day = mi.HitTest(x, y, false);
 					if (day != null && day.Draw && day.Value >= this.minDate.Date && day.Value <= this.maxDate)
 					{
 						return day;
@@ -728,7 +728,7 @@ namespace Janus.Windows.CalendarCombo
 				}
 				if (part == -1)
 				{
-					JNSK day = this.GetDayAt(e.X, e.Y);
+					CalendarDay day = this.GetDayAt(e.X, e.Y);
 					if (day != null)
 					{
 						this.e(day.Value);
@@ -742,7 +742,7 @@ namespace Janus.Windows.CalendarCombo
 			// Still open: keep the mouse, so the next click outside closes it.
 			if (this.api)
 			{
-				JNSM.a(this, true);
+				CalendarUtils.a(this, true);
 			}
 		}
 
@@ -819,7 +819,7 @@ namespace Janus.Windows.CalendarCombo
 
 				for (int col = 0; col < 7; col++)
 				{
-					JNSK dayHeader = mi.GetDayHeader(col);
+					CalendarDay dayHeader = mi.GetDayHeader(col);
 					g.DrawString(dayHeader.Text, font, foreBrush, dayHeader.Bounds, sf);
 				}
 				Rectangle days = mi.DaysBounds;
@@ -829,7 +829,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					for (int col = 0; col < 7; col++)
 					{
-						JNSK day = mi.GetDay(row, col);
+						CalendarDay day = mi.GetDay(row, col);
 						if (!day.Draw)
 						{
 							continue;

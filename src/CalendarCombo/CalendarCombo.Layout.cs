@@ -68,7 +68,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.segments != null)
 			{
 				int x = rtl ? text.Right : text.Left;
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
 					seg.anw.Y = text.Top;
 					if (rtl)

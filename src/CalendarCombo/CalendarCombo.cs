@@ -15,7 +15,7 @@ namespace Janus.Windows.CalendarCombo
 {
 	[LicenseProvider(typeof(CalendarLicenseProvider))]
 	[DefaultEvent("ValueChanged")]
-	public partial class CalendarCombo : Control, JNSF, JNSE
+	public partial class CalendarCombo : Control, IControlStyleOwner, ICalendarDropDownOwner
 	{
 		#region Miembros
 
@@ -29,10 +29,10 @@ namespace Janus.Windows.CalendarCombo
 		private bool isNullDate = false;
 		private bool textDirty = false;
 
-		private JNSN dropDownButton;
-		private JNSN upButton;
-		private JNSN downButton;
-		private JNSN checkBoxButton;
+		private CalendarComboButton dropDownButton;
+		private CalendarComboButton upButton;
+		private CalendarComboButton downButton;
+		private CalendarComboButton checkBoxButton;
 		private ControlStyle buttonsStyle;
 		private Timer spinTimer;
 
@@ -45,14 +45,14 @@ namespace Janus.Windows.CalendarCombo
 
 		private bool dropDownEnabled = true;
 		private DateTime currentValue;
-		private PRIREREL[] segments;
+		private DateSegment[] segments;
 		private ControlStyle controlStyle;
-		private PRIREREL selectedSegment;
-		private JNSP office2003Colors = null;
+		private DateSegment selectedSegment;
+		private Office2003ButtonColors office2003Colors = null;
 		private bool layoutPending = true;
 		private bool mouseOver = false;
-		private JNSN pressedButton;
-		private JNSN hotButton;
+		private CalendarComboButton pressedButton;
+		private CalendarComboButton hotButton;
 		internal int borderWidth = 0;
 
 		private HoverMode hoverMode = HoverMode.None;
@@ -90,7 +90,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private bool droppedDown;
 
-		private JNSG increments = new JNSG();
+		private DateIncrements increments = new DateIncrements();
 
 		private EditStyle editStyle = EditStyle.Masked;
 		private TextBox textBox;
@@ -117,10 +117,10 @@ namespace Janus.Windows.CalendarCombo
 			this.spinTimer.Interval = 150;
 			this.spinTimer.Tick += new EventHandler(OnSpinTimerTick);
 
-			this.downButton = new JNSN(this, 1);
-			this.upButton = new JNSN(this, -1);
-			this.checkBoxButton = new JNSN(this, 0);
-			this.dropDownButton = new JNSN(this, 1);
+			this.downButton = new CalendarComboButton(this, 1);
+			this.upButton = new CalendarComboButton(this, -1);
+			this.checkBoxButton = new CalendarComboButton(this, 0);
+			this.dropDownButton = new CalendarComboButton(this, 1);
 
 			this.currentValue = DateTime.Today;
 
@@ -233,7 +233,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private Calendar NewCalendar()
 		{
-			return new JNSR(this);
+			return new CalendarDropDown(this);
 		}
 		private void OnCalendarEnabledChanged(object sender, EventArgs e)
 		{
@@ -326,9 +326,9 @@ namespace Janus.Windows.CalendarCombo
 				// date and ones whose parse throws below.
 				this.lastBindableValue = value;
 
-				// null, DBNull and any value equal to NullValue by JNSM.a all mean no date.
+				// null, DBNull and any value equal to NullValue by CalendarUtils.a all mean no date.
 				// currentValue keeps its last date for when the null state is left.
-				if ((value == null) || (value == DBNull.Value) || (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
+				if ((value == null) || (value == DBNull.Value) || (CalendarUtils.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
 				{
 					this.IsNullDate = true;
 					return;
@@ -494,7 +494,7 @@ namespace Janus.Windows.CalendarCombo
 
 				// This comparison sees the clamped date, not the one passed in. A match turns the
 				// control null instead of storing the date, and currentValue keeps its old date.
-				if (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0)
+				if (CalendarUtils.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0)
 				{
 					this.IsNullDate = true;
 					return;
@@ -521,7 +521,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				// Deselecting and reselecting the same segment restarts its typing state from the
 				// new date.
-				PRIREREL seg = this.selectedSegment;
+				DateSegment seg = this.selectedSegment;
 				this.SetSelectedSegment(null);
 				this.SetSelectedSegment(seg);
 				this.InvalidateLayout();
@@ -812,11 +812,11 @@ namespace Janus.Windows.CalendarCombo
                 this.Invalidate();
             }
 		}
-		private JNSP GetOffice2003Colors()
+		private Office2003ButtonColors GetOffice2003Colors()
 		{
 			if (this.office2003Colors == null)
 			{
-				this.office2003Colors = new JNSP(Color.Empty);
+				this.office2003Colors = new Office2003ButtonColors(Color.Empty);
 			}
             return this.office2003Colors;
 		}
@@ -833,7 +833,7 @@ namespace Janus.Windows.CalendarCombo
 				arrowPen = new Pen(SystemColors.GrayText);
 			}
 
-			JNSM.a(gfx, rect.Width, rect, lineOffset, arrowPen);
+			CalendarUtils.a(gfx, rect.Width, rect, lineOffset, arrowPen);
 
 			arrowPen.Dispose();
 			arrowPen = null;
@@ -875,7 +875,7 @@ namespace Janus.Windows.CalendarCombo
 
 			// Theme state is checked on every paint. A change invalidates the layout and schedules
 			// another paint.
-			this.SetThemesActive(JNSP.a(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
+			this.SetThemesActive(Office2003ButtonColors.a(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
 
 			Brush textBrush;
 
@@ -904,7 +904,7 @@ namespace Janus.Windows.CalendarCombo
 
 			if (this.editStyle == Janus.Windows.CalendarCombo.EditStyle.Masked)
 			{
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
 					Rectangle rect = Rectangle.Inflate(seg.anw, 0, 0);
 					string text = seg.a(this.currentValue, this.isNullDate);
@@ -968,14 +968,14 @@ namespace Janus.Windows.CalendarCombo
 							p = new Pen(SystemColors.ControlDark);
 						}
 
-						JNSM.a(e.Graphics, p, this.ClientRectangle);
+						CalendarUtils.a(e.Graphics, p, this.ClientRectangle);
 						p.Dispose();
 						p = null;
 
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.ClientRectangle, this.Enabled);
+						painted = ComboThemePainter.a(e.Graphics, this.ClientRectangle, this.Enabled);
 					}
 				}
 
@@ -985,18 +985,18 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (hot || pushed)
 						{
-							JNSM.a(e.Graphics, this.buttonsStyle.c(), this.ClientRectangle);
+							CalendarUtils.a(e.Graphics, this.buttonsStyle.c(), this.ClientRectangle);
 						}
 						else
 						{
-							JNSM.a(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
+							CalendarUtils.a(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
 						}
 						painted = true;
 					}
 
 					if (!painted)
 					{
-						JNSM.a(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
+						CalendarUtils.a(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
 					}
 				}
 			}
@@ -1014,7 +1014,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.checkBoxButton.apr, this.checkBoxButton.b(), this.checkBoxButton.a(), this.isChecked, this.Enabled);
+						painted = ComboThemePainter.a(e.Graphics, this.checkBoxButton.apr, this.checkBoxButton.b(), this.checkBoxButton.a(), this.isChecked, this.Enabled);
 					}
 				}
 
@@ -1048,7 +1048,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a(), this.IsDropDownEnabled());
+						painted = ComboThemePainter.a(e.Graphics, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a(), this.IsDropDownEnabled());
 					}
 				}
 
@@ -1076,7 +1076,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = JNSQ.b(e.Graphics, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled);
+						painted = ComboThemePainter.b(e.Graphics, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled);
 					}
 				}
 
@@ -1101,7 +1101,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = JNSQ.c(e.Graphics, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled);
+						painted = ComboThemePainter.c(e.Graphics, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled);
 					}
 				}
 
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.CalendarCombo
 			if (!this.Enabled)
 			{
 				buttonBrush = new SolidBrush(SystemColors.Window);
-				borderColor = JNSM.a(Color.Black, SystemColors.Control, 0.14F);
+				borderColor = CalendarUtils.a(Color.Black, SystemColors.Control, 0.14F);
 				buttonBorderPen = new Pen(borderColor);
 			}
 			else
@@ -1215,13 +1215,13 @@ namespace Janus.Windows.CalendarCombo
 			gfx.FillRectangle(buttonBrush, buttonBox);
 			buttonBrush.Dispose();
 			buttonBrush = null;
-			JNSM.a(gfx, buttonBorderPen, buttonBox);
+			CalendarUtils.a(gfx, buttonBorderPen, buttonBox);
 			buttonBorderPen.Dispose();
 
 			// Light border colors are blended toward black before they draw the tick.
 			if (this.Enabled && borderColor.GetBrightness() > 0.4)
 			{
-				borderColor = JNSM.a(borderColor, Color.Black, 0.75F);
+				borderColor = CalendarUtils.a(borderColor, Color.Black, 0.75F);
 			}
 
 			if (this.isChecked)
@@ -1265,11 +1265,11 @@ namespace Janus.Windows.CalendarCombo
 
 			if (this.Enabled)
 			{
-				buttonBox = JNSM.a(gfx, this.GetFlatBorderPen(), buttonBox);
+				buttonBox = CalendarUtils.a(gfx, this.GetFlatBorderPen(), buttonBox);
 			}
 			else
 			{
-				buttonBox = JNSM.a(gfx, SystemPens.GrayText, buttonBox);
+				buttonBox = CalendarUtils.a(gfx, SystemPens.GrayText, buttonBox);
 			}
 
 			if (this.Enabled)
@@ -1376,7 +1376,7 @@ namespace Janus.Windows.CalendarCombo
 						// in last and is flushed later as literal.
 						if (isLitQuote && last.Length > 0)
 						{
-							list.Add(new PRIREREL(isLit, last));
+							list.Add(new DateSegment(isLit, last));
 							last = bh.a("");
 						}
 					}
@@ -1394,7 +1394,7 @@ namespace Janus.Windows.CalendarCombo
 							{
 								if (last.Length > 0)
 								{
-									list.Add(new PRIREREL(isLit, last));
+									list.Add(new DateSegment(isLit, last));
 								}
 								last = c;
 							}
@@ -1404,18 +1404,18 @@ namespace Janus.Windows.CalendarCombo
 						{
 							if (last.Length > 0)
 							{
-								list.Add(new PRIREREL(false, last));
+								list.Add(new DateSegment(false, last));
 							}
-							list.Add(new PRIREREL(false, bh.a("u")));
+							list.Add(new DateSegment(false, bh.a("u")));
 							last = bh.a("");
 						}
 						else if (c == bh.a("`"))
 						{
 							if (last.Length > 0)
 							{
-								list.Add(new PRIREREL(false, last));
+								list.Add(new DateSegment(false, last));
 							}
-							list.Add(new PRIREREL(false, bh.a("`")));
+							list.Add(new DateSegment(false, bh.a("`")));
 							last = bh.a("");
 						}
 						else
@@ -1428,7 +1428,7 @@ namespace Janus.Windows.CalendarCombo
 							{
 								if (last.Length > 0)
 								{
-									list.Add(new PRIREREL(false, last));
+									list.Add(new DateSegment(false, last));
 								}
 								last = c;
 							}
@@ -1448,11 +1448,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (last.Length > 0)
 				{
-					list.Add(new PRIREREL(isLit, last));
+					list.Add(new DateSegment(isLit, last));
 				}
 			}
 
-			this.segments = new PRIREREL[list.Count];
+			this.segments = new DateSegment[list.Count];
 			list.CopyTo(this.segments);
 
 			if (selected != -1)
@@ -1625,7 +1625,7 @@ namespace Janus.Windows.CalendarCombo
         #endregion
 
         #region Métodos de Selección de Segmentos
-        private PRIREREL GetSelectedSegment()
+        private DateSegment GetSelectedSegment()
 		{
 			return this.selectedSegment;
 		}
@@ -1633,7 +1633,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Changes which segment takes keyboard input. The outgoing segment's gnk result is
 		/// committed through Value first, so partly typed input is applied before focus moves.
 		/// </summary>
-		private void SetSelectedSegment(PRIREREL value)
+		private void SetSelectedSegment(DateSegment value)
 		{
 			if (value != this.selectedSegment)
 			{
@@ -1877,11 +1877,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.textBox != null)
 				{
-					JNSM.a(this.textBox);
+					CalendarUtils.a(this.textBox);
 				}
 				else
 				{
-					JNSM.a(this);
+					CalendarUtils.a(this);
 				}
 
 				// If focus did not arrive, for example because validation elsewhere kept it, the
@@ -1908,11 +1908,11 @@ namespace Janus.Windows.CalendarCombo
 				}
 			}
 		}
-		private JNSN GetPressedButton()
+		private CalendarComboButton GetPressedButton()
 		{
 			return this.pressedButton;
 		}
-		private void SetPressedButton(JNSN value)
+		private void SetPressedButton(CalendarComboButton value)
 		{
 			if (this.pressedButton != value)
 			{
@@ -1972,7 +1972,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Holding for one second gives steps at 0, 300, 450, 600, 750 and 900 ms. A null date is
 		/// set to today instead of being stepped.
 		/// </summary>
-		private void Spin(JNSN n)
+		private void Spin(CalendarComboButton n)
 		{
 			if (this.selectedSegment != null)
 			{
@@ -1996,14 +1996,14 @@ namespace Janus.Windows.CalendarCombo
 		}
 		private bool PressButtonAt(int x, int y)
 		{
-			JNSN n = this.GetButtonAt(x, y);
+			CalendarComboButton n = this.GetButtonAt(x, y);
 			this.SetPressedButton(n);
 			return n != null;
 		}
 		/// <summary>
 		/// Buttons are tested in a fixed order and the first hit wins.
 		/// </summary>
-		private JNSN GetButtonAt(int x, int y)
+		private CalendarComboButton GetButtonAt(int x, int y)
 		{
 			if (this.dropDownButton.a(x, y))
 			{
@@ -2068,11 +2068,11 @@ namespace Janus.Windows.CalendarCombo
 			this.SetHotButton(null);
 			this.SetMouseOver(false);
 		}
-		private JNSN GetHotButton()
+		private CalendarComboButton GetHotButton()
 		{
 			return this.hotButton;
 		}
-		private void SetHotButton(JNSN value)
+		private void SetHotButton(CalendarComboButton value)
 		{
 			if (this.hotButton != value)
 			{
@@ -2093,11 +2093,11 @@ namespace Janus.Windows.CalendarCombo
 		/// last selectable one, and any other miss keeps the selection. With no selection, a miss
 		/// falls back to the last selectable segment.
 		/// </summary>
-		private PRIREREL GetSegmentAt(int x, int y)
+		private DateSegment GetSegmentAt(int x, int y)
 		{
 			bool p = false;
 
-			foreach (PRIREREL seg in this.segments)
+			foreach (DateSegment seg in this.segments)
 			{
 				if (p && seg.b())
 				{
@@ -2118,7 +2118,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.segments != null)
 				{
-					PRIREREL first = this.segments[this.segments.Length - 1];
+					DateSegment first = this.segments[this.segments.Length - 1];
 
 					if (x > first.anw.Right)
 					{
@@ -2135,7 +2135,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			if (this.segments != null)
 			{
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
 					if (seg.b())
 					{
@@ -2155,7 +2155,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				bool next = false;
 
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
 					if (seg.b())
 					{
@@ -2187,7 +2187,7 @@ namespace Janus.Windows.CalendarCombo
 
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
 					if (seg.b())
 					{
@@ -2213,7 +2213,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
 					if (seg.b())
 					{
@@ -2223,13 +2223,13 @@ namespace Janus.Windows.CalendarCombo
 				}
 			}
 		}
-		private PRIREREL GetLastSegment()
+		private DateSegment GetLastSegment()
 		{
 			if (this.segments != null)
 			{
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
 					if (seg.b())
 					{
@@ -2240,13 +2240,13 @@ namespace Janus.Windows.CalendarCombo
 
 			return null;
 		}
-		private PRIREREL GetFirstSegment()
+		private DateSegment GetFirstSegment()
 		{
 			if (this.segments != null)
 			{
 				for (int i = 0;i < this.segments.Length;i++)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
 					if (seg.b())
 					{
@@ -2270,7 +2270,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.textBox != null)
 			{
 				this.focusingTextBox = true;
-				JNSM.a(this.textBox);
+				CalendarUtils.a(this.textBox);
 				this.focusingTextBox = false;
 			}
 
@@ -2887,7 +2887,7 @@ namespace Janus.Windows.CalendarCombo
 			// Drop is given screen coordinates, so the client rectangle is moved to them here.
 			rect.Location = this.PointToScreen(rect.Location);
 
-			if (this.BindableValue != DBNull.Value && JNSM.SafeCompare(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
+			if (this.BindableValue != DBNull.Value && CalendarUtils.SafeCompare(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
 			{
 				try
 				{
@@ -2921,7 +2921,7 @@ namespace Janus.Windows.CalendarCombo
 			this.droppedDown = true;
 			this.OnDropDown(EventArgs.Empty);
 			this.calendar.Drop(rect, this, this.dropDownColumns, this.dropDownRows);
-			JNSM.a(this.calendar, captureMouse);
+			CalendarUtils.a(this.calendar, captureMouse);
 		}
 
 		internal void RaiseTodayButtonClick()
@@ -3007,7 +3007,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		void JNSE.OnDropListHide(bool cancel)
+		void ICalendarDropDownOwner.OnDropListHide(bool cancel)
 		{
 			this.CloseDropDown(cancel);
 		}
@@ -3608,13 +3608,13 @@ namespace Janus.Windows.CalendarCombo
 			{
 				this.UnhookTextBox();
 
-				// The field is cleared before JNSM.a(this), so focus handlers reached from there
+				// The field is cleared before CalendarUtils.a(this), so focus handlers reached from there
 				// see no text box and do not route focus back to the one being disposed.
 				if (this.textBox.ContainsFocus)
 				{
 					TextBox tb = this.textBox;
 					this.textBox = null;
-					JNSM.a(this);
+					CalendarUtils.a(this);
 					tb.Dispose();
 				}
 				else
@@ -3802,21 +3802,21 @@ namespace Janus.Windows.CalendarCombo
 		}
         #endregion
 
-		#region JNSF Members
+		#region IControlStyleOwner Members
 
 		private static readonly object licenseContextKey = new object();
 
-		Pen JNSF.FlatBorderPen
+		Pen IControlStyleOwner.FlatBorderPen
 		{
 			get { return this.GetFlatBorderPen(); }
 		}
 
-		CalendarCombo JNSF.CalendarCombo
+		CalendarCombo IControlStyleOwner.CalendarCombo
 		{
 			get { return this; }
 		}
 
-		void JNSF.OnControlStyleChanged()
+		void IControlStyleOwner.OnControlStyleChanged()
 		{
 			this.InvalidateLayout();
 		}

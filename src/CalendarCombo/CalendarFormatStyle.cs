@@ -8,7 +8,7 @@ namespace Janus.Windows.CalendarCombo
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class CalendarFormatStyle
 	{
-		internal JNSB owner;
+		internal ICalendarFormatStyleOwner owner;
 
 		private Color backColor;
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.CalendarCombo
 			this.Reset();
 		}
 
-		internal CalendarFormatStyle(JNSB owner, PredefinedStyle predefinedStyle)
+		internal CalendarFormatStyle(ICalendarFormatStyleOwner owner, PredefinedStyle predefinedStyle)
 		{
 			this.owner = owner;
 			this.predefinedStyle = predefinedStyle;
@@ -1175,19 +1175,19 @@ namespace Janus.Windows.CalendarCombo
 				{
 				case PredefinedStyle.Header:
 				case PredefinedStyle.Button:
-					this.defaultBackColor = JNSM.a(SystemColors.Control, SystemColors.Window, 0.25f);
+					this.defaultBackColor = CalendarUtils.a(SystemColors.Control, SystemColors.Window, 0.25f);
 					this.defaultBackColorGradient = SystemColors.Control;
 					this.defaultGradientMode = BackgroundGradientMode.Vertical;
 					return;
 				case PredefinedStyle.Hot:
 				{
-					Color color = JNSM.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
-					Color color2 = JNSM.a(color, SystemColors.Window, 0.33f);
+					Color color = CalendarUtils.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
+					Color color2 = CalendarUtils.a(color, SystemColors.Window, 0.33f);
 					float num = (float) (color2.R + color2.G + color2.B) / 3f / 255f;
 					if (num >= 0.85f)
 					{
 						float num2 = num - 0.45f;
-						this.defaultBackColor = JNSM.a(JNSM.a(color, Color.Black, 1f - num2), SystemColors.Window, 0.33f);
+						this.defaultBackColor = CalendarUtils.a(CalendarUtils.a(color, Color.Black, 1f - num2), SystemColors.Window, 0.33f);
 					}
 					else
 					{
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.CalendarCombo
 				}
 				case PredefinedStyle.Selected:
 				case PredefinedStyle.Pressed:
-					this.defaultBackColor = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
+					this.defaultBackColor = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
 					this.defaultGradientMode = BackgroundGradientMode.Solid;
 					return;
 				case PredefinedStyle.Trailing:

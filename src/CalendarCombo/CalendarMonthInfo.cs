@@ -24,13 +24,13 @@ namespace Janus.Windows.CalendarCombo
 
 		private Rectangle bounds;
 
-		private JNSK[] dayHeaders;
+		private CalendarDay[] dayHeaders;
 
-		private JNSK[,] days;
+		private CalendarDay[,] days;
 
 		private Size monthSize;
 
-		private JNSC dateRange;
+		private CalendarDateRange dateRange;
 
 		private Rectangle headerBounds;
 
@@ -40,14 +40,14 @@ namespace Janus.Windows.CalendarCombo
 
 		internal CalendarMonthInfo()
 		{
-			this.dayHeaders = new JNSK[7];
-			this.days = new JNSK[6, 7];
+			this.dayHeaders = new CalendarDay[7];
+			this.days = new CalendarDay[6, 7];
 			for (int i = 0; i < 7; i++)
 			{
-				this.dayHeaders[i] = new JNSK();
+				this.dayHeaders[i] = new CalendarDay();
 				for (int j = 0; j < 6; j++)
 				{
-					this.days[j, i] = new JNSK();
+					this.days[j, i] = new CalendarDay();
 				}
 			}
 		}
@@ -157,12 +157,12 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal JNSK GetDayHeader(int column)
+		internal CalendarDay GetDayHeader(int column)
 		{
 			return this.dayHeaders[column];
 		}
 
-		internal JNSK GetDay(int row, int column)
+		internal CalendarDay GetDay(int row, int column)
 		{
 			return this.days[row, column];
 		}
@@ -179,7 +179,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal JNSC DateRange
+		internal CalendarDateRange DateRange
 		{
 			get
 			{
@@ -209,12 +209,12 @@ namespace Janus.Windows.CalendarCombo
 			this.daysBounds = daysBounds;
 			this.dayCellSize = dayCellSize;
 			this.firstGridDate = firstGridDate;
-			this.dateRange = new JNSC(firstGridDate, firstGridDate.AddDays(41));
+			this.dateRange = new CalendarDateRange(firstGridDate, firstGridDate.AddDays(41));
 		}
 
-		internal JNSK GetDay(DateTime date)
+		internal CalendarDay GetDay(DateTime date)
 		{
-			JNSK result;
+			CalendarDay result;
 			if (date >= this.dateRange.ajx && date <= this.dateRange.b)
 			{
 				int num;
@@ -239,9 +239,9 @@ namespace Janus.Windows.CalendarCombo
 			return result;
 		}
 
-		internal JNSK HitTest(int x, int y, bool snapToMonth)
+		internal CalendarDay HitTest(int x, int y, bool snapToMonth)
 		{
-			JNSK result;
+			CalendarDay result;
 			if (y < this.days[0, 0].Bounds.Top || y > this.days[5, 6].Bounds.Bottom)
 			{
 				result = null;
@@ -258,7 +258,7 @@ namespace Janus.Windows.CalendarCombo
 					y -= this.days[0, 0].Bounds.Top;
 					int num = y / this.dayCellSize.Height;
 					int num2 = x / this.dayCellSize.Width;
-					JNSK day = this.days[num, num2];
+					CalendarDay day = this.days[num, num2];
 					if (day.ValueIsValid || !snapToMonth)
 					{
 						result = day;

@@ -9,9 +9,9 @@ namespace Janus.Windows.CalendarCombo
 	/// the hover colours and blends, and the hot and pressed format styles worked out from them.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class ControlStyle : JNSB
+	public class ControlStyle : ICalendarFormatStyleOwner
 	{
-		internal JNSF owner;
+		internal IControlStyleOwner owner;
 
 		private Color controlColor = SystemColors.Control;
 		private Color hoverBaseColor = Color.Empty;
@@ -25,7 +25,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private Pen hotBorderPen;
 
-		internal ControlStyle(JNSF owner)
+		internal ControlStyle(IControlStyleOwner owner)
 		{
 			this.owner = owner;
 			this.hotFormatStyle = new CalendarFormatStyle(this, PredefinedStyle.Hot);
@@ -247,7 +247,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		Calendar JNSB.Calendar
+		Calendar ICalendarFormatStyleOwner.Calendar
 		{
 			get { return null; }
 		}

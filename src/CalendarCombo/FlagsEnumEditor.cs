@@ -110,19 +110,19 @@ namespace Janus.Windows.CalendarCombo
 
             // SetItemChecked raises ItemCheck again for each item it changes, so this handler
             // re-enters while the loops below run.
-            if (JNSM.SafeCompare(allValue, val, null, Application.CurrentCulture) == 0)
+            if (CalendarUtils.SafeCompare(allValue, val, null, Application.CurrentCulture) == 0)
             {
                 if (e.NewValue == CheckState.Checked)
                 {
                     for (int i = 0; i < editor.Items.Count; i++)
                     {
-                        if (JNSM.SafeCompare(editor.Items[i], noneValue, null, Application.CurrentCulture) == 0)
+                        if (CalendarUtils.SafeCompare(editor.Items[i], noneValue, null, Application.CurrentCulture) == 0)
                         {
                             editor.SetItemChecked(i, false);
                             continue;
                         }
 
-                        if (JNSM.SafeCompare(editor.Items[i], allValue, null, Application.CurrentCulture) != 0)
+                        if (CalendarUtils.SafeCompare(editor.Items[i], allValue, null, Application.CurrentCulture) != 0)
                         {
                             editor.SetItemChecked(i, true); 
                         }
@@ -131,13 +131,13 @@ namespace Janus.Windows.CalendarCombo
                     return;
                 }                
             }
-            else if (JNSM.SafeCompare(val, noneValue, null, Application.CurrentCulture) == 0)
+            else if (CalendarUtils.SafeCompare(val, noneValue, null, Application.CurrentCulture) == 0)
             {
                 if (e.NewValue == CheckState.Checked)
                 {
                     for (int i = 0; i < editor.Items.Count; i++)
                     {
-                        if (JNSM.SafeCompare(editor.Items[i], noneValue, null, Application.CurrentCulture) == 0) continue;
+                        if (CalendarUtils.SafeCompare(editor.Items[i], noneValue, null, Application.CurrentCulture) == 0) continue;
                         editor.SetItemChecked(i, false);
                     }
 

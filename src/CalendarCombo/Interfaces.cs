@@ -5,7 +5,7 @@ namespace Janus.Windows.CalendarCombo
 	/// <summary>
 	/// The owner of a ControlStyle: it gives the flat border pen and is told when the style changes.
 	/// </summary>
-	internal interface JNSF
+	internal interface IControlStyleOwner
 	{
 		Pen FlatBorderPen { get; }
 
@@ -17,7 +17,7 @@ namespace Janus.Windows.CalendarCombo
 	/// <summary>
 	/// The owner of a drop-down calendar: told when the list hides, cancelled or with a pick.
 	/// </summary>
-	internal interface JNSE
+	internal interface ICalendarDropDownOwner
 	{
 		void OnDropListHide(bool cancel);
 	}
@@ -25,7 +25,7 @@ namespace Janus.Windows.CalendarCombo
 	/// <summary>
 	/// The owner of a CalendarFormatStyle.
 	/// </summary>
-	internal interface JNSB
+	internal interface ICalendarFormatStyleOwner
 	{
 		Calendar Calendar { get; }
 	}

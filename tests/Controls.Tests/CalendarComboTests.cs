@@ -23,7 +23,7 @@ namespace Controls.Tests
 
         private static string Format(params string[] portions)
         {
-            Type segment = typeof(CalendarCombo).Assembly.GetType("Janus.Windows.CalendarCombo.PRIREREL");
+            Type segment = typeof(CalendarCombo).Assembly.GetType("Janus.Windows.CalendarCombo.DateSegment");
             FieldInfo type = segment.GetField("type", BindingFlags.NonPublic | BindingFlags.Instance);
             string format = "";
             foreach (string portion in portions)

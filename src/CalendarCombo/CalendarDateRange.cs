@@ -5,12 +5,12 @@ namespace Janus.Windows.CalendarCombo
 	/// <summary>
 	/// A range of dates, ajx to b inclusive.
 	/// </summary>
-	internal class JNSC
+	internal class CalendarDateRange
 	{
 		internal DateTime ajx;
 		internal DateTime b;
 
-		internal JNSC(DateTime start, DateTime end)
+		internal CalendarDateRange(DateTime start, DateTime end)
 		{
 			this.ajx = start;
 			this.b = end;

@@ -9,7 +9,7 @@ namespace Janus.Windows.CalendarCombo
 	/// apr, its pressed and hot states, the hit test and the classic painting. direction gives the
 	/// arrow: 1 down, -1 up, 0 none.
 	/// </summary>
-	internal class JNSN
+	internal class CalendarComboButton
 	{
 		internal Rectangle apr = Rectangle.Empty;
 
@@ -18,7 +18,7 @@ namespace Janus.Windows.CalendarCombo
 		private bool pressed;
 		private bool hot;
 
-		internal JNSN(CalendarCombo owner, int direction)
+		internal CalendarComboButton(CalendarCombo owner, int direction)
 		{
 			this.owner = owner;
 			this.direction = direction;
@@ -131,7 +131,7 @@ namespace Janus.Windows.CalendarCombo
 					{
 						r.Offset(1, 1);
 					}
-					JNSM.a(g, r.Width, r, this.direction, arrow);
+					CalendarUtils.a(g, r.Width, r, this.direction, arrow);
 				}
 			}
 		}

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace Janus.Windows.CalendarCombo
 {
-    internal partial class PRIREREL
+    internal partial class DateSegment
     {
         /// <summary>
         /// Lays the portion out at x: its bounds anw take the measured width of its text for the

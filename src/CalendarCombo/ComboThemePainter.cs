@@ -6,7 +6,7 @@ namespace Janus.Windows.CalendarCombo
 	/// Painters of the themed (visual styles) parts. There is no theme library under Mono, so each
 	/// answers "not painted" and the classic drawing paths run, as on Windows with themes off.
 	/// </summary>
-	internal class JNSQ
+	internal class ComboThemePainter
 	{
 		// Border of the edit box.
 		internal static bool a(Graphics g, Rectangle rect, bool enabled)

@@ -6,7 +6,7 @@ namespace Janus.Windows.CalendarCombo
 	/// The drop-down calendar of a CalendarCombo: a calendar in a window of its own above the
 	/// others, hidden until dropped. Its Today and None buttons raise the combo's events.
 	/// </summary>
-	internal class JNSR : Calendar
+	internal class CalendarDropDown : Calendar
 	{
 		private const int WS_CHILD = 0x40000000;
 		private const int WS_POPUP = unchecked((int) 0x80000000);
@@ -15,7 +15,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private CalendarCombo calendarCombo;
 
-		internal JNSR(CalendarCombo calendarCombo)
+		internal CalendarDropDown(CalendarCombo calendarCombo)
 		{
 			this.calendarCombo = calendarCombo;
 			this.Visible = false;

@@ -9,7 +9,7 @@ namespace Janus.Windows.CalendarCombo
 	/// <summary>
 	/// Shared helpers: value comparison, colour blending and the small drawing steps.
 	/// </summary>
-	internal class JNSM
+	internal class CalendarUtils
 	{
 		/// <summary>
 		/// Compares two values without throwing: null and DBNull come first and equal each other,
@@ -115,10 +115,10 @@ namespace Janus.Windows.CalendarCombo
 					ControlPaint.DrawBorder3D(g, rect, Border3DStyle.Sunken);
 					break;
 				case BorderStyle.Flat:
-					rect = JNSM.a(g, style.owner.FlatBorderPen, rect);
+					rect = CalendarUtils.a(g, style.owner.FlatBorderPen, rect);
 					using (Pen inner = new Pen(style.ControlColor))
 					{
-						JNSM.a(g, inner, rect);
+						CalendarUtils.a(g, inner, rect);
 					}
 					break;
 				case BorderStyle.Standard:

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace Janus.Windows.CalendarCombo
 {
-    internal class JNSK
+    internal class CalendarDay
     {   
         /// <summary>
         /// Current date this portion contains 
@@ -39,7 +39,7 @@ namespace Janus.Windows.CalendarCombo
         /// </summary>
         private bool isUpdated;
 
-        internal JNSK()
+        internal CalendarDay()
         {
         }
 

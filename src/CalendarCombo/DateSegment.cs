@@ -8,7 +8,7 @@ namespace Janus.Windows.CalendarCombo
     /// This class will hold the properties and actions for the custom
     /// user mask pattern.
     /// </summary>
-    internal partial class PRIREREL
+    internal partial class DateSegment
     {
         private string mask = bh.a("");        
         private string formatPattern = bh.a("");
@@ -21,7 +21,7 @@ namespace Janus.Windows.CalendarCombo
         private DateTime currentDateValue;
         private bool isUpdated = false;
 
-        internal PRIREREL(bool literal, string text)
+        internal DateSegment(bool literal, string text)
         {
             textFormat = (StringFormat)StringFormat.GenericTypographic.Clone();
             textFormat.LineAlignment = StringAlignment.Center;
@@ -237,7 +237,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="inc"></param>
         /// <param name="max"></param>
         /// <returns></returns>
-        public DateTime a(DateTime dt, JNSG inc, DateTime max)
+        public DateTime a(DateTime dt, DateIncrements inc, DateTime max)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -336,7 +336,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dec"></param>
         /// <param name="min"></param>
         /// <returns></returns>
-        public DateTime b(DateTime dt, JNSG dec, DateTime min)
+        public DateTime b(DateTime dt, DateIncrements dec, DateTime min)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -488,7 +488,7 @@ namespace Janus.Windows.CalendarCombo
 
         /// <summary>
         /// Gets the date part based on the mask for this
-        /// PRIREREL instance.
+        /// DateSegment instance.
         /// </summary>
         /// <param name="dt"></param>
         /// <param name="withMask"></param>

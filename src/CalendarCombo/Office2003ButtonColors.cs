@@ -8,7 +8,7 @@ namespace Janus.Windows.CalendarCombo
 	/// The Office 2003 colours of the buttons and borders, worked out from the system colours
 	/// (or from a base colour), and the painting of an Office 2003 button face.
 	/// </summary>
-	internal class JNSP
+	internal class Office2003ButtonColors
 	{
 		// Border.
 		internal Color apy;
@@ -23,16 +23,16 @@ namespace Janus.Windows.CalendarCombo
 
 		private Color baseColor;
 
-		internal JNSP(Color baseColor)
+		internal Office2003ButtonColors(Color baseColor)
 		{
 			this.baseColor = baseColor.IsEmpty ? SystemColors.Control : baseColor;
 
 			this.apy = SystemColors.Highlight;
-			this.g = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
-			this.h = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-			this.i = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.45f);
-			this.j = JNSM.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-			this.l = JNSM.a(this.baseColor, SystemColors.Window, 0.5f);
+			this.g = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
+			this.h = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.i = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.45f);
+			this.j = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.l = CalendarUtils.a(this.baseColor, SystemColors.Window, 0.5f);
 		}
 
 		/// <summary>

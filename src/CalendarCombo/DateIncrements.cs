@@ -4,7 +4,7 @@ namespace Janus.Windows.CalendarCombo
 	/// The steps of the up-down buttons, keys and wheel: a years, b months, c days, d hours,
 	/// e minutes, f seconds.
 	/// </summary>
-	internal class JNSG
+	internal class DateIncrements
 	{
 		internal int a = 1;
 		internal int b = 1;
