@@ -27,7 +27,7 @@ namespace Janus.Windows.EditControls
 		internal bool highlightFocus = false;
 		internal JNSCX butonturi = null;
 		internal Rectangle buttonBounds = Rectangle.Empty;
-		internal JNSE colors = new JNSE();
+		internal ButtonStateColors colors = new ButtonStateColors();
 
 		public UICheckBase()
 		{
@@ -98,7 +98,7 @@ namespace Janus.Windows.EditControls
 				if (this.visualStyle != value)
 				{
 					this.visualStyle = value;
-					this.colors.a(value);
+					this.colors.SetVisualStyle(value);
 					this.Invalidate();
 				}
 			}
@@ -323,11 +323,11 @@ namespace Janus.Windows.EditControls
 			if (this.Enabled)
 			{
 				if (this.isPressed && this.isHot)
-					back = this.colors.d;
+					back = this.colors.pressed;
 				else if (this.isHot || hot)
-					back = this.colors.c;
+					back = this.colors.hot;
 				else if (isChecked)
-					back = this.colors.e;
+					back = this.colors.selected;
 			}
 			if (!back.IsEmpty)
 			{

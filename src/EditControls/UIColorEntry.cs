@@ -10,12 +10,12 @@ namespace Janus.Windows.EditControls
 		private Color color;
 		private string colorName;
 		// The collection that holds the entry.
-		internal UIColorEntryCollection dmd;
+		internal UIColorEntryCollection collection;
 		// The bounds of the entry in the picker, set by its layout.
-		internal Rectangle dmf = Rectangle.Empty;
+		internal Rectangle bounds = Rectangle.Empty;
 		// Pressed (the mouse button is down over the entry) and hot (the mouse is over it).
-		internal bool b;
-		internal bool c;
+		internal bool pressed;
+		internal bool hot;
 
 		/// <summary>
 		/// An entry named after the colour (known colours only; others have no name).
@@ -36,8 +36,8 @@ namespace Janus.Windows.EditControls
 			set
 			{
 				this.color = value;
-				if (this.dmd != null)
-					this.dmd.InvalidatePicker();
+				if (this.collection != null)
+					this.collection.InvalidatePicker();
 			}
 		}
 

@@ -30,9 +30,9 @@ namespace Janus.Windows.EditControls
 		///<param name="colorEntry">The <see cref="UIColorEntry"/> to append to the end of the <see cref="UIColorPicker"/> control.</param>
 		public void Add(UIColorEntry colorEntry)
 		{
-			if (colorEntry.dmd != null)
+			if (colorEntry.collection != null)
 				throw new InvalidOperationException("This UIColorEntry is already assocaited with an UIColorEntryCollection.");
-			colorEntry.dmd = this;
+			colorEntry.collection = this;
 			base.List.Add(colorEntry);
 			this.NotifyEntriesChanged();
 		}
@@ -51,7 +51,7 @@ namespace Janus.Windows.EditControls
 		public new void Clear()
 		{
 			foreach (UIColorEntry _ce in base.List)
-				_ce.dmd = null;
+				_ce.collection = null;
 			base.Clear();
 			this.NotifyEntriesChanged();
 		}
@@ -62,7 +62,7 @@ namespace Janus.Windows.EditControls
 		/// <param name="value">Value removed from collection.</param>
 		protected override void OnRemoveComplete(int index, object value)
 		{
-			((UIColorEntry)value).dmd = null;
+			((UIColorEntry)value).collection = null;
 			this.NotifyEntriesChanged();
 		}
 		///<summary>

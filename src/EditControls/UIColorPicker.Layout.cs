@@ -38,7 +38,7 @@ partial class UIColorPicker
 	/// Lays the palette out: the Automatic button on top, the colours in rows of Columns cells,
 	/// then the More Colors button, inside the border; the control takes the size that holds them.
 	/// </summary>
-	private void a(Graphics graphics, StringFormat stringFormat)
+	private void LayoutPalette(Graphics graphics, StringFormat stringFormat)
 	{
 		this.layoutPending = false;
 		int padding = 2;
@@ -63,7 +63,7 @@ partial class UIColorPicker
 		int index = 0;
 		foreach (UIColorEntry entry in this.colorEntries)
 		{
-			entry.dmf = new Rectangle(x + (index % this.columns) * cell.Width, y + (index / this.columns) * cell.Height, cell.Width, cell.Height);
+			entry.bounds = new Rectangle(x + (index % this.columns) * cell.Width, y + (index / this.columns) * cell.Height, cell.Width, cell.Height);
 			index++;
 		}
 		int rows = (this.colorEntries.Count + this.columns - 1) / this.columns;

@@ -12,7 +12,7 @@ namespace Janus.Windows.EditControls
 public
 partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 {
-	private JNSE officeColors;
+	private ButtonStateColors officeColors;
 	private System.ComponentModel.Container components;
 	private JNSCK automaticButton;
 	private JNSCK moreColorsButton;
@@ -109,8 +109,8 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		this.Size = new System.Drawing.Size(100, 100);
 		this.colorEntries = new Janus.Windows.EditControls.UIColorEntryCollection(this);
 		this.AddDefaultColors();
-		this.officeColors = new JNSE();
-		this.officeColors.a(this.visualStyle);
+		this.officeColors = new ButtonStateColors();
+		this.officeColors.SetVisualStyle(this.visualStyle);
 	}
 	internal
 	void RequestLayout()
@@ -293,7 +293,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		stringFormat.FormatFlags = (stringFormat.FormatFlags | System.Drawing.StringFormatFlags.NoWrap);
 		stringFormat.LineAlignment = System.Drawing.StringAlignment.Center;
 		System.Drawing.Graphics graphics = this.CreateGraphics();
-		this.a(graphics, stringFormat);
+		this.LayoutPalette(graphics, stringFormat);
 		stringFormat.Dispose();
 		stringFormat = null;
 		graphics.Dispose();
@@ -393,12 +393,12 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (this.selectedEntry != null)
 			{
-				this.selectedEntry.b = false;
+				this.selectedEntry.pressed = false;
 			}
 			this.selectedEntry = entry;
 			if (this.selectedEntry != null)
 			{
-				this.selectedEntry.b = true;
+				this.selectedEntry.pressed = true;
 			}
 			this.Invalidate();
 		}
@@ -456,16 +456,16 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (this.hotEntry != null)
 			{
-				this.hotEntry.c = false;
-				this.hotEntry.b = false;
+				this.hotEntry.hot = false;
+				this.hotEntry.pressed = false;
 			}
 			this.hotEntry = entry;
 			if (this.hotEntry != null)
 			{
-				this.hotEntry.c = true;
+				this.hotEntry.hot = true;
 				if (mouseButtons == MouseButtons.Left)
 				{
-					this.hotEntry.b = true;
+					this.hotEntry.pressed = true;
 				}
 			}
 			this.ShowToolTip(this.hotEntry);
@@ -559,7 +559,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				{
 					BackColor = Janus.Windows.UI.JNSCH.a(System.Drawing.SystemColors.Control, System.Drawing.SystemColors.Window, 0.15f);
 				}
-				this.officeColors.a(this.visualStyle);
+				this.officeColors.SetVisualStyle(this.visualStyle);
 				this.Invalidate();
 			}
 		}
@@ -641,7 +641,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	{
 		foreach (UIColorEntry uIColorEntry in this.colorEntries)
 		{
-			if (uIColorEntry.dmf.Contains(x, y))
+			if (uIColorEntry.bounds.Contains(x, y))
 			{
 				return uIColorEntry;
 			}
@@ -816,7 +816,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	override void OnSystemColorsChanged(System.EventArgs e)
 	{
 		base.OnSystemColorsChanged(e);
-		this.officeColors.a(this.VisualStyle);
+		this.officeColors.SetVisualStyle(this.VisualStyle);
 		this.Invalidate();
 	}
 	protected
@@ -909,9 +909,9 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	UIStateStyles GetStateStyles()
 	{
 		UIStateStyles uIStateStyles = new UIStateStyles();
-		uIStateStyles.HotFormatStyle.BackColor = this.officeColors.c;
-		uIStateStyles.SelectedFormatStyle.BackColor = this.officeColors.e;
-		uIStateStyles.PressedFormatStyle.BackColor = this.officeColors.d;
+		uIStateStyles.HotFormatStyle.BackColor = this.officeColors.hot;
+		uIStateStyles.SelectedFormatStyle.BackColor = this.officeColors.selected;
+		uIStateStyles.PressedFormatStyle.BackColor = this.officeColors.pressed;
 		uIStateStyles = uIStateStyles.a(this.StateStyles);
 		return uIStateStyles;
 	}
@@ -925,7 +925,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		stringFormat.LineAlignment = System.Drawing.StringAlignment.Center;
 		if (this.layoutPending)
 		{
-			this.a(e.Graphics, stringFormat);
+			this.LayoutPalette(e.Graphics, stringFormat);
 		}
 		if (this.useThemes && Janus.Windows.UI.Internal.JNSCW.a())
 		{
@@ -939,29 +939,29 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				if (this.VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 				{
-					int state = Janus.Windows.UI.JNSCH.b(true, current.c, current.b || current == this.selectedEntry);
-					this.theme.a(e.Graphics, current.dmf, state, false, System.Drawing.Rectangle.Empty);
+					int state = Janus.Windows.UI.JNSCH.b(true, current.hot, current.pressed || current == this.selectedEntry);
+					this.theme.a(e.Graphics, current.bounds, state, false, System.Drawing.Rectangle.Empty);
 				}
 				else
 				{
-					System.Drawing.Brush brush2 = this.theme.a(true, current.b || current == this.selectedEntry, current.c);
+					System.Drawing.Brush brush2 = this.theme.a(true, current.pressed || current == this.selectedEntry, current.hot);
 					if (brush2 != null)
 					{
-						e.Graphics.FillRectangle(brush2, current.dmf);
+						e.Graphics.FillRectangle(brush2, current.bounds);
 						System.Drawing.Pen p = this.theme.a();
-						e.Graphics.DrawRectangle(p, current.dmf);
+						e.Graphics.DrawRectangle(p, current.bounds);
 					}
 				}
 			}
 			else
 			{
-				bool flag = current.b || current == this.selectedEntry;
+				bool flag = current.pressed || current == this.selectedEntry;
 				Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
-				if (current.c && flag)
+				if (current.hot && flag)
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.PressedFormatStyle);
 				}
-				else if (current.c)
+				else if (current.hot)
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.HotFormatStyle);
 				}
@@ -969,12 +969,12 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.SelectedFormatStyle);
 				}
-				Janus.Windows.UI.JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, current.dmf);
-				this.DrawItemBorder(e.Graphics, current.dmf, uIFormatStyle, current.c, flag);
+				Janus.Windows.UI.JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, current.bounds);
+				this.DrawItemBorder(e.Graphics, current.bounds, uIFormatStyle, current.hot, flag);
 			}
 			if (brush != null)
 			{
-				System.Drawing.Rectangle rectangle = current.dmf;
+				System.Drawing.Rectangle rectangle = current.bounds;
 				rectangle.Inflate(-3, -3);
 				e.Graphics.FillRectangle(brush, rectangle);
 				System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Color.Gray);

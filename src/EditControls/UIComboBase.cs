@@ -10,7 +10,7 @@ namespace Janus.Windows.EditControls
 	/// A control with a drop-down window of its own: the popup menus that host it look for that
 	/// window to tell the control's clicks from clicks elsewhere.
 	/// </summary>
-	internal interface JNSF
+	internal interface IDropWindowOwner
 	{
 		IntPtr DropWindowHandle { get; }
 	}
@@ -20,7 +20,7 @@ namespace Janus.Windows.EditControls
 	/// items, drawn in the visual style, that command bars host in their menus.
 	/// </summary>
 	[ToolboxItem(false)]
-	public class UIComboBase : System.Windows.Forms.Control, JNSF
+	public class UIComboBase : System.Windows.Forms.Control, IDropWindowOwner
 	{
 		internal readonly ComboBox comboBox = new ComboBox();
 		private bool useThemes = true;
@@ -87,7 +87,7 @@ namespace Janus.Windows.EditControls
 		/// <summary>
 		/// The list is part of the combo box window here, not a window of its own.
 		/// </summary>
-		IntPtr JNSF.DropWindowHandle
+		IntPtr IDropWindowOwner.DropWindowHandle
 		{
 			get { return IntPtr.Zero; }
 		}
@@ -95,7 +95,7 @@ namespace Janus.Windows.EditControls
 		/// <summary>
 		/// Takes the height of its text in the font, as measured where it is laid out.
 		/// </summary>
-		internal void a(Graphics graphics)
+		internal void UpdateHeight(Graphics graphics)
 		{
 			int height = this.comboBox.PreferredHeight;
 			if (this.Height != height)

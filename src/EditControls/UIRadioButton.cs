@@ -331,9 +331,9 @@ namespace Janus.Windows.EditControls
 					else if (this.IsHot)
 					{
 						if (this.IsPressed)
-							fillColor = new SolidBrush(colors.d);
+							fillColor = new SolidBrush(colors.pressed);
 						else
-							fillColor = new SolidBrush(colors.c);
+							fillColor = new SolidBrush(colors.hot);
 						borderColor = SystemPens.Highlight;
 					}
 					else
@@ -408,9 +408,9 @@ namespace Janus.Windows.EditControls
 				else if (this.IsHot)
 				{
 					if (this.IsPressed)
-						fillColor = new SolidBrush(colors.d);
+						fillColor = new SolidBrush(colors.pressed);
 					else
-						fillColor = new SolidBrush(colors.c);
+						fillColor = new SolidBrush(colors.hot);
 					checkedColor = SystemColors.Highlight;
 					borderColor = new Pen(SystemColors.Highlight);
 				}

@@ -596,7 +596,7 @@ namespace Janus.Windows.UI.Internal
 					Janus.Windows.EditControls.UIComboBase combo = (Janus.Windows.EditControls.UIComboBase) command.Control;
 					combo.UseThemes = fug;
 					combo.VisualStyle = fui;
-					combo.a(graphics);
+					combo.UpdateHeight(graphics);
 				}
 				if (command.Control.Height + 2 > height)
 				{
@@ -1144,13 +1144,13 @@ namespace Janus.Windows.UI.Internal
 				{
 					return true;
 				}
-				else if (control is EditControls.JNSF)
+				else if (control is EditControls.IDropWindowOwner)
 				{
-					if (((EditControls.JNSF) control).DropWindowHandle == handle)
+					if (((EditControls.IDropWindowOwner) control).DropWindowHandle == handle)
 					{
 						return true;
 					}
-					else if (JNSCS.had(((EditControls.JNSF) control).DropWindowHandle, handle))
+					else if (JNSCS.had(((EditControls.IDropWindowOwner) control).DropWindowHandle, handle))
 					{
 						return true;
 					}
@@ -1174,9 +1174,9 @@ namespace Janus.Windows.UI.Internal
 					{
 						return command;
 					}
-					else if (command.Control is Janus.Windows.EditControls.JNSF)
+					else if (command.Control is Janus.Windows.EditControls.IDropWindowOwner)
 					{
-						Janus.Windows.EditControls.JNSF dropControl = (Janus.Windows.EditControls.JNSF) command.Control;
+						Janus.Windows.EditControls.IDropWindowOwner dropControl = (Janus.Windows.EditControls.IDropWindowOwner) command.Control;
 						if (dropControl.DropWindowHandle == control.Handle)
 						{
 							isDropWindow = true;
