@@ -70,16 +70,16 @@ namespace Janus.Windows.CalendarCombo
 				int x = rtl ? text.Right : text.Left;
 				foreach (DateSegment seg in this.segments)
 				{
-					seg.anw.Y = text.Top;
+					seg.bounds.Y = text.Top;
 					if (rtl)
 					{
 						seg.Draw(g, this.Font, x - text.Left, text.Height, x, this.currentValue);
-						x = seg.anw.X;
+						x = seg.bounds.X;
 					}
 					else
 					{
 						seg.DrawString(g, this.Font, text.Right - x, text.Height, x, this.currentValue);
-						x = seg.anw.Right;
+						x = seg.bounds.Right;
 					}
 				}
 			}

@@ -249,11 +249,11 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.pressedButton == this.upButton)
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 				else
 				{
-					this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+					this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 				}
 				this.spinTimer.Interval = 150;
 				this.InvalidateLayout();
@@ -471,11 +471,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.editStyle == Janus.Windows.CalendarCombo.EditStyle.Masked && this.selectedSegment != null)
 				{
-					this.currentValue = this.selectedSegment.gnk(this.currentValue);
+					this.currentValue = this.selectedSegment.ApplyValue(this.currentValue);
 
-					this.selectedSegment.a(false);
-					this.selectedSegment.a(this.currentValue);
-					this.selectedSegment.a(true);
+					this.selectedSegment.SetHighlighted(false);
+					this.selectedSegment.SetValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(true);
 				}
 
 				return this.currentValue;
@@ -906,8 +906,8 @@ namespace Janus.Windows.CalendarCombo
 			{
 				foreach (DateSegment seg in this.segments)
 				{
-					Rectangle rect = Rectangle.Inflate(seg.anw, 0, 0);
-					string text = seg.a(this.currentValue, this.isNullDate);
+					Rectangle rect = Rectangle.Inflate(seg.bounds, 0, 0);
+					string text = seg.GetText(this.currentValue, this.isNullDate);
 					StringFormat sf = seg.textFormat;
 
 					if (this.RightToLeft == RightToLeft.Yes)
@@ -915,7 +915,7 @@ namespace Janus.Windows.CalendarCombo
 						sf.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
 					}
 
-					if (seg.c() && this.Focused && (!this.showCheckBox || this.isChecked))
+					if (seg.IsHighlighted() && this.Focused && (!this.showCheckBox || this.isChecked))
 					{
 						e.Graphics.FillRectangle(SystemBrushes.Highlight, rect);
 						e.Graphics.DrawString(text, this.Font, SystemBrushes.HighlightText, rect, sf);
@@ -1639,8 +1639,8 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.selectedSegment != null)
 				{
-					DateTime dt = this.selectedSegment.gnk(this.currentValue);
-					this.selectedSegment.a(false);
+					DateTime dt = this.selectedSegment.ApplyValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(false);
 					// selectedSegment is cleared before Value is assigned. The SetValueCore call
 					// that follows then sees no selection and does not come back here with the old
 					// segment.
@@ -1648,9 +1648,9 @@ namespace Janus.Windows.CalendarCombo
 					this.Value = dt;
 				}
 
-				// Segments whose b() is false never become selected. While the check box is shown
+				// Segments whose IsSelectable() is false never become selected. While the check box is shown
 				// and cleared, no segment is selected at all.
-				if ((value != null && !value.b()) || (this.showCheckBox && !this.isChecked))
+				if ((value != null && !value.IsSelectable()) || (this.showCheckBox && !this.isChecked))
 				{
 					this.selectedSegment = null;
 				}
@@ -1661,8 +1661,8 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.selectedSegment != null)
 				{
-					this.selectedSegment.a(this.currentValue);
-					this.selectedSegment.a(true);
+					this.selectedSegment.SetValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(true);
 				}
 
 				this.InvalidateLayout();
@@ -1727,7 +1727,7 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+								this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 							}
 						}
 						break;
@@ -1741,7 +1741,7 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+								this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 							}
 						}
 						break;
@@ -1813,7 +1813,7 @@ namespace Janus.Windows.CalendarCombo
 								// Typing into a null date starts from today. The control leaves
 								// the null state, with today as the base, only when the segment
 								// accepts the key.
-								if (this.selectedSegment.a(e.KeyChar, DateTime.Today))
+								if (this.selectedSegment.CheckTypedChar(e.KeyChar, DateTime.Today))
 								{
 									if (this.IsNullDate)
 									{
@@ -1825,9 +1825,9 @@ namespace Janus.Windows.CalendarCombo
 									this.Invalidate();
 								}
 
-								// When selectedSegment.a() holds after a keystroke, input moves to
+								// When selectedSegment.IsComplete() holds after a keystroke, input moves to
 								// the next selectable segment.
-								if (!this.isNullDate && this.selectedSegment.a())
+								if (!this.isNullDate && this.selectedSegment.IsComplete())
 								{
 									if (this.selectedSegment != this.GetLastSegment())
 									{
@@ -1844,12 +1844,12 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								if (this.selectedSegment.a(e.KeyChar, this.currentValue))
+								if (this.selectedSegment.CheckTypedChar(e.KeyChar, this.currentValue))
 								{
 									this.Invalidate();
 								}
 
-								if (this.selectedSegment.a())
+								if (this.selectedSegment.IsComplete())
 								{
 									if (this.selectedSegment != this.GetLastSegment())
 									{
@@ -1983,11 +1983,11 @@ namespace Janus.Windows.CalendarCombo
 				}
 				else if (n == this.upButton)
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 				else
 				{
-					this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+					this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 				}
 
 				this.spinTimer.Interval = 300;
@@ -2088,8 +2088,8 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 		/// <summary>
-		/// Hit test for a click. A click on a segment whose b() is false selects the next segment
-		/// after it whose b() holds. With a selection, a click right of the last segment picks the
+		/// Hit test for a click. A click on a segment whose IsSelectable() is false selects the next segment
+		/// after it whose IsSelectable() holds. With a selection, a click right of the last segment picks the
 		/// last selectable one, and any other miss keeps the selection. With no selection, a miss
 		/// falls back to the last selectable segment.
 		/// </summary>
@@ -2099,14 +2099,14 @@ namespace Janus.Windows.CalendarCombo
 
 			foreach (DateSegment seg in this.segments)
 			{
-				if (p && seg.b())
+				if (p && seg.IsSelectable())
 				{
 					return seg;
 				}
 
-				if (seg.anw.Contains(x, y))
+				if (seg.bounds.Contains(x, y))
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -2120,7 +2120,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					DateSegment first = this.segments[this.segments.Length - 1];
 
-					if (x > first.anw.Right)
+					if (x > first.bounds.Right)
 					{
 						return this.GetLastSegment();
 					}
@@ -2137,7 +2137,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				foreach (DateSegment seg in this.segments)
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						this.SetSelectedSegment(seg);
 						break;
@@ -2157,7 +2157,7 @@ namespace Janus.Windows.CalendarCombo
 
 				foreach (DateSegment seg in this.segments)
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						if (next)
 						{
@@ -2189,7 +2189,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						if (next)
 						{
@@ -2215,7 +2215,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						this.SetSelectedSegment(seg);
 						break;
@@ -2231,7 +2231,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -2248,7 +2248,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -3478,11 +3478,11 @@ namespace Janus.Windows.CalendarCombo
 			// control is writable and a segment is selected. A delta of zero counts as upward.
 			if (delta < 0)
 			{
-				this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+				this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 			}
 			else
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 			}
 		}

@@ -6,12 +6,12 @@ namespace Janus.Windows.CalendarCombo
     internal partial class DateSegment
     {
         /// <summary>
-        /// Lays the portion out at x: its bounds anw take the measured width of its text for the
-        /// date (at most width) and the given height; anw.Y is kept.
+        /// Lays the portion out at x: its bounds take the measured width of its text for the
+        /// date (at most width) and the given height; bounds.Y is kept.
         /// </summary>
         public void DrawString(Graphics e, Font f, int width, int height, int x, DateTime dt)
         {
-            string text = this.a(dt, false);
+            string text = this.GetText(dt, false);
             int w = (int) Math.Ceiling(e.MeasureString(text, f, new PointF(0, 0), this.textFormat).Width);
 
             if (w > width)
@@ -19,7 +19,7 @@ namespace Janus.Windows.CalendarCombo
                 w = Math.Max(0, width);
             }
 
-            anw = new Rectangle(x, anw.Y, w, height);
+            bounds = new Rectangle(x, bounds.Y, w, height);
         }
     }
 }

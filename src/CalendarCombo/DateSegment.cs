@@ -12,11 +12,11 @@ namespace Janus.Windows.CalendarCombo
     {
         private string mask = bh.a("");        
         private string formatPattern = bh.a("");
-        private bool literal = false;
+        private bool highlighted = false;
         private string currentText = bh.a("");
         private int intValue = 0;
         public StringFormat textFormat = null;
-        public Rectangle anw;
+        public Rectangle bounds;
         private PortionType type;
         private DateTime currentDateValue;
         private bool isUpdated = false;
@@ -116,7 +116,7 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is the value of the portion within the dates bounds
         /// </summary>
-        public bool a()
+        public bool IsComplete()
         {
             {
                 switch (type)
@@ -191,7 +191,7 @@ namespace Janus.Windows.CalendarCombo
         public void Draw(Graphics e, Font f, int width, int height, int x, DateTime dt)
         {
             DrawString(e, f, width, height, x, dt);
-            anw.X -= anw.Width;
+            bounds.X -= bounds.Width;
         }
 
 
@@ -213,7 +213,7 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Should the cursor in the combo include this portion.
         /// </summary>
-        public bool b()
+        public bool IsSelectable()
         {
             {
                 switch(type)
@@ -237,7 +237,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="inc"></param>
         /// <param name="max"></param>
         /// <returns></returns>
-        public DateTime a(DateTime dt, DateIncrements inc, DateTime max)
+        public DateTime Increment(DateTime dt, DateIncrements inc, DateTime max)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -336,7 +336,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dec"></param>
         /// <param name="min"></param>
         /// <returns></returns>
-        public DateTime b(DateTime dt, DateIncrements dec, DateTime min)
+        public DateTime Decrement(DateTime dt, DateIncrements dec, DateTime min)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -467,21 +467,21 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is this portion the highlighted portion.
         /// </summary>
-        public bool c()
+        public bool IsHighlighted()
         {
-                return literal;
+                return highlighted;
         }
 
-        public void a(bool value)
+        public void SetHighlighted(bool value)
         {
-                if (!this.b())
+                if (!this.IsSelectable())
                 {
                     return;
                 }
 
-                if (literal != value)
+                if (highlighted != value)
                 {
-                    literal = value;
+                    highlighted = value;
                     isUpdated = false;
                 }
         }
@@ -493,9 +493,9 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dt"></param>
         /// <param name="withMask"></param>
         /// <returns></returns>
-        public string a(DateTime dt, bool withMask)
+        public string GetText(DateTime dt, bool withMask)
         {
-            if (literal && isUpdated)
+            if (highlighted && isUpdated)
             {
                 return mask;
             }
@@ -512,7 +512,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Literal:
                     return mask;
                 case PortionType.Year:
-                    if (literal)
+                    if (highlighted)
                     {
                         return intValue.ToString(System.Windows.Forms.Application.CurrentCulture);
                     }
@@ -530,7 +530,7 @@ namespace Janus.Windows.CalendarCombo
         /// Sets the value of the int value.
         /// </summary>
         /// <param name="dt"></param>
-        public void a(DateTime dt)
+        public void SetValue(DateTime dt)
         {
             currentText = bh.a("");
             switch (Type)
@@ -584,7 +584,7 @@ namespace Janus.Windows.CalendarCombo
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public DateTime gnk(DateTime dt)
+        public DateTime ApplyValue(DateTime dt)
         {
             if (!isUpdated)
             {
@@ -703,7 +703,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="letter"></param>
         /// <param name="startDate"></param>
         /// <returns></returns>
-        public bool a(char letter, DateTime startDate)
+        public bool CheckTypedChar(char letter, DateTime startDate)
         {
             bool returnValue = false;
             switch (this.Type)
