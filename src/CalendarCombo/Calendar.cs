@@ -336,7 +336,7 @@ namespace Janus.Windows.CalendarCombo
 				this.mouseDownInside = false;
 				this.pressedPart = -1;
 				this.hotPart = -1;
-				CalendarUtils.a(this, false);
+				CalendarUtils.CaptureMouse(this, false);
 				this.Visible = false;
 			}
 		}
@@ -742,7 +742,7 @@ namespace Janus.Windows.CalendarCombo
 			// Still open: keep the mouse, so the next click outside closes it.
 			if (this.api)
 			{
-				CalendarUtils.a(this, true);
+				CalendarUtils.CaptureMouse(this, true);
 			}
 		}
 
@@ -888,7 +888,7 @@ namespace Janus.Windows.CalendarCombo
 			this.trailingFormatStyle.DisposeResources();
 			if (this.buttonsStyle != null)
 			{
-				this.buttonsStyle.gnl();
+				this.buttonsStyle.DisposeResources();
 			}
 		}
 

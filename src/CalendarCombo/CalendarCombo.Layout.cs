@@ -33,28 +33,28 @@ namespace Janus.Windows.CalendarCombo
 			int start = rtl ? inner.Right : inner.Left;
 			int end = rtl ? inner.Left : inner.Right;
 
-			this.checkBoxButton.apr = Rectangle.Empty;
+			this.checkBoxButton.bounds = Rectangle.Empty;
 			if (this.showCheckBox)
 			{
-				this.checkBoxButton.apr = new Rectangle(rtl ? start - 16 : start, inner.Top, 16, inner.Height);
+				this.checkBoxButton.bounds = new Rectangle(rtl ? start - 16 : start, inner.Top, 16, inner.Height);
 				start = rtl ? start - 16 : start + 16;
 			}
 
-			this.dropDownButton.apr = Rectangle.Empty;
+			this.dropDownButton.bounds = Rectangle.Empty;
 			if (this.showDropDown)
 			{
-				this.dropDownButton.apr = new Rectangle(rtl ? end : end - buttonWidth, inner.Top, buttonWidth, inner.Height);
+				this.dropDownButton.bounds = new Rectangle(rtl ? end : end - buttonWidth, inner.Top, buttonWidth, inner.Height);
 				end = rtl ? end + buttonWidth : end - buttonWidth;
 			}
 
-			this.upButton.apr = Rectangle.Empty;
-			this.downButton.apr = Rectangle.Empty;
+			this.upButton.bounds = Rectangle.Empty;
+			this.downButton.bounds = Rectangle.Empty;
 			if (this.showUpDown)
 			{
 				int x = rtl ? end : end - buttonWidth;
 				int half = inner.Height / 2;
-				this.upButton.apr = new Rectangle(x, inner.Top, buttonWidth, half);
-				this.downButton.apr = new Rectangle(x, inner.Top + half, buttonWidth, inner.Height - half);
+				this.upButton.bounds = new Rectangle(x, inner.Top, buttonWidth, half);
+				this.downButton.bounds = new Rectangle(x, inner.Top + half, buttonWidth, inner.Height - half);
 				end = rtl ? end + buttonWidth : end - buttonWidth;
 			}
 

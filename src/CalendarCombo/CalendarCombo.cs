@@ -245,7 +245,7 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		private void OnSpinTimerTick(object sender, EventArgs e)
 		{
-			if (this.pressedButton != null && this.pressedButton.a() && this.selectedSegment != null)
+			if (this.pressedButton != null && this.pressedButton.IsPressed() && this.selectedSegment != null)
 			{
 				if (this.pressedButton == this.upButton)
 				{
@@ -326,7 +326,7 @@ namespace Janus.Windows.CalendarCombo
 				// date and ones whose parse throws below.
 				this.lastBindableValue = value;
 
-				// null, DBNull and any value equal to NullValue by CalendarUtils.a all mean no date.
+				// null, DBNull and any value equal to NullValue by CalendarUtils.SafeCompare all mean no date.
 				// currentValue keeps its last date for when the null state is left.
 				if ((value == null) || (value == DBNull.Value) || (CalendarUtils.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
 				{
@@ -462,7 +462,7 @@ namespace Janus.Windows.CalendarCombo
 		public DateTime Value
 		{
 			// Reading Value commits pending input before returning it. ParseText applies Free-mode
-			// text. In Masked mode the selected segment's gnk result is folded into currentValue
+			// text. In Masked mode the selected segment's ApplyValue result is folded into currentValue
 			// and the segment is reset from it. A read can therefore raise ValueChanged through
 			// ParseText.
 			get
@@ -833,7 +833,7 @@ namespace Janus.Windows.CalendarCombo
 				arrowPen = new Pen(SystemColors.GrayText);
 			}
 
-			CalendarUtils.a(gfx, rect.Width, rect, lineOffset, arrowPen);
+			CalendarUtils.DrawArrow(gfx, rect.Width, rect, lineOffset, arrowPen);
 
 			arrowPen.Dispose();
 			arrowPen = null;
@@ -875,7 +875,7 @@ namespace Janus.Windows.CalendarCombo
 
 			// Theme state is checked on every paint. A change invalidates the layout and schedules
 			// another paint.
-			this.SetThemesActive(Office2003ButtonColors.a(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
+			this.SetThemesActive(Office2003ButtonColors.IsThemeActive(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
 
 			Brush textBrush;
 
@@ -961,21 +961,21 @@ namespace Janus.Windows.CalendarCombo
 
 						if (this.Enabled)
 						{
-							p = new Pen(this.GetOffice2003Colors().apy);
+							p = new Pen(this.GetOffice2003Colors().border);
 						}
 						else
 						{
 							p = new Pen(SystemColors.ControlDark);
 						}
 
-						CalendarUtils.a(e.Graphics, p, this.ClientRectangle);
+						CalendarUtils.DrawFrame(e.Graphics, p, this.ClientRectangle);
 						p.Dispose();
 						p = null;
 
 					}
 					else
 					{
-						painted = ComboThemePainter.a(e.Graphics, this.ClientRectangle, this.Enabled);
+						painted = ComboThemePainter.DrawBorder(e.Graphics, this.ClientRectangle, this.Enabled);
 					}
 				}
 
@@ -985,18 +985,18 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (hot || pushed)
 						{
-							CalendarUtils.a(e.Graphics, this.buttonsStyle.c(), this.ClientRectangle);
+							CalendarUtils.DrawFrame(e.Graphics, this.buttonsStyle.GetHotBorderPen(), this.ClientRectangle);
 						}
 						else
 						{
-							CalendarUtils.a(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
+							CalendarUtils.DrawFrame(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
 						}
 						painted = true;
 					}
 
 					if (!painted)
 					{
-						CalendarUtils.a(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
+						CalendarUtils.DrawBorder(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
 					}
 				}
 			}
@@ -1014,7 +1014,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = ComboThemePainter.a(e.Graphics, this.checkBoxButton.apr, this.checkBoxButton.b(), this.checkBoxButton.a(), this.isChecked, this.Enabled);
+						painted = ComboThemePainter.DrawCheckBox(e.Graphics, this.checkBoxButton.bounds, this.checkBoxButton.IsHot(), this.checkBoxButton.IsPressed(), this.isChecked, this.Enabled);
 					}
 				}
 
@@ -1038,23 +1038,23 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (!this.IsDropDownEnabled())
 						{
-							e.Graphics.FillRectangle(SystemBrushes.Control, this.dropDownButton.apr);
+							e.Graphics.FillRectangle(SystemBrushes.Control, this.dropDownButton.bounds);
 						}
 
-						this.GetOffice2003Colors().a(e.Graphics, this.dropDownButton.apr, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a() || this.DroppedDown, this.IsDropDownEnabled(), true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, this.dropDownButton.bounds, this.dropDownButton.bounds, hot || this.dropDownButton.IsHot(), pushed || this.dropDownButton.IsPressed() || this.DroppedDown, this.IsDropDownEnabled(), true, blendSurface, this.borderWidth > 0);
 						
-						this.DrawArrow(e.Graphics, this.dropDownButton.apr, 1);
+						this.DrawArrow(e.Graphics, this.dropDownButton.bounds, 1);
 						painted = true;
 					}
 					else
 					{
-						painted = ComboThemePainter.a(e.Graphics, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a(), this.IsDropDownEnabled());
+						painted = ComboThemePainter.DrawDropDownButton(e.Graphics, this.dropDownButton.bounds, hot || this.dropDownButton.IsHot(), pushed || this.dropDownButton.IsPressed(), this.IsDropDownEnabled());
 					}
 				}
 
 				if (!painted)
 				{
-					this.dropDownButton.a(e.Graphics, this.buttonsStyle, this.IsDropDownEnabled(), hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.dropDownButton.Paint(e.Graphics, this.buttonsStyle, this.IsDropDownEnabled(), hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
                 painted = false;
@@ -1066,23 +1066,23 @@ namespace Janus.Windows.CalendarCombo
 				{
 					if (this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003)
 					{
-						Rectangle rect = this.upButton.apr;
-						rect.Height = this.downButton.apr.Bottom - this.upButton.apr.Top;
+						Rectangle rect = this.upButton.bounds;
+						rect.Height = this.downButton.bounds.Bottom - this.upButton.bounds.Top;
 
-						this.GetOffice2003Colors().a(e.Graphics, rect, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled, true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, rect, this.upButton.bounds, hot || this.upButton.IsHot(), this.upButton.IsPressed(), this.Enabled, true, blendSurface, this.borderWidth > 0);
 
-						this.DrawArrow(e.Graphics, this.upButton.apr, -1);
+						this.DrawArrow(e.Graphics, this.upButton.bounds, -1);
 						painted = true;
 					}
 					else
 					{
-						painted = ComboThemePainter.b(e.Graphics, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled);
+						painted = ComboThemePainter.DrawSpinUpButton(e.Graphics, this.upButton.bounds, hot || this.upButton.IsHot(), this.upButton.IsPressed(), this.Enabled);
 					}
 				}
 
 				if (!painted)
 				{
-					this.upButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.upButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
 				painted = false;
@@ -1091,47 +1091,47 @@ namespace Janus.Windows.CalendarCombo
 				{
 					if (this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003)
 					{
-						Rectangle rect = this.upButton.apr;
-						rect.Height = this.downButton.apr.Bottom - this.upButton.apr.Top;
+						Rectangle rect = this.upButton.bounds;
+						rect.Height = this.downButton.bounds.Bottom - this.upButton.bounds.Top;
 
-						this.GetOffice2003Colors().a(e.Graphics, rect, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled, true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, rect, this.downButton.bounds, hot || this.downButton.IsHot(), this.downButton.IsPressed(), this.Enabled, true, blendSurface, this.borderWidth > 0);
 
-						this.DrawArrow(e.Graphics, this.downButton.apr, 1);
+						this.DrawArrow(e.Graphics, this.downButton.bounds, 1);
 						painted = true;
 					}
 					else
 					{
-						painted = ComboThemePainter.c(e.Graphics, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled);
+						painted = ComboThemePainter.DrawSpinDownButton(e.Graphics, this.downButton.bounds, hot || this.downButton.IsHot(), this.downButton.IsPressed(), this.Enabled);
 					}
 				}
 
 				if (!painted)
 				{
-					this.downButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.downButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
 				painted = false;
 			}
 
 			// Without active themes, the hot button other than the check box is drawn once more on
-			// top when buttonsStyle.b() holds.
+			// top when buttonsStyle.HasHoverBlend() holds.
 			if (!this.themesActive || this.themedAreas == ThemedArea.None)
 			{
-				if (this.buttonsStyle.b() && this.hotButton != null && this.hotButton != this.checkBoxButton)
+				if (this.buttonsStyle.HasHoverBlend() && this.hotButton != null && this.hotButton != this.checkBoxButton)
 				{
-					this.hotButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 && this.ShouldDrawBorder(), this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.hotButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 && this.ShouldDrawBorder(), this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 			}
 
 			// Per-paint resources are released here. GetFlatBorderPen and GetOffice2003Colors
 			// recreate them on next use, so color changes made between paints are picked up.
 			this.DisposeFlatBorderPen();
-			this.controlStyle.gnl();
-			this.buttonsStyle.gnl();
+			this.controlStyle.DisposeResources();
+			this.buttonsStyle.DisposeResources();
 
 			if (this.office2003Colors != null)
 			{
-				this.office2003Colors.gns();
+				this.office2003Colors.DisposeResources();
 				this.office2003Colors = null;
 			}
 		}
@@ -1140,7 +1140,7 @@ namespace Janus.Windows.CalendarCombo
 			Brush buttonBrush = null;
 			Pen buttonBorderPen = null;
 			Color borderColor = Color.Empty;
-			Rectangle rect = this.checkBoxButton.apr;
+			Rectangle rect = this.checkBoxButton.bounds;
 
 			// The box is 11x11, centered in the button and moved one pixel right. A 16x20 button
 			// at the origin gives Left = (16 - 11) / 2 + 1 = 3 and Top = (20 - 11) / 2 = 4.
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.CalendarCombo
 			if (!this.Enabled)
 			{
 				buttonBrush = new SolidBrush(SystemColors.Window);
-				borderColor = CalendarUtils.a(Color.Black, SystemColors.Control, 0.14F);
+				borderColor = CalendarUtils.BlendColors(Color.Black, SystemColors.Control, 0.14F);
 				buttonBorderPen = new Pen(borderColor);
 			}
 			else
@@ -1159,20 +1159,20 @@ namespace Janus.Windows.CalendarCombo
 				if (this.office2003Colors != null)
 				{
 					borderColor = SystemColors.Highlight;
-					if (this.checkBoxButton.b())
+					if (this.checkBoxButton.IsHot())
 					{
-						if (this.checkBoxButton.a())
+						if (this.checkBoxButton.IsPressed())
 						{
-							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.i, this.office2003Colors.j, LinearGradientMode.Vertical);
+							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.pressedTop, this.office2003Colors.pressedBottom, LinearGradientMode.Vertical);
 						}
 						else
 						{
-							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.g, this.office2003Colors.h, LinearGradientMode.Vertical);
+							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.hotTop, this.office2003Colors.hotBottom, LinearGradientMode.Vertical);
 						}
 					}
 					else
 					{
-						buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.l, Color.White, LinearGradientMode.ForwardDiagonal);
+						buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.faceLight, Color.White, LinearGradientMode.ForwardDiagonal);
 						Blend gradientBlend = new Blend(3);
 
 						gradientBlend.Positions = new float[] {0F, 0.3F, 1.0F};
@@ -1181,11 +1181,11 @@ namespace Janus.Windows.CalendarCombo
 						((LinearGradientBrush) buttonBrush).Blend = gradientBlend;
 					}
 
-					buttonBorderPen = new Pen(this.office2003Colors.apy);
+					buttonBorderPen = new Pen(this.office2003Colors.border);
 				}
-				else if (this.checkBoxButton.b())
+				else if (this.checkBoxButton.IsHot())
 				{
-					if (this.checkBoxButton.a())
+					if (this.checkBoxButton.IsPressed())
 					{
 						buttonBrush = new SolidBrush(this.buttonsStyle.PressedFormatStyle.BackColor);
 					}
@@ -1215,13 +1215,13 @@ namespace Janus.Windows.CalendarCombo
 			gfx.FillRectangle(buttonBrush, buttonBox);
 			buttonBrush.Dispose();
 			buttonBrush = null;
-			CalendarUtils.a(gfx, buttonBorderPen, buttonBox);
+			CalendarUtils.DrawFrame(gfx, buttonBorderPen, buttonBox);
 			buttonBorderPen.Dispose();
 
 			// Light border colors are blended toward black before they draw the tick.
 			if (this.Enabled && borderColor.GetBrightness() > 0.4)
 			{
-				borderColor = CalendarUtils.a(borderColor, Color.Black, 0.75F);
+				borderColor = CalendarUtils.BlendColors(borderColor, Color.Black, 0.75F);
 			}
 
 			if (this.isChecked)
@@ -1259,17 +1259,17 @@ namespace Janus.Windows.CalendarCombo
 				return;
 			}
 
-			Rectangle rect = this.checkBoxButton.apr;
+			Rectangle rect = this.checkBoxButton.bounds;
 
 			Rectangle buttonBox = new Rectangle(rect.Left + (rect.Width - 11) / 2 + 1, rect.Top + (rect.Height - 11) / 2, 11, 11);
 
 			if (this.Enabled)
 			{
-				buttonBox = CalendarUtils.a(gfx, this.GetFlatBorderPen(), buttonBox);
+				buttonBox = CalendarUtils.DrawFrame(gfx, this.GetFlatBorderPen(), buttonBox);
 			}
 			else
 			{
-				buttonBox = CalendarUtils.a(gfx, SystemPens.GrayText, buttonBox);
+				buttonBox = CalendarUtils.DrawFrame(gfx, SystemPens.GrayText, buttonBox);
 			}
 
 			if (this.Enabled)
@@ -1630,7 +1630,7 @@ namespace Janus.Windows.CalendarCombo
 			return this.selectedSegment;
 		}
 		/// <summary>
-		/// Changes which segment takes keyboard input. The outgoing segment's gnk result is
+		/// Changes which segment takes keyboard input. The outgoing segment's ApplyValue result is
 		/// committed through Value first, so partly typed input is applied before focus moves.
 		/// </summary>
 		private void SetSelectedSegment(DateSegment value)
@@ -1877,11 +1877,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.textBox != null)
 				{
-					CalendarUtils.a(this.textBox);
+					CalendarUtils.FocusControl(this.textBox);
 				}
 				else
 				{
-					CalendarUtils.a(this);
+					CalendarUtils.FocusControl(this);
 				}
 
 				// If focus did not arrive, for example because validation elsewhere kept it, the
@@ -1918,12 +1918,12 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.pressedButton != null)
 				{
-					this.pressedButton.a(false);
+					this.pressedButton.SetPressed(false);
 				}
 				this.pressedButton = value;
 				if (this.pressedButton != null)
 				{
-					this.pressedButton.a(true);
+					this.pressedButton.SetPressed(true);
 				}
 				this.OnPressedButtonChanged();
 			}
@@ -1972,7 +1972,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Holding for one second gives steps at 0, 300, 450, 600, 750 and 900 ms. A null date is
 		/// set to today instead of being stepped.
 		/// </summary>
-		private void Spin(CalendarComboButton n)
+		private void Spin(CalendarComboButton button)
 		{
 			if (this.selectedSegment != null)
 			{
@@ -1981,7 +1981,7 @@ namespace Janus.Windows.CalendarCombo
 					this.IsNullDate = false;
 					this.Value = DateTime.Today;
 				}
-				else if (n == this.upButton)
+				else if (button == this.upButton)
 				{
 					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
@@ -2005,22 +2005,22 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		private CalendarComboButton GetButtonAt(int x, int y)
 		{
-			if (this.dropDownButton.a(x, y))
+			if (this.dropDownButton.HitTest(x, y))
 			{
 				return this.dropDownButton;
 			}
 
-			if (this.upButton.a(x, y))
+			if (this.upButton.HitTest(x, y))
 			{
 				return this.upButton;
 			}
 
-			if (this.downButton.a(x, y))
+			if (this.downButton.HitTest(x, y))
 			{
 				return this.downButton;
 			}
 
-			if (this.checkBoxButton.a(x, y))
+			if (this.checkBoxButton.HitTest(x, y))
 			{
 				return this.checkBoxButton;
 			}
@@ -2045,8 +2045,8 @@ namespace Janus.Windows.CalendarCombo
 				if (this.pressedButton != null)
 				{
 					// Whether the pointer is still over the pressed button is fed into
-					// pressedButton.a(bool).
-					this.pressedButton.a(this.pressedButton.a(e.X, e.Y));
+					// pressedButton.SetPressed(bool).
+					this.pressedButton.SetPressed(this.pressedButton.HitTest(e.X, e.Y));
 				}
 				// Hot tracking changes only while no mouse button is held.
 				if (e.Button == MouseButtons.None)
@@ -2078,12 +2078,12 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.hotButton != null)
 				{
-					this.hotButton.b(false);
+					this.hotButton.SetHot(false);
 				}
 				this.hotButton = value;
 				if (this.hotButton != null)
 				{
-					this.hotButton.b(true);
+					this.hotButton.SetHot(true);
 				}
 			}
 		}
@@ -2270,7 +2270,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.textBox != null)
 			{
 				this.focusingTextBox = true;
-				CalendarUtils.a(this.textBox);
+				CalendarUtils.FocusControl(this.textBox);
 				this.focusingTextBox = false;
 			}
 
@@ -2868,8 +2868,8 @@ namespace Janus.Windows.CalendarCombo
 			base.OnSystemColorsChanged(e);
 
 			this.DropDownCalendar.f();
-			this.controlStyle.gno();
-			this.buttonsStyle.gno();
+			this.controlStyle.OnSystemColorsChanged();
+			this.buttonsStyle.OnSystemColorsChanged();
 		}
 
 		/// <summary>
@@ -2921,7 +2921,7 @@ namespace Janus.Windows.CalendarCombo
 			this.droppedDown = true;
 			this.OnDropDown(EventArgs.Empty);
 			this.calendar.Drop(rect, this, this.dropDownColumns, this.dropDownRows);
-			CalendarUtils.a(this.calendar, captureMouse);
+			CalendarUtils.CaptureMouse(this.calendar, captureMouse);
 		}
 
 		internal void RaiseTodayButtonClick()
@@ -3053,7 +3053,7 @@ namespace Janus.Windows.CalendarCombo
 
 					if (this.dropDownButton != null)
 					{
-						this.dropDownButton.a(value);
+						this.dropDownButton.SetPressed(value);
 					}
 					
 					if (value)
@@ -3085,7 +3085,7 @@ namespace Janus.Windows.CalendarCombo
 				this.droppedDown = false;
 				if (this.dropDownButton != null)
 				{
-					this.dropDownButton.a(false);
+					this.dropDownButton.SetPressed(false);
 				}
 			}
 
@@ -3315,8 +3315,8 @@ namespace Janus.Windows.CalendarCombo
 				{
 					this.visualStyle = value;
 
-					this.controlStyle.a(value);
-					this.buttonsStyle.a(value);
+					this.controlStyle.SetVisualStyle(value);
+					this.buttonsStyle.SetVisualStyle(value);
 
 					this.InvalidateLayout();
 
@@ -3334,7 +3334,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.a;
+				return this.increments.year;
 			}
 			set
 			{
@@ -3343,7 +3343,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.a = value;
+				this.increments.year = value;
 			}
 		}
 
@@ -3355,7 +3355,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.b;
+				return this.increments.month;
 			}
 			set
 			{
@@ -3366,7 +3366,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.b = value;
+				this.increments.month = value;
 			}
 		}
 
@@ -3378,7 +3378,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.c;
+				return this.increments.day;
 			}
 			set
 			{
@@ -3387,7 +3387,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.c = value;
+				this.increments.day = value;
 			}
 		}
 
@@ -3399,7 +3399,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.d;
+				return this.increments.hour;
 			}
 			set
 			{
@@ -3408,7 +3408,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.d = value;
+				this.increments.hour = value;
 			}
 		}
 
@@ -3420,7 +3420,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.e;
+				return this.increments.minute;
 			}
 			set
 			{
@@ -3429,7 +3429,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.e = value;
+				this.increments.minute = value;
 			}
 		}
 
@@ -3441,7 +3441,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.f;
+				return this.increments.second;
 			}
 			set
 			{
@@ -3450,7 +3450,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.f = value;
+				this.increments.second = value;
 			}
 		}
 
@@ -3608,13 +3608,13 @@ namespace Janus.Windows.CalendarCombo
 			{
 				this.UnhookTextBox();
 
-				// The field is cleared before CalendarUtils.a(this), so focus handlers reached from there
+				// The field is cleared before CalendarUtils.FocusControl(this), so focus handlers reached from there
 				// see no text box and do not route focus back to the one being disposed.
 				if (this.textBox.ContainsFocus)
 				{
 					TextBox tb = this.textBox;
 					this.textBox = null;
-					CalendarUtils.a(this);
+					CalendarUtils.FocusControl(this);
 					tb.Dispose();
 				}
 				else

@@ -5,13 +5,13 @@ using System.Windows.Forms;
 namespace Janus.Windows.CalendarCombo
 {
 	/// <summary>
-	/// One button of the CalendarCombo (drop-down, spin up, spin down or check box): its bounds
-	/// apr, its pressed and hot states, the hit test and the classic painting. direction gives the
+	/// One button of the CalendarCombo (drop-down, spin up, spin down or check box): its bounds,
+	/// its pressed and hot states, the hit test and the classic painting. direction gives the
 	/// arrow: 1 down, -1 up, 0 none.
 	/// </summary>
 	internal class CalendarComboButton
 	{
-		internal Rectangle apr = Rectangle.Empty;
+		internal Rectangle bounds = Rectangle.Empty;
 
 		private CalendarCombo owner;
 		private int direction;
@@ -24,37 +24,37 @@ namespace Janus.Windows.CalendarCombo
 			this.direction = direction;
 		}
 
-		internal bool a()
+		internal bool IsPressed()
 		{
 			return this.pressed;
 		}
 
-		internal void a(bool value)
+		internal void SetPressed(bool value)
 		{
 			if (this.pressed != value)
 			{
 				this.pressed = value;
-				this.owner.Invalidate(this.apr);
+				this.owner.Invalidate(this.bounds);
 			}
 		}
 
-		internal bool b()
+		internal bool IsHot()
 		{
 			return this.hot;
 		}
 
-		internal void b(bool value)
+		internal void SetHot(bool value)
 		{
 			if (this.hot != value)
 			{
 				this.hot = value;
-				this.owner.Invalidate(this.apr);
+				this.owner.Invalidate(this.bounds);
 			}
 		}
 
-		internal bool a(int x, int y)
+		internal bool HitTest(int x, int y)
 		{
-			return this.apr.Contains(x, y);
+			return this.bounds.Contains(x, y);
 		}
 
 		/// <summary>
@@ -62,9 +62,9 @@ namespace Janus.Windows.CalendarCombo
 		/// by the hot and pressed styles when hot or pressed, blended when blendSurface holds; the
 		/// classic look is a raised or pushed 3D button.
 		/// </summary>
-		internal void a(Graphics g, ControlStyle style, bool enabled, bool hot, bool pushed, bool blendSurface, Pen flatBorderPen, bool hasBorder, bool office2003)
+		internal void Paint(Graphics g, ControlStyle style, bool enabled, bool hot, bool pushed, bool blendSurface, Pen flatBorderPen, bool hasBorder, bool office2003)
 		{
-			Rectangle rect = this.apr;
+			Rectangle rect = this.bounds;
 			if (rect.Width <= 0 || rect.Height <= 0)
 			{
 				return;
@@ -131,7 +131,7 @@ namespace Janus.Windows.CalendarCombo
 					{
 						r.Offset(1, 1);
 					}
-					CalendarUtils.a(g, r.Width, r, this.direction, arrow);
+					CalendarUtils.DrawArrow(g, r.Width, r, this.direction, arrow);
 				}
 			}
 		}

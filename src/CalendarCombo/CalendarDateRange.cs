@@ -3,17 +3,17 @@ using System;
 namespace Janus.Windows.CalendarCombo
 {
 	/// <summary>
-	/// A range of dates, ajx to b inclusive.
+	/// A range of dates, start to end inclusive.
 	/// </summary>
 	internal class CalendarDateRange
 	{
-		internal DateTime ajx;
-		internal DateTime b;
+		internal DateTime start;
+		internal DateTime end;
 
 		internal CalendarDateRange(DateTime start, DateTime end)
 		{
-			this.ajx = start;
-			this.b = end;
+			this.start = start;
+			this.end = end;
 		}
 	}
 }

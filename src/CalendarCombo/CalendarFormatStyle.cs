@@ -1058,7 +1058,7 @@ namespace Janus.Windows.CalendarCombo
 						if (this.owner != null && this.owner is ControlStyle)
 						{
 							ControlStyle controlStyle = this.owner as ControlStyle;
-							if (controlStyle.a() != VisualStyle.Office2003 && controlStyle.b())
+							if (controlStyle.GetVisualStyle() != VisualStyle.Office2003 && controlStyle.HasHoverBlend())
 							{
 								if (this.predefinedStyle == PredefinedStyle.Hot)
 								{
@@ -1175,19 +1175,19 @@ namespace Janus.Windows.CalendarCombo
 				{
 				case PredefinedStyle.Header:
 				case PredefinedStyle.Button:
-					this.defaultBackColor = CalendarUtils.a(SystemColors.Control, SystemColors.Window, 0.25f);
+					this.defaultBackColor = CalendarUtils.BlendColors(SystemColors.Control, SystemColors.Window, 0.25f);
 					this.defaultBackColorGradient = SystemColors.Control;
 					this.defaultGradientMode = BackgroundGradientMode.Vertical;
 					return;
 				case PredefinedStyle.Hot:
 				{
-					Color color = CalendarUtils.a(SystemColors.Control, SystemColors.Highlight, 0.1f);
-					Color color2 = CalendarUtils.a(color, SystemColors.Window, 0.33f);
+					Color color = CalendarUtils.BlendColors(SystemColors.Control, SystemColors.Highlight, 0.1f);
+					Color color2 = CalendarUtils.BlendColors(color, SystemColors.Window, 0.33f);
 					float num = (float) (color2.R + color2.G + color2.B) / 3f / 255f;
 					if (num >= 0.85f)
 					{
 						float num2 = num - 0.45f;
-						this.defaultBackColor = CalendarUtils.a(CalendarUtils.a(color, Color.Black, 1f - num2), SystemColors.Window, 0.33f);
+						this.defaultBackColor = CalendarUtils.BlendColors(CalendarUtils.BlendColors(color, Color.Black, 1f - num2), SystemColors.Window, 0.33f);
 					}
 					else
 					{
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.CalendarCombo
 				}
 				case PredefinedStyle.Selected:
 				case PredefinedStyle.Pressed:
-					this.defaultBackColor = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.5f);
+					this.defaultBackColor = CalendarUtils.BlendColors(SystemColors.Highlight, SystemColors.Window, 0.5f);
 					this.defaultGradientMode = BackgroundGradientMode.Solid;
 					return;
 				case PredefinedStyle.Trailing:

@@ -215,7 +215,7 @@ namespace Janus.Windows.CalendarCombo
 		internal CalendarDay GetDay(DateTime date)
 		{
 			CalendarDay result;
-			if (date >= this.dateRange.ajx && date <= this.dateRange.b)
+			if (date >= this.dateRange.start && date <= this.dateRange.end)
 			{
 				int num;
 				if (date.Month == this.firstGridDate.Month)

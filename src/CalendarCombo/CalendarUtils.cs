@@ -59,7 +59,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// The share amount of the first colour mixed with the rest of the second.
 		/// </summary>
-		internal static Color a(Color first, Color second, float amount)
+		internal static Color BlendColors(Color first, Color second, float amount)
 		{
 			int r = (int) (first.R * amount + second.R * (1f - amount));
 			int g = (int) (first.G * amount + second.G * (1f - amount));
@@ -70,7 +70,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Draws a one pixel frame inside rect and returns the area inside it.
 		/// </summary>
-		internal static Rectangle a(Graphics g, Pen pen, Rectangle rect)
+		internal static Rectangle DrawFrame(Graphics g, Pen pen, Rectangle rect)
 		{
 			g.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
 			rect.Inflate(-1, -1);
@@ -80,7 +80,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Draws the small triangle of a button centred in rect: direction 1 points down, -1 up.
 		/// </summary>
-		internal static void a(Graphics g, int width, Rectangle rect, int direction, Pen pen)
+		internal static void DrawArrow(Graphics g, int width, Rectangle rect, int direction, Pen pen)
 		{
 			int size = Math.Max(2, Math.Min(width, rect.Height) / 4);
 			int cx = rect.Left + rect.Width / 2;
@@ -107,7 +107,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Draws the border of the edit box in the given style.
 		/// </summary>
-		internal static void a(Graphics g, ControlStyle style, Rectangle rect, BorderStyle borderStyle)
+		internal static void DrawBorder(Graphics g, ControlStyle style, Rectangle rect, BorderStyle borderStyle)
 		{
 			switch (borderStyle)
 			{
@@ -115,10 +115,10 @@ namespace Janus.Windows.CalendarCombo
 					ControlPaint.DrawBorder3D(g, rect, Border3DStyle.Sunken);
 					break;
 				case BorderStyle.Flat:
-					rect = CalendarUtils.a(g, style.owner.FlatBorderPen, rect);
+					rect = CalendarUtils.DrawFrame(g, style.owner.FlatBorderPen, rect);
 					using (Pen inner = new Pen(style.ControlColor))
 					{
-						CalendarUtils.a(g, inner, rect);
+						CalendarUtils.DrawFrame(g, inner, rect);
 					}
 					break;
 				case BorderStyle.Standard:
@@ -130,7 +130,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Moves the keyboard focus to the control.
 		/// </summary>
-		internal static void a(Control control)
+		internal static void FocusControl(Control control)
 		{
 			if (control.CanFocus)
 			{
@@ -141,7 +141,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Captures (or releases) the mouse on the calendar, so a click outside it reaches it.
 		/// </summary>
-		internal static void a(Calendar calendar, bool capture)
+		internal static void CaptureMouse(Calendar calendar, bool capture)
 		{
 			calendar.Capture = capture;
 		}

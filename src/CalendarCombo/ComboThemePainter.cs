@@ -9,31 +9,31 @@ namespace Janus.Windows.CalendarCombo
 	internal class ComboThemePainter
 	{
 		// Border of the edit box.
-		internal static bool a(Graphics g, Rectangle rect, bool enabled)
+		internal static bool DrawBorder(Graphics g, Rectangle rect, bool enabled)
 		{
 			return false;
 		}
 
 		// Check box.
-		internal static bool a(Graphics g, Rectangle rect, bool hot, bool pressed, bool isChecked, bool enabled)
+		internal static bool DrawCheckBox(Graphics g, Rectangle rect, bool hot, bool pressed, bool isChecked, bool enabled)
 		{
 			return false;
 		}
 
 		// Drop-down button.
-		internal static bool a(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
+		internal static bool DrawDropDownButton(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
 		{
 			return false;
 		}
 
 		// Spin up button.
-		internal static bool b(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
+		internal static bool DrawSpinUpButton(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
 		{
 			return false;
 		}
 
 		// Spin down button.
-		internal static bool c(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
+		internal static bool DrawSpinDownButton(Graphics g, Rectangle rect, bool hot, bool pressed, bool enabled)
 		{
 			return false;
 		}

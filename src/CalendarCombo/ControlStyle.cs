@@ -172,12 +172,12 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal VisualStyle a()
+		internal VisualStyle GetVisualStyle()
 		{
 			return this.visualStyle;
 		}
 
-		internal void a(VisualStyle value)
+		internal void SetVisualStyle(VisualStyle value)
 		{
 			if (this.visualStyle != value)
 			{
@@ -191,7 +191,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Whether the hover colours are blended (a hover blend is set); otherwise a hot button
 		/// takes HoverBaseColor as it is.
 		/// </summary>
-		internal bool b()
+		internal bool HasHoverBlend()
 		{
 			return this.hoverBlend > 0f || this.hoverSelectedBlend > 0f;
 		}
@@ -199,7 +199,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// The pen of the border of a hot or pushed box.
 		/// </summary>
-		internal Pen c()
+		internal Pen GetHotBorderPen()
 		{
 			if (this.hotBorderPen == null)
 			{
@@ -211,7 +211,7 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// Frees what the last paint made; it is made again on the next use.
 		/// </summary>
-		internal void gnl()
+		internal void DisposeResources()
 		{
 			if (this.hotBorderPen != null)
 			{
@@ -225,9 +225,9 @@ namespace Janus.Windows.CalendarCombo
 		/// <summary>
 		/// The system colors changed: the defaults taken from them are worked out again.
 		/// </summary>
-		internal void gno()
+		internal void OnSystemColorsChanged()
 		{
-			this.gnl();
+			this.DisposeResources();
 			this.ApplyVisualStyle();
 		}
 
@@ -239,7 +239,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private void OnChanged()
 		{
-			this.gnl();
+			this.DisposeResources();
 			this.ApplyVisualStyle();
 			if (this.owner != null)
 			{

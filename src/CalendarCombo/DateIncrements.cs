@@ -1,16 +1,16 @@
 namespace Janus.Windows.CalendarCombo
 {
 	/// <summary>
-	/// The steps of the up-down buttons, keys and wheel: a years, b months, c days, d hours,
-	/// e minutes, f seconds.
+	/// The steps of the up-down buttons, keys and wheel in years, months, days, hours, minutes
+	/// and seconds.
 	/// </summary>
 	internal class DateIncrements
 	{
-		internal int a = 1;
-		internal int b = 1;
-		internal int c = 1;
-		internal int d = 1;
-		internal int e = 5;
-		internal int f = 5;
+		internal int year = 1;
+		internal int month = 1;
+		internal int day = 1;
+		internal int hour = 1;
+		internal int minute = 5;
+		internal int second = 5;
 	}
 }

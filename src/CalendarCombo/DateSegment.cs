@@ -258,7 +258,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Day:
-                    Day += inc.c;
+                    Day += inc.day;
                     if (Day > DateTime.DaysInMonth(Year, Month))
                     {
                         Day -= DateTime.DaysInMonth(Year, Month);
@@ -267,7 +267,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Hour12:
                     if (Hour < 12)
                     {
-                        Hour += inc.d;
+                        Hour += inc.hour;
                         if (Hour > 11)
                         {
                             Hour -= 12;
@@ -275,7 +275,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     else
                     {
-                        Hour += inc.d;
+                        Hour += inc.hour;
                         if (Hour > 23)
                         {
                             Hour -= 12;
@@ -283,14 +283,14 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Hour24:
-                    Hour += inc.d;
+                    Hour += inc.hour;
                     if (Hour > 23)
                     {
                         Hour -= 24;
                     }
                     break;
                 case PortionType.Minute:
-                    Minute += inc.e;
+                    Minute += inc.minute;
                     if (Minute > 59)
                     {
                         Minute -= 60;
@@ -299,21 +299,21 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Month:
                 case PortionType.MonthAbbreviated:
                 case PortionType.MonthName:
-                    Month += inc.b;
+                    Month += inc.month;
                     if (Month > DateTimeFormatInfo.CurrentInfo.Calendar.GetMonthsInYear(Year))
                     {
                         Month -= DateTimeFormatInfo.CurrentInfo.Calendar.GetMonthsInYear(Year);
                     }
                     break;
                 case PortionType.Second:
-                    Second += inc.f;
+                    Second += inc.second;
                     if (Second > 59)
                     {
                         Second -= 60;
                     }
                     break;
                 case PortionType.Year:
-                    Year += inc.a;
+                    Year += inc.year;
                     if (Year > max.Year)
                     {
                         Year = max.Year;
@@ -357,7 +357,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Day:
-                    Day -= dec.c;
+                    Day -= dec.day;
                     if (Day < 1)
                     {
                         Day += DateTime.DaysInMonth(Year, Month);
@@ -366,7 +366,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Hour12:
                     if (Hour < 12)
                     {
-                        Hour -= dec.d;
+                        Hour -= dec.hour;
                         if (Hour < 0)
                         {
                             Hour += 12;
@@ -375,7 +375,7 @@ namespace Janus.Windows.CalendarCombo
                     else
                     {
                         Hour -= 12;
-                        Hour -= dec.d;
+                        Hour -= dec.hour;
                         if (Hour < 0)
                         {
                             Hour += 12;
@@ -387,14 +387,14 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Hour24:
-                    Hour -= dec.d;
+                    Hour -= dec.hour;
                     if (Hour < 0)
                     {
                         Hour += 24;
                     }
                     break;
                 case PortionType.Minute:
-                    Minute -= dec.e;
+                    Minute -= dec.minute;
                     if (Minute < 0)
                     {
                         Minute += 60;
@@ -403,21 +403,21 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Month:
                 case PortionType.MonthAbbreviated:
                 case PortionType.MonthName:
-                    Month -= dec.b;
+                    Month -= dec.month;
                     if (Month < 1)
                     {
                         Month += 12;
                     }
                     break;
                 case PortionType.Second:
-                    Second -= dec.f;
+                    Second -= dec.second;
                     if (Second < 0)
                     {
                         Second += 60;
                     }
                     break;
                 case PortionType.Year:
-                    Year -= dec.a;
+                    Year -= dec.year;
                     if (Year < min.Year)
                     {
                         Year = min.Year;

@@ -11,15 +11,15 @@ namespace Janus.Windows.CalendarCombo
 	internal class Office2003ButtonColors
 	{
 		// Border.
-		internal Color apy;
+		internal Color border;
 		// Hot face, top and bottom.
-		internal Color g;
-		internal Color h;
+		internal Color hotTop;
+		internal Color hotBottom;
 		// Pressed face, top and bottom.
-		internal Color i;
-		internal Color j;
+		internal Color pressedTop;
+		internal Color pressedBottom;
 		// Light end of the plain face.
-		internal Color l;
+		internal Color faceLight;
 
 		private Color baseColor;
 
@@ -27,12 +27,12 @@ namespace Janus.Windows.CalendarCombo
 		{
 			this.baseColor = baseColor.IsEmpty ? SystemColors.Control : baseColor;
 
-			this.apy = SystemColors.Highlight;
-			this.g = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.15f);
-			this.h = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-			this.i = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.45f);
-			this.j = CalendarUtils.a(SystemColors.Highlight, SystemColors.Window, 0.3f);
-			this.l = CalendarUtils.a(this.baseColor, SystemColors.Window, 0.5f);
+			this.border = SystemColors.Highlight;
+			this.hotTop = CalendarUtils.BlendColors(SystemColors.Highlight, SystemColors.Window, 0.15f);
+			this.hotBottom = CalendarUtils.BlendColors(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.pressedTop = CalendarUtils.BlendColors(SystemColors.Highlight, SystemColors.Window, 0.45f);
+			this.pressedBottom = CalendarUtils.BlendColors(SystemColors.Highlight, SystemColors.Window, 0.3f);
+			this.faceLight = CalendarUtils.BlendColors(this.baseColor, SystemColors.Window, 0.5f);
 		}
 
 		/// <summary>
@@ -40,7 +40,7 @@ namespace Janus.Windows.CalendarCombo
 		/// one). There is no theme library here, so it answers "no theme", as Windows does with
 		/// themes off, and the classic drawing paths run.
 		/// </summary>
-		internal static bool a(bool office2003)
+		internal static bool IsThemeActive(bool office2003)
 		{
 			return false;
 		}
@@ -50,24 +50,24 @@ namespace Janus.Windows.CalendarCombo
 		/// hot or plain (plain only when the surface is blended), and the separator line at its
 		/// left when drawSeparator holds and the box has a border.
 		/// </summary>
-		internal void a(Graphics gfx, Rectangle bounds, Rectangle rect, bool hot, bool pressed, bool enabled, bool drawSeparator, bool blendSurface, bool hasBorder)
+		internal void PaintButton(Graphics gfx, Rectangle bounds, Rectangle rect, bool hot, bool pressed, bool enabled, bool drawSeparator, bool blendSurface, bool hasBorder)
 		{
 			Color top = Color.Empty;
 			Color bottom = Color.Empty;
 
 			if (enabled && pressed)
 			{
-				top = this.i;
-				bottom = this.j;
+				top = this.pressedTop;
+				bottom = this.pressedBottom;
 			}
 			else if (enabled && hot)
 			{
-				top = this.g;
-				bottom = this.h;
+				top = this.hotTop;
+				bottom = this.hotBottom;
 			}
 			else if (blendSurface)
 			{
-				top = this.l;
+				top = this.faceLight;
 				bottom = this.baseColor;
 			}
 
@@ -81,14 +81,14 @@ namespace Janus.Windows.CalendarCombo
 
 			if (drawSeparator && hasBorder && enabled && (hot || pressed))
 			{
-				using (Pen pen = new Pen(this.apy))
+				using (Pen pen = new Pen(this.border))
 				{
 					gfx.DrawLine(pen, bounds.Left, bounds.Top, bounds.Left, bounds.Bottom - 1);
 				}
 			}
 		}
 
-		internal void gns()
+		internal void DisposeResources()
 		{
 		}
 	}
