@@ -55,10 +55,10 @@ namespace Janus.Windows.CalendarCombo
 
 		private Control owner;
 
-		// api holds while the calendar is dropped down. ahi is a calendar dropped from this one;
+		// droppedDown holds while the calendar is dropped down. childDropDown is a calendar dropped from this one;
 		// none is, so it stays null.
-		internal bool api = false;
-		internal Calendar ahi = null;
+		internal bool droppedDown = false;
+		internal Calendar childDropDown = null;
 
 		public Calendar()
 		{
@@ -161,12 +161,12 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal DateTime u()
+		internal DateTime GetMinDate()
 		{
 			return this.minDate;
 		}
 
-		internal void i(DateTime value)
+		internal void SetMinDate(DateTime value)
 		{
 			this.minDate = value;
 			if (this.maxDate < value)
@@ -176,12 +176,12 @@ namespace Janus.Windows.CalendarCombo
 			this.InvalidateLayout();
 		}
 
-		internal DateTime r()
+		internal DateTime GetMaxDate()
 		{
 			return this.maxDate;
 		}
 
-		internal void h(DateTime value)
+		internal void SetMaxDate(DateTime value)
 		{
 			this.maxDate = value;
 			if (this.minDate > value)
@@ -192,92 +192,92 @@ namespace Janus.Windows.CalendarCombo
 		}
 
 		// The picked date.
-		internal DateTime q()
+		internal DateTime GetSelectedDate()
 		{
 			return this.selectedDate;
 		}
 
-		internal void e(DateTime value)
+		internal void SetSelectedDate(DateTime value)
 		{
 			this.selectedDate = value.Date;
 			this.Invalidate();
 		}
 
 		// Whether "none" is the pick.
-		internal bool E()
+		internal bool GetNoneSelected()
 		{
 			return this.noneSelected;
 		}
 
-		internal void f(bool value)
+		internal void SetNoneSelected(bool value)
 		{
 			this.noneSelected = value;
 			this.Invalidate();
 		}
 
-		internal void g(bool value)
+		internal void SetNullable(bool value)
 		{
 			this.nullable = value;
 		}
 
-		internal void a(bool value)
+		internal void SetThemed(bool value)
 		{
 			this.themed = value;
 			this.Invalidate();
 		}
 
-		internal void a(ControlStyle style)
+		internal void SetButtonsStyle(ControlStyle style)
 		{
 			this.buttonsStyle = style;
 			this.Invalidate();
 		}
 
 		// The system colors changed.
-		internal void f()
+		internal void OnSystemColorsChanged()
 		{
 			this.ApplyVisualStyle();
 			this.Invalidate();
 		}
 
-		internal string A()
+		internal string GetTodayButtonText()
 		{
 			return this.todayButtonText;
 		}
 
-		internal void a(string value)
+		internal void SetTodayButtonText(string value)
 		{
 			this.todayButtonText = value;
 			this.InvalidateLayout();
 		}
 
-		internal string B()
+		internal string GetNoneButtonText()
 		{
 			return this.noneButtonText;
 		}
 
-		internal void b(string value)
+		internal void SetNoneButtonText(string value)
 		{
 			this.noneButtonText = value;
 			this.InvalidateLayout();
 		}
 
-		internal bool H()
+		internal bool GetShowTodayButton()
 		{
 			return this.showTodayButton;
 		}
 
-		internal void i(bool value)
+		internal void SetShowTodayButton(bool value)
 		{
 			this.showTodayButton = value;
 			this.InvalidateLayout();
 		}
 
-		internal bool G()
+		internal bool GetShowNoneButton()
 		{
 			return this.showNoneButton;
 		}
 
-		internal void h(bool value)
+		internal void SetShowNoneButton(bool value)
 		{
 			this.showNoneButton = value;
 			this.InvalidateLayout();
@@ -319,7 +319,7 @@ namespace Janus.Windows.CalendarCombo
 			this.pressedPart = -1;
 			this.mouseDownInside = false;
 			this.Bounds = new Rectangle(location, size);
-			this.api = true;
+			this.droppedDown = true;
 			this.Visible = true;
 			this.BringToFront();
 			this.Invalidate();
@@ -330,9 +330,9 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		internal void UnDrop(bool cancel)
 		{
-			if (this.api)
+			if (this.droppedDown)
 			{
-				this.api = false;
+				this.droppedDown = false;
 				this.mouseDownInside = false;
 				this.pressedPart = -1;
 				this.hotPart = -1;
@@ -346,7 +346,7 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		internal virtual void Close(bool cancel)
 		{
-			if (this.api)
+			if (this.droppedDown)
 			{
 				ICalendarDropDownOwner listener = this.owner as ICalendarDropDownOwner;
 				if (listener != null)
@@ -373,7 +373,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Page Down by a month, Enter, F4 and Alt+Up/Down take it, Escape cancels, and Delete picks
 		/// none when the owner is nullable.
 		/// </summary>
-		internal bool a(Keys keyData)
+		internal bool ProcessDropDownKey(Keys keyData)
 		{
 			switch (keyData)
 			{
@@ -407,7 +407,7 @@ namespace Janus.Windows.CalendarCombo
 				case Keys.Delete:
 					if (this.nullable)
 					{
-						this.f(true);
+						this.SetNoneSelected(true);
 						this.Close(false);
 						return true;
 					}
@@ -428,8 +428,8 @@ namespace Janus.Windows.CalendarCombo
 				date = this.maxDate;
 			}
 
-			this.e(date);
-			this.f(false);
+			this.SetSelectedDate(date);
+			this.SetNoneSelected(false);
 
 			int count = this.columns * this.rows;
 			if (date < this.firstMonth)
@@ -713,15 +713,15 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (part == PartToday && this.GetPartAt(e.X, e.Y) == PartToday)
 				{
-					this.e(DateTime.Today);
-					this.f(false);
+					this.SetSelectedDate(DateTime.Today);
+					this.SetNoneSelected(false);
 					this.OnTodayButtonClick();
 					this.Close(false);
 					return;
 				}
 				if (part == PartNone && this.GetPartAt(e.X, e.Y) == PartNone)
 				{
-					this.f(true);
+					this.SetNoneSelected(true);
 					this.OnNoneButtonClick();
 					this.Close(false);
 					return;
@@ -731,8 +731,8 @@ namespace Janus.Windows.CalendarCombo
 					CalendarDay day = this.GetDayAt(e.X, e.Y);
 					if (day != null)
 					{
-						this.e(day.Value);
-						this.f(false);
+						this.SetSelectedDate(day.Value);
+						this.SetNoneSelected(false);
 						this.Close(false);
 						return;
 					}
@@ -740,7 +740,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 
 			// Still open: keep the mouse, so the next click outside closes it.
-			if (this.api)
+			if (this.droppedDown)
 			{
 				CalendarUtils.CaptureMouse(this, true);
 			}

@@ -12,7 +12,7 @@ namespace Janus.Windows.CalendarCombo
 		/// with the spin buttons beside it, the text box and the bounds of each segment. Right to
 		/// left mirrors it.
 		/// </summary>
-		private void a(Graphics g)
+		private void LayoutParts(Graphics g)
 		{
 			this.UpdateBorderWidth();
 

@@ -135,7 +135,7 @@ namespace Janus.Windows.CalendarCombo
 
 			this.controlStyle = new ControlStyle(this);
 			this.buttonsStyle = new ControlStyle(this);
-			this.calendar.a(this.buttonsStyle);
+			this.calendar.SetButtonsStyle(this.buttonsStyle);
 
 			// This must come after controlStyle exists, since OnBackColorChanged writes the color
 			// into it.
@@ -869,7 +869,7 @@ namespace Janus.Windows.CalendarCombo
 			// measuring is at hand.
 			if (this.layoutPending)
 			{
-				this.a(e.Graphics);
+				this.LayoutParts(e.Graphics);
 				this.layoutPending = false;
 			}
 
@@ -1526,11 +1526,11 @@ namespace Janus.Windows.CalendarCombo
 			// there.
 			get
 			{
-				return this.calendar.u();
+				return this.calendar.GetMinDate();
 			}
 			set
 			{
-				this.calendar.i(value);
+				this.calendar.SetMinDate(value);
 
 				this.ClampValue();
 			}
@@ -1545,11 +1545,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.r();
+				return this.calendar.GetMaxDate();
 			}
 			set
 			{
-				this.calendar.h(value);
+				this.calendar.SetMaxDate(value);
 
 				this.ClampValue();
 			}
@@ -2283,13 +2283,13 @@ namespace Janus.Windows.CalendarCombo
 			// Losing focus releases any pressed button, which also stops spinning.
 			this.SetPressedButton(null);
 
-			// The calendar's ahi popup, when its api flag holds, is closed before the calendar so
+			// The calendar's childDropDown popup, when its droppedDown flag holds, is closed before the calendar so
 			// both go away with the focus.
 			if (this.droppedDown)
 			{
-				if (this.calendar.ahi != null && this.calendar.ahi.api)
+				if (this.calendar.childDropDown != null && this.calendar.childDropDown.droppedDown)
 				{
-					this.calendar.ahi.UnDrop(true);
+					this.calendar.childDropDown.UnDrop(true);
 				}
 				this.CloseDropDown(true);
 			}
@@ -2566,7 +2566,7 @@ namespace Janus.Windows.CalendarCombo
 				if (this.themedAreas != value)
 				{
 					this.themedAreas = value;
-					this.calendar.a(this.IsThemed(ThemedArea.DropDownCalendar));
+					this.calendar.SetThemed(this.IsThemed(ThemedArea.DropDownCalendar));
 					this.InvalidateLayout();
 				}
 			}
@@ -2677,7 +2677,7 @@ namespace Janus.Windows.CalendarCombo
 				if (value != this.nullable)
 				{
 					this.nullable = value;
-					this.calendar.g(value);
+					this.calendar.SetNullable(value);
 				}
 			}
 		}
@@ -2867,7 +2867,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			base.OnSystemColorsChanged(e);
 
-			this.DropDownCalendar.f();
+			this.DropDownCalendar.OnSystemColorsChanged();
 			this.controlStyle.OnSystemColorsChanged();
 			this.buttonsStyle.OnSystemColorsChanged();
 		}
@@ -2891,16 +2891,16 @@ namespace Janus.Windows.CalendarCombo
 			{
 				try
 				{
-					this.calendar.f(false);
-					this.calendar.e(this.Value);
+					this.calendar.SetNoneSelected(false);
+					this.calendar.SetSelectedDate(this.Value);
 				}
 				catch
 				{}
 			}
 			else
 			{
-				this.calendar.e(DateTime.Today);
-				this.calendar.f(true);
+				this.calendar.SetSelectedDate(DateTime.Today);
+				this.calendar.SetNoneSelected(true);
 			}
 
 			if (!this.IsNullDate)
@@ -3100,7 +3100,7 @@ namespace Janus.Windows.CalendarCombo
 				int second = 0;
 				// The null state is taken from the calendar before Value is set, so picking a day
 				// on a null control first leaves the null state.
-				this.IsNullDate = this.calendar.E();
+				this.IsNullDate = this.calendar.GetNoneSelected();
 				if (!this.isNullDate)
 				{
 					hour = this.currentValue.Hour;
@@ -3109,7 +3109,7 @@ namespace Janus.Windows.CalendarCombo
 					// Only year, month and day come from the calendar. The time of day is kept to
 					// the second and milliseconds are dropped: a current time of 14:35:20.500
 					// becomes 14:35:20.000 on the picked day.
-					this.Value = new DateTime(this.calendar.q().Year, this.calendar.q().Month, this.calendar.q().Day, hour, minute, second);
+					this.Value = new DateTime(this.calendar.GetSelectedDate().Year, this.calendar.GetSelectedDate().Month, this.calendar.GetSelectedDate().Day, hour, minute, second);
 				}
 				
 				if (this.textBox != null)
@@ -3128,7 +3128,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.droppedDown)
 			{
 				// While the calendar is open, it gets the first chance at every dialog key.
-				if (this.calendar.a(keyData))
+				if (this.calendar.ProcessDropDownKey(keyData))
 				{
 					return true;
 				}
@@ -3262,11 +3262,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.A();
+				return this.calendar.GetTodayButtonText();
 			}
 			set
 			{
-				this.calendar.a(value);
+				this.calendar.SetTodayButtonText(value);
 			}
 		}
 
@@ -3279,11 +3279,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.B();
+				return this.calendar.GetNoneButtonText();
 			}
 			set
 			{
-				this.calendar.b(value);
+				this.calendar.SetNoneButtonText(value);
 			}
 		}
 
@@ -3495,11 +3495,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.H();
+				return this.calendar.GetShowTodayButton();
 			}
 			set
 			{
-				this.calendar.i(value);
+				this.calendar.SetShowTodayButton(value);
 			}
 		}
 
@@ -3511,11 +3511,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.G();
+				return this.calendar.GetShowNoneButton();
 			}
 			set
 			{
-				this.calendar.h(value);
+				this.calendar.SetShowNoneButton(value);
 			}
 		}
 
@@ -3706,7 +3706,7 @@ namespace Janus.Windows.CalendarCombo
 
 			// Keys typed in the text box while the calendar is open are offered to the calendar
 			// when no handler took them.
-			if (!e.Handled && this.droppedDown && this.calendar.a(e.KeyData))
+			if (!e.Handled && this.droppedDown && this.calendar.ProcessDropDownKey(e.KeyData))
 			{
 				e.Handled = true;
 

@@ -33,13 +33,13 @@ namespace Janus.Windows.CalendarCombo.Design
 			DateTime date = value is DateTime ? (DateTime) value : DateTime.Today;
 			using (EditorCalendar calendar = new EditorCalendar(editorService))
 			{
-				calendar.e(date);
+				calendar.SetSelectedDate(date);
 				calendar.FirstMonth = date;
 				editorService.DropDownControl(calendar);
 
 				if (calendar.picked)
 				{
-					return calendar.q().Date + date.TimeOfDay;
+					return calendar.GetSelectedDate().Date + date.TimeOfDay;
 				}
 			}
 
@@ -58,7 +58,7 @@ namespace Janus.Windows.CalendarCombo.Design
 
 			internal override void Close(bool cancel)
 			{
-				this.picked = !cancel && !this.E();
+				this.picked = !cancel && !this.GetNoneSelected();
 				this.editorService.CloseDropDown();
 			}
 		}
