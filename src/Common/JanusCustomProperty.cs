@@ -24,12 +24,12 @@ namespace Janus.Windows.Common
             this.owner = owner;
         }
 
-        internal JanusCustomPropertyCollection a()
+        internal JanusCustomPropertyCollection GetOwner()
         {
             return owner;
         }
 
-        internal void a(JanusCustomPropertyCollection collection)
+        internal void SetOwner(JanusCustomPropertyCollection collection)
         {
             owner = collection;
         }

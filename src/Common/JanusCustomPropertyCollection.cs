@@ -12,7 +12,7 @@ namespace Janus.Windows.Common
         public int Add(JanusCustomProperty property)
         {
             int index = InnerList.Add(property);
-            property.a(this);
+            property.SetOwner(this);
             return index;
         }
 
@@ -20,7 +20,7 @@ namespace Janus.Windows.Common
         {
             foreach (JanusCustomProperty property in InnerList)
             {
-                property.a(null);
+                property.SetOwner(null);
             }
         }
 

@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
 
 			store(writer, layout);
 
-			storeSetting(writer.juk());
+			storeSetting(writer.SettingsWriter());
 			JanusLayoutWriter.StoreInLayout(string.Empty, writer, layout);
 
 			layout.DataMember = DataMember;

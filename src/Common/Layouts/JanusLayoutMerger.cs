@@ -34,7 +34,7 @@ namespace Janus.Windows.Common.Layouts
             }
         }
 
-        internal static XmlNode a(XmlNode parent, string name, string id)
+        internal static XmlNode FindChild(XmlNode parent, string name, string id)
         {
             foreach (XmlNode child in parent.ChildNodes)
             {
@@ -50,7 +50,7 @@ namespace Janus.Windows.Common.Layouts
         private static XmlNode Match(XmlNode parent, XmlElement element)
         {
             string idName = XmlConvert.EncodeLocalName(bi.a("\u0013\u001E"));
-            return a(parent, XmlConvert.DecodeName(element.Name), element.HasAttribute(idName) ? element.GetAttribute(idName) : null);
+            return FindChild(parent, XmlConvert.DecodeName(element.Name), element.HasAttribute(idName) ? element.GetAttribute(idName) : null);
         }
 
         private static bool HasElements(XmlNode node)

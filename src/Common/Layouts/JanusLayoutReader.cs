@@ -18,7 +18,7 @@ namespace Janus.Windows.Common.Layouts
         {
         }
 
-        internal static JanusLayoutReader a(XmlNode node, IJanusLayout layout)
+        internal static JanusLayoutReader FromNode(XmlNode node, IJanusLayout layout)
         {
             JanusLayoutReader reader = new JanusLayoutReader();
             reader.node = node;
@@ -71,12 +71,12 @@ namespace Janus.Windows.Common.Layouts
 
         public static JanusLayoutReader FromParentNode(XmlDocument document)
         {
-            return a(document, null);
+            return FromNode(document, null);
         }
 
         public static JanusLayoutReader FromLayout(IJanusLayout layout)
         {
-            return a(Load(new StringReader(layout.LayoutString)), layout);
+            return FromNode(Load(new StringReader(layout.LayoutString)), layout);
         }
 
         public PropertyValue this[string name]

@@ -84,7 +84,7 @@ namespace Janus.Windows.Common.Layouts
                     continue;
                 }
                 PropertyValue value = PropertyValue.FromXmlNode(child, null);
-                object instance = value.a();
+                object instance = value.GetStoredValue();
                 if (instance == null)
                 {
                     instance = value.GetValue(typeof(object));
@@ -97,7 +97,7 @@ namespace Janus.Windows.Common.Layouts
         {
             foreach (JanusLayoutReference reference in InnerList)
             {
-                writer.a(reference.ReferenceId, reference.Instance);
+                writer.AddInlineValue(reference.ReferenceId, reference.Instance);
             }
         }
 

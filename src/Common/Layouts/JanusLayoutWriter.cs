@@ -43,10 +43,10 @@ namespace Janus.Windows.Common.Layouts
         }
 
         // Adds a value that is written into the XML itself, never as a layout reference.
-        internal void a(string name, object value)
+        internal void AddInlineValue(string name, object value)
         {
             PropertyValue property = new PropertyValue(name, value);
-            property.arc = true;
+            property.inline = true;
             values.Add(property);
         }
 
@@ -59,11 +59,11 @@ namespace Janus.Windows.Common.Layouts
             return settings;
         }
 
-        internal void a(XmlWriter writer, IJanusLayout layout)
+        internal void WriteValues(XmlWriter writer, IJanusLayout layout)
         {
             foreach (PropertyValue value in values)
             {
-                value.a(writer, value.arc ? null : layout);
+                value.Write(writer, value.inline ? null : layout);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Janus.Windows.Common.Layouts
             {
                 layout = ((PropertyValue)values[0]).Value as IJanusLayout;
             }
-            a(writer, layout);
+            WriteValues(writer, layout);
             writer.Flush();
         }
 
@@ -82,7 +82,7 @@ namespace Janus.Windows.Common.Layouts
         /// The writer a control's own settings are added to: this one, so they are stored with
         /// the rest of the layout.
         /// </summary>
-        internal JanusLayoutWriter juk()
+        internal JanusLayoutWriter SettingsWriter()
         {
             return this;
         }
@@ -115,7 +115,7 @@ namespace Janus.Windows.Common.Layouts
             using (XmlWriter xmlWriter = XmlWriter.Create(builder, Settings(false)))
             {
                 xmlWriter.WriteStartElement(XmlConvert.EncodeLocalName(key.Length == 0 ? "Layout" : key));
-                writer.a(xmlWriter, layout);
+                writer.WriteValues(xmlWriter, layout);
                 xmlWriter.WriteEndElement();
             }
             layout.LayoutString = builder.ToString();

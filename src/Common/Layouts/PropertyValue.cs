@@ -23,12 +23,12 @@ namespace Janus.Windows.Common.Layouts
         {
             PropertyValue result = new PropertyValue(XmlConvert.DecodeName(node.Name), null);
             result.ownerLayout = layout;
-            result.arb = node.CloneNode(true);
+            result.node = node.CloneNode(true);
             return result;
         }
 
-        internal XmlNode arb = null;
-        internal bool arc = false;
+        internal XmlNode node = null;
+        internal bool inline = false;
         private string layoutType = null;
         private string propertyName = bi.a("");
         private object propertyValue = null;
@@ -59,7 +59,7 @@ namespace Janus.Windows.Common.Layouts
 
         public void DeserializeObject(object targetInstance)
         {
-            if (arb == null || targetInstance == null)
+            if (node == null || targetInstance == null)
             {
                 return;
             }
@@ -68,11 +68,11 @@ namespace Janus.Windows.Common.Layouts
                 JanusLayoutReader reader;
                 if (ownerLayout == null && targetInstance is IJanusLayout)
                 {
-                    reader = JanusLayoutReader.a(arb, (IJanusLayout)targetInstance);
+                    reader = JanusLayoutReader.FromNode(node, (IJanusLayout)targetInstance);
                 }
                 else
                 {
-                    reader = JanusLayoutReader.a(arb, ownerLayout);
+                    reader = JanusLayoutReader.FromNode(node, ownerLayout);
                 }
                 ((IJanusXmlLayoutsSupport)targetInstance).Deserialize(reader);
             }
@@ -80,11 +80,11 @@ namespace Janus.Windows.Common.Layouts
 
         public JanusLayoutReader GetLayoutReader()
         {
-            if (arb == null)
+            if (node == null)
             {
                 return null;
             }
-            return JanusLayoutReader.a(arb, ownerLayout);
+            return JanusLayoutReader.FromNode(node, ownerLayout);
         }
 
         private object ResolveReference(XmlNode referenceNode)
@@ -101,13 +101,13 @@ namespace Janus.Windows.Common.Layouts
             return null;
         }
 
-        internal object a()
+        internal object GetStoredValue()
         {
-            if (arb == null)
+            if (node == null)
             {
                 return null;
             }
-            XmlNode storageNode = arb.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")));
+            XmlNode storageNode = node.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")));
             if (storageNode == null)
             {
                 return null;
@@ -119,21 +119,21 @@ namespace Janus.Windows.Common.Layouts
             }
             if (storageType == bi.a("\u00137;=?"))
             {
-                return ImageFromNode(arb);
+                return ImageFromNode(node);
             }
             if (storageType == bi.a("\u0013954"))
             {
-                if (arb.FirstChild == null)
+                if (node.FirstChild == null)
                 {
                     return null;
                 }
-                return IconFromBase64(arb.FirstChild.Value);
+                return IconFromBase64(node.FirstChild.Value);
             }
             if (storageType == bi.a("\t?(3;63 ;86?"))
             {
-                if (arb.FirstChild != null)
+                if (node.FirstChild != null)
                 {
-                    return DeserializeBinary(arb.FirstChild.Value);
+                    return DeserializeBinary(node.FirstChild.Value);
                 }
             }
             return null;
@@ -141,11 +141,11 @@ namespace Janus.Windows.Common.Layouts
 
         public object GetValue(Type destinationType)
         {
-            if (arb == null)
+            if (node == null)
             {
                 return null;
             }
-            XmlNode referenceNode = arb.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\u0008?<?(?49?")));
+            XmlNode referenceNode = node.Attributes.GetNamedItem(XmlConvert.EncodeLocalName(bi.a("\u0008?<?(?49?")));
             if (referenceNode != null)
             {
                 return ResolveReference(referenceNode);
@@ -167,30 +167,30 @@ namespace Janus.Windows.Common.Layouts
             }
             if (destinationType == typeof(RawXML))
             {
-                return new RawXML(arb.InnerXml);
+                return new RawXML(node.InnerXml);
             }
             if (typeof(Image).IsAssignableFrom(destinationType))
             {
-                return ImageFromNode(arb);
+                return ImageFromNode(node);
             }
             if (destinationType == typeof(Icon))
             {
-                return IconFromBase64(arb.FirstChild.Value);
+                return IconFromBase64(node.FirstChild.Value);
             }
             if (destinationType == typeof(char))
             {
-                if (arb.FirstChild == null)
+                if (node.FirstChild == null)
                 {
                     return null;
                 }
-                string text = (string)ConvertValue(arb.FirstChild.Value, typeof(string));
+                string text = (string)ConvertValue(node.FirstChild.Value, typeof(string));
                 if (text.StartsWith(bi.a("}")) && text.EndsWith(bi.a("}")) && text.Length > 1)
                 {
                     return ConvertValue(text.Substring(1, 1), destinationType);
                 }
                 return ConvertValue(text, destinationType);
             }
-            if (arb.FirstChild == null)
+            if (node.FirstChild == null)
             {
                 if (destinationType == typeof(string))
                 {
@@ -202,14 +202,14 @@ namespace Janus.Windows.Common.Layouts
                 }
                 return null;
             }
-            return ConvertValue(arb.FirstChild.Value, destinationType);
+            return ConvertValue(node.FirstChild.Value, destinationType);
         }
 
-        internal void a(XmlWriter writer, IJanusLayout layout)
+        internal void Write(XmlWriter writer, IJanusLayout layout)
         {
             if (layout == null)
             {
-                arc = true;
+                inline = true;
             }
             writer.WriteStartElement(XmlConvert.EncodeLocalName(propertyName));
             if (layoutType != null)
@@ -242,7 +242,7 @@ namespace Janus.Windows.Common.Layouts
                         }
                         JanusLayoutWriter layoutWriter = new JanusLayoutWriter();
                         support.Serialize(layoutWriter);
-                        layoutWriter.a(writer, layout);
+                        layoutWriter.WriteValues(writer, layout);
                     }
                     else if (propertyValue.GetType() == typeof(RawXML))
                     {
@@ -293,7 +293,7 @@ namespace Janus.Windows.Common.Layouts
                     {
                         writer.WriteString(propertyValue.ToString());
                     }
-                    else if (arc && propertyValue is Image)
+                    else if (inline && propertyValue is Image)
                     {
                         writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")), null);
                         writer.WriteString(bi.a("\u00137;=?"));
@@ -315,7 +315,7 @@ namespace Janus.Windows.Common.Layouts
                         }
                         alphaStream.Close();
                     }
-                    else if (arc && propertyValue is Icon)
+                    else if (inline && propertyValue is Icon)
                     {
                         writer.WriteStartAttribute(XmlConvert.EncodeLocalName(bi.a("\t.(?;7\u000E#*?")), null);
                         writer.WriteString(bi.a("\u0013954"));
@@ -339,7 +339,7 @@ namespace Janus.Windows.Common.Layouts
                         {
                             writer.WriteString(text);
                         }
-                        else if (arc)
+                        else if (inline)
                         {
                             if (propertyValue is ISerializable)
                             {
@@ -719,8 +719,8 @@ namespace Janus.Windows.Common.Layouts
                 {
                     return (Image)DeserializeBinary(node.FirstChild.Value);
                 }
-                XmlNode alphaNode = JanusLayoutMerger.a(node, bi.a("\u000E(;4)*;(?49#\u001E;.;"), null);
-                XmlNode imageNode = JanusLayoutMerger.a(node, bi.a("\u00137;=?\u001E;.;"), null);
+                XmlNode alphaNode = JanusLayoutMerger.FindChild(node, bi.a("\u000E(;4)*;(?49#\u001E;.;"), null);
+                XmlNode imageNode = JanusLayoutMerger.FindChild(node, bi.a("\u00137;=?\u001E;.;"), null);
                 byte[] alphaValues = null;
                 MemoryStream imageStream = null;
                 if (alphaNode != null)
