@@ -25,7 +25,7 @@ namespace Janus.Windows.EditControls
 		private bool isHot = false;
 		private bool isPressed = false;
 		internal bool highlightFocus = false;
-		internal JNSCX butonturi = null;
+		internal JNSCX themeRenderer = null;
 		internal Rectangle buttonBounds = Rectangle.Empty;
 		internal ButtonStateColors colors = new ButtonStateColors();
 

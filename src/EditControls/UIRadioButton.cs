@@ -263,7 +263,7 @@ namespace Janus.Windows.EditControls
 			
 			if (this.UseThemes && JNSCW.b(this.VisualStyle == VisualStyle.Office2003))
 			{
-				butonturi = new JNSCX(StringConstants.VisualStyleRadio, this.VisualStyle == VisualStyle.Office2003);
+				themeRenderer = new JNSCX(StringConstants.VisualStyleRadio, this.VisualStyle == VisualStyle.Office2003);
 			}
 			
 			if (this.Appearance == Appearance.Normal)
@@ -277,10 +277,10 @@ namespace Janus.Windows.EditControls
 
 			this.DrawText(e.Graphics, mergeStyle, textformatflags); 
 
-			if (butonturi != null)
+			if (themeRenderer != null)
 			{
-				butonturi.har();
-				butonturi=null;
+				themeRenderer.har();
+				themeRenderer=null;
 			}
 			mergeStyle.hbh();
 			textformatflags.Dispose();
@@ -295,9 +295,9 @@ namespace Janus.Windows.EditControls
 
 				DrawRadioButtonO2003(graph);
 			}
-			else if (butonturi != null)
+			else if (themeRenderer != null)
 			{
-				butonturi.b(graph, buttonBounds, this.IsHot, this.IsPressed && this.IsHot, this.Checked, this.Enabled);
+				themeRenderer.b(graph, buttonBounds, this.IsHot, this.IsPressed && this.IsHot, this.Checked, this.Enabled);
 			}
 			else
 			{
@@ -376,7 +376,7 @@ namespace Janus.Windows.EditControls
 			}
 			else   
 			{
-				if (butonturi != null)
+				if (themeRenderer != null)
 				{
 					checkedColor = SystemColors.Highlight;
 
@@ -385,17 +385,17 @@ namespace Janus.Windows.EditControls
 						if (this.IsPressed)
 						{
 							fillColor = new LinearGradientBrush(buttonBounds, 
-								butonturi.pressedColor1, butonturi.pressedColor2, LinearGradientMode.Vertical);
+								themeRenderer.pressedColor1, themeRenderer.pressedColor2, LinearGradientMode.Vertical);
 						}
 						else
 						{
 							fillColor = new LinearGradientBrush(buttonBounds, 
-								butonturi.checkedColor1, butonturi.checkedColor2, LinearGradientMode.Vertical);
+								themeRenderer.checkedColor1, themeRenderer.checkedColor2, LinearGradientMode.Vertical);
 						}
 					}
 					else
 					{
-						fillColor = new LinearGradientBrush(buttonBounds, butonturi.enabledBackColor,
+						fillColor = new LinearGradientBrush(buttonBounds, themeRenderer.enabledBackColor,
 							Color.White, LinearGradientMode.ForwardDiagonal);
 
 						Blend radioBlend = new Blend(3);
@@ -403,7 +403,7 @@ namespace Janus.Windows.EditControls
 						radioBlend.Factors = new float[] {0.4f, 0.6f, 1.0f};
 						((LinearGradientBrush)fillColor).Blend = radioBlend;
 					}
-					borderColor = new Pen(butonturi.enabledBorderColor);
+					borderColor = new Pen(themeRenderer.enabledBorderColor);
 				}
 				else if (this.IsHot)
 				{
