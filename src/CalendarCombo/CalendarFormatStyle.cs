@@ -630,83 +630,83 @@ namespace Janus.Windows.CalendarCombo
 			if (this.font != null)
 			{
 				string name = this.font.Name;
-				float num = this.font.SizeInPoints;
+				float size = this.font.SizeInPoints;
 				FontStyle fontStyle = FontStyle.Regular;
-				bool flag;
+				bool bold;
 				if (this.fontBold == TriState.Empty)
 				{
-					flag = this.font.Bold;
+					bold = this.font.Bold;
 				}
 				else if (this.fontBold == TriState.False)
 				{
-					flag = false;
+					bold = false;
 				}
 				else
 				{
-					flag = true;
+					bold = true;
 				}
-				bool flag2;
+				bool italic;
 				if (this.fontItalic == TriState.Empty)
 				{
-					flag2 = this.font.Italic;
+					italic = this.font.Italic;
 				}
 				else if (this.fontItalic == TriState.False)
 				{
-					flag2 = false;
+					italic = false;
 				}
 				else
 				{
-					flag2 = true;
+					italic = true;
 				}
-				bool flag3;
+				bool strikeout;
 				if (this.fontStrikeout == TriState.Empty)
 				{
-					flag3 = this.font.Strikeout;
+					strikeout = this.font.Strikeout;
 				}
 				else if (this.fontStrikeout == TriState.False)
 				{
-					flag3 = false;
+					strikeout = false;
 				}
 				else
 				{
-					flag3 = true;
+					strikeout = true;
 				}
-				bool flag4;
+				bool underline;
 				if (this.fontUnderline == TriState.Empty)
 				{
-					flag4 = this.font.Underline;
+					underline = this.font.Underline;
 				}
 				else if (this.fontUnderline == TriState.False)
 				{
-					flag4 = false;
+					underline = false;
 				}
 				else
 				{
-					flag4 = true;
+					underline = true;
 				}
-				if (flag)
+				if (bold)
 				{
 					fontStyle |= FontStyle.Bold;
 				}
-				if (flag2)
+				if (italic)
 				{
 					fontStyle |= FontStyle.Italic;
 				}
-				if (flag3)
+				if (strikeout)
 				{
 					fontStyle |= FontStyle.Strikeout;
 				}
-				if (flag4)
+				if (underline)
 				{
 					fontStyle |= FontStyle.Underline;
 				}
 				if (this.fontScale != 1f)
 				{
-					num *= this.fontScale;
+					size *= this.fontScale;
 				}
 				this.font.Dispose();
 				this.font = null;
-				this.font = new Font(name, num, fontStyle);
+				this.font = new Font(name, size, fontStyle);
 			}
 		}
 
@@ -925,10 +925,10 @@ namespace Janus.Windows.CalendarCombo
 				}
 				else
 				{
-					int num = (int) ((float) blendColor.R * amount + (float) baseColor.R * (1f - amount));
-					int num2 = (int) ((float) blendColor.G * amount + (float) baseColor.G * (1f - amount));
-					int num3 = (int) ((float) blendColor.B * amount + (float) baseColor.B * (1f - amount));
-					result = Color.FromArgb(alpha, num, num2, num3);
+					int red = (int) (blendColor.R * amount + baseColor.R * (1f - amount));
+					int green = (int) (blendColor.G * amount + baseColor.G * (1f - amount));
+					int blue = (int) (blendColor.B * amount + baseColor.B * (1f - amount));
+					result = Color.FromArgb(alpha, red, green, blue);
 				}
 			}
 			return result;
@@ -1183,10 +1183,10 @@ namespace Janus.Windows.CalendarCombo
 				{
 					Color color = CalendarUtils.BlendColors(SystemColors.Control, SystemColors.Highlight, 0.1f);
 					Color color2 = CalendarUtils.BlendColors(color, SystemColors.Window, 0.33f);
-					float num = (float) (color2.R + color2.G + color2.B) / 3f / 255f;
-					if (num >= 0.85f)
+					float brightness = (color2.R + color2.G + color2.B) / 3f / 255f;
+					if (brightness >= 0.85f)
 					{
-						float num2 = num - 0.45f;
+						float num2 = brightness - 0.45f;
 						this.defaultBackColor = CalendarUtils.BlendColors(CalendarUtils.BlendColors(color, Color.Black, 1f - num2), SystemColors.Window, 0.33f);
 					}
 					else

@@ -217,19 +217,19 @@ namespace Janus.Windows.CalendarCombo
 			CalendarDay result;
 			if (date >= this.dateRange.start && date <= this.dateRange.end)
 			{
-				int num;
+				int dayIndex;
 				if (date.Month == this.firstGridDate.Month)
 				{
-					num = date.Day - this.firstGridDate.Day;
+					dayIndex = date.Day - this.firstGridDate.Day;
 				}
 				else
 				{
 					DateTime date1 = date.Date;
 					DateTime date2 = this.firstGridDate.Date;
-					num = date1.Subtract(date2).Days;
+					dayIndex = date1.Subtract(date2).Days;
 				}
-				int i = num / 7;
-				int j = num % 7;
+				int i = dayIndex / 7;
+				int j = dayIndex % 7;
 				result = this.days[i, j];
 			}
 			else
@@ -256,30 +256,30 @@ namespace Janus.Windows.CalendarCombo
 				{
 					x -= this.days[0, 0].Bounds.Left;
 					y -= this.days[0, 0].Bounds.Top;
-					int num = y / this.dayCellSize.Height;
-					int num2 = x / this.dayCellSize.Width;
-					CalendarDay day = this.days[num, num2];
+					int row = y / this.dayCellSize.Height;
+					int column = x / this.dayCellSize.Width;
+					CalendarDay day = this.days[row, column];
 					if (day.ValueIsValid || !snapToMonth)
 					{
 						result = day;
 					}
 					else
 					{
-						int num3 = num2;
-						if (num == 0)
+						int nextColumn = column;
+						if (row == 0)
 						{
 							while (!day.ValueIsValid)
 							{
-								day = this.days[num, num3];
-								num3++;
+								day = this.days[row, nextColumn];
+								nextColumn++;
 							}
 						}
 						else
 						{
 							while (!day.ValueIsValid)
 							{
-								day = this.days[num, num3];
-								num3--;
+								day = this.days[row, nextColumn];
+								nextColumn--;
 							}
 						}
 						result = day;

@@ -955,9 +955,9 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			}
 			else
 			{
-				bool flag = current.pressed || current == this.selectedEntry;
+				bool selected = current.pressed || current == this.selectedEntry;
 				Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
-				if (current.hot && flag)
+				if (current.hot && selected)
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.PressedFormatStyle);
 				}
@@ -965,12 +965,12 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.HotFormatStyle);
 				}
-				else if (flag)
+				else if (selected)
 				{
 					uIFormatStyle = uIFormatStyle.a(uIStateStyles.SelectedFormatStyle);
 				}
 				Janus.Windows.UI.JNSCH.a(e.Graphics, uIFormatStyle, e.ClipRectangle, current.bounds);
-				this.DrawItemBorder(e.Graphics, current.bounds, uIFormatStyle, current.hot, flag);
+				this.DrawItemBorder(e.Graphics, current.bounds, uIFormatStyle, current.hot, selected);
 			}
 			if (brush != null)
 			{
