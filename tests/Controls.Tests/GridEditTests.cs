@@ -408,7 +408,7 @@ namespace Controls.Tests
                     form.Controls.Add(combo);
                     Call(combo, "SetColorScheme", new ControlStyle());
                     comboType.GetProperty("FormatString").SetValue(combo, "d", null);
-                    Call(combo, "b", (object)new DateTime(2026, 4, 15));
+                    Call(combo, "b", new DateTime(2026, 4, 15));
                     comboType.GetProperty("ShortDayOfWeekFormat").SetValue(combo, "Today", null);
                     comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
                     Control calendar = (Control)Call(combo, "GetDropControl");
@@ -417,7 +417,7 @@ namespace Controls.Tests
                     // The first panel shows April 2026 from the Sunday before the 1st; a click picks the 20th.
                     object month = ((Array)Field(calendar, "months")).GetValue(0, 0);
                     Assert.Equal(new DateTime(2026, 3, 29), Call(Call(month, "GetDay", 0, 0), "get_Date"));
-                    object day = Call(month, "GetDay", (object)new DateTime(2026, 4, 20));
+                    object day = Call(month, "GetDay", new DateTime(2026, 4, 20));
                     Call(calendar, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, ((Rectangle)Call(day, "get_Bounds")).X + 2, ((Rectangle)Call(day, "get_Bounds")).Y + 2, 0));
                     Call(calendar, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, ((Rectangle)Call(day, "get_Bounds")).X + 2, ((Rectangle)Call(day, "get_Bounds")).Y + 2, 0));
                     Assert.Equal(new DateTime(2026, 4, 20), comboType.GetProperty("SelectedDate").GetValue(combo, null));
