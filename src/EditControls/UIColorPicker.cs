@@ -379,13 +379,11 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	{
 		this.SelectedColor = this.automaticColor;
 	}
-	[System.Runtime.CompilerServices.SpecialName]
 	private
 	UIColorEntry GetSelectedEntry()
 	{
 		return this.selectedEntry;
 	}
-	[System.Runtime.CompilerServices.SpecialName]
 	private
 	void SetSelectedEntry(UIColorEntry entry)
 	{
