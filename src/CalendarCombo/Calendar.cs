@@ -10,10 +10,10 @@ namespace Janus.Windows.CalendarCombo
 	/// The month calendar: a grid of DropDownColumns x DropDownRows months, each with its header
 	/// (month and year, the navigation buttons on the first and last header), the day names and six
 	/// weeks of days, and below them the Today and None buttons. A day or a button picks a date (or
-	/// none); while dropped down under a CalendarCombo the pick closes it and goes back through JNSE.
+	/// none); while dropped down under a CalendarCombo the pick closes it and goes back through ICalendarDropDownOwner.
 	/// </summary>
 	[ToolboxItem(false)]
-	public class Calendar : Control, JNSB
+	public class Calendar : Control, ICalendarFormatStyleOwner
 	{
 		private const int PartPrevious = 0;
 		private const int PartNext = 1;
@@ -55,10 +55,10 @@ namespace Janus.Windows.CalendarCombo
 
 		private Control owner;
 
-		// api holds while the calendar is dropped down. ahi is a calendar dropped from this one;
+		// droppedDown holds while the calendar is dropped down. childDropDown is a calendar dropped from this one;
 		// none is, so it stays null.
-		internal bool api = false;
-		internal Calendar ahi = null;
+		internal bool droppedDown = false;
+		internal Calendar childDropDown = null;
 
 		public Calendar()
 		{
@@ -77,7 +77,7 @@ namespace Janus.Windows.CalendarCombo
 			this.Size = this.GetCalendarSize();
 		}
 
-		Calendar JNSB.Calendar
+		Calendar ICalendarFormatStyleOwner.Calendar
 		{
 			get { return this; }
 		}
@@ -161,12 +161,12 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal DateTime u()
+		internal DateTime GetMinDate()
 		{
 			return this.minDate;
 		}
 
-		internal void i(DateTime value)
+		internal void SetMinDate(DateTime value)
 		{
 			this.minDate = value;
 			if (this.maxDate < value)
@@ -176,12 +176,12 @@ namespace Janus.Windows.CalendarCombo
 			this.InvalidateLayout();
 		}
 
-		internal DateTime r()
+		internal DateTime GetMaxDate()
 		{
 			return this.maxDate;
 		}
 
-		internal void h(DateTime value)
+		internal void SetMaxDate(DateTime value)
 		{
 			this.maxDate = value;
 			if (this.minDate > value)
@@ -192,92 +192,92 @@ namespace Janus.Windows.CalendarCombo
 		}
 
 		// The picked date.
-		internal DateTime q()
+		internal DateTime GetSelectedDate()
 		{
 			return this.selectedDate;
 		}
 
-		internal void e(DateTime value)
+		internal void SetSelectedDate(DateTime value)
 		{
 			this.selectedDate = value.Date;
 			this.Invalidate();
 		}
 
 		// Whether "none" is the pick.
-		internal bool E()
+		internal bool GetNoneSelected()
 		{
 			return this.noneSelected;
 		}
 
-		internal void f(bool value)
+		internal void SetNoneSelected(bool value)
 		{
 			this.noneSelected = value;
 			this.Invalidate();
 		}
 
-		internal void g(bool value)
+		internal void SetNullable(bool value)
 		{
 			this.nullable = value;
 		}
 
-		internal void a(bool value)
+		internal void SetThemed(bool value)
 		{
 			this.themed = value;
 			this.Invalidate();
 		}
 
-		internal void a(ControlStyle style)
+		internal void SetButtonsStyle(ControlStyle style)
 		{
 			this.buttonsStyle = style;
 			this.Invalidate();
 		}
 
 		// The system colors changed.
-		internal void f()
+		internal void OnSystemColorsChanged()
 		{
 			this.ApplyVisualStyle();
 			this.Invalidate();
 		}
 
-		internal string A()
+		internal string GetTodayButtonText()
 		{
 			return this.todayButtonText;
 		}
 
-		internal void a(string value)
+		internal void SetTodayButtonText(string value)
 		{
 			this.todayButtonText = value;
 			this.InvalidateLayout();
 		}
 
-		internal string B()
+		internal string GetNoneButtonText()
 		{
 			return this.noneButtonText;
 		}
 
-		internal void b(string value)
+		internal void SetNoneButtonText(string value)
 		{
 			this.noneButtonText = value;
 			this.InvalidateLayout();
 		}
 
-		internal bool H()
+		internal bool GetShowTodayButton()
 		{
 			return this.showTodayButton;
 		}
 
-		internal void i(bool value)
+		internal void SetShowTodayButton(bool value)
 		{
 			this.showTodayButton = value;
 			this.InvalidateLayout();
 		}
 
-		internal bool G()
+		internal bool GetShowNoneButton()
 		{
 			return this.showNoneButton;
 		}
 
-		internal void h(bool value)
+		internal void SetShowNoneButton(bool value)
 		{
 			this.showNoneButton = value;
 			this.InvalidateLayout();
@@ -319,7 +319,7 @@ namespace Janus.Windows.CalendarCombo
 			this.pressedPart = -1;
 			this.mouseDownInside = false;
 			this.Bounds = new Rectangle(location, size);
-			this.api = true;
+			this.droppedDown = true;
 			this.Visible = true;
 			this.BringToFront();
 			this.Invalidate();
@@ -330,13 +330,13 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		internal void UnDrop(bool cancel)
 		{
-			if (this.api)
+			if (this.droppedDown)
 			{
-				this.api = false;
+				this.droppedDown = false;
 				this.mouseDownInside = false;
 				this.pressedPart = -1;
 				this.hotPart = -1;
-				JNSM.a(this, false);
+				CalendarUtils.CaptureMouse(this, false);
 				this.Visible = false;
 			}
 		}
@@ -346,9 +346,9 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		internal virtual void Close(bool cancel)
 		{
-			if (this.api)
+			if (this.droppedDown)
 			{
-				JNSE listener = this.owner as JNSE;
+				ICalendarDropDownOwner listener = this.owner as ICalendarDropDownOwner;
 				if (listener != null)
 				{
 					listener.OnDropListHide(cancel);
@@ -373,7 +373,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Page Down by a month, Enter, F4 and Alt+Up/Down take it, Escape cancels, and Delete picks
 		/// none when the owner is nullable.
 		/// </summary>
-		internal bool a(Keys keyData)
+		internal bool ProcessDropDownKey(Keys keyData)
 		{
 			switch (keyData)
 			{
@@ -407,7 +407,7 @@ namespace Janus.Windows.CalendarCombo
 				case Keys.Delete:
 					if (this.nullable)
 					{
-						this.f(true);
+						this.SetNoneSelected(true);
 						this.Close(false);
 						return true;
 					}
@@ -428,8 +428,8 @@ namespace Janus.Windows.CalendarCombo
 				date = this.maxDate;
 			}
 
-			this.e(date);
-			this.f(false);
+			this.SetSelectedDate(date);
+			this.SetNoneSelected(false);
 
 			int count = this.columns * this.rows;
 			if (date < this.firstMonth)
@@ -571,13 +571,13 @@ namespace Janus.Windows.CalendarCombo
 
 					for (int col = 0; col < 7; col++)
 					{
-						JNSK header = mi.GetDayHeader(col);
+						CalendarDay header = mi.GetDayHeader(col);
 						header.Bounds = new Rectangle(x + col * cell.Width, y + headerHeight, cell.Width, dayHeaderHeight);
 						header.Text = dayNames[col];
 
 						for (int row = 0; row < 6; row++)
 						{
-							JNSK day = mi.GetDay(row, col);
+							CalendarDay day = mi.GetDay(row, col);
 							DateTime date = gridStart.AddDays(row * 7 + col);
 							day.Value = date;
 							day.Bounds = new Rectangle(x + col * cell.Width, daysTop + row * cell.Height, cell.Width, cell.Height);
@@ -638,13 +638,13 @@ namespace Janus.Windows.CalendarCombo
 			return -1;
 		}
 
-		private JNSK GetDayAt(int x, int y)
+		private CalendarDay GetDayAt(int x, int y)
 		{
 			foreach (CalendarMonthInfo mi in this.months)
 			{
 				if (mi.DaysBounds.Contains(x, y))
 				{
-					JNSK day = mi.HitTest(x, y, false);
+					CalendarDay day = mi.HitTest(x, y, false);
 					if (day != null && day.Draw && day.Value >= this.minDate.Date && day.Value <= this.maxDate)
 					{
 						return day;
@@ -713,26 +713,26 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (part == PartToday && this.GetPartAt(e.X, e.Y) == PartToday)
 				{
-					this.e(DateTime.Today);
-					this.f(false);
+					this.SetSelectedDate(DateTime.Today);
+					this.SetNoneSelected(false);
 					this.OnTodayButtonClick();
 					this.Close(false);
 					return;
 				}
 				if (part == PartNone && this.GetPartAt(e.X, e.Y) == PartNone)
 				{
-					this.f(true);
+					this.SetNoneSelected(true);
 					this.OnNoneButtonClick();
 					this.Close(false);
 					return;
 				}
 				if (part == -1)
 				{
-					JNSK day = this.GetDayAt(e.X, e.Y);
+					CalendarDay day = this.GetDayAt(e.X, e.Y);
 					if (day != null)
 					{
-						this.e(day.Value);
-						this.f(false);
+						this.SetSelectedDate(day.Value);
+						this.SetNoneSelected(false);
 						this.Close(false);
 						return;
 					}
@@ -740,9 +740,9 @@ namespace Janus.Windows.CalendarCombo
 			}
 
 			// Still open: keep the mouse, so the next click outside closes it.
-			if (this.api)
+			if (this.droppedDown)
 			{
-				JNSM.a(this, true);
+				CalendarUtils.CaptureMouse(this, true);
 			}
 		}
 
@@ -819,7 +819,7 @@ namespace Janus.Windows.CalendarCombo
 
 				for (int col = 0; col < 7; col++)
 				{
-					JNSK dayHeader = mi.GetDayHeader(col);
+					CalendarDay dayHeader = mi.GetDayHeader(col);
 					g.DrawString(dayHeader.Text, font, foreBrush, dayHeader.Bounds, sf);
 				}
 				Rectangle days = mi.DaysBounds;
@@ -829,7 +829,7 @@ namespace Janus.Windows.CalendarCombo
 				{
 					for (int col = 0; col < 7; col++)
 					{
-						JNSK day = mi.GetDay(row, col);
+						CalendarDay day = mi.GetDay(row, col);
 						if (!day.Draw)
 						{
 							continue;
@@ -888,7 +888,7 @@ namespace Janus.Windows.CalendarCombo
 			this.trailingFormatStyle.DisposeResources();
 			if (this.buttonsStyle != null)
 			{
-				this.buttonsStyle.gnl();
+				this.buttonsStyle.DisposeResources();
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace Janus.Windows.CalendarCombo
 {
 	[LicenseProvider(typeof(CalendarLicenseProvider))]
 	[DefaultEvent("ValueChanged")]
-	public partial class CalendarCombo : Control, JNSF, JNSE
+	public partial class CalendarCombo : Control, IControlStyleOwner, ICalendarDropDownOwner
 	{
 		#region Miembros
 
@@ -29,10 +29,10 @@ namespace Janus.Windows.CalendarCombo
 		private bool isNullDate = false;
 		private bool textDirty = false;
 
-		private JNSN dropDownButton;
-		private JNSN upButton;
-		private JNSN downButton;
-		private JNSN checkBoxButton;
+		private CalendarComboButton dropDownButton;
+		private CalendarComboButton upButton;
+		private CalendarComboButton downButton;
+		private CalendarComboButton checkBoxButton;
 		private ControlStyle buttonsStyle;
 		private Timer spinTimer;
 
@@ -45,14 +45,14 @@ namespace Janus.Windows.CalendarCombo
 
 		private bool dropDownEnabled = true;
 		private DateTime currentValue;
-		private PRIREREL[] segments;
+		private DateSegment[] segments;
 		private ControlStyle controlStyle;
-		private PRIREREL selectedSegment;
-		private JNSP office2003Colors = null;
+		private DateSegment selectedSegment;
+		private Office2003ButtonColors office2003Colors = null;
 		private bool layoutPending = true;
 		private bool mouseOver = false;
-		private JNSN pressedButton;
-		private JNSN hotButton;
+		private CalendarComboButton pressedButton;
+		private CalendarComboButton hotButton;
 		internal int borderWidth = 0;
 
 		private HoverMode hoverMode = HoverMode.None;
@@ -90,7 +90,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private bool droppedDown;
 
-		private JNSG increments = new JNSG();
+		private DateIncrements increments = new DateIncrements();
 
 		private EditStyle editStyle = EditStyle.Masked;
 		private TextBox textBox;
@@ -117,10 +117,10 @@ namespace Janus.Windows.CalendarCombo
 			this.spinTimer.Interval = 150;
 			this.spinTimer.Tick += new EventHandler(OnSpinTimerTick);
 
-			this.downButton = new JNSN(this, 1);
-			this.upButton = new JNSN(this, -1);
-			this.checkBoxButton = new JNSN(this, 0);
-			this.dropDownButton = new JNSN(this, 1);
+			this.downButton = new CalendarComboButton(this, 1);
+			this.upButton = new CalendarComboButton(this, -1);
+			this.checkBoxButton = new CalendarComboButton(this, 0);
+			this.dropDownButton = new CalendarComboButton(this, 1);
 
 			this.currentValue = DateTime.Today;
 
@@ -135,7 +135,7 @@ namespace Janus.Windows.CalendarCombo
 
 			this.controlStyle = new ControlStyle(this);
 			this.buttonsStyle = new ControlStyle(this);
-			this.calendar.a(this.buttonsStyle);
+			this.calendar.SetButtonsStyle(this.buttonsStyle);
 
 			// This must come after controlStyle exists, since OnBackColorChanged writes the color
 			// into it.
@@ -233,7 +233,7 @@ namespace Janus.Windows.CalendarCombo
 
 		private Calendar NewCalendar()
 		{
-			return new JNSR(this);
+			return new CalendarDropDown(this);
 		}
 		private void OnCalendarEnabledChanged(object sender, EventArgs e)
 		{
@@ -245,15 +245,15 @@ namespace Janus.Windows.CalendarCombo
 		/// </summary>
 		private void OnSpinTimerTick(object sender, EventArgs e)
 		{
-			if (this.pressedButton != null && this.pressedButton.a() && this.selectedSegment != null)
+			if (this.pressedButton != null && this.pressedButton.IsPressed() && this.selectedSegment != null)
 			{
 				if (this.pressedButton == this.upButton)
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 				else
 				{
-					this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+					this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 				}
 				this.spinTimer.Interval = 150;
 				this.InvalidateLayout();
@@ -326,9 +326,9 @@ namespace Janus.Windows.CalendarCombo
 				// date and ones whose parse throws below.
 				this.lastBindableValue = value;
 
-				// null, DBNull and any value equal to NullValue by JNSM.a all mean no date.
+				// null, DBNull and any value equal to NullValue by CalendarUtils.SafeCompare all mean no date.
 				// currentValue keeps its last date for when the null state is left.
-				if ((value == null) || (value == DBNull.Value) || (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
+				if ((value == null) || (value == DBNull.Value) || (CalendarUtils.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0))
 				{
 					this.IsNullDate = true;
 					return;
@@ -462,7 +462,7 @@ namespace Janus.Windows.CalendarCombo
 		public DateTime Value
 		{
 			// Reading Value commits pending input before returning it. ParseText applies Free-mode
-			// text. In Masked mode the selected segment's gnk result is folded into currentValue
+			// text. In Masked mode the selected segment's ApplyValue result is folded into currentValue
 			// and the segment is reset from it. A read can therefore raise ValueChanged through
 			// ParseText.
 			get
@@ -471,11 +471,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.editStyle == Janus.Windows.CalendarCombo.EditStyle.Masked && this.selectedSegment != null)
 				{
-					this.currentValue = this.selectedSegment.gnk(this.currentValue);
+					this.currentValue = this.selectedSegment.ApplyValue(this.currentValue);
 
-					this.selectedSegment.a(false);
-					this.selectedSegment.a(this.currentValue);
-					this.selectedSegment.a(true);
+					this.selectedSegment.SetHighlighted(false);
+					this.selectedSegment.SetValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(true);
 				}
 
 				return this.currentValue;
@@ -494,7 +494,7 @@ namespace Janus.Windows.CalendarCombo
 
 				// This comparison sees the clamped date, not the one passed in. A match turns the
 				// control null instead of storing the date, and currentValue keeps its old date.
-				if (JNSM.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0)
+				if (CalendarUtils.SafeCompare(value, this.nullValue, null, Application.CurrentCulture) == 0)
 				{
 					this.IsNullDate = true;
 					return;
@@ -521,7 +521,7 @@ namespace Janus.Windows.CalendarCombo
 			{
 				// Deselecting and reselecting the same segment restarts its typing state from the
 				// new date.
-				PRIREREL seg = this.selectedSegment;
+				DateSegment seg = this.selectedSegment;
 				this.SetSelectedSegment(null);
 				this.SetSelectedSegment(seg);
 				this.InvalidateLayout();
@@ -812,11 +812,11 @@ namespace Janus.Windows.CalendarCombo
                 this.Invalidate();
             }
 		}
-		private JNSP GetOffice2003Colors()
+		private Office2003ButtonColors GetOffice2003Colors()
 		{
 			if (this.office2003Colors == null)
 			{
-				this.office2003Colors = new JNSP(Color.Empty);
+				this.office2003Colors = new Office2003ButtonColors(Color.Empty);
 			}
             return this.office2003Colors;
 		}
@@ -833,7 +833,7 @@ namespace Janus.Windows.CalendarCombo
 				arrowPen = new Pen(SystemColors.GrayText);
 			}
 
-			JNSM.a(gfx, rect.Width, rect, lineOffset, arrowPen);
+			CalendarUtils.DrawArrow(gfx, rect.Width, rect, lineOffset, arrowPen);
 
 			arrowPen.Dispose();
 			arrowPen = null;
@@ -869,13 +869,13 @@ namespace Janus.Windows.CalendarCombo
 			// measuring is at hand.
 			if (this.layoutPending)
 			{
-				this.a(e.Graphics);
+				this.LayoutParts(e.Graphics);
 				this.layoutPending = false;
 			}
 
 			// Theme state is checked on every paint. A change invalidates the layout and schedules
 			// another paint.
-			this.SetThemesActive(JNSP.a(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
+			this.SetThemesActive(Office2003ButtonColors.IsThemeActive(this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003));
 
 			Brush textBrush;
 
@@ -904,10 +904,10 @@ namespace Janus.Windows.CalendarCombo
 
 			if (this.editStyle == Janus.Windows.CalendarCombo.EditStyle.Masked)
 			{
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
-					Rectangle rect = Rectangle.Inflate(seg.anw, 0, 0);
-					string text = seg.a(this.currentValue, this.isNullDate);
+					Rectangle rect = Rectangle.Inflate(seg.bounds, 0, 0);
+					string text = seg.GetText(this.currentValue, this.isNullDate);
 					StringFormat sf = seg.textFormat;
 
 					if (this.RightToLeft == RightToLeft.Yes)
@@ -915,7 +915,7 @@ namespace Janus.Windows.CalendarCombo
 						sf.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
 					}
 
-					if (seg.c() && this.Focused && (!this.showCheckBox || this.isChecked))
+					if (seg.IsHighlighted() && this.Focused && (!this.showCheckBox || this.isChecked))
 					{
 						e.Graphics.FillRectangle(SystemBrushes.Highlight, rect);
 						e.Graphics.DrawString(text, this.Font, SystemBrushes.HighlightText, rect, sf);
@@ -961,21 +961,21 @@ namespace Janus.Windows.CalendarCombo
 
 						if (this.Enabled)
 						{
-							p = new Pen(this.GetOffice2003Colors().apy);
+							p = new Pen(this.GetOffice2003Colors().border);
 						}
 						else
 						{
 							p = new Pen(SystemColors.ControlDark);
 						}
 
-						JNSM.a(e.Graphics, p, this.ClientRectangle);
+						CalendarUtils.DrawFrame(e.Graphics, p, this.ClientRectangle);
 						p.Dispose();
 						p = null;
 
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.ClientRectangle, this.Enabled);
+						painted = ComboThemePainter.DrawBorder(e.Graphics, this.ClientRectangle, this.Enabled);
 					}
 				}
 
@@ -985,18 +985,18 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (hot || pushed)
 						{
-							JNSM.a(e.Graphics, this.buttonsStyle.c(), this.ClientRectangle);
+							CalendarUtils.DrawFrame(e.Graphics, this.buttonsStyle.GetHotBorderPen(), this.ClientRectangle);
 						}
 						else
 						{
-							JNSM.a(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
+							CalendarUtils.DrawFrame(e.Graphics, this.GetFlatBorderPen(), this.ClientRectangle);
 						}
 						painted = true;
 					}
 
 					if (!painted)
 					{
-						JNSM.a(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
+						CalendarUtils.DrawBorder(e.Graphics, this.controlStyle, this.ClientRectangle, this.GetEffectiveBorderStyle());
 					}
 				}
 			}
@@ -1014,7 +1014,7 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.checkBoxButton.apr, this.checkBoxButton.b(), this.checkBoxButton.a(), this.isChecked, this.Enabled);
+						painted = ComboThemePainter.DrawCheckBox(e.Graphics, this.checkBoxButton.bounds, this.checkBoxButton.IsHot(), this.checkBoxButton.IsPressed(), this.isChecked, this.Enabled);
 					}
 				}
 
@@ -1038,23 +1038,23 @@ namespace Janus.Windows.CalendarCombo
 					{
 						if (!this.IsDropDownEnabled())
 						{
-							e.Graphics.FillRectangle(SystemBrushes.Control, this.dropDownButton.apr);
+							e.Graphics.FillRectangle(SystemBrushes.Control, this.dropDownButton.bounds);
 						}
 
-						this.GetOffice2003Colors().a(e.Graphics, this.dropDownButton.apr, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a() || this.DroppedDown, this.IsDropDownEnabled(), true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, this.dropDownButton.bounds, this.dropDownButton.bounds, hot || this.dropDownButton.IsHot(), pushed || this.dropDownButton.IsPressed() || this.DroppedDown, this.IsDropDownEnabled(), true, blendSurface, this.borderWidth > 0);
 						
-						this.DrawArrow(e.Graphics, this.dropDownButton.apr, 1);
+						this.DrawArrow(e.Graphics, this.dropDownButton.bounds, 1);
 						painted = true;
 					}
 					else
 					{
-						painted = JNSQ.a(e.Graphics, this.dropDownButton.apr, hot || this.dropDownButton.b(), pushed || this.dropDownButton.a(), this.IsDropDownEnabled());
+						painted = ComboThemePainter.DrawDropDownButton(e.Graphics, this.dropDownButton.bounds, hot || this.dropDownButton.IsHot(), pushed || this.dropDownButton.IsPressed(), this.IsDropDownEnabled());
 					}
 				}
 
 				if (!painted)
 				{
-					this.dropDownButton.a(e.Graphics, this.buttonsStyle, this.IsDropDownEnabled(), hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.dropDownButton.Paint(e.Graphics, this.buttonsStyle, this.IsDropDownEnabled(), hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
                 painted = false;
@@ -1066,23 +1066,23 @@ namespace Janus.Windows.CalendarCombo
 				{
 					if (this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003)
 					{
-						Rectangle rect = this.upButton.apr;
-						rect.Height = this.downButton.apr.Bottom - this.upButton.apr.Top;
+						Rectangle rect = this.upButton.bounds;
+						rect.Height = this.downButton.bounds.Bottom - this.upButton.bounds.Top;
 
-						this.GetOffice2003Colors().a(e.Graphics, rect, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled, true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, rect, this.upButton.bounds, hot || this.upButton.IsHot(), this.upButton.IsPressed(), this.Enabled, true, blendSurface, this.borderWidth > 0);
 
-						this.DrawArrow(e.Graphics, this.upButton.apr, -1);
+						this.DrawArrow(e.Graphics, this.upButton.bounds, -1);
 						painted = true;
 					}
 					else
 					{
-						painted = JNSQ.b(e.Graphics, this.upButton.apr, hot || this.upButton.b(), this.upButton.a(), this.Enabled);
+						painted = ComboThemePainter.DrawSpinUpButton(e.Graphics, this.upButton.bounds, hot || this.upButton.IsHot(), this.upButton.IsPressed(), this.Enabled);
 					}
 				}
 
 				if (!painted)
 				{
-					this.upButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.upButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
 				painted = false;
@@ -1091,47 +1091,47 @@ namespace Janus.Windows.CalendarCombo
 				{
 					if (this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003)
 					{
-						Rectangle rect = this.upButton.apr;
-						rect.Height = this.downButton.apr.Bottom - this.upButton.apr.Top;
+						Rectangle rect = this.upButton.bounds;
+						rect.Height = this.downButton.bounds.Bottom - this.upButton.bounds.Top;
 
-						this.GetOffice2003Colors().a(e.Graphics, rect, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled, true, blendSurface, this.borderWidth > 0);
+						this.GetOffice2003Colors().PaintButton(e.Graphics, rect, this.downButton.bounds, hot || this.downButton.IsHot(), this.downButton.IsPressed(), this.Enabled, true, blendSurface, this.borderWidth > 0);
 
-						this.DrawArrow(e.Graphics, this.downButton.apr, 1);
+						this.DrawArrow(e.Graphics, this.downButton.bounds, 1);
 						painted = true;
 					}
 					else
 					{
-						painted = JNSQ.c(e.Graphics, this.downButton.apr, hot || this.downButton.b(), this.downButton.a(), this.Enabled);
+						painted = ComboThemePainter.DrawSpinDownButton(e.Graphics, this.downButton.bounds, hot || this.downButton.IsHot(), this.downButton.IsPressed(), this.Enabled);
 					}
 				}
 
 				if (!painted)
 				{
-					this.downButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.downButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 ? blendSurface : false, this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 
 				painted = false;
 			}
 
 			// Without active themes, the hot button other than the check box is drawn once more on
-			// top when buttonsStyle.b() holds.
+			// top when buttonsStyle.HasHoverBlend() holds.
 			if (!this.themesActive || this.themedAreas == ThemedArea.None)
 			{
-				if (this.buttonsStyle.b() && this.hotButton != null && this.hotButton != this.checkBoxButton)
+				if (this.buttonsStyle.HasHoverBlend() && this.hotButton != null && this.hotButton != this.checkBoxButton)
 				{
-					this.hotButton.a(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 && this.ShouldDrawBorder(), this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
+					this.hotButton.Paint(e.Graphics, this.buttonsStyle, this.Enabled, hot, pushed, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003 && this.ShouldDrawBorder(), this.GetFlatBorderPen(), this.borderWidth > 0, this.VisualStyle == Janus.Windows.CalendarCombo.VisualStyle.Office2003);
 				}
 			}
 
 			// Per-paint resources are released here. GetFlatBorderPen and GetOffice2003Colors
 			// recreate them on next use, so color changes made between paints are picked up.
 			this.DisposeFlatBorderPen();
-			this.controlStyle.gnl();
-			this.buttonsStyle.gnl();
+			this.controlStyle.DisposeResources();
+			this.buttonsStyle.DisposeResources();
 
 			if (this.office2003Colors != null)
 			{
-				this.office2003Colors.gns();
+				this.office2003Colors.DisposeResources();
 				this.office2003Colors = null;
 			}
 		}
@@ -1140,7 +1140,7 @@ namespace Janus.Windows.CalendarCombo
 			Brush buttonBrush = null;
 			Pen buttonBorderPen = null;
 			Color borderColor = Color.Empty;
-			Rectangle rect = this.checkBoxButton.apr;
+			Rectangle rect = this.checkBoxButton.bounds;
 
 			// The box is 11x11, centered in the button and moved one pixel right. A 16x20 button
 			// at the origin gives Left = (16 - 11) / 2 + 1 = 3 and Top = (20 - 11) / 2 = 4.
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.CalendarCombo
 			if (!this.Enabled)
 			{
 				buttonBrush = new SolidBrush(SystemColors.Window);
-				borderColor = JNSM.a(Color.Black, SystemColors.Control, 0.14F);
+				borderColor = CalendarUtils.BlendColors(Color.Black, SystemColors.Control, 0.14F);
 				buttonBorderPen = new Pen(borderColor);
 			}
 			else
@@ -1159,20 +1159,20 @@ namespace Janus.Windows.CalendarCombo
 				if (this.office2003Colors != null)
 				{
 					borderColor = SystemColors.Highlight;
-					if (this.checkBoxButton.b())
+					if (this.checkBoxButton.IsHot())
 					{
-						if (this.checkBoxButton.a())
+						if (this.checkBoxButton.IsPressed())
 						{
-							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.i, this.office2003Colors.j, LinearGradientMode.Vertical);
+							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.pressedTop, this.office2003Colors.pressedBottom, LinearGradientMode.Vertical);
 						}
 						else
 						{
-							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.g, this.office2003Colors.h, LinearGradientMode.Vertical);
+							buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.hotTop, this.office2003Colors.hotBottom, LinearGradientMode.Vertical);
 						}
 					}
 					else
 					{
-						buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.l, Color.White, LinearGradientMode.ForwardDiagonal);
+						buttonBrush = new LinearGradientBrush(buttonBox, this.office2003Colors.faceLight, Color.White, LinearGradientMode.ForwardDiagonal);
 						Blend gradientBlend = new Blend(3);
 
 						gradientBlend.Positions = new float[] {0F, 0.3F, 1.0F};
@@ -1181,11 +1181,11 @@ namespace Janus.Windows.CalendarCombo
 						((LinearGradientBrush) buttonBrush).Blend = gradientBlend;
 					}
 
-					buttonBorderPen = new Pen(this.office2003Colors.apy);
+					buttonBorderPen = new Pen(this.office2003Colors.border);
 				}
-				else if (this.checkBoxButton.b())
+				else if (this.checkBoxButton.IsHot())
 				{
-					if (this.checkBoxButton.a())
+					if (this.checkBoxButton.IsPressed())
 					{
 						buttonBrush = new SolidBrush(this.buttonsStyle.PressedFormatStyle.BackColor);
 					}
@@ -1215,13 +1215,13 @@ namespace Janus.Windows.CalendarCombo
 			gfx.FillRectangle(buttonBrush, buttonBox);
 			buttonBrush.Dispose();
 			buttonBrush = null;
-			JNSM.a(gfx, buttonBorderPen, buttonBox);
+			CalendarUtils.DrawFrame(gfx, buttonBorderPen, buttonBox);
 			buttonBorderPen.Dispose();
 
 			// Light border colors are blended toward black before they draw the tick.
 			if (this.Enabled && borderColor.GetBrightness() > 0.4)
 			{
-				borderColor = JNSM.a(borderColor, Color.Black, 0.75F);
+				borderColor = CalendarUtils.BlendColors(borderColor, Color.Black, 0.75F);
 			}
 
 			if (this.isChecked)
@@ -1259,17 +1259,17 @@ namespace Janus.Windows.CalendarCombo
 				return;
 			}
 
-			Rectangle rect = this.checkBoxButton.apr;
+			Rectangle rect = this.checkBoxButton.bounds;
 
 			Rectangle buttonBox = new Rectangle(rect.Left + (rect.Width - 11) / 2 + 1, rect.Top + (rect.Height - 11) / 2, 11, 11);
 
 			if (this.Enabled)
 			{
-				buttonBox = JNSM.a(gfx, this.GetFlatBorderPen(), buttonBox);
+				buttonBox = CalendarUtils.DrawFrame(gfx, this.GetFlatBorderPen(), buttonBox);
 			}
 			else
 			{
-				buttonBox = JNSM.a(gfx, SystemPens.GrayText, buttonBox);
+				buttonBox = CalendarUtils.DrawFrame(gfx, SystemPens.GrayText, buttonBox);
 			}
 
 			if (this.Enabled)
@@ -1376,7 +1376,7 @@ namespace Janus.Windows.CalendarCombo
 						// in last and is flushed later as literal.
 						if (isLitQuote && last.Length > 0)
 						{
-							list.Add(new PRIREREL(isLit, last));
+							list.Add(new DateSegment(isLit, last));
 							last = bh.a("");
 						}
 					}
@@ -1394,7 +1394,7 @@ namespace Janus.Windows.CalendarCombo
 							{
 								if (last.Length > 0)
 								{
-									list.Add(new PRIREREL(isLit, last));
+									list.Add(new DateSegment(isLit, last));
 								}
 								last = c;
 							}
@@ -1404,18 +1404,18 @@ namespace Janus.Windows.CalendarCombo
 						{
 							if (last.Length > 0)
 							{
-								list.Add(new PRIREREL(false, last));
+								list.Add(new DateSegment(false, last));
 							}
-							list.Add(new PRIREREL(false, bh.a("u")));
+							list.Add(new DateSegment(false, bh.a("u")));
 							last = bh.a("");
 						}
 						else if (c == bh.a("`"))
 						{
 							if (last.Length > 0)
 							{
-								list.Add(new PRIREREL(false, last));
+								list.Add(new DateSegment(false, last));
 							}
-							list.Add(new PRIREREL(false, bh.a("`")));
+							list.Add(new DateSegment(false, bh.a("`")));
 							last = bh.a("");
 						}
 						else
@@ -1428,7 +1428,7 @@ namespace Janus.Windows.CalendarCombo
 							{
 								if (last.Length > 0)
 								{
-									list.Add(new PRIREREL(false, last));
+									list.Add(new DateSegment(false, last));
 								}
 								last = c;
 							}
@@ -1448,11 +1448,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (last.Length > 0)
 				{
-					list.Add(new PRIREREL(isLit, last));
+					list.Add(new DateSegment(isLit, last));
 				}
 			}
 
-			this.segments = new PRIREREL[list.Count];
+			this.segments = new DateSegment[list.Count];
 			list.CopyTo(this.segments);
 
 			if (selected != -1)
@@ -1526,11 +1526,11 @@ namespace Janus.Windows.CalendarCombo
 			// there.
 			get
 			{
-				return this.calendar.u();
+				return this.calendar.GetMinDate();
 			}
 			set
 			{
-				this.calendar.i(value);
+				this.calendar.SetMinDate(value);
 
 				this.ClampValue();
 			}
@@ -1545,11 +1545,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.r();
+				return this.calendar.GetMaxDate();
 			}
 			set
 			{
-				this.calendar.h(value);
+				this.calendar.SetMaxDate(value);
 
 				this.ClampValue();
 			}
@@ -1625,22 +1625,22 @@ namespace Janus.Windows.CalendarCombo
         #endregion
 
         #region Métodos de Selección de Segmentos
-        private PRIREREL GetSelectedSegment()
+        private DateSegment GetSelectedSegment()
 		{
 			return this.selectedSegment;
 		}
 		/// <summary>
-		/// Changes which segment takes keyboard input. The outgoing segment's gnk result is
+		/// Changes which segment takes keyboard input. The outgoing segment's ApplyValue result is
 		/// committed through Value first, so partly typed input is applied before focus moves.
 		/// </summary>
-		private void SetSelectedSegment(PRIREREL value)
+		private void SetSelectedSegment(DateSegment value)
 		{
 			if (value != this.selectedSegment)
 			{
 				if (this.selectedSegment != null)
 				{
-					DateTime dt = this.selectedSegment.gnk(this.currentValue);
-					this.selectedSegment.a(false);
+					DateTime dt = this.selectedSegment.ApplyValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(false);
 					// selectedSegment is cleared before Value is assigned. The SetValueCore call
 					// that follows then sees no selection and does not come back here with the old
 					// segment.
@@ -1648,9 +1648,9 @@ namespace Janus.Windows.CalendarCombo
 					this.Value = dt;
 				}
 
-				// Segments whose b() is false never become selected. While the check box is shown
+				// Segments whose IsSelectable() is false never become selected. While the check box is shown
 				// and cleared, no segment is selected at all.
-				if ((value != null && !value.b()) || (this.showCheckBox && !this.isChecked))
+				if ((value != null && !value.IsSelectable()) || (this.showCheckBox && !this.isChecked))
 				{
 					this.selectedSegment = null;
 				}
@@ -1661,8 +1661,8 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.selectedSegment != null)
 				{
-					this.selectedSegment.a(this.currentValue);
-					this.selectedSegment.a(true);
+					this.selectedSegment.SetValue(this.currentValue);
+					this.selectedSegment.SetHighlighted(true);
 				}
 
 				this.InvalidateLayout();
@@ -1727,7 +1727,7 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+								this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 							}
 						}
 						break;
@@ -1741,7 +1741,7 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+								this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 							}
 						}
 						break;
@@ -1813,7 +1813,7 @@ namespace Janus.Windows.CalendarCombo
 								// Typing into a null date starts from today. The control leaves
 								// the null state, with today as the base, only when the segment
 								// accepts the key.
-								if (this.selectedSegment.a(e.KeyChar, DateTime.Today))
+								if (this.selectedSegment.CheckTypedChar(e.KeyChar, DateTime.Today))
 								{
 									if (this.IsNullDate)
 									{
@@ -1825,9 +1825,9 @@ namespace Janus.Windows.CalendarCombo
 									this.Invalidate();
 								}
 
-								// When selectedSegment.a() holds after a keystroke, input moves to
+								// When selectedSegment.IsComplete() holds after a keystroke, input moves to
 								// the next selectable segment.
-								if (!this.isNullDate && this.selectedSegment.a())
+								if (!this.isNullDate && this.selectedSegment.IsComplete())
 								{
 									if (this.selectedSegment != this.GetLastSegment())
 									{
@@ -1844,12 +1844,12 @@ namespace Janus.Windows.CalendarCombo
 							}
 							else
 							{
-								if (this.selectedSegment.a(e.KeyChar, this.currentValue))
+								if (this.selectedSegment.CheckTypedChar(e.KeyChar, this.currentValue))
 								{
 									this.Invalidate();
 								}
 
-								if (this.selectedSegment.a())
+								if (this.selectedSegment.IsComplete())
 								{
 									if (this.selectedSegment != this.GetLastSegment())
 									{
@@ -1877,11 +1877,11 @@ namespace Janus.Windows.CalendarCombo
 
 				if (this.textBox != null)
 				{
-					JNSM.a(this.textBox);
+					CalendarUtils.FocusControl(this.textBox);
 				}
 				else
 				{
-					JNSM.a(this);
+					CalendarUtils.FocusControl(this);
 				}
 
 				// If focus did not arrive, for example because validation elsewhere kept it, the
@@ -1908,22 +1908,22 @@ namespace Janus.Windows.CalendarCombo
 				}
 			}
 		}
-		private JNSN GetPressedButton()
+		private CalendarComboButton GetPressedButton()
 		{
 			return this.pressedButton;
 		}
-		private void SetPressedButton(JNSN value)
+		private void SetPressedButton(CalendarComboButton value)
 		{
 			if (this.pressedButton != value)
 			{
 				if (this.pressedButton != null)
 				{
-					this.pressedButton.a(false);
+					this.pressedButton.SetPressed(false);
 				}
 				this.pressedButton = value;
 				if (this.pressedButton != null)
 				{
-					this.pressedButton.a(true);
+					this.pressedButton.SetPressed(true);
 				}
 				this.OnPressedButtonChanged();
 			}
@@ -1972,7 +1972,7 @@ namespace Janus.Windows.CalendarCombo
 		/// Holding for one second gives steps at 0, 300, 450, 600, 750 and 900 ms. A null date is
 		/// set to today instead of being stepped.
 		/// </summary>
-		private void Spin(JNSN n)
+		private void Spin(CalendarComboButton button)
 		{
 			if (this.selectedSegment != null)
 			{
@@ -1981,13 +1981,13 @@ namespace Janus.Windows.CalendarCombo
 					this.IsNullDate = false;
 					this.Value = DateTime.Today;
 				}
-				else if (n == this.upButton)
+				else if (button == this.upButton)
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 				else
 				{
-					this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+					this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 				}
 
 				this.spinTimer.Interval = 300;
@@ -1996,31 +1996,31 @@ namespace Janus.Windows.CalendarCombo
 		}
 		private bool PressButtonAt(int x, int y)
 		{
-			JNSN n = this.GetButtonAt(x, y);
+			CalendarComboButton n = this.GetButtonAt(x, y);
 			this.SetPressedButton(n);
 			return n != null;
 		}
 		/// <summary>
 		/// Buttons are tested in a fixed order and the first hit wins.
 		/// </summary>
-		private JNSN GetButtonAt(int x, int y)
+		private CalendarComboButton GetButtonAt(int x, int y)
 		{
-			if (this.dropDownButton.a(x, y))
+			if (this.dropDownButton.HitTest(x, y))
 			{
 				return this.dropDownButton;
 			}
 
-			if (this.upButton.a(x, y))
+			if (this.upButton.HitTest(x, y))
 			{
 				return this.upButton;
 			}
 
-			if (this.downButton.a(x, y))
+			if (this.downButton.HitTest(x, y))
 			{
 				return this.downButton;
 			}
 
-			if (this.checkBoxButton.a(x, y))
+			if (this.checkBoxButton.HitTest(x, y))
 			{
 				return this.checkBoxButton;
 			}
@@ -2045,8 +2045,8 @@ namespace Janus.Windows.CalendarCombo
 				if (this.pressedButton != null)
 				{
 					// Whether the pointer is still over the pressed button is fed into
-					// pressedButton.a(bool).
-					this.pressedButton.a(this.pressedButton.a(e.X, e.Y));
+					// pressedButton.SetPressed(bool).
+					this.pressedButton.SetPressed(this.pressedButton.HitTest(e.X, e.Y));
 				}
 				// Hot tracking changes only while no mouse button is held.
 				if (e.Button == MouseButtons.None)
@@ -2068,45 +2068,45 @@ namespace Janus.Windows.CalendarCombo
 			this.SetHotButton(null);
 			this.SetMouseOver(false);
 		}
-		private JNSN GetHotButton()
+		private CalendarComboButton GetHotButton()
 		{
 			return this.hotButton;
 		}
-		private void SetHotButton(JNSN value)
+		private void SetHotButton(CalendarComboButton value)
 		{
 			if (this.hotButton != value)
 			{
 				if (this.hotButton != null)
 				{
-					this.hotButton.b(false);
+					this.hotButton.SetHot(false);
 				}
 				this.hotButton = value;
 				if (this.hotButton != null)
 				{
-					this.hotButton.b(true);
+					this.hotButton.SetHot(true);
 				}
 			}
 		}
 		/// <summary>
-		/// Hit test for a click. A click on a segment whose b() is false selects the next segment
-		/// after it whose b() holds. With a selection, a click right of the last segment picks the
+		/// Hit test for a click. A click on a segment whose IsSelectable() is false selects the next segment
+		/// after it whose IsSelectable() holds. With a selection, a click right of the last segment picks the
 		/// last selectable one, and any other miss keeps the selection. With no selection, a miss
 		/// falls back to the last selectable segment.
 		/// </summary>
-		private PRIREREL GetSegmentAt(int x, int y)
+		private DateSegment GetSegmentAt(int x, int y)
 		{
 			bool p = false;
 
-			foreach (PRIREREL seg in this.segments)
+			foreach (DateSegment seg in this.segments)
 			{
-				if (p && seg.b())
+				if (p && seg.IsSelectable())
 				{
 					return seg;
 				}
 
-				if (seg.anw.Contains(x, y))
+				if (seg.bounds.Contains(x, y))
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -2118,9 +2118,9 @@ namespace Janus.Windows.CalendarCombo
 			{
 				if (this.segments != null)
 				{
-					PRIREREL first = this.segments[this.segments.Length - 1];
+					DateSegment first = this.segments[this.segments.Length - 1];
 
-					if (x > first.anw.Right)
+					if (x > first.bounds.Right)
 					{
 						return this.GetLastSegment();
 					}
@@ -2135,9 +2135,9 @@ namespace Janus.Windows.CalendarCombo
 		{
 			if (this.segments != null)
 			{
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						this.SetSelectedSegment(seg);
 						break;
@@ -2155,9 +2155,9 @@ namespace Janus.Windows.CalendarCombo
 			{
 				bool next = false;
 
-				foreach (PRIREREL seg in this.segments)
+				foreach (DateSegment seg in this.segments)
 				{
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						if (next)
 						{
@@ -2187,9 +2187,9 @@ namespace Janus.Windows.CalendarCombo
 
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						if (next)
 						{
@@ -2213,9 +2213,9 @@ namespace Janus.Windows.CalendarCombo
 			{
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						this.SetSelectedSegment(seg);
 						break;
@@ -2223,15 +2223,15 @@ namespace Janus.Windows.CalendarCombo
 				}
 			}
 		}
-		private PRIREREL GetLastSegment()
+		private DateSegment GetLastSegment()
 		{
 			if (this.segments != null)
 			{
 				for (int i = this.segments.Length - 1;i >= 0;i--)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -2240,15 +2240,15 @@ namespace Janus.Windows.CalendarCombo
 
 			return null;
 		}
-		private PRIREREL GetFirstSegment()
+		private DateSegment GetFirstSegment()
 		{
 			if (this.segments != null)
 			{
 				for (int i = 0;i < this.segments.Length;i++)
 				{
-					PRIREREL seg = this.segments[i];
+					DateSegment seg = this.segments[i];
 
-					if (seg.b())
+					if (seg.IsSelectable())
 					{
 						return seg;
 					}
@@ -2270,7 +2270,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.textBox != null)
 			{
 				this.focusingTextBox = true;
-				JNSM.a(this.textBox);
+				CalendarUtils.FocusControl(this.textBox);
 				this.focusingTextBox = false;
 			}
 
@@ -2283,13 +2283,13 @@ namespace Janus.Windows.CalendarCombo
 			// Losing focus releases any pressed button, which also stops spinning.
 			this.SetPressedButton(null);
 
-			// The calendar's ahi popup, when its api flag holds, is closed before the calendar so
+			// The calendar's childDropDown popup, when its droppedDown flag holds, is closed before the calendar so
 			// both go away with the focus.
 			if (this.droppedDown)
 			{
-				if (this.calendar.ahi != null && this.calendar.ahi.api)
+				if (this.calendar.childDropDown != null && this.calendar.childDropDown.droppedDown)
 				{
-					this.calendar.ahi.UnDrop(true);
+					this.calendar.childDropDown.UnDrop(true);
 				}
 				this.CloseDropDown(true);
 			}
@@ -2566,7 +2566,7 @@ namespace Janus.Windows.CalendarCombo
 				if (this.themedAreas != value)
 				{
 					this.themedAreas = value;
-					this.calendar.a(this.IsThemed(ThemedArea.DropDownCalendar));
+					this.calendar.SetThemed(this.IsThemed(ThemedArea.DropDownCalendar));
 					this.InvalidateLayout();
 				}
 			}
@@ -2677,7 +2677,7 @@ namespace Janus.Windows.CalendarCombo
 				if (value != this.nullable)
 				{
 					this.nullable = value;
-					this.calendar.g(value);
+					this.calendar.SetNullable(value);
 				}
 			}
 		}
@@ -2867,9 +2867,9 @@ namespace Janus.Windows.CalendarCombo
 		{
 			base.OnSystemColorsChanged(e);
 
-			this.DropDownCalendar.f();
-			this.controlStyle.gno();
-			this.buttonsStyle.gno();
+			this.DropDownCalendar.OnSystemColorsChanged();
+			this.controlStyle.OnSystemColorsChanged();
+			this.buttonsStyle.OnSystemColorsChanged();
 		}
 
 		/// <summary>
@@ -2887,20 +2887,20 @@ namespace Janus.Windows.CalendarCombo
 			// Drop is given screen coordinates, so the client rectangle is moved to them here.
 			rect.Location = this.PointToScreen(rect.Location);
 
-			if (this.BindableValue != DBNull.Value && JNSM.SafeCompare(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
+			if (this.BindableValue != DBNull.Value && CalendarUtils.SafeCompare(this.BindableValue, this.NullValue, null, Application.CurrentCulture) != 0)
 			{
 				try
 				{
-					this.calendar.f(false);
-					this.calendar.e(this.Value);
+					this.calendar.SetNoneSelected(false);
+					this.calendar.SetSelectedDate(this.Value);
 				}
 				catch
 				{}
 			}
 			else
 			{
-				this.calendar.e(DateTime.Today);
-				this.calendar.f(true);
+				this.calendar.SetSelectedDate(DateTime.Today);
+				this.calendar.SetNoneSelected(true);
 			}
 
 			if (!this.IsNullDate)
@@ -2921,7 +2921,7 @@ namespace Janus.Windows.CalendarCombo
 			this.droppedDown = true;
 			this.OnDropDown(EventArgs.Empty);
 			this.calendar.Drop(rect, this, this.dropDownColumns, this.dropDownRows);
-			JNSM.a(this.calendar, captureMouse);
+			CalendarUtils.CaptureMouse(this.calendar, captureMouse);
 		}
 
 		internal void RaiseTodayButtonClick()
@@ -3007,7 +3007,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		void JNSE.OnDropListHide(bool cancel)
+		void ICalendarDropDownOwner.OnDropListHide(bool cancel)
 		{
 			this.CloseDropDown(cancel);
 		}
@@ -3053,7 +3053,7 @@ namespace Janus.Windows.CalendarCombo
 
 					if (this.dropDownButton != null)
 					{
-						this.dropDownButton.a(value);
+						this.dropDownButton.SetPressed(value);
 					}
 					
 					if (value)
@@ -3085,7 +3085,7 @@ namespace Janus.Windows.CalendarCombo
 				this.droppedDown = false;
 				if (this.dropDownButton != null)
 				{
-					this.dropDownButton.a(false);
+					this.dropDownButton.SetPressed(false);
 				}
 			}
 
@@ -3100,7 +3100,7 @@ namespace Janus.Windows.CalendarCombo
 				int second = 0;
 				// The null state is taken from the calendar before Value is set, so picking a day
 				// on a null control first leaves the null state.
-				this.IsNullDate = this.calendar.E();
+				this.IsNullDate = this.calendar.GetNoneSelected();
 				if (!this.isNullDate)
 				{
 					hour = this.currentValue.Hour;
@@ -3109,7 +3109,7 @@ namespace Janus.Windows.CalendarCombo
 					// Only year, month and day come from the calendar. The time of day is kept to
 					// the second and milliseconds are dropped: a current time of 14:35:20.500
 					// becomes 14:35:20.000 on the picked day.
-					this.Value = new DateTime(this.calendar.q().Year, this.calendar.q().Month, this.calendar.q().Day, hour, minute, second);
+					this.Value = new DateTime(this.calendar.GetSelectedDate().Year, this.calendar.GetSelectedDate().Month, this.calendar.GetSelectedDate().Day, hour, minute, second);
 				}
 				
 				if (this.textBox != null)
@@ -3128,7 +3128,7 @@ namespace Janus.Windows.CalendarCombo
 			if (this.droppedDown)
 			{
 				// While the calendar is open, it gets the first chance at every dialog key.
-				if (this.calendar.a(keyData))
+				if (this.calendar.ProcessDropDownKey(keyData))
 				{
 					return true;
 				}
@@ -3262,11 +3262,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.A();
+				return this.calendar.GetTodayButtonText();
 			}
 			set
 			{
-				this.calendar.a(value);
+				this.calendar.SetTodayButtonText(value);
 			}
 		}
 
@@ -3279,11 +3279,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.B();
+				return this.calendar.GetNoneButtonText();
 			}
 			set
 			{
-				this.calendar.b(value);
+				this.calendar.SetNoneButtonText(value);
 			}
 		}
 
@@ -3315,8 +3315,8 @@ namespace Janus.Windows.CalendarCombo
 				{
 					this.visualStyle = value;
 
-					this.controlStyle.a(value);
-					this.buttonsStyle.a(value);
+					this.controlStyle.SetVisualStyle(value);
+					this.buttonsStyle.SetVisualStyle(value);
 
 					this.InvalidateLayout();
 
@@ -3334,7 +3334,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.a;
+				return this.increments.year;
 			}
 			set
 			{
@@ -3343,7 +3343,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.a = value;
+				this.increments.year = value;
 			}
 		}
 
@@ -3355,7 +3355,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.b;
+				return this.increments.month;
 			}
 			set
 			{
@@ -3366,7 +3366,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.b = value;
+				this.increments.month = value;
 			}
 		}
 
@@ -3378,7 +3378,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.c;
+				return this.increments.day;
 			}
 			set
 			{
@@ -3387,7 +3387,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.c = value;
+				this.increments.day = value;
 			}
 		}
 
@@ -3399,7 +3399,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.d;
+				return this.increments.hour;
 			}
 			set
 			{
@@ -3408,7 +3408,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.d = value;
+				this.increments.hour = value;
 			}
 		}
 
@@ -3420,7 +3420,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.e;
+				return this.increments.minute;
 			}
 			set
 			{
@@ -3429,7 +3429,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.e = value;
+				this.increments.minute = value;
 			}
 		}
 
@@ -3441,7 +3441,7 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.increments.f;
+				return this.increments.second;
 			}
 			set
 			{
@@ -3450,7 +3450,7 @@ namespace Janus.Windows.CalendarCombo
 					throw new ArgumentOutOfRangeException();
 				}
 
-				this.increments.f = value;
+				this.increments.second = value;
 			}
 		}
 
@@ -3478,11 +3478,11 @@ namespace Janus.Windows.CalendarCombo
 			// control is writable and a segment is selected. A delta of zero counts as upward.
 			if (delta < 0)
 			{
-				this.Value = this.selectedSegment.b(this.currentValue, this.increments, this.MinDate);
+				this.Value = this.selectedSegment.Decrement(this.currentValue, this.increments, this.MinDate);
 			}
 			else
 				{
-					this.Value = this.selectedSegment.a(this.currentValue, this.increments, this.MaxDate);
+					this.Value = this.selectedSegment.Increment(this.currentValue, this.increments, this.MaxDate);
 				}
 			}
 		}
@@ -3495,11 +3495,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.H();
+				return this.calendar.GetShowTodayButton();
 			}
 			set
 			{
-				this.calendar.i(value);
+				this.calendar.SetShowTodayButton(value);
 			}
 		}
 
@@ -3511,11 +3511,11 @@ namespace Janus.Windows.CalendarCombo
 		{
 			get
 			{
-				return this.calendar.G();
+				return this.calendar.GetShowNoneButton();
 			}
 			set
 			{
-				this.calendar.h(value);
+				this.calendar.SetShowNoneButton(value);
 			}
 		}
 
@@ -3608,13 +3608,13 @@ namespace Janus.Windows.CalendarCombo
 			{
 				this.UnhookTextBox();
 
-				// The field is cleared before JNSM.a(this), so focus handlers reached from there
+				// The field is cleared before CalendarUtils.FocusControl(this), so focus handlers reached from there
 				// see no text box and do not route focus back to the one being disposed.
 				if (this.textBox.ContainsFocus)
 				{
 					TextBox tb = this.textBox;
 					this.textBox = null;
-					JNSM.a(this);
+					CalendarUtils.FocusControl(this);
 					tb.Dispose();
 				}
 				else
@@ -3706,7 +3706,7 @@ namespace Janus.Windows.CalendarCombo
 
 			// Keys typed in the text box while the calendar is open are offered to the calendar
 			// when no handler took them.
-			if (!e.Handled && this.droppedDown && this.calendar.a(e.KeyData))
+			if (!e.Handled && this.droppedDown && this.calendar.ProcessDropDownKey(e.KeyData))
 			{
 				e.Handled = true;
 
@@ -3802,21 +3802,21 @@ namespace Janus.Windows.CalendarCombo
 		}
         #endregion
 
-		#region JNSF Members
+		#region IControlStyleOwner Members
 
 		private static readonly object licenseContextKey = new object();
 
-		Pen JNSF.FlatBorderPen
+		Pen IControlStyleOwner.FlatBorderPen
 		{
 			get { return this.GetFlatBorderPen(); }
 		}
 
-		CalendarCombo JNSF.CalendarCombo
+		CalendarCombo IControlStyleOwner.CalendarCombo
 		{
 			get { return this; }
 		}
 
-		void JNSF.OnControlStyleChanged()
+		void IControlStyleOwner.OnControlStyleChanged()
 		{
 			this.InvalidateLayout();
 		}

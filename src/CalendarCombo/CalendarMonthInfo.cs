@@ -24,13 +24,13 @@ namespace Janus.Windows.CalendarCombo
 
 		private Rectangle bounds;
 
-		private JNSK[] dayHeaders;
+		private CalendarDay[] dayHeaders;
 
-		private JNSK[,] days;
+		private CalendarDay[,] days;
 
 		private Size monthSize;
 
-		private JNSC dateRange;
+		private CalendarDateRange dateRange;
 
 		private Rectangle headerBounds;
 
@@ -40,14 +40,14 @@ namespace Janus.Windows.CalendarCombo
 
 		internal CalendarMonthInfo()
 		{
-			this.dayHeaders = new JNSK[7];
-			this.days = new JNSK[6, 7];
+			this.dayHeaders = new CalendarDay[7];
+			this.days = new CalendarDay[6, 7];
 			for (int i = 0; i < 7; i++)
 			{
-				this.dayHeaders[i] = new JNSK();
+				this.dayHeaders[i] = new CalendarDay();
 				for (int j = 0; j < 6; j++)
 				{
-					this.days[j, i] = new JNSK();
+					this.days[j, i] = new CalendarDay();
 				}
 			}
 		}
@@ -157,12 +157,12 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal JNSK GetDayHeader(int column)
+		internal CalendarDay GetDayHeader(int column)
 		{
 			return this.dayHeaders[column];
 		}
 
-		internal JNSK GetDay(int row, int column)
+		internal CalendarDay GetDay(int row, int column)
 		{
 			return this.days[row, column];
 		}
@@ -179,7 +179,7 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		internal JNSC DateRange
+		internal CalendarDateRange DateRange
 		{
 			get
 			{
@@ -209,27 +209,27 @@ namespace Janus.Windows.CalendarCombo
 			this.daysBounds = daysBounds;
 			this.dayCellSize = dayCellSize;
 			this.firstGridDate = firstGridDate;
-			this.dateRange = new JNSC(firstGridDate, firstGridDate.AddDays(41));
+			this.dateRange = new CalendarDateRange(firstGridDate, firstGridDate.AddDays(41));
 		}
 
-		internal JNSK GetDay(DateTime date)
+		internal CalendarDay GetDay(DateTime date)
 		{
-			JNSK result;
-			if (date >= this.dateRange.ajx && date <= this.dateRange.b)
+			CalendarDay result;
+			if (date >= this.dateRange.start && date <= this.dateRange.end)
 			{
-				int num;
+				int dayIndex;
 				if (date.Month == this.firstGridDate.Month)
 				{
-					num = date.Day - this.firstGridDate.Day;
+					dayIndex = date.Day - this.firstGridDate.Day;
 				}
 				else
 				{
 					DateTime date1 = date.Date;
 					DateTime date2 = this.firstGridDate.Date;
-					num = date1.Subtract(date2).Days;
+					dayIndex = date1.Subtract(date2).Days;
 				}
-				int i = num / 7;
-				int j = num % 7;
+				int i = dayIndex / 7;
+				int j = dayIndex % 7;
 				result = this.days[i, j];
 			}
 			else
@@ -239,9 +239,9 @@ namespace Janus.Windows.CalendarCombo
 			return result;
 		}
 
-		internal JNSK HitTest(int x, int y, bool snapToMonth)
+		internal CalendarDay HitTest(int x, int y, bool snapToMonth)
 		{
-			JNSK result;
+			CalendarDay result;
 			if (y < this.days[0, 0].Bounds.Top || y > this.days[5, 6].Bounds.Bottom)
 			{
 				result = null;
@@ -256,30 +256,30 @@ namespace Janus.Windows.CalendarCombo
 				{
 					x -= this.days[0, 0].Bounds.Left;
 					y -= this.days[0, 0].Bounds.Top;
-					int num = y / this.dayCellSize.Height;
-					int num2 = x / this.dayCellSize.Width;
-					JNSK day = this.days[num, num2];
+					int row = y / this.dayCellSize.Height;
+					int column = x / this.dayCellSize.Width;
+					CalendarDay day = this.days[row, column];
 					if (day.ValueIsValid || !snapToMonth)
 					{
 						result = day;
 					}
 					else
 					{
-						int num3 = num2;
-						if (num == 0)
+						int nextColumn = column;
+						if (row == 0)
 						{
 							while (!day.ValueIsValid)
 							{
-								day = this.days[num, num3];
-								num3++;
+								day = this.days[row, nextColumn];
+								nextColumn++;
 							}
 						}
 						else
 						{
 							while (!day.ValueIsValid)
 							{
-								day = this.days[num, num3];
-								num3--;
+								day = this.days[row, nextColumn];
+								nextColumn--;
 							}
 						}
 						result = day;

@@ -8,20 +8,20 @@ namespace Janus.Windows.CalendarCombo
     /// This class will hold the properties and actions for the custom
     /// user mask pattern.
     /// </summary>
-    internal partial class PRIREREL
+    internal partial class DateSegment
     {
         private string mask = bh.a("");        
         private string formatPattern = bh.a("");
-        private bool literal = false;
+        private bool highlighted = false;
         private string currentText = bh.a("");
         private int intValue = 0;
         public StringFormat textFormat = null;
-        public Rectangle anw;
+        public Rectangle bounds;
         private PortionType type;
         private DateTime currentDateValue;
         private bool isUpdated = false;
 
-        internal PRIREREL(bool literal, string text)
+        internal DateSegment(bool literal, string text)
         {
             textFormat = (StringFormat)StringFormat.GenericTypographic.Clone();
             textFormat.LineAlignment = StringAlignment.Center;
@@ -116,7 +116,7 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is the value of the portion within the dates bounds
         /// </summary>
-        public bool a()
+        public bool IsComplete()
         {
             {
                 switch (type)
@@ -191,7 +191,7 @@ namespace Janus.Windows.CalendarCombo
         public void Draw(Graphics e, Font f, int width, int height, int x, DateTime dt)
         {
             DrawString(e, f, width, height, x, dt);
-            anw.X -= anw.Width;
+            bounds.X -= bounds.Width;
         }
 
 
@@ -213,7 +213,7 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Should the cursor in the combo include this portion.
         /// </summary>
-        public bool b()
+        public bool IsSelectable()
         {
             {
                 switch(type)
@@ -237,7 +237,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="inc"></param>
         /// <param name="max"></param>
         /// <returns></returns>
-        public DateTime a(DateTime dt, JNSG inc, DateTime max)
+        public DateTime Increment(DateTime dt, DateIncrements inc, DateTime max)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -258,7 +258,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Day:
-                    Day += inc.c;
+                    Day += inc.day;
                     if (Day > DateTime.DaysInMonth(Year, Month))
                     {
                         Day -= DateTime.DaysInMonth(Year, Month);
@@ -267,7 +267,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Hour12:
                     if (Hour < 12)
                     {
-                        Hour += inc.d;
+                        Hour += inc.hour;
                         if (Hour > 11)
                         {
                             Hour -= 12;
@@ -275,7 +275,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     else
                     {
-                        Hour += inc.d;
+                        Hour += inc.hour;
                         if (Hour > 23)
                         {
                             Hour -= 12;
@@ -283,14 +283,14 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Hour24:
-                    Hour += inc.d;
+                    Hour += inc.hour;
                     if (Hour > 23)
                     {
                         Hour -= 24;
                     }
                     break;
                 case PortionType.Minute:
-                    Minute += inc.e;
+                    Minute += inc.minute;
                     if (Minute > 59)
                     {
                         Minute -= 60;
@@ -299,21 +299,21 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Month:
                 case PortionType.MonthAbbreviated:
                 case PortionType.MonthName:
-                    Month += inc.b;
+                    Month += inc.month;
                     if (Month > DateTimeFormatInfo.CurrentInfo.Calendar.GetMonthsInYear(Year))
                     {
                         Month -= DateTimeFormatInfo.CurrentInfo.Calendar.GetMonthsInYear(Year);
                     }
                     break;
                 case PortionType.Second:
-                    Second += inc.f;
+                    Second += inc.second;
                     if (Second > 59)
                     {
                         Second -= 60;
                     }
                     break;
                 case PortionType.Year:
-                    Year += inc.a;
+                    Year += inc.year;
                     if (Year > max.Year)
                     {
                         Year = max.Year;
@@ -336,7 +336,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="dec"></param>
         /// <param name="min"></param>
         /// <returns></returns>
-        public DateTime b(DateTime dt, JNSG dec, DateTime min)
+        public DateTime Decrement(DateTime dt, DateIncrements dec, DateTime min)
         {
             int Year = dt.Year;
             int Month = dt.Month;
@@ -357,7 +357,7 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Day:
-                    Day -= dec.c;
+                    Day -= dec.day;
                     if (Day < 1)
                     {
                         Day += DateTime.DaysInMonth(Year, Month);
@@ -366,7 +366,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Hour12:
                     if (Hour < 12)
                     {
-                        Hour -= dec.d;
+                        Hour -= dec.hour;
                         if (Hour < 0)
                         {
                             Hour += 12;
@@ -375,7 +375,7 @@ namespace Janus.Windows.CalendarCombo
                     else
                     {
                         Hour -= 12;
-                        Hour -= dec.d;
+                        Hour -= dec.hour;
                         if (Hour < 0)
                         {
                             Hour += 12;
@@ -387,14 +387,14 @@ namespace Janus.Windows.CalendarCombo
                     }
                     break;
                 case PortionType.Hour24:
-                    Hour -= dec.d;
+                    Hour -= dec.hour;
                     if (Hour < 0)
                     {
                         Hour += 24;
                     }
                     break;
                 case PortionType.Minute:
-                    Minute -= dec.e;
+                    Minute -= dec.minute;
                     if (Minute < 0)
                     {
                         Minute += 60;
@@ -403,21 +403,21 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Month:
                 case PortionType.MonthAbbreviated:
                 case PortionType.MonthName:
-                    Month -= dec.b;
+                    Month -= dec.month;
                     if (Month < 1)
                     {
                         Month += 12;
                     }
                     break;
                 case PortionType.Second:
-                    Second -= dec.f;
+                    Second -= dec.second;
                     if (Second < 0)
                     {
                         Second += 60;
                     }
                     break;
                 case PortionType.Year:
-                    Year -= dec.a;
+                    Year -= dec.year;
                     if (Year < min.Year)
                     {
                         Year = min.Year;
@@ -467,35 +467,35 @@ namespace Janus.Windows.CalendarCombo
         /// <summary>
         /// Is this portion the highlighted portion.
         /// </summary>
-        public bool c()
+        public bool IsHighlighted()
         {
-                return literal;
+                return highlighted;
         }
 
-        public void a(bool value)
+        public void SetHighlighted(bool value)
         {
-                if (!this.b())
+                if (!this.IsSelectable())
                 {
                     return;
                 }
 
-                if (literal != value)
+                if (highlighted != value)
                 {
-                    literal = value;
+                    highlighted = value;
                     isUpdated = false;
                 }
         }
 
         /// <summary>
         /// Gets the date part based on the mask for this
-        /// PRIREREL instance.
+        /// DateSegment instance.
         /// </summary>
         /// <param name="dt"></param>
         /// <param name="withMask"></param>
         /// <returns></returns>
-        public string a(DateTime dt, bool withMask)
+        public string GetText(DateTime dt, bool withMask)
         {
-            if (literal && isUpdated)
+            if (highlighted && isUpdated)
             {
                 return mask;
             }
@@ -512,7 +512,7 @@ namespace Janus.Windows.CalendarCombo
                 case PortionType.Literal:
                     return mask;
                 case PortionType.Year:
-                    if (literal)
+                    if (highlighted)
                     {
                         return intValue.ToString(System.Windows.Forms.Application.CurrentCulture);
                     }
@@ -530,7 +530,7 @@ namespace Janus.Windows.CalendarCombo
         /// Sets the value of the int value.
         /// </summary>
         /// <param name="dt"></param>
-        public void a(DateTime dt)
+        public void SetValue(DateTime dt)
         {
             currentText = bh.a("");
             switch (Type)
@@ -584,7 +584,7 @@ namespace Janus.Windows.CalendarCombo
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public DateTime gnk(DateTime dt)
+        public DateTime ApplyValue(DateTime dt)
         {
             if (!isUpdated)
             {
@@ -703,7 +703,7 @@ namespace Janus.Windows.CalendarCombo
         /// <param name="letter"></param>
         /// <param name="startDate"></param>
         /// <returns></returns>
-        public bool a(char letter, DateTime startDate)
+        public bool CheckTypedChar(char letter, DateTime startDate)
         {
             bool returnValue = false;
             switch (this.Type)
