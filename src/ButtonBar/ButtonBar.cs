@@ -21,35 +21,35 @@ namespace Janus.Windows.ButtonBar
     {
         private void ReadLayoutProperties(JanusLayoutReader reader)
         {
-            BackColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565("), typeof(Color), SystemColors.Control))) );
-            blendColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window))) );
-            dropLineColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red))) );
-            flatBorderColor = ( ((Color)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark))) );
+            BackColor = (Color)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565("), typeof(Color), SystemColors.Control);
+            blendColor = (Color)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00186?4>\u0019565("), typeof(Color), SystemColors.Window);
+            dropLineColor = (Color)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(5*\u001634?\u0019565("), typeof(Color), Color.Red);
+            flatBorderColor = (Color)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C6;.\u00185(>?(\u0019565("), typeof(Color), SystemColors.ControlDark);
             this.LoadLayout(reader, global::b.a("\u001D(5/*)\u001C5(7;.\t.#6?"), GroupsFormatStyle);
             this.LoadLayout(reader, global::b.a("\u00125,?(\u0013.?7\u001C5(7;.\t.#6?"), HoverItemFormatStyle);
             this.LoadLayout(reader, global::b.a("\u0013.?7)\u001C5(7;.\t.#6?"), ItemsFormatStyle);
-            largeImageSize = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
+            largeImageSize = (Size)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0016;(=?\u00137;=?\t3 ?"), typeof(Size), Size.Empty);
             this.LoadLayout(reader, global::b.a("\t?6?9.?>\u0013.?7\u001C5(7;.\t.#6?"), SelectedItemFormatStyle);
             this.LoadLayout(reader, global::b.a("\u001D(5/*)\u0018;91=(5/4>\u001C5(7;.\t.#6?"), groupsBackgroundFormatStyle);
-            ka = ( ((Size)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty))) );
+            ka = (Size)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t7;66\u00137;=?\t3 ?"), typeof(Size), Size.Empty);
             reader.DeserializeObject(global::b.a("\u000C3)/;6\t.#6?\u001B(?;)"), VisualStyleAreas);
-            VisualStyle = ( ((VisualStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard))) );
-            allowGroupDrag = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), typeof(Boolean), true))) );
-            lf = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;"), typeof(Int32), 255))) );
-            alphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Opaque))) );
-            backColorAlphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
-            BackgroundImage = ( ((Image)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?"), typeof(Image), null))) );
-            backgroundImageDrawMode = ( ((ImageDrawMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(ImageDrawMode), ImageDrawMode.Stretched))) );
-            borderStyle = ( ((BorderStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00185(>?(\t.#6?"), typeof(BorderStyle), Janus.Windows.ButtonBar.BorderStyle.Light3D))) );
-            defaultBlend = ( ((Single)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u00186?4>"), typeof(Single), 0.0f))) );
-            defaultGroupImageIndex = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
-            ia = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
-            defaultItemSmallImageIndex = ( ((Int32)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), typeof(Int32), -1))) );
-            dragMode = ( ((DragMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\u00175>?"), typeof(DragMode), DragMode.Automatic))) );
-            dragStyle = ( ((DragStyle)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\t.#6?"), typeof(DragStyle), Janus.Windows.ButtonBar.DragStyle.DropLine))) );
-            Font = ( ((Font)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C54."), typeof(Font), DefaultFont))) );
-            foreColorAlphaMode = ( ((AlphaMode)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty))) );
-            groupAppearance = ( ((GroupAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D))) );
+            VisualStyle = (VisualStyle)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000C3)/;6\t.#6?"), typeof(VisualStyle), Janus.Windows.ButtonBar.VisualStyle.Standard);
+            allowGroupDrag = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B665-\u001E(;=\u001D(5/*)"), typeof(Boolean), true);
+            lf = (Int32)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;"), typeof(Int32), 255);
+            alphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Opaque);
+            backColorAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty);
+            BackgroundImage = (Image)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?"), typeof(Image), null);
+            backgroundImageDrawMode = (ImageDrawMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(ImageDrawMode), ImageDrawMode.Stretched);
+            borderStyle = (BorderStyle)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u00185(>?(\t.#6?"), typeof(BorderStyle), Janus.Windows.ButtonBar.BorderStyle.Light3D);
+            defaultBlend = (Single)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u00186?4>"), typeof(Single), 0.0f);
+            defaultGroupImageIndex = (Int32)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u001D(5/*\u00137;=?\u00134>?\""), typeof(Int32), -1);
+            ia = (Int32)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\u0016;(=?\u00137;=?\u00134>?\""), typeof(Int32), -1);
+            defaultItemSmallImageIndex = (Int32)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E?<;/6.\u0013.?7\t7;66\u00137;=?\u00134>?\""), typeof(Int32), -1);
+            dragMode = (DragMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\u00175>?"), typeof(DragMode), DragMode.Automatic);
+            dragStyle = (DragStyle)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001E(;=\t.#6?"), typeof(DragStyle), Janus.Windows.ButtonBar.DragStyle.DropLine);
+            Font = (Font)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C54."), typeof(Font), DefaultFont);
+            foreColorAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty);
+            groupAppearance = (GroupAppearance)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D);
             PropertyValue groupsValue = reader[ global::b.a("\u001D(5/*)")];
             je.Clear();
             je = new ButtonBarGroupCollection(this);
@@ -57,16 +57,16 @@ namespace Janus.Windows.ButtonBar
             {
                 groupsValue.DeserializeObject(je);
             }
-            groupHeadersVisible = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true))) );
-            itemAppearance = ( ((ItemAppearance)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp))) );
-            keepSelection = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0011??*\t?6?9.354"), typeof(Boolean), true))) );
-            jw = ( ((ButtonBarOrientation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015(3?4.;.354"), typeof(ButtonBarOrientation), ButtonBarOrientation.Vertical))) );
-            ownerDrawnArea = ( ((OwnerDrawnArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), typeof(OwnerDrawnArea), OwnerDrawnArea.None))) );
-            ScrollLocation = ( ((ScrollLocation)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t9(566\u001659;.354"), typeof(ScrollLocation), Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel))) );
-            selectionArea = ( ((SelectionArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t?6?9.354\u001B(?;"), typeof(SelectionArea), Janus.Windows.ButtonBar.SelectionArea.FullItem))) );
-            ke = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false))) );
-            showToolTips = ( ((Boolean)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true))) );
-            themedArea = ( ((ThemedArea)(JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All))) );
+            groupHeadersVisible = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true);
+            itemAppearance = (ItemAppearance)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp);
+            keepSelection = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0011??*\t?6?9.354"), typeof(Boolean), true);
+            jw = (ButtonBarOrientation)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015(3?4.;.354"), typeof(ButtonBarOrientation), ButtonBarOrientation.Vertical);
+            ownerDrawnArea = (OwnerDrawnArea)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0015-4?(\u001E(;-4\u001B(?;"), typeof(OwnerDrawnArea), OwnerDrawnArea.None);
+            ScrollLocation = (ScrollLocation)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t9(566\u001659;.354"), typeof(ScrollLocation), Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel);
+            selectionArea = (SelectionArea)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t?6?9.354\u001B(?;"), typeof(SelectionArea), Janus.Windows.ButtonBar.SelectionArea.FullItem);
+            ke = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t2;>5-\u00154\u00125,?("), typeof(Boolean), false);
+            showToolTips = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\t25-\u000E556\u000E3*)"), typeof(Boolean), true);
+            themedArea = (ThemedArea)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u000E2?7?>\u001B(?;)"), typeof(ThemedArea), ThemedArea.All);
             RecreateScrollers(true);
         }
 
@@ -88,7 +88,7 @@ namespace Janus.Windows.ButtonBar
             PropertyValue fileValue = reader[ global::b.a("\u0018/..54\u0018;(\u0016;#5/.\u001C36?")];
             if ((fileValue != null))
             {
-                CurrentLayout = ( null);
+                CurrentLayout = null;
                 JanusLayoutReader layoutReader = fileValue.GetLayoutReader();
                 this.ReadLayout(layoutReader);
                 layouts.Clear();
@@ -100,11 +100,11 @@ namespace Janus.Windows.ButtonBar
                 ButtonBarLayout layout = layouts.gkw();
                 if ((layout != null))
                 {
-                    CurrentLayout = ( (layout));
+                    CurrentLayout = layout;
                 }
                 else
                 {
-                    CurrentLayout = ( (null));
+                    CurrentLayout = null;
                     OnLayoutLoad(System.EventArgs.Empty);
                 }
             }
@@ -117,7 +117,7 @@ namespace Janus.Windows.ButtonBar
                 currentLayout.Update();
             }
             PropertyValue fileValue = new PropertyValue(global::b.a("\u0018/..54\u0018;(\u0016;#5/.\u001C36?"), this);
-            fileValue.LayoutType = ( global::b.a(""));
+            fileValue.LayoutType = global::b.a("");
             JanusLayoutWriter writer = new JanusLayoutWriter(fileValue, true);
             writer.FillStream(stream);
         }
@@ -126,10 +126,10 @@ namespace Janus.Windows.ButtonBar
         private void InitializeButtonBar()
         {
             gx.Images.Clear();
-            Image firstImage = JNSN.a( global::b.a(""));
-            Image secondImage = JNSN.a( global::b.a("\u000F*t87*"));
-            Image thirdImage = JNSN.a( global::b.a("\u0016?<.t87*"));
-            Image fourthImage = JNSN.a( global::b.a(""));
+            Image firstImage = JNSN.a(global::b.a(""));
+            Image secondImage = JNSN.a(global::b.a("\u000F*t87*"));
+            Image thirdImage = JNSN.a(global::b.a("\u0016?<.t87*"));
+            Image fourthImage = JNSN.a(global::b.a(""));
             if (((Image)firstImage) != null)
             {
                 gx.Images.Add(firstImage);
@@ -157,21 +157,21 @@ namespace Janus.Windows.ButtonBar
             scrollBackButton = new ScrollButton(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
             scrollForwardButton = new ScrollButton(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
             scrollBackButton.a(new EventHandler(OnScrollUpButtonClick));
-            scrollForwardButton.Visible = ( true);
-            scrollBackButton.Visible = ( (true));
-            scrollForwardButton.Bounds = ( Rectangle.Empty);
-            scrollBackButton.Bounds = ( (Rectangle.Empty));
+            scrollForwardButton.Visible = true;
+            scrollBackButton.Visible = true;
+            scrollForwardButton.Bounds = Rectangle.Empty;
+            scrollBackButton.Bounds = Rectangle.Empty;
             scrollForwardButton.a(new EventHandler(OnScrollDownButtonClick));
-            groupsBackgroundFormatStyle = new ButtonBarFormatStyle(( (IButtonBarOwner)this), PredefinedStyle.GroupBackground);
-            groupsFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Groups);
-            itemsFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Items);
-            le = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
-            hoverItemFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Hot);
-            selectedItemFormatStyle = new ButtonBarFormatStyle( (this), PredefinedStyle.Selected);
+            groupsBackgroundFormatStyle = new ButtonBarFormatStyle(this, PredefinedStyle.GroupBackground);
+            groupsFormatStyle = new ButtonBarFormatStyle(this, PredefinedStyle.Groups);
+            itemsFormatStyle = new ButtonBarFormatStyle(this, PredefinedStyle.Items);
+            le = new ButtonBarFormatStyle(this, PredefinedStyle.Hot);
+            hoverItemFormatStyle = new ButtonBarFormatStyle(this, PredefinedStyle.Hot);
+            selectedItemFormatStyle = new ButtonBarFormatStyle(this, PredefinedStyle.Selected);
             scrollForwardButton.rn = le;
-            scrollBackButton.rn = ( (le));
-            Controls.Add(( (Control)scrollBackButton));
-            Controls.Add(( (Control)scrollForwardButton));
+            scrollBackButton.rn = le;
+            Controls.Add(scrollBackButton);
+            Controls.Add(scrollForwardButton);
             scrollForwardButton.BringToFront();
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
         }
@@ -192,17 +192,17 @@ namespace Janus.Windows.ButtonBar
             gx = new ImageList(components);
             gy = new TextBox();
             gv.Tick += new EventHandler(OnTimerTick);
-            gx.ColorDepth = ( ((ColorDepth)(((int)(ColorDepth.Depth8Bit)))));
-            gx.ImageSize = ( new Size(15, 15));
-            gx.TransparentColor = ( Color.Magenta);
-            gy.AutoSize = ( false);
-            gy.BorderStyle = ( System.Windows.Forms.BorderStyle.None);
-            gy.Location = ( new Point(230, 17));
-            gy.Multiline = ( ((Boolean)(true)));
-            gy.Name = ( global::b.a(".\".\u0008?4;7?"));
-            gy.Size = ( new Size(0, 0));
-            gy.TabIndex = ( 0);
-            gy.Text = ( global::b.a(""));
+            gx.ColorDepth = ColorDepth.Depth8Bit;
+            gx.ImageSize = new Size(15, 15);
+            gx.TransparentColor = Color.Magenta;
+            gy.AutoSize = false;
+            gy.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            gy.Location = new Point(230, 17);
+            gy.Multiline = true;
+            gy.Name = global::b.a(".\".\u0008?4;7?");
+            gy.Size = new Size(0, 0);
+            gy.TabIndex = 0;
+            gy.Text = global::b.a("");
             gy.Leave += new EventHandler(d);
         }
 
@@ -210,7 +210,7 @@ namespace Janus.Windows.ButtonBar
         {
             if (hj)
             {
-                a(( (Graphics)(null)), ( (ButtonBarItem)(null)));
+                a((Graphics)null, (ButtonBarItem)null);
                 if (hl)
                 {
                     ScrollUp();
@@ -224,22 +224,22 @@ namespace Janus.Windows.ButtonBar
             else if (hk && hp.Enabled)
             {
                 gv.Start();
-                topItem = ( (ButtonBarItem)(null));
-                SelectItem( (ButtonBarItem)(null));
+                topItem = null;
+                SelectItem(null);
                 if (!hx && itemsArea.Height > 0 && itemsArea.Width > 0 && ((int)(unfoldEffect)) == 0)
                 {
                     ScrollToGroup(hp);
                 }
                 else
                 {
-                    SelectedGroup = ( (hp));
+                    SelectedGroup = hp;
                 }
                 base.Update();
                 gv.Stop();
                 gv.Dispose();
-                hk = ( ((Boolean)(false)));
-                hp = ( (ButtonBarGroup)(null));
-                ii = ( ((Int32)(-1)));
+                hk = false;
+                hp = null;
+                ii = -1;
                 gv.Stop();
                 gv.Dispose();
             }
@@ -350,7 +350,7 @@ namespace Janus.Windows.ButtonBar
         {
             DragStyle = Janus.Windows.ButtonBar.DragStyle.InvertedRect;
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.GroupsLevel;
-            KeepSelection = ( true);
+            KeepSelection = true;
             itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.VisualStudio);
@@ -361,7 +361,7 @@ namespace Janus.Windows.ButtonBar
         private void ApplyOutlookExpressStyle()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
-            KeepSelection = ( true);
+            KeepSelection = true;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             ke = false;
@@ -369,7 +369,7 @@ namespace Janus.Windows.ButtonBar
         private void ApplyOffice2000Style()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
-            KeepSelection = ( false);
+            KeepSelection = false;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
             itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
             itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.PopUp;
@@ -378,19 +378,19 @@ namespace Janus.Windows.ButtonBar
         private void ApplyOfficeXPStyle()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
-            KeepSelection = ( (false));
+            KeepSelection = false;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
-            itemAppearance = ( (Janus.Windows.ButtonBar.ItemAppearance.Flat));
+            itemAppearance = Janus.Windows.ButtonBar.ItemAppearance.Flat;
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.OfficeXP);
-            ke = ( (true));
+            ke = true;
         }
         private void ApplyOffice2003Style()
         {
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
-            KeepSelection = ( (true));
+            KeepSelection = true;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.Image;
-            ke = ( (true));
+            ke = true;
             itemAppearance = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.Office2003);
@@ -399,14 +399,14 @@ namespace Janus.Windows.ButtonBar
         }
         private void ApplyCommonDialogStyle()
         {
-            HeaderGroupVisible = ( (false));
+            HeaderGroupVisible = false;
             ScrollLocation = Janus.Windows.ButtonBar.ScrollLocation.ItemsLevel;
-            KeepSelection = ( (true));
+            KeepSelection = true;
             selectionArea = Janus.Windows.ButtonBar.SelectionArea.FullItem;
             itemAppearance = (Janus.Windows.ButtonBar.ItemAppearance.Flat);
             SelectedItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
             HoverItemFormatStyle.ApplyStyle(ButtonBarStyle.CommonDialog);
-            ke = ( (true));
+            ke = true;
         }
         #endregion
 
@@ -502,16 +502,16 @@ namespace Janus.Windows.ButtonBar
             {
                 if (keepSelection != value)
                 {
-                    keepSelection = ( value);
+                    keepSelection = value;
                     if ((jo != null))
                     {
                         if (value == false)
                         {
-                            jo.ox = ( ((ItemState)(ItemState.Normal)));
+                            jo.ox = ItemState.Normal;
                         }
                         else
                         {
-                            jo.ox = ( ((ItemState)(ItemState.Selected)));
+                            jo.ox = ItemState.Selected;
                         }
                     }
                     this.Invalidate();
@@ -554,7 +554,7 @@ namespace Janus.Windows.ButtonBar
             System.Boolean horizontal =  false ;
             if (jw == ButtonBarOrientation.Horizontal)
             {
-                horizontal = ( (true));
+                horizontal = true;
             }
             ButtonBarItem lastItem ;
             lastItem = GetLastVisibleItem(selectedGroup);
@@ -576,16 +576,16 @@ namespace Janus.Windows.ButtonBar
                 itemHeight = (bounds.Height + 0);
                 bounds = previousItem.Bounds;
                 System.Int32 itemWidth ;
-                itemWidth = ( bounds.Width + 0);
+                itemWidth = bounds.Width + 0;
                 foreach (ButtonBarItem item in selectedGroup.Items)
                 {
                     if (horizontal == false)
                     {
-                        item.h( (item.i() + itemHeight));
+                        item.h(item.i() + itemHeight);
                     }
                     else
                     {
-                        item.g( (item.h() + itemWidth));
+                        item.g(item.h() + itemWidth);
                     }
                 }
                 this.Invalidate(itemsArea);
@@ -626,37 +626,37 @@ namespace Janus.Windows.ButtonBar
                 fullItemSelection = false;
                 if (SelectionArea == SelectionArea.FullItem)
                 {
-                    fullItemSelection = ( (true));
+                    fullItemSelection = true;
                     bounds = previousItem.Bounds;
-                    offsetY = ( bounds.Height);
-                    offsetX = ( (offsetX - 25));
+                    offsetY = bounds.Height;
+                    offsetX = offsetX - 25;
                 }
                 foreach (ButtonBarItem item in selectedGroup.Items)
                 {
                     if (horizontal == false)
                     {
-                        item.h( (item.i() + offsetY));
+                        item.h(item.i() + offsetY);
                         if (fullItemSelection == false)
                         {
-                            item.d( (item.Bounds.Bottom + 2));
+                            item.d(item.Bounds.Bottom + 2);
                         }
                         else
                         {
-                            item.b( item.Bounds.Y + 5);
-                            item.d( item.ItemImageBounds.Bottom + 2);
+                            item.b(item.Bounds.Y + 5);
+                            item.d(item.ItemImageBounds.Bottom + 2);
                         }
                     }
                     else
                     {
-                        item.g( (item.h() + offsetX));
+                        item.g(item.h() + offsetX);
                         if (fullItemSelection == false)
                         {
-                            item.c( item.ItemTextBounds.X);
+                            item.c(item.ItemTextBounds.X);
                         }
                         else
                         {
-                            item.a( item.ItemImageBounds.X);
-                            item.c( item.Bounds.Left);
+                            item.a(item.ItemImageBounds.X);
+                            item.c(item.Bounds.Left);
                         }
                     }
                 }
@@ -700,7 +700,7 @@ namespace Janus.Windows.ButtonBar
                 horizontal = false;
                 if (jw == ButtonBarOrientation.Horizontal)
                 {
-                    horizontal = ( (true));
+                    horizontal = true;
                 }
                 ButtonBarItem lastItem ;
                 lastItem = GetLastVisibleItem(selectedGroup);
@@ -717,11 +717,11 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (horizontal == false)
                         {
-                            item.h( (item.i() - (topItem.Bounds.Height + 0)));
+                            item.h(item.i() - (topItem.Bounds.Height + 0));
                         }
                         else
                         {
-                            item.g( (item.h() - (topItem.Bounds.Width + 0)));
+                            item.g(item.h() - (topItem.Bounds.Width + 0));
                         }
                     }
                     this.Invalidate(itemsArea);
@@ -787,37 +787,37 @@ namespace Janus.Windows.ButtonBar
                     fullItemSelection = false;
                     if (SelectionArea == SelectionArea.FullItem)
                     {
-                        fullItemSelection = ( (true));
+                        fullItemSelection = true;
                         bounds = topItem.Bounds;
-                        offsetY = ( bounds.Height);
-                        offsetX = ( offsetX - 25);
+                        offsetY = bounds.Height;
+                        offsetX = offsetX - 25;
                     }
                     foreach (ButtonBarItem item in selectedGroup.Items)
                     {
                         if (horizontal == false)
                         {
-                            item.h( (item.i() - offsetY));
+                            item.h(item.i() - offsetY);
                             if (fullItemSelection == false)
                             {
-                                item.d( (item.Bounds.Bottom + 2));
+                                item.d(item.Bounds.Bottom + 2);
                             }
                             else
                             {
-                                item.b( item.Bounds.Y + 5);
-                                item.d( item.ItemImageBounds.Bottom + 2);
+                                item.b(item.Bounds.Y + 5);
+                                item.d(item.ItemImageBounds.Bottom + 2);
                             }
                         }
                         else
                         {
-                            item.g( (item.h() - offsetX));
+                            item.g(item.h() - offsetX);
                             if (fullItemSelection == false)
                             {
-                                item.c( item.ItemTextBounds.X);
+                                item.c(item.ItemTextBounds.X);
                             }
                             else
                             {
-                                item.c( item.Bounds.Left);
-                                item.a( item.ItemImageBounds.X);
+                                item.c(item.Bounds.Left);
+                                item.a(item.ItemImageBounds.X);
                             }
                         }
                     }
