@@ -177,7 +177,7 @@ namespace Janus.Windows.GridEX
                 if (this.ciw.Count > 0)
                 {
                 int pos = this.Row;
-                JNSBF current = null;
+                InternalRow current = null;
                 if (cis != null)
                     current = cis.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.ciw.Count);
@@ -203,7 +203,7 @@ namespace Janus.Windows.GridEX
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
                     cga.PositionChanged -= new EventHandler(a);
-                    foreach (JNSBF r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
+                    foreach (InternalRow r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
 
 					InternalRowComparer c = new InternalRowComparer() ;
 	                // Rows are removed by DataIndex, and each removal can shift the indices of the
@@ -214,7 +214,7 @@ namespace Janus.Windows.GridEX
 
 					for(int i = 0; i < al.Count; i++)
 					{
-					     JNSBF selRow = (JNSBF)al[i];
+					     InternalRow selRow = (InternalRow)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
 						int position = selRow.BoundIndex;
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 				{
 
                 cga.PositionChanged += new EventHandler(a);
-                foreach (JNSBF r in al) r.Table.ResumeListChanged();
+                foreach (InternalRow r in al) r.Table.ResumeListChanged();
                 this.cix = false;
                 
 				cgg.ConfigurationInternal.InitRows();
@@ -709,7 +709,7 @@ set{this.cjc = value ;}
 
                 if (this.cga != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
+                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.JNSBF;
                     int newPosition = internalRow.BoundIndex;
 
                     // cje stays set only while cga.Position is assigned. If the assignment throws,
@@ -1407,7 +1407,7 @@ set{this.cjc = value ;}
 
                                     if (sender != null && sender.CurrentItem != null)
                                     {
-                                        JNSBF bfile = RootConfiguration().FindRecord(sender.CurrentItem);
+                                        InternalRow bfile = RootConfiguration().FindRecord(sender.CurrentItem);
                                         if (bfile != null)
                                         {
                                             bfile.InvalidateExpansionInfo();

@@ -448,7 +448,7 @@ namespace Janus.Windows.GridEX
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
+                                    InternalRow addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -809,7 +809,7 @@ namespace Janus.Windows.GridEX
             {
                 for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
-                    JNSBF card = cgg.a().a(i);
+                    InternalRow card = cgg.a().a(i);
                     card.b(false);
                 }
             }
@@ -822,7 +822,7 @@ namespace Janus.Windows.GridEX
             {
                 for (int i = 0; i < cgg.a().ListDisplayCount; i++)
                 {
-                    JNSBF card = cgg.a().a(i);
+                    InternalRow card = cgg.a().a(i);
                     card.b(true);
                 }
             }
@@ -1312,7 +1312,7 @@ namespace Janus.Windows.GridEX
         public void MoveTo(int recordPosition)
         {
             if (cga == null) throw new InvalidOperationException();
-            JNSBF row = null;
+            InternalRow row = null;
             // −1 takes the row from cgg.a().a() instead of looking up a record position. A
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
@@ -1380,7 +1380,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = cgg.a().GetRow(0);
+            InternalRow row = cgg.a().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1405,7 +1405,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            JNSBF row = null;
+            InternalRow row = null;
             if (cis != null)
             {
                 // From a bottom new record, the previous row is the last record in the list. The
@@ -1448,7 +1448,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            JNSBF row = null;
+            InternalRow row = null;
             if (cis != null)
             {
                 row = cis.JNSBF.GetNextRow();
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = cgg.a().GetRow(awr.c() - 1);
+            InternalRow row = cgg.a().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

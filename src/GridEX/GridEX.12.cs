@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.cgg.a().NewRow;
+				InternalRow list = this.cgg.a().NewRow;
 				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{

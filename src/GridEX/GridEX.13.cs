@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.JNSCU rows = this.cgg.a();
+					Janus.Windows.GridEX.Internal.RowManager rows = this.cgg.a();
 					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
 						pos = rows.ListDisplayCount - MAX_ROWS;
@@ -687,7 +687,7 @@ namespace Janus.Windows.GridEX
 					{
 						for (; pos != -1 && pos < rows.ListDisplayCount; pos++)
 						{
-							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
+							Janus.Windows.GridEX.Internal.InternalRow irow = rows.a(pos);
 							GridEXRow row = null;
 							
 							if (irow.Table == column.Table)
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.cgg.a().GetMatch(condition, start, direction);
+			InternalRow row = this.cgg.a().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
@@ -1096,7 +1096,7 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.cgg.a().GetMatch(condition, -1 , 1);
+			InternalRow r = this.cgg.a().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
@@ -1114,14 +1114,14 @@ namespace Janus.Windows.GridEX
 			{
 				return 0;
 			}
-			this.Row = ((JNSBF) al[0]).Position;
+			this.Row = ((InternalRow) al[0]).Position;
 			this.refreshSelection();
 
 			if (!this.IsSingleSelection)
 			{
 				for (int i=1; i < al.Count; i++)
 				{//Obviamos el primer item
-					JNSBF rwA = (JNSBF) al[i];
+					InternalRow rwA = (InternalRow) al[i];
 					this.selectPosition(rwA.Position);
 				}
 			}
@@ -1151,7 +1151,7 @@ namespace Janus.Windows.GridEX
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			JNSCU man = this.cgg.a();
+			RowManager man = this.cgg.a();
 			if (this.ciw.Count == 0)
 			{
 				return string.Empty;
@@ -1160,13 +1160,13 @@ namespace Janus.Windows.GridEX
 			this.ciw.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				JNSBF irController = man.a(selItem.Position);
+				InternalRow irController = man.a(selItem.Position);
 				if (irController.RowType != InternalRowType.FilterRow && 
 					irController.RowType != InternalRowType.NewRecord)
 				{
 					if (includeParentRows)
 					{
-						JNSBF parent;
+						InternalRow parent;
 						for (parent = irController.ParentRow; parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
 						{
 							if (!parent.inNoneGroupArea() && !selectedRowsMan.Contains(parent))
@@ -1182,7 +1182,7 @@ namespace Janus.Windows.GridEX
 			StringBuilder sb = new StringBuilder();
 			GridEXTable lastTable = null;
 			bool isFirstRow = true;
-			foreach (JNSBF irController in selectedRowsMan)
+			foreach (InternalRow irController in selectedRowsMan)
 			{
 				if (!isFirstRow)
 				{

@@ -598,7 +598,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal IList ExecuteGetChildList(JNSBF rowBuilder, GridEXTable table)
+        internal IList ExecuteGetChildList(InternalRow rowBuilder, GridEXTable table)
         {
             GridEXRow currentRow = this.GetRow(rowBuilder);
             GetChildListEventArgs args = new GetChildListEventArgs(currentRow, table);

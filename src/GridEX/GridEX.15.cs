@@ -893,7 +893,7 @@ namespace Janus.Windows.GridEX
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = g((JNSBF) rows[i]);
+				checkedRows[i] = g((InternalRow) rows[i]);
 			}
 
 			return checkedRows;
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
 
 			for (int i = 0; i < rows.Count; i++)
 			{
-				checkedRows[i] = g((JNSBF) rows[i]);
+				checkedRows[i] = g((InternalRow) rows[i]);
 			}
 
 			return checkedRows;
@@ -914,7 +914,7 @@ namespace Janus.Windows.GridEX
 
 		#endregion
 
-		internal bool fExpandingRow(JNSBF ecb)
+		internal bool fExpandingRow(InternalRow ecb)
 		{
 			if (ecb.RowType == InternalRowType.Root)
 			{
@@ -927,7 +927,7 @@ namespace Janus.Windows.GridEX
 			return (!e.Cancel);
 		}
 
-		internal bool fCollapsingRow(JNSBF ecb)
+		internal bool fCollapsingRow(InternalRow ecb)
 		{
 			if (ecb.RowType == InternalRowType.Root)
 			{
@@ -941,7 +941,7 @@ namespace Janus.Windows.GridEX
 			return (!e.Cancel);
 		}
 
-		internal void fRowExpanded(JNSBF ecb)
+		internal void fRowExpanded(InternalRow ecb)
 		{
 			if (ecb.RowType != InternalRowType.Root)
 			{
@@ -956,7 +956,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		internal void fRowCollapsed(JNSBF ecb)
+		internal void fRowCollapsed(InternalRow ecb)
 		{
 			if (ecb.RowType != InternalRowType.Root)
 			{

@@ -239,7 +239,7 @@ namespace Janus.Windows.GridEX
 				cgg = null;
 			}
 
-			cgg = new JNSAX(this, DesignMode);
+			cgg = new DataManager(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
 			awr.a(cgg.a().RootListDisplayCount);
@@ -702,7 +702,7 @@ namespace Janus.Windows.GridEX
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = cgg.a();
+			RowManager table = cgg.a();
 			Point location = new Point(cjk, cjk);
 			table.gsg(cgt);
 			while (table.e() != null)
@@ -893,9 +893,9 @@ namespace Janus.Windows.GridEX
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
-					foreach (JNSCT group in groupRecords)
+					foreach (InternalRowList group in groupRecords)
 					{
-						foreach (JNSBF record in group)
+						foreach (InternalRow record in group)
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 								count++;
@@ -909,9 +909,9 @@ namespace Janus.Windows.GridEX
 				{
 					row.groupConditionCount = 0;
 					bool found = false;
-					foreach (JNSCT group in groupRecords)
+					foreach (InternalRowList group in groupRecords)
 					{
-						foreach (JNSBF record in group)
+						foreach (InternalRow record in group)
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 							{
@@ -934,7 +934,7 @@ namespace Janus.Windows.GridEX
 			row.IsFormatted = true;
 		}
 
-		internal void OnRecordRemoved(JNSBF record)
+		internal void OnRecordRemoved(InternalRow record)
 		{
 			if (record == null)
 				return;
@@ -990,7 +990,7 @@ namespace Janus.Windows.GridEX
 			InvalidateRecords();
 		}
 
-		internal void OnRecordAdded(JNSBF record)
+		internal void OnRecordAdded(InternalRow record)
 		{
 			if (record == null)
 				return;
@@ -1018,7 +1018,7 @@ namespace Janus.Windows.GridEX
 			InvalidateRecords();
 		}
 
-		internal void ReplaceSelectedRecord(JNSBF oldRecord, JNSBF newRecord)
+		internal void ReplaceSelectedRecord(InternalRow oldRecord, InternalRow newRecord)
 		{
 			foreach (GridEXSelectedItem item in SelectedItems)
 			{
@@ -1027,7 +1027,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		internal void OnRecordChanged(JNSBF record)
+		internal void OnRecordChanged(InternalRow record)
 		{
 			if (cis != null && cis.JNSBF == record && cis.IsEditing)
 			{
@@ -1089,7 +1089,7 @@ namespace Janus.Windows.GridEX
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			JNSCU list = cgg.a();
+			RowManager list = cgg.a();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
@@ -1103,7 +1103,7 @@ namespace Janus.Windows.GridEX
 			// The selection prints the rows selected (the lists' second argument keeps the checked ones).
 			if (selectionOnly)
 				for (int i = rows.Count - 1; i >= 0; i--)
-					if (!((JNSBF)rows[i]).IsSelected)
+					if (!((InternalRow)rows[i]).IsSelected)
 						rows.RemoveAt(i);
 			return rows;
 		}

@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX
                 GridEXColumn hf = this.cit;
                 DateTime currentDateTime = DateTime.Now;
                 long st1 = currentDateTime.Ticks;
-                JNSBF ry = null;
+                InternalRow ry = null;
                 if (this.cis != null) 
                     ry = this.cis.JNSBF;
 
@@ -754,7 +754,7 @@ namespace Janus.Windows.GridEX
 		#endregion
 		
 		#region Expand / Collapse row
-		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
+		internal void a(Janus.Windows.GridEX.Internal.InternalRow by, bool @do)
 		{
 			if (cgr == View.TableView)
 			{
@@ -768,7 +768,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
         
-		internal void d(JNSBF by)
+		internal void d(InternalRow by)
 		{
 			if (by.a().q() || by.RowType == InternalRowType.Record)
 			{
@@ -777,7 +777,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
         
-        internal void e(Janus.Windows.GridEX.Internal.JNSBF by)
+        internal void e(Janus.Windows.GridEX.Internal.InternalRow by)
 		{
 			if (cjq)
 			{
@@ -898,11 +898,11 @@ namespace Janus.Windows.GridEX
 		/// <param name="rowPosition">An integer that identifies the zero-based index of the row position.</param>
 		public GridEXRow GetRow(int rowPosition)
 		{
-			JNSBF record = this.cgg.a().a(rowPosition);
+			InternalRow record = this.cgg.a().a(rowPosition);
 			return this.g(record);
 		}
 
-		internal GridEXRow GetRow(JNSBF record)
+		internal GridEXRow GetRow(InternalRow record)
 		{
 			// The row of an internal record (not a data row to look up).
 			return this.g(record);
@@ -914,7 +914,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
 		public GridEXRow GetRow(object dataRow)
 		{
-			JNSBF record = this.RootConfiguration().FindRecord(dataRow);
+			InternalRow record = this.RootConfiguration().FindRecord(dataRow);
 			if (record == null)
 				return null;
 
@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			JNSCT recordList = this.cgg.a().GetInternalListDataSource();
+			InternalRowList recordList = this.cgg.a().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 
@@ -946,13 +946,13 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				JNSBF record = this.cgg.a().TotalRow;
+				InternalRow record = this.cgg.a().TotalRow;
 				return g(record);
 			}
 			return null;
 		}
 
-		internal GridEXRow b(JNSBF by, bool @do)
+		internal GridEXRow b(InternalRow by, bool @do)
 		{
 			if (@do)
 				this.a(by);
@@ -974,7 +974,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
         
-        internal GridEXRow f(JNSBF by)
+        internal GridEXRow f(InternalRow by)
         {
             if (this.cis != null && by == this.cis.JNSBF)
                 return this.cis;
@@ -987,7 +987,7 @@ namespace Janus.Windows.GridEX
             return row;
         }
         
-        internal GridEXRow g(JNSBF by)
+        internal GridEXRow g(InternalRow by)
         {
 			if (this.cis != null && by == this.cis.JNSBF)
 				return this.cis;

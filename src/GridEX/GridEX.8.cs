@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
 								// GetNextVisibleRow starts at n+1, so passing last-1 begins the
 								// search at the page-end row itself. Example: a page end of 20
 								// scans 20, 21 and onward for a row of CurrentTable.
-								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								InternalRow value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
 								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
-								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								InternalRow value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
 								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
@@ -303,7 +303,7 @@ namespace Janus.Windows.GridEX
 								// Passing first+1 makes the backward search start at the
 								// page-start row. If no row of the table lies above, it falls back
 								// to a forward search.
-								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, this.CurrentTable);
+								InternalRow value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, this.CurrentTable);
 								if (value == null)
 								{
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.cii == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
-								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
+								InternalRow value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
 
 								if (value == null)
 								{
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX
 		}
 
 		// Searches the next row of the given table.
-		private JNSBF GetNextVisibleRow(int n, GridEXTable currentTable)
+		private InternalRow GetNextVisibleRow(int n, GridEXTable currentTable)
 		{
 
 			// Negative n becomes -1 when a top new row exists, otherwise 0. n above cge-1 is
@@ -449,7 +449,7 @@ namespace Janus.Windows.GridEX
 			if (n > cge - 1)
 				n = cge - 1;
 
-			JNSCU rows = cgg.a();
+			RowManager rows = cgg.a();
 
 			for (int i = n + 1; i < cge; i++)
 				if (rows.a(i).Table == currentTable)
@@ -459,7 +459,7 @@ namespace Janus.Windows.GridEX
 		}
 
 		// Searches the previous row of the given table.
-		private JNSBF GetPrevVisibleRow(int n, GridEXTable currentTable)
+		private InternalRow GetPrevVisibleRow(int n, GridEXTable currentTable)
 		{
 
 			// Nothing lies above row 0, so it returns null. Example: n=5 checks 4 down to 0.
@@ -476,7 +476,7 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = cgg.a();
+			RowManager rows = cgg.a();
 
 			for (int i = n - 1; i >= 0; i--)
 				if (rows.a(i).Table == currentTable)
@@ -504,7 +504,7 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = cgg.a();
+				RowManager rows = cgg.a();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
 					if (rows.a(i).Table == this.cis.Table)
@@ -609,7 +609,7 @@ namespace Janus.Windows.GridEX
 			// subscriber can set Handled and suppress the built-in action. The key is still
 			// reported as processed either way.
 			KeyEventArgs e = new KeyEventArgs(keyData);
-			JNSBF value;
+			InternalRow value;
 
 			if ((keyData & Keys.Control) == Keys.Control)
 			{
@@ -794,7 +794,7 @@ namespace Janus.Windows.GridEX
 						base.OnKeyDown(e);
 						if (!e.Handled)
 						{
-							JNSBF value2 = this.GetNextVisibleRow(Row, CurrentTable);
+							InternalRow value2 = this.GetNextVisibleRow(Row, CurrentTable);
 							if (value2 != null && this.MoveToRow(value2.Position))
 							{
 								this.Update();

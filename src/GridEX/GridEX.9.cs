@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX
                 }
                 ciq.d();
                 if (cis != null) {
-                    JNSBF currentData = cis.JNSBF;
+                    InternalRow currentData = cis.JNSBF;
                     SetCurrentRow(null);
                     SetCurrentRow(g(currentData));
                 }
@@ -228,7 +228,7 @@ namespace Janus.Windows.GridEX
                         int headerSpacesCount = 0;
                         GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
-                        JNSCU rowLister = cgg.a();
+                        RowManager rowLister = cgg.a();
                         Point xy = new Point(cjk, cjk);
                         rowLister.gsg(rowIndex);
                         while (rowLister.e() != null) {
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
                                 return rowIndex;
                             }
 
-                            JNSCU lister = cgg.a();
+                            RowManager lister = cgg.a();
                             int[] heights = new int[lister.ListDisplayCount];
                             for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
@@ -293,7 +293,7 @@ namespace Janus.Windows.GridEX
                                 int maxHeightForRowOnEachTable = 0;
                                 int tableTotalHeight = chb;
                                 lister.gsg(droppedRows);
-                                JNSBF lastRow = null;
+                                InternalRow lastRow = null;
                                 while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
                                     GridEXTable currentTable = lister.e().Table;
                                     int headerHeight = 0;
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
                                                 formatting = CreateTotalRowFormatStyle(currentTable);
                                                 if (currentTable.IsRootTable)
                                                 {
-                                                    rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
+                                                    rowBounds = currentTable.b(paintGraphics, rowMore, (InternalRow)null,
                                                         formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else
@@ -459,7 +459,7 @@ namespace Janus.Windows.GridEX
                     throw new System.ArgumentNullException();
                 }
 
-                JNSBF row = cgg.a().a(position);
+                InternalRow row = cgg.a().a(position);
                 if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
                     row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
             #endregion
             #endregion
             #region · Some Invalidate Methods ·
-            internal void invalidateRow(JNSBF row) {
+            internal void invalidateRow(InternalRow row) {
                 if (row == null) {
                     return;
                 }

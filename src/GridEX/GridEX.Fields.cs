@@ -67,7 +67,7 @@ namespace Janus.Windows.GridEX
 		private object cgf;
 		private string cgb;
 		private bool cgc;
-		internal JNSAX cgg;
+		internal DataManager cgg;
 		private int cge;
 		private GridEXTable cgi;
 		private GridEXTableCollection civ;
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 		private JNSCI cgy;
 		private JNSCF cgw;
 		private Rectangle[] cjp;
-		private JNSDE ciq;
+		private RowCache ciq;
 		/// <summary>
 		/// The document printing the grid, while it prints.
 		/// </summary>

@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
 				this.VScrollBar = false;
 				return;
 			}
-			JNSCU rows = this.cgg.a();
+			RowManager rows = this.cgg.a();
 			this.cge = rows.ListDisplayCount;
 
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
 			int shown = 0;
 			for (int i = first; i < this.cge && y < client.Bottom; i++)
 			{
-				JNSBF record = rows.a(i);
+				InternalRow record = rows.a(i);
 				if (record == null)
 					continue;
 				GridEXRow row = this.g(record);
@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of one row by its kind, with the row's style.
 		/// </summary>
-		private JNSCJ LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, JNSBF record, int frozen)
+		private JNSCJ LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, InternalRow record, int frozen)
 		{
 			GridEXFormatStyle style;
 			JNSCJ layout;

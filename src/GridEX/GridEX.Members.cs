@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX
 				this.SetCurrentRow(null);
 				return position == emptyCurrentRow;
 			}
-			JNSBF record = this.cgg.a()[position];
+			InternalRow record = this.cgg.a()[position];
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
@@ -172,7 +172,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Expands a collapsed group row and collapses an expanded one.
 		/// </summary>
-		private void ToggleGroupExpanded(JNSBF row)
+		private void ToggleGroupExpanded(InternalRow row)
 		{
 			if (row == null)
 				return;
@@ -439,14 +439,14 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Asks the ExpandingRow handlers whether row may expand.
 		/// </summary>
-		internal bool OnRowExpanding(JNSBF row)
+		internal bool OnRowExpanding(InternalRow row)
 		{
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
 			this.OnExpandingRow(e);
 			return !e.Cancel;
 		}
 
-		internal bool OnRowCollapsing(JNSBF row)
+		internal bool OnRowCollapsing(InternalRow row)
 		{
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
 			this.OnCollapsingRow(e);
@@ -538,12 +538,12 @@ namespace Janus.Windows.GridEX
 			return this.screenColors;
 		}
 	
-		internal void OnRowExpanded(JNSBF row)
+		internal void OnRowExpanded(InternalRow row)
 		{
 			this.OnRowExpanded(new RowActionEventArgs(this.g(row)));
 		}
 
-		internal void OnRowCollapsed(JNSBF row)
+		internal void OnRowCollapsed(InternalRow row)
 		{
 			this.OnRowCollapsed(new RowActionEventArgs(this.g(row)));
 		}
@@ -557,7 +557,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Expands the group row so its records show.
 		/// </summary>
-		private void ExpandInternalGroup(JNSBF row)
+		private void ExpandInternalGroup(InternalRow row)
 		{
 			if (row == null)
 				return;
@@ -664,7 +664,7 @@ namespace Janus.Windows.GridEX
 				this.ciq.d();
 			foreach (GridEXSelectedItem item in this.ciw)
 			{
-				JNSBF row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
+				InternalRow row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
 				if (row != null)
 				{
 					item.rowData = row;
@@ -736,7 +736,7 @@ namespace Janus.Windows.GridEX
 		private void AddRowsCollectionIfNeeded()
 		{
 			if (this.ciq == null)
-				this.ciq = new JNSDE(this);
+				this.ciq = new RowCache(this);
 		}
 
 		private void OnCurrentEditRowChanged(GridEXRow row, bool refresh)
@@ -865,7 +865,7 @@ namespace Janus.Windows.GridEX
 			this.cardsHeight = 0;
 			if (this.cgg == null || this.cgi == null)
 				return;
-			JNSCU list = this.cgg.a();
+			RowManager list = this.cgg.a();
 			list.gsg(this.cgt);
 			if (list.e() != null)
 			{
@@ -1019,7 +1019,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Formats the record's row before it is handed out.
 		/// </summary>
-		private void a(JNSBF record)
+		private void a(InternalRow record)
 		{
 			GridEXRow row = this.g(record);
 			if (row != null)
@@ -1041,7 +1041,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// A double click on a card caption expands or collapses the card.
 		/// </summary>
-		private void ProcessCardCaption(JNSBF row)
+		private void ProcessCardCaption(InternalRow row)
 		{
 			if (row != null && this.cjq)
 			{
@@ -1058,7 +1058,7 @@ namespace Janus.Windows.GridEX
 				this.invalidateRow(row);
 		}
 
-		internal void SetExpanded(JNSBF row, bool expanded)
+		internal void SetExpanded(InternalRow row, bool expanded)
 		{
 			if (row == null)
 				return;

@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
 		}
 		public void RetrieveStructure(bool retrieveChildTables)
 		{
-			JNSDG builder = new JNSDG(this);
+			TableBuilder builder = new TableBuilder(this);
 			if (this.cga == null)
 			{
 				try
@@ -590,8 +590,8 @@ namespace Janus.Windows.GridEX
 			this.cfy = new ArrayList();
 			this.cld = new Janus.Windows.GridEX.ControlStyle(this);
 			this.ciw = new GridEXSelectedItemCollection(this);
-			this.cgg = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
-			this.ciq = new JNSDE(this);
+			this.cgg = new Janus.Windows.GridEX.Internal.DataManager(this, base.DesignMode);
+			this.ciq = new RowCache(this);
 			this.resetTablesCollection();
 			this.cgj = new GridEXFormatStyleCollection(this);
 			this.clb = new GridEXDropDownCollection(this);

@@ -654,7 +654,7 @@ namespace Janus.Windows.GridEX
 		/// The value of the column in the row's data item; null for unbound columns and rows
 		/// without data.
 		/// </summary>
-		internal object a(JNSBF row)
+		internal object a(InternalRow row)
 		{
 			if (row == null)
 				return null;
@@ -664,7 +664,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Writes value into the row's data item.
 		/// </summary>
-		internal void a(JNSBF row, object value)
+		internal void a(InternalRow row, object value)
 		{
 			if (row != null)
 				this.a(row.Data, null, value);
@@ -731,7 +731,7 @@ namespace Janus.Windows.GridEX
 			return string.Compare(value1.ToString(), value2.ToString(), this.compareIgnoreCase, CultureInfo.CurrentCulture);
 		}
 
-		internal int CompareRows(JNSBF row1, JNSBF row2)
+		internal int CompareRows(InternalRow row1, InternalRow row2)
 		{
 			return this.a(this.a(row1), this.a(row2));
 		}

@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether row meets the condition and its nested conditions (fails them, when negated).
 		/// </summary>
-		internal bool a(JNSBF row)
+		internal bool a(InternalRow row)
 		{
 			bool result = this.column == null ? true : this.Matches(row);
 			bool first = this.column == null;
@@ -211,7 +211,7 @@ namespace Janus.Windows.GridEX
 			return result != this.negation;
 		}
 
-		private bool Matches(JNSBF row)
+		private bool Matches(InternalRow row)
 		{
 			object cellValue = this.column.a(row);
 			if (this.column.CompareTarget == ColumnCompareTarget.Text)

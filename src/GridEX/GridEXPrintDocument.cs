@@ -138,7 +138,7 @@ namespace Janus.Windows.GridEX
 			int first = this.nextRow;
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.g((JNSBF)this.rows[this.nextRow]);
+				GridEXRow row = this.gridEX.g((InternalRow)this.rows[this.nextRow]);
 				bool header = row.Table != table && row.Table != this.gridEX.RootTable;
 				int height = this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, true) : 0);
 				if (this.nextRow > first && height > pager.AvailableHeight)
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
 			CardPager pager = new CardPager(this.cardColumnsPerPage, this.gridEX.CardSpacing, page, 1f);
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as JNSBF);
+				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as InternalRow);
 				this.gridEX.FormatRow(row, false);
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);

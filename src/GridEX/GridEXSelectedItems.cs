@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
             this.rows.Add(row.JNSBF, row);
         }
 
-        internal GridEXRow this[JNSBF data]
+        internal GridEXRow this[InternalRow data]
         {
             get
             {
@@ -108,9 +108,9 @@ namespace Janus.Windows.GridEX
     {
         private GridEX gridEX;
         internal bool isValid;
-        internal JNSBF rowData;
+        internal InternalRow rowData;
 
-        internal GridEXSelectedItem(GridEX gridEX, JNSBF row)
+        internal GridEXSelectedItem(GridEX gridEX, InternalRow row)
         {
             this.rowData = row;
             this.gridEX = gridEX;

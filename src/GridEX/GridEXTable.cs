@@ -156,14 +156,14 @@ namespace Janus.Windows.GridEX
 				column.ResetPropertyDescriptor();
 		}
 
-		internal JNSAX DataManager
+		internal DataManager DataManager
 		{
 			get { return this.GridEX == null ? null : this.GridEX.cgg; }
 		}
 
-		internal JNSCU GetRowManager()
+		internal RowManager GetRowManager()
 		{
-			JNSAX manager = this.DataManager;
+			DataManager manager = this.DataManager;
 			return manager == null ? null : manager.a();
 		}
 
@@ -862,7 +862,7 @@ namespace Janus.Windows.GridEX
 			return this.BuildRow(graphics, null, LayoutRowType.ColumnHeader, LayoutItemType.ColumnHeader, style, this.gvo(graphics, style));
 		}
 
-		internal JNSCJ a(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, bool rightToLeft)
+		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, bool rightToLeft)
 		{
 			return this.a(graphics, style);
 		}
@@ -870,13 +870,13 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a record (or new-record) row.
 		/// </summary>
-		internal JNSCJ a(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int frozenColumns)
+		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			LayoutRowType type = row != null && row.RowType == RowType.NewRecord ? LayoutRowType.NewRow : LayoutRowType.DataRow;
 			return this.BuildRow(graphics, row, type, LayoutItemType.Cell, style, this.GetRowHeight(graphics, row, style));
 		}
 
-		internal JNSCJ a(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int width, int frozenColumns)
+		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int width, int frozenColumns)
 		{
 			return this.a(graphics, row, previous, style, frozenColumns);
 		}
@@ -884,7 +884,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a group header row: one item across the row after the group indent.
 		/// </summary>
-		internal JNSCJ e(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int frozenColumns)
+		internal JNSCJ e(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			JNSCJ layout = new JNSCJ(this, LayoutRowType.GroupHeaderRow);
 			layout.bze = row;
@@ -900,7 +900,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a group total row.
 		/// </summary>
-		internal JNSCJ d(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int frozenColumns)
+		internal JNSCJ d(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			return this.BuildRow(graphics, row, LayoutRowType.GroupTotalRow, LayoutItemType.GroupTotalCell, style, this.LineHeight(graphics, style));
 		}
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of the total row.
 		/// </summary>
-		internal JNSCJ b(Graphics graphics, GridEXRow row, JNSBF previous, GridEXFormatStyle style, int frozenColumns)
+		internal JNSCJ b(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			return this.BuildRow(graphics, row, LayoutRowType.TotalRow, LayoutItemType.TotalRowCell, style, this.LineHeight(graphics, style));
 		}

@@ -15,7 +15,7 @@ namespace Janus.Windows.GridEX
         private bool disposed;
         private string inCellEditText = fg.a(-517345668);
         private bool inCellEditVisible = false;
-        private JNSBF logicalRow;
+        private InternalRow logicalRow;
         private GridEXCellCollection cells;
         private RowType rowType;
         internal bool headerParent;
@@ -37,7 +37,7 @@ namespace Janus.Windows.GridEX
         private string cellError;
         internal bool ErrorChanged;
 
-        internal GridEXRow(JNSBF logicalRow, GridEX grid)
+        internal GridEXRow(InternalRow logicalRow, GridEX grid)
         {
             this.cardCaptionTextSet = false;
             this.rowStyle = null;
@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
             {
                 if (this.logicalRow != null)
                 {
-                    JNSBF parentRow = this.logicalRow.ParentRow;
+                    InternalRow parentRow = this.logicalRow.ParentRow;
                     if ((parentRow == null) || (parentRow.RowType == InternalRowType.Root))
                     {
                         return null;
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
                 int num = 0;
                 for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
                 {
-                    JNSCT jnsct = this.logicalRow.GetInnerList(i);
+                    InternalRowList jnsct = this.logicalRow.GetInnerList(i);
                     if (jnsct != null)
                     {
                         num += jnsct.Count;
@@ -389,14 +389,14 @@ namespace Janus.Windows.GridEX
         {
             ArrayList childRecords = this.logicalRow.GetRowSet();
             int count = childRecords.Count;
-            if ((count > 0) && (((JNSBF) childRecords[count - 1]).RowType == InternalRowType.NewRecord))
+            if ((count > 0) && (((InternalRow) childRecords[count - 1]).RowType == InternalRowType.NewRecord))
             {
                 count--;
             }
             GridEXRow[] rowArray = new GridEXRow[count];
             for (int i = 0; i < count; i++)
             {
-                rowArray[i] = this.GridEX.GetRow((JNSBF) childRecords[i]);
+                rowArray[i] = this.GridEX.GetRow((InternalRow) childRecords[i]);
             }
             return rowArray;
         }
@@ -407,7 +407,7 @@ namespace Janus.Windows.GridEX
             GridEXRow[] rowArray = new GridEXRow[childRecordsForTable.Count];
             for (int i = 0; i < childRecordsForTable.Count; i++)
             {
-                rowArray[i] = this.GridEX.GetRow((JNSBF) childRecordsForTable[i]);
+                rowArray[i] = this.GridEX.GetRow((InternalRow) childRecordsForTable[i]);
             }
             return rowArray;
         }
@@ -415,13 +415,13 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows()
         {
             this.logicalRow.EnsureRecordHelper();
-            JNSCT[] jnsctArray = new JNSCT[this.logicalRow.RowTablesCount];
+            InternalRowList[] jnsctArray = new InternalRowList[this.logicalRow.RowTablesCount];
             for (int i = 0; i < this.logicalRow.RowTablesCount; i++)
             {
                 jnsctArray[i] = this.logicalRow.GetInnerList(i);
             }
             int num3 = 0;
-            foreach (JNSCT jnsct in jnsctArray)
+            foreach (InternalRowList jnsct in jnsctArray)
             {
                 int count = jnsct.Count;
                 if ((count > 0) && (jnsct[count - 1].RowType == InternalRowType.NewRecord))
@@ -446,9 +446,9 @@ namespace Janus.Windows.GridEX
             }
             GridEXRow[] rowArray = new GridEXRow[num3];
             int index = 0;
-            foreach (JNSCT jnsct2 in jnsctArray)
+            foreach (InternalRowList jnsct2 in jnsctArray)
             {
-                foreach (JNSBF jnsbf in jnsct2)
+                foreach (InternalRow jnsbf in jnsct2)
                 {
                     if (jnsbf.RowType != InternalRowType.NewRecord)
                     {
@@ -479,14 +479,14 @@ namespace Janus.Windows.GridEX
         public GridEXRow[] GetChildRows(GridEXTable table)
         {
             this.logicalRow.EnsureRecordHelpers(table);
-            JNSCT jsnct = this.logicalRow.GetInnerList(table);
+            InternalRowList jsnct = this.logicalRow.GetInnerList(table);
             if (jsnct == null)
             {
                 return new GridEXRow[0];
             }
             GridEXRow[] rowArray = new GridEXRow[jsnct.Count];
             int index = 0;
-            foreach (JNSBF jnsbf in jsnct)
+            foreach (InternalRow jnsbf in jsnct)
             {
                 rowArray[index] = this.GridEX.GetRow(jnsbf);
                 index++;
@@ -518,8 +518,8 @@ namespace Janus.Windows.GridEX
 
                     case AggregateFunction.Max:
                     {
-                        JNSBF jsnbf = null;
-                        foreach (JNSBF jsnbf2 in childRecordsForTable)
+                        InternalRow jsnbf = null;
+                        foreach (InternalRow jsnbf2 in childRecordsForTable)
                         {
                             if (jsnbf == null)
                             {
@@ -539,7 +539,7 @@ namespace Janus.Windows.GridEX
                     case AggregateFunction.Min:
                     {
                         object obj3 = null;
-                        foreach (JNSBF jsnbf3 in childRecordsForTable)
+                        foreach (InternalRow jsnbf3 in childRecordsForTable)
                         {
                             object obj4 = column.a(jsnbf3);
                             if (!JNSBA.IsNullOrDBNull(obj4))
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
                     {
                         double num = 0.0;
                         int num2 = 0;
-                        foreach (JNSBF jsnbf4 in childRecordsForTable)
+                        foreach (InternalRow jsnbf4 in childRecordsForTable)
                         {
                             object obj5 = column.a(jsnbf4);
                             if (JNSBA.IsNumeric(obj5))
@@ -580,7 +580,7 @@ namespace Janus.Windows.GridEX
                     {
                         double num3 = 0.0;
                         int num4 = 0;
-                        foreach (JNSBF jsnbf5 in childRecordsForTable)
+                        foreach (InternalRow jsnbf5 in childRecordsForTable)
                         {
                             object obj6 = column.a(jsnbf5);
                             if (JNSBA.IsNumeric(obj6))
@@ -598,7 +598,7 @@ namespace Janus.Windows.GridEX
                     case AggregateFunction.ValueCount:
                     {
                         int num5 = 0;
-                        foreach (JNSBF jsnbf6 in childRecordsForTable)
+                        foreach (InternalRow jsnbf6 in childRecordsForTable)
                         {
                             object obj7 = column.a(jsnbf6);
                             if (!JNSBA.IsNullOrDBNull(obj7))
@@ -614,7 +614,7 @@ namespace Janus.Windows.GridEX
                         double num6 = 0.0;
                         double sumOfSquares = 0.0;
                         int num7 = 0;
-                        foreach (JNSBF jsnbf7 in childRecordsForTable)
+                        foreach (InternalRow jsnbf7 in childRecordsForTable)
                         {
                             object obj9 = column.a(jsnbf7);
                             if (JNSBA.IsNumeric(obj9))
@@ -634,7 +634,7 @@ namespace Janus.Windows.GridEX
                 }
                 this.cells[column.Index].Unbound = false;
             }
-            foreach (JNSBF jsnbf8 in childRecordsForTable)
+            foreach (InternalRow jsnbf8 in childRecordsForTable)
             {
                 jsnbf8.AggregateCache = null;
             }
@@ -684,7 +684,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal JNSBF JNSBF
+        internal InternalRow JNSBF
         {
             get
             {

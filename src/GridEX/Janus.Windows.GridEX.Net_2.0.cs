@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX {
 				}
 			}
 		}
-		internal bool Evaluate(Janus.Windows.GridEX.Internal.JNSBF row) {
+		internal bool Evaluate(Janus.Windows.GridEX.Internal.InternalRow row) {
 			if (filterCondition != null) {
 				return filterCondition.a(row);
 			}

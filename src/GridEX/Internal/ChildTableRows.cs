@@ -11,16 +11,16 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class ChildTableRows : IInternalRow
 	{
-		private JNSBF parentRow;
+		private InternalRow parentRow;
 		private GridEXTable table;
 		private IList dataSource;
-		private JNSCT recordHelper;
-		private JNSBF newRow;
-		private JNSBF filterRow;
+		private InternalRowList recordHelper;
+		private InternalRow newRow;
+		private InternalRow filterRow;
 		private int updating;
 		internal bool ResetRecords;
 
-		internal ChildTableRows(JNSBF parentRow, GridEXTable table, IList dataSource)
+		internal ChildTableRows(InternalRow parentRow, GridEXTable table, IList dataSource)
 		{
 			this.parentRow = parentRow;
 			this.table = table;
@@ -40,13 +40,13 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The list of records, made from the data source the first time it is asked for.
 		/// </summary>
-		internal JNSCT RecordHelper
+		internal InternalRowList RecordHelper
 		{
 			get
 			{
 				if (this.recordHelper == null)
 				{
-					this.recordHelper = new JNSCT(this, this.dataSource);
+					this.recordHelper = new InternalRowList(this, this.dataSource);
 					if (this.table != null && this.table.SortKeys.Count > 0)
 						this.recordHelper.SortRows();
 					// The filter leaves records out before they are grouped.
@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The first row of the list.
 		/// </summary>
-		internal JNSBF FirstList
+		internal InternalRow FirstList
 		{
 			get { return this.GetList(0); }
 		}
@@ -79,12 +79,12 @@ namespace Janus.Windows.GridEX.Internal
 			get { return this; }
 		}
 
-		JNSBF IInternalRow.RowListOwnerParentRow
+		InternalRow IInternalRow.RowListOwnerParentRow
 		{
 			get { return this.parentRow; }
 		}
 
-		void IInternalRow.SetRowList(JNSCT list)
+		void IInternalRow.SetRowList(InternalRowList list)
 		{
 			this.recordHelper = list;
 		}
@@ -92,13 +92,13 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record at index of the list.
 		/// </summary>
-		internal JNSBF GetList(int index)
+		internal InternalRow GetList(int index)
 		{
-			JNSCT list = this.RecordHelper;
+			InternalRowList list = this.RecordHelper;
 			return index >= 0 && index < list.Count ? list[index] : null;
 		}
 
-		internal JNSBF GetListByCount(int count)
+		internal InternalRow GetListByCount(int count)
 		{
 			return this.GetList(count - 1);
 		}
@@ -106,9 +106,9 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record whose data item is item, under group rows too.
 		/// </summary>
-		internal JNSBF GetListByItem(object item)
+		internal InternalRow GetListByItem(object item)
 		{
-			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+			foreach (InternalRow row in this.parentRow.GetRowSet(this.table))
 			{
 				if (object.Equals(row.Data, item))
 					return row;
@@ -119,12 +119,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The new-record row of list, made when the table shows one.
 		/// </summary>
-		internal JNSBF GetNewRow(JNSCT list)
+		internal InternalRow GetNewRow(InternalRowList list)
 		{
 			if (this.table == null || !this.table.HasAddNewOption)
 				return null;
 			if (this.newRow == null)
-				this.newRow = new JNSBF(list, -1, InternalRowType.NewRecord, false, null);
+				this.newRow = new InternalRow(list, -1, InternalRowType.NewRecord, false, null);
 			else
 				this.newRow.SetOwner(list); // the list may have been made again
 			return this.newRow;
@@ -133,14 +133,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The filter row of the root list when the grid filters.
 		/// </summary>
-		internal JNSBF GetFilterRow(JNSCT list)
+		internal InternalRow GetFilterRow(InternalRowList list)
 		{
 			GridEX grid = this.table == null ? null : this.table.GridEX;
 			if (grid == null || grid.FilterMode == FilterMode.None || !this.table.IsRootTable)
 				return null;
 			if (this.filterRow == null)
 			{
-				this.filterRow = new JNSBF(list, -2, InternalRowType.FilterRow, false, null);
+				this.filterRow = new InternalRow(list, -2, InternalRowType.FilterRow, false, null);
 				this.filterRow.Position = -2;
 			}
 			else
@@ -151,7 +151,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Whether list is the last list of its parent (the last group or the only list).
 		/// </summary>
-		internal bool IsLastOwner(JNSCT list)
+		internal bool IsLastOwner(InternalRowList list)
 		{
 			return list == this.recordHelper;
 		}
@@ -250,16 +250,16 @@ namespace Janus.Windows.GridEX.Internal
 			if (grid == null || this.updating > 0 || this.table.listChangedSuspended > 0)
 				return;
 			// Lists the grid dropped (rows made again or bound anew) stop following.
-			JNSBF root = this.parentRow;
+			InternalRow root = this.parentRow;
 			while (root != null && root.RowType != InternalRowType.Root)
 				root = root.ParentRow;
-			JNSCU manager = this.table.GetRowManager();
+			RowManager manager = this.table.GetRowManager();
 			if (manager == null || root != manager.rootRow)
 			{
 				this.Close();
 				return;
 			}
-			JNSBF record = this.FindRecord(e.NewIndex);
+			InternalRow record = this.FindRecord(e.NewIndex);
 			GridEXRow current = grid.GetRow();
 			object currentItem = current == null ? null : current.DataRow;
 			// A change of the row the grid edits (its own UpdateData too) only formats that row.
@@ -286,9 +286,9 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record of the item at index of the data source, under group rows too.
 		/// </summary>
-		private JNSBF FindRecord(int index)
+		private InternalRow FindRecord(int index)
 		{
-			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+			foreach (InternalRow row in this.parentRow.GetRowSet(this.table))
 			{
 				if (row.BoundIndex == index)
 					return row;
@@ -303,17 +303,17 @@ namespace Janus.Windows.GridEX.Internal
 		internal void Remake()
 		{
 			ArrayList checkedItems = new ArrayList();
-			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+			foreach (InternalRow row in this.parentRow.GetRowSet(this.table))
 				if (row.Checked)
 					checkedItems.Add(row.Data);
 			this.Close();
-			JNSCU manager = this.table == null ? null : this.table.GetRowManager();
+			RowManager manager = this.table == null ? null : this.table.GetRowManager();
 			if (manager != null)
 			{
 				manager.MakeList();
 				manager.Invalidate();
 			}
-			foreach (JNSBF row in this.parentRow.GetRowSet(this.table))
+			foreach (InternalRow row in this.parentRow.GetRowSet(this.table))
 				if (checkedItems.Contains(row.Data))
 					row.SetCheckState(true);
 		}
@@ -323,7 +323,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal CurrencyManager a()
 		{
-			JNSAX manager = this.table == null ? null : this.table.DataManager;
+			DataManager manager = this.table == null ? null : this.table.DataManager;
 			return manager == null ? null : manager.BindingDataSource;
 		}
 
@@ -352,11 +352,11 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class ChildTableRowsCollection : IEnumerable
 	{
-		private JNSBF row;
+		private InternalRow row;
 		private ChildTableRows[] tables;
 		private GridEXChildTableCollection childTables;
 
-		internal ChildTableRowsCollection(JNSBF row, GridEXChildTableCollection childTables)
+		internal ChildTableRowsCollection(InternalRow row, GridEXChildTableCollection childTables)
 		{
 			this.row = row;
 			this.childTables = childTables;

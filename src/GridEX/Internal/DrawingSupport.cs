@@ -175,7 +175,7 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		public int Compare(object x, object y)
 		{
-			return ((JNSBF)y).BoundIndex.CompareTo(((JNSBF)x).BoundIndex);
+			return ((InternalRow)y).BoundIndex.CompareTo(((InternalRow)x).BoundIndex);
 		}
 	}
 

@@ -250,7 +250,7 @@ namespace Janus.Windows.GridEX.Internal {
                         return rows.Count;
                     }
 
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter.a(row)) {
                             count++;
                         }
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX.Internal {
                 }
                 case AggregateFunction.Max: {
                     object max = null;
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -285,7 +285,7 @@ namespace Janus.Windows.GridEX.Internal {
                 case AggregateFunction.Min: {
                     object min = null;
 
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return min;
                 }
                 case AggregateFunction.Average: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return null;
                 }
                 case AggregateFunction.Sum: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -350,7 +350,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return sum;
                 }
                 case AggregateFunction.ValueCount: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -369,7 +369,7 @@ namespace Janus.Windows.GridEX.Internal {
                 }
                 case AggregateFunction.StdDeviation: {
                     double sumOfSquares = 0;
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);

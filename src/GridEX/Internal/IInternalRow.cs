@@ -15,8 +15,8 @@ namespace Janus.Windows.GridEX.Internal
 
 		ChildTableRows RowChildrenOwner { get; }
 
-		JNSBF RowListOwnerParentRow { get; }
+		InternalRow RowListOwnerParentRow { get; }
 
-		void SetRowList(JNSCT list);
+		void SetRowList(InternalRowList list);
 	}
 }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Janus;
 namespace Janus.Windows.GridEX.Internal
 {
-	internal class JNSBF : IInternalRow
+	internal class InternalRow : IInternalRow
 	{
 		internal Object[]   SortKeyValues, GroupValues;
 		internal GridEXRow  FormattingRow;
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// The flags must be set before RowType is assigned, because the RowType setter XORs
 		/// against the type already stored in flags.
 		/// </summary>
-		public JNSBF(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
+		public InternalRow(InternalRowOwner rowOwner, int index, InternalRowType type, bool canHaveChildren, Object dataRow)
 		{
 			flags = DefaultFlags;
             listIndex = index;
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FirstRecord
-		private JNSBF FirstRecord
+		private InternalRow FirstRecord
 		{
 			get 
 			{
@@ -204,7 +204,7 @@ namespace Janus.Windows.GridEX.Internal
 				// empty list at any level gives null.
 				if (RowType == InternalRowType.GroupHeaderRow)
 				{
-                    JNSCT list = (JNSCT)recordHelper;
+                    InternalRowList list = (InternalRowList)recordHelper;
 					if (list.groupBy == null)
 					{
 						if (list.Count > 0)
@@ -241,7 +241,7 @@ namespace Janus.Windows.GridEX.Internal
 						// Group header and total rows report the list index of their first record,
 						// so they sort and navigate together with that record. If the group is
 						// empty, the index is -1.
-						JNSBF first = FirstRecord;
+						InternalRow first = FirstRecord;
 						if (first != null)
 							return first.listIndex;
 						return -1;
@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="rowIndex"></param>
 		/// <returns></returns>
-		public JNSBF GetRowChildList(int rowIndex)
+		public InternalRow GetRowChildList(int rowIndex)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -279,7 +279,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="child"></param>
 		/// <returns></returns>
-		public JNSBF GetRowChildListByCount(int child)
+		public InternalRow GetRowChildListByCount(int child)
 		{
 			if (RowType == InternalRowType.Root && (recordHelper != null))
 			{
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="item"></param>
 		/// <returns></returns>
-		public JNSBF GetRowChildList(object item)
+		public InternalRow GetRowChildList(object item)
 		{
 			if ((recordHelper != null) && RowType == InternalRowType.Root)
 			{
@@ -307,11 +307,11 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Returns first child row list which is also the first root child..
 		/// </summary>
-		public JNSBF FirstChildRowList
+		public InternalRow FirstChildRowList
 		{
 			get
 			{ 
-				JNSBF list;
+				InternalRow list;
 				if (RowType == InternalRowType.Root)
 				{
 					try
@@ -329,13 +329,13 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region FindFirstRow
-        private JNSBF FindFirstRow()
+        private InternalRow FindFirstRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
 				// This follows the first child of each nested group down to a record. It assumes
 				// every group list it passes through is non-empty.
-				return ((JNSCT)recordHelper)[0].FindFirstRow();
+				return ((InternalRowList)recordHelper)[0].FindFirstRow();
             }
             else if (RowType == InternalRowType.Record)
             {
@@ -346,11 +346,11 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindRowAfterGroup
-        private JNSBF FindRowAfterGroup()
+        private InternalRow FindRowAfterGroup()
         {
             // The record after a group is the record after the deepest last record of the parent
             // group.
-            JNSBF group = ParentRow.FindLastGroupRow();
+            InternalRow group = ParentRow.FindLastGroupRow();
             if (group != null)
             {
             	return group.GetNextRow();
@@ -359,11 +359,11 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
         #region FindLastGroupRow
-        private JNSBF FindLastGroupRow()
+        private InternalRow FindLastGroupRow()
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                JNSCT list = (JNSCT)recordHelper;
+                InternalRowList list = (InternalRowList)recordHelper;
             	// This follows the last child of each nested group down to a record. It assumes
             	// every group list it passes through is non-empty.
             	return list[list.Count - 1].FindLastGroupRow();
@@ -376,7 +376,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
         #endregion
 		#region GetNextRow
-		public JNSBF GetNextRow()
+		public InternalRow GetNextRow()
 		{
 			// A bound index of -1 means this is not a plain record. Header and total rows then
 			// move relative to the records of their group.
@@ -399,7 +399,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region GetPreviousRow
-		public JNSBF GetPreviousRow()
+		public InternalRow GetPreviousRow()
 		{
 			int rowIndex = BoundIndex;
 			if (rowIndex == -1)
@@ -517,7 +517,7 @@ namespace Janus.Windows.GridEX.Internal
 					return null;
 
 				// The type of recordHelper depends on RowType. It is a ChildTableRowsCollection
-				// for records, a ChildTableRows for the root, and an JNSCT for group
+				// for records, a ChildTableRows for the root, and an InternalRowList for group
 				// headers. Any cast failure is caught and turned into null.
 				switch (RowType)
 				{
@@ -541,7 +541,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		/// <param name="table"></param>
 		/// <returns></returns>
-		public JNSCT GetInnerList(GridEXTable table)
+		public InternalRowList GetInnerList(GridEXTable table)
 		{
 			try
 			{
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX.Internal
 						// A group header holds rows of its own table only, so a request for any
 						// other table gets null.
 						if (Table == table)
-							return (JNSCT)recordHelper;
+							return (InternalRowList)recordHelper;
 						return null;
 					
 					case InternalRowType.Record:
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region GetInnerList
-		public JNSCT GetInnerList(int child)
+		public InternalRowList GetInnerList(int child)
 		{
 			try
 			{
@@ -578,7 +578,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-						return (JNSCT)recordHelper;
+						return (InternalRowList)recordHelper;
 
 					case InternalRowType.Record:
 						// The child table at this position may not have been created yet. In that
@@ -634,7 +634,7 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					// The owner of the list that holds this row is reached through the row that
 					// owns that parent list.
-					JNSCT list = RowsOwner.ParentList;
+					InternalRowList list = RowsOwner.ParentList;
 					if (list != null)
 						return list.OwnerRow.RowChildrenOwner;
 					return null;
@@ -645,12 +645,12 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region SetRowList
-        void IInternalRow.SetRowList(JNSCT list)
+        void IInternalRow.SetRowList(InternalRowList list)
         {
             this.SetRowList(list);
         }
 
-        internal void SetRowList(JNSCT list)
+        internal void SetRowList(InternalRowList list)
         {
             // Only group headers take a prebuilt row list. Taking it makes this row the list's
             // owner and marks the children as loaded, so EnsureRecordHelper will not load them
@@ -710,7 +710,7 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.RowChildrenOwner; }
         }
 
-        JNSBF IInternalRow.RowListOwnerParentRow
+        InternalRow IInternalRow.RowListOwnerParentRow
         {
             get { return this; }
         }
@@ -767,7 +767,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						for (int i = 0; i < RowTablesCount; i++)
 						{
-							JNSCT list = GetInnerList(i);
+							InternalRowList list = GetInnerList(i);
 							if (list.Count != 0 || list.NewRow != null)
 								return true;
 						}
@@ -984,7 +984,7 @@ namespace Janus.Windows.GridEX.Internal
 				return;
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                recordHelper = new JNSCT(this, null);
+                recordHelper = new InternalRowList(this, null);
                 return;
             }
             if (RowType == InternalRowType.Record)
@@ -1020,8 +1020,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					JNSCT list = GetInnerList(i);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(i);
+					foreach (InternalRow row in list)
 					{
                         row.CollapseRows(table);
 					}
@@ -1031,8 +1031,8 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (RowType == InternalRowType.Root)
 			{
-				JNSCT list = GetInnerList(0);
-                foreach (JNSBF row in list)
+				InternalRowList list = GetInnerList(0);
+                foreach (InternalRow row in list)
 				{
 					row.CollapseRows(table);
 				}
@@ -1053,10 +1053,10 @@ namespace Janus.Windows.GridEX.Internal
 						GridEXTable nextInnerTable = Table.GetChildTableInPath(table);
 						if (nextInnerTable != null)
 						{
-							JNSCT nextlist = GetInnerList(nextInnerTable);
+							InternalRowList nextlist = GetInnerList(nextInnerTable);
 							if (nextlist != null)
 							{
-								foreach (JNSBF row in nextlist)
+								foreach (InternalRow row in nextlist)
 								{
                                     row.CollapseRows(table);
 								}
@@ -1077,8 +1077,8 @@ namespace Janus.Windows.GridEX.Internal
 				Expanded = true;
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					JNSCT list = GetInnerList(i);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(i);
+					foreach (InternalRow row in list)
 					{
 						row.ExpandRows(table);
 					}
@@ -1088,8 +1088,8 @@ namespace Janus.Windows.GridEX.Internal
 			if (RowType == InternalRowType.Root)
 			{
 				Expanded = true;
-				JNSCT list = GetInnerList(0);
-				foreach (JNSBF row in list)
+				InternalRowList list = GetInnerList(0);
+				foreach (InternalRow row in list)
 				{
 					row.ExpandRows(table);
 				}
@@ -1102,10 +1102,10 @@ namespace Janus.Windows.GridEX.Internal
 				GridEXTable nextInnerTable = Table.GetChildTableInPath(table);
 				if (nextInnerTable != null && nextInnerTable != Table)
 				{
-					JNSCT nextlist = GetInnerList(nextInnerTable);
+					InternalRowList nextlist = GetInnerList(nextInnerTable);
 					if (nextlist != null)
 					{
-						foreach (JNSBF row in nextlist)
+						foreach (InternalRow row in nextlist)
 						{
 							row.ExpandRows(table);
 						}
@@ -1125,8 +1125,8 @@ namespace Janus.Windows.GridEX.Internal
 					// that depth or shallower, so the path down to that depth is opened.
 					if (level == -1 || Group.Index <= level)
 						Expanded = true;
-					JNSCT list = GetInnerList(0);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(0);
+					foreach (InternalRow row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1135,8 +1135,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						JNSCT list = GetInnerList(i);
-						foreach (JNSBF row in list)
+						InternalRowList list = GetInnerList(i);
+						foreach (InternalRow row in list)
 						{
                             row.ExpandGroupRows(table, level);
 						}
@@ -1147,8 +1147,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					JNSCT list = GetInnerList(i);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(i);
+					foreach (InternalRow row in list)
 					{
                         row.ExpandGroupRows(table, level);
 					}
@@ -1167,8 +1167,8 @@ namespace Janus.Windows.GridEX.Internal
 					// headers at exactly that depth.
 					if (level == -1 || Group.Index == level)
 						Expanded = false;
-					JNSCT list = GetInnerList(0);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(0);
+					foreach (InternalRow row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1177,8 +1177,8 @@ namespace Janus.Windows.GridEX.Internal
 				{
 					for (int i = 0; i < RowTablesCount; i++)
 					{
-						JNSCT list = GetInnerList(i);
-						foreach (JNSBF row in list)
+						InternalRowList list = GetInnerList(i);
+						foreach (InternalRow row in list)
 						{
                             row.CollapseGroupRows(table, level);
 						}
@@ -1190,8 +1190,8 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				for (int i = 0; i < RowTablesCount; i++)
 				{
-					JNSCT list = GetInnerList(i);
-					foreach (JNSBF row in list)
+					InternalRowList list = GetInnerList(i);
+					foreach (InternalRow row in list)
 					{
                         row.CollapseGroupRows(table, level);
 					}
@@ -1233,7 +1233,7 @@ namespace Janus.Windows.GridEX.Internal
 					}
 					if (table.SortKeys.Count > 0)
 					{
-						JNSCT r = GetInnerList(table);
+						InternalRowList r = GetInnerList(table);
 						r.Expand();
 						owner.SetExpandableValues();
 					}
@@ -1242,12 +1242,12 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				JNSCT list = GetInnerList(i);
+				InternalRowList list = GetInnerList(i);
 				if (list != null)
 				{
 					if (list.Table == table || list.Table.IsParentOf(table))
 					{
-						foreach (JNSBF row in list)
+						foreach (InternalRow row in list)
 						{
                             row.ResetChildRecords(table);
 						}
@@ -1267,7 +1267,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (table.ParentTable == Table)
 			{
 				ArrayList lists = GetParentRows(table);
-				foreach (JNSCT list in lists)
+				foreach (InternalRowList list in lists)
 				{
 					list.Expand();
 				}
@@ -1285,10 +1285,10 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-                JNSCT list = GetInnerList(i);
+                InternalRowList list = GetInnerList(i);
 				if (list.Table.IsParentOf(table))
 				{
-					foreach (JNSBF row in list)
+					foreach (InternalRow row in list)
 					{
                         row.ExpandChildLists(table);
 					}
@@ -1307,7 +1307,7 @@ namespace Janus.Windows.GridEX.Internal
 				switch (RowType)
 				{
 					case InternalRowType.GroupHeaderRow:
-                        ((JNSCT)recordHelper).Clear();
+                        ((InternalRowList)recordHelper).Clear();
 						break;
 					case InternalRowType.Record:
                         ((ChildTableRowsCollection)recordHelper).Close();
@@ -1333,7 +1333,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
-                JNSCT list = GetInnerList(0);
+                InternalRowList list = GetInnerList(0);
                 // Nested group lists drop their extra rows before the plain rows are cleared.
                 if (list.groupBy != null)
                 {
@@ -1439,8 +1439,8 @@ namespace Janus.Windows.GridEX.Internal
 				// already been ensured by the parent row.
 				if (tbn != table)
 				{
-					JNSCT cl = GetInnerList(tbn);
-					foreach (JNSBF row in cl)
+					InternalRowList cl = GetInnerList(tbn);
+					foreach (InternalRow row in cl)
 					{
 						row.EnsureRecordHelpers(table);
 					}
@@ -1453,7 +1453,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Gets the parent row for this Row.
 		/// </summary>
-		public JNSBF ParentRow
+		public InternalRow ParentRow
 		{
 			get
 			{
@@ -1476,7 +1476,7 @@ namespace Janus.Windows.GridEX.Internal
 				parents = new ArrayList();
 			else
 			{
-				JNSBF prow = ParentRow;
+				InternalRow prow = ParentRow;
 				parents = prow.GetParentRows();
 				// A record under a group header is left out unless it can expand. The group
 				// headers themselves are still part of the chain.
@@ -1496,9 +1496,9 @@ namespace Janus.Windows.GridEX.Internal
 
             ArrayList parentRows = new ArrayList();
 
-            foreach (JNSCT list in parents)
+            foreach (InternalRowList list in parents)
             {
-                foreach (JNSBF row in list)
+                foreach (InternalRow row in list)
                 {
                     parentRows.Add(row);
                 }
@@ -1523,7 +1523,7 @@ namespace Janus.Windows.GridEX.Internal
 			if (ChildrenLoaded == false)
 				return;
 
-			JNSCT result = GetInnerList(table);
+			InternalRowList result = GetInnerList(table);
 
 			if (result != null)
 			{
@@ -1534,7 +1534,7 @@ namespace Janus.Windows.GridEX.Internal
 					list.Add(result);
 					return;
 				}
-				foreach (JNSBF row in result)
+				foreach (InternalRow row in result)
 				{
 					row.GetParentRows(list, table);
 				}
@@ -1543,7 +1543,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
                 // When this row has no list for the table, the search goes down the root or group
                 // list, or down the child table on the path.
-                JNSCT r;
+                InternalRowList r;
                 
 				if (RowType == InternalRowType.Root)
 				{
@@ -1560,7 +1560,7 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (r != null)
                 {
-                    foreach (JNSBF row in r)
+                    foreach (InternalRow row in r)
                     {
                         row.GetParentRows(list, table);
                     }
@@ -1579,7 +1579,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-				if (RowsOwner is JNSCT)
+				if (RowsOwner is InternalRowList)
 				{
 					// A group total row reports the group of its header, not the group of the list
 					// it sits in.
@@ -1587,7 +1587,7 @@ namespace Janus.Windows.GridEX.Internal
 					{
 						return ParentRow.Group;
 					}
-					return ((JNSCT)RowsOwner).groupBy;
+					return ((InternalRowList)RowsOwner).groupBy;
 				}
 				return null;
 			}
@@ -1598,8 +1598,8 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                // A row outside an JNSCT is always treated as first.
-                return !(RowsOwner is JNSCT) || (((JNSCT)RowsOwner).FirstRow == this);
+                // A row outside an InternalRowList is always treated as first.
+                return !(RowsOwner is InternalRowList) || (((InternalRowList)RowsOwner).FirstRow == this);
 			}
 		} 
 		#endregion
@@ -1608,22 +1608,22 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			get
 			{
-                if (RowsOwner is JNSCT)
+                if (RowsOwner is InternalRowList)
 				{
 					if (RowType == InternalRowType.NewRecord)
 					{
 						// A new-record row is last when it sits at the bottom, or when its list
 						// holds no records.
 						return RowsOwner.NewRowPosition == NewRowPosition.BottomRow ||
-							((JNSCT)RowsOwner).Count == 0;
+							((InternalRowList)RowsOwner).Count == 0;
 					}
 					else if (RowType == InternalRowType.TotalRow)
 					{
 						return true;
 					}
-					else if (((JNSCT)RowsOwner).LastRow == this)
+					else if (((InternalRowList)RowsOwner).LastRow == this)
 					{
-						JNSCT list = (JNSCT)RowsOwner;
+						InternalRowList list = (InternalRowList)RowsOwner;
 						// With the new-record row at the bottom, the last record is last only when
 						// there is no new-record row, or when the table is grouped.
 						if (list.Table.NewRowPosition == NewRowPosition.BottomRow)
@@ -1657,7 +1657,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSetRow
-		public JNSBF NextSetRow
+		public InternalRow NextSetRow
 		{
 			get
 			{
@@ -1666,7 +1666,7 @@ namespace Janus.Windows.GridEX.Internal
 				int rowIndex = Position;
 				if (rowIndex == -1)
 					return null;
-				JNSCU helper = Table.GetRowManager();
+				RowManager helper = Table.GetRowManager();
 				if (rowIndex >= helper.ListDisplayCount - 1)
 					return null;
 				return helper.a(rowIndex + 1);
@@ -1675,15 +1675,15 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region GetNextChild
-		internal JNSBF GetNextChild(JNSBF child)
+		internal InternalRow GetNextChild(InternalRow child)
 		{
 			// Siblings are searched across all inner lists in order. The row after the match is
 			// returned, even if it sits in the next list.
 			bool gotIt = false;
 			for (int i = 0; i < RowTablesCount; i++)
 			{
-				JNSCT innerList = GetInnerList(i);
-				foreach (JNSBF row in innerList)
+				InternalRowList innerList = GetInnerList(i);
+				foreach (InternalRow row in innerList)
 				{
 					if (gotIt)
 						return row;
@@ -1696,7 +1696,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region NextSiblingRow
-		public JNSBF NextSiblingRow
+		public InternalRow NextSiblingRow
 		{
 			get
 			{
@@ -1706,7 +1706,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
 		#region IsChildrenOf
-		public bool IsChildrenOf(JNSBF leaf)
+		public bool IsChildrenOf(InternalRow leaf)
 		{
 			if (ParentRow == null)
 			{
@@ -1868,7 +1868,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region RemoveRow
 		public void RemoveRow(bool removeData)
 		{
-			if (RowsOwner is JNSCT)
+			if (RowsOwner is InternalRowList)
 			{
 				// A record inside a group is removed through its header, so an emptied group can
 				// remove itself.
@@ -1878,7 +1878,7 @@ namespace Janus.Windows.GridEX.Internal
 				}
 				else
 				{
-                    JNSCT list = (JNSCT)RowsOwner;
+                    InternalRowList list = (InternalRowList)RowsOwner;
 					list.Remove(this);
 					if (removeData)
 					{
@@ -1889,9 +1889,9 @@ namespace Janus.Windows.GridEX.Internal
 		} 
 		#endregion
 		#region RemoveRow
-		public void RemoveRow(JNSBF childRow, bool removeData)
+		public void RemoveRow(InternalRow childRow, bool removeData)
 		{
-			JNSCT list = GetInnerList(0);
+			InternalRowList list = GetInnerList(0);
 			// Removing the only child of a group header removes the header instead, which in turn
 			// may remove its own empty parent group.
 			if (list.Count == 1 && list[0] == childRow)
@@ -1931,7 +1931,7 @@ namespace Janus.Windows.GridEX.Internal
             return ParentRow.MatchesGroup(this);
         }
 
-        public bool MatchesGroup(JNSBF row)
+        public bool MatchesGroup(InternalRow row)
         {
             if (RowType == InternalRowType.GroupHeaderRow)
             {
@@ -1947,13 +1947,13 @@ namespace Janus.Windows.GridEX.Internal
         #region InsertSortRow
         public bool InsertSortRow()
         {
-            JNSCT rowList = (JNSCT)RowsOwner;
+            InternalRowList rowList = (InternalRowList)RowsOwner;
 
             if (rowList.isSorted)
 			{
-                IComparer comparer = new JNSCV(Table);
+                IComparer comparer = new SortKeyComparer(Table);
 
-                JNSBF prevRow = null, nextRow = null;
+                InternalRow prevRow = null, nextRow = null;
 
                 // Only the direct neighbours are compared. If the row is still in order against
                 // both of them, it stays where it is. A lone row never moves.
@@ -2018,7 +2018,7 @@ namespace Janus.Windows.GridEX.Internal
 		public void RemoveFromParentList()
 		{
 			RowChildrenOwner.OnRowRemoved();
-            JNSCT rowList = RowsOwner.ParentList;
+            InternalRowList rowList = RowsOwner.ParentList;
 			if (rowList != null)
 			{
 				rowList.Remove(this);
@@ -2053,8 +2053,8 @@ namespace Janus.Windows.GridEX.Internal
                         }
                         else
                         {
-                            JNSCT tRecordHelper = childRows.RecordHelper;
-                            foreach (JNSBF row in tRecordHelper)
+                            InternalRowList tRecordHelper = childRows.RecordHelper;
+                            foreach (InternalRow row in tRecordHelper)
                             {
                                 row.UpdateRow(updateTable);
                             }
@@ -2072,16 +2072,16 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.Update(updateTable.FilterApplied);
                         break;
                     }
-                    JNSCT rootRecordHelper = owner1.RecordHelper;
+                    InternalRowList rootRecordHelper = owner1.RecordHelper;
                     
-                    foreach (JNSBF row1 in rootRecordHelper)
+                    foreach (InternalRow row1 in rootRecordHelper)
                     {
                         row1.UpdateRow(updateTable);
                     }
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    JNSCT grpList = (JNSCT)recordHelper;
-                    foreach (JNSBF row in grpList)
+                    InternalRowList grpList = (InternalRowList)recordHelper;
+                    foreach (InternalRow row in grpList)
                     {
                         row.UpdateRow(updateTable);
                     }
@@ -2108,8 +2108,8 @@ namespace Janus.Windows.GridEX.Internal
                             childRows.ChangeListParent(tableNew);
                             continue;
                         }
-                        JNSCT tRecordHelper = childRows.RecordHelper;
-                        foreach (JNSBF row in tRecordHelper)
+                        InternalRowList tRecordHelper = childRows.RecordHelper;
+                        foreach (InternalRow row in tRecordHelper)
                         {
                             row.ChangeTable(oldTable, tableNew);
                         }
@@ -2122,15 +2122,15 @@ namespace Janus.Windows.GridEX.Internal
                         owner1.ChangeListParent(tableNew);
                         return;
                     }
-                    JNSCT rootRecordHelper = owner1.RecordHelper;
-                    foreach (JNSBF row1 in rootRecordHelper)
+                    InternalRowList rootRecordHelper = owner1.RecordHelper;
+                    foreach (InternalRow row1 in rootRecordHelper)
                     {
                         row1.ChangeTable(oldTable, tableNew);
                     }
                     return;
                 case InternalRowType.GroupHeaderRow:
-                    JNSCT grpList = (JNSCT)recordHelper;
-                    foreach (JNSBF row in grpList)
+                    InternalRowList grpList = (InternalRowList)recordHelper;
+                    foreach (InternalRow row in grpList)
                     {
                         row.ChangeTable(oldTable, tableNew);
                     }
@@ -2163,8 +2163,8 @@ namespace Janus.Windows.GridEX.Internal
                     ((ChildTableRows)recordHelper).PrepareForChange();
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    JNSCT grpList = (JNSCT)recordHelper;
-                    foreach (JNSBF row in grpList)
+                    InternalRowList grpList = (InternalRowList)recordHelper;
+                    foreach (InternalRow row in grpList)
                     {
                         row.PrepareForChange();
                     }
@@ -2209,7 +2209,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (JNSBF row in (JNSCT)recordHelper)
+                    foreach (InternalRow row in (InternalRowList)recordHelper)
                     {
                         // A group counts the records of its own table in all of its subgroups. For
                         // example, subgroups of 3 and 4 records give 7.
@@ -2245,11 +2245,11 @@ namespace Janus.Windows.GridEX.Internal
         public int GetRecordCount(GridEXTable table)
         {
             int rowCount = 0;
-            JNSCT innerList;
+            InternalRowList innerList;
             switch (RowType)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (JNSBF row in ((JNSCT)recordHelper))
+                    foreach (InternalRow row in ((InternalRowList)recordHelper))
                     {
                         rowCount += row.GetRecordCount(Table);
                     }
@@ -2259,7 +2259,7 @@ namespace Janus.Windows.GridEX.Internal
                     return ParentRow.GetRecordCount(table);
                 case InternalRowType.Root:
                     innerList = GetInnerList(0);
-                    foreach (JNSBF row in innerList)
+                    foreach (InternalRow row in innerList)
                     {
                         rowCount += row.GetRecordCount(table);
                     }
@@ -2275,7 +2275,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         innerList = GetInnerList(table);
-                        foreach (JNSBF row in innerList)
+                        foreach (InternalRow row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2288,7 +2288,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable parentTable = Table.GetChildTableInPath(table);
                         innerList = GetInnerList(parentTable);
-                        foreach (JNSBF row in innerList)
+                        foreach (InternalRow row in innerList)
                         {
                             rowCount += row.GetRecordCount(table);
                         }
@@ -2317,7 +2317,7 @@ namespace Janus.Windows.GridEX.Internal
             switch (type)
             {
                 case InternalRowType.GroupHeaderRow:
-                    foreach (JNSBF row in (JNSCT)recordHelper)
+                    foreach (InternalRow row in (InternalRowList)recordHelper)
                     {
                         row.AddToRowSet(list, Table);
                     }
@@ -2330,8 +2330,8 @@ namespace Janus.Windows.GridEX.Internal
                     EnsureRecordHelper();
                     for (int i = 0; i < RowTablesCount; i++)
 					{
-                        JNSCT rowList  = GetInnerList(i);
-                        foreach (JNSBF row in rowList)
+                        InternalRowList rowList  = GetInnerList(i);
+                        foreach (InternalRow row in rowList)
                         {
                             // Each child is collected for its own table, so the set holds the
                             // direct children of this row across all of its child tables.
@@ -2358,7 +2358,7 @@ namespace Janus.Windows.GridEX.Internal
         private void AddToRowSet(ArrayList list, GridEXTable table)
         {
             InternalRowType type = RowType;
-            JNSCT rowList;
+            InternalRowList rowList;
             switch (type)
             {
                 case InternalRowType.GroupTotalRow:
@@ -2366,14 +2366,14 @@ namespace Janus.Windows.GridEX.Internal
                     ParentRow.AddToRowSet(list, table);
                     break;
                 case InternalRowType.GroupHeaderRow:
-                    foreach (JNSBF row in (JNSCT)recordHelper)
+                    foreach (InternalRow row in (InternalRowList)recordHelper)
                     {
                         row.AddToRowSet(list, table);
                     }
                     break;
                 case InternalRowType.Root:
                     rowList = GetInnerList(0);
-                    foreach (JNSBF row in rowList)
+                    foreach (InternalRow row in rowList)
                     {
                         row.AddToRowSet(list, table);
                     }
@@ -2385,7 +2385,7 @@ namespace Janus.Windows.GridEX.Internal
                     {
                         EnsureRecordHelpers(table);
                         rowList = GetInnerList(table);
-                        foreach (JNSBF row in rowList)
+                        foreach (InternalRow row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2395,7 +2395,7 @@ namespace Janus.Windows.GridEX.Internal
                         EnsureRecordHelpers(Table.GetChildTableInPath(table));
                         GridEXTable innerTable = Table.GetChildTableInPath(table);
                         rowList = GetInnerList(innerTable);
-                        foreach (JNSBF row in rowList)
+                        foreach (InternalRow row in rowList)
                         {
                             row.AddToRowSet(list, table);
                         }
@@ -2406,7 +2406,7 @@ namespace Janus.Windows.GridEX.Internal
 		#endregion
 
         #region Find First and Last HelperRows
-        internal JNSBF GetNewRowAtTop(GridEXTable table)
+        internal InternalRow GetNewRowAtTop(GridEXTable table)
         {
 			// A top new-record row exists only for tables that allow adding rows and place the new
 			// row at the top.
@@ -2426,7 +2426,7 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
 
-        internal JNSBF GetNewRowAtBottom(GridEXTable table)
+        internal InternalRow GetNewRowAtBottom(GridEXTable table)
         {
             if (table.HasAddNewOption == false || table.NewRowPosition != NewRowPosition.BottomRow)
                 return null;
@@ -2444,7 +2444,7 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
 
-        internal JNSBF GetGroupTotal(GridEXTable table)
+        internal InternalRow GetGroupTotal(GridEXTable table)
         {
             if (RowType != InternalRowType.GroupHeaderRow)
                 return null;
@@ -2455,7 +2455,7 @@ namespace Janus.Windows.GridEX.Internal
             return GetInnerList(0).TotalsRow;
         }
 
-        internal JNSBF GetFilterHeaderRow(GridEXTable table)
+        internal InternalRow GetFilterHeaderRow(GridEXTable table)
         {
             if (table.ExpandableFilterRow == false)
                 return null;
@@ -2474,9 +2474,9 @@ namespace Janus.Windows.GridEX.Internal
         #endregion
 
         #region FindNext
-        public JNSBF FindNextRow(GridEXFilterCondition condition, int direction, JNSBF rowStart)
+        public InternalRow FindNextRow(GridEXFilterCondition condition, int direction, InternalRow rowStart)
         {
-            JNSCT rowList = null;
+            InternalRowList rowList = null;
 
             if (RowType == InternalRowType.Root || RowType == InternalRowType.GroupHeaderRow)
             {
@@ -2562,9 +2562,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					JNSCT innerList = GetInnerList(i);
+					InternalRowList innerList = GetInnerList(i);
 					
-                    foreach (JNSBF row in innerList)
+                    foreach (InternalRow row in innerList)
                     {
                         row.GetRecordsInLimit(list);
                     }
@@ -2581,9 +2581,9 @@ namespace Janus.Windows.GridEX.Internal
             {
                 for (int i = 0; i < RowTablesCount; i++)
                 {
-					JNSCT innerList = GetInnerList(i);
+					InternalRowList innerList = GetInnerList(i);
 					
-                    foreach (JNSBF row in innerList)
+                    foreach (InternalRow row in innerList)
                     {
                         row.GetRecordsNotInLimit(list);
                     }
@@ -2695,7 +2695,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void AddGroupHeaders(GridEXTable table)
         {
-            JNSCT list = GetInnerList(table);
+            InternalRowList list = GetInnerList(table);
             bool grouped = list != null && list.groupBy != null;
             if (grouped)
                 list = UngroupRows(list);
@@ -2707,17 +2707,17 @@ namespace Janus.Windows.GridEX.Internal
         /// Puts the records under the group headers of list back into one list in its place, so
         /// the rows are grouped anew from the records.
         /// </summary>
-        private static JNSCT UngroupRows(JNSCT list)
+        private static InternalRowList UngroupRows(InternalRowList list)
         {
-            JNSCT records = new JNSCT(list.owner, null);
+            InternalRowList records = new InternalRowList(list.owner, null);
             AddRecords(records, list);
             list.owner.SetRowList(records);
             return records;
         }
 
-        private static void AddRecords(JNSCT records, JNSCT list)
+        private static void AddRecords(InternalRowList records, InternalRowList list)
         {
-            foreach (JNSBF row in list)
+            foreach (InternalRow row in list)
             {
                 if (row.RowType == InternalRowType.GroupHeaderRow)
                     AddRecords(records, row.GetInnerList(0));
@@ -2728,7 +2728,7 @@ namespace Janus.Windows.GridEX.Internal
 
         internal void RemoveUnfilteredRows(GridEXTable table)
         {
-            JNSCT list = GetInnerList(table);
+            InternalRowList list = GetInnerList(table);
             if (list != null)
                 list.RemoveUnfilteredRows();
         }
@@ -2738,7 +2738,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void HideFilteredRows(GridEXTable table, int level)
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             if (list == null || list.Table == null)
                 return;
             GridEXFilterCondition condition = list.Table.FilterCondition;
@@ -2746,7 +2746,7 @@ namespace Janus.Windows.GridEX.Internal
                 return;
             for (int i = list.Count - 1; i >= 0; i--)
             {
-                JNSBF row = list[i];
+                InternalRow row = list[i];
                 if (row.RowType == InternalRowType.Record && !condition.a(row))
                     list.RemoveAt(i);
             }
@@ -2765,21 +2765,21 @@ namespace Janus.Windows.GridEX.Internal
 
         internal void RemoveEmptyLists(GridEXTable table)
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             if (list != null)
                 list.RemoveEmptyLists();
         }
 
         internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             if (list != null)
                 list.PruneParentsWithoutChildrenOfThisTable(table);
         }
 
-        internal JNSBF SearchRow(int parentIndex)
+        internal InternalRow SearchRow(int parentIndex)
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             return list == null ? null : list.SearchRow(parentIndex);
         }
 
@@ -2788,13 +2788,13 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal int GetDisplayedChildRowCount()
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             return list == null ? 0 : list.Count;
         }
 
         internal void OnSortValueChanged()
         {
-            JNSCT list = GetInnerList(0);
+            InternalRowList list = GetInnerList(0);
             if (list != null)
             {
                 if (list.Table != null && list.Table.Groups.Count > 0)
@@ -2816,10 +2816,10 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void PopulateHierarchicalArrayList(ArrayList list)
         {
-            JNSCT rows = GetInnerList(0);
+            InternalRowList rows = GetInnerList(0);
             if (rows == null)
                 return;
-            foreach (JNSBF row in rows)
+            foreach (InternalRow row in rows)
             {
                 list.Add(row);
                 if (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables)
@@ -2832,10 +2832,10 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void PopulateExpandedItems(ArrayList list)
         {
-            JNSCT rows = GetInnerList(0);
+            InternalRowList rows = GetInnerList(0);
             if (rows == null)
                 return;
-            foreach (JNSBF row in rows)
+            foreach (InternalRow row in rows)
             {
                 list.Add(row);
                 if (row.Expanded && (row.RowType == InternalRowType.GroupHeaderRow || row.HasChildTables))
@@ -2852,16 +2852,16 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSAX manager = Table == null ? null : Table.DataManager;
+                DataManager manager = Table == null ? null : Table.DataManager;
                 return manager == null ? null : manager.BindingDataSource;
             }
         }
 
-        internal JNSBF LastRow
+        internal InternalRow LastRow
         {
             get
             {
-                JNSCT list = GetInnerList(0);
+                InternalRowList list = GetInnerList(0);
                 return list == null || list.Count == 0 ? null : list[list.Count - 1];
             }
         }
@@ -2887,7 +2887,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal bool inTopGroupArea()
         {
-            for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+            for (InternalRow parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
             {
                 if (!parent.Expanded)
                     return false;
@@ -2928,9 +2928,9 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         /// <summary>
-        /// The new-record row of the list at a tree level; the lists keep their own (JNSCT.NewRow).
+        /// The new-record row of the list at a tree level; the lists keep their own (InternalRowList.NewRow).
         /// </summary>
-        internal JNSBF GetNewRow(int level)
+        internal InternalRow GetNewRow(int level)
         {
             return null;
         }
@@ -2940,7 +2940,7 @@ namespace Janus.Windows.GridEX.Internal
             get { return Data != null; }
         }
 
-        internal JNSBF GetRecordInternal()
+        internal InternalRow GetRecordInternal()
         {
             return RowType == InternalRowType.Record || RowType == InternalRowType.NewRecord ? this : null;
         }
@@ -2960,17 +2960,17 @@ namespace Janus.Windows.GridEX.Internal
         /// The rows under this row for each tree level are found in its lists; these per-level
         /// rows are not kept, so there is none.
         /// </summary>
-        internal JNSBF GetTotalRow(int level)
+        internal InternalRow GetTotalRow(int level)
         {
             return null;
         }
 
-        internal JNSBF GetGroupTotalsRow(int level)
+        internal InternalRow GetGroupTotalsRow(int level)
         {
             return null;
         }
 
-        internal JNSBF GetGroupHeaderRow(int level)
+        internal InternalRow GetGroupHeaderRow(int level)
         {
             return null;
         }
@@ -2981,12 +2981,12 @@ namespace Janus.Windows.GridEX.Internal
         internal ArrayList GetAllOwnerLists(GridEXTable table)
         {
             ArrayList lists = new ArrayList();
-            JNSCT list = GetInnerList(table);
+            InternalRowList list = GetInnerList(table);
             if (list != null)
             {
                 // Only the lists of records count: a list of group headers gives its headers' lists.
                 bool grouped = false;
-                foreach (JNSBF row in list)
+                foreach (InternalRow row in list)
                 {
                     if (row.RowType == InternalRowType.GroupHeaderRow)
                     {
@@ -3003,7 +3003,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether a change of row concerns this row: it is the row or one of its parents.
         /// </summary>
-        internal bool Affects(JNSBF row)
+        internal bool Affects(InternalRow row)
         {
             return row == this || (row != null && row.IsChildrenOf(this));
         }
@@ -3019,7 +3019,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                JNSAX manager = Table == null ? null : Table.DataManager;
+                DataManager manager = Table == null ? null : Table.DataManager;
                 return manager == null ? null : manager.ConfigurationInternal;
             }
         }
@@ -3037,7 +3037,7 @@ namespace Janus.Windows.GridEX.Internal
             get
             {
                 int level = 0;
-                for (JNSBF parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
+                for (InternalRow parent = ParentRow; parent != null && parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
                     level++;
                 return level;
             }

@@ -11,9 +11,9 @@ namespace Janus.Windows.GridEX.Internal
 {
 	internal interface InternalRowOwner
 	{
-		JNSBF ParentRow { get; }
+		InternalRow ParentRow { get; }
 
-		JNSCT ParentList { get; }
+		InternalRowList ParentList { get; }
 
 		ChildTableRows RowChildrenOwner { get; }
 
@@ -25,10 +25,10 @@ namespace Janus.Windows.GridEX.Internal
 
 		NewRowPosition NewRowPosition { get; }
 
-		object GetDataRow(JNSBF row);
+		object GetDataRow(InternalRow row);
 
-		JNSAX DataManager { get; }
+		DataManager DataManager { get; }
 
-		JNSCU GetRowManager();
+		RowManager GetRowManager();
 	}
 }

@@ -11,7 +11,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class JNSCH
 	{
-		internal JNSBF bys;
+		internal InternalRow bys;
 		internal ArrayList byk = new ArrayList();
 		private Point location;
 		internal int byo;
@@ -32,7 +32,7 @@ namespace Janus.Windows.GridEX.Internal
 			}
 		}
 
-		internal JNSCH(JNSBF record, Size size)
+		internal JNSCH(InternalRow record, Size size)
 		{
 			this.bys = record;
 			this.size = size;
@@ -41,7 +41,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record the card shows.
 		/// </summary>
-		internal JNSBF a()
+		internal InternalRow a()
 		{
 			return this.bys;
 		}

@@ -10,10 +10,10 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class RowConfiguration
 	{
-		private JNSAX owner;
+		private DataManager owner;
 		private RowConfigurationCollection configurations;
 
-		internal RowConfiguration(JNSAX owner)
+		internal RowConfiguration(DataManager owner)
 		{
 			this.owner = owner;
 		}
@@ -74,12 +74,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void DeleteRow(int position)
 		{
-			JNSCU rows = this.owner.a();
+			RowManager rows = this.owner.a();
 			if (rows == null)
 				return;
 			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
-				JNSBF row = rows.a(i);
+				InternalRow row = rows.a(i);
 				if (row != null && row.BoundIndex == position)
 				{
 					row.RemoveRow(false);
@@ -106,23 +106,23 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record shown at position (-1 the new row, -2 the filter row).
 		/// </summary>
-		internal JNSBF GetRecord(int position)
+		internal InternalRow GetRecord(int position)
 		{
-			JNSCU rows = this.owner.a();
+			RowManager rows = this.owner.a();
 			return rows == null ? null : rows.a(position);
 		}
 
 		/// <summary>
 		/// The record whose data item is item.
 		/// </summary>
-		internal JNSBF FindRecord(object item)
+		internal InternalRow FindRecord(object item)
 		{
-			JNSCU rows = this.owner.a();
+			RowManager rows = this.owner.a();
 			if (rows == null || item == null)
 				return null;
 			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
-				JNSBF row = rows.a(i);
+				InternalRow row = rows.a(i);
 				if (row != null && object.Equals(row.Data, item))
 					return row;
 			}

@@ -954,14 +954,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		int IComparer.Compare(object x, object y)
 		{
-			int first = ((JNSBF)x).TreeLevel;
-			int second = ((JNSBF)y).TreeLevel;
+			int first = ((InternalRow)x).TreeLevel;
+			int second = ((InternalRow)y).TreeLevel;
 			int result = - first.CompareTo(second);
 			
 			if (result == 0)
 			{
-				first = ((JNSBF)x).Position;
-				second = ((JNSBF)y).Position;
+				first = ((InternalRow)x).Position;
+				second = ((InternalRow)y).Position;
 				return first.CompareTo(second);
 			}
 			else

@@ -3,11 +3,11 @@ using System.Collections;
 
 namespace Janus.Windows.GridEX.Internal
 {
-    internal class JNSCW : IComparer
+    internal class GroupComparer : IComparer
     {
         internal GridEXTable table;
 
-        internal JNSCW(GridEXTable table)
+        internal GroupComparer(GridEXTable table)
         {
             if (table == null)
             {
@@ -25,8 +25,8 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         public int Compare(object x, object y)
         {
-            JNSBF row = (JNSBF) x;
-            JNSBF row2 = (JNSBF) y;
+            InternalRow row = (InternalRow) x;
+            InternalRow row2 = (InternalRow) y;
             int result = 0;
             int valueResult = 0;
             for (int i = 0; i < this.table.Groups.Count; i++)

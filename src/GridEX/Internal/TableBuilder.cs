@@ -9,9 +9,9 @@ namespace Janus.Windows.GridEX.Internal
 	/// Builds a grid's table structure from the properties of its bound list: a column per
 	/// property, and a child table per related list when child tables are asked for.
 	/// </summary>
-	internal class JNSDG
+	internal class TableBuilder
 	{
-		internal JNSDG(GridEX gridEX)
+		internal TableBuilder(GridEX gridEX)
 		{
 		}
 

@@ -7,16 +7,16 @@ namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
 	/// The grid's data manager: it holds the currency manager of the bound list and the row
-	/// manager (JNSCU) built over it by Bind.
+	/// manager (RowManager) built over it by Bind.
 	/// </summary>
-	internal class JNSAX : IDisposable
+	internal class DataManager : IDisposable
 	{
 		private GridEX gridEX;
 		private CurrencyManager bindingDataSource;
-		private JNSCU rows;
+		private RowManager rows;
 		private RowConfiguration configuration;
 
-		internal JNSAX(GridEX gridEX, bool designMode)
+		internal DataManager(GridEX gridEX, bool designMode)
 		{
 			this.gridEX = gridEX;
 		}
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The row manager, null before Bind.
 		/// </summary>
-		internal JNSCU a()
+		internal RowManager a()
 		{
 			return this.rows;
 		}
@@ -57,7 +57,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			if (this.rows != null)
 				this.rows.Release();
-			this.rows = new JNSCU(this);
+			this.rows = new RowManager(this);
 			GridEXTable root = this.gridEX == null ? null : this.gridEX.RootTable;
 			IList list = this.bindingDataSource == null ? null : this.bindingDataSource.List;
 			this.rows.rootRow.SetParentRowOwner(new ChildTableRows(this.rows.rootRow, root, list));
@@ -85,7 +85,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// Loads the child lists of row. They are made from the row's related lists the first
 		/// time a child table asks for them, so nothing needs reading here.
 		/// </summary>
-		internal void InsertListItem(JNSBF row)
+		internal void InsertListItem(InternalRow row)
 		{
 		}
 

@@ -11,28 +11,28 @@ namespace Janus.Windows.GridEX.Internal
     /// Flattens the row tree into displayRows, the order shown on screen, and tracks the current
     /// row. The root row is hidden and given display index -2.
     /// </summary>
-    internal class JNSCU : InternalRowOwner
+    internal class RowManager : InternalRowOwner
     {
         private ArrayList displayRows;
-        private JNSAX dataManager;
-        internal JNSBF rootRow;
-        private JNSBF currentRow;
+        private DataManager dataManager;
+        internal InternalRow rootRow;
+        private InternalRow currentRow;
         internal bool listUpdatesEnabled = true;
 
-        internal JNSCU(JNSAX owner)
+        internal RowManager(DataManager owner)
         {
             if (owner == null)
             {
                 throw new ArgumentNullException();
             }
             this.dataManager = owner;
-            this.rootRow = new JNSBF(this, -1, InternalRowType.Root, true, null);
+            this.rootRow = new InternalRow(this, -1, InternalRowType.Root, true, null);
             this.rootRow.Position = -2;
             this.rootRow.Visible = false;
             this.displayRows = new ArrayList();
         }
 
-        public JNSBF ParentRow
+        public InternalRow ParentRow
         {
             get
             {
@@ -40,7 +40,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCT ParentList
+        public InternalRowList ParentList
         {
             get
             {
@@ -88,12 +88,12 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public object GetDataRow(JNSBF row)
+        public object GetDataRow(InternalRow row)
         {
             return null;
         }
 
-        public JNSAX DataManager
+        public DataManager DataManager
         {
             get
             {
@@ -101,12 +101,12 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
         
-        public JNSCU GetRowManager()
+        public RowManager GetRowManager()
         {
             return this;
         }
 
-        public JNSAX OwnerDataManager
+        public DataManager OwnerDataManager
         {
             get
             {
@@ -114,7 +114,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public void OnAdd(JNSBF row)
+        public void OnAdd(InternalRow row)
         {
             this.MakeList();
         }
@@ -165,11 +165,11 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF NewRow
+        public InternalRow NewRow
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetInnerList(0);
+                InternalRowList ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.NewRow;
@@ -178,7 +178,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF LastRow
+        public InternalRow LastRow
         {
             get
             {
@@ -186,11 +186,11 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF FilterRow
+        public InternalRow FilterRow
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetInnerList(0);
+                InternalRowList ownerList = this.rootRow.GetInnerList(0);
                 if (ownerList != null)
                 {
                     return ownerList.FilterRow;
@@ -199,11 +199,11 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF TotalRow
+        public InternalRow TotalRow
         {
             get
             {
-                JNSCT ownerList = this.rootRow.GetInnerList(0);
+                InternalRowList ownerList = this.rootRow.GetInnerList(0);
                 return ownerList.TotalsRow;
             }
         }
@@ -215,7 +215,7 @@ namespace Janus.Windows.GridEX.Internal
         /// for visible rows in table view. Group totals follow each header when set to Always, or
         /// close an expanded group.
         /// </summary>
-        private int NumerateRows(JNSCT list)
+        private int NumerateRows(InternalRowList list)
         {
             int count = 0;
             int newRowPlacement = 0;
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 addGroupTotals = list.Table.TotalGroups == GroupTotals.Always;
             }
-            foreach (JNSBF row in list)
+            foreach (InternalRow row in list)
             {
                 this.displayRows.Add(row);
                 count++;
@@ -274,7 +274,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             if (newRowPlacement == 1)
             {
-                JNSBF row2 = list.NewRow;
+                InternalRow row2 = list.NewRow;
                 this.displayRows.Add(row2);
                 count++;
                 // A bottom new row's children and totals are added only when it has rows of its
@@ -332,7 +332,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 this.NewRow.Position = -1;
             }
-            foreach (JNSBF row in this.displayRows)
+            foreach (InternalRow row in this.displayRows)
             {
                 row.Position = index;
                 index++;
@@ -343,7 +343,7 @@ namespace Janus.Windows.GridEX.Internal
         /// Index -2 stands for the filter row and -1 for the new row. Every other index goes to
         /// displayRows and throws when out of range.
         /// </summary>
-        public JNSBF this[int index]
+        public InternalRow this[int index]
         {
             get
             {
@@ -355,7 +355,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     return this.NewRow;
                 }
-                return (JNSBF) this.displayRows[index];
+                return (InternalRow) this.displayRows[index];
             }
         }
 
@@ -370,7 +370,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Lays the displayed rows out again after row changed (expanded or collapsed).
         /// </summary>
-        internal void Refresh(JNSBF row)
+        internal void Refresh(InternalRow row)
         {
             this.MakeList();
         }
@@ -385,7 +385,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void CheckAll(bool check)
         {
-            foreach (JNSBF row in this.GetRows(true, false))
+            foreach (InternalRow row in this.GetRows(true, false))
             {
                 if (row.RowType == InternalRowType.Record)
                 {
@@ -405,7 +405,7 @@ namespace Janus.Windows.GridEX.Internal
         internal ArrayList GetUncheckedRows()
         {
             ArrayList rows = new ArrayList();
-            foreach (JNSBF row in this.GetRows(true, false))
+            foreach (InternalRow row in this.GetRows(true, false))
             {
                 if (row.RowType == InternalRowType.Record && !row.Checked)
                 {
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.Internal
 
         private void SetGroupExpanded(GridEXGroup group, bool expanded)
         {
-            foreach (JNSBF row in this.GetRows(true, false))
+            foreach (InternalRow row in this.GetRows(true, false))
             {
                 if (row.RowType == InternalRowType.GroupHeaderRow && (group == null || row.Group == group))
                 {
@@ -482,16 +482,16 @@ namespace Janus.Windows.GridEX.Internal
             return this.cursor;
         }
 
-        internal JNSBF e()
+        internal InternalRow e()
         {
             if (this.cursor < 0 || this.cursor >= this.displayRows.Count)
             {
                 return null;
             }
-            return (JNSBF) this.displayRows[this.cursor];
+            return (InternalRow) this.displayRows[this.cursor];
         }
 
-        internal JNSBF a(int index)
+        internal InternalRow a(int index)
         {
             if (index < -2 || index >= this.displayRows.Count)
             {
@@ -517,7 +517,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF CurrentRow
+        public InternalRow CurrentRow
         {
             get
             {
@@ -655,9 +655,9 @@ namespace Janus.Windows.GridEX.Internal
         /// Begins one step past fromIndex in the given direction. If that row does not exist, the
         /// search stops and returns null. A fromIndex of -1 searches from the start.
         /// </summary>
-        public JNSBF GetMatch(GridEXFilterCondition condition, int fromIndex, int direction)
+        public InternalRow GetMatch(GridEXFilterCondition condition, int fromIndex, int direction)
         {
-            JNSBF fromRow = null;
+            InternalRow fromRow = null;
             if (fromIndex != -1)
             {
                 try
@@ -685,12 +685,12 @@ namespace Janus.Windows.GridEX.Internal
             this.MakeList();
         }
 
-        public JNSBF GetRow(int parentIndex)
+        public InternalRow GetRow(int parentIndex)
         {
             return this.rootRow.SearchRow(parentIndex);
         }        
         
-        public JNSBF GetSharedListDataSource(object view)
+        public InternalRow GetSharedListDataSource(object view)
         {
             return this.rootRow.GetRowChildList(view);
         }
@@ -715,7 +715,7 @@ namespace Janus.Windows.GridEX.Internal
         /// that table. checkedOnly filters the rows that are added but still goes into their
         /// children. Returns how many rows were added.
         /// </summary>
-        private int AddRows(ArrayList rows, JNSCT list, bool expandRows, GridEXTable table, bool checkedOnly)
+        private int AddRows(ArrayList rows, InternalRowList list, bool expandRows, GridEXTable table, bool checkedOnly)
         {
             int count = 0;
             if (list == null)
@@ -727,7 +727,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 addGroupTotals = list.Table.TotalGroups == GroupTotals.Always;
             }
-            foreach (JNSBF row in list)
+            foreach (InternalRow row in list)
             {
                 if (!checkedOnly || row.Checked)
                 {
@@ -743,7 +743,7 @@ namespace Janus.Windows.GridEX.Internal
                     int listCount = row.RowTablesCount;
                     for (int i = 0; i < listCount; i++)
                     {
-                        JNSCT childList = row.GetInnerList(i);
+                        InternalRowList childList = row.GetInnerList(i);
                         if ((table == null) || (childList.Table == table))
                         {
                             count += this.AddRows(rows, childList, expandRows, table, checkedOnly);
@@ -792,9 +792,9 @@ namespace Janus.Windows.GridEX.Internal
             if (column.CompareTarget == ColumnCompareTarget.Text)
             {
                 GridEX gridEXInternal = this.GridEX;
-                foreach (JNSCT list in displayedChildListsForView)
+                foreach (InternalRowList list in displayedChildListsForView)
                 {
-                    foreach (JNSBF row in list)
+                    foreach (InternalRow row in list)
                     {
                         GridEXRow row2 = gridEXInternal.GetRow(row);
                         items.Add(row2.Cells[column.Index].Text);
@@ -813,9 +813,9 @@ namespace Janus.Windows.GridEX.Internal
             }
             if (column.Bound)
             {
-                foreach (JNSCT list2 in displayedChildListsForView)
+                foreach (InternalRowList list2 in displayedChildListsForView)
                 {
-                    foreach (JNSBF row3 in list2)
+                    foreach (InternalRow row3 in list2)
                     {
                         items.Add(column.a(row3));
                     }
@@ -824,9 +824,9 @@ namespace Janus.Windows.GridEX.Internal
             else
             {
                 GridEX gridEX = this.GridEX;
-                foreach (JNSCT list3 in displayedChildListsForView)
+                foreach (InternalRowList list3 in displayedChildListsForView)
                 {
-                    foreach (JNSBF row4 in list3)
+                    foreach (InternalRow row4 in list3)
                     {
                         GridEXRow row5 = gridEX.GetRow(row4);
                         items.Add(row5.Cells[column.Index].Value);
@@ -849,12 +849,12 @@ namespace Janus.Windows.GridEX.Internal
         }
 
         
-        internal JNSCT GetInternalListDataSource()
+        internal InternalRowList GetInternalListDataSource()
         {
             return this.rootRow.GetInnerList(0);
         }
 
-        internal JNSBF GetRowAtParentIndex(int parentIndex)
+        internal InternalRow GetRowAtParentIndex(int parentIndex)
         {
             return this.rootRow.SearchRow(parentIndex);
         }

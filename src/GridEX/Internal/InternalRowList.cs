@@ -7,26 +7,26 @@ namespace Janus.Windows.GridEX.Internal
     /// A list of rows with one owner. When groupBy is set, its rows are group header rows and the
     /// records sit in each header's first owner list. Otherwise its rows are records or child rows.
     /// </summary>
-    internal class JNSCT : ICollection, IEnumerable, InternalRowOwner
+    internal class InternalRowList : ICollection, IEnumerable, InternalRowOwner
     {
         private ArrayList rows;
         internal IInternalRow owner;
         internal GridEXGroup groupBy;
-        private JNSBF totalsRow;
+        private InternalRow totalsRow;
         internal bool isSorted;
 
         /// <summary>
         /// The row whose list this is: a group header for the lists of a group, or the parent
         /// record for a child table's list.
         /// </summary>
-        internal JNSBF OwnerRow;
+        internal InternalRow OwnerRow;
 
         /// <summary>
         /// Wraps every item of sourceList in a record row whose position is its index in the
         /// source. A null sourceList gives an empty list. The capacity of count + 1 leaves room for
         /// one insert without growing.
         /// </summary>
-        public JNSCT(IInternalRow owner, IList sourceList)
+        public InternalRowList(IInternalRow owner, IList sourceList)
         {
             if (owner == null)
             {            	
@@ -40,7 +40,7 @@ namespace Janus.Windows.GridEX.Internal
                 for (int i = 0; i < count; i++)
                 {
                     // The row can carry child lists only when the table has child tables.
-                    JNSBF item = new JNSBF(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);
+                    InternalRow item = new InternalRow(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);
                     // The row's place in the source list is its bound index.
                     item.a(i);
                     this.Add(item);
@@ -52,7 +52,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF ParentRow
+        public InternalRow ParentRow
         {
             get
             {
@@ -116,7 +116,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public object GetDataRow(JNSBF row)
+        public object GetDataRow(InternalRow row)
         {
             return row.Data;
         }
@@ -129,11 +129,11 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF this[int index]
+        public InternalRow this[int index]
         {
             get
             {
-                return (JNSBF) this.rows[index];
+                return (InternalRow) this.rows[index];
             }
         }
 
@@ -171,7 +171,7 @@ namespace Janus.Windows.GridEX.Internal
             return this.rows.GetEnumerator();
         }
 
-        public void Add(JNSBF row)
+        public void Add(InternalRow row)
         {
             // Sets the row's position before appending, so bwc equals its index with no
             // renumbering pass. Insert and Remove shift later rows, so they renumber instead.
@@ -180,7 +180,7 @@ namespace Janus.Windows.GridEX.Internal
             row.SetOwner(this);            
         }
 
-        public void Insert(int index, JNSBF row)
+        public void Insert(int index, InternalRow row)
         {            
             this.rows.Insert(index, row);
             row.SetOwner(this);
@@ -189,11 +189,11 @@ namespace Janus.Windows.GridEX.Internal
 
         public void RemoveAt(int index)
         {
-            JNSBF item = this[index];
+            InternalRow item = this[index];
             this.Remove(item);
         }
 
-        public void Remove(JNSBF row)
+        public void Remove(InternalRow row)
         {
             this.rows.Remove(row);            
             this.RenumberRows();
@@ -209,14 +209,14 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.groupBy != null)
             {
-                foreach (JNSBF item in this.rows)
+                foreach (InternalRow item in this.rows)
                 {
                     item.ReleaseExtraData();
                 }
             }
             else
             {
-                foreach (JNSBF item in this.rows)
+                foreach (InternalRow item in this.rows)
                 {
                     if (item.RowsOwner == this)
                     {
@@ -246,7 +246,7 @@ namespace Janus.Windows.GridEX.Internal
             {
                 return;
             }
-            foreach (JNSBF item in this.rows)
+            foreach (InternalRow item in this.rows)
             {
                 item.ReleaseGroupData();
             }
@@ -266,7 +266,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         public void ClearNoReleaseProperties()
         {
-            foreach (JNSBF item in this.rows)
+            foreach (InternalRow item in this.rows)
             {
                 item.SetOwner(null);
             }
@@ -307,11 +307,11 @@ namespace Janus.Windows.GridEX.Internal
                         return;
                     }
                 }
-                this.totalsRow = new JNSBF(this, -1, totalType, false, null);
+                this.totalsRow = new InternalRow(this, -1, totalType, false, null);
             }
         }
 
-        public JNSBF TotalsRow
+        public InternalRow TotalsRow
         {
             get
             {
@@ -323,7 +323,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSBF NewRow
+        public InternalRow NewRow
         {
             get
             {
@@ -342,11 +342,11 @@ namespace Janus.Windows.GridEX.Internal
         /// descends from. If the list is grouped or holds another table, the search goes into each
         /// row's children. Otherwise the rows are tested directly.
         /// </summary>
-        public JNSBF GetNextMatch(GridEXFilterCondition condition, JNSBF fromRow)
+        public InternalRow GetNextMatch(GridEXFilterCondition condition, InternalRow fromRow)
         {
             bool started = false;
             bool fromOtherParent = false;
-            JNSBF parentRow = this.ParentRow;
+            InternalRow parentRow = this.ParentRow;
             if (fromRow == null)
             {
                 started = true;
@@ -365,7 +365,7 @@ namespace Janus.Windows.GridEX.Internal
                     fromRow = null;
                 }
             }
-            foreach (JNSBF row in this)
+            foreach (InternalRow row in this)
             {
                 if (!started)
                 {
@@ -386,7 +386,7 @@ namespace Janus.Windows.GridEX.Internal
                 {
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
-                        JNSBF match = row.FindNextRow(condition, 1, fromRow);
+                        InternalRow match = row.FindNextRow(condition, 1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -409,11 +409,11 @@ namespace Janus.Windows.GridEX.Internal
         /// totals row or a group header row covers the whole list, because those rows bound the
         /// list.
         /// </summary>
-        public JNSBF GetPreviousMatch(GridEXFilterCondition condition, JNSBF fromRow)
+        public InternalRow GetPreviousMatch(GridEXFilterCondition condition, InternalRow fromRow)
         {
             bool started = false;
             bool fromOtherParent = false;
-            JNSBF parentRow = this.ParentRow;
+            InternalRow parentRow = this.ParentRow;
             if (fromRow == null)
             {
                 started = true;
@@ -446,7 +446,7 @@ namespace Janus.Windows.GridEX.Internal
             }
             for (int i = this.Count - 1; i >= 0; i--)
             {
-                JNSBF row = this[i];
+                InternalRow row = this[i];
                 if (!started)
                 {
                     if (!fromOtherParent)
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX.Internal
                     if ((this.Table != condition.Table) || (this.groupBy != null))
                     {
                         // Direction -1 makes the child search run backwards too.
-                        JNSBF match = row.FindNextRow(condition, -1, fromRow);
+                        InternalRow match = row.FindNextRow(condition, -1, fromRow);
                         if (match != null)
                         {
                             return match;
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
 
-        public JNSBF FilterRow
+        public InternalRow FilterRow
         {
             get
             {
@@ -501,7 +501,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSAX DataManager
+        public DataManager DataManager
         {
             get
             {
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCT ParentList
+        public InternalRowList ParentList
         {
             get
             {
@@ -521,7 +521,7 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        public JNSCU GetRowManager()
+        public RowManager GetRowManager()
         {
             if (this.ParentRow != null)
             {
@@ -530,25 +530,25 @@ namespace Janus.Windows.GridEX.Internal
             return null;
         }
         
-        public JNSBF FirstRow
+        public InternalRow FirstRow
         {
             get
             {
                 if (this.rows.Count > 0)
                 {
-                    return (JNSBF) this.rows[0];
+                    return (InternalRow) this.rows[0];
                 }
                 return null;
             }
         }
 
-        public JNSBF LastRow
+        public InternalRow LastRow
         {
             get
             {
                 if (this.rows.Count > 0)
                 {
-                    return (JNSBF) this.rows[this.rows.Count - 1];
+                    return (InternalRow) this.rows[this.rows.Count - 1];
                 }
                 return null;
             }
@@ -563,16 +563,16 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.Count > 1)
             {
-                JNSCV comparer = new JNSCV(this.Table);
+                SortKeyComparer comparer = new SortKeyComparer(this.Table);
                 this.DataManager.PrepareSort();
                 GridEXTable table = this.Table;
-                foreach (JNSBF row in this.rows)
+                foreach (InternalRow row in this.rows)
                 {
                     row.SetSortKeyValues(table);
                 }
                 this.rows.Sort(comparer);
                 this.RenumberRows();
-                foreach (JNSBF row2 in this.rows)
+                foreach (InternalRow row2 in this.rows)
                 {
                     row2.FormattingRow = null;
                     row2.ClearSortValues();
@@ -586,14 +586,14 @@ namespace Janus.Windows.GridEX.Internal
         /// order. For example, with keys 1, 3, 5, a new key of 3 goes in at index 1. Each existing
         /// row gets its sort values only for the time it is compared.
         /// </summary>
-        public void InsertSorted(JNSBF newRow)
+        public void InsertSorted(InternalRow newRow)
         {
             newRow.SetOwner(this);
-            IComparer comparer = new JNSCV(this.Table);
+            IComparer comparer = new SortKeyComparer(this.Table);
             newRow.SetSortKeyValues(this.Table);
             for (int i = 0; i < this.rows.Count; i++)
             {
-                JNSBF existingRow = (JNSBF) this.rows[i];
+                InternalRow existingRow = (InternalRow) this.rows[i];
                 existingRow.SetSortKeyValues(this.Table);
                 if (comparer.Compare(newRow, existingRow) <= 0)
                 {
@@ -608,7 +608,7 @@ namespace Janus.Windows.GridEX.Internal
             this.Add(newRow);
         }
         
-        public void InternalAdd(JNSBF row)
+        public void InternalAdd(InternalRow row)
         {
             this.rows.Add(row);
         }             
@@ -619,9 +619,9 @@ namespace Janus.Windows.GridEX.Internal
         /// builds a new header at its sorted place and sets that header's list to group by the next
         /// level, if there is one.
         /// </summary>
-        public void AddSortedGroup(JNSBF record)
+        public void AddSortedGroup(InternalRow record)
         {
-            JNSBF groupRow;
+            InternalRow groupRow;
             if ((this.DataManager != null) && (this.DataManager.a() != null))
             {
                 this.DataManager.a().OnAdd(record);
@@ -634,12 +634,12 @@ namespace Janus.Windows.GridEX.Internal
             else
             {
                 bool found = false;
-                foreach (JNSBF row in this.rows)
+                foreach (InternalRow row in this.rows)
                 {
                     found = this.groupBy.Column.CompareCellValues(this.groupBy, record.GetGroupDisplayValue(this.groupBy), row.GroupValue, true) == 0;
                     if (found)
                     {
-                        JNSCT ownerList = row.GetInnerList(0);
+                        InternalRowList ownerList = row.GetInnerList(0);
                         ownerList.AddSortedGroup(record);
                         break;
                     }
@@ -693,9 +693,9 @@ namespace Janus.Windows.GridEX.Internal
             return;
         }
         
-        public JNSBF SearchRow(int parentIndex)
+        public InternalRow SearchRow(int parentIndex)
         {
-            foreach (JNSBF row in this.rows)
+            foreach (InternalRow row in this.rows)
             {
                 if (row.BoundIndex == parentIndex)
                 {
@@ -708,7 +708,7 @@ namespace Janus.Windows.GridEX.Internal
         public void UpdateIndices()
         {
             int index = 0;
-            foreach (JNSBF row in this.rows)
+            foreach (InternalRow row in this.rows)
             {
                 row.ListIndex = index;
                 row.SetOwner(this);
@@ -724,18 +724,18 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         public void SortRowsByParent()
         {
-            System.Collections.IComparer comparer = new JNSCW(this.Table);
+            System.Collections.IComparer comparer = new GroupComparer(this.Table);
             this.DataManager.PrepareSort();
-            foreach (JNSBF row in this.rows)
+            foreach (InternalRow row in this.rows)
             {
                 row.LockSortValues(this.Table);
             }
             this.rows.Sort(comparer);
-            JNSBF parentRow = this.ParentRow;
+            InternalRow parentRow = this.ParentRow;
             foreach (GridEXGroup group in this.Table.Groups)
             {
                 ArrayList list = parentRow.GetAllOwnerLists(this.Table);
-                foreach (JNSCT olist in list)
+                foreach (InternalRowList olist in list)
                 {
                     olist.AddGroupHeaders(group);
                 }
@@ -744,13 +744,13 @@ namespace Janus.Windows.GridEX.Internal
             if (this.Table.SortKeys.Count > 0)
             {
                 ArrayList list2 = this.ParentRow.GetAllOwnerLists(this.Table);
-                foreach (JNSCT olist2 in list2)
+                foreach (InternalRowList olist2 in list2)
                 {
                     olist2.SortRows();
                 }
                 list2.Clear();
             }
-            foreach (JNSBF row2 in this.rows)
+            foreach (InternalRow row2 in this.rows)
             {
                 row2.FormattingRow = null;
                 row2.UnlockSortValues();
@@ -765,12 +765,12 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void AddGroupHeaders(GridEXGroup group)
         {
-            JNSCT currentList = null;
-            JNSBF header = null;
+            InternalRowList currentList = null;
+            InternalRow header = null;
             bool newGroup = true;
-            JNSCT ctbl = new JNSCT(this.owner, null);
+            InternalRowList ctbl = new InternalRowList(this.owner, null);
             
-            foreach ( JNSBF row2 in this.rows)
+            foreach ( InternalRow row2 in this.rows)
             {
                 if (header != null)
                 {
@@ -801,10 +801,10 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void RemoveUnfilteredRows()
         {
-            JNSCT ctbl = new JNSCT(this.owner, null);
+            InternalRowList ctbl = new InternalRowList(this.owner, null);
             ctbl.isSorted = this.isSorted;
             GridEXFilterCondition fac = this.Table.FilterCondition;
-            foreach (JNSBF r in this.rows)
+            foreach (InternalRow r in this.rows)
             {
                 if (fac.a(r))
                 {
@@ -823,13 +823,13 @@ namespace Janus.Windows.GridEX.Internal
         /// The header has no owner list here. Add or Insert sets it when the header is placed. Its
         /// child list inherits whether the table has sort keys.
         /// </summary>
-        private JNSBF CreateGroupHeader(JNSBF referenceRecord, GridEXGroup group)
+        private InternalRow CreateGroupHeader(InternalRow referenceRecord, GridEXGroup group)
         {
-            JNSBF row = new JNSBF(null, -1, InternalRowType.GroupHeaderRow, true, null);
+            InternalRow row = new InternalRow(null, -1, InternalRowType.GroupHeaderRow, true, null);
             row.Expanded = this.Table.GridEX == null || this.Table.GridEX.IsGroupModeExpanded();
             row.GroupValue = referenceRecord.GetGroupDisplayValue(group);
             row.GroupValue = referenceRecord.GetGroupValue(group);
-            JNSCT ctbl = new JNSCT(row, null);
+            InternalRowList ctbl = new InternalRowList(row, null);
             ctbl.isSorted = (this.Table.SortKeys.Count > 0);
             row.SetRowList(ctbl);
             row.SetTables(this.Table.GetDisplayedChildTables());
@@ -841,7 +841,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void Expand()
         {
-            foreach (JNSBF row in this.rows)
+            foreach (InternalRow row in this.rows)
             {
                 row.Expanded = true;
             }
@@ -859,7 +859,7 @@ namespace Janus.Windows.GridEX.Internal
         {
             for (int i = 0; i < this.rows.Count; i++)
             {
-                JNSBF row = (JNSBF) this.rows[i];
+                InternalRow row = (InternalRow) this.rows[i];
                 if (row.RowsOwner == this)
                 {
                     row.ListIndex = i;
@@ -876,11 +876,11 @@ namespace Janus.Windows.GridEX.Internal
         {
             if (this.groupBy != null)
             {
-                JNSCT ctbl = new JNSCT(this.owner, null);
+                InternalRowList ctbl = new InternalRowList(this.owner, null);
                 ctbl.groupBy = this.groupBy;
-                foreach (JNSBF row in this.rows)
+                foreach (InternalRow row in this.rows)
                 {
-                    JNSCT ownerList = row.GetInnerList(0);
+                    InternalRowList ownerList = row.GetInnerList(0);
                     ownerList.RemoveEmptyLists();
                     if (row.GetInnerList(0).Count > 0)
                     {
@@ -896,10 +896,10 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal void PruneParentsWithoutChildrenOfThisTable(GridEXTable table)
         {
-            JNSCT ctbl = new JNSCT(this.owner, null);
-            foreach (JNSBF bf in this.rows)
+            InternalRowList ctbl = new InternalRowList(this.owner, null);
+            foreach (InternalRow bf in this.rows)
             {
-                JNSCT ownerList = bf.GetInnerList(table);
+                InternalRowList ownerList = bf.GetInnerList(table);
                 if ((ownerList == null) || (ownerList.Count > 0))
                 {
                     ctbl.Add(bf);

@@ -7,13 +7,13 @@ namespace Janus.Windows.GridEX.Internal
 	/// The grid's cache of GridEXRow objects by their internal row, so a row keeps its cells,
 	/// styles and state while it is shown. A refresh drops the rows no longer in the list.
 	/// </summary>
-	internal class JNSDE : IEnumerable
+	internal class RowCache : IEnumerable
 	{
 		private GridEX gridEX;
 		private Hashtable rows = new Hashtable();
 		private int updating;
 
-		internal JNSDE(GridEX gridEX)
+		internal RowCache(GridEX gridEX)
 		{
 			this.gridEX = gridEX;
 		}
@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The cached grid row of record, or null.
 		/// </summary>
-		internal GridEXRow a(JNSBF record)
+		internal GridEXRow a(InternalRow record)
 		{
 			return record == null ? null : (GridEXRow)this.rows[record];
 		}
@@ -74,11 +74,11 @@ namespace Janus.Windows.GridEX.Internal
 			ArrayList gone = new ArrayList();
 			foreach (DictionaryEntry entry in this.rows)
 			{
-				JNSBF record = (JNSBF)entry.Key;
+				InternalRow record = (InternalRow)entry.Key;
 				if (record.RowsOwner == null)
 					gone.Add(record);
 			}
-			foreach (JNSBF record in gone)
+			foreach (InternalRow record in gone)
 				this.rows.Remove(record);
 		}
 

@@ -3,11 +3,11 @@ using System.Collections;
 
 namespace Janus.Windows.GridEX.Internal
 {
-    internal class JNSCV : IComparer
+    internal class SortKeyComparer : IComparer
     {
         internal GridEXTable table;
 
-        internal JNSCV(GridEXTable table)
+        internal SortKeyComparer(GridEXTable table)
         {
             if (table == null)
             {
@@ -31,12 +31,12 @@ namespace Janus.Windows.GridEX.Internal
                 }
                 if (this.table.SortKeys.Count == 0)
                 {
-                    IComparable value = ((JNSBF) x).BoundIndex;
-                    IComparable other = ((JNSBF) y).BoundIndex;
+                    IComparable value = ((InternalRow) x).BoundIndex;
+                    IComparable other = ((InternalRow) y).BoundIndex;
                     return value.CompareTo(other);
                 }
-                JNSBF row = (JNSBF) x;
-                JNSBF row2 = (JNSBF) y;
+                InternalRow row = (InternalRow) x;
+                InternalRow row2 = (InternalRow) y;
                 int comparison = 0;
                 for (int i = 0; i < this.table.SortKeys.Count; i++)
                 {
