@@ -723,12 +723,12 @@ namespace Janus.Windows.GridEX
 		private Font font;
 		private GridEXFormatStyle formatStyle;
 		private StringFormat stringFormat;
-		private JNSCK element;
+		private LayoutItem element;
 		private GridEXOwnerDrawnArea area;
 		private bool handled;
-		internal JNSBJ Painter;
+		internal LayoutItemPainter Painter;
 
-		internal DrawGridAreaEventArgs(Graphics graphics, Rectangle bounds, Font font, GridEXFormatStyle formatStyle, StringFormat stringFormat, JNSCK element, GridEX gridEX)
+		internal DrawGridAreaEventArgs(Graphics graphics, Rectangle bounds, Font font, GridEXFormatStyle formatStyle, StringFormat stringFormat, LayoutItem element, GridEX gridEX)
 		{
 			this.graphics = graphics;
 			this.bounds = bounds;

@@ -170,7 +170,7 @@ namespace Janus.Windows.GridEX
 
             if (ciy != null && cis != null && cit != null)
             {
-                JNSCK cell;
+                LayoutItem cell;
                 if (cis.RowType == RowType.FilterRow)
                 {
                     cell = calcEditFilterCell(cis, cit);
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
                     // starts at the client's left edge.
                     if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = ((JNSCJ)cell.Owner).a(FrozenColumnsDrawingArea);
+                        int frozenWidth = ((LayoutRow)cell.Owner).a(FrozenColumnsDrawingArea);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);

@@ -288,7 +288,7 @@ namespace Janus.Windows.GridEX
 				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
-			JNSCK cell = this.calcEditCell(currRow, column);
+			LayoutItem cell = this.calcEditCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.Bounds;
@@ -338,9 +338,9 @@ namespace Janus.Windows.GridEX
 			// or Empty if the row has no entry.
 			if (column == null)
 			{
-				JNSCJ selectorCell = null;
+				LayoutRow selectorCell = null;
 
-				foreach (JNSCJ rowElements in this.cgx)
+				foreach (LayoutRow rowElements in this.cgx)
 				{
 					if (rowElements.bze == row)
 					{
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
 				return cellRect;
 			}
 
-			JNSCK cell = this.calcEditCell(row, column);
+			LayoutItem cell = this.calcEditCell(row, column);
 
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
@@ -405,14 +405,14 @@ namespace Janus.Windows.GridEX
 			// after.
 			Graphics g = CreateGraphics();
 
-			JNSCJ layout = column.Table.a(g, null, null, headerStyle, this.IsRightToLeft());
+			LayoutRow layout = column.Table.a(g, null, null, headerStyle, this.IsRightToLeft());
 
 			g.Dispose();
 			g = null;
 
 			// Returns false only if the column's cell is found and does not fit entirely in the
 			// client area. If no cell matches, the method returns true.
-			foreach (JNSCK cell in layout.byx)
+			foreach (LayoutItem cell in layout.byx)
 			{
 				if (cell.Column == column)
 				{

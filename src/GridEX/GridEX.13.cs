@@ -888,7 +888,7 @@ namespace Janus.Windows.GridEX
 			
  			this.chd = false;
  			Point pClient;
-			JNSCK preHitTest;
+			LayoutItem preHitTest;
  			GridArea hitTest;
  			if (this.cho == MouseButtons.Left)
  			{

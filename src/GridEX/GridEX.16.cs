@@ -224,7 +224,7 @@ namespace Janus.Windows.GridEX
 
 			if (cgr != View.TableView)
 			{
-				foreach (JNSCH tableDrawing in cgw)
+				foreach (LayoutCard tableDrawing in cgw)
 				{
 					if (tableDrawing.bys.Position == rowPosition)
 						return CalcBounds(tableDrawing.gqm(), true);
@@ -575,19 +575,19 @@ namespace Janus.Windows.GridEX
 
 		#region Frozen Cells Methods
 
-		private bool IsContentItem(JNSCK item)
+		private bool IsContentItem(LayoutItem item)
 		{
 			return !item.ExtendsOverColumns && item.ItemType != LayoutItemType.PreviewRow;
 		}
 
-		private int GetFrozenCellsRight(JNSCJ column)
+		private int GetFrozenCellsRight(LayoutRow column)
 		{
 			if (cgr == View.TableView && FrozenColumnsDrawingArea != 0)
 			{
 				if (column.byy.CellLayoutMode == CellLayoutMode.UseColumns)
 				{
 					int right = 0;
-					foreach (JNSCK cell in column.byx)
+					foreach (LayoutItem cell in column.byx)
 					{
 						if (!cell.ExtendsOverColumns)
 						{
@@ -648,12 +648,12 @@ namespace Janus.Windows.GridEX
 				if (d(point.X, point.Y))
 					cursor = JNSBA.GetCachedCursor();
 
-				JNSCK divider = f(point.X, point.Y);
+				LayoutItem divider = f(point.X, point.Y);
 				if (divider != null)
 					cursor = Cursors.VSplit;
 				else
 				{
-					JNSCK link = e(point.X, point.Y);
+					LayoutItem link = e(point.X, point.Y);
 					if (link != null)
 						cursor = Cursors.Hand;
 				}
@@ -830,7 +830,7 @@ namespace Janus.Windows.GridEX
 			return this.HideSelection != HideSelection.HideSelection;
 		}
 
-		private bool IsItemSelected(JNSCK item)
+		private bool IsItemSelected(LayoutItem item)
 		{
 			switch (item.ItemType)
 			{
@@ -849,11 +849,11 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private void UpdateCellButtonsVisibility(JNSCK cell)
+		private void UpdateCellButtonsVisibility(LayoutItem cell)
 		{
 			if (cell.ChildItems != null)
 			{
-				foreach (JNSCK button in cell.ChildItems)
+				foreach (LayoutItem button in cell.ChildItems)
 				{
 					if (cell.ItemType == LayoutItemType.FilterRowCell)
 						button.Visible = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
@@ -865,7 +865,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private bool IsCellButtonVisible(JNSCK item, CellButtonDisplayMode displayMode)
+		private bool IsCellButtonVisible(LayoutItem item, CellButtonDisplayMode displayMode)
 		{
 			switch (displayMode)
 			{

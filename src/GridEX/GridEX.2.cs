@@ -670,15 +670,15 @@ namespace Janus.Windows.GridEX
 				foreach (object entry in items)
 				{
 					IList groupItems = null;
-					if (entry is JNSCG)
-						groupItems = ((JNSCG)entry).Items;
-					else if (entry is JNSCH)
-						groupItems = ((JNSCH)entry).byk;
+					if (entry is ItemGroup)
+						groupItems = ((ItemGroup)entry).Items;
+					else if (entry is LayoutCard)
+						groupItems = ((LayoutCard)entry).byk;
 					if (groupItems == null)
 						continue;
 					for (int i = 0; i < groupItems.Count; i++)
 					{
-						JNSCK item = groupItems[i] as JNSCK;
+						LayoutItem item = groupItems[i] as LayoutItem;
 						if (item != null)
 							item.Measure(paintArgs.GetBaseStyle(), RightToLeft == RightToLeft.Yes, graphics, Font);
 					}
@@ -690,7 +690,7 @@ namespace Janus.Windows.GridEX
 		{
 			cgv = true;
 			if (cgw == null)
-				cgw = new JNSCF();
+				cgw = new CardList();
 			cgw.Clear();
 			UpdateCardWidth(CardWidth);
 			if (cgg == null || cgi == null)
@@ -712,7 +712,7 @@ namespace Janus.Windows.GridEX
 				row.IsDirty = false;
 				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
-				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
+				LayoutCard card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
 				if (location.Y == cjk)
@@ -744,7 +744,7 @@ namespace Janus.Windows.GridEX
 			ciq.Refresh();
 
 			cardsHeight = 0;
-			foreach (JNSCH card in cgw)
+			foreach (LayoutCard card in cgw)
 			{
 				Rectangle cardBounds = card.gqm();
 				int right = ClientRectangle.Right;
@@ -804,13 +804,13 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		internal JNSCH CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		internal LayoutCard CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
 			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cjk;
 			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
 		}
 
-		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		private LayoutCard CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
 			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cji);
 		}
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.GridEX
 			return rows;
 		}
 
-		private int CalcGroupByBoxHeight(JNSCI info, Graphics graphics)
+		private int CalcGroupByBoxHeight(LayoutRowList info, Graphics graphics)
 		{
 			int height = 0;
 			int top = ClientRectangle.Top;

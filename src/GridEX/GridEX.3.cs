@@ -87,12 +87,12 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle style = GetGroupByBoxStyle();
             if (this.cgw != null)
             {
-                foreach (JNSCH jnsch in this.cgw)
+                foreach (LayoutCard jnsch in this.cgw)
                 {
                     this.PaintHeaderElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
-                        foreach (JNSCK jnsck in jnsch.byk)
+                        foreach (LayoutItem jnsck in jnsch.byk)
                         {
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)
@@ -133,7 +133,7 @@ namespace Janus.Windows.GridEX
             this.DrawStackedColumnHeaders(gfx, false);
             if (this.cgy != null)
             {
-                foreach (JNSCJ jncsj in this.cgy)
+                foreach (LayoutRow jncsj in this.cgy)
                 {
                     this.DrawRecords(gfx, jncsj);
                 }
@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX
             {
                 for (int i = 0; i < this.cgx.Count; i++)
                 {
-                    JNSCJ jncsj2 = this.cgx.GetRow(i);
+                    LayoutRow jncsj2 = this.cgx.GetRow(i);
                     if (jncsj2.bzc == LayoutRowType.Space)
                     {
                         // A space row is drawn with the row that follows it. The last row in cgx
@@ -170,7 +170,7 @@ namespace Janus.Windows.GridEX
                 int y = 0;
                 if (this.cgy != null)
                 {
-                    JNSCJ iRow = this.cgy.GetRow(this.cgy.Count - 1);
+                    LayoutRow iRow = this.cgy.GetRow(this.cgy.Count - 1);
                     y = ((iRow.bzd.Y + iRow.bza) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and
@@ -200,12 +200,12 @@ namespace Janus.Windows.GridEX
         /// the row's right edge, across any following cells. Example: cell Left 120 and row Right
         /// 500 give a width of 379. If no such cell exists, nothing is drawn.
         /// </summary>
-        private void DrawNewRowInfoText(Graphics gfx, JNSCJ layoutRow)
+        private void DrawNewRowInfoText(Graphics gfx, LayoutRow layoutRow)
         {
             if ((layoutRow.bze != this.cis) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
             {
-                JNSCK jnsckLoc = null;
-                foreach (JNSCK jncsk in layoutRow.byx)
+                LayoutItem jnsckLoc = null;
+                foreach (LayoutItem jncsk in layoutRow.byx)
                 {
                     if ((jncsk.ItemType == LayoutItemType.Cell) && (jncsk.Column.EditType != EditType.NoEdit))
                     {
@@ -242,12 +242,12 @@ namespace Janus.Windows.GridEX
         /// Same placement as the new-row hint, using the first editable Text or ImageAndText filter
         /// cell. It is only drawn when the row exists, is not cis, cjy is set and clk is non-empty.
         /// </summary>
-        private void DrawFilterRowText(Graphics gfx, JNSCJ layoutRow)
+        private void DrawFilterRowText(Graphics gfx, LayoutRow layoutRow)
         {
             if ((layoutRow.bze != null) && (layoutRow.bze != this.cis) && this.cjy && (this.clk.Length > 0))
             {
-                JNSCK jnsckLoc = null;
-                foreach (JNSCK jnsck in layoutRow.byx)
+                LayoutItem jnsckLoc = null;
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     if ((jnsck.ItemType == LayoutItemType.FilterRowCell) && (jnsck.Column.EditType != EditType.NoEdit))
                     {
@@ -284,7 +284,7 @@ namespace Janus.Windows.GridEX
         /// nothing. Rows with no GridEXRow are still drawn. Types not listed in the switch draw
         /// nothing.
         /// </summary>
-        private void DrawRecords(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRecords(Graphics gfx, LayoutRow layoutRow)
         {
             if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible))
             {
@@ -373,14 +373,14 @@ namespace Janus.Windows.GridEX
         /// Each item of the space row is drawn with a new empty style, so no theme or table styling
         /// applies to it. Nothing is drawn unless the row's band meets cgn.
         /// </summary>
-        private void DrawColumnHeaderSpace(Graphics gfx, JNSCJ iRow, JNSCJ ijnsck)
+        private void DrawColumnHeaderSpace(Graphics gfx, LayoutRow iRow, LayoutRow ijnsck)
         {
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.bzd.Y, this.ClientRectangle.Width,
                                                 iRow.bza);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
-                foreach (JNSCK jnsck in iRow.byx)
+                foreach (LayoutItem jnsck in iRow.byx)
                 {
                     this.PaintElement(gfx, jnsck, emptySpaceStyle);
                 }
@@ -392,7 +392,7 @@ namespace Janus.Windows.GridEX
         /// cell FormatStyle, then selection. Only EmptyCell and TotalRowCell items take the
         /// selection layer. In the cis row the cit column is left unselected.
         /// </summary>
-        private void DrawRecordTotalRow(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRecordTotalRow(Graphics gfx, LayoutRow layoutRow)
         {
             Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.bzd.Y, ClientRectangle.Width,
                                                 layoutRow.bza);
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                 // layer and take only the cell FormatStyle.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -571,7 +571,7 @@ namespace Janus.Windows.GridEX
         /// header gets the selection layer, without the selection-mode rule used for data rows. The
         /// styles are built before the visible-area test.
         /// </summary>
-        private void DrawRecordGroupHeader(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRecordGroupHeader(Graphics gfx, LayoutRow layoutRow)
         {
             GridEXFormatStyle defStyle = this.CreateGroupRowFormatStyle(layoutRow.byy);
             GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
@@ -593,7 +593,7 @@ namespace Janus.Windows.GridEX
                     subHBeginStyle = loStyleResolved;
                 }
 
-                foreach (JNSCK jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     this.PaintElement(gfx, jnsck, subHBeginStyle);
                 }
@@ -756,9 +756,9 @@ namespace Janus.Windows.GridEX
         /// cell FormatStyle, clr when the data row has an error, and last the selection or clt
         /// layer. The preview item is held back and drawn after every other item of the row.
         /// </summary>
-        private void DrawRecord(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRecord(Graphics gfx, LayoutRow layoutRow)
         {
-            JNSCK jnsckPreview = null;
+            LayoutItem jnsckPreview = null;
             GridEXFormatStyle defStyle;
             if (layoutRow.bzc == LayoutRowType.NewRow)
             {
@@ -816,7 +816,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle drawStyle = null;
                 GridEXFormatStyle styleAux = null;
 
-                foreach (JNSCK jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     // Preview items are caught here before the test below, so the main pass never
                     // draws them; only the last one met is kept for the final step.
@@ -912,7 +912,7 @@ namespace Janus.Windows.GridEX
                 // Draw the checkmark if any.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck0 in layoutRow.byx)
+                    foreach (LayoutItem jnsck0 in layoutRow.byx)
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
@@ -1031,7 +1031,7 @@ namespace Janus.Windows.GridEX
         /// </summary>
         /// <param name="gfx"></param>
         /// <param name="layoutRow"></param>
-        private void DrawRowFilterRow(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRowFilterRow(Graphics gfx, LayoutRow layoutRow)
         {
             GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.byy);
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
@@ -1057,7 +1057,7 @@ namespace Janus.Windows.GridEX
 
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle style4 = null;
-                foreach (JNSCK jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.GridEX
                 // row kinds test GetRowHeaderWidth() instead.
                 if (this.cpl != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -1183,7 +1183,7 @@ namespace Janus.Windows.GridEX
         /// Returns without drawing if the row has no GridEXRow, no group value, no group or no
         /// group column.
         /// </summary>
-        private void DrawRecordGroupTotalRow(Graphics gfx, JNSCJ layoutRow)
+        private void DrawRecordGroupTotalRow(Graphics gfx, LayoutRow layoutRow)
         {
             if ((layoutRow.bze == null) || (layoutRow.bze.GroupValue == null) ||
                 (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
@@ -1221,7 +1221,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (JNSCK jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.byx)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1260,7 +1260,7 @@ namespace Janus.Windows.GridEX
                 // Row selectors are drawn after the cells so they sit on top.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (JNSCK jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.byx)
                     {
                         if (this.IsRowSelector(jnsck))
                         {

@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX
         /// first. When FilterRowCount is nonzero, the filtered-out ones follow and so end up on top
         /// where they overlap.
         /// </summary>
-        private void PaintTable(Graphics graphics, JNSCJ aom)
+        private void PaintTable(Graphics graphics, LayoutRow aom)
         {
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
@@ -39,7 +39,7 @@ namespace Janus.Windows.GridEX
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (JNSCK element in aom.byx)
+            foreach (LayoutItem element in aom.byx)
             {
                 if (IsFilteredOut(element))
                     continue;
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (JNSCK element in aom.byx)
+                foreach (LayoutItem element in aom.byx)
                 {
                     if (!IsFilteredOut(element))
                         continue;
@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        private void PaintHeaderElement(Graphics graphics, JNSCH element, GridEXFormatStyle fo2)
+        private void PaintHeaderElement(Graphics graphics, LayoutCard element, GridEXFormatStyle fo2)
         {
             GridEXFormatStyle fo3;
             if (element.GridEXRow.Selected)
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (JNSCK rowElement in element.byk)
+            foreach (LayoutItem rowElement in element.byk)
             {
                 switch (rowElement.ItemType)
                 {
@@ -384,11 +384,11 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
-                PaintElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
+                PaintElement(g, new LayoutItem(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
             }
         }
 
-        private void PaintGroupByBox(Graphics g, JNSCJ element)
+        private void PaintGroupByBox(Graphics g, LayoutRow element)
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
@@ -399,7 +399,7 @@ namespace Janus.Windows.GridEX
                 return;
 
             {
-                foreach (JNSCK child in element.byx)
+                foreach (LayoutItem child in element.byx)
                 {
                     GridEXFormatStyle fo;
                     switch (child.ItemType)
@@ -433,7 +433,7 @@ namespace Janus.Windows.GridEX
         /// to a zero-size point at the centre of an 8x8 square centred in childrenRect. For
         /// childrenRect 10,20,30,16 the square sits at 21,24 and the point at 25,28.
         /// </summary>
-        private void PaintElement(Graphics g, JNSCK element, Rectangle childrenRect, Rectangle rect)
+        private void PaintElement(Graphics g, LayoutItem element, Rectangle childrenRect, Rectangle rect)
         {
             // SystemPens pens are shared and must not be disposed.
             System.Drawing.Pen pen = SystemPens.WindowFrame;
@@ -519,7 +519,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
+        private void PaintElement(Graphics g, LayoutItem element, GridEXFormatStyle fo)
         {
             Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
             // A scrolled item does not paint over the frozen cells of its row.
@@ -533,12 +533,12 @@ namespace Janus.Windows.GridEX
                 g.Clip = clip;
         }
 
-        internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
+        internal void PaintElement(Graphics g, LayoutItem element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             // The screen's painting: the same order as the print painting below, with the
             // screen's colours.
-            JNSAZ colors = this.GetScreenColorScheme();
-            JNSBJ element2 = colors.GetCellPainter(element);
+            GridColorScheme colors = this.GetScreenColorScheme();
+            LayoutItemPainter element2 = colors.GetCellPainter(element);
             bool customDraw = false;
             if (element.ChildItems != null)
                 UpdateCellButtonsVisibility(element);
@@ -582,16 +582,16 @@ namespace Janus.Windows.GridEX
         /// over the style, pass cik to the color scheme, then paint. Nothing is drawn when the
         /// scheme has no painter for the element.
         /// </summary>
-        internal void PaintElement(Graphics g, GridEXPrintDocument gridEXPrintDocument, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
+        internal void PaintElement(Graphics g, GridEXPrintDocument gridEXPrintDocument, LayoutItem element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
             GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument.FormatStyle);
 
-            JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
+            GridColorScheme printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
 
-            JNSBJ element2 = printColor.GetCellPainter(element);
+            LayoutItemPainter element2 = printColor.GetCellPainter(element);
             if (element2 != null)
             {
                 // Row headers, separators and group indents replace the combined style entirely
@@ -675,7 +675,7 @@ namespace Janus.Windows.GridEX
                 style.ForeColor = Color.Black;
         }
 
-        private bool RaiseDrawGridAreaEvent(JNSCK element)
+        private bool RaiseDrawGridAreaEvent(LayoutItem element)
         {
             // Grid-wide areas are decided by the clm flags. Per-column areas are decided by the
             // column's OwnerDrawnMode and need a column. Cells and CardCell are tested for all of
@@ -748,7 +748,7 @@ namespace Janus.Windows.GridEX
             return false;
         }
 
-        private JNSCK MouseDownElement
+        private LayoutItem MouseDownElement
         {
             get
             {
@@ -823,7 +823,7 @@ namespace Janus.Windows.GridEX
             ControlPaint.FillReversibleRectangle(rect, Color.Black);
         }
 
-        private void PaintRowSelectIndicator(Graphics graphics, JNSCJ element)
+        private void PaintRowSelectIndicator(Graphics graphics, LayoutRow element)
         {
             // Draws nothing unless cis is set and focus is within the control. Without a Graphics,
             // one is created here and disposed at the end. This step is skipped while disposing.
@@ -879,7 +879,7 @@ namespace Janus.Windows.GridEX
 
             if (cit != null)
             {
-                JNSCK columnElement = element.GetColumnElement(cit);
+                LayoutItem columnElement = element.GetColumnElement(cit);
 
                 if (columnElement != null)
                 {
@@ -939,7 +939,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        private void PaintRowSelectIndicator(Graphics graphics, JNSCK element)
+        private void PaintRowSelectIndicator(Graphics graphics, LayoutItem element)
         {
             // Same as the row overload, without the cis check or the gridline trimming.
             if (!ContainsFocus)

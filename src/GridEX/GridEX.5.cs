@@ -111,7 +111,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (this.chw != null)
 			{
-				JNSCK item = this.GetColumnAtPoint(args.X, args.Y);
+				LayoutItem item = this.GetColumnAtPoint(args.X, args.Y);
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (this.chm != null)
 			{
-				JNSCK linkItem = this.e(args.X, args.Y);
+				LayoutItem linkItem = this.e(args.X, args.Y);
 				// A link fires only when press and release hit the same item object.
 				if (linkItem == this.chm)
 				{
@@ -305,7 +305,7 @@ namespace Janus.Windows.GridEX
 		}
 		private bool TryBeginHeaderMouseDown(MouseEventArgs args)
 		{
-			JNSCK item = this.f(args.X, args.Y);
+			LayoutItem item = this.f(args.X, args.Y);
 			if (item != null)
 			{
 				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
 			}
 			return false;
 		}
-		private void SelectItem(JNSCK item, MouseButtons button, bool force)
+		private void SelectItem(LayoutItem item, MouseButtons button, bool force)
 		{
 			// A right click on a row that is already selected leaves the selection unchanged.
 			if (item.Owner.bze != null && item.Owner.bze.Selected && button == MouseButtons.Right)
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
 				this.EnsureVisible(this.Row);
 			}
 		}
-		private void BeginHeaderPress(MouseEventArgs args, JNSCK item)
+		private void BeginHeaderPress(MouseEventArgs args, LayoutItem item)
 		{
 			if (args.Button != MouseButtons.Left)
 			{
@@ -552,13 +552,13 @@ namespace Janus.Windows.GridEX
 				this.a(args.X, args.Y);
 			}
 		}
-		private JNSAY CreateDragHeader(Graphics graphics, JNSCK item, int x, int y)
+		private DragHeader CreateDragHeader(Graphics graphics, LayoutItem item, int x, int y)
 		{
 			return this.CreateDragHeaderCore(graphics, item, x, y);
 		}
-		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK item, int x, int y)
+		private DragHeader CreateDragHeaderCore(Graphics graphics, LayoutItem item, int x, int y)
 		{
-			return new JNSDA(graphics, item, x, y);
+			return new WindowDragHeader(graphics, item, x, y);
 		}
 		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
 		{
@@ -597,7 +597,7 @@ namespace Janus.Windows.GridEX
 				{
 					row = this.GetRow(0);
 				}
-				JNSCJ rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
+				LayoutRow rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
 				int height = rowLayout.bza;
 				rowLayout.gqr();
 				style.Release();

@@ -35,7 +35,7 @@ namespace Janus.Windows.GridEX
                 chx.a(true);
                 return;
             }
-            JNSCJ rowInfo = GetRowAtPoint(mousePosision);
+            LayoutRow rowInfo = GetRowAtPoint(mousePosision);
             chx.buj = rowInfo;
             if (rowInfo != null)
             {
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX
                         // -1 means no insertion point. The loop below stops at the first header
                         // containing the pointer, whatever the outcome.
                         chx.bui = -1;
-                        foreach (JNSCK de in rowInfo.byx)
+                        foreach (LayoutItem de in rowInfo.byx)
                         {
                             best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
                             if (chx.buk.ItemType == LayoutItemType.ColumnHeader
@@ -434,7 +434,7 @@ namespace Janus.Windows.GridEX
                     {
                         Rectangle drawingRectangle = Rectangle.Empty;
                         chx.bui = -1;
-                        foreach (JNSCK de in rowInfo.byx)
+                        foreach (LayoutItem de in rowInfo.byx)
                         {
                             // Left-to-right: headers that are not group headers, or that end at or
                             // left of the pointer, are skipped. The first group header reaching
@@ -514,7 +514,7 @@ namespace Janus.Windows.GridEX
                                 chx.bui = 0;
                             }
 
-                            foreach (JNSCK de in rowInfo.byx)
+                            foreach (LayoutItem de in rowInfo.byx)
                             {
                                 if (de.ItemType == lit && de.Group == lc)
                                 {
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
         {
             // Every item kind tied to a column, including the buttons inside a cell, maps to that
             // item's column bzu.
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnHeader:
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX
         /// <returns>A GridEXColumnSet object representing the column set header found at the specified coordinates. If no column set is found, it returns null.</returns>
         public GridEXColumnSet ColumnSetFromPoint(int x, int y)
         {
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             // Only a column set header yields a column set. Every other item gives null.
             switch (snc.ItemType)
             {
@@ -699,7 +699,7 @@ namespace Janus.Windows.GridEX
         /// <returns>A GridEXGroup object representing the Group By Box header found at the specified coordinates. If no Group By Box header is found, it returns null.</returns>
         public GridEXGroup GroupByBoxHeaderFromPoint(int x, int y)
         {
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             // Only a group-by box header yields a group. Every other item gives null.
             switch (snc.ItemType)
             {
@@ -733,7 +733,7 @@ namespace Janus.Windows.GridEX
             // List view resolves through rows, and every other view through cards.
             if (cgr == View.TableView)
             {
-                JNSCJ row = GetRowAtPoint(new Point(x, y));
+                LayoutRow row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
                 {
                     switch (row.bzc)
@@ -752,7 +752,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                JNSCH row = GetCardAtPoint(new Point(x, y));
+                LayoutCard row = GetCardAtPoint(new Point(x, y));
                 if (row != null)
                     return row.GetRowIndex();
             }
@@ -783,7 +783,7 @@ namespace Janus.Windows.GridEX
             // Points outside the client area report None before any lookup.
             if (!ClientRectangle.Contains(x, y))
                 return GridArea.None;
-            JNSCK item = GetColumnAtPoint(x, y);
+            LayoutItem item = GetColumnAtPoint(x, y);
             // With no item, or only an EmptyItem, the point is GroupByBox when it lies inside the
             // rectangle from this.y(), and BackGround otherwise.
             if (item == null || item.ItemType == LayoutItemType.EmptyItem)
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((JNSCJ)item.Owner).bzc == LayoutRowType.GroupByBox)
+                            if (((LayoutRow)item.Owner).bzc == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }
@@ -892,11 +892,11 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// List view searches the cgy rows, then the cgx rows. Other views search the cards in cgw.
         /// </summary>
-        private JNSCK GetColumnAtPoint(int x, int y)
+        private LayoutItem GetColumnAtPoint(int x, int y)
         {
             if ((cgr == View.TableView) && (cgy != null))
             {
-                foreach (JNSCJ de in cgy)
+                foreach (LayoutRow de in cgy)
                 {
                     // The row test includes the bottom edge (<=), while GetRowAtPoint excludes it.
                     // With bzd.Y = 20 and bza = 18, Y = 38 matches here but not there. On a shared
@@ -905,7 +905,7 @@ namespace Janus.Windows.GridEX
                     {
                         for (int i = 0; i < de.byx.Count; i++)
                         {
-                            JNSCK fe = (JNSCK)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.byx[i];
                             // Only items whose caa is true take part in hit testing.
                             if (fe.Visible)
                             {
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
                                     // parent. The parent is returned only when no visible child
                                     // contains the point.
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -934,20 +934,20 @@ namespace Janus.Windows.GridEX
             }
             if ((cgr == View.TableView) && (cgx != null))
             {
-                foreach (JNSCJ de in cgx)
+                foreach (LayoutRow de in cgx)
                 {
                     if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
                     {
                         for (int i = 0; i < de.byx.Count; i++)
                         {
-                            JNSCK fe = (JNSCK)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.byx[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -965,7 +965,7 @@ namespace Janus.Windows.GridEX
             }
             if ((cgr != View.TableView) && (cgw != null))
             {
-                foreach (JNSCH de in cgw)
+                foreach (LayoutCard de in cgw)
                 {
                     Rectangle crd = CalcBounds(de.gqm(), false);
                     if (crd.Contains(x, y))
@@ -974,14 +974,14 @@ namespace Janus.Windows.GridEX
                         // items overlap.
                         for (int i = de.byk.Count - 1; i >= 0; i--)
                         {
-                            JNSCK fe = (JNSCK)de.byk[i];
+                            LayoutItem fe = (LayoutItem)de.byk[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -997,23 +997,23 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            // A miss returns JNSCK.a() rather than null. Callers read cad from the result
+            // A miss returns LayoutItem.a() rather than null. Callers read cad from the result
             // directly.
-            return JNSCK.EmptyItem;
+            return LayoutItem.EmptyItem;
         }
 
         /// <summary>
         /// Rows are matched on Y only, over the half-open range [bzd.Y, bzd.Y + bza). Points
         /// outside the client area give null.
         /// </summary>
-        private JNSCJ GetRowAtPoint(Point mousePosision)
+        private LayoutRow GetRowAtPoint(Point mousePosision)
         {
             Rectangle r = ClientRectangle;
             if (!r.Contains(mousePosision))
                 return null;
             if (cgy != null)
             {
-                foreach (JNSCJ rf in cgy)
+                foreach (LayoutRow rf in cgy)
                 {
                     if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
                     {
@@ -1023,7 +1023,7 @@ namespace Janus.Windows.GridEX
             }
             if (cgx != null)
             {
-                foreach (JNSCJ rf in cgx)
+                foreach (LayoutRow rf in cgx)
                 {
                     if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
                     {
@@ -1038,13 +1038,13 @@ namespace Janus.Windows.GridEX
         /// Matches the first card in cgw whose gqm() rectangle contains the point. Points outside
         /// the client area give null.
         /// </summary>
-        private JNSCH GetCardAtPoint(Point mousePosision)
+        private LayoutCard GetCardAtPoint(Point mousePosision)
         {
             if (ClientRectangle.Contains(mousePosision))
             {
                 if (cgw != null)
                 {
-                    foreach (JNSCH crd in cgw)
+                    foreach (LayoutCard crd in cgw)
                     {
                         if (crd.gqm().Contains(mousePosision))
                         {

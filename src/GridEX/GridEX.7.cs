@@ -358,7 +358,7 @@ namespace Janus.Windows.GridEX
 
         #region Mouse events
 		
-        private void c(JNSCK by)
+        private void c(LayoutItem by)
         {
             if (this.cib != by)
             {
@@ -453,9 +453,9 @@ namespace Janus.Windows.GridEX
         private void K()
         {
             if (this.cic == null)
-                this.cic = new Janus.Windows.GridEX.Internal.JNSCE(this);
+                this.cic = new Janus.Windows.GridEX.Internal.GridToolTip(this);
         }
-        private void d(JNSCK by)
+        private void d(LayoutItem by)
         {
             try
             {
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.c((JNSCK)null);
+                        this.c((LayoutItem)null);
                         this.cid = null;
                     }
                 }
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 
             if (e.Button == MouseButtons.None)
             {
-                JNSCK jnsck = this.GetColumnAtPoint(e.X, e.Y);
+                LayoutItem jnsck = this.GetColumnAtPoint(e.X, e.Y);
                 this.d(jnsck);
             }
 
@@ -597,7 +597,7 @@ namespace Janus.Windows.GridEX
         private bool d(int by, int @do)
         {
             this.HitTest(by, @do);
-			JNSCK checkElement = GetColumnAtPoint(by, @do);
+			LayoutItem checkElement = GetColumnAtPoint(by, @do);
 			
 			switch (checkElement.ItemType)
             {
@@ -622,12 +622,12 @@ namespace Janus.Windows.GridEX
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            this.d((JNSCK)null);
+            this.d((LayoutItem)null);
         }
         
-        private JNSCK e(int by, int @do)
+        private LayoutItem e(int by, int @do)
         {
-            JNSCK jnsck = this.GetColumnAtPoint(by, @do);
+            LayoutItem jnsck = this.GetColumnAtPoint(by, @do);
             if (jnsck != null)
             {
                 if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
@@ -649,15 +649,15 @@ namespace Janus.Windows.GridEX
             return null;
         }
 
-        private JNSCK f(int by, int @do)
+        private LayoutItem f(int by, int @do)
 		{
 			Point point = new Point(by, @do);
-			JNSCJ jnscj = this.GetRowAtPoint(point);
+			LayoutRow jnscj = this.GetRowAtPoint(point);
 
 			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
-				foreach (JNSCK jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.byx)
 				{
 					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
@@ -717,9 +717,9 @@ namespace Janus.Windows.GridEX
 			if (this.cgx == null)
 				return -1;
 
-			foreach (JNSCJ jnscj in this.cgx)
+			foreach (LayoutRow jnscj in this.cgx)
 			{
-				foreach (JNSCK jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.byx)
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
@@ -737,9 +737,9 @@ namespace Janus.Windows.GridEX
 			if (this.cgw == null)
 				return -1;
 
-			foreach (JNSCH jnsch in this.cgw)
+			foreach (LayoutCard jnsch in this.cgw)
 			{
-				foreach (JNSCK jnsck in jnsch.byk)
+				foreach (LayoutItem jnsck in jnsch.byk)
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{

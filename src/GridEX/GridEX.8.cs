@@ -1286,7 +1286,7 @@ namespace Janus.Windows.GridEX
 				{
 					for (int i = cgx.Count - 1; i >= 0; i--)
 					{
-						Janus.Windows.GridEX.Internal.JNSCJ fg = cgx.GetRow(i);
+						Janus.Windows.GridEX.Internal.LayoutRow fg = cgx.GetRow(i);
 						Rectangle r = CalcBounds(fg.bzd, true);
 						if (includePartialRows)
 						{
@@ -1311,7 +1311,7 @@ namespace Janus.Windows.GridEX
 			{
 				for(int i = cgw.b()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.JNSCH card = cgw.a(i);
+					Janus.Windows.GridEX.Internal.LayoutCard card = cgw.a(i);
 					Rectangle r = CalcBounds(card.gqm(), true);
 					if (includePartialRows)
 					{
@@ -1710,7 +1710,7 @@ namespace Janus.Windows.GridEX
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
+				Janus.Windows.GridEX.Internal.LayoutRow fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
 			
 				int frozenWidth = fg.a( this.FrozenColumnsDrawingArea );
 				Rectangle rect = ClientRectangle;
@@ -1725,7 +1725,7 @@ namespace Janus.Windows.GridEX
 					fg.bzd.X = col.Table.GetPositionAfterColumnHeader(true);
 				}
 
-				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.byx)
+				foreach (Janus.Windows.GridEX.Internal.LayoutItem gci in fg.byx)
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{

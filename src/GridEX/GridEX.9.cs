@@ -34,9 +34,9 @@ namespace Janus.Windows.GridEX
                         SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
-                    foreach (JNSCH headerSpace in cgw){
+                    foreach (LayoutCard headerSpace in cgw){
                         if (headerSpace.GetRowIndex() == rowIndex){
-                            foreach (JNSCK cell in headerSpace.byk){
+                            foreach (LayoutItem cell in headerSpace.byk){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
                                     Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
@@ -196,8 +196,8 @@ namespace Janus.Windows.GridEX
                         }
                         #region check if rowIndex is already visible
                         {
-                            JNSCH headerSpace = null;
-                            foreach (JNSCH hs in cgw) {
+                            LayoutCard headerSpace = null;
+                            foreach (LayoutCard hs in cgw) {
                                 if (hs.GetRowIndex() == rowIndex) {
                                     headerSpace = hs;
                                     break;
@@ -208,7 +208,7 @@ namespace Janus.Windows.GridEX
                                     return cgt;
                                 }
                                 else {
-                                    foreach (JNSCH hs in cgw) {
+                                    foreach (LayoutCard hs in cgw) {
                                         if (hs.byo == 1 && hs.byr.Y == cjk) {
                                             return hs.GetRowIndex();
                                         }
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
 
                         #region re-calculate displayElements
                         if (cgw == null) {
-                            cgw = new JNSCF();
+                            cgw = new CardList();
                         }
                         cgw.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
@@ -237,7 +237,7 @@ namespace Janus.Windows.GridEX
                             row.IsDirty = false;
                             GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
                             GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
-                            JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
+                            LayoutCard currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
                             #region new header space placement
@@ -327,7 +327,7 @@ namespace Janus.Windows.GridEX
 
                                         RowType type = rowMore.RowType;
                                         GridEXFormatStyle formatting;
-                                        JNSCJ rowBounds;
+                                        LayoutRow rowBounds;
 
                                         switch (type) {
                                             case RowType.GroupHeader:
@@ -566,9 +566,9 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 if (cgr == View.TableView) {
-                    JNSCJ matchingRow = null;
+                    LayoutRow matchingRow = null;
                     if (cgx != null) {
-                        foreach (JNSCJ tempLine in cgx) {
+                        foreach (LayoutRow tempLine in cgx) {
                             if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -576,7 +576,7 @@ namespace Janus.Windows.GridEX
                         }
                     }
                     if (matchingRow == null && cgy != null) {
-                        foreach (JNSCJ tempLine in cgy) {
+                        foreach (LayoutRow tempLine in cgy) {
                             if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -591,9 +591,9 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 else {
-                    JNSCH matchingHeaderSpace = null;
+                    LayoutCard matchingHeaderSpace = null;
                     if (cgw != null) {
-                        foreach (JNSCH headerSpace in cgw) {
+                        foreach (LayoutCard headerSpace in cgw) {
                             if (headerSpace.bys != null && headerSpace.bys == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
@@ -608,7 +608,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            private void invalidateRow(JNSCK line) {
+            private void invalidateRow(LayoutItem line) {
                 if (line == null) {
                     return;
                 }
@@ -621,9 +621,9 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 if (cgr == View.TableView) { // table-view version
-                    JNSCJ matchingRow = null;
+                    LayoutRow matchingRow = null;
                     if (cgx != null) {
-                        foreach (JNSCJ tempLine in cgx) {
+                        foreach (LayoutRow tempLine in cgx) {
                             if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -631,7 +631,7 @@ namespace Janus.Windows.GridEX
                         }
                     }
                     if (matchingRow == null && cgy != null) {
-                        foreach (JNSCJ tempLine in cgy) {
+                        foreach (LayoutRow tempLine in cgy) {
                             if (tempLine.bze != null && tempLine.bze == row) {
                                 matchingRow = tempLine;
                                 break;
@@ -654,7 +654,7 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 if (cgx != null) {
-                    foreach (JNSCJ line in cgx) {
+                    foreach (LayoutRow line in cgx) {
                         if (line.bze != null && line.bze.Selected) {
                             Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.bzd.Y,
                                 ClientRectangle.Width, line.bza);
@@ -663,7 +663,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
                 if (cgy != null) {
-                    foreach (JNSCJ line in cgy) {
+                    foreach (LayoutRow line in cgy) {
                         if (line.bze != null && line.bze.Selected) {
                             Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.bzd.Y,
                                 ClientRectangle.Width, line.bza);
@@ -729,16 +729,16 @@ namespace Janus.Windows.GridEX
             }
             #endregion
             #region · Edit · 
-                private JNSCK calcEditCell(GridEXRow row, GridEXColumn column) {
+                private LayoutItem calcEditCell(GridEXRow row, GridEXColumn column) {
                     if (row == null || column == null) {
                         return null;
                     }
 
                     if (cgr == View.TableView) {
                         if (cgy != null) {
-                            foreach (JNSCJ line in cgy) {
+                            foreach (LayoutRow line in cgy) {
                                 if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (JNSCK cell in line.byx) {
+                                    foreach (LayoutItem cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -748,9 +748,9 @@ namespace Janus.Windows.GridEX
                         }
 
                         if (cgx != null) {
-                            foreach (JNSCJ line in cgx) {
+                            foreach (LayoutRow line in cgx) {
                                 if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (JNSCK cell in line.byx) {
+                                    foreach (LayoutItem cell in line.byx) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -762,9 +762,9 @@ namespace Janus.Windows.GridEX
 
                     else {
                         if (cgw != null) {
-                            foreach (JNSCH headerSpace in cgw) {
+                            foreach (LayoutCard headerSpace in cgw) {
                                 if (headerSpace.bys == row.JNSBF) {
-                                    foreach (JNSCK header in headerSpace.byk) {
+                                    foreach (LayoutItem header in headerSpace.byk) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
                                         }
@@ -775,15 +775,15 @@ namespace Janus.Windows.GridEX
                     }
                     return null;
                 }
-                private JNSCK calcEditFilterCell(GridEXRow row, GridEXColumn column) {
+                private LayoutItem calcEditFilterCell(GridEXRow row, GridEXColumn column) {
                     if (row == null || column == null) {
                         return null;
                     }
 
                     if (cgr == View.TableView && cgy != null) {
-                        foreach (JNSCJ line in cgy) {
+                        foreach (LayoutRow line in cgy) {
                             if (line.bze == row) {
-                                foreach (JNSCK cell in line.byx) {
+                                foreach (LayoutItem cell in line.byx) {
                                     if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {
                                         return cell;
                                     }
@@ -795,7 +795,7 @@ namespace Janus.Windows.GridEX
                     return null;
                 }
 
-                private GridEXFormatStyle calcEditCellStyle(JNSCK editCell) {
+                private GridEXFormatStyle calcEditCellStyle(LayoutItem editCell) {
                     GridEXRow row = editCell.Owner.bze;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
@@ -868,7 +868,7 @@ namespace Janus.Windows.GridEX
                 ao();
             }
             // Make sure that this is a record row or an editable filter row.
-            private bool canStartEditing2(JNSCK cell) {
+            private bool canStartEditing2(LayoutItem cell) {
                 if (cell != null) {
                     if (cell.Owner == null || cell.Owner.bze == null) {
                         return false;
@@ -897,7 +897,7 @@ namespace Janus.Windows.GridEX
                     catch { }
                 }
 
-                JNSCK editCell = calcEditCell(cis, cit);
+                LayoutItem editCell = calcEditCell(cis, cit);
 
                 if (canStartEditing2(editCell)) {
                     cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
@@ -992,7 +992,7 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            private void beginCustomEditEvent(JNSCK cell, object initialValue, char keyChar) {
+            private void beginCustomEditEvent(LayoutItem cell, object initialValue, char keyChar) {
                 GridEXFormatStyle style2 = calcEditCellStyle(cell);
                 if (style2.Font == null) {
                     style2.Font = (Font)style2.GetFont(Font).Clone();
@@ -1001,7 +1001,7 @@ namespace Janus.Windows.GridEX
                 OnInitCustomEdit(e);
                 ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
-            private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
+            private void filterEdit(LayoutItem cell, char keyChar, bool displayImmediately, bool startTimer) {
                 if (cell.Column.ActAsSelector) {
                     return;
                 }

@@ -21,8 +21,8 @@ namespace Janus.Windows.GridEX
 		private void CalculateScrollBars(Graphics graphics)
 		{
 			this.cgv = true;
-			this.cgy = new JNSCI();
-			this.cgx = new JNSCI();
+			this.cgy = new LayoutRowList();
+			this.cgx = new LayoutRowList();
 			this.cjp = new Rectangle[0];
 			Rectangle client = this.ClientRectangle;
 			int y = client.Top;
@@ -40,7 +40,7 @@ namespace Janus.Windows.GridEX
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
 			if (groupByBoxHeight > 0)
 			{
-				JNSCJ groupByBox = new JNSCJ(this.cgi, LayoutRowType.GroupByBox);
+				LayoutRow groupByBox = new LayoutRow(this.cgi, LayoutRowType.GroupByBox);
 				groupByBox.bza = groupByBoxHeight;
 				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
 				this.LayoutGroupByBox(graphics, groupByBox);
@@ -51,7 +51,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle headerStyle = this.CreateHeaderFormatStyle(this.cgi);
 			if (this.cgi.gvo(graphics, headerStyle) > 0)
 			{
-				JNSCJ header = this.cgi.a(graphics, headerStyle);
+				LayoutRow header = this.cgi.a(graphics, headerStyle);
 				header.SetTop(y);
 				this.cgy.Add(header);
 				y += header.bza;
@@ -60,7 +60,7 @@ namespace Janus.Windows.GridEX
 			if (this.FilterRowCount > 0)
 			{
 				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.cgi);
-				JNSCJ filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
+				LayoutRow filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
 				filter.e = filterRowPosition;
 				filter.SetTop(y);
 				this.cgy.Add(filter);
@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = this.g(record);
 				this.FormatRow(row, false);
 				GridEXTable table = row.Table != null ? row.Table : this.cgi;
-				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
+				LayoutRow layout = this.LayoutRow(graphics, table, row, record, frozen);
 				layout.e = i;
 				layout.SetTop(y);
 				this.cgx.Add(layout);
@@ -104,12 +104,12 @@ namespace Janus.Windows.GridEX
 		/// The group-by box's items: a header per group of the root table, side by side, or the
 		/// info text when nothing is grouped.
 		/// </summary>
-		private void LayoutGroupByBox(Graphics graphics, JNSCJ box)
+		private void LayoutGroupByBox(Graphics graphics, LayoutRow box)
 		{
 			int x = box.bzd.Left + 8;
 			if (this.cgi.Groups.Count == 0)
 			{
-				JNSCK info = new JNSCK(LayoutItemType.GroupByBoxInfo, box, null);
+				LayoutItem info = new LayoutItem(LayoutItemType.GroupByBoxInfo, box, null);
 				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.cgi);
 				info.Measure(infoStyle, false, graphics, this.Font);
 				infoStyle.Release();
@@ -121,7 +121,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.cgi);
 			foreach (GridEXGroup group in this.cgi.Groups)
 			{
-				JNSCK header = new JNSCK(LayoutItemType.GroupByBoxHeader, box, group.Column);
+				LayoutItem header = new LayoutItem(LayoutItemType.GroupByBoxHeader, box, group.Column);
 				header.Group = group;
 				header.Measure(style, false, graphics, this.Font);
 				header.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - header.Bounds.Height) / 2);
@@ -134,10 +134,10 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of one row by its kind, with the row's style.
 		/// </summary>
-		private JNSCJ LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, InternalRow record, int frozen)
+		private LayoutRow LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, InternalRow record, int frozen)
 		{
 			GridEXFormatStyle style;
-			JNSCJ layout;
+			LayoutRow layout;
 			switch (row.RowType)
 			{
 				case RowType.GroupHeader:
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 		/// The height of the group-by box: one line of its info text (or of its group headers)
 		/// with a margin.
 		/// </summary>
-		private int MeasureGroupByBox(JNSCI info, Graphics graphics, GridEXTable table, object state, int top)
+		private int MeasureGroupByBox(LayoutRowList info, Graphics graphics, GridEXTable table, object state, int top)
 		{
 			GridEXFormatStyle style = this.CalcGroupByBoxInfoFormatStyle(table);
 			Font font = style.GetFont(this.Font);
@@ -185,10 +185,10 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Draws the column headers of a header row with the table's header style.
 		/// </summary>
-		private void DrawRowColumnHeader(Graphics graphics, JNSCJ row)
+		private void DrawRowColumnHeader(Graphics graphics, LayoutRow row)
 		{
 			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.byy);
-			foreach (JNSCK item in row.byx)
+			foreach (LayoutItem item in row.byx)
 			{
 				GridEXFormatStyle itemStyle = item.Column != null && item.Column.HeaderStyle != null ? style.Combine(item.Column.HeaderStyle) : style;
 				this.PaintElement(graphics, item, itemStyle);

@@ -111,7 +111,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether item is the cell of a selector (check box) column.
 		/// </summary>
-		private bool IsRowSelector(JNSCK item)
+		private bool IsRowSelector(LayoutItem item)
 		{
 			return item != null && item.Column != null && item.Column.ActAsSelector;
 		}
@@ -409,7 +409,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether element belongs to a row its table's filter leaves out.
 		/// </summary>
-		private bool IsFilteredOut(JNSCK element)
+		private bool IsFilteredOut(LayoutItem element)
 		{
 			if (element == null || element.Owner == null || element.Owner.bze == null)
 				return false;
@@ -522,16 +522,16 @@ namespace Janus.Windows.GridEX
 			return this.layoutManager;
 		}
 	
-		private JNSAZ screenColors;
+		private GridColorScheme screenColors;
 
 		/// <summary>
 		/// The colours items are painted with on screen: the grid's font, grid line colour and
 		/// line style.
 		/// </summary>
-		private JNSAZ GetScreenColorScheme()
+		private GridColorScheme GetScreenColorScheme()
 		{
 			if (this.screenColors == null)
-				this.screenColors = new JNSAZ();
+				this.screenColors = new GridColorScheme();
 			this.screenColors.Font = this.Font;
 			this.screenColors.GridLineColor = this.ckl.IsEmpty ? SystemColors.ControlDark : this.ckl;
 			this.screenColors.LineStyle = this.ckn == GridLineStyle.Default ? GridLineStyle.Solid : this.ckn;
@@ -604,7 +604,7 @@ namespace Janus.Windows.GridEX
 		/// the row could not become current. A Ctrl-click in a multiple selection leaves the
 		/// selection to the caller, which adds the row to it or takes it out.
 		/// </summary>
-		private bool a(JNSCK item, bool select)
+		private bool a(LayoutItem item, bool select)
 		{
 			if (item == null || item.Owner == null)
 				return false;
@@ -817,7 +817,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether cell belongs to a frozen column.
 		/// </summary>
-		private bool IsFrozenCell(JNSCK cell)
+		private bool IsFrozenCell(LayoutItem cell)
 		{
 			return cell != null && cell.Column != null && cell.Column.Position < this.FrozenColumnsDrawingArea;
 		}
@@ -859,7 +859,7 @@ namespace Janus.Windows.GridEX
 		{
 			this.cgv = true;
 			if (this.cgw == null)
-				this.cgw = new JNSCF();
+				this.cgw = new CardList();
 			this.cgw.Clear();
 			this.cjp = new Rectangle[0];
 			this.cardsHeight = 0;
@@ -874,7 +874,7 @@ namespace Janus.Windows.GridEX
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
 				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);
-				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
+				LayoutCard card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
 				card.byr = new Point(this.cjk, this.cjk);
@@ -903,31 +903,31 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// A card of row: its caption and a cell per visible column, one under the other.
 		/// </summary>
-		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
+		private LayoutCard CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
 		{
 			GridEXTable table = row.Table != null ? row.Table : this.cgi;
 			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
 			int captionWidth = Math.Max(1, width / 3);
-			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
+			LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
 			owner.bze = row;
 			owner.e = row.Position;
 			int y = 0;
-			JNSCK caption = new JNSCK(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
+			LayoutItem caption = new LayoutItem(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
 			owner.byx.Add(caption);
 			y += lineHeight;
 			foreach (GridEXColumn column in table.Columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
 					continue;
-				owner.byx.Add(new JNSCK(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
-				owner.byx.Add(new JNSCK(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
+				owner.byx.Add(new LayoutItem(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
+				owner.byx.Add(new LayoutItem(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
 				y += lineHeight;
 			}
 			owner.bza = y;
 			owner.bzd = new Rectangle(0, 0, width, y);
-			JNSCH card = new JNSCH(row.JNSBF, new Size(width, y));
+			LayoutCard card = new LayoutCard(row.JNSBF, new Size(width, y));
 			card.GridEXRow = row;
-			foreach (JNSCK item in owner.byx)
+			foreach (LayoutItem item in owner.byx)
 				card.byk.Add(item);
 			return card;
 		}
@@ -971,7 +971,7 @@ namespace Janus.Windows.GridEX
 				row.Expanded = !row.Expanded;
 				return;
 			}
-			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
+			LayoutItem item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
 			// A cell's button makes its cell current and is pressed: a drop-down arrow or a spinner
@@ -1029,7 +1029,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Presses or releases a header button (header buttons are not laid out here).
 		/// </summary>
-		private void HandleHeaderButtons(JNSCK button, bool pressed)
+		private void HandleHeaderButtons(LayoutItem button, bool pressed)
 		{
 			if (button != null)
 			{

@@ -360,8 +360,8 @@ namespace Janus.Windows.GridEX
 
 		JanusAppearance IJanusFormatStyle.Appearance
 		{
-			get { return JNSCD.a(this.Appearance); }
-			set { this.Appearance = JNSCD.a(value); }
+			get { return CommonEnumConverter.a(this.Appearance); }
+			set { this.Appearance = CommonEnumConverter.a(value); }
 		}
 
 		JanusAlphaMode IJanusFormatStyle.BackColorAlphaMode
@@ -384,8 +384,8 @@ namespace Janus.Windows.GridEX
 
 		JanusTriState IJanusFormatStyle.FontBold
 		{
-			get { return JNSCD.a(this.FontBold); }
-			set { this.FontBold = JNSCD.a(value); }
+			get { return CommonEnumConverter.a(this.FontBold); }
+			set { this.FontBold = CommonEnumConverter.a(value); }
 		}
 
 		JanusTriState IJanusFormatStyle.FontItalic
@@ -414,8 +414,8 @@ namespace Janus.Windows.GridEX
 
 		JanusImageHorizontalAlignment IJanusFormatStyle.ImageHorizontalAlign
 		{
-			get { return JNSCD.a(this.ImageHorizontalAlignment); }
-			set { this.ImageHorizontalAlignment = JNSCD.a(value); }
+			get { return CommonEnumConverter.a(this.ImageHorizontalAlignment); }
+			set { this.ImageHorizontalAlignment = CommonEnumConverter.a(value); }
 		}
 
 		JanusImageVerticalAlignment IJanusFormatStyle.ImageVerticalAlign
@@ -426,14 +426,14 @@ namespace Janus.Windows.GridEX
 
 		JanusTextAlignment IJanusFormatStyle.LineAlignment
 		{
-			get { return JNSCD.a(this.LineAlignment); }
-			set { this.LineAlignment = JNSCD.a(value); }
+			get { return CommonEnumConverter.a(this.LineAlignment); }
+			set { this.LineAlignment = CommonEnumConverter.a(value); }
 		}
 
 		JanusTextAlignment IJanusFormatStyle.TexAlignment
 		{
-			get { return JNSCD.a(this.TextAlignment); }
-			set { this.TextAlignment = JNSCD.a(value); }
+			get { return CommonEnumConverter.a(this.TextAlignment); }
+			set { this.TextAlignment = CommonEnumConverter.a(value); }
 		}
 
 		int IJanusFormatStyle.Alpha

@@ -382,11 +382,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return Janus.Windows.GridEX.Internal.JNSCD.a(this.aggregateFunction);
+				return Janus.Windows.GridEX.Internal.CommonEnumConverter.a(this.aggregateFunction);
 			}
 			set
 			{
-				this.AggregateFunction = Janus.Windows.GridEX.Internal.JNSCD.a(value);
+				this.AggregateFunction = Janus.Windows.GridEX.Internal.CommonEnumConverter.a(value);
 			}
 		}
 		
@@ -406,11 +406,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return Janus.Windows.GridEX.Internal.JNSCD.a(this.totalFormatMode);
+				return Janus.Windows.GridEX.Internal.CommonEnumConverter.a(this.totalFormatMode);
 			}
 			set
 			{
-				this.TotalFormatMode = Janus.Windows.GridEX.Internal.JNSCD.a(value);
+				this.TotalFormatMode = Janus.Windows.GridEX.Internal.CommonEnumConverter.a(value);
 			}
 		}
 		

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 			return this.gridEX == null ? new GridEXFormatStyle() : this.gridEX.CreateHeaderFormatStyle(table);
 		}
 
-		internal GridEXFormatStyle CalcGroupFormatStyle(JNSCK element, bool total)
+		internal GridEXFormatStyle CalcGroupFormatStyle(LayoutItem element, bool total)
 		{
 			if (this.gridEX == null)
 				return new GridEXFormatStyle();
@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (!measure && lineHeight > 0)
 			{
-				JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
+				LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
 				owner.bze = row;
 				// The columns run from the layout's offset to its right edge.
 				int right = page.Left + layout.TotalWidth;
@@ -248,9 +248,9 @@ namespace Janus.Windows.GridEX
 		/// Paints one printed item through the grid, in the style of its kind: a header in its column's header
 		/// style, a record's cell in its cell's.
 		/// </summary>
-		private void Paint(Graphics graphics, JNSCJ owner, LayoutItemType type, GridEXColumn column, GridEXColumnSet set, GridEXFormatStyle style, Rectangle bounds)
+		private void Paint(Graphics graphics, LayoutRow owner, LayoutItemType type, GridEXColumn column, GridEXColumnSet set, GridEXFormatStyle style, Rectangle bounds)
 		{
-			JNSCK item = new JNSCK(type, owner, column, bounds);
+			LayoutItem item = new LayoutItem(type, owner, column, bounds);
 			item.ColumnSet = set;
 			item.Format = new LayoutFormat(owner.byy.GetGridLines());
 			item.AllowedBorders = BorderFlags.Right | BorderFlags.Bottom;
@@ -284,10 +284,10 @@ namespace Janus.Windows.GridEX
 				this.gridEX.FormatRow(row, false);
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
-				JNSCH card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
+				LayoutCard card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
 				if (!pager.a(card))
 					break;
-				foreach (JNSCK item in card.byk)
+				foreach (LayoutItem item in card.byk)
 					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);
 				headerStyle.Release();
 				rowStyle.Release();
@@ -302,6 +302,6 @@ namespace Janus.Windows.GridEX
 	/// </summary>
 	internal class PrintingColorScheme
 	{
-		internal JNSAZ ColorScheme = new JNSAZ();
+		internal GridColorScheme ColorScheme = new GridColorScheme();
 	}
 }

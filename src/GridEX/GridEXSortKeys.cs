@@ -219,8 +219,8 @@ namespace Janus.Windows.GridEX
 
         JanusSortOrder IJanusSortKey.SortOrder
         {
-            get { return JNSCD.a(sortOrder); }
-            set { this.SortOrder = JNSCD.a(value); }
+            get { return CommonEnumConverter.a(sortOrder); }
+            set { this.SortOrder = CommonEnumConverter.a(value); }
         }
 
         IJanusFieldOwner IJanusSortKey.Owner

@@ -857,12 +857,12 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The column header row.
 		/// </summary>
-		internal JNSCJ a(Graphics graphics, GridEXFormatStyle style)
+		internal LayoutRow a(Graphics graphics, GridEXFormatStyle style)
 		{
 			return this.BuildRow(graphics, null, LayoutRowType.ColumnHeader, LayoutItemType.ColumnHeader, style, this.gvo(graphics, style));
 		}
 
-		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, bool rightToLeft)
+		internal LayoutRow a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, bool rightToLeft)
 		{
 			return this.a(graphics, style);
 		}
@@ -870,13 +870,13 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a record (or new-record) row.
 		/// </summary>
-		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
+		internal LayoutRow a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			LayoutRowType type = row != null && row.RowType == RowType.NewRecord ? LayoutRowType.NewRow : LayoutRowType.DataRow;
 			return this.BuildRow(graphics, row, type, LayoutItemType.Cell, style, this.GetRowHeight(graphics, row, style));
 		}
 
-		internal JNSCJ a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int width, int frozenColumns)
+		internal LayoutRow a(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int width, int frozenColumns)
 		{
 			return this.a(graphics, row, previous, style, frozenColumns);
 		}
@@ -884,14 +884,14 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a group header row: one item across the row after the group indent.
 		/// </summary>
-		internal JNSCJ e(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
+		internal LayoutRow e(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
-			JNSCJ layout = new JNSCJ(this, LayoutRowType.GroupHeaderRow);
+			LayoutRow layout = new LayoutRow(this, LayoutRowType.GroupHeaderRow);
 			layout.bze = row;
 			layout.bza = this.LineHeight(graphics, style);
 			int width = Math.Max(this.gvd(), 1);
 			layout.bzd = new Rectangle(0, 0, width, layout.bza);
-			JNSCK item = new JNSCK(LayoutItemType.GroupHeaderRow, layout, null, layout.bzd);
+			LayoutItem item = new LayoutItem(LayoutItemType.GroupHeaderRow, layout, null, layout.bzd);
 			item.Format = new LayoutFormat(this.GetGridLines());
 			layout.byx.Add(item);
 			return layout;
@@ -900,7 +900,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of a group total row.
 		/// </summary>
-		internal JNSCJ d(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
+		internal LayoutRow d(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			return this.BuildRow(graphics, row, LayoutRowType.GroupTotalRow, LayoutItemType.GroupTotalCell, style, this.LineHeight(graphics, style));
 		}
@@ -908,7 +908,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of the filter row, under the column headers.
 		/// </summary>
-		internal JNSCJ c(Graphics graphics, GridEXRow row, GridEXFormatStyle style)
+		internal LayoutRow c(Graphics graphics, GridEXRow row, GridEXFormatStyle style)
 		{
 			return this.BuildRow(graphics, row, LayoutRowType.FilterRow, LayoutItemType.FilterRowCell, style, this.LineHeight(graphics, style));
 		}
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of the total row.
 		/// </summary>
-		internal JNSCJ b(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
+		internal LayoutRow b(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			return this.BuildRow(graphics, row, LayoutRowType.TotalRow, LayoutItemType.TotalRowCell, style, this.LineHeight(graphics, style));
 		}
@@ -931,9 +931,9 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Lays the row out column by column in the order shown, after the row header.
 		/// </summary>
-		private JNSCJ BuildRow(Graphics graphics, GridEXRow row, LayoutRowType rowType, LayoutItemType cellType, GridEXFormatStyle style, int height)
+		private LayoutRow BuildRow(Graphics graphics, GridEXRow row, LayoutRowType rowType, LayoutItemType cellType, GridEXFormatStyle style, int height)
 		{
-			JNSCJ layout = new JNSCJ(this, rowType);
+			LayoutRow layout = new LayoutRow(this, rowType);
 			layout.bze = row;
 			layout.bza = height;
 			int x = 0;
@@ -941,7 +941,7 @@ namespace Janus.Windows.GridEX
 			if (headerWidth > 0)
 			{
 				LayoutItemType headerType = rowType == LayoutRowType.ColumnHeader ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader;
-				layout.byx.Add(new JNSCK(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
+				layout.byx.Add(new LayoutItem(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
 			}
 			// In a hierarchical grid a table's rows are indented by its depth, and the records of a
@@ -954,7 +954,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (rowType == LayoutRowType.DataRow || rowType == LayoutRowType.ColumnHeader)
 					{
-						JNSCK box = new JNSCK(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
+						LayoutItem box = new LayoutItem(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
 						box.Format = new LayoutFormat(this.GetGridLines());
 						layout.byx.Add(box);
 					}
@@ -965,7 +965,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.BuildColumnSets(layout, rowType, cellType, x, height);
 				// Column sets keep no frozen part (GetFrozenCellsRight): the whole row scrolls.
-				foreach (JNSCK item in layout.byx)
+				foreach (LayoutItem item in layout.byx)
 					item.ExtendsOverColumns = true;
 				return layout;
 			}
@@ -973,7 +973,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (!column.Visible)
 					continue;
-				JNSCK item = new JNSCK(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
+				LayoutItem item = new LayoutItem(cellType, layout, column, new Rectangle(x, 0, column.Width, height));
 				// The columns after the frozen ones scroll with the horizontal bar.
 				item.ExtendsOverColumns = this.GridEX == null || column.Position >= this.GridEX.FrozenColumns;
 				item.SetMargins(column);
@@ -983,16 +983,16 @@ namespace Janus.Windows.GridEX
 			}
 			// With no column frozen the row header scrolls too (FrozenColumns = -1 keeps just the row header).
 			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
-				foreach (JNSCK item in layout.byx)
+				foreach (LayoutItem item in layout.byx)
 					item.ExtendsOverColumns = true;
 			// A record's cells get their buttons (drop-down arrow, spinner, column button), which scroll with them.
 			if (row != null && cellType == LayoutItemType.Cell)
-				foreach (JNSCK item in layout.byx)
+				foreach (LayoutItem item in layout.byx)
 					if (item.ItemType == LayoutItemType.Cell)
 					{
 						item.CreateButtons(new LayoutStyleInfo(), false, graphics, this.GridEX == null ? Control.DefaultFont : this.GridEX.Font);
 						if (item.ChildItems != null)
-							foreach (JNSCK button in item.ChildItems)
+							foreach (LayoutItem button in item.ChildItems)
 								button.ExtendsOverColumns = item.ExtendsOverColumns;
 					}
 			layout.bzd = new Rectangle(0, 0, x, height);
@@ -1004,7 +1004,7 @@ namespace Janus.Windows.GridEX
 		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
 		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
 		/// </summary>
-		private void BuildColumnSets(JNSCJ layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
+		private void BuildColumnSets(LayoutRow layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
 		{
 			bool header = rowType == LayoutRowType.ColumnHeader;
 			int setHeader = header && (this.GridEX == null || this.GridEX.AreColumnSetsVisible()) ? height : 0;
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (setHeader > 0)
 				{
-					JNSCK setItem = new JNSCK(LayoutItemType.ColumnSetHeader, layout, null, new Rectangle(x, 0, set.Width, setHeader));
+					LayoutItem setItem = new LayoutItem(LayoutItemType.ColumnSetHeader, layout, null, new Rectangle(x, 0, set.Width, setHeader));
 					setItem.ColumnSet = set;
 					setItem.Format = new LayoutFormat(this.GetGridLines());
 					layout.byx.Add(setItem);
@@ -1034,15 +1034,15 @@ namespace Janus.Windows.GridEX
 					{
 						Rectangle bounds = new Rectangle(x, setHeader + row * height, set.GetColumnWidth(col), height);
 						GridEXColumn column = row < cells.GetLength(0) ? cells[row, col] : null;
-						JNSCK item;
+						LayoutItem item;
 						if (column != null && column.Visible)
 						{
-							item = new JNSCK(cellType, layout, column, bounds);
+							item = new LayoutItem(cellType, layout, column, bounds);
 							item.SetMargins(column);
 						}
 						else if (header)
 						{
-							item = new JNSCK(LayoutItemType.EmptyHeader, layout, null, bounds);
+							item = new LayoutItem(LayoutItemType.EmptyHeader, layout, null, bounds);
 							item.bzx = row;
 							item.bzw = col;
 						}

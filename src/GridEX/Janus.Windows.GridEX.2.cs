@@ -97,7 +97,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (this.Group.CaptionProvider != null)
                     {
-                        JNSCM captionProvider = (JNSCM) this.Group.CaptionProvider;
+                        IGroupCaptionProvider captionProvider = (IGroupCaptionProvider) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
                     else if (!JNSBA.IsNullOrDBNull(obj3))

@@ -22,9 +22,9 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The painter of a button or header item in the classic look.
 		/// </summary>
-		internal JNSBJ CreatePainter(JNSCK item)
+		internal LayoutItemPainter CreatePainter(LayoutItem item)
 		{
-			return new JNSAZ().GetCellPainter(item);
+			return new GridColorScheme().GetCellPainter(item);
 		}
 
 		internal VisualStyleInfo GetVisualStyleInfo()

@@ -11,7 +11,7 @@ namespace Janus.Windows.GridEX.Design
 		/// A press on a header: once the mouse leaves the drag box around the press (dragBounds, on the
 		/// screen) the header is dragged, a column to an empty place of a set, a set between the sets.
 		/// </summary>
-		private void a(MouseEventArgs e, JNSCK jnsck)
+		private void a(MouseEventArgs e, LayoutItem jnsck)
 		{
 			if (e.Button != MouseButtons.Left)
 				return;

@@ -10,23 +10,23 @@ namespace Janus.Windows.GridEX.Design
 	{
 		private GridEX grid;
 		private GridEXTable table;
-		private JNSCJ headerRow = null;
+		private LayoutRow headerRow = null;
 		private int scrollOffset;
 		private int layoutWidth = 0;
 		private object selectedObject;
 		private Rectangle selectionBounds;
 		private EventHandler selectedObjectChange;
       
-		private JNSBC resizeInfo;
+		private ResizeState resizeInfo;
       
-		private JNSCK resizedItem;
+		private LayoutItem resizedItem;
 		private bool resizing = false;
-		private JNSAY dragHeader;
+		private DragHeader dragHeader;
 		private bool draggingHeader = false;
 		private bool restrictedDrag = false;
 		private bool dragCancelled = false;
 		private Rectangle dragBounds;
-		private JNSCK targetEmptyHeader = null;
+		private LayoutItem targetEmptyHeader = null;
 		private EventHandler headerDragged;
 		private Cursor previousCursor = null;
       
@@ -66,7 +66,7 @@ namespace Janus.Windows.GridEX.Design
           
 			this.layoutWidth = 0;
           
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.byx)
 			{
 				if (jnsck.Bounds.Right > this.layoutWidth)
 					this.layoutWidth = jnsck.Bounds.Right;
@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX.Design
           
 			if (selectedObject is GridEXColumnSet)
 			{
-				foreach (JNSCK jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.byx)
 				{
 					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
@@ -172,7 +172,7 @@ namespace Janus.Windows.GridEX.Design
 			}
 			else if (selectedObject is GridEXColumn)
 			{
-				foreach (JNSCK jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.byx)
 				{
 					if (jnsck.Column == selectedObject)
 					{
@@ -205,7 +205,7 @@ namespace Janus.Windows.GridEX.Design
 			if (this.headerRow != null)
 			{
 				object obj = null;
-				JNSCK jnsck = this.GetResizeItemAt(e.X, e.Y);
+				LayoutItem jnsck = this.GetResizeItemAt(e.X, e.Y);
               
 				if (jnsck != null)
 				{
@@ -223,7 +223,7 @@ namespace Janus.Windows.GridEX.Design
 
 				jnsck = null;
               
-				foreach (JNSCK jnsck2 in this.headerRow.byx)
+				foreach (LayoutItem jnsck2 in this.headerRow.byx)
 				{
 					if (this.GetDisplayRectangle(jnsck2.Bounds, jnsck2.ExtendsOverColumns).Contains(e.X, e.Y))
 					{
@@ -281,7 +281,7 @@ namespace Janus.Windows.GridEX.Design
             
 			this.grid.SetUpPaintEventArgs();
             
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.byx)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                 
@@ -315,7 +315,7 @@ namespace Janus.Windows.GridEX.Design
           
 		}
       
-		private JNSCJ GetRowAt(Point point)
+		private LayoutRow GetRowAt(Point point)
 		{
 			if (this.headerRow != null && point.Y >= this.headerRow.bzd.Y && point.Y < this.headerRow.bzd.Y + this.headerRow.bza)
 			{
@@ -423,13 +423,13 @@ namespace Janus.Windows.GridEX.Design
 			}
 		}
       
-		private JNSAY CreateDragHeader(Graphics graphics, JNSCK jnsck, int i, int k)
+		private DragHeader CreateDragHeader(Graphics graphics, LayoutItem jnsck, int i, int k)
 		{
 			return this.CreateDragHeaderCore(graphics, jnsck, i, k);
 		}
-		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK jnsck, int i, int k)
+		private DragHeader CreateDragHeaderCore(Graphics graphics, LayoutItem jnsck, int i, int k)
 		{
-			return new JNSDA(graphics, jnsck, i, k);
+			return new WindowDragHeader(graphics, jnsck, i, k);
 		}
 
 		private void UpdateHeaderDrag(QueryContinueDragEventArgs queryContinueDragEventArgs)
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX.Design
           
 			point = this.PointToClient(point);
           
-			JNSCJ rowRoot = this.GetRowAt(point);
+			LayoutRow rowRoot = this.GetRowAt(point);
 			dragHeader.buj = rowRoot;
           
 			if (rowRoot != null)
@@ -494,7 +494,7 @@ namespace Janus.Windows.GridEX.Design
                       
 						bool found = false;
                       
-						foreach (JNSCK jnsck in rowRoot.byx)
+						foreach (LayoutItem jnsck in rowRoot.byx)
 						{
 							targetRectangle = GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                           
@@ -714,7 +714,7 @@ namespace Janus.Windows.GridEX.Design
       
 		protected override void OnMouseMove (MouseEventArgs e)
 		{
-			JNSCK jnsck = GetResizeItemAt(e.X, e.Y);
+			LayoutItem jnsck = GetResizeItemAt(e.X, e.Y);
           
 			if (jnsck != null)
 			{
@@ -726,11 +726,11 @@ namespace Janus.Windows.GridEX.Design
 			}
 		}
 
-		private JNSCK GetResizeItemAt(int X, int Y)
+		private LayoutItem GetResizeItemAt(int X, int Y)
 		{
 			Point point = new Point(X, Y);
 
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.byx)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 

@@ -622,10 +622,10 @@ namespace Janus.Windows.GridEX.EditControls
             {
                 if (buttons[button].Enabled && (buttons[button].Hot || buttons[button].Pressed))
                 {
-                    JNSCK style = new JNSCK(LayoutItemType.FreeButton, null, null);
+                    LayoutItem style = new LayoutItem(LayoutItemType.FreeButton, null, null);
                     style.IsHot = buttons[button].Hot;
                     style.IsPressed = buttons[button].Pressed;
-                    JNSBJ painter = controlStyle.VisualStyleManager.CreatePainter(style);
+                    LayoutItemPainter painter = controlStyle.VisualStyleManager.CreatePainter(style);
 
                     painter.PaintBackground(g, style, null,
                                             buttons[button].ButtonRectangle, false, false);

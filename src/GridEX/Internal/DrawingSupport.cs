@@ -182,7 +182,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// A set of the distinct values found in a column.
 	/// </summary>
-	internal class JNSCL : ArrayList
+	internal class DistinctValueList : ArrayList
 	{
 		public override int Add(object value)
 		{
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Gives the caption of a group row for a group value.
 	/// </summary>
-	internal interface JNSCM
+	internal interface IGroupCaptionProvider
 	{
 		string GetCaption(object groupValue);
 	}

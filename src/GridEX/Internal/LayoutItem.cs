@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Utility class to maintain information about GridEX Layout items
 	/// </summary>
-	internal class JNSCK
+	internal class LayoutItem
     {
         #region Internal fields
 
@@ -19,13 +19,13 @@ namespace Janus.Windows.GridEX.Internal
 
         private bool hasCustomSize = false;
 
-        internal JNSCK[] ChildItems = null;
-        internal JNSCK ParentItem = null;
+        internal LayoutItem[] ChildItems = null;
+        internal LayoutItem ParentItem = null;
         private Size customSize;
         internal bool IsHot;
         internal bool IsPressed;
         internal GridEXGroup Group;
-        internal JNSCJ Owner;
+        internal LayoutRow Owner;
         internal int ItemIndex = 0;
         internal GridEXColumn Column;
         internal Rectangle Bounds;
@@ -56,7 +56,7 @@ namespace Janus.Windows.GridEX.Internal
         /// The header button of a column header (none is laid out) and the space between the
         /// lines of a multi-line item.
         /// </summary>
-        internal JNSCK HeaderButton;
+        internal LayoutItem HeaderButton;
         internal int LineSeparation;
 
         internal bool NoRightGridLine()
@@ -111,12 +111,12 @@ namespace Janus.Windows.GridEX.Internal
 
         #region Constructors
 
-        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column)
+        internal LayoutItem(LayoutItemType type, LayoutRow owner, GridEXColumn column)
             : this(type, owner, column, Rectangle.Empty)
 		{
 		}
 
-        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column, Rectangle rect)
+        internal LayoutItem(LayoutItemType type, LayoutRow owner, GridEXColumn column, Rectangle rect)
 		{
             this.Column = column;
             this.Owner = owner;
@@ -191,10 +191,10 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal JNSCK GetDropDownButton()
+        internal LayoutItem GetDropDownButton()
         {
             if (ChildItems != null)
-                foreach (JNSCK item in ChildItems)
+                foreach (LayoutItem item in ChildItems)
                 {
                     if (item.ItemType == LayoutItemType.CellDropDownButton)
                         return item;
@@ -290,14 +290,14 @@ namespace Janus.Windows.GridEX.Internal
 
             if (count == 0) return;
 
-            this.ChildItems = new JNSCK[count];
+            this.ChildItems = new LayoutItem[count];
             count--;
 
             Rectangle rect = this.Bounds;
             if (this.HasRightBorder)
                 rect.Width -= 1;
 
-            JNSCK temp;
+            LayoutItem temp;
             if (hasButtonBase)
             {
                 temp = CreateButton(ref rect, layoutStyle, buttonStyle, image, text, font, g);
@@ -319,25 +319,25 @@ namespace Janus.Windows.GridEX.Internal
 
             if (isSpinner)
             {
-                JNSCK spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
+                LayoutItem spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
                 spinnerBackButton.ItemType = LayoutItemType.CellUpDownBackground;
                 this.ChildItems[count] = spinnerBackButton;
                 count--;
 
                 Rectangle tempRect = spinnerBackButton.Bounds;
                 tempRect.Height = tempRect.Height / 2;
-                temp = new JNSCK(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
+                temp = new LayoutItem(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
 
                 tempRect = Rectangle.FromLTRB(spinnerBackButton.Bounds.X, tempRect.Bottom, spinnerBackButton.Bounds.Right, spinnerBackButton.Bounds.Bottom);
-                temp = new JNSCK(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
+                temp = new LayoutItem(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
             }
         }
 
-        private JNSCK CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
+        private LayoutItem CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
         {
             int width = SystemInformation.VerticalScrollBarWidth;
             if (buttonStyle == ButtonStyle.ButtonCell)
@@ -371,7 +371,7 @@ namespace Janus.Windows.GridEX.Internal
 
             rect.Width -= width;
 
-            JNSCK temp = new JNSCK(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
+            LayoutItem temp = new LayoutItem(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
             temp.IsEnabled = this.IsEnabled;
             if (buttonStyle == ButtonStyle.ButtonCell)
                 temp.ParentItem = this;
@@ -397,9 +397,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal static JNSCK EmptyItem
+        internal static LayoutItem EmptyItem
         {
-            get { return new JNSCK(LayoutItemType.EmptyItem, null, null); }
+            get { return new LayoutItem(LayoutItemType.EmptyItem, null, null); }
         }
 
         internal bool IsColumnHeaderItem
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX.Internal
                     if (this.ChildItems != null)
                     {
                         int extraWidth = 0;
-                        foreach (JNSCK temp in this.ChildItems)
+                        foreach (LayoutItem temp in this.ChildItems)
                         {
                             if (temp.Visible == true && temp.ItemType != LayoutItemType.CellUpButton && temp.ItemType != LayoutItemType.CellDownButton)
                                 extraWidth += temp.Bounds.Width;
@@ -806,9 +806,9 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner is JNSCJ)
+                        if (this.Owner is LayoutRow)
                         {
-                            JNSCJ owner = (JNSCJ)this.Owner;
+                            LayoutRow owner = (LayoutRow)this.Owner;
                             if (owner.RowType == LayoutRowType.EmptyRow)
                                 return EncodedText.Decode("");
                         }
@@ -882,9 +882,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                if (this.Owner is JNSCJ)
+                if (this.Owner is LayoutRow)
                 {
-                    JNSCJ owner = (JNSCJ)this.Owner;
+                    LayoutRow owner = (LayoutRow)this.Owner;
                     if (owner.DrawTopBorder == true && this.Bounds.Y == 0)
                     {
                         switch (this.ItemType)
@@ -944,9 +944,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -970,9 +970,9 @@ namespace Janus.Windows.GridEX.Internal
                                 return true;
 
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -1024,9 +1024,9 @@ namespace Janus.Windows.GridEX.Internal
                         {
 
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1057,9 +1057,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1130,13 +1130,13 @@ namespace Janus.Windows.GridEX.Internal
                 switch (this.ItemType)
                 {
                     case LayoutItemType.RowHeader:
-                        if (this.Owner is JNSCJ)
-                            if (((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow || ((JNSCJ)this.Owner).RowType == LayoutRowType.ColumnHeader)
+                        if (this.Owner is LayoutRow)
+                            if (((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow || ((LayoutRow)this.Owner).RowType == LayoutRowType.ColumnHeader)
                                 return false;
                         return true;
                     case LayoutItemType.Cell:
                     case LayoutItemType.EmptyCell:
-                        if (this.Owner is JNSCJ && ((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow)
+                        if (this.Owner is LayoutRow && ((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow)
                             return false;
                         return true;
                     case LayoutItemType.PreviewRow:

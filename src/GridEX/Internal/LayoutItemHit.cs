@@ -7,9 +7,9 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class LayoutItemHit
 	{
-		internal JNSCK Item;
+		internal LayoutItem Item;
 
-		internal LayoutItemHit(JNSCK item)
+		internal LayoutItemHit(LayoutItem item)
 		{
 			this.Item = item;
 		}

@@ -36,9 +36,9 @@ namespace Janus.Windows.GridEX.Internal
 	}
 
 	/// <summary>
-	/// A group of layout items measured and drawn together (JNSCK items).
+	/// A group of layout items measured and drawn together (LayoutItem items).
 	/// </summary>
-	internal class JNSCG
+	internal class ItemGroup
 	{
 		internal ArrayList Items = new ArrayList();
 	}

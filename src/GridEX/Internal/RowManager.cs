@@ -787,7 +787,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXValueListItemCollection GetValueList(GridEXTable table, GridEXColumn column)
         {
-            JNSCL items = new JNSCL();
+            DistinctValueList items = new DistinctValueList();
             ArrayList displayedChildListsForView = this.rootRow.GetAllOwnerLists(table);
             if (column.CompareTarget == ColumnCompareTarget.Text)
             {

@@ -810,7 +810,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class TablePager
 	{
-		internal JNSCI pages;
+		internal LayoutRowList pages;
 
 		private int left;
 		
@@ -837,7 +837,7 @@ namespace Janus.Windows.GridEX.Internal
 			left = (int) (marginBounds.Left / scale);
 			top = (int) (marginBounds.Top / scale);
 			
-			pages = new JNSCI();
+			pages = new LayoutRowList();
 		}
 		
 		#region Getter/Setter Members
@@ -878,7 +878,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class CardPager
 	{
-		internal JNSCF pages;
+		internal CardList pages;
 
 		// the height of the print area
 		private int pageHeight;
@@ -908,7 +908,7 @@ namespace Janus.Windows.GridEX.Internal
 			headerTop = marginBounds.Top;
 			
 			currentY = marginBounds.Top;
-			pages = new JNSCF();
+			pages = new CardList();
 
 			this.cardColumns = cardColumns;
 			this.cardSpacing = cardSpacing;
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// Places the card under the last one, or at the top of the next card column when it does not fit there;
 		/// false when the page's card columns are full.
 		/// </summary>
-		internal bool a(JNSCH card)
+		internal bool a(LayoutCard card)
 		{
 			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).byo;
 			if (currentY > headerTop && currentY + card.b() > headerTop + pageHeight)

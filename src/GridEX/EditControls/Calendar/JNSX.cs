@@ -756,7 +756,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             GridEXColumn column = new GridEXColumn();
             column.Caption = month.Title;
-            JNSCK item = new JNSCK(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
+            LayoutItem item = new LayoutItem(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
             JNSBB header = month.Appearance;
             item.IsHot = header.b;
             header = month.Appearance;
@@ -764,7 +764,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
             style.ForeColor = visualSettings.VSM.GetColor(GridColors.HeaderText);
-            JNSBJ painter = bfz.VisualStyleManager.CreatePainter(item);
+            LayoutItemPainter painter = bfz.VisualStyleManager.CreatePainter(item);
             painter.PaintBackground(graphics, item, style, bounds, false, false);
             painter.PaintAddornments(graphics, item, style, bounds);
             painter.PaintForeground(graphics, item, style, bounds, false, false);

@@ -8,13 +8,13 @@ namespace Janus.Windows.GridEX.Internal
 /// value survives a round trip unchanged. Unlisted values collapse to the fallback, and that
 /// fallback is what comes back.
 /// </summary>
-internal class JNSCD
+internal class CommonEnumConverter
 {
 	/// <summary>
 	/// The private constructor prevents instances, since only the static overloads are meant to be
 	/// used.
 	/// </summary>
-	private JNSCD()
+	private CommonEnumConverter()
 	{
 	}
 

@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// per visible column), byr its location (its items move with it), byo the card column it sits in; b() and c() give its
 	/// height and width.
 	/// </summary>
-	internal class JNSCH
+	internal class LayoutCard
 	{
 		internal InternalRow bys;
 		internal ArrayList byk = new ArrayList();
@@ -26,13 +26,13 @@ namespace Janus.Windows.GridEX.Internal
 			get { return this.location; }
 			set
 			{
-				foreach (JNSCK item in this.byk)
+				foreach (LayoutItem item in this.byk)
 					item.Bounds.Offset(value.X - this.location.X, value.Y - this.location.Y);
 				this.location = value;
 			}
 		}
 
-		internal JNSCH(InternalRow record, Size size)
+		internal LayoutCard(InternalRow record, Size size)
 		{
 			this.bys = record;
 			this.size = size;

@@ -6,11 +6,11 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// One laid-out row of the grid: byx holds its items (JNSCK) in drawing order, bzd its bounds,
+	/// One laid-out row of the grid: byx holds its items (LayoutItem) in drawing order, bzd its bounds,
 	/// bza its height, byy its table, bze the grid row it shows, bzc its kind and e its row
 	/// position.
 	/// </summary>
-	internal class JNSCJ
+	internal class LayoutRow
 	{
 		internal ArrayList byx = new ArrayList();
 		internal GridEXTable byy;
@@ -35,7 +35,7 @@ namespace Janus.Windows.GridEX.Internal
 			return this.bzd;
 		}
 
-		internal JNSCJ(GridEXTable table, LayoutRowType type)
+		internal LayoutRow(GridEXTable table, LayoutRowType type)
 		{
 			this.byy = table;
 			this.bzc = type;
@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			int right = this.bzd.X;
 			int count = 0;
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.byx)
 			{
 				if (count >= frozenColumns)
 					break;
@@ -67,7 +67,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal Rectangle gqq()
 		{
 			Rectangle r = this.bzd;
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.byx)
 			{
 				if (item.ItemType == LayoutItemType.RowHeader)
 				{
@@ -88,12 +88,12 @@ namespace Janus.Windows.GridEX.Internal
 			if (dy == 0)
 				return;
 			this.bzd.Y += dy;
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.byx)
 			{
 				item.Bounds.Y += dy;
 				// A cell's buttons move with it.
 				if (item.ChildItems != null)
-					foreach (JNSCK button in item.ChildItems)
+					foreach (LayoutItem button in item.ChildItems)
 						button.Bounds.Y += dy;
 			}
 		}
@@ -106,9 +106,9 @@ namespace Janus.Windows.GridEX.Internal
 			return bounds;
 		}
 
-		internal JNSCK GetColumnElement(GridEXColumn column)
+		internal LayoutItem GetColumnElement(GridEXColumn column)
 		{
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.byx)
 			{
 				if (item.Column == column && (item.ItemType == LayoutItemType.Cell || item.ItemType == LayoutItemType.ColumnHeader || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.TotalRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.CardCell))
 					return item;
@@ -121,7 +121,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void gqr()
 		{
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.byx)
 				item.ReleaseReferences();
 			this.byx.Clear();
 			this.bze = null;

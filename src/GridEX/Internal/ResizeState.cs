@@ -5,7 +5,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// a the item under the mouse, b and c the lowest and highest x of the resize line, d the x of the line
 	/// drawn (-1 while none is drawn).
 	/// </summary>
-	internal struct JNSBC
+	internal struct ResizeState
 	{
 		internal int a;
 		internal int b;

@@ -6,12 +6,12 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// The cards laid out for the card view, in display order.
 	/// </summary>
-	internal class JNSCF : IEnumerable
+	internal class CardList : IEnumerable
 	{
 		private ArrayList cards = new ArrayList();
 		internal int VisibleCount;
 
-		internal void a(JNSCH card)
+		internal void a(LayoutCard card)
 		{
 			this.cards.Add(card);
 		}
@@ -24,9 +24,9 @@ namespace Janus.Windows.GridEX.Internal
 			return this.cards.Count;
 		}
 
-		internal JNSCH a(int index)
+		internal LayoutCard a(int index)
 		{
-			return (JNSCH)this.cards[index];
+			return (LayoutCard)this.cards[index];
 		}
 
 		internal void Clear()

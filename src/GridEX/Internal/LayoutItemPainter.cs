@@ -10,17 +10,17 @@ namespace Janus.Windows.GridEX.Internal
 	/// check box or image, its adornments (the sort glyph of a header, the buttons of a cell) and
 	/// its grid lines.
 	/// </summary>
-	internal class JNSBJ
+	internal class LayoutItemPainter
 	{
 		internal GridLineStyle LineStyle = GridLineStyle.Solid;
-		private JNSAZ scheme;
+		private GridColorScheme scheme;
 
-		internal JNSBJ(JNSAZ scheme)
+		internal LayoutItemPainter(GridColorScheme scheme)
 		{
 			this.scheme = scheme;
 		}
 
-		private static bool IsHeader(JNSCK element)
+		private static bool IsHeader(LayoutItem element)
 		{
 			switch (element.ItemType)
 			{
@@ -45,14 +45,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The rectangle the content is drawn in: the item less its margins and borders.
 		/// </summary>
-		internal Rectangle GetForegroundRect(Rectangle rect, JNSCK element, GridEXFormatStyle style)
+		internal Rectangle GetForegroundRect(Rectangle rect, LayoutItem element, GridEXFormatStyle style)
 		{
 			Rectangle r = element.ApplyMarginsAndBorders(rect, false);
 			r.Inflate(-2, 0);
 			return r;
 		}
 
-		internal void PaintBackground(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
+		internal void PaintBackground(Graphics g, LayoutItem element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
@@ -68,7 +68,7 @@ namespace Janus.Windows.GridEX.Internal
 			g.FillRectangle(style.GetBackBrush(rect), rect);
 		}
 
-		internal void PaintForeground(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
+		internal void PaintForeground(Graphics g, LayoutItem element, GridEXFormatStyle style, Rectangle rect, bool hot, bool pressed)
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Draws the plus (collapsed) or minus (expanded) box of a record that has child rows.
 		/// </summary>
-		private void PaintExpandBox(Graphics g, JNSCK element, Rectangle rect)
+		private void PaintExpandBox(Graphics g, LayoutItem element, Rectangle rect)
 		{
 			GridEXRow row = element.Owner == null ? null : element.Owner.bze;
 			if (row == null || row.JNSBF == null || !row.JNSBF.IsChildTableExpandable)
@@ -155,7 +155,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Draws the sort glyph of a sorted column's header.
 		/// </summary>
-		internal void PaintAddornments(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect)
+		internal void PaintAddornments(Graphics g, LayoutItem element, GridEXFormatStyle style, Rectangle rect)
 		{
 			if (element.ChildItems != null)
 				this.PaintCellButtons(g, element, style, rect);
@@ -176,9 +176,9 @@ namespace Janus.Windows.GridEX.Internal
 		/// Draws the visible buttons of a cell (rect is where the cell lies): its drop-down arrow,
 		/// the arrows of its spinner and its column button (ellipsis, image or text).
 		/// </summary>
-		private void PaintCellButtons(Graphics g, JNSCK element, GridEXFormatStyle style, Rectangle rect)
+		private void PaintCellButtons(Graphics g, LayoutItem element, GridEXFormatStyle style, Rectangle rect)
 		{
-			foreach (JNSCK button in element.ChildItems)
+			foreach (LayoutItem button in element.ChildItems)
 			{
 				if (!button.Visible || button.ItemType == LayoutItemType.CellUpDownBackground)
 					continue;
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Draws the right and bottom grid lines of a cell as the item's borders allow.
 		/// </summary>
-		internal void PaintGridlines(Graphics g, JNSCK element, Rectangle rect)
+		internal void PaintGridlines(Graphics g, LayoutItem element, Rectangle rect)
 		{
 			if (IsHeader(element) || rect.Width <= 0 || rect.Height <= 0)
 				return;
@@ -244,20 +244,20 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// The colours and painters items are drawn with (the screen's, or a print document's).
 	/// </summary>
-	internal class JNSAZ
+	internal class GridColorScheme
 	{
-		private JNSBJ painter;
+		private LayoutItemPainter painter;
 		internal bool UseFilterRowBackColor;
 		internal GridLineStyle LineStyle = GridLineStyle.Solid;
 		internal Font Font = Control.DefaultFont;
 		internal Color GridLineColor = SystemColors.ControlDark;
 
-		internal JNSAZ()
+		internal GridColorScheme()
 		{
-			this.painter = new JNSBJ(this);
+			this.painter = new LayoutItemPainter(this);
 		}
 
-		internal JNSBJ GetCellPainter(JNSCK element)
+		internal LayoutItemPainter GetCellPainter(LayoutItem element)
 		{
 			return this.painter;
 		}

@@ -8,7 +8,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// The grid's tool tip for cells and headers: bya is the place asked for, bxj the bounds of the
 	/// item it tells about.
 	/// </summary>
-	internal class JNSCE : IDisposable
+	internal class GridToolTip : IDisposable
 	{
 		private GridEX gridEX;
 		private ToolTip toolTip = new ToolTip();
@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX.Internal
 		private bool multiline;
 		private Size maximumSize;
 
-		internal JNSCE(GridEX gridEX)
+		internal GridToolTip(GridEX gridEX)
 		{
 			this.gridEX = gridEX;
 		}

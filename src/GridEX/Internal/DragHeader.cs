@@ -9,14 +9,14 @@ namespace Janus.Windows.GridEX.Internal
 	/// A header being dragged: buk is the dragged item, buj the row under the mouse and bui the
 	/// insertion index there (-1 for none); a(bool) says whether a drop is accepted.
 	/// </summary>
-	internal abstract class JNSAY : IDisposable
+	internal abstract class DragHeader : IDisposable
 	{
-		internal JNSCK buk;
-		internal JNSCJ buj;
+		internal LayoutItem buk;
+		internal LayoutRow buj;
 		internal int bui = -1;
 		private bool canDrop;
 
-		protected JNSAY(JNSCK item)
+		protected DragHeader(LayoutItem item)
 		{
 			this.buk = item;
 		}
@@ -46,14 +46,14 @@ namespace Janus.Windows.GridEX.Internal
 	/// The drag header drawn as a small borderless window that follows the mouse, with two arrow
 	/// windows marking the drop place.
 	/// </summary>
-	internal class JNSDA : JNSAY
+	internal class WindowDragHeader : DragHeader
 	{
 		private Form header;
 		private Form topArrow;
 		private Form bottomArrow;
 		private Point offset;
 
-		internal JNSDA(Graphics graphics, JNSCK item, int x, int y) : base(item)
+		internal WindowDragHeader(Graphics graphics, LayoutItem item, int x, int y) : base(item)
 		{
 			Rectangle bounds = item.Bounds;
 			this.offset = new Point(x - bounds.X, y - bounds.Y);
