@@ -1047,7 +1047,7 @@ namespace Janus.Windows.GridEX
                 return cgg.a().GetValueList(column.Table, column);
             }
             #region Delegates
-            private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
+            private void editControlDropDownHide(object sender, EditControls.DropDownHideEventArgs e) {
                 if (sender == ciy) {
                     MouseDownElement = null;
                     if (cis.RowType != RowType.FilterRow) {

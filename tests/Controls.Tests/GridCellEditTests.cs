@@ -64,8 +64,8 @@ namespace Controls.Tests
         {
             var expected = new[]
             {
-                Tuple.Create("Customer", "MaskEdit"), Tuple.Create("Date", "JNSW"), Tuple.Create("Quantity", "IntegerUpDown"),
-                Tuple.Create("Status", "JNSAG"), Tuple.Create("Paid", "CheckBox"),
+                Tuple.Create("Customer", "MaskEdit"), Tuple.Create("Date", "CalendarEditor"), Tuple.Create("Quantity", "IntegerUpDown"),
+                Tuple.Create("Status", "ValueListEditor"), Tuple.Create("Paid", "CheckBox"),
             };
             using (Form form = new Form())
             {

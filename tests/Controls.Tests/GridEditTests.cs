@@ -401,7 +401,7 @@ namespace Controls.Tests
         {
             InCulture("en-US", () =>
             {
-                Type comboType = typeof(EditBase).Assembly.GetType("Janus.Windows.GridEX.EditControls.Calendar.JNSW");
+                Type comboType = typeof(EditBase).Assembly.GetType("Janus.Windows.GridEX.EditControls.Calendar.CalendarEditor");
                 Control combo = (Control)Activator.CreateInstance(comboType, true);
                 using (Form form = new Form())
                 {

@@ -10,7 +10,7 @@ namespace Janus.Windows.GridEX.Design
 {
 	/// <summary>
 	/// Builds the filter condition of a table, format condition, group total or stored filter in the filter
-	/// builder (JNSAU), on a copy of the condition: OK gives the copy, or none when it names no column.
+	/// builder (FilterConditionBuilder), on a copy of the condition: OK gives the copy, or none when it names no column.
 	/// </summary>
 	internal class FilterConditionEditor : UITypeEditor
 	{
@@ -21,7 +21,7 @@ namespace Janus.Windows.GridEX.Design
 			if (table == null || editorService == null)
 				return value;
 			GridEXFilterCondition condition = value == null ? new GridEXFilterCondition() : (GridEXFilterCondition)((GridEXFilterCondition)value).Clone();
-			JNSAU builder = new JNSAU();
+			FilterConditionBuilder builder = new FilterConditionBuilder();
 			builder.Dock = DockStyle.Top;
 			builder.Table = table;
 			builder.InnerGroup = condition;

@@ -13,7 +13,7 @@ namespace Janus.Windows.GridEX.EditControls
 	[DefaultEvent("ValueChanged")]
 	public class ComboBase : EditBase
 	{
-		private JNSAH comboTextBox;
+		private ComboTextBox comboTextBox;
 
 		private bool droppedDown;
 
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Changing the text box moves the value-changed subscription from the old instance to the
 		/// new one, so a dropped instance never raises OnKeyPressed.
 		/// </summary>
-		private JNSAH ComboTextBox
+		private ComboTextBox ComboTextBox
 		{
 			get
 			{
@@ -137,14 +137,14 @@ namespace Janus.Windows.GridEX.EditControls
 		}
 
 		/// <summary>
-		/// Each read creates a new JNSAH and wires it through ComboTextBox, replacing any earlier
+		/// Each read creates a new ComboTextBox and wires it through ComboTextBox, replacing any earlier
 		/// instance.
 		/// </summary>
 		protected override TextBox DefaultEditControl
 		{
 			get
 			{
-				this.ComboTextBox = new JNSAH();
+				this.ComboTextBox = new ComboTextBox();
 				TextBox textBox = this.comboTextBox;
 				return textBox;
 			}
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX.EditControls
 			{
 				if (this.ComboTextBox == null)
 				{
-					this.ComboTextBox = new JNSAH();
+					this.ComboTextBox = new ComboTextBox();
 				}
 				base.TreatControlAreaAsButton = false;
 			}

@@ -34,9 +34,9 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private IntegerUpDown upDownEditor;
 
-		private JNSAG listEditor;
+		private ValueListEditor listEditor;
 
-		private JNSW calendarEditor;
+		private CalendarEditor calendarEditor;
 
 		private ControlStyle controlStyle;
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		internal event EventHandler DropDown;
 
-		internal event EventHandler<JNSAM> DropDownHide;
+		internal event EventHandler<DropDownHideEventArgs> DropDownHide;
 
 		internal EditControlHost()
 		{
@@ -212,11 +212,11 @@ namespace Janus.Windows.GridEX.EditControls
 			return this.editControl == this.listEditor && this.listEditor != null && this.listEditor.HasUnmatchedText;
 		}
 
-		private JNSV DropDownEditor
+		private DropDownEditorBase DropDownEditor
 		{
 			get
 			{
-				return this.editControl as JNSV;
+				return this.editControl as DropDownEditorBase;
 			}
 		}
 
@@ -368,7 +368,7 @@ namespace Janus.Windows.GridEX.EditControls
 			case EditType.ValueListUpDownCombo:
 				if (this.listEditor == null)
 				{
-					this.listEditor = new JNSAG();
+					this.listEditor = new ValueListEditor();
 					this.listEditor.Change += new EventHandler(this.OnEditorChanged);
 					this.listEditor.SelectedItemChanged += new EventHandler(this.ListEditor_SelectedItemChanged);
 					this.HookDropDown(this.listEditor);
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX.EditControls
 			case EditType.CalendarDropDown:
 				if (this.calendarEditor == null)
 				{
-					this.calendarEditor = new JNSW();
+					this.calendarEditor = new CalendarEditor();
 					this.calendarEditor.Change += new EventHandler(this.OnEditorChanged);
 					this.HookDropDown(this.calendarEditor);
 				}
@@ -479,10 +479,10 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void HookDropDown(JNSV editor)
+		private void HookDropDown(DropDownEditorBase editor)
 		{
 			editor.DropDown += new EventHandler(this.Editor_DropDown);
-			editor.DropDownHide += new EventHandler<JNSAM>(this.Editor_DropDownHide);
+			editor.DropDownHide += new EventHandler<DropDownHideEventArgs>(this.Editor_DropDownHide);
 		}
 
 		private void Editor_DropDown(object sender, EventArgs e)
@@ -493,7 +493,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void Editor_DropDownHide(object sender, JNSAM e)
+		private void Editor_DropDownHide(object sender, DropDownHideEventArgs e)
 		{
 			if (this.DropDownHide != null)
 			{

@@ -6,11 +6,11 @@ namespace Janus.Windows.GridEX.EditControls
 	/// <summary>
 	/// Tells that a drop-down of an editor closed, and whether it was cancelled.
 	/// </summary>
-	internal class JNSAM : EventArgs
+	internal class DropDownHideEventArgs : EventArgs
 	{
 		private readonly bool cancelled;
 
-		internal JNSAM(bool cancelled)
+		internal DropDownHideEventArgs(bool cancelled)
 		{
 			this.cancelled = cancelled;
 		}

@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
     internal class JNSAB : Control
     {
         private Timer _tick;
-        internal JNSX bip;
+        internal CalendarControl bip;
         private int delta;
         protected int monthHeight;
         internal Color bis;
@@ -523,9 +523,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Month = month.AddMonths(-3);
 
             // Show window.
-            this.parenzt = JNSDJ.gwb(this.Handle, IntPtr.Zero);
+            this.parenzt = NativeMethods.gwb(this.Handle, IntPtr.Zero);
             this.Location = location;
-            JNSDJ.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
+            NativeMethods.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
             JNSBA.SetCapture(this, true);
         }
 
@@ -535,7 +535,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal void PerformClose(bool cancel)
         {
             this.Hide();
-            JNSDJ.gwb(this.Handle, this.parenzt);
+            NativeMethods.gwb(this.Handle, this.parenzt);
             this.parenzt = IntPtr.Zero;
             this.bip.a(this.Selection);
         }

@@ -18,7 +18,7 @@ namespace Janus.Windows.GridEX.EditControls
 	/// <summary>
 	/// The owner of a drop-down, told when the drop-down closes.
 	/// </summary>
-	internal interface JNSU
+	internal interface IDropDownOwner
 	{
 		void OnDropListHide(bool cancel);
 	}
@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX.EditControls
 	/// character goes to InternalProcessChar. F4 and Alt+Down open and close the drop-down, which
 	/// a derived editor shows in DropListControl and takes down in OnDropHide.
 	/// </summary>
-	internal class JNSV : Control, JNSU
+	internal class DropDownEditorBase : Control, IDropDownOwner
 	{
 		protected TextBox innerEditBox;
 
@@ -59,9 +59,9 @@ namespace Janus.Windows.GridEX.EditControls
 
 		internal event EventHandler DropDown;
 
-		internal event EventHandler<JNSAM> DropDownHide;
+		internal event EventHandler<DropDownHideEventArgs> DropDownHide;
 
-		public JNSV()
+		public DropDownEditorBase()
 		{
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.DoubleBuffer | ControlStyles.ResizeRedraw, true);
 			this.BackColor = SystemColors.Window;
@@ -197,7 +197,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			if (this.innerEditBox != null)
 			{
-				JNSDJ.a(this.innerEditBox.Handle, 177, (IntPtr)start, (IntPtr)end);
+				NativeMethods.a(this.innerEditBox.Handle, 177, (IntPtr)start, (IntPtr)end);
 			}
 		}
 
@@ -271,11 +271,11 @@ namespace Janus.Windows.GridEX.EditControls
 			base.Invalidate();
 			if (this.DropDownHide != null)
 			{
-				this.DropDownHide(this, new JNSAM(cancel));
+				this.DropDownHide(this, new DropDownHideEventArgs(cancel));
 			}
 		}
 
-		void JNSU.OnDropListHide(bool cancel)
+		void IDropDownOwner.OnDropListHide(bool cancel)
 		{
 			if (this.droppedDown)
 			{

@@ -12,7 +12,7 @@ namespace Janus.Windows.GridEX.EditControls
 	/// closes the list; the arrow and page keys move the selection, Enter closes it taking the
 	/// selection and Escape closes it cancelled, as does a press outside the list.
 	/// </summary>
-	internal class JNSAI : Control
+	internal class ValueListDropDown : Control
 	{
 		private const int VisibleRows = 8;
 
@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private Control owner;
 
-		private JNSU dropOwner;
+		private IDropDownOwner dropOwner;
 
 		private ThemedArea themedAreas;
 
@@ -36,7 +36,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private bool shown;
 
-		internal JNSAI()
+		internal ValueListDropDown()
 		{
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.DoubleBuffer, true);
 			base.Visible = false;
@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Shows the list under the owner's screen bounds, flipped above them when there is no room
 		/// below.
 		/// </summary>
-		internal void ShowDropDown(Rectangle ownerBounds, JNSU owner)
+		internal void ShowDropDown(Rectangle ownerBounds, IDropDownOwner owner)
 		{
 			this.dropOwner = owner;
 			int width = ownerBounds.Width;
@@ -162,9 +162,9 @@ namespace Janus.Windows.GridEX.EditControls
 				location.X = Math.Max(screen.Left, screen.Right - size.Width);
 			}
 			this.EnsureVisible(this.SelectedIndex);
-			this.previousParent = JNSDJ.gwb(base.Handle, IntPtr.Zero);
+			this.previousParent = NativeMethods.gwb(base.Handle, IntPtr.Zero);
 			base.Bounds = new Rectangle(location, size);
-			JNSDJ.a(base.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+			NativeMethods.a(base.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
 			base.Visible = true;
 			this.shown = true;
 			base.Update();
@@ -179,13 +179,13 @@ namespace Janus.Windows.GridEX.EditControls
 			this.shown = false;
 			base.Visible = false;
 			JNSBA.SetCapture(this, false);
-			JNSDJ.gwb(base.Handle, this.previousParent);
+			NativeMethods.gwb(base.Handle, this.previousParent);
 			this.previousParent = IntPtr.Zero;
 		}
 
 		private void Close(bool cancel)
 		{
-			JNSU owner = this.dropOwner;
+			IDropDownOwner owner = this.dropOwner;
 			this.dropOwner = null;
 			if (owner != null)
 			{

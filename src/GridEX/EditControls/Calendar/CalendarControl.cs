@@ -6,7 +6,7 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal partial class JNSX : Control
+    internal partial class CalendarControl : Control
     {
         private JNSY displayRange;
         internal ControlStyle bfz;
@@ -51,7 +51,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private JNSY selectionRange;
         private object rangeAnchor;
         private int maxSelectionCount;
-        private JNSU dropDownOwner;
+        private IDropDownOwner dropDownOwner;
         private string todayText;
         private string noneText;
         private GridEXFormatStyle selectedFormatStyle;
@@ -1546,7 +1546,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
         private IntPtr previousParent;
-        internal void a(Rectangle ownerBounds, JNSU owner)
+        internal void a(Rectangle ownerBounds, IDropDownOwner owner)
         {
             bgg = true;
             dropDownOwner = owner;
@@ -1558,9 +1558,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // px below the owner.
             int left = ownerBounds.Right - Width - 3;
             int top = ownerBounds.Bottom + 1;
-            // The handle returned by JNSDJ.gwb is kept so that h can pass it back to JNSDJ.gwb
+            // The handle returned by NativeMethods.gwb is kept so that h can pass it back to NativeMethods.gwb
             // when the drop-down closes. h then resets it to zero.
-            previousParent = JNSDJ.gwb(Handle, IntPtr.Zero);
+            previousParent = NativeMethods.gwb(Handle, IntPtr.Zero);
             Point location = new Point(left, top);
             // Horizontal clamping keeps the popup inside the virtual screen, which spans all
             // monitors. The right-edge check runs first, so a popup wider than the screen ends up
@@ -1596,7 +1596,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
             }
             Location = location;
-            JNSDJ.a(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+            NativeMethods.a(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
             Visible = true;
             Update();
         }
@@ -1625,7 +1625,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // drop-down already closed.
             bgg = false;
             Hide();
-            JNSDJ.gwb(Handle, previousParent);
+            NativeMethods.gwb(Handle, previousParent);
             JNSBA.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }

@@ -11,11 +11,11 @@ namespace Janus.Windows.GridEX.EditControls
 	/// Drop-down editor over a list of value items; it keeps the selected item, the current value
 	/// and a changed flag in step with the text.
 	/// </summary>
-	internal class JNSAG : JNSV
+	internal class ValueListEditor : DropDownEditorBase
 	{
 		private Container components;
 
-		private JNSAI dropDownList;
+		private ValueListDropDown dropDownList;
 
 		private GridEXValueListItemCollection valueListItems;
 
@@ -31,10 +31,10 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private bool autoComplete = true;
 
-		public JNSAG()
+		public ValueListEditor()
 		{
 			this.InitializeComponent();
-			this.dropDownList = new JNSAI();
+			this.dropDownList = new ValueListDropDown();
 		}
 
 		protected override void Dispose(bool disposing)

@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.EditControls
 	/// A button showing the selected item of its value list: a click (or Space) selects the next item, after
 	/// the last the first. A header button shows its item in bold.
 	/// </summary>
-	internal class JNSAP : Control
+	internal class ValueListButton : Control
 	{
 		private object[] valueList;
 
@@ -23,7 +23,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		public event EventHandler ValueChanged;
 
-		public JNSAP()
+		public ValueListButton()
 		{
 			base.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.DoubleBuffer | ControlStyles.ResizeRedraw, true);
 			this.controlStyle = new ControlStyle(this);

@@ -7,7 +7,7 @@ using Janus.Windows.GridEX;
 
 namespace Janus.Windows.GridEX.EditControls
 {
-    internal partial class JNSAU :  System.Windows.Forms.UserControl
+    internal partial class FilterConditionBuilder :  System.Windows.Forms.UserControl
     {
         private System.ComponentModel.Container components = null;
         private GridEXTable table;
@@ -19,7 +19,7 @@ namespace Janus.Windows.GridEX.EditControls
         private bool isTopGroup = true;
         private bool selectedInnerGroup = false;
 
-        public JNSAU()
+        public FilterConditionBuilder()
         {
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
@@ -77,9 +77,9 @@ namespace Janus.Windows.GridEX.EditControls
             this.value1 = new System.Windows.Forms.TextBox();
             this.labAnd = new System.Windows.Forms.Label();
             this.value2 = new System.Windows.Forms.TextBox();
-            this.andButton = new JNSAP();
-            this.value2Button = new JNSAP();
-            this.logicalOperator = new JNSAP();
+            this.andButton = new ValueListButton();
+            this.value2Button = new ValueListButton();
+            this.logicalOperator = new ValueListButton();
             this.SuspendLayout();
             // 
             // labColumn
@@ -271,7 +271,7 @@ namespace Janus.Windows.GridEX.EditControls
             this.logicalOperator.ValueList = null;
             this.logicalOperator.ValueChanged += new System.EventHandler(this.Negation_ValueChanged);
             // 
-            // JNSAU
+            // FilterConditionBuilder
             // 
             this.BackColor = System.Drawing.SystemColors.Window;
             this.Controls.AddRange(new System.Windows.Forms.Control[] {
@@ -302,9 +302,9 @@ namespace Janus.Windows.GridEX.EditControls
         private System.Windows.Forms.TextBox value2;
         private Janus.Windows.GridEX.EditControls.MultiColumnCombo value1Column1;
         private Janus.Windows.GridEX.EditControls.MultiColumnCombo value1Column2;
-        private JNSAP andButton;
-        private JNSAP value2Button;
-        private JNSAP logicalOperator;
+        private ValueListButton andButton;
+        private ValueListButton value2Button;
+        private ValueListButton logicalOperator;
 
         private static void DrawNotIconRectangle(Graphics graphics, int x, int y, int height, Pen pen)
         {
@@ -663,19 +663,19 @@ namespace Janus.Windows.GridEX.EditControls
             this.OnInternalFilterChanged();
         }
 
-        private JNSAP GetGroupLogicalOperatorControl(GridEXFilterCondition condition)
+        private ValueListButton GetGroupLogicalOperatorControl(GridEXFilterCondition condition)
         {            
             foreach (Control control in this.Controls)
             {
-                if ((control is JNSAP) && ((JNSAP)control).Tag == condition)
+                if ((control is ValueListButton) && ((ValueListButton)control).Tag == condition)
                 {
-                    return (JNSAP)control;
+                    return (ValueListButton)control;
                 }
             }
             return null;
         }
 
-        internal JNSAU GetInnerGroupControl(GridEXFilterCondition condition)
+        internal FilterConditionBuilder GetInnerGroupControl(GridEXFilterCondition condition)
         {
             if (condition == this.filterCondition)
             {
@@ -683,9 +683,9 @@ namespace Janus.Windows.GridEX.EditControls
             }
             foreach (Control control in this.Controls)
             {
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
-                    JNSAU result = ((JNSAU)control).GetInnerGroupControl(condition);
+                    FilterConditionBuilder result = ((FilterConditionBuilder)control).GetInnerGroupControl(condition);
                     if (result != null)
                     {
                         return result;
@@ -709,7 +709,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     if (!filterCondition.TopLevelGroup || filterCondition.Conditions.IndexOf(condition) > 0)
                     {
-                        JNSAP logicalOperatorControl = this.GetGroupLogicalOperatorControl(condition);
+                        ValueListButton logicalOperatorControl = this.GetGroupLogicalOperatorControl(condition);
                         if (logicalOperatorControl != null)
                         {
                             top += 2;
@@ -717,7 +717,7 @@ namespace Janus.Windows.GridEX.EditControls
                             top += 22;
                         }
                     }
-                    JNSAU innerGroup = GetInnerGroupControl(condition);
+                    FilterConditionBuilder innerGroup = GetInnerGroupControl(condition);
                     if (innerGroup != null)
                     {
                         innerGroup.Location = new Point(this.labColumn.Left, top);
@@ -747,12 +747,12 @@ namespace Janus.Windows.GridEX.EditControls
                     if (!filterCondition.TopLevelGroup || filterCondition.Conditions.IndexOf(condition) > 0)
                     {
                         top += 2;
-                        JNSAP control = this.CreateLogicalOperatorControl(condition);
+                        ValueListButton control = this.CreateLogicalOperatorControl(condition);
                         control.Location = new Point(this.column.Left + 8, top);
                         this.Controls.Add(control);
                         top += 22;
                     }
-                    JNSAU innerGroup = new JNSAU();
+                    FilterConditionBuilder innerGroup = new FilterConditionBuilder();
                     innerGroup.BackColor = this.BackColor;
                     innerGroup.Table = this.table;
                     innerGroup.InnerGroup = condition;
@@ -784,7 +784,7 @@ namespace Janus.Windows.GridEX.EditControls
         {
             if (this.ActiveControl == null)
             {
-                JNSAU child = (JNSAU)this.GetFocusedInnerGroupControl();
+                FilterConditionBuilder child = (FilterConditionBuilder)this.GetFocusedInnerGroupControl();
                 if (child == null)
                 {
                     return this;
@@ -805,26 +805,26 @@ namespace Janus.Windows.GridEX.EditControls
             ArrayList removeControls = new ArrayList();
             foreach (Control control in this.Controls)
             {
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
                     removeControls.Add(control);
                 }
-                if (control is JNSAP && ((JNSAP)control).Tag != null)
+                if (control is ValueListButton && ((ValueListButton)control).Tag != null)
                 {
                     removeControls.Add(control);
                 }
             }
             foreach (Control control in removeControls)
             {
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
-                    JNSAU innerGroup = (JNSAU)control;
+                    FilterConditionBuilder innerGroup = (FilterConditionBuilder)control;
                     innerGroup.FilterChanged -= new EventHandler(this.InnerGroup_InnerGroupChanged);
                     this.Controls.Remove(innerGroup);
                 }
-                else if (control is JNSAP)
+                else if (control is ValueListButton)
                 {
-                    JNSAP logicalOperatorControl = (JNSAP)control;
+                    ValueListButton logicalOperatorControl = (ValueListButton)control;
                     logicalOperatorControl.ValueChanged -= new EventHandler(LogicalOperator_ValueChanged);
                     this.Controls.Remove(logicalOperatorControl);
                 }
@@ -880,19 +880,19 @@ namespace Janus.Windows.GridEX.EditControls
             this.selectedInnerGroup = false;
             foreach (System.Windows.Forms.Control control in this.Controls)
             {
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
-                    ((JNSAU)control).SelectInnerGroup();
+                    ((FilterConditionBuilder)control).SelectInnerGroup();
                 }
             }
             Invalidate();
         }
 
-        private JNSAU GetRootControl()
+        private FilterConditionBuilder GetRootControl()
         {
-            if (this.Parent is JNSAU)
+            if (this.Parent is FilterConditionBuilder)
             {
-                return ((JNSAU)this.Parent).GetRootControl();
+                return ((FilterConditionBuilder)this.Parent).GetRootControl();
             }
             else
             {
@@ -930,9 +930,9 @@ namespace Janus.Windows.GridEX.EditControls
             {
                 this.SelectedInnerGroup = true;
                 Control control = this.Parent;
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
-                    ((JNSAU)control).SelectedInnerGroupControl = this;
+                    ((FilterConditionBuilder)control).SelectedInnerGroupControl = this;
                 }
                 else
                 {
@@ -949,11 +949,11 @@ namespace Janus.Windows.GridEX.EditControls
             if (this.SelectedInnerGroup)
             {
                 Control control = this.Parent;
-                while (control is JNSAU)
+                while (control is FilterConditionBuilder)
                 {
                     if (control.ContainsFocus)
                     {
-                        ((JNSAU)control).OnEnter(EventArgs.Empty);
+                        ((FilterConditionBuilder)control).OnEnter(EventArgs.Empty);
                         break;
                     }
                     control = control.Parent;
@@ -966,9 +966,9 @@ namespace Janus.Windows.GridEX.EditControls
         {
             foreach (Control control in this.Controls)
             {
-                if (control.ContainsFocus && (control is JNSAU))
+                if (control.ContainsFocus && (control is FilterConditionBuilder))
                 {
-                    return ((JNSAU)control).GetFocusedInnerGroupControl();
+                    return ((FilterConditionBuilder)control).GetFocusedInnerGroupControl();
                 }
             }
             if (this.ContainsFocus)
@@ -980,7 +980,7 @@ namespace Janus.Windows.GridEX.EditControls
         #endregion Selected
         #region SelectedInnerGroup
 
-        internal JNSAU SelectedInnerGroupControl
+        internal FilterConditionBuilder SelectedInnerGroupControl
         {
             get
             {
@@ -990,9 +990,9 @@ namespace Janus.Windows.GridEX.EditControls
                 }
                 foreach (Control control in this.Controls)
                 {
-                    if (control is JNSAU)
+                    if (control is FilterConditionBuilder)
                     {
-                        JNSAU result = ((JNSAU)control).SelectedInnerGroupControl;
+                        FilterConditionBuilder result = ((FilterConditionBuilder)control).SelectedInnerGroupControl;
                         if (result != null)
                         {
                             return result;
@@ -1029,7 +1029,7 @@ namespace Janus.Windows.GridEX.EditControls
         {
             if (this.filterCondition != null)
             {
-                JNSAP logicalOperatorControl = (JNSAP)sender;
+                ValueListButton logicalOperatorControl = (ValueListButton)sender;
                 GridEXFilterCondition filterCondition = (GridEXFilterCondition)logicalOperatorControl.Tag;
                 filterCondition.LogicalOperator = (LogicalOperator)logicalOperatorControl.SelectedItem;
                 this.OnInternalFilterChanged();
@@ -1039,11 +1039,11 @@ namespace Janus.Windows.GridEX.EditControls
 
         #region LogicalOperator
 
-        private JNSAP CreateLogicalOperatorControl(GridEXFilterCondition condition)
+        private ValueListButton CreateLogicalOperatorControl(GridEXFilterCondition condition)
         {
-            JNSAP control = new JNSAP();
+            ValueListButton control = new ValueListButton();
 			control.Header = true;
-			JNSAP comp = control;
+			ValueListButton comp = control;
 			object[] vals = {Janus.Windows.GridEX.LogicalOperator.And, Janus.Windows.GridEX.LogicalOperator.Or, Janus.Windows.GridEX.LogicalOperator.Xor};
 			comp.ValueList = vals;
 
@@ -1148,9 +1148,9 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     foreach (Control control in this.Controls)
                     {
-                        if (control is JNSAU)
+                        if (control is FilterConditionBuilder)
                         {
-                            JNSAU innerGroup = (JNSAU)control;
+                            FilterConditionBuilder innerGroup = (FilterConditionBuilder)control;
                             innerGroup.SelectedFilterCondition = value;
                             if (innerGroup.SelectedInnerGroup)
                             {

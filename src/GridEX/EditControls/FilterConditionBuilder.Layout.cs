@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Janus.Windows.GridEX.EditControls
 {
-    internal partial class JNSAU
+    internal partial class FilterConditionBuilder
     {
         /// <summary>
         /// Lines up the visible value boxes of the condition's row after its operator, gives the nested groups
@@ -25,7 +25,7 @@ namespace Janus.Windows.GridEX.EditControls
             int height = this.isTopGroup ? 24 : 2;
             foreach (Control control in this.Controls)
             {
-                if (control is JNSAU)
+                if (control is FilterConditionBuilder)
                 {
                     control.Width = Math.Max(0, this.Width - this.labColumn.Left);
                 }
@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX.EditControls
             this.PositionElements();
             foreach (Control control in this.Controls)
             {
-                if (control is JNSAU || (control is JNSAP && control.Tag != null))
+                if (control is FilterConditionBuilder || (control is ValueListButton && control.Tag != null))
                 {
                     height = Math.Max(height, control.Bottom);
                 }

@@ -7,9 +7,9 @@ using Janus.Windows.GridEX.EditControls;
 using Janus.Windows.Common;
 namespace Janus.Windows.GridEX.EditControls.Calendar 
 {
-internal class JNSW : JNSV
+internal class CalendarEditor : DropDownEditorBase
 {
-	private JNSX calendar;
+	private CalendarControl calendar;
 
 	/// <summary>
 	/// Occurs when <see cref="SelectedDate"/> change.
@@ -22,7 +22,7 @@ internal class JNSW : JNSV
 	private string formatString = "";
 	private bool reformatting = false;
 
-	public JNSW()
+	public CalendarEditor()
 	{
 		this.formatProvider = JNSBA.GetCurrentCulture();
 		this.SetStyle(ControlStyles.DoubleBuffer, true);
@@ -38,8 +38,8 @@ internal class JNSW : JNSV
 		this.calendar.Visible = false;
 	}
 	
-	private JNSX CreateCalendar(){
-		return new JNSX();
+	private CalendarControl CreateCalendar(){
+		return new CalendarControl();
 	}
 	
 	/// <summary>

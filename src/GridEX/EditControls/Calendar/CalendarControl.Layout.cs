@@ -5,9 +5,9 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal partial class JNSX
+    internal partial class CalendarControl
     {
-        public JNSX()
+        public CalendarControl()
         {
             SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
             dayNames = new string[7];

@@ -6,11 +6,11 @@ namespace Janus.Windows.GridEX.EditControls
 	/// The text box of a ComboBase: a MaskEdit (no licence check of its own) that tells the combo
 	/// when its text changes.
 	/// </summary>
-	internal class JNSAH : MaskEdit
+	internal class ComboTextBox : MaskEdit
 	{
 		internal event EventHandler EditControlValueChanged;
 
-		internal JNSAH() : base(false)
+		internal ComboTextBox() : base(false)
 		{
 		}
 

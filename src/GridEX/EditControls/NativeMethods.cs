@@ -6,9 +6,9 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// The window calls of the edit controls, done through Windows Forms (no user32 here).
 	/// </summary>
-	internal class JNSDJ
+	internal class NativeMethods
 	{
-		private JNSDJ()
+		private NativeMethods()
 		{
 		}
 
