@@ -12,7 +12,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
             dayNames = new string[7];
             scrollButtons = new Rectangle[2];
-            months = new JNSZ[0, 0];
+            months = new CalendarMonth[0, 0];
             firstDayOfWeek = DaysOfWeekEnum.Default;
             selectionStyle = SelectionStyleEnum.Single;
             maxSelectionCount = 7;
@@ -51,12 +51,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             int columns = Math.Max(1, monthColumns);
             Size monthSize = monthLayout.DayAreaSize;
             DayOfWeek firstDay = firstDayOfWeek == DaysOfWeekEnum.Default ? JNSBA.GetCurrentCulture().DateTimeFormat.FirstDayOfWeek : (DayOfWeek)firstDayOfWeek;
-            months = new JNSZ[rows, columns];
+            months = new CalendarMonth[rows, columns];
             for (int row = 0; row < rows; row++)
             {
                 for (int column = 0; column < columns; column++)
                 {
-                    JNSZ month = new JNSZ();
+                    CalendarMonth month = new CalendarMonth();
                     Point origin = new Point(column * monthSize.Width, row * monthSize.Height);
                     Rectangle header = monthLayout.Bounds;
                     header.Offset(origin);
@@ -71,7 +71,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Rectangle lastHeader = months[0, columns - 1].Bounds;
             scrollButtons[0] = new Rectangle(firstHeader.Left, firstHeader.Top, firstHeader.Height, firstHeader.Height);
             scrollButtons[1] = new Rectangle(lastHeader.Right - lastHeader.Height, lastHeader.Top, lastHeader.Height, lastHeader.Height);
-            displayRange = new JNSY(months[0, 0].Coverage.a(), months[rows - 1, columns - 1].Coverage.b());
+            displayRange = new DateRange(months[0, 0].Coverage.a(), months[rows - 1, columns - 1].Coverage.b());
 
             // The buttons sit side by side, centred under the days of the first panel.
             Rectangle lastWeek = months[0, 0].GetDay(5, 0).Bounds;
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (DateTime date = (DateTime)selectionRange.a(); JNSBA.CompareDates(date, selectionRange.b()) <= 0; date = date.AddDays(1))
                 {
-                    JNSAA day = GetDayForDate(date);
+                    CalendarDay day = GetDayForDate(date);
                     if (day != null)
                     {
                         day.Selected = true;
@@ -108,13 +108,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         protected internal void x()
         {
-            foreach (JNSZ month in months)
+            foreach (CalendarMonth month in months)
             {
                 for (int row = 0; row < 6; row++)
                 {
                     for (int column = 0; column < 7; column++)
                     {
-                        JNSAA day = month.GetDay(row, column);
+                        CalendarDay day = month.GetDay(row, column);
                         day.Bold = IsMarked(markedDates, day.Date) || IsMarked(secondaryMarkedDates, day.Date);
                     }
                 }

@@ -8,11 +8,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 {
     internal partial class CalendarControl : Control
     {
-        private JNSY displayRange;
+        private DateRange displayRange;
         internal ControlStyle bfz;
         private System.Windows.Forms.Timer scrollTimer;
-        private JNSAB monthPicker;
-        private JNSZ[,] months;
+        private MonthPicker monthPicker;
+        private CalendarMonth[,] months;
         internal Font bgd;
         internal Color bge;
         private bool selectingRange;
@@ -25,13 +25,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private Rectangle[] scrollButtons;
         private int monthColumns;
         private int monthRows;
-        private JNSZ monthLayout;
+        private CalendarMonth monthLayout;
         private string[] dayNames;
         private DaysOfWeekEnum firstDayOfWeek;
         private DayOfWeekAbbreviationEnum dayNameAbbreviation;
         private Rectangle calendarBounds;
-        private JNSBB todayButton;
-        private JNSBB noneButton;
+        private CalendarButton todayButton;
+        private CalendarButton noneButton;
         private bool todayButtonCaptured;
         private bool noneButtonCaptured;
         private DateTime firstMonth;
@@ -48,7 +48,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private Color customBackColor;
         private Color customForeColor;
         private SelectionStyleEnum selectionStyle;
-        private JNSY selectionRange;
+        private DateRange selectionRange;
         private object rangeAnchor;
         private int maxSelectionCount;
         private IDropDownOwner dropDownOwner;
@@ -71,9 +71,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Text = bk.a("\u0019;6?4>;(");
         }
 
-        private JNSAB CreateMonthPicker()
+        private MonthPicker CreateMonthPicker()
         {
-            return new JNSAB();
+            return new MonthPicker();
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void InitializeDefaults()
         {
-            monthLayout = new JNSZ();
+            monthLayout = new CalendarMonth();
             UpdateDayNames();
             firstMonth = DateTime.Now;
             bgd = (Font)base.Font.Clone();
@@ -177,7 +177,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     // Releasing over a day commits and closes the drop-down in every selection
                     // style, Free included.
-                    JNSAA day = GetDayAt(e.X, e.Y);
+                    CalendarDay day = GetDayAt(e.X, e.Y);
                     if (day != null)
                     {
                        g(false);
@@ -223,12 +223,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 if (selectingRange)
                 {
-                    JNSAA day = GetDayAt(e.X, e.Y);
+                    CalendarDay day = GetDayAt(e.X, e.Y);
                     if (day != null)
                     {
                         // During a drag, the range always runs from the fixed anchor to the day
-                        // under the cursor. a(JNSY) reorders and clamps it.
-                        a(new JNSY(rangeAnchor, day.Date));
+                        // under the cursor. a(DateRange) reorders and clamps it.
+                        a(new DateRange(rangeAnchor, day.Date));
                     }
                     return;
                 }
@@ -299,14 +299,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         return;
                     }
                 }
-                JNSZ month = GetMonthHeaderAt(e.X, e.Y);
+                CalendarMonth month = GetMonthHeaderAt(e.X, e.Y);
                 if (month != null)
                 {
                     // The month offset is kept for a(object), which subtracts it in months. With
                     // offset 2 and April picked, the first displayed month becomes February, so
                     // April lands in the panel that was clicked.
                     pickerMonthOffset = month.Offset;
-                    JNSBB header = month.Appearance;
+                    CalendarButton header = month.Appearance;
                     Rectangle pickerBounds = header.bvn;
                     // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
                     // covers exactly the area that opened it.
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     monthPicker.PerformShow(pickerLocation, pickerBounds.Size, monthPicker.Month);
                     return;
                 }
-                JNSAA day = GetDayAt(e.X, e.Y);
+                CalendarDay day = GetDayAt(e.X, e.Y);
                 if (day != null)
                 {
                     // Free ignores clicks on days. Single selects the day at once. Range starts a
@@ -355,7 +355,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                             break;
                         case SelectionStyleEnum.Range:
                             rangeAnchor = day.Date;
-                            a(new JNSY(day.Date, day.Date));
+                            a(new DateRange(day.Date, day.Date));
                             selectingRange = true;
                             break;
                         default:
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// Any exception while locating the cell yields null.
         /// </summary>
-        private JNSAA GetDayAt(int x, int y)
+        private CalendarDay GetDayAt(int x, int y)
         {
             try
             {
@@ -395,7 +395,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // validate
                 if (row > monthRows - 1 || column > monthColumns - 1)
                     return null;
-                JNSZ month = months[row, column];
+                CalendarMonth month = months[row, column];
                 return month.HitTest(x, y);
             }
             catch
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             graphics.FillRectangle(bfz.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
             {
-                JNSZ month = months[0, 0];
+                CalendarMonth month = months[0, 0];
                 PaintMonthHeader(graphics, month);
                 PaintDays(graphics, month);
                 // The separator runs 2 px below the sixth week row, from its first cell to its
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (todayButton.c)
             {
                 Rectangle bounds = todayButton.bvn;
-                JNSCY.a(graphics, bounds, Font, todayText, todayButton.b, todayButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                ButtonPainter.a(graphics, bounds, Font, todayText, todayButton.b, todayButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
@@ -489,11 +489,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (noneButton.c)
             {
                 Rectangle bounds = noneButton.bvn;
-                JNSCY.a(graphics, bounds, Font, noneText, noneButton.b, noneButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                ButtonPainter.a(graphics, bounds, Font, noneText, noneButton.b, noneButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
-        private void PaintOfficeButton(Graphics graphics, JNSBB button, string text)
+        private void PaintOfficeButton(Graphics graphics, CalendarButton button, string text)
         {
             if (button.c)
             {
@@ -525,9 +525,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        private void PaintMonthHeader(Graphics graphics, JNSZ month)
+        private void PaintMonthHeader(Graphics graphics, CalendarMonth month)
         {
-            JNSBB header = month.Appearance;
+            CalendarButton header = month.Appearance;
             Rectangle bounds = header.bvn;
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
@@ -599,14 +599,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        private JNSZ GetMonthHeaderAt(int x, int y)
+        private CalendarMonth GetMonthHeaderAt(int x, int y)
         {
             for (int row = 0; row < monthRows; row++)
             {
                 for (int column = 0; column < monthColumns; column++)
                 {
-                    JNSZ month = months[row, column];
-                    JNSBB header = month.Appearance;
+                    CalendarMonth month = months[row, column];
+                    CalendarButton header = month.Appearance;
                     Rectangle bounds = header.bvn;
                     // The header is inset 12 px at each side and 1 px top and bottom before hit
                     // testing, trimming the ends where the arrows are drawn.
@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return null;
         }
 
-        private void PaintDays(Graphics graphics, JNSZ month)
+        private void PaintDays(Graphics graphics, CalendarMonth month)
         {
             StringFormat format = new StringFormat();
             format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
@@ -637,7 +637,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
             }
             int index = 0;
-            JNSAA day;
+            CalendarDay day;
             Rectangle dayBounds;
             while (index < 7)
             {
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     dayBounds = day.Bounds;
                     bool selected;
                     // Single style compares each cell with selectedDate. Other styles use the flag
-                    // set by a(JNSY).
+                    // set by a(DateRange).
                     if (selectionStyle == SelectionStyleEnum.Single)
                     {
                         if (day.Date == selectedDate)
@@ -752,12 +752,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Invalidate(region);
         }
 
-        private void PaintThemedMonthHeader(Graphics graphics, JNSZ month, Rectangle bounds)
+        private void PaintThemedMonthHeader(Graphics graphics, CalendarMonth month, Rectangle bounds)
         {
             GridEXColumn column = new GridEXColumn();
             column.Caption = month.Title;
             LayoutItem item = new LayoutItem(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
-            JNSBB header = month.Appearance;
+            CalendarButton header = month.Appearance;
             item.IsHot = header.b;
             header = month.Appearance;
             item.IsPressed = header.bvo;
@@ -803,7 +803,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     visualSettings = bfz.VisualStyleManager.GetVisualStyleInfo();
                 }
-                monthLayout = new JNSZ();
+                monthLayout = new CalendarMonth();
                 Graphics graphics = base.CreateGraphics();
                 graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
                 SizeF size = graphics.MeasureString(bk.a("bb"), bgd);
@@ -1098,7 +1098,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.CompareDates results
         /// are used only by their sign.
         /// </summary>
-        private JNSZ GetMonthForDate(object date)
+        private CalendarMonth GetMonthForDate(object date)
         {
             if (date == null || !(date is DateTime))
             {
@@ -1112,7 +1112,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int column = 0; column < monthColumns; column++)
                 {
-                    JNSZ month = months[row, column];
+                    CalendarMonth month = months[row, column];
                     if (JNSBA.CompareDates(date, month.Coverage.a()) >= 0)
                     {
                         if (JNSBA.CompareDates(date, month.Coverage.b()) <= 0)
@@ -1178,7 +1178,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             InvalidateDate(selectedDate);
         }
 
-        private JNSAA GetDayForDate(object date)
+        private CalendarDay GetDayForDate(object date)
         {
             if (date == null || !(date is DateTime))
             {
@@ -1188,7 +1188,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            JNSZ month = GetMonthForDate(date);
+            CalendarMonth month = GetMonthForDate(date);
             if (month != null)
             {
                 return month.GetDay(date);
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void InvalidateDate(DateTime date)
         {
-            JNSAA day = GetDayForDate(date);
+            CalendarDay day = GetDayForDate(date);
             if (day != null)
             {
                 InvalidateRectangle(day.Bounds);
@@ -1268,17 +1268,17 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // selectedDate.
                 if (selectionRange.a() == null && selectionRange.b() == null)
                 {
-                    a(new JNSY(selectedDate, selectedDate));
+                    a(new DateRange(selectedDate, selectedDate));
                     return;
                 }
                 a(selectionRange);
             }
         }
 
-        public void a(JNSY range)
+        public void a(DateRange range)
         {
             Region region = new Region(new Rectangle(0, 0, 0, 0));
-            JNSY newRange = range;
+            DateRange newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
             if (JNSBA.CompareDates(newRange.a(), newRange.b()) > 0)
@@ -1324,7 +1324,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 date = (DateTime)selectionRange.a();
                 while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
-                    JNSAA day = GetDayForDate(date);
+                    CalendarDay day = GetDayForDate(date);
                     if (day != null)
                     {
                         day.Selected = false;
@@ -1350,7 +1350,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 date = (DateTime)selectionRange.a();
                 while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
                 {
-                    JNSAA day = GetDayForDate(date);
+                    CalendarDay day = GetDayForDate(date);
                     if (day != null)
                     {
                         day.Selected = true;

@@ -14,7 +14,7 @@ internal class CalendarEditor : DropDownEditorBase
 	/// <summary>
 	/// Occurs when <see cref="SelectedDate"/> change.
 	/// </summary>
-	private JNSAD dateSelected;
+	private DateSelectedEventHandler dateSelected;
 	private object selectedValue;
 	private bool modified;
 
@@ -95,7 +95,7 @@ internal class CalendarEditor : DropDownEditorBase
 					
 				this.SetSelection(Text.Length, 0);
 				// The event carries the bare calendar date, without the time kept in SelectedDate.
-				this.OnDateSelected(new JNSAC((DateTime)this.calendar.y()));
+				this.OnDateSelected(new DateSelectedEventArgs((DateTime)this.calendar.y()));
 			}
 		}
 		this.calendar.g(cancel);
@@ -144,17 +144,17 @@ internal class CalendarEditor : DropDownEditorBase
 	/// <summary>
 	/// Produces when <see cref="SelectedDate"/> changes.
 	/// </summary>
-	internal event JNSAD DateSelected
+	internal event DateSelectedEventHandler DateSelected
 	{
 		add {
-			this.dateSelected =  (JNSAD)Delegate.Combine(this.dateSelected, value);
+			this.dateSelected =  (DateSelectedEventHandler)Delegate.Combine(this.dateSelected, value);
 		}
 		remove {
-			this.dateSelected =  (JNSAD)Delegate.Remove(this.dateSelected, value);
+			this.dateSelected =  (DateSelectedEventHandler)Delegate.Remove(this.dateSelected, value);
 		}
 	}
 
-	protected internal virtual void OnDateSelected(JNSAC e)
+	protected internal virtual void OnDateSelected(DateSelectedEventArgs e)
 	{
 		if (this.dateSelected != null)
 			this.dateSelected(this, e);

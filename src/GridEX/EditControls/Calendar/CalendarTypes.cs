@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	/// A button or header of the calendar: its bounds (bvn), pressed (bvo), hot (b), visible (c)
 	/// and enabled (d).
 	/// </summary>
-	internal struct JNSBB
+	internal struct CalendarButton
 	{
 		internal Rectangle bvn;
 
@@ -58,7 +58,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 		internal bool d;
 	}
 
-	internal delegate void JNSAD(object sender, JNSAC e);
+	internal delegate void DateSelectedEventHandler(object sender, DateSelectedEventArgs e);
 
 	/// <summary>
 	/// The culture the calendar shows its months in.
@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	/// Draws a themed button with its text. No theme is open here, so the button is drawn classic:
 	/// raised, or sunken when pressed.
 	/// </summary>
-	internal static class JNSCY
+	internal static class ButtonPainter
 	{
 		internal static void a(Graphics graphics, Rectangle bounds, Font font, string text, bool hot, bool pressed, TextAlignment alignment, TextAlignment lineAlignment, bool wordWrap, bool rightToLeft)
 		{

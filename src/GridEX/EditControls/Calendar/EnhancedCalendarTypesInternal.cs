@@ -5,12 +5,12 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal struct JNSY
+    internal struct DateRange
     {
         private object _Start;
         private object _End;
 
-        public JNSY(object Start, object End)
+        public DateRange(object Start, object End)
         {
             _Start = Start;
             _End = End;
@@ -41,29 +41,29 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSZ
+    internal class CalendarMonth
     {
-        private JNSY _coverage;
+        private DateRange _coverage;
         private DateTime _month;
         private int _year;
         private int _month_number;
         private int _offset;
-        private JNSBB _appearance;
-        private JNSAA[] _weeksbars;
-        private JNSAA[,] _days;
+        private CalendarButton _appearance;
+        private CalendarDay[] _weeksbars;
+        private CalendarDay[,] _days;
         private Size _dayAreaSize;
         private Size _dayAreaSize2;
 
-        internal JNSZ()
+        internal CalendarMonth()
         {
-            this._weeksbars = new JNSAA[7];
-            this._days = new JNSAA[6, 7];
+            this._weeksbars = new CalendarDay[7];
+            this._days = new CalendarDay[6, 7];
 
             for (int j = 0; j < 7; j++)
             {
-                this._weeksbars[j] = new JNSAA();
+                this._weeksbars[j] = new CalendarDay();
                 for (int i = 0; i < 6; i++)
-                    this._days[i, j] = new JNSAA();
+                    this._days[i, j] = new CalendarDay();
             }
             this._appearance.c = true;
             this._appearance.d = true;
@@ -96,7 +96,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        internal JNSBB Appearance
+        internal CalendarButton Appearance
         {
             get { return _appearance; }
         }
@@ -107,12 +107,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             set { _appearance.bvn = value; }
         }
 
-        internal JNSAA GetWeekBar(int index)
+        internal CalendarDay GetWeekBar(int index)
         {
             return _weeksbars[index];
         }
 
-        internal JNSAA GetDay(int row, int column)
+        internal CalendarDay GetDay(int row, int column)
         {
             return this._days[row, column];
         }
@@ -136,12 +136,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return false;
         }
 
-        internal JNSY Coverage
+        internal DateRange Coverage
         {
             get { return _coverage; }
         }
 
-        internal JNSAA GetDay(object date)
+        internal CalendarDay GetDay(object date)
         {
             if (date is DateTime && (JNSBA.CompareDates(date, _coverage.a()) >= 0 && JNSBA.CompareDates(date, _coverage.b()) <= 0))
             {
@@ -201,7 +201,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int j = 0; j < 7; j++)
                 {
-                    JNSAA cell = this._days[i, j];
+                    CalendarDay cell = this._days[i, j];
                     cell.Date = day;
                     cell.Text = day.Day.ToString(GridEXCulture.Calendar);
                     cell.Trailing = day.Month != this._month_number;
@@ -216,13 +216,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                 }
             }
-            this._coverage = new JNSY(this._days[0, 0].Date, this._days[5, 6].Date);
+            this._coverage = new DateRange(this._days[0, 0].Date, this._days[5, 6].Date);
         }
 
-        internal JNSAA HitTest(int x, int y)
+        internal CalendarDay HitTest(int x, int y)
         {
-            JNSAA firstDay = this._days[0, 0];
-            JNSAA lastDay = this._days[5, 6];
+            CalendarDay firstDay = this._days[0, 0];
+            CalendarDay lastDay = this._days[5, 6];
 
             if (y < firstDay.Bounds.Top || y > lastDay.Bounds.Bottom)
                 return null;
@@ -237,7 +237,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSAA
+    internal class CalendarDay
     {
         private DateTime _Date;
         private bool _dayBar;
@@ -249,7 +249,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private bool _trailing;
         private bool _bold;
 
-        internal JNSAA()
+        internal CalendarDay()
         {
         }
 
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSAB : Control
+    internal class MonthPicker : Control
     {
         private Timer _tick;
         internal CalendarControl bip;
@@ -326,7 +326,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private DateTime _month;
         private IntPtr parenzt;
 
-        public JNSAB()
+        public MonthPicker()
         {
             SetStyle(ControlStyles.DoubleBuffer, true);
             this.InitComponent();
@@ -542,11 +542,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         #endregion
     }
 
-    internal class JNSAC : EventArgs
+    internal class DateSelectedEventArgs : EventArgs
     {
         private DateTime _selectedValue;
 
-        public JNSAC(DateTime date)
+        public DateSelectedEventArgs(DateTime date)
         {
             this._selectedValue = date;
         }
