@@ -403,7 +403,7 @@ namespace Janus.Windows.GridEX
                     MessageBox.Show(ea.ErrorMessage);
                     if (focusIn)
                     {
-                        JNSBA.FocusControl(this);
+                        GridUtilities.FocusControl(this);
                     }
                 }
 
@@ -825,7 +825,7 @@ set{this.cjc = value ;}
                         if (args.CancelUpdate && throwOnParseErrors)
                         {
                             ciy =locale;
-                            JNSBA.FocusControl(ciy);
+                            GridUtilities.FocusControl(ciy);
                             return false;
                         }
 						
@@ -853,7 +853,7 @@ set{this.cjc = value ;}
                                                 ciy = locale;
                                                 // Se vuelve a poner el focus en edit control
                                                 // que perdio en el InputMaskError
-                                                JNSBA.FocusControl(ciy);
+                                                GridUtilities.FocusControl(ciy);
                                                 return false;
                                             case InputMaskErrorAction.DiscardChanges:
                                                 // DiscardChanges clears throwOnParseErrors. The
@@ -901,7 +901,7 @@ set{this.cjc = value ;}
                                 string text = "";
                                 if (locale.ConvertedValue != null)
                                 {
-                                    text = JNSBA.ToStringOrEmpty(locale.ConvertedValue );
+                                    text = GridUtilities.ToStringOrEmpty(locale.ConvertedValue );
                                 }
 
                                 // ciy is restored before NotInList so that a cancel leaves the
@@ -913,7 +913,7 @@ set{this.cjc = value ;}
                                 OnNotInList(notInListArgs);
                                 if (notInListArgs.Cancel)
                                 {
-                                    JNSBA.FocusControl(ciy);
+                                    GridUtilities.FocusControl(ciy);
                                     return false;
                                 }
                                 ciy = null;
@@ -974,7 +974,7 @@ set{this.cjc = value ;}
 												}
 											}
 											else
-											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetCurrentCulture());
+											convertedValue = GridUtilities.ParseValue((string) value,colType , GridUtilities.GetCurrentCulture());
 										}
 									}
 									else
@@ -984,7 +984,7 @@ set{this.cjc = value ;}
 									}
 									else
 									{
-										convertedValue = JNSBA.ConvertWithTypeConverter(value, colType);
+										convertedValue = GridUtilities.ConvertWithTypeConverter(value, colType);
 										if (convertedValue == null)
 										{
 											// Convert.ChangeType throws for pairs it cannot
@@ -1013,7 +1013,7 @@ set{this.cjc = value ;}
                                 {
                                     try
                                     {
-                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, JNSBA.GetCurrentCulture());
+                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, GridUtilities.GetCurrentCulture());
                                         parseException = null;
                                     }
                                     catch { }
@@ -1157,7 +1157,7 @@ set{this.cjc = value ;}
                                             }
                                             catch { }
                                             ciy = locale;
-                                            JNSBA.FocusControl(ciy);
+                                            GridUtilities.FocusControl(ciy);
                                             return false;
                                         }
                                         // Both Discard variants leave the cell unchanged, except
@@ -1190,7 +1190,7 @@ set{this.cjc = value ;}
                                     }
                                     catch { }
                                     ciy = locale;
-                                    JNSBA.FocusControl(ciy);
+                                    GridUtilities.FocusControl(ciy);
                                     return false;
                                 }
                             }

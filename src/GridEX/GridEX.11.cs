@@ -1256,7 +1256,7 @@ namespace Janus.Windows.GridEX
                 case 3: MoveLast(); break;
                 case 4: MoveToNewRecord(); break;
             }
-            JNSBA.FocusControl(this);
+            GridUtilities.FocusControl(this);
         }
 
         protected internal override void OnNavigatorMoveToRow(int row)
@@ -1279,7 +1279,7 @@ namespace Janus.Windows.GridEX
                 this.HandleError(g, true);
             }
 
-            JNSBA.FocusControl(this);
+            GridUtilities.FocusControl(this);
         }
 
         /// <summary>

@@ -402,7 +402,7 @@ namespace Janus.Windows.GridEX
 							{
 								MemoryStream ms = new MemoryStream();
 								Image img = (Image) value;
-								img = JNSBA.SetMaskColor(img, c.Column.BoundImageMaskColor);
+								img = GridUtilities.SetMaskColor(img, c.Column.BoundImageMaskColor);
 								img.Save(ms, ImageFormat.Bmp);
 								img.Dispose();
 
@@ -585,9 +585,9 @@ namespace Janus.Windows.GridEX
 
 			if (caption != null && caption.Length > 0)
 			{
-				if(!JNSBA.IsDisplayableString(caption))
+				if(!GridUtilities.IsDisplayableString(caption))
 				{
-					caption = JNSBA.PasswordModeString(caption);
+					caption = GridUtilities.PasswordModeString(caption);
 				}
 
 				SizeF size = g.MeasureString(caption, hStyle.GetFont(this.Font), 0, sFormat);

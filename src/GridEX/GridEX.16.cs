@@ -103,7 +103,7 @@ namespace Janus.Windows.GridEX
 				throw new ArgumentException();
 
 			ArrayList rows = cgg.a().GetRows(true, false);
-			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
+			return GridUtilities.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
 		#endregion
@@ -627,7 +627,7 @@ namespace Janus.Windows.GridEX
 						{
 							Control editControl = ciy.t();
 							if (editControl != null && !editControl.Capture)
-								JNSBA.SetCapture(editControl, true);
+								GridUtilities.SetCapture(editControl, true);
 						}
 					}
 				}
@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 			if (cgr == View.TableView)
 			{
 				if (d(point.X, point.Y))
-					cursor = JNSBA.GetCachedCursor();
+					cursor = GridUtilities.GetCachedCursor();
 
 				LayoutItem divider = f(point.X, point.Y);
 				if (divider != null)

@@ -389,7 +389,7 @@ namespace Janus.Windows.GridEX
 			backBrush.Dispose();
 			backBrush = null;
 			
-			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
+			GridUtilities.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
 			if (this.cgq.Image != null)
 				this.cgq.Draw(graphics, this.ClientRectangle);
 		}
@@ -824,8 +824,8 @@ namespace Janus.Windows.GridEX
 
 		private int MeasureTextHeight(Graphics graphics, Font font, string text, int width, GridEXColumn column, GridEXFormatStyle style)
 		{
-			if (!JNSBA.IsMeasurable(text))
-				text = JNSBA.MakeMeasurable(text);
+			if (!GridUtilities.IsMeasurable(text))
+				text = GridUtilities.MakeMeasurable(text);
 			int lineHeight = (int)font.GetHeight(graphics);
 			int height = lineHeight;
 			if (column.WordWrap)

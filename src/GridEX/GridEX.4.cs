@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX
 
                     Graphics g = graphics;
 
-                    JNSBA.DrawStyledRect(g, pen, rowRect);
+                    GridUtilities.DrawStyledRect(g, pen, rowRect);
 
                     pen.Dispose();
                     pen = null;
@@ -300,7 +300,7 @@ namespace Janus.Windows.GridEX
                     if (!ciy.Focused)
                     {
                         chg = true;
-                        JNSBA.FocusControl(ciy);
+                        GridUtilities.FocusControl(ciy);
                         chg = false;
                     }
                 }
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX
             if (ciy != null && ciy.Visible)
             {
                 chg = true;
-                JNSBA.FocusControl(ciy);
+                GridUtilities.FocusControl(ciy);
                 chg = false;
             }
         }
@@ -917,7 +917,7 @@ namespace Janus.Windows.GridEX
 
                 Graphics g1 = g;
 
-                JNSBA.DrawStyledRect(g1, pen, rect);
+                GridUtilities.DrawStyledRect(g1, pen, rect);
 
                 pen.Dispose();
                 b.Dispose();
@@ -932,7 +932,7 @@ namespace Janus.Windows.GridEX
                     pen = new System.Drawing.Pen(cmg.BackColor);
                 Graphics g1 = g;
 
-                JNSBA.DrawStyledRect(g1, pen, rect);
+                GridUtilities.DrawStyledRect(g1, pen, rect);
 
                 pen.Dispose();
                 pen = null;

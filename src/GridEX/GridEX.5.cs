@@ -22,7 +22,7 @@ namespace Janus.Windows.GridEX
 		private void ProcessMouseUp(MouseEventArgs args)
 		{
 			this.cht = Rectangle.Empty;
-			JNSBA.SetCapture(this, false);
+			GridUtilities.SetCapture(this, false);
 			if (this.MouseDownElement != null)
 			{
 				this.RaiseButtonClickEvents(args);
@@ -32,7 +32,7 @@ namespace Janus.Windows.GridEX
 				Control dropDown = this.ciy.t();
 				if (dropDown != null && !dropDown.Capture)
 				{
-					JNSBA.SetCapture(dropDown, true);
+					GridUtilities.SetCapture(dropDown, true);
 				}
 			}
 			// Resetting chp to -1 makes the next drag selection set a new anchor instead of

@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         private Pen M()
         {
             if (this.cin == null)
-                this.cin = JNSBA.CreateHatchPen(this.cil, Color.Empty);
+                this.cin = GridUtilities.CreateHatchPen(this.cil, Color.Empty);
             return this.cin;
         }
 

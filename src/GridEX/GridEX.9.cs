@@ -1062,13 +1062,13 @@ namespace Janus.Windows.GridEX
             }
             #region Events Adapters
             private void onMouseDown(object sender, MouseEventArgs e) {
-                base.OnMouseDown(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseDown(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseUp(object sender, MouseEventArgs e) {
-                base.OnMouseUp(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseUp(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseMove(object sender, MouseEventArgs e) {
-                base.OnMouseMove(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseMove(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onClick(object sender, EventArgs e) {
                 base.OnClick(e);

@@ -485,7 +485,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void EditControl_MouseWheel(object sender, MouseEventArgs e)
 		{
-			this.OnMouseWheel(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+			this.OnMouseWheel(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
 		}
 
 		/// <summary>

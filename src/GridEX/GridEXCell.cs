@@ -306,7 +306,7 @@ namespace Janus.Windows.GridEX {
                         cachedImage = null;
                         if (column.ValueList != null && column.ValueList.ReplaceValues) {
                             object val = Value;
-                            if (!JNSBA.IsNullOrDBNull(val)) {
+                            if (!GridUtilities.IsNullOrDBNull(val)) {
                                 GridEXValueListItem item = column.ValueList[val];
                                 if (item == null) {
                                     cachedImage = column.Image;

@@ -70,7 +70,7 @@ namespace Janus.Windows.GridEX
 			foreach (GridEXColumn column in this.table.Columns)
 			{
 				if (!column.Visible)
-					this.list.Items.Add(JNSBA.GetColumnCaption(this.table.GridEX, column));
+					this.list.Items.Add(GridUtilities.GetColumnCaption(this.table.GridEX, column));
 			}
 		}
 

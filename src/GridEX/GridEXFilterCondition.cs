@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 			object value1 = this.valueColumn1 == null ? this.value1 : this.valueColumn1.a(row);
 			object value2 = this.valueColumn2 == null ? this.value2 : this.valueColumn2.a(row);
 			bool ignoreCase = this.column.CompareIgnoreCase;
-			bool isNull = JNSBA.IsNullOrDBNull(cellValue);
+			bool isNull = GridUtilities.IsNullOrDBNull(cellValue);
 			switch (this.conditionOperator)
 			{
 				case ConditionOperator.IsNull:
@@ -231,15 +231,15 @@ namespace Janus.Windows.GridEX
 				case ConditionOperator.NotIsEmpty:
 					return !(isNull || (cellValue is string && ((string)cellValue).Length == 0));
 				case ConditionOperator.Contains:
-					return JNSBA.ContainsText(cellValue, value1, ignoreCase);
+					return GridUtilities.ContainsText(cellValue, value1, ignoreCase);
 				case ConditionOperator.NotContains:
-					return !JNSBA.ContainsText(cellValue, value1, ignoreCase);
+					return !GridUtilities.ContainsText(cellValue, value1, ignoreCase);
 				case ConditionOperator.BeginsWith:
-					return JNSBA.StartsWithText(cellValue, value1, ignoreCase);
+					return GridUtilities.StartsWithText(cellValue, value1, ignoreCase);
 				case ConditionOperator.EndsWith:
-					return JNSBA.EndsWithText(cellValue, value1, ignoreCase);
+					return GridUtilities.EndsWithText(cellValue, value1, ignoreCase);
 			}
-			int c1 = JNSBA.CompareValuesWithConversion(cellValue, value1, null, ignoreCase);
+			int c1 = GridUtilities.CompareValuesWithConversion(cellValue, value1, null, ignoreCase);
 			switch (this.conditionOperator)
 			{
 				case ConditionOperator.Equal:
@@ -255,9 +255,9 @@ namespace Janus.Windows.GridEX
 				case ConditionOperator.LessThanOrEqualTo:
 					return c1 <= 0;
 				case ConditionOperator.Between:
-					return c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0;
+					return c1 >= 0 && GridUtilities.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0;
 				case ConditionOperator.NotBetween:
-					return !(c1 >= 0 && JNSBA.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0);
+					return !(c1 >= 0 && GridUtilities.CompareValuesWithConversion(cellValue, value2, null, ignoreCase) <= 0);
 			}
 			return false;
 		}

@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
             get
             {
                 CheckValid();
-                return JNSBA.ToRowType(this.rowData.RowType);
+                return GridUtilities.ToRowType(this.rowData.RowType);
             }
         }
 

@@ -50,7 +50,7 @@ namespace Janus.Windows.GridEX
             this.grid = grid;
             this.logicalRow = logicalRow;
             this.cells = new GridEXCellCollection(this);
-            this.rowType = JNSBA.ToRowType(logicalRow.RowType);
+            this.rowType = GridUtilities.ToRowType(logicalRow.RowType);
             if (this.Table != null)
             {
                 if (this.Table.IsDataRow && (this.rowType == RowType.Record) && ((logicalRow.Table.PreviewColumn != null) && (logicalRow.Data != null)))
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.inCellEditText = JNSBA.ToStringOrEmpty(obj);
+                        this.inCellEditText = GridUtilities.ToStringOrEmpty(obj);
                     }
                 }
                 if (this.rowType == RowType.Record)
@@ -100,11 +100,11 @@ namespace Janus.Windows.GridEX
                         IGroupCaptionProvider captionProvider = (IGroupCaptionProvider) this.Group.CaptionProvider;
                         this.groupCaption = captionProvider.GetCaption(logicalRow.GroupValue);
                     }
-                    else if (!JNSBA.IsNullOrDBNull(obj3))
+                    else if (!GridUtilities.IsNullOrDBNull(obj3))
                     {
                         if ((logicalRow.Group.GroupFormatMode == FormatMode.UseIFormattable) && (typeof(IFormattable).IsAssignableFrom(obj3.GetType()) && (logicalRow.Group.GroupFormatString.Length > 0)))
                         {
-                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, JNSBA.GetCurrentCulture());
+                            this.groupCaption = ((IFormattable) obj3).ToString(logicalRow.Group.GroupFormatString, GridUtilities.GetCurrentCulture());
                         }
                         else if (logicalRow.Group.GroupInterval == GroupInterval.Quarter)
                         {
@@ -161,7 +161,7 @@ namespace Janus.Windows.GridEX
                             }
                             else
                             {
-                                this.groupCaption = JNSBA.ToStringOrEmpty(obj3);
+                                this.groupCaption = GridUtilities.ToStringOrEmpty(obj3);
                             }
                         }
                     }
@@ -226,17 +226,17 @@ namespace Janus.Windows.GridEX
                         {
                             string str2;
                             object obj2 = this.GetSubTotal(column, headertotal.AggregateFunction, headertotal.FilterCondition);
-                            if (!JNSBA.IsNullOrDBNull(obj2))
+                            if (!GridUtilities.IsNullOrDBNull(obj2))
                             {
                                 if (headertotal.TotalFormatMode == FormatMode.UseIFormattable)
                                 {
                                     if ((obj2 is IFormattable) && (headertotal.TotalFormatString.Length > 0))
                                     {
-                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, JNSBA.GetCurrentCulture());
+                                        str2 = ((IFormattable) obj2).ToString(headertotal.TotalFormatString, GridUtilities.GetCurrentCulture());
                                     }
                                     else
                                     {
-                                        str2 = JNSBA.ToStringOrEmpty(obj2);
+                                        str2 = GridUtilities.ToStringOrEmpty(obj2);
                                     }
                                 }
                                 else if (headertotal.TotalFormatString.Length > 0)
@@ -245,7 +245,7 @@ namespace Janus.Windows.GridEX
                                 }
                                 else
                                 {
-                                    str2 = JNSBA.ToStringOrEmpty(obj2);
+                                    str2 = GridUtilities.ToStringOrEmpty(obj2);
                                 }
                             }
                             else
@@ -502,7 +502,7 @@ namespace Janus.Windows.GridEX
         public object GetSubTotal(GridEXColumn column, AggregateFunction aggregateFunction, GridEXFilterCondition filterCondition)
         {
             ArrayList childRecordsForTable = this.logicalRow.GetRowSet(column.Table);
-            return JNSBA.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
+            return GridUtilities.CalculateAggregate(this.GridEX, column, aggregateFunction, filterCondition, childRecordsForTable);
         }
 
         internal void CalculateTotalsForRow()
@@ -542,7 +542,7 @@ namespace Janus.Windows.GridEX
                         foreach (InternalRow jsnbf3 in childRecordsForTable)
                         {
                             object obj4 = column.a(jsnbf3);
-                            if (!JNSBA.IsNullOrDBNull(obj4))
+                            if (!GridUtilities.IsNullOrDBNull(obj4))
                             {
                                 if (obj3 == null)
                                 {
@@ -564,7 +564,7 @@ namespace Janus.Windows.GridEX
                         foreach (InternalRow jsnbf4 in childRecordsForTable)
                         {
                             object obj5 = column.a(jsnbf4);
-                            if (JNSBA.IsNumeric(obj5))
+                            if (GridUtilities.IsNumeric(obj5))
                             {
                                 num += Convert.ToDouble(obj5);
                                 num2++;
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                         foreach (InternalRow jsnbf5 in childRecordsForTable)
                         {
                             object obj6 = column.a(jsnbf5);
-                            if (JNSBA.IsNumeric(obj6))
+                            if (GridUtilities.IsNumeric(obj6))
                             {
                                 num3 += Convert.ToDouble(obj6);
                                 num4++;
@@ -601,7 +601,7 @@ namespace Janus.Windows.GridEX
                         foreach (InternalRow jsnbf6 in childRecordsForTable)
                         {
                             object obj7 = column.a(jsnbf6);
-                            if (!JNSBA.IsNullOrDBNull(obj7))
+                            if (!GridUtilities.IsNullOrDBNull(obj7))
                             {
                                 num5++;
                             }
@@ -617,7 +617,7 @@ namespace Janus.Windows.GridEX
                         foreach (InternalRow jsnbf7 in childRecordsForTable)
                         {
                             object obj9 = column.a(jsnbf7);
-                            if (JNSBA.IsNumeric(obj9))
+                            if (GridUtilities.IsNumeric(obj9))
                             {
                                 double num8 = Convert.ToDouble(obj9);
                                 num6 += num8;

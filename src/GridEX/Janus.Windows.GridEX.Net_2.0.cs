@@ -597,13 +597,13 @@ namespace Janus.Windows.GridEX {
 				textRow = ParentGridEX.g(row);
 				cellValue = textRow.Cells[column.Index].Text;
 			}
-			if (!Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(value1) && !Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(cellValue)) {
+			if (!Janus.Windows.GridEX.Internal.GridUtilities.IsNullOrDBNull(value1) && !Janus.Windows.GridEX.Internal.GridUtilities.IsNullOrDBNull(cellValue)) {
 				try {
 					value1 = System.Convert.ChangeType(value1, cellValue.GetType());
 				} catch {
 				}
 			}
-			if (!Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(value2) && !Janus.Windows.GridEX.Internal.JNSBA.IsNullOrDBNull(cellValue)) {
+			if (!Janus.Windows.GridEX.Internal.GridUtilities.IsNullOrDBNull(value2) && !Janus.Windows.GridEX.Internal.GridUtilities.IsNullOrDBNull(cellValue)) {
 				try {
 					value2 = System.Convert.ChangeType(value2, cellValue.GetType());
 				} catch {
@@ -635,29 +635,29 @@ namespace Janus.Windows.GridEX {
 					}
 					return true;
 				case Janus.Windows.GridEX.ConditionOperator.Equal:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotEqual:
-					return !(Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0);
+					return !(Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) == 0);
 				case Janus.Windows.GridEX.ConditionOperator.Between:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0 && !(Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0);
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0 && !(Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0);
 				case Janus.Windows.GridEX.ConditionOperator.Contains:
-					return Janus.Windows.GridEX.Internal.JNSBA.ContainsText(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.GridUtilities.ContainsText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.EndsWith:
-					return Janus.Windows.GridEX.Internal.JNSBA.EndsWithText(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.GridUtilities.EndsWithText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.BeginsWith:
-					return Janus.Windows.GridEX.Internal.JNSBA.StartsWithText(cellValue, value1, column.CompareIgnoreCase);
+					return Janus.Windows.GridEX.Internal.GridUtilities.StartsWithText(cellValue, value1, column.CompareIgnoreCase);
 				case Janus.Windows.GridEX.ConditionOperator.GreaterThan:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
 				case Janus.Windows.GridEX.ConditionOperator.GreaterThanOrEqualTo:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValues(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValues(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) >= 0;
 				case Janus.Windows.GridEX.ConditionOperator.LessThan:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0;
 				case Janus.Windows.GridEX.ConditionOperator.LessThanOrEqualTo:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) <= 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) <= 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotBetween:
-					return Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0 || Janus.Windows.GridEX.Internal.JNSBA.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
+					return Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value1, (System.Collections.IComparer)null, column.CompareIgnoreCase) < 0 || Janus.Windows.GridEX.Internal.GridUtilities.CompareValuesWithConversion(cellValue, value2, (System.Collections.IComparer)null, column.CompareIgnoreCase) > 0;
 				case Janus.Windows.GridEX.ConditionOperator.NotContains:
-					return !Janus.Windows.GridEX.Internal.JNSBA.ContainsText(cellValue, value1, column.CompareIgnoreCase);
+					return !Janus.Windows.GridEX.Internal.GridUtilities.ContainsText(cellValue, value1, column.CompareIgnoreCase);
 				default:
 					return false;
 			}
@@ -679,7 +679,7 @@ namespace Janus.Windows.GridEX {
 			}
 		}
 		internal void ReleaseFormatStyle() {
-			if (!Janus.Windows.GridEX.Internal.JNSBA.HasStyleData(formatStyle)) {
+			if (!Janus.Windows.GridEX.Internal.GridUtilities.HasStyleData(formatStyle)) {
 				formatStyle = null;
 			}
 		}

@@ -320,7 +320,7 @@ namespace Janus.Windows.GridEX
 					graphics.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
 				return;
 			}
-			JNSBA.DrawBorder(graphics, this.axc, bounds, this.borderStyle);
+			GridUtilities.DrawBorder(graphics, this.axc, bounds, this.borderStyle);
 		}
 
 		/// <summary>

@@ -706,7 +706,7 @@ namespace Janus.Windows.GridEX.Design
 			rct.Width -= 1;
 			rct.Height -= 1;
           
-			Brush brush = new SolidBrush(JNSBA.BlendColors(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
+			Brush brush = new SolidBrush(GridUtilities.BlendColors(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
 			g.FillRectangle(brush, rct);
 			brush.Dispose();
 			brush = null;

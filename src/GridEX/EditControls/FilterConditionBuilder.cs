@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX.EditControls
 
         private void label_MouseDown(object sender, MouseEventArgs e)
         {
-            Internal.JNSBA.FocusControl(this);
+            Internal.GridUtilities.FocusControl(this);
         }
 
         private void column_DropDown(object sender, EventArgs e)
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            Internal.JNSBA.FocusControl(this);
+            Internal.GridUtilities.FocusControl(this);
         }
         
         protected override void OnPaint(PaintEventArgs e)
@@ -452,7 +452,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     e.Graphics.FillRectangle(SystemBrushes.Control, rect);
                 }                
-                Internal.JNSBA.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
+                Internal.GridUtilities.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
             }
             if (value2.Visible)
             {
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     e.Graphics.FillRectangle(SystemBrushes.Control, rect);
                 }                
-                Internal.JNSBA.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
+                Internal.GridUtilities.DrawStyledRect(e.Graphics, SystemPens.ControlDark, rect);
             }
             DrawNotIconRectangle(e.Graphics, this.logicalOperator.Bounds.Right + 8, this.ClientRectangle.Top + 1, this.innerGroupSize.Height - 4, SystemPens.ControlDark);
             if (this.selectedInnerGroup)
@@ -470,7 +470,7 @@ namespace Janus.Windows.GridEX.EditControls
                 Rectangle rect2 = this.ClientRectangle;
                 rect2.Size = this.innerGroupSize;
                 Pen pen = SystemPens.Highlight;
-                Internal.JNSBA.DrawStyledRect(e.Graphics, pen, rect2);
+                Internal.GridUtilities.DrawStyledRect(e.Graphics, pen, rect2);
             }
         }
 
@@ -559,7 +559,7 @@ namespace Janus.Windows.GridEX.EditControls
                 {
                     if (columnNameProperty == null)
                     {
-                        items.Add(new GridEXValueListItem(column, Internal.JNSBA.GetColumnCaption(this.table.GridEX, column)));
+                        items.Add(new GridEXValueListItem(column, Internal.GridUtilities.GetColumnCaption(this.table.GridEX, column)));
                     }
                     else
                     {

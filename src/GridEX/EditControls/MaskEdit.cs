@@ -303,7 +303,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			get
 			{
-				for (Control control = JNSBA.GetParent(this); control != null; control = JNSBA.GetParent(control))
+				for (Control control = GridUtilities.GetParent(this); control != null; control = GridUtilities.GetParent(control))
 				{
 					if (control is EditControlHost)
 					{
@@ -805,19 +805,19 @@ namespace Janus.Windows.GridEX.EditControls
 									break;
 								case 10:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.GetCurrentCulture().NumberFormat.NumberDecimalSeparator;
+									this.positions[num2].Value = GridUtilities.GetCurrentCulture().NumberFormat.NumberDecimalSeparator;
 									break;
 								case 11:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.GetCurrentCulture().NumberFormat.NumberGroupSeparator;
+									this.positions[num2].Value = GridUtilities.GetCurrentCulture().NumberFormat.NumberGroupSeparator;
 									break;
 								case 12:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.GetCurrentCulture().DateTimeFormat.TimeSeparator;
+									this.positions[num2].Value = GridUtilities.GetCurrentCulture().DateTimeFormat.TimeSeparator;
 									break;
 								case 13:
 									this.positions[num2].Literal = true;
-									this.positions[num2].Value = JNSBA.GetCurrentCulture().DateTimeFormat.DateSeparator;
+									this.positions[num2].Value = GridUtilities.GetCurrentCulture().DateTimeFormat.DateSeparator;
 									break;
 								default:
 									isLiteral = true;
@@ -914,14 +914,14 @@ namespace Janus.Windows.GridEX.EditControls
 					}
 					if (this.IsCharAllowed(position, character, false))
 					{
-						string text = character.ToString(JNSBA.GetCurrentCulture());
+						string text = character.ToString(GridUtilities.GetCurrentCulture());
 						switch (base.CharacterCasing)
 						{
 						case CharacterCasing.Upper:
-							text = text.ToUpper(JNSBA.GetCurrentCulture());
+							text = text.ToUpper(GridUtilities.GetCurrentCulture());
 							break;
 						case CharacterCasing.Lower:
-							text = text.ToLower(JNSBA.GetCurrentCulture());
+							text = text.ToLower(GridUtilities.GetCurrentCulture());
 							break;
 						}
 						this.positions[position].Value = text;
@@ -966,7 +966,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private bool IsCharAllowed(int position, char character, bool allowSeparatorEnd)
 		{
-			return this.positions[position].AnyChar || (this.positions[position].Digit && char.GetUnicodeCategory(character) == UnicodeCategory.DecimalDigitNumber) || (this.positions[position].Letter && (char.GetUnicodeCategory(character) == UnicodeCategory.LowercaseLetter || char.GetUnicodeCategory(character) == UnicodeCategory.UppercaseLetter)) || (this.positions[position].Space && char.GetUnicodeCategory(character) == UnicodeCategory.SpaceSeparator) || (this.positions[position].Sign && (character.ToString(JNSBA.GetCurrentCulture()) == bk.a("q") || character.ToString(JNSBA.GetCurrentCulture()) == bk.a("w")));
+			return this.positions[position].AnyChar || (this.positions[position].Digit && char.GetUnicodeCategory(character) == UnicodeCategory.DecimalDigitNumber) || (this.positions[position].Letter && (char.GetUnicodeCategory(character) == UnicodeCategory.LowercaseLetter || char.GetUnicodeCategory(character) == UnicodeCategory.UppercaseLetter)) || (this.positions[position].Space && char.GetUnicodeCategory(character) == UnicodeCategory.SpaceSeparator) || (this.positions[position].Sign && (character.ToString(GridUtilities.GetCurrentCulture()) == bk.a("q") || character.ToString(GridUtilities.GetCurrentCulture()) == bk.a("w")));
 		}
 
 		/// <summary>
@@ -1323,10 +1323,10 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private GridEX FindParentGrid()
 		{
-			Control control = JNSBA.GetParent(this);
+			Control control = GridUtilities.GetParent(this);
 			while (control != null && !(control is GridEX))
 			{
-				control = JNSBA.GetParent(control);
+				control = GridUtilities.GetParent(control);
 			}
 			return (GridEX)control;
 		}

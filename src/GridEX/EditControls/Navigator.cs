@@ -549,12 +549,12 @@ namespace Janus.Windows.GridEX.EditControls
                             border = BorderStyle.SunkenLight3D;
                             break;
                     }
-                    JNSBA.DrawBorder(g, controlStyle, borderrect, border);
+                    GridUtilities.DrawBorder(g, controlStyle, borderrect, border);
                 }
                 else
                 {
                     Pen pen = new Pen(vsi.VSM.GetColor(GridColors.ControlBorder));
-                    JNSBA.DrawFlatBorder(g, pen, borderrect);
+                    GridUtilities.DrawFlatBorder(g, pen, borderrect);
                     pen.Dispose();
                 }
             }
@@ -758,7 +758,7 @@ namespace Janus.Windows.GridEX.EditControls
                     name += Transformer.Decode("");
                 }
             }
-            Image image = JNSBA.GetTransparentResourceImage(name, Color.Magenta);
+            Image image = GridUtilities.GetTransparentResourceImage(name, Color.Magenta);
 
             r.Inflate(-2, -2);
             Rectangle imagerect;

@@ -212,7 +212,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 // Refreshes currentValue from the text before comparing, so the change test runs
                 // against what is displayed.
                 this.currentValue = this.Value;
-                if (JNSBA.CompareValues(value, this.currentValue, null, true) != 0) {
+                if (GridUtilities.CompareValues(value, this.currentValue, null, true) != 0) {
                     this.currentValue = value;
                     this.RefreshText();
                     // Setting a value from code counts as unmodified. OnLostFocus restores the
@@ -311,7 +311,7 @@ namespace Janus.Windows.GridEX.EditControls {
                     base.Text = ((System.IFormattable)this.currentValue).ToString(format, this.GetNumberFormat());
                 }
                 catch {
-                    base.Text = JNSBA.ToStringOrEmpty(this.currentValue);
+                    base.Text = GridUtilities.ToStringOrEmpty(this.currentValue);
                 }
             }
             else {
@@ -558,7 +558,7 @@ namespace Janus.Windows.GridEX.EditControls {
                         base.Text = "";
                     }
                     else {
-                        base.Text = JNSBA.ToStringOrEmpty(this.Value);
+                        base.Text = GridUtilities.ToStringOrEmpty(this.Value);
                     }
                     this.showingRawValue = false;
                 }
@@ -570,12 +570,12 @@ namespace Janus.Windows.GridEX.EditControls {
 
         [SpecialName]
         private bool IsInsideHost () {
-            Control ctrl = JNSBA.GetParent(this);
+            Control ctrl = GridUtilities.GetParent(this);
             while (ctrl != null) {
                 if (ctrl is EditControlHost) {
                     return true;
                 }
-                ctrl = JNSBA.GetParent(ctrl);
+                ctrl = GridUtilities.GetParent(ctrl);
             }
             return false;
         }
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX.EditControls {
                 if (!this.formatting) {
                     try {
                         object temp = this.ParseValue(Text);
-                        if (Janus.Windows.GridEX.Internal.JNSBA.CompareValues(temp, this.currentValue, null, true) != 0) {
+                        if (Janus.Windows.GridEX.Internal.GridUtilities.CompareValues(temp, this.currentValue, null, true) != 0) {
                             this.OnValueChanged(EventArgs.Empty);
                         }
                     }

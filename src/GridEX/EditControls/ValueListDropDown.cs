@@ -178,7 +178,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 			this.shown = false;
 			base.Visible = false;
-			JNSBA.SetCapture(this, false);
+			GridUtilities.SetCapture(this, false);
 			NativeMethods.gwb(base.Handle, this.previousParent);
 			this.previousParent = IntPtr.Zero;
 		}
@@ -321,7 +321,7 @@ namespace Janus.Windows.GridEX.EditControls
 				// later: Mono lets the capture go on every release.
 				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 				timer.Interval = 20;
-				timer.Tick += delegate { timer.Dispose(); if (this.shown) JNSBA.SetCapture(this, true); };
+				timer.Tick += delegate { timer.Dispose(); if (this.shown) GridUtilities.SetCapture(this, true); };
 				timer.Start();
 			}
 		}

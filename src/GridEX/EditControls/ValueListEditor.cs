@@ -90,7 +90,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 			this.dropDownList.ShowDropDown(rectangle, this);
 			this.Cursor = Cursors.Arrow;
-			JNSBA.SetCapture(this.dropDownList, setCapture);
+			GridUtilities.SetCapture(this.dropDownList, setCapture);
 		}
 
 		protected internal override Control GetDropControl()
@@ -135,7 +135,7 @@ namespace Janus.Windows.GridEX.EditControls
 				if (this.innerEditBox != null)
 				{
 					this.SetSelection(this.Text.Length, 0);
-					JNSBA.FocusControl(this.innerEditBox);
+					GridUtilities.FocusControl(this.innerEditBox);
 				}
 			}
 			this.Cursor = Cursors.Default;
@@ -147,7 +147,7 @@ namespace Janus.Windows.GridEX.EditControls
 			base.OnMouseUp(me);
 			if (base.DroppedDown)
 			{
-				JNSBA.SetCapture(this.dropDownList, true);
+				GridUtilities.SetCapture(this.dropDownList, true);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX.EditControls
 				Point mousePosition = Control.MousePosition;
 				if (this.dropDownList.Bounds.Contains(mousePosition.X, mousePosition.Y))
 				{
-					JNSBA.SetCapture(this.dropDownList, true);
+					GridUtilities.SetCapture(this.dropDownList, true);
 				}
 			}
 		}
@@ -417,7 +417,7 @@ namespace Janus.Windows.GridEX.EditControls
 							value = "";
 						}
 						string text = "";
-						text = JNSBA.ToStringOrEmpty(value);
+						text = GridUtilities.ToStringOrEmpty(value);
 						((NumericEdit)this.innerEditBox).Text = text;
 						this.Text = this.innerEditBox.Text;
 					}
@@ -449,12 +449,12 @@ namespace Janus.Windows.GridEX.EditControls
 							}
 							if (this.SelectedItem == null)
 							{
-								this.Text = JNSBA.ToStringOrEmpty(value);
+								this.Text = GridUtilities.ToStringOrEmpty(value);
 							}
 						}
 						else
 						{
-							this.Text = JNSBA.ToStringOrEmpty(value);
+							this.Text = GridUtilities.ToStringOrEmpty(value);
 						}
 					}
 					if (!this.settingValue)
@@ -504,7 +504,7 @@ namespace Janus.Windows.GridEX.EditControls
 				// A value with no matching item still shows as text so it is not lost from view.
 				if (this.selectedItem == null && value != null)
 				{
-					this.Text = JNSBA.ToStringOrEmpty(value);
+					this.Text = GridUtilities.ToStringOrEmpty(value);
 				}
 			}
 			else if (this.innerEditBox is NumericEdit)
@@ -521,7 +521,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else
 				{
-					base.Text = JNSBA.ToStringOrEmpty(this.currentValue);
+					base.Text = GridUtilities.ToStringOrEmpty(this.currentValue);
 				}
 			}
 			else
@@ -532,7 +532,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else
 				{
-					this.innerEditBox.Text = JNSBA.ToStringOrEmpty(this.currentValue);
+					this.innerEditBox.Text = GridUtilities.ToStringOrEmpty(this.currentValue);
 					((TextBoxBase)this.innerEditBox).SelectAll();
 				}
 				base.Text = this.innerEditBox.Text;

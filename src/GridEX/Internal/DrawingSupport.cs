@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		internal static bool AreEqual(object first, object second)
 		{
-			return JNSBA.CompareValuesWithConversion(first, second, null, false) == 0;
+			return GridUtilities.CompareValuesWithConversion(first, second, null, false) == 0;
 		}
 	}
 

@@ -1,5 +1,5 @@
 namespace Janus.Windows.GridEX.Internal {
-    internal class JNSBA {
+    internal class GridUtilities {
         internal static bool IsNumberedName(string name) {
             string firstPrefix = bk.a("د۩۴۬ۮۻۺۿ");
             string secondPrefix = bk.a("ۮۨۼۻۮۺۿ");
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         internal static System.Globalization.CultureInfo GetCurrentCulture() { return System.Windows.Forms.Application.CurrentCulture; }
 
-        private JNSBA() {}
+        private GridUtilities() {}
 
         internal static System.Drawing.Image FillImageBackground(System.Drawing.Image image, System.Drawing.Color backColor) {
             if (image == null) {
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 if (max == null) {
                                     max = value;
                                 }
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 if (min == null) {
                                     min = value;
                                 }
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 count++;
                             }
                         }
@@ -378,7 +378,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 double number = System.Convert.ToDouble(value);
                                 sum += number;
                                 sumOfSquares += number * number;
@@ -1038,7 +1038,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.StringFormat CreateStringFormat(GridEXFormatStyle style) {
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             if (style != null) {
-                format.Alignment = JNSBA.ToStringAlignment(style.TextAlignment);
+                format.Alignment = GridUtilities.ToStringAlignment(style.TextAlignment);
             }
             else {
                 format.Alignment = System.Drawing.StringAlignment.Near;
@@ -1046,7 +1046,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             if (style != null) {
-                format.LineAlignment = JNSBA.ToLineAlignment(style.LineAlignment);
+                format.LineAlignment = GridUtilities.ToLineAlignment(style.LineAlignment);
             }
             else {
                 format.LineAlignment = System.Drawing.StringAlignment.Center;

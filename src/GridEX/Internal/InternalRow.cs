@@ -480,8 +480,8 @@ namespace Janus.Windows.GridEX.Internal
 		public string GetGroupCaption()
 		{
 			// A null or DBNull group value gets a resource caption. Strings are shown as they are,
-			// and other values go through JNSBA formatting.
-			if (JNSBA.IsNullOrDBNull(GroupValue))
+			// and other values go through GridUtilities formatting.
+			if (GridUtilities.IsNullOrDBNull(GroupValue))
 			{   
 				return JRes.GetString("");
 			}
@@ -490,7 +490,7 @@ namespace Janus.Windows.GridEX.Internal
 				return (String)GroupValue;
 			}
 			else
-				return JNSBA.ToStringOrEmpty(GroupValue);
+				return GridUtilities.ToStringOrEmpty(GroupValue);
 		} 
 		#endregion
 		#region GetNewRow
@@ -1730,7 +1730,7 @@ namespace Janus.Windows.GridEX.Internal
 			Object result = null;
 			// Values that cannot be converted to a date are given null, so they fall into the null
 			// group, and the conversion error is discarded.
-			if (!JNSBA.IsNullOrDBNull(value) && !(value is DateTime))
+			if (!GridUtilities.IsNullOrDBNull(value) && !(value is DateTime))
 			{
 				try
 				{

@@ -576,24 +576,24 @@ namespace Janus.Windows.GridEX.Internal
                         return this.ColumnSet.GetHeaderFormat(appearance);
                     break;
                 case LayoutItemType.GroupByBoxTableHeader:
-                    StringFormat sf1 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf1 = GridUtilities.CreateStringFormat(appearance);
                     if ((sf1.FormatFlags & StringFormatFlags.NoWrap) == StringFormatFlags.NoWrap)
                         sf1.FormatFlags ^= StringFormatFlags.NoWrap;
                     sf1.Alignment = StringAlignment.Near;
                     sf1.LineAlignment = StringAlignment.Center;
                     return sf1;
                 case LayoutItemType.PreviewRow:
-                    StringFormat sf2 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf2 = GridUtilities.CreateStringFormat(appearance);
                     sf2.FormatFlags |= StringFormatFlags.NoClip;
                     sf2.LineAlignment = StringAlignment.Near;
                     if ((sf2.FormatFlags & StringFormatFlags.NoWrap) !=0)
                         sf2.FormatFlags ^= StringFormatFlags.NoWrap;
                     return sf2;
                 case LayoutItemType.TableHeader:
-                    StringFormat sf3 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf3 = GridUtilities.CreateStringFormat(appearance);
                     return sf3;
             }
-            return JNSBA.CreateStringFormat(appearance);
+            return GridUtilities.CreateStringFormat(appearance);
         }
 
         /// <summary>

@@ -99,7 +99,7 @@ namespace Janus.Windows.GridEX.Internal
 			{
 				ImageList images = element.Owner.byy.GridEX.O();
 				using (StringFormat format = element.GetStringFormat(style))
-					JNSBA.DrawImageAndText(g, brush, text, element.GetIcon(images), rect, style.ImageHorizontalAlignment, ImageVerticalAlignment.Center, format, this.GetFont(style), false, element.GetImageIndex(), images, true);
+					GridUtilities.DrawImageAndText(g, brush, text, element.GetIcon(images), rect, style.ImageHorizontalAlignment, ImageVerticalAlignment.Center, format, this.GetFont(style), false, element.GetImageIndex(), images, true);
 				return;
 			}
 			if (text == null || text.Length == 0)

@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX.Internal
 		// Places the input object in the sorted position
 		internal void InsertSorted(object value)
 		{
-			if (JNSBA.IsNullOrDBNull(value))
+			if (GridUtilities.IsNullOrDBNull(value))
 				return;
 			
 			// -1 means an equal item is already present, so duplicates under the current comparer
@@ -146,7 +146,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			// The descending flag is applied inside the shared comparison, so the search and
 			// insert logic never reverses anything itself.
-			return JNSBA.CompareValues(x, y, comparer, descending);
+			return GridUtilities.CompareValues(x, y, comparer, descending);
 		}
 		
 		///////////// Reverse Sort ////////////

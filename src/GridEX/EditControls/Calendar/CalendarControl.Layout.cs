@@ -50,7 +50,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             int rows = Math.Max(1, monthRows);
             int columns = Math.Max(1, monthColumns);
             Size monthSize = monthLayout.DayAreaSize;
-            DayOfWeek firstDay = firstDayOfWeek == DaysOfWeekEnum.Default ? JNSBA.GetCurrentCulture().DateTimeFormat.FirstDayOfWeek : (DayOfWeek)firstDayOfWeek;
+            DayOfWeek firstDay = firstDayOfWeek == DaysOfWeekEnum.Default ? GridUtilities.GetCurrentCulture().DateTimeFormat.FirstDayOfWeek : (DayOfWeek)firstDayOfWeek;
             months = new CalendarMonth[rows, columns];
             for (int row = 0; row < rows; row++)
             {
@@ -90,7 +90,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
             if (selectionRange.a() != null && selectionRange.b() != null)
             {
-                for (DateTime date = (DateTime)selectionRange.a(); JNSBA.CompareDates(date, selectionRange.b()) <= 0; date = date.AddDays(1))
+                for (DateTime date = (DateTime)selectionRange.a(); GridUtilities.CompareDates(date, selectionRange.b()) <= 0; date = date.AddDays(1))
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)

@@ -149,7 +149,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else
                     {
-                        JNSBA.SetCapture(this, true);
+                        GridUtilities.SetCapture(this, true);
                     }
                     todayButtonCaptured = false;
                     // Focus is restored through a short timer, so it happens after the current
@@ -272,7 +272,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     bounds = ClientRectangle;
                     if (!bounds.Contains(e.X, e.Y))
                     {
-                        JNSBA.SetCapture(this, false);
+                        GridUtilities.SetCapture(this, false);
                         g(true);
                         return;
                     }
@@ -417,18 +417,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (settings != null && settings.VisualStyle == VisualStyle.Office2003)
             {
                 Pen borderPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
-                bounds = JNSBA.DrawFlatBorder(graphics, borderPen, bounds);
+                bounds = GridUtilities.DrawFlatBorder(graphics, borderPen, bounds);
                 borderPen.Dispose();
                 return;
             }
             if (settings != null && settings.UseVisualStyle)
             {
                 Pen themedPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
-                JNSBA.DrawFlatBorder(graphics, themedPen, bounds);
+                GridUtilities.DrawFlatBorder(graphics, themedPen, bounds);
                 themedPen.Dispose();
                 return;
             }
-            JNSBA.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
+            GridUtilities.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
         }
 
         private void PaintCalendar(Graphics graphics)
@@ -519,7 +519,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 graphics.FillRectangle(background, button.bvn);
                 background.Dispose();
                 Pen borderPen = new Pen(visualSettings.VSM.GetColor(GridColors.ControlBorder));
-                JNSBA.DrawFlatBorder(graphics, borderPen, button.bvn);
+                GridUtilities.DrawFlatBorder(graphics, borderPen, button.bvn);
                 borderPen.Dispose();
                 DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
             }
@@ -856,7 +856,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void UpdateDayNames()
         {
-            System.Globalization.DateTimeFormatInfo format = JNSBA.GetCurrentCulture().DateTimeFormat;
+            System.Globalization.DateTimeFormatInfo format = GridUtilities.GetCurrentCulture().DateTimeFormat;
             int day;
             if (firstDayOfWeek == DaysOfWeekEnum.Default)
             {
@@ -1067,7 +1067,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 a(((DateTime)date).AddMonths(-pickerMonthOffset));
             }
-            JNSBA.SetCapture(this, true);
+            GridUtilities.SetCapture(this, true);
         }
 
         public DateTime[] v()
@@ -1095,7 +1095,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
 
         /// <summary>
-        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.CompareDates results
+        /// Dates outside displayRange are rejected before the panels are scanned. GridUtilities.CompareDates results
         /// are used only by their sign.
         /// </summary>
         private CalendarMonth GetMonthForDate(object date)
@@ -1104,7 +1104,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.a()) < 0 || GridUtilities.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
@@ -1113,9 +1113,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     CalendarMonth month = months[row, column];
-                    if (JNSBA.CompareDates(date, month.Coverage.a()) >= 0)
+                    if (GridUtilities.CompareDates(date, month.Coverage.a()) >= 0)
                     {
-                        if (JNSBA.CompareDates(date, month.Coverage.b()) <= 0)
+                        if (GridUtilities.CompareDates(date, month.Coverage.b()) <= 0)
                         {
                             return month;
                         }
@@ -1184,7 +1184,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.a()) < 0 || GridUtilities.CompareDates(date, displayRange.b()) > 0)
             {
                 return null;
             }
@@ -1281,7 +1281,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             DateRange newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
-            if (JNSBA.CompareDates(newRange.a(), newRange.b()) > 0)
+            if (GridUtilities.CompareDates(newRange.a(), newRange.b()) > 0)
             {
                 DateTime start = (DateTime)newRange.a();
                 newRange.a(newRange.b());
@@ -1300,7 +1300,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     anchor = (DateTime)newRange.a();
                     newRange.b(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (JNSBA.CompareDates(rangeAnchor, newRange.a()) < 0)
+                else if (GridUtilities.CompareDates(rangeAnchor, newRange.a()) < 0)
                 {
                     anchor = (DateTime)rangeAnchor;
                     newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
@@ -1322,7 +1322,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
+                while (GridUtilities.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)
@@ -1348,7 +1348,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 DateTime date;
                 date = (DateTime)selectionRange.a();
-                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
+                while (GridUtilities.CompareDates(date, selectionRange.b()) <= 0)
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)
@@ -1535,7 +1535,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (Visible)
             {
-                JNSBA.SetCapture(this, true);
+                GridUtilities.SetCapture(this, true);
             }
             if (focusTimer != null)
             {
@@ -1626,7 +1626,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             bgg = false;
             Hide();
             NativeMethods.gwb(Handle, previousParent);
-            JNSBA.SetCapture(this, false);
+            GridUtilities.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }
 

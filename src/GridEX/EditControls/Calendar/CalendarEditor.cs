@@ -24,7 +24,7 @@ internal class CalendarEditor : DropDownEditorBase
 
 	public CalendarEditor()
 	{
-		this.formatProvider = JNSBA.GetCurrentCulture();
+		this.formatProvider = GridUtilities.GetCurrentCulture();
 		this.SetStyle(ControlStyles.DoubleBuffer, true);
 		this.InitializeCalendar();
 		this.DropDownStyle = EditStyle.Combo;
@@ -79,7 +79,7 @@ internal class CalendarEditor : DropDownEditorBase
 	/// </summary>
 	protected override void OnDropHide(bool cancel)
 	{
-		JNSBA.FocusControl(this);
+		GridUtilities.FocusControl(this);
 		if (!cancel){
 			if (this.calendar.y() == null){
 				this.SelectedDate = null;
@@ -131,13 +131,13 @@ internal class CalendarEditor : DropDownEditorBase
 		}
 		this.calendar.a(this.bfp);
 		this.calendar.a(rectangle, this);
-		JNSBA.SetCapture(this.calendar, setCapture);
+		GridUtilities.SetCapture(this.calendar, setCapture);
 	}
 	
 	protected override void OnMouseUp(MouseEventArgs me) {
 		base.OnMouseUp (me);
 		if (DroppedDown)
-			JNSBA.SetCapture(this.calendar, true);
+			GridUtilities.SetCapture(this.calendar, true);
 	}
 	
 	
@@ -233,7 +233,7 @@ internal class CalendarEditor : DropDownEditorBase
 		// Stops OnTextChanged from raising OnChange for a display-only reformat. modified is still
 		// set.
 		this.reformatting = true;
-		if (JNSBA.IsNullOrDBNull(this.selectedValue))
+		if (GridUtilities.IsNullOrDBNull(this.selectedValue))
 			base.Text = "";
 		else if (this.formatString.Length > 0)
 			base.Text = ((DateTime)this.selectedValue).ToString(this.formatString, this.formatProvider);

@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 		{
 			get
 			{
-				return JNSBA.GetCurrentCulture().DateTimeFormat.YearMonthPattern;
+				return GridUtilities.GetCurrentCulture().DateTimeFormat.YearMonthPattern;
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 		{
 			get
 			{
-				return JNSBA.GetCurrentCulture();
+				return GridUtilities.GetCurrentCulture();
 			}
 		}
 	}

@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (date == null)
                 return false;
-            if (JNSBA.CompareDates(date, _coverage.a()) > 0 && JNSBA.CompareDates(date, _coverage.b()) < 0)
+            if (GridUtilities.CompareDates(date, _coverage.a()) > 0 && GridUtilities.CompareDates(date, _coverage.b()) < 0)
                 return true;
             return false;
         }
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         internal CalendarDay GetDay(object date)
         {
-            if (date is DateTime && (JNSBA.CompareDates(date, _coverage.a()) >= 0 && JNSBA.CompareDates(date, _coverage.b()) <= 0))
+            if (date is DateTime && (GridUtilities.CompareDates(date, _coverage.a()) >= 0 && GridUtilities.CompareDates(date, _coverage.b()) <= 0))
             {
                 DateTime day = (DateTime)date;
                 int row;
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             backBrush.Dispose();
             backBrush = null;
 
-            JNSBA.DrawFlatBorder(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
+            GridUtilities.DrawFlatBorder(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
         }
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.parenzt = NativeMethods.gwb(this.Handle, IntPtr.Zero);
             this.Location = location;
             NativeMethods.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
-            JNSBA.SetCapture(this, true);
+            GridUtilities.SetCapture(this, true);
         }
 
         /// <summary>
