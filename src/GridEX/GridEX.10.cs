@@ -1261,7 +1261,7 @@ set{this.cjc = value ;}
                 editControl.Click -= new EventHandler(onClick);
 	            editControl.DoubleClick -= new EventHandler(EditControl_DoubleClick);
                 editControl.DropDown -= new EventHandler(EditBox_DropDown);
-                editControl.DropDownHide -= new EventHandler<Janus.Windows.GridEX.EditControls.DropDownHideEventArgs>(editControlDropDownHide);
+                editControl.DropDownHide -= new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
             }
         }
 
@@ -1292,7 +1292,7 @@ set{this.cjc = value ;}
                 ciy.Click += new EventHandler(this.onClick);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
                 ciy.DropDown += new EventHandler(EditBox_DropDown);
-                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.DropDownHideEventArgs>(editControlDropDownHide);
+                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
             }
         }
 

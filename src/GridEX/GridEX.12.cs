@@ -255,7 +255,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.EnsureVisible();
 				if (this.cis.RowType != RowType.FilterRow)
-					this.OnDropDown(new ColumnActionEventArgs(this.ciy.biy));
+					this.OnDropDown(new ColumnActionEventArgs(this.ciy.column));
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace Janus.Windows.GridEX
 
 				foreach (LayoutRow rowElements in this.cgx)
 				{
-					if (rowElements.bze == row)
+					if (rowElements.GridEXRow == row)
 					{
 						selectorCell = rowElements;
 						break;
@@ -412,7 +412,7 @@ namespace Janus.Windows.GridEX
 
 			// Returns false only if the column's cell is found and does not fit entirely in the
 			// client area. If no cell matches, the method returns true.
-			foreach (LayoutItem cell in layout.byx)
+			foreach (LayoutItem cell in layout.Items)
 			{
 				if (cell.Column == column)
 				{

@@ -226,7 +226,7 @@ namespace Janus.Windows.GridEX
 			{
 				foreach (LayoutCard tableDrawing in cgw)
 				{
-					if (tableDrawing.bys.Position == rowPosition)
+					if (tableDrawing.Record.Position == rowPosition)
 						return CalcBounds(tableDrawing.gqm(), true);
 				}
 			}
@@ -584,10 +584,10 @@ namespace Janus.Windows.GridEX
 		{
 			if (cgr == View.TableView && FrozenColumnsDrawingArea != 0)
 			{
-				if (column.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+				if (column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 				{
 					int right = 0;
-					foreach (LayoutItem cell in column.byx)
+					foreach (LayoutItem cell in column.Items)
 					{
 						if (!cell.ExtendsOverColumns)
 						{
@@ -840,8 +840,8 @@ namespace Janus.Windows.GridEX
 				case LayoutItemType.GroupExpandBox:
 				case LayoutItemType.CardCaption:
 				case LayoutItemType.CardExpandBox:
-					if (item.Owner != null && item.Owner.bze != null)
-						return item.Owner.bze.Selected;
+					if (item.Owner != null && item.Owner.GridEXRow != null)
+						return item.Owner.GridEXRow.Selected;
 
 					return false;
 				default:
@@ -870,19 +870,19 @@ namespace Janus.Windows.GridEX
 			switch (displayMode)
 			{
 				case CellButtonDisplayMode.CurrentRow:
-					return item.Owner.bze == cis;
+					return item.Owner.GridEXRow == cis;
 				case CellButtonDisplayMode.Always:
-					if (item.Owner.bze.RowType == RowType.NewRecord)
-						return item.Owner.bze == cis;
+					if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
+						return item.Owner.GridEXRow == cis;
 
-					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == cis;
+					return item.Owner.GridEXRow.RowType != RowType.FilterRow || item.Owner.GridEXRow == cis;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.Owner.bze == cis && item.Column == cit;
+						return item.Owner.GridEXRow == cis && item.Column == cit;
 
-					return cit != null && cit.EditType == EditType.NoEdit && item.Owner.bze == cis && item.Column == cit;
+					return cit != null && cit.EditType == EditType.NoEdit && item.Owner.GridEXRow == cis && item.Column == cit;
 				default:
-					return item.Owner.bze == cis && item.Column == cit;
+					return item.Owner.GridEXRow == cis && item.Column == cit;
 			}
 		}
 

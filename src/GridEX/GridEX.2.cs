@@ -673,7 +673,7 @@ namespace Janus.Windows.GridEX
 					if (entry is ItemGroup)
 						groupItems = ((ItemGroup)entry).Items;
 					else if (entry is LayoutCard)
-						groupItems = ((LayoutCard)entry).byk;
+						groupItems = ((LayoutCard)entry).Items;
 					if (groupItems == null)
 						continue;
 					for (int i = 0; i < groupItems.Count; i++)
@@ -717,7 +717,7 @@ namespace Janus.Windows.GridEX
 				cardStyle.Release();
 				if (location.Y == cjk)
 				{
-					card.byr = location;
+					card.Location = location;
 				}
 				else
 				{
@@ -729,11 +729,11 @@ namespace Janus.Windows.GridEX
 						column++;
 						location.Y = cjk;
 					}
-					card.byr = location;
+					card.Location = location;
 				}
 				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
 					visibleCards++;
-				card.byo = column;
+				card.CardColumn = column;
 				if (column == 0)
 					firstColumnCards++;
 				cgw.a(card);

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
                     this.PaintHeaderElement(gfx, jnsch, style);
                     if (this.cit != null && jnsch.GetRowIndex() == this.Row)
                     {
-                        foreach (LayoutItem jnsck in jnsch.byk)
+                        foreach (LayoutItem jnsck in jnsch.Items)
                         {
                             if (jnsck.ItemType == LayoutItemType.CardCell
                                 && jnsck.Column == this.cit)
@@ -171,7 +171,7 @@ namespace Janus.Windows.GridEX
                 if (this.cgy != null)
                 {
                     LayoutRow iRow = this.cgy.GetRow(this.cgy.Count - 1);
-                    y = ((iRow.bzd.Y + iRow.bza) + 1);
+                    y = ((iRow.Bounds.Y + iRow.Height) + 1);
 
                     // Only the top edge moves. The rectangle keeps the full client height and
                     // width, so the text is centred across the width and hangs from y.
@@ -202,10 +202,10 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawNewRowInfoText(Graphics gfx, LayoutRow layoutRow)
         {
-            if ((layoutRow.bze != this.cis) && (layoutRow.byy.NewRowInfoText != null) && (layoutRow.byy.NewRowInfoText.Length > 0))
+            if ((layoutRow.GridEXRow != this.cis) && (layoutRow.Table.NewRowInfoText != null) && (layoutRow.Table.NewRowInfoText.Length > 0))
             {
                 LayoutItem jnsckLoc = null;
-                foreach (LayoutItem jncsk in layoutRow.byx)
+                foreach (LayoutItem jncsk in layoutRow.Items)
                 {
                     if ((jncsk.ItemType == LayoutItemType.Cell) && (jncsk.Column.EditType != EditType.NoEdit))
                     {
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
                 if (jnsckLoc != null)
                 {
                     Rectangle clientBounds = jnsckLoc.Bounds;
-                    Rectangle rectangle2 = layoutRow.bzd;
+                    Rectangle rectangle2 = layoutRow.Bounds;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
@@ -232,7 +232,7 @@ namespace Janus.Windows.GridEX
                     format.Alignment = StringAlignment.Near;
                     format.Trimming = StringTrimming.EllipsisCharacter;
                     format.LineAlignment = StringAlignment.Center;
-                    gfx.DrawString(layoutRow.byy.NewRowInfoText, Font, textBrush, clientBounds, format);
+                    gfx.DrawString(layoutRow.Table.NewRowInfoText, Font, textBrush, clientBounds, format);
                     format.Dispose();
                 }
             }
@@ -244,10 +244,10 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawFilterRowText(Graphics gfx, LayoutRow layoutRow)
         {
-            if ((layoutRow.bze != null) && (layoutRow.bze != this.cis) && this.cjy && (this.clk.Length > 0))
+            if ((layoutRow.GridEXRow != null) && (layoutRow.GridEXRow != this.cis) && this.cjy && (this.clk.Length > 0))
             {
                 LayoutItem jnsckLoc = null;
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     if ((jnsck.ItemType == LayoutItemType.FilterRowCell) && (jnsck.Column.EditType != EditType.NoEdit))
                     {
@@ -262,7 +262,7 @@ namespace Janus.Windows.GridEX
                 if (jnsckLoc != null)
                 {
                     Rectangle clientBounds = jnsckLoc.Bounds;
-                    Rectangle rectangle2 = layoutRow.bzd;
+                    Rectangle rectangle2 = layoutRow.Bounds;
                     clientBounds.Width = rectangle2.Right - clientBounds.Left - 1;
                     clientBounds = this.CalcBounds(clientBounds, jnsckLoc.ExtendsOverColumns);
 
@@ -286,25 +286,25 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecords(Graphics gfx, LayoutRow layoutRow)
         {
-            if ((layoutRow == null) || ((layoutRow.bze != null) && !layoutRow.bze.IsVisible))
+            if ((layoutRow == null) || ((layoutRow.GridEXRow != null) && !layoutRow.GridEXRow.IsVisible))
             {
                 return;
             }
 
             // New records are checked again on every paint while cpi is set, because their values
             // change as the user types.
-            if ((layoutRow.bze != null) && (layoutRow.bze.RowType == RowType.NewRecord) && this.cpi)
+            if ((layoutRow.GridEXRow != null) && (layoutRow.GridEXRow.RowType == RowType.NewRecord) && this.cpi)
             {
-                if (layoutRow.bze.DataRow != null)
+                if (layoutRow.GridEXRow.DataRow != null)
                 {
                     // The flag is cleared so DoRowValidation reads the error from the data row
                     // again instead of reusing the message stored earlier.
-                    layoutRow.bze._errorCheckCompleted = false;
+                    layoutRow.GridEXRow._errorCheckCompleted = false;
 
-                    this.DoRowValidation(layoutRow.bze);
-                    if (layoutRow.bze.DataRow is IDataErrorInfo || layoutRow.bze.DataRow is DataRow)
+                    this.DoRowValidation(layoutRow.GridEXRow);
+                    if (layoutRow.GridEXRow.DataRow is IDataErrorInfo || layoutRow.GridEXRow.DataRow is DataRow)
                     {
-                        foreach (GridEXCell layoutCell in layoutRow.bze.Cells)
+                        foreach (GridEXCell layoutCell in layoutRow.GridEXRow.Cells)
                         {
                             this.DoCellValidation(layoutCell);
                         }
@@ -312,8 +312,8 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    layoutRow.bze.SetErrorMessage(String.Empty);
-                    foreach (GridEXCell cell in layoutRow.bze.Cells)
+                    layoutRow.GridEXRow.SetErrorMessage(String.Empty);
+                    foreach (GridEXCell cell in layoutRow.GridEXRow.Cells)
                     {
                         cell.SetErrorMessage(String.Empty);
                         if (cell.HasError())
@@ -362,7 +362,7 @@ namespace Janus.Windows.GridEX
 
             // The border goes on after the cells so it is painted over them. It is only drawn for
             // the record held in cis.
-            if (layoutRow.bze == this.cis)
+            if (layoutRow.GridEXRow == this.cis)
             {
                 this.PaintRowSelectIndicator(gfx, layoutRow);
             }
@@ -375,12 +375,12 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawColumnHeaderSpace(Graphics gfx, LayoutRow iRow, LayoutRow ijnsck)
         {
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.bzd.Y, this.ClientRectangle.Width,
-                                                iRow.bza);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.Bounds.Y, this.ClientRectangle.Width,
+                                                iRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
-                foreach (LayoutItem jnsck in iRow.byx)
+                foreach (LayoutItem jnsck in iRow.Items)
                 {
                     this.PaintElement(gfx, jnsck, emptySpaceStyle);
                 }
@@ -394,17 +394,17 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordTotalRow(Graphics gfx, LayoutRow layoutRow)
         {
-            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.bzd.Y, ClientRectangle.Width,
-                                                layoutRow.bza);
+            Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.Bounds.Y, ClientRectangle.Width,
+                                                layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
-                GridEXFormatStyle defStyle = this.CreateTotalRowFormatStyle(layoutRow.byy);
+                GridEXFormatStyle defStyle = this.CreateTotalRowFormatStyle(layoutRow.Table);
                 // Common part of the format style.
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.GridEXRow.RowStyle);
 
                 // Selected related part of the format style.
                 GridEXFormatStyle selStyle = null;
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
                                 // Apply the Column Style if any.
                                 if (jnsck.Column.CellStyle != null)
                                     iStyle1 = loRowStyle.Combine(jnsck.Column.CellStyle);
-                                style4 = iStyle1.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                style4 = iStyle1.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -447,10 +447,10 @@ namespace Janus.Windows.GridEX
                             }
 
                             GridEXFormatStyle style = null;
-                            if ((layoutRow.bze.Selected) &&
+                            if ((layoutRow.GridEXRow.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                             {
-                                if (layoutRow.bze == this.cis)
+                                if (layoutRow.GridEXRow == this.cis)
                                 {
                                     if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
@@ -499,7 +499,7 @@ namespace Janus.Windows.GridEX
                 // layer and take only the cell FormatStyle.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (LayoutItem jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.Items)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -510,7 +510,7 @@ namespace Janus.Windows.GridEX
                                 GridEXFormatStyle style7;
                                 if (jnsck.Column != null)
                                 {
-                                    style7 = loRowStyle.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                    style7 = loRowStyle.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].FormatStyle);
                                 }
                                 else
                                 {
@@ -518,10 +518,10 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style2;
-                                if ((layoutRow.bze.Selected) &&
+                                if ((layoutRow.GridEXRow.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.TotalRowCell)))
                                 {
-                                    if (layoutRow.bze == this.cis)
+                                    if (layoutRow.GridEXRow == this.cis)
                                     {
                                         if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
@@ -573,17 +573,17 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupHeader(Graphics gfx, LayoutRow layoutRow)
         {
-            GridEXFormatStyle defStyle = this.CreateGroupRowFormatStyle(layoutRow.byy);
-            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
-            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.bze.RowStyle);
-            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.bze.GetFormatStyle());
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
+            GridEXFormatStyle defStyle = this.CreateGroupRowFormatStyle(layoutRow.Table);
+            GridEXFormatStyle groupHeaderStyle = defStyle.Combine(layoutRow.GridEXRow.Group.Column.GroupRowStyle);
+            GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.GridEXRow.RowStyle);
+            GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.GridEXRow.GetFormatStyle());
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle;
                 GridEXFormatStyle subHBeginStyle;
 
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     selStyle = this.GetSelectedStyle();
                     subHBeginStyle = loStyleResolved.Combine(selStyle);
@@ -593,7 +593,7 @@ namespace Janus.Windows.GridEX
                     subHBeginStyle = loStyleResolved;
                 }
 
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     this.PaintElement(gfx, jnsck, subHBeginStyle);
                 }
@@ -765,36 +765,36 @@ namespace Janus.Windows.GridEX
                 // A new row at the top uses the shared new-record style. Anywhere else it takes
                 // the alternating colour for its own data row index first, then the same cme and
                 // NewRowFormatStyle layers.
-                if (layoutRow.byy.GetNewRowPosition() == NewRowPosition.TopRow)
+                if (layoutRow.Table.GetNewRowPosition() == NewRowPosition.TopRow)
                 {
-                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.byy);
+                    defStyle = this.GetCurrentNewRecordStyle(layoutRow.Table);
                 }
                 else
                 {
-                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
+                    defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
                     defStyle = defStyle.Combine(this.cme);
-                    if (layoutRow.byy != null && layoutRow.byy.NewRowFormatStyle != null)
+                    if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
                     {
-                        defStyle = defStyle.Combine(layoutRow.byy.NewRowFormatStyle);
+                        defStyle = defStyle.Combine(layoutRow.Table.NewRowFormatStyle);
                     }
                 }
             }
             else if (layoutRow.bzc == LayoutRowType.EmptyRow)
             {
                 // Empty rows have no real record index, so the layout row supplies its own.
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.e);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.e);
             }
             else
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Outside RowSelect mode a selected row only gets the selection layer when ciw
                 // holds more than one entry or cit is null. Otherwise selStyle stays null.
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -808,15 +808,15 @@ namespace Janus.Windows.GridEX
                         }
                     }
                 }
-                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.bze.RowStyle);
-                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.bze.GetFormatStyle());
+                GridEXFormatStyle loRowStyle = defStyle.Combine(layoutRow.GridEXRow.RowStyle);
+                GridEXFormatStyle style3 = loRowStyle.Combine(layoutRow.GridEXRow.GetFormatStyle());
                 GridEXFormatStyle styleCell = null;
                 GridEXFormatStyle styleColumnCell = null;
                 GridEXFormatStyle styleResolved = null;
                 GridEXFormatStyle drawStyle = null;
                 GridEXFormatStyle styleAux = null;
 
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     // Preview items are caught here before the test below, so the main pass never
                     // draws them; only the last one met is kept for the final step.
@@ -846,8 +846,8 @@ namespace Janus.Windows.GridEX
                                     styleAux = style3;
                                 }
                                 styleCell = styleAux.Combine(jnsck.Column.CellStyle);
-                                styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].AppliedFormatStyle);
-                                styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                styleColumnCell = styleCell.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].AppliedFormatStyle);
+                                styleResolved = styleColumnCell.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].FormatStyle);
                             }
                             else
                             {
@@ -858,7 +858,7 @@ namespace Janus.Windows.GridEX
                             // rows never get it, even if their record carries an error message.
                             if (layoutRow.bzc == LayoutRowType.DataRow)
                             {
-                                if (DoRowValidation(layoutRow.bze))
+                                if (DoRowValidation(layoutRow.GridEXRow))
                                     style2 = styleResolved.Combine(this.clr);
                                 else
                                     style2 = styleResolved;
@@ -868,12 +868,12 @@ namespace Janus.Windows.GridEX
                                 style2 = styleResolved;
                             }
 
-                            if ((layoutRow.bze.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
+                            if ((layoutRow.GridEXRow.Selected) && ((jnsck.ItemType == LayoutItemType.Cell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Rows match cis by data row index, not by reference, so a
                                 // different row object over the same data row still counts as
                                 // current.
-                                if (this.IsCurrentRow(layoutRow.bze, this.cis))
+                                if (this.IsCurrentRow(layoutRow.GridEXRow, this.cis))
                                 {
                                     // In the current row the cit cell gets clt instead of the
                                     // selection layer, but only while the control holds focus.
@@ -912,7 +912,7 @@ namespace Janus.Windows.GridEX
                 // Draw the checkmark if any.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (LayoutItem jnsck0 in layoutRow.byx)
+                    foreach (LayoutItem jnsck0 in layoutRow.Items)
                     {
                         if (IsRowSelector(jnsck0) && (jnsck0 != jnsckPreview))
                         {
@@ -936,8 +936,8 @@ namespace Janus.Windows.GridEX
                                         styleAux = style3;
                                     }
                                     styleCell = styleAux.Combine(jnsck0.Column.CellStyle);
-                                    styleColumnCell = styleCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].AppliedFormatStyle);
-                                    styleResolved = styleColumnCell.Combine(layoutRow.bze.Cells[jnsck0.Column.Index].FormatStyle);
+                                    styleColumnCell = styleCell.Combine(layoutRow.GridEXRow.Cells[jnsck0.Column.Index].AppliedFormatStyle);
+                                    styleResolved = styleColumnCell.Combine(layoutRow.GridEXRow.Cells[jnsck0.Column.Index].FormatStyle);
 
                                 }
                                 else
@@ -947,7 +947,7 @@ namespace Janus.Windows.GridEX
                                 GridEXFormatStyle style5;
                                 if (layoutRow.bzc == LayoutRowType.DataRow)
                                 {
-                                    if (DoRowValidation(layoutRow.bze))
+                                    if (DoRowValidation(layoutRow.GridEXRow))
                                         style5 = styleResolved.Combine(this.clr);
                                     else
                                         style5 = styleResolved;
@@ -958,9 +958,9 @@ namespace Janus.Windows.GridEX
                                 }
 
                                 GridEXFormatStyle style7;
-                                if ((layoutRow.bze.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
+                                if ((layoutRow.GridEXRow.Selected) && ((jnsck0.ItemType == LayoutItemType.Cell) || (jnsck0.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.IsCurrentRow(layoutRow.bze, this.cis))
+                                    if (this.IsCurrentRow(layoutRow.GridEXRow, this.cis))
                                     {
                                         if ((this.cit == null) || (jnsck0.Column != this.cit) || (false == this.ContainsFocus))
                                         {
@@ -1005,16 +1005,16 @@ namespace Janus.Windows.GridEX
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.byy, layoutRow.bze.GetDataRowIndex());
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
                 GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
                     previewRowStyle = previewRowStyle.Combine(jnsckPreview.Table.PreviewRowFormatStyle);
                 }
-                previewRowStyle = previewRowStyle.Combine(layoutRow.bze.GetPreviewFormatStyle());
+                previewRowStyle = previewRowStyle.Combine(layoutRow.GridEXRow.GetPreviewFormatStyle());
 
                 GridEXFormatStyle style9;
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     style9 = previewRowStyle.Combine(this.GetSelectedStyle());
                 }
@@ -1033,14 +1033,14 @@ namespace Janus.Windows.GridEX
         /// <param name="layoutRow"></param>
         private void DrawRowFilterRow(Graphics gfx, LayoutRow layoutRow)
         {
-            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.byy);
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
+            GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.Table);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Whether a selection style exists depends on GridEXRow.Selected. Whether it is
                 // applied to each cell depends on Record.Selected.
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -1057,7 +1057,7 @@ namespace Janus.Windows.GridEX
 
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle style4 = null;
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1073,12 +1073,12 @@ namespace Janus.Windows.GridEX
                                 loRowStyle = defStyle;
                             }
 
-                            if ((layoutRow.bze.Selected) &&
+                            if ((layoutRow.GridEXRow.Selected) &&
                                 ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                             {
                                 // Here cis is compared to the GridEXRow by reference, not by data
                                 // row index as in DrawRecord.
-                                if (this.cis == layoutRow.bze)
+                                if (this.cis == layoutRow.GridEXRow)
                                 {
                                     if ((this.cit == null) || (jnsck.Column != this.cit))
                                     {
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.GridEX
                 // row kinds test GetRowHeaderWidth() instead.
                 if (this.cpl != 0)
                 {
-                    foreach (LayoutItem jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.Items)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -1124,10 +1124,10 @@ namespace Janus.Windows.GridEX
                                     loRowStyle = defStyle;
                                 }
 
-                                if ((layoutRow.bze.Selected) &&
+                                if ((layoutRow.GridEXRow.Selected) &&
                                     ((jnsck.ItemType == LayoutItemType.FilterRowCell) || (jnsck.ItemType == LayoutItemType.EmptyCell)))
                                 {
-                                    if (this.cis == layoutRow.bze)
+                                    if (this.cis == layoutRow.GridEXRow)
                                     {
                                         if ((this.cit == null) || (jnsck.Column != this.cit))
                                         {
@@ -1185,24 +1185,24 @@ namespace Janus.Windows.GridEX
         /// </summary>
         private void DrawRecordGroupTotalRow(Graphics gfx, LayoutRow layoutRow)
         {
-            if ((layoutRow.bze == null) || (layoutRow.bze.GroupValue == null) ||
-                (layoutRow.bze.Group == null) || (layoutRow.bze.Group.Column == null))
+            if ((layoutRow.GridEXRow == null) || (layoutRow.GridEXRow.GroupValue == null) ||
+                (layoutRow.GridEXRow.Group == null) || (layoutRow.GridEXRow.Group.Column == null))
             {
                 return;
             }
-            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.bzd.Y, this.ClientRectangle.Width, layoutRow.bza);
+            Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
             if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
             {
                 // Layers: group total row style, the group column's GroupRowStyle,
                 // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
                 // GroupTotalCell items take the selection layer.
-                GridEXFormatStyle defStyle = this.CreateGroupTotalRowFormatStyle(layoutRow.byy);
-                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.bze.Group.Column.GroupRowStyle);
-                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.bze.RowStyle);
+                GridEXFormatStyle defStyle = this.CreateGroupTotalRowFormatStyle(layoutRow.Table);
+                GridEXFormatStyle groupTotalStyle = defStyle.Combine(layoutRow.GridEXRow.Group.Column.GroupRowStyle);
+                GridEXFormatStyle loStyleResolved = groupTotalStyle.Combine(layoutRow.GridEXRow.RowStyle);
                 GridEXFormatStyle selStyle = null;
                 GridEXFormatStyle loRowStyle = null;
                 GridEXFormatStyle loStyleResolved2 = null;
-                if (layoutRow.bze.Selected)
+                if (layoutRow.GridEXRow.Selected)
                 {
                     if (this.cij == CellSelectionMode.EntireRow)
                     {
@@ -1221,7 +1221,7 @@ namespace Janus.Windows.GridEX
                     selStyle = null;
                 }
 
-                foreach (LayoutItem jnsck in layoutRow.byx)
+                foreach (LayoutItem jnsck in layoutRow.Items)
                 {
                     if (!this.IsRowSelector(jnsck))
                     {
@@ -1230,7 +1230,7 @@ namespace Janus.Windows.GridEX
                         {
                             if (jnsck.Column != null)
                             {
-                                loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                loRowStyle = loStyleResolved.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].FormatStyle);
 
                             }
                             else
@@ -1238,7 +1238,7 @@ namespace Janus.Windows.GridEX
                                 loRowStyle = loStyleResolved;
                             }
 
-                            if (layoutRow.bze.Selected)
+                            if (layoutRow.GridEXRow.Selected)
                             {
                                 if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                 {
@@ -1260,7 +1260,7 @@ namespace Janus.Windows.GridEX
                 // Row selectors are drawn after the cells so they sit on top.
                 if (this.GetRowHeaderWidth() != 0)
                 {
-                    foreach (LayoutItem jnsck in layoutRow.byx)
+                    foreach (LayoutItem jnsck in layoutRow.Items)
                     {
                         if (this.IsRowSelector(jnsck))
                         {
@@ -1269,14 +1269,14 @@ namespace Janus.Windows.GridEX
                             {
                                 if (jnsck.Column != null)
                                 {
-                                    loRowStyle = loStyleResolved.Combine(layoutRow.bze.Cells[jnsck.Column.Index].FormatStyle);
+                                    loRowStyle = loStyleResolved.Combine(layoutRow.GridEXRow.Cells[jnsck.Column.Index].FormatStyle);
 
                                 }
                                 else
                                 {
                                     loRowStyle = loStyleResolved;
                                 }
-                                if (layoutRow.bze.Selected)
+                                if (layoutRow.GridEXRow.Selected)
                                 {
                                     if ((jnsck.ItemType == LayoutItemType.EmptyCell) || (jnsck.ItemType == LayoutItemType.GroupTotalCell))
                                     {

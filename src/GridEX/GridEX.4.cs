@@ -28,18 +28,18 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CreateHeaderFormatStyle(aom.byy);
+            fo1 = CreateHeaderFormatStyle(aom.Table);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
-            Rectangle renderRect = new Rectangle(aom.bzd.X, aom.bzd.Y, ClientRectangle.Width, aom.bza);
+            Rectangle renderRect = new Rectangle(aom.Bounds.X, aom.Bounds.Y, ClientRectangle.Width, aom.Height);
 
             Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (LayoutItem element in aom.byx)
+            foreach (LayoutItem element in aom.Items)
             {
                 if (IsFilteredOut(element))
                     continue;
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (LayoutItem element in aom.byx)
+                foreach (LayoutItem element in aom.Items)
                 {
                     if (!IsFilteredOut(element))
                         continue;
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (LayoutItem rowElement in element.byk)
+            foreach (LayoutItem rowElement in element.Items)
             {
                 switch (rowElement.ItemType)
                 {
@@ -392,14 +392,14 @@ namespace Janus.Windows.GridEX
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
-            rect.Height = element.bza;
-            rect.Y = element.bzd.Y;
+            rect.Height = element.Height;
+            rect.Y = element.Bounds.Y;
 
             if (Rectangle.Intersect(cgn, rect).IsEmpty)
                 return;
 
             {
-                foreach (LayoutItem child in element.byx)
+                foreach (LayoutItem child in element.Items)
                 {
                     GridEXFormatStyle fo;
                     switch (child.ItemType)
@@ -848,7 +848,7 @@ namespace Janus.Windows.GridEX
             // when cit has an element in this row, so both can appear.
             if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
             {
-                rect = CalcBounds(element.bzd, FilterRowCount == 0);
+                rect = CalcBounds(element.Bounds, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -863,14 +863,14 @@ namespace Janus.Windows.GridEX
 
                     // Height loses a pixel for Both, Horizontal and RowOutline gridlines. Width
                     // loses one for None, Horizontal and RowOutline.
-                    if (element.byy.GetGridLines() == GridLines.Both ||
-                        element.byy.GetGridLines() == GridLines.Horizontal ||
-                        element.byy.GetGridLines() == GridLines.RowOutline)
+                    if (element.Table.GetGridLines() == GridLines.Both ||
+                        element.Table.GetGridLines() == GridLines.Horizontal ||
+                        element.Table.GetGridLines() == GridLines.RowOutline)
                         rect.Height = rect.Height - 1;
 
-                    if (element.byy.GetGridLines() == GridLines.None ||
-                        element.byy.GetGridLines() == GridLines.Horizontal ||
-                        element.byy.GetGridLines() == GridLines.RowOutline)
+                    if (element.Table.GetGridLines() == GridLines.None ||
+                        element.Table.GetGridLines() == GridLines.Horizontal ||
+                        element.Table.GetGridLines() == GridLines.RowOutline)
                         rect.Width = rect.Width - 1;
 
                     PaintFocusRect(graphics, rect, ckz, false);

@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
-				if (this.chw.ItemType == item.ItemType && this.chw.Owner.bze == item.Owner.bze && this.chw.Column == item.Column)
+				if (this.chw.ItemType == item.ItemType && this.chw.Owner.GridEXRow == item.Owner.GridEXRow && this.chw.Column == item.Column)
 				{
 					this.SelectItem(item, MouseButtons.Left, true);
 				}
@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX
 				Rectangle selectorBounds = this.CalcBounds(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
-					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
+					this.chs.Owner.GridEXRow.IsChecked = !this.chs.Owner.GridEXRow.IsChecked;
 				}
 				this.chs = null;
 				base.Invalidate(selectorBounds);
@@ -347,14 +347,14 @@ namespace Janus.Windows.GridEX
 		private void SelectItem(LayoutItem item, MouseButtons button, bool force)
 		{
 			// A right click on a row that is already selected leaves the selection unchanged.
-			if (item.Owner.bze != null && item.Owner.bze.Selected && button == MouseButtons.Right)
+			if (item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && button == MouseButtons.Right)
 			{
 				return;
 			}
 			bool ensureVisible = false;
 			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.MoveToColumn(item.Owner.bze, item.Column))
+				if (!this.MoveToColumn(item.Owner.GridEXRow, item.Column))
 				{
 					ensureVisible = true;
 				}
@@ -372,7 +372,7 @@ namespace Janus.Windows.GridEX
 			{
 			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
+				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
 				}
 				break;
 			case SelectionMode.MultipleSelectionSameTable:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
+				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -447,7 +447,7 @@ namespace Janus.Windows.GridEX
 				}
 				break;
 			case SelectionMode.MultipleSelection:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected && !item.d())
+				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && !item.d())
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -598,7 +598,7 @@ namespace Janus.Windows.GridEX
 					row = this.GetRow(0);
 				}
 				LayoutRow rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
-				int height = rowLayout.bza;
+				int height = rowLayout.Height;
 				rowLayout.gqr();
 				style.Release();
 				return height;
@@ -626,17 +626,17 @@ namespace Janus.Windows.GridEX
 					// its table uses FitSize layout. Column sets are always hidden.
 					if (this.cka != null && this.cka.Visible && this.cka.e())
 					{
-						if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
+						if (this.chx.Item.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.chx.buk.Column.c() && this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
+							if (this.chx.Item.Column.c() && this.chx.Item.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
-								this.chx.buk.Column.Visible = false;
+								this.chx.Item.Column.Visible = false;
 								droppedOnFieldChooser = true;
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+						else if (this.chx.Item.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							this.chx.buk.ColumnSet.Visible = false;
+							this.chx.Item.ColumnSet.Visible = false;
 							droppedOnFieldChooser = true;
 						}
 					}
@@ -644,38 +644,38 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.chx.a())
 						{
-							if (this.chx.buj != null && this.chx.bui != -1)
+							if (this.chx.TargetRow != null && this.chx.InsertIndex != -1)
 							{
-								if (this.chx.buj.bzc == LayoutRowType.ColumnHeader)
+								if (this.chx.TargetRow.bzc == LayoutRowType.ColumnHeader)
 								{
-									if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Table, GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.Item.Table, GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.chx.buk.Table.Groups.Remove(this.chx.buk.Group);
+											this.chx.Item.Table.Groups.Remove(this.chx.Item.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
-									if (this.chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+									if (this.chx.Item.ItemType == LayoutItemType.ColumnSetHeader)
 									{
 										// A drop slot past the set's current position counts the
 										// set's own slot. Moving position 2 to slot 5 therefore
 										// stores 4.
-										if (this.chx.bui <= this.chx.buk.ColumnSet.Position)
+										if (this.chx.InsertIndex <= this.chx.Item.ColumnSet.Position)
 										{
-											this.chx.buk.ColumnSet.Position = this.chx.bui;
+											this.chx.Item.ColumnSet.Position = this.chx.InsertIndex;
 										}
 										else
 										{
-											this.chx.buk.ColumnSet.Position = this.chx.bui - 1;
+											this.chx.Item.ColumnSet.Position = this.chx.InsertIndex - 1;
 										}
-										this.chx.buk.ColumnSet.Visible = true;
+										this.chx.Item.ColumnSet.Visible = true;
 									}
-									else if (this.chx.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.chx.bui != this.chx.buk.Column.Position || !this.chx.buk.Column.Visible))
+									else if (this.chx.Item.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.chx.InsertIndex != this.chx.Item.Column.Position || !this.chx.Item.Column.Visible))
 									{
-										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.buk.Column, this.chx.bui);
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.chx.Item.Column, this.chx.InsertIndex);
 										this.OnMovingColumn(moveArgs);
 										if (!moveArgs.Cancel)
 										{
@@ -683,49 +683,49 @@ namespace Janus.Windows.GridEX
 											// and one beyond crh is reduced by one. Anything in
 											// between leaves the position unchanged but still
 											// makes the column visible.
-											if (moveArgs.ProposedPosition < this.chx.buk.Column.Position)
+											if (moveArgs.ProposedPosition < this.chx.Item.Column.Position)
 											{
-												this.chx.buk.Column.Position = moveArgs.ProposedPosition;
+												this.chx.Item.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.chx.buk.Column.Position)
+											else if (moveArgs.ProposedPosition > this.chx.Item.Column.Position)
 											{
-												this.chx.buk.Column.Position = moveArgs.ProposedPosition - 1;
+												this.chx.Item.Column.Position = moveArgs.ProposedPosition - 1;
 											}
-											this.chx.buk.Column.Visible = true;
-											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.buk.Column));
+											this.chx.Item.Column.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.chx.Item.Column));
 										}
 									}
 								}
-								else if (this.chx.buj.bzc == LayoutRowType.GroupByBox)
+								else if (this.chx.TargetRow.bzc == LayoutRowType.GroupByBox)
 								{
-									if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader)
+									if (this.chx.Item.ItemType == LayoutItemType.ColumnHeader)
 									{
-										GridEXGroup group = new GridEXGroup(this.chx.buk.Column);
-										if (this.chx.buk.Column.SortOrder != SortOrder.None)
+										GridEXGroup group = new GridEXGroup(this.chx.Item.Column);
+										if (this.chx.Item.Column.SortOrder != SortOrder.None)
 										{
-											group.SortOrder = this.chx.buk.Column.SortOrder;
+											group.SortOrder = this.chx.Item.Column.SortOrder;
 										}
-										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.bui);
+										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.chx.InsertIndex);
 										this.OnGroupsChanging(addArgs);
 										if (!addArgs.Cancel)
 										{
-											this.chx.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
+											this.chx.Item.Table.Groups.Insert(addArgs.ProposedPosition, group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
-									else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									else if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
 										// A group dragged within its own table is moved. A group
 										// dragged into another table is removed and re-added, and
 										// each step raises its own GroupsChanging that can be
 										// cancelled separately.
-										if (this.chx.buk.Table == this.chx.buj.byy)
+										if (this.chx.Item.Table == this.chx.TargetRow.Table)
 										{
-											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buj.byy, GroupChangeAction.Move, this.chx.bui);
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.TargetRow.Table, GroupChangeAction.Move, this.chx.InsertIndex);
 											this.OnGroupsChanging(moveGroupArgs);
 											if (!moveGroupArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.chx.buk.Group);
+												this.chx.TargetRow.Table.Groups.a(moveGroupArgs.ProposedPosition, this.chx.Item.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
 											}
 										}
@@ -733,78 +733,78 @@ namespace Janus.Windows.GridEX
 										{
 											// The new group is built before the removal so it
 											// keeps the old group's column and sort order.
-											GridEXGroup newGroup = new GridEXGroup(this.chx.buk.Column, this.chx.buk.Group.SortOrder);
-											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.a().czc, GroupChangeAction.Remove, -1);
+											GridEXGroup newGroup = new GridEXGroup(this.chx.Item.Column, this.chx.Item.Group.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.Item.Group.a().czc, GroupChangeAction.Remove, -1);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+												this.chx.Item.Group.a().Remove(this.chx.Item.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
-											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.buj.byy, GroupChangeAction.Add, this.chx.bui);
+											changeArgs = new GroupsChangingEventArgs(newGroup, this.chx.TargetRow.Table, GroupChangeAction.Add, this.chx.InsertIndex);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.chx.buj.byy.Groups.Insert(changeArgs.ProposedPosition, newGroup);
+												this.chx.TargetRow.Table.Groups.Insert(changeArgs.ProposedPosition, newGroup);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
 										}
 									}
 								}
 							}
-							else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+							else if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 							{
-								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.Item.Group.Table, GroupChangeAction.Remove, -1);
 								this.OnGroupsChanging(removeArgs);
 								if (!removeArgs.Cancel)
 								{
-									this.chx.buk.Column.Visible = true;
-									this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+									this.chx.Item.Column.Visible = true;
+									this.chx.Item.Group.a().Remove(this.chx.Item.Group);
 									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
 								}
 							}
-							else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							else if (this.chx.Item.ItemType == LayoutItemType.ColumnHeader && this.chx.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 							{
-								this.chx.buk.Column.Visible = false;
+								this.chx.Item.Column.Visible = false;
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+						else if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 						{
-							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.Item.Group.Table, GroupChangeAction.Remove, -1);
 							this.OnGroupsChanging(removeOutsideArgs);
 							if (!removeOutsideArgs.Cancel)
 							{
-								if (!this.chx.buk.Column.c())
+								if (!this.chx.Item.Column.c())
 								{
-									this.chx.buk.Column.Visible = true;
+									this.chx.Item.Column.Visible = true;
 								}
-								this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+								this.chx.Item.Group.a().Remove(this.chx.Item.Group);
 								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
 							}
 						}
-						else if (this.chx.buk.ItemType == LayoutItemType.ColumnHeader && this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						else if (this.chx.Item.ItemType == LayoutItemType.ColumnHeader && this.chx.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 						{
-							this.chx.buk.Column.Visible = false;
+							this.chx.Item.Column.Visible = false;
 						}
 					}
 				}
-				else if (this.chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+				else if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 				{
-					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.buk.Group, this.chx.buk.Group.Table, GroupChangeAction.Remove, -1);
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.chx.Item.Group, this.chx.Item.Group.Table, GroupChangeAction.Remove, -1);
 					this.OnGroupsChanging(cancelRemoveArgs);
 					if (!cancelRemoveArgs.Cancel)
 					{
-						if (!this.chx.buk.Column.c())
+						if (!this.chx.Item.Column.c())
 						{
-							this.chx.buk.Column.Visible = true;
+							this.chx.Item.Column.Visible = true;
 						}
-						this.chx.buk.Group.a().Remove(this.chx.buk.Group);
+						this.chx.Item.Group.a().Remove(this.chx.Item.Group);
 						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
 					}
 				}
-				else if (this.chx.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				else if (this.chx.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 				{
-					this.chx.buk.Column.Visible = false;
+					this.chx.Item.Column.Visible = false;
 				}
 				if (this.chx != null)
 				{

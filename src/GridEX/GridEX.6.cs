@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Runs on each move while a header is dragged. It accepts or refuses the drop through
-        /// chx.a(bool), records the target row in chx.buj and the insertion index in chx.bui (-1
+        /// chx.a(bool), records the target row in chx.TargetRow and the insertion index in chx.InsertIndex (-1
         /// for none), scrolls 80 pixels at a time near the edges, and draws or erases the drop
         /// arrows.
         /// </summary>
@@ -36,26 +36,26 @@ namespace Janus.Windows.GridEX
                 return;
             }
             LayoutRow rowInfo = GetRowAtPoint(mousePosision);
-            chx.buj = rowInfo;
+            chx.TargetRow = rowInfo;
             if (rowInfo != null)
             {
                 LayoutRowType lrt = rowInfo.bzc;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.byy == chx.buk.Column.Table);
+                        chx.a(rowInfo.Table == chx.Item.Column.Table);
                     }
-                    else if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
+                    else if (chx.Item.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (chx.buk.Column.Position < FrozenColumnsDrawingArea)
-                            chx.a(!chx.buk.Column.Visible);
+                        if (chx.Item.Column.Position < FrozenColumnsDrawingArea)
+                            chx.a(!chx.Item.Column.Visible);
                         else
-                            chx.a(rowInfo.byy == chx.buk.Column.Table);
+                            chx.a(rowInfo.Table == chx.Item.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.byy == chx.buk.ColumnSet.Table);
+                        chx.a(rowInfo.Table == chx.Item.ColumnSet.Table);
                     }
 
                     if (chx.a())
@@ -119,7 +119,7 @@ namespace Janus.Windows.GridEX
 
                             if (canScrollRigth)
                             {
-                                int gc = rowInfo.byy.gvd();
+                                int gc = rowInfo.Table.gvd();
 
                                 // Scrolls only while more than one client width remains past cgs.
                                 // With gc = 1000 and width 400, cgs = 560 gives 440 > 400, so it
@@ -152,18 +152,18 @@ namespace Janus.Windows.GridEX
                         Rectangle best = Rectangle.Empty;
                         // -1 means no insertion point. The loop below stops at the first header
                         // containing the pointer, whatever the outcome.
-                        chx.bui = -1;
-                        foreach (LayoutItem de in rowInfo.byx)
+                        chx.InsertIndex = -1;
+                        foreach (LayoutItem de in rowInfo.Items)
                         {
                             best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
-                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader
-                                || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            if (chx.Item.ItemType == LayoutItemType.ColumnHeader
+                                || chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
-                                    // Hovering over the dragged header itself leaves bui at -1, so
+                                    // Hovering over the dragged header itself leaves InsertIndex at -1, so
                                     // the arrows are erased unless the fallback below applies.
-                                    if (de == chx.buk)
+                                    if (de == chx.Item)
                                     {
                                         break;
                                     }
@@ -179,33 +179,33 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (chx.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position + 1;
+                                                chx.InsertIndex = de.Column.Position + 1;
                                                 // An index below bb() is refused.
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
+                                                    chx.InsertIndex = -1;
                                                     chx.a(false);
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
+                                                chx.InsertIndex = -1;
                                                 chx.a(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (chx.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                chx.InsertIndex = de.Column.Position;
+                                                if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
+                                                    chx.InsertIndex = -1;
                                                     chx.a(false);
                                                 }
                                                 else
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            chx.bui = -1;
+                                                            chx.InsertIndex = -1;
                                                             chx.a(false);
                                                         }
                                                     }
@@ -229,7 +229,7 @@ namespace Janus.Windows.GridEX
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
+                                                chx.InsertIndex = -1;
                                                 chx.a(false);
                                             }
                                         }
@@ -242,32 +242,32 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (chx.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position + 1;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                chx.InsertIndex = de.Column.Position + 1;
+                                                if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
+                                                    chx.InsertIndex = -1;
                                                     chx.a(false);
                                                 }
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
+                                                chx.InsertIndex = -1;
                                                 chx.a(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (chx.buk.Column.Table.CellLayoutMode ==
+                                            if (chx.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                chx.bui = de.Column.Position;
-                                                if (chx.bui < FrozenColumnsDrawingArea)
+                                                chx.InsertIndex = de.Column.Position;
+                                                if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    chx.bui = -1;
+                                                    chx.InsertIndex = -1;
                                                     chx.a(false);
                                                 }
                                                 else
@@ -282,7 +282,7 @@ namespace Janus.Windows.GridEX
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            chx.bui = -1;
+                                                            chx.InsertIndex = -1;
                                                             chx.a(false);
                                                         }
                                                     }
@@ -290,7 +290,7 @@ namespace Janus.Windows.GridEX
                                             }
                                             else
                                             {
-                                                chx.bui = -1;
+                                                chx.InsertIndex = -1;
                                                 chx.a(false);
                                             }
                                         }
@@ -298,7 +298,7 @@ namespace Janus.Windows.GridEX
                                     break;
                                 }
                             }
-                            else if (chx.buk.ItemType == LayoutItemType.ColumnSetHeader)
+                            else if (chx.Item.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
@@ -306,19 +306,19 @@ namespace Janus.Windows.GridEX
                                 if (de.ItemType == LayoutItemType.ColumnSetHeader
                                     && best.Contains(mousePosision))
                                 {
-                                    if (de != chx.buk)
+                                    if (de != chx.Item)
                                     {
                                         if (RightToLeft != RightToLeft.Yes)
                                         {
                                             if (mousePosision.X - best.X > best.Right - mousePosision.X)
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position + 1;
+                                                chx.InsertIndex = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position;
+                                                chx.InsertIndex = de.ColumnSet.Position;
                                             }
                                         }
                                         else
@@ -326,12 +326,12 @@ namespace Janus.Windows.GridEX
                                             if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position + 1;
+                                                chx.InsertIndex = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                chx.bui = de.ColumnSet.Position;
+                                                chx.InsertIndex = de.ColumnSet.Position;
                                             }
                                         }
                                     }
@@ -339,7 +339,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         // Dropping a column set on itself gives no insertion
                                         // point.
-                                        chx.bui = -1;
+                                        chx.InsertIndex = -1;
                                     }
                                     break;
                                 }
@@ -348,18 +348,18 @@ namespace Janus.Windows.GridEX
                         // In AutoArrange, when nothing matched and Columns.a() returns null, the
                         // drop goes to index 0. The marker comes from the row's gqq() rectangle,
                         // with its height taken from the dragged item's bzv.
-                        if (chx.bui == -1 && chx.buj.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+                        if (chx.InsertIndex == -1 && chx.TargetRow.Table.CellLayoutMode == CellLayoutMode.UseColumns)
                         {
-                            if (chx.buj.byy.Columns.a() == null)
+                            if (chx.TargetRow.Table.Columns.a() == null)
                             {
-                                chx.bui = 0;
-                                best = chx.buj.gqq();
-                                best.Height = chx.buk.Bounds.Height;
+                                chx.InsertIndex = 0;
+                                best = chx.TargetRow.gqq();
+                                best.Height = chx.Item.Bounds.Height;
                             }
                         }
-                        if (chx.bui != -1)
+                        if (chx.InsertIndex != -1)
                         {
-                            Rectangle drawingRectangle = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
+                            Rectangle drawingRectangle = CalcBounds(chx.Item.Bounds, chx.Item.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -393,32 +393,32 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (chx.buk.ItemType == LayoutItemType.ColumnHeader
-                        || chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (chx.Item.ItemType == LayoutItemType.ColumnHeader
+                        || chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.buk.Table.AllowGroup != InheritableBoolean.False);
-                        if (chx.buk.ItemType == LayoutItemType.ColumnHeader &&
-                            !chx.buk.Column.AllowGroup)
+                        chx.a(chx.Item.Table.AllowGroup != InheritableBoolean.False);
+                        if (chx.Item.ItemType == LayoutItemType.ColumnHeader &&
+                            !chx.Item.Column.AllowGroup)
                         {
                             chx.a(false);
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // cgi when a() returns null.
-                        if (chx.buk.Table.HasCollapsibleGroups() || chx.buk.Table.IsRootTable)
+                        if (chx.Item.Table.HasCollapsibleGroups() || chx.Item.Table.IsRootTable)
                         {
-                            if (rowInfo.byy != chx.buk.Table)
+                            if (rowInfo.Table != chx.Item.Table)
                                 chx.a(false);
                         }
                         else
                         {
-                            GridEXTable tst = chx.buk.Table.ParentTable;
+                            GridEXTable tst = chx.Item.Table.ParentTable;
                             if (tst == null)
                                 tst = cgi;
                             if (tst !=
-                                rowInfo.byy)
+                                rowInfo.Table)
                             {
                                 chx.a(false);
                             }
@@ -433,8 +433,8 @@ namespace Janus.Windows.GridEX
                     if (chx.a())
                     {
                         Rectangle drawingRectangle = Rectangle.Empty;
-                        chx.bui = -1;
-                        foreach (LayoutItem de in rowInfo.byx)
+                        chx.InsertIndex = -1;
+                        foreach (LayoutItem de in rowInfo.Items)
                         {
                             // Left-to-right: headers that are not group headers, or that end at or
                             // left of the pointer, are skipped. The first group header reaching
@@ -453,7 +453,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.Group.Index;
+                                        chx.InsertIndex = de.Group.Index;
                                     }
                                     else
                                     {
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.Group.Index + 1;
+                                    chx.InsertIndex = de.Group.Index + 1;
                                 }
                                 break;
                             }
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        chx.bui = de.Group.Index + 1;
+                                        chx.InsertIndex = de.Group.Index + 1;
                                     }
                                     else
                                     {
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    chx.bui = de.Group.Index;
+                                    chx.InsertIndex = de.Group.Index;
                                 }
                                 break;
                             }
@@ -498,23 +498,23 @@ namespace Janus.Windows.GridEX
                         // present the index is the last group's Index + 1 and the marker sits on
                         // that header's trailing edge. With none, the index is 0 and the marker
                         // sits on the left edge of the GroupByBoxInfo item whose bzp is null.
-                        if (chx.bui == -1)
+                        if (chx.InsertIndex == -1)
                         {
-                            chx.bui = rowInfo.byy.Groups.Count;
+                            chx.InsertIndex = rowInfo.Table.Groups.Count;
                             GridEXGroup lc = null;
                             LayoutItemType lit = LayoutItemType.GroupByBoxInfo;
-                            if (rowInfo.byy.Groups.Count > 0)
+                            if (rowInfo.Table.Groups.Count > 0)
                             {
-                                lc = rowInfo.byy.Groups[rowInfo.byy.Groups.Count - 1];
+                                lc = rowInfo.Table.Groups[rowInfo.Table.Groups.Count - 1];
                                 lit = LayoutItemType.GroupByBoxHeader;
-                                chx.bui = lc.Index + 1;
+                                chx.InsertIndex = lc.Index + 1;
                             }
                             else
                             {
-                                chx.bui = 0;
+                                chx.InsertIndex = 0;
                             }
 
-                            foreach (LayoutItem de in rowInfo.byx)
+                            foreach (LayoutItem de in rowInfo.Items)
                             {
                                 if (de.ItemType == lit && de.Group == lc)
                                 {
@@ -539,11 +539,11 @@ namespace Janus.Windows.GridEX
                             }
                         }
 
-                        if (chx.bui != -1)
+                        if (chx.InsertIndex != -1)
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (chx.buk.ItemType == LayoutItemType.ColumnHeader)
+                            if (chx.Item.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -554,14 +554,14 @@ namespace Janus.Windows.GridEX
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
                                 chx.DrawArrows(drawingRectangle);
                             }
-                            else if (chx.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            else if (chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (chx.buk.Table == chx.buj.byy && chx.buk.Group.Index != chx.bui && chx.buk.Group.Index + 1 != chx.bui)
+                                if (chx.Item.Table == chx.TargetRow.Table && chx.Item.Group.Index != chx.InsertIndex && chx.Item.Group.Index + 1 != chx.InsertIndex)
                                 {
-                                    Rectangle drawingRectangle2 = CalcBounds(chx.buk.Bounds, chx.buk.ExtendsOverColumns);
+                                    Rectangle drawingRectangle2 = CalcBounds(chx.Item.Bounds, chx.Item.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                                     // A group header from another table is always shown its
                                     // insertion point. The remaining same-table case, where the
                                     // index equals Index or Index + 1, erases the arrows.
-                                    if (chx.buk.Table != chx.buj.byy)
+                                    if (chx.Item.Table != chx.TargetRow.Table)
                                     {
                                         if (drawingRectangle.X < 0)
                                         {
@@ -601,7 +601,7 @@ namespace Janus.Windows.GridEX
                                         chx.EraseArrows();
                                     }
                                 }
-                            } // chx.buk.cad == LayoutItemType.GroupByBoxHeader
+                            } // chx.Item.cad == LayoutItemType.GroupByBoxHeader
                         }
 
                     }
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
                             // is reported as Cell.
                             try
                             {
-                                if (item.Owner.bze.RowType == RowType.NewRecord)
+                                if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -870,7 +870,7 @@ namespace Janus.Windows.GridEX
                         case LayoutItemType.CellDownButton:
                             try
                             {
-                                if (item.Owner.bze.RowType == RowType.NewRecord)
+                                if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -899,13 +899,13 @@ namespace Janus.Windows.GridEX
                 foreach (LayoutRow de in cgy)
                 {
                     // The row test includes the bottom edge (<=), while GetRowAtPoint excludes it.
-                    // With bzd.Y = 20 and bza = 18, Y = 38 matches here but not there. On a shared
+                    // With Bounds.Y = 20 and Height = 18, Y = 38 matches here but not there. On a shared
                     // edge the row found first wins, and cgy is searched before cgx.
-                    if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
+                    if (y >= de.Bounds.Y && y <= (de.Bounds.Y + de.Height))
                     {
-                        for (int i = 0; i < de.byx.Count; i++)
+                        for (int i = 0; i < de.Items.Count; i++)
                         {
-                            LayoutItem fe = (LayoutItem)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             // Only items whose caa is true take part in hit testing.
                             if (fe.Visible)
                             {
@@ -936,11 +936,11 @@ namespace Janus.Windows.GridEX
             {
                 foreach (LayoutRow de in cgx)
                 {
-                    if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
+                    if (y >= de.Bounds.Y && y <= (de.Bounds.Y + de.Height))
                     {
-                        for (int i = 0; i < de.byx.Count; i++)
+                        for (int i = 0; i < de.Items.Count; i++)
                         {
-                            LayoutItem fe = (LayoutItem)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
@@ -972,9 +972,9 @@ namespace Janus.Windows.GridEX
                     {
                         // Card items are scanned from last to first, so a later item wins where
                         // items overlap.
-                        for (int i = de.byk.Count - 1; i >= 0; i--)
+                        for (int i = de.Items.Count - 1; i >= 0; i--)
                         {
-                            LayoutItem fe = (LayoutItem)de.byk[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
@@ -1003,7 +1003,7 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Rows are matched on Y only, over the half-open range [bzd.Y, bzd.Y + bza). Points
+        /// Rows are matched on Y only, over the half-open range [Bounds.Y, Bounds.Y + Height). Points
         /// outside the client area give null.
         /// </summary>
         private LayoutRow GetRowAtPoint(Point mousePosision)
@@ -1015,7 +1015,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (LayoutRow rf in cgy)
                 {
-                    if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
+                    if (mousePosision.Y >= rf.Bounds.Y && mousePosision.Y < rf.Bounds.Y + rf.Height)
                     {
                         return rf;
                     }
@@ -1025,7 +1025,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (LayoutRow rf in cgx)
                 {
-                    if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
+                    if (mousePosision.Y >= rf.Bounds.Y && mousePosision.Y < rf.Bounds.Y + rf.Height)
                     {
                         return rf;
                     }

@@ -379,19 +379,19 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
-                        if (by.Owner == null || by.Owner.bze == null)
+                        if (by.Owner == null || by.Owner.GridEXRow == null)
                         {
                             this.J();
                             return;
                         }
-                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
-                            txt = by.Owner.bze.Cells[by.Column].b();
+                        if (by.Owner.GridEXRow.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.GridEXRow.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
                             switch (by.Column.CellToolTip)
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
+                                    txt = by.Owner.GridEXRow.Cells[by.Column].ResolvedToolTipText;
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
                                     txt = by.Column.HeaderToolTip;
@@ -425,8 +425,8 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
-                        if (by.Owner != null && by.Owner.bze != null)
-                            txt = by.Owner.bze.GetErrorMessage();
+                        if (by.Owner != null && by.Owner.GridEXRow != null)
+                            txt = by.Owner.GridEXRow.GetErrorMessage();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -437,11 +437,11 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.GroupHeaderRow:
                         break;
                 }
-                cic.bya = point;
+                cic.Location = point;
                 cic.a(bk.a(""));
                 Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
-                cic.bxj = nonClientRectangle;
+                cic.ItemBounds = nonClientRectangle;
                 cic.a(txt);
             }
         }
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.Owner.bze != null)
+					if (7 - (by + cgs) > 0 && checkElement.Owner.GridEXRow != null)
 						return true;
 
 					return false;
@@ -636,9 +636,9 @@ namespace Janus.Windows.GridEX
                     {
                         if (jnsck.Text != null && jnsck.Text.Length > 0)
                             return jnsck;
-                        if (jnsck.Owner != null && jnsck.Owner.bze != null)
+                        if (jnsck.Owner != null && jnsck.Owner.GridEXRow != null)
                         {
-                            object cell = jnsck.Owner.bze.Cells[jnsck.Column];
+                            object cell = jnsck.Owner.GridEXRow.Cells[jnsck.Column];
                             if (jnsck.GetImageIndex() >= 0 || jnsck.GetIcon(this.O()) != null)
                                 return jnsck;
                         }
@@ -657,7 +657,7 @@ namespace Janus.Windows.GridEX
 			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
-				foreach (LayoutItem jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.Items)
 				{
 					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
@@ -719,7 +719,7 @@ namespace Janus.Windows.GridEX
 
 			foreach (LayoutRow jnscj in this.cgx)
 			{
-				foreach (LayoutItem jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.Items)
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
@@ -739,7 +739,7 @@ namespace Janus.Windows.GridEX
 
 			foreach (LayoutCard jnsch in this.cgw)
 			{
-				foreach (LayoutItem jnsck in jnsch.byk)
+				foreach (LayoutItem jnsck in jnsch.Items)
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{

@@ -1287,12 +1287,12 @@ namespace Janus.Windows.GridEX
 					for (int i = cgx.Count - 1; i >= 0; i--)
 					{
 						Janus.Windows.GridEX.Internal.LayoutRow fg = cgx.GetRow(i);
-						Rectangle r = CalcBounds(fg.bzd, true);
+						Rectangle r = CalcBounds(fg.Bounds, true);
 						if (includePartialRows)
 						{
 							if (r.Top < ClientRectangle.Bottom)
 							{
-								lastRow = fg.bze.Position;
+								lastRow = fg.GridEXRow.Position;
 								break;
 							}
 						}
@@ -1300,7 +1300,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (r.Bottom <= ClientRectangle.Bottom)
 							{
-								lastRow = fg.bze.Position;
+								lastRow = fg.GridEXRow.Position;
 								break;
 							}
 						}
@@ -1722,10 +1722,10 @@ namespace Janus.Windows.GridEX
 
 				if (!col.Table.IsAdjustColumnHeaderWidth())
 				{
-					fg.bzd.X = col.Table.GetPositionAfterColumnHeader(true);
+					fg.Bounds.X = col.Table.GetPositionAfterColumnHeader(true);
 				}
 
-				foreach (Janus.Windows.GridEX.Internal.LayoutItem gci in fg.byx)
+				foreach (Janus.Windows.GridEX.Internal.LayoutItem gci in fg.Items)
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{

@@ -36,7 +36,7 @@ namespace Janus.Windows.GridEX
                         return;
                     foreach (LayoutCard headerSpace in cgw){
                         if (headerSpace.GetRowIndex() == rowIndex){
-                            foreach (LayoutItem cell in headerSpace.byk){
+                            foreach (LayoutItem cell in headerSpace.Items){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
                                     Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
@@ -204,12 +204,12 @@ namespace Janus.Windows.GridEX
                                 }
                             }
                             if (headerSpace != null) {
-                                if (headerSpace.byo == 0) {
+                                if (headerSpace.CardColumn == 0) {
                                     return cgt;
                                 }
                                 else {
                                     foreach (LayoutCard hs in cgw) {
-                                        if (hs.byo == 1 && hs.byr.Y == cjk) {
+                                        if (hs.CardColumn == 1 && hs.Location.Y == cjk) {
                                             return hs.GetRowIndex();
                                         }
                                     }
@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX
                             rowStyle.Release();
                             #region new header space placement
                             if (xy.Y == cjk) { // first on the current column
-                                currentHeaderSpace.byr = xy; // relative to client
+                                currentHeaderSpace.Location = xy; // relative to client
                             }
                             else {
                                 if (xy.Y + currentHeaderSpace.b() > viewableConstraints.Bottom) { // no space below, try first position on the next column
@@ -253,10 +253,10 @@ namespace Janus.Windows.GridEX
                                     headerSpacesCount++;
                                     xy.Y = cjk;
                                 }
-                                currentHeaderSpace.byr = xy;
+                                currentHeaderSpace.Location = xy;
                             }
                             #endregion
-                            currentHeaderSpace.byo = headerSpacesCount;
+                            currentHeaderSpace.CardColumn = headerSpacesCount;
                             cgw.a(currentHeaderSpace);
                             xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
                             rowLister.gsg(rowLister.c() - 1);
@@ -381,8 +381,8 @@ namespace Janus.Windows.GridEX
                                                 formatting.Release();
                                                 break;
                                         }
-                                        rowBounds.bze = rowMore;
-                                        headerHeight = rowBounds.bza;
+                                        rowBounds.GridEXRow = rowMore;
+                                        headerHeight = rowBounds.Height;
                                         heights[lister.c()] = headerHeight;
                                         rowBounds.gqr();
                                     }
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX
                     LayoutRow matchingRow = null;
                     if (cgx != null) {
                         foreach (LayoutRow tempLine in cgx) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -577,15 +577,15 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (LayoutRow tempLine in cgy) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow != null) {
-                        Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
-                            ClientRectangle.Width, matchingRow.bza);
+                        Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, matchingRow.Bounds.Y,
+                            ClientRectangle.Width, matchingRow.Height);
                         rectangle2.Inflate(1, 1);
                         Invalidate(rectangle2);
                     }
@@ -594,14 +594,14 @@ namespace Janus.Windows.GridEX
                     LayoutCard matchingHeaderSpace = null;
                     if (cgw != null) {
                         foreach (LayoutCard headerSpace in cgw) {
-                            if (headerSpace.bys != null && headerSpace.bys == row) {
+                            if (headerSpace.Record != null && headerSpace.Record == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
                             }
                         }
                     }
                     if (matchingHeaderSpace != null) {
-                        Rectangle rectangle = new Rectangle(matchingHeaderSpace.byr,
+                        Rectangle rectangle = new Rectangle(matchingHeaderSpace.Location,
                             new Size(matchingHeaderSpace.c(), matchingHeaderSpace.b()));
                         rectangle.Inflate(2, 2);
                         Invalidate(rectangle);
@@ -624,7 +624,7 @@ namespace Janus.Windows.GridEX
                     LayoutRow matchingRow = null;
                     if (cgx != null) {
                         foreach (LayoutRow tempLine in cgx) {
-                            if (tempLine.bze != null && tempLine.bze == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -632,15 +632,15 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && cgy != null) {
                         foreach (LayoutRow tempLine in cgy) {
-                            if (tempLine.bze != null && tempLine.bze == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow != null) {
-                        Rectangle rectangle = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
-                            ClientRectangle.Width, matchingRow.bza);
+                        Rectangle rectangle = new Rectangle(ClientRectangle.Left, matchingRow.Bounds.Y,
+                            ClientRectangle.Width, matchingRow.Height);
                         rectangle.Inflate(1, 1);
                         Invalidate(rectangle);
                     }
@@ -655,18 +655,18 @@ namespace Janus.Windows.GridEX
                 }
                 if (cgx != null) {
                     foreach (LayoutRow line in cgx) {
-                        if (line.bze != null && line.bze.Selected) {
-                            Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.bzd.Y,
-                                ClientRectangle.Width, line.bza);
+                        if (line.GridEXRow != null && line.GridEXRow.Selected) {
+                            Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.Bounds.Y,
+                                ClientRectangle.Width, line.Height);
                             Invalidate(rectangle);
                         }
                     }
                 }
                 if (cgy != null) {
                     foreach (LayoutRow line in cgy) {
-                        if (line.bze != null && line.bze.Selected) {
-                            Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.bzd.Y,
-                                ClientRectangle.Width, line.bza);
+                        if (line.GridEXRow != null && line.GridEXRow.Selected) {
+                            Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.Bounds.Y,
+                                ClientRectangle.Width, line.Height);
                             Invalidate(rectangle2);
                         }
                     }
@@ -737,8 +737,8 @@ namespace Janus.Windows.GridEX
                     if (cgr == View.TableView) {
                         if (cgy != null) {
                             foreach (LayoutRow line in cgy) {
-                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (LayoutItem cell in line.byx) {
+                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                    foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -749,8 +749,8 @@ namespace Janus.Windows.GridEX
 
                         if (cgx != null) {
                             foreach (LayoutRow line in cgx) {
-                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (LayoutItem cell in line.byx) {
+                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                    foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -763,8 +763,8 @@ namespace Janus.Windows.GridEX
                     else {
                         if (cgw != null) {
                             foreach (LayoutCard headerSpace in cgw) {
-                                if (headerSpace.bys == row.JNSBF) {
-                                    foreach (LayoutItem header in headerSpace.byk) {
+                                if (headerSpace.Record == row.JNSBF) {
+                                    foreach (LayoutItem header in headerSpace.Items) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
                                         }
@@ -782,8 +782,8 @@ namespace Janus.Windows.GridEX
 
                     if (cgr == View.TableView && cgy != null) {
                         foreach (LayoutRow line in cgy) {
-                            if (line.bze == row) {
-                                foreach (LayoutItem cell in line.byx) {
+                            if (line.GridEXRow == row) {
+                                foreach (LayoutItem cell in line.Items) {
                                     if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {
                                         return cell;
                                     }
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 private GridEXFormatStyle calcEditCellStyle(LayoutItem editCell) {
-                    GridEXRow row = editCell.Owner.bze;
+                    GridEXRow row = editCell.Owner.GridEXRow;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
                     if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
@@ -813,7 +813,7 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (editCell.Owner.bze != null && editCell.Owner.bze.Selected) {
+                    if (editCell.Owner.GridEXRow != null && editCell.Owner.GridEXRow.Selected) {
                         style6 = style5.Combine(clr);
                     }
                     else {
@@ -870,13 +870,13 @@ namespace Janus.Windows.GridEX
             // Make sure that this is a record row or an editable filter row.
             private bool canStartEditing2(LayoutItem cell) {
                 if (cell != null) {
-                    if (cell.Owner == null || cell.Owner.bze == null) {
+                    if (cell.Owner == null || cell.Owner.GridEXRow == null) {
                         return false;
                     }
                     if (cell.Column.ColumnType == ColumnType.Link || cell.Column.ButtonStyle == ButtonStyle.ButtonCell) {
                         return false;
                     }
-                    if (cell.Owner.bze.RowType == RowType.NewRecord) {
+                    if (cell.Owner.GridEXRow.RowType == RowType.NewRecord) {
                         return cell.Column.EditType != EditType.NoEdit && cell.Table.HasAddNewOption;
                     }
                     return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
@@ -900,7 +900,7 @@ namespace Janus.Windows.GridEX
                 LayoutItem editCell = calcEditCell(cis, cit);
 
                 if (canStartEditing2(editCell)) {
-                    cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
+                    cjh = editCell.Owner.GridEXRow.Cells[editCell.Column].DataChanged;
                     activateCurrentCell();
                     bool cancel = false;
                     object val = editCell.Value;
@@ -1047,11 +1047,11 @@ namespace Janus.Windows.GridEX
                 return cgg.a().GetValueList(column.Table, column);
             }
             #region Delegates
-            private void editControlDropDownHide(object sender, EditControls.DropDownHideEventArgs e) {
+            private void editControlDropDownHide(object sender, EditControls.EditorDropDownHideEventArgs e) {
                 if (sender == ciy) {
                     MouseDownElement = null;
                     if (cis.RowType != RowType.FilterRow) {
-                        OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
+                        OnDropDownHide(new DropDownHideEventArgs(ciy.column, e.a()));
                     }
                     else {
                         AcceptEdit();

@@ -41,8 +41,8 @@ namespace Janus.Windows.GridEX
 			if (groupByBoxHeight > 0)
 			{
 				LayoutRow groupByBox = new LayoutRow(this.cgi, LayoutRowType.GroupByBox);
-				groupByBox.bza = groupByBoxHeight;
-				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
+				groupByBox.Height = groupByBoxHeight;
+				groupByBox.Bounds = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
 				this.LayoutGroupByBox(graphics, groupByBox);
 				this.cgy.Add(groupByBox);
 				y += groupByBoxHeight;
@@ -54,7 +54,7 @@ namespace Janus.Windows.GridEX
 				LayoutRow header = this.cgi.a(graphics, headerStyle);
 				header.SetTop(y);
 				this.cgy.Add(header);
-				y += header.bza;
+				y += header.Height;
 			}
 			headerStyle.Release();
 			if (this.FilterRowCount > 0)
@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX
 				filter.e = filterRowPosition;
 				filter.SetTop(y);
 				this.cgy.Add(filter);
-				y += filter.bza;
+				y += filter.Height;
 				filterStyle.Release();
 			}
 			this.chb = y;
@@ -84,7 +84,7 @@ namespace Janus.Windows.GridEX
 				layout.e = i;
 				layout.SetTop(y);
 				this.cgx.Add(layout);
-				y += layout.bza;
+				y += layout.Height;
 				if (y <= client.Bottom)
 					shown++;
 			}
@@ -106,15 +106,15 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void LayoutGroupByBox(Graphics graphics, LayoutRow box)
 		{
-			int x = box.bzd.Left + 8;
+			int x = box.Bounds.Left + 8;
 			if (this.cgi.Groups.Count == 0)
 			{
 				LayoutItem info = new LayoutItem(LayoutItemType.GroupByBoxInfo, box, null);
 				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.cgi);
 				info.Measure(infoStyle, false, graphics, this.Font);
 				infoStyle.Release();
-				info.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - info.Bounds.Height) / 2);
-				box.byx.Add(info);
+				info.Bounds.Location = new Point(x, box.Bounds.Top + (box.Height - info.Bounds.Height) / 2);
+				box.Items.Add(info);
 				return;
 			}
 			this.EnsureGroupsHaveCaptions();
@@ -124,8 +124,8 @@ namespace Janus.Windows.GridEX
 				LayoutItem header = new LayoutItem(LayoutItemType.GroupByBoxHeader, box, group.Column);
 				header.Group = group;
 				header.Measure(style, false, graphics, this.Font);
-				header.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - header.Bounds.Height) / 2);
-				box.byx.Add(header);
+				header.Bounds.Location = new Point(x, box.Bounds.Top + (box.Height - header.Bounds.Height) / 2);
+				box.Items.Add(header);
 				x += header.Bounds.Width + 4;
 			}
 			style.Release();
@@ -158,7 +158,7 @@ namespace Janus.Windows.GridEX
 					break;
 			}
 			style.Release();
-			layout.bze = row;
+			layout.GridEXRow = row;
 			return layout;
 		}
 
@@ -187,8 +187,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void DrawRowColumnHeader(Graphics graphics, LayoutRow row)
 		{
-			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.byy);
-			foreach (LayoutItem item in row.byx)
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.Table);
+			foreach (LayoutItem item in row.Items)
 			{
 				GridEXFormatStyle itemStyle = item.Column != null && item.Column.HeaderStyle != null ? style.Combine(item.Column.HeaderStyle) : style;
 				this.PaintElement(graphics, item, itemStyle);

@@ -411,9 +411,9 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool IsFilteredOut(LayoutItem element)
 		{
-			if (element == null || element.Owner == null || element.Owner.bze == null)
+			if (element == null || element.Owner == null || element.Owner.GridEXRow == null)
 				return false;
-			GridEXRow row = element.Owner.bze;
+			GridEXRow row = element.Owner.GridEXRow;
 			if (row.RowType != RowType.Record || row.Table == null || row.Table.FilterCondition == null)
 				return false;
 			return !row.Table.FilterCondition.a(row.JNSBF);
@@ -877,7 +877,7 @@ namespace Janus.Windows.GridEX
 				LayoutCard card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
-				card.byr = new Point(this.cjk, this.cjk);
+				card.Location = new Point(this.cjk, this.cjk);
 				this.cgw.a(card);
 				this.cgw.VisibleCount = 1;
 				this.cardsHeight = card.b();
@@ -909,26 +909,26 @@ namespace Janus.Windows.GridEX
 			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
 			int captionWidth = Math.Max(1, width / 3);
 			LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
-			owner.bze = row;
+			owner.GridEXRow = row;
 			owner.e = row.Position;
 			int y = 0;
 			LayoutItem caption = new LayoutItem(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
-			owner.byx.Add(caption);
+			owner.Items.Add(caption);
 			y += lineHeight;
 			foreach (GridEXColumn column in table.Columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
 					continue;
-				owner.byx.Add(new LayoutItem(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
-				owner.byx.Add(new LayoutItem(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
+				owner.Items.Add(new LayoutItem(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
+				owner.Items.Add(new LayoutItem(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
 				y += lineHeight;
 			}
-			owner.bza = y;
-			owner.bzd = new Rectangle(0, 0, width, y);
+			owner.Height = y;
+			owner.Bounds = new Rectangle(0, 0, width, y);
 			LayoutCard card = new LayoutCard(row.JNSBF, new Size(width, y));
 			card.GridEXRow = row;
-			foreach (LayoutItem item in owner.byx)
-				card.byk.Add(item);
+			foreach (LayoutItem item in owner.Items)
+				card.Items.Add(item);
 			return card;
 		}
 	
@@ -978,7 +978,7 @@ namespace Janus.Windows.GridEX
 			// arrow acts on the cell's editor, a column button clicks when released over it.
 			if (e.Button == MouseButtons.Left && (item.ItemType == LayoutItemType.CellColumnButton || item.ItemType == LayoutItemType.CellDropDownButton || item.ItemType == LayoutItemType.CellUpButton || item.ItemType == LayoutItemType.CellDownButton))
 			{
-				if (this.ciy == null || this.cis != item.Owner.bze || this.cit != item.Column)
+				if (this.ciy == null || this.cis != item.Owner.GridEXRow || this.cit != item.Column)
 				{
 					if (!this.a(item, true))
 						return;

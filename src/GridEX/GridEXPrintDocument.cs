@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 			if (!measure && lineHeight > 0)
 			{
 				LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
-				owner.bze = row;
+				owner.GridEXRow = row;
 				// The columns run from the layout's offset to its right edge.
 				int right = page.Left + layout.TotalWidth;
 				int left = right - layout.GetColumnsWidth(0, layout.ColumnCount - 1);
@@ -252,9 +252,9 @@ namespace Janus.Windows.GridEX
 		{
 			LayoutItem item = new LayoutItem(type, owner, column, bounds);
 			item.ColumnSet = set;
-			item.Format = new LayoutFormat(owner.byy.GetGridLines());
+			item.Format = new LayoutFormat(owner.Table.GetGridLines());
 			item.AllowedBorders = BorderFlags.Right | BorderFlags.Bottom;
-			GridEXFormatStyle itemStyle = type == LayoutItemType.ColumnHeader ? style.Combine(column.HeaderStyle) : type == LayoutItemType.Cell ? this.CellStyle(owner.bze, style, column) : style;
+			GridEXFormatStyle itemStyle = type == LayoutItemType.ColumnHeader ? style.Combine(column.HeaderStyle) : type == LayoutItemType.Cell ? this.CellStyle(owner.GridEXRow, style, column) : style;
 			this.gridEX.PaintElement(graphics, this, item, itemStyle, bounds);
 			if (itemStyle != style)
 				itemStyle.Release();
@@ -287,7 +287,7 @@ namespace Janus.Windows.GridEX
 				LayoutCard card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
 				if (!pager.a(card))
 					break;
-				foreach (LayoutItem item in card.byk)
+				foreach (LayoutItem item in card.Items)
 					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);
 				headerStyle.Release();
 				rowStyle.Release();

@@ -887,13 +887,13 @@ namespace Janus.Windows.GridEX
 		internal LayoutRow e(Graphics graphics, GridEXRow row, InternalRow previous, GridEXFormatStyle style, int frozenColumns)
 		{
 			LayoutRow layout = new LayoutRow(this, LayoutRowType.GroupHeaderRow);
-			layout.bze = row;
-			layout.bza = this.LineHeight(graphics, style);
+			layout.GridEXRow = row;
+			layout.Height = this.LineHeight(graphics, style);
 			int width = Math.Max(this.gvd(), 1);
-			layout.bzd = new Rectangle(0, 0, width, layout.bza);
-			LayoutItem item = new LayoutItem(LayoutItemType.GroupHeaderRow, layout, null, layout.bzd);
+			layout.Bounds = new Rectangle(0, 0, width, layout.Height);
+			LayoutItem item = new LayoutItem(LayoutItemType.GroupHeaderRow, layout, null, layout.Bounds);
 			item.Format = new LayoutFormat(this.GetGridLines());
-			layout.byx.Add(item);
+			layout.Items.Add(item);
 			return layout;
 		}
 
@@ -934,14 +934,14 @@ namespace Janus.Windows.GridEX
 		private LayoutRow BuildRow(Graphics graphics, GridEXRow row, LayoutRowType rowType, LayoutItemType cellType, GridEXFormatStyle style, int height)
 		{
 			LayoutRow layout = new LayoutRow(this, rowType);
-			layout.bze = row;
-			layout.bza = height;
+			layout.GridEXRow = row;
+			layout.Height = height;
 			int x = 0;
 			int headerWidth = this.GetRowHeaderWidth();
 			if (headerWidth > 0)
 			{
 				LayoutItemType headerType = rowType == LayoutRowType.ColumnHeader ? LayoutItemType.EmptyHeader : LayoutItemType.RowHeader;
-				layout.byx.Add(new LayoutItem(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
+				layout.Items.Add(new LayoutItem(headerType, layout, null, new Rectangle(0, 0, headerWidth, height)));
 				x = headerWidth;
 			}
 			// In a hierarchical grid a table's rows are indented by its depth, and the records of a
@@ -956,7 +956,7 @@ namespace Janus.Windows.GridEX
 					{
 						LayoutItem box = new LayoutItem(rowType == LayoutRowType.DataRow ? LayoutItemType.ExpandBox : LayoutItemType.EmptyHeader, layout, null, new Rectangle(x, 0, RowHeaderWidth, height));
 						box.Format = new LayoutFormat(this.GetGridLines());
-						layout.byx.Add(box);
+						layout.Items.Add(box);
 					}
 					x += RowHeaderWidth;
 				}
@@ -965,7 +965,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.BuildColumnSets(layout, rowType, cellType, x, height);
 				// Column sets keep no frozen part (GetFrozenCellsRight): the whole row scrolls.
-				foreach (LayoutItem item in layout.byx)
+				foreach (LayoutItem item in layout.Items)
 					item.ExtendsOverColumns = true;
 				return layout;
 			}
@@ -978,16 +978,16 @@ namespace Janus.Windows.GridEX
 				item.ExtendsOverColumns = this.GridEX == null || column.Position >= this.GridEX.FrozenColumns;
 				item.SetMargins(column);
 				item.Format = new LayoutFormat(this.GetGridLines());
-				layout.byx.Add(item);
+				layout.Items.Add(item);
 				x += column.Width;
 			}
 			// With no column frozen the row header scrolls too (FrozenColumns = -1 keeps just the row header).
 			if (this.GridEX != null && this.GridEX.FrozenColumns == 0)
-				foreach (LayoutItem item in layout.byx)
+				foreach (LayoutItem item in layout.Items)
 					item.ExtendsOverColumns = true;
 			// A record's cells get their buttons (drop-down arrow, spinner, column button), which scroll with them.
 			if (row != null && cellType == LayoutItemType.Cell)
-				foreach (LayoutItem item in layout.byx)
+				foreach (LayoutItem item in layout.Items)
 					if (item.ItemType == LayoutItemType.Cell)
 					{
 						item.CreateButtons(new LayoutStyleInfo(), false, graphics, this.GridEX == null ? Control.DefaultFont : this.GridEX.Font);
@@ -995,14 +995,14 @@ namespace Janus.Windows.GridEX
 							foreach (LayoutItem button in item.ChildItems)
 								button.ExtendsOverColumns = item.ExtendsOverColumns;
 					}
-			layout.bzd = new Rectangle(0, 0, x, height);
+			layout.Bounds = new Rectangle(0, 0, x, height);
 			return layout;
 		}
 
 		/// <summary>
 		/// Lays the row out set by set in the order shown: the set's header on top (in the column header row,
 		/// when the grid shows set headers), under it the set's rows of columns. In the column header row a
-		/// place of a set that holds no column is an empty header (bzx its row, bzw its column).
+		/// place of a set that holds no column is an empty header (ColumnSetRow its row, ColumnSetColumn its column).
 		/// </summary>
 		private void BuildColumnSets(LayoutRow layout, LayoutRowType rowType, LayoutItemType cellType, int x, int height)
 		{
@@ -1025,7 +1025,7 @@ namespace Janus.Windows.GridEX
 					LayoutItem setItem = new LayoutItem(LayoutItemType.ColumnSetHeader, layout, null, new Rectangle(x, 0, set.Width, setHeader));
 					setItem.ColumnSet = set;
 					setItem.Format = new LayoutFormat(this.GetGridLines());
-					layout.byx.Add(setItem);
+					layout.Items.Add(setItem);
 				}
 				GridEXColumn[,] cells = set.GetCells();
 				for (int col = 0; col < set.ColumnCount; col++)
@@ -1043,20 +1043,20 @@ namespace Janus.Windows.GridEX
 						else if (header)
 						{
 							item = new LayoutItem(LayoutItemType.EmptyHeader, layout, null, bounds);
-							item.bzx = row;
-							item.bzw = col;
+							item.ColumnSetRow = row;
+							item.ColumnSetColumn = col;
 						}
 						else
 							continue;
 						item.ColumnSet = set;
 						item.Format = new LayoutFormat(this.GetGridLines());
-						layout.byx.Add(item);
+						layout.Items.Add(item);
 					}
 					x += set.GetColumnWidth(col);
 				}
 			}
-			layout.bza = setHeader + rows * height;
-			layout.bzd = new Rectangle(0, 0, x, layout.bza);
+			layout.Height = setHeader + rows * height;
+			layout.Bounds = new Rectangle(0, 0, x, layout.Height);
 		}
 
 		#endregion

@@ -122,7 +122,7 @@ namespace Controls.Tests
         // The middle of the first header item of the layout control that which picks.
         private static Point Center(Control layout, Func<ItemView, bool> which)
         {
-            foreach (object item in (System.Collections.IEnumerable)Field(Field(layout, "headerRow"), "byx"))
+            foreach (object item in (System.Collections.IEnumerable)Field(Field(layout, "headerRow"), "Items"))
             {
                 if (which(new ItemView(item)))
                 {
@@ -140,7 +140,7 @@ namespace Controls.Tests
             public string Type { get { return Field(item, "ItemType").ToString(); } }
             public object Column { get { return Field(item, "Column"); } }
             public object ColumnSet { get { return Field(item, "ColumnSet"); } }
-            public int Row { get { return (int)Field(item, "bzx"); } }
+            public int Row { get { return (int)Field(item, "ColumnSetRow"); } }
         }
 
         // A drag on the layout control as a user does it: press at from, move to to (and on a little, as a hand
@@ -237,7 +237,7 @@ namespace Controls.Tests
                     // Prices' header dropped on the left half of Names' header goes first.
                     Point from = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == prices);
                     Point to = Center(layout, i => i.Type == "ColumnSetHeader" && i.ColumnSet == names);
-                    Drag(layout, from, new Point(to.X - 20, to.Y), "draggingHeader", () => (int)Field(Field(layout, "dragHeader"), "bui") == 0);
+                    Drag(layout, from, new Point(to.X - 20, to.Y), "draggingHeader", () => (int)Field(Field(layout, "dragHeader"), "InsertIndex") == 0);
                     // The right edge of the Name header (100 wide) dragged on.
                     Point name = Center(layout, i => i.Column == table.Columns["Name"]);
                     nameRight = name.X + table.Columns["Name"].Width / 2;

@@ -433,7 +433,7 @@ namespace Controls.Tests
                     Press(calendar, arrows[1]);
                     Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "s"));
                     object today = Field(calendar, "todayButton");
-                    Press(calendar, (Rectangle)today.GetType().GetField("bvn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
+                    Press(calendar, (Rectangle)today.GetType().GetField("Bounds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
                     Assert.Equal(DateTime.Today, comboType.GetProperty("SelectedDate").GetValue(combo, null));
                 }
             });

@@ -168,7 +168,7 @@ namespace Controls.Tests
             Key(editor, Keys.F4);
             Control calendar = (Control)editor.Parent.GetType().GetMethod("GetDropControl", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(editor.Parent, null);
             object today = calendar.GetType().GetField("todayButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(calendar);
-            Rectangle button = (Rectangle)today.GetType().GetField("bvn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today);
+            Rectangle button = (Rectangle)today.GetType().GetField("Bounds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today);
             Assert.True(calendar.Visible, "shown");
             Assert.True(button.Width > 0, "today");
             Click(calendar, new Point(button.X + button.Width / 2, button.Y + button.Height / 2));

@@ -62,11 +62,11 @@ namespace Janus.Windows.GridEX.Design
 			Graphics graphics = this.CreateGraphics();
           
 			this.headerRow = this.table.a(graphics, this.grid.CreateHeaderFormatStyle(this.table));
-			this.headerRow.bzd.Location = this.ClientRectangle.Location;
+			this.headerRow.Bounds.Location = this.ClientRectangle.Location;
           
 			this.layoutWidth = 0;
           
-			foreach (LayoutItem jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				if (jnsck.Bounds.Right > this.layoutWidth)
 					this.layoutWidth = jnsck.Bounds.Right;
@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX.Design
           
 			if (selectedObject is GridEXColumnSet)
 			{
-				foreach (LayoutItem jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.Items)
 				{
 					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
@@ -172,7 +172,7 @@ namespace Janus.Windows.GridEX.Design
 			}
 			else if (selectedObject is GridEXColumn)
 			{
-				foreach (LayoutItem jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.Items)
 				{
 					if (jnsck.Column == selectedObject)
 					{
@@ -223,7 +223,7 @@ namespace Janus.Windows.GridEX.Design
 
 				jnsck = null;
               
-				foreach (LayoutItem jnsck2 in this.headerRow.byx)
+				foreach (LayoutItem jnsck2 in this.headerRow.Items)
 				{
 					if (this.GetDisplayRectangle(jnsck2.Bounds, jnsck2.ExtendsOverColumns).Contains(e.X, e.Y))
 					{
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX.Design
 		internal int GetHeaderHeight()
 		{
 			if (this.headerRow != null)
-				return headerRow.bza;
+				return headerRow.Height;
 			else
 				return 0;
 		}
@@ -281,7 +281,7 @@ namespace Janus.Windows.GridEX.Design
             
 			this.grid.SetUpPaintEventArgs();
             
-			foreach (LayoutItem jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                 
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.Design
       
 		private LayoutRow GetRowAt(Point point)
 		{
-			if (this.headerRow != null && point.Y >= this.headerRow.bzd.Y && point.Y < this.headerRow.bzd.Y + this.headerRow.bza)
+			if (this.headerRow != null && point.Y >= this.headerRow.Bounds.Y && point.Y < this.headerRow.Bounds.Y + this.headerRow.Height)
 			{
 				return this.headerRow;
 			}
@@ -440,7 +440,7 @@ namespace Janus.Windows.GridEX.Design
 			point = this.PointToClient(point);
           
 			LayoutRow rowRoot = this.GetRowAt(point);
-			dragHeader.buj = rowRoot;
+			dragHeader.TargetRow = rowRoot;
           
 			if (rowRoot != null)
 			{
@@ -448,10 +448,10 @@ namespace Janus.Windows.GridEX.Design
               
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
-					if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
-						dragHeader.a(rowRoot.byy == dragHeader.buk.Column.Table);
+					if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
+						dragHeader.a(rowRoot.Table == dragHeader.Item.Column.Table);
 					else
-						dragHeader.a(rowRoot.byy == dragHeader.buk.ColumnSet.Table);
+						dragHeader.a(rowRoot.Table == dragHeader.Item.ColumnSet.Table);
                   
 					if (dragHeader.a())
 					{
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX.Design
 						}
 						else if ((point.X > this.ClientRectangle.Right - 8))
 						{
-							int num = rowRoot.byy.gvd();
+							int num = rowRoot.Table.gvd();
 							if ((num - scrollOffset > this.ClientRectangle.Right))
 							{
 								dragHeader.EraseArrows();
@@ -490,19 +490,19 @@ namespace Janus.Windows.GridEX.Design
 						}
                       
 						Rectangle targetRectangle = Rectangle.Empty;
-						dragHeader.bui = -1;
+						dragHeader.InsertIndex = -1;
                       
 						bool found = false;
                       
-						foreach (LayoutItem jnsck in rowRoot.byx)
+						foreach (LayoutItem jnsck in rowRoot.Items)
 						{
 							targetRectangle = GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                           
-							if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+							if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
 								{
-									if (jnsck == dragHeader.buk)
+									if (jnsck == dragHeader.Item)
 										break;
                                   
 									if (jnsck != targetEmptyHeader)
@@ -520,11 +520,11 @@ namespace Janus.Windows.GridEX.Design
 									break;
 								}
 							}
-							else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+							else if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
 								{
-									if (jnsck == dragHeader.buk)
+									if (jnsck == dragHeader.Item)
 										break;
                                   
 									if (point.X - targetRectangle.X > targetRectangle.Right - point.X)
@@ -532,13 +532,13 @@ namespace Janus.Windows.GridEX.Design
 									  
 										targetRectangle = new Rectangle(targetRectangle.Right,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.ColumnSet.Position + 1;
+										dragHeader.InsertIndex = jnsck.ColumnSet.Position + 1;
 									}
 									else
 									{
 										targetRectangle = new Rectangle(targetRectangle.Left,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.ColumnSet.Position;
+										dragHeader.InsertIndex = jnsck.ColumnSet.Position;
 									}
                                   
 									break;
@@ -546,9 +546,9 @@ namespace Janus.Windows.GridEX.Design
 							}
 						}
                       
-						if (dragHeader.bui != -1)
+						if (dragHeader.InsertIndex != -1)
 						{
-							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
+							Rectangle r = this.GetDisplayRectangle(dragHeader.Item.Bounds, dragHeader.Item.ExtendsOverColumns);
 							if ((targetRectangle.X != r.X && targetRectangle.X != r.Right) || targetRectangle.Y != r.Y)
 							{
 								if (targetRectangle.X < 0)
@@ -613,25 +613,25 @@ namespace Janus.Windows.GridEX.Design
 					dragHeader.EraseArrows();
 					dragHeader.EraseHeader();
                     
-					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.a() && dragHeader.buj != null)
+					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.a() && dragHeader.TargetRow != null)
 					{
-						if (dragHeader.bui != -1 || targetEmptyHeader != null)
+						if (dragHeader.InsertIndex != -1 || targetEmptyHeader != null)
 						{
-							if (dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
+							if (dragHeader.TargetRow.bzc == LayoutRowType.ColumnHeader)
 							{
-								if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+								if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 								{
-									if (dragHeader.bui <= dragHeader.buk.ColumnSet.Position)
-										dragHeader.buk.ColumnSet.Position = dragHeader.bui;
+									if (dragHeader.InsertIndex <= dragHeader.Item.ColumnSet.Position)
+										dragHeader.Item.ColumnSet.Position = dragHeader.InsertIndex;
 									else
-										dragHeader.buk.ColumnSet.Position = dragHeader.bui - 1;
+										dragHeader.Item.ColumnSet.Position = dragHeader.InsertIndex - 1;
 
-									dragHeader.buk.ColumnSet.Visible = true;
+									dragHeader.Item.ColumnSet.Visible = true;
 								}
 								else if (targetEmptyHeader != null)
 								{
-									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.Column, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
-									this.SetSelectedObject(dragHeader.buk.Column);
+									targetEmptyHeader.ColumnSet.Add(dragHeader.Item.Column, targetEmptyHeader.ColumnSetRow, targetEmptyHeader.ColumnSetColumn);
+									this.SetSelectedObject(dragHeader.Item.Column);
 								}
 							}
 						}
@@ -730,7 +730,7 @@ namespace Janus.Windows.GridEX.Design
 		{
 			Point point = new Point(X, Y);
 
-			foreach (LayoutItem jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 

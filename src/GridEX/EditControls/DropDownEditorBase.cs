@@ -37,7 +37,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected Control dropDownOwner;
 
 		// The format style of the selected entry in the drop-down.
-		internal GridEXFormatStyle bfp;
+		internal GridEXFormatStyle SelectedFormatStyle;
 
 		private EditStyle dropDownStyle = EditStyle.DropDownList;
 
@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		internal event EventHandler DropDown;
 
-		internal event EventHandler<DropDownHideEventArgs> DropDownHide;
+		internal event EventHandler<EditorDropDownHideEventArgs> DropDownHide;
 
 		public DropDownEditorBase()
 		{
@@ -271,7 +271,7 @@ namespace Janus.Windows.GridEX.EditControls
 			base.Invalidate();
 			if (this.DropDownHide != null)
 			{
-				this.DropDownHide(this, new DropDownHideEventArgs(cancel));
+				this.DropDownHide(this, new EditorDropDownHideEventArgs(cancel));
 			}
 		}
 

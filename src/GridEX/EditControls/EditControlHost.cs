@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX.EditControls
 	{
 		private GridEX grid;
 
-		internal GridEXColumn biy;
+		internal GridEXColumn column;
 
 		private EditType editType;
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		internal event EventHandler DropDown;
 
-		internal event EventHandler<DropDownHideEventArgs> DropDownHide;
+		internal event EventHandler<EditorDropDownHideEventArgs> DropDownHide;
 
 		internal EditControlHost()
 		{
@@ -76,7 +76,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			get
 			{
-				return this.biy;
+				return this.column;
 			}
 		}
 
@@ -153,15 +153,15 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				if (this.editControl == this.checkEditor)
 				{
-					if (this.biy == null || this.biy.ActAsSelector)
+					if (this.column == null || this.column.ActAsSelector)
 					{
 						return this.checkEditor.Checked;
 					}
 					if (this.checkEditor.Checked)
 					{
-						return this.biy.CheckBoxTrueValue != null ? this.biy.CheckBoxTrueValue : (object)true;
+						return this.column.CheckBoxTrueValue != null ? this.column.CheckBoxTrueValue : (object)true;
 					}
-					return this.biy.CheckBoxFalseValue != null ? this.biy.CheckBoxFalseValue : (object)false;
+					return this.column.CheckBoxFalseValue != null ? this.column.CheckBoxFalseValue : (object)false;
 				}
 				if (this.editControl == this.upDownEditor)
 				{
@@ -238,9 +238,9 @@ namespace Janus.Windows.GridEX.EditControls
 				if (this.editControl == this.checkEditor && this.checkEditor != null)
 				{
 					bool check;
-					if (this.biy != null && this.biy.CheckBoxTrueValue != null)
+					if (this.column != null && this.column.CheckBoxTrueValue != null)
 					{
-						check = this.biy.CheckBoxTrueValue.Equals(value);
+						check = this.column.CheckBoxTrueValue.Equals(value);
 					}
 					else
 					{
@@ -345,7 +345,7 @@ namespace Janus.Windows.GridEX.EditControls
 		private void Start(GridEX grid, GridEXColumn column, EditType type, GridEXFormatStyle style, object value, Control customControl)
 		{
 			this.grid = grid;
-			this.biy = column;
+			this.column = column;
 			this.editType = type;
 			Control editor;
 			switch (type)
@@ -482,7 +482,7 @@ namespace Janus.Windows.GridEX.EditControls
 		private void HookDropDown(DropDownEditorBase editor)
 		{
 			editor.DropDown += new EventHandler(this.Editor_DropDown);
-			editor.DropDownHide += new EventHandler<DropDownHideEventArgs>(this.Editor_DropDownHide);
+			editor.DropDownHide += new EventHandler<EditorDropDownHideEventArgs>(this.Editor_DropDownHide);
 		}
 
 		private void Editor_DropDown(object sender, EventArgs e)
@@ -493,7 +493,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void Editor_DropDownHide(object sender, DropDownHideEventArgs e)
+		private void Editor_DropDownHide(object sender, EditorDropDownHideEventArgs e)
 		{
 			if (this.DropDownHide != null)
 			{
@@ -598,7 +598,7 @@ namespace Janus.Windows.GridEX.EditControls
 			{
 				this.SetEditor(null);
 			}
-			this.biy = null;
+			this.column = null;
 			this.grid = null;
 			this.changed = false;
 			this.changePending = false;

@@ -6,11 +6,11 @@ namespace Janus.Windows.GridEX.EditControls
 	/// <summary>
 	/// Tells that a drop-down of an editor closed, and whether it was cancelled.
 	/// </summary>
-	internal class DropDownHideEventArgs : EventArgs
+	internal class EditorDropDownHideEventArgs : EventArgs
 	{
 		private readonly bool cancelled;
 
-		internal DropDownHideEventArgs(bool cancelled)
+		internal EditorDropDownHideEventArgs(bool cancelled)
 		{
 			this.cancelled = cancelled;
 		}

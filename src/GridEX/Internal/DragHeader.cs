@@ -6,19 +6,19 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// A header being dragged: buk is the dragged item, buj the row under the mouse and bui the
+	/// A header being dragged: Item is the dragged item, TargetRow the row under the mouse and InsertIndex the
 	/// insertion index there (-1 for none); a(bool) says whether a drop is accepted.
 	/// </summary>
 	internal abstract class DragHeader : IDisposable
 	{
-		internal LayoutItem buk;
-		internal LayoutRow buj;
-		internal int bui = -1;
+		internal LayoutItem Item;
+		internal LayoutRow TargetRow;
+		internal int InsertIndex = -1;
 		private bool canDrop;
 
 		protected DragHeader(LayoutItem item)
 		{
-			this.buk = item;
+			this.Item = item;
 		}
 
 		internal bool a()

@@ -5,15 +5,15 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// The grid's tool tip for cells and headers: bya is the place asked for, bxj the bounds of the
+	/// The grid's tool tip for cells and headers: Location is the place asked for, ItemBounds the bounds of the
 	/// item it tells about.
 	/// </summary>
 	internal class GridToolTip : IDisposable
 	{
 		private GridEX gridEX;
 		private ToolTip toolTip = new ToolTip();
-		internal Point bya;
-		internal Rectangle bxj;
+		internal Point Location;
+		internal Rectangle ItemBounds;
 		private bool multiline;
 		private Size maximumSize;
 
@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX.Internal
 				this.d();
 				return;
 			}
-			Point p = this.bya.IsEmpty ? new Point(this.bxj.Left, this.bxj.Bottom) : this.bya;
+			Point p = this.Location.IsEmpty ? new Point(this.ItemBounds.Left, this.ItemBounds.Bottom) : this.Location;
 			p = this.gridEX.PointToClient(p);
 			this.toolTip.Show(text, this.gridEX, p);
 		}

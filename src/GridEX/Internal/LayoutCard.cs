@@ -5,28 +5,28 @@ using System.Drawing;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// A card of the card view: bys is the record it shows, byk its items (caption and one cell
-	/// per visible column), byr its location (its items move with it), byo the card column it sits in; b() and c() give its
+	/// A card of the card view: Record is the record it shows, Items its items (caption and one cell
+	/// per visible column), Location its location (its items move with it), CardColumn the card column it sits in; b() and c() give its
 	/// height and width.
 	/// </summary>
 	internal class LayoutCard
 	{
-		internal InternalRow bys;
-		internal ArrayList byk = new ArrayList();
+		internal InternalRow Record;
+		internal ArrayList Items = new ArrayList();
 		private Point location;
-		internal int byo;
+		internal int CardColumn;
 		internal GridEXRow GridEXRow;
 		private Size size;
 
 		/// <summary>
 		/// The card's location; its items move with it (they are made at 0, 0).
 		/// </summary>
-		internal Point byr
+		internal Point Location
 		{
 			get { return this.location; }
 			set
 			{
-				foreach (LayoutItem item in this.byk)
+				foreach (LayoutItem item in this.Items)
 					item.Bounds.Offset(value.X - this.location.X, value.Y - this.location.Y);
 				this.location = value;
 			}
@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal LayoutCard(InternalRow record, Size size)
 		{
-			this.bys = record;
+			this.Record = record;
 			this.size = size;
 		}
 
@@ -43,7 +43,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal InternalRow a()
 		{
-			return this.bys;
+			return this.Record;
 		}
 
 		internal int b()
@@ -58,12 +58,12 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal Rectangle gqm()
 		{
-			return new Rectangle(this.byr, this.size);
+			return new Rectangle(this.Location, this.size);
 		}
 
 		internal int GetRowIndex()
 		{
-			return this.bys == null ? GridEX.emptyCurrentRow : this.bys.Position;
+			return this.Record == null ? GridEX.emptyCurrentRow : this.Record.Position;
 		}
 	}
 }

@@ -47,10 +47,10 @@ namespace Janus.Windows.GridEX.Internal
         internal bool ExtendsOverColumns;
 
         /// <summary>
-        /// The row (bzx) and column (bzw) of the column set that an empty header stands for.
+        /// The row (ColumnSetRow) and column (ColumnSetColumn) of the column set that an empty header stands for.
         /// </summary>
-        internal int bzx;
-        internal int bzw;
+        internal int ColumnSetRow;
+        internal int ColumnSetColumn;
 
         /// <summary>
         /// The header button of a column header (none is laid out) and the space between the
@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX.Internal
 
         internal GridEXRow GridEXRow
         {
-            get { return this.Owner == null ? null : this.Owner.bze; }
+            get { return this.Owner == null ? null : this.Owner.GridEXRow; }
         }
         #endregion
 
@@ -716,19 +716,19 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
                     case LayoutItemType.CardSelector:
-                        if (this.Owner.bze != null && this.Column != null)
-                            return this.Owner.bze.Cells[this.Column.Index].Value;
+                        if (this.Owner.GridEXRow != null && this.Column != null)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Value;
                         return null;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.PreviewRowText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.PreviewRowText;
                         return null;
                     case LayoutItemType.ColumnHeader:
                         if (this.Column != null && this.Column.ActAsSelector && this.Column.UseHeaderSelector)
                         {
-                            if (this.Owner != null && this.Owner.byy != null && this.Owner.byy.GridEX != null)
+                            if (this.Owner != null && this.Owner.Table != null && this.Owner.Table.GridEX != null)
                             {
-                                GridEX gridEX = this.Owner.byy.GridEX;
+                                GridEX gridEX = this.Owner.Table.GridEX;
                                 if (this.Table == null)
                                     return gridEX.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
                                 return this.Table.HeaderSelector.IsChecked();
@@ -758,12 +758,12 @@ namespace Janus.Windows.GridEX.Internal
             else if (this.ItemType == LayoutItemType.TableHeader || this.ItemType == LayoutItemType.GroupByBoxTableHeader)
                 return this.Table.ImageIndex;
             else
-                if (this.Owner.bze != null)
+                if (this.Owner.GridEXRow != null)
                 {
-                    if (this.Owner.bze.RowType == RowType.NewRecord && this.Owner.bze.DataRow == null)
+                    if (this.Owner.GridEXRow.RowType == RowType.NewRecord && this.Owner.GridEXRow.DataRow == null)
                         return -1;
                     if(this.Column != null)
-                        return this.Owner.bze.Cells[this.Column.Index].ImageIndex;
+                        return this.Owner.GridEXRow.Cells[this.Column.Index].ImageIndex;
                 }
             return -1;
         }
@@ -793,13 +793,13 @@ namespace Janus.Windows.GridEX.Internal
                             return this.Column.ButtonText;
                         return EncodedText.Decode("");
                     case LayoutItemType.GroupHeaderRow:
-                        return this.Owner.bze.GroupCaption;
+                        return this.Owner.GridEXRow.GroupCaption;
                     case LayoutItemType.TableHeader:
                     case LayoutItemType.GroupByBoxTableHeader:
                         return this.Table.Caption;
                     case LayoutItemType.CardCaption:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.CardCaptionText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.CardCaptionText;
                         break;
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
@@ -813,12 +813,12 @@ namespace Janus.Windows.GridEX.Internal
                                 return EncodedText.Decode("");
                         }
                         
-                        if (this.Owner.bze != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
-                            return this.Owner.bze.Cells[this.Column.Index].Text;
+                        if (this.Owner.GridEXRow != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Text;
                         break;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.PreviewRowText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.PreviewRowText;
                         break;
                     case LayoutItemType.GroupByBoxHeader:
                         if (this.Group != null)
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.byy.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.Table.GridEX.cpo[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
@@ -861,8 +861,8 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner.bze != null && this.Column != null)
-                            return this.Owner.bze.Cells[this.Column.Index].Image;
+                        if (this.Owner.GridEXRow != null && this.Column != null)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Image;
                         break;
                     case LayoutItemType.CardCaption:
                         return this.CaptionImage;
@@ -1040,7 +1040,7 @@ namespace Janus.Windows.GridEX.Internal
 
                     case LayoutItemType.GroupExpandBox:
                         // Nodes boxes only draw a bottom border if it's not expanded
-                        return (!this.Owner.bze.Expanded && 
+                        return (!this.Owner.GridEXRow.Expanded && 
                                 (this.Format.GridLines == GridLines.Both ||
                                  this.Format.GridLines == GridLines.Horizontal ||
                                  this.Format.GridLines == GridLines.RowOutline));
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXTable Table
         {
-            get { return this.Owner.byy; }
+            get { return this.Owner.Table; }
         }
 
         /// <summary>

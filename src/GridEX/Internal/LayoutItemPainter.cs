@@ -93,11 +93,11 @@ namespace Janus.Windows.GridEX.Internal
 			string text = element.Text;
 			Brush brush = IsHeader(element) && style.ForeColor.IsEmpty ? SystemBrushes.ControlText : style.GetForeBrush();
 			// Cells of image columns and headers with a HeaderImageIndex show the image, from the grid's image list.
-			if (element.Column != null && element.Owner != null && element.Owner.byy != null && element.Owner.byy.GridEX != null
+			if (element.Column != null && element.Owner != null && element.Owner.Table != null && element.Owner.Table.GridEX != null
 				&& ((element.Column.ColumnType == ColumnType.Image || element.Column.ColumnType == ColumnType.ImageAndText) && element.ItemType == LayoutItemType.Cell
 					|| element.ItemType == LayoutItemType.ColumnHeader && element.GetImageIndex() >= 0))
 			{
-				ImageList images = element.Owner.byy.GridEX.O();
+				ImageList images = element.Owner.Table.GridEX.O();
 				using (StringFormat format = element.GetStringFormat(style))
 					GridUtilities.DrawImageAndText(g, brush, text, element.GetIcon(images), rect, style.ImageHorizontalAlignment, ImageVerticalAlignment.Center, format, this.GetFont(style), false, element.GetImageIndex(), images, true);
 				return;
@@ -141,7 +141,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		private void PaintExpandBox(Graphics g, LayoutItem element, Rectangle rect)
 		{
-			GridEXRow row = element.Owner == null ? null : element.Owner.bze;
+			GridEXRow row = element.Owner == null ? null : element.Owner.GridEXRow;
 			if (row == null || row.JNSBF == null || !row.JNSBF.IsChildTableExpandable)
 				return;
 			Rectangle box = new Rectangle(rect.Left + (rect.Width - 9) / 2, rect.Top + (rect.Height - 9) / 2, 8, 8);

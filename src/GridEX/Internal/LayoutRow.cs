@@ -6,18 +6,18 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// One laid-out row of the grid: byx holds its items (LayoutItem) in drawing order, bzd its bounds,
-	/// bza its height, byy its table, bze the grid row it shows, bzc its kind and e its row
+	/// One laid-out row of the grid: Items holds its items (LayoutItem) in drawing order, Bounds its bounds,
+	/// Height its height, Table its table, GridEXRow the grid row it shows, bzc its kind and e its row
 	/// position.
 	/// </summary>
 	internal class LayoutRow
 	{
-		internal ArrayList byx = new ArrayList();
-		internal GridEXTable byy;
+		internal ArrayList Items = new ArrayList();
+		internal GridEXTable Table;
 		internal LayoutRowType bzc;
-		internal Rectangle bzd;
-		internal int bza;
-		internal GridEXRow bze;
+		internal Rectangle Bounds;
+		internal int Height;
+		internal GridEXRow GridEXRow;
 		internal int e = GridEX.emptyCurrentRow;
 
 		/// <summary>
@@ -32,12 +32,12 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal Rectangle GetRowRect()
 		{
-			return this.bzd;
+			return this.Bounds;
 		}
 
 		internal LayoutRow(GridEXTable table, LayoutRowType type)
 		{
-			this.byy = table;
+			this.Table = table;
 			this.bzc = type;
 		}
 
@@ -46,9 +46,9 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal int a(int frozenColumns)
 		{
-			int right = this.bzd.X;
+			int right = this.Bounds.X;
 			int count = 0;
-			foreach (LayoutItem item in this.byx)
+			foreach (LayoutItem item in this.Items)
 			{
 				if (count >= frozenColumns)
 					break;
@@ -66,8 +66,8 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal Rectangle gqq()
 		{
-			Rectangle r = this.bzd;
-			foreach (LayoutItem item in this.byx)
+			Rectangle r = this.Bounds;
+			foreach (LayoutItem item in this.Items)
 			{
 				if (item.ItemType == LayoutItemType.RowHeader)
 				{
@@ -84,11 +84,11 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void SetTop(int y)
 		{
-			int dy = y - this.bzd.Y;
+			int dy = y - this.Bounds.Y;
 			if (dy == 0)
 				return;
-			this.bzd.Y += dy;
-			foreach (LayoutItem item in this.byx)
+			this.Bounds.Y += dy;
+			foreach (LayoutItem item in this.Items)
 			{
 				item.Bounds.Y += dy;
 				// A cell's buttons move with it.
@@ -108,7 +108,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal LayoutItem GetColumnElement(GridEXColumn column)
 		{
-			foreach (LayoutItem item in this.byx)
+			foreach (LayoutItem item in this.Items)
 			{
 				if (item.Column == column && (item.ItemType == LayoutItemType.Cell || item.ItemType == LayoutItemType.ColumnHeader || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.TotalRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.CardCell))
 					return item;
@@ -121,10 +121,10 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void gqr()
 		{
-			foreach (LayoutItem item in this.byx)
+			foreach (LayoutItem item in this.Items)
 				item.ReleaseReferences();
-			this.byx.Clear();
-			this.bze = null;
+			this.Items.Clear();
+			this.GridEXRow = null;
 		}
 	}
 }

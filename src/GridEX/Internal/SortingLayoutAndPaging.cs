@@ -920,7 +920,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal bool a(LayoutCard card)
 		{
-			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).byo;
+			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).CardColumn;
 			if (currentY > headerTop && currentY + card.b() > headerTop + pageHeight)
 			{
 				column++;
@@ -929,8 +929,8 @@ namespace Janus.Windows.GridEX.Internal
 			}
 			if (column == cardColumns)
 				return false;
-			card.byo = column;
-			card.byr = new Point(currentX, currentY);
+			card.CardColumn = column;
+			card.Location = new Point(currentX, currentY);
 			pages.a(card);
 			cardIndex++;
 			currentY += card.b() + cardSpacing;

@@ -77,16 +77,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Rectangle lastWeek = months[0, 0].GetDay(5, 0).Bounds;
             int top = lastWeek.Bottom + 5;
             int height = dayHeight + 4;
-            int todayWidth = todayText.Length > 0 ? TextRenderer.MeasureText(todayText, bgd).Width + 12 : 0;
-            int noneWidth = noneText.Length > 0 ? TextRenderer.MeasureText(noneText, bgd).Width + 12 : 0;
+            int todayWidth = todayText.Length > 0 ? TextRenderer.MeasureText(todayText, headerFont).Width + 12 : 0;
+            int noneWidth = noneText.Length > 0 ? TextRenderer.MeasureText(noneText, headerFont).Width + 12 : 0;
             int gap = todayWidth > 0 && noneWidth > 0 ? 6 : 0;
             int left = (monthSize.Width - todayWidth - gap - noneWidth) / 2;
-            todayButton.bvn = new Rectangle(left, top, todayWidth, height);
-            todayButton.c = todayWidth > 0;
-            todayButton.d = true;
-            noneButton.bvn = new Rectangle(left + todayWidth + gap, top, noneWidth, height);
-            noneButton.c = noneWidth > 0;
-            noneButton.d = true;
+            todayButton.Bounds = new Rectangle(left, top, todayWidth, height);
+            todayButton.Visible = todayWidth > 0;
+            todayButton.Enabled = true;
+            noneButton.Bounds = new Rectangle(left + todayWidth + gap, top, noneWidth, height);
+            noneButton.Visible = noneWidth > 0;
+            noneButton.Enabled = true;
 
             if (selectionRange.a() != null && selectionRange.b() != null)
             {
@@ -145,13 +145,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             get
             {
-                if (trailingBrush == null || ((SolidBrush)trailingBrush).Color != bge)
+                if (trailingBrush == null || ((SolidBrush)trailingBrush).Color != trailingForeColor)
                 {
                     if (trailingBrush != null)
                     {
                         trailingBrush.Dispose();
                     }
-                    trailingBrush = new SolidBrush(bge);
+                    trailingBrush = new SolidBrush(trailingForeColor);
                 }
                 return trailingBrush;
             }

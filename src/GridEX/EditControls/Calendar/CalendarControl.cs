@@ -9,14 +9,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
     internal partial class CalendarControl : Control
     {
         private DateRange displayRange;
-        internal ControlStyle bfz;
+        internal ControlStyle ColorScheme;
         private System.Windows.Forms.Timer scrollTimer;
         private MonthPicker monthPicker;
         private CalendarMonth[,] months;
-        internal Font bgd;
-        internal Color bge;
+        internal Font headerFont;
+        internal Color trailingForeColor;
         private bool selectingRange;
-        protected bool bgg;
+        protected bool droppedDown;
         private VisualStyleInfo visualSettings;
         private int headerHeight;
         private int dayWidth;
@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void InitializeComponent()
         {
             monthPicker = CreateMonthPicker();
-            monthPicker.bip = this;
+            monthPicker.OwnerCalendar = this;
             scrollTimer = new System.Windows.Forms.Timer();
             monthPicker.Visible = false;
             monthPicker.Location = new Point(7, 34);
@@ -97,8 +97,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             monthLayout = new CalendarMonth();
             UpdateDayNames();
             firstMonth = DateTime.Now;
-            bgd = (Font)base.Font.Clone();
-            bge = SystemColors.GrayText;
+            headerFont = (Font)base.Font.Clone();
+            trailingForeColor = SystemColors.GrayText;
             // An existing boldFont is kept.
             if (boldFont == null)
             {
@@ -108,28 +108,28 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         public Font d()
         {
-            return bgd;
+            return headerFont;
         }
 
         /// <summary>
-        /// bgd sets header height and the Today/None text, so a change remeasures and refits the
+        /// headerFont sets header height and the Today/None text, so a change remeasures and refits the
         /// layout.
         /// </summary>
         public void a(Font font)
         {
-            bgd = font;
+            headerFont = font;
             i();
             m();
         }
 
         public Color e()
         {
-            return bge;
+            return trailingForeColor;
         }
 
         public void a(Color color)
         {
-            bge = color;
+            trailingForeColor = color;
             InvalidateAll();
         }
 
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 if (todayButtonCaptured)
                 {
                     SetTodayButtonPressed(false);
-                    if (todayButton.bvn.Contains(e.X, e.Y))
+                    if (todayButton.Bounds.Contains(e.X, e.Y))
                     {
                         SelectToday();
                     }
@@ -160,7 +160,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 if (noneButtonCaptured)
                 {
                     SetNoneButtonPressed(false);
-                    if (noneButton.bvn.Contains(e.X, e.Y))
+                    if (noneButton.Bounds.Contains(e.X, e.Y))
                     {
                         SelectNone();
                     }
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 // A release outside (the click that opened the drop-down) takes the capture back a
                 // moment later: Mono lets the capture go on every release.
-                else if (bgg) StartFocusTimer();
+                else if (droppedDown) StartFocusTimer();
             }
             catch
             {
@@ -213,12 +213,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 base.OnMouseMove(e);
                 if (todayButtonCaptured)
                 {
-                    SetTodayButtonPressed(todayButton.bvn.Contains(e.X, e.Y));
+                    SetTodayButtonPressed(todayButton.Bounds.Contains(e.X, e.Y));
                     return;
                 }
                 if (noneButtonCaptured)
                 {
-                    SetNoneButtonPressed(noneButton.bvn.Contains(e.X, e.Y));
+                    SetNoneButtonPressed(noneButton.Bounds.Contains(e.X, e.Y));
                     return;
                 }
                 if (selectingRange)
@@ -235,8 +235,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // Hot tracking runs only with no mouse button down.
                 if (e.Button == MouseButtons.None)
                 {
-                    SetTodayButtonHot(todayButton.bvn.Contains(e.X, e.Y));
-                    SetNoneButtonHot(noneButton.bvn.Contains(e.X, e.Y));
+                    SetTodayButtonHot(todayButton.Bounds.Contains(e.X, e.Y));
+                    SetNoneButtonHot(noneButton.Bounds.Contains(e.X, e.Y));
                 }
             }
             catch
@@ -265,7 +265,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 base.OnMouseDown(e);
                 Rectangle bounds;
-                if(bgg)
+                if(droppedDown)
                 {
                     // While dropped down, a press outside the client area closes the drop-down as
                     // cancelled.
@@ -307,36 +307,36 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // April lands in the panel that was clicked.
                     pickerMonthOffset = month.Offset;
                     CalendarButton header = month.Appearance;
-                    Rectangle pickerBounds = header.bvn;
+                    Rectangle pickerBounds = header.Bounds;
                     // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
                     // covers exactly the area that opened it.
                     pickerBounds.Inflate(-12, -1);
                     Point pickerLocation = pickerBounds.Location;
                     pickerLocation = PointToScreen(pickerLocation);
-                    monthPicker.BackColor = bfz.WindowColor;
-                    monthPicker.ForeColor = bfz.WindowTextColor;
+                    monthPicker.BackColor = ColorScheme.WindowColor;
+                    monthPicker.ForeColor = ColorScheme.WindowTextColor;
                     monthPicker.Font = Font;
                     monthPicker.Month = new DateTime(month.Year, month.Month, 1);
-                    monthPicker.bis = SystemColors.Highlight;
-                    monthPicker.bit = SystemColors.HighlightText;
+                    monthPicker.SelectionBackColor = SystemColors.Highlight;
+                    monthPicker.SelectionForeColor = SystemColors.HighlightText;
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
                     Color color = I().BackColor;
-                    monthPicker.bis = color;
+                    monthPicker.SelectionBackColor = color;
                     if (color.IsEmpty || color.A == 0)
                     {
-                        monthPicker.bis = SystemColors.Highlight;
+                        monthPicker.SelectionBackColor = SystemColors.Highlight;
                     }
                     color = I().ForeColor;
-                    monthPicker.bit = color;
+                    monthPicker.SelectionForeColor = color;
                     if (color.IsEmpty)
                     {
-                        if (monthPicker.bis == SystemColors.Highlight)
+                        if (monthPicker.SelectionBackColor == SystemColors.Highlight)
                         {
-                            monthPicker.bit = SystemColors.HighlightText;
+                            monthPicker.SelectionForeColor = SystemColors.HighlightText;
                         }
-                        else monthPicker.bit = SystemColors.WindowText;
+                        else monthPicker.SelectionForeColor = SystemColors.WindowText;
                     }
                     monthPicker.PerformShow(pickerLocation, pickerBounds.Size, monthPicker.Month);
                     return;
@@ -365,12 +365,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 SetTodayButtonHot(false);
                 SetNoneButtonHot(false);
-                if (todayButton.bvn.Contains(e.X, e.Y))
+                if (todayButton.Bounds.Contains(e.X, e.Y))
                 {
                     SetTodayButtonPressed(true);
                     todayButtonCaptured = true;
                 }
-                else if (noneButton.bvn.Contains(e.X, e.Y))
+                else if (noneButton.Bounds.Contains(e.X, e.Y))
                 {
                     SetNoneButtonPressed(true);
                     noneButtonCaptured = true;
@@ -428,14 +428,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 themedPen.Dispose();
                 return;
             }
-            GridUtilities.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
+            GridUtilities.DrawBorder(graphics, ColorScheme, bounds, BorderStyle.Flat);
         }
 
         private void PaintCalendar(Graphics graphics)
         {
             e(false);
             Rectangle bounds = ClientRectangle;
-            graphics.FillRectangle(bfz.Background, bounds);
+            graphics.FillRectangle(ColorScheme.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
             {
                 CalendarMonth month = months[0, 0];
@@ -456,7 +456,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     linePen.Dispose();
                 }
                 else 
-                    graphics.DrawLine(bfz.GetBorderPen(), left, lineY, right, lineY);
+                    graphics.DrawLine(ColorScheme.GetBorderPen(), left, lineY, right, lineY);
             }
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
@@ -477,33 +477,33 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintThemedTodayButton(Graphics graphics)
         {
-            if (todayButton.c)
+            if (todayButton.Visible)
             {
-                Rectangle bounds = todayButton.bvn;
-                ButtonPainter.a(graphics, bounds, Font, todayText, todayButton.b, todayButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                Rectangle bounds = todayButton.Bounds;
+                ButtonPainter.a(graphics, bounds, Font, todayText, todayButton.Hot, todayButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
         private void PaintThemedNoneButton(Graphics graphics)
         {
-            if (noneButton.c)
+            if (noneButton.Visible)
             {
-                Rectangle bounds = noneButton.bvn;
-                ButtonPainter.a(graphics, bounds, Font, noneText, noneButton.b, noneButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                Rectangle bounds = noneButton.Bounds;
+                ButtonPainter.a(graphics, bounds, Font, noneText, noneButton.Hot, noneButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
         private void PaintOfficeButton(Graphics graphics, CalendarButton button, string text)
         {
-            if (button.c)
+            if (button.Visible)
             {
                 Color startColor, endColor;
-                if (button.bvo)
+                if (button.Pressed)
                 {
                     startColor = visualSettings.VSM.GetColor(GridColors.PressedElement);
                     endColor = visualSettings.VSM.GetColor(GridColors.PressedElementGradient);
                 }
-                else if (button.b)
+                else if (button.Hot)
                 {
                     startColor = visualSettings.VSM.GetColor(GridColors.HotElement);
                     endColor = visualSettings.VSM.GetColor(GridColors.HotElementGradient);
@@ -515,20 +515,20 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 // The brush rectangle is a pixel larger than the fill. This keeps the filled area
                 // away from the gradient edges, where GDI+ can show the opposite color.
-                Brush background = new LinearGradientBrush(Rectangle.Inflate(button.bvn, 1, 1), startColor, endColor, 90f);
-                graphics.FillRectangle(background, button.bvn);
+                Brush background = new LinearGradientBrush(Rectangle.Inflate(button.Bounds, 1, 1), startColor, endColor, 90f);
+                graphics.FillRectangle(background, button.Bounds);
                 background.Dispose();
                 Pen borderPen = new Pen(visualSettings.VSM.GetColor(GridColors.ControlBorder));
-                GridUtilities.DrawFlatBorder(graphics, borderPen, button.bvn);
+                GridUtilities.DrawFlatBorder(graphics, borderPen, button.Bounds);
                 borderPen.Dispose();
-                DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
+                DrawText(graphics, text, Font, SystemBrushes.ControlText, button.Bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
         }
 
         private void PaintMonthHeader(Graphics graphics, CalendarMonth month)
         {
             CalendarButton header = month.Appearance;
-            Rectangle bounds = header.bvn;
+            Rectangle bounds = header.Bounds;
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
                 Brush brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderGradient));
@@ -545,24 +545,24 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             else
             {
                 header = month.Appearance;
-                bfz.PaintButton(graphics, bounds, header.b, header.bvo);
-                DrawText(graphics, month.Title, Font, bfz.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
+                ColorScheme.PaintButton(graphics, bounds, header.Hot, header.Pressed);
+                DrawText(graphics, month.Title, Font, ColorScheme.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
             // Scroll arrows are squares as tall as the header, one at each end.
             Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
+            ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.Pressed, header.Hot, header.Enabled);
             arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
+            ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.Pressed, header.Hot, header.Enabled);
         }
 
         private void PaintTodayButton(Graphics graphics)
         {
-            if (todayButton.c)
+            if (todayButton.Visible)
             {
-                Rectangle textBounds = todayButton.bvn;
-                bfz.PaintButton(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
+                Rectangle textBounds = todayButton.Bounds;
+                ColorScheme.PaintButton(graphics, todayButton.Bounds, todayButton.Hot, todayButton.Pressed);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
@@ -570,32 +570,32 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
                 // Pressed text shifts one pixel only on regular (3D) buttons.
-                if (todayButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
+                if (todayButton.Pressed && ColorScheme.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(todayText, d(), bfz.ForeBrush, textBounds, format);
+                graphics.DrawString(todayText, d(), ColorScheme.ForeBrush, textBounds, format);
                 format.Dispose();
             }
         }
 
         private void PaintNoneButton(Graphics graphics)
         {
-            if (noneButton.c)
+            if (noneButton.Visible)
             {
-                Rectangle textBounds = noneButton.bvn;
-                bfz.PaintButton(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
+                Rectangle textBounds = noneButton.Bounds;
+                ColorScheme.PaintButton(graphics, noneButton.Bounds, noneButton.Hot, noneButton.Pressed);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                if (noneButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
+                if (noneButton.Pressed && ColorScheme.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(noneText, d(), bfz.ForeBrush, textBounds, format);
+                graphics.DrawString(noneText, d(), ColorScheme.ForeBrush, textBounds, format);
             }
         }
 
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     CalendarMonth month = months[row, column];
                     CalendarButton header = month.Appearance;
-                    Rectangle bounds = header.bvn;
+                    Rectangle bounds = header.Bounds;
                     // The header is inset 12 px at each side and 1 px top and bottom before hit
                     // testing, trimming the ends where the arrows are drawn.
                     bounds.Inflate(-12, -1);
@@ -630,7 +630,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Pen linePen;
             if (visualSettings.VisualStyle == VisualStyle.Standard && !visualSettings.UseVisualStyle)
             {
-                linePen = bfz.e();
+                linePen = ColorScheme.e();
             }
             else
             {
@@ -645,11 +645,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 dayBounds = day.Bounds;
                 dayBounds.Height--;
                 graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
-                graphics.DrawString(dayNames[index], base.Font, bfz.ForeBrush, dayBounds, format);
+                graphics.DrawString(dayNames[index], base.Font, ColorScheme.ForeBrush, dayBounds, format);
                 index++;
             }
-            // Pens from bfz are not disposed here; only a pen created above is.
-            if (linePen != bfz.e())
+            // Pens from ColorScheme are not disposed here; only a pen created above is.
+            if (linePen != ColorScheme.e())
             {
                 linePen.Dispose();
             }
@@ -665,7 +665,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 selectedBackBrush = new SolidBrush(I().BackColor);
                 if (I().ForeColor.IsEmpty)
                 {
-                    selectedTextBrush = new SolidBrush(bfz.WindowTextColor);
+                    selectedTextBrush = new SolidBrush(ColorScheme.WindowTextColor);
                 }
                 else
                 {
@@ -709,12 +709,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else
                     {
-                        textBrush = bfz.ForeBrush;
+                        textBrush = ColorScheme.ForeBrush;
                     }
                     // Falls back to the fore brush when there is no brush.
                     if (textBrush == null)
                     {
-                        textBrush = bfz.ForeBrush;
+                        textBrush = ColorScheme.ForeBrush;
                     }
                     if (day.Visible)
                     {
@@ -758,13 +758,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             column.Caption = month.Title;
             LayoutItem item = new LayoutItem(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
             CalendarButton header = month.Appearance;
-            item.IsHot = header.b;
+            item.IsHot = header.Hot;
             header = month.Appearance;
-            item.IsPressed = header.bvo;
+            item.IsPressed = header.Pressed;
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
             style.ForeColor = visualSettings.VSM.GetColor(GridColors.HeaderText);
-            LayoutItemPainter painter = bfz.VisualStyleManager.CreatePainter(item);
+            LayoutItemPainter painter = ColorScheme.VisualStyleManager.CreatePainter(item);
             painter.PaintBackground(graphics, item, style, bounds, false, false);
             painter.PaintAddornments(graphics, item, style, bounds);
             painter.PaintForeground(graphics, item, style, bounds, false, false);
@@ -779,10 +779,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             set
             {
                 base.Font = value;
-                // boldFont and bgd follow every font change. i() must measure before m() refits
+                // boldFont and headerFont follow every font change. i() must measure before m() refits
                 // the grid to the new panel size.
                 boldFont = new Font(base.Font, FontStyle.Bold);
-                bgd = (Font)value.Clone();
+                headerFont = (Font)value.Clone();
                 i();
                 m();
             }
@@ -799,15 +799,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             UpdateDayNames();
             try
             {
-                if (bfz != null)
+                if (ColorScheme != null)
                 {
-                    visualSettings = bfz.VisualStyleManager.GetVisualStyleInfo();
+                    visualSettings = ColorScheme.VisualStyleManager.GetVisualStyleInfo();
                 }
                 monthLayout = new CalendarMonth();
                 Graphics graphics = base.CreateGraphics();
                 graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
-                SizeF size = graphics.MeasureString(bk.a("bb"), bgd);
-                // Header height is the measured height of the bk.a sample in bgd, plus 8 px in
+                SizeF size = graphics.MeasureString(bk.a("bb"), headerFont);
+                // Header height is the measured height of the bk.a sample in headerFont, plus 8 px in
                 // Office2003 style and 6 px otherwise.
                 headerHeight = (int)size.Height;
                 if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
@@ -969,7 +969,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private bool IsTodayButtonPressed()
         {
-            return todayButton.bvo;
+            return todayButton.Pressed;
         }
 
         /// <summary>
@@ -978,52 +978,52 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         private void SetTodayButtonPressed(bool pressed)
         {
-            if (pressed != todayButton.bvo)
+            if (pressed != todayButton.Pressed)
             {
-                todayButton.bvo = pressed;
-                Invalidate(todayButton.bvn);
+                todayButton.Pressed = pressed;
+                Invalidate(todayButton.Bounds);
             }
         }
 
         private bool IsNoneButtonPressed()
         {
-            return noneButton.bvo;
+            return noneButton.Pressed;
         }
 
         private void SetNoneButtonPressed(bool pressed)
         {
-            if (pressed != noneButton.bvo)
+            if (pressed != noneButton.Pressed)
             {
-                noneButton.bvo = pressed;
-                Invalidate(noneButton.bvn);
+                noneButton.Pressed = pressed;
+                Invalidate(noneButton.Bounds);
             }
         }
 
         private bool IsTodayButtonHot()
         {
-            return todayButton.b;
+            return todayButton.Hot;
         }
 
         private void SetTodayButtonHot(bool hot)
         {
-            if (hot != todayButton.b)
+            if (hot != todayButton.Hot)
             {
-                todayButton.b = hot;
-                Invalidate(todayButton.bvn);
+                todayButton.Hot = hot;
+                Invalidate(todayButton.Bounds);
             }
         }
 
         private bool IsNoneButtonHot()
         {
-            return noneButton.b;
+            return noneButton.Hot;
         }
 
         private void SetNoneButtonHot(bool hot)
         {
-            if (hot != noneButton.b)
+            if (hot != noneButton.Hot)
             {
-                noneButton.b = hot;
-                Invalidate(noneButton.bvn);
+                noneButton.Hot = hot;
+                Invalidate(noneButton.Bounds);
             }
         }
 
@@ -1548,7 +1548,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private IntPtr previousParent;
         internal void a(Rectangle ownerBounds, IDropDownOwner owner)
         {
-            bgg = true;
+            droppedDown = true;
             dropDownOwner = owner;
             // i() remeasures the layout before Width is read below, so the popup is placed using
             // its current size.
@@ -1603,9 +1603,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         internal void g(bool cancel)
         {
-            // Only an open drop-down (bgg true) is closed. Repeated calls from mouse, keys and
+            // Only an open drop-down (droppedDown true) is closed. Repeated calls from mouse, keys and
             // window messages therefore notify the owner at most once.
-            if (!bgg)
+            if (!droppedDown)
             {
                 return;
             }
@@ -1621,9 +1621,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         internal void h(bool cancel)
         {
-            // bgg is cleared before Hide, so any call to g reached while hiding finds the
+            // droppedDown is cleared before Hide, so any call to g reached while hiding finds the
             // drop-down already closed.
-            bgg = false;
+            droppedDown = false;
             Hide();
             NativeMethods.gwb(Handle, previousParent);
             GridUtilities.SetCapture(this, false);

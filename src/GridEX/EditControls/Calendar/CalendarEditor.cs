@@ -34,7 +34,7 @@ internal class CalendarEditor : DropDownEditorBase
 		this.calendar = this.CreateCalendar();
 		this.calendar.a("");
 		this.calendar.b("");
-		this.calendar.bfz = this.GetColorScheme();
+		this.calendar.ColorScheme = this.GetColorScheme();
 		this.calendar.Visible = false;
 	}
 	
@@ -129,7 +129,7 @@ internal class CalendarEditor : DropDownEditorBase
 		else{
 			this.calendar.c(DateTime.Today);
 		}
-		this.calendar.a(this.bfp);
+		this.calendar.a(this.SelectedFormatStyle);
 		this.calendar.a(rectangle, this);
 		GridUtilities.SetCapture(this.calendar, setCapture);
 	}
@@ -328,7 +328,7 @@ internal class CalendarEditor : DropDownEditorBase
 	protected override void OnControlStyleChanged()
 	{
 		if (this.calendar != null){
-			this.calendar.bfz = this.GetColorScheme();
+			this.calendar.ColorScheme = this.GetColorScheme();
 			if (this.GetColorScheme() != null && this.GetColorScheme().ccn is Control)
 				calendar.Font = ((Control)this.GetColorScheme().ccn).Font;
 		}

@@ -42,20 +42,20 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	}
 
 	/// <summary>
-	/// A button or header of the calendar: its bounds (bvn), pressed (bvo), hot (b), visible (c)
-	/// and enabled (d).
+	/// A button or header of the calendar: its bounds, and whether it is pressed, hot, visible
+	/// and enabled.
 	/// </summary>
 	internal struct CalendarButton
 	{
-		internal Rectangle bvn;
+		internal Rectangle Bounds;
 
-		internal bool bvo;
+		internal bool Pressed;
 
-		internal bool b;
+		internal bool Hot;
 
-		internal bool c;
+		internal bool Visible;
 
-		internal bool d;
+		internal bool Enabled;
 	}
 
 	internal delegate void DateSelectedEventHandler(object sender, DateSelectedEventArgs e);

@@ -65,8 +65,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int i = 0; i < 6; i++)
                     this._days[i, j] = new CalendarDay();
             }
-            this._appearance.c = true;
-            this._appearance.d = true;
+            this._appearance.Visible = true;
+            this._appearance.Enabled = true;
         }
 
         internal int Year
@@ -103,8 +103,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         internal Rectangle Bounds
         {
-            get { return _appearance.bvn; }
-            set { _appearance.bvn = value; }
+            get { return _appearance.Bounds; }
+            set { _appearance.Bounds = value; }
         }
 
         internal CalendarDay GetWeekBar(int index)
@@ -317,11 +317,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
     internal class MonthPicker : Control
     {
         private Timer _tick;
-        internal CalendarControl bip;
+        internal CalendarControl OwnerCalendar;
         private int delta;
         protected int monthHeight;
-        internal Color bis;
-        internal Color bit;
+        internal Color SelectionBackColor;
+        internal Color SelectionForeColor;
         private object _selection;
         private DateTime _month;
         private IntPtr parenzt;
@@ -419,11 +419,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     && currentMonth.Month == ((DateTime)this._selection).Month
                     && currentMonth.Year == ((DateTime)this._selection).Year)
                 {
-                    Brush selectBackBrush = new SolidBrush(this.bis);
+                    Brush selectBackBrush = new SolidBrush(this.SelectionBackColor);
                     e.Graphics.FillRectangle(selectBackBrush, itemRect);
                     selectBackBrush.Dispose();
 
-                    Brush selectForeBrush = new SolidBrush(bit);
+                    Brush selectForeBrush = new SolidBrush(SelectionForeColor);
                     e.Graphics.DrawString(currentMonth.ToString(GridEXCulture.MonthNameColumnFormat, System.Windows.Forms.Application.CurrentCulture), this.Font, selectForeBrush, itemRect, format);
                     selectForeBrush.Dispose();
                 }
@@ -537,7 +537,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Hide();
             NativeMethods.gwb(this.Handle, this.parenzt);
             this.parenzt = IntPtr.Zero;
-            this.bip.a(this.Selection);
+            this.OwnerCalendar.a(this.Selection);
         }
         #endregion
     }
