@@ -807,9 +807,9 @@ namespace Janus.Windows.GridEX
             // runs even when cgg is null.
             if (cgg != null && cgr != View.TableView)
             {
-                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
+                for (int i = 0; i < cgg.GetRows().ListDisplayCount; i++)
                 {
-                    InternalRow card = cgg.a().a(i);
+                    InternalRow card = cgg.GetRows().GetDisplayedRow(i);
                     card.b(false);
                 }
             }
@@ -820,9 +820,9 @@ namespace Janus.Windows.GridEX
         {
             if (cgg != null)
             {
-                for (int i = 0; i < cgg.a().ListDisplayCount; i++)
+                for (int i = 0; i < cgg.GetRows().ListDisplayCount; i++)
                 {
-                    InternalRow card = cgg.a().a(i);
+                    InternalRow card = cgg.GetRows().GetDisplayedRow(i);
                     card.b(true);
                 }
             }
@@ -1024,12 +1024,12 @@ namespace Janus.Windows.GridEX
                 cgi.gvx();
                 ciw.Clear();
 
-                cgg.a().RedisplayUnfilteredRows();
+                cgg.GetRows().RedisplayUnfilteredRows();
                 if (cgi != null)
                 {
                     cgi.gvu();
                 }
-                cgg.a().MakeList();
+                cgg.GetRows().MakeList();
                 cgi.gvy();
                 InvalidateRecords();
                 aq();
@@ -1060,7 +1060,7 @@ namespace Janus.Windows.GridEX
             }
             if (cgg != null)
             {
-                cgg.a().RedisplayUnfilteredRows();
+                cgg.GetRows().RedisplayUnfilteredRows();
                 aq();
             }
             if (cgi != null)
@@ -1207,11 +1207,11 @@ namespace Janus.Windows.GridEX
         }
         internal void p(GridEXTable q)
         {
-            cgg.a().OnTableColumnsChanged(q);
+            cgg.GetRows().OnTableColumnsChanged(q);
         }
         internal void a(GridEXTable q, GridEXTable r)
         {
-            cgg.a().OnChildTablesChanged(q, r);
+            cgg.GetRows().OnChildTablesChanged(q, r);
         }
 
         /// <summary>
@@ -1313,15 +1313,15 @@ namespace Janus.Windows.GridEX
         {
             if (cga == null) throw new InvalidOperationException();
             InternalRow row = null;
-            // −1 takes the row from cgg.a().a() instead of looking up a record position. A
+            // −1 takes the row from cgg.GetRows().a() instead of looking up a record position. A
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
             {
-                row = cgg.a().CurrentRow;
+                row = cgg.GetRows().CurrentRow;
             }
             else
             {
-                row = cgg.a().GetRow(recordPosition);
+                row = cgg.GetRows().GetRow(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
@@ -1380,7 +1380,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            InternalRow row = cgg.a().GetRow(0);
+            InternalRow row = cgg.GetRows().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1412,7 +1412,7 @@ namespace Janus.Windows.GridEX
                 // same applies when there is no current row.
                 if (cis.RowType == RowType.NewRecord && cis.Table.IsRootTable && cis.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = cgg.a().GetRow(cga.Count - 1);
+                    row = cgg.GetRows().GetRow(cga.Count - 1);
                 }
                 else
                 {
@@ -1421,7 +1421,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().GetRow(cga.Count - 1);
+                row = cgg.GetRows().GetRow(cga.Count - 1);
             }
             if (row != null)
             {
@@ -1455,7 +1455,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = cgg.a().GetRow(0);
+                row = cgg.GetRows().GetRow(0);
             }
             if (row != null)
             {
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            InternalRow row = cgg.a().GetRow(awr.c() - 1);
+            InternalRow row = cgg.GetRows().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

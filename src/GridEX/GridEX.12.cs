@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				InternalRow list = this.cgg.a().NewRow;
+				InternalRow list = this.cgg.GetRows().NewRow;
 				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
@@ -354,7 +354,7 @@ namespace Janus.Windows.GridEX
 					return Rectangle.Empty;
 				}
 
-				Rectangle cellRect = selectorCell.gqq();
+				Rectangle cellRect = selectorCell.GetCellsRect();
 				cellRect = this.CalcBounds(cellRect, true);
 				return cellRect;
 			}

@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.RowManager rows = this.cgg.a();
+					Janus.Windows.GridEX.Internal.RowManager rows = this.cgg.GetRows();
 					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
 						pos = rows.ListDisplayCount - MAX_ROWS;
@@ -687,7 +687,7 @@ namespace Janus.Windows.GridEX
 					{
 						for (; pos != -1 && pos < rows.ListDisplayCount; pos++)
 						{
-							Janus.Windows.GridEX.Internal.InternalRow irow = rows.a(pos);
+							Janus.Windows.GridEX.Internal.InternalRow irow = rows.GetDisplayedRow(pos);
 							GridEXRow row = null;
 							
 							if (irow.Table == column.Table)
@@ -1035,15 +1035,15 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			InternalRow row = this.cgg.a().GetMatch(condition, start, direction);
+			InternalRow row = this.cgg.GetRows().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.cgg.a().listUpdatesEnabled = false;
+					this.cgg.GetRows().listUpdatesEnabled = false;
 					row.ExpandParentRows();
-					this.cgg.a().listUpdatesEnabled = true;
-					this.cgg.a().MakeList();
+					this.cgg.GetRows().listUpdatesEnabled = true;
+					this.cgg.GetRows().MakeList();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1096,18 +1096,18 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			InternalRow r = this.cgg.a().GetMatch(condition, -1 , 1);
+			InternalRow r = this.cgg.GetRows().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.cgg.a().listUpdatesEnabled = false;
+					this.cgg.GetRows().listUpdatesEnabled = false;
 					r.ExpandParentRows();
-					this.cgg.a().listUpdatesEnabled = true;
-					this.cgg.a().MakeList();
+					this.cgg.GetRows().listUpdatesEnabled = true;
+					this.cgg.GetRows().MakeList();
 				}
 				al.Add(r);
-				r = this.cgg.a().GetMatch(condition, r.Position, 1);
+				r = this.cgg.GetRows().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
@@ -1151,7 +1151,7 @@ namespace Janus.Windows.GridEX
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			RowManager man = this.cgg.a();
+			RowManager man = this.cgg.GetRows();
 			if (this.ciw.Count == 0)
 			{
 				return string.Empty;
@@ -1160,7 +1160,7 @@ namespace Janus.Windows.GridEX
 			this.ciw.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				InternalRow irController = man.a(selItem.Position);
+				InternalRow irController = man.GetDisplayedRow(selItem.Position);
 				if (irController.RowType != InternalRowType.FilterRow && 
 					irController.RowType != InternalRowType.NewRecord)
 				{

@@ -872,7 +872,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().CheckAll(true);
+				cgg.GetRows().CheckAll(true);
 				Refresh();
 			}
 		}
@@ -881,14 +881,14 @@ namespace Janus.Windows.GridEX
 		{
 			if (ShowCheckBoxes())
 			{
-				cgg.a().CheckAll(false);
+				cgg.GetRows().CheckAll(false);
 				Refresh();
 			}
 		}
 
 		public GridEXRow[] GetCheckedRows()
 		{
-			ArrayList rows = cgg.a().GetCheckedRows();
+			ArrayList rows = cgg.GetRows().GetCheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)
@@ -901,7 +901,7 @@ namespace Janus.Windows.GridEX
 
 		public GridEXRow[] GetUncheckedRows()
 		{
-			ArrayList rows = cgg.a().GetUncheckedRows();
+			ArrayList rows = cgg.GetRows().GetUncheckedRows();
 			GridEXRow[] checkedRows = new GridEXRow[rows.Count];
 
 			for (int i = 0; i < rows.Count; i++)

@@ -102,7 +102,7 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != cgi)
 				throw new ArgumentException();
 
-			ArrayList rows = cgg.a().GetRows(true, false);
+			ArrayList rows = cgg.GetRows().GetRows(true, false);
 			return GridUtilities.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
@@ -227,7 +227,7 @@ namespace Janus.Windows.GridEX
 				foreach (LayoutCard tableDrawing in cgw)
 				{
 					if (tableDrawing.Record.Position == rowPosition)
-						return CalcBounds(tableDrawing.gqm(), true);
+						return CalcBounds(tableDrawing.GetBounds(), true);
 				}
 			}
 

@@ -242,11 +242,11 @@ namespace Janus.Windows.GridEX
 			cgg = new DataManager(this, DesignMode);
 			cgg.BindingDataSource = cga;
 			cgg.Bind();
-			awr.a(cgg.a().RootListDisplayCount);
+			awr.a(cgg.GetRows().RootListDisplayCount);
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
-				manualFilterItems.SetSource(cgg.a().Items);
+				manualFilterItems.SetSource(cgg.GetRows().Items);
 			}
 
 			// Restore Filter Conditions
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
 			if (cgg == null)
 				awr.a(0);
 			else
-				b(cgg.a().ListDisplayCount);
+				b(cgg.GetRows().ListDisplayCount);
 			if (cgr == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (cgr == View.CardView)
@@ -655,7 +655,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (cgg != null)
-				awr.a(cgg.a().RootListDisplayCount);
+				awr.a(cgg.GetRows().RootListDisplayCount);
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.HasAddNewOption)
@@ -702,12 +702,12 @@ namespace Janus.Windows.GridEX
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			RowManager table = cgg.a();
+			RowManager table = cgg.GetRows();
 			Point location = new Point(cjk, cjk);
-			table.gsg(cgt);
-			while (table.e() != null)
+			table.SetCursor(cgt);
+			while (table.GetCursorRow() != null)
 			{
-				GridEXRow row = g(table.e());
+				GridEXRow row = g(table.GetCursorRow());
 				FormatRow(row, false);
 				row.IsDirty = false;
 				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.BoundIndex);
@@ -738,7 +738,7 @@ namespace Janus.Windows.GridEX
 					firstColumnCards++;
 				cgw.a(card);
 				location.Y += card.b() + cjk;
-				table.gsg(table.c() + 1);
+				table.SetCursor(table.GetCursor() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
 			ciq.Refresh();
@@ -746,7 +746,7 @@ namespace Janus.Windows.GridEX
 			cardsHeight = 0;
 			foreach (LayoutCard card in cgw)
 			{
-				Rectangle cardBounds = card.gqm();
+				Rectangle cardBounds = card.GetBounds();
 				int right = ClientRectangle.Right;
 				if (!this.VScrollBar)
 					right -= SystemInformation.VerticalScrollBarWidth;
@@ -1089,7 +1089,7 @@ namespace Janus.Windows.GridEX
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			RowManager list = cgg.a();
+			RowManager list = cgg.GetRows();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;

@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo4 = CreateHeaderFormatStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = CalcBounds(element.gqm(), true);
+            Rectangle rowRect = CalcBounds(element.GetBounds(), true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = CalcBounds(element.gqm(), true);
+            rowRect = CalcBounds(element.GetBounds(), true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = CalcBounds(element.gqm(), true);
+                    Rectangle headerCaptionRect = CalcBounds(element.GetBounds(), true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = CalcBounds(element.gqm(), true);
+                    rowRect = CalcBounds(element.GetBounds(), true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;

@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{
-					row = this.g(this.cgg.a().NewRow);
+					row = this.g(this.cgg.GetRows().NewRow);
 				}
 				else
 				{
@@ -599,7 +599,7 @@ namespace Janus.Windows.GridEX
 				}
 				LayoutRow rowLayout = this.cgi.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
 				int height = rowLayout.Height;
-				rowLayout.gqr();
+				rowLayout.ReleaseReferences();
 				style.Release();
 				return height;
 			}

@@ -346,14 +346,14 @@ namespace Janus.Windows.GridEX
                             }
                         }
                         // In AutoArrange, when nothing matched and Columns.a() returns null, the
-                        // drop goes to index 0. The marker comes from the row's gqq() rectangle,
+                        // drop goes to index 0. The marker comes from the row's GetCellsRect() rectangle,
                         // with its height taken from the dragged item's bzv.
                         if (chx.InsertIndex == -1 && chx.TargetRow.Table.CellLayoutMode == CellLayoutMode.UseColumns)
                         {
                             if (chx.TargetRow.Table.Columns.a() == null)
                             {
                                 chx.InsertIndex = 0;
-                                best = chx.TargetRow.gqq();
+                                best = chx.TargetRow.GetCellsRect();
                                 best.Height = chx.Item.Bounds.Height;
                             }
                         }
@@ -967,7 +967,7 @@ namespace Janus.Windows.GridEX
             {
                 foreach (LayoutCard de in cgw)
                 {
-                    Rectangle crd = CalcBounds(de.gqm(), false);
+                    Rectangle crd = CalcBounds(de.GetBounds(), false);
                     if (crd.Contains(x, y))
                     {
                         // Card items are scanned from last to first, so a later item wins where
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Matches the first card in cgw whose gqm() rectangle contains the point. Points outside
+        /// Matches the first card in cgw whose GetBounds() rectangle contains the point. Points outside
         /// the client area give null.
         /// </summary>
         private LayoutCard GetCardAtPoint(Point mousePosision)
@@ -1046,7 +1046,7 @@ namespace Janus.Windows.GridEX
                 {
                     foreach (LayoutCard crd in cgw)
                     {
-                        if (crd.gqm().Contains(mousePosision))
+                        if (crd.GetBounds().Contains(mousePosision))
                         {
                             return crd;
                         }

@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX
             if (this.cis != null && this.cis.DataChanged) 
                 UpdateData();
             
-			this.cgg.a().OnSortValueChanged();
+			this.cgg.GetRows().OnSortValueChanged();
             by.Changed();
             EnsureVisible(Row);
             this.InvalidateRecords();
@@ -62,8 +62,8 @@ namespace Janus.Windows.GridEX
                 this.cix = true;
                 this.SelectedItems.Clear();
                 this.cix = false;
-                if (this.cgg != null && this.cgg.a() != null) 
-                    this.cgg.a().OnGroupsChanged(by);
+                if (this.cgg != null && this.cgg.GetRows() != null) 
+                    this.cgg.GetRows().OnGroupsChanged(by);
 
 				by.Changed();
 
@@ -108,10 +108,10 @@ namespace Janus.Windows.GridEX
 
         internal void Q()
         {
-            if (this.cgg == null || this.cgg.a() == null)
+            if (this.cgg == null || this.cgg.GetRows() == null)
                 return;
 
-            this.cgg.a().MakeList();
+            this.cgg.GetRows().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
@@ -269,9 +269,9 @@ namespace Janus.Windows.GridEX
 				if (value != this.cio)
 				{
 					this.cio = value;
-					if (this.cgg != null && this.cgg.a() != null)
+					if (this.cgg != null && this.cgg.GetRows() != null)
 					{
-						this.cgg.a().MakeList();
+						this.cgg.GetRows().MakeList();
 						this.InvalidateRecords();
 					}
  
@@ -898,7 +898,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="rowPosition">An integer that identifies the zero-based index of the row position.</param>
 		public GridEXRow GetRow(int rowPosition)
 		{
-			InternalRow record = this.cgg.a().a(rowPosition);
+			InternalRow record = this.cgg.GetRows().GetDisplayedRow(rowPosition);
 			return this.g(record);
 		}
 
@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			InternalRowList recordList = this.cgg.a().GetInternalListDataSource();
+			InternalRowList recordList = this.cgg.GetRows().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 
@@ -946,7 +946,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.cgi != null && this.cgi.m())
 			{
-				InternalRow record = this.cgg.a().TotalRow;
+				InternalRow record = this.cgg.GetRows().TotalRow;
 				return g(record);
 			}
 			return null;
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.cgg.a().FilterRow, this);
+                this.cir = new GridEXRow(this.cgg.GetRows().FilterRow, this);
             return this.cir;
         }
         /// <summary>

@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.cgg.a().NewRow != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.cgg.GetRows().NewRow != null && this.cgi.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -449,11 +449,11 @@ namespace Janus.Windows.GridEX
 			if (n > cge - 1)
 				n = cge - 1;
 
-			RowManager rows = cgg.a();
+			RowManager rows = cgg.GetRows();
 
 			for (int i = n + 1; i < cge; i++)
-				if (rows.a(i).Table == currentTable)
-					return rows.a(i);
+				if (rows.GetDisplayedRow(i).Table == currentTable)
+					return rows.GetDisplayedRow(i);
 
 			return null;
 		}
@@ -476,11 +476,11 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			RowManager rows = cgg.a();
+			RowManager rows = cgg.GetRows();
 
 			for (int i = n - 1; i >= 0; i--)
-				if (rows.a(i).Table == currentTable)
-					return rows.a(i);
+				if (rows.GetDisplayedRow(i).Table == currentTable)
+					return rows.GetDisplayedRow(i);
 
 			return null;
 		}
@@ -504,10 +504,10 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				RowManager rows = cgg.a();
+				RowManager rows = cgg.GetRows();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.a(i).Table == this.cis.Table)
+					if (rows.GetDisplayedRow(i).Table == this.cis.Table)
 					{
 						this.SelectRow(i, true);
 					}
@@ -1154,7 +1154,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.cgg.a().a(row));
+			GridEXRow gridRow = this.g(this.cgg.GetRows().GetDisplayedRow(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1312,7 +1312,7 @@ namespace Janus.Windows.GridEX
 				for(int i = cgw.b()-1; i>=0; i--)
 				{
 					Janus.Windows.GridEX.Internal.LayoutCard card = cgw.a(i);
-					Rectangle r = CalcBounds(card.gqm(), true);
+					Rectangle r = CalcBounds(card.GetBounds(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)
@@ -1432,7 +1432,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && cgg.a().NewRow == null && RowCount > 0)
+			if (row == -1 && cgg.GetRows().NewRow == null && RowCount > 0)
 			{
 				row = 0;
 			}
@@ -1442,7 +1442,7 @@ namespace Janus.Windows.GridEX
 				row = RowCount - 1;
 			}
 
-			if (row == -1 && cgg.a().NewRow == null)
+			if (row == -1 && cgg.GetRows().NewRow == null)
 				row = emptyCurrentRow;
 			this.Row = row;
 		}

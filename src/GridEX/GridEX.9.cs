@@ -146,8 +146,8 @@ namespace Janus.Windows.GridEX
                 InvalidateRecords();
             }
             internal void refreshData() {
-                if (cgg.a() != null) {
-                    cgg.a().MakeList();
+                if (cgg.GetRows() != null) {
+                    cgg.GetRows().MakeList();
                 }
                 else if (DesignMode) {
                     BindInternal();
@@ -224,15 +224,15 @@ namespace Janus.Windows.GridEX
                         }
                         cgw.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
-                        ciq.gus();
+                        ciq.ResetFormatStyles();
                         int headerSpacesCount = 0;
                         GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
-                        RowManager rowLister = cgg.a();
+                        RowManager rowLister = cgg.GetRows();
                         Point xy = new Point(cjk, cjk);
-                        rowLister.gsg(rowIndex);
-                        while (rowLister.e() != null) {
-                            GridEXRow row = g(rowLister.e());
+                        rowLister.SetCursor(rowIndex);
+                        while (rowLister.GetCursorRow() != null) {
+                            GridEXRow row = g(rowLister.GetCursorRow());
                             FormatRow(row, false);
                             row.IsDirty = false;
                             GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(cgi, row.JNSBF.ListIndex);
@@ -248,7 +248,7 @@ namespace Janus.Windows.GridEX
                                 if (xy.Y + currentHeaderSpace.b() > viewableConstraints.Bottom) { // no space below, try first position on the next column
                                     xy.X += cji + cjk;
                                     if (xy.X + currentHeaderSpace.c() > viewableConstraints.Right) { // no space for next card
-                                        return  rowLister.c() + 1;
+                                        return  rowLister.GetCursor() + 1;
                                     }
                                     headerSpacesCount++;
                                     xy.Y = cjk;
@@ -259,9 +259,9 @@ namespace Janus.Windows.GridEX
                             currentHeaderSpace.CardColumn = headerSpacesCount;
                             cgw.a(currentHeaderSpace);
                             xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
-                            rowLister.gsg(rowLister.c() - 1);
+                            rowLister.SetCursor(rowLister.GetCursor() - 1);
                         }
-                        return rowLister.c();
+                        return rowLister.GetCursor();
                         #endregion
                     }
                 #endregion
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
                                 return rowIndex;
                             }
 
-                            RowManager lister = cgg.a();
+                            RowManager lister = cgg.GetRows();
                             int[] heights = new int[lister.ListDisplayCount];
                             for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
@@ -292,10 +292,10 @@ namespace Janus.Windows.GridEX
                                 GridEXTable lastTable = cgi;
                                 int maxHeightForRowOnEachTable = 0;
                                 int tableTotalHeight = chb;
-                                lister.gsg(droppedRows);
+                                lister.SetCursor(droppedRows);
                                 InternalRow lastRow = null;
-                                while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
-                                    GridEXTable currentTable = lister.e().Table;
+                                while (lister.GetCursorRow() != null && tableTotalHeight < ClientRectangle.Bottom && lister.GetCursor() <= rowIndex) {
+                                    GridEXTable currentTable = lister.GetCursorRow().Table;
                                     int headerHeight = 0;
                                     if (lastTable != currentTable) {
                                         // When switching to a child table add the header height to 
@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX
                                             maxHeightForRowOnEachTable += cjv;
                                             tableTotalHeight += cjv;
                                         }
-                                        if (currentTable.l() || lister.e().i() || lastRow == null) {
+                                        if (currentTable.l() || lister.GetCursorRow().i() || lastRow == null) {
                                             // calculate table Header Height
                                             GridEXFormatStyle tableEmptyRowFormatting = CreateHeaderFormatStyle(currentTable);
                                             headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
@@ -319,8 +319,8 @@ namespace Janus.Windows.GridEX
                                         }
                                         lastTable = currentTable;
                                     }
-                                    if (heights[lister.c()] == -1) {// use the row height if already calculated
-                                        GridEXRow rowMore = g(lister.e());
+                                    if (heights[lister.GetCursor()] == -1) {// use the row height if already calculated
+                                        GridEXRow rowMore = g(lister.GetCursorRow());
 
                                         FormatRow(rowMore, false);
                                         rowMore.IsDirty = false;
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
+                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.GetCursorRow().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
@@ -375,7 +375,7 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             default:
-                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
+                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.GetCursorRow().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();
@@ -383,18 +383,18 @@ namespace Janus.Windows.GridEX
                                         }
                                         rowBounds.GridEXRow = rowMore;
                                         headerHeight = rowBounds.Height;
-                                        heights[lister.c()] = headerHeight;
-                                        rowBounds.gqr();
+                                        heights[lister.GetCursor()] = headerHeight;
+                                        rowBounds.ReleaseReferences();
                                     }
                                     else {
-                                        headerHeight = heights[lister.c()];
+                                        headerHeight = heights[lister.GetCursor()];
                                     }
                                     maxHeightForRowOnEachTable = maxHeightForRowOnEachTable + headerHeight;
                                     if (maxHeightForRowOnEachTable > viewableHeight) {
                                         break;
                                     }
-                                    lastRow = lister.e();
-                                    lister.gsg(lister.c() + 1);
+                                    lastRow = lister.GetCursorRow();
+                                    lister.SetCursor(lister.GetCursor() + 1);
                                 }
                                 if (maxHeightForRowOnEachTable >= viewableHeight){
                                     break;
@@ -459,7 +459,7 @@ namespace Janus.Windows.GridEX
                     throw new System.ArgumentNullException();
                 }
 
-                InternalRow row = cgg.a().a(position);
+                InternalRow row = cgg.GetRows().GetDisplayedRow(position);
                 if (cii == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
                     row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
@@ -481,26 +481,26 @@ namespace Janus.Windows.GridEX
                 return item;
             }
             public void ExpandGroups() {
-                cgg.a().gsh();
+                cgg.GetRows().ExpandAllGroups();
             }
             internal void expandGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                cgg.a().a(group);
+                cgg.GetRows().ExpandGroup(group);
 
             }
             internal void collapseGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                cgg.a().b(group);
+                cgg.GetRows().CollapseGroup(group);
             }
             public void CollapseGroups() {
-                cgg.a().f();
+                cgg.GetRows().CollapseAllGroups();
             }
             public void ExpandRecords() {
-                cgg.a().OnExpandAllRows((GridEXTable)null);
+                cgg.GetRows().OnExpandAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
 
@@ -508,12 +508,12 @@ namespace Janus.Windows.GridEX
                 if (table != null && table.GridEX != this) {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().OnExpandAllRows(table);
+                cgg.GetRows().OnExpandAllRows(table);
                 InvalidateRecords();
             }
 
             public void CollapseRecords() {
-                cgg.a().OnCollscaleAllRows((GridEXTable)null);
+                cgg.GetRows().OnCollscaleAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
@@ -522,7 +522,7 @@ namespace Janus.Windows.GridEX
                 {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                cgg.a().OnCollscaleAllRows(table);
+                cgg.GetRows().OnCollscaleAllRows(table);
                 InvalidateRecords();
             }
 
@@ -1044,7 +1044,7 @@ namespace Janus.Windows.GridEX
                 if (column.Table != cgi) {
                     return null;
                 }
-                return cgg.a().GetValueList(column.Table, column);
+                return cgg.GetRows().GetValueList(column.Table, column);
             }
             #region Delegates
             private void editControlDropDownHide(object sender, EditControls.EditorDropDownHideEventArgs e) {

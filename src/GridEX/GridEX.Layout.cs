@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX
 			this.cjp = new Rectangle[0];
 			Rectangle client = this.ClientRectangle;
 			int y = client.Top;
-			if (this.cgi == null || this.cgg == null || this.cgg.a() == null)
+			if (this.cgi == null || this.cgg == null || this.cgg.GetRows() == null)
 			{
 				this.cge = 0;
 				this.chb = y;
@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
 				this.VScrollBar = false;
 				return;
 			}
-			RowManager rows = this.cgg.a();
+			RowManager rows = this.cgg.GetRows();
 			this.cge = rows.ListDisplayCount;
 
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
@@ -74,7 +74,7 @@ namespace Janus.Windows.GridEX
 			int shown = 0;
 			for (int i = first; i < this.cge && y < client.Bottom; i++)
 			{
-				InternalRow record = rows.a(i);
+				InternalRow record = rows.GetDisplayedRow(i);
 				if (record == null)
 					continue;
 				GridEXRow row = this.g(record);

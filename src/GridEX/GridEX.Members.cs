@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				return this.cjz != FilterMode.None && this.cgi != null;
 			if (position == newTopRowPosition)
 				return this.cgi != null && this.cgi.HasAddNewOption;
-			int count = this.cgg != null && this.cgg.a() != null ? this.cgg.a().ListDisplayCount : this.cge;
+			int count = this.cgg != null && this.cgg.GetRows() != null ? this.cgg.GetRows().ListDisplayCount : this.cge;
 			return position >= 0 && position < count;
 		}
 
@@ -47,12 +47,12 @@ namespace Janus.Windows.GridEX
 			// shorter list: the last row is taken then, as MoveToColumn does.
 			if (position >= 0 && !this.CanMoveToRow(position))
 				position = this.RowCount - 1;
-			if (position == emptyCurrentRow || this.cgg == null || this.cgg.a() == null)
+			if (position == emptyCurrentRow || this.cgg == null || this.cgg.GetRows() == null)
 			{
 				this.SetCurrentRow(null);
 				return position == emptyCurrentRow;
 			}
-			InternalRow record = this.cgg.a()[position];
+			InternalRow record = this.cgg.GetRows()[position];
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
@@ -348,8 +348,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RefreshRows()
 		{
-			if (this.cgg != null && this.cgg.a() != null)
-				this.cgg.a().MakeList();
+			if (this.cgg != null && this.cgg.GetRows() != null)
+				this.cgg.GetRows().MakeList();
 			this.InvalidateRecords();
 		}
 
@@ -865,11 +865,11 @@ namespace Janus.Windows.GridEX
 			this.cardsHeight = 0;
 			if (this.cgg == null || this.cgi == null)
 				return;
-			RowManager list = this.cgg.a();
-			list.gsg(this.cgt);
-			if (list.e() != null)
+			RowManager list = this.cgg.GetRows();
+			list.SetCursor(this.cgt);
+			if (list.GetCursorRow() != null)
 			{
-				GridEXRow row = this.g(list.e());
+				GridEXRow row = this.g(list.GetCursorRow());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
 				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.cgi, row.JNSBF.BoundIndex);

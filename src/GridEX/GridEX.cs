@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.JNSBF = this.cgg.a().FilterRow;
+					this.cir.JNSBF = this.cgg.GetRows().FilterRow;
 				}
 				foreach (GridEXTable table in this.civ)
 				{
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX
 		private void a(object sender, ItemChangedEventArgs e)
 		{
 			// A related manager hands another list when its parent row moves: the grid binds to it again.
-			ChildTableRows rows = this.cgg == null || this.cgg.a() == null ? null : this.cgg.a().rootRow.GetChildTable(this.RootTable);
+			ChildTableRows rows = this.cgg == null || this.cgg.GetRows() == null ? null : this.cgg.GetRows().rootRow.GetChildTable(this.RootTable);
 			if (rows != null && this.cga.List != rows.DataSource)
 			{
 				this.a(this.cgf, this.cgb, true);
@@ -488,7 +488,7 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.cgg.a().RootListDisplayCount);
+					this.awr.a(this.cgg.GetRows().RootListDisplayCount);
 					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
 					{
 						if (this.cis.Table.IsRootTable && this.cis.RowType == RowType.NewRecord)

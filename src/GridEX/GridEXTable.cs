@@ -164,7 +164,7 @@ namespace Janus.Windows.GridEX
 		internal RowManager GetRowManager()
 		{
 			DataManager manager = this.DataManager;
-			return manager == null ? null : manager.a();
+			return manager == null ? null : manager.GetRows();
 		}
 
 		internal bool IsParentOf(GridEXTable table)
@@ -696,9 +696,9 @@ namespace Janus.Windows.GridEX
 		internal void ProcessRows()
 		{
 			GridEX grid = this.GridEX;
-			if (grid != null && grid.cgg != null && grid.cgg.a() != null)
+			if (grid != null && grid.cgg != null && grid.cgg.GetRows() != null)
 			{
-				grid.cgg.a().RedisplayUnfilteredRows();
+				grid.cgg.GetRows().RedisplayUnfilteredRows();
 				grid.InvalidateRecords();
 			}
 		}

@@ -197,7 +197,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			if (this.innerEditBox != null)
 			{
-				NativeMethods.a(this.innerEditBox.Handle, 177, (IntPtr)start, (IntPtr)end);
+				NativeMethods.SendMessage(this.innerEditBox.Handle, 177, (IntPtr)start, (IntPtr)end);
 			}
 		}
 

@@ -1542,7 +1542,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			// Message 177 is EM_SETSEL, sent directly to the handle to set the start and end of
 			// the selection.
-			NativeMethods.a(this.Handle, 177, (IntPtr)start, (IntPtr)length);
+			NativeMethods.SendMessage(this.Handle, 177, (IntPtr)start, (IntPtr)length);
 			this.ScrollToCaret();
 		}
 

@@ -15,7 +15,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// SendMessage. Only EM_SETSEL (177) is sent: it selects from wParam to lParam.
 		/// </summary>
-		internal static IntPtr a(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
+		internal static IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
 			TextBoxBase textBox = Control.FromHandle(hWnd) as TextBoxBase;
 			if (msg == 177 && textBox != null)
@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// SetParent: moves the window of hWnd under hWndNewParent, or makes it a window of its
 		/// own when that is zero. Returns the handle of the former parent.
 		/// </summary>
-		internal static IntPtr gwb(IntPtr hWnd, IntPtr hWndNewParent)
+		internal static IntPtr SetParent(IntPtr hWnd, IntPtr hWndNewParent)
 		{
 			Control control = Control.FromHandle(hWnd);
 			if (control == null)
@@ -58,7 +58,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// SetWindowPos. Flag 1 keeps the size, 2 the place, 0x40 shows the window and 0x80 hides
 		/// it; -1 as hWndInsertAfter puts the window on top.
 		/// </summary>
-		internal static bool a(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags)
+		internal static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags)
 		{
 			Control control = Control.FromHandle(hWnd);
 			if (control == null)

@@ -162,9 +162,9 @@ namespace Janus.Windows.GridEX.EditControls
 				location.X = Math.Max(screen.Left, screen.Right - size.Width);
 			}
 			this.EnsureVisible(this.SelectedIndex);
-			this.previousParent = NativeMethods.gwb(base.Handle, IntPtr.Zero);
+			this.previousParent = NativeMethods.SetParent(base.Handle, IntPtr.Zero);
 			base.Bounds = new Rectangle(location, size);
-			NativeMethods.a(base.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+			NativeMethods.SetWindowPos(base.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
 			base.Visible = true;
 			this.shown = true;
 			base.Update();
@@ -179,7 +179,7 @@ namespace Janus.Windows.GridEX.EditControls
 			this.shown = false;
 			base.Visible = false;
 			GridUtilities.SetCapture(this, false);
-			NativeMethods.gwb(base.Handle, this.previousParent);
+			NativeMethods.SetParent(base.Handle, this.previousParent);
 			this.previousParent = IntPtr.Zero;
 		}
 

@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The row manager, null before Bind.
 		/// </summary>
-		internal RowManager a()
+		internal RowManager GetRows()
 		{
 			return this.rows;
 		}

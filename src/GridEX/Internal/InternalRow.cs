@@ -390,12 +390,12 @@ namespace Janus.Windows.GridEX.Internal
 				// A new-record row placed at the top comes before the first bound row, so the row
 				// after it is row 0.
 				if (RowType == InternalRowType.NewRecord && Table.NewRowPosition == NewRowPosition.TopRow)
-					return Table.DataManager.a().GetRow(0);
+					return Table.DataManager.GetRows().GetRow(0);
 				return null;
 			}
 			// The row helper is asked for the next bound index; asking past the end is left to
 			// GetRowAt.
-			return Table.DataManager.a().GetRow(rowIndex + 1);
+			return Table.DataManager.GetRows().GetRow(rowIndex + 1);
 		} 
 		#endregion
 		#region GetPreviousRow
@@ -410,7 +410,7 @@ namespace Janus.Windows.GridEX.Internal
 					return FindRowAfterGroup().GetPreviousRow();
 				return null;
 			}
-			return Table.DataManager.a().GetRow(rowIndex - 1);
+			return Table.DataManager.GetRows().GetRow(rowIndex - 1);
 		} 
 		#endregion
         #region ExpandParentRows
@@ -1669,7 +1669,7 @@ namespace Janus.Windows.GridEX.Internal
 				RowManager helper = Table.GetRowManager();
 				if (rowIndex >= helper.ListDisplayCount - 1)
 					return null;
-				return helper.a(rowIndex + 1);
+				return helper.GetDisplayedRow(rowIndex + 1);
 			}
 		} 
 		#endregion
@@ -1751,7 +1751,7 @@ namespace Janus.Windows.GridEX.Internal
 			// The cached formatting row is rebuilt when it belongs to another row.
 			if (FormattingRow == null || FormattingRow.JNSBF != this)
 			{
-				FormattingRow = Table.DataManager.a().GridEX.g(this);
+				FormattingRow = Table.DataManager.GetRows().GridEX.g(this);
 			}
 			return FormattingRow.Cells[gridEXGroup.Column.Index].Value;
 		}
@@ -1767,7 +1767,7 @@ namespace Janus.Windows.GridEX.Internal
 					gridEXGroup.GroupInterval == GroupInterval.Text ||
 					gridEXGroup.GroupInterval == GroupInterval.Alphabetical)
 				{
-					FormattingRow = Table.DataManager.a().GridEX.g(this);
+					FormattingRow = Table.DataManager.GetRows().GridEX.g(this);
 				}
 			}
 			Object result = null;

@@ -622,9 +622,9 @@ namespace Janus.Windows.GridEX.Internal
         public void AddSortedGroup(InternalRow record)
         {
             InternalRow groupRow;
-            if ((this.DataManager != null) && (this.DataManager.a() != null))
+            if ((this.DataManager != null) && (this.DataManager.GetRows() != null))
             {
-                this.DataManager.a().OnAdd(record);
+                this.DataManager.GetRows().OnAdd(record);
                 record.FormattingRow = null;
             }
             if (this.groupBy == null)

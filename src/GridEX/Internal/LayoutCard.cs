@@ -56,7 +56,7 @@ namespace Janus.Windows.GridEX.Internal
 			return this.size.Width;
 		}
 
-		internal Rectangle gqm()
+		internal Rectangle GetBounds()
 		{
 			return new Rectangle(this.Location, this.size);
 		}

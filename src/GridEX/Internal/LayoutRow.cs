@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The rectangle of the row's cells area (the row bounds less its row header).
 		/// </summary>
-		internal Rectangle gqq()
+		internal Rectangle GetCellsRect()
 		{
 			Rectangle r = this.Bounds;
 			foreach (LayoutItem item in this.Items)
@@ -119,7 +119,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Releases the items' references once the layout is no longer needed.
 		/// </summary>
-		internal void gqr()
+		internal void ReleaseReferences()
 		{
 			foreach (LayoutItem item in this.Items)
 				item.ReleaseReferences();

@@ -120,7 +120,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Clears the formatting of the rows before a new layout.
 		/// </summary>
-		internal void gus()
+		internal void ResetFormatStyles()
 		{
 			foreach (GridEXRow row in this.rows.Values)
 				row.ResetFormatStyles();

@@ -74,12 +74,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void DeleteRow(int position)
 		{
-			RowManager rows = this.owner.a();
+			RowManager rows = this.owner.GetRows();
 			if (rows == null)
 				return;
 			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
-				InternalRow row = rows.a(i);
+				InternalRow row = rows.GetDisplayedRow(i);
 				if (row != null && row.BoundIndex == position)
 				{
 					row.RemoveRow(false);
@@ -108,8 +108,8 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal InternalRow GetRecord(int position)
 		{
-			RowManager rows = this.owner.a();
-			return rows == null ? null : rows.a(position);
+			RowManager rows = this.owner.GetRows();
+			return rows == null ? null : rows.GetDisplayedRow(position);
 		}
 
 		/// <summary>
@@ -117,12 +117,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal InternalRow FindRecord(object item)
 		{
-			RowManager rows = this.owner.a();
+			RowManager rows = this.owner.GetRows();
 			if (rows == null || item == null)
 				return null;
 			for (int i = 0; i < rows.ListDisplayCount; i++)
 			{
-				InternalRow row = rows.a(i);
+				InternalRow row = rows.GetDisplayedRow(i);
 				if (row != null && object.Equals(row.Data, item))
 					return row;
 			}

@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Expands the group rows of group.
         /// </summary>
-        internal void a(GridEXGroup group)
+        internal void ExpandGroup(GridEXGroup group)
         {
             this.SetGroupExpanded(group, true);
         }
@@ -431,7 +431,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Collapses the group rows of group.
         /// </summary>
-        internal void b(GridEXGroup group)
+        internal void CollapseGroup(GridEXGroup group)
         {
             this.SetGroupExpanded(group, false);
         }
@@ -457,32 +457,32 @@ namespace Janus.Windows.GridEX.Internal
             get { return this.GetRows(false, false); }
         }
 
-        internal void gsh()
+        internal void ExpandAllGroups()
         {
             this.SetGroupExpanded(null, true);
         }
 
-        internal void f()
+        internal void CollapseAllGroups()
         {
             this.SetGroupExpanded(null, false);
         }
 
         #region Row cursor
-        // The layout passes walk the displayed rows with a cursor: gsg places it, e() gives
-        // the row under it (null past the end), c() its index and ListDisplayCount the number of rows.
+        // The layout passes walk the displayed rows with a cursor: SetCursor places it, GetCursorRow() gives
+        // the row under it (null past the end), GetCursor() its index and ListDisplayCount the number of rows.
         private int cursor;
 
-        internal void gsg(int index)
+        internal void SetCursor(int index)
         {
             this.cursor = index;
         }
 
-        internal int c()
+        internal int GetCursor()
         {
             return this.cursor;
         }
 
-        internal InternalRow e()
+        internal InternalRow GetCursorRow()
         {
             if (this.cursor < 0 || this.cursor >= this.displayRows.Count)
             {
@@ -491,7 +491,7 @@ namespace Janus.Windows.GridEX.Internal
             return (InternalRow) this.displayRows[this.cursor];
         }
 
-        internal InternalRow a(int index)
+        internal InternalRow GetDisplayedRow(int index)
         {
             if (index < -2 || index >= this.displayRows.Count)
             {

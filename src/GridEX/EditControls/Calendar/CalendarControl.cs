@@ -1558,9 +1558,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // px below the owner.
             int left = ownerBounds.Right - Width - 3;
             int top = ownerBounds.Bottom + 1;
-            // The handle returned by NativeMethods.gwb is kept so that h can pass it back to NativeMethods.gwb
+            // The handle returned by NativeMethods.SetParent is kept so that h can pass it back to NativeMethods.SetParent
             // when the drop-down closes. h then resets it to zero.
-            previousParent = NativeMethods.gwb(Handle, IntPtr.Zero);
+            previousParent = NativeMethods.SetParent(Handle, IntPtr.Zero);
             Point location = new Point(left, top);
             // Horizontal clamping keeps the popup inside the virtual screen, which spans all
             // monitors. The right-edge check runs first, so a popup wider than the screen ends up
@@ -1596,7 +1596,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
             }
             Location = location;
-            NativeMethods.a(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+            NativeMethods.SetWindowPos(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
             Visible = true;
             Update();
         }
@@ -1625,7 +1625,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // drop-down already closed.
             droppedDown = false;
             Hide();
-            NativeMethods.gwb(Handle, previousParent);
+            NativeMethods.SetParent(Handle, previousParent);
             GridUtilities.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }

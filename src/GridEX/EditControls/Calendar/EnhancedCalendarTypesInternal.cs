@@ -523,9 +523,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Month = month.AddMonths(-3);
 
             // Show window.
-            this.parenzt = NativeMethods.gwb(this.Handle, IntPtr.Zero);
+            this.parenzt = NativeMethods.SetParent(this.Handle, IntPtr.Zero);
             this.Location = location;
-            NativeMethods.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
+            NativeMethods.SetWindowPos(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
             GridUtilities.SetCapture(this, true);
         }
 
@@ -535,7 +535,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal void PerformClose(bool cancel)
         {
             this.Hide();
-            NativeMethods.gwb(this.Handle, this.parenzt);
+            NativeMethods.SetParent(this.Handle, this.parenzt);
             this.parenzt = IntPtr.Zero;
             this.OwnerCalendar.a(this.Selection);
         }
