@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
                     // starts at the client's left edge.
                     if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = ((LayoutRow)cell.Owner).a(FrozenColumnsDrawingArea);
+                        int frozenWidth = ((LayoutRow)cell.Owner).GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);
@@ -490,7 +490,7 @@ namespace Janus.Windows.GridEX
                             InvalidateRecords();
                             row.IsDirty = true;
                             RefreshFocusRect();
-                            ciq.d();
+                            ciq.InvalidateFormatting();
 
                             // A bottom new record lands on the position of its added row. Row
                             // still wins unless it is -1, or unless it equals emptyCurrentRow. For
@@ -924,7 +924,7 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Commits the current record, runs ciq.c(), and re-enters the same position with cis
+        /// Commits the current record, runs ciq.ClearCellCaches(), and re-enters the same position with cis
         /// cleared. Any exception is swallowed, and o() always runs.
         /// </summary>
         internal void aq()
@@ -935,7 +935,7 @@ namespace Janus.Windows.GridEX
                 {
                     UpdateData();
                 }
-                ciq.c();
+                ciq.ClearCellCaches();
                 if (cis != null && cis.RowType == RowType.Record)
                 {
                     int position = Row;

@@ -721,7 +721,7 @@ namespace Janus.Windows.GridEX
 				}
 				else
 				{
-					if (location.Y + card.b() > clientArea.Bottom)
+					if (location.Y + card.GetHeight() > clientArea.Bottom)
 					{
 						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
@@ -731,13 +731,13 @@ namespace Janus.Windows.GridEX
 					}
 					card.Location = location;
 				}
-				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
+				if (location.X == CardSpacing || location.X + card.GetWidth() < clientArea.Right)
 					visibleCards++;
 				card.CardColumn = column;
 				if (column == 0)
 					firstColumnCards++;
-				cgw.a(card);
-				location.Y += card.b() + cjk;
+				cgw.Add(card);
+				location.Y += card.GetHeight() + cjk;
 				table.SetCursor(table.GetCursor() + 1);
 			}
 			cgw.VisibleCount = visibleCards;
@@ -750,8 +750,8 @@ namespace Janus.Windows.GridEX
 				int right = ClientRectangle.Right;
 				if (!this.VScrollBar)
 					right -= SystemInformation.VerticalScrollBarWidth;
-				if (cardBounds.Left < right && card.b() > cardsHeight)
-					cardsHeight = card.b();
+				if (cardBounds.Left < right && card.GetHeight() > cardsHeight)
+					cardsHeight = card.GetHeight();
 			}
 
 			if (cardsHeight + cjk > ClientRectangle.Height)
@@ -938,7 +938,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{

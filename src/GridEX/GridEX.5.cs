@@ -642,7 +642,7 @@ namespace Janus.Windows.GridEX
 					}
 					if (!droppedOnFieldChooser)
 					{
-						if (this.chx.a())
+						if (this.chx.CanDrop())
 						{
 							if (this.chx.TargetRow != null && this.chx.InsertIndex != -1)
 							{

@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Runs on each move while a header is dragged. It accepts or refuses the drop through
-        /// chx.a(bool), records the target row in chx.TargetRow and the insertion index in chx.InsertIndex (-1
+        /// chx.SetCanDrop(bool), records the target row in chx.TargetRow and the insertion index in chx.InsertIndex (-1
         /// for none), scrolls 80 pixels at a time near the edges, and draws or erases the drop
         /// arrows.
         /// </summary>
@@ -32,7 +32,7 @@ namespace Janus.Windows.GridEX
             // placed and no scrolling happens.
             if (cka != null && cka.Visible && cka.e())
             {
-                chx.a(true);
+                chx.SetCanDrop(true);
                 return;
             }
             LayoutRow rowInfo = GetRowAtPoint(mousePosision);
@@ -44,21 +44,21 @@ namespace Janus.Windows.GridEX
                 {
                     if (chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        chx.a(rowInfo.Table == chx.Item.Column.Table);
+                        chx.SetCanDrop(rowInfo.Table == chx.Item.Column.Table);
                     }
                     else if (chx.Item.ItemType == LayoutItemType.ColumnHeader)
                     {
                         if (chx.Item.Column.Position < FrozenColumnsDrawingArea)
-                            chx.a(!chx.Item.Column.Visible);
+                            chx.SetCanDrop(!chx.Item.Column.Visible);
                         else
-                            chx.a(rowInfo.Table == chx.Item.Column.Table);
+                            chx.SetCanDrop(rowInfo.Table == chx.Item.Column.Table);
                     }
                     else
                     {
-                        chx.a(rowInfo.Table == chx.Item.ColumnSet.Table);
+                        chx.SetCanDrop(rowInfo.Table == chx.Item.ColumnSet.Table);
                     }
 
-                    if (chx.a())
+                    if (chx.CanDrop())
                     {
                         int x = 0;
 
@@ -66,7 +66,7 @@ namespace Janus.Windows.GridEX
                         // scrolling back starts while X < 120. With bb() = 0, x stays 0 and the
                         // zone is X < 8.
                         if (FrozenColumnsDrawingArea != 0)
-                            x = rowInfo.a(FrozenColumnsDrawingArea) - 8;
+                            x = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea) - 8;
                         bool canScroll = false;
 
                         if (RightToLeft != RightToLeft.Yes)
@@ -187,13 +187,13 @@ namespace Janus.Windows.GridEX
                                                 if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.InsertIndex = -1;
-                                                    chx.a(false);
+                                                    chx.SetCanDrop(false);
                                                 }
                                             }
                                             else
                                             {
                                                 chx.InsertIndex = -1;
-                                                chx.a(false);
+                                                chx.SetCanDrop(false);
                                             }
                                         }
                                         else
@@ -206,7 +206,7 @@ namespace Janus.Windows.GridEX
                                                 if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.InsertIndex = -1;
-                                                    chx.a(false);
+                                                    chx.SetCanDrop(false);
                                                 }
                                                 else
                                                 {
@@ -217,12 +217,12 @@ namespace Janus.Windows.GridEX
                                                     if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr.X = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.InsertIndex = -1;
-                                                            chx.a(false);
+                                                            chx.SetCanDrop(false);
                                                         }
                                                     }
                                                 }
@@ -230,7 +230,7 @@ namespace Janus.Windows.GridEX
                                             else
                                             {
                                                 chx.InsertIndex = -1;
-                                                chx.a(false);
+                                                chx.SetCanDrop(false);
                                             }
                                         }
                                     }
@@ -249,13 +249,13 @@ namespace Janus.Windows.GridEX
                                                 if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.InsertIndex = -1;
-                                                    chx.a(false);
+                                                    chx.SetCanDrop(false);
                                                 }
                                             }
                                             else
                                             {
                                                 chx.InsertIndex = -1;
-                                                chx.a(false);
+                                                chx.SetCanDrop(false);
                                             }
                                         }
                                         else
@@ -268,7 +268,7 @@ namespace Janus.Windows.GridEX
                                                 if (chx.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
                                                     chx.InsertIndex = -1;
-                                                    chx.a(false);
+                                                    chx.SetCanDrop(false);
                                                 }
                                                 else
                                                 {
@@ -278,12 +278,12 @@ namespace Janus.Windows.GridEX
                                                     if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr.X = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
                                                             chx.InsertIndex = -1;
-                                                            chx.a(false);
+                                                            chx.SetCanDrop(false);
                                                         }
                                                     }
                                                 }
@@ -291,7 +291,7 @@ namespace Janus.Windows.GridEX
                                             else
                                             {
                                                 chx.InsertIndex = -1;
-                                                chx.a(false);
+                                                chx.SetCanDrop(false);
                                             }
                                         }
                                     }
@@ -398,11 +398,11 @@ namespace Janus.Windows.GridEX
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        chx.a(chx.Item.Table.AllowGroup != InheritableBoolean.False);
+                        chx.SetCanDrop(chx.Item.Table.AllowGroup != InheritableBoolean.False);
                         if (chx.Item.ItemType == LayoutItemType.ColumnHeader &&
                             !chx.Item.Column.AllowGroup)
                         {
-                            chx.a(false);
+                            chx.SetCanDrop(false);
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
@@ -410,7 +410,7 @@ namespace Janus.Windows.GridEX
                         if (chx.Item.Table.HasCollapsibleGroups() || chx.Item.Table.IsRootTable)
                         {
                             if (rowInfo.Table != chx.Item.Table)
-                                chx.a(false);
+                                chx.SetCanDrop(false);
                         }
                         else
                         {
@@ -420,7 +420,7 @@ namespace Janus.Windows.GridEX
                             if (tst !=
                                 rowInfo.Table)
                             {
-                                chx.a(false);
+                                chx.SetCanDrop(false);
                             }
                         }
                     }
@@ -428,9 +428,9 @@ namespace Janus.Windows.GridEX
                     {
                         // Any other dragged item, such as a column set header, cannot be dropped
                         // into the group-by box.
-                        chx.a(false);
+                        chx.SetCanDrop(false);
                     }
-                    if (chx.a())
+                    if (chx.CanDrop())
                     {
                         Rectangle drawingRectangle = Rectangle.Empty;
                         chx.InsertIndex = -1;
@@ -610,12 +610,12 @@ namespace Janus.Windows.GridEX
                 }
 
                 // Any other row type refuses the drop.
-                chx.a(false);
+                chx.SetCanDrop(false);
                 return;
             }
             // No row under the pointer, including a pointer outside the client area, refuses the
             // drop.
-            chx.a(false);
+            chx.SetCanDrop(false);
         }
         #endregion
 

@@ -95,7 +95,7 @@ namespace Janus.Windows.GridEX
             finally
             {
                 this.InvalidateRecords();
-                this.ciq.c();
+                this.ciq.ClearCellCaches();
                 this.SetScrollBarValues();
             }
         }
@@ -117,7 +117,7 @@ namespace Janus.Windows.GridEX
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
                     cachedRow.IsDirty = true;
             }
-            this.ciq.d();
+            this.ciq.InvalidateFormatting();
             if (this.cis != null)
             {
                 if (this.cis.RowType == RowType.GroupFooter || this.cis.RowType == RowType.TotalRow)
@@ -371,8 +371,8 @@ namespace Janus.Windows.GridEX
                 this.K();
                 string txt = "";
                 Point point = Point.Empty;
-                cic.a(false);
-                cic.a(new Size(0, 0));
+                cic.SetMultiline(false);
+                cic.SetMaximumSize(new Size(0, 0));
                 switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
@@ -407,8 +407,8 @@ namespace Janus.Windows.GridEX
                                         txt = by.Text;
                                         if (by.Column.WordWrap)
                                         {
-                                            cic.a(true);
-                                            cic.a(new Size(size.Width, 0));
+                                            cic.SetMultiline(true);
+                                            cic.SetMaximumSize(new Size(size.Width, 0));
                                         }
                                     }
                                     break;
@@ -438,17 +438,17 @@ namespace Janus.Windows.GridEX
                         break;
                 }
                 cic.Location = point;
-                cic.a(bk.a(""));
+                cic.Show(bk.a(""));
                 Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
                 cic.ItemBounds = nonClientRectangle;
-                cic.a(txt);
+                cic.Show(txt);
             }
         }
         private void J()
         {
             if (this.cic != null)
-                this.cic.d();
+                this.cic.Hide();
         }
         private void K()
         {
@@ -965,11 +965,11 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.a(by.JNSBF);
+			GridEXRow row = this.ciq.FindRow(by.JNSBF);
 			if (row == by)
 			{
 				by.IsDirty = true;
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 				this.InvalidateRecords();
 			}
 		}
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
 			if (by == null)
 				return null;
 
-			GridEXRow row = ciq.a(by);
+			GridEXRow row = ciq.FindRow(by);
 			// A group or total row marked dirty (its records changed) is built again with its new totals.
 			if (row != null && row.IsDirty && (row.RowType == RowType.GroupHeader || row.RowType == RowType.GroupFooter || row.RowType == RowType.TotalRow))
 				row = null;
@@ -1011,7 +1011,7 @@ namespace Janus.Windows.GridEX
 					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
-                    this.ciq.a(row);
+                    this.ciq.Add(row);
 					this.FormatRow(row, false);
 				}
 			}

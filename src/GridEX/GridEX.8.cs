@@ -1309,9 +1309,9 @@ namespace Janus.Windows.GridEX
 			}
 			else if (cgr == View.CardView && cgw != null)
 			{
-				for(int i = cgw.b()-1; i>=0; i--)
+				for(int i = cgw.GetCount()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.LayoutCard card = cgw.a(i);
+					Janus.Windows.GridEX.Internal.LayoutCard card = cgw.GetItem(i);
 					Rectangle r = CalcBounds(card.GetBounds(), true);
 					if (includePartialRows)
 					{
@@ -1712,7 +1712,7 @@ namespace Janus.Windows.GridEX
 				Graphics g = this.CreateGraphics();
 				Janus.Windows.GridEX.Internal.LayoutRow fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
 			
-				int frozenWidth = fg.a( this.FrozenColumnsDrawingArea );
+				int frozenWidth = fg.GetFrozenColumnsRight( this.FrozenColumnsDrawingArea );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.

@@ -129,7 +129,7 @@ namespace Janus.Windows.GridEX
                         row.IsDirty = true;
                     }
                 }
-                ciq.d();
+                ciq.InvalidateFormatting();
                 if (cis != null) {
                     InternalRow currentData = cis.JNSBF;
                     SetCurrentRow(null);
@@ -245,9 +245,9 @@ namespace Janus.Windows.GridEX
                                 currentHeaderSpace.Location = xy; // relative to client
                             }
                             else {
-                                if (xy.Y + currentHeaderSpace.b() > viewableConstraints.Bottom) { // no space below, try first position on the next column
+                                if (xy.Y + currentHeaderSpace.GetHeight() > viewableConstraints.Bottom) { // no space below, try first position on the next column
                                     xy.X += cji + cjk;
-                                    if (xy.X + currentHeaderSpace.c() > viewableConstraints.Right) { // no space for next card
+                                    if (xy.X + currentHeaderSpace.GetWidth() > viewableConstraints.Right) { // no space for next card
                                         return  rowLister.GetCursor() + 1;
                                     }
                                     headerSpacesCount++;
@@ -257,8 +257,8 @@ namespace Janus.Windows.GridEX
                             }
                             #endregion
                             currentHeaderSpace.CardColumn = headerSpacesCount;
-                            cgw.a(currentHeaderSpace);
-                            xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
+                            cgw.Add(currentHeaderSpace);
+                            xy.Y = xy.Y + currentHeaderSpace.GetHeight() + cjk;
                             rowLister.SetCursor(rowLister.GetCursor() - 1);
                         }
                         return rowLister.GetCursor();
@@ -418,7 +418,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (rowIndex >= cgt && rowIndex < cgt + cgw.b()) {
+                        if (rowIndex >= cgt && rowIndex < cgt + cgw.GetCount()) {
                             return  true;
                         }
                         return  false;
@@ -602,7 +602,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingHeaderSpace != null) {
                         Rectangle rectangle = new Rectangle(matchingHeaderSpace.Location,
-                            new Size(matchingHeaderSpace.c(), matchingHeaderSpace.b()));
+                            new Size(matchingHeaderSpace.GetWidth(), matchingHeaderSpace.GetHeight()));
                         rectangle.Inflate(2, 2);
                         Invalidate(rectangle);
                     }

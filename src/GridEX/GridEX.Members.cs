@@ -661,7 +661,7 @@ namespace Janus.Windows.GridEX
 		internal void FormatAllRowsFast(int count)
 		{
 			if (this.ciq != null)
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 			foreach (GridEXSelectedItem item in this.ciw)
 			{
 				InternalRow row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
@@ -776,7 +776,7 @@ namespace Janus.Windows.GridEX
 		internal void ApplyFormatConditions(GridEXTable table)
 		{
 			if (this.ciq != null)
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 			this.InvalidateRecords();
 		}
 
@@ -878,9 +878,9 @@ namespace Janus.Windows.GridEX
 				rowStyle.Release();
 				cardStyle.Release();
 				card.Location = new Point(this.cjk, this.cjk);
-				this.cgw.a(card);
+				this.cgw.Add(card);
 				this.cgw.VisibleCount = 1;
-				this.cardsHeight = card.b();
+				this.cardsHeight = card.GetHeight();
 			}
 			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
 			if (this.VScrollBar)

@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
 					this.cja.Dispose();
 					this.cja = null;
 				}
-				this.ciq.b();
+				this.ciq.ReleaseAll();
 			}
 			base.Dispose(disposing);
 		}
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
 			{
 				CurrencyManager manager = this.cga;
 				this.a((GridEXTable)null);
-				this.a(builder.a(manager, retrieveChildTables));
+				this.a(builder.BuildTable(manager, retrieveChildTables));
 			}
 			if (!this.cio)
 			{

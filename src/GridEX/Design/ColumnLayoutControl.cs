@@ -449,11 +449,11 @@ namespace Janus.Windows.GridEX.Design
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
 					if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
-						dragHeader.a(rowRoot.Table == dragHeader.Item.Column.Table);
+						dragHeader.SetCanDrop(rowRoot.Table == dragHeader.Item.Column.Table);
 					else
-						dragHeader.a(rowRoot.Table == dragHeader.Item.ColumnSet.Table);
+						dragHeader.SetCanDrop(rowRoot.Table == dragHeader.Item.ColumnSet.Table);
                   
-					if (dragHeader.a())
+					if (dragHeader.CanDrop())
 					{
 						if ((point.X > 0 && point.X < 8))
 						{
@@ -585,12 +585,12 @@ namespace Janus.Windows.GridEX.Design
 				}
 				else
 				{
-					dragHeader.a(false);
+					dragHeader.SetCanDrop(false);
 				}
 			}
 			else
 			{
-				dragHeader.a(false);
+				dragHeader.SetCanDrop(false);
 			}
 		}
       
@@ -613,7 +613,7 @@ namespace Janus.Windows.GridEX.Design
 					dragHeader.EraseArrows();
 					dragHeader.EraseHeader();
                     
-					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.a() && dragHeader.TargetRow != null)
+					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.CanDrop() && dragHeader.TargetRow != null)
 					{
 						if (dragHeader.InsertIndex != -1 || targetEmptyHeader != null)
 						{

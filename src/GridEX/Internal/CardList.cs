@@ -11,7 +11,7 @@ namespace Janus.Windows.GridEX.Internal
 		private ArrayList cards = new ArrayList();
 		internal int VisibleCount;
 
-		internal void a(LayoutCard card)
+		internal void Add(LayoutCard card)
 		{
 			this.cards.Add(card);
 		}
@@ -19,12 +19,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The number of cards laid out.
 		/// </summary>
-		internal int b()
+		internal int GetCount()
 		{
 			return this.cards.Count;
 		}
 
-		internal LayoutCard a(int index)
+		internal LayoutCard GetItem(int index)
 		{
 			return (LayoutCard)this.cards[index];
 		}

@@ -7,7 +7,7 @@ namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
 	/// A header being dragged: Item is the dragged item, TargetRow the row under the mouse and InsertIndex the
-	/// insertion index there (-1 for none); a(bool) says whether a drop is accepted.
+	/// insertion index there (-1 for none); SetCanDrop says whether a drop is accepted.
 	/// </summary>
 	internal abstract class DragHeader : IDisposable
 	{
@@ -21,12 +21,12 @@ namespace Janus.Windows.GridEX.Internal
 			this.Item = item;
 		}
 
-		internal bool a()
+		internal bool CanDrop()
 		{
 			return this.canDrop;
 		}
 
-		internal void a(bool canDrop)
+		internal void SetCanDrop(bool canDrop)
 		{
 			this.canDrop = canDrop;
 		}

@@ -22,12 +22,12 @@ namespace Janus.Windows.GridEX.Internal
 			this.gridEX = gridEX;
 		}
 
-		internal void a(bool multiline)
+		internal void SetMultiline(bool multiline)
 		{
 			this.multiline = multiline;
 		}
 
-		internal void a(Size maximumSize)
+		internal void SetMaximumSize(Size maximumSize)
 		{
 			this.maximumSize = maximumSize;
 		}
@@ -35,11 +35,11 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Shows text beside the item (an empty text hides the tip).
 		/// </summary>
-		internal void a(string text)
+		internal void Show(string text)
 		{
 			if (text == null || text.Length == 0)
 			{
-				this.d();
+				this.Hide();
 				return;
 			}
 			Point p = this.Location.IsEmpty ? new Point(this.ItemBounds.Left, this.ItemBounds.Bottom) : this.Location;
@@ -47,7 +47,7 @@ namespace Janus.Windows.GridEX.Internal
 			this.toolTip.Show(text, this.gridEX, p);
 		}
 
-		internal void d()
+		internal void Hide()
 		{
 			this.toolTip.Hide(this.gridEX);
 		}

@@ -6,7 +6,7 @@ namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
 	/// A card of the card view: Record is the record it shows, Items its items (caption and one cell
-	/// per visible column), Location its location (its items move with it), CardColumn the card column it sits in; b() and c() give its
+	/// per visible column), Location its location (its items move with it), CardColumn the card column it sits in; GetHeight() and GetWidth() give its
 	/// height and width.
 	/// </summary>
 	internal class LayoutCard
@@ -41,17 +41,17 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The record the card shows.
 		/// </summary>
-		internal InternalRow a()
+		internal InternalRow GetRecord()
 		{
 			return this.Record;
 		}
 
-		internal int b()
+		internal int GetHeight()
 		{
 			return this.size.Height;
 		}
 
-		internal int c()
+		internal int GetWidth()
 		{
 			return this.size.Width;
 		}

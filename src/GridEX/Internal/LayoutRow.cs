@@ -44,7 +44,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The right edge of the first frozenColumns cells, measured from the row's left.
 		/// </summary>
-		internal int a(int frozenColumns)
+		internal int GetFrozenColumnsRight(int frozenColumns)
 		{
 			int right = this.Bounds.X;
 			int count = 0;

@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The cached grid row of record, or null.
 		/// </summary>
-		internal GridEXRow a(InternalRow record)
+		internal GridEXRow FindRow(InternalRow record)
 		{
 			return record == null ? null : (GridEXRow)this.rows[record];
 		}
@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Caches row under its internal row.
 		/// </summary>
-		internal void a(GridEXRow row)
+		internal void Add(GridEXRow row)
 		{
 			if (row != null && row.JNSBF != null)
 				this.rows[row.JNSBF] = row;
@@ -85,7 +85,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Marks every cached row for formatting again.
 		/// </summary>
-		internal void d()
+		internal void InvalidateFormatting()
 		{
 			foreach (GridEXRow row in this.rows.Values)
 				row.IsFormatted = false;
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Clears the cells' cached texts and images (of the rows still in the lists).
 		/// </summary>
-		internal void c()
+		internal void ClearCellCaches()
 		{
 			this.Refresh();
 			foreach (GridEXRow row in this.rows.Values)
@@ -109,7 +109,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Releases every cached row (the grid is being disposed).
 		/// </summary>
-		internal void b()
+		internal void ReleaseAll()
 		{
 			ArrayList rows = new ArrayList(this.rows.Values);
 			this.rows.Clear();

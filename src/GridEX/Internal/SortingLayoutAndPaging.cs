@@ -920,20 +920,20 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal bool a(LayoutCard card)
 		{
-			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).CardColumn;
-			if (currentY > headerTop && currentY + card.b() > headerTop + pageHeight)
+			int column = cardIndex == 0 ? 0 : pages.GetItem(cardIndex - 1).CardColumn;
+			if (currentY > headerTop && currentY + card.GetHeight() > headerTop + pageHeight)
 			{
 				column++;
-				currentX += card.c() + cardSpacing;
+				currentX += card.GetWidth() + cardSpacing;
 				currentY = headerTop;
 			}
 			if (column == cardColumns)
 				return false;
 			card.CardColumn = column;
 			card.Location = new Point(currentX, currentY);
-			pages.a(card);
+			pages.Add(card);
 			cardIndex++;
-			currentY += card.b() + cardSpacing;
+			currentY += card.GetHeight() + cardSpacing;
 			return true;
 		}
 	}

@@ -18,7 +18,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The root table for the list of currencyManager.
 		/// </summary>
-		internal GridEXTable a(CurrencyManager currencyManager, bool retrieveChildTables)
+		internal GridEXTable BuildTable(CurrencyManager currencyManager, bool retrieveChildTables)
 		{
 			GridEXTable table = new GridEXTable();
 			ITypedList typed = currencyManager.List as ITypedList;
