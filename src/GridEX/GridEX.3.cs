@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < this.cgx.Count; i++)
                 {
                     LayoutRow jncsj2 = this.cgx.GetRow(i);
-                    if (jncsj2.bzc == LayoutRowType.Space)
+                    if (jncsj2.rowType == LayoutRowType.Space)
                     {
                         // A space row is drawn with the row that follows it. The last row in cgx
                         // gets null.
@@ -325,7 +325,7 @@ namespace Janus.Windows.GridEX
                 }
             }
 
-            switch (layoutRow.bzc)
+            switch (layoutRow.rowType)
             {
                 case LayoutRowType.GroupByBox:
                     this.PaintGroupByBox(gfx, layoutRow);
@@ -760,7 +760,7 @@ namespace Janus.Windows.GridEX
         {
             LayoutItem jnsckPreview = null;
             GridEXFormatStyle defStyle;
-            if (layoutRow.bzc == LayoutRowType.NewRow)
+            if (layoutRow.rowType == LayoutRowType.NewRow)
             {
                 // A new row at the top uses the shared new-record style. Anywhere else it takes
                 // the alternating colour for its own data row index first, then the same cme and
@@ -779,10 +779,10 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            else if (layoutRow.bzc == LayoutRowType.EmptyRow)
+            else if (layoutRow.rowType == LayoutRowType.EmptyRow)
             {
                 // Empty rows have no real record index, so the layout row supplies its own.
-                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.e);
+                defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.Position);
             }
             else
             {
@@ -856,7 +856,7 @@ namespace Janus.Windows.GridEX
                             GridEXFormatStyle style2;
                             // The row error layer clr is only added for data rows. New and empty
                             // rows never get it, even if their record carries an error message.
-                            if (layoutRow.bzc == LayoutRowType.DataRow)
+                            if (layoutRow.rowType == LayoutRowType.DataRow)
                             {
                                 if (DoRowValidation(layoutRow.GridEXRow))
                                     style2 = styleResolved.Combine(this.clr);
@@ -945,7 +945,7 @@ namespace Janus.Windows.GridEX
                                     styleResolved = style3;
                                 }
                                 GridEXFormatStyle style5;
-                                if (layoutRow.bzc == LayoutRowType.DataRow)
+                                if (layoutRow.rowType == LayoutRowType.DataRow)
                                 {
                                     if (DoRowValidation(layoutRow.GridEXRow))
                                         style5 = styleResolved.Combine(this.clr);
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 // Draw the new row info text.
-                if (layoutRow.bzc == LayoutRowType.NewRow)
+                if (layoutRow.rowType == LayoutRowType.NewRow)
                 {
                     DrawNewRowInfoText(gfx, layoutRow);
                 }

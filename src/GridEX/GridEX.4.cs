@@ -846,7 +846,7 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when cit is null, when ciw
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when cit has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.cit == null || ciw.Count > 1 || element.rowType == LayoutRowType.GroupHeaderRow)
             {
                 rect = CalcBounds(element.Bounds, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)

@@ -646,7 +646,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (this.chx.TargetRow != null && this.chx.InsertIndex != -1)
 							{
-								if (this.chx.TargetRow.bzc == LayoutRowType.ColumnHeader)
+								if (this.chx.TargetRow.rowType == LayoutRowType.ColumnHeader)
 								{
 									if (this.chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
@@ -696,7 +696,7 @@ namespace Janus.Windows.GridEX
 										}
 									}
 								}
-								else if (this.chx.TargetRow.bzc == LayoutRowType.GroupByBox)
+								else if (this.chx.TargetRow.rowType == LayoutRowType.GroupByBox)
 								{
 									if (this.chx.Item.ItemType == LayoutItemType.ColumnHeader)
 									{

@@ -39,7 +39,7 @@ namespace Janus.Windows.GridEX
             chx.TargetRow = rowInfo;
             if (rowInfo != null)
             {
-                LayoutRowType lrt = rowInfo.bzc;
+                LayoutRowType lrt = rowInfo.rowType;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
                     if (chx.Item.ItemType == LayoutItemType.GroupByBoxHeader)
@@ -736,7 +736,7 @@ namespace Janus.Windows.GridEX
                 LayoutRow row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
                 {
-                    switch (row.bzc)
+                    switch (row.rowType)
                     {
                         case LayoutRowType.DataRow:
                         case LayoutRowType.NewRow:
@@ -745,7 +745,7 @@ namespace Janus.Windows.GridEX
                         case LayoutRowType.TotalRow:
                             // Only data, new, group header, group total and total rows have a
                             // position. Any other row under the point gives emptyCurrentRow.
-                            return row.e;
+                            return row.Position;
                     }
                 }
                 return emptyCurrentRow;
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((LayoutRow)item.Owner).bzc == LayoutRowType.GroupByBox)
+                            if (((LayoutRow)item.Owner).rowType == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }

@@ -654,7 +654,7 @@ namespace Janus.Windows.GridEX
 			Point point = new Point(by, @do);
 			LayoutRow jnscj = this.GetRowAtPoint(point);
 
-			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
+			if (jnscj != null && jnscj.rowType == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
 				foreach (LayoutItem jnsck in jnscj.Items)
@@ -725,7 +725,7 @@ namespace Janus.Windows.GridEX
 					{
 						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
-							return jnscj.e;
+							return jnscj.Position;
 					}
 				}
 			}

@@ -61,7 +61,7 @@ namespace Janus.Windows.GridEX
 			{
 				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.cgi);
 				LayoutRow filter = this.cgi.c(graphics, this.FilterRow, filterStyle);
-				filter.e = filterRowPosition;
+				filter.Position = filterRowPosition;
 				filter.SetTop(y);
 				this.cgy.Add(filter);
 				y += filter.Height;
@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
 				this.FormatRow(row, false);
 				GridEXTable table = row.Table != null ? row.Table : this.cgi;
 				LayoutRow layout = this.LayoutRow(graphics, table, row, record, frozen);
-				layout.e = i;
+				layout.Position = i;
 				layout.SetTop(y);
 				this.cgx.Add(layout);
 				y += layout.Height;

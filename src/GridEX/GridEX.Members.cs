@@ -608,7 +608,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (item == null || item.Owner == null)
 				return false;
-			int position = item.Owner.e;
+			int position = item.Owner.Position;
 			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.AcceptEdit() || !this.MoveToRow(position))
 				return false;
 			if (item.Column != null)
@@ -910,7 +910,7 @@ namespace Janus.Windows.GridEX
 			int captionWidth = Math.Max(1, width / 3);
 			LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
 			owner.GridEXRow = row;
-			owner.e = row.Position;
+			owner.Position = row.Position;
 			int y = 0;
 			LayoutItem caption = new LayoutItem(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
 			owner.Items.Add(caption);

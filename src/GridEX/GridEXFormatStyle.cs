@@ -360,8 +360,8 @@ namespace Janus.Windows.GridEX
 
 		JanusAppearance IJanusFormatStyle.Appearance
 		{
-			get { return CommonEnumConverter.a(this.Appearance); }
-			set { this.Appearance = CommonEnumConverter.a(value); }
+			get { return CommonEnumConverter.Convert(this.Appearance); }
+			set { this.Appearance = CommonEnumConverter.Convert(value); }
 		}
 
 		JanusAlphaMode IJanusFormatStyle.BackColorAlphaMode
@@ -384,8 +384,8 @@ namespace Janus.Windows.GridEX
 
 		JanusTriState IJanusFormatStyle.FontBold
 		{
-			get { return CommonEnumConverter.a(this.FontBold); }
-			set { this.FontBold = CommonEnumConverter.a(value); }
+			get { return CommonEnumConverter.Convert(this.FontBold); }
+			set { this.FontBold = CommonEnumConverter.Convert(value); }
 		}
 
 		JanusTriState IJanusFormatStyle.FontItalic
@@ -414,8 +414,8 @@ namespace Janus.Windows.GridEX
 
 		JanusImageHorizontalAlignment IJanusFormatStyle.ImageHorizontalAlign
 		{
-			get { return CommonEnumConverter.a(this.ImageHorizontalAlignment); }
-			set { this.ImageHorizontalAlignment = CommonEnumConverter.a(value); }
+			get { return CommonEnumConverter.Convert(this.ImageHorizontalAlignment); }
+			set { this.ImageHorizontalAlignment = CommonEnumConverter.Convert(value); }
 		}
 
 		JanusImageVerticalAlignment IJanusFormatStyle.ImageVerticalAlign
@@ -426,14 +426,14 @@ namespace Janus.Windows.GridEX
 
 		JanusTextAlignment IJanusFormatStyle.LineAlignment
 		{
-			get { return CommonEnumConverter.a(this.LineAlignment); }
-			set { this.LineAlignment = CommonEnumConverter.a(value); }
+			get { return CommonEnumConverter.Convert(this.LineAlignment); }
+			set { this.LineAlignment = CommonEnumConverter.Convert(value); }
 		}
 
 		JanusTextAlignment IJanusFormatStyle.TexAlignment
 		{
-			get { return CommonEnumConverter.a(this.TextAlignment); }
-			set { this.TextAlignment = CommonEnumConverter.a(value); }
+			get { return CommonEnumConverter.Convert(this.TextAlignment); }
+			set { this.TextAlignment = CommonEnumConverter.Convert(value); }
 		}
 
 		int IJanusFormatStyle.Alpha

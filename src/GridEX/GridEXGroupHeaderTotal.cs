@@ -382,11 +382,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return Janus.Windows.GridEX.Internal.CommonEnumConverter.a(this.aggregateFunction);
+				return Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(this.aggregateFunction);
 			}
 			set
 			{
-				this.AggregateFunction = Janus.Windows.GridEX.Internal.CommonEnumConverter.a(value);
+				this.AggregateFunction = Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(value);
 			}
 		}
 		
@@ -406,11 +406,11 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return Janus.Windows.GridEX.Internal.CommonEnumConverter.a(this.totalFormatMode);
+				return Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(this.totalFormatMode);
 			}
 			set
 			{
-				this.TotalFormatMode = Janus.Windows.GridEX.Internal.CommonEnumConverter.a(value);
+				this.TotalFormatMode = Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(value);
 			}
 		}
 		

@@ -219,8 +219,8 @@ namespace Janus.Windows.GridEX
 
         JanusSortOrder IJanusSortKey.SortOrder
         {
-            get { return CommonEnumConverter.a(sortOrder); }
-            set { this.SortOrder = CommonEnumConverter.a(value); }
+            get { return CommonEnumConverter.Convert(sortOrder); }
+            set { this.SortOrder = CommonEnumConverter.Convert(value); }
         }
 
         IJanusFieldOwner IJanusSortKey.Owner

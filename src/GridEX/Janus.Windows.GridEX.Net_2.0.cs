@@ -731,10 +731,10 @@ namespace Janus.Windows.GridEX {
 		}
 		Janus.Windows.Common.JanusConditionOperator Janus.Windows.Common.IJanusFormatCondition.ConditionOperator {
 			get {
-				return Janus.Windows.GridEX.Internal.CommonEnumConverter.a(conditionOperator);
+				return Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(conditionOperator);
 			}
 			set {
-				this.ConditionOperator = Janus.Windows.GridEX.Internal.CommonEnumConverter.a(value);
+				this.ConditionOperator = Janus.Windows.GridEX.Internal.CommonEnumConverter.Convert(value);
 			}
 		}
 		Janus.Windows.Common.IJanusField Janus.Windows.Common.IJanusFormatCondition.Field {

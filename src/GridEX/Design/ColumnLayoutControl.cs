@@ -444,7 +444,7 @@ namespace Janus.Windows.GridEX.Design
           
 			if (rowRoot != null)
 			{
-				LayoutRowType layoutRowType = rowRoot.bzc;
+				LayoutRowType layoutRowType = rowRoot.rowType;
               
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
@@ -617,7 +617,7 @@ namespace Janus.Windows.GridEX.Design
 					{
 						if (dragHeader.InsertIndex != -1 || targetEmptyHeader != null)
 						{
-							if (dragHeader.TargetRow.bzc == LayoutRowType.ColumnHeader)
+							if (dragHeader.TargetRow.rowType == LayoutRowType.ColumnHeader)
 							{
 								if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 								{

@@ -22,7 +22,7 @@ internal class CommonEnumConverter
 	/// Grid aggregate to library aggregate. When a member is added to either enum, both this method
 	/// and its partner below need a case, or the value silently turns into the fallback.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusAggregateFunction a(AggregateFunction source)
+	internal static Janus.Windows.Common.JanusAggregateFunction Convert(AggregateFunction source)
 	{
 		AggregateFunction value = source;
 		switch (value)
@@ -50,7 +50,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static AggregateFunction a(Janus.Windows.Common.JanusAggregateFunction source)
+	internal static AggregateFunction Convert(Janus.Windows.Common.JanusAggregateFunction source)
 	{
 		Janus.Windows.Common.JanusAggregateFunction value = source;
 		switch (value)
@@ -80,7 +80,7 @@ internal class CommonEnumConverter
 	/// <summary>
 	/// Grid compare target to library compare target. Only Text and Value exist on either side.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusCompareTarget a(ColumnCompareTarget source)
+	internal static Janus.Windows.Common.JanusCompareTarget Convert(ColumnCompareTarget source)
 	{
 		ColumnCompareTarget value = source;
 		switch (value)
@@ -96,7 +96,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static ColumnCompareTarget a(Janus.Windows.Common.JanusCompareTarget source)
+	internal static ColumnCompareTarget Convert(Janus.Windows.Common.JanusCompareTarget source)
 	{
 		Janus.Windows.Common.JanusCompareTarget value = source;
 		switch (value)
@@ -115,7 +115,7 @@ internal class CommonEnumConverter
 	/// Grid format mode to library format mode. The partner overload is the one that takes a
 	/// library format mode.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusFormatMode a(FormatMode source)
+	internal static Janus.Windows.Common.JanusFormatMode Convert(FormatMode source)
 	{
 		FormatMode value = source;
 		switch (value)
@@ -137,7 +137,7 @@ internal class CommonEnumConverter
 	/// Grid group interval to library group interval. Every interval has a same-named member on
 	/// both sides.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusGroupInterval a(GroupInterval source)
+	internal static Janus.Windows.Common.JanusGroupInterval Convert(GroupInterval source)
 	{
 		GroupInterval value = source;
 		switch (value)
@@ -170,7 +170,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static GroupInterval a(Janus.Windows.Common.JanusGroupInterval source)
+	internal static GroupInterval Convert(Janus.Windows.Common.JanusGroupInterval source)
 	{
 		Janus.Windows.Common.JanusGroupInterval value = source;
 		switch (value)
@@ -203,7 +203,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static FormatMode a(Janus.Windows.Common.JanusFormatMode source)
+	internal static FormatMode Convert(Janus.Windows.Common.JanusFormatMode source)
 	{
 		Janus.Windows.Common.JanusFormatMode value = source;
 		switch (value)
@@ -225,7 +225,7 @@ internal class CommonEnumConverter
 	/// Only Descending is tested, so every other grid sort value, including any added later,
 	/// becomes Ascending. There is no neutral sort value to fall back to.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusSortOrder a(SortOrder source)
+	internal static Janus.Windows.Common.JanusSortOrder Convert(SortOrder source)
 	{
 		SortOrder value = source;
 		if (value == SortOrder.Descending)
@@ -239,7 +239,7 @@ internal class CommonEnumConverter
 	/// This mirrors the grid-to-library sort mapping: only Descending survives, and anything else
 	/// becomes Ascending.
 	/// </summary>
-	internal static SortOrder a(Janus.Windows.Common.JanusSortOrder source)
+	internal static SortOrder Convert(Janus.Windows.Common.JanusSortOrder source)
 	{
 		Janus.Windows.Common.JanusSortOrder value = source;
 		if (value == Janus.Windows.Common.JanusSortOrder.Descending)
@@ -253,7 +253,7 @@ internal class CommonEnumConverter
 	/// Grid condition operator to library condition operator. It is used for filter conditions,
 	/// where a wrong fallback changes which rows match.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusConditionOperator a(ConditionOperator source)
+	internal static Janus.Windows.Common.JanusConditionOperator Convert(ConditionOperator source)
 	{
 		ConditionOperator value = source;
 		switch (value)
@@ -296,7 +296,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static ConditionOperator a(Janus.Windows.Common.JanusConditionOperator source)
+	internal static ConditionOperator Convert(Janus.Windows.Common.JanusConditionOperator source)
 	{
 		Janus.Windows.Common.JanusConditionOperator value = source;
 		switch (value)
@@ -341,7 +341,7 @@ internal class CommonEnumConverter
 	/// <summary>
 	/// Grid logical operator to library logical operator, used when combining conditions.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusLogicalOperator a(LogicalOperator source)
+	internal static Janus.Windows.Common.JanusLogicalOperator Convert(LogicalOperator source)
 	{
 		LogicalOperator value = source;
 		switch (value)
@@ -359,7 +359,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static LogicalOperator a(Janus.Windows.Common.JanusLogicalOperator source)
+	internal static LogicalOperator Convert(Janus.Windows.Common.JanusLogicalOperator source)
 	{
 		Janus.Windows.Common.JanusLogicalOperator value = source;
 		switch (value)
@@ -379,7 +379,7 @@ internal class CommonEnumConverter
 	/// <summary>
 	/// Grid gradient mode to library gradient mode.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusGradientMode a(BackgroundGradientMode source)
+	internal static Janus.Windows.Common.JanusGradientMode Convert(BackgroundGradientMode source)
 	{
 		BackgroundGradientMode value = source;
 		switch (value)
@@ -402,7 +402,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static BackgroundGradientMode a(Janus.Windows.Common.JanusGradientMode source)
+	internal static BackgroundGradientMode Convert(Janus.Windows.Common.JanusGradientMode source)
 	{
 		Janus.Windows.Common.JanusGradientMode value = source;
 		switch (value)
@@ -424,7 +424,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusAlphaMode a(AlphaMode source)
+	internal static Janus.Windows.Common.JanusAlphaMode Convert(AlphaMode source)
 	{
 		AlphaMode value = source;
 		switch (value)
@@ -442,7 +442,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static AlphaMode a(Janus.Windows.Common.JanusAlphaMode source)
+	internal static AlphaMode Convert(Janus.Windows.Common.JanusAlphaMode source)
 	{
 		Janus.Windows.Common.JanusAlphaMode value = source;
 		switch (value)
@@ -460,7 +460,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusAppearance a(Appearance source)
+	internal static Janus.Windows.Common.JanusAppearance Convert(Appearance source)
 	{
 		Appearance value = source;
 		switch (value)
@@ -482,7 +482,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Appearance a(Janus.Windows.Common.JanusAppearance source)
+	internal static Appearance Convert(Janus.Windows.Common.JanusAppearance source)
 	{
 		Janus.Windows.Common.JanusAppearance value = source;
 		switch (value)
@@ -503,7 +503,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusImageHorizontalAlignment a(ImageHorizontalAlignment source)
+	internal static Janus.Windows.Common.JanusImageHorizontalAlignment Convert(ImageHorizontalAlignment source)
 	{
 		ImageHorizontalAlignment value = source;
 		switch (value)
@@ -525,7 +525,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static ImageHorizontalAlignment a(Janus.Windows.Common.JanusImageHorizontalAlignment source)
+	internal static ImageHorizontalAlignment Convert(Janus.Windows.Common.JanusImageHorizontalAlignment source)
 	{
 		Janus.Windows.Common.JanusImageHorizontalAlignment value = source;
 		switch (value)
@@ -546,7 +546,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusImageVerticalAlignment a(ImageVerticalAlignment source)
+	internal static Janus.Windows.Common.JanusImageVerticalAlignment Convert(ImageVerticalAlignment source)
 	{
 		ImageVerticalAlignment value = source;
 		switch (value)
@@ -567,7 +567,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static ImageVerticalAlignment a(Janus.Windows.Common.JanusImageVerticalAlignment source)
+	internal static ImageVerticalAlignment Convert(Janus.Windows.Common.JanusImageVerticalAlignment source)
 	{
 		Janus.Windows.Common.JanusImageVerticalAlignment value = source;
 		switch (value)
@@ -588,7 +588,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusBackgroundImageDrawMode a(BackgroundImageDrawMode source)
+	internal static Janus.Windows.Common.JanusBackgroundImageDrawMode Convert(BackgroundImageDrawMode source)
 	{
 		BackgroundImageDrawMode value = source;
 		switch (value)
@@ -608,7 +608,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static BackgroundImageDrawMode a(Janus.Windows.Common.JanusBackgroundImageDrawMode source)
+	internal static BackgroundImageDrawMode Convert(Janus.Windows.Common.JanusBackgroundImageDrawMode source)
 	{
 		Janus.Windows.Common.JanusBackgroundImageDrawMode value = source;
 		switch (value)
@@ -630,7 +630,7 @@ internal class CommonEnumConverter
 	/// <summary>
 	/// Grid tri-state to library tri-state. Empty stands for the unset state on both sides.
 	/// </summary>
-	internal static Janus.Windows.Common.JanusTriState a(TriState source)
+	internal static Janus.Windows.Common.JanusTriState Convert(TriState source)
 	{
 		TriState value = source;
 		switch (value)
@@ -646,7 +646,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static TriState a(Janus.Windows.Common.JanusTriState source)
+	internal static TriState Convert(Janus.Windows.Common.JanusTriState source)
 	{
 		Janus.Windows.Common.JanusTriState value = source;
 		switch (value)
@@ -661,7 +661,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static Janus.Windows.Common.JanusTextAlignment a(TextAlignment source)
+	internal static Janus.Windows.Common.JanusTextAlignment Convert(TextAlignment source)
 	{
 		TextAlignment value = source;
 		switch (value)
@@ -679,7 +679,7 @@ internal class CommonEnumConverter
 		}
 	}
 
-	internal static TextAlignment a(Janus.Windows.Common.JanusTextAlignment source)
+	internal static TextAlignment Convert(Janus.Windows.Common.JanusTextAlignment source)
 	{
 		Janus.Windows.Common.JanusTextAlignment value = source;
 		switch (value)

@@ -7,18 +7,18 @@ namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
 	/// One laid-out row of the grid: Items holds its items (LayoutItem) in drawing order, Bounds its bounds,
-	/// Height its height, Table its table, GridEXRow the grid row it shows, bzc its kind and e its row
+	/// Height its height, Table its table, GridEXRow the grid row it shows, rowType its kind and Position its row
 	/// position.
 	/// </summary>
 	internal class LayoutRow
 	{
 		internal ArrayList Items = new ArrayList();
 		internal GridEXTable Table;
-		internal LayoutRowType bzc;
+		internal LayoutRowType rowType;
 		internal Rectangle Bounds;
 		internal int Height;
 		internal GridEXRow GridEXRow;
-		internal int e = GridEX.emptyCurrentRow;
+		internal int Position = GridEX.emptyCurrentRow;
 
 		/// <summary>
 		/// Whether the row draws a top border (the first row under the headers).
@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal LayoutRowType RowType
 		{
-			get { return this.bzc; }
+			get { return this.rowType; }
 		}
 
 		internal Rectangle GetRowRect()
@@ -38,7 +38,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal LayoutRow(GridEXTable table, LayoutRowType type)
 		{
 			this.Table = table;
-			this.bzc = type;
+			this.rowType = type;
 		}
 
 		/// <summary>
