@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
                                 cis.SetDataChanged(false);
                                 cis.CancelEdit();
                                 int position = Row;
-                                cis.JNSBF.a().Remake();
+                                cis.JNSBF.GetTableRows().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                             cis.SetDataChanged(false);
                             cis.CancelEdit();
                             int position = Row;
-                            cis.JNSBF.a().Remake();
+                            cis.JNSBF.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX
                                 cis.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
-                            cis.JNSBF.a().Remake();
+                            cis.JNSBF.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
             object dataRow = null;
             bool isChecked = false;
             GridEXRow row = cis;
-            if (row == null || row.JNSBF == null || row.JNSBF.a() == null || !row.JNSBF.o())
+            if (row == null || row.JNSBF == null || row.JNSBF.GetTableRows() == null || !row.JNSBF.IsInList())
             {
                 return true;
             }
@@ -340,9 +340,9 @@ namespace Janus.Windows.GridEX
                                 // refreshed later and used to locate the added record.
                                 if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
-                                    newRowList = row.JNSBF.a();
+                                    newRowList = row.JNSBF.GetTableRows();
                                 }
-                                row.JNSBF.d();
+                                row.JNSBF.GetCardExpanded();
                             }
                             if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
                             {
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.ChangeValue(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.JNSBF.a() == null ? null : row.JNSBF.a().DataSource, c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.GetTableRows() == null ? null : row.JNSBF.GetTableRows().DataSource, c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -393,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // not followed too). This keeps the two calls paired even
                                         // when EndEdit throws.
                                         {
-                                            row.JNSBF.a().BeginUpdate();
+                                            row.JNSBF.GetTableRows().BeginUpdate();
                                         }
                                         try
                                         {
@@ -413,13 +413,13 @@ namespace Janus.Windows.GridEX
                                         finally
                                         {
                                             {
-                                                row.JNSBF.a().EndUpdate();
+                                                row.JNSBF.GetTableRows().EndUpdate();
                                             }
                                         }
                                     }
                                 }
                                 row.a(false);
-                                if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
+                                if (row != null && row.JNSBF != null && row.JNSBF.GetTableRows() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
                                     // handler, so it is added through a(row.DataRow). Objects the
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().Remake();
+                                            row.JNSBF.GetTableRows().Remake();
                                         }
                                         else
                                         {
@@ -436,19 +436,19 @@ namespace Janus.Windows.GridEX
                                             {
                                                 dataRow = row.JNSBF.Data;
                                             }
-                                            row.JNSBF.a().Remake();
+                                            row.JNSBF.GetTableRows().Remake();
                                         }
                                     }
                                     else
                                     {
-                                        row.JNSBF.a().a(row.DataRow);
+                                        row.JNSBF.GetTableRows().AddItem(row.DataRow);
                                     }
                                 }
                                 // The check state read before the commit is moved to the row found
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    InternalRow addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
+                                    InternalRow addedRow = row.JNSBF.GetTableRows().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -573,14 +573,14 @@ namespace Janus.Windows.GridEX
                 OnGetNewRow(args);
                 if (args.NewRow == null)
                 {
-                    manager = row.JNSBF.a().a();
+                    manager = row.JNSBF.GetTableRows().GetCurrencyManager();
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     cga.PositionChanged -= new EventHandler(a);
                     newRow = row.JNSBF.GetNewRow();
                     int position = manager.Position;
-                    row.JNSBF.a(position);
+                    row.JNSBF.SetBoundIndex(position);
                     cga.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
@@ -810,7 +810,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.GetRows().ListDisplayCount; i++)
                 {
                     InternalRow card = cgg.GetRows().GetDisplayedRow(i);
-                    card.b(false);
+                    card.SetCardExpanded(false);
                 }
             }
             InvalidateRecords();
@@ -823,7 +823,7 @@ namespace Janus.Windows.GridEX
                 for (int i = 0; i < cgg.GetRows().ListDisplayCount; i++)
                 {
                     InternalRow card = cgg.GetRows().GetDisplayedRow(i);
-                    card.b(true);
+                    card.SetCardExpanded(true);
                 }
             }
             InvalidateRecords();

@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.cis.RowType == RowType.NewRecord && this.cis.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.cis.JNSBF.a();
+							ChildTableRows filterManager = this.cis.JNSBF.GetTableRows();
 							filterManager.Remake();
 						}
 						if (this.cis.RowType != RowType.FilterRow)

@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX
 					ensureVisible = true;
 				}
 			}
-			if (item.d())
+			if (item.IsSelectorCell())
 			{
 				ensureVisible = true;
 			}
@@ -372,7 +372,7 @@ namespace Janus.Windows.GridEX
 			{
 			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
-				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -383,12 +383,12 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.IsCheckBoxCell());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelectionSameTable:
-				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -442,12 +442,12 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.cit && button == MouseButtons.Left)
 					{
-						this.startEditing(true, '\0', this.cpa && !item.c());
+						this.startEditing(true, '\0', this.cpa && !item.IsCheckBoxCell());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelection:
-				if (!item.d() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && !item.d())
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && !item.IsSelectorCell())
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX
 						this.af();
 						if (item.Column == this.cit && button == MouseButtons.Left)
 						{
-							this.startEditing(true, '\0', this.cpa && !item.c());
+							this.startEditing(true, '\0', this.cpa && !item.IsCheckBoxCell());
 						}
 					}
 				}

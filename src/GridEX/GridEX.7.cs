@@ -758,21 +758,21 @@ namespace Janus.Windows.GridEX
 		{
 			if (cgr == View.TableView)
 			{
-				if (by.c() != @do)
+				if (by.GetExpanded() != @do)
 					this.d(by);
 			}
 			else
 			{
-				if (by.d() != @do)
+				if (by.GetCardExpanded() != @do)
 					this.e(by);
 			}
 		}
         
 		internal void d(InternalRow by)
 		{
-			if (by.a().q() || by.RowType == InternalRowType.Record)
+			if (by.GetTableRows().CanExpand() || by.RowType == InternalRowType.Record)
 			{
-				by.a(! by.c());
+				by.SetExpanded(! by.GetExpanded());
 				this.InvalidateRecords();
 			}
 		}
@@ -781,7 +781,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (cjq)
 			{
-				by.b(! by.d());
+				by.SetCardExpanded(! by.GetCardExpanded());
 				this.InvalidateRecords();
 			}
 		}

@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX
                                             maxHeightForRowOnEachTable += cjv;
                                             tableTotalHeight += cjv;
                                         }
-                                        if (currentTable.l() || lister.GetCursorRow().i() || lastRow == null) {
+                                        if (currentTable.l() || lister.GetCursorRow().IsFirstInList() || lastRow == null) {
                                             // calculate table Header Height
                                             GridEXFormatStyle tableEmptyRowFormatting = CreateHeaderFormatStyle(currentTable);
                                             headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
 
                 if (row.IsSelected == false) {
                     item = new GridEXSelectedItem(this, row);
-                    row.e(true);
+                    row.SetSelected(true);
 
                     invalidateRow(row);
                     ciw.AddInternal(item);
@@ -527,7 +527,7 @@ namespace Janus.Windows.GridEX
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
-                item.rowData.e(false);
+                item.rowData.SetSelected(false);
                 item.isValid = false;
                 invalidateRow(item.rowData);
 
@@ -540,7 +540,7 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 foreach (GridEXSelectedItem item in ciw) {
-                    item.rowData.e(false);
+                    item.rowData.SetSelected(false);
                     invalidateRow(item.rowData);
                     item.isValid = false;
                 }

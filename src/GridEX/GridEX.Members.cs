@@ -468,7 +468,7 @@ namespace Janus.Windows.GridEX
 		{
 			foreach (GridEXSelectedItem item in this.ciw)
 				if (item.rowData != null)
-					item.rowData.e(false);
+					item.rowData.SetSelected(false);
 			this.ciw.ClearInternal();
 			this.invalidateAllSelection();
 			if (!this.cix)
@@ -668,7 +668,7 @@ namespace Janus.Windows.GridEX
 				if (row != null)
 				{
 					item.rowData = row;
-					row.e(true);
+					row.SetSelected(true);
 				}
 			}
 		}
@@ -787,7 +787,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (row == null || row.JNSBF == null || row.JNSBF.Data != null)
 				return;
-			ChildTableRows rows = row.JNSBF.a();
+			ChildTableRows rows = row.JNSBF.GetTableRows();
 			if (rows != null)
 				row.JNSBF.SetDataRow(rows.NewItem());
 		}
@@ -1045,7 +1045,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (row != null && this.cjq)
 			{
-				row.b(!row.d());
+				row.SetCardExpanded(!row.GetCardExpanded());
 				this.InvalidateRecords();
 			}
 		}

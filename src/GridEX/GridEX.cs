@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
 				if (this.awr != null)
 				{
 					this.awr.a(this.cgg.GetRows().RootListDisplayCount);
-					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.a() != null)
+					if (this.cis != null && this.cis.JNSBF != null && this.cis.JNSBF.GetTableRows() != null)
 					{
 						if (this.cis.Table.IsRootTable && this.cis.RowType == RowType.NewRecord)
 						{

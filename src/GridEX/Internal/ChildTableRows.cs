@@ -321,7 +321,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The currency manager of the list the rows show.
 		/// </summary>
-		internal CurrencyManager a()
+		internal CurrencyManager GetCurrencyManager()
 		{
 			DataManager manager = this.table == null ? null : this.table.DataManager;
 			return manager == null ? null : manager.BindingDataSource;
@@ -330,7 +330,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Adds item (a new object a GetNewRow handler made) to the data source.
 		/// </summary>
-		internal void a(object item)
+		internal void AddItem(object item)
 		{
 			if (this.dataSource != null && !this.dataSource.Contains(item))
 				this.dataSource.Add(item);
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Whether the rows can expand (the table has child tables).
 		/// </summary>
-		internal bool q()
+		internal bool CanExpand()
 		{
 			return this.table != null && this.table.ChildTables.Count > 0;
 		}

@@ -2635,7 +2635,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// The rows of the table the row is in (the owner of its list).
         /// </summary>
-        internal ChildTableRows a()
+        internal ChildTableRows GetTableRows()
         {
             return rowsOwner == null ? null : rowsOwner.RowChildrenOwner;
         }
@@ -2643,7 +2643,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Sets the index of the row's item in the data source (a new record once added).
         /// </summary>
-        internal void a(int boundIndex)
+        internal void SetBoundIndex(int boundIndex)
         {
             BoundRowIndex = boundIndex;
         }
@@ -2653,12 +2653,12 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the row's children show (table view).
         /// </summary>
-        internal bool c()
+        internal bool GetExpanded()
         {
             return Expanded;
         }
 
-        internal void a(bool expanded)
+        internal void SetExpanded(bool expanded)
         {
             Expanded = expanded;
         }
@@ -2666,12 +2666,12 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the row's card shows its fields (card view).
         /// </summary>
-        internal bool d()
+        internal bool GetCardExpanded()
         {
             return cardExpanded;
         }
 
-        internal void b(bool expanded)
+        internal void SetCardExpanded(bool expanded)
         {
             cardExpanded = expanded;
         }
@@ -2679,7 +2679,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the row is still in a list.
         /// </summary>
-        internal bool o()
+        internal bool IsInList()
         {
             return rowsOwner != null;
         }
@@ -2914,7 +2914,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the row starts its list (the first row after its list's header).
         /// </summary>
-        internal bool i()
+        internal bool IsFirstInList()
         {
             return ListIndex == 0;
         }
@@ -2922,7 +2922,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Marks the row selected or not.
         /// </summary>
-        internal void e(bool selected)
+        internal void SetSelected(bool selected)
         {
             IsSelected = selected;
         }

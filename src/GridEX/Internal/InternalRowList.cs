@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX.Internal
                     // The row can carry child lists only when the table has child tables.
                     InternalRow item = new InternalRow(this, i, InternalRowType.Record, (this.Table.ChildTables.Count > 0), sourceList[i]);
                     // The row's place in the source list is its bound index.
-                    item.a(i);
+                    item.SetBoundIndex(i);
                     this.Add(item);
                 }
             }

@@ -90,7 +90,7 @@ namespace Janus.Windows.GridEX.Internal
         /// Whether the item is a check box cell (a click toggles it instead of starting an edit
         /// later).
         /// </summary>
-        internal bool c()
+        internal bool IsCheckBoxCell()
         {
             return this.Column != null && this.Column.ColumnType == ColumnType.CheckBox;
         }
@@ -98,7 +98,7 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the item is a row selector cell (a click on it always changes the selection).
         /// </summary>
-        internal bool d()
+        internal bool IsSelectorCell()
         {
             return this.Column != null && this.Column.ActAsSelector;
         }
