@@ -149,9 +149,9 @@ namespace Janus.Windows.GridEX
         {
             if (ciy != null)
             {
-                if (ciy.j() != null)
+                if (ciy.GetUpDownControl() != null)
                 {
-                    ciy.j().u();
+                    ciy.GetUpDownControl().u();
                 }
                 ciy.Hide();
             }
@@ -206,10 +206,10 @@ namespace Janus.Windows.GridEX
                             }
                         }
                     }
-                    ciy.a(bounds, clip);
+                    ciy.PlaceOverCell(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();
@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
                                 chg = true;
                                 if (!ciy.Focused)
                                 {
-                                    ciy.m();
+                                    ciy.FocusEditor();
                                 }
                                 chg = false;
                             }

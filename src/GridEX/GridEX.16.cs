@@ -247,7 +247,7 @@ namespace Janus.Windows.GridEX
 				this.startEditing(false, '\0', false);
 
 			if (ciy != null)
-				ciy.u();
+				ciy.SelectAll();
 		}
 		#endregion
 
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return ciy != null && ciy.s();
+				return ciy != null && ciy.IsDroppedDown();
 			}
 			set
 			{
@@ -622,10 +622,10 @@ namespace Janus.Windows.GridEX
 					this.startEditing(false, '\0', false);
 					if (ciy != null)
 					{
-						ciy.c(value);
+						ciy.SetDroppedDown(value);
 						if (Control.MouseButtons == MouseButtons.None)
 						{
-							Control editControl = ciy.t();
+							Control editControl = ciy.GetDropControl();
 							if (editControl != null && !editControl.Capture)
 								GridUtilities.SetCapture(editControl, true);
 						}

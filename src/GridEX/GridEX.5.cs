@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (this.CurrentCellDroppedDown)
 			{
-				Control dropDown = this.ciy.t();
+				Control dropDown = this.ciy.GetDropControl();
 				if (dropDown != null && !dropDown.Capture)
 				{
 					GridUtilities.SetCapture(dropDown, true);
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (!this.ciy.ContainsFocus)
 						{
-							this.ciy.m();
+							this.ciy.FocusEditor();
 						}
 					}
 					else

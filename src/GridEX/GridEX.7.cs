@@ -575,8 +575,8 @@ namespace Janus.Windows.GridEX
                         this.MouseDownElement.IsPressed = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
-                            if (this.ciy != null && this.ciy.j() != null)
-                                this.ciy.j().w();
+                            if (this.ciy != null && this.ciy.GetUpDownControl() != null)
+                                this.ciy.GetUpDownControl().w();
                         }
                         this.invalidateRow(this.chi);
                     }
@@ -586,8 +586,8 @@ namespace Janus.Windows.GridEX
                     this.MouseDownElement.IsPressed = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
-                        if (this.ciy != null && this.ciy.j() != null)
-                            this.ciy.j().v();
+                        if (this.ciy != null && this.ciy.GetUpDownControl() != null)
+                            this.ciy.GetUpDownControl().v();
                     }
                     this.invalidateRow(this.chi);
                 }

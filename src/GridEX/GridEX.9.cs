@@ -921,14 +921,14 @@ namespace Janus.Windows.GridEX
                         // The cached editor is made the first time a cell is edited.
                         if (cja == null)
                             cja = new EditControls.EditControlHost();
-                        cja.n();
+                        cja.PrepareForEdit();
                         ciy = cja;
                         ciy.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
-                            ciy.a(EditorsControlStyle);
+                            ciy.SetControlStyle(EditorsControlStyle);
                         else
-                            ciy.a(axc);
+                            ciy.SetControlStyle(axc);
                         if (Controls.Contains((Control)ciy) == false) {
                             Controls.Add((Control)ciy);
                         }
@@ -945,8 +945,8 @@ namespace Janus.Windows.GridEX
                                     img = O().Images[imgIndex];
                                 }
                             }
-                            ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
-                            ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            ciy.StartEdit(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
+                            ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         BindEditControl();
 
@@ -965,14 +965,14 @@ namespace Janus.Windows.GridEX
                             editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
                             if (ciy != null) {
-                                ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                                ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
                 }
                 
                 if (displayImmediately && ciy != null) {
-                    ciy.k();
+                    ciy.StartAtOnce();
                 }
 
                 if (ciy != null) {
@@ -999,7 +999,7 @@ namespace Janus.Windows.GridEX
                 }
                 InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
+                ciy.StartEdit(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
             private void filterEdit(LayoutItem cell, char keyChar, bool displayImmediately, bool startTimer) {
                 if (cell.Column.ActAsSelector) {
@@ -1009,9 +1009,9 @@ namespace Janus.Windows.GridEX
                     cja = new EditControls.EditControlHost();
                 ciy = cja;
                 if (HasEditorsControlStyle)
-                    ciy.a(EditorsControlStyle);
+                    ciy.SetControlStyle(EditorsControlStyle);
                 else
-                    ciy.a(axc);
+                    ciy.SetControlStyle(axc);
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = GetFilterBarStyle((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
@@ -1026,12 +1026,12 @@ namespace Janus.Windows.GridEX
                     }
                     InitCustomEditEventArgs e = new InitCustomEditEventArgs(cis, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.a(this, cell.Column, style3, val, cjz, false, e.EditControl);
+                    ciy.StartFilterEdit(this, cell.Column, style3, val, cjz, false, e.EditControl);
                 }
                 else {
-                    ciy.a(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
+                    ciy.StartFilterEdit(this, cell.Column, style2, val, cjz, displayImmediately, (Control)null);
                 }
-                ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 BindEditControl();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
@@ -1051,7 +1051,7 @@ namespace Janus.Windows.GridEX
                 if (sender == ciy) {
                     MouseDownElement = null;
                     if (cis.RowType != RowType.FilterRow) {
-                        OnDropDownHide(new DropDownHideEventArgs(ciy.column, e.a()));
+                        OnDropDownHide(new DropDownHideEventArgs(ciy.column, e.IsCancelled()));
                     }
                     else {
                         AcceptEdit();

@@ -126,7 +126,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal UpDownBase j()
+		internal UpDownBase GetUpDownControl()
 		{
 			return this.UpDownControl;
 		}
@@ -295,7 +295,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal void a(ControlStyle style)
+		internal void SetControlStyle(ControlStyle style)
 		{
 			this.controlStyle = style;
 			if (this.DropDownEditor != null)
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Starts editing a cell of the column with the value, in the column's edit type. A custom
 		/// edit hosts the control the InitCustomEdit handler gave.
 		/// </summary>
-		internal void a(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, Image image, bool displayImmediately, Control customControl)
+		internal void StartEdit(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, Image image, bool displayImmediately, Control customControl)
 		{
 			this.Start(grid, column, column.EditType, style, value, customControl);
 		}
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Starts editing the filter row's cell of the column. Its edit type is the column's filter
 		/// edit type, or the column's edit type when it is SameAsEditType.
 		/// </summary>
-		internal void a(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, FilterMode filterMode, bool displayImmediately, Control customControl)
+		internal void StartFilterEdit(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, FilterMode filterMode, bool displayImmediately, Control customControl)
 		{
 			this.filterMode = filterMode;
 			EditType type;
@@ -539,7 +539,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Places the host over the cell. Only the part inside the clip shows, so an editor under
 		/// frozen columns or past the grid's edge is cut.
 		/// </summary>
-		internal void a(Rectangle bounds, Rectangle clip)
+		internal void PlaceOverCell(Rectangle bounds, Rectangle clip)
 		{
 			base.Bounds = bounds;
 			Rectangle visible = Rectangle.Intersect(bounds, clip);
@@ -557,7 +557,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// The width of the cell, which a drop-down list takes as its least width.
 		/// </summary>
-		internal void b(int width)
+		internal void SetCellWidth(int width)
 		{
 			this.cellWidth = width;
 		}
@@ -566,7 +566,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Called when the edit starts at once (a click on the cell): a check box turns, a
 		/// drop-down opens.
 		/// </summary>
-		internal void k()
+		internal void StartAtOnce()
 		{
 			if (this.editControl == this.checkEditor && this.checkEditor != null)
 			{
@@ -581,7 +581,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Moves the focus to the editor.
 		/// </summary>
-		internal void m()
+		internal void FocusEditor()
 		{
 			if (this.editControl != null)
 			{
@@ -592,7 +592,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Makes the host ready for a new edit.
 		/// </summary>
-		internal void n()
+		internal void PrepareForEdit()
 		{
 			if (this.editType == EditType.Custom)
 			{
@@ -609,12 +609,12 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Whether the drop-down of the editor is open.
 		/// </summary>
-		internal bool s()
+		internal bool IsDroppedDown()
 		{
 			return this.DropDownEditor != null && this.DropDownEditor.DroppedDown;
 		}
 
-		internal void c(bool droppedDown)
+		internal void SetDroppedDown(bool droppedDown)
 		{
 			if (this.DropDownEditor != null)
 			{
@@ -625,15 +625,15 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// The open drop-down control, or null.
 		/// </summary>
-		internal Control t()
+		internal Control GetDropControl()
 		{
-			return this.s() ? this.DropDownEditor.GetDropControl() : null;
+			return this.IsDroppedDown() ? this.DropDownEditor.GetDropControl() : null;
 		}
 
 		/// <summary>
 		/// Selects the whole text of a text editor.
 		/// </summary>
-		internal void u()
+		internal void SelectAll()
 		{
 			if (this.editControl is TextBoxBase)
 			{
@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// </summary>
 		internal void ShowDropDown()
 		{
-			this.c(true);
+			this.SetDroppedDown(true);
 		}
 
 		/// <summary>
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// </summary>
 		internal void ButtonPressed()
 		{
-			this.c(!this.s());
+			this.SetDroppedDown(!this.IsDroppedDown());
 		}
 
 		internal void ChangeDelayed(bool delayed)
@@ -826,7 +826,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
-			this.m();
+			this.FocusEditor();
 		}
 
 		private void Editor_KeyDown(object sender, KeyEventArgs e)

@@ -15,7 +15,7 @@ namespace Janus.Windows.GridEX.EditControls
 			this.cancelled = cancelled;
 		}
 
-		internal bool a()
+		internal bool IsCancelled()
 		{
 			return this.cancelled;
 		}
