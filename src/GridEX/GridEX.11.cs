@@ -151,7 +151,7 @@ namespace Janus.Windows.GridEX
             {
                 if (ciy.GetUpDownControl() != null)
                 {
-                    ciy.GetUpDownControl().u();
+                    ciy.GetUpDownControl().StopRepeat();
                 }
                 ciy.Hide();
             }

@@ -1158,7 +1158,7 @@ namespace Janus.Windows.GridEX
                     // released over its button.
                     if (ciy != null && ciy.UpDownControl != null)
                     {
-                        ciy.UpDownControl.u();
+                        ciy.UpDownControl.StopRepeat();
                     }
                 }
                 invalidateRow(MouseDownElement);

@@ -576,7 +576,7 @@ namespace Janus.Windows.GridEX
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.ciy != null && this.ciy.GetUpDownControl() != null)
-                                this.ciy.GetUpDownControl().w();
+                                this.ciy.GetUpDownControl().ResumeRepeat();
                         }
                         this.invalidateRow(this.chi);
                     }
@@ -587,7 +587,7 @@ namespace Janus.Windows.GridEX
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.ciy != null && this.ciy.GetUpDownControl() != null)
-                            this.ciy.GetUpDownControl().v();
+                            this.ciy.GetUpDownControl().SuspendRepeat();
                     }
                     this.invalidateRow(this.chi);
                 }

@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
 			int lineHeight = (int)Math.Ceiling(this.gridEX.Font.GetHeight(e.Graphics)) + 4;
 			GridEXTable table = this.gridEX.RootTable;
 			TablePager pager = new TablePager(page, 1f);
-			pager.a(this.PrintLine(e.Graphics, table, null, page, pager.Top, lineHeight, false));
+			pager.AddLine(this.PrintLine(e.Graphics, table, null, page, pager.Top, lineHeight, false));
 			int first = this.nextRow;
 			while (this.nextRow < this.rows.Count)
 			{
@@ -144,8 +144,8 @@ namespace Janus.Windows.GridEX
 				if (this.nextRow > first && height > pager.AvailableHeight)
 					break;
 				if (header)
-					pager.a(this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, false));
-				pager.a(this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, false));
+					pager.AddLine(this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, false));
+				pager.AddLine(this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, false));
 				table = row.Table;
 				this.nextRow++;
 			}
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX
 				for (GridEXTable parent = table.ParentTable; parent != null; parent = parent.ParentTable)
 					indent += 16;
 				layout = new TableLayout(table);
-				layout.a(indent, page.Width, true);
+				layout.FitColumns(indent, page.Width, true);
 				this.layouts[table] = layout;
 			}
 			return layout;
@@ -285,7 +285,7 @@ namespace Janus.Windows.GridEX
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
 				LayoutCard card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
-				if (!pager.a(card))
+				if (!pager.AddCard(card))
 					break;
 				foreach (LayoutItem item in card.Items)
 					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);

@@ -408,7 +408,7 @@ namespace Controls.Tests
                     form.Controls.Add(combo);
                     Call(combo, "SetColorScheme", new ControlStyle());
                     comboType.GetProperty("FormatString").SetValue(combo, "d", null);
-                    Call(combo, "b", (object)new DateTime(2026, 4, 15));
+                    Call(combo, "LoadValue", (object)new DateTime(2026, 4, 15));
                     comboType.GetProperty("ShortDayOfWeekFormat").SetValue(combo, "Today", null);
                     comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
                     Control calendar = (Control)Call(combo, "GetDropControl");

@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else if (this.editControl == this.calendarEditor && this.calendarEditor != null)
 				{
-					this.calendarEditor.b(value == DBNull.Value ? null : value);
+					this.calendarEditor.LoadValue(value == DBNull.Value ? null : value);
 				}
 				else if (this.editControl == this.textEditor && this.textEditor != null)
 				{

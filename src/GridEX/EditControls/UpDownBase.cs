@@ -67,7 +67,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Stops repeating.
 		/// </summary>
-		internal void u()
+		internal void StopRepeat()
 		{
 			this.repeatDirection = 0;
 			this.repeatSuspended = false;
@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Pauses repeating while the pointer is off the pressed button.
 		/// </summary>
-		internal void v()
+		internal void SuspendRepeat()
 		{
 			this.repeatSuspended = true;
 		}
@@ -86,7 +86,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Goes on repeating when the pointer is back over the pressed button.
 		/// </summary>
-		internal void w()
+		internal void ResumeRepeat()
 		{
 			this.repeatSuspended = false;
 		}
@@ -153,7 +153,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			this.u();
+			this.StopRepeat();
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)

@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal void AdjustColumnWidths(int cellSpacing, bool adjust)
 		{
-			a(cellSpacing, GetColumnsWidth(0, ColumnCount - 1) + cellSpacing, adjust);
+			FitColumns(cellSpacing, GetColumnsWidth(0, ColumnCount - 1) + cellSpacing, adjust);
 		}
 		
 		/// <summary>
@@ -866,7 +866,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Takes a printed line of the given height onto the page.
 		/// </summary>
-		internal void a(int height)
+		internal void AddLine(int height)
 		{
 			usedHeight += height;
 			rowCount++;
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// Places the card under the last one, or at the top of the next card column when it does not fit there;
 		/// false when the page's card columns are full.
 		/// </summary>
-		internal bool a(LayoutCard card)
+		internal bool AddCard(LayoutCard card)
 		{
 			int column = cardIndex == 0 ? 0 : pages.GetItem(cardIndex - 1).CardColumn;
 			if (currentY > headerTop && currentY + card.GetHeight() > headerTop + pageHeight)

@@ -8,7 +8,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// Starts the columns offset after the left edge (the indent of a child table) and, with adjust, narrows
 		/// them in proportion so that the whole layout (TotalWidth) fits in width.
 		/// </summary>
-		internal void a(int offset, int width, bool adjust)
+		internal void FitColumns(int offset, int width, bool adjust)
 		{
 			this.widthOffset = offset;
 			int columnsWidth = this.GetColumnsWidth(0, this.ColumnCount - 1);

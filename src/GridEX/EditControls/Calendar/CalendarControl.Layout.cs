@@ -61,9 +61,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     Rectangle header = monthLayout.Bounds;
                     header.Offset(origin);
                     month.Bounds = header;
-                    month.a(dayWidth, dayHeight, marginWidth, origin);
+                    month.LayOut(dayWidth, dayHeight, marginWidth, origin);
                     month.Offset = row * columns + column;
-                    month.a(firstMonth.AddMonths(month.Offset), firstDay);
+                    month.SetMonth(firstMonth.AddMonths(month.Offset), firstDay);
                     months[row, column] = month;
                 }
             }
@@ -71,7 +71,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Rectangle lastHeader = months[0, columns - 1].Bounds;
             scrollButtons[0] = new Rectangle(firstHeader.Left, firstHeader.Top, firstHeader.Height, firstHeader.Height);
             scrollButtons[1] = new Rectangle(lastHeader.Right - lastHeader.Height, lastHeader.Top, lastHeader.Height, lastHeader.Height);
-            displayRange = new DateRange(months[0, 0].Coverage.a(), months[rows - 1, columns - 1].Coverage.b());
+            displayRange = new DateRange(months[0, 0].Coverage.GetStart(), months[rows - 1, columns - 1].Coverage.GetEnd());
 
             // The buttons sit side by side, centred under the days of the first panel.
             Rectangle lastWeek = months[0, 0].GetDay(5, 0).Bounds;
@@ -88,9 +88,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             noneButton.Visible = noneWidth > 0;
             noneButton.Enabled = true;
 
-            if (selectionRange.a() != null && selectionRange.b() != null)
+            if (selectionRange.GetStart() != null && selectionRange.GetEnd() != null)
             {
-                for (DateTime date = (DateTime)selectionRange.a(); GridUtilities.CompareDates(date, selectionRange.b()) <= 0; date = date.AddDays(1))
+                for (DateTime date = (DateTime)selectionRange.GetStart(); GridUtilities.CompareDates(date, selectionRange.GetEnd()) <= 0; date = date.AddDays(1))
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)

@@ -845,7 +845,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     headerBounds.Inflate(-4, 0);
                 }
                 monthLayout.Bounds = headerBounds;
-                monthLayout.a(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
+                monthLayout.LayOut(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
                 graphics.Dispose();
                 graphics = null;
             }
@@ -1104,7 +1104,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (GridUtilities.CompareDates(date, displayRange.a()) < 0 || GridUtilities.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.GetStart()) < 0 || GridUtilities.CompareDates(date, displayRange.GetEnd()) > 0)
             {
                 return null;
             }
@@ -1113,9 +1113,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 for (int column = 0; column < monthColumns; column++)
                 {
                     CalendarMonth month = months[row, column];
-                    if (GridUtilities.CompareDates(date, month.Coverage.a()) >= 0)
+                    if (GridUtilities.CompareDates(date, month.Coverage.GetStart()) >= 0)
                     {
-                        if (GridUtilities.CompareDates(date, month.Coverage.b()) <= 0)
+                        if (GridUtilities.CompareDates(date, month.Coverage.GetEnd()) <= 0)
                         {
                             return month;
                         }
@@ -1184,7 +1184,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return null;
             }
-            if (GridUtilities.CompareDates(date, displayRange.a()) < 0 || GridUtilities.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.GetStart()) < 0 || GridUtilities.CompareDates(date, displayRange.GetEnd()) > 0)
             {
                 return null;
             }
@@ -1266,7 +1266,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 // Switching to Range with no range yet starts from a one-day range on
                 // selectedDate.
-                if (selectionRange.a() == null && selectionRange.b() == null)
+                if (selectionRange.GetStart() == null && selectionRange.GetEnd() == null)
                 {
                     a(new DateRange(selectedDate, selectedDate));
                     return;
@@ -1281,13 +1281,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             DateRange newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
-            if (GridUtilities.CompareDates(newRange.a(), newRange.b()) > 0)
+            if (GridUtilities.CompareDates(newRange.GetStart(), newRange.GetEnd()) > 0)
             {
-                DateTime start = (DateTime)newRange.a();
-                newRange.a(newRange.b());
-                newRange.b(start);
+                DateTime start = (DateTime)newRange.GetStart();
+                newRange.SetStart(newRange.GetEnd());
+                newRange.SetEnd(start);
             }
-            int dayCount = CountDays((DateTime)newRange.a(), (DateTime)newRange.b());
+            int dayCount = CountDays((DateTime)newRange.GetStart(), (DateTime)newRange.GetEnd());
             DateTime anchor;
             // Ranges longer than maxSelectionCount are trimmed at the end away from the anchor.
             // With anchor January 10 and a maximum of 7, dragging back gives January 4 to 10, and
@@ -1297,32 +1297,32 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 if (rangeAnchor == null)
                 {
-                    anchor = (DateTime)newRange.a();
-                    newRange.b(anchor.AddDays((double)maxSelectionCount));
+                    anchor = (DateTime)newRange.GetStart();
+                    newRange.SetEnd(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (GridUtilities.CompareDates(rangeAnchor, newRange.a()) < 0)
+                else if (GridUtilities.CompareDates(rangeAnchor, newRange.GetStart()) < 0)
                 {
                     anchor = (DateTime)rangeAnchor;
-                    newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
+                    newRange.SetStart(anchor.AddDays((double)(-maxSelectionCount + 1)));
                 }
                 else
                 {
                     anchor = (DateTime)rangeAnchor;
-                    newRange.b(anchor.AddDays((double)(maxSelectionCount - 1)));
+                    newRange.SetEnd(anchor.AddDays((double)(maxSelectionCount - 1)));
                 }
             }
-            if (newRange.a() == selectionRange.a() && newRange.b() == selectionRange.b())
+            if (newRange.GetStart() == selectionRange.GetStart() && newRange.GetEnd() == selectionRange.GetEnd())
             {
                 return;
             }
             // Days of the old range are cleared and days of the new range marked. Only their cells
             // join the repaint region. Days outside the displayed months are skipped because
             // GetDayForDate returns null for them.
-            if (selectionRange.a() != null && selectionRange.b() != null)
+            if (selectionRange.GetStart() != null && selectionRange.GetEnd() != null)
             {
                 DateTime date;
-                date = (DateTime)selectionRange.a();
-                while (GridUtilities.CompareDates(date, selectionRange.b()) <= 0)
+                date = (DateTime)selectionRange.GetStart();
+                while (GridUtilities.CompareDates(date, selectionRange.GetEnd()) <= 0)
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)
@@ -1335,20 +1335,20 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
             }
             // A range with one end missing becomes a single day.
-            if (newRange.a() == null)
+            if (newRange.GetStart() == null)
             {
-                newRange.a(newRange.b());
+                newRange.SetStart(newRange.GetEnd());
             }
-            if (newRange.b() == null)
+            if (newRange.GetEnd() == null)
             {
-                newRange.b(newRange.a());
+                newRange.SetEnd(newRange.GetStart());
             }
             selectionRange = newRange;
-            if (selectionRange.a() != null && selectionRange.b() != null)
+            if (selectionRange.GetStart() != null && selectionRange.GetEnd() != null)
             {
                 DateTime date;
-                date = (DateTime)selectionRange.a();
-                while (GridUtilities.CompareDates(date, selectionRange.b()) <= 0)
+                date = (DateTime)selectionRange.GetStart();
+                while (GridUtilities.CompareDates(date, selectionRange.GetEnd()) <= 0)
                 {
                     CalendarDay day = GetDayForDate(date);
                     if (day != null)

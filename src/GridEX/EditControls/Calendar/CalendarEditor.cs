@@ -200,7 +200,7 @@ internal class CalendarEditor : DropDownEditorBase
 	/// Loads a value without counting it as a user edit. modified is cleared after the Text change,
 	/// because OnTextChanged always sets it.
 	/// </summary>
-	internal void b(object value){
+	internal void LoadValue(object value){
 		if (value is string){
 			this.Text = (string)value;
 			this.modified = false;

@@ -16,24 +16,24 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             _End = End;
         }
 
-        public object a()
+        public object GetStart()
         {
             return _Start;
         }
 
-        public void a(object value)
+        public void SetStart(object value)
         {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
                 _Start = value;
         }
 
-        public object b()
+        public object GetEnd()
         {
             return _End;
         }
 
-        public void b(object value)
+        public void SetEnd(object value)
         {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (date == null)
                 return false;
-            if (GridUtilities.CompareDates(date, _coverage.a()) > 0 && GridUtilities.CompareDates(date, _coverage.b()) < 0)
+            if (GridUtilities.CompareDates(date, _coverage.GetStart()) > 0 && GridUtilities.CompareDates(date, _coverage.GetEnd()) < 0)
                 return true;
             return false;
         }
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         internal CalendarDay GetDay(object date)
         {
-            if (date is DateTime && (GridUtilities.CompareDates(date, _coverage.a()) >= 0 && GridUtilities.CompareDates(date, _coverage.b()) <= 0))
+            if (date is DateTime && (GridUtilities.CompareDates(date, _coverage.GetStart()) >= 0 && GridUtilities.CompareDates(date, _coverage.GetEnd()) <= 0))
             {
                 DateTime day = (DateTime)date;
                 int row;
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// weeks of day cells, then room for the Today and None buttons. Both side margins are
         /// marginWidth wide.
         /// </summary>
-        internal void a(int dayWidth, int dayHeight, int marginWidth, Point origin)
+        internal void LayOut(int dayWidth, int dayHeight, int marginWidth, Point origin)
         {
             int left = origin.X + marginWidth + 1;
             int top = this.Bounds.Bottom + 2;
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// Shows the month of date, its weeks starting on firstDayOfWeek: the days of the month and
         /// the trailing days of the months around it that fill the six weeks.
         /// </summary>
-        internal void a(DateTime date, DayOfWeek firstDayOfWeek)
+        internal void SetMonth(DateTime date, DayOfWeek firstDayOfWeek)
         {
             this._year = date.Year;
             this._month_number = date.Month;
