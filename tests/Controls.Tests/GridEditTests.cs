@@ -428,10 +428,10 @@ namespace Controls.Tests
                     comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
                     Call(calendar, "ProcessDialogKey", Keys.Right);
                     Call(calendar, "ProcessDialogKey", Keys.PageDown);
-                    Assert.Equal(new DateTime(2026, 5, 21), Call(calendar, "y"));
+                    Assert.Equal(new DateTime(2026, 5, 21), Call(calendar, "GetValue"));
                     Rectangle[] arrows = (Rectangle[])Field(calendar, "scrollButtons");
                     Press(calendar, arrows[1]);
-                    Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "s"));
+                    Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "GetFirstMonth"));
                     object today = Field(calendar, "todayButton");
                     Press(calendar, (Rectangle)today.GetType().GetField("Bounds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
                     Assert.Equal(DateTime.Today, comboType.GetProperty("SelectedDate").GetValue(combo, null));

@@ -26,9 +26,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             InitializeDefaults();
             firstMonth = new DateTime(firstMonth.Year, firstMonth.Month, 1);
             Controls.Add(monthPicker);
-            i();
-            m();
-            r();
+            Measure();
+            FitMonthPanels();
+            LayOutMonths();
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void a(DateTime date)
         {
             firstMonth = new DateTime(date.Year, date.Month, 1);
-            r();
+            LayOutMonths();
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// arrows at the ends of the headers and the Today and None buttons (shown when they have
         /// a text) under the days. The selection and the marked dates are put on the new days.
         /// </summary>
-        protected internal void r()
+        protected internal void LayOutMonths()
         {
             int rows = Math.Max(1, monthRows);
             int columns = Math.Max(1, monthColumns);
@@ -99,14 +99,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                 }
             }
-            x();
+            MarkDates();
             InvalidateAll();
         }
 
         /// <summary>
         /// Marks the days of the marked dates, primary and secondary, bold.
         /// </summary>
-        protected internal void x()
+        protected internal void MarkDates()
         {
             foreach (CalendarMonth month in months)
             {
@@ -161,11 +161,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// Lays the panels out again when force is set or when their count no longer fits the
         /// size of the calendar.
         /// </summary>
-        private void e(bool force)
+        private void RefitMonthPanels(bool force)
         {
             if (force || months.GetLength(0) != Math.Max(1, monthRows) || months.GetLength(1) != Math.Max(1, monthColumns))
             {
-                r();
+                LayOutMonths();
             }
         }
     }

@@ -118,8 +118,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void a(Font font)
         {
             headerFont = font;
-            i();
-            m();
+            Measure();
+            FitMonthPanels();
         }
 
         public Color e()
@@ -180,7 +180,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     CalendarDay day = GetDayAt(e.X, e.Y);
                     if (day != null)
                     {
-                       g(false);
+                       CloseDropDown(false);
                     } else StartFocusTimer();
                 }
                 // A release outside (the click that opened the drop-down) takes the capture back a
@@ -195,15 +195,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void SelectToday()
         {
             c(DateTime.Now.Date);
-            g(false);
+            CloseDropDown(false);
         }
 
         private void SelectNone()
          {
-            // selectedDate keeps its value. Only the flag changes, and y() reports null from then
+            // selectedDate keeps its value. Only the flag changes, and GetValue() reports null from then
             // on.
             isNullValue = true;
-            g(false);
+            CloseDropDown(false);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -273,7 +273,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     if (!bounds.Contains(e.X, e.Y))
                     {
                         GridUtilities.SetCapture(this, false);
-                        g(true);
+                        CloseDropDown(true);
                         return;
                     }
                 }
@@ -433,7 +433,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintCalendar(Graphics graphics)
         {
-            e(false);
+            RefitMonthPanels(false);
             Rectangle bounds = ClientRectangle;
             graphics.FillRectangle(ColorScheme.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
@@ -779,16 +779,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             set
             {
                 base.Font = value;
-                // boldFont and headerFont follow every font change. i() must measure before m() refits
+                // boldFont and headerFont follow every font change. Measure() must measure before FitMonthPanels() refits
                 // the grid to the new panel size.
                 boldFont = new Font(base.Font, FontStyle.Bold);
                 headerFont = (Font)value.Clone();
-                i();
-                m();
+                Measure();
+                FitMonthPanels();
             }
         }
 
-        protected internal  void i()
+        protected internal  void Measure()
         {
             // CreateGraphics below needs a window handle, so a disposed or disposing control is
             // skipped. Measuring failures are swallowed.
@@ -887,7 +887,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        public DaysOfWeekEnum k()
+        public DaysOfWeekEnum GetFirstDayOfWeek()
         {
             return firstDayOfWeek;
         }
@@ -900,7 +900,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             UpdateDayNames();
         }
 
-        public DayOfWeekAbbreviationEnum l()
+        public DayOfWeekAbbreviationEnum GetDayNameAbbreviation()
         {
             return dayNameAbbreviation;
         }
@@ -909,8 +909,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             dayNameAbbreviation = value;
             UpdateDayNames();
-            i();
-            m();
+            Measure();
+            FitMonthPanels();
         }
 
         /// <summary>
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// snapped to an exact multiple, so no partial panel shows. Example: a 400 by 300 client
         /// with 180 by 160 panels gives 2 by 1 panels and size 360 by 160.
         /// </summary>
-        protected internal void m()
+        protected internal void FitMonthPanels()
         {
             Rectangle bounds = ClientRectangle;
             System.Drawing.Size monthSize = monthLayout.DayAreaSize;
@@ -1042,12 +1042,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             format = null;
         }
 
-        public DateTime s()
+        public DateTime GetFirstMonth()
         {
             return firstMonth;
         }
 
-        public int u()
+        public int GetScrollMonths()
         {
             return scrollMonths;
         }
@@ -1070,7 +1070,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             GridUtilities.SetCapture(this, true);
         }
 
-        public DateTime[] v()
+        public DateTime[] GetMarkedDates()
         {
             return markedDates;
         }
@@ -1078,11 +1078,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void a(DateTime[] dates)
         {
             markedDates = dates;
-            x();
+            MarkDates();
             InvalidateAll();
         }
 
-        public DateTime[] w()
+        public DateTime[] GetSecondaryMarkedDates()
         {
             return secondaryMarkedDates;
         }
@@ -1090,7 +1090,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void b(DateTime[] dates)
         {
             secondaryMarkedDates = dates;
-            x();
+            MarkDates();
             InvalidateAll();
         }
 
@@ -1128,7 +1128,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// Returns null while the value is cleared; otherwise returns selectedDate.
         /// </summary>
-        public object y()
+        public object GetValue()
         {
             if (!isNullValue)
             {
@@ -1139,7 +1139,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         public void c(object value)
         {
-            // A null value shows today's date but keeps isNullValue set, so y() still returns
+            // A null value shows today's date but keeps isNullValue set, so GetValue() still returns
             // null.
             isNullValue = false;
             if (value == null)
@@ -1211,7 +1211,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Invalidate(region);
         }
 
-        public Color z()
+        public Color GetTodayBorderColor()
         {
             return todayBorderColor;
         }
@@ -1226,7 +1226,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return showTodayBorder;
         }
 
-        public void f(bool value)
+        public void SetShowTodayBorder(bool value)
         {
             showTodayBorder = value;
             InvalidateAll();
@@ -1432,10 +1432,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 case Keys.Return:
                 case Keys.F4:
                 case Keys.Alt | Keys.Up:
-                    g(false);
+                    CloseDropDown(false);
                     break;
                 case Keys.Escape:
-                    g(true);
+                    CloseDropDown(true);
                     break;
                 // Tab is reported as not handled, so it goes on to normal focus processing.
                 case Keys.Tab:
@@ -1512,7 +1512,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // processing runs.
             if (msg.Msg == 31)
             {
-                g(true);
+                CloseDropDown(true);
                 base.WndProc(ref msg);
                 return;
             }
@@ -1550,15 +1550,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             droppedDown = true;
             dropDownOwner = owner;
-            // i() remeasures the layout before Width is read below, so the popup is placed using
+            // Measure() remeasures the layout before Width is read below, so the popup is placed using
             // its current size.
-            i();
-            r();
+            Measure();
+            LayOutMonths();
             // The popup's right edge sits 3 px left of the owner's right edge, and its top sits 1
             // px below the owner.
             int left = ownerBounds.Right - Width - 3;
             int top = ownerBounds.Bottom + 1;
-            // The handle returned by NativeMethods.SetParent is kept so that h can pass it back to NativeMethods.SetParent
+            // The handle returned by NativeMethods.SetParent is kept so that HideDropDown can pass it back to NativeMethods.SetParent
             // when the drop-down closes. h then resets it to zero.
             previousParent = NativeMethods.SetParent(Handle, IntPtr.Zero);
             Point location = new Point(left, top);
@@ -1601,7 +1601,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Update();
         }
 
-        internal void g(bool cancel)
+        internal void CloseDropDown(bool cancel)
         {
             // Only an open drop-down (droppedDown true) is closed. Repeated calls from mouse, keys and
             // window messages therefore notify the owner at most once.
@@ -1609,7 +1609,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 return;
             }
-            h(cancel);
+            HideDropDown(cancel);
             if (dropDownOwner != null)
             {
                 // The owner is told after the popup is hidden. The reference is cleared, so the
@@ -1619,9 +1619,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        internal void h(bool cancel)
+        internal void HideDropDown(bool cancel)
         {
-            // droppedDown is cleared before Hide, so any call to g reached while hiding finds the
+            // droppedDown is cleared before Hide, so any call to CloseDropDown reached while hiding finds the
             // drop-down already closed.
             droppedDown = false;
             Hide();

@@ -81,12 +81,12 @@ internal class CalendarEditor : DropDownEditorBase
 	{
 		GridUtilities.FocusControl(this);
 		if (!cancel){
-			if (this.calendar.y() == null){
+			if (this.calendar.GetValue() == null){
 				this.SelectedDate = null;
 				this.Text = "";
 			}
-			else if (this.selectedValue == null || ((DateTime)this.selectedValue).Date != (DateTime)this.calendar.y()) {
-				DateTime date = (DateTime)this.calendar.y();
+			else if (this.selectedValue == null || ((DateTime)this.selectedValue).Date != (DateTime)this.calendar.GetValue()) {
+				DateTime date = (DateTime)this.calendar.GetValue();
 				// Keeps the time of day of the old value. For example, 10:30 on the 3rd, then
 				// picking the 7th, gives 10:30 on the 7th. With no old value the time is midnight.
 				if (this.selectedValue != null)
@@ -95,10 +95,10 @@ internal class CalendarEditor : DropDownEditorBase
 					
 				this.SetSelection(Text.Length, 0);
 				// The event carries the bare calendar date, without the time kept in SelectedDate.
-				this.OnDateSelected(new DateSelectedEventArgs((DateTime)this.calendar.y()));
+				this.OnDateSelected(new DateSelectedEventArgs((DateTime)this.calendar.GetValue()));
 			}
 		}
-		this.calendar.g(cancel);
+		this.calendar.CloseDropDown(cancel);
 		base.OnDropHide(cancel);
 	}
 	
