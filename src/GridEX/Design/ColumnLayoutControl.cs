@@ -211,12 +211,12 @@ namespace Janus.Windows.GridEX.Design
 				{
 					Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					this.resizedItem = jnsck;
-					this.resizeInfo.d = -1;
+					this.resizeInfo.LineX = -1;
 					this.resizing = true;
 					if (jnsck.ItemType == LayoutItemType.ColumnHeader)
-						this.resizeInfo.b = rectangle.Right - jnsck.Column.Width + 8;
+						this.resizeInfo.MinX = rectangle.Right - jnsck.Column.Width + 8;
 					else
-						this.resizeInfo.b = rectangle.Right - jnsck.ColumnSet.Width + 8; 
+						this.resizeInfo.MinX = rectangle.Right - jnsck.ColumnSet.Width + 8; 
 					this.DoDragDrop(this, DragDropEffects.Move);
 					return;
 				}
@@ -331,28 +331,28 @@ namespace Janus.Windows.GridEX.Design
           
 			int x = point.X;
           
-			if (x < this.resizeInfo.b)
+			if (x < this.resizeInfo.MinX)
 			{
-				x = this.resizeInfo.b;
+				x = this.resizeInfo.MinX;
 			}
           
-			if (x == this.resizeInfo.d)
+			if (x == this.resizeInfo.LineX)
 			{
 				return;
 			}
 
 			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
-			if (this.resizeInfo.d != -1)
+			if (this.resizeInfo.LineX != -1)
 			{
-				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
 			}
           
-			this.resizeInfo.d = x;
-			Point point3 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-			Point point4 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+			this.resizeInfo.LineX = x;
+			Point point3 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+			Point point4 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 			System.Windows.Forms.ControlPaint.DrawReversibleLine(point3, point4, Color.Black);
 		}
       
@@ -365,16 +365,16 @@ namespace Janus.Windows.GridEX.Design
           
 			int x = point.X;
           
-			if (x < this.resizeInfo.b)
+			if (x < this.resizeInfo.MinX)
 			{
-				x = this.resizeInfo.b;
+				x = this.resizeInfo.MinX;
 			}
 			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
-			if (this.resizeInfo.d != -1)
+			if (this.resizeInfo.LineX != -1)
 			{
-				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
 			}
           

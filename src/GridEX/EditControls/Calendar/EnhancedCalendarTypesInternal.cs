@@ -324,7 +324,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal Color SelectionForeColor;
         private object _selection;
         private DateTime _month;
-        private IntPtr parenzt;
+        private IntPtr previousParent;
 
         public MonthPicker()
         {
@@ -523,7 +523,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Month = month.AddMonths(-3);
 
             // Show window.
-            this.parenzt = NativeMethods.SetParent(this.Handle, IntPtr.Zero);
+            this.previousParent = NativeMethods.SetParent(this.Handle, IntPtr.Zero);
             this.Location = location;
             NativeMethods.SetWindowPos(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
             GridUtilities.SetCapture(this, true);
@@ -535,8 +535,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal void PerformClose(bool cancel)
         {
             this.Hide();
-            NativeMethods.SetParent(this.Handle, this.parenzt);
-            this.parenzt = IntPtr.Zero;
+            NativeMethods.SetParent(this.Handle, this.previousParent);
+            this.previousParent = IntPtr.Zero;
             this.OwnerCalendar.a(this.Selection);
         }
         #endregion
