@@ -177,7 +177,7 @@ namespace Janus.Windows.GridEX
                 if (this.selectedItems.Count > 0)
                 {
                 int pos = this.Row;
-                JNSBF current = null;
+                InternalRow current = null;
                 if (currentRow != null)
                     current = currentRow.JNSBF.GetRecordInternal();
                 ArrayList al = new ArrayList(this.selectedItems.Count);
@@ -203,7 +203,7 @@ namespace Janus.Windows.GridEX
                     // OnPositionChanged is unhooked so removals do not run it once per row. The
                     // finally block hooks it up again even after an error.
                     currencyManager.PositionChanged -= new EventHandler(a);
-                    foreach (JNSBF r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
+                    foreach (InternalRow r in al) r.Table.SuspendListChanged(); // the rows are made again once, by InitRows
 
 					InternalRowComparer c = new InternalRowComparer() ;
 	                // Rows are removed by DataIndex, and each removal can shift the indices of the
@@ -214,7 +214,7 @@ namespace Janus.Windows.GridEX
 
 					for(int i = 0; i < al.Count; i++)
 					{
-					     JNSBF selRow = (JNSBF)al[i];
+					     InternalRow selRow = (InternalRow)al[i];
 						RowConfiguration jc = selRow.ConfigurationInternal;
 
 						int position = selRow.BoundIndex;
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 				{
 
                 currencyManager.PositionChanged += new EventHandler(a);
-                foreach (JNSBF r in al) r.Table.ResumeListChanged();
+                foreach (InternalRow r in al) r.Table.ResumeListChanged();
                 this.cix = false;
                 
 				dataManager.ConfigurationInternal.InitRows();
@@ -403,7 +403,7 @@ namespace Janus.Windows.GridEX
                     MessageBox.Show(ea.ErrorMessage);
                     if (focusIn)
                     {
-                        JNSBA.FocusControl(this);
+                        GridUtilities.FocusControl(this);
                     }
                 }
 
@@ -709,7 +709,7 @@ set{this.cjc = value ;}
 
                 if (this.currencyManager != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.JNSBF internalRow = row.JNSBF;
+                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.JNSBF;
                     int newPosition = internalRow.BoundIndex;
 
                     // cje stays set only while currencyManager.Position is assigned. If the assignment throws,
@@ -825,7 +825,7 @@ set{this.cjc = value ;}
                         if (args.CancelUpdate && throwOnParseErrors)
                         {
                             ciy =locale;
-                            JNSBA.FocusControl(ciy);
+                            GridUtilities.FocusControl(ciy);
                             return false;
                         }
 						
@@ -853,7 +853,7 @@ set{this.cjc = value ;}
                                                 ciy = locale;
                                                 // Se vuelve a poner el focus en edit control
                                                 // que perdio en el InputMaskError
-                                                JNSBA.FocusControl(ciy);
+                                                GridUtilities.FocusControl(ciy);
                                                 return false;
                                             case InputMaskErrorAction.DiscardChanges:
                                                 // DiscardChanges clears throwOnParseErrors. The
@@ -901,7 +901,7 @@ set{this.cjc = value ;}
                                 string text = "";
                                 if (locale.ConvertedValue != null)
                                 {
-                                    text = JNSBA.ToStringOrEmpty(locale.ConvertedValue );
+                                    text = GridUtilities.ToStringOrEmpty(locale.ConvertedValue );
                                 }
 
                                 // ciy is restored before NotInList so that a cancel leaves the
@@ -913,7 +913,7 @@ set{this.cjc = value ;}
                                 OnNotInList(notInListArgs);
                                 if (notInListArgs.Cancel)
                                 {
-                                    JNSBA.FocusControl(ciy);
+                                    GridUtilities.FocusControl(ciy);
                                     return false;
                                 }
                                 ciy = null;
@@ -974,7 +974,7 @@ set{this.cjc = value ;}
 												}
 											}
 											else
-											convertedValue = JNSBA.ParseValue((string) value,colType , JNSBA.GetCurrentCulture());
+											convertedValue = GridUtilities.ParseValue((string) value,colType , GridUtilities.GetCurrentCulture());
 										}
 									}
 									else
@@ -984,7 +984,7 @@ set{this.cjc = value ;}
 									}
 									else
 									{
-										convertedValue = JNSBA.ConvertWithTypeConverter(value, colType);
+										convertedValue = GridUtilities.ConvertWithTypeConverter(value, colType);
 										if (convertedValue == null)
 										{
 											// Convert.ChangeType throws for pairs it cannot
@@ -1013,7 +1013,7 @@ set{this.cjc = value ;}
                                 {
                                     try
                                     {
-                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, JNSBA.GetCurrentCulture());
+                                        convertedValue = System.DateTime.ParseExact((string)value, locale.Column.FormatString, GridUtilities.GetCurrentCulture());
                                         parseException = null;
                                     }
                                     catch { }
@@ -1157,7 +1157,7 @@ set{this.cjc = value ;}
                                             }
                                             catch { }
                                             ciy = locale;
-                                            JNSBA.FocusControl(ciy);
+                                            GridUtilities.FocusControl(ciy);
                                             return false;
                                         }
                                         // Both Discard variants leave the cell unchanged, except
@@ -1190,7 +1190,7 @@ set{this.cjc = value ;}
                                     }
                                     catch { }
                                     ciy = locale;
-                                    JNSBA.FocusControl(ciy);
+                                    GridUtilities.FocusControl(ciy);
                                     return false;
                                 }
                             }
@@ -1261,7 +1261,7 @@ set{this.cjc = value ;}
                 editControl.Click -= new EventHandler(onClick);
 	            editControl.DoubleClick -= new EventHandler(EditControl_DoubleClick);
                 editControl.DropDown -= new EventHandler(EditBox_DropDown);
-                editControl.DropDownHide -= new EventHandler<Janus.Windows.GridEX.EditControls.JNSAM>(editControlDropDownHide);
+                editControl.DropDownHide -= new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
             }
         }
 
@@ -1292,7 +1292,7 @@ set{this.cjc = value ;}
                 ciy.Click += new EventHandler(this.onClick);
                 ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
                 ciy.DropDown += new EventHandler(EditBox_DropDown);
-                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.JNSAM>(editControlDropDownHide);
+                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
             }
         }
 
@@ -1407,7 +1407,7 @@ set{this.cjc = value ;}
 
                                     if (sender != null && sender.CurrentItem != null)
                                     {
-                                        JNSBF bfile = RootConfiguration().FindRecord(sender.CurrentItem);
+                                        InternalRow bfile = RootConfiguration().FindRecord(sender.CurrentItem);
                                         if (bfile != null)
                                         {
                                             bfile.InvalidateExpansionInfo();

@@ -67,7 +67,7 @@ namespace Janus.Windows.GridEX
 		private object cgf;
 		private string cgb;
 		private bool cgc;
-		internal JNSAX dataManager;
+		internal DataManager dataManager;
 		private int rowCount;
 		private GridEXTable rootTable;
 		private GridEXTableCollection tables;
@@ -111,11 +111,11 @@ namespace Janus.Windows.GridEX
 		private int cgz;
 		private int chb;
 		private int chc;
-		private JNSCI visibleRows;
-		private JNSCI headerRows;
-		private JNSCF cards;
+		private LayoutRowList visibleRows;
+		private LayoutRowList headerRows;
+		private CardList cards;
 		private Rectangle[] cjp;
-		private JNSDE ciq;
+		private RowCache ciq;
 		/// <summary>
 		/// The document printing the grid, while it prints.
 		/// </summary>
@@ -124,14 +124,14 @@ namespace Janus.Windows.GridEX
 		private Pen cin;
 		private bool chh;
 		private bool chg;
-		private JNSCK chi;
-		private JNSCK chy;
-		private JNSCK chu;
-		private JNSCK chw;
-		private JNSCK chs;
-		private JNSCK chm;
-		private JNSCK cib;
-		private JNSCK cid;
+		private LayoutItem chi;
+		private LayoutItem chy;
+		private LayoutItem chu;
+		private LayoutItem chw;
+		private LayoutItem chs;
+		private LayoutItem chm;
+		private LayoutItem cib;
+		private LayoutItem cid;
 		private bool chv;
 		private bool chk;
 		private bool cia;
@@ -141,10 +141,10 @@ namespace Janus.Windows.GridEX
 		private Rectangle cht;
 		private MouseButtons cho;
 		private int chr;
-		private JNSAY dragHeader;
-		private JNSBC chl;
+		private DragHeader dragHeader;
+		private ResizeState chl;
 		private Timer chn;
-		private JNSCE cic;
+		private GridToolTip cic;
 		private string cpf;
 		private Timer cpg;
 		private bool cie = true;

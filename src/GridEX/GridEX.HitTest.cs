@@ -17,7 +17,7 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Runs on each move while a header is dragged. It accepts or refuses the drop through
-        /// dragHeader.a(bool), records the target row in dragHeader.buj and the insertion index in dragHeader.bui (-1
+        /// dragHeader.SetCanDrop(bool), records the target row in dragHeader.TargetRow and the insertion index in dragHeader.InsertIndex (-1
         /// for none), scrolls 80 pixels at a time near the edges, and draws or erases the drop
         /// arrows.
         /// </summary>
@@ -32,33 +32,33 @@ namespace Janus.Windows.GridEX
             // placed and no scrolling happens.
             if (fieldChooser != null && fieldChooser.Visible && fieldChooser.e())
             {
-                dragHeader.a(true);
+                dragHeader.SetCanDrop(true);
                 return;
             }
-            JNSCJ rowInfo = GetRowAtPoint(mousePosision);
-            dragHeader.buj = rowInfo;
+            LayoutRow rowInfo = GetRowAtPoint(mousePosision);
+            dragHeader.TargetRow = rowInfo;
             if (rowInfo != null)
             {
-                LayoutRowType lrt = rowInfo.bzc;
+                LayoutRowType lrt = rowInfo.rowType;
                 if (lrt == LayoutRowType.ColumnHeader)
                 {
-                    if (dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
-                        dragHeader.a(rowInfo.byy == dragHeader.buk.Column.Table);
+                        dragHeader.SetCanDrop(rowInfo.Table == dragHeader.Item.Column.Table);
                     }
-                    else if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+                    else if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
                     {
-                        if (dragHeader.buk.Column.Position < FrozenColumnsDrawingArea)
-                            dragHeader.a(!dragHeader.buk.Column.Visible);
+                        if (dragHeader.Item.Column.Position < FrozenColumnsDrawingArea)
+                            dragHeader.SetCanDrop(!dragHeader.Item.Column.Visible);
                         else
-                            dragHeader.a(rowInfo.byy == dragHeader.buk.Column.Table);
+                            dragHeader.SetCanDrop(rowInfo.Table == dragHeader.Item.Column.Table);
                     }
                     else
                     {
-                        dragHeader.a(rowInfo.byy == dragHeader.buk.ColumnSet.Table);
+                        dragHeader.SetCanDrop(rowInfo.Table == dragHeader.Item.ColumnSet.Table);
                     }
 
-                    if (dragHeader.a())
+                    if (dragHeader.CanDrop())
                     {
                         int x = 0;
 
@@ -66,7 +66,7 @@ namespace Janus.Windows.GridEX
                         // scrolling back starts while X < 120. With bb() = 0, x stays 0 and the
                         // zone is X < 8.
                         if (FrozenColumnsDrawingArea != 0)
-                            x = rowInfo.a(FrozenColumnsDrawingArea) - 8;
+                            x = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea) - 8;
                         bool canScroll = false;
 
                         if (RightToLeft != RightToLeft.Yes)
@@ -119,7 +119,7 @@ namespace Janus.Windows.GridEX
 
                             if (canScrollRigth)
                             {
-                                int gc = rowInfo.byy.gvd();
+                                int gc = rowInfo.Table.gvd();
 
                                 // Scrolls only while more than one client width remains past cgs.
                                 // With gc = 1000 and width 400, cgs = 560 gives 440 > 400, so it
@@ -152,18 +152,18 @@ namespace Janus.Windows.GridEX
                         Rectangle best = Rectangle.Empty;
                         // -1 means no insertion point. The loop below stops at the first header
                         // containing the pointer, whatever the outcome.
-                        dragHeader.bui = -1;
-                        foreach (JNSCK de in rowInfo.byx)
+                        dragHeader.InsertIndex = -1;
+                        foreach (LayoutItem de in rowInfo.Items)
                         {
                             best = CalcBounds(de.Bounds, de.ExtendsOverColumns);
-                            if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader
-                                || dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader
+                                || dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 if (de.ItemType == LayoutItemType.ColumnHeader && best.Contains(mousePosision))
                                 {
-                                    // Hovering over the dragged header itself leaves bui at -1, so
+                                    // Hovering over the dragged header itself leaves InsertIndex at -1, so
                                     // the arrows are erased unless the fallback below applies.
-                                    if (de == dragHeader.buk)
+                                    if (de == dragHeader.Item)
                                     {
                                         break;
                                     }
@@ -179,34 +179,34 @@ namespace Janus.Windows.GridEX
                                             // Only AutoArrange layouts take an insertion index
                                             // between columns. Every other layout refuses the drop
                                             // on a column header.
-                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                dragHeader.bui = de.Column.Position + 1;
+                                                dragHeader.InsertIndex = de.Column.Position + 1;
                                                 // An index below bb() is refused.
-                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
+                                                if (dragHeader.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    dragHeader.bui = -1;
-                                                    dragHeader.a(false);
+                                                    dragHeader.InsertIndex = -1;
+                                                    dragHeader.SetCanDrop(false);
                                                 }
                                             }
                                             else
                                             {
-                                                dragHeader.bui = -1;
-                                                dragHeader.a(false);
+                                                dragHeader.InsertIndex = -1;
+                                                dragHeader.SetCanDrop(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                dragHeader.bui = de.Column.Position;
-                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.InsertIndex = de.Column.Position;
+                                                if (dragHeader.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    dragHeader.bui = -1;
-                                                    dragHeader.a(false);
+                                                    dragHeader.InsertIndex = -1;
+                                                    dragHeader.SetCanDrop(false);
                                                 }
                                                 else
                                                 {
@@ -217,20 +217,20 @@ namespace Janus.Windows.GridEX
                                                     if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr.X = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            dragHeader.bui = -1;
-                                                            dragHeader.a(false);
+                                                            dragHeader.InsertIndex = -1;
+                                                            dragHeader.SetCanDrop(false);
                                                         }
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                dragHeader.bui = -1;
-                                                dragHeader.a(false);
+                                                dragHeader.InsertIndex = -1;
+                                                dragHeader.SetCanDrop(false);
                                             }
                                         }
                                     }
@@ -242,33 +242,33 @@ namespace Janus.Windows.GridEX
                                         if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                         {
                                             best = new Rectangle(best.X, best.Top, 0, best.Height);
-                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                dragHeader.bui = de.Column.Position + 1;
-                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.InsertIndex = de.Column.Position + 1;
+                                                if (dragHeader.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    dragHeader.bui = -1;
-                                                    dragHeader.a(false);
+                                                    dragHeader.InsertIndex = -1;
+                                                    dragHeader.SetCanDrop(false);
                                                 }
                                             }
                                             else
                                             {
-                                                dragHeader.bui = -1;
-                                                dragHeader.a(false);
+                                                dragHeader.InsertIndex = -1;
+                                                dragHeader.SetCanDrop(false);
                                             }
                                         }
                                         else
                                         {
                                             best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                            if (dragHeader.buk.Column.Table.CellLayoutMode ==
+                                            if (dragHeader.Item.Column.Table.CellLayoutMode ==
                                                 CellLayoutMode.UseColumns)
                                             {
-                                                dragHeader.bui = de.Column.Position;
-                                                if (dragHeader.bui < FrozenColumnsDrawingArea)
+                                                dragHeader.InsertIndex = de.Column.Position;
+                                                if (dragHeader.InsertIndex < FrozenColumnsDrawingArea)
                                                 {
-                                                    dragHeader.bui = -1;
-                                                    dragHeader.a(false);
+                                                    dragHeader.InsertIndex = -1;
+                                                    dragHeader.SetCanDrop(false);
                                                 }
                                                 else
                                                 {
@@ -278,27 +278,27 @@ namespace Janus.Windows.GridEX
                                                     if (FrozenColumnsDrawingArea != 0)
                                                     {
                                                         Rectangle rrr = Rectangle.Empty;
-                                                        rrr.X = rowInfo.a(FrozenColumnsDrawingArea);
+                                                        rrr.X = rowInfo.GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                                                         rrr = CalcBounds(rrr, false);
                                                         if (rrr.X > best.X)
                                                         {
-                                                            dragHeader.bui = -1;
-                                                            dragHeader.a(false);
+                                                            dragHeader.InsertIndex = -1;
+                                                            dragHeader.SetCanDrop(false);
                                                         }
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                dragHeader.bui = -1;
-                                                dragHeader.a(false);
+                                                dragHeader.InsertIndex = -1;
+                                                dragHeader.SetCanDrop(false);
                                             }
                                         }
                                     }
                                     break;
                                 }
                             }
-                            else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+                            else if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
                             {
                                 // Column set headers are matched only when a column set header is
                                 // dragged. They need no AutoArrange check, and their index comes
@@ -306,19 +306,19 @@ namespace Janus.Windows.GridEX
                                 if (de.ItemType == LayoutItemType.ColumnSetHeader
                                     && best.Contains(mousePosision))
                                 {
-                                    if (de != dragHeader.buk)
+                                    if (de != dragHeader.Item)
                                     {
                                         if (RightToLeft != RightToLeft.Yes)
                                         {
                                             if (mousePosision.X - best.X > best.Right - mousePosision.X)
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                dragHeader.bui = de.ColumnSet.Position + 1;
+                                                dragHeader.InsertIndex = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                dragHeader.bui = de.ColumnSet.Position;
+                                                dragHeader.InsertIndex = de.ColumnSet.Position;
                                             }
                                         }
                                         else
@@ -326,12 +326,12 @@ namespace Janus.Windows.GridEX
                                             if (best.Right - mousePosision.X > mousePosision.X - best.X)
                                             {
                                                 best = new Rectangle(best.Left, best.Top, 0, best.Height);
-                                                dragHeader.bui = de.ColumnSet.Position + 1;
+                                                dragHeader.InsertIndex = de.ColumnSet.Position + 1;
                                             }
                                             else
                                             {
                                                 best = new Rectangle(best.Right, best.Top, 0, best.Height);
-                                                dragHeader.bui = de.ColumnSet.Position;
+                                                dragHeader.InsertIndex = de.ColumnSet.Position;
                                             }
                                         }
                                     }
@@ -339,27 +339,27 @@ namespace Janus.Windows.GridEX
                                     {
                                         // Dropping a column set on itself gives no insertion
                                         // point.
-                                        dragHeader.bui = -1;
+                                        dragHeader.InsertIndex = -1;
                                     }
                                     break;
                                 }
                             }
                         }
                         // In AutoArrange, when nothing matched and Columns.a() returns null, the
-                        // drop goes to index 0. The marker comes from the row's gqq() rectangle,
+                        // drop goes to index 0. The marker comes from the row's GetCellsRect() rectangle,
                         // with its height taken from the dragged item's bzv.
-                        if (dragHeader.bui == -1 && dragHeader.buj.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+                        if (dragHeader.InsertIndex == -1 && dragHeader.TargetRow.Table.CellLayoutMode == CellLayoutMode.UseColumns)
                         {
-                            if (dragHeader.buj.byy.Columns.a() == null)
+                            if (dragHeader.TargetRow.Table.Columns.a() == null)
                             {
-                                dragHeader.bui = 0;
-                                best = dragHeader.buj.gqq();
-                                best.Height = dragHeader.buk.Bounds.Height;
+                                dragHeader.InsertIndex = 0;
+                                best = dragHeader.TargetRow.GetCellsRect();
+                                best.Height = dragHeader.Item.Bounds.Height;
                             }
                         }
-                        if (dragHeader.bui != -1)
+                        if (dragHeader.InsertIndex != -1)
                         {
-                            Rectangle drawingRectangle = CalcBounds(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
+                            Rectangle drawingRectangle = CalcBounds(dragHeader.Item.Bounds, dragHeader.Item.ExtendsOverColumns);
                             // Arrows are skipped when the marker sits on either edge of the
                             // dragged header in the same row. A drop there would leave the order
                             // unchanged.
@@ -393,34 +393,34 @@ namespace Janus.Windows.GridEX
                 }
                 if (lrt == LayoutRowType.GroupByBox)
                 {
-                    if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader
-                        || dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                    if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader
+                        || dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                     {
                         // Dropping into the group-by box needs AllowGroup on the dragged item's
                         // table, and AllowGroup on the column too when a column header is dragged.
-                        dragHeader.a(dragHeader.buk.Table.AllowGroup != InheritableBoolean.False);
-                        if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader &&
-                            !dragHeader.buk.Column.AllowGroup)
+                        dragHeader.SetCanDrop(dragHeader.Item.Table.AllowGroup != InheritableBoolean.False);
+                        if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader &&
+                            !dragHeader.Item.Column.AllowGroup)
                         {
-                            dragHeader.a(false);
+                            dragHeader.SetCanDrop(false);
                         }
                         // When s() or t() holds for that table, the box row must belong to the
                         // same table. Otherwise the table from a() is compared, falling back to
                         // rootTable when a() returns null.
-                        if (dragHeader.buk.Table.HasCollapsibleGroups() || dragHeader.buk.Table.IsRootTable)
+                        if (dragHeader.Item.Table.HasCollapsibleGroups() || dragHeader.Item.Table.IsRootTable)
                         {
-                            if (rowInfo.byy != dragHeader.buk.Table)
-                                dragHeader.a(false);
+                            if (rowInfo.Table != dragHeader.Item.Table)
+                                dragHeader.SetCanDrop(false);
                         }
                         else
                         {
-                            GridEXTable tst = dragHeader.buk.Table.ParentTable;
+                            GridEXTable tst = dragHeader.Item.Table.ParentTable;
                             if (tst == null)
                                 tst = rootTable;
                             if (tst !=
-                                rowInfo.byy)
+                                rowInfo.Table)
                             {
-                                dragHeader.a(false);
+                                dragHeader.SetCanDrop(false);
                             }
                         }
                     }
@@ -428,13 +428,13 @@ namespace Janus.Windows.GridEX
                     {
                         // Any other dragged item, such as a column set header, cannot be dropped
                         // into the group-by box.
-                        dragHeader.a(false);
+                        dragHeader.SetCanDrop(false);
                     }
-                    if (dragHeader.a())
+                    if (dragHeader.CanDrop())
                     {
                         Rectangle drawingRectangle = Rectangle.Empty;
-                        dragHeader.bui = -1;
-                        foreach (JNSCK de in rowInfo.byx)
+                        dragHeader.InsertIndex = -1;
+                        foreach (LayoutItem de in rowInfo.Items)
                         {
                             // Left-to-right: headers that are not group headers, or that end at or
                             // left of the pointer, are skipped. The first group header reaching
@@ -453,7 +453,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        dragHeader.bui = de.Group.Index;
+                                        dragHeader.InsertIndex = de.Group.Index;
                                     }
                                     else
                                     {
@@ -463,7 +463,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    dragHeader.bui = de.Group.Index + 1;
+                                    dragHeader.InsertIndex = de.Group.Index + 1;
                                 }
                                 break;
                             }
@@ -479,7 +479,7 @@ namespace Janus.Windows.GridEX
                                     drawingRectangle = new Rectangle(drawingRectangle.Left, drawingRectangle.Top, 0, drawingRectangle.Height);
                                     if (de.ItemType == LayoutItemType.GroupByBoxHeader)
                                     {
-                                        dragHeader.bui = de.Group.Index + 1;
+                                        dragHeader.InsertIndex = de.Group.Index + 1;
                                     }
                                     else
                                     {
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
                                 else
                                 {
                                     drawingRectangle = new Rectangle(drawingRectangle.Right, drawingRectangle.Top, 0, drawingRectangle.Height);
-                                    dragHeader.bui = de.Group.Index;
+                                    dragHeader.InsertIndex = de.Group.Index;
                                 }
                                 break;
                             }
@@ -498,23 +498,23 @@ namespace Janus.Windows.GridEX
                         // present the index is the last group's Index + 1 and the marker sits on
                         // that header's trailing edge. With none, the index is 0 and the marker
                         // sits on the left edge of the GroupByBoxInfo item whose bzp is null.
-                        if (dragHeader.bui == -1)
+                        if (dragHeader.InsertIndex == -1)
                         {
-                            dragHeader.bui = rowInfo.byy.Groups.Count;
+                            dragHeader.InsertIndex = rowInfo.Table.Groups.Count;
                             GridEXGroup lc = null;
                             LayoutItemType lit = LayoutItemType.GroupByBoxInfo;
-                            if (rowInfo.byy.Groups.Count > 0)
+                            if (rowInfo.Table.Groups.Count > 0)
                             {
-                                lc = rowInfo.byy.Groups[rowInfo.byy.Groups.Count - 1];
+                                lc = rowInfo.Table.Groups[rowInfo.Table.Groups.Count - 1];
                                 lit = LayoutItemType.GroupByBoxHeader;
-                                dragHeader.bui = lc.Index + 1;
+                                dragHeader.InsertIndex = lc.Index + 1;
                             }
                             else
                             {
-                                dragHeader.bui = 0;
+                                dragHeader.InsertIndex = 0;
                             }
 
-                            foreach (JNSCK de in rowInfo.byx)
+                            foreach (LayoutItem de in rowInfo.Items)
                             {
                                 if (de.ItemType == lit && de.Group == lc)
                                 {
@@ -539,11 +539,11 @@ namespace Janus.Windows.GridEX
                             }
                         }
 
-                        if (dragHeader.bui != -1)
+                        if (dragHeader.InsertIndex != -1)
                         {
                             // A column dragged into the box always shows its insertion point once
                             // an index is found.
-                            if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+                            if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
                             {
                                 if (drawingRectangle.X < 0)
                                 {
@@ -554,14 +554,14 @@ namespace Janus.Windows.GridEX
                                 drawingRectangle.Location = PointToScreen(drawingRectangle.Location);
                                 dragHeader.DrawArrows(drawingRectangle);
                             }
-                            else if (dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+                            else if (dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
                             {
                                 // A group header moved within its own table shows arrows only if
                                 // the index differs from both its own Index and Index + 1. Either
                                 // of those would keep the current order.
-                                if (dragHeader.buk.Table == dragHeader.buj.byy && dragHeader.buk.Group.Index != dragHeader.bui && dragHeader.buk.Group.Index + 1 != dragHeader.bui)
+                                if (dragHeader.Item.Table == dragHeader.TargetRow.Table && dragHeader.Item.Group.Index != dragHeader.InsertIndex && dragHeader.Item.Group.Index + 1 != dragHeader.InsertIndex)
                                 {
-                                    Rectangle drawingRectangle2 = CalcBounds(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
+                                    Rectangle drawingRectangle2 = CalcBounds(dragHeader.Item.Bounds, dragHeader.Item.ExtendsOverColumns);
                                     if ((drawingRectangle.X != drawingRectangle2.X && drawingRectangle.X != drawingRectangle2.Right))
                                     {
                                         if (drawingRectangle.X < 0)
@@ -583,7 +583,7 @@ namespace Janus.Windows.GridEX
                                     // A group header from another table is always shown its
                                     // insertion point. The remaining same-table case, where the
                                     // index equals Index or Index + 1, erases the arrows.
-                                    if (dragHeader.buk.Table != dragHeader.buj.byy)
+                                    if (dragHeader.Item.Table != dragHeader.TargetRow.Table)
                                     {
                                         if (drawingRectangle.X < 0)
                                         {
@@ -601,7 +601,7 @@ namespace Janus.Windows.GridEX
                                         dragHeader.EraseArrows();
                                     }
                                 }
-                            } // dragHeader.buk.cad == LayoutItemType.GroupByBoxHeader
+                            } // dragHeader.Item.cad == LayoutItemType.GroupByBoxHeader
                         }
 
                     }
@@ -610,12 +610,12 @@ namespace Janus.Windows.GridEX
                 }
 
                 // Any other row type refuses the drop.
-                dragHeader.a(false);
+                dragHeader.SetCanDrop(false);
                 return;
             }
             // No row under the pointer, including a pointer outside the client area, refuses the
             // drop.
-            dragHeader.a(false);
+            dragHeader.SetCanDrop(false);
         }
         #endregion
 
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
         {
             // Every item kind tied to a column, including the buttons inside a cell, maps to that
             // item's column bzu.
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             switch (snc.ItemType)
             {
                 case LayoutItemType.ColumnHeader:
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX
         /// <returns>A GridEXColumnSet object representing the column set header found at the specified coordinates. If no column set is found, it returns null.</returns>
         public GridEXColumnSet ColumnSetFromPoint(int x, int y)
         {
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             // Only a column set header yields a column set. Every other item gives null.
             switch (snc.ItemType)
             {
@@ -699,7 +699,7 @@ namespace Janus.Windows.GridEX
         /// <returns>A GridEXGroup object representing the Group By Box header found at the specified coordinates. If no Group By Box header is found, it returns null.</returns>
         public GridEXGroup GroupByBoxHeaderFromPoint(int x, int y)
         {
-            JNSCK snc = GetColumnAtPoint(x, y);
+            LayoutItem snc = GetColumnAtPoint(x, y);
             // Only a group-by box header yields a group. Every other item gives null.
             switch (snc.ItemType)
             {
@@ -733,10 +733,10 @@ namespace Janus.Windows.GridEX
             // List view resolves through rows, and every other view through cards.
             if (view == View.TableView)
             {
-                JNSCJ row = GetRowAtPoint(new Point(x, y));
+                LayoutRow row = GetRowAtPoint(new Point(x, y));
                 if (row != null)
                 {
-                    switch (row.bzc)
+                    switch (row.rowType)
                     {
                         case LayoutRowType.DataRow:
                         case LayoutRowType.NewRow:
@@ -745,14 +745,14 @@ namespace Janus.Windows.GridEX
                         case LayoutRowType.TotalRow:
                             // Only data, new, group header, group total and total rows have a
                             // position. Any other row under the point gives emptyCurrentRow.
-                            return row.e;
+                            return row.Position;
                     }
                 }
                 return emptyCurrentRow;
             }
             else
             {
-                JNSCH row = GetCardAtPoint(new Point(x, y));
+                LayoutCard row = GetCardAtPoint(new Point(x, y));
                 if (row != null)
                     return row.GetRowIndex();
             }
@@ -783,7 +783,7 @@ namespace Janus.Windows.GridEX
             // Points outside the client area report None before any lookup.
             if (!ClientRectangle.Contains(x, y))
                 return GridArea.None;
-            JNSCK item = GetColumnAtPoint(x, y);
+            LayoutItem item = GetColumnAtPoint(x, y);
             // With no item, or only an EmptyItem, the point is GroupByBox when it lies inside the
             // rectangle from this.y(), and BackGround otherwise.
             if (item == null || item.ItemType == LayoutItemType.EmptyItem)
@@ -807,7 +807,7 @@ namespace Janus.Windows.GridEX
                             // is reported as Cell.
                             try
                             {
-                                if (item.Owner.bze.RowType == RowType.NewRecord)
+                                if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -852,7 +852,7 @@ namespace Janus.Windows.GridEX
                         default:
                             // Item kinds not listed fall back to the owning row: a group-by box
                             // row gives GroupByBox, anything else BackGround.
-                            if (((JNSCJ)item.Owner).bzc == LayoutRowType.GroupByBox)
+                            if (((LayoutRow)item.Owner).rowType == LayoutRowType.GroupByBox)
                                 return GridArea.GroupByBox;
                             return GridArea.BackGround;
                     }
@@ -870,7 +870,7 @@ namespace Janus.Windows.GridEX
                         case LayoutItemType.CellDownButton:
                             try
                             {
-                                if (item.Owner.bze.RowType == RowType.NewRecord)
+                                if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
                                     return GridArea.NewRowCell;
                             }
                             catch
@@ -892,20 +892,20 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// List view searches headerRows, then visibleRows. Other views search cards.
         /// </summary>
-        private JNSCK GetColumnAtPoint(int x, int y)
+        private LayoutItem GetColumnAtPoint(int x, int y)
         {
             if ((view == View.TableView) && (headerRows != null))
             {
-                foreach (JNSCJ de in headerRows)
+                foreach (LayoutRow de in headerRows)
                 {
                     // The row test includes the bottom edge (<=), while GetRowAtPoint excludes it.
-                    // With bzd.Y = 20 and bza = 18, Y = 38 matches here but not there. On a shared
+                    // With Bounds.Y = 20 and Height = 18, Y = 38 matches here but not there. On a shared
                     // edge the row found first wins, and headerRows is searched before visibleRows.
-                    if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
+                    if (y >= de.Bounds.Y && y <= (de.Bounds.Y + de.Height))
                     {
-                        for (int i = 0; i < de.byx.Count; i++)
+                        for (int i = 0; i < de.Items.Count; i++)
                         {
-                            JNSCK fe = (JNSCK)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             // Only items whose caa is true take part in hit testing.
                             if (fe.Visible)
                             {
@@ -916,7 +916,7 @@ namespace Janus.Windows.GridEX
                                     // parent. The parent is returned only when no visible child
                                     // contains the point.
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -934,20 +934,20 @@ namespace Janus.Windows.GridEX
             }
             if ((view == View.TableView) && (visibleRows != null))
             {
-                foreach (JNSCJ de in visibleRows)
+                foreach (LayoutRow de in visibleRows)
                 {
-                    if (y >= de.bzd.Y && y <= (de.bzd.Y + de.bza))
+                    if (y >= de.Bounds.Y && y <= (de.Bounds.Y + de.Height))
                     {
-                        for (int i = 0; i < de.byx.Count; i++)
+                        for (int i = 0; i < de.Items.Count; i++)
                         {
-                            JNSCK fe = (JNSCK)de.byx[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -965,23 +965,23 @@ namespace Janus.Windows.GridEX
             }
             if ((view != View.TableView) && (cards != null))
             {
-                foreach (JNSCH de in cards)
+                foreach (LayoutCard de in cards)
                 {
-                    Rectangle crd = CalcBounds(de.gqm(), false);
+                    Rectangle crd = CalcBounds(de.GetBounds(), false);
                     if (crd.Contains(x, y))
                     {
                         // Card items are scanned from last to first, so a later item wins where
                         // items overlap.
-                        for (int i = de.byk.Count - 1; i >= 0; i--)
+                        for (int i = de.Items.Count - 1; i >= 0; i--)
                         {
-                            JNSCK fe = (JNSCK)de.byk[i];
+                            LayoutItem fe = (LayoutItem)de.Items[i];
                             if (fe.Visible)
                             {
                                 Rectangle fd = CalcBounds(fe.Bounds, fe.ExtendsOverColumns);
                                 if (fd.Contains(x, y))
                                 {
                                     if (fe.ChildItems != null)
-                                        foreach (JNSCK item in fe.ChildItems)
+                                        foreach (LayoutItem item in fe.ChildItems)
                                         {
                                             if (item.Visible)
                                             {
@@ -997,25 +997,25 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            // A miss returns JNSCK.a() rather than null. Callers read cad from the result
+            // A miss returns LayoutItem.a() rather than null. Callers read cad from the result
             // directly.
-            return JNSCK.EmptyItem;
+            return LayoutItem.EmptyItem;
         }
 
         /// <summary>
-        /// Rows are matched on Y only, over the half-open range [bzd.Y, bzd.Y + bza). Points
+        /// Rows are matched on Y only, over the half-open range [Bounds.Y, Bounds.Y + Height). Points
         /// outside the client area give null.
         /// </summary>
-        private JNSCJ GetRowAtPoint(Point mousePosision)
+        private LayoutRow GetRowAtPoint(Point mousePosision)
         {
             Rectangle r = ClientRectangle;
             if (!r.Contains(mousePosision))
                 return null;
             if (headerRows != null)
             {
-                foreach (JNSCJ rf in headerRows)
+                foreach (LayoutRow rf in headerRows)
                 {
-                    if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
+                    if (mousePosision.Y >= rf.Bounds.Y && mousePosision.Y < rf.Bounds.Y + rf.Height)
                     {
                         return rf;
                     }
@@ -1023,9 +1023,9 @@ namespace Janus.Windows.GridEX
             }
             if (visibleRows != null)
             {
-                foreach (JNSCJ rf in visibleRows)
+                foreach (LayoutRow rf in visibleRows)
                 {
-                    if (mousePosision.Y >= rf.bzd.Y && mousePosision.Y < rf.bzd.Y + rf.bza)
+                    if (mousePosision.Y >= rf.Bounds.Y && mousePosision.Y < rf.Bounds.Y + rf.Height)
                     {
                         return rf;
                     }
@@ -1035,18 +1035,18 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Matches the first card in cards whose gqm() rectangle contains the point. Points outside
+        /// Matches the first card in cards whose GetBounds() rectangle contains the point. Points outside
         /// the client area give null.
         /// </summary>
-        private JNSCH GetCardAtPoint(Point mousePosision)
+        private LayoutCard GetCardAtPoint(Point mousePosision)
         {
             if (ClientRectangle.Contains(mousePosision))
             {
                 if (cards != null)
                 {
-                    foreach (JNSCH crd in cards)
+                    foreach (LayoutCard crd in cards)
                     {
-                        if (crd.gqm().Contains(mousePosision))
+                        if (crd.GetBounds().Contains(mousePosision))
                         {
                             return crd;
                         }

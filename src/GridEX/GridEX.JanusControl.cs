@@ -102,8 +102,8 @@ namespace Janus.Windows.GridEX
 			if (column == null || column.Table != rootTable)
 				throw new ArgumentException();
 
-			ArrayList rows = dataManager.a().GetRows(true, false);
-			return JNSBA.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
+			ArrayList rows = dataManager.GetRows().GetRows(true, false);
+			return GridUtilities.CalculateAggregate(this, column, aggregateFunction, filterCondition, rows);
 		}
 
 		#endregion
@@ -224,10 +224,10 @@ namespace Janus.Windows.GridEX
 
 			if (view != View.TableView)
 			{
-				foreach (JNSCH tableDrawing in cards)
+				foreach (LayoutCard tableDrawing in cards)
 				{
-					if (tableDrawing.bys.Position == rowPosition)
-						return CalcBounds(tableDrawing.gqm(), true);
+					if (tableDrawing.Record.Position == rowPosition)
+						return CalcBounds(tableDrawing.GetBounds(), true);
 				}
 			}
 
@@ -247,7 +247,7 @@ namespace Janus.Windows.GridEX
 				this.startEditing(false, '\0', false);
 
 			if (ciy != null)
-				ciy.u();
+				ciy.SelectAll();
 		}
 		#endregion
 
@@ -575,19 +575,19 @@ namespace Janus.Windows.GridEX
 
 		#region Frozen Cells Methods
 
-		private bool IsContentItem(JNSCK item)
+		private bool IsContentItem(LayoutItem item)
 		{
 			return !item.ExtendsOverColumns && item.ItemType != LayoutItemType.PreviewRow;
 		}
 
-		private int GetFrozenCellsRight(JNSCJ column)
+		private int GetFrozenCellsRight(LayoutRow column)
 		{
 			if (view == View.TableView && FrozenColumnsDrawingArea != 0)
 			{
-				if (column.byy.CellLayoutMode == CellLayoutMode.UseColumns)
+				if (column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 				{
 					int right = 0;
-					foreach (JNSCK cell in column.byx)
+					foreach (LayoutItem cell in column.Items)
 					{
 						if (!cell.ExtendsOverColumns)
 						{
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return ciy != null && ciy.s();
+				return ciy != null && ciy.IsDroppedDown();
 			}
 			set
 			{
@@ -622,12 +622,12 @@ namespace Janus.Windows.GridEX
 					this.startEditing(false, '\0', false);
 					if (ciy != null)
 					{
-						ciy.c(value);
+						ciy.SetDroppedDown(value);
 						if (Control.MouseButtons == MouseButtons.None)
 						{
-							Control editControl = ciy.t();
+							Control editControl = ciy.GetDropControl();
 							if (editControl != null && !editControl.Capture)
-								JNSBA.SetCapture(editControl, true);
+								GridUtilities.SetCapture(editControl, true);
 						}
 					}
 				}
@@ -646,14 +646,14 @@ namespace Janus.Windows.GridEX
 			if (view == View.TableView)
 			{
 				if (d(point.X, point.Y))
-					cursor = JNSBA.GetCachedCursor();
+					cursor = GridUtilities.GetCachedCursor();
 
-				JNSCK divider = f(point.X, point.Y);
+				LayoutItem divider = f(point.X, point.Y);
 				if (divider != null)
 					cursor = Cursors.VSplit;
 				else
 				{
-					JNSCK link = e(point.X, point.Y);
+					LayoutItem link = e(point.X, point.Y);
 					if (link != null)
 						cursor = Cursors.Hand;
 				}
@@ -830,7 +830,7 @@ namespace Janus.Windows.GridEX
 			return this.HideSelection != HideSelection.HideSelection;
 		}
 
-		private bool IsItemSelected(JNSCK item)
+		private bool IsItemSelected(LayoutItem item)
 		{
 			switch (item.ItemType)
 			{
@@ -840,8 +840,8 @@ namespace Janus.Windows.GridEX
 				case LayoutItemType.GroupExpandBox:
 				case LayoutItemType.CardCaption:
 				case LayoutItemType.CardExpandBox:
-					if (item.Owner != null && item.Owner.bze != null)
-						return item.Owner.bze.Selected;
+					if (item.Owner != null && item.Owner.GridEXRow != null)
+						return item.Owner.GridEXRow.Selected;
 
 					return false;
 				default:
@@ -849,11 +849,11 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private void UpdateCellButtonsVisibility(JNSCK cell)
+		private void UpdateCellButtonsVisibility(LayoutItem cell)
 		{
 			if (cell.ChildItems != null)
 			{
-				foreach (JNSCK button in cell.ChildItems)
+				foreach (LayoutItem button in cell.ChildItems)
 				{
 					if (cell.ItemType == LayoutItemType.FilterRowCell)
 						button.Visible = IsCellButtonVisible(button, CellButtonDisplayMode.CurrentCell);
@@ -865,24 +865,24 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		private bool IsCellButtonVisible(JNSCK item, CellButtonDisplayMode displayMode)
+		private bool IsCellButtonVisible(LayoutItem item, CellButtonDisplayMode displayMode)
 		{
 			switch (displayMode)
 			{
 				case CellButtonDisplayMode.CurrentRow:
-					return item.Owner.bze == currentRow;
+					return item.Owner.GridEXRow == currentRow;
 				case CellButtonDisplayMode.Always:
-					if (item.Owner.bze.RowType == RowType.NewRecord)
-						return item.Owner.bze == currentRow;
+					if (item.Owner.GridEXRow.RowType == RowType.NewRecord)
+						return item.Owner.GridEXRow == currentRow;
 
-					return item.Owner.bze.RowType != RowType.FilterRow || item.Owner.bze == currentRow;
+					return item.Owner.GridEXRow.RowType != RowType.FilterRow || item.Owner.GridEXRow == currentRow;
 				case CellButtonDisplayMode.EditingCell:
 					if (ciy != null && ciz == null)
-						return item.Owner.bze == currentRow && item.Column == currentColumn;
+						return item.Owner.GridEXRow == currentRow && item.Column == currentColumn;
 
-					return currentColumn != null && currentColumn.EditType == EditType.NoEdit && item.Owner.bze == currentRow && item.Column == currentColumn;
+					return currentColumn != null && currentColumn.EditType == EditType.NoEdit && item.Owner.GridEXRow == currentRow && item.Column == currentColumn;
 				default:
-					return item.Owner.bze == currentRow && item.Column == currentColumn;
+					return item.Owner.GridEXRow == currentRow && item.Column == currentColumn;
 			}
 		}
 

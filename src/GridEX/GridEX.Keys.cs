@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
 								// GetNextVisibleRow starts at n+1, so passing last-1 begins the
 								// search at the page-end row itself. Example: a page end of 20
 								// scans 20, 21 and onward for a row of CurrentTable.
-								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								InternalRow value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
 								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
@@ -251,7 +251,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
-								JNSBF value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
+								InternalRow value = this.GetNextVisibleRow(this.GetLastRowPosition() - 1, this.CurrentTable);
 								if (value == null || !MoveToRow(value.Position))
 								{
 									e.Handled = true;
@@ -303,7 +303,7 @@ namespace Janus.Windows.GridEX
 								// Passing first+1 makes the backward search start at the
 								// page-start row. If no row of the table lies above, it falls back
 								// to a forward search.
-								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, this.CurrentTable);
+								InternalRow value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, this.CurrentTable);
 								if (value == null)
 								{
 									value = this.GetNextVisibleRow(0, this.CurrentTable);
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.selectionMode == Janus.Windows.GridEX.SelectionMode.MultipleSelectionSameTable)
 							{
-								JNSBF value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
+								InternalRow value = this.GetPrevVisibleRow(this.GetFirstRowPosition() + 1, CurrentTable);
 
 								if (value == null)
 								{
@@ -423,7 +423,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool HasInvisibleRow()
 		{
-			if (this.dataManager.a().NewRow != null && this.rootTable.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
+			if (this.dataManager.GetRows().NewRow != null && this.rootTable.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.TopRow)
 			{
 				return true;
 			}
@@ -432,7 +432,7 @@ namespace Janus.Windows.GridEX
 		}
 
 		// Searches the next row of the given table.
-		private JNSBF GetNextVisibleRow(int n, GridEXTable currentTable)
+		private InternalRow GetNextVisibleRow(int n, GridEXTable currentTable)
 		{
 
 			// Negative n becomes -1 when a top new row exists, otherwise 0. n above rowCount-1 is
@@ -449,17 +449,17 @@ namespace Janus.Windows.GridEX
 			if (n > rowCount - 1)
 				n = rowCount - 1;
 
-			JNSCU rows = dataManager.a();
+			RowManager rows = dataManager.GetRows();
 
 			for (int i = n + 1; i < rowCount; i++)
-				if (rows.a(i).Table == currentTable)
-					return rows.a(i);
+				if (rows.GetDisplayedRow(i).Table == currentTable)
+					return rows.GetDisplayedRow(i);
 
 			return null;
 		}
 
 		// Searches the previous row of the given table.
-		private JNSBF GetPrevVisibleRow(int n, GridEXTable currentTable)
+		private InternalRow GetPrevVisibleRow(int n, GridEXTable currentTable)
 		{
 
 			// Nothing lies above row 0, so it returns null. Example: n=5 checks 4 down to 0.
@@ -476,11 +476,11 @@ namespace Janus.Windows.GridEX
 					return null;
 			}
 
-			JNSCU rows = dataManager.a();
+			RowManager rows = dataManager.GetRows();
 
 			for (int i = n - 1; i >= 0; i--)
-				if (rows.a(i).Table == currentTable)
-					return rows.a(i);
+				if (rows.GetDisplayedRow(i).Table == currentTable)
+					return rows.GetDisplayedRow(i);
 
 			return null;
 		}
@@ -504,10 +504,10 @@ namespace Janus.Windows.GridEX
 
 			if (OnlySameTable)
 			{
-				JNSCU rows = dataManager.a();
+				RowManager rows = dataManager.GetRows();
 				for (int i = FirstRowPosition; i <= SecondRowPosition; i++)
 				{
-					if (rows.a(i).Table == this.currentRow.Table)
+					if (rows.GetDisplayedRow(i).Table == this.currentRow.Table)
 					{
 						this.SelectRow(i, true);
 					}
@@ -609,7 +609,7 @@ namespace Janus.Windows.GridEX
 			// subscriber can set Handled and suppress the built-in action. The key is still
 			// reported as processed either way.
 			KeyEventArgs e = new KeyEventArgs(keyData);
-			JNSBF value;
+			InternalRow value;
 
 			if ((keyData & Keys.Control) == Keys.Control)
 			{
@@ -794,7 +794,7 @@ namespace Janus.Windows.GridEX
 						base.OnKeyDown(e);
 						if (!e.Handled)
 						{
-							JNSBF value2 = this.GetNextVisibleRow(Row, CurrentTable);
+							InternalRow value2 = this.GetNextVisibleRow(Row, CurrentTable);
 							if (value2 != null && this.MoveToRow(value2.Position))
 							{
 								this.Update();
@@ -1154,7 +1154,7 @@ namespace Janus.Windows.GridEX
 			if (!this.CanMoveToRow(row))
 				return;
 
-			GridEXRow gridRow = this.g(this.dataManager.a().a(row));
+			GridEXRow gridRow = this.g(this.dataManager.GetRows().GetDisplayedRow(row));
 			if (gridRow.RowType == RowType.GroupHeader)
 			{
 				this.MoveToRow(row);
@@ -1286,13 +1286,13 @@ namespace Janus.Windows.GridEX
 				{
 					for (int i = visibleRows.Count - 1; i >= 0; i--)
 					{
-						Janus.Windows.GridEX.Internal.JNSCJ fg = visibleRows.GetRow(i);
-						Rectangle r = CalcBounds(fg.bzd, true);
+						Janus.Windows.GridEX.Internal.LayoutRow fg = visibleRows.GetRow(i);
+						Rectangle r = CalcBounds(fg.Bounds, true);
 						if (includePartialRows)
 						{
 							if (r.Top < ClientRectangle.Bottom)
 							{
-								lastRow = fg.bze.Position;
+								lastRow = fg.GridEXRow.Position;
 								break;
 							}
 						}
@@ -1300,7 +1300,7 @@ namespace Janus.Windows.GridEX
 						{
 							if (r.Bottom <= ClientRectangle.Bottom)
 							{
-								lastRow = fg.bze.Position;
+								lastRow = fg.GridEXRow.Position;
 								break;
 							}
 						}
@@ -1309,10 +1309,10 @@ namespace Janus.Windows.GridEX
 			}
 			else if (view == View.CardView && cards != null)
 			{
-				for(int i = cards.b()-1; i>=0; i--)
+				for(int i = cards.GetCount()-1; i>=0; i--)
 				{
-					Janus.Windows.GridEX.Internal.JNSCH card = cards.a(i);
-					Rectangle r = CalcBounds(card.gqm(), true);
+					Janus.Windows.GridEX.Internal.LayoutCard card = cards.GetItem(i);
+					Rectangle r = CalcBounds(card.GetBounds(), true);
 					if (includePartialRows)
 					{
 						if (r.Left < ClientRectangle.Right)
@@ -1432,7 +1432,7 @@ namespace Janus.Windows.GridEX
 				row = -1;
 			}
 
-			if (row == -1 && dataManager.a().NewRow == null && RowCount > 0)
+			if (row == -1 && dataManager.GetRows().NewRow == null && RowCount > 0)
 			{
 				row = 0;
 			}
@@ -1442,7 +1442,7 @@ namespace Janus.Windows.GridEX
 				row = RowCount - 1;
 			}
 
-			if (row == -1 && dataManager.a().NewRow == null)
+			if (row == -1 && dataManager.GetRows().NewRow == null)
 				row = emptyCurrentRow;
 			this.Row = row;
 		}
@@ -1710,9 +1710,9 @@ namespace Janus.Windows.GridEX
 				// The Graphics is needed only to build the row info and frozen width, and is
 				// disposed right after.
 				Graphics g = this.CreateGraphics();
-				Janus.Windows.GridEX.Internal.JNSCJ fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
+				Janus.Windows.GridEX.Internal.LayoutRow fg = col.Table.a(g, null, null, style2, this.FrozenColumnsDrawingArea);				
 			
-				int frozenWidth = fg.a( this.FrozenColumnsDrawingArea );
+				int frozenWidth = fg.GetFrozenColumnsRight( this.FrozenColumnsDrawingArea );
 				Rectangle rect = ClientRectangle;
 				// Left edge of the scrollable area: the frozen columns' width plus the client
 				// left.
@@ -1722,10 +1722,10 @@ namespace Janus.Windows.GridEX
 
 				if (!col.Table.IsAdjustColumnHeaderWidth())
 				{
-					fg.bzd.X = col.Table.GetPositionAfterColumnHeader(true);
+					fg.Bounds.X = col.Table.GetPositionAfterColumnHeader(true);
 				}
 
-				foreach (Janus.Windows.GridEX.Internal.JNSCK gci in fg.byx)
+				foreach (Janus.Windows.GridEX.Internal.LayoutItem gci in fg.Items)
 				{
 					if (gci.Column == col && !this.IsFrozenCell(gci) )
 					{

@@ -21,12 +21,12 @@ namespace Janus.Windows.GridEX
 		private void CalculateScrollBars(Graphics graphics)
 		{
 			this.cgv = true;
-			this.headerRows = new JNSCI();
-			this.visibleRows = new JNSCI();
+			this.headerRows = new LayoutRowList();
+			this.visibleRows = new LayoutRowList();
 			this.cjp = new Rectangle[0];
 			Rectangle client = this.ClientRectangle;
 			int y = client.Top;
-			if (this.rootTable == null || this.dataManager == null || this.dataManager.a() == null)
+			if (this.rootTable == null || this.dataManager == null || this.dataManager.GetRows() == null)
 			{
 				this.rowCount = 0;
 				this.chb = y;
@@ -34,15 +34,15 @@ namespace Janus.Windows.GridEX
 				this.VScrollBar = false;
 				return;
 			}
-			JNSCU rows = this.dataManager.a();
+			RowManager rows = this.dataManager.GetRows();
 			this.rowCount = rows.ListDisplayCount;
 
 			int groupByBoxHeight = this.CalcGroupByBoxHeight(null, graphics);
 			if (groupByBoxHeight > 0)
 			{
-				JNSCJ groupByBox = new JNSCJ(this.rootTable, LayoutRowType.GroupByBox);
-				groupByBox.bza = groupByBoxHeight;
-				groupByBox.bzd = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
+				LayoutRow groupByBox = new LayoutRow(this.rootTable, LayoutRowType.GroupByBox);
+				groupByBox.Height = groupByBoxHeight;
+				groupByBox.Bounds = new Rectangle(client.Left, y, client.Width, groupByBoxHeight);
 				this.LayoutGroupByBox(graphics, groupByBox);
 				this.headerRows.Add(groupByBox);
 				y += groupByBoxHeight;
@@ -51,20 +51,20 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle headerStyle = this.CreateHeaderFormatStyle(this.rootTable);
 			if (this.rootTable.gvo(graphics, headerStyle) > 0)
 			{
-				JNSCJ header = this.rootTable.a(graphics, headerStyle);
+				LayoutRow header = this.rootTable.a(graphics, headerStyle);
 				header.SetTop(y);
 				this.headerRows.Add(header);
-				y += header.bza;
+				y += header.Height;
 			}
 			headerStyle.Release();
 			if (this.FilterRowCount > 0)
 			{
 				GridEXFormatStyle filterStyle = this.GetFilterBarStyle(this.rootTable);
-				JNSCJ filter = this.rootTable.c(graphics, this.FilterRow, filterStyle);
-				filter.e = filterRowPosition;
+				LayoutRow filter = this.rootTable.c(graphics, this.FilterRow, filterStyle);
+				filter.Position = filterRowPosition;
 				filter.SetTop(y);
 				this.headerRows.Add(filter);
-				y += filter.bza;
+				y += filter.Height;
 				filterStyle.Release();
 			}
 			this.chb = y;
@@ -74,17 +74,17 @@ namespace Janus.Windows.GridEX
 			int shown = 0;
 			for (int i = first; i < this.rowCount && y < client.Bottom; i++)
 			{
-				JNSBF record = rows.a(i);
+				InternalRow record = rows.GetDisplayedRow(i);
 				if (record == null)
 					continue;
 				GridEXRow row = this.g(record);
 				this.FormatRow(row, false);
 				GridEXTable table = row.Table != null ? row.Table : this.rootTable;
-				JNSCJ layout = this.LayoutRow(graphics, table, row, record, frozen);
-				layout.e = i;
+				LayoutRow layout = this.LayoutRow(graphics, table, row, record, frozen);
+				layout.Position = i;
 				layout.SetTop(y);
 				this.visibleRows.Add(layout);
-				y += layout.bza;
+				y += layout.Height;
 				if (y <= client.Bottom)
 					shown++;
 			}
@@ -104,28 +104,28 @@ namespace Janus.Windows.GridEX
 		/// The group-by box's items: a header per group of the root table, side by side, or the
 		/// info text when nothing is grouped.
 		/// </summary>
-		private void LayoutGroupByBox(Graphics graphics, JNSCJ box)
+		private void LayoutGroupByBox(Graphics graphics, LayoutRow box)
 		{
-			int x = box.bzd.Left + 8;
+			int x = box.Bounds.Left + 8;
 			if (this.rootTable.Groups.Count == 0)
 			{
-				JNSCK info = new JNSCK(LayoutItemType.GroupByBoxInfo, box, null);
+				LayoutItem info = new LayoutItem(LayoutItemType.GroupByBoxInfo, box, null);
 				GridEXFormatStyle infoStyle = this.CalcGroupByBoxInfoFormatStyle(this.rootTable);
 				info.Measure(infoStyle, false, graphics, this.Font);
 				infoStyle.Release();
-				info.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - info.Bounds.Height) / 2);
-				box.byx.Add(info);
+				info.Bounds.Location = new Point(x, box.Bounds.Top + (box.Height - info.Bounds.Height) / 2);
+				box.Items.Add(info);
 				return;
 			}
 			this.EnsureGroupsHaveCaptions();
 			GridEXFormatStyle style = this.CreateHeaderFormatStyle(this.rootTable);
 			foreach (GridEXGroup group in this.rootTable.Groups)
 			{
-				JNSCK header = new JNSCK(LayoutItemType.GroupByBoxHeader, box, group.Column);
+				LayoutItem header = new LayoutItem(LayoutItemType.GroupByBoxHeader, box, group.Column);
 				header.Group = group;
 				header.Measure(style, false, graphics, this.Font);
-				header.Bounds.Location = new Point(x, box.bzd.Top + (box.bza - header.Bounds.Height) / 2);
-				box.byx.Add(header);
+				header.Bounds.Location = new Point(x, box.Bounds.Top + (box.Height - header.Bounds.Height) / 2);
+				box.Items.Add(header);
 				x += header.Bounds.Width + 4;
 			}
 			style.Release();
@@ -134,10 +134,10 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// The layout of one row by its kind, with the row's style.
 		/// </summary>
-		private JNSCJ LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, JNSBF record, int frozen)
+		private LayoutRow LayoutRow(Graphics graphics, GridEXTable table, GridEXRow row, InternalRow record, int frozen)
 		{
 			GridEXFormatStyle style;
-			JNSCJ layout;
+			LayoutRow layout;
 			switch (row.RowType)
 			{
 				case RowType.GroupHeader:
@@ -158,7 +158,7 @@ namespace Janus.Windows.GridEX
 					break;
 			}
 			style.Release();
-			layout.bze = row;
+			layout.GridEXRow = row;
 			return layout;
 		}
 
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 		/// The height of the group-by box: one line of its info text (or of its group headers)
 		/// with a margin.
 		/// </summary>
-		private int MeasureGroupByBox(JNSCI info, Graphics graphics, GridEXTable table, object state, int top)
+		private int MeasureGroupByBox(LayoutRowList info, Graphics graphics, GridEXTable table, object state, int top)
 		{
 			GridEXFormatStyle style = this.CalcGroupByBoxInfoFormatStyle(table);
 			Font font = style.GetFont(this.Font);
@@ -185,10 +185,10 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Draws the column headers of a header row with the table's header style.
 		/// </summary>
-		private void DrawRowColumnHeader(Graphics graphics, JNSCJ row)
+		private void DrawRowColumnHeader(Graphics graphics, LayoutRow row)
 		{
-			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.byy);
-			foreach (JNSCK item in row.byx)
+			GridEXFormatStyle style = this.CreateHeaderFormatStyle(row.Table);
+			foreach (LayoutItem item in row.Items)
 			{
 				GridEXFormatStyle itemStyle = item.Column != null && item.Column.HeaderStyle != null ? style.Combine(item.Column.HeaderStyle) : style;
 				this.PaintElement(graphics, item, itemStyle);

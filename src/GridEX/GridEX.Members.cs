@@ -27,7 +27,7 @@ namespace Janus.Windows.GridEX
 				return this.filterMode != FilterMode.None && this.rootTable != null;
 			if (position == newTopRowPosition)
 				return this.rootTable != null && this.rootTable.HasAddNewOption;
-			int count = this.dataManager != null && this.dataManager.a() != null ? this.dataManager.a().ListDisplayCount : this.rowCount;
+			int count = this.dataManager != null && this.dataManager.GetRows() != null ? this.dataManager.GetRows().ListDisplayCount : this.rowCount;
 			return position >= 0 && position < count;
 		}
 
@@ -47,12 +47,12 @@ namespace Janus.Windows.GridEX
 			// shorter list: the last row is taken then, as MoveToColumn does.
 			if (position >= 0 && !this.CanMoveToRow(position))
 				position = this.RowCount - 1;
-			if (position == emptyCurrentRow || this.dataManager == null || this.dataManager.a() == null)
+			if (position == emptyCurrentRow || this.dataManager == null || this.dataManager.GetRows() == null)
 			{
 				this.SetCurrentRow(null);
 				return position == emptyCurrentRow;
 			}
-			JNSBF record = this.dataManager.a()[position];
+			InternalRow record = this.dataManager.GetRows()[position];
 			if (record == null)
 				return false;
 			GridEXRow row = this.g(record);
@@ -111,7 +111,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether item is the cell of a selector (check box) column.
 		/// </summary>
-		private bool IsRowSelector(JNSCK item)
+		private bool IsRowSelector(LayoutItem item)
 		{
 			return item != null && item.Column != null && item.Column.ActAsSelector;
 		}
@@ -172,7 +172,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Expands a collapsed group row and collapses an expanded one.
 		/// </summary>
-		private void ToggleGroupExpanded(JNSBF row)
+		private void ToggleGroupExpanded(InternalRow row)
 		{
 			if (row == null)
 				return;
@@ -348,8 +348,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RefreshRows()
 		{
-			if (this.dataManager != null && this.dataManager.a() != null)
-				this.dataManager.a().MakeList();
+			if (this.dataManager != null && this.dataManager.GetRows() != null)
+				this.dataManager.GetRows().MakeList();
 			this.InvalidateRecords();
 		}
 
@@ -409,11 +409,11 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether element belongs to a row its table's filter leaves out.
 		/// </summary>
-		private bool IsFilteredOut(JNSCK element)
+		private bool IsFilteredOut(LayoutItem element)
 		{
-			if (element == null || element.Owner == null || element.Owner.bze == null)
+			if (element == null || element.Owner == null || element.Owner.GridEXRow == null)
 				return false;
-			GridEXRow row = element.Owner.bze;
+			GridEXRow row = element.Owner.GridEXRow;
 			if (row.RowType != RowType.Record || row.Table == null || row.Table.FilterCondition == null)
 				return false;
 			return !row.Table.FilterCondition.a(row.JNSBF);
@@ -439,14 +439,14 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Asks the ExpandingRow handlers whether row may expand.
 		/// </summary>
-		internal bool OnRowExpanding(JNSBF row)
+		internal bool OnRowExpanding(InternalRow row)
 		{
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
 			this.OnExpandingRow(e);
 			return !e.Cancel;
 		}
 
-		internal bool OnRowCollapsing(JNSBF row)
+		internal bool OnRowCollapsing(InternalRow row)
 		{
 			RowActionCancelEventArgs e = new RowActionCancelEventArgs(this.g(row));
 			this.OnCollapsingRow(e);
@@ -468,7 +468,7 @@ namespace Janus.Windows.GridEX
 		{
 			foreach (GridEXSelectedItem item in this.selectedItems)
 				if (item.rowData != null)
-					item.rowData.e(false);
+					item.rowData.SetSelected(false);
 			this.selectedItems.ClearInternal();
 			this.invalidateAllSelection();
 			if (!this.cix)
@@ -485,7 +485,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void EditControl_MouseWheel(object sender, MouseEventArgs e)
 		{
-			this.OnMouseWheel(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+			this.OnMouseWheel(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
 		}
 
 		/// <summary>
@@ -522,28 +522,28 @@ namespace Janus.Windows.GridEX
 			return this.layoutManager;
 		}
 	
-		private JNSAZ screenColors;
+		private GridColorScheme screenColors;
 
 		/// <summary>
 		/// The colours items are painted with on screen: the grid's font, grid line colour and
 		/// line style.
 		/// </summary>
-		private JNSAZ GetScreenColorScheme()
+		private GridColorScheme GetScreenColorScheme()
 		{
 			if (this.screenColors == null)
-				this.screenColors = new JNSAZ();
+				this.screenColors = new GridColorScheme();
 			this.screenColors.Font = this.Font;
 			this.screenColors.GridLineColor = this.ckl.IsEmpty ? SystemColors.ControlDark : this.ckl;
 			this.screenColors.LineStyle = this.ckn == GridLineStyle.Default ? GridLineStyle.Solid : this.ckn;
 			return this.screenColors;
 		}
 	
-		internal void OnRowExpanded(JNSBF row)
+		internal void OnRowExpanded(InternalRow row)
 		{
 			this.OnRowExpanded(new RowActionEventArgs(this.g(row)));
 		}
 
-		internal void OnRowCollapsed(JNSBF row)
+		internal void OnRowCollapsed(InternalRow row)
 		{
 			this.OnRowCollapsed(new RowActionEventArgs(this.g(row)));
 		}
@@ -557,7 +557,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Expands the group row so its records show.
 		/// </summary>
-		private void ExpandInternalGroup(JNSBF row)
+		private void ExpandInternalGroup(InternalRow row)
 		{
 			if (row == null)
 				return;
@@ -604,11 +604,11 @@ namespace Janus.Windows.GridEX
 		/// the row could not become current. A Ctrl-click in a multiple selection leaves the
 		/// selection to the caller, which adds the row to it or takes it out.
 		/// </summary>
-		private bool a(JNSCK item, bool select)
+		private bool a(LayoutItem item, bool select)
 		{
 			if (item == null || item.Owner == null)
 				return false;
-			int position = item.Owner.e;
+			int position = item.Owner.Position;
 			if (position == emptyCurrentRow || !this.CanMoveToRow(position) || !this.AcceptEdit() || !this.MoveToRow(position))
 				return false;
 			if (item.Column != null)
@@ -661,14 +661,14 @@ namespace Janus.Windows.GridEX
 		internal void FormatAllRowsFast(int count)
 		{
 			if (this.ciq != null)
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 			foreach (GridEXSelectedItem item in this.selectedItems)
 			{
-				JNSBF row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
+				InternalRow row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
 				if (row != null)
 				{
 					item.rowData = row;
-					row.e(true);
+					row.SetSelected(true);
 				}
 			}
 		}
@@ -736,7 +736,7 @@ namespace Janus.Windows.GridEX
 		private void AddRowsCollectionIfNeeded()
 		{
 			if (this.ciq == null)
-				this.ciq = new JNSDE(this);
+				this.ciq = new RowCache(this);
 		}
 
 		private void OnCurrentEditRowChanged(GridEXRow row, bool refresh)
@@ -776,7 +776,7 @@ namespace Janus.Windows.GridEX
 		internal void ApplyFormatConditions(GridEXTable table)
 		{
 			if (this.ciq != null)
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 			this.InvalidateRecords();
 		}
 
@@ -787,7 +787,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (row == null || row.JNSBF == null || row.JNSBF.Data != null)
 				return;
-			ChildTableRows rows = row.JNSBF.a();
+			ChildTableRows rows = row.JNSBF.GetTableRows();
 			if (rows != null)
 				row.JNSBF.SetDataRow(rows.NewItem());
 		}
@@ -817,7 +817,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Whether cell belongs to a frozen column.
 		/// </summary>
-		private bool IsFrozenCell(JNSCK cell)
+		private bool IsFrozenCell(LayoutItem cell)
 		{
 			return cell != null && cell.Column != null && cell.Column.Position < this.FrozenColumnsDrawingArea;
 		}
@@ -859,28 +859,28 @@ namespace Janus.Windows.GridEX
 		{
 			this.cgv = true;
 			if (this.cards == null)
-				this.cards = new JNSCF();
+				this.cards = new CardList();
 			this.cards.Clear();
 			this.cjp = new Rectangle[0];
 			this.cardsHeight = 0;
 			if (this.dataManager == null || this.rootTable == null)
 				return;
-			JNSCU list = this.dataManager.a();
-			list.gsg(this.cgt);
-			if (list.e() != null)
+			RowManager list = this.dataManager.GetRows();
+			list.SetCursor(this.cgt);
+			if (list.GetCursorRow() != null)
 			{
-				GridEXRow row = this.g(list.e());
+				GridEXRow row = this.g(list.GetCursorRow());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
 				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
-				JNSCH card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
+				LayoutCard card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
-				card.byr = new Point(this.cjk, this.cjk);
-				this.cards.a(card);
+				card.Location = new Point(this.cjk, this.cjk);
+				this.cards.Add(card);
 				this.cards.VisibleCount = 1;
-				this.cardsHeight = card.b();
+				this.cardsHeight = card.GetHeight();
 			}
 			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
 			if (this.VScrollBar)
@@ -903,32 +903,32 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// A card of row: its caption and a cell per visible column, one under the other.
 		/// </summary>
-		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
+		private LayoutCard CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle, int width)
 		{
 			GridEXTable table = row.Table != null ? row.Table : this.rootTable;
 			int lineHeight = (int)Math.Ceiling(rowStyle.GetFont(this.Font).GetHeight(graphics)) + 5;
 			int captionWidth = Math.Max(1, width / 3);
-			JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
-			owner.bze = row;
-			owner.e = row.Position;
+			LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
+			owner.GridEXRow = row;
+			owner.Position = row.Position;
 			int y = 0;
-			JNSCK caption = new JNSCK(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
-			owner.byx.Add(caption);
+			LayoutItem caption = new LayoutItem(LayoutItemType.CardCaption, owner, null, new Rectangle(0, y, width, lineHeight));
+			owner.Items.Add(caption);
 			y += lineHeight;
 			foreach (GridEXColumn column in table.Columns.GetColumnsInPosition())
 			{
 				if (!column.Visible)
 					continue;
-				owner.byx.Add(new JNSCK(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
-				owner.byx.Add(new JNSCK(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
+				owner.Items.Add(new LayoutItem(LayoutItemType.CardHeader, owner, column, new Rectangle(0, y, captionWidth, lineHeight)));
+				owner.Items.Add(new LayoutItem(LayoutItemType.CardCell, owner, column, new Rectangle(captionWidth, y, width - captionWidth, lineHeight)));
 				y += lineHeight;
 			}
-			owner.bza = y;
-			owner.bzd = new Rectangle(0, 0, width, y);
-			JNSCH card = new JNSCH(row.JNSBF, new Size(width, y));
+			owner.Height = y;
+			owner.Bounds = new Rectangle(0, 0, width, y);
+			LayoutCard card = new LayoutCard(row.JNSBF, new Size(width, y));
 			card.GridEXRow = row;
-			foreach (JNSCK item in owner.byx)
-				card.byk.Add(item);
+			foreach (LayoutItem item in owner.Items)
+				card.Items.Add(item);
 			return card;
 		}
 	
@@ -971,14 +971,14 @@ namespace Janus.Windows.GridEX
 				row.Expanded = !row.Expanded;
 				return;
 			}
-			JNSCK item = this.GetColumnAtPoint(e.X, e.Y);
+			LayoutItem item = this.GetColumnAtPoint(e.X, e.Y);
 			if (item == null || item.ItemType == LayoutItemType.None || item.Owner == null)
 				return;
 			// A cell's button makes its cell current and is pressed: a drop-down arrow or a spinner
 			// arrow acts on the cell's editor, a column button clicks when released over it.
 			if (e.Button == MouseButtons.Left && (item.ItemType == LayoutItemType.CellColumnButton || item.ItemType == LayoutItemType.CellDropDownButton || item.ItemType == LayoutItemType.CellUpButton || item.ItemType == LayoutItemType.CellDownButton))
 			{
-				if (this.ciy == null || this.currentRow != item.Owner.bze || this.currentColumn != item.Column)
+				if (this.ciy == null || this.currentRow != item.Owner.GridEXRow || this.currentColumn != item.Column)
 				{
 					if (!this.a(item, true))
 						return;
@@ -1019,7 +1019,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Formats the record's row before it is handed out.
 		/// </summary>
-		private void a(JNSBF record)
+		private void a(InternalRow record)
 		{
 			GridEXRow row = this.g(record);
 			if (row != null)
@@ -1029,7 +1029,7 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// Presses or releases a header button (header buttons are not laid out here).
 		/// </summary>
-		private void HandleHeaderButtons(JNSCK button, bool pressed)
+		private void HandleHeaderButtons(LayoutItem button, bool pressed)
 		{
 			if (button != null)
 			{
@@ -1041,11 +1041,11 @@ namespace Janus.Windows.GridEX
 		/// <summary>
 		/// A double click on a card caption expands or collapses the card.
 		/// </summary>
-		private void ProcessCardCaption(JNSBF row)
+		private void ProcessCardCaption(InternalRow row)
 		{
 			if (row != null && this.cjq)
 			{
-				row.b(!row.d());
+				row.SetCardExpanded(!row.GetCardExpanded());
 				this.InvalidateRecords();
 			}
 		}
@@ -1058,7 +1058,7 @@ namespace Janus.Windows.GridEX
 				this.invalidateRow(row);
 		}
 
-		internal void SetExpanded(JNSBF row, bool expanded)
+		internal void SetExpanded(InternalRow row, bool expanded)
 		{
 			if (row == null)
 				return;

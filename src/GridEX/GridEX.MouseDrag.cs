@@ -22,17 +22,17 @@ namespace Janus.Windows.GridEX
 		private void ProcessMouseUp(MouseEventArgs args)
 		{
 			this.cht = Rectangle.Empty;
-			JNSBA.SetCapture(this, false);
+			GridUtilities.SetCapture(this, false);
 			if (this.MouseDownElement != null)
 			{
 				this.RaiseButtonClickEvents(args);
 			}
 			if (this.CurrentCellDroppedDown)
 			{
-				Control dropDown = this.ciy.t();
+				Control dropDown = this.ciy.GetDropControl();
 				if (dropDown != null && !dropDown.Capture)
 				{
-					JNSBA.SetCapture(dropDown, true);
+					GridUtilities.SetCapture(dropDown, true);
 				}
 			}
 			// Resetting chp to -1 makes the next drag selection set a new anchor instead of
@@ -111,11 +111,11 @@ namespace Janus.Windows.GridEX
 			}
 			if (this.chw != null)
 			{
-				JNSCK item = this.GetColumnAtPoint(args.X, args.Y);
+				LayoutItem item = this.GetColumnAtPoint(args.X, args.Y);
 				// A press on an already selected row is deferred by SelectItem into chw. The
 				// selection happens here, with force set, only if the release lands on the same
 				// row, column and item type.
-				if (this.chw.ItemType == item.ItemType && this.chw.Owner.bze == item.Owner.bze && this.chw.Column == item.Column)
+				if (this.chw.ItemType == item.ItemType && this.chw.Owner.GridEXRow == item.Owner.GridEXRow && this.chw.Column == item.Column)
 				{
 					this.SelectItem(item, MouseButtons.Left, true);
 				}
@@ -142,14 +142,14 @@ namespace Janus.Windows.GridEX
 				Rectangle selectorBounds = this.CalcBounds(this.chs.Bounds, this.chs.ExtendsOverColumns);
 				if (selectorBounds.Contains(args.X, args.Y))
 				{
-					this.chs.Owner.bze.IsChecked = !this.chs.Owner.bze.IsChecked;
+					this.chs.Owner.GridEXRow.IsChecked = !this.chs.Owner.GridEXRow.IsChecked;
 				}
 				this.chs = null;
 				base.Invalidate(selectorBounds);
 			}
 			if (this.chm != null)
 			{
-				JNSCK linkItem = this.e(args.X, args.Y);
+				LayoutItem linkItem = this.e(args.X, args.Y);
 				// A link fires only when press and release hit the same item object.
 				if (linkItem == this.chm)
 				{
@@ -173,7 +173,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (!this.ciy.ContainsFocus)
 						{
-							this.ciy.m();
+							this.ciy.FocusEditor();
 						}
 					}
 					else
@@ -295,8 +295,8 @@ namespace Janus.Windows.GridEX
 		}
 		private bool TryBeginCardResize(MouseEventArgs args)
 		{
-			this.chl.a = this.g(args.X, args.Y);
-			if (this.chl.a != -1)
+			this.chl.ItemIndex = this.g(args.X, args.Y);
+			if (this.chl.ItemIndex != -1)
 			{
 				this.BeginCardResize();
 				return true;
@@ -305,12 +305,12 @@ namespace Janus.Windows.GridEX
 		}
 		private bool TryBeginHeaderMouseDown(MouseEventArgs args)
 		{
-			JNSCK item = this.f(args.X, args.Y);
+			LayoutItem item = this.f(args.X, args.Y);
 			if (item != null)
 			{
 				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
-				this.chl.d = -1;
+				this.chl.LineX = -1;
 				this.chv = true;
 				if (item.ItemType == LayoutItemType.ColumnHeader)
 				{
@@ -319,20 +319,20 @@ namespace Janus.Windows.GridEX
 						// This is the lowest x the resize line may reach. With the header's right
 						// edge at 300 and a width of 100, the limit is 208, and EndColumnResize
 						// then gives a width of 100 + (208 - 300 + 1) = 9.
-						this.chl.b = bounds.Right - item.Column.Width + 8;
+						this.chl.MinX = bounds.Right - item.Column.Width + 8;
 					}
 					else
 					{
-						this.chl.b = bounds.Left + item.Column.Width - 8;
+						this.chl.MinX = bounds.Left + item.Column.Width - 8;
 					}
 				}
 				else if (this.RightToLeft == RightToLeft.No)
 				{
-					this.chl.b = bounds.Right - item.ColumnSet.Width + 8;
+					this.chl.MinX = bounds.Right - item.ColumnSet.Width + 8;
 				}
 				else
 				{
-					this.chl.b = bounds.Left + item.ColumnSet.Width - 8;
+					this.chl.MinX = bounds.Left + item.ColumnSet.Width - 8;
 				}
 				return true;
 			}
@@ -344,22 +344,22 @@ namespace Janus.Windows.GridEX
 			}
 			return false;
 		}
-		private void SelectItem(JNSCK item, MouseButtons button, bool force)
+		private void SelectItem(LayoutItem item, MouseButtons button, bool force)
 		{
 			// A right click on a row that is already selected leaves the selection unchanged.
-			if (item.Owner.bze != null && item.Owner.bze.Selected && button == MouseButtons.Right)
+			if (item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && button == MouseButtons.Right)
 			{
 				return;
 			}
 			bool ensureVisible = false;
 			if (item.ItemType == LayoutItemType.None || item.ItemType == LayoutItemType.CardCell || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.TotalRowCell)
 			{
-				if (!this.MoveToColumn(item.Owner.bze, item.Column))
+				if (!this.MoveToColumn(item.Owner.GridEXRow, item.Column))
 				{
 					ensureVisible = true;
 				}
 			}
-			if (item.d())
+			if (item.IsSelectorCell())
 			{
 				ensureVisible = true;
 			}
@@ -372,7 +372,7 @@ namespace Janus.Windows.GridEX
 			{
 			case SelectionMode.Default:
 			case SelectionMode.SingleSelection:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -383,12 +383,12 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.currentColumn && button == MouseButtons.Left)
 					{
-						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.c());
+						this.startEditing(!(item.ItemType == LayoutItemType.CardHeader), '\0', this.cpa && !item.IsCheckBoxCell());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelectionSameTable:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected)
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected)
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -442,12 +442,12 @@ namespace Janus.Windows.GridEX
 					this.af();
 					if (item.Column == this.currentColumn && button == MouseButtons.Left)
 					{
-						this.startEditing(true, '\0', this.cpa && !item.c());
+						this.startEditing(true, '\0', this.cpa && !item.IsCheckBoxCell());
 					}
 				}
 				break;
 			case SelectionMode.MultipleSelection:
-				if (!item.d() && !force && item.Owner.bze != null && item.Owner.bze.Selected && !item.d())
+				if (!item.IsSelectorCell() && !force && item.Owner.GridEXRow != null && item.Owner.GridEXRow.Selected && !item.IsSelectorCell())
 				{
 					this.chw = item;
 					this.ciu = false;
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.bze.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.JNSBF.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -477,7 +477,7 @@ namespace Janus.Windows.GridEX
 						this.af();
 						if (item.Column == this.currentColumn && button == MouseButtons.Left)
 						{
-							this.startEditing(true, '\0', this.cpa && !item.c());
+							this.startEditing(true, '\0', this.cpa && !item.IsCheckBoxCell());
 						}
 					}
 				}
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
 				this.EnsureVisible(this.Row);
 			}
 		}
-		private void BeginHeaderPress(MouseEventArgs args, JNSCK item)
+		private void BeginHeaderPress(MouseEventArgs args, LayoutItem item)
 		{
 			if (args.Button != MouseButtons.Left)
 			{
@@ -552,13 +552,13 @@ namespace Janus.Windows.GridEX
 				this.a(args.X, args.Y);
 			}
 		}
-		private JNSAY CreateDragHeader(Graphics graphics, JNSCK item, int x, int y)
+		private DragHeader CreateDragHeader(Graphics graphics, LayoutItem item, int x, int y)
 		{
 			return this.CreateDragHeaderCore(graphics, item, x, y);
 		}
-		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK item, int x, int y)
+		private DragHeader CreateDragHeaderCore(Graphics graphics, LayoutItem item, int x, int y)
 		{
-			return new JNSDA(graphics, item, x, y);
+			return new WindowDragHeader(graphics, item, x, y);
 		}
 		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs e)
 		{
@@ -591,15 +591,15 @@ namespace Janus.Windows.GridEX
 				GridEXRow row;
 				if (this.RecordCount == 0)
 				{
-					row = this.g(this.dataManager.a().NewRow);
+					row = this.g(this.dataManager.GetRows().NewRow);
 				}
 				else
 				{
 					row = this.GetRow(0);
 				}
-				JNSCJ rowLayout = this.rootTable.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
-				int height = rowLayout.bza;
-				rowLayout.gqr();
+				LayoutRow rowLayout = this.rootTable.a(graphics, row, null, style, this.ClientRectangle.Width, this.FrozenColumnsDrawingArea);
+				int height = rowLayout.Height;
+				rowLayout.ReleaseReferences();
 				style.Release();
 				return height;
 			}
@@ -626,56 +626,56 @@ namespace Janus.Windows.GridEX
 					// its table uses FitSize layout. Column sets are always hidden.
 					if (this.fieldChooser != null && this.fieldChooser.Visible && this.fieldChooser.e())
 					{
-						if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+						if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
 						{
-							if (this.dragHeader.buk.Column.c() && this.dragHeader.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
+							if (this.dragHeader.Item.Column.c() && this.dragHeader.Item.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
-								this.dragHeader.buk.Column.Visible = false;
+								this.dragHeader.Item.Column.Visible = false;
 								droppedOnFieldChooser = true;
 							}
 						}
-						else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+						else if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 						{
-							this.dragHeader.buk.ColumnSet.Visible = false;
+							this.dragHeader.Item.ColumnSet.Visible = false;
 							droppedOnFieldChooser = true;
 						}
 					}
 					if (!droppedOnFieldChooser)
 					{
-						if (this.dragHeader.a())
+						if (this.dragHeader.CanDrop())
 						{
-							if (this.dragHeader.buj != null && this.dragHeader.bui != -1)
+							if (this.dragHeader.TargetRow != null && this.dragHeader.InsertIndex != -1)
 							{
-								if (this.dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
+								if (this.dragHeader.TargetRow.rowType == LayoutRowType.ColumnHeader)
 								{
-									if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									if (this.dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
-										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Table, GroupChangeAction.Remove, -1);
+										GroupsChangingEventArgs ungroupArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.Item.Table, GroupChangeAction.Remove, -1);
 										this.OnGroupsChanging(ungroupArgs);
 										if (!ungroupArgs.Cancel)
 										{
-											this.dragHeader.buk.Table.Groups.Remove(this.dragHeader.buk.Group);
+											this.dragHeader.Item.Table.Groups.Remove(this.dragHeader.Item.Group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(ungroupArgs.Table));
 										}
 									}
-									if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+									if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 									{
 										// A drop slot past the set's current position counts the
 										// set's own slot. Moving position 2 to slot 5 therefore
 										// stores 4.
-										if (this.dragHeader.bui <= this.dragHeader.buk.ColumnSet.Position)
+										if (this.dragHeader.InsertIndex <= this.dragHeader.Item.ColumnSet.Position)
 										{
-											this.dragHeader.buk.ColumnSet.Position = this.dragHeader.bui;
+											this.dragHeader.Item.ColumnSet.Position = this.dragHeader.InsertIndex;
 										}
 										else
 										{
-											this.dragHeader.buk.ColumnSet.Position = this.dragHeader.bui - 1;
+											this.dragHeader.Item.ColumnSet.Position = this.dragHeader.InsertIndex - 1;
 										}
-										this.dragHeader.buk.ColumnSet.Visible = true;
+										this.dragHeader.Item.ColumnSet.Visible = true;
 									}
-									else if (this.dragHeader.buk.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.dragHeader.bui != this.dragHeader.buk.Column.Position || !this.dragHeader.buk.Column.Visible))
+									else if (this.dragHeader.Item.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns && (this.dragHeader.InsertIndex != this.dragHeader.Item.Column.Position || !this.dragHeader.Item.Column.Visible))
 									{
-										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.dragHeader.buk.Column, this.dragHeader.bui);
+										MovingColumnEventArgs moveArgs = new MovingColumnEventArgs(this.dragHeader.Item.Column, this.dragHeader.InsertIndex);
 										this.OnMovingColumn(moveArgs);
 										if (!moveArgs.Cancel)
 										{
@@ -683,49 +683,49 @@ namespace Janus.Windows.GridEX
 											// and one beyond crh is reduced by one. Anything in
 											// between leaves the position unchanged but still
 											// makes the column visible.
-											if (moveArgs.ProposedPosition < this.dragHeader.buk.Column.Position)
+											if (moveArgs.ProposedPosition < this.dragHeader.Item.Column.Position)
 											{
-												this.dragHeader.buk.Column.Position = moveArgs.ProposedPosition;
+												this.dragHeader.Item.Column.Position = moveArgs.ProposedPosition;
 											}
-											else if (moveArgs.ProposedPosition > this.dragHeader.buk.Column.Position)
+											else if (moveArgs.ProposedPosition > this.dragHeader.Item.Column.Position)
 											{
-												this.dragHeader.buk.Column.Position = moveArgs.ProposedPosition - 1;
+												this.dragHeader.Item.Column.Position = moveArgs.ProposedPosition - 1;
 											}
-											this.dragHeader.buk.Column.Visible = true;
-											this.OnColumnMoved(new ColumnActionEventArgs(this.dragHeader.buk.Column));
+											this.dragHeader.Item.Column.Visible = true;
+											this.OnColumnMoved(new ColumnActionEventArgs(this.dragHeader.Item.Column));
 										}
 									}
 								}
-								else if (this.dragHeader.buj.bzc == LayoutRowType.GroupByBox)
+								else if (this.dragHeader.TargetRow.rowType == LayoutRowType.GroupByBox)
 								{
-									if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+									if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
 									{
-										GridEXGroup group = new GridEXGroup(this.dragHeader.buk.Column);
-										if (this.dragHeader.buk.Column.SortOrder != SortOrder.None)
+										GridEXGroup group = new GridEXGroup(this.dragHeader.Item.Column);
+										if (this.dragHeader.Item.Column.SortOrder != SortOrder.None)
 										{
-											group.SortOrder = this.dragHeader.buk.Column.SortOrder;
+											group.SortOrder = this.dragHeader.Item.Column.SortOrder;
 										}
-										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.dragHeader.bui);
+										GroupsChangingEventArgs addArgs = new GroupsChangingEventArgs(group, group.Column.Table, GroupChangeAction.Add, this.dragHeader.InsertIndex);
 										this.OnGroupsChanging(addArgs);
 										if (!addArgs.Cancel)
 										{
-											this.dragHeader.buk.Table.Groups.Insert(addArgs.ProposedPosition, group);
+											this.dragHeader.Item.Table.Groups.Insert(addArgs.ProposedPosition, group);
 											this.OnGroupsChanged(new GroupsChangedEventArgs(addArgs.Table));
 										}
 									}
-									else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+									else if (this.dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 									{
 										// A group dragged within its own table is moved. A group
 										// dragged into another table is removed and re-added, and
 										// each step raises its own GroupsChanging that can be
 										// cancelled separately.
-										if (this.dragHeader.buk.Table == this.dragHeader.buj.byy)
+										if (this.dragHeader.Item.Table == this.dragHeader.TargetRow.Table)
 										{
-											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buj.byy, GroupChangeAction.Move, this.dragHeader.bui);
+											GroupsChangingEventArgs moveGroupArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.TargetRow.Table, GroupChangeAction.Move, this.dragHeader.InsertIndex);
 											this.OnGroupsChanging(moveGroupArgs);
 											if (!moveGroupArgs.Cancel)
 											{
-												this.dragHeader.buj.byy.Groups.a(moveGroupArgs.ProposedPosition, this.dragHeader.buk.Group);
+												this.dragHeader.TargetRow.Table.Groups.a(moveGroupArgs.ProposedPosition, this.dragHeader.Item.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(moveGroupArgs.Table));
 											}
 										}
@@ -733,78 +733,78 @@ namespace Janus.Windows.GridEX
 										{
 											// The new group is built before the removal so it
 											// keeps the old group's column and sort order.
-											GridEXGroup newGroup = new GridEXGroup(this.dragHeader.buk.Column, this.dragHeader.buk.Group.SortOrder);
-											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.a().czc, GroupChangeAction.Remove, -1);
+											GridEXGroup newGroup = new GridEXGroup(this.dragHeader.Item.Column, this.dragHeader.Item.Group.SortOrder);
+											GroupsChangingEventArgs changeArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.Item.Group.a().czc, GroupChangeAction.Remove, -1);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
+												this.dragHeader.Item.Group.a().Remove(this.dragHeader.Item.Group);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
-											changeArgs = new GroupsChangingEventArgs(newGroup, this.dragHeader.buj.byy, GroupChangeAction.Add, this.dragHeader.bui);
+											changeArgs = new GroupsChangingEventArgs(newGroup, this.dragHeader.TargetRow.Table, GroupChangeAction.Add, this.dragHeader.InsertIndex);
 											this.OnGroupsChanging(changeArgs);
 											if (!changeArgs.Cancel)
 											{
-												this.dragHeader.buj.byy.Groups.Insert(changeArgs.ProposedPosition, newGroup);
+												this.dragHeader.TargetRow.Table.Groups.Insert(changeArgs.ProposedPosition, newGroup);
 												this.OnGroupsChanged(new GroupsChangedEventArgs(changeArgs.Table));
 											}
 										}
 									}
 								}
 							}
-							else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+							else if (this.dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 							{
-								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
+								GroupsChangingEventArgs removeArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.Item.Group.Table, GroupChangeAction.Remove, -1);
 								this.OnGroupsChanging(removeArgs);
 								if (!removeArgs.Cancel)
 								{
-									this.dragHeader.buk.Column.Visible = true;
-									this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
+									this.dragHeader.Item.Column.Visible = true;
+									this.dragHeader.Item.Group.a().Remove(this.dragHeader.Item.Group);
 									this.OnGroupsChanged(new GroupsChangedEventArgs(removeArgs.Table));
 								}
 							}
-							else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+							else if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 							{
-								this.dragHeader.buk.Column.Visible = false;
+								this.dragHeader.Item.Column.Visible = false;
 							}
 						}
-						else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+						else if (this.dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 						{
-							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
+							GroupsChangingEventArgs removeOutsideArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.Item.Group.Table, GroupChangeAction.Remove, -1);
 							this.OnGroupsChanging(removeOutsideArgs);
 							if (!removeOutsideArgs.Cancel)
 							{
-								if (!this.dragHeader.buk.Column.c())
+								if (!this.dragHeader.Item.Column.c())
 								{
-									this.dragHeader.buk.Column.Visible = true;
+									this.dragHeader.Item.Column.Visible = true;
 								}
-								this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
+								this.dragHeader.Item.Group.a().Remove(this.dragHeader.Item.Group);
 								this.OnGroupsChanged(new GroupsChangedEventArgs(removeOutsideArgs.Table));
 							}
 						}
-						else if (this.dragHeader.buk.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+						else if (this.dragHeader.Item.ItemType == LayoutItemType.ColumnHeader && this.dragHeader.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 						{
-							this.dragHeader.buk.Column.Visible = false;
+							this.dragHeader.Item.Column.Visible = false;
 						}
 					}
 				}
-				else if (this.dragHeader.buk.ItemType == LayoutItemType.GroupByBoxHeader)
+				else if (this.dragHeader.Item.ItemType == LayoutItemType.GroupByBoxHeader)
 				{
-					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.dragHeader.buk.Group, this.dragHeader.buk.Group.Table, GroupChangeAction.Remove, -1);
+					GroupsChangingEventArgs cancelRemoveArgs = new GroupsChangingEventArgs(this.dragHeader.Item.Group, this.dragHeader.Item.Group.Table, GroupChangeAction.Remove, -1);
 					this.OnGroupsChanging(cancelRemoveArgs);
 					if (!cancelRemoveArgs.Cancel)
 					{
-						if (!this.dragHeader.buk.Column.c())
+						if (!this.dragHeader.Item.Column.c())
 						{
-							this.dragHeader.buk.Column.Visible = true;
+							this.dragHeader.Item.Column.Visible = true;
 						}
-						this.dragHeader.buk.Group.a().Remove(this.dragHeader.buk.Group);
+						this.dragHeader.Item.Group.a().Remove(this.dragHeader.Item.Group);
 						this.OnGroupsChanged(new GroupsChangedEventArgs(cancelRemoveArgs.Table));
 					}
 				}
-				else if (this.dragHeader.buk.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
+				else if (this.dragHeader.Item.Column.c() && this.HitTest(cursorPoint.X, cursorPoint.Y) != GridArea.ColumnHeader)
 				{
-					this.dragHeader.buk.Column.Visible = false;
+					this.dragHeader.Item.Column.Visible = false;
 				}
 				if (this.dragHeader != null)
 				{
@@ -825,42 +825,42 @@ namespace Janus.Windows.GridEX
 			this.chk = true;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				// Example: CardSpacing = 10 and chl.a = 1 give a lower limit of 34 * 2 + 5 = 73.
+				// Example: CardSpacing = 10 and chl.ItemIndex = 1 give a lower limit of 34 * 2 + 5 = 73.
 				// The upper limit is the right edge of the client area.
-				this.chl.b = (24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2;
-				this.chl.c = this.ClientRectangle.Right;
+				this.chl.MinX = (24 + this.CardSpacing) * (this.chl.ItemIndex + 1) + this.CardSpacing / 2;
+				this.chl.MaxX = this.ClientRectangle.Right;
 			}
 			else
 			{
-				this.chl.b = this.ClientRectangle.Left;
+				this.chl.MinX = this.ClientRectangle.Left;
 				// In right-to-left layout the limits are mirrored. The left edge becomes the lower
 				// limit, and the same computed offset, passed through a(..., false), becomes the
 				// upper limit.
-				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.a + 1) + this.CardSpacing / 2, 0, 0, 0);
-				this.chl.c = this.CalcBounds(limit, false).Right;
+				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.ItemIndex + 1) + this.CardSpacing / 2, 0, 0, 0);
+				this.chl.MaxX = this.CalcBounds(limit, false).Right;
 			}
-			this.chl.d = -1;
+			this.chl.LineX = -1;
 		}
 		private void TrackCardResize()
 		{
 			Point cursorPoint = Cursor.Position;
 			cursorPoint = base.PointToClient(cursorPoint);
 			int x = cursorPoint.X;
-			if (x < this.chl.b)
+			if (x < this.chl.MinX)
 			{
-				x = this.chl.b;
+				x = this.chl.MinX;
 			}
-			if (x > this.chl.c)
+			if (x > this.chl.MaxX)
 			{
-				x = this.chl.c;
+				x = this.chl.MaxX;
 			}
 			// An unchanged x skips a redraw, which would otherwise flicker the inverted lines.
-			if (x == this.chl.d)
+			if (x == this.chl.LineX)
 			{
 				return;
 			}
-			// A chl.d of -1 means no lines are on screen yet, so there is nothing to erase.
-			if (this.chl.d != -1)
+			// A chl.LineX of -1 means no lines are on screen yet, so there is nothing to erase.
+			if (this.chl.LineX != -1)
 			{
 				Rectangle[] oldLines = this.cjp;
 				foreach (Rectangle line in oldLines)
@@ -879,16 +879,16 @@ namespace Janus.Windows.GridEX
 			if (this.RightToLeft == RightToLeft.Yes)
 			{
 				clientBounds = this.ClientRectangle;
-				cardWidth = (clientBounds.Right - x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+				cardWidth = (clientBounds.Right - x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
 			}
 			else
 			{
-				// Example: x = 500, cjk = 10, chl.a = 1, CardSpacing = 10 gives (500 - 5) / 2 - 10
+				// Example: x = 500, cjk = 10, chl.ItemIndex = 1, CardSpacing = 10 gives (500 - 5) / 2 - 10
 				// = 237, using integer division.
-				cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+				cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
 			}
 			this.UpdateCardWidth(cardWidth);
-			this.chl.d = x;
+			this.chl.LineX = x;
 			Rectangle[] newLines = this.cjp;
 			foreach (Rectangle line in newLines)
 			{
@@ -905,16 +905,16 @@ namespace Janus.Windows.GridEX
 			int x = cursorPoint.X;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				if (x < this.chl.b)
+				if (x < this.chl.MinX)
 				{
-					x = this.chl.b;
+					x = this.chl.MinX;
 				}
 			}
-			else if (x > this.chl.b)
+			else if (x > this.chl.MinX)
 			{
-				x = this.chl.b;
+				x = this.chl.MinX;
 			}
-			if (x == this.chl.d)
+			if (x == this.chl.LineX)
 			{
 				return;
 			}
@@ -922,17 +922,17 @@ namespace Janus.Windows.GridEX
 			Point start;
 			Rectangle clientBounds;
 			Point end;
-			if (this.chl.d != -1)
+			if (this.chl.LineX != -1)
 			{
-				start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
-				int oldX = this.chl.d;
+				start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
+				int oldX = this.chl.LineX;
 				clientBounds = this.ClientRectangle;
 				end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
 			}
-			this.chl.d = x;
-			start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
-			int newX = this.chl.d;
+			this.chl.LineX = x;
+			start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
+			int newX = this.chl.LineX;
 			clientBounds = this.ClientRectangle;
 			end = base.PointToScreen(new Point(newX, clientBounds.Bottom));
 			ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -947,20 +947,20 @@ namespace Janus.Windows.GridEX
 			int x = cursorPoint.X;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				if (x < this.chl.b)
+				if (x < this.chl.MinX)
 				{
-					x = this.chl.b;
+					x = this.chl.MinX;
 				}
 			}
-			else if (x > this.chl.b)
+			else if (x > this.chl.MinX)
 			{
-				x = this.chl.b;
+				x = this.chl.MinX;
 			}
 			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
-			if (this.chl.d != -1)
+			if (this.chl.LineX != -1)
 			{
-				Point start = base.PointToScreen(new Point(this.chl.d, headerBounds.Top));
-				int oldX = this.chl.d;
+				Point start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
+				int oldX = this.chl.LineX;
 				Rectangle clientBounds = this.ClientRectangle;
 				Point end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -1030,15 +1030,15 @@ namespace Janus.Windows.GridEX
 			Point cursorPoint = Cursor.Position;
 			cursorPoint = base.PointToClient(cursorPoint);
 			int x = cursorPoint.X;
-			if (x < this.chl.b)
+			if (x < this.chl.MinX)
 			{
-				x = this.chl.b;
+				x = this.chl.MinX;
 			}
-			if (x > this.chl.c)
+			if (x > this.chl.MaxX)
 			{
-				x = this.chl.c;
+				x = this.chl.MaxX;
 			}
-			if (this.chl.d != -1)
+			if (this.chl.LineX != -1)
 			{
 				Rectangle[] lines = this.cjp;
 				foreach (Rectangle line in lines)
@@ -1054,7 +1054,7 @@ namespace Janus.Windows.GridEX
 				int cardWidth;
 				if (this.RightToLeft == RightToLeft.No)
 				{
-					cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+					cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
 				}
 				else
 				{
@@ -1062,7 +1062,7 @@ namespace Janus.Windows.GridEX
 					// In right-to-left layout the distance is measured from the right edge, so the
 					// same formula used for left-to-right applies.
 					x = clientBounds.Right - x;
-					cardWidth = (x - this.cjk / 2) / (this.chl.a + 1) - this.CardSpacing;
+					cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
 				}
 				SizingCardsEventArgs cardsArgs = new SizingCardsEventArgs(cardWidth, false);
 				this.OnSizingCards(cardsArgs);
@@ -1081,8 +1081,8 @@ namespace Janus.Windows.GridEX
 				// dragging (as when SizingCards is cancelled).
 				this.UpdateCardWidth(this.cji);
 			}
-			// chl.a is reset to -1, the value TryBeginCardResize treats as no resize.
-			this.chl.a = -1;
+			// chl.ItemIndex is reset to -1, the value TryBeginCardResize treats as no resize.
+			this.chl.ItemIndex = -1;
 			this.chk = false;
 			this.Cursor = Cursors.Default;
 		}

@@ -23,23 +23,23 @@ namespace Janus.Windows.GridEX
         /// first. When FilterRowCount is nonzero, the filtered-out ones follow and so end up on top
         /// where they overlap.
         /// </summary>
-        private void PaintTable(Graphics graphics, JNSCJ aom)
+        private void PaintTable(Graphics graphics, LayoutRow aom)
         {
             GridEXFormatStyle fo1;
             GridEXFormatStyle fo2 = null;
 
-            fo1 = CreateHeaderFormatStyle(aom.byy);
+            fo1 = CreateHeaderFormatStyle(aom.Table);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
             // cgn.
-            Rectangle renderRect = new Rectangle(aom.bzd.X, aom.bzd.Y, ClientRectangle.Width, aom.bza);
+            Rectangle renderRect = new Rectangle(aom.Bounds.X, aom.Bounds.Y, ClientRectangle.Width, aom.Height);
 
             Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
 
-            foreach (JNSCK element in aom.byx)
+            foreach (LayoutItem element in aom.Items)
             {
                 if (IsFilteredOut(element))
                     continue;
@@ -65,7 +65,7 @@ namespace Janus.Windows.GridEX
 
             if (FilterRowCount != 0)
             {
-                foreach (JNSCK element in aom.byx)
+                foreach (LayoutItem element in aom.Items)
                 {
                     if (!IsFilteredOut(element))
                         continue;
@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        private void PaintHeaderElement(Graphics graphics, JNSCH element, GridEXFormatStyle fo2)
+        private void PaintHeaderElement(Graphics graphics, LayoutCard element, GridEXFormatStyle fo2)
         {
             GridEXFormatStyle fo3;
             if (element.GridEXRow.Selected)
@@ -105,7 +105,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle fo4 = CreateHeaderFormatStyle(element.GridEXRow.Table);
             GridEXFormatStyle fo5 = fo1.Combine(element.GridEXRow.RowStyle);
             GridEXFormatStyle rowFormatStyle = fo5.Combine(element.GridEXRow.GetFormatStyle());
-            Rectangle rowRect = CalcBounds(element.gqm(), true);
+            Rectangle rowRect = CalcBounds(element.GetBounds(), true);
 
             Brush brush = rowFormatStyle.GetBackBrush(rowRect);
             if (brush != null)
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                 graphics.FillRectangle(brush, rowRect);
             }
 
-            rowRect = CalcBounds(element.gqm(), true);
+            rowRect = CalcBounds(element.GetBounds(), true);
             // The clip covers the one-pixel border around the client bounds. For example,
             // 10,20,100,50 becomes 9,19,102,52.
             rowRect.Inflate(1, 1);
@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX
             // are drawn.
             Region saveRegion = graphics.Clip;
             graphics.Clip = r;
-            foreach (JNSCK rowElement in element.byk)
+            foreach (LayoutItem rowElement in element.Items)
             {
                 switch (rowElement.ItemType)
                 {
@@ -221,7 +221,7 @@ namespace Janus.Windows.GridEX
 
                     System.Drawing.Pen office2007Pen = new System.Drawing.Pen(c);
 
-                    Rectangle headerCaptionRect = CalcBounds(element.gqm(), true);
+                    Rectangle headerCaptionRect = CalcBounds(element.GetBounds(), true);
 
                     // The rectangle is grown by one pixel each way so the left, bottom and right
                     // edges land on its outer pixels. No top edge is drawn. For bounds 0,0,100,40
@@ -260,12 +260,12 @@ namespace Janus.Windows.GridEX
                 {
                     System.Drawing.Pen pen = new System.Drawing.Pen(fo3.BackColor);
                     // The frame uses the same rectangle, inflated by one, as the clip.
-                    rowRect = CalcBounds(element.gqm(), true);
+                    rowRect = CalcBounds(element.GetBounds(), true);
                     rowRect.Inflate(1, 1);
 
                     Graphics g = graphics;
 
-                    JNSBA.DrawStyledRect(g, pen, rowRect);
+                    GridUtilities.DrawStyledRect(g, pen, rowRect);
 
                     pen.Dispose();
                     pen = null;
@@ -300,7 +300,7 @@ namespace Janus.Windows.GridEX
                     if (!ciy.Focused)
                     {
                         chg = true;
-                        JNSBA.FocusControl(ciy);
+                        GridUtilities.FocusControl(ciy);
                         chg = false;
                     }
                 }
@@ -314,7 +314,7 @@ namespace Janus.Windows.GridEX
             if (ciy != null && ciy.Visible)
             {
                 chg = true;
-                JNSBA.FocusControl(ciy);
+                GridUtilities.FocusControl(ciy);
                 chg = false;
             }
         }
@@ -384,22 +384,22 @@ namespace Janus.Windows.GridEX
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
-                PaintElement(g, new JNSCK(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
+                PaintElement(g, new LayoutItem(LayoutItemType.GroupByBoxBackground, null, null), fo1, rect);
             }
         }
 
-        private void PaintGroupByBox(Graphics g, JNSCJ element)
+        private void PaintGroupByBox(Graphics g, LayoutRow element)
         {
             // The band is the full client width at the element's vertical position and height.
             Rectangle rect = ClientRectangle;
-            rect.Height = element.bza;
-            rect.Y = element.bzd.Y;
+            rect.Height = element.Height;
+            rect.Y = element.Bounds.Y;
 
             if (Rectangle.Intersect(cgn, rect).IsEmpty)
                 return;
 
             {
-                foreach (JNSCK child in element.byx)
+                foreach (LayoutItem child in element.Items)
                 {
                     GridEXFormatStyle fo;
                     switch (child.ItemType)
@@ -433,7 +433,7 @@ namespace Janus.Windows.GridEX
         /// to a zero-size point at the centre of an 8x8 square centred in childrenRect. For
         /// childrenRect 10,20,30,16 the square sits at 21,24 and the point at 25,28.
         /// </summary>
-        private void PaintElement(Graphics g, JNSCK element, Rectangle childrenRect, Rectangle rect)
+        private void PaintElement(Graphics g, LayoutItem element, Rectangle childrenRect, Rectangle rect)
         {
             // SystemPens pens are shared and must not be disposed.
             System.Drawing.Pen pen = SystemPens.WindowFrame;
@@ -519,7 +519,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        private void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo)
+        private void PaintElement(Graphics g, LayoutItem element, GridEXFormatStyle fo)
         {
             Rectangle elementRect = CalcBounds(element.Bounds, element.ExtendsOverColumns);
             // A scrolled item does not paint over the frozen cells of its row.
@@ -533,12 +533,12 @@ namespace Janus.Windows.GridEX
                 g.Clip = clip;
         }
 
-        internal void PaintElement(Graphics g, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
+        internal void PaintElement(Graphics g, LayoutItem element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             // The screen's painting: the same order as the print painting below, with the
             // screen's colours.
-            JNSAZ colors = this.GetScreenColorScheme();
-            JNSBJ element2 = colors.GetCellPainter(element);
+            GridColorScheme colors = this.GetScreenColorScheme();
+            LayoutItemPainter element2 = colors.GetCellPainter(element);
             bool customDraw = false;
             if (element.ChildItems != null)
                 UpdateCellButtonsVisibility(element);
@@ -582,16 +582,16 @@ namespace Janus.Windows.GridEX
         /// over the style, pass cik to the color scheme, then paint. Nothing is drawn when the
         /// scheme has no painter for the element.
         /// </summary>
-        internal void PaintElement(Graphics g, GridEXPrintDocument gridEXPrintDocument, JNSCK element, GridEXFormatStyle fo, Rectangle elementRect)
+        internal void PaintElement(Graphics g, GridEXPrintDocument gridEXPrintDocument, LayoutItem element, GridEXFormatStyle fo, Rectangle elementRect)
         {
             elementRect = AdjustElementRectangle(gridEXPrintDocument, elementRect);
 
             GridEXFormatStyle fo2 = fo.Combine(gridEXPrintDocument.FormatStyle);
 
-            JNSAZ printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
+            GridColorScheme printColor = gridEXPrintDocument.PrintingColorScheme.ColorScheme;
             printColor.UseFilterRowBackColor = cik;
 
-            JNSBJ element2 = printColor.GetCellPainter(element);
+            LayoutItemPainter element2 = printColor.GetCellPainter(element);
             if (element2 != null)
             {
                 // Row headers, separators and group indents replace the combined style entirely
@@ -675,7 +675,7 @@ namespace Janus.Windows.GridEX
                 style.ForeColor = Color.Black;
         }
 
-        private bool RaiseDrawGridAreaEvent(JNSCK element)
+        private bool RaiseDrawGridAreaEvent(LayoutItem element)
         {
             // Grid-wide areas are decided by the clm flags. Per-column areas are decided by the
             // column's OwnerDrawnMode and need a column. Cells and CardCell are tested for all of
@@ -748,7 +748,7 @@ namespace Janus.Windows.GridEX
             return false;
         }
 
-        private JNSCK MouseDownElement
+        private LayoutItem MouseDownElement
         {
             get
             {
@@ -823,7 +823,7 @@ namespace Janus.Windows.GridEX
             ControlPaint.FillReversibleRectangle(rect, Color.Black);
         }
 
-        private void PaintRowSelectIndicator(Graphics graphics, JNSCJ element)
+        private void PaintRowSelectIndicator(Graphics graphics, LayoutRow element)
         {
             // Draws nothing unless currentRow is set and focus is within the control. Without a Graphics,
             // one is created here and disposed at the end. This step is skipped while disposing.
@@ -846,9 +846,9 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when currentColumn is null, when selectedItems
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when currentColumn has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || selectedItems.Count > 1 || element.bzc == LayoutRowType.GroupHeaderRow)
+            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || selectedItems.Count > 1 || element.rowType == LayoutRowType.GroupHeaderRow)
             {
-                rect = CalcBounds(element.bzd, FilterRowCount == 0);
+                rect = CalcBounds(element.Bounds, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
                 {
                     // Clamps the rectangle horizontally to the client area. X -20 with width 200
@@ -863,14 +863,14 @@ namespace Janus.Windows.GridEX
 
                     // Height loses a pixel for Both, Horizontal and RowOutline gridlines. Width
                     // loses one for None, Horizontal and RowOutline.
-                    if (element.byy.GetGridLines() == GridLines.Both ||
-                        element.byy.GetGridLines() == GridLines.Horizontal ||
-                        element.byy.GetGridLines() == GridLines.RowOutline)
+                    if (element.Table.GetGridLines() == GridLines.Both ||
+                        element.Table.GetGridLines() == GridLines.Horizontal ||
+                        element.Table.GetGridLines() == GridLines.RowOutline)
                         rect.Height = rect.Height - 1;
 
-                    if (element.byy.GetGridLines() == GridLines.None ||
-                        element.byy.GetGridLines() == GridLines.Horizontal ||
-                        element.byy.GetGridLines() == GridLines.RowOutline)
+                    if (element.Table.GetGridLines() == GridLines.None ||
+                        element.Table.GetGridLines() == GridLines.Horizontal ||
+                        element.Table.GetGridLines() == GridLines.RowOutline)
                         rect.Width = rect.Width - 1;
 
                     PaintFocusRect(graphics, rect, ckz, false);
@@ -879,7 +879,7 @@ namespace Janus.Windows.GridEX
 
             if (currentColumn != null)
             {
-                JNSCK columnElement = element.GetColumnElement(currentColumn);
+                LayoutItem columnElement = element.GetColumnElement(currentColumn);
 
                 if (columnElement != null)
                 {
@@ -917,7 +917,7 @@ namespace Janus.Windows.GridEX
 
                 Graphics g1 = g;
 
-                JNSBA.DrawStyledRect(g1, pen, rect);
+                GridUtilities.DrawStyledRect(g1, pen, rect);
 
                 pen.Dispose();
                 b.Dispose();
@@ -932,14 +932,14 @@ namespace Janus.Windows.GridEX
                     pen = new System.Drawing.Pen(cmg.BackColor);
                 Graphics g1 = g;
 
-                JNSBA.DrawStyledRect(g1, pen, rect);
+                GridUtilities.DrawStyledRect(g1, pen, rect);
 
                 pen.Dispose();
                 pen = null;
             }
         }
 
-        private void PaintRowSelectIndicator(Graphics graphics, JNSCK element)
+        private void PaintRowSelectIndicator(Graphics graphics, LayoutItem element)
         {
             // Same as the row overload, without the currentRow check or the gridline trimming.
             if (!ContainsFocus)
@@ -1158,7 +1158,7 @@ namespace Janus.Windows.GridEX
                     // released over its button.
                     if (ciy != null && ciy.UpDownControl != null)
                     {
-                        ciy.UpDownControl.u();
+                        ciy.UpDownControl.StopRepeat();
                     }
                 }
                 invalidateRow(MouseDownElement);

@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
                                 currentRow.SetDataChanged(false);
                                 currentRow.CancelEdit();
                                 int position = Row;
-                                currentRow.JNSBF.a().Remake();
+                                currentRow.JNSBF.GetTableRows().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                             currentRow.SetDataChanged(false);
                             currentRow.CancelEdit();
                             int position = Row;
-                            currentRow.JNSBF.a().Remake();
+                            currentRow.JNSBF.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX
                                 currentRow.JNSBF.SetDataRow(null);
                             }
                             int position = Row;
-                            currentRow.JNSBF.a().Remake();
+                            currentRow.JNSBF.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -149,9 +149,9 @@ namespace Janus.Windows.GridEX
         {
             if (ciy != null)
             {
-                if (ciy.j() != null)
+                if (ciy.GetUpDownControl() != null)
                 {
-                    ciy.j().u();
+                    ciy.GetUpDownControl().StopRepeat();
                 }
                 ciy.Hide();
             }
@@ -170,7 +170,7 @@ namespace Janus.Windows.GridEX
 
             if (ciy != null && currentRow != null && currentColumn != null)
             {
-                JNSCK cell;
+                LayoutItem cell;
                 if (currentRow.RowType == RowType.FilterRow)
                 {
                     cell = calcEditFilterCell(currentRow, currentColumn);
@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
                     // starts at the client's left edge.
                     if (FrozenColumnsDrawingArea != 0 && cell.ExtendsOverColumns)
                     {
-                        int frozenWidth = ((JNSCJ)cell.Owner).a(FrozenColumnsDrawingArea);
+                        int frozenWidth = ((LayoutRow)cell.Owner).GetFrozenColumnsRight(FrozenColumnsDrawingArea);
                         if (frozenWidth != 0)
                         {
                             clip = new Rectangle(clip.Left + frozenWidth - 1, clip.Top, clip.Width - frozenWidth, clip.Height);
@@ -206,10 +206,10 @@ namespace Janus.Windows.GridEX
                             }
                         }
                     }
-                    ciy.a(bounds, clip);
+                    ciy.PlaceOverCell(bounds, clip);
                     if (ciy != null)
                     {
-                        ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
+                        ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
                             ciy.Show();
@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
                                 chg = true;
                                 if (!ciy.Focused)
                                 {
-                                    ciy.m();
+                                    ciy.FocusEditor();
                                 }
                                 chg = false;
                             }
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
             object dataRow = null;
             bool isChecked = false;
             GridEXRow row = currentRow;
-            if (row == null || row.JNSBF == null || row.JNSBF.a() == null || !row.JNSBF.o())
+            if (row == null || row.JNSBF == null || row.JNSBF.GetTableRows() == null || !row.JNSBF.IsInList())
             {
                 return true;
             }
@@ -340,9 +340,9 @@ namespace Janus.Windows.GridEX
                                 // refreshed later and used to locate the added record.
                                 if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
-                                    newRowList = row.JNSBF.a();
+                                    newRowList = row.JNSBF.GetTableRows();
                                 }
-                                row.JNSBF.d();
+                                row.JNSBF.GetCardExpanded();
                             }
                             if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
                             {
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.ChangeValue(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.JNSBF.a() == null ? null : row.JNSBF.a().DataSource, c.Value);
+                                            c.Column.a(dataRow, row.JNSBF.GetTableRows() == null ? null : row.JNSBF.GetTableRows().DataSource, c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -393,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // not followed too). This keeps the two calls paired even
                                         // when EndEdit throws.
                                         {
-                                            row.JNSBF.a().BeginUpdate();
+                                            row.JNSBF.GetTableRows().BeginUpdate();
                                         }
                                         try
                                         {
@@ -413,13 +413,13 @@ namespace Janus.Windows.GridEX
                                         finally
                                         {
                                             {
-                                                row.JNSBF.a().EndUpdate();
+                                                row.JNSBF.GetTableRows().EndUpdate();
                                             }
                                         }
                                     }
                                 }
                                 row.a(false);
-                                if (row != null && row.JNSBF != null && row.JNSBF.a() != null)
+                                if (row != null && row.JNSBF != null && row.JNSBF.GetTableRows() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
                                     // handler, so it is added through a(row.DataRow). Objects the
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.a().Remake();
+                                            row.JNSBF.GetTableRows().Remake();
                                         }
                                         else
                                         {
@@ -436,19 +436,19 @@ namespace Janus.Windows.GridEX
                                             {
                                                 dataRow = row.JNSBF.Data;
                                             }
-                                            row.JNSBF.a().Remake();
+                                            row.JNSBF.GetTableRows().Remake();
                                         }
                                     }
                                     else
                                     {
-                                        row.JNSBF.a().a(row.DataRow);
+                                        row.JNSBF.GetTableRows().AddItem(row.DataRow);
                                     }
                                 }
                                 // The check state read before the commit is moved to the row found
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    JNSBF addedRow = row.JNSBF.a().GetListByItem(row.DataRow);
+                                    InternalRow addedRow = row.JNSBF.GetTableRows().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -490,7 +490,7 @@ namespace Janus.Windows.GridEX
                             InvalidateRecords();
                             row.IsDirty = true;
                             RefreshFocusRect();
-                            ciq.d();
+                            ciq.InvalidateFormatting();
 
                             // A bottom new record lands on the position of its added row. Row
                             // still wins unless it is -1, or unless it equals emptyCurrentRow. For
@@ -573,14 +573,14 @@ namespace Janus.Windows.GridEX
                 OnGetNewRow(args);
                 if (args.NewRow == null)
                 {
-                    manager = row.JNSBF.a().a();
+                    manager = row.JNSBF.GetTableRows().GetCurrencyManager();
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     currencyManager.PositionChanged -= new EventHandler(a);
                     newRow = row.JNSBF.GetNewRow();
                     int position = manager.Position;
-                    row.JNSBF.a(position);
+                    row.JNSBF.SetBoundIndex(position);
                     currencyManager.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
@@ -807,10 +807,10 @@ namespace Janus.Windows.GridEX
             // runs even when dataManager is null.
             if (dataManager != null && view != View.TableView)
             {
-                for (int i = 0; i < dataManager.a().ListDisplayCount; i++)
+                for (int i = 0; i < dataManager.GetRows().ListDisplayCount; i++)
                 {
-                    JNSBF card = dataManager.a().a(i);
-                    card.b(false);
+                    InternalRow card = dataManager.GetRows().GetDisplayedRow(i);
+                    card.SetCardExpanded(false);
                 }
             }
             InvalidateRecords();
@@ -820,10 +820,10 @@ namespace Janus.Windows.GridEX
         {
             if (dataManager != null)
             {
-                for (int i = 0; i < dataManager.a().ListDisplayCount; i++)
+                for (int i = 0; i < dataManager.GetRows().ListDisplayCount; i++)
                 {
-                    JNSBF card = dataManager.a().a(i);
-                    card.b(true);
+                    InternalRow card = dataManager.GetRows().GetDisplayedRow(i);
+                    card.SetCardExpanded(true);
                 }
             }
             InvalidateRecords();
@@ -924,7 +924,7 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Commits the current record, runs ciq.c(), and re-enters the same position with currentRow
+        /// Commits the current record, runs ciq.ClearCellCaches(), and re-enters the same position with currentRow
         /// cleared. Any exception is swallowed, and o() always runs.
         /// </summary>
         internal void aq()
@@ -935,7 +935,7 @@ namespace Janus.Windows.GridEX
                 {
                     UpdateData();
                 }
-                ciq.c();
+                ciq.ClearCellCaches();
                 if (currentRow != null && currentRow.RowType == RowType.Record)
                 {
                     int position = Row;
@@ -1024,12 +1024,12 @@ namespace Janus.Windows.GridEX
                 rootTable.gvx();
                 selectedItems.Clear();
 
-                dataManager.a().RedisplayUnfilteredRows();
+                dataManager.GetRows().RedisplayUnfilteredRows();
                 if (rootTable != null)
                 {
                     rootTable.gvu();
                 }
-                dataManager.a().MakeList();
+                dataManager.GetRows().MakeList();
                 rootTable.gvy();
                 InvalidateRecords();
                 aq();
@@ -1060,7 +1060,7 @@ namespace Janus.Windows.GridEX
             }
             if (dataManager != null)
             {
-                dataManager.a().RedisplayUnfilteredRows();
+                dataManager.GetRows().RedisplayUnfilteredRows();
                 aq();
             }
             if (rootTable != null)
@@ -1207,11 +1207,11 @@ namespace Janus.Windows.GridEX
         }
         internal void p(GridEXTable q)
         {
-            dataManager.a().OnTableColumnsChanged(q);
+            dataManager.GetRows().OnTableColumnsChanged(q);
         }
         internal void a(GridEXTable q, GridEXTable r)
         {
-            dataManager.a().OnChildTablesChanged(q, r);
+            dataManager.GetRows().OnChildTablesChanged(q, r);
         }
 
         /// <summary>
@@ -1256,7 +1256,7 @@ namespace Janus.Windows.GridEX
                 case 3: MoveLast(); break;
                 case 4: MoveToNewRecord(); break;
             }
-            JNSBA.FocusControl(this);
+            GridUtilities.FocusControl(this);
         }
 
         protected internal override void OnNavigatorMoveToRow(int row)
@@ -1279,7 +1279,7 @@ namespace Janus.Windows.GridEX
                 this.HandleError(g, true);
             }
 
-            JNSBA.FocusControl(this);
+            GridUtilities.FocusControl(this);
         }
 
         /// <summary>
@@ -1312,16 +1312,16 @@ namespace Janus.Windows.GridEX
         public void MoveTo(int recordPosition)
         {
             if (currencyManager == null) throw new InvalidOperationException();
-            JNSBF row = null;
-            // −1 takes the row from dataManager.a().a() instead of looking up a record position. A
+            InternalRow row = null;
+            // −1 takes the row from dataManager.GetRows().a() instead of looking up a record position. A
             // position with no row throws ArgumentOutOfRangeException.
             if (recordPosition == -1)
             {
-                row = dataManager.a().CurrentRow;
+                row = dataManager.GetRows().CurrentRow;
             }
             else
             {
-                row = dataManager.a().GetRow(recordPosition);
+                row = dataManager.GetRows().GetRow(recordPosition);
             }
             if (row == null) throw new ArgumentOutOfRangeException();
             row.ExpandParentRows();
@@ -1380,7 +1380,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             FirstRow = 0;
-            JNSBF row = dataManager.a().GetRow(0);
+            InternalRow row = dataManager.GetRows().GetRow(0);
             if (row != null)
             {
                 row.ExpandParentRows();
@@ -1405,14 +1405,14 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            JNSBF row = null;
+            InternalRow row = null;
             if (currentRow != null)
             {
                 // From a bottom new record, the previous row is the last record in the list. The
                 // same applies when there is no current row.
                 if (currentRow.RowType == RowType.NewRecord && currentRow.Table.IsRootTable && currentRow.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                 {
-                    row = dataManager.a().GetRow(currencyManager.Count - 1);
+                    row = dataManager.GetRows().GetRow(currencyManager.Count - 1);
                 }
                 else
                 {
@@ -1421,7 +1421,7 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                row = dataManager.a().GetRow(currencyManager.Count - 1);
+                row = dataManager.GetRows().GetRow(currencyManager.Count - 1);
             }
             if (row != null)
             {
@@ -1448,14 +1448,14 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            JNSBF row = null;
+            InternalRow row = null;
             if (currentRow != null)
             {
                 row = currentRow.JNSBF.GetNextRow();
             }
             else
             {
-                row = dataManager.a().GetRow(0);
+                row = dataManager.GetRows().GetRow(0);
             }
             if (row != null)
             {
@@ -1482,7 +1482,7 @@ namespace Janus.Windows.GridEX
             }
 
             // The last row is taken from awr.c() rather than from the currency manager's Count.
-            JNSBF row = dataManager.a().GetRow(awr.c() - 1);
+            InternalRow row = dataManager.GetRows().GetRow(awr.c() - 1);
             if (row != null)
             {
                 row.ExpandParentRows();

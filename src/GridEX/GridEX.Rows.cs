@@ -33,7 +33,7 @@ namespace Janus.Windows.GridEX
             if (this.currentRow != null && this.currentRow.DataChanged) 
                 UpdateData();
             
-			this.dataManager.a().OnSortValueChanged();
+			this.dataManager.GetRows().OnSortValueChanged();
             by.Changed();
             EnsureVisible(Row);
             this.InvalidateRecords();
@@ -45,7 +45,7 @@ namespace Janus.Windows.GridEX
                 GridEXColumn hf = this.currentColumn;
                 DateTime currentDateTime = DateTime.Now;
                 long st1 = currentDateTime.Ticks;
-                JNSBF ry = null;
+                InternalRow ry = null;
                 if (this.currentRow != null) 
                     ry = this.currentRow.JNSBF;
 
@@ -62,8 +62,8 @@ namespace Janus.Windows.GridEX
                 this.cix = true;
                 this.SelectedItems.Clear();
                 this.cix = false;
-                if (this.dataManager != null && this.dataManager.a() != null) 
-                    this.dataManager.a().OnGroupsChanged(by);
+                if (this.dataManager != null && this.dataManager.GetRows() != null) 
+                    this.dataManager.GetRows().OnGroupsChanged(by);
 
 				by.Changed();
 
@@ -95,7 +95,7 @@ namespace Janus.Windows.GridEX
             finally
             {
                 this.InvalidateRecords();
-                this.ciq.c();
+                this.ciq.ClearCellCaches();
                 this.SetScrollBarValues();
             }
         }
@@ -108,16 +108,16 @@ namespace Janus.Windows.GridEX
 
         internal void Q()
         {
-            if (this.dataManager == null || this.dataManager.a() == null)
+            if (this.dataManager == null || this.dataManager.GetRows() == null)
                 return;
 
-            this.dataManager.a().MakeList();
+            this.dataManager.GetRows().MakeList();
             foreach (GridEXRow cachedRow in this.ciq)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
                     cachedRow.IsDirty = true;
             }
-            this.ciq.d();
+            this.ciq.InvalidateFormatting();
             if (this.currentRow != null)
             {
                 if (this.currentRow.RowType == RowType.GroupFooter || this.currentRow.RowType == RowType.TotalRow)
@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         private Pen M()
         {
             if (this.cin == null)
-                this.cin = JNSBA.CreateHatchPen(this.cil, Color.Empty);
+                this.cin = GridUtilities.CreateHatchPen(this.cil, Color.Empty);
             return this.cin;
         }
 
@@ -269,9 +269,9 @@ namespace Janus.Windows.GridEX
 				if (value != this.cio)
 				{
 					this.cio = value;
-					if (this.dataManager != null && this.dataManager.a() != null)
+					if (this.dataManager != null && this.dataManager.GetRows() != null)
 					{
-						this.dataManager.a().MakeList();
+						this.dataManager.GetRows().MakeList();
 						this.InvalidateRecords();
 					}
  
@@ -358,7 +358,7 @@ namespace Janus.Windows.GridEX
 
         #region Mouse events
 		
-        private void c(JNSCK by)
+        private void c(LayoutItem by)
         {
             if (this.cib != by)
             {
@@ -371,27 +371,27 @@ namespace Janus.Windows.GridEX
                 this.K();
                 string txt = "";
                 Point point = Point.Empty;
-                cic.a(false);
-                cic.a(new Size(0, 0));
+                cic.SetMultiline(false);
+                cic.SetMaximumSize(new Size(0, 0));
                 switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
-                        if (by.Owner == null || by.Owner.bze == null)
+                        if (by.Owner == null || by.Owner.GridEXRow == null)
                         {
                             this.J();
                             return;
                         }
-                        if (by.Owner.bze.Cells[by.Column].b().Length > 0)
-                            txt = by.Owner.bze.Cells[by.Column].b();
+                        if (by.Owner.GridEXRow.Cells[by.Column].b().Length > 0)
+                            txt = by.Owner.GridEXRow.Cells[by.Column].b();
                         else if (by.Column != null)
                         {
                             switch (by.Column.CellToolTip)
                             {
                                 case CellToolTip.UseCellToolTipText:
-                                    txt = by.Owner.bze.Cells[by.Column].ResolvedToolTipText;
+                                    txt = by.Owner.GridEXRow.Cells[by.Column].ResolvedToolTipText;
                                     break;
                                 case CellToolTip.UseHeaderToolTip:
                                     txt = by.Column.HeaderToolTip;
@@ -407,8 +407,8 @@ namespace Janus.Windows.GridEX
                                         txt = by.Text;
                                         if (by.Column.WordWrap)
                                         {
-                                            cic.a(true);
-                                            cic.a(new Size(size.Width, 0));
+                                            cic.SetMultiline(true);
+                                            cic.SetMaximumSize(new Size(size.Width, 0));
                                         }
                                     }
                                     break;
@@ -425,8 +425,8 @@ namespace Janus.Windows.GridEX
                         break;
                     case LayoutItemType.RowHeader:
                     case LayoutItemType.CardCaption:
-                        if (by.Owner != null && by.Owner.bze != null)
-                            txt = by.Owner.bze.GetErrorMessage();
+                        if (by.Owner != null && by.Owner.GridEXRow != null)
+                            txt = by.Owner.GridEXRow.GetErrorMessage();
                         break;
                     case LayoutItemType.PreviewRow:
                         break;
@@ -437,25 +437,25 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.GroupHeaderRow:
                         break;
                 }
-                cic.bya = point;
-                cic.a(bk.a(""));
+                cic.Location = point;
+                cic.Show(bk.a(""));
                 Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
-                cic.bxj = nonClientRectangle;
-                cic.a(txt);
+                cic.ItemBounds = nonClientRectangle;
+                cic.Show(txt);
             }
         }
         private void J()
         {
             if (this.cic != null)
-                this.cic.d();
+                this.cic.Hide();
         }
         private void K()
         {
             if (this.cic == null)
-                this.cic = new Janus.Windows.GridEX.Internal.JNSCE(this);
+                this.cic = new Janus.Windows.GridEX.Internal.GridToolTip(this);
         }
-        private void d(JNSCK by)
+        private void d(LayoutItem by)
         {
             try
             {
@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        this.c((JNSCK)null);
+                        this.c((LayoutItem)null);
                         this.cid = null;
                     }
                 }
@@ -551,7 +551,7 @@ namespace Janus.Windows.GridEX
 
             if (e.Button == MouseButtons.None)
             {
-                JNSCK jnsck = this.GetColumnAtPoint(e.X, e.Y);
+                LayoutItem jnsck = this.GetColumnAtPoint(e.X, e.Y);
                 this.d(jnsck);
             }
 
@@ -575,8 +575,8 @@ namespace Janus.Windows.GridEX
                         this.MouseDownElement.IsPressed = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
-                            if (this.ciy != null && this.ciy.j() != null)
-                                this.ciy.j().w();
+                            if (this.ciy != null && this.ciy.GetUpDownControl() != null)
+                                this.ciy.GetUpDownControl().ResumeRepeat();
                         }
                         this.invalidateRow(this.chi);
                     }
@@ -586,8 +586,8 @@ namespace Janus.Windows.GridEX
                     this.MouseDownElement.IsPressed = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
-                        if (this.ciy != null && this.ciy.j() != null)
-                            this.ciy.j().v();
+                        if (this.ciy != null && this.ciy.GetUpDownControl() != null)
+                            this.ciy.GetUpDownControl().SuspendRepeat();
                     }
                     this.invalidateRow(this.chi);
                 }
@@ -597,7 +597,7 @@ namespace Janus.Windows.GridEX
         private bool d(int by, int @do)
         {
             this.HitTest(by, @do);
-			JNSCK checkElement = GetColumnAtPoint(by, @do);
+			LayoutItem checkElement = GetColumnAtPoint(by, @do);
 			
 			switch (checkElement.ItemType)
             {
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.Owner.bze != null)
+					if (7 - (by + cgs) > 0 && checkElement.Owner.GridEXRow != null)
 						return true;
 
 					return false;
@@ -622,12 +622,12 @@ namespace Janus.Windows.GridEX
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            this.d((JNSCK)null);
+            this.d((LayoutItem)null);
         }
         
-        private JNSCK e(int by, int @do)
+        private LayoutItem e(int by, int @do)
         {
-            JNSCK jnsck = this.GetColumnAtPoint(by, @do);
+            LayoutItem jnsck = this.GetColumnAtPoint(by, @do);
             if (jnsck != null)
             {
                 if (jnsck.ItemType == LayoutItemType.Cell || jnsck.ItemType == LayoutItemType.CardCell)
@@ -636,9 +636,9 @@ namespace Janus.Windows.GridEX
                     {
                         if (jnsck.Text != null && jnsck.Text.Length > 0)
                             return jnsck;
-                        if (jnsck.Owner != null && jnsck.Owner.bze != null)
+                        if (jnsck.Owner != null && jnsck.Owner.GridEXRow != null)
                         {
-                            object cell = jnsck.Owner.bze.Cells[jnsck.Column];
+                            object cell = jnsck.Owner.GridEXRow.Cells[jnsck.Column];
                             if (jnsck.GetImageIndex() >= 0 || jnsck.GetIcon(this.O()) != null)
                                 return jnsck;
                         }
@@ -649,15 +649,15 @@ namespace Janus.Windows.GridEX
             return null;
         }
 
-        private JNSCK f(int by, int @do)
+        private LayoutItem f(int by, int @do)
 		{
 			Point point = new Point(by, @do);
-			JNSCJ jnscj = this.GetRowAtPoint(point);
+			LayoutRow jnscj = this.GetRowAtPoint(point);
 
-			if (jnscj != null && jnscj.bzc == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
+			if (jnscj != null && jnscj.rowType == Janus.Windows.GridEX.Internal.LayoutRowType.ColumnHeader)
 			{
 				bool allowSize = false;
-				foreach (JNSCK jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.Items)
 				{
 					Rectangle resizeRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					if (jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader || jnsck.ItemType == Janus.Windows.GridEX.Internal.LayoutItemType.ColumnSetHeader)
@@ -717,15 +717,15 @@ namespace Janus.Windows.GridEX
 			if (this.visibleRows == null)
 				return -1;
 
-			foreach (JNSCJ jnscj in this.visibleRows)
+			foreach (LayoutRow jnscj in this.visibleRows)
 			{
-				foreach (JNSCK jnsck in jnscj.byx)
+				foreach (LayoutItem jnsck in jnscj.Items)
 				{
 					if (jnsck.ItemType == LayoutItemType.ExpandBox || jnsck.ItemType == LayoutItemType.GroupExpandBox)
 					{
 						Rectangle nonClientRectangle = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
 						if (nonClientRectangle.Contains(by, @do))
-							return jnscj.e;
+							return jnscj.Position;
 					}
 				}
 			}
@@ -737,9 +737,9 @@ namespace Janus.Windows.GridEX
 			if (this.cards == null)
 				return -1;
 
-			foreach (JNSCH jnsch in this.cards)
+			foreach (LayoutCard jnsch in this.cards)
 			{
-				foreach (JNSCK jnsck in jnsch.byk)
+				foreach (LayoutItem jnsck in jnsch.Items)
 				{
 					if (jnsck.ItemType == LayoutItemType.CardExpandBox)
 					{
@@ -754,34 +754,34 @@ namespace Janus.Windows.GridEX
 		#endregion
 		
 		#region Expand / Collapse row
-		internal void a(Janus.Windows.GridEX.Internal.JNSBF by, bool @do)
+		internal void a(Janus.Windows.GridEX.Internal.InternalRow by, bool @do)
 		{
 			if (view == View.TableView)
 			{
-				if (by.c() != @do)
+				if (by.GetExpanded() != @do)
 					this.d(by);
 			}
 			else
 			{
-				if (by.d() != @do)
+				if (by.GetCardExpanded() != @do)
 					this.e(by);
 			}
 		}
         
-		internal void d(JNSBF by)
+		internal void d(InternalRow by)
 		{
-			if (by.a().q() || by.RowType == InternalRowType.Record)
+			if (by.GetTableRows().CanExpand() || by.RowType == InternalRowType.Record)
 			{
-				by.a(! by.c());
+				by.SetExpanded(! by.GetExpanded());
 				this.InvalidateRecords();
 			}
 		}
         
-        internal void e(Janus.Windows.GridEX.Internal.JNSBF by)
+        internal void e(Janus.Windows.GridEX.Internal.InternalRow by)
 		{
 			if (cjq)
 			{
-				by.b(! by.d());
+				by.SetCardExpanded(! by.GetCardExpanded());
 				this.InvalidateRecords();
 			}
 		}
@@ -898,11 +898,11 @@ namespace Janus.Windows.GridEX
 		/// <param name="rowPosition">An integer that identifies the zero-based index of the row position.</param>
 		public GridEXRow GetRow(int rowPosition)
 		{
-			JNSBF record = this.dataManager.a().a(rowPosition);
+			InternalRow record = this.dataManager.GetRows().GetDisplayedRow(rowPosition);
 			return this.g(record);
 		}
 
-		internal GridEXRow GetRow(JNSBF record)
+		internal GridEXRow GetRow(InternalRow record)
 		{
 			// The row of an internal record (not a data row to look up).
 			return this.g(record);
@@ -914,7 +914,7 @@ namespace Janus.Windows.GridEX
 		/// <param name="dataRow">A .NET object that represents the source data row displayed in the row.</param>
 		public GridEXRow GetRow(object dataRow)
 		{
-			JNSBF record = this.RootConfiguration().FindRecord(dataRow);
+			InternalRow record = this.RootConfiguration().FindRecord(dataRow);
 			if (record == null)
 				return null;
 
@@ -926,7 +926,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		public GridEXRow[] GetRows()
 		{
-			JNSCT recordList = this.dataManager.a().GetInternalListDataSource();
+			InternalRowList recordList = this.dataManager.GetRows().GetInternalListDataSource();
 			if (recordList == null)
 				return new GridEXRow[0];
 
@@ -946,13 +946,13 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.rootTable != null && this.rootTable.m())
 			{
-				JNSBF record = this.dataManager.a().TotalRow;
+				InternalRow record = this.dataManager.GetRows().TotalRow;
 				return g(record);
 			}
 			return null;
 		}
 
-		internal GridEXRow b(JNSBF by, bool @do)
+		internal GridEXRow b(InternalRow by, bool @do)
 		{
 			if (@do)
 				this.a(by);
@@ -965,16 +965,16 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.a(by.JNSBF);
+			GridEXRow row = this.ciq.FindRow(by.JNSBF);
 			if (row == by)
 			{
 				by.IsDirty = true;
-				this.ciq.d();
+				this.ciq.InvalidateFormatting();
 				this.InvalidateRecords();
 			}
 		}
         
-        internal GridEXRow f(JNSBF by)
+        internal GridEXRow f(InternalRow by)
         {
             if (this.currentRow != null && by == this.currentRow.JNSBF)
                 return this.currentRow;
@@ -987,14 +987,14 @@ namespace Janus.Windows.GridEX
             return row;
         }
         
-        internal GridEXRow g(JNSBF by)
+        internal GridEXRow g(InternalRow by)
         {
 			if (this.currentRow != null && by == this.currentRow.JNSBF)
 				return this.currentRow;
 			if (by == null)
 				return null;
 
-			GridEXRow row = ciq.a(by);
+			GridEXRow row = ciq.FindRow(by);
 			// A group or total row marked dirty (its records changed) is built again with its new totals.
 			if (row != null && row.IsDirty && (row.RowType == RowType.GroupHeader || row.RowType == RowType.GroupFooter || row.RowType == RowType.TotalRow))
 				row = null;
@@ -1011,7 +1011,7 @@ namespace Janus.Windows.GridEX
 					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
-                    this.ciq.a(row);
+                    this.ciq.Add(row);
 					this.FormatRow(row, false);
 				}
 			}
@@ -1022,7 +1022,7 @@ namespace Janus.Windows.GridEX
         internal GridEXRow R()
         {
             if (this.cir == null)
-                this.cir = new GridEXRow(this.dataManager.a().FilterRow, this);
+                this.cir = new GridEXRow(this.dataManager.GetRows().FilterRow, this);
             return this.cir;
         }
         /// <summary>

@@ -34,9 +34,9 @@ namespace Janus.Windows.GridEX
                         SetDocumentY(0);
                     if (column.Table.GridEX != this)
                         return;
-                    foreach (JNSCH headerSpace in cards){
+                    foreach (LayoutCard headerSpace in cards){
                         if (headerSpace.GetRowIndex() == rowIndex){
-                            foreach (JNSCK cell in headerSpace.byk){
+                            foreach (LayoutItem cell in headerSpace.Items){
                                 if (cell.ItemType == LayoutItemType.CardCell && cell.Column == column) {
                                     Rectangle cellBounds = CalcBounds(cell.Bounds, cell.ExtendsOverColumns);
                                     // already fully visible
@@ -129,9 +129,9 @@ namespace Janus.Windows.GridEX
                         row.IsDirty = true;
                     }
                 }
-                ciq.d();
+                ciq.InvalidateFormatting();
                 if (currentRow != null) {
-                    JNSBF currentData = currentRow.JNSBF;
+                    InternalRow currentData = currentRow.JNSBF;
                     SetCurrentRow(null);
                     SetCurrentRow(g(currentData));
                 }
@@ -146,8 +146,8 @@ namespace Janus.Windows.GridEX
                 InvalidateRecords();
             }
             internal void refreshData() {
-                if (dataManager.a() != null) {
-                    dataManager.a().MakeList();
+                if (dataManager.GetRows() != null) {
+                    dataManager.GetRows().MakeList();
                 }
                 else if (DesignMode) {
                     BindInternal();
@@ -196,20 +196,20 @@ namespace Janus.Windows.GridEX
                         }
                         #region check if rowIndex is already visible
                         {
-                            JNSCH headerSpace = null;
-                            foreach (JNSCH hs in cards) {
+                            LayoutCard headerSpace = null;
+                            foreach (LayoutCard hs in cards) {
                                 if (hs.GetRowIndex() == rowIndex) {
                                     headerSpace = hs;
                                     break;
                                 }
                             }
                             if (headerSpace != null) {
-                                if (headerSpace.byo == 0) {
+                                if (headerSpace.CardColumn == 0) {
                                     return cgt;
                                 }
                                 else {
-                                    foreach (JNSCH hs in cards) {
-                                        if (hs.byo == 1 && hs.byr.Y == cjk) {
+                                    foreach (LayoutCard hs in cards) {
+                                        if (hs.CardColumn == 1 && hs.Location.Y == cjk) {
                                             return hs.GetRowIndex();
                                         }
                                     }
@@ -220,48 +220,48 @@ namespace Janus.Windows.GridEX
 
                         #region re-calculate displayElements
                         if (cards == null) {
-                            cards = new JNSCF();
+                            cards = new CardList();
                         }
                         cards.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
-                        ciq.gus();
+                        ciq.ResetFormatStyles();
                         int headerSpacesCount = 0;
                         GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
-                        JNSCU rowLister = dataManager.a();
+                        RowManager rowLister = dataManager.GetRows();
                         Point xy = new Point(cjk, cjk);
-                        rowLister.gsg(rowIndex);
-                        while (rowLister.e() != null) {
-                            GridEXRow row = g(rowLister.e());
+                        rowLister.SetCursor(rowIndex);
+                        while (rowLister.GetCursorRow() != null) {
+                            GridEXRow row = g(rowLister.GetCursorRow());
                             FormatRow(row, false);
                             row.IsDirty = false;
                             GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
                             GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
-                            JNSCH currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
+                            LayoutCard currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
                             #region new header space placement
                             if (xy.Y == cjk) { // first on the current column
-                                currentHeaderSpace.byr = xy; // relative to client
+                                currentHeaderSpace.Location = xy; // relative to client
                             }
                             else {
-                                if (xy.Y + currentHeaderSpace.b() > viewableConstraints.Bottom) { // no space below, try first position on the next column
+                                if (xy.Y + currentHeaderSpace.GetHeight() > viewableConstraints.Bottom) { // no space below, try first position on the next column
                                     xy.X += cji + cjk;
-                                    if (xy.X + currentHeaderSpace.c() > viewableConstraints.Right) { // no space for next card
-                                        return  rowLister.c() + 1;
+                                    if (xy.X + currentHeaderSpace.GetWidth() > viewableConstraints.Right) { // no space for next card
+                                        return  rowLister.GetCursor() + 1;
                                     }
                                     headerSpacesCount++;
                                     xy.Y = cjk;
                                 }
-                                currentHeaderSpace.byr = xy;
+                                currentHeaderSpace.Location = xy;
                             }
                             #endregion
-                            currentHeaderSpace.byo = headerSpacesCount;
-                            cards.a(currentHeaderSpace);
-                            xy.Y = xy.Y + currentHeaderSpace.b() + cjk;
-                            rowLister.gsg(rowLister.c() - 1);
+                            currentHeaderSpace.CardColumn = headerSpacesCount;
+                            cards.Add(currentHeaderSpace);
+                            xy.Y = xy.Y + currentHeaderSpace.GetHeight() + cjk;
+                            rowLister.SetCursor(rowLister.GetCursor() - 1);
                         }
-                        return rowLister.c();
+                        return rowLister.GetCursor();
                         #endregion
                     }
                 #endregion
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
                                 return rowIndex;
                             }
 
-                            JNSCU lister = dataManager.a();
+                            RowManager lister = dataManager.GetRows();
                             int[] heights = new int[lister.ListDisplayCount];
                             for (int i = 0; i < lister.ListDisplayCount; i++) {
                                 heights[i] = -1;
@@ -292,10 +292,10 @@ namespace Janus.Windows.GridEX
                                 GridEXTable lastTable = rootTable;
                                 int maxHeightForRowOnEachTable = 0;
                                 int tableTotalHeight = chb;
-                                lister.gsg(droppedRows);
-                                JNSBF lastRow = null;
-                                while (lister.e() != null && tableTotalHeight < ClientRectangle.Bottom && lister.c() <= rowIndex) {
-                                    GridEXTable currentTable = lister.e().Table;
+                                lister.SetCursor(droppedRows);
+                                InternalRow lastRow = null;
+                                while (lister.GetCursorRow() != null && tableTotalHeight < ClientRectangle.Bottom && lister.GetCursor() <= rowIndex) {
+                                    GridEXTable currentTable = lister.GetCursorRow().Table;
                                     int headerHeight = 0;
                                     if (lastTable != currentTable) {
                                         // When switching to a child table add the header height to 
@@ -304,7 +304,7 @@ namespace Janus.Windows.GridEX
                                             maxHeightForRowOnEachTable += cjv;
                                             tableTotalHeight += cjv;
                                         }
-                                        if (currentTable.l() || lister.e().i() || lastRow == null) {
+                                        if (currentTable.l() || lister.GetCursorRow().IsFirstInList() || lastRow == null) {
                                             // calculate table Header Height
                                             GridEXFormatStyle tableEmptyRowFormatting = CreateHeaderFormatStyle(currentTable);
                                             headerHeight = currentTable.gvo(paintGraphics, tableEmptyRowFormatting);
@@ -319,15 +319,15 @@ namespace Janus.Windows.GridEX
                                         }
                                         lastTable = currentTable;
                                     }
-                                    if (heights[lister.c()] == -1) {// use the row height if already calculated
-                                        GridEXRow rowMore = g(lister.e());
+                                    if (heights[lister.GetCursor()] == -1) {// use the row height if already calculated
+                                        GridEXRow rowMore = g(lister.GetCursorRow());
 
                                         FormatRow(rowMore, false);
                                         rowMore.IsDirty = false;
 
                                         RowType type = rowMore.RowType;
                                         GridEXFormatStyle formatting;
-                                        JNSCJ rowBounds;
+                                        LayoutRow rowBounds;
 
                                         switch (type) {
                                             case RowType.GroupHeader:
@@ -344,7 +344,7 @@ namespace Janus.Windows.GridEX
                                                         lastRow, formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else {
-                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
+                                                    formatting = CreateAlternatingRowFormatStyle(currentTable, lister.GetCursorRow().ListIndex);
                                                     rowBounds = currentTable.a(paintGraphics, rowMore,
                                                         lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 }
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
                                                 formatting = CreateTotalRowFormatStyle(currentTable);
                                                 if (currentTable.IsRootTable)
                                                 {
-                                                    rowBounds = currentTable.b(paintGraphics, rowMore, (JNSBF)null,
+                                                    rowBounds = currentTable.b(paintGraphics, rowMore, (InternalRow)null,
                                                         formatting, FrozenColumnsDrawingArea);
                                                 }
                                                 else
@@ -375,26 +375,26 @@ namespace Janus.Windows.GridEX
                                                 break;
 
                                             default:
-                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.e().ListIndex);
+                                                formatting = CreateAlternatingRowFormatStyle(currentTable, lister.GetCursorRow().ListIndex);
                                                 rowBounds = currentTable.a(paintGraphics, rowMore,
                                                     lastRow, formatting, ClientRectangle.Width, FrozenColumnsDrawingArea);
                                                 formatting.Release();
                                                 break;
                                         }
-                                        rowBounds.bze = rowMore;
-                                        headerHeight = rowBounds.bza;
-                                        heights[lister.c()] = headerHeight;
-                                        rowBounds.gqr();
+                                        rowBounds.GridEXRow = rowMore;
+                                        headerHeight = rowBounds.Height;
+                                        heights[lister.GetCursor()] = headerHeight;
+                                        rowBounds.ReleaseReferences();
                                     }
                                     else {
-                                        headerHeight = heights[lister.c()];
+                                        headerHeight = heights[lister.GetCursor()];
                                     }
                                     maxHeightForRowOnEachTable = maxHeightForRowOnEachTable + headerHeight;
                                     if (maxHeightForRowOnEachTable > viewableHeight) {
                                         break;
                                     }
-                                    lastRow = lister.e();
-                                    lister.gsg(lister.c() + 1);
+                                    lastRow = lister.GetCursorRow();
+                                    lister.SetCursor(lister.GetCursor() + 1);
                                 }
                                 if (maxHeightForRowOnEachTable >= viewableHeight){
                                     break;
@@ -418,7 +418,7 @@ namespace Janus.Windows.GridEX
                         while (!cgv) {
                             RecalcRowCount();
                         }
-                        if (rowIndex >= cgt && rowIndex < cgt + cards.b()) {
+                        if (rowIndex >= cgt && rowIndex < cgt + cards.GetCount()) {
                             return  true;
                         }
                         return  false;
@@ -459,7 +459,7 @@ namespace Janus.Windows.GridEX
                     throw new System.ArgumentNullException();
                 }
 
-                JNSBF row = dataManager.a().a(position);
+                InternalRow row = dataManager.GetRows().GetDisplayedRow(position);
                 if (selectionMode == SelectionMode.MultipleSelectionSameTable && CurrentTable != null &&
                     row.Table != CurrentTable) {
                     throw new System.InvalidOperationException();
@@ -469,7 +469,7 @@ namespace Janus.Windows.GridEX
 
                 if (row.IsSelected == false) {
                     item = new GridEXSelectedItem(this, row);
-                    row.e(true);
+                    row.SetSelected(true);
 
                     invalidateRow(row);
                     selectedItems.AddInternal(item);
@@ -481,26 +481,26 @@ namespace Janus.Windows.GridEX
                 return item;
             }
             public void ExpandGroups() {
-                dataManager.a().gsh();
+                dataManager.GetRows().ExpandAllGroups();
             }
             internal void expandGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                dataManager.a().a(group);
+                dataManager.GetRows().ExpandGroup(group);
 
             }
             internal void collapseGroup(GridEXGroup group) {
                 if (group.Table == null || group.Table.GridEX != this) {
                     throw new System.InvalidOperationException();
                 }
-                dataManager.a().b(group);
+                dataManager.GetRows().CollapseGroup(group);
             }
             public void CollapseGroups() {
-                dataManager.a().f();
+                dataManager.GetRows().CollapseAllGroups();
             }
             public void ExpandRecords() {
-                dataManager.a().OnExpandAllRows((GridEXTable)null);
+                dataManager.GetRows().OnExpandAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
 
@@ -508,12 +508,12 @@ namespace Janus.Windows.GridEX
                 if (table != null && table.GridEX != this) {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                dataManager.a().OnExpandAllRows(table);
+                dataManager.GetRows().OnExpandAllRows(table);
                 InvalidateRecords();
             }
 
             public void CollapseRecords() {
-                dataManager.a().OnCollscaleAllRows((GridEXTable)null);
+                dataManager.GetRows().OnCollscaleAllRows((GridEXTable)null);
                 InvalidateRecords();
             }
             public void CollapseRecords(GridEXTable table)
@@ -522,12 +522,12 @@ namespace Janus.Windows.GridEX
                 {
                     throw new System.InvalidOperationException(bk.a("\x0\x10ac\x80"));
                 }
-                dataManager.a().OnCollscaleAllRows(table);
+                dataManager.GetRows().OnCollscaleAllRows(table);
                 InvalidateRecords();
             }
 
             internal void RemoveSelectedItemFromSelection(GridEXSelectedItem item) {
-                item.rowData.e(false);
+                item.rowData.SetSelected(false);
                 item.isValid = false;
                 invalidateRow(item.rowData);
 
@@ -540,7 +540,7 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 foreach (GridEXSelectedItem item in selectedItems) {
-                    item.rowData.e(false);
+                    item.rowData.SetSelected(false);
                     invalidateRow(item.rowData);
                     item.isValid = false;
                 }
@@ -561,54 +561,54 @@ namespace Janus.Windows.GridEX
             #endregion
             #endregion
             #region · Some Invalidate Methods ·
-            internal void invalidateRow(JNSBF row) {
+            internal void invalidateRow(InternalRow row) {
                 if (row == null) {
                     return;
                 }
                 if (view == View.TableView) {
-                    JNSCJ matchingRow = null;
+                    LayoutRow matchingRow = null;
                     if (visibleRows != null) {
-                        foreach (JNSCJ tempLine in visibleRows) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                        foreach (LayoutRow tempLine in visibleRows) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow == null && headerRows != null) {
-                        foreach (JNSCJ tempLine in headerRows) {
-                            if (tempLine.bze != null && tempLine.bze.JNSBF == row) {
+                        foreach (LayoutRow tempLine in headerRows) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow != null) {
-                        Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
-                            ClientRectangle.Width, matchingRow.bza);
+                        Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, matchingRow.Bounds.Y,
+                            ClientRectangle.Width, matchingRow.Height);
                         rectangle2.Inflate(1, 1);
                         Invalidate(rectangle2);
                     }
                 }
                 else {
-                    JNSCH matchingHeaderSpace = null;
+                    LayoutCard matchingHeaderSpace = null;
                     if (cards != null) {
-                        foreach (JNSCH headerSpace in cards) {
-                            if (headerSpace.bys != null && headerSpace.bys == row) {
+                        foreach (LayoutCard headerSpace in cards) {
+                            if (headerSpace.Record != null && headerSpace.Record == row) {
                                 matchingHeaderSpace = headerSpace;
                                 break;
                             }
                         }
                     }
                     if (matchingHeaderSpace != null) {
-                        Rectangle rectangle = new Rectangle(matchingHeaderSpace.byr,
-                            new Size(matchingHeaderSpace.c(), matchingHeaderSpace.b()));
+                        Rectangle rectangle = new Rectangle(matchingHeaderSpace.Location,
+                            new Size(matchingHeaderSpace.GetWidth(), matchingHeaderSpace.GetHeight()));
                         rectangle.Inflate(2, 2);
                         Invalidate(rectangle);
                     }
                 }
             }
-            private void invalidateRow(JNSCK line) {
+            private void invalidateRow(LayoutItem line) {
                 if (line == null) {
                     return;
                 }
@@ -621,26 +621,26 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 if (view == View.TableView) { // table-view version
-                    JNSCJ matchingRow = null;
+                    LayoutRow matchingRow = null;
                     if (visibleRows != null) {
-                        foreach (JNSCJ tempLine in visibleRows) {
-                            if (tempLine.bze != null && tempLine.bze == row) {
+                        foreach (LayoutRow tempLine in visibleRows) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow == null && headerRows != null) {
-                        foreach (JNSCJ tempLine in headerRows) {
-                            if (tempLine.bze != null && tempLine.bze == row) {
+                        foreach (LayoutRow tempLine in headerRows) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
                         }
                     }
                     if (matchingRow != null) {
-                        Rectangle rectangle = new Rectangle(ClientRectangle.Left, matchingRow.bzd.Y,
-                            ClientRectangle.Width, matchingRow.bza);
+                        Rectangle rectangle = new Rectangle(ClientRectangle.Left, matchingRow.Bounds.Y,
+                            ClientRectangle.Width, matchingRow.Height);
                         rectangle.Inflate(1, 1);
                         Invalidate(rectangle);
                     }
@@ -654,19 +654,19 @@ namespace Janus.Windows.GridEX
                     return;
                 }
                 if (visibleRows != null) {
-                    foreach (JNSCJ line in visibleRows) {
-                        if (line.bze != null && line.bze.Selected) {
-                            Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.bzd.Y,
-                                ClientRectangle.Width, line.bza);
+                    foreach (LayoutRow line in visibleRows) {
+                        if (line.GridEXRow != null && line.GridEXRow.Selected) {
+                            Rectangle rectangle = new Rectangle(ClientRectangle.Left, line.Bounds.Y,
+                                ClientRectangle.Width, line.Height);
                             Invalidate(rectangle);
                         }
                     }
                 }
                 if (headerRows != null) {
-                    foreach (JNSCJ line in headerRows) {
-                        if (line.bze != null && line.bze.Selected) {
-                            Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.bzd.Y,
-                                ClientRectangle.Width, line.bza);
+                    foreach (LayoutRow line in headerRows) {
+                        if (line.GridEXRow != null && line.GridEXRow.Selected) {
+                            Rectangle rectangle2 = new Rectangle(ClientRectangle.Left, line.Bounds.Y,
+                                ClientRectangle.Width, line.Height);
                             Invalidate(rectangle2);
                         }
                     }
@@ -729,16 +729,16 @@ namespace Janus.Windows.GridEX
             }
             #endregion
             #region · Edit · 
-                private JNSCK calcEditCell(GridEXRow row, GridEXColumn column) {
+                private LayoutItem calcEditCell(GridEXRow row, GridEXColumn column) {
                     if (row == null || column == null) {
                         return null;
                     }
 
                     if (view == View.TableView) {
                         if (headerRows != null) {
-                            foreach (JNSCJ line in headerRows) {
-                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (JNSCK cell in line.byx) {
+                            foreach (LayoutRow line in headerRows) {
+                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                    foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -748,9 +748,9 @@ namespace Janus.Windows.GridEX
                         }
 
                         if (visibleRows != null) {
-                            foreach (JNSCJ line in visibleRows) {
-                                if (line.bze != null && line.bze.JNSBF == row.JNSBF) {
-                                    foreach (JNSCK cell in line.byx) {
+                            foreach (LayoutRow line in visibleRows) {
+                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                    foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
                                         }
@@ -762,9 +762,9 @@ namespace Janus.Windows.GridEX
 
                     else {
                         if (cards != null) {
-                            foreach (JNSCH headerSpace in cards) {
-                                if (headerSpace.bys == row.JNSBF) {
-                                    foreach (JNSCK header in headerSpace.byk) {
+                            foreach (LayoutCard headerSpace in cards) {
+                                if (headerSpace.Record == row.JNSBF) {
+                                    foreach (LayoutItem header in headerSpace.Items) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
                                         }
@@ -775,15 +775,15 @@ namespace Janus.Windows.GridEX
                     }
                     return null;
                 }
-                private JNSCK calcEditFilterCell(GridEXRow row, GridEXColumn column) {
+                private LayoutItem calcEditFilterCell(GridEXRow row, GridEXColumn column) {
                     if (row == null || column == null) {
                         return null;
                     }
 
                     if (view == View.TableView && headerRows != null) {
-                        foreach (JNSCJ line in headerRows) {
-                            if (line.bze == row) {
-                                foreach (JNSCK cell in line.byx) {
+                        foreach (LayoutRow line in headerRows) {
+                            if (line.GridEXRow == row) {
+                                foreach (LayoutItem cell in line.Items) {
                                     if (cell.Column == column && cell.ItemType == LayoutItemType.FilterRowCell) {
                                         return cell;
                                     }
@@ -795,8 +795,8 @@ namespace Janus.Windows.GridEX
                     return null;
                 }
 
-                private GridEXFormatStyle calcEditCellStyle(JNSCK editCell) {
-                    GridEXRow row = editCell.Owner.bze;
+                private GridEXFormatStyle calcEditCellStyle(LayoutItem editCell) {
+                    GridEXRow row = editCell.Owner.GridEXRow;
                     GridEXFormatStyle inheritableRowCellBaseStyle;
                     // new row is handled separately
                     if (editCell.Table.NewRowPosition == NewRowPosition.TopRow && row.RowType == RowType.NewRecord) {
@@ -813,7 +813,7 @@ namespace Janus.Windows.GridEX
                     GridEXFormatStyle style5 = style4.Combine(row.Cells[editCell.Column.Index].FormatStyle);
 
                     GridEXFormatStyle style6;
-                    if (editCell.Owner.bze != null && editCell.Owner.bze.Selected) {
+                    if (editCell.Owner.GridEXRow != null && editCell.Owner.GridEXRow.Selected) {
                         style6 = style5.Combine(clr);
                     }
                     else {
@@ -868,15 +868,15 @@ namespace Janus.Windows.GridEX
                 ao();
             }
             // Make sure that this is a record row or an editable filter row.
-            private bool canStartEditing2(JNSCK cell) {
+            private bool canStartEditing2(LayoutItem cell) {
                 if (cell != null) {
-                    if (cell.Owner == null || cell.Owner.bze == null) {
+                    if (cell.Owner == null || cell.Owner.GridEXRow == null) {
                         return false;
                     }
                     if (cell.Column.ColumnType == ColumnType.Link || cell.Column.ButtonStyle == ButtonStyle.ButtonCell) {
                         return false;
                     }
-                    if (cell.Owner.bze.RowType == RowType.NewRecord) {
+                    if (cell.Owner.GridEXRow.RowType == RowType.NewRecord) {
                         return cell.Column.EditType != EditType.NoEdit && cell.Table.HasAddNewOption;
                     }
                     return cell.Column.EditType != EditType.NoEdit && cell.Table.j();
@@ -897,10 +897,10 @@ namespace Janus.Windows.GridEX
                     catch { }
                 }
 
-                JNSCK editCell = calcEditCell(currentRow, currentColumn);
+                LayoutItem editCell = calcEditCell(currentRow, currentColumn);
 
                 if (canStartEditing2(editCell)) {
-                    cjh = editCell.Owner.bze.Cells[editCell.Column].DataChanged;
+                    cjh = editCell.Owner.GridEXRow.Cells[editCell.Column].DataChanged;
                     activateCurrentCell();
                     bool cancel = false;
                     object val = editCell.Value;
@@ -921,14 +921,14 @@ namespace Janus.Windows.GridEX
                         // The cached editor is made the first time a cell is edited.
                         if (cja == null)
                             cja = new EditControls.EditControlHost();
-                        cja.n();
+                        cja.PrepareForEdit();
                         ciy = cja;
                         ciy.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
-                            ciy.a(EditorsControlStyle);
+                            ciy.SetControlStyle(EditorsControlStyle);
                         else
-                            ciy.a(axc);
+                            ciy.SetControlStyle(axc);
                         if (Controls.Contains((Control)ciy) == false) {
                             Controls.Add((Control)ciy);
                         }
@@ -945,8 +945,8 @@ namespace Janus.Windows.GridEX
                                     img = O().Images[imgIndex];
                                 }
                             }
-                            ciy.a(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
-                            ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            ciy.StartEdit(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
+                            ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         BindEditControl();
 
@@ -965,14 +965,14 @@ namespace Janus.Windows.GridEX
                             editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
                             if (ciy != null) {
-                                ciy.b(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                                ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
                 }
                 
                 if (displayImmediately && ciy != null) {
-                    ciy.k();
+                    ciy.StartAtOnce();
                 }
 
                 if (ciy != null) {
@@ -992,16 +992,16 @@ namespace Janus.Windows.GridEX
                     }
                 }
             }
-            private void beginCustomEditEvent(JNSCK cell, object initialValue, char keyChar) {
+            private void beginCustomEditEvent(LayoutItem cell, object initialValue, char keyChar) {
                 GridEXFormatStyle style2 = calcEditCellStyle(cell);
                 if (style2.Font == null) {
                     style2.Font = (Font)style2.GetFont(Font).Clone();
                 }
                 InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.a(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
+                ciy.StartEdit(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
-            private void filterEdit(JNSCK cell, char keyChar, bool displayImmediately, bool startTimer) {
+            private void filterEdit(LayoutItem cell, char keyChar, bool displayImmediately, bool startTimer) {
                 if (cell.Column.ActAsSelector) {
                     return;
                 }
@@ -1009,9 +1009,9 @@ namespace Janus.Windows.GridEX
                     cja = new EditControls.EditControlHost();
                 ciy = cja;
                 if (HasEditorsControlStyle)
-                    ciy.a(EditorsControlStyle);
+                    ciy.SetControlStyle(EditorsControlStyle);
                 else
-                    ciy.a(axc);
+                    ciy.SetControlStyle(axc);
                 Controls.Add((Control)ciy);
                 GridEXFormatStyle style = GetFilterBarStyle((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
@@ -1026,12 +1026,12 @@ namespace Janus.Windows.GridEX
                     }
                     InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.a(this, cell.Column, style3, val, filterMode, false, e.EditControl);
+                    ciy.StartFilterEdit(this, cell.Column, style3, val, filterMode, false, e.EditControl);
                 }
                 else {
-                    ciy.a(this, cell.Column, style2, val, filterMode, displayImmediately, (Control)null);
+                    ciy.StartFilterEdit(this, cell.Column, style2, val, filterMode, displayImmediately, (Control)null);
                 }
-                ciy.b(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 BindEditControl();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
@@ -1044,14 +1044,14 @@ namespace Janus.Windows.GridEX
                 if (column.Table != rootTable) {
                     return null;
                 }
-                return dataManager.a().GetValueList(column.Table, column);
+                return dataManager.GetRows().GetValueList(column.Table, column);
             }
             #region Delegates
-            private void editControlDropDownHide(object sender, EditControls.JNSAM e) {
+            private void editControlDropDownHide(object sender, EditControls.EditorDropDownHideEventArgs e) {
                 if (sender == ciy) {
                     MouseDownElement = null;
                     if (currentRow.RowType != RowType.FilterRow) {
-                        OnDropDownHide(new DropDownHideEventArgs(ciy.biy, e.a()));
+                        OnDropDownHide(new DropDownHideEventArgs(ciy.column, e.IsCancelled()));
                     }
                     else {
                         AcceptEdit();
@@ -1062,13 +1062,13 @@ namespace Janus.Windows.GridEX
             }
             #region Events Adapters
             private void onMouseDown(object sender, MouseEventArgs e) {
-                base.OnMouseDown(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseDown(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseUp(object sender, MouseEventArgs e) {
-                base.OnMouseUp(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseUp(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onMouseMove(object sender, MouseEventArgs e) {
-                base.OnMouseMove(JNSBA.TranslateMouseEventArgs((Control)sender, this, e));
+                base.OnMouseMove(GridUtilities.TranslateMouseEventArgs((Control)sender, this, e));
             }
             private void onClick(object sender, EventArgs e) {
                 base.OnClick(e);

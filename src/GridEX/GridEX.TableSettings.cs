@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			// it is.
 			if (this.UpdateData())
 			{
-				JNSBF list = this.dataManager.a().NewRow;
+				InternalRow list = this.dataManager.GetRows().NewRow;
 				// The move happens only when the new row's position passes Indexable.
 				if (list != null && Indexable(list.Position))
 				{
@@ -255,7 +255,7 @@ namespace Janus.Windows.GridEX
 			{
 				this.EnsureVisible();
 				if (this.currentRow.RowType != RowType.FilterRow)
-					this.OnDropDown(new ColumnActionEventArgs(this.ciy.biy));
+					this.OnDropDown(new ColumnActionEventArgs(this.ciy.column));
 			}
 		}
 
@@ -288,7 +288,7 @@ namespace Janus.Windows.GridEX
 				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
-			JNSCK cell = this.calcEditCell(currRow, column);
+			LayoutItem cell = this.calcEditCell(currRow, column);
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
 				Rectangle bounds = cell.Bounds;
@@ -338,11 +338,11 @@ namespace Janus.Windows.GridEX
 			// or Empty if the row has no entry.
 			if (column == null)
 			{
-				JNSCJ selectorCell = null;
+				LayoutRow selectorCell = null;
 
-				foreach (JNSCJ rowElements in this.visibleRows)
+				foreach (LayoutRow rowElements in this.visibleRows)
 				{
-					if (rowElements.bze == row)
+					if (rowElements.GridEXRow == row)
 					{
 						selectorCell = rowElements;
 						break;
@@ -354,12 +354,12 @@ namespace Janus.Windows.GridEX
 					return Rectangle.Empty;
 				}
 
-				Rectangle cellRect = selectorCell.gqq();
+				Rectangle cellRect = selectorCell.GetCellsRect();
 				cellRect = this.CalcBounds(cellRect, true);
 				return cellRect;
 			}
 
-			JNSCK cell = this.calcEditCell(row, column);
+			LayoutItem cell = this.calcEditCell(row, column);
 
 			if (cell != null && cell.ItemType != LayoutItemType.EmptyItem)
 			{
@@ -405,14 +405,14 @@ namespace Janus.Windows.GridEX
 			// after.
 			Graphics g = CreateGraphics();
 
-			JNSCJ layout = column.Table.a(g, null, null, headerStyle, this.IsRightToLeft());
+			LayoutRow layout = column.Table.a(g, null, null, headerStyle, this.IsRightToLeft());
 
 			g.Dispose();
 			g = null;
 
 			// Returns false only if the column's cell is found and does not fit entirely in the
 			// client area. If no cell matches, the method returns true.
-			foreach (JNSCK cell in layout.byx)
+			foreach (LayoutItem cell in layout.Items)
 			{
 				if (cell.Column == column)
 				{

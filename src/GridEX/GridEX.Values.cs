@@ -402,7 +402,7 @@ namespace Janus.Windows.GridEX
 							{
 								MemoryStream ms = new MemoryStream();
 								Image img = (Image) value;
-								img = JNSBA.SetMaskColor(img, c.Column.BoundImageMaskColor);
+								img = GridUtilities.SetMaskColor(img, c.Column.BoundImageMaskColor);
 								img.Save(ms, ImageFormat.Bmp);
 								img.Dispose();
 
@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.currentRow.RowType == RowType.NewRecord && this.currentRow.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.currentRow.JNSBF.a();
+							ChildTableRows filterManager = this.currentRow.JNSBF.GetTableRows();
 							filterManager.Remake();
 						}
 						if (this.currentRow.RowType != RowType.FilterRow)
@@ -585,9 +585,9 @@ namespace Janus.Windows.GridEX
 
 			if (caption != null && caption.Length > 0)
 			{
-				if(!JNSBA.IsDisplayableString(caption))
+				if(!GridUtilities.IsDisplayableString(caption))
 				{
-					caption = JNSBA.PasswordModeString(caption);
+					caption = GridUtilities.PasswordModeString(caption);
 				}
 
 				SizeF size = g.MeasureString(caption, hStyle.GetFont(this.Font), 0, sFormat);
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
  				}
 				else
 				{
-					Janus.Windows.GridEX.Internal.JNSCU rows = this.dataManager.a();
+					Janus.Windows.GridEX.Internal.RowManager rows = this.dataManager.GetRows();
 					if (pos + MAX_ROWS > rows.ListDisplayCount)
 					{
 						pos = rows.ListDisplayCount - MAX_ROWS;
@@ -687,7 +687,7 @@ namespace Janus.Windows.GridEX
 					{
 						for (; pos != -1 && pos < rows.ListDisplayCount; pos++)
 						{
-							Janus.Windows.GridEX.Internal.JNSBF irow = rows.a(pos);
+							Janus.Windows.GridEX.Internal.InternalRow irow = rows.GetDisplayedRow(pos);
 							GridEXRow row = null;
 							
 							if (irow.Table == column.Table)
@@ -888,7 +888,7 @@ namespace Janus.Windows.GridEX
 			
  			this.chd = false;
  			Point pClient;
-			JNSCK preHitTest;
+			LayoutItem preHitTest;
  			GridArea hitTest;
  			if (this.cho == MouseButtons.Left)
  			{
@@ -1035,15 +1035,15 @@ namespace Janus.Windows.GridEX
 				return false;
 			}
 
-			JNSBF row = this.dataManager.a().GetMatch(condition, start, direction);
+			InternalRow row = this.dataManager.GetRows().GetMatch(condition, start, direction);
 			if (row != null)
 			{
 				if (!row.inTopGroupArea())
 				{
-					this.dataManager.a().listUpdatesEnabled = false;
+					this.dataManager.GetRows().listUpdatesEnabled = false;
 					row.ExpandParentRows();
-					this.dataManager.a().listUpdatesEnabled = true;
-					this.dataManager.a().MakeList();
+					this.dataManager.GetRows().listUpdatesEnabled = true;
+					this.dataManager.GetRows().MakeList();
 				}
 				this.Row = row.Position;
 				return true;
@@ -1096,32 +1096,32 @@ namespace Janus.Windows.GridEX
 			}
 			ArrayList al = new ArrayList();
 			
-			JNSBF r = this.dataManager.a().GetMatch(condition, -1 , 1);
+			InternalRow r = this.dataManager.GetRows().GetMatch(condition, -1 , 1);
 			while (r != null)
 			{
 				if (!r.inTopGroupArea())
 				{
-					this.dataManager.a().listUpdatesEnabled = false;
+					this.dataManager.GetRows().listUpdatesEnabled = false;
 					r.ExpandParentRows();
-					this.dataManager.a().listUpdatesEnabled = true;
-					this.dataManager.a().MakeList();
+					this.dataManager.GetRows().listUpdatesEnabled = true;
+					this.dataManager.GetRows().MakeList();
 				}
 				al.Add(r);
-				r = this.dataManager.a().GetMatch(condition, r.Position, 1);
+				r = this.dataManager.GetRows().GetMatch(condition, r.Position, 1);
 
 			}
 			if (al.Count == 0)
 			{
 				return 0;
 			}
-			this.Row = ((JNSBF) al[0]).Position;
+			this.Row = ((InternalRow) al[0]).Position;
 			this.refreshSelection();
 
 			if (!this.IsSingleSelection)
 			{
 				for (int i=1; i < al.Count; i++)
 				{//Obviamos el primer item
-					JNSBF rwA = (JNSBF) al[i];
+					InternalRow rwA = (InternalRow) al[i];
 					this.selectPosition(rwA.Position);
 				}
 			}
@@ -1151,7 +1151,7 @@ namespace Janus.Windows.GridEX
 			}
 			
 			ArrayList selectedRowsMan = new ArrayList();
-			JNSCU man = this.dataManager.a();
+			RowManager man = this.dataManager.GetRows();
 			if (this.selectedItems.Count == 0)
 			{
 				return string.Empty;
@@ -1160,13 +1160,13 @@ namespace Janus.Windows.GridEX
 			this.selectedItems.Sort();
 			foreach (GridEXSelectedItem selItem in this.SelectedItems)
 			{
-				JNSBF irController = man.a(selItem.Position);
+				InternalRow irController = man.GetDisplayedRow(selItem.Position);
 				if (irController.RowType != InternalRowType.FilterRow && 
 					irController.RowType != InternalRowType.NewRecord)
 				{
 					if (includeParentRows)
 					{
-						JNSBF parent;
+						InternalRow parent;
 						for (parent = irController.ParentRow; parent.RowType != InternalRowType.Root; parent = parent.ParentRow)
 						{
 							if (!parent.inNoneGroupArea() && !selectedRowsMan.Contains(parent))
@@ -1182,7 +1182,7 @@ namespace Janus.Windows.GridEX
 			StringBuilder sb = new StringBuilder();
 			GridEXTable lastTable = null;
 			bool isFirstRow = true;
-			foreach (JNSBF irController in selectedRowsMan)
+			foreach (InternalRow irController in selectedRowsMan)
 			{
 				if (!isFirstRow)
 				{

@@ -239,14 +239,14 @@ namespace Janus.Windows.GridEX
 				dataManager = null;
 			}
 
-			dataManager = new JNSAX(this, DesignMode);
+			dataManager = new DataManager(this, DesignMode);
 			dataManager.BindingDataSource = currencyManager;
 			dataManager.Bind();
-			awr.a(dataManager.a().RootListDisplayCount);
+			awr.a(dataManager.GetRows().RootListDisplayCount);
 
 			if (manualFilterItems != null && this.FilterMode == FilterMode.Manual)
 			{
-				manualFilterItems.SetSource(dataManager.a().Items);
+				manualFilterItems.SetSource(dataManager.GetRows().Items);
 			}
 
 			// Restore Filter Conditions
@@ -389,7 +389,7 @@ namespace Janus.Windows.GridEX
 			backBrush.Dispose();
 			backBrush = null;
 			
-			JNSBA.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
+			GridUtilities.DrawBackgroundImage(graphics, BackgroundImage, cjt, totalArea, clipArea, 255, AlphaMode.Opaque);
 			if (this.watermarkImage.Image != null)
 				this.watermarkImage.Draw(graphics, this.ClientRectangle);
 		}
@@ -641,7 +641,7 @@ namespace Janus.Windows.GridEX
 			if (dataManager == null)
 				awr.a(0);
 			else
-				b(dataManager.a().ListDisplayCount);
+				b(dataManager.GetRows().ListDisplayCount);
 			if (view == View.TableView)
 				CalculateScrollBars(graphics);
 			else if (view == View.CardView)
@@ -655,7 +655,7 @@ namespace Janus.Windows.GridEX
 			MeasureItems(sortManager, graphics);
 			UpdateClippingBoundsValue();
 			if (dataManager != null)
-				awr.a(dataManager.a().RootListDisplayCount);
+				awr.a(dataManager.GetRows().RootListDisplayCount);
 			else
 				awr.a(0);
 			if (RootTable != null && RootTable.HasAddNewOption)
@@ -670,15 +670,15 @@ namespace Janus.Windows.GridEX
 				foreach (object entry in items)
 				{
 					IList groupItems = null;
-					if (entry is JNSCG)
-						groupItems = ((JNSCG)entry).Items;
-					else if (entry is JNSCH)
-						groupItems = ((JNSCH)entry).byk;
+					if (entry is ItemGroup)
+						groupItems = ((ItemGroup)entry).Items;
+					else if (entry is LayoutCard)
+						groupItems = ((LayoutCard)entry).Items;
 					if (groupItems == null)
 						continue;
 					for (int i = 0; i < groupItems.Count; i++)
 					{
-						JNSCK item = groupItems[i] as JNSCK;
+						LayoutItem item = groupItems[i] as LayoutItem;
 						if (item != null)
 							item.Measure(paintArgs.GetBaseStyle(), RightToLeft == RightToLeft.Yes, graphics, Font);
 					}
@@ -690,7 +690,7 @@ namespace Janus.Windows.GridEX
 		{
 			cgv = true;
 			if (cards == null)
-				cards = new JNSCF();
+				cards = new CardList();
 			cards.Clear();
 			UpdateCardWidth(CardWidth);
 			if (dataManager == null || rootTable == null)
@@ -702,26 +702,26 @@ namespace Janus.Windows.GridEX
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
-			JNSCU table = dataManager.a();
+			RowManager table = dataManager.GetRows();
 			Point location = new Point(cjk, cjk);
-			table.gsg(cgt);
-			while (table.e() != null)
+			table.SetCursor(cgt);
+			while (table.GetCursorRow() != null)
 			{
-				GridEXRow row = g(table.e());
+				GridEXRow row = g(table.GetCursorRow());
 				FormatRow(row, false);
 				row.IsDirty = false;
 				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
 				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
-				JNSCH card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
+				LayoutCard card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
 				if (location.Y == cjk)
 				{
-					card.byr = location;
+					card.Location = location;
 				}
 				else
 				{
-					if (location.Y + card.b() > clientArea.Bottom)
+					if (location.Y + card.GetHeight() > clientArea.Bottom)
 					{
 						location.X += CardWidth + cjk;
 						if (location.X > clientArea.Right)
@@ -729,29 +729,29 @@ namespace Janus.Windows.GridEX
 						column++;
 						location.Y = cjk;
 					}
-					card.byr = location;
+					card.Location = location;
 				}
-				if (location.X == CardSpacing || location.X + card.c() < clientArea.Right)
+				if (location.X == CardSpacing || location.X + card.GetWidth() < clientArea.Right)
 					visibleCards++;
-				card.byo = column;
+				card.CardColumn = column;
 				if (column == 0)
 					firstColumnCards++;
-				cards.a(card);
-				location.Y += card.b() + cjk;
-				table.gsg(table.c() + 1);
+				cards.Add(card);
+				location.Y += card.GetHeight() + cjk;
+				table.SetCursor(table.GetCursor() + 1);
 			}
 			cards.VisibleCount = visibleCards;
 			ciq.Refresh();
 
 			cardsHeight = 0;
-			foreach (JNSCH card in cards)
+			foreach (LayoutCard card in cards)
 			{
-				Rectangle cardBounds = card.gqm();
+				Rectangle cardBounds = card.GetBounds();
 				int right = ClientRectangle.Right;
 				if (!this.VScrollBar)
 					right -= SystemInformation.VerticalScrollBarWidth;
-				if (cardBounds.Left < right && card.b() > cardsHeight)
-					cardsHeight = card.b();
+				if (cardBounds.Left < right && card.GetHeight() > cardsHeight)
+					cardsHeight = card.GetHeight();
 			}
 
 			if (cardsHeight + cjk > ClientRectangle.Height)
@@ -804,13 +804,13 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		internal JNSCH CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		internal LayoutCard CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
 			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cjk;
 			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
 		}
 
-		private JNSCH CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
+		private LayoutCard CreateCard(Graphics graphics, bool forPrint, GridEXRow row, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
 			return CreateCard(graphics, forPrint, row, captionStyle, cardStyle, rowStyle, cji);
 		}
@@ -824,8 +824,8 @@ namespace Janus.Windows.GridEX
 
 		private int MeasureTextHeight(Graphics graphics, Font font, string text, int width, GridEXColumn column, GridEXFormatStyle style)
 		{
-			if (!JNSBA.IsMeasurable(text))
-				text = JNSBA.MakeMeasurable(text);
+			if (!GridUtilities.IsMeasurable(text))
+				text = GridUtilities.MakeMeasurable(text);
 			int lineHeight = (int)font.GetHeight(graphics);
 			int height = lineHeight;
 			if (column.WordWrap)
@@ -893,9 +893,9 @@ namespace Janus.Windows.GridEX
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
-					foreach (JNSCT group in groupRecords)
+					foreach (InternalRowList group in groupRecords)
 					{
-						foreach (JNSBF record in group)
+						foreach (InternalRow record in group)
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 								count++;
@@ -909,9 +909,9 @@ namespace Janus.Windows.GridEX
 				{
 					row.groupConditionCount = 0;
 					bool found = false;
-					foreach (JNSCT group in groupRecords)
+					foreach (InternalRowList group in groupRecords)
 					{
-						foreach (JNSBF record in group)
+						foreach (InternalRow record in group)
 						{
 							if (row.Table.GroupCondition.Evaluate(record))
 							{
@@ -934,11 +934,11 @@ namespace Janus.Windows.GridEX
 			row.IsFormatted = true;
 		}
 
-		internal void OnRecordRemoved(JNSBF record)
+		internal void OnRecordRemoved(InternalRow record)
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -990,11 +990,11 @@ namespace Janus.Windows.GridEX
 			InvalidateRecords();
 		}
 
-		internal void OnRecordAdded(JNSBF record)
+		internal void OnRecordAdded(InternalRow record)
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1018,7 +1018,7 @@ namespace Janus.Windows.GridEX
 			InvalidateRecords();
 		}
 
-		internal void ReplaceSelectedRecord(JNSBF oldRecord, JNSBF newRecord)
+		internal void ReplaceSelectedRecord(InternalRow oldRecord, InternalRow newRecord)
 		{
 			foreach (GridEXSelectedItem item in SelectedItems)
 			{
@@ -1027,7 +1027,7 @@ namespace Janus.Windows.GridEX
 			}
 		}
 
-		internal void OnRecordChanged(JNSBF record)
+		internal void OnRecordChanged(InternalRow record)
 		{
 			if (currentRow != null && currentRow.JNSBF == record && currentRow.IsEditing)
 			{
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXRow recordRow = ciq.a(record);
+			GridEXRow recordRow = ciq.FindRow(record);
 			bool needsRefresh = false;
 			foreach (GridEXRow row in ciq)
 			{
@@ -1089,7 +1089,7 @@ namespace Janus.Windows.GridEX
 
 		internal ArrayList GetPrintRows(GridEXPrintDocument printDocument)
 		{
-			JNSCU list = dataManager.a();
+			RowManager list = dataManager.GetRows();
 			bool selectionOnly = false;
 			if (printDocument.PrinterSettings.PrintRange == PrintRange.Selection)
 				selectionOnly = true;
@@ -1103,12 +1103,12 @@ namespace Janus.Windows.GridEX
 			// The selection prints the rows selected (the lists' second argument keeps the checked ones).
 			if (selectionOnly)
 				for (int i = rows.Count - 1; i >= 0; i--)
-					if (!((JNSBF)rows[i]).IsSelected)
+					if (!((InternalRow)rows[i]).IsSelected)
 						rows.RemoveAt(i);
 			return rows;
 		}
 
-		private int CalcGroupByBoxHeight(JNSCI info, Graphics graphics)
+		private int CalcGroupByBoxHeight(LayoutRowList info, Graphics graphics)
 		{
 			int height = 0;
 			int top = ClientRectangle.Top;

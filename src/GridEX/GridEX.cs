@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
 					this.cja.Dispose();
 					this.cja = null;
 				}
-				this.ciq.b();
+				this.ciq.ReleaseAll();
 			}
 			base.Dispose(disposing);
 		}
@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.cir != null)
 				{
-					this.cir.JNSBF = this.dataManager.a().FilterRow;
+					this.cir.JNSBF = this.dataManager.GetRows().FilterRow;
 				}
 				foreach (GridEXTable table in this.tables)
 				{
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX
 		private void a(object sender, ItemChangedEventArgs e)
 		{
 			// A related manager hands another list when its parent row moves: the grid binds to it again.
-			ChildTableRows rows = this.dataManager == null || this.dataManager.a() == null ? null : this.dataManager.a().rootRow.GetChildTable(this.RootTable);
+			ChildTableRows rows = this.dataManager == null || this.dataManager.GetRows() == null ? null : this.dataManager.GetRows().rootRow.GetChildTable(this.RootTable);
 			if (rows != null && this.currencyManager.List != rows.DataSource)
 			{
 				this.a(this.cgf, this.cgb, true);
@@ -488,8 +488,8 @@ namespace Janus.Windows.GridEX
 				}
 				if (this.awr != null)
 				{
-					this.awr.a(this.dataManager.a().RootListDisplayCount);
-					if (this.currentRow != null && this.currentRow.JNSBF != null && this.currentRow.JNSBF.a() != null)
+					this.awr.a(this.dataManager.GetRows().RootListDisplayCount);
+					if (this.currentRow != null && this.currentRow.JNSBF != null && this.currentRow.JNSBF.GetTableRows() != null)
 					{
 						if (this.currentRow.Table.IsRootTable && this.currentRow.RowType == RowType.NewRecord)
 						{
@@ -561,7 +561,7 @@ namespace Janus.Windows.GridEX
 		}
 		public void RetrieveStructure(bool retrieveChildTables)
 		{
-			JNSDG builder = new JNSDG(this);
+			TableBuilder builder = new TableBuilder(this);
 			if (this.currencyManager == null)
 			{
 				try
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
 			{
 				CurrencyManager manager = this.currencyManager;
 				this.a((GridEXTable)null);
-				this.a(builder.a(manager, retrieveChildTables));
+				this.a(builder.BuildTable(manager, retrieveChildTables));
 			}
 			if (!this.cio)
 			{
@@ -590,8 +590,8 @@ namespace Janus.Windows.GridEX
 			this.cfy = new ArrayList();
 			this.editorsControlStyle = new Janus.Windows.GridEX.ControlStyle(this);
 			this.selectedItems = new GridEXSelectedItemCollection(this);
-			this.dataManager = new Janus.Windows.GridEX.Internal.JNSAX(this, base.DesignMode);
-			this.ciq = new JNSDE(this);
+			this.dataManager = new Janus.Windows.GridEX.Internal.DataManager(this, base.DesignMode);
+			this.ciq = new RowCache(this);
 			this.resetTablesCollection();
 			this.formatStyles = new GridEXFormatStyleCollection(this);
 			this.dropDowns = new GridEXDropDownCollection(this);

@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX
 			return this.gridEX == null ? new GridEXFormatStyle() : this.gridEX.CreateHeaderFormatStyle(table);
 		}
 
-		internal GridEXFormatStyle CalcGroupFormatStyle(JNSCK element, bool total)
+		internal GridEXFormatStyle CalcGroupFormatStyle(LayoutItem element, bool total)
 		{
 			if (this.gridEX == null)
 				return new GridEXFormatStyle();
@@ -134,18 +134,18 @@ namespace Janus.Windows.GridEX
 			int lineHeight = (int)Math.Ceiling(this.gridEX.Font.GetHeight(e.Graphics)) + 4;
 			GridEXTable table = this.gridEX.RootTable;
 			TablePager pager = new TablePager(page, 1f);
-			pager.a(this.PrintLine(e.Graphics, table, null, page, pager.Top, lineHeight, false));
+			pager.AddLine(this.PrintLine(e.Graphics, table, null, page, pager.Top, lineHeight, false));
 			int first = this.nextRow;
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.g((JNSBF)this.rows[this.nextRow]);
+				GridEXRow row = this.gridEX.g((InternalRow)this.rows[this.nextRow]);
 				bool header = row.Table != table && row.Table != this.gridEX.RootTable;
 				int height = this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, true) + (header ? this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, true) : 0);
 				if (this.nextRow > first && height > pager.AvailableHeight)
 					break;
 				if (header)
-					pager.a(this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, false));
-				pager.a(this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, false));
+					pager.AddLine(this.PrintLine(e.Graphics, row.Table, null, page, pager.Top, lineHeight, false));
+				pager.AddLine(this.PrintLine(e.Graphics, row.Table, row, page, pager.Top, lineHeight, false));
 				table = row.Table;
 				this.nextRow++;
 			}
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX
 				for (GridEXTable parent = table.ParentTable; parent != null; parent = parent.ParentTable)
 					indent += 16;
 				layout = new TableLayout(table);
-				layout.a(indent, page.Width, true);
+				layout.FitColumns(indent, page.Width, true);
 				this.layouts[table] = layout;
 			}
 			return layout;
@@ -218,8 +218,8 @@ namespace Janus.Windows.GridEX
 			}
 			if (!measure && lineHeight > 0)
 			{
-				JNSCJ owner = new JNSCJ(table, LayoutRowType.DataRow);
-				owner.bze = row;
+				LayoutRow owner = new LayoutRow(table, LayoutRowType.DataRow);
+				owner.GridEXRow = row;
 				// The columns run from the layout's offset to its right edge.
 				int right = page.Left + layout.TotalWidth;
 				int left = right - layout.GetColumnsWidth(0, layout.ColumnCount - 1);
@@ -248,13 +248,13 @@ namespace Janus.Windows.GridEX
 		/// Paints one printed item through the grid, in the style of its kind: a header in its column's header
 		/// style, a record's cell in its cell's.
 		/// </summary>
-		private void Paint(Graphics graphics, JNSCJ owner, LayoutItemType type, GridEXColumn column, GridEXColumnSet set, GridEXFormatStyle style, Rectangle bounds)
+		private void Paint(Graphics graphics, LayoutRow owner, LayoutItemType type, GridEXColumn column, GridEXColumnSet set, GridEXFormatStyle style, Rectangle bounds)
 		{
-			JNSCK item = new JNSCK(type, owner, column, bounds);
+			LayoutItem item = new LayoutItem(type, owner, column, bounds);
 			item.ColumnSet = set;
-			item.Format = new LayoutFormat(owner.byy.GetGridLines());
+			item.Format = new LayoutFormat(owner.Table.GetGridLines());
 			item.AllowedBorders = BorderFlags.Right | BorderFlags.Bottom;
-			GridEXFormatStyle itemStyle = type == LayoutItemType.ColumnHeader ? style.Combine(column.HeaderStyle) : type == LayoutItemType.Cell ? this.CellStyle(owner.bze, style, column) : style;
+			GridEXFormatStyle itemStyle = type == LayoutItemType.ColumnHeader ? style.Combine(column.HeaderStyle) : type == LayoutItemType.Cell ? this.CellStyle(owner.GridEXRow, style, column) : style;
 			this.gridEX.PaintElement(graphics, this, item, itemStyle, bounds);
 			if (itemStyle != style)
 				itemStyle.Release();
@@ -280,14 +280,14 @@ namespace Janus.Windows.GridEX
 			CardPager pager = new CardPager(this.cardColumnsPerPage, this.gridEX.CardSpacing, page, 1f);
 			while (this.nextRow < this.rows.Count)
 			{
-				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as JNSBF);
+				GridEXRow row = this.gridEX.g(this.rows[this.nextRow] as InternalRow);
 				this.gridEX.FormatRow(row, false);
 				GridEXFormatStyle headerStyle = this.gridEX.CreateHeaderFormatStyle(row.Table);
 				GridEXFormatStyle rowStyle = this.gridEX.CreateAlternatingRowFormatStyle(row.Table, this.nextRow);
-				JNSCH card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
-				if (!pager.a(card))
+				LayoutCard card = this.gridEX.CreatePrintCard(e.Graphics, this, row, page, headerStyle, rowStyle, rowStyle);
+				if (!pager.AddCard(card))
 					break;
-				foreach (JNSCK item in card.byk)
+				foreach (LayoutItem item in card.Items)
 					this.gridEX.PaintElement(e.Graphics, this, item, item.ItemType == LayoutItemType.CardCell ? this.CellStyle(row, rowStyle, item.Column) : headerStyle, item.Bounds);
 				headerStyle.Release();
 				rowStyle.Release();
@@ -302,6 +302,6 @@ namespace Janus.Windows.GridEX
 	/// </summary>
 	internal class PrintingColorScheme
 	{
-		internal JNSAZ ColorScheme = new JNSAZ();
+		internal GridColorScheme ColorScheme = new GridColorScheme();
 	}
 }

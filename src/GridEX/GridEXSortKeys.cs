@@ -219,8 +219,8 @@ namespace Janus.Windows.GridEX
 
         JanusSortOrder IJanusSortKey.SortOrder
         {
-            get { return JNSCD.a(sortOrder); }
-            set { this.SortOrder = JNSCD.a(value); }
+            get { return CommonEnumConverter.Convert(sortOrder); }
+            set { this.SortOrder = CommonEnumConverter.Convert(value); }
         }
 
         IJanusFieldOwner IJanusSortKey.Owner

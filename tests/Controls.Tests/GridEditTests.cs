@@ -401,14 +401,14 @@ namespace Controls.Tests
         {
             InCulture("en-US", () =>
             {
-                Type comboType = typeof(EditBase).Assembly.GetType("Janus.Windows.GridEX.EditControls.Calendar.JNSW");
+                Type comboType = typeof(EditBase).Assembly.GetType("Janus.Windows.GridEX.EditControls.Calendar.CalendarEditor");
                 Control combo = (Control)Activator.CreateInstance(comboType, true);
                 using (Form form = new Form())
                 {
                     form.Controls.Add(combo);
                     Call(combo, "SetColorScheme", new ControlStyle());
                     comboType.GetProperty("FormatString").SetValue(combo, "d", null);
-                    Call(combo, "b", new DateTime(2026, 4, 15));
+                    Call(combo, "LoadValue", new DateTime(2026, 4, 15));
                     comboType.GetProperty("ShortDayOfWeekFormat").SetValue(combo, "Today", null);
                     comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
                     Control calendar = (Control)Call(combo, "GetDropControl");
@@ -428,12 +428,12 @@ namespace Controls.Tests
                     comboType.GetProperty("DroppedDown", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(combo, true, null);
                     Call(calendar, "ProcessDialogKey", Keys.Right);
                     Call(calendar, "ProcessDialogKey", Keys.PageDown);
-                    Assert.Equal(new DateTime(2026, 5, 21), Call(calendar, "y"));
+                    Assert.Equal(new DateTime(2026, 5, 21), Call(calendar, "GetValue"));
                     Rectangle[] arrows = (Rectangle[])Field(calendar, "scrollButtons");
                     Press(calendar, arrows[1]);
-                    Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "s"));
+                    Assert.Equal(new DateTime(2026, 6, 1), Call(calendar, "GetFirstMonth"));
                     object today = Field(calendar, "todayButton");
-                    Press(calendar, (Rectangle)today.GetType().GetField("bvn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
+                    Press(calendar, (Rectangle)today.GetType().GetField("Bounds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(today));
                     Assert.Equal(DateTime.Today, comboType.GetProperty("SelectedDate").GetValue(combo, null));
                 }
             });

@@ -10,23 +10,23 @@ namespace Janus.Windows.GridEX.Design
 	{
 		private GridEX grid;
 		private GridEXTable table;
-		private JNSCJ headerRow = null;
+		private LayoutRow headerRow = null;
 		private int scrollOffset;
 		private int layoutWidth = 0;
 		private object selectedObject;
 		private Rectangle selectionBounds;
 		private EventHandler selectedObjectChange;
       
-		private JNSBC resizeInfo;
+		private ResizeState resizeInfo;
       
-		private JNSCK resizedItem;
+		private LayoutItem resizedItem;
 		private bool resizing = false;
-		private JNSAY dragHeader;
+		private DragHeader dragHeader;
 		private bool draggingHeader = false;
 		private bool restrictedDrag = false;
 		private bool dragCancelled = false;
 		private Rectangle dragBounds;
-		private JNSCK targetEmptyHeader = null;
+		private LayoutItem targetEmptyHeader = null;
 		private EventHandler headerDragged;
 		private Cursor previousCursor = null;
       
@@ -62,11 +62,11 @@ namespace Janus.Windows.GridEX.Design
 			Graphics graphics = this.CreateGraphics();
           
 			this.headerRow = this.table.a(graphics, this.grid.CreateHeaderFormatStyle(this.table));
-			this.headerRow.bzd.Location = this.ClientRectangle.Location;
+			this.headerRow.Bounds.Location = this.ClientRectangle.Location;
           
 			this.layoutWidth = 0;
           
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				if (jnsck.Bounds.Right > this.layoutWidth)
 					this.layoutWidth = jnsck.Bounds.Right;
@@ -159,7 +159,7 @@ namespace Janus.Windows.GridEX.Design
           
 			if (selectedObject is GridEXColumnSet)
 			{
-				foreach (JNSCK jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.Items)
 				{
 					if (jnsck.ColumnSet == selectedObject || (jnsck.Column != null && jnsck.Column.ColumnSet == selectedObject))
 					{
@@ -172,7 +172,7 @@ namespace Janus.Windows.GridEX.Design
 			}
 			else if (selectedObject is GridEXColumn)
 			{
-				foreach (JNSCK jnsck in headerRow.byx)
+				foreach (LayoutItem jnsck in headerRow.Items)
 				{
 					if (jnsck.Column == selectedObject)
 					{
@@ -205,25 +205,25 @@ namespace Janus.Windows.GridEX.Design
 			if (this.headerRow != null)
 			{
 				object obj = null;
-				JNSCK jnsck = this.GetResizeItemAt(e.X, e.Y);
+				LayoutItem jnsck = this.GetResizeItemAt(e.X, e.Y);
               
 				if (jnsck != null)
 				{
 					Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 					this.resizedItem = jnsck;
-					this.resizeInfo.d = -1;
+					this.resizeInfo.LineX = -1;
 					this.resizing = true;
 					if (jnsck.ItemType == LayoutItemType.ColumnHeader)
-						this.resizeInfo.b = rectangle.Right - jnsck.Column.Width + 8;
+						this.resizeInfo.MinX = rectangle.Right - jnsck.Column.Width + 8;
 					else
-						this.resizeInfo.b = rectangle.Right - jnsck.ColumnSet.Width + 8; 
+						this.resizeInfo.MinX = rectangle.Right - jnsck.ColumnSet.Width + 8; 
 					this.DoDragDrop(this, DragDropEffects.Move);
 					return;
 				}
 
 				jnsck = null;
               
-				foreach (JNSCK jnsck2 in this.headerRow.byx)
+				foreach (LayoutItem jnsck2 in this.headerRow.Items)
 				{
 					if (this.GetDisplayRectangle(jnsck2.Bounds, jnsck2.ExtendsOverColumns).Contains(e.X, e.Y))
 					{
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX.Design
 		internal int GetHeaderHeight()
 		{
 			if (this.headerRow != null)
-				return headerRow.bza;
+				return headerRow.Height;
 			else
 				return 0;
 		}
@@ -281,7 +281,7 @@ namespace Janus.Windows.GridEX.Design
             
 			this.grid.SetUpPaintEventArgs();
             
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                 
@@ -315,9 +315,9 @@ namespace Janus.Windows.GridEX.Design
           
 		}
       
-		private JNSCJ GetRowAt(Point point)
+		private LayoutRow GetRowAt(Point point)
 		{
-			if (this.headerRow != null && point.Y >= this.headerRow.bzd.Y && point.Y < this.headerRow.bzd.Y + this.headerRow.bza)
+			if (this.headerRow != null && point.Y >= this.headerRow.Bounds.Y && point.Y < this.headerRow.Bounds.Y + this.headerRow.Height)
 			{
 				return this.headerRow;
 			}
@@ -331,28 +331,28 @@ namespace Janus.Windows.GridEX.Design
           
 			int x = point.X;
           
-			if (x < this.resizeInfo.b)
+			if (x < this.resizeInfo.MinX)
 			{
-				x = this.resizeInfo.b;
+				x = this.resizeInfo.MinX;
 			}
           
-			if (x == this.resizeInfo.d)
+			if (x == this.resizeInfo.LineX)
 			{
 				return;
 			}
 
 			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
-			if (this.resizeInfo.d != -1)
+			if (this.resizeInfo.LineX != -1)
 			{
-				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
 			}
           
-			this.resizeInfo.d = x;
-			Point point3 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-			Point point4 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+			this.resizeInfo.LineX = x;
+			Point point3 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+			Point point4 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 			System.Windows.Forms.ControlPaint.DrawReversibleLine(point3, point4, Color.Black);
 		}
       
@@ -365,16 +365,16 @@ namespace Janus.Windows.GridEX.Design
           
 			int x = point.X;
           
-			if (x < this.resizeInfo.b)
+			if (x < this.resizeInfo.MinX)
 			{
-				x = this.resizeInfo.b;
+				x = this.resizeInfo.MinX;
 			}
 			Rectangle rectangle = this.GetDisplayRectangle(this.resizedItem.Bounds, this.resizedItem.ExtendsOverColumns);
           
-			if (this.resizeInfo.d != -1)
+			if (this.resizeInfo.LineX != -1)
 			{
-				Point point1 = this.PointToScreen(new Point(this.resizeInfo.d, rectangle.Top));
-				Point point2 = this.PointToScreen(new Point(this.resizeInfo.d, this.ClientRectangle.Bottom));
+				Point point1 = this.PointToScreen(new Point(this.resizeInfo.LineX, rectangle.Top));
+				Point point2 = this.PointToScreen(new Point(this.resizeInfo.LineX, this.ClientRectangle.Bottom));
 				System.Windows.Forms.ControlPaint.DrawReversibleLine(point1, point2, Color.Black);
 			}
           
@@ -423,13 +423,13 @@ namespace Janus.Windows.GridEX.Design
 			}
 		}
       
-		private JNSAY CreateDragHeader(Graphics graphics, JNSCK jnsck, int i, int k)
+		private DragHeader CreateDragHeader(Graphics graphics, LayoutItem jnsck, int i, int k)
 		{
 			return this.CreateDragHeaderCore(graphics, jnsck, i, k);
 		}
-		private JNSAY CreateDragHeaderCore(Graphics graphics, JNSCK jnsck, int i, int k)
+		private DragHeader CreateDragHeaderCore(Graphics graphics, LayoutItem jnsck, int i, int k)
 		{
-			return new JNSDA(graphics, jnsck, i, k);
+			return new WindowDragHeader(graphics, jnsck, i, k);
 		}
 
 		private void UpdateHeaderDrag(QueryContinueDragEventArgs queryContinueDragEventArgs)
@@ -439,21 +439,21 @@ namespace Janus.Windows.GridEX.Design
           
 			point = this.PointToClient(point);
           
-			JNSCJ rowRoot = this.GetRowAt(point);
-			dragHeader.buj = rowRoot;
+			LayoutRow rowRoot = this.GetRowAt(point);
+			dragHeader.TargetRow = rowRoot;
           
 			if (rowRoot != null)
 			{
-				LayoutRowType layoutRowType = rowRoot.bzc;
+				LayoutRowType layoutRowType = rowRoot.rowType;
               
 				if (layoutRowType == LayoutRowType.ColumnHeader)
 				{	
-					if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
-						dragHeader.a(rowRoot.byy == dragHeader.buk.Column.Table);
+					if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
+						dragHeader.SetCanDrop(rowRoot.Table == dragHeader.Item.Column.Table);
 					else
-						dragHeader.a(rowRoot.byy == dragHeader.buk.ColumnSet.Table);
+						dragHeader.SetCanDrop(rowRoot.Table == dragHeader.Item.ColumnSet.Table);
                   
-					if (dragHeader.a())
+					if (dragHeader.CanDrop())
 					{
 						if ((point.X > 0 && point.X < 8))
 						{
@@ -471,7 +471,7 @@ namespace Janus.Windows.GridEX.Design
 						}
 						else if ((point.X > this.ClientRectangle.Right - 8))
 						{
-							int num = rowRoot.byy.gvd();
+							int num = rowRoot.Table.gvd();
 							if ((num - scrollOffset > this.ClientRectangle.Right))
 							{
 								dragHeader.EraseArrows();
@@ -490,19 +490,19 @@ namespace Janus.Windows.GridEX.Design
 						}
                       
 						Rectangle targetRectangle = Rectangle.Empty;
-						dragHeader.bui = -1;
+						dragHeader.InsertIndex = -1;
                       
 						bool found = false;
                       
-						foreach (JNSCK jnsck in rowRoot.byx)
+						foreach (LayoutItem jnsck in rowRoot.Items)
 						{
 							targetRectangle = GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
                           
-							if (dragHeader.buk.ItemType == LayoutItemType.ColumnHeader)
+							if (dragHeader.Item.ItemType == LayoutItemType.ColumnHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.EmptyHeader && targetRectangle.Contains(point))
 								{
-									if (jnsck == dragHeader.buk)
+									if (jnsck == dragHeader.Item)
 										break;
                                   
 									if (jnsck != targetEmptyHeader)
@@ -520,11 +520,11 @@ namespace Janus.Windows.GridEX.Design
 									break;
 								}
 							}
-							else if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+							else if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 							{
 								if (jnsck.ItemType == LayoutItemType.ColumnSetHeader && targetRectangle.Contains(point))
 								{
-									if (jnsck == dragHeader.buk)
+									if (jnsck == dragHeader.Item)
 										break;
                                   
 									if (point.X - targetRectangle.X > targetRectangle.Right - point.X)
@@ -532,13 +532,13 @@ namespace Janus.Windows.GridEX.Design
 									  
 										targetRectangle = new Rectangle(targetRectangle.Right,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.ColumnSet.Position + 1;
+										dragHeader.InsertIndex = jnsck.ColumnSet.Position + 1;
 									}
 									else
 									{
 										targetRectangle = new Rectangle(targetRectangle.Left,
 											targetRectangle.Top, 0, targetRectangle.Height);
-										dragHeader.bui = jnsck.ColumnSet.Position;
+										dragHeader.InsertIndex = jnsck.ColumnSet.Position;
 									}
                                   
 									break;
@@ -546,9 +546,9 @@ namespace Janus.Windows.GridEX.Design
 							}
 						}
                       
-						if (dragHeader.bui != -1)
+						if (dragHeader.InsertIndex != -1)
 						{
-							Rectangle r = this.GetDisplayRectangle(dragHeader.buk.Bounds, dragHeader.buk.ExtendsOverColumns);
+							Rectangle r = this.GetDisplayRectangle(dragHeader.Item.Bounds, dragHeader.Item.ExtendsOverColumns);
 							if ((targetRectangle.X != r.X && targetRectangle.X != r.Right) || targetRectangle.Y != r.Y)
 							{
 								if (targetRectangle.X < 0)
@@ -585,12 +585,12 @@ namespace Janus.Windows.GridEX.Design
 				}
 				else
 				{
-					dragHeader.a(false);
+					dragHeader.SetCanDrop(false);
 				}
 			}
 			else
 			{
-				dragHeader.a(false);
+				dragHeader.SetCanDrop(false);
 			}
 		}
       
@@ -613,25 +613,25 @@ namespace Janus.Windows.GridEX.Design
 					dragHeader.EraseArrows();
 					dragHeader.EraseHeader();
                     
-					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.a() && dragHeader.buj != null)
+					if (queryContinueDragEventArgs.Action == DragAction.Drop && dragHeader.CanDrop() && dragHeader.TargetRow != null)
 					{
-						if (dragHeader.bui != -1 || targetEmptyHeader != null)
+						if (dragHeader.InsertIndex != -1 || targetEmptyHeader != null)
 						{
-							if (dragHeader.buj.bzc == LayoutRowType.ColumnHeader)
+							if (dragHeader.TargetRow.rowType == LayoutRowType.ColumnHeader)
 							{
-								if (dragHeader.buk.ItemType == LayoutItemType.ColumnSetHeader)
+								if (dragHeader.Item.ItemType == LayoutItemType.ColumnSetHeader)
 								{
-									if (dragHeader.bui <= dragHeader.buk.ColumnSet.Position)
-										dragHeader.buk.ColumnSet.Position = dragHeader.bui;
+									if (dragHeader.InsertIndex <= dragHeader.Item.ColumnSet.Position)
+										dragHeader.Item.ColumnSet.Position = dragHeader.InsertIndex;
 									else
-										dragHeader.buk.ColumnSet.Position = dragHeader.bui - 1;
+										dragHeader.Item.ColumnSet.Position = dragHeader.InsertIndex - 1;
 
-									dragHeader.buk.ColumnSet.Visible = true;
+									dragHeader.Item.ColumnSet.Visible = true;
 								}
 								else if (targetEmptyHeader != null)
 								{
-									targetEmptyHeader.ColumnSet.Add(dragHeader.buk.Column, targetEmptyHeader.bzx, targetEmptyHeader.bzw);
-									this.SetSelectedObject(dragHeader.buk.Column);
+									targetEmptyHeader.ColumnSet.Add(dragHeader.Item.Column, targetEmptyHeader.ColumnSetRow, targetEmptyHeader.ColumnSetColumn);
+									this.SetSelectedObject(dragHeader.Item.Column);
 								}
 							}
 						}
@@ -706,7 +706,7 @@ namespace Janus.Windows.GridEX.Design
 			rct.Width -= 1;
 			rct.Height -= 1;
           
-			Brush brush = new SolidBrush(JNSBA.BlendColors(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
+			Brush brush = new SolidBrush(GridUtilities.BlendColors(Color.White, Color.FromKnownColor(KnownColor.Control), 0.75f));
 			g.FillRectangle(brush, rct);
 			brush.Dispose();
 			brush = null;
@@ -714,7 +714,7 @@ namespace Janus.Windows.GridEX.Design
       
 		protected override void OnMouseMove (MouseEventArgs e)
 		{
-			JNSCK jnsck = GetResizeItemAt(e.X, e.Y);
+			LayoutItem jnsck = GetResizeItemAt(e.X, e.Y);
           
 			if (jnsck != null)
 			{
@@ -726,11 +726,11 @@ namespace Janus.Windows.GridEX.Design
 			}
 		}
 
-		private JNSCK GetResizeItemAt(int X, int Y)
+		private LayoutItem GetResizeItemAt(int X, int Y)
 		{
 			Point point = new Point(X, Y);
 
-			foreach (JNSCK jnsck in this.headerRow.byx)
+			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);
 

@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX.EditControls
 	{
 		private GridEX grid;
 
-		internal GridEXColumn biy;
+		internal GridEXColumn column;
 
 		private EditType editType;
 
@@ -34,9 +34,9 @@ namespace Janus.Windows.GridEX.EditControls
 
 		private IntegerUpDown upDownEditor;
 
-		private JNSAG listEditor;
+		private ValueListEditor listEditor;
 
-		private JNSW calendarEditor;
+		private CalendarEditor calendarEditor;
 
 		private ControlStyle controlStyle;
 
@@ -64,7 +64,7 @@ namespace Janus.Windows.GridEX.EditControls
 
 		internal event EventHandler DropDown;
 
-		internal event EventHandler<JNSAM> DropDownHide;
+		internal event EventHandler<EditorDropDownHideEventArgs> DropDownHide;
 
 		internal EditControlHost()
 		{
@@ -76,7 +76,7 @@ namespace Janus.Windows.GridEX.EditControls
 		{
 			get
 			{
-				return this.biy;
+				return this.column;
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal UpDownBase j()
+		internal UpDownBase GetUpDownControl()
 		{
 			return this.UpDownControl;
 		}
@@ -153,15 +153,15 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				if (this.editControl == this.checkEditor)
 				{
-					if (this.biy == null || this.biy.ActAsSelector)
+					if (this.column == null || this.column.ActAsSelector)
 					{
 						return this.checkEditor.Checked;
 					}
 					if (this.checkEditor.Checked)
 					{
-						return this.biy.CheckBoxTrueValue != null ? this.biy.CheckBoxTrueValue : (object)true;
+						return this.column.CheckBoxTrueValue != null ? this.column.CheckBoxTrueValue : (object)true;
 					}
-					return this.biy.CheckBoxFalseValue != null ? this.biy.CheckBoxFalseValue : (object)false;
+					return this.column.CheckBoxFalseValue != null ? this.column.CheckBoxFalseValue : (object)false;
 				}
 				if (this.editControl == this.upDownEditor)
 				{
@@ -212,11 +212,11 @@ namespace Janus.Windows.GridEX.EditControls
 			return this.editControl == this.listEditor && this.listEditor != null && this.listEditor.HasUnmatchedText;
 		}
 
-		private JNSV DropDownEditor
+		private DropDownEditorBase DropDownEditor
 		{
 			get
 			{
-				return this.editControl as JNSV;
+				return this.editControl as DropDownEditorBase;
 			}
 		}
 
@@ -238,9 +238,9 @@ namespace Janus.Windows.GridEX.EditControls
 				if (this.editControl == this.checkEditor && this.checkEditor != null)
 				{
 					bool check;
-					if (this.biy != null && this.biy.CheckBoxTrueValue != null)
+					if (this.column != null && this.column.CheckBoxTrueValue != null)
 					{
-						check = this.biy.CheckBoxTrueValue.Equals(value);
+						check = this.column.CheckBoxTrueValue.Equals(value);
 					}
 					else
 					{
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.EditControls
 				}
 				else if (this.editControl == this.calendarEditor && this.calendarEditor != null)
 				{
-					this.calendarEditor.b(value == DBNull.Value ? null : value);
+					this.calendarEditor.LoadValue(value == DBNull.Value ? null : value);
 				}
 				else if (this.editControl == this.textEditor && this.textEditor != null)
 				{
@@ -295,7 +295,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		internal void a(ControlStyle style)
+		internal void SetControlStyle(ControlStyle style)
 		{
 			this.controlStyle = style;
 			if (this.DropDownEditor != null)
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Starts editing a cell of the column with the value, in the column's edit type. A custom
 		/// edit hosts the control the InitCustomEdit handler gave.
 		/// </summary>
-		internal void a(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, Image image, bool displayImmediately, Control customControl)
+		internal void StartEdit(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, Image image, bool displayImmediately, Control customControl)
 		{
 			this.Start(grid, column, column.EditType, style, value, customControl);
 		}
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Starts editing the filter row's cell of the column. Its edit type is the column's filter
 		/// edit type, or the column's edit type when it is SameAsEditType.
 		/// </summary>
-		internal void a(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, FilterMode filterMode, bool displayImmediately, Control customControl)
+		internal void StartFilterEdit(GridEX grid, GridEXColumn column, GridEXFormatStyle style, object value, FilterMode filterMode, bool displayImmediately, Control customControl)
 		{
 			this.filterMode = filterMode;
 			EditType type;
@@ -345,7 +345,7 @@ namespace Janus.Windows.GridEX.EditControls
 		private void Start(GridEX grid, GridEXColumn column, EditType type, GridEXFormatStyle style, object value, Control customControl)
 		{
 			this.grid = grid;
-			this.biy = column;
+			this.column = column;
 			this.editType = type;
 			Control editor;
 			switch (type)
@@ -368,7 +368,7 @@ namespace Janus.Windows.GridEX.EditControls
 			case EditType.ValueListUpDownCombo:
 				if (this.listEditor == null)
 				{
-					this.listEditor = new JNSAG();
+					this.listEditor = new ValueListEditor();
 					this.listEditor.Change += new EventHandler(this.OnEditorChanged);
 					this.listEditor.SelectedItemChanged += new EventHandler(this.ListEditor_SelectedItemChanged);
 					this.HookDropDown(this.listEditor);
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX.EditControls
 			case EditType.CalendarDropDown:
 				if (this.calendarEditor == null)
 				{
-					this.calendarEditor = new JNSW();
+					this.calendarEditor = new CalendarEditor();
 					this.calendarEditor.Change += new EventHandler(this.OnEditorChanged);
 					this.HookDropDown(this.calendarEditor);
 				}
@@ -479,10 +479,10 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void HookDropDown(JNSV editor)
+		private void HookDropDown(DropDownEditorBase editor)
 		{
 			editor.DropDown += new EventHandler(this.Editor_DropDown);
-			editor.DropDownHide += new EventHandler<JNSAM>(this.Editor_DropDownHide);
+			editor.DropDownHide += new EventHandler<EditorDropDownHideEventArgs>(this.Editor_DropDownHide);
 		}
 
 		private void Editor_DropDown(object sender, EventArgs e)
@@ -493,7 +493,7 @@ namespace Janus.Windows.GridEX.EditControls
 			}
 		}
 
-		private void Editor_DropDownHide(object sender, JNSAM e)
+		private void Editor_DropDownHide(object sender, EditorDropDownHideEventArgs e)
 		{
 			if (this.DropDownHide != null)
 			{
@@ -539,7 +539,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Places the host over the cell. Only the part inside the clip shows, so an editor under
 		/// frozen columns or past the grid's edge is cut.
 		/// </summary>
-		internal void a(Rectangle bounds, Rectangle clip)
+		internal void PlaceOverCell(Rectangle bounds, Rectangle clip)
 		{
 			base.Bounds = bounds;
 			Rectangle visible = Rectangle.Intersect(bounds, clip);
@@ -557,7 +557,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// The width of the cell, which a drop-down list takes as its least width.
 		/// </summary>
-		internal void b(int width)
+		internal void SetCellWidth(int width)
 		{
 			this.cellWidth = width;
 		}
@@ -566,7 +566,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// Called when the edit starts at once (a click on the cell): a check box turns, a
 		/// drop-down opens.
 		/// </summary>
-		internal void k()
+		internal void StartAtOnce()
 		{
 			if (this.editControl == this.checkEditor && this.checkEditor != null)
 			{
@@ -581,7 +581,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Moves the focus to the editor.
 		/// </summary>
-		internal void m()
+		internal void FocusEditor()
 		{
 			if (this.editControl != null)
 			{
@@ -592,13 +592,13 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Makes the host ready for a new edit.
 		/// </summary>
-		internal void n()
+		internal void PrepareForEdit()
 		{
 			if (this.editType == EditType.Custom)
 			{
 				this.SetEditor(null);
 			}
-			this.biy = null;
+			this.column = null;
 			this.grid = null;
 			this.changed = false;
 			this.changePending = false;
@@ -609,12 +609,12 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// Whether the drop-down of the editor is open.
 		/// </summary>
-		internal bool s()
+		internal bool IsDroppedDown()
 		{
 			return this.DropDownEditor != null && this.DropDownEditor.DroppedDown;
 		}
 
-		internal void c(bool droppedDown)
+		internal void SetDroppedDown(bool droppedDown)
 		{
 			if (this.DropDownEditor != null)
 			{
@@ -625,15 +625,15 @@ namespace Janus.Windows.GridEX.EditControls
 		/// <summary>
 		/// The open drop-down control, or null.
 		/// </summary>
-		internal Control t()
+		internal Control GetDropControl()
 		{
-			return this.s() ? this.DropDownEditor.GetDropControl() : null;
+			return this.IsDroppedDown() ? this.DropDownEditor.GetDropControl() : null;
 		}
 
 		/// <summary>
 		/// Selects the whole text of a text editor.
 		/// </summary>
-		internal void u()
+		internal void SelectAll()
 		{
 			if (this.editControl is TextBoxBase)
 			{
@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// </summary>
 		internal void ShowDropDown()
 		{
-			this.c(true);
+			this.SetDroppedDown(true);
 		}
 
 		/// <summary>
@@ -658,7 +658,7 @@ namespace Janus.Windows.GridEX.EditControls
 		/// </summary>
 		internal void ButtonPressed()
 		{
-			this.c(!this.s());
+			this.SetDroppedDown(!this.IsDroppedDown());
 		}
 
 		internal void ChangeDelayed(bool delayed)
@@ -826,7 +826,7 @@ namespace Janus.Windows.GridEX.EditControls
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
-			this.m();
+			this.FocusEditor();
 		}
 
 		private void Editor_KeyDown(object sender, KeyEventArgs e)

@@ -6,16 +6,16 @@ namespace Janus.Windows.GridEX.EditControls
 	/// <summary>
 	/// Tells that a drop-down of an editor closed, and whether it was cancelled.
 	/// </summary>
-	internal class JNSAM : EventArgs
+	internal class EditorDropDownHideEventArgs : EventArgs
 	{
 		private readonly bool cancelled;
 
-		internal JNSAM(bool cancelled)
+		internal EditorDropDownHideEventArgs(bool cancelled)
 		{
 			this.cancelled = cancelled;
 		}
 
-		internal bool a()
+		internal bool IsCancelled()
 		{
 			return this.cancelled;
 		}

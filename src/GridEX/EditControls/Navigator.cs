@@ -549,12 +549,12 @@ namespace Janus.Windows.GridEX.EditControls
                             border = BorderStyle.SunkenLight3D;
                             break;
                     }
-                    JNSBA.DrawBorder(g, controlStyle, borderrect, border);
+                    GridUtilities.DrawBorder(g, controlStyle, borderrect, border);
                 }
                 else
                 {
                     Pen pen = new Pen(vsi.VSM.GetColor(GridColors.ControlBorder));
-                    JNSBA.DrawFlatBorder(g, pen, borderrect);
+                    GridUtilities.DrawFlatBorder(g, pen, borderrect);
                     pen.Dispose();
                 }
             }
@@ -622,10 +622,10 @@ namespace Janus.Windows.GridEX.EditControls
             {
                 if (buttons[button].Enabled && (buttons[button].Hot || buttons[button].Pressed))
                 {
-                    JNSCK style = new JNSCK(LayoutItemType.FreeButton, null, null);
+                    LayoutItem style = new LayoutItem(LayoutItemType.FreeButton, null, null);
                     style.IsHot = buttons[button].Hot;
                     style.IsPressed = buttons[button].Pressed;
-                    JNSBJ painter = controlStyle.VisualStyleManager.CreatePainter(style);
+                    LayoutItemPainter painter = controlStyle.VisualStyleManager.CreatePainter(style);
 
                     painter.PaintBackground(g, style, null,
                                             buttons[button].ButtonRectangle, false, false);
@@ -758,7 +758,7 @@ namespace Janus.Windows.GridEX.EditControls
                     name += Transformer.Decode("");
                 }
             }
-            Image image = JNSBA.GetTransparentResourceImage(name, Color.Magenta);
+            Image image = GridUtilities.GetTransparentResourceImage(name, Color.Magenta);
 
             r.Inflate(-2, -2);
             Rectangle imagerect;

@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		internal static bool AreEqual(object first, object second)
 		{
-			return JNSBA.CompareValuesWithConversion(first, second, null, false) == 0;
+			return GridUtilities.CompareValuesWithConversion(first, second, null, false) == 0;
 		}
 	}
 
@@ -175,14 +175,14 @@ namespace Janus.Windows.GridEX.Internal
 	{
 		public int Compare(object x, object y)
 		{
-			return ((JNSBF)y).BoundIndex.CompareTo(((JNSBF)x).BoundIndex);
+			return ((InternalRow)y).BoundIndex.CompareTo(((InternalRow)x).BoundIndex);
 		}
 	}
 
 	/// <summary>
 	/// A set of the distinct values found in a column.
 	/// </summary>
-	internal class JNSCL : ArrayList
+	internal class DistinctValueList : ArrayList
 	{
 		public override int Add(object value)
 		{
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Gives the caption of a group row for a group value.
 	/// </summary>
-	internal interface JNSCM
+	internal interface IGroupCaptionProvider
 	{
 		string GetCaption(object groupValue);
 	}

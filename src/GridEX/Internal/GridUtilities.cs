@@ -1,5 +1,5 @@
 namespace Janus.Windows.GridEX.Internal {
-    internal class JNSBA {
+    internal class GridUtilities {
         internal static bool IsNumberedName(string name) {
             string firstPrefix = bk.a("د۩۴۬ۮۻۺۿ");
             string secondPrefix = bk.a("ۮۨۼۻۮۺۿ");
@@ -92,7 +92,7 @@ namespace Janus.Windows.GridEX.Internal {
 
         internal static System.Globalization.CultureInfo GetCurrentCulture() { return System.Windows.Forms.Application.CurrentCulture; }
 
-        private JNSBA() {}
+        private GridUtilities() {}
 
         internal static System.Drawing.Image FillImageBackground(System.Drawing.Image image, System.Drawing.Color backColor) {
             if (image == null) {
@@ -250,7 +250,7 @@ namespace Janus.Windows.GridEX.Internal {
                         return rows.Count;
                     }
 
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter.a(row)) {
                             count++;
                         }
@@ -260,7 +260,7 @@ namespace Janus.Windows.GridEX.Internal {
                 }
                 case AggregateFunction.Max: {
                     object max = null;
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -269,7 +269,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 if (max == null) {
                                     max = value;
                                 }
@@ -285,7 +285,7 @@ namespace Janus.Windows.GridEX.Internal {
                 case AggregateFunction.Min: {
                     object min = null;
 
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 if (min == null) {
                                     min = value;
                                 }
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return min;
                 }
                 case AggregateFunction.Average: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -317,7 +317,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -331,7 +331,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return null;
                 }
                 case AggregateFunction.Sum: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -340,7 +340,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 sum += System.Convert.ToDouble(value);
                                 count++;
                             }
@@ -350,7 +350,7 @@ namespace Janus.Windows.GridEX.Internal {
                     return sum;
                 }
                 case AggregateFunction.ValueCount: {
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -359,7 +359,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (!JNSBA.IsNullOrDBNull(value)) {
+                            if (!GridUtilities.IsNullOrDBNull(value)) {
                                 count++;
                             }
                         }
@@ -369,7 +369,7 @@ namespace Janus.Windows.GridEX.Internal {
                 }
                 case AggregateFunction.StdDeviation: {
                     double sumOfSquares = 0;
-                    foreach (JNSBF row in rows) {
+                    foreach (InternalRow row in rows) {
                         if (filter == null || filter.a(row)) {
                             if (column.Bound) {
                                 value = column.a(row);
@@ -378,7 +378,7 @@ namespace Janus.Windows.GridEX.Internal {
                                 value = grid.g(row).Cells[column].Value;
                             }
 
-                            if (JNSBA.IsNumeric(value)) {
+                            if (GridUtilities.IsNumeric(value)) {
                                 double number = System.Convert.ToDouble(value);
                                 sum += number;
                                 sumOfSquares += number * number;
@@ -1038,7 +1038,7 @@ namespace Janus.Windows.GridEX.Internal {
         public static System.Drawing.StringFormat CreateStringFormat(GridEXFormatStyle style) {
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             if (style != null) {
-                format.Alignment = JNSBA.ToStringAlignment(style.TextAlignment);
+                format.Alignment = GridUtilities.ToStringAlignment(style.TextAlignment);
             }
             else {
                 format.Alignment = System.Drawing.StringAlignment.Near;
@@ -1046,7 +1046,7 @@ namespace Janus.Windows.GridEX.Internal {
 
             format.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             if (style != null) {
-                format.LineAlignment = JNSBA.ToLineAlignment(style.LineAlignment);
+                format.LineAlignment = GridUtilities.ToLineAlignment(style.LineAlignment);
             }
             else {
                 format.LineAlignment = System.Drawing.StringAlignment.Center;

@@ -9,7 +9,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// Utility class to maintain information about GridEX Layout items
 	/// </summary>
-	internal class JNSCK
+	internal class LayoutItem
     {
         #region Internal fields
 
@@ -19,13 +19,13 @@ namespace Janus.Windows.GridEX.Internal
 
         private bool hasCustomSize = false;
 
-        internal JNSCK[] ChildItems = null;
-        internal JNSCK ParentItem = null;
+        internal LayoutItem[] ChildItems = null;
+        internal LayoutItem ParentItem = null;
         private Size customSize;
         internal bool IsHot;
         internal bool IsPressed;
         internal GridEXGroup Group;
-        internal JNSCJ Owner;
+        internal LayoutRow Owner;
         internal int ItemIndex = 0;
         internal GridEXColumn Column;
         internal Rectangle Bounds;
@@ -47,16 +47,16 @@ namespace Janus.Windows.GridEX.Internal
         internal bool ExtendsOverColumns;
 
         /// <summary>
-        /// The row (bzx) and column (bzw) of the column set that an empty header stands for.
+        /// The row (ColumnSetRow) and column (ColumnSetColumn) of the column set that an empty header stands for.
         /// </summary>
-        internal int bzx;
-        internal int bzw;
+        internal int ColumnSetRow;
+        internal int ColumnSetColumn;
 
         /// <summary>
         /// The header button of a column header (none is laid out) and the space between the
         /// lines of a multi-line item.
         /// </summary>
-        internal JNSCK HeaderButton;
+        internal LayoutItem HeaderButton;
         internal int LineSeparation;
 
         internal bool NoRightGridLine()
@@ -90,7 +90,7 @@ namespace Janus.Windows.GridEX.Internal
         /// Whether the item is a check box cell (a click toggles it instead of starting an edit
         /// later).
         /// </summary>
-        internal bool c()
+        internal bool IsCheckBoxCell()
         {
             return this.Column != null && this.Column.ColumnType == ColumnType.CheckBox;
         }
@@ -98,25 +98,25 @@ namespace Janus.Windows.GridEX.Internal
         /// <summary>
         /// Whether the item is a row selector cell (a click on it always changes the selection).
         /// </summary>
-        internal bool d()
+        internal bool IsSelectorCell()
         {
             return this.Column != null && this.Column.ActAsSelector;
         }
 
         internal GridEXRow GridEXRow
         {
-            get { return this.Owner == null ? null : this.Owner.bze; }
+            get { return this.Owner == null ? null : this.Owner.GridEXRow; }
         }
         #endregion
 
         #region Constructors
 
-        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column)
+        internal LayoutItem(LayoutItemType type, LayoutRow owner, GridEXColumn column)
             : this(type, owner, column, Rectangle.Empty)
 		{
 		}
 
-        internal JNSCK(LayoutItemType type, JNSCJ owner, GridEXColumn column, Rectangle rect)
+        internal LayoutItem(LayoutItemType type, LayoutRow owner, GridEXColumn column, Rectangle rect)
 		{
             this.Column = column;
             this.Owner = owner;
@@ -191,10 +191,10 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal JNSCK GetDropDownButton()
+        internal LayoutItem GetDropDownButton()
         {
             if (ChildItems != null)
-                foreach (JNSCK item in ChildItems)
+                foreach (LayoutItem item in ChildItems)
                 {
                     if (item.ItemType == LayoutItemType.CellDropDownButton)
                         return item;
@@ -290,14 +290,14 @@ namespace Janus.Windows.GridEX.Internal
 
             if (count == 0) return;
 
-            this.ChildItems = new JNSCK[count];
+            this.ChildItems = new LayoutItem[count];
             count--;
 
             Rectangle rect = this.Bounds;
             if (this.HasRightBorder)
                 rect.Width -= 1;
 
-            JNSCK temp;
+            LayoutItem temp;
             if (hasButtonBase)
             {
                 temp = CreateButton(ref rect, layoutStyle, buttonStyle, image, text, font, g);
@@ -319,25 +319,25 @@ namespace Janus.Windows.GridEX.Internal
 
             if (isSpinner)
             {
-                JNSCK spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
+                LayoutItem spinnerBackButton = CreateButton(ref rect, layoutStyle, ButtonStyle.Ellipsis, null, EncodedText.Decode(""), font, g);
                 spinnerBackButton.ItemType = LayoutItemType.CellUpDownBackground;
                 this.ChildItems[count] = spinnerBackButton;
                 count--;
 
                 Rectangle tempRect = spinnerBackButton.Bounds;
                 tempRect.Height = tempRect.Height / 2;
-                temp = new JNSCK(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
+                temp = new LayoutItem(LayoutItemType.CellUpButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
 
                 tempRect = Rectangle.FromLTRB(spinnerBackButton.Bounds.X, tempRect.Bottom, spinnerBackButton.Bounds.Right, spinnerBackButton.Bounds.Bottom);
-                temp = new JNSCK(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
+                temp = new LayoutItem(LayoutItemType.CellDownButton, this.Owner, this.Column, tempRect);
                 this.ChildItems[count] = temp;
                 count--;
             }
         }
 
-        private JNSCK CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
+        private LayoutItem CreateButton(ref Rectangle rect, LayoutStyleInfo layoutStyle, ButtonStyle buttonStyle, Image image, string text, Font font, Graphics graphics)
         {
             int width = SystemInformation.VerticalScrollBarWidth;
             if (buttonStyle == ButtonStyle.ButtonCell)
@@ -371,7 +371,7 @@ namespace Janus.Windows.GridEX.Internal
 
             rect.Width -= width;
 
-            JNSCK temp = new JNSCK(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
+            LayoutItem temp = new LayoutItem(LayoutItemType.CellColumnButton, this.Owner, this.Column, buttonRect);
             temp.IsEnabled = this.IsEnabled;
             if (buttonStyle == ButtonStyle.ButtonCell)
                 temp.ParentItem = this;
@@ -397,9 +397,9 @@ namespace Janus.Windows.GridEX.Internal
             }
         }
 
-        internal static JNSCK EmptyItem
+        internal static LayoutItem EmptyItem
         {
-            get { return new JNSCK(LayoutItemType.EmptyItem, null, null); }
+            get { return new LayoutItem(LayoutItemType.EmptyItem, null, null); }
         }
 
         internal bool IsColumnHeaderItem
@@ -576,24 +576,24 @@ namespace Janus.Windows.GridEX.Internal
                         return this.ColumnSet.GetHeaderFormat(appearance);
                     break;
                 case LayoutItemType.GroupByBoxTableHeader:
-                    StringFormat sf1 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf1 = GridUtilities.CreateStringFormat(appearance);
                     if ((sf1.FormatFlags & StringFormatFlags.NoWrap) == StringFormatFlags.NoWrap)
                         sf1.FormatFlags ^= StringFormatFlags.NoWrap;
                     sf1.Alignment = StringAlignment.Near;
                     sf1.LineAlignment = StringAlignment.Center;
                     return sf1;
                 case LayoutItemType.PreviewRow:
-                    StringFormat sf2 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf2 = GridUtilities.CreateStringFormat(appearance);
                     sf2.FormatFlags |= StringFormatFlags.NoClip;
                     sf2.LineAlignment = StringAlignment.Near;
                     if ((sf2.FormatFlags & StringFormatFlags.NoWrap) !=0)
                         sf2.FormatFlags ^= StringFormatFlags.NoWrap;
                     return sf2;
                 case LayoutItemType.TableHeader:
-                    StringFormat sf3 = JNSBA.CreateStringFormat(appearance);
+                    StringFormat sf3 = GridUtilities.CreateStringFormat(appearance);
                     return sf3;
             }
-            return JNSBA.CreateStringFormat(appearance);
+            return GridUtilities.CreateStringFormat(appearance);
         }
 
         /// <summary>
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX.Internal
                     if (this.ChildItems != null)
                     {
                         int extraWidth = 0;
-                        foreach (JNSCK temp in this.ChildItems)
+                        foreach (LayoutItem temp in this.ChildItems)
                         {
                             if (temp.Visible == true && temp.ItemType != LayoutItemType.CellUpButton && temp.ItemType != LayoutItemType.CellDownButton)
                                 extraWidth += temp.Bounds.Width;
@@ -716,19 +716,19 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
                     case LayoutItemType.CardSelector:
-                        if (this.Owner.bze != null && this.Column != null)
-                            return this.Owner.bze.Cells[this.Column.Index].Value;
+                        if (this.Owner.GridEXRow != null && this.Column != null)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Value;
                         return null;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.PreviewRowText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.PreviewRowText;
                         return null;
                     case LayoutItemType.ColumnHeader:
                         if (this.Column != null && this.Column.ActAsSelector && this.Column.UseHeaderSelector)
                         {
-                            if (this.Owner != null && this.Owner.byy != null && this.Owner.byy.GridEX != null)
+                            if (this.Owner != null && this.Owner.Table != null && this.Owner.Table.GridEX != null)
                             {
-                                GridEX gridEX = this.Owner.byy.GridEX;
+                                GridEX gridEX = this.Owner.Table.GridEX;
                                 if (this.Table == null)
                                     return gridEX.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
                                 return this.Table.HeaderSelector.IsChecked();
@@ -758,12 +758,12 @@ namespace Janus.Windows.GridEX.Internal
             else if (this.ItemType == LayoutItemType.TableHeader || this.ItemType == LayoutItemType.GroupByBoxTableHeader)
                 return this.Table.ImageIndex;
             else
-                if (this.Owner.bze != null)
+                if (this.Owner.GridEXRow != null)
                 {
-                    if (this.Owner.bze.RowType == RowType.NewRecord && this.Owner.bze.DataRow == null)
+                    if (this.Owner.GridEXRow.RowType == RowType.NewRecord && this.Owner.GridEXRow.DataRow == null)
                         return -1;
                     if(this.Column != null)
-                        return this.Owner.bze.Cells[this.Column.Index].ImageIndex;
+                        return this.Owner.GridEXRow.Cells[this.Column.Index].ImageIndex;
                 }
             return -1;
         }
@@ -793,32 +793,32 @@ namespace Janus.Windows.GridEX.Internal
                             return this.Column.ButtonText;
                         return EncodedText.Decode("");
                     case LayoutItemType.GroupHeaderRow:
-                        return this.Owner.bze.GroupCaption;
+                        return this.Owner.GridEXRow.GroupCaption;
                     case LayoutItemType.TableHeader:
                     case LayoutItemType.GroupByBoxTableHeader:
                         return this.Table.Caption;
                     case LayoutItemType.CardCaption:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.CardCaptionText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.CardCaptionText;
                         break;
                     case LayoutItemType.Cell:
                     case LayoutItemType.TotalRowCell:
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner is JNSCJ)
+                        if (this.Owner is LayoutRow)
                         {
-                            JNSCJ owner = (JNSCJ)this.Owner;
+                            LayoutRow owner = (LayoutRow)this.Owner;
                             if (owner.RowType == LayoutRowType.EmptyRow)
                                 return EncodedText.Decode("");
                         }
                         
-                        if (this.Owner.bze != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
-                            return this.Owner.bze.Cells[this.Column.Index].Text;
+                        if (this.Owner.GridEXRow != null && this.Column != null && this.Column.ColumnType != ColumnType.Image)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Text;
                         break;
                     case LayoutItemType.PreviewRow:
-                        if (this.Owner.bze != null)
-                            return this.Owner.bze.PreviewRowText;
+                        if (this.Owner.GridEXRow != null)
+                            return this.Owner.GridEXRow.PreviewRowText;
                         break;
                     case LayoutItemType.GroupByBoxHeader:
                         if (this.Group != null)
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX.Internal
                         break;
                     case LayoutItemType.GroupByBoxInfo:
                         if (this.Owner != null)
-                            return this.Owner.byy.GridEX.builtInTexts[GridEXBuiltInText.GroupByBoxInfo];
+                            return this.Owner.Table.GridEX.builtInTexts[GridEXBuiltInText.GroupByBoxInfo];
                         else 
                             break;
                 }
@@ -861,8 +861,8 @@ namespace Janus.Windows.GridEX.Internal
                     case LayoutItemType.GroupTotalCell:
                     case LayoutItemType.CardCell:
                     case LayoutItemType.FilterRowCell:
-                        if (this.Owner.bze != null && this.Column != null)
-                            return this.Owner.bze.Cells[this.Column.Index].Image;
+                        if (this.Owner.GridEXRow != null && this.Column != null)
+                            return this.Owner.GridEXRow.Cells[this.Column.Index].Image;
                         break;
                     case LayoutItemType.CardCaption:
                         return this.CaptionImage;
@@ -882,9 +882,9 @@ namespace Janus.Windows.GridEX.Internal
         {
             get
             {
-                if (this.Owner is JNSCJ)
+                if (this.Owner is LayoutRow)
                 {
-                    JNSCJ owner = (JNSCJ)this.Owner;
+                    LayoutRow owner = (LayoutRow)this.Owner;
                     if (owner.DrawTopBorder == true && this.Bounds.Y == 0)
                     {
                         switch (this.ItemType)
@@ -944,9 +944,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -970,9 +970,9 @@ namespace Janus.Windows.GridEX.Internal
                                 return true;
 
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Right == rowObj.GetRowRect().Right)
                                 {
                                     return true;
@@ -1024,9 +1024,9 @@ namespace Janus.Windows.GridEX.Internal
                         {
 
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1040,7 +1040,7 @@ namespace Janus.Windows.GridEX.Internal
 
                     case LayoutItemType.GroupExpandBox:
                         // Nodes boxes only draw a bottom border if it's not expanded
-                        return (!this.Owner.bze.Expanded && 
+                        return (!this.Owner.GridEXRow.Expanded && 
                                 (this.Format.GridLines == GridLines.Both ||
                                  this.Format.GridLines == GridLines.Horizontal ||
                                  this.Format.GridLines == GridLines.RowOutline));
@@ -1057,9 +1057,9 @@ namespace Janus.Windows.GridEX.Internal
                         if (this.Format.GridLines == GridLines.RowOutline)
                         {
                             // If in lower row, allow it
-                            if (this.Owner is JNSCJ)
+                            if (this.Owner is LayoutRow)
                             {
-                                JNSCJ rowObj = (JNSCJ)this.Owner;
+                                LayoutRow rowObj = (LayoutRow)this.Owner;
                                 if (this.GetScreenRect().Bottom == rowObj.GetRowRect().Bottom)
                                 {
                                     return true;
@@ -1092,7 +1092,7 @@ namespace Janus.Windows.GridEX.Internal
         /// </summary>
         internal GridEXTable Table
         {
-            get { return this.Owner.byy; }
+            get { return this.Owner.Table; }
         }
 
         /// <summary>
@@ -1130,13 +1130,13 @@ namespace Janus.Windows.GridEX.Internal
                 switch (this.ItemType)
                 {
                     case LayoutItemType.RowHeader:
-                        if (this.Owner is JNSCJ)
-                            if (((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow || ((JNSCJ)this.Owner).RowType == LayoutRowType.ColumnHeader)
+                        if (this.Owner is LayoutRow)
+                            if (((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow || ((LayoutRow)this.Owner).RowType == LayoutRowType.ColumnHeader)
                                 return false;
                         return true;
                     case LayoutItemType.Cell:
                     case LayoutItemType.EmptyCell:
-                        if (this.Owner is JNSCJ && ((JNSCJ)this.Owner).RowType == LayoutRowType.EmptyRow)
+                        if (this.Owner is LayoutRow && ((LayoutRow)this.Owner).RowType == LayoutRowType.EmptyRow)
                             return false;
                         return true;
                     case LayoutItemType.PreviewRow:

@@ -42,23 +42,23 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	}
 
 	/// <summary>
-	/// A button or header of the calendar: its bounds (bvn), pressed (bvo), hot (b), visible (c)
-	/// and enabled (d).
+	/// A button or header of the calendar: its bounds, and whether it is pressed, hot, visible
+	/// and enabled.
 	/// </summary>
-	internal struct JNSBB
+	internal struct CalendarButton
 	{
-		internal Rectangle bvn;
+		internal Rectangle Bounds;
 
-		internal bool bvo;
+		internal bool Pressed;
 
-		internal bool b;
+		internal bool Hot;
 
-		internal bool c;
+		internal bool Visible;
 
-		internal bool d;
+		internal bool Enabled;
 	}
 
-	internal delegate void JNSAD(object sender, JNSAC e);
+	internal delegate void DateSelectedEventHandler(object sender, DateSelectedEventArgs e);
 
 	/// <summary>
 	/// The culture the calendar shows its months in.
@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 		{
 			get
 			{
-				return JNSBA.GetCurrentCulture().DateTimeFormat.YearMonthPattern;
+				return GridUtilities.GetCurrentCulture().DateTimeFormat.YearMonthPattern;
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 		{
 			get
 			{
-				return JNSBA.GetCurrentCulture();
+				return GridUtilities.GetCurrentCulture();
 			}
 		}
 	}
@@ -89,7 +89,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	/// Draws a themed button with its text. No theme is open here, so the button is drawn classic:
 	/// raised, or sunken when pressed.
 	/// </summary>
-	internal static class JNSCY
+	internal static class ButtonPainter
 	{
 		internal static void a(Graphics graphics, Rectangle bounds, Font font, string text, bool hot, bool pressed, TextAlignment alignment, TextAlignment lineAlignment, bool wordWrap, bool rightToLeft)
 		{

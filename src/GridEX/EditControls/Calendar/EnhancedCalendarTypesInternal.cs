@@ -5,35 +5,35 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal struct JNSY
+    internal struct DateRange
     {
         private object _Start;
         private object _End;
 
-        public JNSY(object Start, object End)
+        public DateRange(object Start, object End)
         {
             _Start = Start;
             _End = End;
         }
 
-        public object a()
+        public object GetStart()
         {
             return _Start;
         }
 
-        public void a(object value)
+        public void SetStart(object value)
         {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
                 _Start = value;
         }
 
-        public object b()
+        public object GetEnd()
         {
             return _End;
         }
 
-        public void b(object value)
+        public void SetEnd(object value)
         {
               if (value != null && !(value is DateTime))
                     throw new ArgumentException();
@@ -41,32 +41,32 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSZ
+    internal class CalendarMonth
     {
-        private JNSY _coverage;
+        private DateRange _coverage;
         private DateTime _month;
         private int _year;
         private int _month_number;
         private int _offset;
-        private JNSBB _appearance;
-        private JNSAA[] _weeksbars;
-        private JNSAA[,] _days;
+        private CalendarButton _appearance;
+        private CalendarDay[] _weeksbars;
+        private CalendarDay[,] _days;
         private Size _dayAreaSize;
         private Size _dayAreaSize2;
 
-        internal JNSZ()
+        internal CalendarMonth()
         {
-            this._weeksbars = new JNSAA[7];
-            this._days = new JNSAA[6, 7];
+            this._weeksbars = new CalendarDay[7];
+            this._days = new CalendarDay[6, 7];
 
             for (int j = 0; j < 7; j++)
             {
-                this._weeksbars[j] = new JNSAA();
+                this._weeksbars[j] = new CalendarDay();
                 for (int i = 0; i < 6; i++)
-                    this._days[i, j] = new JNSAA();
+                    this._days[i, j] = new CalendarDay();
             }
-            this._appearance.c = true;
-            this._appearance.d = true;
+            this._appearance.Visible = true;
+            this._appearance.Enabled = true;
         }
 
         internal int Year
@@ -96,23 +96,23 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        internal JNSBB Appearance
+        internal CalendarButton Appearance
         {
             get { return _appearance; }
         }
 
         internal Rectangle Bounds
         {
-            get { return _appearance.bvn; }
-            set { _appearance.bvn = value; }
+            get { return _appearance.Bounds; }
+            set { _appearance.Bounds = value; }
         }
 
-        internal JNSAA GetWeekBar(int index)
+        internal CalendarDay GetWeekBar(int index)
         {
             return _weeksbars[index];
         }
 
-        internal JNSAA GetDay(int row, int column)
+        internal CalendarDay GetDay(int row, int column)
         {
             return this._days[row, column];
         }
@@ -131,19 +131,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (date == null)
                 return false;
-            if (JNSBA.CompareDates(date, _coverage.a()) > 0 && JNSBA.CompareDates(date, _coverage.b()) < 0)
+            if (GridUtilities.CompareDates(date, _coverage.GetStart()) > 0 && GridUtilities.CompareDates(date, _coverage.GetEnd()) < 0)
                 return true;
             return false;
         }
 
-        internal JNSY Coverage
+        internal DateRange Coverage
         {
             get { return _coverage; }
         }
 
-        internal JNSAA GetDay(object date)
+        internal CalendarDay GetDay(object date)
         {
-            if (date is DateTime && (JNSBA.CompareDates(date, _coverage.a()) >= 0 && JNSBA.CompareDates(date, _coverage.b()) <= 0))
+            if (date is DateTime && (GridUtilities.CompareDates(date, _coverage.GetStart()) >= 0 && GridUtilities.CompareDates(date, _coverage.GetEnd()) <= 0))
             {
                 DateTime day = (DateTime)date;
                 int row;
@@ -165,7 +165,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// weeks of day cells, then room for the Today and None buttons. Both side margins are
         /// marginWidth wide.
         /// </summary>
-        internal void a(int dayWidth, int dayHeight, int marginWidth, Point origin)
+        internal void LayOut(int dayWidth, int dayHeight, int marginWidth, Point origin)
         {
             int left = origin.X + marginWidth + 1;
             int top = this.Bounds.Bottom + 2;
@@ -185,7 +185,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// Shows the month of date, its weeks starting on firstDayOfWeek: the days of the month and
         /// the trailing days of the months around it that fill the six weeks.
         /// </summary>
-        internal void a(DateTime date, DayOfWeek firstDayOfWeek)
+        internal void SetMonth(DateTime date, DayOfWeek firstDayOfWeek)
         {
             this._year = date.Year;
             this._month_number = date.Month;
@@ -201,7 +201,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int j = 0; j < 7; j++)
                 {
-                    JNSAA cell = this._days[i, j];
+                    CalendarDay cell = this._days[i, j];
                     cell.Date = day;
                     cell.Text = day.Day.ToString(GridEXCulture.Calendar);
                     cell.Trailing = day.Month != this._month_number;
@@ -216,13 +216,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                 }
             }
-            this._coverage = new JNSY(this._days[0, 0].Date, this._days[5, 6].Date);
+            this._coverage = new DateRange(this._days[0, 0].Date, this._days[5, 6].Date);
         }
 
-        internal JNSAA HitTest(int x, int y)
+        internal CalendarDay HitTest(int x, int y)
         {
-            JNSAA firstDay = this._days[0, 0];
-            JNSAA lastDay = this._days[5, 6];
+            CalendarDay firstDay = this._days[0, 0];
+            CalendarDay lastDay = this._days[5, 6];
 
             if (y < firstDay.Bounds.Top || y > lastDay.Bounds.Bottom)
                 return null;
@@ -237,7 +237,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSAA
+    internal class CalendarDay
     {
         private DateTime _Date;
         private bool _dayBar;
@@ -249,7 +249,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private bool _trailing;
         private bool _bold;
 
-        internal JNSAA()
+        internal CalendarDay()
         {
         }
 
@@ -314,19 +314,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         }
     }
 
-    internal class JNSAB : Control
+    internal class MonthPicker : Control
     {
         private Timer _tick;
-        internal JNSX bip;
+        internal CalendarControl OwnerCalendar;
         private int delta;
         protected int monthHeight;
-        internal Color bis;
-        internal Color bit;
+        internal Color SelectionBackColor;
+        internal Color SelectionForeColor;
         private object _selection;
         private DateTime _month;
-        private IntPtr parenzt;
+        private IntPtr previousParent;
 
-        public JNSAB()
+        public MonthPicker()
         {
             SetStyle(ControlStyles.DoubleBuffer, true);
             this.InitComponent();
@@ -419,11 +419,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     && currentMonth.Month == ((DateTime)this._selection).Month
                     && currentMonth.Year == ((DateTime)this._selection).Year)
                 {
-                    Brush selectBackBrush = new SolidBrush(this.bis);
+                    Brush selectBackBrush = new SolidBrush(this.SelectionBackColor);
                     e.Graphics.FillRectangle(selectBackBrush, itemRect);
                     selectBackBrush.Dispose();
 
-                    Brush selectForeBrush = new SolidBrush(bit);
+                    Brush selectForeBrush = new SolidBrush(SelectionForeColor);
                     e.Graphics.DrawString(currentMonth.ToString(GridEXCulture.MonthNameColumnFormat, System.Windows.Forms.Application.CurrentCulture), this.Font, selectForeBrush, itemRect, format);
                     selectForeBrush.Dispose();
                 }
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             backBrush.Dispose();
             backBrush = null;
 
-            JNSBA.DrawFlatBorder(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
+            GridUtilities.DrawFlatBorder(e.Graphics, SystemPens.WindowFrame, this.ClientRectangle);
         }
 
         /// <summary>
@@ -523,10 +523,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Month = month.AddMonths(-3);
 
             // Show window.
-            this.parenzt = JNSDJ.gwb(this.Handle, IntPtr.Zero);
+            this.previousParent = NativeMethods.SetParent(this.Handle, IntPtr.Zero);
             this.Location = location;
-            JNSDJ.a(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
-            JNSBA.SetCapture(this, true);
+            NativeMethods.SetWindowPos(this.Handle, new IntPtr(-1/*HWND_TOPMOST*/), 0, 0, 0, 0, 0x0040/*SWP_SHOWWINDOW*/ | 0x0002 /*SWP_NOMOVE*/| 0x0001 /*SWP_NOSIZE*/);
+            GridUtilities.SetCapture(this, true);
         }
 
         /// <summary>
@@ -535,18 +535,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         internal void PerformClose(bool cancel)
         {
             this.Hide();
-            JNSDJ.gwb(this.Handle, this.parenzt);
-            this.parenzt = IntPtr.Zero;
-            this.bip.a(this.Selection);
+            NativeMethods.SetParent(this.Handle, this.previousParent);
+            this.previousParent = IntPtr.Zero;
+            this.OwnerCalendar.a(this.Selection);
         }
         #endregion
     }
 
-    internal class JNSAC : EventArgs
+    internal class DateSelectedEventArgs : EventArgs
     {
         private DateTime _selectedValue;
 
-        public JNSAC(DateTime date)
+        public DateSelectedEventArgs(DateTime date)
         {
             this._selectedValue = date;
         }

@@ -30,7 +30,7 @@ namespace Janus.Windows.GridEX.Internal
 		// Places the input object in the sorted position
 		internal void InsertSorted(object value)
 		{
-			if (JNSBA.IsNullOrDBNull(value))
+			if (GridUtilities.IsNullOrDBNull(value))
 				return;
 			
 			// -1 means an equal item is already present, so duplicates under the current comparer
@@ -146,7 +146,7 @@ namespace Janus.Windows.GridEX.Internal
 		{
 			// The descending flag is applied inside the shared comparison, so the search and
 			// insert logic never reverses anything itself.
-			return JNSBA.CompareValues(x, y, comparer, descending);
+			return GridUtilities.CompareValues(x, y, comparer, descending);
 		}
 		
 		///////////// Reverse Sort ////////////
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal void AdjustColumnWidths(int cellSpacing, bool adjust)
 		{
-			a(cellSpacing, GetColumnsWidth(0, ColumnCount - 1) + cellSpacing, adjust);
+			FitColumns(cellSpacing, GetColumnsWidth(0, ColumnCount - 1) + cellSpacing, adjust);
 		}
 		
 		/// <summary>
@@ -810,7 +810,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class TablePager
 	{
-		internal JNSCI pages;
+		internal LayoutRowList pages;
 
 		private int left;
 		
@@ -837,7 +837,7 @@ namespace Janus.Windows.GridEX.Internal
 			left = (int) (marginBounds.Left / scale);
 			top = (int) (marginBounds.Top / scale);
 			
-			pages = new JNSCI();
+			pages = new LayoutRowList();
 		}
 		
 		#region Getter/Setter Members
@@ -866,7 +866,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Takes a printed line of the given height onto the page.
 		/// </summary>
-		internal void a(int height)
+		internal void AddLine(int height)
 		{
 			usedHeight += height;
 			rowCount++;
@@ -878,7 +878,7 @@ namespace Janus.Windows.GridEX.Internal
 	/// </summary>
 	internal class CardPager
 	{
-		internal JNSCF pages;
+		internal CardList pages;
 
 		// the height of the print area
 		private int pageHeight;
@@ -908,7 +908,7 @@ namespace Janus.Windows.GridEX.Internal
 			headerTop = marginBounds.Top;
 			
 			currentY = marginBounds.Top;
-			pages = new JNSCF();
+			pages = new CardList();
 
 			this.cardColumns = cardColumns;
 			this.cardSpacing = cardSpacing;
@@ -918,22 +918,22 @@ namespace Janus.Windows.GridEX.Internal
 		/// Places the card under the last one, or at the top of the next card column when it does not fit there;
 		/// false when the page's card columns are full.
 		/// </summary>
-		internal bool a(JNSCH card)
+		internal bool AddCard(LayoutCard card)
 		{
-			int column = cardIndex == 0 ? 0 : pages.a(cardIndex - 1).byo;
-			if (currentY > headerTop && currentY + card.b() > headerTop + pageHeight)
+			int column = cardIndex == 0 ? 0 : pages.GetItem(cardIndex - 1).CardColumn;
+			if (currentY > headerTop && currentY + card.GetHeight() > headerTop + pageHeight)
 			{
 				column++;
-				currentX += card.c() + cardSpacing;
+				currentX += card.GetWidth() + cardSpacing;
 				currentY = headerTop;
 			}
 			if (column == cardColumns)
 				return false;
-			card.byo = column;
-			card.byr = new Point(currentX, currentY);
-			pages.a(card);
+			card.CardColumn = column;
+			card.Location = new Point(currentX, currentY);
+			pages.Add(card);
 			cardIndex++;
-			currentY += card.b() + cardSpacing;
+			currentY += card.GetHeight() + cardSpacing;
 			return true;
 		}
 	}
@@ -954,14 +954,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		int IComparer.Compare(object x, object y)
 		{
-			int first = ((JNSBF)x).TreeLevel;
-			int second = ((JNSBF)y).TreeLevel;
+			int first = ((InternalRow)x).TreeLevel;
+			int second = ((InternalRow)y).TreeLevel;
 			int result = - first.CompareTo(second);
 			
 			if (result == 0)
 			{
-				first = ((JNSBF)x).Position;
-				second = ((JNSBF)y).Position;
+				first = ((InternalRow)x).Position;
+				second = ((InternalRow)y).Position;
 				return first.CompareTo(second);
 			}
 			else

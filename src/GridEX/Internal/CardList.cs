@@ -6,12 +6,12 @@ namespace Janus.Windows.GridEX.Internal
 	/// <summary>
 	/// The cards laid out for the card view, in display order.
 	/// </summary>
-	internal class JNSCF : IEnumerable
+	internal class CardList : IEnumerable
 	{
 		private ArrayList cards = new ArrayList();
 		internal int VisibleCount;
 
-		internal void a(JNSCH card)
+		internal void Add(LayoutCard card)
 		{
 			this.cards.Add(card);
 		}
@@ -19,14 +19,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The number of cards laid out.
 		/// </summary>
-		internal int b()
+		internal int GetCount()
 		{
 			return this.cards.Count;
 		}
 
-		internal JNSCH a(int index)
+		internal LayoutCard GetItem(int index)
 		{
-			return (JNSCH)this.cards[index];
+			return (LayoutCard)this.cards[index];
 		}
 
 		internal void Clear()

@@ -9,16 +9,16 @@ namespace Janus.Windows.GridEX.Internal
 	/// Builds a grid's table structure from the properties of its bound list: a column per
 	/// property, and a child table per related list when child tables are asked for.
 	/// </summary>
-	internal class JNSDG
+	internal class TableBuilder
 	{
-		internal JNSDG(GridEX gridEX)
+		internal TableBuilder(GridEX gridEX)
 		{
 		}
 
 		/// <summary>
 		/// The root table for the list of currencyManager.
 		/// </summary>
-		internal GridEXTable a(CurrencyManager currencyManager, bool retrieveChildTables)
+		internal GridEXTable BuildTable(CurrencyManager currencyManager, bool retrieveChildTables)
 		{
 			GridEXTable table = new GridEXTable();
 			ITypedList typed = currencyManager.List as ITypedList;

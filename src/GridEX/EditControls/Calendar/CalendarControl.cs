@@ -6,17 +6,17 @@ using Janus.Windows.GridEX.Internal;
 
 namespace Janus.Windows.GridEX.EditControls.Calendar
 {
-    internal partial class JNSX : Control
+    internal partial class CalendarControl : Control
     {
-        private JNSY displayRange;
-        internal ControlStyle bfz;
+        private DateRange displayRange;
+        internal ControlStyle ColorScheme;
         private System.Windows.Forms.Timer scrollTimer;
-        private JNSAB monthPicker;
-        private JNSZ[,] months;
-        internal Font bgd;
-        internal Color bge;
+        private MonthPicker monthPicker;
+        private CalendarMonth[,] months;
+        internal Font headerFont;
+        internal Color trailingForeColor;
         private bool selectingRange;
-        protected bool bgg;
+        protected bool droppedDown;
         private VisualStyleInfo visualSettings;
         private int headerHeight;
         private int dayWidth;
@@ -25,13 +25,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private Rectangle[] scrollButtons;
         private int monthColumns;
         private int monthRows;
-        private JNSZ monthLayout;
+        private CalendarMonth monthLayout;
         private string[] dayNames;
         private DaysOfWeekEnum firstDayOfWeek;
         private DayOfWeekAbbreviationEnum dayNameAbbreviation;
         private Rectangle calendarBounds;
-        private JNSBB todayButton;
-        private JNSBB noneButton;
+        private CalendarButton todayButton;
+        private CalendarButton noneButton;
         private bool todayButtonCaptured;
         private bool noneButtonCaptured;
         private DateTime firstMonth;
@@ -48,10 +48,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private Color customBackColor;
         private Color customForeColor;
         private SelectionStyleEnum selectionStyle;
-        private JNSY selectionRange;
+        private DateRange selectionRange;
         private object rangeAnchor;
         private int maxSelectionCount;
-        private JNSU dropDownOwner;
+        private IDropDownOwner dropDownOwner;
         private string todayText;
         private string noneText;
         private GridEXFormatStyle selectedFormatStyle;
@@ -59,7 +59,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void InitializeComponent()
         {
             monthPicker = CreateMonthPicker();
-            monthPicker.bip = this;
+            monthPicker.OwnerCalendar = this;
             scrollTimer = new System.Windows.Forms.Timer();
             monthPicker.Visible = false;
             monthPicker.Location = new Point(7, 34);
@@ -71,9 +71,9 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Text = bk.a("\u0019;6?4>;(");
         }
 
-        private JNSAB CreateMonthPicker()
+        private MonthPicker CreateMonthPicker()
         {
-            return new JNSAB();
+            return new MonthPicker();
         }
 
         /// <summary>
@@ -94,11 +94,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void InitializeDefaults()
         {
-            monthLayout = new JNSZ();
+            monthLayout = new CalendarMonth();
             UpdateDayNames();
             firstMonth = DateTime.Now;
-            bgd = (Font)base.Font.Clone();
-            bge = SystemColors.GrayText;
+            headerFont = (Font)base.Font.Clone();
+            trailingForeColor = SystemColors.GrayText;
             // An existing boldFont is kept.
             if (boldFont == null)
             {
@@ -108,28 +108,28 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         public Font d()
         {
-            return bgd;
+            return headerFont;
         }
 
         /// <summary>
-        /// bgd sets header height and the Today/None text, so a change remeasures and refits the
+        /// headerFont sets header height and the Today/None text, so a change remeasures and refits the
         /// layout.
         /// </summary>
         public void a(Font font)
         {
-            bgd = font;
-            i();
-            m();
+            headerFont = font;
+            Measure();
+            FitMonthPanels();
         }
 
         public Color e()
         {
-            return bge;
+            return trailingForeColor;
         }
 
         public void a(Color color)
         {
-            bge = color;
+            trailingForeColor = color;
             InvalidateAll();
         }
 
@@ -143,13 +143,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 if (todayButtonCaptured)
                 {
                     SetTodayButtonPressed(false);
-                    if (todayButton.bvn.Contains(e.X, e.Y))
+                    if (todayButton.Bounds.Contains(e.X, e.Y))
                     {
                         SelectToday();
                     }
                     else
                     {
-                        JNSBA.SetCapture(this, true);
+                        GridUtilities.SetCapture(this, true);
                     }
                     todayButtonCaptured = false;
                     // Focus is restored through a short timer, so it happens after the current
@@ -160,7 +160,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 if (noneButtonCaptured)
                 {
                     SetNoneButtonPressed(false);
-                    if (noneButton.bvn.Contains(e.X, e.Y))
+                    if (noneButton.Bounds.Contains(e.X, e.Y))
                     {
                         SelectNone();
                     }
@@ -177,15 +177,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     // Releasing over a day commits and closes the drop-down in every selection
                     // style, Free included.
-                    JNSAA day = GetDayAt(e.X, e.Y);
+                    CalendarDay day = GetDayAt(e.X, e.Y);
                     if (day != null)
                     {
-                       g(false);
+                       CloseDropDown(false);
                     } else StartFocusTimer();
                 }
                 // A release outside (the click that opened the drop-down) takes the capture back a
                 // moment later: Mono lets the capture go on every release.
-                else if (bgg) StartFocusTimer();
+                else if (droppedDown) StartFocusTimer();
             }
             catch
             {
@@ -195,15 +195,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private void SelectToday()
         {
             c(DateTime.Now.Date);
-            g(false);
+            CloseDropDown(false);
         }
 
         private void SelectNone()
          {
-            // selectedDate keeps its value. Only the flag changes, and y() reports null from then
+            // selectedDate keeps its value. Only the flag changes, and GetValue() reports null from then
             // on.
             isNullValue = true;
-            g(false);
+            CloseDropDown(false);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -213,30 +213,30 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 base.OnMouseMove(e);
                 if (todayButtonCaptured)
                 {
-                    SetTodayButtonPressed(todayButton.bvn.Contains(e.X, e.Y));
+                    SetTodayButtonPressed(todayButton.Bounds.Contains(e.X, e.Y));
                     return;
                 }
                 if (noneButtonCaptured)
                 {
-                    SetNoneButtonPressed(noneButton.bvn.Contains(e.X, e.Y));
+                    SetNoneButtonPressed(noneButton.Bounds.Contains(e.X, e.Y));
                     return;
                 }
                 if (selectingRange)
                 {
-                    JNSAA day = GetDayAt(e.X, e.Y);
+                    CalendarDay day = GetDayAt(e.X, e.Y);
                     if (day != null)
                     {
                         // During a drag, the range always runs from the fixed anchor to the day
-                        // under the cursor. a(JNSY) reorders and clamps it.
-                        a(new JNSY(rangeAnchor, day.Date));
+                        // under the cursor. a(DateRange) reorders and clamps it.
+                        a(new DateRange(rangeAnchor, day.Date));
                     }
                     return;
                 }
                 // Hot tracking runs only with no mouse button down.
                 if (e.Button == MouseButtons.None)
                 {
-                    SetTodayButtonHot(todayButton.bvn.Contains(e.X, e.Y));
-                    SetNoneButtonHot(noneButton.bvn.Contains(e.X, e.Y));
+                    SetTodayButtonHot(todayButton.Bounds.Contains(e.X, e.Y));
+                    SetNoneButtonHot(noneButton.Bounds.Contains(e.X, e.Y));
                 }
             }
             catch
@@ -265,15 +265,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 base.OnMouseDown(e);
                 Rectangle bounds;
-                if(bgg)
+                if(droppedDown)
                 {
                     // While dropped down, a press outside the client area closes the drop-down as
                     // cancelled.
                     bounds = ClientRectangle;
                     if (!bounds.Contains(e.X, e.Y))
                     {
-                        JNSBA.SetCapture(this, false);
-                        g(true);
+                        GridUtilities.SetCapture(this, false);
+                        CloseDropDown(true);
                         return;
                     }
                 }
@@ -299,49 +299,49 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         return;
                     }
                 }
-                JNSZ month = GetMonthHeaderAt(e.X, e.Y);
+                CalendarMonth month = GetMonthHeaderAt(e.X, e.Y);
                 if (month != null)
                 {
                     // The month offset is kept for a(object), which subtracts it in months. With
                     // offset 2 and April picked, the first displayed month becomes February, so
                     // April lands in the panel that was clicked.
                     pickerMonthOffset = month.Offset;
-                    JNSBB header = month.Appearance;
-                    Rectangle pickerBounds = header.bvn;
+                    CalendarButton header = month.Appearance;
+                    Rectangle pickerBounds = header.Bounds;
                     // This uses the same 12 by 1 px inset as GetMonthHeaderAt, so the picker
                     // covers exactly the area that opened it.
                     pickerBounds.Inflate(-12, -1);
                     Point pickerLocation = pickerBounds.Location;
                     pickerLocation = PointToScreen(pickerLocation);
-                    monthPicker.BackColor = bfz.WindowColor;
-                    monthPicker.ForeColor = bfz.WindowTextColor;
+                    monthPicker.BackColor = ColorScheme.WindowColor;
+                    monthPicker.ForeColor = ColorScheme.WindowTextColor;
                     monthPicker.Font = Font;
                     monthPicker.Month = new DateTime(month.Year, month.Month, 1);
-                    monthPicker.bis = SystemColors.Highlight;
-                    monthPicker.bit = SystemColors.HighlightText;
+                    monthPicker.SelectionBackColor = SystemColors.Highlight;
+                    monthPicker.SelectionForeColor = SystemColors.HighlightText;
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
                     Color color = I().BackColor;
-                    monthPicker.bis = color;
+                    monthPicker.SelectionBackColor = color;
                     if (color.IsEmpty || color.A == 0)
                     {
-                        monthPicker.bis = SystemColors.Highlight;
+                        monthPicker.SelectionBackColor = SystemColors.Highlight;
                     }
                     color = I().ForeColor;
-                    monthPicker.bit = color;
+                    monthPicker.SelectionForeColor = color;
                     if (color.IsEmpty)
                     {
-                        if (monthPicker.bis == SystemColors.Highlight)
+                        if (monthPicker.SelectionBackColor == SystemColors.Highlight)
                         {
-                            monthPicker.bit = SystemColors.HighlightText;
+                            monthPicker.SelectionForeColor = SystemColors.HighlightText;
                         }
-                        else monthPicker.bit = SystemColors.WindowText;
+                        else monthPicker.SelectionForeColor = SystemColors.WindowText;
                     }
                     monthPicker.PerformShow(pickerLocation, pickerBounds.Size, monthPicker.Month);
                     return;
                 }
-                JNSAA day = GetDayAt(e.X, e.Y);
+                CalendarDay day = GetDayAt(e.X, e.Y);
                 if (day != null)
                 {
                     // Free ignores clicks on days. Single selects the day at once. Range starts a
@@ -355,7 +355,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                             break;
                         case SelectionStyleEnum.Range:
                             rangeAnchor = day.Date;
-                            a(new JNSY(day.Date, day.Date));
+                            a(new DateRange(day.Date, day.Date));
                             selectingRange = true;
                             break;
                         default:
@@ -365,12 +365,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 SetTodayButtonHot(false);
                 SetNoneButtonHot(false);
-                if (todayButton.bvn.Contains(e.X, e.Y))
+                if (todayButton.Bounds.Contains(e.X, e.Y))
                 {
                     SetTodayButtonPressed(true);
                     todayButtonCaptured = true;
                 }
-                else if (noneButton.bvn.Contains(e.X, e.Y))
+                else if (noneButton.Bounds.Contains(e.X, e.Y))
                 {
                     SetNoneButtonPressed(true);
                     noneButtonCaptured = true;
@@ -384,7 +384,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// Any exception while locating the cell yields null.
         /// </summary>
-        private JNSAA GetDayAt(int x, int y)
+        private CalendarDay GetDayAt(int x, int y)
         {
             try
             {
@@ -395,7 +395,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // validate
                 if (row > monthRows - 1 || column > monthColumns - 1)
                     return null;
-                JNSZ month = months[row, column];
+                CalendarMonth month = months[row, column];
                 return month.HitTest(x, y);
             }
             catch
@@ -417,28 +417,28 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (settings != null && settings.VisualStyle == VisualStyle.Office2003)
             {
                 Pen borderPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
-                bounds = JNSBA.DrawFlatBorder(graphics, borderPen, bounds);
+                bounds = GridUtilities.DrawFlatBorder(graphics, borderPen, bounds);
                 borderPen.Dispose();
                 return;
             }
             if (settings != null && settings.UseVisualStyle)
             {
                 Pen themedPen = new Pen(settings.VSM.GetColor(GridColors.ControlBorder));
-                JNSBA.DrawFlatBorder(graphics, themedPen, bounds);
+                GridUtilities.DrawFlatBorder(graphics, themedPen, bounds);
                 themedPen.Dispose();
                 return;
             }
-            JNSBA.DrawBorder(graphics, bfz, bounds, BorderStyle.Flat);
+            GridUtilities.DrawBorder(graphics, ColorScheme, bounds, BorderStyle.Flat);
         }
 
         private void PaintCalendar(Graphics graphics)
         {
-            e(false);
+            RefitMonthPanels(false);
             Rectangle bounds = ClientRectangle;
-            graphics.FillRectangle(bfz.Background, bounds);
+            graphics.FillRectangle(ColorScheme.Background, bounds);
             if (monthColumns > 0 && monthRows > 0)
             {
-                JNSZ month = months[0, 0];
+                CalendarMonth month = months[0, 0];
                 PaintMonthHeader(graphics, month);
                 PaintDays(graphics, month);
                 // The separator runs 2 px below the sixth week row, from its first cell to its
@@ -456,7 +456,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     linePen.Dispose();
                 }
                 else 
-                    graphics.DrawLine(bfz.GetBorderPen(), left, lineY, right, lineY);
+                    graphics.DrawLine(ColorScheme.GetBorderPen(), left, lineY, right, lineY);
             }
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
@@ -477,33 +477,33 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void PaintThemedTodayButton(Graphics graphics)
         {
-            if (todayButton.c)
+            if (todayButton.Visible)
             {
-                Rectangle bounds = todayButton.bvn;
-                JNSCY.a(graphics, bounds, Font, todayText, todayButton.b, todayButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                Rectangle bounds = todayButton.Bounds;
+                ButtonPainter.a(graphics, bounds, Font, todayText, todayButton.Hot, todayButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
         private void PaintThemedNoneButton(Graphics graphics)
         {
-            if (noneButton.c)
+            if (noneButton.Visible)
             {
-                Rectangle bounds = noneButton.bvn;
-                JNSCY.a(graphics, bounds, Font, noneText, noneButton.b, noneButton.bvo, TextAlignment.Center, TextAlignment.Center, false, false);
+                Rectangle bounds = noneButton.Bounds;
+                ButtonPainter.a(graphics, bounds, Font, noneText, noneButton.Hot, noneButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
-        private void PaintOfficeButton(Graphics graphics, JNSBB button, string text)
+        private void PaintOfficeButton(Graphics graphics, CalendarButton button, string text)
         {
-            if (button.c)
+            if (button.Visible)
             {
                 Color startColor, endColor;
-                if (button.bvo)
+                if (button.Pressed)
                 {
                     startColor = visualSettings.VSM.GetColor(GridColors.PressedElement);
                     endColor = visualSettings.VSM.GetColor(GridColors.PressedElementGradient);
                 }
-                else if (button.b)
+                else if (button.Hot)
                 {
                     startColor = visualSettings.VSM.GetColor(GridColors.HotElement);
                     endColor = visualSettings.VSM.GetColor(GridColors.HotElementGradient);
@@ -515,20 +515,20 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
                 // The brush rectangle is a pixel larger than the fill. This keeps the filled area
                 // away from the gradient edges, where GDI+ can show the opposite color.
-                Brush background = new LinearGradientBrush(Rectangle.Inflate(button.bvn, 1, 1), startColor, endColor, 90f);
-                graphics.FillRectangle(background, button.bvn);
+                Brush background = new LinearGradientBrush(Rectangle.Inflate(button.Bounds, 1, 1), startColor, endColor, 90f);
+                graphics.FillRectangle(background, button.Bounds);
                 background.Dispose();
                 Pen borderPen = new Pen(visualSettings.VSM.GetColor(GridColors.ControlBorder));
-                JNSBA.DrawFlatBorder(graphics, borderPen, button.bvn);
+                GridUtilities.DrawFlatBorder(graphics, borderPen, button.Bounds);
                 borderPen.Dispose();
-                DrawText(graphics, text, Font, SystemBrushes.ControlText, button.bvn, StringAlignment.Center, StringAlignment.Center, false);
+                DrawText(graphics, text, Font, SystemBrushes.ControlText, button.Bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
         }
 
-        private void PaintMonthHeader(Graphics graphics, JNSZ month)
+        private void PaintMonthHeader(Graphics graphics, CalendarMonth month)
         {
-            JNSBB header = month.Appearance;
-            Rectangle bounds = header.bvn;
+            CalendarButton header = month.Appearance;
+            Rectangle bounds = header.Bounds;
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
                 Brush brush = new SolidBrush(visualSettings.VSM.GetColor(GridColors.HeaderGradient));
@@ -545,24 +545,24 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             else
             {
                 header = month.Appearance;
-                bfz.PaintButton(graphics, bounds, header.b, header.bvo);
-                DrawText(graphics, month.Title, Font, bfz.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
+                ColorScheme.PaintButton(graphics, bounds, header.Hot, header.Pressed);
+                DrawText(graphics, month.Title, Font, ColorScheme.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
             // Scroll arrows are squares as tall as the header, one at each end.
             Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.bvo, header.b, header.d);
+            ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.Pressed, header.Hot, header.Enabled);
             arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
             header = month.Appearance;
-            bfz.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.bvo, header.b, header.d);
+            ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.Pressed, header.Hot, header.Enabled);
         }
 
         private void PaintTodayButton(Graphics graphics)
         {
-            if (todayButton.c)
+            if (todayButton.Visible)
             {
-                Rectangle textBounds = todayButton.bvn;
-                bfz.PaintButton(graphics, todayButton.bvn, todayButton.b, todayButton.bvo);
+                Rectangle textBounds = todayButton.Bounds;
+                ColorScheme.PaintButton(graphics, todayButton.Bounds, todayButton.Hot, todayButton.Pressed);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
@@ -570,44 +570,44 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
                 // Pressed text shifts one pixel only on regular (3D) buttons.
-                if (todayButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
+                if (todayButton.Pressed && ColorScheme.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(todayText, d(), bfz.ForeBrush, textBounds, format);
+                graphics.DrawString(todayText, d(), ColorScheme.ForeBrush, textBounds, format);
                 format.Dispose();
             }
         }
 
         private void PaintNoneButton(Graphics graphics)
         {
-            if (noneButton.c)
+            if (noneButton.Visible)
             {
-                Rectangle textBounds = noneButton.bvn;
-                bfz.PaintButton(graphics, noneButton.bvn, noneButton.b, noneButton.bvo);
+                Rectangle textBounds = noneButton.Bounds;
+                ColorScheme.PaintButton(graphics, noneButton.Bounds, noneButton.Hot, noneButton.Pressed);
                 textBounds.Inflate(-2, -2);
                 StringFormat format = new StringFormat();
                 format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 format.FormatFlags |= StringFormatFlags.NoWrap;
-                if (noneButton.bvo && bfz.ButtonAppearance == ButtonAppearance.Regular)
+                if (noneButton.Pressed && ColorScheme.ButtonAppearance == ButtonAppearance.Regular)
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(noneText, d(), bfz.ForeBrush, textBounds, format);
+                graphics.DrawString(noneText, d(), ColorScheme.ForeBrush, textBounds, format);
             }
         }
 
-        private JNSZ GetMonthHeaderAt(int x, int y)
+        private CalendarMonth GetMonthHeaderAt(int x, int y)
         {
             for (int row = 0; row < monthRows; row++)
             {
                 for (int column = 0; column < monthColumns; column++)
                 {
-                    JNSZ month = months[row, column];
-                    JNSBB header = month.Appearance;
-                    Rectangle bounds = header.bvn;
+                    CalendarMonth month = months[row, column];
+                    CalendarButton header = month.Appearance;
+                    Rectangle bounds = header.Bounds;
                     // The header is inset 12 px at each side and 1 px top and bottom before hit
                     // testing, trimming the ends where the arrows are drawn.
                     bounds.Inflate(-12, -1);
@@ -620,7 +620,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return null;
         }
 
-        private void PaintDays(Graphics graphics, JNSZ month)
+        private void PaintDays(Graphics graphics, CalendarMonth month)
         {
             StringFormat format = new StringFormat();
             format.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.None;
@@ -630,14 +630,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Pen linePen;
             if (visualSettings.VisualStyle == VisualStyle.Standard && !visualSettings.UseVisualStyle)
             {
-                linePen = bfz.e();
+                linePen = ColorScheme.e();
             }
             else
             {
                 linePen = new Pen(visualSettings.VSM.GetColor(GridColors.Gridline));
             }
             int index = 0;
-            JNSAA day;
+            CalendarDay day;
             Rectangle dayBounds;
             while (index < 7)
             {
@@ -645,11 +645,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 dayBounds = day.Bounds;
                 dayBounds.Height--;
                 graphics.DrawLine(linePen, dayBounds.Left, dayBounds.Bottom, dayBounds.Right, dayBounds.Bottom);
-                graphics.DrawString(dayNames[index], base.Font, bfz.ForeBrush, dayBounds, format);
+                graphics.DrawString(dayNames[index], base.Font, ColorScheme.ForeBrush, dayBounds, format);
                 index++;
             }
-            // Pens from bfz are not disposed here; only a pen created above is.
-            if (linePen != bfz.e())
+            // Pens from ColorScheme are not disposed here; only a pen created above is.
+            if (linePen != ColorScheme.e())
             {
                 linePen.Dispose();
             }
@@ -665,7 +665,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 selectedBackBrush = new SolidBrush(I().BackColor);
                 if (I().ForeColor.IsEmpty)
                 {
-                    selectedTextBrush = new SolidBrush(bfz.WindowTextColor);
+                    selectedTextBrush = new SolidBrush(ColorScheme.WindowTextColor);
                 }
                 else
                 {
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     dayBounds = day.Bounds;
                     bool selected;
                     // Single style compares each cell with selectedDate. Other styles use the flag
-                    // set by a(JNSY).
+                    // set by a(DateRange).
                     if (selectionStyle == SelectionStyleEnum.Single)
                     {
                         if (day.Date == selectedDate)
@@ -709,12 +709,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     }
                     else
                     {
-                        textBrush = bfz.ForeBrush;
+                        textBrush = ColorScheme.ForeBrush;
                     }
                     // Falls back to the fore brush when there is no brush.
                     if (textBrush == null)
                     {
-                        textBrush = bfz.ForeBrush;
+                        textBrush = ColorScheme.ForeBrush;
                     }
                     if (day.Visible)
                     {
@@ -752,19 +752,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Invalidate(region);
         }
 
-        private void PaintThemedMonthHeader(Graphics graphics, JNSZ month, Rectangle bounds)
+        private void PaintThemedMonthHeader(Graphics graphics, CalendarMonth month, Rectangle bounds)
         {
             GridEXColumn column = new GridEXColumn();
             column.Caption = month.Title;
-            JNSCK item = new JNSCK(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
-            JNSBB header = month.Appearance;
-            item.IsHot = header.b;
+            LayoutItem item = new LayoutItem(Janus.Windows.GridEX.Internal.LayoutItemType.ColumnHeader, null, column, bounds);
+            CalendarButton header = month.Appearance;
+            item.IsHot = header.Hot;
             header = month.Appearance;
-            item.IsPressed = header.bvo;
+            item.IsPressed = header.Pressed;
             GridEXFormatStyle style = new GridEXFormatStyle();
             style.TextAlignment = TextAlignment.Center;
             style.ForeColor = visualSettings.VSM.GetColor(GridColors.HeaderText);
-            JNSBJ painter = bfz.VisualStyleManager.CreatePainter(item);
+            LayoutItemPainter painter = ColorScheme.VisualStyleManager.CreatePainter(item);
             painter.PaintBackground(graphics, item, style, bounds, false, false);
             painter.PaintAddornments(graphics, item, style, bounds);
             painter.PaintForeground(graphics, item, style, bounds, false, false);
@@ -779,16 +779,16 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             set
             {
                 base.Font = value;
-                // boldFont and bgd follow every font change. i() must measure before m() refits
+                // boldFont and headerFont follow every font change. Measure() must measure before FitMonthPanels() refits
                 // the grid to the new panel size.
                 boldFont = new Font(base.Font, FontStyle.Bold);
-                bgd = (Font)value.Clone();
-                i();
-                m();
+                headerFont = (Font)value.Clone();
+                Measure();
+                FitMonthPanels();
             }
         }
 
-        protected internal  void i()
+        protected internal  void Measure()
         {
             // CreateGraphics below needs a window handle, so a disposed or disposing control is
             // skipped. Measuring failures are swallowed.
@@ -799,15 +799,15 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             UpdateDayNames();
             try
             {
-                if (bfz != null)
+                if (ColorScheme != null)
                 {
-                    visualSettings = bfz.VisualStyleManager.GetVisualStyleInfo();
+                    visualSettings = ColorScheme.VisualStyleManager.GetVisualStyleInfo();
                 }
-                monthLayout = new JNSZ();
+                monthLayout = new CalendarMonth();
                 Graphics graphics = base.CreateGraphics();
                 graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
-                SizeF size = graphics.MeasureString(bk.a("bb"), bgd);
-                // Header height is the measured height of the bk.a sample in bgd, plus 8 px in
+                SizeF size = graphics.MeasureString(bk.a("bb"), headerFont);
+                // Header height is the measured height of the bk.a sample in headerFont, plus 8 px in
                 // Office2003 style and 6 px otherwise.
                 headerHeight = (int)size.Height;
                 if (visualSettings != null && visualSettings.VisualStyle == VisualStyle.Office2003)
@@ -845,7 +845,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     headerBounds.Inflate(-4, 0);
                 }
                 monthLayout.Bounds = headerBounds;
-                monthLayout.a(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
+                monthLayout.LayOut(dayWidth, dayHeight, marginWidth, new System.Drawing.Point(0, 0));
                 graphics.Dispose();
                 graphics = null;
             }
@@ -856,7 +856,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void UpdateDayNames()
         {
-            System.Globalization.DateTimeFormatInfo format = JNSBA.GetCurrentCulture().DateTimeFormat;
+            System.Globalization.DateTimeFormatInfo format = GridUtilities.GetCurrentCulture().DateTimeFormat;
             int day;
             if (firstDayOfWeek == DaysOfWeekEnum.Default)
             {
@@ -887,7 +887,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        public DaysOfWeekEnum k()
+        public DaysOfWeekEnum GetFirstDayOfWeek()
         {
             return firstDayOfWeek;
         }
@@ -900,7 +900,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             UpdateDayNames();
         }
 
-        public DayOfWeekAbbreviationEnum l()
+        public DayOfWeekAbbreviationEnum GetDayNameAbbreviation()
         {
             return dayNameAbbreviation;
         }
@@ -909,8 +909,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             dayNameAbbreviation = value;
             UpdateDayNames();
-            i();
-            m();
+            Measure();
+            FitMonthPanels();
         }
 
         /// <summary>
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// snapped to an exact multiple, so no partial panel shows. Example: a 400 by 300 client
         /// with 180 by 160 panels gives 2 by 1 panels and size 360 by 160.
         /// </summary>
-        protected internal void m()
+        protected internal void FitMonthPanels()
         {
             Rectangle bounds = ClientRectangle;
             System.Drawing.Size monthSize = monthLayout.DayAreaSize;
@@ -969,7 +969,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private bool IsTodayButtonPressed()
         {
-            return todayButton.bvo;
+            return todayButton.Pressed;
         }
 
         /// <summary>
@@ -978,52 +978,52 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// </summary>
         private void SetTodayButtonPressed(bool pressed)
         {
-            if (pressed != todayButton.bvo)
+            if (pressed != todayButton.Pressed)
             {
-                todayButton.bvo = pressed;
-                Invalidate(todayButton.bvn);
+                todayButton.Pressed = pressed;
+                Invalidate(todayButton.Bounds);
             }
         }
 
         private bool IsNoneButtonPressed()
         {
-            return noneButton.bvo;
+            return noneButton.Pressed;
         }
 
         private void SetNoneButtonPressed(bool pressed)
         {
-            if (pressed != noneButton.bvo)
+            if (pressed != noneButton.Pressed)
             {
-                noneButton.bvo = pressed;
-                Invalidate(noneButton.bvn);
+                noneButton.Pressed = pressed;
+                Invalidate(noneButton.Bounds);
             }
         }
 
         private bool IsTodayButtonHot()
         {
-            return todayButton.b;
+            return todayButton.Hot;
         }
 
         private void SetTodayButtonHot(bool hot)
         {
-            if (hot != todayButton.b)
+            if (hot != todayButton.Hot)
             {
-                todayButton.b = hot;
-                Invalidate(todayButton.bvn);
+                todayButton.Hot = hot;
+                Invalidate(todayButton.Bounds);
             }
         }
 
         private bool IsNoneButtonHot()
         {
-            return noneButton.b;
+            return noneButton.Hot;
         }
 
         private void SetNoneButtonHot(bool hot)
         {
-            if (hot != noneButton.b)
+            if (hot != noneButton.Hot)
             {
-                noneButton.b = hot;
-                Invalidate(noneButton.bvn);
+                noneButton.Hot = hot;
+                Invalidate(noneButton.Bounds);
             }
         }
 
@@ -1042,12 +1042,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             format = null;
         }
 
-        public DateTime s()
+        public DateTime GetFirstMonth()
         {
             return firstMonth;
         }
 
-        public int u()
+        public int GetScrollMonths()
         {
             return scrollMonths;
         }
@@ -1067,10 +1067,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 a(((DateTime)date).AddMonths(-pickerMonthOffset));
             }
-            JNSBA.SetCapture(this, true);
+            GridUtilities.SetCapture(this, true);
         }
 
-        public DateTime[] v()
+        public DateTime[] GetMarkedDates()
         {
             return markedDates;
         }
@@ -1078,11 +1078,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void a(DateTime[] dates)
         {
             markedDates = dates;
-            x();
+            MarkDates();
             InvalidateAll();
         }
 
-        public DateTime[] w()
+        public DateTime[] GetSecondaryMarkedDates()
         {
             return secondaryMarkedDates;
         }
@@ -1090,21 +1090,21 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         public void b(DateTime[] dates)
         {
             secondaryMarkedDates = dates;
-            x();
+            MarkDates();
             InvalidateAll();
         }
 
         /// <summary>
-        /// Dates outside displayRange are rejected before the panels are scanned. JNSBA.CompareDates results
+        /// Dates outside displayRange are rejected before the panels are scanned. GridUtilities.CompareDates results
         /// are used only by their sign.
         /// </summary>
-        private JNSZ GetMonthForDate(object date)
+        private CalendarMonth GetMonthForDate(object date)
         {
             if (date == null || !(date is DateTime))
             {
                 return null;
             }
-            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.GetStart()) < 0 || GridUtilities.CompareDates(date, displayRange.GetEnd()) > 0)
             {
                 return null;
             }
@@ -1112,10 +1112,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 for (int column = 0; column < monthColumns; column++)
                 {
-                    JNSZ month = months[row, column];
-                    if (JNSBA.CompareDates(date, month.Coverage.a()) >= 0)
+                    CalendarMonth month = months[row, column];
+                    if (GridUtilities.CompareDates(date, month.Coverage.GetStart()) >= 0)
                     {
-                        if (JNSBA.CompareDates(date, month.Coverage.b()) <= 0)
+                        if (GridUtilities.CompareDates(date, month.Coverage.GetEnd()) <= 0)
                         {
                             return month;
                         }
@@ -1128,7 +1128,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// Returns null while the value is cleared; otherwise returns selectedDate.
         /// </summary>
-        public object y()
+        public object GetValue()
         {
             if (!isNullValue)
             {
@@ -1139,7 +1139,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         public void c(object value)
         {
-            // A null value shows today's date but keeps isNullValue set, so y() still returns
+            // A null value shows today's date but keeps isNullValue set, so GetValue() still returns
             // null.
             isNullValue = false;
             if (value == null)
@@ -1178,17 +1178,17 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             InvalidateDate(selectedDate);
         }
 
-        private JNSAA GetDayForDate(object date)
+        private CalendarDay GetDayForDate(object date)
         {
             if (date == null || !(date is DateTime))
             {
                 return null;
             }
-            if (JNSBA.CompareDates(date, displayRange.a()) < 0 || JNSBA.CompareDates(date, displayRange.b()) > 0)
+            if (GridUtilities.CompareDates(date, displayRange.GetStart()) < 0 || GridUtilities.CompareDates(date, displayRange.GetEnd()) > 0)
             {
                 return null;
             }
-            JNSZ month = GetMonthForDate(date);
+            CalendarMonth month = GetMonthForDate(date);
             if (month != null)
             {
                 return month.GetDay(date);
@@ -1198,7 +1198,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void InvalidateDate(DateTime date)
         {
-            JNSAA day = GetDayForDate(date);
+            CalendarDay day = GetDayForDate(date);
             if (day != null)
             {
                 InvalidateRectangle(day.Bounds);
@@ -1211,7 +1211,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Invalidate(region);
         }
 
-        public Color z()
+        public Color GetTodayBorderColor()
         {
             return todayBorderColor;
         }
@@ -1226,7 +1226,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return showTodayBorder;
         }
 
-        public void f(bool value)
+        public void SetShowTodayBorder(bool value)
         {
             showTodayBorder = value;
             InvalidateAll();
@@ -1266,28 +1266,28 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 // Switching to Range with no range yet starts from a one-day range on
                 // selectedDate.
-                if (selectionRange.a() == null && selectionRange.b() == null)
+                if (selectionRange.GetStart() == null && selectionRange.GetEnd() == null)
                 {
-                    a(new JNSY(selectedDate, selectedDate));
+                    a(new DateRange(selectedDate, selectedDate));
                     return;
                 }
                 a(selectionRange);
             }
         }
 
-        public void a(JNSY range)
+        public void a(DateRange range)
         {
             Region region = new Region(new Rectangle(0, 0, 0, 0));
-            JNSY newRange = range;
+            DateRange newRange = range;
             // Reversed ends are swapped, so dragging to an earlier day works the same as dragging
             // forward.
-            if (JNSBA.CompareDates(newRange.a(), newRange.b()) > 0)
+            if (GridUtilities.CompareDates(newRange.GetStart(), newRange.GetEnd()) > 0)
             {
-                DateTime start = (DateTime)newRange.a();
-                newRange.a(newRange.b());
-                newRange.b(start);
+                DateTime start = (DateTime)newRange.GetStart();
+                newRange.SetStart(newRange.GetEnd());
+                newRange.SetEnd(start);
             }
-            int dayCount = CountDays((DateTime)newRange.a(), (DateTime)newRange.b());
+            int dayCount = CountDays((DateTime)newRange.GetStart(), (DateTime)newRange.GetEnd());
             DateTime anchor;
             // Ranges longer than maxSelectionCount are trimmed at the end away from the anchor.
             // With anchor January 10 and a maximum of 7, dragging back gives January 4 to 10, and
@@ -1297,34 +1297,34 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             {
                 if (rangeAnchor == null)
                 {
-                    anchor = (DateTime)newRange.a();
-                    newRange.b(anchor.AddDays((double)maxSelectionCount));
+                    anchor = (DateTime)newRange.GetStart();
+                    newRange.SetEnd(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (JNSBA.CompareDates(rangeAnchor, newRange.a()) < 0)
+                else if (GridUtilities.CompareDates(rangeAnchor, newRange.GetStart()) < 0)
                 {
                     anchor = (DateTime)rangeAnchor;
-                    newRange.a(anchor.AddDays((double)(-maxSelectionCount + 1)));
+                    newRange.SetStart(anchor.AddDays((double)(-maxSelectionCount + 1)));
                 }
                 else
                 {
                     anchor = (DateTime)rangeAnchor;
-                    newRange.b(anchor.AddDays((double)(maxSelectionCount - 1)));
+                    newRange.SetEnd(anchor.AddDays((double)(maxSelectionCount - 1)));
                 }
             }
-            if (newRange.a() == selectionRange.a() && newRange.b() == selectionRange.b())
+            if (newRange.GetStart() == selectionRange.GetStart() && newRange.GetEnd() == selectionRange.GetEnd())
             {
                 return;
             }
             // Days of the old range are cleared and days of the new range marked. Only their cells
             // join the repaint region. Days outside the displayed months are skipped because
             // GetDayForDate returns null for them.
-            if (selectionRange.a() != null && selectionRange.b() != null)
+            if (selectionRange.GetStart() != null && selectionRange.GetEnd() != null)
             {
                 DateTime date;
-                date = (DateTime)selectionRange.a();
-                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
+                date = (DateTime)selectionRange.GetStart();
+                while (GridUtilities.CompareDates(date, selectionRange.GetEnd()) <= 0)
                 {
-                    JNSAA day = GetDayForDate(date);
+                    CalendarDay day = GetDayForDate(date);
                     if (day != null)
                     {
                         day.Selected = false;
@@ -1335,22 +1335,22 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
             }
             // A range with one end missing becomes a single day.
-            if (newRange.a() == null)
+            if (newRange.GetStart() == null)
             {
-                newRange.a(newRange.b());
+                newRange.SetStart(newRange.GetEnd());
             }
-            if (newRange.b() == null)
+            if (newRange.GetEnd() == null)
             {
-                newRange.b(newRange.a());
+                newRange.SetEnd(newRange.GetStart());
             }
             selectionRange = newRange;
-            if (selectionRange.a() != null && selectionRange.b() != null)
+            if (selectionRange.GetStart() != null && selectionRange.GetEnd() != null)
             {
                 DateTime date;
-                date = (DateTime)selectionRange.a();
-                while (JNSBA.CompareDates(date, selectionRange.b()) <= 0)
+                date = (DateTime)selectionRange.GetStart();
+                while (GridUtilities.CompareDates(date, selectionRange.GetEnd()) <= 0)
                 {
-                    JNSAA day = GetDayForDate(date);
+                    CalendarDay day = GetDayForDate(date);
                     if (day != null)
                     {
                         day.Selected = true;
@@ -1432,10 +1432,10 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 case Keys.Return:
                 case Keys.F4:
                 case Keys.Alt | Keys.Up:
-                    g(false);
+                    CloseDropDown(false);
                     break;
                 case Keys.Escape:
-                    g(true);
+                    CloseDropDown(true);
                     break;
                 // Tab is reported as not handled, so it goes on to normal focus processing.
                 case Keys.Tab:
@@ -1512,7 +1512,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // processing runs.
             if (msg.Msg == 31)
             {
-                g(true);
+                CloseDropDown(true);
                 base.WndProc(ref msg);
                 return;
             }
@@ -1535,7 +1535,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         {
             if (Visible)
             {
-                JNSBA.SetCapture(this, true);
+                GridUtilities.SetCapture(this, true);
             }
             if (focusTimer != null)
             {
@@ -1546,21 +1546,21 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
         private IntPtr previousParent;
-        internal void a(Rectangle ownerBounds, JNSU owner)
+        internal void a(Rectangle ownerBounds, IDropDownOwner owner)
         {
-            bgg = true;
+            droppedDown = true;
             dropDownOwner = owner;
-            // i() remeasures the layout before Width is read below, so the popup is placed using
+            // Measure() remeasures the layout before Width is read below, so the popup is placed using
             // its current size.
-            i();
-            r();
+            Measure();
+            LayOutMonths();
             // The popup's right edge sits 3 px left of the owner's right edge, and its top sits 1
             // px below the owner.
             int left = ownerBounds.Right - Width - 3;
             int top = ownerBounds.Bottom + 1;
-            // The handle returned by JNSDJ.gwb is kept so that h can pass it back to JNSDJ.gwb
+            // The handle returned by NativeMethods.SetParent is kept so that HideDropDown can pass it back to NativeMethods.SetParent
             // when the drop-down closes. h then resets it to zero.
-            previousParent = JNSDJ.gwb(Handle, IntPtr.Zero);
+            previousParent = NativeMethods.SetParent(Handle, IntPtr.Zero);
             Point location = new Point(left, top);
             // Horizontal clamping keeps the popup inside the virtual screen, which spans all
             // monitors. The right-edge check runs first, so a popup wider than the screen ends up
@@ -1596,20 +1596,20 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 }
             }
             Location = location;
-            JNSDJ.a(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+            NativeMethods.SetWindowPos(Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
             Visible = true;
             Update();
         }
 
-        internal void g(bool cancel)
+        internal void CloseDropDown(bool cancel)
         {
-            // Only an open drop-down (bgg true) is closed. Repeated calls from mouse, keys and
+            // Only an open drop-down (droppedDown true) is closed. Repeated calls from mouse, keys and
             // window messages therefore notify the owner at most once.
-            if (!bgg)
+            if (!droppedDown)
             {
                 return;
             }
-            h(cancel);
+            HideDropDown(cancel);
             if (dropDownOwner != null)
             {
                 // The owner is told after the popup is hidden. The reference is cleared, so the
@@ -1619,14 +1619,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        internal void h(bool cancel)
+        internal void HideDropDown(bool cancel)
         {
-            // bgg is cleared before Hide, so any call to g reached while hiding finds the
+            // droppedDown is cleared before Hide, so any call to CloseDropDown reached while hiding finds the
             // drop-down already closed.
-            bgg = false;
+            droppedDown = false;
             Hide();
-            JNSDJ.gwb(Handle, previousParent);
-            JNSBA.SetCapture(this, false);
+            NativeMethods.SetParent(Handle, previousParent);
+            GridUtilities.SetCapture(this, false);
             previousParent = IntPtr.Zero;
         }
 

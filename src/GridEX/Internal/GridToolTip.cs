@@ -5,29 +5,29 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// The grid's tool tip for cells and headers: bya is the place asked for, bxj the bounds of the
+	/// The grid's tool tip for cells and headers: Location is the place asked for, ItemBounds the bounds of the
 	/// item it tells about.
 	/// </summary>
-	internal class JNSCE : IDisposable
+	internal class GridToolTip : IDisposable
 	{
 		private GridEX gridEX;
 		private ToolTip toolTip = new ToolTip();
-		internal Point bya;
-		internal Rectangle bxj;
+		internal Point Location;
+		internal Rectangle ItemBounds;
 		private bool multiline;
 		private Size maximumSize;
 
-		internal JNSCE(GridEX gridEX)
+		internal GridToolTip(GridEX gridEX)
 		{
 			this.gridEX = gridEX;
 		}
 
-		internal void a(bool multiline)
+		internal void SetMultiline(bool multiline)
 		{
 			this.multiline = multiline;
 		}
 
-		internal void a(Size maximumSize)
+		internal void SetMaximumSize(Size maximumSize)
 		{
 			this.maximumSize = maximumSize;
 		}
@@ -35,19 +35,19 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Shows text beside the item (an empty text hides the tip).
 		/// </summary>
-		internal void a(string text)
+		internal void Show(string text)
 		{
 			if (text == null || text.Length == 0)
 			{
-				this.d();
+				this.Hide();
 				return;
 			}
-			Point p = this.bya.IsEmpty ? new Point(this.bxj.Left, this.bxj.Bottom) : this.bya;
+			Point p = this.Location.IsEmpty ? new Point(this.ItemBounds.Left, this.ItemBounds.Bottom) : this.Location;
 			p = this.gridEX.PointToClient(p);
 			this.toolTip.Show(text, this.gridEX, p);
 		}
 
-		internal void d()
+		internal void Hide()
 		{
 			this.toolTip.Hide(this.gridEX);
 		}

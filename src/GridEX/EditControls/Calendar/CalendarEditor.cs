@@ -7,14 +7,14 @@ using Janus.Windows.GridEX.EditControls;
 using Janus.Windows.Common;
 namespace Janus.Windows.GridEX.EditControls.Calendar 
 {
-internal class JNSW : JNSV
+internal class CalendarEditor : DropDownEditorBase
 {
-	private JNSX calendar;
+	private CalendarControl calendar;
 
 	/// <summary>
 	/// Occurs when <see cref="SelectedDate"/> change.
 	/// </summary>
-	private JNSAD dateSelected;
+	private DateSelectedEventHandler dateSelected;
 	private object selectedValue;
 	private bool modified;
 
@@ -22,9 +22,9 @@ internal class JNSW : JNSV
 	private string formatString = "";
 	private bool reformatting = false;
 
-	public JNSW()
+	public CalendarEditor()
 	{
-		this.formatProvider = JNSBA.GetCurrentCulture();
+		this.formatProvider = GridUtilities.GetCurrentCulture();
 		this.SetStyle(ControlStyles.DoubleBuffer, true);
 		this.InitializeCalendar();
 		this.DropDownStyle = EditStyle.Combo;
@@ -34,12 +34,12 @@ internal class JNSW : JNSV
 		this.calendar = this.CreateCalendar();
 		this.calendar.a("");
 		this.calendar.b("");
-		this.calendar.bfz = this.GetColorScheme();
+		this.calendar.ColorScheme = this.GetColorScheme();
 		this.calendar.Visible = false;
 	}
 	
-	private JNSX CreateCalendar(){
-		return new JNSX();
+	private CalendarControl CreateCalendar(){
+		return new CalendarControl();
 	}
 	
 	/// <summary>
@@ -79,14 +79,14 @@ internal class JNSW : JNSV
 	/// </summary>
 	protected override void OnDropHide(bool cancel)
 	{
-		JNSBA.FocusControl(this);
+		GridUtilities.FocusControl(this);
 		if (!cancel){
-			if (this.calendar.y() == null){
+			if (this.calendar.GetValue() == null){
 				this.SelectedDate = null;
 				this.Text = "";
 			}
-			else if (this.selectedValue == null || ((DateTime)this.selectedValue).Date != (DateTime)this.calendar.y()) {
-				DateTime date = (DateTime)this.calendar.y();
+			else if (this.selectedValue == null || ((DateTime)this.selectedValue).Date != (DateTime)this.calendar.GetValue()) {
+				DateTime date = (DateTime)this.calendar.GetValue();
 				// Keeps the time of day of the old value. For example, 10:30 on the 3rd, then
 				// picking the 7th, gives 10:30 on the 7th. With no old value the time is midnight.
 				if (this.selectedValue != null)
@@ -95,10 +95,10 @@ internal class JNSW : JNSV
 					
 				this.SetSelection(Text.Length, 0);
 				// The event carries the bare calendar date, without the time kept in SelectedDate.
-				this.OnDateSelected(new JNSAC((DateTime)this.calendar.y()));
+				this.OnDateSelected(new DateSelectedEventArgs((DateTime)this.calendar.GetValue()));
 			}
 		}
-		this.calendar.g(cancel);
+		this.calendar.CloseDropDown(cancel);
 		base.OnDropHide(cancel);
 	}
 	
@@ -129,32 +129,32 @@ internal class JNSW : JNSV
 		else{
 			this.calendar.c(DateTime.Today);
 		}
-		this.calendar.a(this.bfp);
+		this.calendar.a(this.SelectedFormatStyle);
 		this.calendar.a(rectangle, this);
-		JNSBA.SetCapture(this.calendar, setCapture);
+		GridUtilities.SetCapture(this.calendar, setCapture);
 	}
 	
 	protected override void OnMouseUp(MouseEventArgs me) {
 		base.OnMouseUp (me);
 		if (DroppedDown)
-			JNSBA.SetCapture(this.calendar, true);
+			GridUtilities.SetCapture(this.calendar, true);
 	}
 	
 	
 	/// <summary>
 	/// Produces when <see cref="SelectedDate"/> changes.
 	/// </summary>
-	internal event JNSAD DateSelected
+	internal event DateSelectedEventHandler DateSelected
 	{
 		add {
-			this.dateSelected =  (JNSAD)Delegate.Combine(this.dateSelected, value);
+			this.dateSelected =  (DateSelectedEventHandler)Delegate.Combine(this.dateSelected, value);
 		}
 		remove {
-			this.dateSelected =  (JNSAD)Delegate.Remove(this.dateSelected, value);
+			this.dateSelected =  (DateSelectedEventHandler)Delegate.Remove(this.dateSelected, value);
 		}
 	}
 
-	protected internal virtual void OnDateSelected(JNSAC e)
+	protected internal virtual void OnDateSelected(DateSelectedEventArgs e)
 	{
 		if (this.dateSelected != null)
 			this.dateSelected(this, e);
@@ -200,7 +200,7 @@ internal class JNSW : JNSV
 	/// Loads a value without counting it as a user edit. modified is cleared after the Text change,
 	/// because OnTextChanged always sets it.
 	/// </summary>
-	internal void b(object value){
+	internal void LoadValue(object value){
 		if (value is string){
 			this.Text = (string)value;
 			this.modified = false;
@@ -233,7 +233,7 @@ internal class JNSW : JNSV
 		// Stops OnTextChanged from raising OnChange for a display-only reformat. modified is still
 		// set.
 		this.reformatting = true;
-		if (JNSBA.IsNullOrDBNull(this.selectedValue))
+		if (GridUtilities.IsNullOrDBNull(this.selectedValue))
 			base.Text = "";
 		else if (this.formatString.Length > 0)
 			base.Text = ((DateTime)this.selectedValue).ToString(this.formatString, this.formatProvider);
@@ -328,7 +328,7 @@ internal class JNSW : JNSV
 	protected override void OnControlStyleChanged()
 	{
 		if (this.calendar != null){
-			this.calendar.bfz = this.GetColorScheme();
+			this.calendar.ColorScheme = this.GetColorScheme();
 			if (this.GetColorScheme() != null && this.GetColorScheme().ccn is Control)
 				calendar.Font = ((Control)this.GetColorScheme().ccn).Font;
 		}

@@ -6,19 +6,19 @@ using System.Windows.Forms;
 namespace Janus.Windows.GridEX.Internal
 {
 	/// <summary>
-	/// One laid-out row of the grid: byx holds its items (JNSCK) in drawing order, bzd its bounds,
-	/// bza its height, byy its table, bze the grid row it shows, bzc its kind and e its row
+	/// One laid-out row of the grid: Items holds its items (LayoutItem) in drawing order, Bounds its bounds,
+	/// Height its height, Table its table, GridEXRow the grid row it shows, rowType its kind and Position its row
 	/// position.
 	/// </summary>
-	internal class JNSCJ
+	internal class LayoutRow
 	{
-		internal ArrayList byx = new ArrayList();
-		internal GridEXTable byy;
-		internal LayoutRowType bzc;
-		internal Rectangle bzd;
-		internal int bza;
-		internal GridEXRow bze;
-		internal int e = GridEX.emptyCurrentRow;
+		internal ArrayList Items = new ArrayList();
+		internal GridEXTable Table;
+		internal LayoutRowType rowType;
+		internal Rectangle Bounds;
+		internal int Height;
+		internal GridEXRow GridEXRow;
+		internal int Position = GridEX.emptyCurrentRow;
 
 		/// <summary>
 		/// Whether the row draws a top border (the first row under the headers).
@@ -27,28 +27,28 @@ namespace Janus.Windows.GridEX.Internal
 
 		internal LayoutRowType RowType
 		{
-			get { return this.bzc; }
+			get { return this.rowType; }
 		}
 
 		internal Rectangle GetRowRect()
 		{
-			return this.bzd;
+			return this.Bounds;
 		}
 
-		internal JNSCJ(GridEXTable table, LayoutRowType type)
+		internal LayoutRow(GridEXTable table, LayoutRowType type)
 		{
-			this.byy = table;
-			this.bzc = type;
+			this.Table = table;
+			this.rowType = type;
 		}
 
 		/// <summary>
 		/// The right edge of the first frozenColumns cells, measured from the row's left.
 		/// </summary>
-		internal int a(int frozenColumns)
+		internal int GetFrozenColumnsRight(int frozenColumns)
 		{
-			int right = this.bzd.X;
+			int right = this.Bounds.X;
 			int count = 0;
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.Items)
 			{
 				if (count >= frozenColumns)
 					break;
@@ -64,10 +64,10 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The rectangle of the row's cells area (the row bounds less its row header).
 		/// </summary>
-		internal Rectangle gqq()
+		internal Rectangle GetCellsRect()
 		{
-			Rectangle r = this.bzd;
-			foreach (JNSCK item in this.byx)
+			Rectangle r = this.Bounds;
+			foreach (LayoutItem item in this.Items)
 			{
 				if (item.ItemType == LayoutItemType.RowHeader)
 				{
@@ -84,16 +84,16 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void SetTop(int y)
 		{
-			int dy = y - this.bzd.Y;
+			int dy = y - this.Bounds.Y;
 			if (dy == 0)
 				return;
-			this.bzd.Y += dy;
-			foreach (JNSCK item in this.byx)
+			this.Bounds.Y += dy;
+			foreach (LayoutItem item in this.Items)
 			{
 				item.Bounds.Y += dy;
 				// A cell's buttons move with it.
 				if (item.ChildItems != null)
-					foreach (JNSCK button in item.ChildItems)
+					foreach (LayoutItem button in item.ChildItems)
 						button.Bounds.Y += dy;
 			}
 		}
@@ -106,9 +106,9 @@ namespace Janus.Windows.GridEX.Internal
 			return bounds;
 		}
 
-		internal JNSCK GetColumnElement(GridEXColumn column)
+		internal LayoutItem GetColumnElement(GridEXColumn column)
 		{
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.Items)
 			{
 				if (item.Column == column && (item.ItemType == LayoutItemType.Cell || item.ItemType == LayoutItemType.ColumnHeader || item.ItemType == LayoutItemType.FilterRowCell || item.ItemType == LayoutItemType.TotalRowCell || item.ItemType == LayoutItemType.GroupTotalCell || item.ItemType == LayoutItemType.CardCell))
 					return item;
@@ -119,12 +119,12 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Releases the items' references once the layout is no longer needed.
 		/// </summary>
-		internal void gqr()
+		internal void ReleaseReferences()
 		{
-			foreach (JNSCK item in this.byx)
+			foreach (LayoutItem item in this.Items)
 				item.ReleaseReferences();
-			this.byx.Clear();
-			this.bze = null;
+			this.Items.Clear();
+			this.GridEXRow = null;
 		}
 	}
 }

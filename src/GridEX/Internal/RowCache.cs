@@ -7,13 +7,13 @@ namespace Janus.Windows.GridEX.Internal
 	/// The grid's cache of GridEXRow objects by their internal row, so a row keeps its cells,
 	/// styles and state while it is shown. A refresh drops the rows no longer in the list.
 	/// </summary>
-	internal class JNSDE : IEnumerable
+	internal class RowCache : IEnumerable
 	{
 		private GridEX gridEX;
 		private Hashtable rows = new Hashtable();
 		private int updating;
 
-		internal JNSDE(GridEX gridEX)
+		internal RowCache(GridEX gridEX)
 		{
 			this.gridEX = gridEX;
 		}
@@ -26,7 +26,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// The cached grid row of record, or null.
 		/// </summary>
-		internal GridEXRow a(JNSBF record)
+		internal GridEXRow FindRow(InternalRow record)
 		{
 			return record == null ? null : (GridEXRow)this.rows[record];
 		}
@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Caches row under its internal row.
 		/// </summary>
-		internal void a(GridEXRow row)
+		internal void Add(GridEXRow row)
 		{
 			if (row != null && row.JNSBF != null)
 				this.rows[row.JNSBF] = row;
@@ -74,18 +74,18 @@ namespace Janus.Windows.GridEX.Internal
 			ArrayList gone = new ArrayList();
 			foreach (DictionaryEntry entry in this.rows)
 			{
-				JNSBF record = (JNSBF)entry.Key;
+				InternalRow record = (InternalRow)entry.Key;
 				if (record.RowsOwner == null)
 					gone.Add(record);
 			}
-			foreach (JNSBF record in gone)
+			foreach (InternalRow record in gone)
 				this.rows.Remove(record);
 		}
 
 		/// <summary>
 		/// Marks every cached row for formatting again.
 		/// </summary>
-		internal void d()
+		internal void InvalidateFormatting()
 		{
 			foreach (GridEXRow row in this.rows.Values)
 				row.IsFormatted = false;
@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Clears the cells' cached texts and images (of the rows still in the lists).
 		/// </summary>
-		internal void c()
+		internal void ClearCellCaches()
 		{
 			this.Refresh();
 			foreach (GridEXRow row in this.rows.Values)
@@ -109,7 +109,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Releases every cached row (the grid is being disposed).
 		/// </summary>
-		internal void b()
+		internal void ReleaseAll()
 		{
 			ArrayList rows = new ArrayList(this.rows.Values);
 			this.rows.Clear();
@@ -120,7 +120,7 @@ namespace Janus.Windows.GridEX.Internal
 		/// <summary>
 		/// Clears the formatting of the rows before a new layout.
 		/// </summary>
-		internal void gus()
+		internal void ResetFormatStyles()
 		{
 			foreach (GridEXRow row in this.rows.Values)
 				row.ResetFormatStyles();
