@@ -107,7 +107,7 @@ namespace Janus.Windows.GridEX
             {
                 if (currentColumn.ActAsSelector)
                 {
-					currentRow.IsChecked = (bool)ciy.ConvertedValue;
+					currentRow.IsChecked = (bool)currentEditControl.ConvertedValue;
 					
                 }
                 else
@@ -160,7 +160,7 @@ namespace Janus.Windows.GridEX
 		
 		private void EditControl_ValueListSelectedValueChanged(object sender,EventArgs e)
 		{
-			if (sender == ciy)
+			if (sender == currentEditControl)
 			{
 				invalidateRow(this.currentRow);
 			}
@@ -338,18 +338,18 @@ namespace Janus.Windows.GridEX
             cjf = true;
             if (!cjb)
             {
-				EditControlHost editControl = this.ciy ;
+				EditControlHost editControl = this.currentEditControl ;
                 Control editButton = null;
-                if (this.ciy != null && currentColumn != null && currentColumn.EditType == EditType.Custom)
+                if (this.currentEditControl != null && currentColumn != null && currentColumn.EditType == EditType.Custom)
                 {
-                    editButton = ciy.EditControl;
+                    editButton = currentEditControl.EditControl;
                 }
                 EditMode currentEditMode = EditMode;
                 if (!e.Cancel && coz && this.DataChanged)
                 {
                     if (!this.UpdateData())
                     {
-                        ciy = editControl;
+                        currentEditControl = editControl;
                         if (editButton != null && !editButton.IsDisposed)
                         {
                             // For custom editors the edit control is placed above the grid's top
@@ -366,7 +366,7 @@ namespace Janus.Windows.GridEX
                         }
                         e.Cancel = true;
                     }
-                    else if (editControl != null && ciy == null)
+                    else if (editControl != null && currentEditControl == null)
                     {
                         EndEditControl(editControl);
                     }
@@ -795,13 +795,13 @@ set{this.cjc = value ;}
         /// </summary>
         private bool AcceptEdit(bool throwOnParseErrors)
         {
-            if (ciy != null)
+            if (currentEditControl != null)
             {
-                Janus.Windows.GridEX.EditControls.EditControlHost locale= this.ciy;
-                // ciy is cleared before any event is raised. Anything those events reach that
+                Janus.Windows.GridEX.EditControls.EditControlHost locale= this.currentEditControl;
+                // currentEditControl is cleared before any event is raised. Anything those events reach that
                 // calls AcceptEdit again therefore finds no active editor and returns true at
-                // once. Every path that keeps the editor open puts locale back into ciy.
-                ciy = null;
+                // once. Every path that keeps the editor open puts locale back into currentEditControl.
+                currentEditControl = null;
                 
                 if (currentRow != null && currentRow.JNSBF != null && currentColumn != null)
                 {
@@ -824,8 +824,8 @@ set{this.cjc = value ;}
                         }
                         if (args.CancelUpdate && throwOnParseErrors)
                         {
-                            ciy =locale;
-                            GridUtilities.FocusControl(ciy);
+                            currentEditControl =locale;
+                            GridUtilities.FocusControl(currentEditControl);
                             return false;
                         }
 						
@@ -850,10 +850,10 @@ set{this.cjc = value ;}
                                         switch (inputMaskErrorArgs.Action)
                                         {
                                             case InputMaskErrorAction.CancelUpdate:
-                                                ciy = locale;
+                                                currentEditControl = locale;
                                                 // Se vuelve a poner el focus en edit control
                                                 // que perdio en el InputMaskError
-                                                GridUtilities.FocusControl(ciy);
+                                                GridUtilities.FocusControl(currentEditControl);
                                                 return false;
                                             case InputMaskErrorAction.DiscardChanges:
                                                 // DiscardChanges clears throwOnParseErrors. The
@@ -904,19 +904,19 @@ set{this.cjc = value ;}
                                     text = GridUtilities.ToStringOrEmpty(locale.ConvertedValue );
                                 }
 
-                                // ciy is restored before NotInList so that a cancel leaves the
+                                // currentEditControl is restored before NotInList so that a cancel leaves the
                                 // editor active and focusable. Without a cancel it is cleared
                                 // again and the editor's currency manager is restored.
-                                ciy = locale;
+                                currentEditControl = locale;
                                 NotInListEventArgs notInListArgs = new NotInListEventArgs(locale.Column,
                                     text, true);
                                 OnNotInList(notInListArgs);
                                 if (notInListArgs.Cancel)
                                 {
-                                    GridUtilities.FocusControl(ciy);
+                                    GridUtilities.FocusControl(currentEditControl);
                                     return false;
                                 }
-                                ciy = null;
+                                currentEditControl = null;
                                 locale.RestoreCurrencyManager();
                             }
 
@@ -1097,11 +1097,11 @@ set{this.cjc = value ;}
                                             {
                                                 case Janus.Windows.GridEX.InvalidValueAction.CancelUpdate:
                                                     HandleError(e, false);
-                                                    ciy = locale;
+                                                    currentEditControl = locale;
                                                     return false;
                                                 case Janus.Windows.GridEX.InvalidValueAction.CancelUpdateAndShowErrorMessage:
                                                     HandleError(e, true);
-                                                    ciy = locale;
+                                                    currentEditControl = locale;
                                                     return false;
                                                 case Janus.Windows.GridEX.InvalidValueAction.DiscardChangesAndShowErrorMessage:
                                                     HandleError(e, true);
@@ -1156,8 +1156,8 @@ set{this.cjc = value ;}
                                                 locale.SetDataSource(args.Value);
                                             }
                                             catch { }
-                                            ciy = locale;
-                                            GridUtilities.FocusControl(ciy);
+                                            currentEditControl = locale;
+                                            GridUtilities.FocusControl(currentEditControl);
                                             return false;
                                         }
                                         // Both Discard variants leave the cell unchanged, except
@@ -1189,8 +1189,8 @@ set{this.cjc = value ;}
                                         locale.SetDataSource(args.Value);
                                     }
                                     catch { }
-                                    ciy = locale;
-                                    GridUtilities.FocusControl(ciy);
+                                    currentEditControl = locale;
+                                    GridUtilities.FocusControl(currentEditControl);
                                     return false;
                                 }
                             }
@@ -1208,13 +1208,13 @@ set{this.cjc = value ;}
         }
 
         /// <summary>
-        /// ciy is cleared first. The grid takes focus back only if focus was inside it. Handlers
+        /// currentEditControl is cleared first. The grid takes focus back only if focus was inside it. Handlers
         /// are removed before Hide, so events raised while hiding do not reach the grid.
         /// EditModeChanged is skipped if a handler opened a new editor.
         /// </summary>
         private void EndEditControl(Janus.Windows.GridEX.EditControls.EditControlHost locale)
         {
-            ciy = null;
+            currentEditControl = null;
             if (base.ContainsFocus)
                 Focus();
             if (locale.Column.EditType == EditType.Custom)
@@ -1230,7 +1230,7 @@ set{this.cjc = value ;}
             UnbindEditControl(locale);
             locale.Hide();
             locale = null;
-            if (ciy == null)
+            if (currentEditControl == null)
                 OnEditModeChanged(EventArgs.Empty);
             
         }
@@ -1271,28 +1271,28 @@ set{this.cjc = value ;}
         /// </summary>
         private void BindEditControl()
         {
-            if (ciy != null)
+            if (currentEditControl != null)
             {
-                ciy.GotFocus += new EventHandler(ToolTip_GotFocus);
-                ciy.LostFocus += new EventHandler(ToolTip_LostFocus);
-                ciy.MouseWheel += new MouseEventHandler(EditControl_MouseWheel);
+                currentEditControl.GotFocus += new EventHandler(ToolTip_GotFocus);
+                currentEditControl.LostFocus += new EventHandler(ToolTip_LostFocus);
+                currentEditControl.MouseWheel += new MouseEventHandler(EditControl_MouseWheel);
   
-                ciy.AddOnKeyDown(new EventHandler(EditControl_OnKeyDown));
-                ciy.AddOnValidateString(new Janus.Windows.GridEX.EditControls.ValidateStringEventHandler(EditControl_ValidateString));
-                ciy.AddValueListSelectedValueChanged(new EventHandler(EditControl_ValueListSelectedValueChanged));
-                ciy.AddValueChanged(new EventHandler(OnEditControlChanged));
+                currentEditControl.AddOnKeyDown(new EventHandler(EditControl_OnKeyDown));
+                currentEditControl.AddOnValidateString(new Janus.Windows.GridEX.EditControls.ValidateStringEventHandler(EditControl_ValidateString));
+                currentEditControl.AddValueListSelectedValueChanged(new EventHandler(EditControl_ValueListSelectedValueChanged));
+                currentEditControl.AddValueChanged(new EventHandler(OnEditControlChanged));
 
-                ciy.KeyPress += new KeyPressEventHandler(EditControl_KeyPress);
-                ciy.KeyDown += new KeyEventHandler(EditControl_KeyDown);
-                ciy.KeyUp += new KeyEventHandler(EditControl_KeyUp);
-                ciy.MouseDown += new MouseEventHandler(onMouseDown);
-                ciy.MouseUp += new MouseEventHandler(onMouseUp);
-                ciy.MouseMove += new MouseEventHandler(onMouseMove);
+                currentEditControl.KeyPress += new KeyPressEventHandler(EditControl_KeyPress);
+                currentEditControl.KeyDown += new KeyEventHandler(EditControl_KeyDown);
+                currentEditControl.KeyUp += new KeyEventHandler(EditControl_KeyUp);
+                currentEditControl.MouseDown += new MouseEventHandler(onMouseDown);
+                currentEditControl.MouseUp += new MouseEventHandler(onMouseUp);
+                currentEditControl.MouseMove += new MouseEventHandler(onMouseMove);
 
-                ciy.Click += new EventHandler(this.onClick);
-                ciy.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
-                ciy.DropDown += new EventHandler(EditBox_DropDown);
-                ciy.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
+                currentEditControl.Click += new EventHandler(this.onClick);
+                currentEditControl.DoubleClick += new EventHandler(this.EditControl_DoubleClick);
+                currentEditControl.DropDown += new EventHandler(EditBox_DropDown);
+                currentEditControl.DropDownHide += new EventHandler<Janus.Windows.GridEX.EditControls.EditorDropDownHideEventArgs>(editControlDropDownHide);
             }
         }
 
@@ -1310,7 +1310,7 @@ set{this.cjc = value ;}
                     cjg = value;
                     // Turning AutoEdit on opens an editor at once if none is active. Turning it
                     // off leaves any open editor as it is.
-                    if (cjg && ciy == null)
+                    if (cjg && currentEditControl == null)
                     {
                         startEditing(false, '\0' ,false);
                     }

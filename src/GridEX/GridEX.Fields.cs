@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 		private int chj;
 		private int chp = -1;
 		private int chq;
-		private EditControls.EditControlHost ciy;
+		private EditControls.EditControlHost currentEditControl;
 		private EditControls.EditControlHost cja;
 		private Timer ciz;
 		private bool cjb;

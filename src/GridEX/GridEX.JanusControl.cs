@@ -246,8 +246,8 @@ namespace Janus.Windows.GridEX
 			if (this.EditMode != EditMode.EditOff)
 				this.startEditing(false, '\0', false);
 
-			if (ciy != null)
-				ciy.SelectAll();
+			if (currentEditControl != null)
+				currentEditControl.SelectAll();
 		}
 		#endregion
 
@@ -612,7 +612,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				return ciy != null && ciy.IsDroppedDown();
+				return currentEditControl != null && currentEditControl.IsDroppedDown();
 			}
 			set
 			{
@@ -620,12 +620,12 @@ namespace Janus.Windows.GridEX
 				{
 					EnsureVisible();
 					this.startEditing(false, '\0', false);
-					if (ciy != null)
+					if (currentEditControl != null)
 					{
-						ciy.SetDroppedDown(value);
+						currentEditControl.SetDroppedDown(value);
 						if (Control.MouseButtons == MouseButtons.None)
 						{
-							Control editControl = ciy.GetDropControl();
+							Control editControl = currentEditControl.GetDropControl();
 							if (editControl != null && !editControl.Capture)
 								GridUtilities.SetCapture(editControl, true);
 						}
@@ -877,7 +877,7 @@ namespace Janus.Windows.GridEX
 
 					return item.Owner.GridEXRow.RowType != RowType.FilterRow || item.Owner.GridEXRow == currentRow;
 				case CellButtonDisplayMode.EditingCell:
-					if (ciy != null && ciz == null)
+					if (currentEditControl != null && ciz == null)
 						return item.Owner.GridEXRow == currentRow && item.Column == currentColumn;
 
 					return currentColumn != null && currentColumn.EditType == EditType.NoEdit && item.Owner.GridEXRow == currentRow && item.Column == currentColumn;

@@ -53,9 +53,9 @@ namespace Janus.Windows.GridEX
 				if (e.KeyCode == System.Windows.Forms.Keys.Down && e.Alt)
 				{
 					this.startEditing(false, '\0', false);
-					if (this.ciy != null)
+					if (this.currentEditControl != null)
 					{
-						this.ciy.ShowDropDown();
+						this.currentEditControl.ShowDropDown();
 					}
 					return;
 				}
@@ -182,9 +182,9 @@ namespace Janus.Windows.GridEX
 						if (e.KeyCode == e.KeyData)
 						{
 							this.startEditing(false, '\0', false);
-							if (this.ciy != null)
+							if (this.currentEditControl != null)
 							{
-								this.ciy.ShowDropDown();
+								this.currentEditControl.ShowDropDown();
 							}
 
 							e.Handled = true;
@@ -534,7 +534,7 @@ namespace Janus.Windows.GridEX
 		protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
-			if (ciy == null && !e.Handled)
+			if (currentEditControl == null && !e.Handled)
 			{
 				if (currentRow != null)
 				{
@@ -558,19 +558,19 @@ namespace Janus.Windows.GridEX
 					}
 				}
 				// A printable non-search key starts an edit seeded with that character and
-				// forwards it to ciy. Exceptions from SetSearchText are swallowed.
+				// forwards it to currentEditControl. Exceptions from SetSearchText are swallowed.
 				if (!IsSearchKey(e.KeyChar))
 				{
 					if (!char.IsControl(e.KeyChar))
 					{
 						this.startEditing(false, e.KeyChar, false);
-						if (ciy != null)
+						if (currentEditControl != null)
 						{
 							if (!char.IsControl(e.KeyChar))
 							{
 								try
 								{
-									this.ciy.SetSearchText(e.KeyChar);
+									this.currentEditControl.SetSearchText(e.KeyChar);
 								}
 								catch
 								{

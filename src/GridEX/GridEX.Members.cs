@@ -750,7 +750,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private Control EditTextBox
 		{
-			get { return this.ciy == null ? null : this.ciy.EditControl; }
+			get { return this.currentEditControl == null ? null : this.currentEditControl.EditControl; }
 		}
 
 		/// <summary>
@@ -978,7 +978,7 @@ namespace Janus.Windows.GridEX
 			// arrow acts on the cell's editor, a column button clicks when released over it.
 			if (e.Button == MouseButtons.Left && (item.ItemType == LayoutItemType.CellColumnButton || item.ItemType == LayoutItemType.CellDropDownButton || item.ItemType == LayoutItemType.CellUpButton || item.ItemType == LayoutItemType.CellDownButton))
 			{
-				if (this.ciy == null || this.currentRow != item.Owner.GridEXRow || this.currentColumn != item.Column)
+				if (this.currentEditControl == null || this.currentRow != item.Owner.GridEXRow || this.currentColumn != item.Column)
 				{
 					if (!this.a(item, true))
 						return;

@@ -853,9 +853,9 @@ namespace Janus.Windows.GridEX
 		internal void UpdateEditControls(GridEXRow row)
 		{
 			if (currentRow != null && row.DataRow == currentRow.DataRow && currentColumn != null && currentColumn.ActAsSelector &&
-				ciy != null)
+				currentEditControl != null)
 			{
-				ciy.SetValue(row.IsChecked);
+				currentEditControl.SetValue(row.IsChecked);
 			}
 
 			OnCurrentEditRowChanged(row, true);
@@ -977,9 +977,9 @@ namespace Janus.Windows.GridEX
 				fieldChooser.Invalidate(true);
 			}
 
-			if (ciy != null)
+			if (currentEditControl != null)
 			{
-				ciy.setWindowsStyle((ThemedAreas & ThemedArea.EditControls) != 0);
+				currentEditControl.setWindowsStyle((ThemedAreas & ThemedArea.EditControls) != 0);
 			}
 		}
 

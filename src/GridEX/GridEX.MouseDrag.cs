@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (this.CurrentCellDroppedDown)
 			{
-				Control dropDown = this.ciy.GetDropControl();
+				Control dropDown = this.currentEditControl.GetDropControl();
 				if (dropDown != null && !dropDown.Capture)
 				{
 					GridUtilities.SetCapture(dropDown, true);
@@ -166,14 +166,14 @@ namespace Janus.Windows.GridEX
 			permission.Assert();
 			try
 			{
-				if (this.ciy != null && this.ciz == null)
+				if (this.currentEditControl != null && this.ciz == null)
 				{
 					this.ao();
-					if (this.ciy.Visible)
+					if (this.currentEditControl.Visible)
 					{
-						if (!this.ciy.ContainsFocus)
+						if (!this.currentEditControl.ContainsFocus)
 						{
-							this.ciy.FocusEditor();
+							this.currentEditControl.FocusEditor();
 						}
 					}
 					else

@@ -288,19 +288,19 @@ namespace Janus.Windows.GridEX
         {
             // On the first GotFocus of a session, chh is set and the base event is raised, so
             // GotFocus fires only once until OnLostFocus clears chh. Later calls only move focus
-            // on to ciy. chg is true only while the focus call runs.
+            // on to currentEditControl. chg is true only while the focus call runs.
             if (!chh)
             {
                 chh = true;
 
                 base.OnGotFocus(e);
 
-                if (ciy != null && ciy.Visible)
+                if (currentEditControl != null && currentEditControl.Visible)
                 {
-                    if (!ciy.Focused)
+                    if (!currentEditControl.Focused)
                     {
                         chg = true;
-                        GridUtilities.FocusControl(ciy);
+                        GridUtilities.FocusControl(currentEditControl);
                         chg = false;
                     }
                 }
@@ -311,10 +311,10 @@ namespace Janus.Windows.GridEX
                 return;
             }
 
-            if (ciy != null && ciy.Visible)
+            if (currentEditControl != null && currentEditControl.Visible)
             {
                 chg = true;
-                GridUtilities.FocusControl(ciy);
+                GridUtilities.FocusControl(currentEditControl);
                 chg = false;
             }
         }
@@ -773,18 +773,18 @@ namespace Janus.Windows.GridEX
                         switch (chi.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
-                                if (ciy != null)
+                                if (currentEditControl != null)
                                 {
                                     // Update paints the pressed button before ButtonPressed runs.
                                     Update();
-                                    ciy.ButtonPressed();
+                                    currentEditControl.ButtonPressed();
                                 }
                                 break;
                             case LayoutItemType.CellDownButton:
                             case LayoutItemType.CellUpButton:
-                                if (ciy != null)
+                                if (currentEditControl != null)
                                 {
-                                    EditControls.UpDownBase udb = ciy.UpDownControl;
+                                    EditControls.UpDownBase udb = currentEditControl.UpDownControl;
                                     if (udb != null)
                                     {
                                         if (chi.ItemType == LayoutItemType.CellDownButton)
@@ -1156,9 +1156,9 @@ namespace Janus.Windows.GridEX
                 {
                     // The up-down control is told about the release only when the mouse is
                     // released over its button.
-                    if (ciy != null && ciy.UpDownControl != null)
+                    if (currentEditControl != null && currentEditControl.UpDownControl != null)
                     {
-                        ciy.UpDownControl.StopRepeat();
+                        currentEditControl.UpDownControl.StopRepeat();
                     }
                 }
                 invalidateRow(MouseDownElement);

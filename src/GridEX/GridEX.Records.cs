@@ -147,13 +147,13 @@ namespace Janus.Windows.GridEX
         }
         private void an()
         {
-            if (ciy != null)
+            if (currentEditControl != null)
             {
-                if (ciy.GetUpDownControl() != null)
+                if (currentEditControl.GetUpDownControl() != null)
                 {
-                    ciy.GetUpDownControl().StopRepeat();
+                    currentEditControl.GetUpDownControl().StopRepeat();
                 }
-                ciy.Hide();
+                currentEditControl.Hide();
             }
         }
         private void ao()
@@ -168,7 +168,7 @@ namespace Janus.Windows.GridEX
         {
             if (ciz != null) return;
 
-            if (ciy != null && currentRow != null && currentColumn != null)
+            if (currentEditControl != null && currentRow != null && currentColumn != null)
             {
                 LayoutItem cell;
                 if (currentRow.RowType == RowType.FilterRow)
@@ -206,24 +206,24 @@ namespace Janus.Windows.GridEX
                             }
                         }
                     }
-                    ciy.PlaceOverCell(bounds, clip);
-                    if (ciy != null)
+                    currentEditControl.PlaceOverCell(bounds, clip);
+                    if (currentEditControl != null)
                     {
-                        ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
+                        currentEditControl.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == RightToLeft.Yes).Width);
                         if (show)
                         {
-                            ciy.Show();
+                            currentEditControl.Show();
                             if (ContainsFocus)
                             {
                                 // chg is true only while focus moves to the editor.
                                 chg = true;
-                                if (!ciy.Focused)
+                                if (!currentEditControl.Focused)
                                 {
-                                    ciy.FocusEditor();
+                                    currentEditControl.FocusEditor();
                                 }
                                 chg = false;
                             }
-                            ciy.Update();
+                            currentEditControl.Update();
                         }
                     }
                 }

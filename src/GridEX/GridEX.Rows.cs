@@ -575,8 +575,8 @@ namespace Janus.Windows.GridEX
                         this.MouseDownElement.IsPressed = true;
                         if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                         {
-                            if (this.ciy != null && this.ciy.GetUpDownControl() != null)
-                                this.ciy.GetUpDownControl().ResumeRepeat();
+                            if (this.currentEditControl != null && this.currentEditControl.GetUpDownControl() != null)
+                                this.currentEditControl.GetUpDownControl().ResumeRepeat();
                         }
                         this.invalidateRow(this.chi);
                     }
@@ -586,8 +586,8 @@ namespace Janus.Windows.GridEX
                     this.MouseDownElement.IsPressed = false;
                     if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
                     {
-                        if (this.ciy != null && this.ciy.GetUpDownControl() != null)
-                            this.ciy.GetUpDownControl().SuspendRepeat();
+                        if (this.currentEditControl != null && this.currentEditControl.GetUpDownControl() != null)
+                            this.currentEditControl.GetUpDownControl().SuspendRepeat();
                     }
                     this.invalidateRow(this.chi);
                 }

@@ -885,7 +885,7 @@ namespace Janus.Windows.GridEX
             }
 
             private void startEditing(bool displayImmediately, char keyChar, bool startTimer) {
-                if (ciy != null || currencyManager == null){ // do not start edit
+                if (currentEditControl != null || currencyManager == null){ // do not start edit
                     return;
                 }
 
@@ -922,15 +922,15 @@ namespace Janus.Windows.GridEX
                         if (cja == null)
                             cja = new EditControls.EditControlHost();
                         cja.PrepareForEdit();
-                        ciy = cja;
-                        ciy.RightToLeft = editCell.Column.RightToLeft;
+                        currentEditControl = cja;
+                        currentEditControl.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
-                            ciy.SetControlStyle(EditorsControlStyle);
+                            currentEditControl.SetControlStyle(EditorsControlStyle);
                         else
-                            ciy.SetControlStyle(axc);
-                        if (Controls.Contains((Control)ciy) == false) {
-                            Controls.Add((Control)ciy);
+                            currentEditControl.SetControlStyle(axc);
+                        if (Controls.Contains((Control)currentEditControl) == false) {
+                            Controls.Add((Control)currentEditControl);
                         }
                         h(false);
                         if (editCell.Column.EditType == EditType.Custom) {
@@ -945,8 +945,8 @@ namespace Janus.Windows.GridEX
                                     img = O().Images[imgIndex];
                                 }
                             }
-                            ciy.StartEdit(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
-                            ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            currentEditControl.StartEdit(this, editCell.Column, style2, val, img, displayImmediately, (Control)null);
+                            currentEditControl.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                         }
                         BindEditControl();
 
@@ -964,18 +964,18 @@ namespace Janus.Windows.GridEX
                         if (editCell.Column.FilterEditType != FilterEditType.SameAsEditType ||
                             editCell.Column.EditType != EditType.NoEdit) {
                             filterEdit(editCell, keyChar, displayImmediately, startTimer);
-                            if (ciy != null) {
-                                ciy.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                            if (currentEditControl != null) {
+                                currentEditControl.SetCellWidth(editCell.RemoveBorders(editCell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                             }
                         }
                     }
                 }
                 
-                if (displayImmediately && ciy != null) {
-                    ciy.StartAtOnce();
+                if (displayImmediately && currentEditControl != null) {
+                    currentEditControl.StartAtOnce();
                 }
 
-                if (ciy != null) {
+                if (currentEditControl != null) {
                     OnEditModeChanged(EventArgs.Empty);
                 }
             }
@@ -999,7 +999,7 @@ namespace Janus.Windows.GridEX
                 }
                 InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style2, initialValue, keyChar);
                 OnInitCustomEdit(e);
-                ciy.StartEdit(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
+                currentEditControl.StartEdit(this, cell.Column, style2, initialValue, cell.GetIcon(O()), false, e.EditControl);
             }
             private void filterEdit(LayoutItem cell, char keyChar, bool displayImmediately, bool startTimer) {
                 if (cell.Column.ActAsSelector) {
@@ -1007,12 +1007,12 @@ namespace Janus.Windows.GridEX
                 }
                 if (cja == null)
                     cja = new EditControls.EditControlHost();
-                ciy = cja;
+                currentEditControl = cja;
                 if (HasEditorsControlStyle)
-                    ciy.SetControlStyle(EditorsControlStyle);
+                    currentEditControl.SetControlStyle(EditorsControlStyle);
                 else
-                    ciy.SetControlStyle(axc);
-                Controls.Add((Control)ciy);
+                    currentEditControl.SetControlStyle(axc);
+                Controls.Add((Control)currentEditControl);
                 GridEXFormatStyle style = GetFilterBarStyle((GridEXTable)null);
                 GridEXFormatStyle style2 = style.Combine(cell.Column.CellStyle);
                 object val = cell.Value;
@@ -1026,12 +1026,12 @@ namespace Janus.Windows.GridEX
                     }
                     InitCustomEditEventArgs e = new InitCustomEditEventArgs(currentRow, cell.Column, style3, val, keyChar);
                     OnInitCustomEdit(e);
-                    ciy.StartFilterEdit(this, cell.Column, style3, val, filterMode, false, e.EditControl);
+                    currentEditControl.StartFilterEdit(this, cell.Column, style3, val, filterMode, false, e.EditControl);
                 }
                 else {
-                    ciy.StartFilterEdit(this, cell.Column, style2, val, filterMode, displayImmediately, (Control)null);
+                    currentEditControl.StartFilterEdit(this, cell.Column, style2, val, filterMode, displayImmediately, (Control)null);
                 }
-                ciy.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
+                currentEditControl.SetCellWidth(cell.RemoveBorders(cell.Bounds, RightToLeft == System.Windows.Forms.RightToLeft.Yes).Width);
                 BindEditControl();
                 if (displayImmediately && startTimer) {
                     createDropDownTimer();
@@ -1048,10 +1048,10 @@ namespace Janus.Windows.GridEX
             }
             #region Delegates
             private void editControlDropDownHide(object sender, EditControls.EditorDropDownHideEventArgs e) {
-                if (sender == ciy) {
+                if (sender == currentEditControl) {
                     MouseDownElement = null;
                     if (currentRow.RowType != RowType.FilterRow) {
-                        OnDropDownHide(new DropDownHideEventArgs(ciy.column, e.IsCancelled()));
+                        OnDropDownHide(new DropDownHideEventArgs(currentEditControl.column, e.IsCancelled()));
                     }
                     else {
                         AcceptEdit();

@@ -251,11 +251,11 @@ namespace Janus.Windows.GridEX
 		{
 			// Only the grid's own editor is handled. The cell is scrolled into view first, and
 			// filter-row editors raise no DropDown event.
-			if (sender == this.ciy)
+			if (sender == this.currentEditControl)
 			{
 				this.EnsureVisible();
 				if (this.currentRow.RowType != RowType.FilterRow)
-					this.OnDropDown(new ColumnActionEventArgs(this.ciy.column));
+					this.OnDropDown(new ColumnActionEventArgs(this.currentEditControl.column));
 			}
 		}
 
@@ -1124,8 +1124,8 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.currentRow != null && value != this.currentRow.DataChanged)
 				{
-					if (this.ciy != null)
-						this.ciy.ChangeDelayed(false);
+					if (this.currentEditControl != null)
+						this.currentEditControl.ChangeDelayed(false);
 
 					if (!this.OnWatchForUpdateData(value) && !value)
 						return;
@@ -1353,7 +1353,7 @@ namespace Janus.Windows.GridEX
 				// The edit mode follows whether an editor exists. Setting EditOff ends the edit
 				// through EndEdit, and setting EditOn calls BeginEditMode. Setting the current
 				// mode does nothing.
-				if (this.ciy != null)
+				if (this.currentEditControl != null)
 					return Janus.Windows.GridEX.EditMode.EditOn;
 
 				return Janus.Windows.GridEX.EditMode.EditOff;

@@ -244,9 +244,9 @@ namespace Janus.Windows.GridEX
 		/// <param name="e"> </param>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			if (this.ciy != null && this.ciy.IsVisible)
+			if (this.currentEditControl != null && this.currentEditControl.IsVisible)
 			{
-				this.ciy.Scroll(e.Delta);
+				this.currentEditControl.Scroll(e.Delta);
 				return;
 			}
 			else
@@ -313,7 +313,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.currentColumn == column && this.EditMode == EditMode.EditOn && column != null && column.EditType != EditType.NoEdit)
 				{
-					return this.ciy.Value;
+					return this.currentEditControl.Value;
 				}
 
 				object value = this.currentRow.Cells[column].Value;
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
 				{
 					if (this.currentColumn == column && this.EditMode == EditMode.EditOn && column.EditType != EditType.NoEdit)
 					{
-						this.ciy.Value = value;
+						this.currentEditControl.Value = value;
 						return;
 					}
 					if (value is string &&
@@ -439,7 +439,7 @@ namespace Janus.Windows.GridEX
 
 					if (this.currentColumn == column && this.EditMode == EditMode.EditOn && this.currentColumn.EditType == EditType.NoEdit)
 					{
-						this.ciy.Value = this.currentRow.Cells[column].Text;
+						this.currentEditControl.Value = this.currentRow.Cells[column].Text;
 					}
 					
 					this.Invalidate();
