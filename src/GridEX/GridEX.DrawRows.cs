@@ -371,13 +371,13 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Each item of the space row is drawn with a new empty style, so no theme or table styling
-        /// applies to it. Nothing is drawn unless the row's band meets cgn.
+        /// applies to it. Nothing is drawn unless the row's band meets clipRectangle.
         /// </summary>
         private void DrawColumnHeaderSpace(Graphics gfx, LayoutRow iRow, LayoutRow ijnsck)
         {
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, iRow.Bounds.Y, this.ClientRectangle.Width,
                                                 iRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 GridEXFormatStyle emptySpaceStyle = new GridEXFormatStyle();
                 foreach (LayoutItem jnsck in iRow.Items)
@@ -396,7 +396,7 @@ namespace Janus.Windows.GridEX
         {
             Rectangle rectangle = new Rectangle(ClientRectangle.X, layoutRow.Bounds.Y, ClientRectangle.Width,
                                                 layoutRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 GridEXFormatStyle defStyle = this.CreateTotalRowFormatStyle(layoutRow.Table);
                 // Common part of the format style.
@@ -429,7 +429,7 @@ namespace Janus.Windows.GridEX
                     {
                         Rectangle rectangle2 = this.CalcBounds(jnsck.Bounds,
                                                                           jnsck.ExtendsOverColumns);
-                        if (!Rectangle.Intersect(this.cgn, rectangle2).IsEmpty)
+                        if (!Rectangle.Intersect(this.clipRectangle, rectangle2).IsEmpty)
                         {
                             GridEXFormatStyle iStyle1 = loRowStyle;
                             GridEXFormatStyle style4;
@@ -505,7 +505,7 @@ namespace Janus.Windows.GridEX
                         {
                             Rectangle rectangle3 = this.CalcBounds(jnsck.Bounds,
                                                                               jnsck.ExtendsOverColumns);
-                            if (!Rectangle.Intersect(this.cgn, rectangle3).IsEmpty)
+                            if (!Rectangle.Intersect(this.clipRectangle, rectangle3).IsEmpty)
                             {
                                 GridEXFormatStyle style7;
                                 if (jnsck.Column != null)
@@ -578,7 +578,7 @@ namespace Janus.Windows.GridEX
             GridEXFormatStyle iStyle2 = groupHeaderStyle.Combine(layoutRow.GridEXRow.RowStyle);
             GridEXFormatStyle loStyleResolved = iStyle2.Combine(layoutRow.GridEXRow.GetFormatStyle());
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle;
                 GridEXFormatStyle subHBeginStyle;
@@ -789,7 +789,7 @@ namespace Janus.Windows.GridEX
                 defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
             }
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Outside RowSelect mode a selected row only gets the selection layer when selectedItems
@@ -833,7 +833,7 @@ namespace Janus.Windows.GridEX
                             if (r.X < ClientRectangle.X)
                                 r.X = ClientRectangle.X;
                         }
-                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                         {
                             if (jnsck.Column != null && (jnsck.ItemType != LayoutItemType.PreviewRow))
                             {
@@ -922,7 +922,7 @@ namespace Janus.Windows.GridEX
                                 if (r.X < ClientRectangle.X)
                                     r.X = ClientRectangle.X;
                             }
-                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                             {
                                 if (jnsck0.Column != null && (jnsck0.ItemType != LayoutItemType.PreviewRow))
                                 {
@@ -1035,7 +1035,7 @@ namespace Janus.Windows.GridEX
         {
             GridEXFormatStyle defStyle = this.GetFilterBarStyle(layoutRow.Table);
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 GridEXFormatStyle selStyle = null;
                 // Whether a selection style exists depends on GridEXRow.Selected. Whether it is
@@ -1062,7 +1062,7 @@ namespace Janus.Windows.GridEX
                     if (!this.IsRowSelector(jnsck))
                     {
                         Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
-                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                         {
                             if (jnsck.Column != null)
                             {
@@ -1113,7 +1113,7 @@ namespace Janus.Windows.GridEX
                         if (this.IsRowSelector(jnsck))
                         {
                             Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
-                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                             {
                                 if (jnsck.Column != null)
                                 {
@@ -1191,7 +1191,7 @@ namespace Janus.Windows.GridEX
                 return;
             }
             Rectangle rectangle = new Rectangle(this.ClientRectangle.X, layoutRow.Bounds.Y, this.ClientRectangle.Width, layoutRow.Height);
-            if (!Rectangle.Intersect(this.cgn, rectangle).IsEmpty)
+            if (!Rectangle.Intersect(this.clipRectangle, rectangle).IsEmpty)
             {
                 // Layers: group total row style, the group column's GroupRowStyle,
                 // Record.RowStyle, cell FormatStyle, then selection. Only EmptyCell and
@@ -1226,7 +1226,7 @@ namespace Janus.Windows.GridEX
                     if (!this.IsRowSelector(jnsck))
                     {
                         Rectangle r = this.CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
-                        if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                        if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                         {
                             if (jnsck.Column != null)
                             {
@@ -1265,7 +1265,7 @@ namespace Janus.Windows.GridEX
                         if (this.IsRowSelector(jnsck))
                         {
                             Rectangle r = CalcBounds(jnsck.Bounds, jnsck.ExtendsOverColumns);
-                            if (!Rectangle.Intersect(this.cgn, r).IsEmpty)
+                            if (!Rectangle.Intersect(this.clipRectangle, r).IsEmpty)
                             {
                                 if (jnsck.Column != null)
                                 {

@@ -85,7 +85,7 @@ namespace Janus.Windows.GridEX
                     this.Row = GridEX.filterRowPosition ;
                     this.currentRow .Cells [click.Column].InitValue(null);
                     @as();
-					SetDataChangedInternal(this.cir);
+					SetDataChangedInternal(this.filterRow);
                     try
                     {
                         this.Row = GridEX.filterRowPosition;

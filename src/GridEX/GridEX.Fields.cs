@@ -86,7 +86,7 @@ namespace Janus.Windows.GridEX
 		private bool cih;
 		private bool cpp;
 		private GridEXRow currentRow;
-		private GridEXRow cir;
+		private GridEXRow filterRow;
 		private GridEXColumn currentColumn;
 		private GridEXSelectedItemCollection selectedItems;
 		private bool cix;
@@ -104,9 +104,9 @@ namespace Janus.Windows.GridEX
 		private bool cjy;
 		private EventHandler cjw;
 		private View view = View.TableView;
-		private bool cgv;
-		private Rectangle cgn;
-		private int cgt;
+		private bool layoutValid;
+		private Rectangle clipRectangle;
+		private int firstRow;
 		private int cgs;
 		private int cgz;
 		private int chb;
@@ -115,7 +115,7 @@ namespace Janus.Windows.GridEX
 		private LayoutRowList headerRows;
 		private CardList cards;
 		private Rectangle[] cjp;
-		private RowCache ciq;
+		private RowCache rowCache;
 		/// <summary>
 		/// The document printing the grid, while it prints.
 		/// </summary>
@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX
 		private MouseButtons cho;
 		private int chr;
 		private DragHeader dragHeader;
-		private ResizeState chl;
+		private ResizeState resizeState;
 		private Timer chn;
 		private GridToolTip cic;
 		private string cpf;
@@ -160,7 +160,7 @@ namespace Janus.Windows.GridEX
 		private bool cjg;
 		private int cji = 250;
 		private string cjj = "";
-		private int cjk = 12;
+		private int cardSpacing = 12;
 		private bool cjl = true;
 		private bool cjm = true;
 		private bool cjn = true;

@@ -219,7 +219,7 @@ namespace Janus.Windows.GridEX
 
 		public Rectangle GetCardBounds(int rowPosition)
 		{
-			while (!cgv)
+			while (!layoutValid)
 				RecalcRowCount();
 
 			if (view != View.TableView)
@@ -674,7 +674,7 @@ namespace Janus.Windows.GridEX
 		{
 			get
 			{
-				if (!cgv)
+				if (!layoutValid)
 					return base.Cursor;
 
 				Cursor cursor = GetHitCursor();

@@ -1677,18 +1677,18 @@ namespace Janus.Windows.GridEX
 					return;
 			}
 
-			// Layout is recalculated until cgv is set, so the bounds measured below are current.
-			while (!this.cgv)
+			// Layout is recalculated until layoutValid is set, so the bounds measured below are current.
+			while (!this.layoutValid)
 			{
 				this.RecalcRowCount();
 			}
 
-			// Rows -1 and -2 are never scrolled vertically. Rows at or above cgt become FirstRow.
+			// Rows -1 and -2 are never scrolled vertically. Rows at or above firstRow become FirstRow.
 			// Later rows scroll down.
 			if (row != -1 && row != -2 && !this.IsRowVisible_TableView(row))
 			{
 				// Scroll the table to bring the row into view.
-				if (row <= cgt)
+				if (row <= firstRow)
 				{
 					this.FirstRow = row;
 				}

@@ -20,7 +20,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void CalculateScrollBars(Graphics graphics)
 		{
-			this.cgv = true;
+			this.layoutValid = true;
 			this.headerRows = new LayoutRowList();
 			this.visibleRows = new LayoutRowList();
 			this.cjp = new Rectangle[0];
@@ -69,7 +69,7 @@ namespace Janus.Windows.GridEX
 			}
 			this.chb = y;
 
-			int first = Math.Max(0, Math.Min(this.cgt, this.rowCount - 1));
+			int first = Math.Max(0, Math.Min(this.firstRow, this.rowCount - 1));
 			int frozen = this.FrozenColumnsDrawingArea;
 			int shown = 0;
 			for (int i = first; i < this.rowCount && y < client.Bottom; i++)

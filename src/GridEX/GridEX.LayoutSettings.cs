@@ -68,20 +68,20 @@ namespace Janus.Windows.GridEX
 
         void c(JanusLayoutReader reader)
         {
-            if (this.rootTable != null && cir != null)
+            if (this.rootTable != null && filterRow != null)
             {
                 int num = 0;
                 object obj;
-                while (num < cir.Cells.Count)
+                while (num < filterRow.Cells.Count)
                 {
                     obj = JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C36.?(\u0019?66") + num, typeof(string), (object)null);
                     if (obj != null)
                     {
-                        if (cir.Cells[num].Column.Type != null && (int)cir.Cells[num].Column.CompareTarget == (int)ColumnCompareTarget.Value)
+                        if (filterRow.Cells[num].Column.Type != null && (int)filterRow.Cells[num].Column.CompareTarget == (int)ColumnCompareTarget.Value)
                         {
-                            obj = PropertyValue.ConvertValue((string)obj, cir.Cells[num].Column.Type);
+                            obj = PropertyValue.ConvertValue((string)obj, filterRow.Cells[num].Column.Type);
                         }
-                        cir.Cells[num].ChangeValue(obj);
+                        filterRow.Cells[num].ChangeValue(obj);
                         this.cjy = false;
                     }
                     num++;
@@ -92,9 +92,9 @@ namespace Janus.Windows.GridEX
 
         void g(JanusLayoutWriter writer)
         {
-            if (rootTable != null && cir != null)
+            if (rootTable != null && filterRow != null)
             {
-                foreach (GridEXCell item in cir.Cells)
+                foreach (GridEXCell item in filterRow.Cells)
                 {
                     if (item.Value != null && item.Text.Length > 0)
                     {
@@ -196,9 +196,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u0019;(>\u0012?;>?()"), (object)cjr);  
             } 
-            if (cjk != 12) 
+            if (cardSpacing != 12) 
             { 
-                writer.AddValue(bk.a("\u0019;(>\t*;934="), (object)cjk);  
+                writer.AddValue(bk.a("\u0019;(>\t*;934="), (object)cardSpacing);  
             } 
             if (cji != 250) 
             { 

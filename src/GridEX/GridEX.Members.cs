@@ -212,7 +212,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void UpdateClippingBoundsValue()
 		{
-			this.cgn = this.ClientRectangle;
+			this.clipRectangle = this.ClientRectangle;
 		}
 
 		/// <summary>
@@ -372,10 +372,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void RecreatePositionFirstRow()
 		{
-			if (this.cgt >= this.rowCount)
-				this.cgt = this.rowCount - 1;
-			if (this.cgt < 0)
-				this.cgt = 0;
+			if (this.firstRow >= this.rowCount)
+				this.firstRow = this.rowCount - 1;
+			if (this.firstRow < 0)
+				this.firstRow = 0;
 		}
 
 		private void ScrollToRow(int row)
@@ -630,8 +630,8 @@ namespace Janus.Windows.GridEX
 		private void UpdateCardWidth(int width)
 		{
 			ArrayList gaps = new ArrayList();
-			for (int x = width + this.cjk; x < this.ClientRectangle.Width; x += width + this.cjk)
-				gaps.Add(new Rectangle(x, 0, this.cjk, Math.Max(this.ClientRectangle.Height, this.cardsHeight + this.cjk * 2)));
+			for (int x = width + this.cardSpacing; x < this.ClientRectangle.Width; x += width + this.cardSpacing)
+				gaps.Add(new Rectangle(x, 0, this.cardSpacing, Math.Max(this.ClientRectangle.Height, this.cardsHeight + this.cardSpacing * 2)));
 			this.cjp = (Rectangle[])gaps.ToArray(typeof(Rectangle));
 		}
 	
@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void NotifyReset()
 		{
-			this.cgv = false;
+			this.layoutValid = false;
 			this.InvalidateRecords();
 		}
 
@@ -660,8 +660,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void FormatAllRowsFast(int count)
 		{
-			if (this.ciq != null)
-				this.ciq.InvalidateFormatting();
+			if (this.rowCache != null)
+				this.rowCache.InvalidateFormatting();
 			foreach (GridEXSelectedItem item in this.selectedItems)
 			{
 				InternalRow row = item.rowData != null && item.rowData.RowsOwner == null ? this.RootConfiguration().FindRecord(item.rowData.Data) : null;
@@ -735,8 +735,8 @@ namespace Janus.Windows.GridEX
 
 		private void AddRowsCollectionIfNeeded()
 		{
-			if (this.ciq == null)
-				this.ciq = new RowCache(this);
+			if (this.rowCache == null)
+				this.rowCache = new RowCache(this);
 		}
 
 		private void OnCurrentEditRowChanged(GridEXRow row, bool refresh)
@@ -775,8 +775,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void ApplyFormatConditions(GridEXTable table)
 		{
-			if (this.ciq != null)
-				this.ciq.InvalidateFormatting();
+			if (this.rowCache != null)
+				this.rowCache.InvalidateFormatting();
 			this.InvalidateRecords();
 		}
 
@@ -797,8 +797,8 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void ReleaseRow(GridEXRow row)
 		{
-			if (this.ciq != null)
-				this.ciq.Remove(row);
+			if (this.rowCache != null)
+				this.rowCache.Remove(row);
 		}
 
 		/// <summary>
@@ -857,7 +857,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void CalculateSingleCardBounds(Graphics graphics)
 		{
-			this.cgv = true;
+			this.layoutValid = true;
 			if (this.cards == null)
 				this.cards = new CardList();
 			this.cards.Clear();
@@ -866,7 +866,7 @@ namespace Janus.Windows.GridEX
 			if (this.dataManager == null || this.rootTable == null)
 				return;
 			RowManager list = this.dataManager.GetRows();
-			list.SetCursor(this.cgt);
+			list.SetCursor(this.firstRow);
 			if (list.GetCursorRow() != null)
 			{
 				GridEXRow row = this.g(list.GetCursorRow());
@@ -877,19 +877,19 @@ namespace Janus.Windows.GridEX
 				LayoutCard card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
-				card.Location = new Point(this.cjk, this.cjk);
+				card.Location = new Point(this.cardSpacing, this.cardSpacing);
 				this.cards.Add(card);
 				this.cards.VisibleCount = 1;
 				this.cardsHeight = card.GetHeight();
 			}
-			this.VScrollBar = this.cardsHeight + this.cjk * 2 > this.ClientRectangle.Height;
+			this.VScrollBar = this.cardsHeight + this.cardSpacing * 2 > this.ClientRectangle.Height;
 			if (this.VScrollBar)
-				this.SetVerticalScrollValues(0, this.cardsHeight + this.cjk * 2, this.ClientRectangle.Height, this.cgz);
+				this.SetVerticalScrollValues(0, this.cardsHeight + this.cardSpacing * 2, this.ClientRectangle.Height, this.cgz);
 			else
 				this.cgz = 0;
 			this.HScrollBar = this.rowCount > 1;
 			if (this.HScrollBar)
-				this.SetHorizontalScrollValues(0, this.rowCount - 1, 1, this.cgt);
+				this.SetHorizontalScrollValues(0, this.rowCount - 1, 1, this.firstRow);
 		}
 
 		private GridEXFormatStyle CreateCardCaptionFormatStyle()

@@ -235,15 +235,15 @@ namespace Janus.Windows.GridEX
 			// while the button stays down.
 			if (y < this.chb)
 			{
-				this.FirstRow = this.cgt - 1;
-				position = this.cgt;
+				this.FirstRow = this.firstRow - 1;
+				position = this.firstRow;
 				scrolling = true;
 			}
 			else if (y > this.ClientRectangle.Bottom)
 			{
 				if (!this.IsRowVisible_TableView(this.rowCount - 1))
 				{
-					this.FirstRow = this.cgt + 1;
+					this.FirstRow = this.firstRow + 1;
 				}
 				position = this.RowPositionFromPoint(x, this.ClientRectangle.Bottom - 1);
 				// When no row is found at the bottom edge, the last position, rowCount - 1, is used.
@@ -295,8 +295,8 @@ namespace Janus.Windows.GridEX
 		}
 		private bool TryBeginCardResize(MouseEventArgs args)
 		{
-			this.chl.ItemIndex = this.g(args.X, args.Y);
-			if (this.chl.ItemIndex != -1)
+			this.resizeState.ItemIndex = this.g(args.X, args.Y);
+			if (this.resizeState.ItemIndex != -1)
 			{
 				this.BeginCardResize();
 				return true;
@@ -310,7 +310,7 @@ namespace Janus.Windows.GridEX
 			{
 				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
 				this.chu = item;
-				this.chl.LineX = -1;
+				this.resizeState.LineX = -1;
 				this.chv = true;
 				if (item.ItemType == LayoutItemType.ColumnHeader)
 				{
@@ -319,20 +319,20 @@ namespace Janus.Windows.GridEX
 						// This is the lowest x the resize line may reach. With the header's right
 						// edge at 300 and a width of 100, the limit is 208, and EndColumnResize
 						// then gives a width of 100 + (208 - 300 + 1) = 9.
-						this.chl.MinX = bounds.Right - item.Column.Width + 8;
+						this.resizeState.MinX = bounds.Right - item.Column.Width + 8;
 					}
 					else
 					{
-						this.chl.MinX = bounds.Left + item.Column.Width - 8;
+						this.resizeState.MinX = bounds.Left + item.Column.Width - 8;
 					}
 				}
 				else if (this.RightToLeft == RightToLeft.No)
 				{
-					this.chl.MinX = bounds.Right - item.ColumnSet.Width + 8;
+					this.resizeState.MinX = bounds.Right - item.ColumnSet.Width + 8;
 				}
 				else
 				{
-					this.chl.MinX = bounds.Left + item.ColumnSet.Width - 8;
+					this.resizeState.MinX = bounds.Left + item.ColumnSet.Width - 8;
 				}
 				return true;
 			}
@@ -825,42 +825,42 @@ namespace Janus.Windows.GridEX
 			this.chk = true;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				// Example: CardSpacing = 10 and chl.ItemIndex = 1 give a lower limit of 34 * 2 + 5 = 73.
+				// Example: CardSpacing = 10 and resizeState.ItemIndex = 1 give a lower limit of 34 * 2 + 5 = 73.
 				// The upper limit is the right edge of the client area.
-				this.chl.MinX = (24 + this.CardSpacing) * (this.chl.ItemIndex + 1) + this.CardSpacing / 2;
-				this.chl.MaxX = this.ClientRectangle.Right;
+				this.resizeState.MinX = (24 + this.CardSpacing) * (this.resizeState.ItemIndex + 1) + this.CardSpacing / 2;
+				this.resizeState.MaxX = this.ClientRectangle.Right;
 			}
 			else
 			{
-				this.chl.MinX = this.ClientRectangle.Left;
+				this.resizeState.MinX = this.ClientRectangle.Left;
 				// In right-to-left layout the limits are mirrored. The left edge becomes the lower
 				// limit, and the same computed offset, passed through a(..., false), becomes the
 				// upper limit.
-				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.chl.ItemIndex + 1) + this.CardSpacing / 2, 0, 0, 0);
-				this.chl.MaxX = this.CalcBounds(limit, false).Right;
+				Rectangle limit = new Rectangle((24 + this.CardSpacing) * (this.resizeState.ItemIndex + 1) + this.CardSpacing / 2, 0, 0, 0);
+				this.resizeState.MaxX = this.CalcBounds(limit, false).Right;
 			}
-			this.chl.LineX = -1;
+			this.resizeState.LineX = -1;
 		}
 		private void TrackCardResize()
 		{
 			Point cursorPoint = Cursor.Position;
 			cursorPoint = base.PointToClient(cursorPoint);
 			int x = cursorPoint.X;
-			if (x < this.chl.MinX)
+			if (x < this.resizeState.MinX)
 			{
-				x = this.chl.MinX;
+				x = this.resizeState.MinX;
 			}
-			if (x > this.chl.MaxX)
+			if (x > this.resizeState.MaxX)
 			{
-				x = this.chl.MaxX;
+				x = this.resizeState.MaxX;
 			}
 			// An unchanged x skips a redraw, which would otherwise flicker the inverted lines.
-			if (x == this.chl.LineX)
+			if (x == this.resizeState.LineX)
 			{
 				return;
 			}
-			// A chl.LineX of -1 means no lines are on screen yet, so there is nothing to erase.
-			if (this.chl.LineX != -1)
+			// A resizeState.LineX of -1 means no lines are on screen yet, so there is nothing to erase.
+			if (this.resizeState.LineX != -1)
 			{
 				Rectangle[] oldLines = this.cjp;
 				foreach (Rectangle line in oldLines)
@@ -879,16 +879,16 @@ namespace Janus.Windows.GridEX
 			if (this.RightToLeft == RightToLeft.Yes)
 			{
 				clientBounds = this.ClientRectangle;
-				cardWidth = (clientBounds.Right - x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
+				cardWidth = (clientBounds.Right - x - this.cardSpacing / 2) / (this.resizeState.ItemIndex + 1) - this.CardSpacing;
 			}
 			else
 			{
-				// Example: x = 500, cjk = 10, chl.ItemIndex = 1, CardSpacing = 10 gives (500 - 5) / 2 - 10
+				// Example: x = 500, cardSpacing = 10, resizeState.ItemIndex = 1, CardSpacing = 10 gives (500 - 5) / 2 - 10
 				// = 237, using integer division.
-				cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
+				cardWidth = (x - this.cardSpacing / 2) / (this.resizeState.ItemIndex + 1) - this.CardSpacing;
 			}
 			this.UpdateCardWidth(cardWidth);
-			this.chl.LineX = x;
+			this.resizeState.LineX = x;
 			Rectangle[] newLines = this.cjp;
 			foreach (Rectangle line in newLines)
 			{
@@ -905,16 +905,16 @@ namespace Janus.Windows.GridEX
 			int x = cursorPoint.X;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				if (x < this.chl.MinX)
+				if (x < this.resizeState.MinX)
 				{
-					x = this.chl.MinX;
+					x = this.resizeState.MinX;
 				}
 			}
-			else if (x > this.chl.MinX)
+			else if (x > this.resizeState.MinX)
 			{
-				x = this.chl.MinX;
+				x = this.resizeState.MinX;
 			}
-			if (x == this.chl.LineX)
+			if (x == this.resizeState.LineX)
 			{
 				return;
 			}
@@ -922,17 +922,17 @@ namespace Janus.Windows.GridEX
 			Point start;
 			Rectangle clientBounds;
 			Point end;
-			if (this.chl.LineX != -1)
+			if (this.resizeState.LineX != -1)
 			{
-				start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
-				int oldX = this.chl.LineX;
+				start = base.PointToScreen(new Point(this.resizeState.LineX, headerBounds.Top));
+				int oldX = this.resizeState.LineX;
 				clientBounds = this.ClientRectangle;
 				end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
 			}
-			this.chl.LineX = x;
-			start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
-			int newX = this.chl.LineX;
+			this.resizeState.LineX = x;
+			start = base.PointToScreen(new Point(this.resizeState.LineX, headerBounds.Top));
+			int newX = this.resizeState.LineX;
 			clientBounds = this.ClientRectangle;
 			end = base.PointToScreen(new Point(newX, clientBounds.Bottom));
 			ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -947,20 +947,20 @@ namespace Janus.Windows.GridEX
 			int x = cursorPoint.X;
 			if (this.RightToLeft == RightToLeft.No)
 			{
-				if (x < this.chl.MinX)
+				if (x < this.resizeState.MinX)
 				{
-					x = this.chl.MinX;
+					x = this.resizeState.MinX;
 				}
 			}
-			else if (x > this.chl.MinX)
+			else if (x > this.resizeState.MinX)
 			{
-				x = this.chl.MinX;
+				x = this.resizeState.MinX;
 			}
 			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
-			if (this.chl.LineX != -1)
+			if (this.resizeState.LineX != -1)
 			{
-				Point start = base.PointToScreen(new Point(this.chl.LineX, headerBounds.Top));
-				int oldX = this.chl.LineX;
+				Point start = base.PointToScreen(new Point(this.resizeState.LineX, headerBounds.Top));
+				int oldX = this.resizeState.LineX;
 				Rectangle clientBounds = this.ClientRectangle;
 				Point end = base.PointToScreen(new Point(oldX, clientBounds.Bottom));
 				ControlPaint.DrawReversibleLine(start, end, Color.Black);
@@ -1030,15 +1030,15 @@ namespace Janus.Windows.GridEX
 			Point cursorPoint = Cursor.Position;
 			cursorPoint = base.PointToClient(cursorPoint);
 			int x = cursorPoint.X;
-			if (x < this.chl.MinX)
+			if (x < this.resizeState.MinX)
 			{
-				x = this.chl.MinX;
+				x = this.resizeState.MinX;
 			}
-			if (x > this.chl.MaxX)
+			if (x > this.resizeState.MaxX)
 			{
-				x = this.chl.MaxX;
+				x = this.resizeState.MaxX;
 			}
-			if (this.chl.LineX != -1)
+			if (this.resizeState.LineX != -1)
 			{
 				Rectangle[] lines = this.cjp;
 				foreach (Rectangle line in lines)
@@ -1054,7 +1054,7 @@ namespace Janus.Windows.GridEX
 				int cardWidth;
 				if (this.RightToLeft == RightToLeft.No)
 				{
-					cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
+					cardWidth = (x - this.cardSpacing / 2) / (this.resizeState.ItemIndex + 1) - this.CardSpacing;
 				}
 				else
 				{
@@ -1062,7 +1062,7 @@ namespace Janus.Windows.GridEX
 					// In right-to-left layout the distance is measured from the right edge, so the
 					// same formula used for left-to-right applies.
 					x = clientBounds.Right - x;
-					cardWidth = (x - this.cjk / 2) / (this.chl.ItemIndex + 1) - this.CardSpacing;
+					cardWidth = (x - this.cardSpacing / 2) / (this.resizeState.ItemIndex + 1) - this.CardSpacing;
 				}
 				SizingCardsEventArgs cardsArgs = new SizingCardsEventArgs(cardWidth, false);
 				this.OnSizingCards(cardsArgs);
@@ -1081,8 +1081,8 @@ namespace Janus.Windows.GridEX
 				// dragging (as when SizingCards is cancelled).
 				this.UpdateCardWidth(this.cji);
 			}
-			// chl.ItemIndex is reset to -1, the value TryBeginCardResize treats as no resize.
-			this.chl.ItemIndex = -1;
+			// resizeState.ItemIndex is reset to -1, the value TryBeginCardResize treats as no resize.
+			this.resizeState.ItemIndex = -1;
 			this.chk = false;
 			this.Cursor = Cursors.Default;
 		}

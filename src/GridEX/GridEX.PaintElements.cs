@@ -31,10 +31,10 @@ namespace Janus.Windows.GridEX
             fo1 = CreateHeaderFormatStyle(aom.Table);
 
             // Nothing is painted when the row's band, taken across the full client width, misses
-            // cgn.
+            // clipRectangle.
             Rectangle renderRect = new Rectangle(aom.Bounds.X, aom.Bounds.Y, ClientRectangle.Width, aom.Height);
 
-            Rectangle clipRect = Rectangle.Intersect(cgn, renderRect);
+            Rectangle clipRect = Rectangle.Intersect(clipRectangle, renderRect);
 
             if (clipRect.IsEmpty)
                 return;
@@ -46,7 +46,7 @@ namespace Janus.Windows.GridEX
 
                 Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
-                if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
+                if (Rectangle.Intersect(this.clipRectangle, elementRect).IsEmpty)
                     continue;
 
                 // A table header gets its own style. Column and group headers layer their
@@ -72,7 +72,7 @@ namespace Janus.Windows.GridEX
 
                     Rectangle elementRect = this.CalcBounds(element.Bounds, element.ExtendsOverColumns);
 
-                    if (Rectangle.Intersect(this.cgn, elementRect).IsEmpty)
+                    if (Rectangle.Intersect(this.clipRectangle, elementRect).IsEmpty)
                         continue;
 
                     if (element.ItemType == LayoutItemType.TableHeader)
@@ -379,8 +379,8 @@ namespace Janus.Windows.GridEX
             if (rect.IsEmpty)
                 return;
 
-            // Only the background is painted, and only when the band meets cgn.
-            if (!Rectangle.Intersect(cgn, rect).IsEmpty)
+            // Only the background is painted, and only when the band meets clipRectangle.
+            if (!Rectangle.Intersect(clipRectangle, rect).IsEmpty)
             {
                 GridEXFormatStyle fo1 = GroupByBoxFormatStyle;
 
@@ -395,7 +395,7 @@ namespace Janus.Windows.GridEX
             rect.Height = element.Height;
             rect.Y = element.Bounds.Y;
 
-            if (Rectangle.Intersect(cgn, rect).IsEmpty)
+            if (Rectangle.Intersect(clipRectangle, rect).IsEmpty)
                 return;
 
             {

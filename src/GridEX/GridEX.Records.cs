@@ -490,7 +490,7 @@ namespace Janus.Windows.GridEX
                             InvalidateRecords();
                             row.IsDirty = true;
                             RefreshFocusRect();
-                            ciq.InvalidateFormatting();
+                            rowCache.InvalidateFormatting();
 
                             // A bottom new record lands on the position of its added row. Row
                             // still wins unless it is -1, or unless it equals emptyCurrentRow. For
@@ -673,13 +673,13 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return cjk;
+                return cardSpacing;
             }
             set
             {
-                if (value != cjk)
+                if (value != cardSpacing)
                 {
-                    cjk = value;
+                    cardSpacing = value;
                     if (view != View.TableView) InvalidateRecords();
                 }
             }
@@ -924,7 +924,7 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// Commits the current record, runs ciq.ClearCellCaches(), and re-enters the same position with currentRow
+        /// Commits the current record, runs rowCache.ClearCellCaches(), and re-enters the same position with currentRow
         /// cleared. Any exception is swallowed, and o() always runs.
         /// </summary>
         internal void aq()
@@ -935,7 +935,7 @@ namespace Janus.Windows.GridEX
                 {
                     UpdateData();
                 }
-                ciq.ClearCellCaches();
+                rowCache.ClearCellCaches();
                 if (currentRow != null && currentRow.RowType == RowType.Record)
                 {
                     int position = Row;
@@ -1052,7 +1052,7 @@ namespace Janus.Windows.GridEX
             // A pending edit is committed before the filters are cleared.
             UpdateData();
 
-            cir = null;
+            filterRow = null;
             if (rootTable != null)
             {
                 rootTable.gvx();
@@ -1096,7 +1096,7 @@ namespace Janus.Windows.GridEX
 
                 // Each filled cell adds one condition, and all are joined with And. Cells whose
                 // Value is null or whose Text is empty add nothing.
-                foreach (GridEXCell c in cir.Cells)
+                foreach (GridEXCell c in filterRow.Cells)
                 {
                     if (c.Value != null && c.Text != "")
                     {
@@ -1162,16 +1162,16 @@ namespace Janus.Windows.GridEX
                 }
 
                 // The filter row's changed flags are cleared whether or not a filter results.
-                if (cir != null)
+                if (filterRow != null)
                 {
-                    foreach (GridEXCell c in cir.Cells)
+                    foreach (GridEXCell c in filterRow.Cells)
                     {
                         if (c.DataChanged)
                         {
                             c.RawDataChanged = false;
                         }
                     }
-                    cir.SetDataChanged(false);
+                    filterRow.SetDataChanged(false);
                 }
                 // An empty condition removes the filter and sets cjy. Applying a filter sets Row
                 // to −2.
@@ -1179,7 +1179,7 @@ namespace Janus.Windows.GridEX
                 {
                     cjy = false;
                     rootTable.ApplyFilter(condition);
-                    SetCurrentRow(cir);
+                    SetCurrentRow(filterRow);
                     Row = -2;
                     RecalcRowCount();
                 }
@@ -1191,16 +1191,16 @@ namespace Janus.Windows.GridEX
 
                 OnFilterApplied(EventArgs.Empty);
             }
-            else if (cir != null)
+            else if (filterRow != null)
             {
-                foreach (GridEXCell c in cir.Cells)
+                foreach (GridEXCell c in filterRow.Cells)
                 {
                     if (c.DataChanged)
                     {
                         c.RawDataChanged = false;
                     }
                 }
-                cir.SetDataChanged(false);
+                filterRow.SetDataChanged(false);
             }
 
             return true;

@@ -95,7 +95,7 @@ namespace Janus.Windows.GridEX
             finally
             {
                 this.InvalidateRecords();
-                this.ciq.ClearCellCaches();
+                this.rowCache.ClearCellCaches();
                 this.SetScrollBarValues();
             }
         }
@@ -112,12 +112,12 @@ namespace Janus.Windows.GridEX
                 return;
 
             this.dataManager.GetRows().MakeList();
-            foreach (GridEXRow cachedRow in this.ciq)
+            foreach (GridEXRow cachedRow in this.rowCache)
             {
                 if (cachedRow.RowType == RowType.GroupFooter || cachedRow.RowType == RowType.TotalRow)
                     cachedRow.IsDirty = true;
             }
-            this.ciq.InvalidateFormatting();
+            this.rowCache.InvalidateFormatting();
             if (this.currentRow != null)
             {
                 if (this.currentRow.RowType == RowType.GroupFooter || this.currentRow.RowType == RowType.TotalRow)
@@ -491,7 +491,7 @@ namespace Janus.Windows.GridEX
 
         internal bool f(MouseEventArgs e)
         {
-            if (!cgv)
+            if (!layoutValid)
             {
                 base.OnMouseMove(e);
                 return true;
@@ -965,11 +965,11 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.ciq.FindRow(by.JNSBF);
+			GridEXRow row = this.rowCache.FindRow(by.JNSBF);
 			if (row == by)
 			{
 				by.IsDirty = true;
-				this.ciq.InvalidateFormatting();
+				this.rowCache.InvalidateFormatting();
 				this.InvalidateRecords();
 			}
 		}
@@ -994,7 +994,7 @@ namespace Janus.Windows.GridEX
 			if (by == null)
 				return null;
 
-			GridEXRow row = ciq.FindRow(by);
+			GridEXRow row = rowCache.FindRow(by);
 			// A group or total row marked dirty (its records changed) is built again with its new totals.
 			if (row != null && row.IsDirty && (row.RowType == RowType.GroupHeader || row.RowType == RowType.GroupFooter || row.RowType == RowType.TotalRow))
 				row = null;
@@ -1011,7 +1011,7 @@ namespace Janus.Windows.GridEX
 					if (by.RowType != InternalRowType.NewRecord)
 						OnLoadingRow(new RowLoadEventArgs(row));
 
-                    this.ciq.Add(row);
+                    this.rowCache.Add(row);
 					this.FormatRow(row, false);
 				}
 			}
@@ -1021,9 +1021,9 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow R()
         {
-            if (this.cir == null)
-                this.cir = new GridEXRow(this.dataManager.GetRows().FilterRow, this);
-            return this.cir;
+            if (this.filterRow == null)
+                this.filterRow = new GridEXRow(this.dataManager.GetRows().FilterRow, this);
+            return this.filterRow;
         }
         /// <summary>
         /// Gets a user interface where the End User can enter a filter condition for the control.
@@ -1033,9 +1033,9 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                if (this.cir == null && this.filterMode != 0)
-                    this.cir = this.R();
-                return this.cir;
+                if (this.filterRow == null && this.filterMode != 0)
+                    this.filterRow = this.R();
+                return this.filterRow;
             }
         }
         #endregion

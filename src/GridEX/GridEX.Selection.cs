@@ -18,11 +18,11 @@ namespace Janus.Windows.GridEX
                 if (rowIndex < 0 || rowIndex >= rowCount) {
                     return;
                 }
-                while (!cgv) {
+                while (!layoutValid) {
                     RecalcRowCount();
                 }
                 if (!IsRowVisible_CardView(rowIndex)) {
-                    if (rowIndex < cgt) {
+                    if (rowIndex < firstRow) {
                         FirstRow = rowIndex;
                     }
                     else {
@@ -119,17 +119,17 @@ namespace Janus.Windows.GridEX
                     fieldChooser.b();
                 }
                 AcceptEdit();
-                cir = null;
-                if (ciq == null) {
+                filterRow = null;
+                if (rowCache == null) {
                     return;
                 }
                 aq();
-                foreach (GridEXRow row in ciq) {
+                foreach (GridEXRow row in rowCache) {
                     if (row.Table == table) {
                         row.IsDirty = true;
                     }
                 }
-                ciq.InvalidateFormatting();
+                rowCache.InvalidateFormatting();
                 if (currentRow != null) {
                     InternalRow currentData = currentRow.JNSBF;
                     SetCurrentRow(null);
@@ -191,7 +191,7 @@ namespace Janus.Windows.GridEX
                         if (dataManager == null) {
                             return  0;
                         }
-                        while (!cgv) {
+                        while (!layoutValid) {
                             RecalcRowCount();
                         }
                         #region check if rowIndex is already visible
@@ -205,11 +205,11 @@ namespace Janus.Windows.GridEX
                             }
                             if (headerSpace != null) {
                                 if (headerSpace.CardColumn == 0) {
-                                    return cgt;
+                                    return firstRow;
                                 }
                                 else {
                                     foreach (LayoutCard hs in cards) {
-                                        if (hs.CardColumn == 1 && hs.Location.Y == cjk) {
+                                        if (hs.CardColumn == 1 && hs.Location.Y == cardSpacing) {
                                             return hs.GetRowIndex();
                                         }
                                     }
@@ -224,12 +224,12 @@ namespace Janus.Windows.GridEX
                         }
                         cards.Clear();
                         Rectangle viewableConstraints = ClientRectangle;
-                        ciq.ResetFormatStyles();
+                        rowCache.ResetFormatStyles();
                         int headerSpacesCount = 0;
                         GridEXFormatStyle emptyRowFormatting = CreateCardCaptionFormatStyle();
 
                         RowManager rowLister = dataManager.GetRows();
-                        Point xy = new Point(cjk, cjk);
+                        Point xy = new Point(cardSpacing, cardSpacing);
                         rowLister.SetCursor(rowIndex);
                         while (rowLister.GetCursorRow() != null) {
                             GridEXRow row = g(rowLister.GetCursorRow());
@@ -241,24 +241,24 @@ namespace Janus.Windows.GridEX
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
                             #region new header space placement
-                            if (xy.Y == cjk) { // first on the current column
+                            if (xy.Y == cardSpacing) { // first on the current column
                                 currentHeaderSpace.Location = xy; // relative to client
                             }
                             else {
                                 if (xy.Y + currentHeaderSpace.GetHeight() > viewableConstraints.Bottom) { // no space below, try first position on the next column
-                                    xy.X += cji + cjk;
+                                    xy.X += cji + cardSpacing;
                                     if (xy.X + currentHeaderSpace.GetWidth() > viewableConstraints.Right) { // no space for next card
                                         return  rowLister.GetCursor() + 1;
                                     }
                                     headerSpacesCount++;
-                                    xy.Y = cjk;
+                                    xy.Y = cardSpacing;
                                 }
                                 currentHeaderSpace.Location = xy;
                             }
                             #endregion
                             currentHeaderSpace.CardColumn = headerSpacesCount;
                             cards.Add(currentHeaderSpace);
-                            xy.Y = xy.Y + currentHeaderSpace.GetHeight() + cjk;
+                            xy.Y = xy.Y + currentHeaderSpace.GetHeight() + cardSpacing;
                             rowLister.SetCursor(rowLister.GetCursor() - 1);
                         }
                         return rowLister.GetCursor();
@@ -415,19 +415,19 @@ namespace Janus.Windows.GridEX
                         if (cards == null) {
                             return  true;
                         }
-                        while (!cgv) {
+                        while (!layoutValid) {
                             RecalcRowCount();
                         }
-                        if (rowIndex >= cgt && rowIndex < cgt + cards.GetCount()) {
+                        if (rowIndex >= firstRow && rowIndex < firstRow + cards.GetCount()) {
                             return  true;
                         }
                         return  false;
                     }
                     private bool IsRowVisible_TableView(int rowIndex) {
-                        while (!cgv) {
+                        while (!layoutValid) {
                             RecalcRowCount();
                         }
-                        if (visibleRows != null && rowIndex >= cgt && rowIndex < cgt + visibleRows.Count) {
+                        if (visibleRows != null && rowIndex >= firstRow && rowIndex < firstRow + visibleRows.Count) {
                             return true;
                         }
                         return false;
@@ -650,7 +650,7 @@ namespace Janus.Windows.GridEX
                 }
             }
             private void invalidateAllSelection() {
-                if (!cgv) {
+                if (!layoutValid) {
                     return;
                 }
                 if (visibleRows != null) {
@@ -890,7 +890,7 @@ namespace Janus.Windows.GridEX
                 }
 
                 EnsureVisible(); // bring it into view
-                if (!cgv) {
+                if (!layoutValid) {
                     try {
                         RecalcRowCount();
                     }

@@ -283,8 +283,8 @@ namespace Janus.Windows.GridEX
 		/// <returns>True if the cell is displayed completely, false otherwise.</returns>
 		public bool IsCellVisible(int rowPosition, GridEXColumn column)
 		{
-			// Rows are built before any cell lookup, and this loops until cgv is set.
-			while (!this.cgv)
+			// Rows are built before any cell lookup, and this loops until layoutValid is set.
+			while (!this.layoutValid)
 				this.RecalcRowCount();
 
 			GridEXRow currRow = this.GetRow(rowPosition);
@@ -329,7 +329,7 @@ namespace Janus.Windows.GridEX
 		/// <returns>A Rectangle that fully encloses the specified cell within the grid, or <b>Rectangle.Empty</b> if the cell is not contained in the control's client rectangle.</returns>
 		public Rectangle GetCellBounds(int rowPosition, GridEXColumn column)
 		{
-			while (!this.cgv)
+			while (!this.layoutValid)
 				this.RecalcRowCount();
 
 			GridEXRow row = this.GetRow(rowPosition);
@@ -1064,7 +1064,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void RestoreGroupHeaders(GridEXTable table)
 		{
-			foreach (GridEXRow row in this.ciq)
+			foreach (GridEXRow row in this.rowCache)
 			{
 				// A null table restores rows of every table.
 				if (table == null || row.Table == table)
@@ -1081,9 +1081,9 @@ namespace Janus.Windows.GridEX
 			bool recalc = false;
 			// The rows are copied to an array first because RemoveRow takes rows out while they
 			// are being walked.
-			GridEXRow[] rows = new GridEXRow[this.ciq.Count];
+			GridEXRow[] rows = new GridEXRow[this.rowCache.Count];
 			int index = 0;
-			foreach(GridEXRow groupRow in this.ciq)
+			foreach(GridEXRow groupRow in this.rowCache)
 			{
 				rows[index] = groupRow;
 				index++;
@@ -1104,7 +1104,7 @@ namespace Janus.Windows.GridEX
 					recalc = true;
 				}
 			}
-			this.ciq.Refresh();
+			this.rowCache.Refresh();
 			if (recalc)
 				this.InvalidateRecords();
 		}
@@ -1275,7 +1275,7 @@ namespace Janus.Windows.GridEX
 			get
 			{
 				// A layout left invalid (by a group or sort change) is worked out again first.
-				if (!this.cgv && !this.cfz && this.dataManager != null && !this.IsDisposed)
+				if (!this.layoutValid && !this.cfz && this.dataManager != null && !this.IsDisposed)
 					this.RecalcRowCount();
 				return this.rowCount;
 			}

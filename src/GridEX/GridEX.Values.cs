@@ -496,7 +496,7 @@ namespace Janus.Windows.GridEX
 			this.DataChanged = false;
 
 			// Keeps the original row.
-			GridEXRow oldUnchangedRow = this.cir;
+			GridEXRow oldUnchangedRow = this.filterRow;
 			// causes the rebind.
 			this.a(this.cgf, this.cgb, true);
 			
@@ -504,8 +504,8 @@ namespace Janus.Windows.GridEX
 			{
 				if (oldUnchangedRow != null && this.filterMode == FilterMode.Automatic)
 				{
-					this.cir = this.R();
-					foreach (GridEXCell c in this.cir.Cells)
+					this.filterRow = this.R();
+					foreach (GridEXCell c in this.filterRow.Cells)
 					{
 						c.ChangeValue(oldUnchangedRow.Cells[c.Column].Value);
 					}
@@ -629,7 +629,7 @@ namespace Janus.Windows.GridEX
 			}
 			int MAX_ROWS = 50;
 			
-			int pos = this.cgt - 10;
+			int pos = this.firstRow - 10;
 			int rowsCount = 0;
 			int sizeW = 0, sizeWAux = 0;
 			Graphics g = this.CreateGraphics();

@@ -216,8 +216,8 @@ namespace Janus.Windows.GridEX
 				return;
 			if (FilterMode != FilterMode.Manual)
 				manualFilterItems = null;
-			if (ciq != null)
-				ciq.Clear();
+			if (rowCache != null)
+				rowCache.Clear();
 			if (clipboardManager != null)
 				clipboardManager.Reset();
 			if (sortManager != null)
@@ -257,7 +257,7 @@ namespace Janus.Windows.GridEX
 			if (filterApplied)
 				ApplyFilter();
 
-			cgt = 0;
+			firstRow = 0;
 			if (currencyManager != null && currencyManager.Count > 0)
 			{
 				if (currencyManager.Position == -1)
@@ -284,7 +284,7 @@ namespace Janus.Windows.GridEX
 
 		internal void InvalidateRecords()
 		{
-			cgv = false;
+			layoutValid = false;
 			base.Invalidate();
 		}
 
@@ -340,10 +340,10 @@ namespace Janus.Windows.GridEX
 		{
 			painting = true;
 			Graphics g = e.Graphics;
-			cgn = e.ClipRectangle;
+			clipRectangle = e.ClipRectangle;
 
 			SetUpPaintEventArgs();
-			DrawBackground(g, this.ClientRectangle, cgn, false, true);
+			DrawBackground(g, this.ClientRectangle, clipRectangle, false, true);
 			if (rootTable == null)
 			{
 				HScrollBar = false;
@@ -524,7 +524,7 @@ namespace Janus.Windows.GridEX
 				documentX = 0;
 			if (documentX != cgs)
 			{
-				if (!cgv)
+				if (!layoutValid)
 					RecalcRowCount();
 				if (documentX + ClientRectangle.Width > horizontalDocumentWidth)
 					documentX = horizontalDocumentWidth - ClientRectangle.Width;
@@ -547,21 +547,21 @@ namespace Janus.Windows.GridEX
 		[Browsable(false)]
 		public int FirstRow
 		{
-			get { return cgt; }
+			get { return firstRow; }
 			set
 			{
 				if (value > rowCount - 1)
 					value = rowCount - 1;
 				if (value < 0)
 					value = 0;
-				if (value != cgt)
+				if (value != firstRow)
 				{
 					RecreatePositionFirstRow();
-					cgt = value;
+					firstRow = value;
 					if (view == View.SingleCard)
 					{
-						this.SetRowInRange(cgt);
-						cgt = Row;
+						this.SetRowInRange(firstRow);
+						firstRow = Row;
 					}
 					InvalidateRecords();
 					RecalcRowCount();
@@ -621,12 +621,12 @@ namespace Janus.Windows.GridEX
 		{
 			if (cfz)
 			{
-				cgv = true;
+				layoutValid = true;
 				return;
 			}
 			if (IsDisposed || Disposing)
 			{
-				cgv = true;
+				layoutValid = true;
 				return;
 			}
 			Graphics graphics = CreateGraphics();
@@ -688,7 +688,7 @@ namespace Janus.Windows.GridEX
 
 		private void CalculateCardBounds(Graphics graphics)
 		{
-			cgv = true;
+			layoutValid = true;
 			if (cards == null)
 				cards = new CardList();
 			cards.Clear();
@@ -697,14 +697,14 @@ namespace Janus.Windows.GridEX
 				return;
 
 			Rectangle clientArea = ClientRectangle;
-			ciq.BeginRefresh();
+			rowCache.BeginRefresh();
 			int visibleCards = 0;
 			int column = 0;
 			int firstColumnCards = 0;
 			GridEXFormatStyle captionStyle = CreateCardCaptionFormatStyle();
 			RowManager table = dataManager.GetRows();
-			Point location = new Point(cjk, cjk);
-			table.SetCursor(cgt);
+			Point location = new Point(cardSpacing, cardSpacing);
+			table.SetCursor(firstRow);
 			while (table.GetCursorRow() != null)
 			{
 				GridEXRow row = g(table.GetCursorRow());
@@ -715,7 +715,7 @@ namespace Janus.Windows.GridEX
 				LayoutCard card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
-				if (location.Y == cjk)
+				if (location.Y == cardSpacing)
 				{
 					card.Location = location;
 				}
@@ -723,11 +723,11 @@ namespace Janus.Windows.GridEX
 				{
 					if (location.Y + card.GetHeight() > clientArea.Bottom)
 					{
-						location.X += CardWidth + cjk;
+						location.X += CardWidth + cardSpacing;
 						if (location.X > clientArea.Right)
 							break;
 						column++;
-						location.Y = cjk;
+						location.Y = cardSpacing;
 					}
 					card.Location = location;
 				}
@@ -737,11 +737,11 @@ namespace Janus.Windows.GridEX
 				if (column == 0)
 					firstColumnCards++;
 				cards.Add(card);
-				location.Y += card.GetHeight() + cjk;
+				location.Y += card.GetHeight() + cardSpacing;
 				table.SetCursor(table.GetCursor() + 1);
 			}
 			cards.VisibleCount = visibleCards;
-			ciq.Refresh();
+			rowCache.Refresh();
 
 			cardsHeight = 0;
 			foreach (LayoutCard card in cards)
@@ -754,10 +754,10 @@ namespace Janus.Windows.GridEX
 					cardsHeight = card.GetHeight();
 			}
 
-			if (cardsHeight + cjk > ClientRectangle.Height)
+			if (cardsHeight + cardSpacing > ClientRectangle.Height)
 			{
 				VScrollBar = true;
-				SetVerticalScrollValues(0, cardsHeight + cjk * 2, ClientRectangle.Height, cgz);
+				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, cgz);
 				VerticalScrollSmallChange = 4;
 			}
 			else
@@ -768,7 +768,7 @@ namespace Janus.Windows.GridEX
 
 			if (visibleCards < rowCount)
 			{
-				SetHorizontalScrollValues(0, rowCount - 1, visibleCards, cgt);
+				SetHorizontalScrollValues(0, rowCount - 1, visibleCards, firstRow);
 				HorizontalScrollSmallChange = firstColumnCards;
 				HScrollBar = true;
 			}
@@ -786,9 +786,9 @@ namespace Janus.Windows.GridEX
 
 		private void SetDocumentY(int documentY)
 		{
-			if (view != View.TableView && !cgv)
+			if (view != View.TableView && !layoutValid)
 				RecalcRowCount();
-			int documentHeight = cardsHeight + cjk * 2;
+			int documentHeight = cardsHeight + cardSpacing * 2;
 			if (documentY + ClientRectangle.Height > documentHeight)
 				documentY = documentHeight - ClientRectangle.Height;
 			if (documentY < 0)
@@ -806,7 +806,7 @@ namespace Janus.Windows.GridEX
 
 		internal LayoutCard CreatePrintCard(Graphics graphics, GridEXPrintDocument printDocument, GridEXRow row, Rectangle pageBounds, GridEXFormatStyle captionStyle, GridEXFormatStyle cardStyle, GridEXFormatStyle rowStyle)
 		{
-			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cjk;
+			int width = pageBounds.Width / printDocument.CardColumnsPerPage - cardSpacing;
 			return CreateCard(graphics, true, row, captionStyle, cardStyle, rowStyle, width);
 		}
 
@@ -938,9 +938,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = rowCache.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in ciq)
+			foreach (GridEXRow row in rowCache)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -956,7 +956,7 @@ namespace Janus.Windows.GridEX
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				ciq.Refresh();
+				rowCache.Refresh();
 				InvalidateRecords();
 			}
 
@@ -994,9 +994,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (record == null)
 				return;
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = rowCache.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in ciq)
+			foreach (GridEXRow row in rowCache)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -1012,7 +1012,7 @@ namespace Janus.Windows.GridEX
 			needsRefresh |= recordRow != null;
 			if (needsRefresh)
 			{
-				ciq.Refresh();
+				rowCache.Refresh();
 				InvalidateRecords();
 			}
 			InvalidateRecords();
@@ -1035,9 +1035,9 @@ namespace Janus.Windows.GridEX
 				return;
 			}
 
-			GridEXRow recordRow = ciq.FindRow(record);
+			GridEXRow recordRow = rowCache.FindRow(record);
 			bool needsRefresh = false;
-			foreach (GridEXRow row in ciq)
+			foreach (GridEXRow row in rowCache)
 			{
 				if (row.RowType == RowType.GroupHeader || row.RowType == RowType.TotalRow || row.RowType == RowType.GroupFooter)
 				{
@@ -1068,7 +1068,7 @@ namespace Janus.Windows.GridEX
 			}
 			if (needsRefresh)
 			{
-				ciq.Refresh();
+				rowCache.Refresh();
 				InvalidateRecords();
 			}
 			if (refreshCurrent)
@@ -1124,7 +1124,7 @@ namespace Janus.Windows.GridEX
 
 		private void DrawContent(Graphics graphics)
 		{
-			while (!cgv)
+			while (!layoutValid)
 			{
 				RecalcRowCount(graphics);
 			}

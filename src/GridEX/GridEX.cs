@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX
 			this.cjj = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u0019;*.354\n(?<3\""), typeof(string), string.Empty);
 			this.cjl = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u00185(>?()"), typeof(bool), true);
 			this.cjr = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\u0012?;>?()"), typeof(bool), true);
-			this.cjk = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\t*;934="), typeof(int), 12);
+			this.cardSpacing = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\t*;934="), typeof(int), 12);
 			this.cji = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019;(>\r3>.2"), typeof(int), 250);
 			this.cellToolTip = (CellToolTip)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(CellToolTip), CellToolTip.UseCellToolTipText);
 			this.cpb = (string)JanusLayoutReader.GetPropertyValue(reader, bk.a(""), typeof(string), bk.a(""));
@@ -143,7 +143,7 @@ namespace Janus.Windows.GridEX
 					this.cja.Dispose();
 					this.cja = null;
 				}
-				this.ciq.ReleaseAll();
+				this.rowCache.ReleaseAll();
 			}
 			base.Dispose(disposing);
 		}
@@ -257,9 +257,9 @@ namespace Janus.Windows.GridEX
 		{
 			if (this.currencyManager != null && this.rootTable != null)
 			{
-				if (this.cir != null)
+				if (this.filterRow != null)
 				{
-					this.cir.JNSBF = this.dataManager.GetRows().FilterRow;
+					this.filterRow.JNSBF = this.dataManager.GetRows().FilterRow;
 				}
 				foreach (GridEXTable table in this.tables)
 				{
@@ -466,9 +466,9 @@ namespace Janus.Windows.GridEX
 					noCurrentRow = true;
 				}
 				this.rowCount = count;
-				if (this.rowCount > 0 && this.cgt < 0)
+				if (this.rowCount > 0 && this.firstRow < 0)
 				{
-					this.cgt = 0;
+					this.firstRow = 0;
 				}
 				if (noCurrentRow && !this.cih)
 				{
@@ -591,7 +591,7 @@ namespace Janus.Windows.GridEX
 			this.editorsControlStyle = new Janus.Windows.GridEX.ControlStyle(this);
 			this.selectedItems = new GridEXSelectedItemCollection(this);
 			this.dataManager = new Janus.Windows.GridEX.Internal.DataManager(this, base.DesignMode);
-			this.ciq = new RowCache(this);
+			this.rowCache = new RowCache(this);
 			this.resetTablesCollection();
 			this.formatStyles = new GridEXFormatStyleCollection(this);
 			this.dropDowns = new GridEXDropDownCollection(this);
