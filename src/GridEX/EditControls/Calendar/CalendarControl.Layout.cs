@@ -34,7 +34,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// Shows from the month of date on: the first panel takes that month.
         /// </summary>
-        public void a(DateTime date)
+        public void SetFirstMonth(DateTime date)
         {
             firstMonth = new DateTime(date.Year, date.Month, 1);
             LayOutMonths();
@@ -139,7 +139,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         private Brush trailingBrush;
 
         /// <summary>
-        /// The brush of the days of the months around the shown one, in the colour e() gives.
+        /// The brush of the days of the months around the shown one, in the colour GetTrailingForeColor() gives.
         /// </summary>
         private Brush TrailingBrush
         {

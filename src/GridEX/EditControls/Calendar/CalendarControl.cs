@@ -66,7 +66,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             monthPicker.TabIndex = 0;
             monthPicker.Size = new Size(0, 0);
             scrollTimer.Interval = 150;
-            scrollTimer.Tick += new EventHandler(a);
+            scrollTimer.Tick += new EventHandler(OnScrollTimerTick);
             BackColor = SystemColors.Window;
             Text = bk.a("\u0019;6?4>;(");
         }
@@ -81,11 +81,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// ArgumentOutOfRangeException past the DateTime range. The exception is swallowed, so
         /// further ticks have no effect.
         /// </summary>
-        protected void a(object sender, EventArgs e)
+        protected void OnScrollTimerTick(object sender, EventArgs e)
         {
             try
             {
-                a(firstMonth.AddMonths(scrollStep));
+                SetFirstMonth(firstMonth.AddMonths(scrollStep));
             }
             catch
             {
@@ -106,7 +106,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        public Font d()
+        public Font GetHeaderFont()
         {
             return headerFont;
         }
@@ -115,19 +115,19 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// headerFont sets header height and the Today/None text, so a change remeasures and refits the
         /// layout.
         /// </summary>
-        public void a(Font font)
+        public void SetHeaderFont(Font font)
         {
             headerFont = font;
             Measure();
             FitMonthPanels();
         }
 
-        public Color e()
+        public Color GetTrailingForeColor()
         {
             return trailingForeColor;
         }
 
-        public void a(Color color)
+        public void SetTrailingForeColor(Color color)
         {
             trailingForeColor = color;
             InvalidateAll();
@@ -194,7 +194,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 
         private void SelectToday()
         {
-            c(DateTime.Now.Date);
+            SetValue(DateTime.Now.Date);
             CloseDropDown(false);
         }
 
@@ -227,8 +227,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     if (day != null)
                     {
                         // During a drag, the range always runs from the fixed anchor to the day
-                        // under the cursor. a(DateRange) reorders and clamps it.
-                        a(new DateRange(rangeAnchor, day.Date));
+                        // under the cursor. SetSelectionRange(DateRange) reorders and clamps it.
+                        SetSelectionRange(new DateRange(rangeAnchor, day.Date));
                     }
                     return;
                 }
@@ -294,7 +294,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         {
                             scrollStep = scrollMonths;
                         }
-                        a(firstMonth.AddMonths(scrollStep));
+                        SetFirstMonth(firstMonth.AddMonths(scrollStep));
                         scrollTimer.Enabled = true;
                         return;
                     }
@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 CalendarMonth month = GetMonthHeaderAt(e.X, e.Y);
                 if (month != null)
                 {
-                    // The month offset is kept for a(object), which subtracts it in months. With
+                    // The month offset is kept for OnMonthPicked(object), which subtracts it in months. With
                     // offset 2 and April picked, the first displayed month becomes February, so
                     // April lands in the panel that was clicked.
                     pickerMonthOffset = month.Offset;
@@ -322,13 +322,13 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     // A selection back color that is empty or fully transparent falls back to
                     // Highlight. An empty fore color then becomes HighlightText on Highlight, and
                     // WindowText on any other back color.
-                    Color color = I().BackColor;
+                    Color color = GetSelectedFormatStyle().BackColor;
                     monthPicker.SelectionBackColor = color;
                     if (color.IsEmpty || color.A == 0)
                     {
                         monthPicker.SelectionBackColor = SystemColors.Highlight;
                     }
-                    color = I().ForeColor;
+                    color = GetSelectedFormatStyle().ForeColor;
                     monthPicker.SelectionForeColor = color;
                     if (color.IsEmpty)
                     {
@@ -351,11 +351,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                         case SelectionStyleEnum.Free:
                             break;
                         case SelectionStyleEnum.Single:
-                            c(day.Date);
+                            SetValue(day.Date);
                             break;
                         case SelectionStyleEnum.Range:
                             rangeAnchor = day.Date;
-                            a(new DateRange(day.Date, day.Date));
+                            SetSelectionRange(new DateRange(day.Date, day.Date));
                             selectingRange = true;
                             break;
                         default:
@@ -460,8 +460,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
             if (visualSettings.VisualStyle == VisualStyle.Office2003)
             {
-                PaintOfficeButton(graphics, todayButton, G());
-                PaintOfficeButton(graphics, noneButton, H());
+                PaintOfficeButton(graphics, todayButton, GetTodayText());
+                PaintOfficeButton(graphics, noneButton, GetNoneText());
             }
             else if (visualSettings.UseVisualStyle)
             {
@@ -574,7 +574,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(todayText, d(), ColorScheme.ForeBrush, textBounds, format);
+                graphics.DrawString(todayText, GetHeaderFont(), ColorScheme.ForeBrush, textBounds, format);
                 format.Dispose();
             }
         }
@@ -595,7 +595,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 {
                     textBounds.Offset(1, 1);
                 }
-                graphics.DrawString(noneText, d(), ColorScheme.ForeBrush, textBounds, format);
+                graphics.DrawString(noneText, GetHeaderFont(), ColorScheme.ForeBrush, textBounds, format);
             }
         }
 
@@ -662,14 +662,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
             else
             {
-                selectedBackBrush = new SolidBrush(I().BackColor);
-                if (I().ForeColor.IsEmpty)
+                selectedBackBrush = new SolidBrush(GetSelectedFormatStyle().BackColor);
+                if (GetSelectedFormatStyle().ForeColor.IsEmpty)
                 {
                     selectedTextBrush = new SolidBrush(ColorScheme.WindowTextColor);
                 }
                 else
                 {
-                    selectedTextBrush = new SolidBrush(I().ForeColor);
+                    selectedTextBrush = new SolidBrush(GetSelectedFormatStyle().ForeColor);
                 }
             }
             index = 0;
@@ -681,7 +681,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     dayBounds = day.Bounds;
                     bool selected;
                     // Single style compares each cell with selectedDate. Other styles use the flag
-                    // set by a(DateRange).
+                    // set by SetSelectionRange(DateRange).
                     if (selectionStyle == SelectionStyleEnum.Single)
                     {
                         if (day.Date == selectedDate)
@@ -892,7 +892,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return firstDayOfWeek;
         }
 
-        public void a(DaysOfWeekEnum value)
+        public void SetFirstDayOfWeek(DaysOfWeekEnum value)
         {
             // This only renames the days, without relayout. The abbreviation setter remeasures,
             // because name widths affect cell width.
@@ -905,7 +905,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return dayNameAbbreviation;
         }
 
-        public void a(DayOfWeekAbbreviationEnum value)
+        public void SetDayNameAbbreviation(DayOfWeekAbbreviationEnum value)
         {
             dayNameAbbreviation = value;
             UpdateDayNames();
@@ -1052,7 +1052,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return scrollMonths;
         }
 
-        public void a(int value)
+        public void SetScrollMonths(int value)
         {
             scrollMonths = value;
         }
@@ -1061,11 +1061,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// Receives the date chosen in the month picker. A null date leaves the displayed months
         /// unchanged.
         /// </summary>
-        internal void a(object date)
+        internal void OnMonthPicked(object date)
         {
             if (date != null)
             {
-                a(((DateTime)date).AddMonths(-pickerMonthOffset));
+                SetFirstMonth(((DateTime)date).AddMonths(-pickerMonthOffset));
             }
             GridUtilities.SetCapture(this, true);
         }
@@ -1075,7 +1075,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return markedDates;
         }
 
-        public void a(DateTime[] dates)
+        public void SetMarkedDates(DateTime[] dates)
         {
             markedDates = dates;
             MarkDates();
@@ -1087,7 +1087,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return secondaryMarkedDates;
         }
 
-        public void b(DateTime[] dates)
+        public void SetSecondaryMarkedDates(DateTime[] dates)
         {
             secondaryMarkedDates = dates;
             MarkDates();
@@ -1137,7 +1137,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return null;
         }
 
-        public void c(object value)
+        public void SetValue(object value)
         {
             // A null value shows today's date but keeps isNullValue set, so GetValue() still returns
             // null.
@@ -1156,7 +1156,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             // first panel. The method then returns without the second cell repaint.
             if (selectedDate < firstMonth)
             {
-                a(new DateTime(selectedDate.Year, selectedDate.Month, 1));
+                SetFirstMonth(new DateTime(selectedDate.Year, selectedDate.Month, 1));
                 return;
             }
             // months.Length counts every panel (rows times columns). Zero is treated as one panel.
@@ -1172,7 +1172,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (selectedDate > date)
             {
                 date = new DateTime(selectedDate.Year, selectedDate.Month, 1);
-                a(date);
+                SetFirstMonth(date);
                 return;
             }
             InvalidateDate(selectedDate);
@@ -1216,12 +1216,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return todayBorderColor;
         }
 
-        public void b(Color color)
+        public void SetTodayBorderColor(Color color)
         {
             todayBorderColor = color;
         }
 
-        public bool A()
+        public bool GetShowTodayBorder()
         {
             return showTodayBorder;
         }
@@ -1232,34 +1232,34 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             InvalidateAll();
         }
 
-        public Color B()
+        public Color GetCustomBackColor()
         {
             return customBackColor;
         }
 
-        public void c(Color color)
+        public void SetCustomBackColor(Color color)
         {
             customBackColor = color;
             InvalidateAll();
         }
 
-        public Color C()
+        public Color GetCustomForeColor()
         {
             return customForeColor;
         }
 
-        public void d(Color color)
+        public void SetCustomForeColor(Color color)
         {
             customForeColor = color;
             InvalidateAll();
         }
 
-        public SelectionStyleEnum D()
+        public SelectionStyleEnum GetSelectionStyle()
         {
             return selectionStyle;
         }
 
-        public void a(SelectionStyleEnum style)
+        public void SetSelectionStyle(SelectionStyleEnum style)
         {
             selectionStyle = style;
             if (selectionStyle == SelectionStyleEnum.Range)
@@ -1268,14 +1268,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 // selectedDate.
                 if (selectionRange.GetStart() == null && selectionRange.GetEnd() == null)
                 {
-                    a(new DateRange(selectedDate, selectedDate));
+                    SetSelectionRange(new DateRange(selectedDate, selectedDate));
                     return;
                 }
-                a(selectionRange);
+                SetSelectionRange(selectionRange);
             }
         }
 
-        public void a(DateRange range)
+        public void SetSelectionRange(DateRange range)
         {
             Region region = new Region(new Rectangle(0, 0, 0, 0));
             DateRange newRange = range;
@@ -1363,18 +1363,18 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             Invalidate(region);
         }
 
-        public int F()
+        public int GetMaxSelectionCount()
         {
             return maxSelectionCount;
         }
 
-        public void b(int count)
+        public void SetMaxSelectionCount(int count)
         {
             maxSelectionCount = count;
             // Changing the maximum re-clamps the current range in Range mode.
             if (selectionStyle == SelectionStyleEnum.Range)
             {
-                a(selectionRange);
+                SetSelectionRange(selectionRange);
             }
             else if (selectionStyle == SelectionStyleEnum.Free)
             {
@@ -1398,7 +1398,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
             return days + 1;
         }
-        internal bool a(Keys keyData)
+        internal bool ProcessDropDownKey(Keys keyData)
         {
             return ProcessDialogKey(keyData);
         }
@@ -1412,22 +1412,22 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             switch (key)
             {
                 case Keys.PageUp:
-                    c(selectedDate.AddMonths(-1));
+                    SetValue(selectedDate.AddMonths(-1));
                     break;
                 case Keys.PageDown:
-                    c(selectedDate.AddMonths(1));
+                    SetValue(selectedDate.AddMonths(1));
                     break;
                 case Keys.Down:
-                    c(selectedDate.AddDays(7));
+                    SetValue(selectedDate.AddDays(7));
                     break;
                 case Keys.Up:
-                    c(selectedDate.AddDays(-7));
+                    SetValue(selectedDate.AddDays(-7));
                     break;
                 case Keys.Right:
-                    c(selectedDate.AddDays(1));
+                    SetValue(selectedDate.AddDays(1));
                     break;
                 case Keys.Left:
-                    c(selectedDate.AddDays(-1));
+                    SetValue(selectedDate.AddDays(-1));
                     break;
                 case Keys.Return:
                 case Keys.F4:
@@ -1446,12 +1446,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return true;
         }
 
-        public string G()
+        public string GetTodayText()
         {
             return todayText;
         }
 
-        public void a(string text)
+        public void SetTodayText(string text)
         {
             // There is no repaint; new text appears at the next paint.
             if (text != todayText)
@@ -1460,12 +1460,12 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
 
-        public string H()
+        public string GetNoneText()
         {
             return noneText;
         }
 
-        public void b(string text)
+        public void SetNoneText(string text)
         {
             if (text != noneText)
             {
@@ -1476,7 +1476,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
         /// <summary>
         /// A default selected style is created on first use, so callers always receive a style.
         /// </summary>
-        internal GridEXFormatStyle I()
+        internal GridEXFormatStyle GetSelectedFormatStyle()
         {
             if (selectedFormatStyle == null)
             {
@@ -1485,14 +1485,14 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             return this.selectedFormatStyle;
         }
 
-        internal void a(GridEXFormatStyle style)
+        internal void SetSelectedFormatStyle(GridEXFormatStyle style)
         {
             selectedFormatStyle = style;
             if (selectedFormatStyle != null)
             {
                 // The style is copied, so later changes to the caller's object do not reach the
                 // calendar. Empty colors become the system highlight colors. A null style leaves
-                // the field null, and I() then builds the default.
+                // the field null, and GetSelectedFormatStyle() then builds the default.
                 selectedFormatStyle = new GridEXFormatStyle(selectedFormatStyle);
                 if (selectedFormatStyle.ForeColor == Color.Empty)
                 {
@@ -1546,7 +1546,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             }
         }
         private IntPtr previousParent;
-        internal void a(Rectangle ownerBounds, IDropDownOwner owner)
+        internal void ShowDropDown(Rectangle ownerBounds, IDropDownOwner owner)
         {
             droppedDown = true;
             dropDownOwner = owner;

@@ -32,8 +32,8 @@ internal class CalendarEditor : DropDownEditorBase
 	
 	private void InitializeCalendar(){
 		this.calendar = this.CreateCalendar();
-		this.calendar.a("");
-		this.calendar.b("");
+		this.calendar.SetTodayText("");
+		this.calendar.SetNoneText("");
 		this.calendar.ColorScheme = this.GetColorScheme();
 		this.calendar.Visible = false;
 	}
@@ -49,11 +49,11 @@ internal class CalendarEditor : DropDownEditorBase
 	{
 		get
 		{
-			return this.calendar.G();
+			return this.calendar.GetTodayText();
 		}
 		set
 		{
-			this.calendar.a(value);
+			this.calendar.SetTodayText(value);
 		}
 	}
 
@@ -65,11 +65,11 @@ internal class CalendarEditor : DropDownEditorBase
 	{		
 		get
 		{
-			return this.calendar.H();
+			return this.calendar.GetNoneText();
 		}
 		set
 		{
-			this.calendar.b(value);
+			this.calendar.SetNoneText(value);
 		}
 	}
 	
@@ -121,16 +121,16 @@ internal class CalendarEditor : DropDownEditorBase
 		// back to today.
 		if (this.selectedValue != null && this.selectedValue != System.DBNull.Value){
 			try{
-				this.calendar.c(((DateTime)this.selectedValue).Date);
+				this.calendar.SetValue(((DateTime)this.selectedValue).Date);
 			}catch {
-				this.calendar.c(DateTime.Today);
+				this.calendar.SetValue(DateTime.Today);
 			}
 		}
 		else{
-			this.calendar.c(DateTime.Today);
+			this.calendar.SetValue(DateTime.Today);
 		}
-		this.calendar.a(this.SelectedFormatStyle);
-		this.calendar.a(rectangle, this);
+		this.calendar.SetSelectedFormatStyle(this.SelectedFormatStyle);
+		this.calendar.ShowDropDown(rectangle, this);
 		GridUtilities.SetCapture(this.calendar, setCapture);
 	}
 	
@@ -165,7 +165,7 @@ internal class CalendarEditor : DropDownEditorBase
 		// While the calendar is open it takes every dialog key except Tab, so Tab can still move
 		// focus out.
 		if (this.DroppedDown && keyData != Keys.Tab)
-			return this.calendar.a(keyData);
+			return this.calendar.ProcessDropDownKey(keyData);
 		return base.ProcessDialogKey (keyData);
 	}
 

@@ -537,7 +537,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             this.Hide();
             NativeMethods.SetParent(this.Handle, this.previousParent);
             this.previousParent = IntPtr.Zero;
-            this.OwnerCalendar.a(this.Selection);
+            this.OwnerCalendar.OnMonthPicked(this.Selection);
         }
         #endregion
     }
