@@ -388,7 +388,7 @@ namespace Janus.Windows.GridEX
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
                                     {
-                                        // h() is called before EndEdit and i() is called in the
+                                        // BeginUpdate() is called before EndEdit and EndUpdate() is called in the
                                         // finally block (the list's own notice of the commit is
                                         // not followed too). This keeps the two calls paired even
                                         // when EndEdit throws.
