@@ -480,7 +480,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (todayButton.Visible)
             {
                 Rectangle bounds = todayButton.Bounds;
-                ButtonPainter.a(graphics, bounds, Font, todayText, todayButton.Hot, todayButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
+                ButtonPainter.DrawButton(graphics, bounds, Font, todayText, todayButton.Hot, todayButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             if (noneButton.Visible)
             {
                 Rectangle bounds = noneButton.Bounds;
-                ButtonPainter.a(graphics, bounds, Font, noneText, noneButton.Hot, noneButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
+                ButtonPainter.DrawButton(graphics, bounds, Font, noneText, noneButton.Hot, noneButton.Pressed, TextAlignment.Center, TextAlignment.Center, false, false);
             }
         }
 

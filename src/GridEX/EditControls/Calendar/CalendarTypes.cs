@@ -91,7 +91,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
 	/// </summary>
 	internal static class ButtonPainter
 	{
-		internal static void a(Graphics graphics, Rectangle bounds, Font font, string text, bool hot, bool pressed, TextAlignment alignment, TextAlignment lineAlignment, bool wordWrap, bool rightToLeft)
+		internal static void DrawButton(Graphics graphics, Rectangle bounds, Font font, string text, bool hot, bool pressed, TextAlignment alignment, TextAlignment lineAlignment, bool wordWrap, bool rightToLeft)
 		{
 			ControlPaint.DrawButton(graphics, bounds, pressed ? ButtonState.Pushed : ButtonState.Normal);
 			TextFormatFlags flags = TextFormatFlags.NoPrefix;
