@@ -120,7 +120,7 @@ namespace Janus.Windows.GridEX
                         if (currentRow.RowType == RowType.NewRecord && 
                             currentRow.Table.NewRowPosition == NewRowPosition.BottomRow )
                         {
-                            RowConfiguration config = currentRow.JNSBF.ConfigurationInternal;
+                            RowConfiguration config = currentRow.LogicalRow.ConfigurationInternal;
                             config.NewCurrencyManager();
                         }
                         if (currentRow.RowType != RowType.FilterRow)
@@ -179,7 +179,7 @@ namespace Janus.Windows.GridEX
                 int pos = this.Row;
                 InternalRow current = null;
                 if (currentRow != null)
-                    current = currentRow.JNSBF.GetRecordInternal();
+                    current = currentRow.LogicalRow.GetRecordInternal();
                 ArrayList al = new ArrayList(this.selectedItems.Count);
                 foreach (GridEXSelectedItem i in this.selectedItems)
                 {
@@ -513,9 +513,9 @@ set{this.cjc = value ;}
         /// </summary>
         private bool HandleEditControlClicked(LayoutItemHit click, bool loseFocus)
         {
-            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF != null )
+            if (click != null && click.Item.GridEXRow != null && click.Item.GridEXRow.LogicalRow != null )
             {
-                if (click.Item.GridEXRow != null && click.Item.GridEXRow.JNSBF.RowType == InternalRowType.FilterRow)
+                if (click.Item.GridEXRow != null && click.Item.GridEXRow.LogicalRow.RowType == InternalRowType.FilterRow)
 				{
 					return MoveToColumn(-2,click.Column, loseFocus);
 				}else
@@ -635,7 +635,7 @@ set{this.cjc = value ;}
                 if (gexcolumnToMove != null)
                 {
                     // Outside the Table view, rows that are not data-bound get no current column.
-                    if (view != View.TableView && row.JNSBF.IsDataBoundRow == false)
+                    if (view != View.TableView && row.LogicalRow.IsDataBoundRow == false)
                         gexcolumnToMove = null;
                 }
             }
@@ -709,7 +709,7 @@ set{this.cjc = value ;}
 
                 if (this.currencyManager != null && cjd)
                 {
-                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.JNSBF;
+                    Janus.Windows.GridEX.Internal.InternalRow internalRow = row.LogicalRow;
                     int newPosition = internalRow.BoundIndex;
 
                     // cje stays set only while currencyManager.Position is assigned. If the assignment throws,
@@ -745,20 +745,20 @@ set{this.cjc = value ;}
                         {
                             this.awr.b(-1);
                         }
-                        else if (row.JNSBF.BoundIndex == -1)
+                        else if (row.LogicalRow.BoundIndex == -1)
                         {
                             this.awr.b(Row);
                         }
                         else
                         {
-                           this.awr.b(row.JNSBF.BoundIndex);
+                           this.awr.b(row.LogicalRow.BoundIndex);
                         }
                         this.awr.b(true);
                     }
                     else
                     {
                         this.awr.b(false);
-                        this.awr.b(row.JNSBF.BoundIndex);
+                        this.awr.b(row.LogicalRow.BoundIndex);
                     }
                 }
             }
@@ -803,7 +803,7 @@ set{this.cjc = value ;}
                 // once. Every path that keeps the editor open puts locale back into currentEditControl.
                 currentEditControl = null;
                 
-                if (currentRow != null && currentRow.JNSBF != null && currentColumn != null)
+                if (currentRow != null && currentRow.LogicalRow != null && currentColumn != null)
                 {
                     GridEXColumn column = currentColumn;
                     object value = null;
@@ -937,7 +937,7 @@ set{this.cjc = value ;}
                             Type colType ; 
                             try
                             {
-                                colType = locale.Column.GetTypeForDataSource(currentRow.JNSBF.CurrencyManager);
+                                colType = locale.Column.GetTypeForDataSource(currentRow.LogicalRow.CurrencyManager);
 
                                 if (currentRow.RowType == RowType.FilterRow && locale.Column.CompareTarget == ColumnCompareTarget.Text)
                                     colType = typeof(System.String);
@@ -1431,7 +1431,7 @@ set{this.cjc = value ;}
 
                         break;
                     case RowType.GroupHeader:
-                        ExpandInternalGroup(currentRow.JNSBF);
+                        ExpandInternalGroup(currentRow.LogicalRow);
                         return;
                 }
 

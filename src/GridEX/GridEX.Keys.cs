@@ -81,7 +81,7 @@ namespace Janus.Windows.GridEX
 									if (!currentRow.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.currentRow.JNSBF);
+										this.ToggleGroupExpanded(this.currentRow.LogicalRow);
 										e.Handled = true;
 										return;
 									}
@@ -125,7 +125,7 @@ namespace Janus.Windows.GridEX
 									if (currentRow.Expanded)
 									{
 										this.SetDocumentX(0);
-										this.ToggleGroupExpanded(this.currentRow.JNSBF);
+										this.ToggleGroupExpanded(this.currentRow.LogicalRow);
 										e.Handled = true;
 										return;
 									}
@@ -553,7 +553,7 @@ namespace Janus.Windows.GridEX
 						if (currentColumn == null)
 						{
 							if (e.KeyChar == '+' || e.KeyChar == '-')
-								this.ToggleGroupExpanded(currentRow.JNSBF);
+								this.ToggleGroupExpanded(currentRow.LogicalRow);
 						}
 					}
 				}
@@ -618,8 +618,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (currentRow != null && currentRow.JNSBF.IsExpandableRow && currentRow.Expanded)
-							this.ToggleGroupExpanded(currentRow.JNSBF);
+						if (currentRow != null && currentRow.LogicalRow.IsExpandableRow && currentRow.Expanded)
+							this.ToggleGroupExpanded(currentRow.LogicalRow);
 					}
 					return true;
 				}
@@ -628,8 +628,8 @@ namespace Janus.Windows.GridEX
 					base.OnKeyDown(e);
 					if (!e.Handled)
 					{
-						if (currentRow != null && currentRow.JNSBF.IsExpandableRow && !currentRow.Expanded)
-							this.ToggleGroupExpanded(currentRow.JNSBF);
+						if (currentRow != null && currentRow.LogicalRow.IsExpandableRow && !currentRow.Expanded)
+							this.ToggleGroupExpanded(currentRow.LogicalRow);
 					}
 					return true;
 				}
@@ -993,7 +993,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (this.currentColumn == null)
 				{
-					if (currentRow.JNSBF.Expanded)
+					if (currentRow.LogicalRow.Expanded)
 					{
 						this.FindNextVisibleCell(this.Row, 0);
 					}

@@ -222,7 +222,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private bool IsFilteredRow(GridEXRow row)
 		{
-			return row != null && row.RowType == RowType.Record && row.Table != null && row.Table.FilterCondition != null && !row.Table.FilterCondition.a(row.JNSBF);
+			return row != null && row.RowType == RowType.Record && row.Table != null && row.Table.FilterCondition != null && !row.Table.FilterCondition.a(row.LogicalRow);
 		}
 	}
 }

@@ -416,7 +416,7 @@ namespace Janus.Windows.GridEX
 			GridEXRow row = element.Owner.GridEXRow;
 			if (row.RowType != RowType.Record || row.Table == null || row.Table.FilterCondition == null)
 				return false;
-			return !row.Table.FilterCondition.a(row.JNSBF);
+			return !row.Table.FilterCondition.a(row.LogicalRow);
 		}
 
 		/// <summary>
@@ -785,11 +785,11 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void BeginNewRecord(GridEXRow row, bool fromCode)
 		{
-			if (row == null || row.JNSBF == null || row.JNSBF.Data != null)
+			if (row == null || row.LogicalRow == null || row.LogicalRow.Data != null)
 				return;
-			ChildTableRows rows = row.JNSBF.GetTableRows();
+			ChildTableRows rows = row.LogicalRow.GetTableRows();
 			if (rows != null)
-				row.JNSBF.SetDataRow(rows.NewItem());
+				row.LogicalRow.SetDataRow(rows.NewItem());
 		}
 
 		/// <summary>
@@ -872,8 +872,8 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = this.g(list.GetCursorRow());
 				this.FormatRow(row, false);
 				GridEXFormatStyle captionStyle = this.CreateCardCaptionFormatStyle();
-				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
-				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.LogicalRow.BoundIndex);
+				GridEXFormatStyle rowStyle = this.CreateAlternatingRowFormatStyle(this.rootTable, row.LogicalRow.BoundIndex);
 				LayoutCard card = this.CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle, this.CardWidth);
 				rowStyle.Release();
 				cardStyle.Release();
@@ -925,7 +925,7 @@ namespace Janus.Windows.GridEX
 			}
 			owner.Height = y;
 			owner.Bounds = new Rectangle(0, 0, width, y);
-			LayoutCard card = new LayoutCard(row.JNSBF, new Size(width, y));
+			LayoutCard card = new LayoutCard(row.LogicalRow, new Size(width, y));
 			card.GridEXRow = row;
 			foreach (LayoutItem item in owner.Items)
 				card.Items.Add(item);

@@ -426,7 +426,7 @@ namespace Janus.Windows.GridEX
 					if (this.a(item, true))
 					{
 						this.chj = this.Row;
-						if (item.Owner.GridEXRow.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.LogicalRow.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}
@@ -462,7 +462,7 @@ namespace Janus.Windows.GridEX
 					else if (Control.ModifierKeys == Keys.Control)
 					{
 						this.chj = this.Row;
-						if (item.Owner.GridEXRow.JNSBF.IsSelected)
+						if (item.Owner.GridEXRow.LogicalRow.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
 						}

@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
                                 currentRow.SetDataChanged(false);
                                 currentRow.CancelEdit();
                                 int position = Row;
-                                currentRow.JNSBF.GetTableRows().Remake();
+                                currentRow.LogicalRow.GetTableRows().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
                                 cje = false;
@@ -113,7 +113,7 @@ namespace Janus.Windows.GridEX
                             currentRow.SetDataChanged(false);
                             currentRow.CancelEdit();
                             int position = Row;
-                            currentRow.JNSBF.GetTableRows().Remake();
+                            currentRow.LogicalRow.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -128,10 +128,10 @@ namespace Janus.Windows.GridEX
                             }
                             if (currentRow.RowType == RowType.NewRecord)
                             {
-                                currentRow.JNSBF.SetDataRow(null);
+                                currentRow.LogicalRow.SetDataRow(null);
                             }
                             int position = Row;
-                            currentRow.JNSBF.GetTableRows().Remake();
+                            currentRow.LogicalRow.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
                             cje = false;
@@ -280,7 +280,7 @@ namespace Janus.Windows.GridEX
             object dataRow = null;
             bool isChecked = false;
             GridEXRow row = currentRow;
-            if (row == null || row.JNSBF == null || row.JNSBF.GetTableRows() == null || !row.JNSBF.IsInList())
+            if (row == null || row.LogicalRow == null || row.LogicalRow.GetTableRows() == null || !row.LogicalRow.IsInList())
             {
                 return true;
             }
@@ -340,15 +340,15 @@ namespace Janus.Windows.GridEX
                                 // refreshed later and used to locate the added record.
                                 if (row.Table.GetNewRowPosition() == NewRowPosition.BottomRow)
                                 {
-                                    newRowList = row.JNSBF.GetTableRows();
+                                    newRowList = row.LogicalRow.GetTableRows();
                                 }
-                                row.JNSBF.GetCardExpanded();
+                                row.LogicalRow.GetCardExpanded();
                             }
                             if (dataRow != null || UpdateMode == UpdateMode.CellUpdate)
                             {
                                 if (dataRow != null)
                                 {
-                                    row.JNSBF.FormattingRow = row;
+                                    row.LogicalRow.FormattingRow = row;
                                     // BeginEdit opens the object before any cell value is written,
                                     // so that EndEdit commits them together.
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -383,7 +383,7 @@ namespace Janus.Windows.GridEX
                                             {
                                                 c.ChangeValue(c.Column.DefaultValue);
                                             }
-                                            c.Column.a(dataRow, row.JNSBF.GetTableRows() == null ? null : row.JNSBF.GetTableRows().DataSource, c.Value);
+                                            c.Column.a(dataRow, row.LogicalRow.GetTableRows() == null ? null : row.LogicalRow.GetTableRows().DataSource, c.Value);
                                         }
                                     }
                                     if (typeof(IEditableObject).IsAssignableFrom(dataRow.GetType()))
@@ -393,7 +393,7 @@ namespace Janus.Windows.GridEX
                                         // not followed too). This keeps the two calls paired even
                                         // when EndEdit throws.
                                         {
-                                            row.JNSBF.GetTableRows().BeginUpdate();
+                                            row.LogicalRow.GetTableRows().BeginUpdate();
                                         }
                                         try
                                         {
@@ -413,13 +413,13 @@ namespace Janus.Windows.GridEX
                                         finally
                                         {
                                             {
-                                                row.JNSBF.GetTableRows().EndUpdate();
+                                                row.LogicalRow.GetTableRows().EndUpdate();
                                             }
                                         }
                                     }
                                 }
                                 row.a(false);
-                                if (row != null && row.JNSBF != null && row.JNSBF.GetTableRows() != null)
+                                if (row != null && row.LogicalRow != null && row.LogicalRow.GetTableRows() != null)
                                 {
                                     // row.j is true when the new object came from a GetNewRow
                                     // handler, so it is added through a(row.DataRow). Objects the
@@ -428,27 +428,27 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (!isNewRecord)
                                         {
-                                            row.JNSBF.GetTableRows().Remake();
+                                            row.LogicalRow.GetTableRows().Remake();
                                         }
                                         else
                                         {
                                             if (dataRow == null)
                                             {
-                                                dataRow = row.JNSBF.Data;
+                                                dataRow = row.LogicalRow.Data;
                                             }
-                                            row.JNSBF.GetTableRows().Remake();
+                                            row.LogicalRow.GetTableRows().Remake();
                                         }
                                     }
                                     else
                                     {
-                                        row.JNSBF.GetTableRows().AddItem(row.DataRow);
+                                        row.LogicalRow.GetTableRows().AddItem(row.DataRow);
                                     }
                                 }
                                 // The check state read before the commit is moved to the row found
                                 // for the committed object.
                                 if (isNewRecord && isChecked)
                                 {
-                                    InternalRow addedRow = row.JNSBF.GetTableRows().GetListByItem(row.DataRow);
+                                    InternalRow addedRow = row.LogicalRow.GetTableRows().GetListByItem(row.DataRow);
                                     if (addedRow != null)
                                     {
                                         addedRow.SetCheckState(isChecked);
@@ -469,9 +469,9 @@ namespace Janus.Windows.GridEX
                                 else if (newRowList == null)
                                 {
                                     OnRecordAdded(EventArgs.Empty);
-                                    if (row.JNSBF != null)
+                                    if (row.LogicalRow != null)
                                     {
-                                        row.JNSBF.SetDataRow(null);
+                                        row.LogicalRow.SetDataRow(null);
                                     }
                                 }
                                 else
@@ -511,9 +511,9 @@ namespace Janus.Windows.GridEX
                                     newPosition = Row;
                                 }
                             }
-                            if (isNewRecord && row.JNSBF != null)
+                            if (isNewRecord && row.LogicalRow != null)
                             {
-                                row.JNSBF.SetDataRow(null);
+                                row.LogicalRow.SetDataRow(null);
                                 // The new row starts again empty and unchanged.
                                 row.DataChanged = false;
                             }
@@ -525,7 +525,7 @@ namespace Janus.Windows.GridEX
                             column = currentColumn;
                             currentColumn = null;
                             SetCurrentRow(null);
-                            invalidateRow(row.JNSBF);
+                            invalidateRow(row.LogicalRow);
                             ciu = true;
                             SetRowInRange(newPosition);
                             currentColumn = column;
@@ -565,7 +565,7 @@ namespace Janus.Windows.GridEX
             GetNewRowEventArgs args;
             System.Windows.Forms.CurrencyManager manager;
             object newRow;
-            if (row.JNSBF.Data == null)
+            if (row.LogicalRow.Data == null)
             {
                 args = new GetNewRowEventArgs();
                 // A GetNewRow handler may supply the object, and row.j records that it did.
@@ -573,14 +573,14 @@ namespace Janus.Windows.GridEX
                 OnGetNewRow(args);
                 if (args.NewRow == null)
                 {
-                    manager = row.JNSBF.GetTableRows().GetCurrencyManager();
+                    manager = row.LogicalRow.GetTableRows().GetCurrencyManager();
                     // PositionChanged is detached while the list adds the row. The position change
                     // this causes therefore does not reach handler a. The new position is stored
                     // on the row instead.
                     currencyManager.PositionChanged -= new EventHandler(a);
-                    newRow = row.JNSBF.GetNewRow();
+                    newRow = row.LogicalRow.GetNewRow();
                     int position = manager.Position;
-                    row.JNSBF.SetBoundIndex(position);
+                    row.LogicalRow.SetBoundIndex(position);
                     currencyManager.PositionChanged += new EventHandler(a);
                     row.j = false;
                 }
@@ -592,13 +592,13 @@ namespace Janus.Windows.GridEX
             }
             else
             {
-                newRow = row.JNSBF.Data;
+                newRow = row.LogicalRow.Data;
             }
             if (newRow is IEditableObject)
             {
                 ((IEditableObject)newRow).BeginEdit();
             }
-            row.JNSBF.SetDataRow(newRow);
+            row.LogicalRow.SetDataRow(newRow);
             if (raiseAddingRecord)
             {
                 CancelEventArgs e = new CancelEventArgs();
@@ -613,7 +613,7 @@ namespace Janus.Windows.GridEX
                         ((IEditableObject)newRow).CancelEdit();
                         currencyManager.PositionChanged += new EventHandler(a);
                     }
-                    row.JNSBF.SetDataRow(null);
+                    row.LogicalRow.SetDataRow(null);
                     return false;
                 }
             }
@@ -1269,7 +1269,7 @@ namespace Janus.Windows.GridEX
             {
                 if (currentRow != null)
                 {
-                    awr.b(currentRow.JNSBF.BoundIndex);
+                    awr.b(currentRow.LogicalRow.BoundIndex);
                 }
                 else
                 {
@@ -1343,7 +1343,7 @@ namespace Janus.Windows.GridEX
             {
                 if (row.GridEX == this)
                 {
-                    row.JNSBF.ExpandParentRows();
+                    row.LogicalRow.ExpandParentRows();
                     MoveToRow(row.Position);
                     af();
                 }
@@ -1368,7 +1368,7 @@ namespace Janus.Windows.GridEX
             if (currencyManager == null) throw new InvalidOperationException();
             // Nothing happens when the current row is already at index 0 and currentRow.Table.a() is
             // true.
-            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == 0)
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.LogicalRow.BoundIndex == 0)
             {
                 return;
             }
@@ -1400,7 +1400,7 @@ namespace Janus.Windows.GridEX
         public void MovePrevious()
         {
             if (currencyManager == null) throw new InvalidOperationException();
-            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == 0)
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.LogicalRow.BoundIndex == 0)
             {
                 return;
             }
@@ -1416,7 +1416,7 @@ namespace Janus.Windows.GridEX
                 }
                 else
                 {
-                    row = currentRow.JNSBF.GetPreviousRow();
+                    row = currentRow.LogicalRow.GetPreviousRow();
                 }
             }
             else
@@ -1443,7 +1443,7 @@ namespace Janus.Windows.GridEX
             if (currencyManager == null) throw new InvalidOperationException();
             // This check does not depend on currentRow.Table.a(), unlike the other moves. With no current
             // row, the first record becomes current.
-            if (currentRow != null && currentRow.JNSBF.BoundIndex == currencyManager.Count - 1)
+            if (currentRow != null && currentRow.LogicalRow.BoundIndex == currencyManager.Count - 1)
             {
                 return;
             }
@@ -1451,7 +1451,7 @@ namespace Janus.Windows.GridEX
             InternalRow row = null;
             if (currentRow != null)
             {
-                row = currentRow.JNSBF.GetNextRow();
+                row = currentRow.LogicalRow.GetNextRow();
             }
             else
             {
@@ -1476,7 +1476,7 @@ namespace Janus.Windows.GridEX
         {
             if (currencyManager == null) throw new InvalidOperationException();
 
-            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.JNSBF.BoundIndex == currencyManager.Count - 1)
+            if (currentRow != null && currentRow.Table.IsRootTable && currentRow.LogicalRow.BoundIndex == currencyManager.Count - 1)
             {
                 return;
             }

@@ -47,7 +47,7 @@ namespace Janus.Windows.GridEX
                 long st1 = currentDateTime.Ticks;
                 InternalRow ry = null;
                 if (this.currentRow != null) 
-                    ry = this.currentRow.JNSBF;
+                    ry = this.currentRow.LogicalRow;
 
 				Cursor c = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
@@ -965,7 +965,7 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		internal void c(GridEXRow by)
 		{
-			GridEXRow row = this.rowCache.FindRow(by.JNSBF);
+			GridEXRow row = this.rowCache.FindRow(by.LogicalRow);
 			if (row == by)
 			{
 				by.IsDirty = true;
@@ -976,7 +976,7 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow f(InternalRow by)
         {
-            if (this.currentRow != null && by == this.currentRow.JNSBF)
+            if (this.currentRow != null && by == this.currentRow.LogicalRow)
                 return this.currentRow;
             if (by == null)
                 return null;
@@ -989,7 +989,7 @@ namespace Janus.Windows.GridEX
         
         internal GridEXRow g(InternalRow by)
         {
-			if (this.currentRow != null && by == this.currentRow.JNSBF)
+			if (this.currentRow != null && by == this.currentRow.LogicalRow)
 				return this.currentRow;
 			if (by == null)
 				return null;
@@ -1002,7 +1002,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (by.RowType == InternalRowType.FilterRow)
 					row = R();
-				else if (this.currentRow != null && by == this.currentRow.JNSBF)
+				else if (this.currentRow != null && by == this.currentRow.LogicalRow)
 					row = this.currentRow;
 				else
 				{

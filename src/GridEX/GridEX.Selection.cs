@@ -131,7 +131,7 @@ namespace Janus.Windows.GridEX
                 }
                 rowCache.InvalidateFormatting();
                 if (currentRow != null) {
-                    InternalRow currentData = currentRow.JNSBF;
+                    InternalRow currentData = currentRow.LogicalRow;
                     SetCurrentRow(null);
                     SetCurrentRow(g(currentData));
                 }
@@ -235,8 +235,8 @@ namespace Janus.Windows.GridEX
                             GridEXRow row = g(rowLister.GetCursorRow());
                             FormatRow(row, false);
                             row.IsDirty = false;
-                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
-                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.ListIndex);
+                            GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.LogicalRow.ListIndex);
+                            GridEXFormatStyle cellsInheritBaseStyle = CreateAlternatingRowFormatStyle(rootTable, row.LogicalRow.ListIndex);
                             LayoutCard currentHeaderSpace = CreateCard(paintGraphics, false, row, emptyRowFormatting, rowStyle, rowStyle);
                             cellsInheritBaseStyle.Release();
                             rowStyle.Release();
@@ -569,7 +569,7 @@ namespace Janus.Windows.GridEX
                     LayoutRow matchingRow = null;
                     if (visibleRows != null) {
                         foreach (LayoutRow tempLine in visibleRows) {
-                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.LogicalRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -577,7 +577,7 @@ namespace Janus.Windows.GridEX
                     }
                     if (matchingRow == null && headerRows != null) {
                         foreach (LayoutRow tempLine in headerRows) {
-                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.JNSBF == row) {
+                            if (tempLine.GridEXRow != null && tempLine.GridEXRow.LogicalRow == row) {
                                 matchingRow = tempLine;
                                 break;
                             }
@@ -737,7 +737,7 @@ namespace Janus.Windows.GridEX
                     if (view == View.TableView) {
                         if (headerRows != null) {
                             foreach (LayoutRow line in headerRows) {
-                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                if (line.GridEXRow != null && line.GridEXRow.LogicalRow == row.LogicalRow) {
                                     foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -749,7 +749,7 @@ namespace Janus.Windows.GridEX
 
                         if (visibleRows != null) {
                             foreach (LayoutRow line in visibleRows) {
-                                if (line.GridEXRow != null && line.GridEXRow.JNSBF == row.JNSBF) {
+                                if (line.GridEXRow != null && line.GridEXRow.LogicalRow == row.LogicalRow) {
                                     foreach (LayoutItem cell in line.Items) {
                                         if (cell.Column == column && cell.ItemType == LayoutItemType.Cell) {
                                             return cell;
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX
                     else {
                         if (cards != null) {
                             foreach (LayoutCard headerSpace in cards) {
-                                if (headerSpace.Record == row.JNSBF) {
+                                if (headerSpace.Record == row.LogicalRow) {
                                     foreach (LayoutItem header in headerSpace.Items) {
                                         if (header.Column == column && header.ItemType == LayoutItemType.CardCell) {
                                             return header;
@@ -803,7 +803,7 @@ namespace Janus.Windows.GridEX
                         inheritableRowCellBaseStyle = GetCurrentNewRecordStyle(editCell.Table);
                     }
                     else {
-                        inheritableRowCellBaseStyle = CreateAlternatingRowFormatStyle(editCell.Table, row.JNSBF.ListIndex);
+                        inheritableRowCellBaseStyle = CreateAlternatingRowFormatStyle(editCell.Table, row.LogicalRow.ListIndex);
                     }
                     GridEXFormatStyle style = inheritableRowCellBaseStyle.Combine(row.RowStyle);
                     GridEXFormatStyle style2 = style.Combine(row.GetFormatStyle());

@@ -1153,7 +1153,7 @@ namespace Janus.Windows.GridEX
 								this.currentRow.SetDataChanged(false);
 								if (this.currentRow.DataRow is IEditableObject)
 									((IEditableObject)this.currentRow.DataRow).CancelEdit();
-								this.currentRow.JNSBF.SetDataRow(null);
+								this.currentRow.LogicalRow.SetDataRow(null);
 								if (this.currencyManager.Count > 0)
 									this.currencyManager.Position = 0;
 

@@ -428,7 +428,7 @@ namespace Janus.Windows.GridEX
 					{
 						if (this.currentRow.RowType == RowType.NewRecord && this.currentRow.Table.NewRowPosition == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 						{
-							ChildTableRows filterManager = this.currentRow.JNSBF.GetTableRows();
+							ChildTableRows filterManager = this.currentRow.LogicalRow.GetTableRows();
 							filterManager.Remake();
 						}
 						if (this.currentRow.RowType != RowType.FilterRow)
@@ -906,11 +906,11 @@ namespace Janus.Windows.GridEX
  					hitTest = this.HitTest();
  					if (hitTest == GridArea.GroupRow)
  					{
- 						this.ToggleGroupExpanded(this.currentRow.JNSBF);
+ 						this.ToggleGroupExpanded(this.currentRow.LogicalRow);
  					}
 					else if (hitTest == GridArea.CardCaption && this.cjq)
  					{
- 						this.ProcessCardCaption(this.currentRow.JNSBF);
+ 						this.ProcessCardCaption(this.currentRow.LogicalRow);
  					}
  				}
  			}

@@ -710,8 +710,8 @@ namespace Janus.Windows.GridEX
 				GridEXRow row = g(table.GetCursorRow());
 				FormatRow(row, false);
 				row.IsDirty = false;
-				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
-				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.JNSBF.BoundIndex);
+				GridEXFormatStyle cardStyle = CreateAlternatingRowFormatStyle(rootTable, row.LogicalRow.BoundIndex);
+				GridEXFormatStyle rowStyle = CreateAlternatingRowFormatStyle(rootTable, row.LogicalRow.BoundIndex);
 				LayoutCard card = CreateCard(graphics, false, row, captionStyle, cardStyle, rowStyle);
 				rowStyle.Release();
 				cardStyle.Release();
@@ -847,7 +847,7 @@ namespace Janus.Windows.GridEX
 
 		internal void FormatRow(GridEXRow row, bool force)
 		{
-			if (row == null || row.JNSBF.Data == null)
+			if (row == null || row.LogicalRow.Data == null)
 				return;
 			if (row.IsFormatted && !force)
 				return;
@@ -876,7 +876,7 @@ namespace Janus.Windows.GridEX
 				{
 					foreach (GridEXFormatCondition condition in row.Table.FormatConditions)
 					{
-						if (condition.Enabled && condition.Evaluate(row.JNSBF))
+						if (condition.Enabled && condition.Evaluate(row.LogicalRow))
 						{
 							if (condition.TargetColumn == null)
 								row.MergeDefaultFormatStyle(condition.FormatStyle, condition.AllowMerge);
@@ -889,7 +889,7 @@ namespace Janus.Windows.GridEX
 			}
 			else if (row.RowType == RowType.GroupHeader)
 			{
-				ArrayList groupRecords = row.JNSBF.GetRowSet(row.Table);
+				ArrayList groupRecords = row.LogicalRow.GetRowSet(row.Table);
 				if (row.Table.UseGroupCondition && row.Table.ShowGroupConditionCount)
 				{
 					int count = 0;
@@ -947,7 +947,7 @@ namespace Janus.Windows.GridEX
 					needsRefresh = true;
 					row.IsDirty = true;
 				}
-				if (record.Affects(row.JNSBF))
+				if (record.Affects(row.LogicalRow))
 				{
 					needsRefresh = true;
 					row.IsDirty = true;
@@ -963,7 +963,7 @@ namespace Janus.Windows.GridEX
 			bool currentRemoved = false;
 			if (record.IsSelected)
 				removeSelectionPosition(record.Position);
-			if (currentRow != null && currentRow.JNSBF == record)
+			if (currentRow != null && currentRow.LogicalRow == record)
 			{
 				AcceptEdit(false);
 				currentRemoved = true;
@@ -1003,7 +1003,7 @@ namespace Janus.Windows.GridEX
 					needsRefresh = true;
 					row.IsDirty = true;
 				}
-				if (record.Affects(row.JNSBF))
+				if (record.Affects(row.LogicalRow))
 				{
 					needsRefresh = true;
 					row.IsDirty = true;
@@ -1029,7 +1029,7 @@ namespace Janus.Windows.GridEX
 
 		internal void OnRecordChanged(InternalRow record)
 		{
-			if (currentRow != null && currentRow.JNSBF == record && currentRow.IsEditing)
+			if (currentRow != null && currentRow.LogicalRow == record && currentRow.IsEditing)
 			{
 				currentRow.Format();
 				return;
@@ -1044,7 +1044,7 @@ namespace Janus.Windows.GridEX
 					needsRefresh = true;
 					row.IsDirty = true;
 				}
-				if (record.Affects(row.JNSBF))
+				if (record.Affects(row.LogicalRow))
 				{
 					needsRefresh = true;
 					row.IsDirty = true;
@@ -1054,7 +1054,7 @@ namespace Janus.Windows.GridEX
 			bool refreshCurrent = false;
 			if (currentRow != null)
 			{
-				if (currentRow.JNSBF == record)
+				if (currentRow.LogicalRow == record)
 					recordRow = currentRow;
 				else if (currentRow.RowType == RowType.TotalRow || currentRow.RowType == RowType.GroupFooter || currentRow.RowType == RowType.GroupHeader)
 					refreshCurrent = true;

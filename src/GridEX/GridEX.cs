@@ -259,7 +259,7 @@ namespace Janus.Windows.GridEX
 			{
 				if (this.filterRow != null)
 				{
-					this.filterRow.JNSBF = this.dataManager.GetRows().FilterRow;
+					this.filterRow.LogicalRow = this.dataManager.GetRows().FilterRow;
 				}
 				foreach (GridEXTable table in this.tables)
 				{
@@ -319,9 +319,9 @@ namespace Janus.Windows.GridEX
 					GridEXRow row = this.GetRow(this.currencyManager.Current);
 					// A row whose index is not the new position is from a list that is changing
 					// (Mono's CurrencyManager moves to 0 on a delete): the list keeps its current row.
-					if (row != null && row.JNSBF.BoundIndex == this.currencyManager.Position)
+					if (row != null && row.LogicalRow.BoundIndex == this.currencyManager.Position)
 					{
-						row.JNSBF.ExpandParentRows();
+						row.LogicalRow.ExpandParentRows();
 						this.MoveToRow(row.Position);
 						this.af();
 					}
@@ -489,7 +489,7 @@ namespace Janus.Windows.GridEX
 				if (this.awr != null)
 				{
 					this.awr.a(this.dataManager.GetRows().RootListDisplayCount);
-					if (this.currentRow != null && this.currentRow.JNSBF != null && this.currentRow.JNSBF.GetTableRows() != null)
+					if (this.currentRow != null && this.currentRow.LogicalRow != null && this.currentRow.LogicalRow.GetTableRows() != null)
 					{
 						if (this.currentRow.Table.IsRootTable && this.currentRow.RowType == RowType.NewRecord)
 						{
@@ -499,13 +499,13 @@ namespace Janus.Windows.GridEX
 							}
 							else
 							{
-								if (this.currentRow.JNSBF.BoundIndex == -1)
+								if (this.currentRow.LogicalRow.BoundIndex == -1)
 								{
 									this.awr.b(this.Row);
 								}
 								else
 								{
-									this.awr.b(this.currentRow.JNSBF.BoundIndex);
+									this.awr.b(this.currentRow.LogicalRow.BoundIndex);
 								}
 							}
 							this.awr.b(true);
@@ -513,7 +513,7 @@ namespace Janus.Windows.GridEX
 						else
 						{
 							this.awr.b(false);
-							this.awr.b(this.currentRow.JNSBF.BoundIndex);
+							this.awr.b(this.currentRow.LogicalRow.BoundIndex);
 						}
 					}
 					else

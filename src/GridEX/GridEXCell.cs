@@ -124,7 +124,7 @@ namespace Janus.Windows.GridEX {
                 }
 
                 if (this.row.IsEditing && this.column.Bound && this.row.DataRow != null) {
-                    this.column.a(this.row.JNSBF, value);
+                    this.column.a(this.row.LogicalRow, value);
                     value = this.row.GetCellValue(this.column);
                 }
 

@@ -273,7 +273,7 @@ namespace Janus.Windows.GridEX
                 this.disposed = true;
                 this.defaultFormatStyle = null;
                 this.groupCaption = fg.a(-517345668);
-                this.JNSBF = null;
+                this.LogicalRow = null;
                 this.cells.Release();
                 this.rowStyle = null;
             }
@@ -684,7 +684,7 @@ namespace Janus.Windows.GridEX
             }
         }
 
-        internal InternalRow JNSBF
+        internal InternalRow LogicalRow
         {
             get
             {
@@ -701,7 +701,7 @@ namespace Janus.Windows.GridEX
 
         private void OnLogicalRowDisposed(object sender, EventArgs e)
         {
-            this.JNSBF = null;
+            this.LogicalRow = null;
         }
 
         public GridEXTable Table

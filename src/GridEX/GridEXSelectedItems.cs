@@ -24,9 +24,9 @@ namespace Janus.Windows.GridEX
 
         internal void Add(GridEXRow row)
         {
-            if (this.rows.Contains(row.JNSBF))
-                this.rows.Remove(row.JNSBF);
-            this.rows.Add(row.JNSBF, row);
+            if (this.rows.Contains(row.LogicalRow))
+                this.rows.Remove(row.LogicalRow);
+            this.rows.Add(row.LogicalRow, row);
         }
 
         internal GridEXRow this[InternalRow data]

@@ -263,7 +263,7 @@ namespace Janus.Windows.GridEX.Internal
 			GridEXRow current = grid.GetRow();
 			object currentItem = current == null ? null : current.DataRow;
 			// A change of the row the grid edits (its own UpdateData too) only formats that row.
-			if (e.ListChangedType == ListChangedType.ItemChanged && current != null && current.JNSBF == record && current.IsEditing)
+			if (e.ListChangedType == ListChangedType.ItemChanged && current != null && current.LogicalRow == record && current.IsEditing)
 			{
 				grid.OnRecordChanged(record);
 				return;

@@ -1749,7 +1749,7 @@ namespace Janus.Windows.GridEX.Internal
 		internal Object GetGroupValue(GridEXGroup	gridEXGroup)
 		{
 			// The cached formatting row is rebuilt when it belongs to another row.
-			if (FormattingRow == null || FormattingRow.JNSBF != this)
+			if (FormattingRow == null || FormattingRow.LogicalRow != this)
 			{
 				FormattingRow = Table.DataManager.GetRows().GridEX.g(this);
 			}
@@ -1759,7 +1759,7 @@ namespace Janus.Windows.GridEX.Internal
 		#region GetGroupDisplayValue
 		internal Object GetGroupDisplayValue(GridEXGroup gridEXGroup)
 		{
-			if (FormattingRow == null || FormattingRow.JNSBF != this)
+			if (FormattingRow == null || FormattingRow.LogicalRow != this)
 			{
 				// A formatting row is needed only for unbound columns and for text-based
 				// intervals. Bound columns read their value straight from the data.

@@ -142,7 +142,7 @@ namespace Janus.Windows.GridEX.Internal
 		private void PaintExpandBox(Graphics g, LayoutItem element, Rectangle rect)
 		{
 			GridEXRow row = element.Owner == null ? null : element.Owner.GridEXRow;
-			if (row == null || row.JNSBF == null || !row.JNSBF.IsChildTableExpandable)
+			if (row == null || row.LogicalRow == null || !row.LogicalRow.IsChildTableExpandable)
 				return;
 			Rectangle box = new Rectangle(rect.Left + (rect.Width - 9) / 2, rect.Top + (rect.Height - 9) / 2, 8, 8);
 			g.FillRectangle(SystemBrushes.Window, box);

@@ -36,14 +36,14 @@ namespace Janus.Windows.GridEX.Internal
 		/// </summary>
 		internal void Add(GridEXRow row)
 		{
-			if (row != null && row.JNSBF != null)
-				this.rows[row.JNSBF] = row;
+			if (row != null && row.LogicalRow != null)
+				this.rows[row.LogicalRow] = row;
 		}
 
 		internal void Remove(GridEXRow row)
 		{
-			if (row != null && row.JNSBF != null && this.rows[row.JNSBF] == row)
-				this.rows.Remove(row.JNSBF);
+			if (row != null && row.LogicalRow != null && this.rows[row.LogicalRow] == row)
+				this.rows.Remove(row.LogicalRow);
 		}
 
 		internal void Clear()
