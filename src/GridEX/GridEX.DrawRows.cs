@@ -406,7 +406,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle selStyle = null;
                 if (layoutRow.GridEXRow.Selected)
                 {
-                    if (this.cij == CellSelectionMode.EntireRow)
+                    if (this.cellSelectionMode == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -796,7 +796,7 @@ namespace Janus.Windows.GridEX
                 // holds more than one entry or currentColumn is null. Otherwise selStyle stays null.
                 if (layoutRow.GridEXRow.Selected)
                 {
-                    if (this.cij == CellSelectionMode.EntireRow)
+                    if (this.cellSelectionMode == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1042,7 +1042,7 @@ namespace Janus.Windows.GridEX
                 // applied to each cell depends on Record.Selected.
                 if (layoutRow.GridEXRow.Selected)
                 {
-                    if (this.cij == CellSelectionMode.EntireRow)
+                    if (this.cellSelectionMode == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }
@@ -1204,7 +1204,7 @@ namespace Janus.Windows.GridEX
                 GridEXFormatStyle loStyleResolved2 = null;
                 if (layoutRow.GridEXRow.Selected)
                 {
-                    if (this.cij == CellSelectionMode.EntireRow)
+                    if (this.cellSelectionMode == CellSelectionMode.EntireRow)
                     {
                         selStyle = this.GetSelectedStyle();
                     }

@@ -94,7 +94,7 @@ namespace Janus.Windows.GridEX
 
                                 dragHeader.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
-                                SetDocumentX(cgs - 80);
+                                SetDocumentX(currentDocumentX - 80);
 
                                 // Update() paints the scrolled area now, so dragHeader.Move() below draws
                                 // over a finished paint rather than being painted over later.
@@ -121,16 +121,16 @@ namespace Janus.Windows.GridEX
                             {
                                 int gc = rowInfo.Table.gvd();
 
-                                // Scrolls only while more than one client width remains past cgs.
-                                // With gc = 1000 and width 400, cgs = 560 gives 440 > 400, so it
+                                // Scrolls only while more than one client width remains past currentDocumentX.
+                                // With gc = 1000 and width 400, currentDocumentX = 560 gives 440 > 400, so it
                                 // scrolls.
-                                if (gc - cgs > ClientRectangle.Width)
+                                if (gc - currentDocumentX > ClientRectangle.Width)
                                 {
                                     dragHeader.EraseArrows();
 
                                     dragHeader.EraseHeader(); // Erasing header so we won't see the columns for a millisecond
 
-                                    int newPos = cgs + 80;
+                                    int newPos = currentDocumentX + 80;
 
                                     // Clamps the step so the last page fills the client. In the
                                     // example, 560 + 80 = 640 leaves 360 < 400, so newPos becomes

@@ -97,7 +97,7 @@ namespace Janus.Windows.GridEX
 			bool needH = this.horizontalDocumentWidth > client.Width;
 			this.HScrollBar = needH;
 			if (needH)
-				this.SetHorizontalScrollValues(0, this.horizontalDocumentWidth, Math.Max(1, client.Width), this.cgs);
+				this.SetHorizontalScrollValues(0, this.horizontalDocumentWidth, Math.Max(1, client.Width), this.currentDocumentX);
 		}
 
 		/// <summary>

@@ -368,9 +368,9 @@ namespace Janus.Windows.GridEX
             { 
                 writer.AddValue(bk.a("\u001E?6;#\u001F>3.354\u00154\u00196391"), (object)cpa);  
             } 
-            if (cij != default(CellSelectionMode)) 
+            if (cellSelectionMode != default(CellSelectionMode)) 
             { 
-                writer.AddValue(bk.a("\u0019?66\t?6?9.354\u00175>?"), (object)cij);  
+                writer.AddValue(bk.a("\u0019?66\t?6?9.354\u00175>?"), (object)cellSelectionMode);  
             }
             if (builtInTexts.gsw())   
             { 

@@ -884,9 +884,9 @@ namespace Janus.Windows.GridEX
 			}
 			this.VScrollBar = this.cardsHeight + this.cardSpacing * 2 > this.ClientRectangle.Height;
 			if (this.VScrollBar)
-				this.SetVerticalScrollValues(0, this.cardsHeight + this.cardSpacing * 2, this.ClientRectangle.Height, this.cgz);
+				this.SetVerticalScrollValues(0, this.cardsHeight + this.cardSpacing * 2, this.ClientRectangle.Height, this.currentDocumentY);
 			else
-				this.cgz = 0;
+				this.currentDocumentY = 0;
 			this.HScrollBar = this.rowCount > 1;
 			if (this.HScrollBar)
 				this.SetHorizontalScrollValues(0, this.rowCount - 1, 1, this.firstRow);
@@ -1008,10 +1008,10 @@ namespace Janus.Windows.GridEX
 		/// </summary>
 		private void a(Point point)
 		{
-			if (this.chy == null || this.che.Contains(point))
+			if (this.pressedHeader == null || this.che.Contains(point))
 				return;
 			using (Graphics graphics = this.CreateGraphics())
-				this.dragHeader = this.CreateDragHeader(graphics, this.chy, point.X, point.Y);
+				this.dragHeader = this.CreateDragHeader(graphics, this.pressedHeader, point.X, point.Y);
 			this.cia = true;
 			this.dragHeader.Move();
 		}

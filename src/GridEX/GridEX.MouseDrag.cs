@@ -55,18 +55,18 @@ namespace Janus.Windows.GridEX
 			{
 				this.chd = false;
 			}
-			if (this.chy != null)
+			if (this.pressedHeader != null)
 			{
 				// A header counts as clicked only if the button is released inside the header that
 				// was pressed.
-				if (this.CalcBounds(this.chy.Bounds, this.chy.ExtendsOverColumns).Contains(args.X, args.Y))
+				if (this.CalcBounds(this.pressedHeader.Bounds, this.pressedHeader.ExtendsOverColumns).Contains(args.X, args.Y))
 				{
-					if (this.chy.ItemType == LayoutItemType.ColumnHeader)
+					if (this.pressedHeader.ItemType == LayoutItemType.ColumnHeader)
 					{
-						if (this.chy.Column.ActAsSelector && this.chy.Column.UseHeaderSelector)
+						if (this.pressedHeader.Column.ActAsSelector && this.pressedHeader.Column.UseHeaderSelector)
 						{
 							bool allChecked = false;
-							if (this.chy.Table == null)
+							if (this.pressedHeader.Table == null)
 							{
 								allChecked = this.GetLayoutManager().HeaderSelectors.GetSelector(null).IsChecked();
 								if (allChecked)
@@ -80,7 +80,7 @@ namespace Janus.Windows.GridEX
 							}
 							else if (this.AcceptEdit())
 							{
-								allChecked = this.chy.Table.HeaderSelector.IsChecked();
+								allChecked = this.pressedHeader.Table.HeaderSelector.IsChecked();
 								if (allChecked)
 								{
 									this.UnCheckAllRecords();
@@ -90,22 +90,22 @@ namespace Janus.Windows.GridEX
 									this.CheckAllRecords();
 								}
 							}
-							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.chy.Column));
+							this.OnColumnHeaderClick(new ColumnActionEventArgs(this.pressedHeader.Column));
 						}
 						else
 						{
-							this.CellHeaderClick(this.chy.Column);
+							this.CellHeaderClick(this.pressedHeader.Column);
 						}
 					}
-					else if (this.chy.ItemType == LayoutItemType.GroupByBoxHeader)
+					else if (this.pressedHeader.ItemType == LayoutItemType.GroupByBoxHeader)
 					{
-						this.GroupByBoxCellButtonClick(this.chy.Group);
+						this.GroupByBoxCellButtonClick(this.pressedHeader.Group);
 					}
 				}
 				// The pressed state is cleared and the grid repainted whether or not the release
 				// landed on the header.
-				this.chy.IsPressed = false;
-				this.chy = null;
+				this.pressedHeader.IsPressed = false;
+				this.pressedHeader = null;
 				this.MouseDownElement = null;
 				base.Invalidate();
 			}
@@ -309,7 +309,7 @@ namespace Janus.Windows.GridEX
 			if (item != null)
 			{
 				Rectangle bounds = this.CalcBounds(item.Bounds, item.ExtendsOverColumns);
-				this.chu = item;
+				this.sizingHeader = item;
 				this.resizeState.LineX = -1;
 				this.chv = true;
 				if (item.ItemType == LayoutItemType.ColumnHeader)
@@ -539,12 +539,12 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			// If aj() fails, the press is dropped before chy is stored.
+			// If AcceptEdit() fails, the press is dropped before pressedHeader is stored.
 			if (!this.AcceptEdit())
 			{
 				return;
 			}
-			this.chy = item;
+			this.pressedHeader = item;
 			this.MouseDownElement = null;
 			if (canDrag)
 			{
@@ -612,10 +612,10 @@ namespace Janus.Windows.GridEX
 			Point cursorPoint = base.PointToClient(Cursor.Position);
 			if (this.dragHeader != null)
 			{
-				if (this.chy != null)
+				if (this.pressedHeader != null)
 				{
-					this.chy.IsPressed = false;
-					this.chy = null;
+					this.pressedHeader.IsPressed = false;
+					this.pressedHeader = null;
 				}
 				this.dragHeader.EraseArrows();
 				this.dragHeader.EraseHeader();
@@ -918,7 +918,7 @@ namespace Janus.Windows.GridEX
 			{
 				return;
 			}
-			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.sizingHeader.Bounds, this.sizingHeader.ExtendsOverColumns);
 			Point start;
 			Rectangle clientBounds;
 			Point end;
@@ -956,7 +956,7 @@ namespace Janus.Windows.GridEX
 			{
 				x = this.resizeState.MinX;
 			}
-			Rectangle headerBounds = this.CalcBounds(this.chu.Bounds, this.chu.ExtendsOverColumns);
+			Rectangle headerBounds = this.CalcBounds(this.sizingHeader.Bounds, this.sizingHeader.ExtendsOverColumns);
 			if (this.resizeState.LineX != -1)
 			{
 				Point start = base.PointToScreen(new Point(this.resizeState.LineX, headerBounds.Top));
@@ -967,20 +967,20 @@ namespace Janus.Windows.GridEX
 			}
 			if (!cancel)
 			{
-				if (this.chu.ItemType == LayoutItemType.ColumnHeader)
+				if (this.sizingHeader.ItemType == LayoutItemType.ColumnHeader)
 				{
 					int columnWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
 						// Example: width 100, header right edge 300, release at x = 350 gives 100
 						// + 51 = 151.
-						columnWidth = this.chu.Column.Width + (x - headerBounds.Right + 1);
+						columnWidth = this.sizingHeader.Column.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnWidth = this.chu.Column.Width + (headerBounds.Left - x + 1);
+						columnWidth = this.sizingHeader.Column.Width + (headerBounds.Left - x + 1);
 					}
-					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.chu.Column, columnWidth, false);
+					SizingColumnEventArgs columnArgs = new SizingColumnEventArgs(this.sizingHeader.Column, columnWidth, false);
 					this.OnSizingColumn(columnArgs);
 					if (!columnArgs.Cancel)
 					{
@@ -988,38 +988,38 @@ namespace Janus.Windows.GridEX
 						// rather than directly to the column.
 						if (this.ckb)
 						{
-							if (this.chu.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
+							if (this.sizingHeader.Column.Table.CellLayoutMode == CellLayoutMode.UseColumns)
 							{
-								GridEXTable table = this.chu.Column.Table;
-								table.a(this.chu.Column, columnArgs.ProposedWidth);
+								GridEXTable table = this.sizingHeader.Column.Table;
+								table.a(this.sizingHeader.Column, columnArgs.ProposedWidth);
 							}
 							else
 							{
-								this.chu.Column.Width = columnArgs.ProposedWidth;
+								this.sizingHeader.Column.Width = columnArgs.ProposedWidth;
 							}
 						}
 						else
 						{
-							this.chu.Column.Width = columnArgs.ProposedWidth;
+							this.sizingHeader.Column.Width = columnArgs.ProposedWidth;
 						}
 					}
 				}
-				else if (this.chu.ItemType == LayoutItemType.ColumnSetHeader)
+				else if (this.sizingHeader.ItemType == LayoutItemType.ColumnSetHeader)
 				{
 					int columnSetWidth = 0;
 					if (this.RightToLeft == RightToLeft.No)
 					{
-						columnSetWidth = this.chu.ColumnSet.Width + (x - headerBounds.Right + 1);
+						columnSetWidth = this.sizingHeader.ColumnSet.Width + (x - headerBounds.Right + 1);
 					}
 					else
 					{
-						columnSetWidth = this.chu.ColumnSet.Width + (headerBounds.Left - x + 1);
+						columnSetWidth = this.sizingHeader.ColumnSet.Width + (headerBounds.Left - x + 1);
 					}
-					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.chu.ColumnSet, columnSetWidth, false);
+					SizingColumnSetEventArgs columnSetArgs = new SizingColumnSetEventArgs(this.sizingHeader.ColumnSet, columnSetWidth, false);
 					this.OnSizingColumnSet(columnSetArgs);
 					if (!columnSetArgs.Cancel)
 					{
-						this.chu.ColumnSet.Width = columnSetArgs.ProposedWidth;
+						this.sizingHeader.ColumnSet.Width = columnSetArgs.ProposedWidth;
 					}
 				}
 				this.ao();

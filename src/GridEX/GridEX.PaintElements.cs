@@ -752,25 +752,25 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return chi;
+                return mouseDownElement;
             }
             set
             {
                 // Assigning the same element does nothing. The old element is released and
                 // repainted before the new one is marked pressed. Assigning null only releases.
-                if (chi != value)
+                if (mouseDownElement != value)
                 {
-                    if (chi != null)
+                    if (mouseDownElement != null)
                     {
-                        chi.IsPressed = false;
-                        invalidateRow(chi);
+                        mouseDownElement.IsPressed = false;
+                        invalidateRow(mouseDownElement);
                     }
-                    chi = value;
-                    if (chi != null)
+                    mouseDownElement = value;
+                    if (mouseDownElement != null)
                     {
-                        chi.IsPressed = true;
-                        invalidateRow(chi);
-                        switch (chi.ItemType)
+                        mouseDownElement.IsPressed = true;
+                        invalidateRow(mouseDownElement);
+                        switch (mouseDownElement.ItemType)
                         {
                             case LayoutItemType.CellDropDownButton:
                                 if (currentEditControl != null)
@@ -787,7 +787,7 @@ namespace Janus.Windows.GridEX
                                     EditControls.UpDownBase udb = currentEditControl.UpDownControl;
                                     if (udb != null)
                                     {
-                                        if (chi.ItemType == LayoutItemType.CellDownButton)
+                                        if (mouseDownElement.ItemType == LayoutItemType.CellDownButton)
                                             udb.ButtonDownPressed();
                                         else
                                             udb.ButtonUpPressed();
@@ -802,19 +802,19 @@ namespace Janus.Windows.GridEX
 
         private void PaintDropTargetIndicatorRect(Graphics g)
         {
-            if (chy == null)
+            if (pressedHeader == null)
                 return;
 
             // With NeedsWPF the indicator is shown by marking the element pressed and repainting
             // at once, instead of by a reversible fill.
             if (false) {
-                this.chy.IsPressed = true;
-                invalidateRow(chy);
+                this.pressedHeader.IsPressed = true;
+                invalidateRow(pressedHeader);
                 Update();
                 return;
             }
 
-            Rectangle rect = CalcBounds(chy.Bounds, chy.ExtendsOverColumns);
+            Rectangle rect = CalcBounds(pressedHeader.Bounds, pressedHeader.ExtendsOverColumns);
             rect = Rectangle.Intersect(rect, ClientRectangle);
 
             // FillReversibleRectangle works in screen coordinates. Filling the same rectangle
@@ -846,7 +846,7 @@ namespace Janus.Windows.GridEX
             // The whole-row rectangle is drawn for EntireRow mode, when currentColumn is null, when selectedItems
             // holds more than one item, or for group header rows. A cell rectangle is then added
             // when currentColumn has an element in this row, so both can appear.
-            if (this.cij == CellSelectionMode.EntireRow || this.currentColumn == null || selectedItems.Count > 1 || element.rowType == LayoutRowType.GroupHeaderRow)
+            if (this.cellSelectionMode == CellSelectionMode.EntireRow || this.currentColumn == null || selectedItems.Count > 1 || element.rowType == LayoutRowType.GroupHeaderRow)
             {
                 rect = CalcBounds(element.Bounds, FilterRowCount == 0);
                 if (rect.Width > 0 && rect.Height > 0)
@@ -1149,10 +1149,10 @@ namespace Janus.Windows.GridEX
                  && MouseDownElement.IsEnabled)
             {
                 MouseDownElement.IsPressed = false;
-                chi.IsHot = false;
+                mouseDownElement.IsHot = false;
                 EditControlClicked(new LayoutItemHit(MouseDownElement));
-                if (chi.ItemType == LayoutItemType.CellDownButton
-                    || chi.ItemType == LayoutItemType.CellUpButton)
+                if (mouseDownElement.ItemType == LayoutItemType.CellDownButton
+                    || mouseDownElement.ItemType == LayoutItemType.CellUpButton)
                 {
                     // The up-down control is told about the release only when the mouse is
                     // released over its button.

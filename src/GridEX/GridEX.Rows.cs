@@ -157,11 +157,11 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.cij;
+                return this.cellSelectionMode;
             }
             set
             {
-                this.cij = value;
+                this.cellSelectionMode = value;
                 this.InvalidateRecords();
             }
         }
@@ -371,8 +371,8 @@ namespace Janus.Windows.GridEX
                 this.K();
                 string txt = "";
                 Point point = Point.Empty;
-                cic.SetMultiline(false);
-                cic.SetMaximumSize(new Size(0, 0));
+                toolTip.SetMultiline(false);
+                toolTip.SetMaximumSize(new Size(0, 0));
                 switch (by.ItemType)
                 {
                     case LayoutItemType.Cell:
@@ -407,8 +407,8 @@ namespace Janus.Windows.GridEX
                                         txt = by.Text;
                                         if (by.Column.WordWrap)
                                         {
-                                            cic.SetMultiline(true);
-                                            cic.SetMaximumSize(new Size(size.Width, 0));
+                                            toolTip.SetMultiline(true);
+                                            toolTip.SetMaximumSize(new Size(size.Width, 0));
                                         }
                                     }
                                     break;
@@ -437,51 +437,51 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.GroupHeaderRow:
                         break;
                 }
-                cic.Location = point;
-                cic.Show(bk.a(""));
+                toolTip.Location = point;
+                toolTip.Show(bk.a(""));
                 Rectangle nonClientRectangle = this.CalcBounds(this.cib.Bounds, this.cib.ExtendsOverColumns);
                 nonClientRectangle.Location = PointToScreen(nonClientRectangle.Location);
-                cic.ItemBounds = nonClientRectangle;
-                cic.Show(txt);
+                toolTip.ItemBounds = nonClientRectangle;
+                toolTip.Show(txt);
             }
         }
         private void J()
         {
-            if (this.cic != null)
-                this.cic.Hide();
+            if (this.toolTip != null)
+                this.toolTip.Hide();
         }
         private void K()
         {
-            if (this.cic == null)
-                this.cic = new Janus.Windows.GridEX.Internal.GridToolTip(this);
+            if (this.toolTip == null)
+                this.toolTip = new Janus.Windows.GridEX.Internal.GridToolTip(this);
         }
         private void d(LayoutItem by)
         {
             try
             {
-                if (by != this.cid)
+                if (by != this.hotItem)
                 {
-                    if (this.cid != null)
+                    if (this.hotItem != null)
                     {
-                        this.cid.IsHot = false;
-                        this.invalidateRow(this.cid);
+                        this.hotItem.IsHot = false;
+                        this.invalidateRow(this.hotItem);
                     }
                     if (by != null)
                     {
                         this.c(by);
                         if (by.UsesVisualStyle(new LayoutContext()))
                         {
-                            this.cid = by;
-                            this.cid.IsHot = true;
-                            this.invalidateRow(this.cid);
+                            this.hotItem = by;
+                            this.hotItem.IsHot = true;
+                            this.invalidateRow(this.hotItem);
                         }
                         else
-                            this.cid = null;
+                            this.hotItem = null;
                     }
                     else
                     {
                         this.c((LayoutItem)null);
-                        this.cid = null;
+                        this.hotItem = null;
                     }
                 }
             }
@@ -570,26 +570,26 @@ namespace Janus.Windows.GridEX
             {
                 if (this.CalcBounds(this.MouseDownElement.Bounds, this.MouseDownElement.ExtendsOverColumns).Contains(mouseEventArgs.X, mouseEventArgs.Y))
                 {
-                    if (!this.chi.IsPressed)
+                    if (!this.mouseDownElement.IsPressed)
                     {
                         this.MouseDownElement.IsPressed = true;
-                        if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
+                        if (this.mouseDownElement.ItemType == LayoutItemType.CellDownButton || this.mouseDownElement.ItemType == LayoutItemType.CellUpButton)
                         {
                             if (this.currentEditControl != null && this.currentEditControl.GetUpDownControl() != null)
                                 this.currentEditControl.GetUpDownControl().ResumeRepeat();
                         }
-                        this.invalidateRow(this.chi);
+                        this.invalidateRow(this.mouseDownElement);
                     }
                 }
-                else if (this.chi.IsPressed)
+                else if (this.mouseDownElement.IsPressed)
                 {
                     this.MouseDownElement.IsPressed = false;
-                    if (this.chi.ItemType == LayoutItemType.CellDownButton || this.chi.ItemType == LayoutItemType.CellUpButton)
+                    if (this.mouseDownElement.ItemType == LayoutItemType.CellDownButton || this.mouseDownElement.ItemType == LayoutItemType.CellUpButton)
                     {
                         if (this.currentEditControl != null && this.currentEditControl.GetUpDownControl() != null)
                             this.currentEditControl.GetUpDownControl().SuspendRepeat();
                     }
-                    this.invalidateRow(this.chi);
+                    this.invalidateRow(this.mouseDownElement);
                 }
             }
         }
@@ -607,7 +607,7 @@ namespace Janus.Windows.GridEX
                     return true;
 
 				case LayoutItemType.Cell:
-					if (7 - (by + cgs) > 0 && checkElement.Owner.GridEXRow != null)
+					if (7 - (by + currentDocumentX) > 0 && checkElement.Owner.GridEXRow != null)
 						return true;
 
 					return false;

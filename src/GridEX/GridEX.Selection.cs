@@ -919,10 +919,10 @@ namespace Janus.Windows.GridEX
                     if (cancel == false) {
                         J();
                         // The cached editor is made the first time a cell is edited.
-                        if (cja == null)
-                            cja = new EditControls.EditControlHost();
-                        cja.PrepareForEdit();
-                        currentEditControl = cja;
+                        if (cachedEditControl == null)
+                            cachedEditControl = new EditControls.EditControlHost();
+                        cachedEditControl.PrepareForEdit();
+                        currentEditControl = cachedEditControl;
                         currentEditControl.RightToLeft = editCell.Column.RightToLeft;
 
                         if (clc)
@@ -1005,9 +1005,9 @@ namespace Janus.Windows.GridEX
                 if (cell.Column.ActAsSelector) {
                     return;
                 }
-                if (cja == null)
-                    cja = new EditControls.EditControlHost();
-                currentEditControl = cja;
+                if (cachedEditControl == null)
+                    cachedEditControl = new EditControls.EditControlHost();
+                currentEditControl = cachedEditControl;
                 if (HasEditorsControlStyle)
                     currentEditControl.SetControlStyle(EditorsControlStyle);
                 else

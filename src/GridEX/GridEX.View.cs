@@ -452,8 +452,8 @@ namespace Janus.Windows.GridEX
 							rootTable.Groups.Clear();
 					}
 					view = value;
-					cgs = 0;
-					cgz = 0;
+					currentDocumentX = 0;
+					currentDocumentY = 0;
 					if (rootTable != null)
 						RootTable.ColumnSets.ResetBounds();
 					AdjustTableLayout();
@@ -514,7 +514,7 @@ namespace Janus.Windows.GridEX
 
 		protected override int DocumentX
 		{
-			get { return cgs; }
+			get { return currentDocumentX; }
 			set { this.SetDocumentX(value); }
 		}
 
@@ -522,7 +522,7 @@ namespace Janus.Windows.GridEX
 		{
 			if (documentX < 0)
 				documentX = 0;
-			if (documentX != cgs)
+			if (documentX != currentDocumentX)
 			{
 				if (!layoutValid)
 					RecalcRowCount();
@@ -531,8 +531,8 @@ namespace Janus.Windows.GridEX
 				if (documentX < 0)
 					documentX = 0;
 				this.SuspendLayout();
-				cgs = documentX;
-				base.DocumentX = cgs;
+				currentDocumentX = documentX;
+				base.DocumentX = currentDocumentX;
 				base.Invalidate();
 				UpdateClippingBoundsValue();
 				this.ResumeLayout(true);
@@ -577,12 +577,12 @@ namespace Janus.Windows.GridEX
 				if (view == View.TableView)
 				{
 					if (applyVScroll)
-						rect.Offset(-cgs, 0);
+						rect.Offset(-currentDocumentX, 0);
 				}
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(ClientRectangle.Left, -cgz);
+						rect.Offset(ClientRectangle.Left, -currentDocumentY);
 				}
 			}
 			else
@@ -591,12 +591,12 @@ namespace Janus.Windows.GridEX
 				{
 					rect.X = rect.X - ClientRectangle.Left;
 					if (applyVScroll)
-						rect.Offset(-cgs, 0);
+						rect.Offset(-currentDocumentX, 0);
 				}
 				else
 				{
 					if (applyVScroll)
-						rect.Offset(scrollableWidth, -cgz);
+						rect.Offset(scrollableWidth, -currentDocumentY);
 				}
 				rect.X = ClientRectangle.Right - rect.Left - rect.Width;
 			}
@@ -608,11 +608,11 @@ namespace Janus.Windows.GridEX
 			if (view == View.TableView)
 			{
 				if (applyOffset)
-					rect.Offset(-cgs, 0);
+					rect.Offset(-currentDocumentX, 0);
 			}
 			else
 			{
-                rect.Offset(ClientRectangle.Left, -cgz);
+                rect.Offset(ClientRectangle.Left, -currentDocumentY);
 			}
 			return rect;
 		}
@@ -757,12 +757,12 @@ namespace Janus.Windows.GridEX
 			if (cardsHeight + cardSpacing > ClientRectangle.Height)
 			{
 				VScrollBar = true;
-				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, cgz);
+				SetVerticalScrollValues(0, cardsHeight + cardSpacing * 2, ClientRectangle.Height, currentDocumentY);
 				VerticalScrollSmallChange = 4;
 			}
 			else
 			{
-				cgz = 0;
+				currentDocumentY = 0;
 				VScrollBar = false;
 			}
 
@@ -780,7 +780,7 @@ namespace Janus.Windows.GridEX
 
 		protected override int DocumentY
 		{
-			get { return cgz; }
+			get { return currentDocumentY; }
 			set { if (view != View.TableView) this.SetDocumentY(value); }
 		}
 
@@ -793,11 +793,11 @@ namespace Janus.Windows.GridEX
 				documentY = documentHeight - ClientRectangle.Height;
 			if (documentY < 0)
 				documentY = 0;
-			if (documentY != cgz)
+			if (documentY != currentDocumentY)
 			{
 				RecreatePositionFirstRow();
-				cgz = documentY;
-				base.DocumentY = cgz;
+				currentDocumentY = documentY;
+				base.DocumentY = currentDocumentY;
 				Invalidate();
 				UpdateClippingBoundsValue();
 				OnScroll(EventArgs.Empty);

@@ -78,7 +78,7 @@ namespace Janus.Windows.GridEX
 			this.cll = (InheritableBoolean)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000E;86?\u0012?;>?()"), typeof(InheritableBoolean), InheritableBoolean.False);
 			this.coz = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u000F*>;.?\u00154\u0016?;,?"), typeof(bool), true);
 			this.cpa = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?6;#\u001F>3.354\u00154\u00196391"), typeof(bool), false);
-			this.cij = (CellSelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019?66\t?6?9.354\u00175>?"), typeof(CellSelectionMode), CellSelectionMode.EntireRow);
+			this.cellSelectionMode = (CellSelectionMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0019?66\t?6?9.354\u00175>?"), typeof(CellSelectionMode), CellSelectionMode.EntireRow);
 			PropertyValue builtInTexts = reader[bk.a("")];
 			if (builtInTexts != null)
 			{
@@ -138,10 +138,10 @@ namespace Janus.Windows.GridEX
 				{
 					this.watermarkImage.a();
 				}
-				if (this.cja != null)
+				if (this.cachedEditControl != null)
 				{
-					this.cja.Dispose();
-					this.cja = null;
+					this.cachedEditControl.Dispose();
+					this.cachedEditControl = null;
 				}
 				this.rowCache.ReleaseAll();
 			}
@@ -643,8 +643,8 @@ namespace Janus.Windows.GridEX
 			this.resetTablesCollection();
 			this.g();
 			this.BindInternal();
-			this.cgs = 0;
-			this.cgz = 0;
+			this.currentDocumentX = 0;
+			this.currentDocumentY = 0;
 			if (this.fieldChooser != null)
 			{
 				this.ShowFieldChooser();
