@@ -16,7 +16,7 @@ namespace Janus.Windows.GridEX
         #region Drawing functions
 
         /// <summary>
-        /// Layers: alternating style, cme, then the table's NewRowFormatStyle if set. Each
+        /// Layers: alternating style, newRowFormatStyle, then the table's NewRowFormatStyle if set. Each
         /// intermediate is released once it has been combined into the next. The caller must
         /// release the returned style.
         /// </summary>
@@ -24,7 +24,7 @@ namespace Janus.Windows.GridEX
         {
 
             GridEXFormatStyle defStyle = this.CreateAlternatingRowFormatStyle(table, 0);
-            GridEXFormatStyle style2 = defStyle.Combine(this.cme);
+            GridEXFormatStyle style2 = defStyle.Combine(this.newRowFormatStyle);
             if (table != null && table.NewRowFormatStyle != null)
             {
                 GridEXFormatStyle style3 = style2.Combine(table.NewRowFormatStyle);
@@ -37,12 +37,12 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// The group header, group total and group-by box styles are built from the same appearance
-        /// inputs. Only the source each one starts from differs: clz, cly or cmi.
+        /// inputs. Only the source each one starts from differs: groupRowFormatStyle, groupTotalRowFormatStyle or groupByBoxFormatStyle.
         /// </summary>
         private GridEXFormatStyle GetGroupHeaderStyle(GridEXTable table)
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.clz.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupRowFormatStyle.CalcRestoredStyleEvent(this.cln,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
 
@@ -51,7 +51,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetGroupTotalStyle()
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.cly.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupTotalRowFormatStyle.CalcRestoredStyleEvent(this.cln,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
 
@@ -60,19 +60,19 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle GetGroupByBoxStyle()
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.cmi.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupByBoxFormatStyle.CalcRestoredStyleEvent(this.cln,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
             return style2;
         }
         /// <summary>
-        /// Alternating style of rootTable for rowIndex, layered with cmj. The caller must release the
+        /// Alternating style of rootTable for rowIndex, layered with alternatingRowFormatStyle. The caller must release the
         /// result.
         /// </summary>
         internal GridEXFormatStyle GetRowStyle(int rowIndex)
         {
             GridEXFormatStyle style = this.CreateAlternatingRowFormatStyle(this.rootTable, rowIndex);
-            GridEXFormatStyle style2 = style.Combine(this.cmj);
+            GridEXFormatStyle style2 = style.Combine(this.alternatingRowFormatStyle);
             style.Release();
             return style2;
         }
@@ -752,8 +752,8 @@ namespace Janus.Windows.GridEX
 
         /// <summary>
         /// Each cell's style is built in a fixed order: row base, Record.RowStyle,
-        /// Record.GetFormatStyle(), cls for Link columns, column CellStyle, cell GetFormatStyle(),
-        /// cell FormatStyle, clr when the data row has an error, and last the selection or clt
+        /// Record.GetFormatStyle(), linkFormatStyle for Link columns, column CellStyle, cell GetFormatStyle(),
+        /// cell FormatStyle, rowWithErrorsFormatStyle when the data row has an error, and last the selection or focusCellFormatStyle
         /// layer. The preview item is held back and drawn after every other item of the row.
         /// </summary>
         private void DrawRecord(Graphics gfx, LayoutRow layoutRow)
@@ -763,7 +763,7 @@ namespace Janus.Windows.GridEX
             if (layoutRow.rowType == LayoutRowType.NewRow)
             {
                 // A new row at the top uses the shared new-record style. Anywhere else it takes
-                // the alternating colour for its own data row index first, then the same cme and
+                // the alternating colour for its own data row index first, then the same newRowFormatStyle and
                 // NewRowFormatStyle layers.
                 if (layoutRow.Table.GetNewRowPosition() == NewRowPosition.TopRow)
                 {
@@ -772,7 +772,7 @@ namespace Janus.Windows.GridEX
                 else
                 {
                     defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
-                    defStyle = defStyle.Combine(this.cme);
+                    defStyle = defStyle.Combine(this.newRowFormatStyle);
                     if (layoutRow.Table != null && layoutRow.Table.NewRowFormatStyle != null)
                     {
                         defStyle = defStyle.Combine(layoutRow.Table.NewRowFormatStyle);
@@ -839,7 +839,7 @@ namespace Janus.Windows.GridEX
                             {
                                 if (jnsck.Column.ColumnType == ColumnType.Link)
                                 {
-                                    styleAux = style3.Combine(this.cls);
+                                    styleAux = style3.Combine(this.linkFormatStyle);
                                 }
                                 else
                                 {
@@ -854,12 +854,12 @@ namespace Janus.Windows.GridEX
                                 styleResolved = style3;
                             }
                             GridEXFormatStyle style2;
-                            // The row error layer clr is only added for data rows. New and empty
+                            // The row error layer rowWithErrorsFormatStyle is only added for data rows. New and empty
                             // rows never get it, even if their record carries an error message.
                             if (layoutRow.rowType == LayoutRowType.DataRow)
                             {
                                 if (DoRowValidation(layoutRow.GridEXRow))
-                                    style2 = styleResolved.Combine(this.clr);
+                                    style2 = styleResolved.Combine(this.rowWithErrorsFormatStyle);
                                 else
                                     style2 = styleResolved;
                             }
@@ -875,7 +875,7 @@ namespace Janus.Windows.GridEX
                                 // current.
                                 if (this.IsCurrentRow(layoutRow.GridEXRow, this.currentRow))
                                 {
-                                    // In the current row the currentColumn cell gets clt instead of the
+                                    // In the current row the currentColumn cell gets focusCellFormatStyle instead of the
                                     // selection layer, but only while the control holds focus.
                                     // Without focus it is drawn like any other selected cell.
                                     if ((this.currentColumn == null) || (jnsck.Column != this.currentColumn) || (false == this.ContainsFocus))
@@ -886,7 +886,7 @@ namespace Janus.Windows.GridEX
                                     {
                                         if (this.ContainsFocus)
                                         {
-                                            drawStyle = style2.Combine(this.clt);
+                                            drawStyle = style2.Combine(this.focusCellFormatStyle);
                                         }
                                         else
                                         {
@@ -929,7 +929,7 @@ namespace Janus.Windows.GridEX
 
                                     if (jnsck0.Column.ColumnType == ColumnType.Link)
                                     {
-                                        styleAux = style3.Combine(this.cls);
+                                        styleAux = style3.Combine(this.linkFormatStyle);
                                     }
                                     else
                                     {
@@ -948,7 +948,7 @@ namespace Janus.Windows.GridEX
                                 if (layoutRow.rowType == LayoutRowType.DataRow)
                                 {
                                     if (DoRowValidation(layoutRow.GridEXRow))
-                                        style5 = styleResolved.Combine(this.clr);
+                                        style5 = styleResolved.Combine(this.rowWithErrorsFormatStyle);
                                     else
                                         style5 = styleResolved;
                                 }
@@ -970,7 +970,7 @@ namespace Janus.Windows.GridEX
                                         {
                                             if (this.ContainsFocus)
                                             {
-                                                style7 = style5.Combine(this.clt);
+                                                style7 = style5.Combine(this.focusCellFormatStyle);
                                             }
                                             else
                                             {
@@ -1000,13 +1000,13 @@ namespace Janus.Windows.GridEX
                 }
             }
             // This step sits outside the visible-area test above. The preview style is rebuilt
-            // from the record's data row index and layered with cmf, the table's
+            // from the record's data row index and layered with previewRowFormatStyle, the table's
             // PreviewRowFormatStyle if set, and the record's preview style. Selection is taken
             // straight from GetSelectedStyle(), without the selection-mode rule used for cells.
             if (jnsckPreview != null)
             {
                 defStyle = this.CreateAlternatingRowFormatStyle(layoutRow.Table, layoutRow.GridEXRow.GetDataRowIndex());
-                GridEXFormatStyle previewRowStyle = defStyle.Combine(this.cmf);
+                GridEXFormatStyle previewRowStyle = defStyle.Combine(this.previewRowFormatStyle);
                 if (jnsckPreview.Table != null && jnsckPreview.Table.PreviewRowFormatStyle != null)
                 {
                     previewRowStyle = previewRowStyle.Combine(jnsckPreview.Table.PreviewRowFormatStyle);
@@ -1158,23 +1158,23 @@ namespace Janus.Windows.GridEX
         }
 
         /// <summary>
-        /// With focus the selection style is always cmg. Without focus it depends on cjs: Highlight
-        /// keeps cmg, HighlightInactive gives cmh, and any other value gives null, so no selection
+        /// With focus the selection style is always selectedFormatStyle. Without focus it depends on cjs: Highlight
+        /// keeps selectedFormatStyle, HighlightInactive gives selectedInactiveFormatStyle, and any other value gives null, so no selection
         /// layer is added. The stored fields are returned as they are, not combined copies.
         /// </summary>
         private GridEXFormatStyle GetSelectedStyle()
         {
             if (this.ContainsFocus)
             {
-                return this.cmg;
+                return this.selectedFormatStyle;
             }
             switch (this.cjs)
             {
                 case HideSelection.Highlight:
-                    return this.cmg;
+                    return this.selectedFormatStyle;
 
                 case HideSelection.HighlightInactive:
-                    return this.cmh;
+                    return this.selectedInactiveFormatStyle;
             }
             return null;
         }

@@ -32,29 +32,29 @@ namespace Janus.Windows.GridEX
 
         private void InitPredefinedStyles()
         {
-            this.clu = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
-            this.clv = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
-            this.cmj = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
+            this.rowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowFormatStyle);
+            this.headerFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.HeaderFormatStyle);
+            this.alternatingRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.AlternatingRowFormatStyle);
 
-            this.cmi = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
-            this.clw = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
-            this.clz = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
-            this.cly = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
-            this.clx = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
+            this.groupByBoxFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxFormatStyle);
+            this.groupByBoxInfoFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupByBoxInfoFormatStyle);
+            this.groupRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupRowFormatStyle);
+            this.groupTotalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.GroupTotalRowFormatStyle);
+            this.totalRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TotalRowFormatStyle);
 
-            this.cme = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
-            this.cmf = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
-            this.cmg = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
-            this.cmh = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
+            this.newRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.NewRowFormatStyle);
+            this.previewRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.PreviewRowFormatStyle);
+            this.selectedFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedFormatStyle);
+            this.selectedInactiveFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.SelectedInactiveFormatStyle);
 
-            this.cma = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
-            this.cmb = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
-            this.cmc = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
+            this.cardCaptionFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardCaptionFormatStyle);
+            this.cardColumnHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.CardColumnHeaderFormatStyle);
+            this.filterRowFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FilterRowFormatStyle);
 
-            this.cls = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
-            this.clr = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
-            this.cmk = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
-            this.clt = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
+            this.linkFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.LinkFormatStyle);
+            this.rowWithErrorsFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.RowWithErrorsFormatStyle);
+            this.tableHeaderFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.TableHeaderFormatStyle);
+            this.focusCellFormatStyle = new GridEXFormatStyle(this, PredefinedStyle.FocusCellFormatStyle);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowWithErrorsFormatStyle
         {
-            get { return this.clr; }
+            get { return this.rowWithErrorsFormatStyle; }
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle LinkFormatStyle
         {
-            get { return this.cls; }
+            get { return this.linkFormatStyle; }
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FocusCellFormatStyle
         {
-            get { return this.clt; }
+            get { return this.focusCellFormatStyle; }
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle RowFormatStyle
         {
-            get { return this.clu; }
+            get { return this.rowFormatStyle; }
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle HeaderFormatStyle
         {
-            get { return this.clv; }
+            get { return this.headerFormatStyle; }
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TableHeaderFormatStyle
         {
-            get { return this.cmk; }
+            get { return this.tableHeaderFormatStyle; }
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle AlternatingRowFormatStyle
         {
-            get { return this.cmj; }
+            get { return this.alternatingRowFormatStyle; }
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxFormatStyle
         {
-            get { return this.cmi; }
+            get { return this.groupByBoxFormatStyle; }
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupByBoxInfoFormatStyle
         {
-            get { return this.clw; }
+            get { return this.groupByBoxInfoFormatStyle; }
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupRowFormatStyle
         {
-            get { return this.clz; }
+            get { return this.groupRowFormatStyle; }
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle GroupTotalRowFormatStyle
         {
-            get { return this.cly; }
+            get { return this.groupTotalRowFormatStyle; }
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle TotalRowFormatStyle
         {
-            get { return this.clx; }
+            get { return this.totalRowFormatStyle; }
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle NewRowFormatStyle
         {
-            get { return this.cme; }
+            get { return this.newRowFormatStyle; }
         }
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle PreviewRowFormatStyle
         {
-            get { return this.cmf; }
+            get { return this.previewRowFormatStyle; }
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedFormatStyle
         {
-            get { return this.cmg; }
+            get { return this.selectedFormatStyle; }
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle SelectedInactiveFormatStyle
         {
-            get { return this.cmh; }
+            get { return this.selectedInactiveFormatStyle; }
         }
 
         /// <summary>
@@ -352,7 +352,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardCaptionFormatStyle
         {
-            get { return this.cma; }
+            get { return this.cardCaptionFormatStyle; }
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle CardColumnHeaderFormatStyle
         {
-            get { return this.cmb; }
+            get { return this.cardColumnHeaderFormatStyle; }
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace Janus.Windows.GridEX
         DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public GridEXFormatStyle FilterRowFormatStyle
         {
-            get { return this.cmc; }
+            get { return this.filterRowFormatStyle; }
         }
 
         #endregion

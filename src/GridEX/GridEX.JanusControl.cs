@@ -715,24 +715,24 @@ namespace Janus.Windows.GridEX
 		protected override void OnVisualStyleAreaChanged()
 		{
 			base.OnVisualStyleAreaChanged();
-			clw.Release();
-			clr.Release();
-			cls.Release();
-			clx.Release();
-			cmi.Release();
-			cmj.Release();
-			cmk.Release();
-			cly.Release();
-			clz.Release();
-			cma.Release();
-			cmb.Release();
-			clv.Release();
-			cmf.Release();
-			clu.Release();
-			cmg.Release();
-			cmh.Release();
-			cmc.Release();
-			clt.Release();
+			groupByBoxInfoFormatStyle.Release();
+			rowWithErrorsFormatStyle.Release();
+			linkFormatStyle.Release();
+			totalRowFormatStyle.Release();
+			groupByBoxFormatStyle.Release();
+			alternatingRowFormatStyle.Release();
+			tableHeaderFormatStyle.Release();
+			groupTotalRowFormatStyle.Release();
+			groupRowFormatStyle.Release();
+			cardCaptionFormatStyle.Release();
+			cardColumnHeaderFormatStyle.Release();
+			headerFormatStyle.Release();
+			previewRowFormatStyle.Release();
+			rowFormatStyle.Release();
+			selectedFormatStyle.Release();
+			selectedInactiveFormatStyle.Release();
+			filterRowFormatStyle.Release();
+			focusCellFormatStyle.Release();
 			InvalidateRecords();
 		}
 

@@ -212,7 +212,7 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle GetFilterBarStyle(GridEXTable table)
 		{
 			GridEXFormatStyle row = this.CreateNormalRowFormatStyle(table);
-			GridEXFormatStyle style = row.Combine(this.cmc);
+			GridEXFormatStyle style = row.Combine(this.filterRowFormatStyle);
 			row.Release();
 			return style;
 		}

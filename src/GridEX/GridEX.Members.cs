@@ -431,7 +431,7 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle CalcGroupByBoxInfoFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle header = this.CreateHeaderFormatStyle(table);
-			GridEXFormatStyle style = header.Combine(this.clw);
+			GridEXFormatStyle style = header.Combine(this.groupByBoxInfoFormatStyle);
 			header.Release();
 			return style;
 		}
@@ -895,7 +895,7 @@ namespace Janus.Windows.GridEX
 		private GridEXFormatStyle CreateCardCaptionFormatStyle()
 		{
 			GridEXFormatStyle header = this.CreateHeaderFormatStyle(this.rootTable);
-			GridEXFormatStyle style = header.Combine(this.cma);
+			GridEXFormatStyle style = header.Combine(this.cardCaptionFormatStyle);
 			header.Release();
 			return style;
 		}

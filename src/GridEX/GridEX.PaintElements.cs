@@ -148,15 +148,15 @@ namespace Janus.Windows.GridEX
                     case LayoutItemType.CardCell:
                         if (rowElement.Column != null)
                         {
-                            // Card cell styles are layered in this order: row style, then cls for
+                            // Card cell styles are layered in this order: row style, then linkFormatStyle for
                             // link columns, the column CellStyle, the cell's computed style, the
-                            // cell's FormatStyle, and last clr when the layout row is filtered.
+                            // cell's FormatStyle, and last rowWithErrorsFormatStyle when the layout row is filtered.
                             // Disposal runs in reverse order.
-                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.cls) : rowFormatStyle;
+                            GridEXFormatStyle fo5a = rowElement.Column.ColumnType == ColumnType.Link ? rowFormatStyle.Combine(this.linkFormatStyle) : rowFormatStyle;
                             GridEXFormatStyle fo6a = fo5a.Combine(rowElement.Column.CellStyle);
                             GridEXFormatStyle fo7 = fo6a.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
                             GridEXFormatStyle fo8 = fo7.Combine(element.GridEXRow.Cells[rowElement.Column.Index].FormatStyle);
-                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.GridEXRow) ? fo8.Combine(this.clr) : fo8;
+                            GridEXFormatStyle fo3a = this.IsFilteredRow(element.GridEXRow) ? fo8.Combine(this.rowWithErrorsFormatStyle) : fo8;
                             this.PaintElement(graphics, rowElement, fo3a);
 
                             if (fo3a != fo8)
@@ -906,7 +906,7 @@ namespace Janus.Windows.GridEX
         private void PaintFocusRect(Graphics g, Rectangle rect, FocusStyle focusStyle, bool onCell)
         {
             // Dotted draws a 50% black and white hatch. Solid uses the hot-element border color
-            // under Office2003 and cmg.BackColor otherwise. Any other style draws nothing.
+            // under Office2003 and selectedFormatStyle.BackColor otherwise. Any other style draws nothing.
             if (focusStyle == FocusStyle.Dotted)
             {
                 Color c = Color.Black;
@@ -929,7 +929,7 @@ namespace Janus.Windows.GridEX
                 if (this.VisualStyle == VisualStyle.Office2003)
                     pen = new System.Drawing.Pen(this.axc.VisualStyleManager.GetVisualStyleInfo().VSM.GetColor(GridColors.HotElementBorder));
                 else
-                    pen = new System.Drawing.Pen(cmg.BackColor);
+                    pen = new System.Drawing.Pen(selectedFormatStyle.BackColor);
                 Graphics g1 = g;
 
                 GridUtilities.DrawStyledRect(g1, pen, rect);

@@ -814,14 +814,14 @@ namespace Janus.Windows.GridEX
 
                     GridEXFormatStyle style6;
                     if (editCell.Owner.GridEXRow != null && editCell.Owner.GridEXRow.Selected) {
-                        style6 = style5.Combine(clr);
+                        style6 = style5.Combine(rowWithErrorsFormatStyle);
                     }
                     else {
                         style6 = style5;
                     }
                     GridEXFormatStyle style7;
                     if (ContainsFocus) {
-                        style7 = style6.Combine(clt);
+                        style7 = style6.Combine(focusCellFormatStyle);
                     }
                     else {
                         style7 = style6;

@@ -825,7 +825,7 @@ namespace Janus.Windows.GridEX
 				
 				if (column.ColumnType == ColumnType.Link)
 				{
-					linkFormatStyleAux = altRowStyleLevel.Combine(this.cls);
+					linkFormatStyleAux = altRowStyleLevel.Combine(this.linkFormatStyle);
 				}
 				else
 				{

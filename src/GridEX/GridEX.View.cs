@@ -1154,7 +1154,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateHeaderFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clv.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
+			newStyle = headerFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
             if (table != null && !table.HeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = newStyle.Combine(table.HeaderFormatStyle);
@@ -1167,7 +1167,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle CreateTableHeaderFormatStyle(GridEXTable table)
         {
             GridEXFormatStyle baseStyle = CreateHeaderFormatStyle(table);            
-            GridEXFormatStyle newStyle = baseStyle.Combine(cmk);
+            GridEXFormatStyle newStyle = baseStyle.Combine(tableHeaderFormatStyle);
             if (table != null && !table.TableHeaderFormatStyle.IsEmpty)
             {
                 GridEXFormatStyle s = baseStyle.Combine(table.TableHeaderFormatStyle);
@@ -1185,7 +1185,7 @@ namespace Janus.Windows.GridEX
 		internal GridEXFormatStyle CreateNormalRowFormatStyle(GridEXTable table)
 		{
 			GridEXFormatStyle newStyle = null;
-			newStyle = clu.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
+			newStyle = rowFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			if (table != null && table.RowFormatStyle != null)
 			{
 				GridEXFormatStyle s = newStyle.Combine(table.RowFormatStyle);
@@ -1214,7 +1214,7 @@ namespace Janus.Windows.GridEX
 			else
 			{
 				GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
-				newStyle = baseStyle.Combine(cmj);
+				newStyle = baseStyle.Combine(alternatingRowFormatStyle);
 				if (table != null && table.AlternatingRowFormatStyle != null)
 				{
 					GridEXFormatStyle s = newStyle.Combine(table.AlternatingRowFormatStyle);
@@ -1238,7 +1238,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle newStyle = null;
 			GridEXFormatStyle baseStyle = CreateNormalRowFormatStyle(table);
 			
-			newStyle = baseStyle.Combine(clx);
+			newStyle = baseStyle.Combine(totalRowFormatStyle);
 
 			if (table != null && table.TotalRowFormatStyle != null)
 			{
@@ -1259,7 +1259,7 @@ namespace Janus.Windows.GridEX
 		{
 			GridEXFormatStyle newStyle = null;
 
-			newStyle = clz.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
+			newStyle = groupRowFormatStyle.CreateGradientFormatStyle(headerStyle, IsThemeForced(), GetColorScheme(), this.VisualStyle);
 			
 			if (table != null && table.GroupRowFormatStyle != null)
 			{
@@ -1283,7 +1283,7 @@ namespace Janus.Windows.GridEX
 			GridEXFormatStyle baseStyle = CreateGroupRowFormatStyle(table);
 			GridEXFormatStyle newStyle = baseStyle;
 		
-			newStyle = baseStyle.Combine(cly);
+			newStyle = baseStyle.Combine(groupTotalRowFormatStyle);
 			
 
 			if (table != null && table.GroupTotalRowFormatStyle != null)

@@ -149,100 +149,100 @@ namespace Janus.Windows.GridEX
 		}
 		internal void e()
 		{
-			if (this.clu != null)
+			if (this.rowFormatStyle != null)
 			{
-				this.clu.cxh = null;
-				this.clu = null;
+				this.rowFormatStyle.cxh = null;
+				this.rowFormatStyle = null;
 			}
-			if (this.clv != null)
+			if (this.headerFormatStyle != null)
 			{
-				this.clv.cxh = null;
-				this.clv = null;
+				this.headerFormatStyle.cxh = null;
+				this.headerFormatStyle = null;
 			}
-			if (this.clx != null)
+			if (this.totalRowFormatStyle != null)
 			{
-				this.clx.cxh = null;
-				this.clx = null;
+				this.totalRowFormatStyle.cxh = null;
+				this.totalRowFormatStyle = null;
 			}
-			if (this.cly != null)
+			if (this.groupTotalRowFormatStyle != null)
 			{
-				this.cly.cxh = null;
-				this.cly = null;
+				this.groupTotalRowFormatStyle.cxh = null;
+				this.groupTotalRowFormatStyle = null;
 			}
-			if (this.clz != null)
+			if (this.groupRowFormatStyle != null)
 			{
-				this.clz.cxh = null;
-				this.clz = null;
+				this.groupRowFormatStyle.cxh = null;
+				this.groupRowFormatStyle = null;
 			}
-			if (this.cma != null)
+			if (this.cardCaptionFormatStyle != null)
 			{
-				this.cma.cxh = null;
-				this.cma = null;
+				this.cardCaptionFormatStyle.cxh = null;
+				this.cardCaptionFormatStyle = null;
 			}
-			if (this.cmb != null)
+			if (this.cardColumnHeaderFormatStyle != null)
 			{
-				this.cmb.cxh = null;
-				this.cmb = null;
+				this.cardColumnHeaderFormatStyle.cxh = null;
+				this.cardColumnHeaderFormatStyle = null;
 			}
-			if (this.cmc != null)
+			if (this.filterRowFormatStyle != null)
 			{
-				this.cmc.cxh = null;
-				this.cmc = null;
+				this.filterRowFormatStyle.cxh = null;
+				this.filterRowFormatStyle = null;
 			}
-			if (this.cme != null)
+			if (this.newRowFormatStyle != null)
 			{
-				this.cme.cxh = null;
-				this.cme = null;
+				this.newRowFormatStyle.cxh = null;
+				this.newRowFormatStyle = null;
 			}
-			if (this.cmf != null)
+			if (this.previewRowFormatStyle != null)
 			{
-				this.cmf.cxh = null;
-				this.cmf = null;
+				this.previewRowFormatStyle.cxh = null;
+				this.previewRowFormatStyle = null;
 			}
-			if (this.cmg != null)
+			if (this.selectedFormatStyle != null)
 			{
-				this.cmg.cxh = null;
-				this.cmg = null;
+				this.selectedFormatStyle.cxh = null;
+				this.selectedFormatStyle = null;
 			}
-			if (this.cmh != null)
+			if (this.selectedInactiveFormatStyle != null)
 			{
-				this.cmh.cxh = null;
-				this.cmh = null;
+				this.selectedInactiveFormatStyle.cxh = null;
+				this.selectedInactiveFormatStyle = null;
 			}
-			if (this.cmi != null)
+			if (this.groupByBoxFormatStyle != null)
 			{
-				this.cmi.cxh = null;
-				this.cmi = null;
+				this.groupByBoxFormatStyle.cxh = null;
+				this.groupByBoxFormatStyle = null;
 			}
-			if (this.cmj != null)
+			if (this.alternatingRowFormatStyle != null)
 			{
-				this.cmj.cxh = null;
-				this.cmj = null;
+				this.alternatingRowFormatStyle.cxh = null;
+				this.alternatingRowFormatStyle = null;
 			}
-			if (this.cmk != null)
+			if (this.tableHeaderFormatStyle != null)
 			{
-				this.cmk.cxh = null;
-				this.cmk = null;
+				this.tableHeaderFormatStyle.cxh = null;
+				this.tableHeaderFormatStyle = null;
 			}
-			if (this.cls != null)
+			if (this.linkFormatStyle != null)
 			{
-				this.cls.cxh = null;
-				this.cls = null;
+				this.linkFormatStyle.cxh = null;
+				this.linkFormatStyle = null;
 			}
-			if (this.clr != null)
+			if (this.rowWithErrorsFormatStyle != null)
 			{
-				this.clr.cxh = null;
-				this.clr = null;
+				this.rowWithErrorsFormatStyle.cxh = null;
+				this.rowWithErrorsFormatStyle = null;
 			}
-			if (this.clw != null)
+			if (this.groupByBoxInfoFormatStyle != null)
 			{
-				this.clw.cxh = null;
-				this.clw = null;
+				this.groupByBoxInfoFormatStyle.cxh = null;
+				this.groupByBoxInfoFormatStyle = null;
 			}
-			if (this.clt != null)
+			if (this.focusCellFormatStyle != null)
 			{
-				this.clt.cxh = null;
-				this.clt = null;
+				this.focusCellFormatStyle.cxh = null;
+				this.focusCellFormatStyle = null;
 			}
 		}
 		private void f()
