@@ -42,7 +42,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetGroupHeaderStyle(GridEXTable table)
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.groupRowFormatStyle.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupRowFormatStyle.CalcRestoredStyleEvent(this.defaultAlphaLevel,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
 
@@ -51,7 +51,7 @@ namespace Janus.Windows.GridEX
         private GridEXFormatStyle GetGroupTotalStyle()
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.groupTotalRowFormatStyle.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupTotalRowFormatStyle.CalcRestoredStyleEvent(this.defaultAlphaLevel,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
 
@@ -60,7 +60,7 @@ namespace Janus.Windows.GridEX
         internal GridEXFormatStyle GetGroupByBoxStyle()
         {
             GridEXFormatStyle style2 = null;
-            style2 = this.groupByBoxFormatStyle.CalcRestoredStyleEvent(this.cln,
+            style2 = this.groupByBoxFormatStyle.CalcRestoredStyleEvent(this.defaultAlphaLevel,
                             this.GetGroupByBoxAppearance(), this.GetGroupByBoxBorderAppearance(),
                             this.cky);
             return style2;

@@ -530,8 +530,8 @@ set{this.cjc = value ;}
 
         internal bool ConfirmSelection
         {
-            get { return this.cjd; }
-            set { this.cjd = value;}
+            get { return this.confirmSelection; }
+            set { this.confirmSelection = value;}
         }
 
         #endregion
@@ -707,17 +707,17 @@ set{this.cjc = value ;}
                     row = this.currentRow;
                 }
 
-                if (this.currencyManager != null && cjd)
+                if (this.currencyManager != null && confirmSelection)
                 {
                     Janus.Windows.GridEX.Internal.InternalRow internalRow = row.LogicalRow;
                     int newPosition = internalRow.BoundIndex;
 
-                    // cje stays set only while currencyManager.Position is assigned. If the assignment throws,
-                    // the error is reported and OnPositionChanged is called directly with cje
+                    // ignorePositionChanged stays set only while currencyManager.Position is assigned. If the assignment throws,
+                    // the error is reported and OnPositionChanged is called directly with ignorePositionChanged
                     // cleared.
                     if (newPosition != -1 && this.currencyManager.Position != internalRow.BoundIndex)
                     {
-                        cje = true;
+                        ignorePositionChanged = true;
                         if (internalRow.CurrencyManager != null)
                         {
                             try
@@ -727,11 +727,11 @@ set{this.cjc = value ;}
                             catch (System.Exception e)
                             {
                                 HandleError(e, true);
-                                cje = false;
+                                ignorePositionChanged = false;
                                 this.a(currencyManager, EventArgs.Empty);
                             }
                         }
-                        cje = false;
+                        ignorePositionChanged = false;
                     }
                 }
                 if (position >= RowCount)

@@ -66,14 +66,14 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.cln;
+                return this.defaultAlphaLevel;
             }
             set
             {
                 if ((value < -1) || (value > 255)) throw new ArgumentOutOfRangeException();
-                if (value != this.cln)
+                if (value != this.defaultAlphaLevel)
                 {
-                    this.cln = value;
+                    this.defaultAlphaLevel = value;
                     this.Invalidate();
                 }
             }
@@ -88,7 +88,7 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.clo;
+                return this.defaultAlphaMode;
             }
             set
             {
@@ -98,9 +98,9 @@ namespace Janus.Windows.GridEX
                 if (value == AlphaMode.Empty)
                     throw new InvalidOperationException("AlphaMode.Inherit is not a valid value for Grid.DefaultAlphaMode");
 
-                if (value != this.clo)
+                if (value != this.defaultAlphaMode)
                 {
-                    this.clo = value;
+                    this.defaultAlphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -115,16 +115,16 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.clp;
+                return this.defaultBackColorAlphaMode;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.clp)
+                if (value != this.defaultBackColorAlphaMode)
                 {
-                    this.clp = value;
+                    this.defaultBackColorAlphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -139,16 +139,16 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                return this.clq;
+                return this.defaultForeColorAlphaMode;
             }
             set
             {
                 if (!Enum.IsDefined(typeof(AlphaMode), value))
                     throw new InvalidEnumArgumentException();
 
-                if (value != this.clq)
+                if (value != this.defaultForeColorAlphaMode)
                 {
-                    this.clq = value;
+                    this.defaultForeColorAlphaMode = value;
                     this.Invalidate();
                 }
             }
@@ -156,16 +156,16 @@ namespace Janus.Windows.GridEX
 
         internal AlphaMode GetEffectiveBackColorAlphaMode()
         {
-            if (this.clp == AlphaMode.Empty)
-                return this.clo;
-            return this.clp;
+            if (this.defaultBackColorAlphaMode == AlphaMode.Empty)
+                return this.defaultAlphaMode;
+            return this.defaultBackColorAlphaMode;
         }
 
         internal AlphaMode GetEffectiveForeColorAlphaMode()
         {
-            if (this.clq == AlphaMode.Empty)
-                return this.clo;
-            return this.clq;
+            if (this.defaultForeColorAlphaMode == AlphaMode.Empty)
+                return this.defaultAlphaMode;
+            return this.defaultForeColorAlphaMode;
         }
 
         /// <summary>

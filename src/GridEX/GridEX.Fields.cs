@@ -81,8 +81,8 @@ namespace Janus.Windows.GridEX
 		private ControlStyle editorsControlStyle;
 		private ArrayList cfy;
 		private IDisposable cfx;
-		private bool cje;
-		private bool cjd = true;
+		private bool ignorePositionChanged;
+		private bool confirmSelection = true;
 		private bool cih;
 		private bool cpp;
 		private GridEXRow currentRow;
@@ -91,7 +91,7 @@ namespace Janus.Windows.GridEX
 		private GridEXSelectedItemCollection selectedItems;
 		private bool cix;
 		private bool ciu;
-		private int chj;
+		private int anchorRow;
 		private int chp = -1;
 		private int chq;
 		private EditControls.EditControlHost currentEditControl;
@@ -109,8 +109,8 @@ namespace Janus.Windows.GridEX
 		private int firstRow;
 		private int currentDocumentX;
 		private int currentDocumentY;
-		private int chb;
-		private int chc;
+		private int rowsTop;
+		private int groupByBoxHeight;
 		private LayoutRowList visibleRows;
 		private LayoutRowList headerRows;
 		private CardList cards;
@@ -209,10 +209,10 @@ namespace Janus.Windows.GridEX
 		private bool clj = true;
 		private string clk = "";
 		private GridEXOwnerDrawnArea clm = GridEXOwnerDrawnArea.None;
-		private int cln;
-		private AlphaMode clo;
-		private AlphaMode clp;
-		private AlphaMode clq;
+		private int defaultAlphaLevel;
+		private AlphaMode defaultAlphaMode;
+		private AlphaMode defaultBackColorAlphaMode;
+		private AlphaMode defaultForeColorAlphaMode;
 		private bool coz = true;
 		private bool cpa;
 		private string cpb = "";

@@ -195,7 +195,7 @@ namespace Janus.Windows.GridEX
 							return;
 						}
 
-					// Keys.Next is Page Down. Shift selects from the new Row to chj, Ctrl moves
+					// Keys.Next is Page Down. Shift selects from the new Row to anchorRow, Ctrl moves
 					// without touching the selection, and plain moves then goes to the first cell.
 					case Keys.Next:
 						if (e.Shift)
@@ -208,7 +208,7 @@ namespace Janus.Windows.GridEX
 									return;
 								}
 
-								this.SelectRows(Row, chj, false);
+								this.SelectRows(Row, anchorRow, false);
 								this.Update();
 								e.Handled = true;
 								return;
@@ -225,7 +225,7 @@ namespace Janus.Windows.GridEX
 									return;
 								}
 
-								this.SelectRows(Row, chj, true);
+								this.SelectRows(Row, anchorRow, true);
 								this.Update();
 								e.Handled = true;
 								return;
@@ -293,7 +293,7 @@ namespace Janus.Windows.GridEX
 									return;
 								}
 
-								this.SelectRows(Row, chj, false);
+								this.SelectRows(Row, anchorRow, false);
 								this.Update();
 								e.Handled = true;
 								return;
@@ -315,7 +315,7 @@ namespace Janus.Windows.GridEX
 									return;
 								}
 
-								this.SelectRows(Row, chj, true);
+								this.SelectRows(Row, anchorRow, true);
 								this.Update();
 								e.Handled = true;
 								return;
@@ -651,7 +651,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							MoveToUp(false);
-							this.SelectRows(Row, chj, false);
+							this.SelectRows(Row, anchorRow, false);
 							this.Update();
 						}
 						return true;
@@ -662,7 +662,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							MoveToDown(false);
-							this.SelectRows(Row, chj, false);
+							this.SelectRows(Row, anchorRow, false);
 							this.Update();
 						}
 						return true;
@@ -678,7 +678,7 @@ namespace Janus.Windows.GridEX
 							value = this.GetPrevVisibleRow(Row, CurrentTable);
 							if (value != null && this.MoveToRow(value.Position))
 							{
-								this.SelectRows(Row, chj, true);
+								this.SelectRows(Row, anchorRow, true);
 								this.Update();
 							}
 						}
@@ -693,7 +693,7 @@ namespace Janus.Windows.GridEX
 							value = this.GetNextVisibleRow(Row, CurrentTable);
 							if (value != null && this.MoveToRow(value.Position))
 							{
-								this.SelectRows(Row, chj, true);
+								this.SelectRows(Row, anchorRow, true);
 								this.Update();
 							}
 						}
@@ -754,9 +754,9 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							MoveToUp(false);
-							// The new row is stored in chj, so later Shift+Page or Ctrl+Up/Down
+							// The new row is stored in anchorRow, so later Shift+Page or Ctrl+Up/Down
 							// ranges use it.
-							this.chj = Row;
+							this.anchorRow = Row;
 							this.Update();
 						}
 						return true;
@@ -767,7 +767,7 @@ namespace Janus.Windows.GridEX
 						if (!e.Handled)
 						{
 							MoveToDown(false);
-							this.chj = Row;
+							this.anchorRow = Row;
 							this.Update();
 						}
 						return true;

@@ -29,7 +29,7 @@ namespace Janus.Windows.GridEX
 			if (this.rootTable == null || this.dataManager == null || this.dataManager.GetRows() == null)
 			{
 				this.rowCount = 0;
-				this.chb = y;
+				this.rowsTop = y;
 				this.HScrollBar = false;
 				this.VScrollBar = false;
 				return;
@@ -67,7 +67,7 @@ namespace Janus.Windows.GridEX
 				y += filter.Height;
 				filterStyle.Release();
 			}
-			this.chb = y;
+			this.rowsTop = y;
 
 			int first = Math.Max(0, Math.Min(this.firstRow, this.rowCount - 1));
 			int frozen = this.FrozenColumnsDrawingArea;

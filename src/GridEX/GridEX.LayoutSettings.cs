@@ -24,10 +24,10 @@ namespace Janus.Windows.GridEX
             cju = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001B6.?(4;.34=\u0019565()"), typeof(bool), (object)false); 
             BackgroundImage = (System.Drawing.Image)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0018;91=(5/4>\u00137;=?"), typeof(System.Drawing.Image), null); 
             cjt = (BackgroundImageDrawMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u0018;91=(5/4>\u00137;=?\u001E(;-\u00175>?"), typeof(BackgroundImageDrawMode), (object)Janus.Windows.GridEX.BackgroundImageDrawMode.Center); 
-            cln = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001B6*2;\u0016?,?6"), typeof(int), (object)alphaEmpty); 
-            clo = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Opaque); 
-            clp = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Empty); 
-            clq = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Empty); 
+            defaultAlphaLevel = (int)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001B6*2;\u0016?,?6"), typeof(int), (object)alphaEmpty); 
+            defaultAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Opaque); 
+            defaultBackColorAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u0018;91\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Empty); 
+            defaultForeColorAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), (object)AlphaMode.Empty); 
             ckx = (float)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001E?<;/6.\u00186?4>"), typeof(float), (object)0f); 
             cla = (bool)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001C6;.\u00185(>?()\u00134\u0012?;>?()"), typeof(bool), (object)true); 
             ckl = (System.Drawing.Color)JanusLayoutReader.GetPropertyValue(reader, bk.a("\u001D(3>\u001634?\u0019565("), typeof(System.Drawing.Color), (object)System.Drawing.SystemColors.ControlDark); 

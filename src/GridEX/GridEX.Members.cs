@@ -73,11 +73,11 @@ namespace Janus.Windows.GridEX
 				// makes it do, and the row is scrolled into view.
 				if (this.selectedItems.Count > 0 && !this.ciu && Control.ModifierKeys == Keys.None)
 					this.refreshSelection();
-				if (this.currencyManager != null && this.cjd && row.Table == this.rootTable && record.BoundIndex >= 0 && this.currencyManager.Position != record.BoundIndex)
+				if (this.currencyManager != null && this.confirmSelection && row.Table == this.rootTable && record.BoundIndex >= 0 && this.currencyManager.Position != record.BoundIndex)
 				{
-					this.cje = true;
+					this.ignorePositionChanged = true;
 					try { this.currencyManager.Position = record.BoundIndex; }
-					finally { this.cje = false; }
+					finally { this.ignorePositionChanged = false; }
 				}
 				this.EnsureVisible(position);
 				this.OnCurrentCellChanged(EventArgs.Empty);
@@ -402,7 +402,7 @@ namespace Janus.Windows.GridEX
 			using (Graphics graphics = this.CreateGraphics())
 			{
 				int rowHeight = Math.Max(1, this.GetRowHeight(graphics));
-				return Math.Max(1, (this.ClientRectangle.Bottom - this.chb) / rowHeight);
+				return Math.Max(1, (this.ClientRectangle.Bottom - this.rowsTop) / rowHeight);
 			}
 		}
 

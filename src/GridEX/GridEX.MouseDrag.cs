@@ -231,9 +231,9 @@ namespace Janus.Windows.GridEX
 		{
 			int position = -1;
 			bool scrolling = false;
-			// A pointer above chb scrolls up one row. The auto-scroll timer keeps repeating this
+			// A pointer above rowsTop scrolls up one row. The auto-scroll timer keeps repeating this
 			// while the button stays down.
-			if (y < this.chb)
+			if (y < this.rowsTop)
 			{
 				this.FirstRow = this.firstRow - 1;
 				position = this.firstRow;
@@ -409,11 +409,11 @@ namespace Janus.Windows.GridEX
 					{
 						// With no anchor yet, the current row becomes the anchor, so the range has
 						// only one row.
-						if (this.chj < 0)
+						if (this.anchorRow < 0)
 						{
-							this.chj = this.Row;
+							this.anchorRow = this.Row;
 						}
-						this.SelectRows(this.chj, this.Row, true);
+						this.SelectRows(this.anchorRow, this.Row, true);
 					}
 				}
 				else if (Control.ModifierKeys == Keys.Control)
@@ -425,7 +425,7 @@ namespace Janus.Windows.GridEX
 					}
 					if (this.a(item, true))
 					{
-						this.chj = this.Row;
+						this.anchorRow = this.Row;
 						if (item.Owner.GridEXRow.LogicalRow.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
@@ -438,7 +438,7 @@ namespace Janus.Windows.GridEX
 				}
 				else if (this.a(item, true))
 				{
-					this.chj = this.Row;
+					this.anchorRow = this.Row;
 					this.af();
 					if (item.Column == this.currentColumn && button == MouseButtons.Left)
 					{
@@ -457,11 +457,11 @@ namespace Janus.Windows.GridEX
 				{
 					if (Control.ModifierKeys == Keys.Shift)
 					{
-						this.SelectRows(this.chj, this.Row, false);
+						this.SelectRows(this.anchorRow, this.Row, false);
 					}
 					else if (Control.ModifierKeys == Keys.Control)
 					{
-						this.chj = this.Row;
+						this.anchorRow = this.Row;
 						if (item.Owner.GridEXRow.LogicalRow.IsSelected)
 						{
 							this.removeSelectionPosition(this.Row);
@@ -473,7 +473,7 @@ namespace Janus.Windows.GridEX
 					}
 					else
 					{
-						this.chj = this.Row;
+						this.anchorRow = this.Row;
 						this.af();
 						if (item.Column == this.currentColumn && button == MouseButtons.Left)
 						{

@@ -360,14 +360,14 @@ namespace Janus.Windows.GridEX
         {
             get
             {
-                // Empty when cie is false or chc is below 1. Otherwise it is the top band of the
-                // client area, chc pixels high. For a 400x300 client with chc 30 that is
+                // Empty when cie is false or groupByBoxHeight is below 1. Otherwise it is the top band of the
+                // client area, groupByBoxHeight pixels high. For a 400x300 client with groupByBoxHeight 30 that is
                 // 0,0,400,30.
-                if (!cie || chc < 1)
+                if (!cie || groupByBoxHeight < 1)
                     return Rectangle.Empty;
 
                 Rectangle rect = ClientRectangle;
-                rect.Height = chc;
+                rect.Height = groupByBoxHeight;
                 return rect;
             }
         }

@@ -73,17 +73,17 @@ namespace Janus.Windows.GridEX
                             currentRow.UpdateDataChanged();
                             if (!currentRow.DataChanged)
                             {
-                                // cje stays true for the whole restore and is cleared afterwards.
+                                // ignorePositionChanged stays true for the whole restore and is cleared afterwards.
                                 // Row is read before the list call so that the same position can
                                 // be passed to k afterwards.
-                                cje = true;
+                                ignorePositionChanged = true;
                                 currentRow.SetDataChanged(false);
                                 currentRow.CancelEdit();
                                 int position = Row;
                                 currentRow.LogicalRow.GetTableRows().Remake();
                                 SetRowInRange(position);
                                 InvalidateRecords();
-                                cje = false;
+                                ignorePositionChanged = false;
                             }
                             else
                             {
@@ -109,18 +109,18 @@ namespace Janus.Windows.GridEX
                         // row cleared.
                         if (currentRow.IsEditing)
                         {
-                            cje = true;
+                            ignorePositionChanged = true;
                             currentRow.SetDataChanged(false);
                             currentRow.CancelEdit();
                             int position = Row;
                             currentRow.LogicalRow.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
-                            cje = false;
+                            ignorePositionChanged = false;
                         }
                         else if (currentRow.DataRow != null)
                         {
-                            cje = true;
+                            ignorePositionChanged = true;
                             currentRow.SetDataChanged(false);
                             if (currentRow.DataRow is IEditableObject)
                             {
@@ -134,7 +134,7 @@ namespace Janus.Windows.GridEX
                             currentRow.LogicalRow.GetTableRows().Remake();
                             SetRowInRange(position);
                             InvalidateRecords();
-                            cje = false;
+                            ignorePositionChanged = false;
                         }
                         // DataChanged is cleared on both restore paths before RowEditCanceled is
                         // raised.
@@ -260,9 +260,9 @@ namespace Janus.Windows.GridEX
                     if (e.Cancel) return false;
                     if (!DataChanged) return true;
 
-                    cje = true;
+                    ignorePositionChanged = true;
                     row.EndEditInternal();
-                    cje = false;
+                    ignorePositionChanged = false;
                 }
                 else
                 {
@@ -300,9 +300,9 @@ namespace Janus.Windows.GridEX
                     }
                     else
                     {
-                        cje = true;
+                        ignorePositionChanged = true;
                         row.CancelEdit();
-                        cje = false;
+                        ignorePositionChanged = false;
                         return true;
                     }
                 }
@@ -370,7 +370,7 @@ namespace Janus.Windows.GridEX
                                             return false;
                                         }
                                     }
-                                    cje = true;
+                                    ignorePositionChanged = true;
                                     foreach (GridEXCell c in row.Cells)
                                     {
                                         // && binds tighter than ||. A cell is written when it
@@ -404,7 +404,7 @@ namespace Janus.Windows.GridEX
                                             catch (Exception ex)
                                             {
                                                 // The row is flagged before the exception goes on to
-                                                // the outer catch. That catch resets ciu and cje and
+                                                // the outer catch. That catch resets ciu and ignorePositionChanged and
                                                 // reports the error through HandleError(ex, true).
                                                 row.a(true);
                                                 throw ex;
@@ -454,7 +454,7 @@ namespace Janus.Windows.GridEX
                                         addedRow.SetCheckState(isChecked);
                                     }
                                 }
-                                cje = false;
+                                ignorePositionChanged = false;
                             }
                             if (row != null)
                             {
@@ -547,7 +547,7 @@ namespace Janus.Windows.GridEX
                 // The flags are reset so a failed commit does not leave them set. The error is
                 // reported rather than thrown.
                 ciu = false;
-                cje = false;
+                ignorePositionChanged = false;
                 HandleError(ex, true);
                 return false;
             }

@@ -275,7 +275,7 @@ namespace Janus.Windows.GridEX
                         {
                             Rectangle viewableConstraints = ClientRectangle;
 
-                            int viewableHeight = viewableConstraints.Bottom - chb;
+                            int viewableHeight = viewableConstraints.Bottom - rowsTop;
                             if (viewableHeight <= 0) {
                                 return rowIndex;
                             }
@@ -291,7 +291,7 @@ namespace Janus.Windows.GridEX
                             do {
                                 GridEXTable lastTable = rootTable;
                                 int maxHeightForRowOnEachTable = 0;
-                                int tableTotalHeight = chb;
+                                int tableTotalHeight = rowsTop;
                                 lister.SetCursor(droppedRows);
                                 InternalRow lastRow = null;
                                 while (lister.GetCursorRow() != null && tableTotalHeight < ClientRectangle.Bottom && lister.GetCursor() <= rowIndex) {
@@ -719,10 +719,10 @@ namespace Janus.Windows.GridEX
                 selectedItems.Clear();
                 selectPosition(Row);
                 if (Row == -2) { // filter row, start from 0
-                    chj = 0;
+                    anchorRow = 0;
                 }
                 else {
-                    chj = Row;
+                    anchorRow = Row;
                 }
                 OnSelectionChanged(EventArgs.Empty);
                 cix = false;

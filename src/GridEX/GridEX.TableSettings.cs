@@ -1137,7 +1137,7 @@ namespace Janus.Windows.GridEX
 
 					if (!value)
 					{
-						// Discarding an uncommitted new record runs with cjg off and cje on. Both
+						// Discarding an uncommitted new record runs with cjg off and ignorePositionChanged on. Both
 						// are put back afterwards, so code that checks them sees the cancel as
 						// internal.
 						bool oldBinding = this.cjg;
@@ -1149,7 +1149,7 @@ namespace Janus.Windows.GridEX
 							// SetNewBuddy(null).
 							if (this.currentRow.Table.GetNewRowPosition() == Janus.Windows.GridEX.NewRowPosition.BottomRow)
 							{
-								this.cje = true;
+								this.ignorePositionChanged = true;
 								this.currentRow.SetDataChanged(false);
 								if (this.currentRow.DataRow is IEditableObject)
 									((IEditableObject)this.currentRow.DataRow).CancelEdit();
@@ -1164,11 +1164,11 @@ namespace Janus.Windows.GridEX
 								this.currentRow = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();
-								this.cje = false;
+								this.ignorePositionChanged = false;
 							}
 							else
 							{
-								this.cje = true;
+								this.ignorePositionChanged = true;
 								this.currentRow.SetDataChanged(false);
 								this.currentRow.CancelEdit();
 								if (this.currentRow.DataRow is IEditableObject)
@@ -1181,7 +1181,7 @@ namespace Janus.Windows.GridEX
 								this.currentRow = null;
 								this.MoveToRow(position);
 								this.InvalidateRecords();
-								this.cje = false;
+								this.ignorePositionChanged = false;
 							}
 
 						}

@@ -1114,11 +1114,11 @@ namespace Janus.Windows.GridEX
 			int top = ClientRectangle.Top;
 			if (!GroupByBoxVisible || rootTable == null)
 			{
-				chc = 0;
+				groupByBoxHeight = 0;
 				return height;
 			}
 			height = MeasureGroupByBox(info, graphics, rootTable, groupByBoxState, top);
-			chc = height;
+			groupByBoxHeight = height;
 			return height;
 		}
 

@@ -302,7 +302,7 @@ namespace Janus.Windows.GridEX
 		}
 		private void a(object sender, EventArgs e)
 		{
-			if (!this.cje && this.cjd && this.currencyManager != null)
+			if (!this.ignorePositionChanged && this.confirmSelection && this.currencyManager != null)
 			{
 				if (this.currencyManager.Position == -1)
 				{
