@@ -176,14 +176,14 @@ namespace Janus.Windows.UI.Internal
 				g();
 			else if (owner is UIContextMenu && ftq >= 0 && ftq < layoutItems.Count)
 				b(layoutItems.GetItemAt(ftq));
-			JNSCS.c();
+			PopupMessageLoop.BeginLoop();
 			try
 			{
 				k();
 			}
 			finally
 			{
-				JNSCS.e();
+				PopupMessageLoop.EndLoop();
 			}
 			if (!IsDisposed)
 				p();

@@ -863,7 +863,7 @@ namespace Janus.Windows.UI.Internal
 		
 		#region Public Methods
 		
-		private bool a(JNSCS.j point)
+		private bool a(PopupMessageLoop.NativePoint point)
 		{
 			Rectangle bounds = Bounds;
 			if (!fsp && fsk)
@@ -898,8 +898,8 @@ namespace Janus.Windows.UI.Internal
 		
 		private bool d()
 		{
-			JNSCS.cu message = default(JNSCS.cu);
-			JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+			PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
+			PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
 			if (toolbarButtons != null && toolbarButtons.Count > 0)
 			{
 				f();
@@ -936,8 +936,8 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
 			{
-				JNSCS.cu message = default(JNSCS.cu);
-			    JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
+			    PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
 				a(fuk, true);
 				return true;
 			}
@@ -1084,8 +1084,8 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
 			{
-				JNSCS.cu message = default(JNSCS.cu);
-				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
+				PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
 				a(fuk, true);
 				return true;
 			}
@@ -1101,8 +1101,8 @@ namespace Janus.Windows.UI.Internal
 		{
 			if (ChildMenu == null)
 			{
-				JNSCS.cu message = default(JNSCS.cu);
-				JNSCS.a(ref message, IntPtr.Zero, 0, 0);
+				PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
+				PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
 				if (toolbarButtons != null && toolbarButtons.Count > 0)
 				{
 					g();
@@ -1140,7 +1140,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					return true;
 				}
-				else if (JNSCS.had(control.Handle, handle))
+				else if (PopupMessageLoop.IsChild(control.Handle, handle))
 				{
 					return true;
 				}
@@ -1150,7 +1150,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						return true;
 					}
-					else if (JNSCS.had(((EditControls.IDropWindowOwner) control).DropWindowHandle, handle))
+					else if (PopupMessageLoop.IsChild(((EditControls.IDropWindowOwner) control).DropWindowHandle, handle))
 					{
 						return true;
 					}
@@ -1170,7 +1170,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						return command;
 					}
-					else if (JNSCS.had(command.Control.Handle, control.Handle))
+					else if (PopupMessageLoop.IsChild(command.Control.Handle, control.Handle))
 					{
 						return command;
 					}
@@ -1182,7 +1182,7 @@ namespace Janus.Windows.UI.Internal
 							isDropWindow = true;
 							return command;
 						}
-						else if (JNSCS.had(dropControl.DropWindowHandle, control.Handle))
+						else if (PopupMessageLoop.IsChild(dropControl.DropWindowHandle, control.Handle))
 						{
 							return command;
 						}
@@ -1240,15 +1240,15 @@ namespace Janus.Windows.UI.Internal
 		
 		private void k()
 		{
-			JNSCS.cu msg = default(JNSCS.cu);
+			PopupMessageLoop.NativeMessage msg = default(PopupMessageLoop.NativeMessage);
 			bool handled = false;
-			JNSCS.j point = default(JNSCS.j);
+			PopupMessageLoop.NativePoint point = default(PopupMessageLoop.NativePoint);
 			bool endMenuMode = false;
 			while (!(ftr))
 			{
-				if (JNSCS.gzz())
+				if (PopupMessageLoop.WaitMessage())
 				{
-					while ((!(ftr)) && (JNSCS.a(ref msg, 0, 0, 0, 0)))
+					while ((!(ftr)) && (PopupMessageLoop.PeekMessage(ref msg, 0, 0, 0, 0)))
 					{
 						bool discard = false;
 						int msgId = msg.giu;
@@ -1534,7 +1534,7 @@ namespace Janus.Windows.UI.Internal
 							{
 								// Keeping state that keyboard is being used.																
 								discard = true;
-								JNSCS.cu removed;
+								PopupMessageLoop.NativeMessage removed;
 								switch ((int) msg.b)
 								{
 									case 38:
@@ -1548,8 +1548,8 @@ namespace Janus.Windows.UI.Internal
 										{
 											if ((System.Windows.Forms.Control.ModifierKeys) == Keys.Control && (u() != null))
 											{
-												removed = new JNSCS.cu();
-												JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
+												removed = new PopupMessageLoop.NativeMessage();
+												PopupMessageLoop.GetMessage(ref removed, IntPtr.Zero, 0, 0);
 												u().G();
 												discard = false;
 												handled = true;
@@ -1611,16 +1611,16 @@ namespace Janus.Windows.UI.Internal
                                             // Navigates to a Parent command
                                             if (ChildMenu == null && F().Command.IsParent && ((ItemBase) F()).b() && !F().Command.R())
                                             {
-                                                removed = new JNSCS.cu();
-                                                JNSCS.a(ref removed, IntPtr.Zero, 0, 0);
+                                                removed = new PopupMessageLoop.NativeMessage();
+                                                PopupMessageLoop.GetMessage(ref removed, IntPtr.Zero, 0, 0);
                                                 discard = false;
                                                 handled = true;
                                                 this.a(F(), true);
                                                 break;
                                             }
                                             // Executes the command and closes the popup window.
-                                            JNSCS.cu executed = new JNSCS.cu();
-                                            JNSCS.a(ref executed, IntPtr.Zero, 0, 0);
+                                            PopupMessageLoop.NativeMessage executed = new PopupMessageLoop.NativeMessage();
+                                            PopupMessageLoop.GetMessage(ref executed, IntPtr.Zero, 0, 0);
                                             discard = false;
                                             handled = true;
                                             B();
@@ -1642,7 +1642,7 @@ namespace Janus.Windows.UI.Internal
                                      case 27:
                                         // Escape for torn-off popups
                                         if (fua && u() != null) {
-                                            JNSCS.hap();
+                                            PopupMessageLoop.ReleaseCapture();
                                             UICommandBar tornOffBar = null;
                                             if (frt != null) {
                                                 tornOffBar = u().CommandBars.FindByBaseCommand(frt.Command);
@@ -1675,8 +1675,8 @@ namespace Janus.Windows.UI.Internal
                                         break;
                                      default:
                                         // Using mnemonic's
-                                        JNSCS.cu pending = new JNSCS.cu();
-                                        JNSCS.a(ref pending, IntPtr.Zero, 0, 0);
+                                        PopupMessageLoop.NativeMessage pending = new PopupMessageLoop.NativeMessage();
+                                        PopupMessageLoop.GetMessage(ref pending, IntPtr.Zero, 0, 0);
                                         discard = false;
                                         handled = true;
                                         this.a((char)(int) msg.b);
@@ -1686,7 +1686,7 @@ namespace Janus.Windows.UI.Internal
 							else if ((int) msg.b == 13)
 							{
                                 // Restores the arrow cursor before closing the popup.
-								JNSCS.d(JNSCS.a(IntPtr.Zero, 32512));
+								PopupMessageLoop.SetCursor(PopupMessageLoop.LoadCursor(IntPtr.Zero, 32512));
 								if (F() != null)
 								{
 									B();
@@ -1720,20 +1720,20 @@ namespace Janus.Windows.UI.Internal
 						}
 						if (discard)
 						{
-							JNSCS.cu skipped;
-							skipped = default(JNSCS.cu);
-							JNSCS.a(ref skipped, IntPtr.Zero, 0, 0);
+							PopupMessageLoop.NativeMessage skipped;
+							skipped = default(PopupMessageLoop.NativeMessage);
+							PopupMessageLoop.GetMessage(ref skipped, IntPtr.Zero, 0, 0);
 						}
 						else
 						{
 							if (!(handled))
 							{
-								if (JNSCS.a(ref msg, IntPtr.Zero, 0, 0))
+								if (PopupMessageLoop.GetMessage(ref msg, IntPtr.Zero, 0, 0))
 								{
-									JNSCS.a(ref msg);
+									PopupMessageLoop.TranslateMessage(ref msg);
 									try
 									{
-										JNSCS.b(ref msg);
+										PopupMessageLoop.DispatchMessage(ref msg);
 									}
 									catch (SEHException)
 									{

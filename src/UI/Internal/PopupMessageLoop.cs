@@ -10,19 +10,19 @@ namespace Janus.Windows.UI.Internal
     /// (Application.DoEvents); while a popup loop runs, a message filter keeps its keyboard and
     /// mouse-button messages in a queue the loop peeks at, removes and dispatches.
     /// </summary>
-    internal static class JNSCS
+    internal static class PopupMessageLoop
     {
         // The keyboard and mouse-button messages taken from the thread's queue while a popup menu
         // loop runs (see the filter below), waiting for the loop to peek at, remove or dispatch them.
-        private static readonly System.Collections.Generic.Queue<cu> queue = new System.Collections.Generic.Queue<cu>();
-        private static f filter;
+        private static readonly System.Collections.Generic.Queue<NativeMessage> queue = new System.Collections.Generic.Queue<NativeMessage>();
+        private static InputFilter filter;
         private static int loops;
 
         /// <summary>
         /// Takes the input messages of the thread for the popup menu loop: the one place a window
         /// message can be intercepted without user32.
         /// </summary>
-        private class f : IMessageFilter
+        private class InputFilter : IMessageFilter
         {
             public bool PreFilterMessage(ref Message m)
             {
@@ -31,7 +31,7 @@ namespace Janus.Windows.UI.Internal
                     case 256: case 257: case 260: case 261:
                     case 161: case 162: case 164: case 165: case 167: case 168: case 171: case 172:
                     case 513: case 514: case 516: case 517: case 519: case 520: case 523: case 524:
-                        cu msg = new cu();
+                        NativeMessage msg = new NativeMessage();
                         msg.a = m.HWnd;
                         msg.giu = m.Msg;
                         msg.b = m.WParam;
@@ -49,11 +49,11 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// A popup menu loop starts: from now on its input messages are queued for it.
         /// </summary>
-        internal static void c()
+        internal static void BeginLoop()
         {
             if (loops++ == 0)
             {
-                filter = new f();
+                filter = new InputFilter();
                 Application.AddMessageFilter(filter);
             }
         }
@@ -61,7 +61,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// A popup menu loop ends; after the last one the queue is given back to the controls.
         /// </summary>
-        internal static void e()
+        internal static void EndLoop()
         {
             if (loops > 0 && --loops == 0)
             {
@@ -69,28 +69,28 @@ namespace Janus.Windows.UI.Internal
                 filter = null;
                 while (queue.Count > 0)
                 {
-                    cu msg = queue.Dequeue();
-                    b(ref msg);
+                    NativeMessage msg = queue.Dequeue();
+                    DispatchMessage(ref msg);
                 }
             }
         }
         /// <summary>
         /// A window message (MSG).
         /// </summary>
-        internal struct cu
+        internal struct NativeMessage
         {
             internal IntPtr a;      // hwnd
             internal int giu;       // message
             internal IntPtr b;      // wParam
             internal IntPtr c;      // lParam
             internal int d;         // time
-            internal j e;           // pt
+            internal NativePoint e;           // pt
         }
 
         /// <summary>
         /// A point in screen coordinates (POINT).
         /// </summary>
-        internal struct j
+        internal struct NativePoint
         {
             internal int a;
             internal int b;
@@ -99,7 +99,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Waits for input (WaitMessage): runs what is pending and yields the thread a moment.
         /// </summary>
-        internal static bool gzz()
+        internal static bool WaitMessage()
         {
             Application.DoEvents();
             Thread.Sleep(10);
@@ -108,9 +108,9 @@ namespace Janus.Windows.UI.Internal
 
         /// <summary>
         /// Looks at the next message without removing it (PeekMessage): none is left after
-        /// gzz() has run them.
+        /// WaitMessage() has run them.
         /// </summary>
-        internal static bool a(ref cu msg, int hwnd, int filterMin, int filterMax, int remove)
+        internal static bool PeekMessage(ref NativeMessage msg, int hwnd, int filterMin, int filterMax, int remove)
         {
             if (queue.Count == 0)
                 return false;
@@ -121,7 +121,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Removes the next message (GetMessage).
         /// </summary>
-        internal static bool a(ref cu msg, IntPtr hwnd, int filterMin, int filterMax)
+        internal static bool GetMessage(ref NativeMessage msg, IntPtr hwnd, int filterMin, int filterMax)
         {
             if (queue.Count == 0)
                 return false;
@@ -132,7 +132,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// TranslateMessage.
         /// </summary>
-        internal static bool a(ref cu msg)
+        internal static bool TranslateMessage(ref NativeMessage msg)
         {
             return false;
         }
@@ -140,7 +140,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// DispatchMessage.
         /// </summary>
-        internal static IntPtr b(ref cu msg)
+        internal static IntPtr DispatchMessage(ref NativeMessage msg)
         {
             Control target = Control.FromHandle(msg.a);
             if (target == null)
@@ -159,7 +159,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Whether child is a window inside parent (IsChild).
         /// </summary>
-        internal static bool had(IntPtr parent, IntPtr child)
+        internal static bool IsChild(IntPtr parent, IntPtr child)
         {
             Control parentControl = Control.FromHandle(parent);
             Control childControl = Control.FromChildHandle(child);
@@ -169,24 +169,24 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Releases the mouse capture (ReleaseCapture).
         /// </summary>
-        internal static bool hap()
+        internal static bool ReleaseCapture()
         {
             foreach (Form form in Application.OpenForms)
             {
-                Control captured = a(form);
+                Control captured = FindCapture(form);
                 if (captured != null)
                     captured.Capture = false;
             }
             return true;
         }
 
-        private static Control a(Control control)
+        private static Control FindCapture(Control control)
         {
             if (control.Capture)
                 return control;
             foreach (Control child in control.Controls)
             {
-                Control captured = a(child);
+                Control captured = FindCapture(child);
                 if (captured != null)
                     return captured;
             }
@@ -196,7 +196,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// A system cursor (LoadCursor); 32512 is the arrow.
         /// </summary>
-        internal static IntPtr a(IntPtr instance, int cursorId)
+        internal static IntPtr LoadCursor(IntPtr instance, int cursorId)
         {
             return Cursors.Arrow.Handle;
         }
@@ -204,7 +204,7 @@ namespace Janus.Windows.UI.Internal
         /// <summary>
         /// Sets the cursor (SetCursor).
         /// </summary>
-        internal static IntPtr d(IntPtr cursor)
+        internal static IntPtr SetCursor(IntPtr cursor)
         {
             IntPtr previous = Cursor.Current != null ? Cursor.Current.Handle : IntPtr.Zero;
             Cursor.Current = cursor == Cursors.Arrow.Handle ? Cursors.Arrow : new Cursor(cursor);
