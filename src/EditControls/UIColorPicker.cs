@@ -793,7 +793,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				this.OnAutomaticButtonClick(EventArgs.Empty);
 				this.AutomaticColor = this.automaticColor;
 			}
-			this.automaticButton.d(false);
+			this.automaticButton.SetPressed(false);
 		}
 		if (this.moreColorsButton != null)
 		{
@@ -801,7 +801,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				this.OnMoreColorsButtonClick(EventArgs.Empty);
 			}
-			this.moreColorsButton.d(false);
+			this.moreColorsButton.SetPressed(false);
 		}
 		UIColorEntry uIColorEntry = this.GetColorEntryAt(e.X, e.Y);
 		if (uIColorEntry != null)
@@ -827,23 +827,23 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				if (this.automaticButton.Bounds.Contains(e.X, e.Y))
 				{
-					this.automaticButton.d(true);
-					this.automaticButton.c(true);
+					this.automaticButton.SetPressed(true);
+					this.automaticButton.SetHot(true);
 					return ;
 				}
-				this.automaticButton.c(false);
-				this.automaticButton.d(false);
+				this.automaticButton.SetHot(false);
+				this.automaticButton.SetPressed(false);
 			}
 			if (this.moreColorsButton != null)
 			{
 				if (this.moreColorsButton.Bounds.Contains(e.X, e.Y))
 				{
-					this.moreColorsButton.d(true);
-					this.moreColorsButton.c(true);
+					this.moreColorsButton.SetPressed(true);
+					this.moreColorsButton.SetHot(true);
 					return ;
 				}
-				this.moreColorsButton.d(false);
-				this.moreColorsButton.c(false);
+				this.moreColorsButton.SetPressed(false);
+				this.moreColorsButton.SetHot(false);
 			}
 		}
 	}
@@ -857,15 +857,15 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				if (e.Button == MouseButtons.Left)
 				{
-					this.automaticButton.d(true);
+					this.automaticButton.SetPressed(true);
 				}
-				this.automaticButton.c(true);
+				this.automaticButton.SetHot(true);
 				return ;
 			}
 			else
 			{
-				this.automaticButton.c(false);
-				this.automaticButton.d(false);
+				this.automaticButton.SetHot(false);
+				this.automaticButton.SetPressed(false);
 			}
 		}
 		if (this.moreColorsButton != null)
@@ -874,15 +874,15 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 			{
 				if (e.Button == MouseButtons.Left)
 				{
-					this.moreColorsButton.d(true);
+					this.moreColorsButton.SetPressed(true);
 				}
-				this.moreColorsButton.c(true);
+				this.moreColorsButton.SetHot(true);
 				return ;
 			}
 			else
 			{
-				this.moreColorsButton.d(false);
-				this.moreColorsButton.c(false);
+				this.moreColorsButton.SetPressed(false);
+				this.moreColorsButton.SetHot(false);
 			}
 		}
 		this.SetHotEntry(this.GetColorEntryAt(e.X, e.Y), e.Button);
@@ -894,13 +894,13 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		this.SetHotEntry(null, MouseButtons.None);
 		if (this.automaticButton != null)
 		{
-			this.automaticButton.c(false);
-			this.automaticButton.d(false);
+			this.automaticButton.SetHot(false);
+			this.automaticButton.SetPressed(false);
 		}
 		if (this.moreColorsButton != null)
 		{
-			this.moreColorsButton.c(false);
-			this.moreColorsButton.d(false);
+			this.moreColorsButton.SetHot(false);
+			this.moreColorsButton.SetPressed(false);
 		}
 	}
 	private
@@ -1077,10 +1077,10 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
 		uIFormatStyle = uIFormatStyle.a(this.AutomaticButtonFormatStyle);
 		bool state = false;
-		if (buttonElements.d() || this.automaticSelected)
+		if (buttonElements.IsPressed() || this.automaticSelected)
 		{
 			state = true;
-			if (buttonElements.c())
+			if (buttonElements.GetHot())
 			{
 				uIFormatStyle = uIFormatStyle.a(uIStateStyles.PressedFormatStyle);
 			}
@@ -1091,7 +1091,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		else
 		{
-			if (buttonElements.c())
+			if (buttonElements.GetHot())
 			{
 				uIFormatStyle = uIFormatStyle.a(uIStateStyles.HotFormatStyle);
 			}
@@ -1100,13 +1100,13 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
-				int state2 = Janus.Windows.UI.UIHelper.b(true, buttonElements.c(), state);
+				int state2 = Janus.Windows.UI.UIHelper.b(true, buttonElements.GetHot(), state);
 				this.theme.a(graphics, buttonElements.Bounds, state2, false, System.Drawing.Rectangle.Empty);
 			}
 			else
 			{
 				System.Drawing.Brush brush;
-				if ((brush = theme.a(true, state, buttonElements.c())) != null)
+				if ((brush = theme.a(true, state, buttonElements.GetHot())) != null)
 				{
 					graphics.FillRectangle(brush, buttonElements.Bounds);
 					System.Drawing.Pen p = theme.a();
@@ -1117,7 +1117,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		else
 		{
 			Janus.Windows.UI.UIHelper.a(graphics, uIFormatStyle, styleRectangle, buttonElements.Bounds);
-			this.DrawItemBorder(graphics, buttonElements.Bounds, uIFormatStyle, buttonElements.c(), state);
+			this.DrawItemBorder(graphics, buttonElements.Bounds, uIFormatStyle, buttonElements.GetHot(), state);
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)
 		{
@@ -1142,9 +1142,9 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 	{
 		Janus.Windows.UI.UIFormatStyle uIFormatStyle = new Janus.Windows.UI.UIFormatStyle(uIStateStyles.FormatStyle);
 		uIFormatStyle = uIFormatStyle.a(this.MoreColorsButtonFormatStyle);
-		if (this.moreColorsButton.d())
+		if (this.moreColorsButton.IsPressed())
 		{
-			if (this.moreColorsButton.c())
+			if (this.moreColorsButton.GetHot())
 			{
 				uIFormatStyle = uIFormatStyle.a(uIStateStyles.PressedFormatStyle);
 			}
@@ -1155,7 +1155,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		}
 		else
 		{
-			if (this.moreColorsButton.c())
+			if (this.moreColorsButton.GetHot())
 			{
 				uIFormatStyle = uIFormatStyle.a(uIStateStyles.HotFormatStyle);
 			}
@@ -1165,13 +1165,13 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		{
 			if (this.VisualStyle != Janus.Windows.UI.VisualStyle.Office2003)
 			{
-				int state = Janus.Windows.UI.UIHelper.b(true, buttonElements.c(), buttonElements.d());
+				int state = Janus.Windows.UI.UIHelper.b(true, buttonElements.GetHot(), buttonElements.IsPressed());
 				this.theme.a(graphics, buttonElements.Bounds, state, false, System.Drawing.Rectangle.Empty);
 			}
 			else
 			{
 				System.Drawing.Brush brush;
-				if ((brush = this.theme.a(true, buttonElements.d(), buttonElements.c())) != null)
+				if ((brush = this.theme.a(true, buttonElements.IsPressed(), buttonElements.GetHot())) != null)
 				{
 					graphics.FillRectangle(brush, buttonElements.Bounds);
 					System.Drawing.Pen p = this.theme.a();
@@ -1182,7 +1182,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 		else
 		{
 			Janus.Windows.UI.UIHelper.a(graphics, uIFormatStyle, styleRectangle, this.moreColorsButton.Bounds);
-			this.DrawItemBorder(graphics, this.moreColorsButton.Bounds, uIFormatStyle, this.moreColorsButton.c(), this.moreColorsButton.d());
+			this.DrawItemBorder(graphics, this.moreColorsButton.Bounds, uIFormatStyle, this.moreColorsButton.GetHot(), this.moreColorsButton.IsPressed());
 		}
 		if (uIFormatStyle.ForeColor == System.Drawing.Color.Empty)
 		{

@@ -52,10 +52,10 @@ namespace Janus.Windows.UI.CommandBars
 		internal void b(ItemBase button)
 		{
 			if (hotButton != null)
-				hotButton.c(false);
+				hotButton.SetHot(false);
 			hotButton = button;
 			if (hotButton != null)
-				hotButton.c(true);
+				hotButton.SetHot(true);
 			Invalidate();
 		}
 

@@ -666,7 +666,7 @@ namespace Janus.Windows.UI.CommandBars
 			bool pressed = item == pressedItem || (childMenu != null && selectedCommand == command);
 			if (item.IsChecked || pressed)
 				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.SunkenOuter);
-			else if ((item == hotItem || item.c()) && item.Enabled)
+			else if ((item == hotItem || item.GetHot()) && item.Enabled)
 				ControlPaint.DrawBorder3D(graphics, bounds, Border3DStyle.RaisedInner);
 			int x = bounds.Left + ItemPadding / 2;
 			Image image = GetImage(command);

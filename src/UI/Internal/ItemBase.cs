@@ -169,25 +169,25 @@ namespace Janus.Windows.UI.Internal
 		bool m_Pressed=false;
 
 		/// <summary>Gets whether the item is shown.</summary>
-		internal bool a()
+		internal bool IsVisible()
 		{
 			return _visible;
 		}
 
 		/// <summary>Gets whether the item is enabled.</summary>
-		internal bool b()
+		internal bool IsEnabled()
 		{
 			return _enabled;
 		}
 
 		/// <summary>Gets whether the mouse is over the item.</summary>
-		internal bool c()
+		internal bool GetHot()
 		{
 			return IsHot;
 		}
 
 		/// <summary>Sets whether the mouse is over the item, repainting it when that changes.</summary>
-		internal void c(bool value)
+		internal void SetHot(bool value)
 		{
 			if (IsHot!=value)
 			{
@@ -198,13 +198,13 @@ namespace Janus.Windows.UI.Internal
 		}
 
 		/// <summary>Gets whether the item is pressed (its button held down or its menu open).</summary>
-		internal bool d()
+		internal bool IsPressed()
 		{
 			return m_Pressed;
 		}
 
 		/// <summary>Sets whether the item is pressed, repainting it when that changes.</summary>
-		internal void d(bool value)
+		internal void SetPressed(bool value)
 		{
 			if (m_Pressed!=value)
 			{

@@ -9,7 +9,7 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal void a(Graphics graphics, ItemBase button)
         {
-            Brush brush = this.a(button.b(), button.d(), button.c());
+            Brush brush = this.a(button.IsEnabled(), button.IsPressed(), button.GetHot());
             if (brush != null)
             {
                 graphics.FillRectangle(brush, button.Bounds);
@@ -22,7 +22,7 @@ namespace Janus.Windows.UI.Internal
         /// </summary>
         internal void a(Graphics graphics, Rectangle bounds, CommandBarItem item)
         {
-            using (Brush brush = new SolidBrush(item.c() ? this.pressedColor1 : this.checkedColor1))
+            using (Brush brush = new SolidBrush(item.GetHot() ? this.pressedColor1 : this.checkedColor1))
             {
                 graphics.FillRectangle(brush, bounds);
             }

@@ -392,15 +392,15 @@ namespace Janus.Windows.UI.Internal
 	    private UIFormatStyle a(ItemBase button, UIFormatStyle baseStyle)
 		{
 			UIFormatStyle style = new UIFormatStyle(baseStyle);
-			if (button.d() && button.c())
+			if (button.IsPressed() && button.GetHot())
 			{
 				style = style.a(fsm.StateStyles.PressedFormatStyle);
 			}
-			else if (button.d())
+			else if (button.IsPressed())
 			{
 				style = style.a(fsm.StateStyles.SelectedFormatStyle);
 			}
-			else if (button.c())
+			else if (button.GetHot())
 			{
 				style = style.a(fsm.StateStyles.HotFormatStyle);
 			}
@@ -424,7 +424,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				style = style.a(item.Command.O().FormatStyle, applyAll);
 			}
-			bool enabled = ((ItemBase) item).b() || (!fug && visualStyle == VisualStyle.Standard);
+			bool enabled = ((ItemBase) item).IsEnabled() || (!fug && visualStyle == VisualStyle.Standard);
 			if (!enabled)
 			{
 				style = style.a(fsm.StateStyles.DisabledFormatStyle, applyAll);
@@ -528,7 +528,7 @@ namespace Janus.Windows.UI.Internal
 			int width = 0;
 			if (text.Length > 0)
 			{
-				UIFormatStyle style = a(item, baseStyle, item.d(), item.c(), item.Command.V(), item.Command.IsChecked, true);
+				UIFormatStyle style = a(item, baseStyle, item.IsPressed(), item.GetHot(), item.Command.V(), item.Command.IsChecked, true);
 				if (item.Command.IsDefault && item.Command.IsEnabled)
 				{
 					style.FontBold = TriState.True;
@@ -934,7 +934,7 @@ namespace Janus.Windows.UI.Internal
 		//     Returns true if is a selectable command found with the Up key.
 		private bool e()
 		{
-			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).IsEnabled())
 			{
 				PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
 			    PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
@@ -970,7 +970,7 @@ namespace Janus.Windows.UI.Internal
 				CommandBarItem item = (CommandBarItem) layoutItems[index];
 				if (!item.Command.R())
 				{
-					if (!((ItemBase) item).a())
+					if (!((ItemBase) item).IsVisible())
 					{
 						b((CommandBarItem) null);
 						fsu = start;
@@ -1055,7 +1055,7 @@ namespace Janus.Windows.UI.Internal
 				CommandBarItem item = (CommandBarItem) layoutItems[index];
 				if (!item.Command.R())
 				{
-					if (!((ItemBase) item).a())
+					if (!((ItemBase) item).IsVisible())
 					{
 						b((CommandBarItem) null);
 						fsu = start;
@@ -1082,7 +1082,7 @@ namespace Janus.Windows.UI.Internal
 		
 		private bool h()
 		{
-			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
+			if (ftc && fuk != null && fuk.Command.IsParent && ((ItemBase) fuk).IsEnabled())
 			{
 				PopupMessageLoop.NativeMessage message = default(PopupMessageLoop.NativeMessage);
 				PopupMessageLoop.GetMessage(ref message, IntPtr.Zero, 0, 0);
@@ -1108,7 +1108,7 @@ namespace Janus.Windows.UI.Internal
 					g();
 					return true;
 				}
-				if (F() != null && fuk.Command.IsParent && ((ItemBase) fuk).b())
+				if (F() != null && fuk.Command.IsParent && ((ItemBase) fuk).IsEnabled())
 				{
 					a(fuk, true);
 					return true;
@@ -1267,7 +1267,7 @@ namespace Janus.Windows.UI.Internal
 								CommandBarItem hoverItem = this.a(clientPoint.X, clientPoint.Y);
 								if (hoverItem != null)
 								{
-									if (!((ItemBase) hoverItem).b() || hoverItem.Command.R())
+									if (!((ItemBase) hoverItem).IsEnabled() || hoverItem.Command.R())
 									{
 										hoverItem = null;
 									}
@@ -1493,7 +1493,7 @@ namespace Janus.Windows.UI.Internal
 									clickedItem = this.a(popupPoint.X, popupPoint.Y);
 									if (clickedItem != null)
 									{
-										if (!((ItemBase) clickedItem).b() || clickedItem.Command.R())
+										if (!((ItemBase) clickedItem).IsEnabled() || clickedItem.Command.R())
 										{
 											clickedItem = null;
 										}
@@ -1600,7 +1600,7 @@ namespace Janus.Windows.UI.Internal
                                         {
                                             break;
                                         }
-                                        if (((ItemBase) F()).b())
+                                        if (((ItemBase) F()).IsEnabled())
                                         {
                                             // Moves the focus to the control of the command.
                                             if ((F().Command.Control != null && F().Command.D()))
@@ -1609,7 +1609,7 @@ namespace Janus.Windows.UI.Internal
                                                 break;
                                             }
                                             // Navigates to a Parent command
-                                            if (ChildMenu == null && F().Command.IsParent && ((ItemBase) F()).b() && !F().Command.R())
+                                            if (ChildMenu == null && F().Command.IsParent && ((ItemBase) F()).IsEnabled() && !F().Command.R())
                                             {
                                                 removed = new PopupMessageLoop.NativeMessage();
                                                 PopupMessageLoop.GetMessage(ref removed, IntPtr.Zero, 0, 0);
@@ -2280,7 +2280,7 @@ namespace Janus.Windows.UI.Internal
 					for (int index = 0; index < bar.hiddenItems.Count; index++)
 					{
 						CommandBarItem item = bar.hiddenItems.GetItemAt(index);
-						item.c(false);
+						item.SetHot(false);
 						item.CommandBar = bar;
 						itemStyle = barStyle;
 						if (!item.Command.O().FormatStyle.IsEmpty)
@@ -2317,7 +2317,7 @@ namespace Janus.Windows.UI.Internal
 								rowHeight = size.Height;
 							}
 							item.IsDropDown = item.Command.IsParent;
-							if (item.Command.Control != null && !((ItemBase) item).a())
+							if (item.Command.Control != null && !((ItemBase) item).IsVisible())
 							{
 								/* Positioning the control in the middle of 
 								 * its available area.
@@ -2326,7 +2326,7 @@ namespace Janus.Windows.UI.Internal
 								int controlX = item.Bounds.X + (item.Bounds.Width - control.Width) / 2;
 								int controlY = item.Bounds.Y + (item.Bounds.Height - control.Height) / 2;
 								Rectangle controlBounds = new Rectangle(controlX, controlY, control.Width, control.Height);
-								control.Enabled = ((ItemBase) item).b();
+								control.Enabled = ((ItemBase) item).IsEnabled();
 								control.Font = Font;
                                 if (!(Controls.Contains(control))) {
 								    control.Resize += new EventHandler(a);
@@ -2511,7 +2511,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			foreach (CommandBarItem item in layoutItems)
 			{
-				if (((ItemBase) item).a() && item.Bounds.Contains(x, y))
+				if (((ItemBase) item).IsVisible() && item.Bounds.Contains(x, y))
 				{
 					return item;
 				}
@@ -2533,7 +2533,7 @@ namespace Janus.Windows.UI.Internal
 		{
 			foreach (CommandBarItem item in layoutItems)
 			{
-				if (((ItemBase) item).a() && item.Bounds.Contains(item.Bounds.X, y))
+				if (((ItemBase) item).IsVisible() && item.Bounds.Contains(item.Bounds.X, y))
 				{
 					return item;
 				}
@@ -2733,7 +2733,7 @@ namespace Janus.Windows.UI.Internal
 			base.OnDoubleClick(e);
 			Point clientPoint = PointToClient(System.Windows.Forms.Cursor.Position);
 			CommandBarItem item = this.a(clientPoint.X, clientPoint.Y);
-			if (item != null && ((ItemBase) item).b() && item.Command.IsParent)
+			if (item != null && ((ItemBase) item).IsEnabled() && item.Command.IsParent)
 			{
 				foreach (UICommand command in item.Command.Commands)
 				{
@@ -2868,7 +2868,7 @@ namespace Janus.Windows.UI.Internal
 				}
 				else
 				{
-					backStyle = a(item, itemStyle, false, false, item.c(), false, false);
+					backStyle = a(item, itemStyle, false, false, item.GetHot(), false, false);
 				}
 				borderColor = ControlPaint.Dark(backStyle.BackColor, 0.4f);
 				brush = backStyle.a(bounds);
@@ -2885,8 +2885,8 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						bool isActive = item == fuj || item.c();
-						brush = fuf.a(((ItemBase) item).b(), isActive, isActive);
+						bool isActive = item == fuj || item.GetHot();
+						brush = fuf.a(((ItemBase) item).IsEnabled(), isActive, isActive);
 					}
 				}
 				else
@@ -2900,7 +2900,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						backStyle = a(item, itemStyle, false, item.c(), false, false, false);
+						backStyle = a(item, itemStyle, false, item.GetHot(), false, false, false);
 					}
                     borderColor = ControlPaint.Dark(fsm.StateStyles.FormatStyle.BackColor, 0.4f);
 					brush = backStyle.a(bounds);
@@ -2910,7 +2910,7 @@ namespace Janus.Windows.UI.Internal
 			{
 			    backStyle = baseStyle;
 				bounds.Inflate(2, 2);
-				if (item.c() || fuc != null)
+				if (item.GetHot() || fuc != null)
 				{
 					Color backColor = baseStyle.BackColor;
 					UIHelper.a(graphics, backColor, ControlPaint.Dark(backColor, 0f), bounds, BorderStyle.SunkenLight3D);
@@ -2920,7 +2920,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				graphics.FillRectangle(brush, bounds);
 			}
-			if (item == fuj || item.c())
+			if (item == fuj || item.GetHot())
 			{
 				if (RealStyle != VisualStyle.Standard)
 				{
@@ -2946,7 +2946,7 @@ namespace Janus.Windows.UI.Internal
 		
 		private void a(Graphics graphics, CommandBarItem item, UIFormatStyle style, bool hasImageArea, UIFormatStyle infrequentStyle)
 		{
-			if (!hasImageArea || item.c() || item.d())
+			if (!hasImageArea || item.GetHot() || item.IsPressed())
 			{
 				Rectangle bounds = item.Bounds;
 				/* Identify that the popup has hidden items
@@ -2974,7 +2974,7 @@ namespace Janus.Windows.UI.Internal
 				else
 				{
 					bounds.Inflate(-1, 0);
-					if (item.c() || item.d())
+					if (item.GetHot() || item.IsPressed())
 					{
 						View view = v();
 						if (view == View.LargeIcons)
@@ -3012,7 +3012,7 @@ namespace Janus.Windows.UI.Internal
 				if (fuf != null)
 				{
 					borderPen = fuf.a();
-					brush = fuf.a(((ItemBase) item).b(), false, item == fuj || item.c());
+					brush = fuf.a(((ItemBase) item).IsEnabled(), false, item == fuj || item.GetHot());
 					if (brush != null)
 					{
 						graphics.FillRectangle(brush, bounds);
@@ -3021,12 +3021,12 @@ namespace Janus.Windows.UI.Internal
 				}
 				else
 				{
-					borderPen = new Pen(style.GetAccessibilityColor(item.c() || item.d(), false));
+					borderPen = new Pen(style.GetAccessibilityColor(item.GetHot() || item.IsPressed(), false));
 					UIHelper.a(graphics, style, fsq, bounds);
 				}
 				if (visualStyle != VisualStyle.Standard)
 				{
-					if (item.c() || item.d())
+					if (item.GetHot() || item.IsPressed())
 					{
 						if (!fsk)
 						{
@@ -3147,7 +3147,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (!item.IsToolButton)
 				{
-					if (((ItemBase) item).a())
+					if (((ItemBase) item).IsVisible())
 					{
 						// Infrequent items are hidden while they are being expanded.
 						if (!fsk || !item.Command.V())
@@ -3155,7 +3155,7 @@ namespace Janus.Windows.UI.Internal
 							Rectangle visibleArea = Rectangle.Intersect(clip, item.Bounds);
 							if (!visibleArea.IsEmpty)
 							{
-								UIFormatStyle itemStyle = this.a(item, baseStyle, item.d(), item.c(), item.Command.V(), false, false);
+								UIFormatStyle itemStyle = this.a(item, baseStyle, item.IsPressed(), item.GetHot(), item.Command.V(), false, false);
 								if (ftc)
 								{
 									this.a(graphics, item, format, itemStyle, baseStyle);
@@ -3199,7 +3199,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						Rectangle gripBounds = fse.Bounds;
 						gripBounds.Inflate(-1, -1);
-						if (fse.c() || fse.d())
+						if (fse.GetHot() || fse.IsPressed())
 						{
 							graphics.FillRectangle(SystemBrushes.ActiveCaption, gripBounds);
 						}
@@ -3210,7 +3210,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						if (visualStyle == VisualStyle.Office2003 && !fse.c() && !fse.d())
+						if (visualStyle == VisualStyle.Office2003 && !fse.GetHot() && !fse.IsPressed())
 						{
                             UIFormatStyle gripStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
 							if (!gripStyle.BackColorGradient.IsEmpty)
@@ -3240,14 +3240,14 @@ namespace Janus.Windows.UI.Internal
 						Rectangle buttonBounds = fsd.Bounds;
 						buttonBounds.Inflate(-1, -1);
 
-						Brush brush = fuf.a(true, fsd.d(), fsd.c());
+						Brush brush = fuf.a(true, fsd.IsPressed(), fsd.GetHot());
 						if (brush != null)
 						{
 							graphics.FillRectangle(brush, buttonBounds);
 							brush.Dispose();
 							brush = null;
 						}
-						if (fsd.d() || fsd.c())
+						if (fsd.IsPressed() || fsd.GetHot())
 						{
 							UIHelper.a(graphics, fuf.a(), buttonBounds);
 						}
@@ -3296,7 +3296,7 @@ namespace Janus.Windows.UI.Internal
             highlightStyle.BackColor = SystemColors.Highlight;
 			foreach (CommandBarItem item in layoutItems)
 			{
-				if (((ItemBase) item).a())
+				if (((ItemBase) item).IsVisible())
 				{
 					// Infrequent items are hidden while they are being expanded.
 					if (!fsk || !item.Command.V())
@@ -3310,7 +3310,7 @@ namespace Janus.Windows.UI.Internal
 							}
 							else
 							{
-								if (item.c() || item.d())
+								if (item.GetHot() || item.IsPressed())
 								{
 									Rectangle bounds = item.Bounds;
                                     graphics.FillRectangle(SystemBrushes.Highlight, bounds);
@@ -3318,7 +3318,7 @@ namespace Janus.Windows.UI.Internal
 								}
 								else
 								{
-									itemStyle = a(item, baseStyle, item.d(), item.c(), item.Command.V(), item.Command.IsChecked, true);
+									itemStyle = a(item, baseStyle, item.IsPressed(), item.GetHot(), item.Command.V(), item.Command.IsChecked, true);
 									this.b(graphics, item, format, itemStyle, baseStyle);
 								}
 							}
@@ -3335,7 +3335,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (!Rectangle.Intersect(clip, fsd.Bounds).IsEmpty)
 				{
-					if (fsd.c())
+					if (fsd.GetHot())
 					{
 						this.a(graphics, fsd, highlightStyle, false);
 					}
@@ -3368,7 +3368,7 @@ namespace Janus.Windows.UI.Internal
 				// Because its image size can be variable.
 				gripBounds.Inflate((40 - fse.Bounds.Width) / 2, -1);
 				gripBounds.Height -= 1;
-				if (fse.c() || fse.d())
+				if (fse.GetHot() || fse.IsPressed())
 				{
                     graphics.FillRectangle(SystemBrushes.Highlight, fse.Bounds);					
 				}
@@ -3686,16 +3686,16 @@ namespace Janus.Windows.UI.Internal
 				{
 					if (!fug || !ftf)
 					{
-						checkStyle = a(item, baseStyle, true, item.c(), item.Command.V(), true, false);
+						checkStyle = a(item, baseStyle, true, item.GetHot(), item.Command.V(), true, false);
 					}
-					UIHelper.a(graphics, bounds, checkStyle, fug && ftf, item.c(), ((ItemBase) item).b());
+					UIHelper.a(graphics, bounds, checkStyle, fug && ftf, item.GetHot(), ((ItemBase) item).IsEnabled());
 				}
 			}		
 			else
 			{
-				if (((ItemBase) item).b())
+				if (((ItemBase) item).IsEnabled())
 				{
-					if (!item.c() || item.d())
+					if (!item.GetHot() || item.IsPressed())
 					{
 						Brush brush = UIHelper.a(SystemColors.Control);
 						if (brush != null)
@@ -3755,12 +3755,12 @@ namespace Janus.Windows.UI.Internal
 						colorMaps = new ColorMap[1];
 						colorMaps[0] = colorMap;
 						attributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
-						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, attributes);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).IsEnabled(), item.GetHot() || item.IsPressed(), false, backColor, visualStyle, fug, attributes);
 						attributes.Dispose();
 					}
 					else
 					{
-						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, null);
+						UIHelper.a(graphics, item.Command.p(), null, -1, null, imageBounds, ((ItemBase) item).IsEnabled(), item.GetHot() || item.IsPressed(), false, backColor, visualStyle, fug, null);
 					}
 				}
 				else
@@ -3792,7 +3792,7 @@ namespace Janus.Windows.UI.Internal
 							this.a(graphics, item, checkBounds, baseStyle, backColor);
 							drawCheck = false;
 						}
-						else if (!fug && item.c())
+						else if (!fug && item.GetHot())
 						{
 							if (visualStyle == VisualStyle.Standard)
 							{
@@ -3811,18 +3811,18 @@ namespace Janus.Windows.UI.Internal
 							ColorMap[] remapTable = new ColorMap[1];
 							remapTable[0] = remap;
 							remapAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap); 	
-							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, remapAttributes);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).IsEnabled(), item.GetHot() || item.IsPressed(), false, backColor, visualStyle, fug, remapAttributes);
 							remapAttributes.Dispose();
 						}
 						else
 						{
-							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).b(), item.c() || item.d(), false, backColor, visualStyle, fug, null);
+							UIHelper.a(graphics, null, image, imageIndex, imageList, imageBounds, ((ItemBase) item).IsEnabled(), item.GetHot() || item.IsPressed(), false, backColor, visualStyle, fug, null);
 						}
 					}
 				}
-				if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
+				if (!((ItemBase) item).IsEnabled() && visualStyle == VisualStyle.Standard)
 				{
-					if (item.c() || item.d())
+					if (item.GetHot() || item.IsPressed())
 					{
 						SolidBrush grayBrush = new SolidBrush(SystemColors.GrayText);
 						graphics.DrawString(item.Text, font, grayBrush, item.TextRectangle, format);
@@ -3870,7 +3870,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (foreColor == Color.Empty)
 						{
-							if (!((ItemBase) item).b())
+							if (!((ItemBase) item).IsEnabled())
 							{
 								foreColor = SystemColors.ControlDark;
 							}
@@ -3887,9 +3887,9 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
+						if (!((ItemBase) item).IsEnabled() && visualStyle == VisualStyle.Standard)
 						{
-							if (item.c() || item.d() || fug)
+							if (item.GetHot() || item.IsPressed() || fug)
 							{
 								Pen arrowPen = new Pen(SystemColors.GrayText);
 								UIHelper.b(graphics, 10, arrowBounds, 1, arrowPen);
@@ -3919,9 +3919,9 @@ namespace Janus.Windows.UI.Internal
 						{
 							arrowBounds = new Rectangle(item.Bounds.Right - 17, item.Bounds.Y, 17, item.Bounds.Height);
 						}
-						if (!((ItemBase) item).b() && visualStyle == VisualStyle.Standard)
+						if (!((ItemBase) item).IsEnabled() && visualStyle == VisualStyle.Standard)
 						{
-							if (item.c() || item.d() || fug)
+							if (item.GetHot() || item.IsPressed() || fug)
 							{
 								Pen arrowPen = new Pen(SystemColors.GrayText);
 								UIHelper.a(graphics, 17, arrowBounds, 1, arrowPen);
@@ -3988,7 +3988,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				style.ForeColor = SystemColors.ControlText;
 			}
-			this.a(graphics, button, brush, style.BackColor, style.GetAccessibilityColor(button.c() || button.d(), false), style.ForeColor, hasImageArea);
+			this.a(graphics, button, brush, style.BackColor, style.GetAccessibilityColor(button.GetHot() || button.IsPressed(), false), style.ForeColor, hasImageArea);
 		}
 		
 		private void a(Graphics graphics, ItemBase button, Brush brush, Color backColor, Color borderColor, Color foreColor, bool hasImageArea)
@@ -3997,11 +3997,11 @@ namespace Janus.Windows.UI.Internal
 			Pen pen;
 			if (brush != null)
 			{
-				if ((!hasImageArea && visualStyle != VisualStyle.Standard) || button.c() || button.d())
+				if ((!hasImageArea && visualStyle != VisualStyle.Standard) || button.GetHot() || button.IsPressed())
 				{
 					bounds.Inflate(-1, -1);
 					graphics.FillRectangle(brush, bounds);					
-					if (visualStyle != VisualStyle.Standard && (button.c() || button.d()) && !fsk)
+					if (visualStyle != VisualStyle.Standard && (button.GetHot() || button.IsPressed()) && !fsk)
 					{
 						pen = new Pen(borderColor);
 						UIHelper.a(graphics, pen, bounds);
@@ -4028,7 +4028,7 @@ namespace Janus.Windows.UI.Internal
 				// Drawing 3 lines in the middle of the button.
 				lineCount = 3;
 				lineY = bounds.Y + 1;
-				if (button.c() || button.d())
+				if (button.GetHot() || button.IsPressed())
 				{
 					pen = new Pen(SystemColors.Highlight);
 					lineCount = 2;
@@ -4059,9 +4059,9 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (visualStyle == VisualStyle.Standard)
 				{
-					if (button.c())
+					if (button.GetHot())
 					{
-                        if (button.c())
+                        if (button.GetHot())
                         {
                             UIHelper.a(graphics, SystemColors.Control, SystemColors.ControlDark, bounds, BorderStyle.RaisedLight3D);
                         }
@@ -4072,7 +4072,7 @@ namespace Janus.Windows.UI.Internal
 				{
 					Rectangle ballBounds = button.Bounds;
 					ballBounds.Inflate(0, -2);
-					this.a(graphics, ballBounds, button.c(), image);
+					this.a(graphics, ballBounds, button.GetHot(), image);
 					return;
 				}
 			}		
@@ -4330,13 +4330,13 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (fuj != null)
 				{
-					fuj.d(false);
+					fuj.SetPressed(false);
 				}
 				fuj = item;
 				if (fuj != null)
 				{
 					B();
-					fuj.d(true);
+					fuj.SetPressed(true);
 				}
 			}
 		}
@@ -4370,7 +4370,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						return;
 					}
-					fuk.c(false);
+					fuk.SetHot(false);
 					if (item != null)
 					{
 						B();
@@ -4422,7 +4422,7 @@ namespace Janus.Windows.UI.Internal
 						fuk.Command.ad();
 					}
 					// Setting the selections in accessible mode.
-					fuk.c(true);
+					fuk.SetHot(true);
 					fuk.AccessibleRole = AccessibleRole.MenuItem;
 					try
 					{
@@ -4506,7 +4506,7 @@ namespace Janus.Windows.UI.Internal
 			{
 				if (fun != null)
 				{
-					fun.c(false);
+					fun.SetHot(false);
 					D();
 					H();
 				}
@@ -4522,7 +4522,7 @@ namespace Janus.Windows.UI.Internal
 						{
 							I();
 							delay = 750;
-							fun.c(true);
+							fun.SetHot(true);
 							if (fta <= 0)
 							{
 								delay = 0;
@@ -4535,7 +4535,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						fun.c(true);
+						fun.SetHot(true);
 					}
 				}
 			}
@@ -4619,7 +4619,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						if (fsd != null)
 						{
-							fsd.c(true);
+							fsd.SetHot(true);
 						}
 					}
 					ftb = false;
