@@ -55,10 +55,10 @@ namespace Janus.Windows.UI.Internal
 			layoutItems.Clear();
 			toolbarButtons = null;
 			ftg = false;
-			fsb = null;
-			fsc = null;
-			fsd = null;
-			fse = null;
+			scrollUpButton = null;
+			scrollDownButton = null;
+			expandButton = null;
+			gripItem = null;
 			fso = Rectangle.Empty;
 			UIFormatStyle baseStyle = new UIFormatStyle(fsm.StateStyles.FormatStyle);
 			int imageWidth = visualStyle == VisualStyle.Standard ? 0 : 22;

@@ -38,10 +38,10 @@ namespace Janus.Windows.UI.Internal
 		private System.ComponentModel.IContainer frz;
 
 		internal ItemCollection layoutItems;
-		private ItemBase fsb;
-		private ItemBase fsc;
-		private ItemBase fsd;
-		private ItemBase fse;
+		private ItemBase scrollUpButton;
+		private ItemBase scrollDownButton;
+		private ItemBase expandButton;
+		private ItemBase gripItem;
 		private int fsf;
 		private int fsg;
 		// The maximum height available for the popup.
@@ -1026,7 +1026,7 @@ namespace Janus.Windows.UI.Internal
 				count --;
 			}
 			// Checks whether the expand button is shown.
-			if (fsd != null)
+			if (expandButton != null)
 			{
 				count ++;
 				hasExpandButton = true;
@@ -1352,10 +1352,10 @@ namespace Janus.Windows.UI.Internal
 							{
 								// Releasing the mouse capture.
 								UIHelper.a(this, false);
-								if (fse != null)
+								if (gripItem != null)
 								{
 									// Getting the grip area.
-									area = fse.Bounds;
+									area = gripItem.Bounds;
 									area.Inflate(10, 10);
 									area.Location = PointToScreen(area.Location);
 									if (area.Contains(mousePosition))
@@ -1563,7 +1563,7 @@ namespace Janus.Windows.UI.Internal
 									case 40:
 										if ((System.Windows.Forms.Control.ModifierKeys) == Keys.Control)
 										{
-											if (fsd == null)
+											if (expandButton == null)
 											{
 												break;
 											}
@@ -1853,7 +1853,7 @@ namespace Janus.Windows.UI.Internal
 					index = target.ControlId;
 				}
 			}
-			else if (fse != null && fse.Bounds.Contains(clientPoint.X, clientPoint.Y))
+			else if (gripItem != null && gripItem.Bounds.Contains(clientPoint.X, clientPoint.Y))
 			{
 				index = 0;
 				after = false;
@@ -2011,7 +2011,7 @@ namespace Janus.Windows.UI.Internal
 					index = target.ControlId;
 				}
 			}
-			else if (fse != null && fse.Bounds.Contains(clientPoint.X, clientPoint.Y))
+			else if (gripItem != null && gripItem.Bounds.Contains(clientPoint.X, clientPoint.Y))
 			{
 				index = 0;
 				after = false;
@@ -2172,7 +2172,7 @@ namespace Janus.Windows.UI.Internal
 			get
 			{
 				Point clientPoint = this.PointToClient(System.Windows.Forms.Cursor.Position);
-				if (fse != null && fse.Bounds.Contains(clientPoint))
+				if (gripItem != null && gripItem.Bounds.Contains(clientPoint))
 				{
 					return Cursors.SizeAll;
 				}
@@ -2543,21 +2543,21 @@ namespace Janus.Windows.UI.Internal
 		// Get the scroll button at the position.
 		private ItemBase b(int x, int y)
 		{
-			if (fsd != null && fsd.Bounds.Contains(x, y))
+			if (expandButton != null && expandButton.Bounds.Contains(x, y))
 			{
-				return fsd;
+				return expandButton;
 			}
-			else if (fsb != null && fsb.Bounds.Contains(x, y))
+			else if (scrollUpButton != null && scrollUpButton.Bounds.Contains(x, y))
 			{
-				return fsb;
+				return scrollUpButton;
 			}
-			else if (fsc != null && fsc.Bounds.Contains(x, y))
+			else if (scrollDownButton != null && scrollDownButton.Bounds.Contains(x, y))
 			{
-				return fsc;
+				return scrollDownButton;
 			}
-			else if (fse != null && fse.Bounds.Contains(x, y))
+			else if (gripItem != null && gripItem.Bounds.Contains(x, y))
 			{
-				return fse;
+				return gripItem;
 			}
 			return null;
 		}
@@ -2651,7 +2651,7 @@ namespace Janus.Windows.UI.Internal
 					commandBar.DockStyle = BarsDockStyle.Floating;
 				}
 				{
-					Rectangle gripBounds = fse.Bounds;
+					Rectangle gripBounds = gripItem.Bounds;
 					gripBounds.Inflate(10, 10);
 					gripBounds.Location = PointToScreen(gripBounds.Location);
 					Visible = false;
@@ -2786,7 +2786,7 @@ namespace Janus.Windows.UI.Internal
 		// Indicates whether the mouse has left the grip area far enough to tear the popup off.
 		internal bool c(int x, int y)
 		{
-            Rectangle gripArea = fse.Bounds;
+            Rectangle gripArea = gripItem.Bounds;
 			gripArea.Inflate(10, 10);
 			if (!gripArea.Contains(x, y))
 			{
@@ -3186,20 +3186,20 @@ namespace Janus.Windows.UI.Internal
 					}
 				}
 			}
-			if (fse != null)
+			if (gripItem != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fse.Bounds);
+				Rectangle visibleArea = Rectangle.Intersect(clip, gripItem.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					if (fuf != null)
 					{
-						fuf.a(graphics, fse);
+						fuf.a(graphics, gripItem);
 					}
 					else if (visualStyle == VisualStyle.Standard)
 					{
-						Rectangle gripBounds = fse.Bounds;
+						Rectangle gripBounds = gripItem.Bounds;
 						gripBounds.Inflate(-1, -1);
-						if (fse.GetHot() || fse.IsPressed())
+						if (gripItem.GetHot() || gripItem.IsPressed())
 						{
 							graphics.FillRectangle(SystemBrushes.ActiveCaption, gripBounds);
 						}
@@ -3210,7 +3210,7 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						if (visualStyle == VisualStyle.Office2003 && !fse.GetHot() && !fse.IsPressed())
+						if (visualStyle == VisualStyle.Office2003 && !gripItem.GetHot() && !gripItem.IsPressed())
 						{
                             UIFormatStyle gripStyle = new UIFormatStyle(fsm.ImageAreaFormatStyle);
 							if (!gripStyle.BackColorGradient.IsEmpty)
@@ -3218,36 +3218,36 @@ namespace Janus.Windows.UI.Internal
 								gripStyle.BackColor = UIHelper.a(SystemColors.Control, SystemColors.Window, 0.87f);
 								gripStyle.BackgroundGradientMode = BackgroundGradientMode.Solid;
 							}
-							this.a(graphics, fse, gripStyle, false);
+							this.a(graphics, gripItem, gripStyle, false);
                             gripStyle.hbh();
 						}
 						else
 						{
-							UIFormatStyle gripStyle = this.a(fse, fsm.ImageAreaFormatStyle);
-							this.a(graphics, fse, gripStyle, false);
+							UIFormatStyle gripStyle = this.a(gripItem, fsm.ImageAreaFormatStyle);
+							this.a(graphics, gripItem, gripStyle, false);
 							gripStyle.hbh();
 						}
 					}
 				}
 			}
-			if (fsd != null)
+			if (expandButton != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsd.Bounds);
+				Rectangle visibleArea = Rectangle.Intersect(clip, expandButton.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
 					if (fuf != null)
 					{
-						Rectangle buttonBounds = fsd.Bounds;
+						Rectangle buttonBounds = expandButton.Bounds;
 						buttonBounds.Inflate(-1, -1);
 
-						Brush brush = fuf.a(true, fsd.IsPressed(), fsd.GetHot());
+						Brush brush = fuf.a(true, expandButton.IsPressed(), expandButton.GetHot());
 						if (brush != null)
 						{
 							graphics.FillRectangle(brush, buttonBounds);
 							brush.Dispose();
 							brush = null;
 						}
-						if (fsd.IsPressed() || fsd.GetHot())
+						if (expandButton.IsPressed() || expandButton.GetHot())
 						{
 							UIHelper.a(graphics, fuf.a(), buttonBounds);
 						}
@@ -3257,32 +3257,32 @@ namespace Janus.Windows.UI.Internal
 					}		
 					else
 					{
-						UIFormatStyle buttonStyle = this.a(fsd, baseStyle);
+						UIFormatStyle buttonStyle = this.a(expandButton, baseStyle);
                         if (visualStyle == VisualStyle.Standard)
                         {
                             buttonStyle = buttonStyle.a(fsm.InfrequentItemsFormatStyle);
                         }
-                        this.a(graphics, fsd, buttonStyle, hasImageArea);
+                        this.a(graphics, expandButton, buttonStyle, hasImageArea);
                         buttonStyle.hbh();
 					}			
 				}
 			}
 			// Drawing the bottom scroll button.
-			if (fsc != null)
+			if (scrollDownButton != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsc.Bounds);
+				Rectangle visibleArea = Rectangle.Intersect(clip, scrollDownButton.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
-					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
+					this.a(graphics, scrollDownButton, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
 				}
 			}
 			// Drawing the top scroll button.
-			if (fsb != null)
+			if (scrollUpButton != null)
 			{
-				Rectangle visibleArea = Rectangle.Intersect(clip, fsb.Bounds);
+				Rectangle visibleArea = Rectangle.Intersect(clip, scrollUpButton.Bounds);
 				if (!visibleArea.IsEmpty)
 				{
-					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
+					this.a(graphics, scrollUpButton, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, hasImageArea);
 				}
 			}
 		    fsm.ImageAreaFormatStyle.hbh();
@@ -3331,46 +3331,46 @@ namespace Janus.Windows.UI.Internal
 				}
 			}
 			// Drawing the expand button.
-			if (fsd != null)
+			if (expandButton != null)
 			{
-				if (!Rectangle.Intersect(clip, fsd.Bounds).IsEmpty)
+				if (!Rectangle.Intersect(clip, expandButton.Bounds).IsEmpty)
 				{
-					if (fsd.GetHot())
+					if (expandButton.GetHot())
 					{
-						this.a(graphics, fsd, highlightStyle, false);
+						this.a(graphics, expandButton, highlightStyle, false);
 					}
 					else
 					{
-						this.a(graphics, fsd, baseStyle, false);
+						this.a(graphics, expandButton, baseStyle, false);
 					}
 				}
 			}
 			// Drawing the bottom scroll button.
-			if (fsc != null)
+			if (scrollDownButton != null)
 			{
-				if (!Rectangle.Intersect(clip, fsc.Bounds).IsEmpty)
+				if (!Rectangle.Intersect(clip, scrollDownButton.Bounds).IsEmpty)
 				{
-					this.a(graphics, fsc, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
+					this.a(graphics, scrollDownButton, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
 				}
 			}
 			// Drawing the top scroll button.
-			if (fsb != null)
+			if (scrollUpButton != null)
 			{
-				if (!Rectangle.Intersect(clip, fsb.Bounds).IsEmpty)
+				if (!Rectangle.Intersect(clip, scrollUpButton.Bounds).IsEmpty)
 				{
-					this.a(graphics, fsb, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
+					this.a(graphics, scrollUpButton, null, baseStyle.BackColor, Color.Empty, baseStyle.ForeColor, false);
 				}
 			}
 			// Drawing the grip.
-			if (fse != null)
+			if (gripItem != null)
 			{
-				Rectangle gripBounds = fse.Bounds;
+				Rectangle gripBounds = gripItem.Bounds;
 				// Because its image size can be variable.
-				gripBounds.Inflate((40 - fse.Bounds.Width) / 2, -1);
+				gripBounds.Inflate((40 - gripItem.Bounds.Width) / 2, -1);
 				gripBounds.Height -= 1;
-				if (fse.GetHot() || fse.IsPressed())
+				if (gripItem.GetHot() || gripItem.IsPressed())
 				{
-                    graphics.FillRectangle(SystemBrushes.Highlight, fse.Bounds);					
+                    graphics.FillRectangle(SystemBrushes.Highlight, gripItem.Bounds);					
 				}
 				ThemeRenderer.a(graphics, gripBounds, false);
 			}
@@ -3395,9 +3395,9 @@ namespace Janus.Windows.UI.Internal
 			// There are no commands.
 			if (layoutItems.Count == 0)
 			{
-				if (fse != null)
+				if (gripItem != null)
 				{
-					y += fse.Bounds.Height;
+					y += gripItem.Bounds.Height;
 				}
 			}
 			else if (ftv >= layoutItems.Count)
@@ -4518,7 +4518,7 @@ namespace Janus.Windows.UI.Internal
 					{
 						// Scroll buttons react quicker.
 						int delay = 100;
-						if (fun == fsd)
+						if (fun == expandButton)
 						{
 							I();
 							delay = 750;
@@ -4617,9 +4617,9 @@ namespace Janus.Windows.UI.Internal
 					}
 					else
 					{
-						if (fsd != null)
+						if (expandButton != null)
 						{
-							fsd.SetHot(true);
+							expandButton.SetHot(true);
 						}
 					}
 					ftb = false;
