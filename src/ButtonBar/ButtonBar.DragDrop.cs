@@ -35,7 +35,7 @@ namespace Janus.Windows.ButtonBar
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Right;
 						}
 
-						if (!this.groupHeadersVisible || this.je.Count == 0)
+						if (!this.groupHeadersVisible || this.buttonBarGroups.Count == 0)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 						}
@@ -58,7 +58,7 @@ namespace Janus.Windows.ButtonBar
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Bottom;
 						}
 
-						if (!this.groupHeadersVisible || this.je.Count == 0)
+						if (!this.groupHeadersVisible || this.buttonBarGroups.Count == 0)
 						{
 							borders |= Janus.Windows.ButtonBar.BorderFlags.Left;
 						}
@@ -148,7 +148,7 @@ namespace Janus.Windows.ButtonBar
 				int scrollBarWidth = System.Windows.Forms.SystemInformation.VerticalScrollBarWidth;
 				if (this.groupHeadersVisible && this.selectedGroup != null)
 				{
-					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
+					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.buttonBarGroups)
 					{
 						if (group.Visible)
 						{
@@ -187,7 +187,7 @@ namespace Janus.Windows.ButtonBar
 							// Index counts hidden groups too. Groups after the selected one are
 							// not stacked here: itemsArea starts below the selected header and
 							// b(graphics, barStyle) handles the rest.
-							if (group.Selected && group.Index != this.je.Count - 1)
+							if (group.Selected && group.Index != this.buttonBarGroups.Count - 1)
 							{
 								this.itemsArea.X = this.clientArea.Left;
 								this.itemsArea.Width = this.clientArea.Width;
@@ -216,7 +216,7 @@ namespace Janus.Windows.ButtonBar
 					// Without visible headers (groupHeadersVisible false) or a selected group, the whole of clientArea is
 					// content and every group gets empty bounds.
 					this.itemsArea = this.clientArea;
-					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
+					foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.buttonBarGroups)
 					{
 						group.Bounds = System.Drawing.Rectangle.Empty;
 					}
@@ -368,7 +368,7 @@ namespace Janus.Windows.ButtonBar
 
 		private Janus.Windows.ButtonBar.ButtonBarGroup GroupAt(int x, int y)
 		{
-			foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.je)
+			foreach (Janus.Windows.ButtonBar.ButtonBarGroup group in this.buttonBarGroups)
 			{
 				if (group.Bounds.Contains(x, y))
 				{
@@ -554,13 +554,13 @@ namespace Janus.Windows.ButtonBar
 
 					// nu is cleared around the remove/insert pair and restored after. Selected is
 					// captured first and reapplied after insertion.
-					this.je.nu = false;
-					this.je.Remove(this.jn);
+					this.buttonBarGroups.nu = false;
+					this.buttonBarGroups.Remove(this.jn);
 					// The group takes the target's former index whichever way it moves. Example:
 					// dragging index 1 onto 3 leaves the old 3 at 2 after removal, so inserting at
 					// 3 lands after it; dragging 3 onto 1 lands before it.
-					this.je.Insert(targetIndex, this.jn);
-					this.je.nu = true;
+					this.buttonBarGroups.Insert(targetIndex, this.jn);
+					this.buttonBarGroups.nu = true;
 					if (wasSelected)
 					{
 						this.jn.Selected = true;
@@ -936,7 +936,7 @@ namespace Janus.Windows.ButtonBar
 		}
 
 		/// <summary>
-		/// Draws or erases the drop line for an item drop; index -1 erases. ic holds the line's
+		/// Draws or erases the drop line for an item drop; index -1 erases. dropLinePosition holds the line's
 		/// current position, -1 for none; ie and ig hold its ends in SmallIcons view.
 		/// </summary>
 		private void a(System.Drawing.Graphics graphics, int index)
@@ -1014,69 +1014,69 @@ namespace Janus.Windows.ButtonBar
 					position = this.selectedGroup.Items[index].Bounds.Right;
 				}
 			}
-			else if (this.ic != -1)
+			else if (this.dropLinePosition != -1)
 			{
 				if (!horizontal)
 				{
-					// Erases a 20-pixel band starting 8 pixels before the line. ic is clamped
-					// first so the band never starts outside itemsArea. Example: ic = itemsArea.Top + 3 becomes
+					// Erases a 20-pixel band starting 8 pixels before the line. dropLinePosition is clamped
+					// first so the band never starts outside itemsArea. Example: dropLinePosition = itemsArea.Top + 3 becomes
 					// itemsArea.Top + 8, invalidating itemsArea.Top to itemsArea.Top + 20.
-					if (this.ic - 8 < this.itemsArea.Top)
+					if (this.dropLinePosition - 8 < this.itemsArea.Top)
 					{
-						this.ic = this.itemsArea.Top + 8;
+						this.dropLinePosition = this.itemsArea.Top + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 20));
+					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.dropLinePosition - 8, this.itemsArea.Width, 20));
 				}
 				else
 				{
-					if (this.ic - 8 < this.itemsArea.Left)
+					if (this.dropLinePosition - 8 < this.itemsArea.Left)
 					{
-						this.ic = this.itemsArea.Left + 8;
+						this.dropLinePosition = this.itemsArea.Left + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
+					this.Invalidate(new System.Drawing.Rectangle(this.dropLinePosition - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
 				}
 
-				this.ic = -1;
+				this.dropLinePosition = -1;
 				return;
 			}
 
 			// Moving a line that is already shown takes two calls: this pass only erases the old
-			// line and sets ic to -1, and a later call, finding ic different from the new
+			// line and sets dropLinePosition to -1, and a later call, finding dropLinePosition different from the new
 			// position, draws it.
-			if (this.ic != position || this.ie != previousLeft)
+			if (this.dropLinePosition != position || this.ie != previousLeft)
 			{
-				if (this.ic != -1)
+				if (this.dropLinePosition != -1)
 				{
 					if (!horizontal)
 					{
-						if (this.ic - 8 < this.itemsArea.Top)
+						if (this.dropLinePosition - 8 < this.itemsArea.Top)
 						{
-							this.ic = this.itemsArea.Top + 8;
+							this.dropLinePosition = this.itemsArea.Top + 8;
 						}
 
-						this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 20));
+						this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.dropLinePosition - 8, this.itemsArea.Width, 20));
 					}
 					else
 					{
-						if (this.ic - 8 < this.itemsArea.Left)
+						if (this.dropLinePosition - 8 < this.itemsArea.Left)
 						{
-							this.ic = this.itemsArea.Left + 8;
+							this.dropLinePosition = this.itemsArea.Left + 8;
 						}
 
-						this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
+						this.Invalidate(new System.Drawing.Rectangle(this.dropLinePosition - 8, this.itemsArea.Top, 20, this.itemsArea.Height));
 					}
 
-					this.ic = -1;
+					this.dropLinePosition = -1;
 					return;
 				}
 
 				// A position of 0 means nothing to draw.
 				if (position != 0)
 				{
-					this.ic = position;
-					this.PaintDropPoint(graphics, this.ic, false);
+					this.dropLinePosition = position;
+					this.PaintDropPoint(graphics, this.dropLinePosition, false);
 				}
 			}
 		}
@@ -1096,7 +1096,7 @@ namespace Janus.Windows.ButtonBar
 
 			if (this.ii != -1)
 			{
-				System.Drawing.Rectangle bounds = this.je[this.ii].Bounds;
+				System.Drawing.Rectangle bounds = this.buttonBarGroups[this.ii].Bounds;
 				if (!this.IsThemedArea(Janus.Windows.ButtonBar.ThemedArea.Groups))
 				{
 					this.a(graphics, bounds);
@@ -1194,7 +1194,7 @@ namespace Janus.Windows.ButtonBar
 
 			this.il = false;
 			this.ii = -1;
-			this.ic = -1;
+			this.dropLinePosition = -1;
 			this.dragging = true;
 			this.jn = null;
 			this.ji = null;
@@ -1249,29 +1249,29 @@ namespace Janus.Windows.ButtonBar
 			// Erases the drop line with a 15-pixel band, narrower than the 20 used in a(graphics,
 			// index). The band is vertical in horizontal orientation with LargeIcons, or when
 			// i(selectedGroup) returns null.
-			if (this.ic != -1)
+			if (this.dropLinePosition != -1)
 			{
 				Janus.Windows.ButtonBar.ButtonBarItem lastItem = this.GetLastVisibleItem(this.selectedGroup);
 				if (this.jw == Janus.Windows.ButtonBar.ButtonBarOrientation.Horizontal && (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons || lastItem == null))
 				{
-					if (this.ic - 8 < this.itemsArea.Left)
+					if (this.dropLinePosition - 8 < this.itemsArea.Left)
 					{
-						this.ic = this.itemsArea.Left + 8;
+						this.dropLinePosition = this.itemsArea.Left + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.ic - 8, this.itemsArea.Top, 15, this.itemsArea.Height));
+					this.Invalidate(new System.Drawing.Rectangle(this.dropLinePosition - 8, this.itemsArea.Top, 15, this.itemsArea.Height));
 				}
 				else
 				{
-					if (this.ic - 8 < this.itemsArea.Top)
+					if (this.dropLinePosition - 8 < this.itemsArea.Top)
 					{
-						this.ic = this.itemsArea.Top + 8;
+						this.dropLinePosition = this.itemsArea.Top + 8;
 					}
 
-					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.ic - 8, this.itemsArea.Width, 15));
+					this.Invalidate(new System.Drawing.Rectangle(this.itemsArea.Left, this.dropLinePosition - 8, this.itemsArea.Width, 15));
 				}
 
-				this.ic = -1;
+				this.dropLinePosition = -1;
 			}
 
 			if (this.ih != -1)

@@ -233,7 +233,7 @@ namespace Janus.Windows.ButtonBar
 								il = true;
 								a(g, newInsertionPoint);
 							}
-							else if (ic != -1)
+							else if (dropLinePosition != -1)
 							{
 								a(g, -1);
 							}
@@ -304,7 +304,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else if (e.EscapePressed)
 				{
-					if (ic != -1)
+					if (dropLinePosition != -1)
 					{
 						a((Graphics)null, -1);
 					}
@@ -531,7 +531,7 @@ namespace Janus.Windows.ButtonBar
 		public void RenameItem(ButtonBarItem item)
 		{
 			this.Update();
-			if (Controls.Contains(this.gy))
+			if (Controls.Contains(this.editBox))
 			{
 				this.TextBoxDone();
 			}
@@ -541,8 +541,8 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-			this.gy.Tag = item;
-			this.gy.Text = item.Text;
+			this.editBox.Tag = item;
+			this.editBox.Text = item.Text;
 			Rectangle r = item.ItemTextBounds;
 			if (selectedGroup.View == ButtonBarView.SmallIcons)
 			{
@@ -554,11 +554,11 @@ namespace Janus.Windows.ButtonBar
 			}
 
 			r.Inflate(-2, -2);
-			this.gy.Bounds = r;
-			this.gy.SelectionStart = item.Text.Length;
-			this.gy.ScrollToCaret();
-			Controls.Add(this.gy);
-			JNSN.a(this.gy);
+			this.editBox.Bounds = r;
+			this.editBox.SelectionStart = item.Text.Length;
+			this.editBox.ScrollToCaret();
+			Controls.Add(this.editBox);
+			JNSN.a(this.editBox);
 		}
 
 		/// <summary>
@@ -568,7 +568,7 @@ namespace Janus.Windows.ButtonBar
 		public void RenameGroup(ButtonBarGroup group)
 		{
 			this.Update();
-			if (Controls.Contains(this.gy))
+			if (Controls.Contains(this.editBox))
 			{
 				this.TextBoxDone();
 			}
@@ -578,15 +578,15 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-			this.gy.Tag = group;
-			this.gy.Text = group.Text;
+			this.editBox.Tag = group;
+			this.editBox.Text = group.Text;
 			Rectangle r = group.Bounds;
 			r.Inflate(-2, -2);
-			this.gy.Bounds = r;
-			this.gy.SelectionStart = group.Text.Length;
-			this.gy.ScrollToCaret();
-			Controls.Add(this.gy);
-			JNSN.a(this.gy);
+			this.editBox.Bounds = r;
+			this.editBox.SelectionStart = group.Text.Length;
+			this.editBox.ScrollToCaret();
+			Controls.Add(this.editBox);
+			JNSN.a(this.editBox);
 		}
 		
 		protected override void OnLeave(EventArgs e)
@@ -597,39 +597,39 @@ namespace Janus.Windows.ButtonBar
 
 		private bool TextBoxDone()
 		{
-			if (this.gy.Tag != null)
+			if (this.editBox.Tag != null)
 			{
-				if (this.gy.Tag.GetType() == typeof(ButtonBarItem))
+				if (this.editBox.Tag.GetType() == typeof(ButtonBarItem))
 				{
-					ButtonBarItem item = (ButtonBarItem) this.gy.Tag;
-					if (this.gy.Text != null)
+					ButtonBarItem item = (ButtonBarItem) this.editBox.Tag;
+					if (this.editBox.Text != null)
 					{
-						item.Text = this.gy.Text;
+						item.Text = this.editBox.Text;
 						OnItemRenamed(new ItemEventArgs(item));
 					}
-					if (Controls.Contains(this.gy))
+					if (Controls.Contains(this.editBox))
 					{
-						this.gy.Tag = null;
-						Controls.Remove(this.gy);
+						this.editBox.Tag = null;
+						Controls.Remove(this.editBox);
 						return true;
 					}
 				}
-				else if (this.gy.Tag.GetType() == typeof(ButtonBarGroup))
+				else if (this.editBox.Tag.GetType() == typeof(ButtonBarGroup))
 				{
-					ButtonBarGroup group = (ButtonBarGroup) this.gy.Tag;
-					if (group.Text != this.gy.Text)
+					ButtonBarGroup group = (ButtonBarGroup) this.editBox.Tag;
+					if (group.Text != this.editBox.Text)
 					{
-						group.Text = this.gy.Text;
+						group.Text = this.editBox.Text;
 						OnGroupRenamed(new GroupEventArgs(group));
 					}
-					if (Controls.Contains(this.gy))
+					if (Controls.Contains(this.editBox))
 					{
-						this.gy.Tag = null;
-						Controls.Remove(this.gy);
+						this.editBox.Tag = null;
+						Controls.Remove(this.editBox);
 						return true;
 					}
 				}
-				this.gy.Tag = null;
+				this.editBox.Tag = null;
 			}
 			return false;
 		}
@@ -645,10 +645,10 @@ namespace Janus.Windows.ButtonBar
 			}
 			else if (key == Keys.Escape)
 			{
-				this.gy.Tag = null;
-				if (Controls.Contains(this.gy))
+				this.editBox.Tag = null;
+				if (Controls.Contains(this.editBox))
 				{
-					Controls.Remove(this.gy);
+					Controls.Remove(this.editBox);
 					return true;
 				}
 			}
@@ -889,12 +889,12 @@ namespace Janus.Windows.ButtonBar
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public ButtonBarGroupCollection Groups
 		{
-			get { return je; }
+			get { return buttonBarGroups; }
 		}
 
 		internal void BindGroups(ButtonBarGroupCollection groupCollection)
 		{
-			je = groupCollection;
+			buttonBarGroups = groupCollection;
 			RecreateScrollers(true);
 		}
 
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (value != selectedGroup)
 				{
-					if (value == null && this.je.Count > 0)
+					if (value == null && this.buttonBarGroups.Count > 0)
 					{
 						throw new ArgumentNullException();
 					}

@@ -808,9 +808,9 @@ namespace Janus.Windows.ButtonBar
             int height = clientArea.Height;
             // This walks from the last group back to the selected one and stacks headers leftward
             // from clientArea.Right. The content area then ends where these headers begin.
-            for (int i = je.Count - 1; i >= 0; i--)
+            for (int i = buttonBarGroups.Count - 1; i >= 0; i--)
             {
-                ButtonBarGroup group = je[i];
+                ButtonBarGroup group = buttonBarGroups[i];
                 if (group.Selected == true)
                     break;
                 if (group.Visible)
@@ -854,18 +854,18 @@ namespace Janus.Windows.ButtonBar
             int groupheight = 0;
             // This works like the horizontal case, but headers stack upward from clientArea.Bottom and the
             // content height shrinks to match.
-            for (int i = je.Count - 1; i >= 0; i--)
+            for (int i = buttonBarGroups.Count - 1; i >= 0; i--)
             {
-                ButtonBarGroup group = je[i];
+                ButtonBarGroup group = buttonBarGroups[i];
                 if (group.Selected == true)
                     break;
                 if (group.Visible)
                 {
-                    groupheight = GetHorizontalGroupHeaderHeight(graphics, je[i], barStyle);
+                    groupheight = GetHorizontalGroupHeaderHeight(graphics, buttonBarGroups[i], barStyle);
                     bottom -= groupheight;
                     Rectangle bounds;
                     bounds = new Rectangle(clientArea.Left, bottom, clientArea.Width, groupheight);
-                    je[i].Bounds = bounds;
+                    buttonBarGroups[i].Bounds = bounds;
                     if (group.Container)
                     {
                         hx = true;
@@ -885,7 +885,7 @@ namespace Janus.Windows.ButtonBar
                     if (group.ContainerControl != null)
                         group.ContainerControl.Visible = false;
 
-                    je[i].Bounds = Rectangle.Empty;
+                    buttonBarGroups[i].Bounds = Rectangle.Empty;
                 }
             }
             itemsArea.Height = bottom - itemsArea.Top;
@@ -922,7 +922,7 @@ namespace Janus.Windows.ButtonBar
 
             if (HeaderGroupVisible && selectedGroup != null)
             {
-                foreach (ButtonBarGroup group in je)
+                foreach (ButtonBarGroup group in buttonBarGroups)
                 {
                     if (group.Visible)
                     {
@@ -946,7 +946,7 @@ namespace Janus.Windows.ButtonBar
                         // content area begins right of the selected header, and the remaining
                         // groups are placed from the right edge. When the selected group is last,
                         // there are no trailing headers.
-                        if (group.Selected == true && group.Index != je.Count - 1)
+                        if (group.Selected == true && group.Index != buttonBarGroups.Count - 1)
                         {
                             itemsArea.X = group.Bounds.Right;
                             itemsArea.Height = clientArea.Height;
@@ -971,7 +971,7 @@ namespace Janus.Windows.ButtonBar
                 // When headers are hidden or no group is selected, the content area takes all of
                 // clientArea. All group bounds are cleared so headers take no space.
                 itemsArea = clientArea;
-                foreach (ButtonBarGroup group in je)
+                foreach (ButtonBarGroup group in buttonBarGroups)
                 {
                     group.Bounds = Rectangle.Empty;
                 }
@@ -1049,7 +1049,7 @@ namespace Janus.Windows.ButtonBar
             {
                 // When the selected group is last, the content area spans from its header to the
                 // right. In the other cases itemsArea was already set during header layout.
-                if (selectedGroup.Index == je.Count - 1)
+                if (selectedGroup.Index == buttonBarGroups.Count - 1)
                 {
                     itemsArea.X = selectedGroup.Bounds.Right;
                     itemsArea.Width = clientArea.Right - itemsArea.X;
@@ -1099,9 +1099,9 @@ namespace Janus.Windows.ButtonBar
         /// </summary>
         private ButtonBarGroup GetGroupToCollapse()
         {
-            for (int i = selectedGroup.Index + 1; i < je.Count; i++)
-                if (je[i].Visible)
-                    return je[i];
+            for (int i = selectedGroup.Index + 1; i < buttonBarGroups.Count; i++)
+                if (buttonBarGroups[i].Visible)
+                    return buttonBarGroups[i];
 
             if (selectedGroup != null)
                 return selectedGroup;
@@ -1115,8 +1115,8 @@ namespace Janus.Windows.ButtonBar
         private ButtonBarGroup GetPreviousGroupToCollapse()
         {
             for (int i = selectedGroup.Index - 1; i >= 0; i--)
-                if (je[i].Visible)
-                    return je[i];
+                if (buttonBarGroups[i].Visible)
+                    return buttonBarGroups[i];
 
             return selectedGroup;
         }

@@ -78,15 +78,15 @@ namespace Janus.Windows.ButtonBar
                 this.InitializeBackgroundColor(false);
             }
 
-			// officePainter is built on first use from entries 0 to 3 of gx.Images, which must exist.
+			// officePainter is built on first use from entries 0 to 3 of themeImages.Images, which must exist.
 			// PaintGroup and PaintBarArea build it the same way when it is still null.
 			if (officePainter == null && this.ju)
 			{
 				this.officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-					this.gx.Images[0],
-					this.gx.Images[1],
-					this.gx.Images[2],
-					this.gx.Images[3]
+					this.themeImages.Images[0],
+					this.themeImages.Images[1],
+					this.themeImages.Images[2],
+					this.themeImages.Images[3]
 					);
 			}
 
@@ -882,10 +882,10 @@ namespace Janus.Windows.ButtonBar
 				if (officePainter == null)
 				{
 					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-						gx.Images[0],
-						gx.Images[1],
-						gx.Images[2],
-						gx.Images[3]
+						themeImages.Images[0],
+						themeImages.Images[1],
+						themeImages.Images[2],
+						themeImages.Images[3]
 						);
 				}
 
@@ -1070,10 +1070,10 @@ namespace Janus.Windows.ButtonBar
 				if (officePainter == null)
 				{
 					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-						gx.Images[0],
-						gx.Images[1],
-						gx.Images[2],
-						gx.Images[3]
+						themeImages.Images[0],
+						themeImages.Images[1],
+						themeImages.Images[2],
+						themeImages.Images[3]
 						);
 				}
 

@@ -28,7 +28,7 @@ namespace Janus.Windows.ButtonBar
 			// guarded by an identity check.
 			ButtonBarFormatStyle groupsStyle = parentStyle.Combine( groupsFormatStyle);
 			
-			foreach( ButtonBarGroup group in je)
+			foreach( ButtonBarGroup group in buttonBarGroups)
 				if( group.Visible)
 				{
 					Rectangle intersection = Rectangle.Intersect( clipRectangle, group.Bounds);
@@ -459,7 +459,7 @@ namespace Janus.Windows.ButtonBar
 				// Created on first use from the first four theme images. The same lazy creation
 				// appears in each themed paint path.
 				if( officePainter == null)
-					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
 				
 				float angle = 0f;
 				// For horizontal orientation the gradient is turned 90 degrees to follow the
@@ -501,7 +501,7 @@ namespace Janus.Windows.ButtonBar
 			if( this.IsThemedArea( ThemedArea.Border) && BorderStyleInternal != Janus.Windows.ButtonBar.BorderStyle.None)
 			{
 				if( officePainter == null)
-					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
 				// The themed border takes one pixel on each side, so content is inset by one.
 				clientRectangle.Inflate( -1, -1);
 			}
@@ -821,7 +821,7 @@ namespace Janus.Windows.ButtonBar
 				if( doDrawText || doDrawPicture)
 				{
 					if( officePainter == null)
-						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
 					
 					officePainter.PaintItem( graphics, itemBounds, doDrawText, doDrawPicture);
 				}
@@ -1067,7 +1067,7 @@ namespace Janus.Windows.ButtonBar
 				{
 
                     if( officePainter == null)
-						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( gx.Images[0], gx.Images[1], gx.Images[2], gx.Images[3]);
+						officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter( themeImages.Images[0], themeImages.Images[1], themeImages.Images[2], themeImages.Images[3]);
 					
 					officePainter.PaintItem( graphics, imageArea, drawUp, doDrawPicture);
 				}

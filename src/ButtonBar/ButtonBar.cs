@@ -51,11 +51,11 @@ namespace Janus.Windows.ButtonBar
             foreColorAlphaMode = (AlphaMode)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001C5(?\u0019565(\u001B6*2;\u00175>?"), typeof(AlphaMode), AlphaMode.Empty);
             groupAppearance = (GroupAppearance)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u001D(5/*\u001B**?;(;49?"), typeof(GroupAppearance), Janus.Windows.ButtonBar.GroupAppearance.Light3D);
             PropertyValue groupsValue = reader[ global::b.a("\u001D(5/*)")];
-            je.Clear();
-            je = new ButtonBarGroupCollection(this);
+            buttonBarGroups.Clear();
+            buttonBarGroups = new ButtonBarGroupCollection(this);
             if ((groupsValue != null))
             {
-                groupsValue.DeserializeObject(je);
+                groupsValue.DeserializeObject(buttonBarGroups);
             }
             groupHeadersVisible = (Boolean)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0012?;>?(\u001D(5/*\u000C3)386?"), typeof(Boolean), true);
             itemAppearance = (ItemAppearance)JanusLayoutReader.GetPropertyValue(reader, global::b.a("\u0013.?7\u001B**?;(;49?"), typeof(ItemAppearance), Janus.Windows.ButtonBar.ItemAppearance.PopUp);
@@ -125,37 +125,37 @@ namespace Janus.Windows.ButtonBar
 
         private void InitializeButtonBar()
         {
-            gx.Images.Clear();
+            themeImages.Images.Clear();
             Image firstImage = JNSN.a(global::b.a(""));
             Image secondImage = JNSN.a(global::b.a("\u000F*t87*"));
             Image thirdImage = JNSN.a(global::b.a("\u0016?<.t87*"));
             Image fourthImage = JNSN.a(global::b.a(""));
             if (((Image)firstImage) != null)
             {
-                gx.Images.Add(firstImage);
+                themeImages.Images.Add(firstImage);
             }
             if (((Image)secondImage) != null)
             {
-                gx.Images.Add(secondImage);
+                themeImages.Images.Add(secondImage);
             }
             if (((Image)thirdImage) != null)
             {
-                gx.Images.Add(thirdImage);
+                themeImages.Images.Add(thirdImage);
             }
             if (((Image)fourthImage) != null)
             {
-                gx.Images.Add(fourthImage);
+                themeImages.Images.Add(fourthImage);
             }
             visualStyleAreas = new ButtonBarVisualStyleAreas(this);
-            je = new ButtonBarGroupCollection(this);
+            buttonBarGroups = new ButtonBarGroupCollection(this);
             borderStyle = Janus.Windows.ButtonBar.BorderStyle.Light3D;
             layouts = new ButtonBarLayoutCollection(this);
             v();
             RecreateScrollers(true);
             ht = null;
             clientArea = Rectangle.Empty;
-            scrollBackButton = new ScrollButton(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
-            scrollForwardButton = new ScrollButton(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, gx);
+            scrollBackButton = new ScrollButton(this, -1, jw, GroupAppearance, borderStyle, flatBorderColor, themeImages);
+            scrollForwardButton = new ScrollButton(this, 1, jw, GroupAppearance, borderStyle, flatBorderColor, themeImages);
             scrollBackButton.a(new EventHandler(OnScrollUpButtonClick));
             scrollForwardButton.Visible = true;
             scrollBackButton.Visible = true;
@@ -189,21 +189,21 @@ namespace Janus.Windows.ButtonBar
         {
             components = new System.ComponentModel.Container();
             gv = new Timer(components);
-            gx = new ImageList(components);
-            gy = new TextBox();
+            themeImages = new ImageList(components);
+            editBox = new TextBox();
             gv.Tick += new EventHandler(OnTimerTick);
-            gx.ColorDepth = ColorDepth.Depth8Bit;
-            gx.ImageSize = new Size(15, 15);
-            gx.TransparentColor = Color.Magenta;
-            gy.AutoSize = false;
-            gy.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            gy.Location = new Point(230, 17);
-            gy.Multiline = true;
-            gy.Name = global::b.a(".\".\u0008?4;7?");
-            gy.Size = new Size(0, 0);
-            gy.TabIndex = 0;
-            gy.Text = global::b.a("");
-            gy.Leave += new EventHandler(d);
+            themeImages.ColorDepth = ColorDepth.Depth8Bit;
+            themeImages.ImageSize = new Size(15, 15);
+            themeImages.TransparentColor = Color.Magenta;
+            editBox.AutoSize = false;
+            editBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            editBox.Location = new Point(230, 17);
+            editBox.Multiline = true;
+            editBox.Name = global::b.a(".\".\u0008?4;7?");
+            editBox.Size = new Size(0, 0);
+            editBox.TabIndex = 0;
+            editBox.Text = global::b.a("");
+            editBox.Leave += new EventHandler(d);
         }
 
         private void OnTimerTick(object sender, EventArgs args)
@@ -324,7 +324,7 @@ namespace Janus.Windows.ButtonBar
             lf = -1;
             ForeColor = SystemColors.ControlText;
             DragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
-            foreach (ButtonBarGroup group in je)
+            foreach (ButtonBarGroup group in buttonBarGroups)
             {
                 group.View = view;
                 group.ImageAlignment = Alignment.Near;

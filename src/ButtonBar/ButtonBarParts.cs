@@ -117,7 +117,7 @@ namespace Janus.Windows.ButtonBar
         // No drop or hover mark at the start.
         private void v()
         {
-            ic = -1;
+            dropLinePosition = -1;
             ih = -1;
             ii = -1;
             it = -1;

@@ -21,8 +21,8 @@ namespace Janus.Windows.ButtonBar {
         private IContainer components;
         private System.Windows.Forms.Timer gv;
         internal ScrollButton scrollBackButton;
-        private ImageList gx;
-        private System.Windows.Forms.TextBox gy;
+        private ImageList themeImages;
+        private System.Windows.Forms.TextBox editBox;
         internal ScrollButton scrollForwardButton;
         private ButtonBarLicenseProvider.bn license;
         private bool initializing;
@@ -36,7 +36,7 @@ namespace Janus.Windows.ButtonBar {
         private Rectangle clientArea;
         private Cursor iv;
         private ButtonBarItem focusedItem;
-        private ButtonBarGroupCollection je;
+        private ButtonBarGroupCollection buttonBarGroups;
         private bool mouseDown;
         private bool mouseInside;
         private ButtonBarItem hotItem;
@@ -72,7 +72,7 @@ namespace Janus.Windows.ButtonBar {
         private int defaultItemSmallImageIndex = -1;
         private int ia = -1;
         private Color dropLineColor = Color.Red;
-        private int ic = -1;
+        private int dropLinePosition = -1;
         private int scrollOffset = 0;
         private int scrollMax = 0;
         private int hotIndex = -1;
@@ -606,8 +606,8 @@ namespace Janus.Windows.ButtonBar {
                 info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), groupAppearance);
             }
 
-            if (this.je.Count > 0) {
-                info.AddValue(global::b.a("\u001D(5/*)"), je);
+            if (this.buttonBarGroups.Count > 0) {
+                info.AddValue(global::b.a("\u001D(5/*)"), buttonBarGroups);
             }
 
             if (!this.groupHeadersVisible) {
