@@ -572,7 +572,7 @@ namespace Janus.Windows.ExplorerBar
 			}
 			else if (ec.Group != null)
 			{
-				if (zs == ec.ownerGroup)
+				if (focusedGroup == ec.ownerGroup)
 					SelectedGroupField_Set(null);
 			}
 		}
@@ -617,7 +617,7 @@ namespace Janus.Windows.ExplorerBar
 			int endIndex = -1;
 			ExplorerBarGroup endGroup = null;
 
-			if (zr != null)
+			if (focusedItem != null)
 			{
 				// Container with focus?
 				if (this.SelectedItem.ContainerControl != null)
@@ -628,12 +628,12 @@ namespace Janus.Windows.ExplorerBar
 						return true;
 				}
 			
-				endGroup = zr.Group;
-				endIndex = zr.Index - 1;
+				endGroup = focusedItem.Group;
+				endIndex = focusedItem.Index - 1;
 			}
-			else if (zs != null)
+			else if (focusedGroup != null)
 			{
-				endGroup = zs;
+				endGroup = focusedGroup;
 				// Container with focus?
 				if (this.SelectedGroup.ContainerControl != null)
 				{
@@ -665,7 +665,7 @@ namespace Janus.Windows.ExplorerBar
 						}
 					}
 
-					if (zs == null)
+					if (focusedGroup == null)
 					{
 						SelectedGroupField_Set(endGroup);
 						return true;
@@ -742,7 +742,7 @@ namespace Janus.Windows.ExplorerBar
 			int startIndex = 0;
 			ExplorerBarGroup startGroup = null;
 
-			if (zr != null)
+			if (focusedItem != null)
 			{
 				// Container with focus?
 				if (this.SelectedItem.ContainerControl != null)
@@ -753,12 +753,12 @@ namespace Janus.Windows.ExplorerBar
 						return true;
 				}
 
-				startGroup = zr.Group;
-				startIndex = zr.Index + 1;
+				startGroup = focusedItem.Group;
+				startIndex = focusedItem.Index + 1;
 			}
-			else if (zs != null)
+			else if (focusedGroup != null)
 			{
-				startGroup = zs;
+				startGroup = focusedGroup;
 				// Container with focus?
 				if (this.SelectedGroup.ContainerControl != null)
 				{
@@ -860,16 +860,16 @@ namespace Janus.Windows.ExplorerBar
 				case Keys.Space:
 					// With both an item and a group set, Enter or Space clicks the item and also
 					// toggles the group.
-					if (zr != null)
+					if (focusedItem != null)
 					{
-						ItemEventArgs g = new ItemEventArgs(this.zr);
+						ItemEventArgs g = new ItemEventArgs(this.focusedItem);
 						OnItemClick(g);
 					}
-					if (this.zs != null)
+					if (this.focusedGroup != null)
 					{
-						if (this.zs.Expandable && this.zs.Enabled && this.zs.ShowGroupCaption)
+						if (this.focusedGroup.Expandable && this.focusedGroup.Enabled && this.focusedGroup.ShowGroupCaption)
 						{
-							this.zs.Expanded = !this.zs.Expanded;
+							this.focusedGroup.Expanded = !this.focusedGroup.Expanded;
 						}
 					}
 					break;

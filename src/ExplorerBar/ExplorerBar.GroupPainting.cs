@@ -617,8 +617,8 @@ namespace Janus.Windows.ExplorerBar
 			} 
 			
 			// The focus cue is a dotted rectangle 2 px inside the header. It is drawn only for the
-			// group held in zs, while the control contains focus and xh is set.
-			if (this.ShowFocusRectangle && this.ContainsFocus && group == this.zs && this.xh)
+			// group held in focusedGroup, while the control contains focus and xh is set.
+			if (this.ShowFocusRectangle && this.ContainsFocus && group == this.focusedGroup && this.xh)
 			{
 				Pen pen = new Pen(System.Drawing.SystemColors.ControlText);
 				pen.DashStyle = DashStyle.Dot;

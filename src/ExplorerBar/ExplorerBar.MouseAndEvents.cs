@@ -36,13 +36,13 @@ namespace Janus.Windows.ExplorerBar
                 // release is treated as a close, not a click.
                 if (this.zp)
                 {
-                    Rectangle closeRect = this.zq.CloseButtonBounds;
+                    Rectangle closeRect = this.mouseOverGroup.CloseButtonBounds;
 
                     // The close happens only if the release is also inside the close button.
                     // Releasing anywhere else drops it silently.
                     if (closeRect.Contains(e.X, e.Y))
                     {
-                        ExplorerBarGroup group = this.zq;
+                        ExplorerBarGroup group = this.mouseOverGroup;
 
                         GroupCancelEventArgs e2 = new GroupCancelEventArgs(group);
                         OnGroupClosing(e2);
@@ -82,7 +82,7 @@ namespace Janus.Windows.ExplorerBar
                         }
 
                         // After the click, the group drops from the pressed state back to Focus.
-                        if (this.zq != null)
+                        if (this.mouseOverGroup != null)
                         {
                             HoveringGroup.State = ItemState.Focus;
                         }
@@ -188,7 +188,7 @@ namespace Janus.Windows.ExplorerBar
 
         private ExplorerBarGroup HoveringGroup
         {
-            get { return zq; }
+            get { return mouseOverGroup; }
         }
 
         /// <summary>
@@ -200,73 +200,73 @@ namespace Janus.Windows.ExplorerBar
         /// </summary>
         private void HoveringGroup_Set(ExplorerBarGroup group)
         {
-            if (this.zq != group)
+            if (this.mouseOverGroup != group)
             {
-                if (this.zq != null)
+                if (this.mouseOverGroup != null)
                 {
                     this.HoveringGroup.MouseDown = false;
-                    this.zq.MouseOver = false;
-                    this.zq.State = ItemState.Normal;
+                    this.mouseOverGroup.MouseOver = false;
+                    this.mouseOverGroup.State = ItemState.Normal;
 
-                    this.Invalidate(this.zq.c());
+                    this.Invalidate(this.mouseOverGroup.c());
                 }
 
-                this.zq = group;
+                this.mouseOverGroup = group;
 
-                if (this.zq != null)
+                if (this.mouseOverGroup != null)
                 {
-                    if (this.zq.State != ItemState.Selected && 
-                        this.zq.State != ItemState.SelectedFocus &&
-                        this.zq.MouseOver == false)
+                    if (this.mouseOverGroup.State != ItemState.Selected && 
+                        this.mouseOverGroup.State != ItemState.SelectedFocus &&
+                        this.mouseOverGroup.MouseOver == false)
                     {
-                        this.zq.State = ItemState.Focus;
+                        this.mouseOverGroup.State = ItemState.Focus;
                     }
 
-                    this.Invalidate(this.zq.c());
+                    this.Invalidate(this.mouseOverGroup.c());
                 }
             }
-            else if (this.zq != null && this.zq.State != ItemState.SelectedFocus)
+            else if (this.mouseOverGroup != null && this.mouseOverGroup.State != ItemState.SelectedFocus)
             {
-                // group is the same object as zq here, so this tests whether the mouse is over the
+                // group is the same object as mouseOverGroup here, so this tests whether the mouse is over the
                 // current group's close button.
                 if (group.MouseOver ||
                     this.zp)
-                    this.zq.State = ItemState.Normal;
+                    this.mouseOverGroup.State = ItemState.Normal;
                 else
                 {
-                    this.zq.State = ItemState.Focus;
-                    this.Invalidate(this.zq.c());
+                    this.mouseOverGroup.State = ItemState.Focus;
+                    this.Invalidate(this.mouseOverGroup.c());
                 }
             }
         }
 
         private ExplorerBarItem HoveringItem
         {
-            get { return zr; }
+            get { return focusedItem; }
         }
 
         /// <summary>
         /// When selectable is false, only clearing to null is accepted. A non-null item takes keyboard
-        /// focus for the control unless it is a container. It also clears zs, so SelectedGroup
+        /// focus for the control unless it is a container. It also clears focusedGroup, so SelectedGroup
         /// falls back to the item's group.
         /// </summary>
         private void HoveringItem_Set(ExplorerBarItem item)
         {
-            if (this.zr != item)
+            if (this.focusedItem != item)
             {
                 if (this.selectable == false && item != null)
                     return;
 
-                zr = item;
+                focusedItem = item;
 
-                if (this.zr != null)
+                if (this.focusedItem != null)
                 {
                     if (this.HoveringItem.Container == false && this.Focused == false)
                     {
                         TabStops.SelectControl(this);
                     }
 
-                    this.zs = null;
+                    this.focusedGroup = null;
                 }
 
                 // SelectedItem follows the hovered item, and is cleared when item is null.
@@ -276,19 +276,19 @@ namespace Janus.Windows.ExplorerBar
         }
 
         /// <summary>
-        /// zs takes precedence. Otherwise the group of zr is returned, or null when neither is set.
+        /// focusedGroup takes precedence. Otherwise the group of focusedItem is returned, or null when neither is set.
         /// </summary>
         private ExplorerBarGroup SelectedGroup
         {
             get
             {
-                if (this.zs != null)
+                if (this.focusedGroup != null)
                 {
-                    return this.zs;
+                    return this.focusedGroup;
                 }
-                else if (this.zr != null)
+                else if (this.focusedItem != null)
                 {
-                    return this.zr.Group;
+                    return this.focusedItem.Group;
                 }
 
                 return null;
@@ -296,21 +296,21 @@ namespace Janus.Windows.ExplorerBar
         }
 
         /// <summary>
-        /// Counterpart of HoveringItem_Set. Selecting a group clears zr so that SelectedGroup
+        /// Counterpart of HoveringItem_Set. Selecting a group clears focusedItem so that SelectedGroup
         /// reports this group. When selectable is false, only null is accepted.
         /// </summary>
         private void SelectedGroupField_Set(ExplorerBarGroup group)
         {
-            if (this.zs != group)
+            if (this.focusedGroup != group)
             {
                 if (this.selectable == false && group != null)
                     return;
 
-                zs = group;
+                focusedGroup = group;
 
-                if (this.zs != null)
+                if (this.focusedGroup != null)
                 {
-                    this.zr = null;
+                    this.focusedItem = null;
                 }
                 Invalidate();
             }
@@ -318,7 +318,7 @@ namespace Janus.Windows.ExplorerBar
         
         private ExplorerBarItem HoveringExplorerBarItem
         {
-            get { return zt; }
+            get { return mouseOverItem; }
         }
 
         /// <summary>
@@ -327,22 +327,22 @@ namespace Janus.Windows.ExplorerBar
         /// </summary>
         private void HoveringExplorerBarItemField_Set(ExplorerBarItem item)
         {
-            if (item != this.zt)
+            if (item != this.mouseOverItem)
             {
-                if (zt != null)
+                if (mouseOverItem != null)
                 {
-                    zt.itemState = ItemState.Normal;
-                    Invalidate(zt.Bounds);
+                    mouseOverItem.itemState = ItemState.Normal;
+                    Invalidate(mouseOverItem.Bounds);
                 }
 
-                zt = item;
+                mouseOverItem = item;
 
-                if (zt != null)
+                if (mouseOverItem != null)
                 {
-                    if (zt.itemState != ItemState.SelectedFocus)
-                        zt.itemState = ItemState.Focus;
+                    if (mouseOverItem.itemState != ItemState.SelectedFocus)
+                        mouseOverItem.itemState = ItemState.Focus;
                     
-                    Invalidate(zt.Bounds);
+                    Invalidate(mouseOverItem.Bounds);
                 }
             }
         }

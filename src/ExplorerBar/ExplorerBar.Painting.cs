@@ -393,7 +393,7 @@ namespace Janus.Windows.ExplorerBar {
                 DrawStringCore(gfx, item.Text, font, itemStyle.ForegroundThemeStyle, rct, ExplorerArea.Items, format, isHover, true);
 							}
 						}
-						if (this.ShowFocusRectangle && this.ContainsFocus && item == zr && xh) {
+						if (this.ShowFocusRectangle && this.ContainsFocus && item == focusedItem && xh) {
 							Pen pen = new Pen(SystemColors.ControlText);
 							SizeF sizef = gfx.MeasureString(item.Text, font, 0, format);
 							int textWidth = (int)sizef.Width;

@@ -74,13 +74,13 @@ namespace Janus.Windows.ExplorerBar
 		/// <summary>Whether the focus cue shows (set by keyboard navigation).</summary>
 		private bool xh;
 		/// <summary>The item under the mouse.</summary>
-		private ExplorerBarItem zt;
+		private ExplorerBarItem mouseOverItem;
 		/// <summary>The group under the mouse.</summary>
-		private ExplorerBarGroup zq;
+		private ExplorerBarGroup mouseOverGroup;
 		/// <summary>The focused item.</summary>
-		private ExplorerBarItem zr;
+		private ExplorerBarItem focusedItem;
 		/// <summary>The focused group.</summary>
-		private ExplorerBarGroup zs;
+		private ExplorerBarGroup focusedGroup;
 		/// <summary>The pressed item and group.</summary>
 		private ExplorerBarItem yg;
 		private ExplorerBarGroup pressingGroup;

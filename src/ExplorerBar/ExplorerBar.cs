@@ -1168,11 +1168,11 @@ namespace Janus.Windows.ExplorerBar
 
 		private ExplorerBarItem hoverItem
 		{
-			get { return this.zt; }
+			get { return this.mouseOverItem; }
 		}
 		private void setHoverItem(ExplorerBarItem value)
 		{
-			this.zt = value;
+			this.mouseOverItem = value;
 			if (value != null)
 			{
 				this.Invalidate(value.Bounds);
@@ -1180,11 +1180,11 @@ namespace Janus.Windows.ExplorerBar
 		}
 		private ExplorerBarGroup hoverGroup
 		{
-			get { return this.zq; }
+			get { return this.mouseOverGroup; }
 		}
 		private void setHoverGroup(ExplorerBarGroup value)
 		{
-			this.zq = value;
+			this.mouseOverGroup = value;
 			if (value != null)
 			{
 				this.Invalidate(value.c());
