@@ -1284,16 +1284,16 @@ namespace Janus.Windows.ButtonBar
 				this.a(null, (Janus.Windows.ButtonBar.ButtonBarGroup)null);
 			}
 
-			// Only a running gv is stopped and disposed, and its flags and hp are cleared.
-			if (this.gv.Enabled)
+			// Only a running dragTimer is stopped and disposed, and its flags and dragOverGroup are cleared.
+			if (this.dragTimer.Enabled)
 			{
-				this.gv.Stop();
-				this.gv.Dispose();
-				this.hj = false;
-				this.hk = false;
-				this.hm = false;
-				this.hl = false;
-				this.hp = null;
+				this.dragTimer.Stop();
+				this.dragTimer.Dispose();
+				this.autoScrolling = false;
+				this.openGroupPending = false;
+				this.autoScrollDown = false;
+				this.autoScrollUp = false;
+				this.dragOverGroup = null;
 			}
 		}
 

@@ -32,15 +32,15 @@ namespace Janus.Windows.ButtonBar
 			Point p = new Point(x, y);
 			if (!itemsArea.Contains(p))
 			{
-				if (hj && gv.Enabled)
+				if (autoScrolling && dragTimer.Enabled)
 				{
-					gv.Stop();
-					gv.Dispose();
-					hj = false;
-					hk = false;
-					hm = false;
-					hl = false;
-					hp = null;
+					dragTimer.Stop();
+					dragTimer.Dispose();
+					autoScrolling = false;
+					openGroupPending = false;
+					autoScrollDown = false;
+					autoScrollUp = false;
+					dragOverGroup = null;
 				}
 				ButtonBarGroup groupAtPoint = GroupAt(p.X, p.Y);
 				Graphics g = CreateGraphics();
@@ -53,10 +53,10 @@ namespace Janus.Windows.ButtonBar
 						{
 							a(g, groupAtPoint);
 						}
-						gv.Interval = 400;
-						hp = groupAtPoint;
-						hk = true;
-						gv.Start();
+						dragTimer.Interval = 400;
+						dragOverGroup = groupAtPoint;
+						openGroupPending = true;
+						dragTimer.Start();
 					}
 				}
 				else if (jn != null && jn != groupAtPoint && groupAtPoint != null)
@@ -77,50 +77,50 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (ji != null && !selectedGroup.Container)
 				{
-					if (gv.Enabled && hk)
+					if (dragTimer.Enabled && openGroupPending)
 					{
 						a((Graphics)null, (ButtonBarItem)null);
-						gv.Stop();
-						gv.Dispose();
-						hj = false;
-						hk = false;
-						hm = false;
-						hl = false;
-						hp = null;
+						dragTimer.Stop();
+						dragTimer.Dispose();
+						autoScrolling = false;
+						openGroupPending = false;
+						autoScrollDown = false;
+						autoScrollUp = false;
+						dragOverGroup = null;
 					}
 					int y2 = GetAutoScrollMode(p.X, p.Y);
 					if (y2 == 2)
 					{
-						if (!gv.Enabled)
+						if (!dragTimer.Enabled)
 						{
 							a((Graphics)null, (ButtonBarItem)null);
-							gv.Interval = 100;
-							hm = true;
-							hj = true;
-							gv.Start();
+							dragTimer.Interval = 100;
+							autoScrollDown = true;
+							autoScrolling = true;
+							dragTimer.Start();
 						}
 					}
 					else if (y2 == 1)
 					{
-						if (!gv.Enabled)
+						if (!dragTimer.Enabled)
 						{
 							a((Graphics)null, (ButtonBarItem)null);
-							gv.Interval = 100;
-							hl = true;
-							hj = true;
-							gv.Start();
+							dragTimer.Interval = 100;
+							autoScrollUp = true;
+							autoScrolling = true;
+							dragTimer.Start();
 						}
 					}
 					else
 					{
-						if (gv.Enabled)
+						if (dragTimer.Enabled)
 						{
-							hj = false;
-							hk = false;
-							hm = false;
-							hl = false;
-							gv.Stop();
-							gv.Dispose();
+							autoScrolling = false;
+							openGroupPending = false;
+							autoScrollDown = false;
+							autoScrollUp = false;
+							dragTimer.Stop();
+							dragTimer.Dispose();
 						}
 					}
 

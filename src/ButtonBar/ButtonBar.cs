@@ -188,10 +188,10 @@ namespace Janus.Windows.ButtonBar
         private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
-            gv = new Timer(components);
+            dragTimer = new Timer(components);
             themeImages = new ImageList(components);
             editBox = new TextBox();
-            gv.Tick += new EventHandler(OnTimerTick);
+            dragTimer.Tick += new EventHandler(OnTimerTick);
             themeImages.ColorDepth = ColorDepth.Depth8Bit;
             themeImages.ImageSize = new Size(15, 15);
             themeImages.TransparentColor = Color.Magenta;
@@ -208,40 +208,40 @@ namespace Janus.Windows.ButtonBar
 
         private void OnTimerTick(object sender, EventArgs args)
         {
-            if (hj)
+            if (autoScrolling)
             {
                 a((Graphics)null, (ButtonBarItem)null);
-                if (hl)
+                if (autoScrollUp)
                 {
                     ScrollUp();
                 }
-                else if (hm)
+                else if (autoScrollDown)
                 {
                     ScrollDown();
                 }
                 return;
             }
-            else if (hk && hp.Enabled)
+            else if (openGroupPending && dragOverGroup.Enabled)
             {
-                gv.Start();
+                dragTimer.Start();
                 topItem = null;
                 SelectItem(null);
                 if (!hx && itemsArea.Height > 0 && itemsArea.Width > 0 && ((int)(unfoldEffect)) == 0)
                 {
-                    ScrollToGroup(hp);
+                    ScrollToGroup(dragOverGroup);
                 }
                 else
                 {
-                    SelectedGroup = hp;
+                    SelectedGroup = dragOverGroup;
                 }
                 base.Update();
-                gv.Stop();
-                gv.Dispose();
-                hk = false;
-                hp = null;
+                dragTimer.Stop();
+                dragTimer.Dispose();
+                openGroupPending = false;
+                dragOverGroup = null;
                 ii = -1;
-                gv.Stop();
-                gv.Dispose();
+                dragTimer.Stop();
+                dragTimer.Dispose();
             }
         }
 

@@ -19,7 +19,7 @@ namespace Janus.Windows.ButtonBar {
         public const int AlphaEmpty = -1;
 
         private IContainer components;
-        private System.Windows.Forms.Timer gv;
+        private System.Windows.Forms.Timer dragTimer;
         internal ScrollButton scrollBackButton;
         private ImageList themeImages;
         private System.Windows.Forms.TextBox editBox;
@@ -28,7 +28,7 @@ namespace Janus.Windows.ButtonBar {
         private bool initializing;
         private ButtonBarLayoutCollection layouts;
         private ButtonBarLayout appliedLayout;
-        private ButtonBarGroup hp;
+        private ButtonBarGroup dragOverGroup;
         private ImageList smallImageList;
         private ScrollLocation scrollLocation;
         private ImageList largeImageList;
@@ -60,9 +60,9 @@ namespace Janus.Windows.ButtonBar {
         private UnfoldEffect unfoldEffect = UnfoldEffect.Slide;
         private ButtonBarLayout currentLayout = null;
         private bool layoutDirty = false;
-        private bool hk = false;
+        private bool openGroupPending = false;
         private bool capturing = false;
-        private bool hj = false;
+        private bool autoScrolling = false;
         private DragStyle dragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
         private bool keepSelection = true;
         internal Rectangle dropLineBounds = Rectangle.Empty;
@@ -78,8 +78,8 @@ namespace Janus.Windows.ButtonBar {
         private int hotIndex = -1;
         private int pressedIndex = -1;
         private Brush backgroundBrush = null;
-        private bool hl = false;
-        private bool hm = false;
+        private bool autoScrollUp = false;
+        private bool autoScrollDown = false;
         private ToolTip im = null;
         private bool editing = false;
         private bool focusPending = false;
