@@ -422,20 +422,20 @@ namespace Janus.Windows.ButtonBar
 					if (ji != null)
 					{
 						bool b = AllowDrop;
-						JNSN.a(this, true);
+						ButtonBarHelper.SetAllowDrop(this, true);
 						this.DoDragDrop(ji, DragDropEffects.All);
 						this.ClearIndicators();
-						JNSN.a(this, b);
+						ButtonBarHelper.SetAllowDrop(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
 					}
 					else if (jn != null && allowGroupDrag)
 					{
 						bool b = AllowDrop;
-						JNSN.a(this, true);
+						ButtonBarHelper.SetAllowDrop(this, true);
 						this.DoDragDrop(jn, DragDropEffects.All);
 						this.ClearIndicators();
-						JNSN.a(this, b);
+						ButtonBarHelper.SetAllowDrop(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
 					}
@@ -558,7 +558,7 @@ namespace Janus.Windows.ButtonBar
 			this.editBox.SelectionStart = item.Text.Length;
 			this.editBox.ScrollToCaret();
 			Controls.Add(this.editBox);
-			JNSN.a(this.editBox);
+			ButtonBarHelper.FocusControl(this.editBox);
 		}
 
 		/// <summary>
@@ -586,7 +586,7 @@ namespace Janus.Windows.ButtonBar
 			this.editBox.SelectionStart = group.Text.Length;
 			this.editBox.ScrollToCaret();
 			Controls.Add(this.editBox);
-			JNSN.a(this.editBox);
+			ButtonBarHelper.FocusControl(this.editBox);
 		}
 		
 		protected override void OnLeave(EventArgs e)
@@ -721,7 +721,7 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
-			JNSN.a(this);
+			ButtonBarHelper.FocusControl(this);
 			TextBoxDone();
 			mouseDownPoint = Cursor.Position;
 			if (e.Button == MouseButtons.Left)

@@ -153,7 +153,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				// Disabled text is drawn once in GrayText with a fresh brush, which is then
 				// disposed, and jx is cleared.
-				jx = JNSN.GetBrush(SystemColors.GrayText, lf, alpha);
+				jx = ButtonBarHelper.GetBrush(SystemColors.GrayText, lf, alpha);
 
 				if (jx != null)
 				{
@@ -171,8 +171,8 @@ namespace Janus.Windows.ButtonBar
 			if (this.jz != color ||
 				this.jx == null)
 			{
-				this.jy = JNSN.GetBrush(System.Windows.Forms.ControlPaint.LightLight(color), lf, alpha);
-				this.jx = JNSN.GetBrush(System.Windows.Forms.ControlPaint.Dark(color, 0f), lf, this.AlphaMode);
+				this.jy = ButtonBarHelper.GetBrush(System.Windows.Forms.ControlPaint.LightLight(color), lf, alpha);
+				this.jx = ButtonBarHelper.GetBrush(System.Windows.Forms.ControlPaint.Dark(color, 0f), lf, this.AlphaMode);
 				this.jz = color;
 			}
 

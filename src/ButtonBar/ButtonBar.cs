@@ -126,10 +126,10 @@ namespace Janus.Windows.ButtonBar
         private void InitializeButtonBar()
         {
             themeImages.Images.Clear();
-            Image firstImage = JNSN.a(global::b.a(""));
-            Image secondImage = JNSN.a(global::b.a("\u000F*t87*"));
-            Image thirdImage = JNSN.a(global::b.a("\u0016?<.t87*"));
-            Image fourthImage = JNSN.a(global::b.a(""));
+            Image firstImage = ButtonBarHelper.LoadImage(global::b.a(""));
+            Image secondImage = ButtonBarHelper.LoadImage(global::b.a("\u000F*t87*"));
+            Image thirdImage = ButtonBarHelper.LoadImage(global::b.a("\u0016?<.t87*"));
+            Image fourthImage = ButtonBarHelper.LoadImage(global::b.a(""));
             if (((Image)firstImage) != null)
             {
                 themeImages.Images.Add(firstImage);

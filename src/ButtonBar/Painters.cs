@@ -315,12 +315,12 @@ namespace Janus.Windows.ButtonBar
     /// <summary>
     /// Helpers of the control: its art, brushes with alpha, focus and drop.
     /// </summary>
-    internal class JNSN
+    internal class ButtonBarHelper
     {
         // The bitmap of the art under the name; a blank placeholder where the art is missing.
-        internal static Image a(string name)
+        internal static Image LoadImage(string name)
         {
-            Assembly assembly = typeof(JNSN).Assembly;
+            Assembly assembly = typeof(ButtonBarHelper).Assembly;
             System.IO.Stream stream = name.Length == 0 ? null : assembly.GetManifestResourceStream(name);
             if (stream != null)
             {
@@ -343,12 +343,12 @@ namespace Janus.Windows.ButtonBar
             return new SolidBrush(color);
         }
 
-        internal static void a(Control control, bool allowDrop)
+        internal static void SetAllowDrop(Control control, bool allowDrop)
         {
             control.AllowDrop = allowDrop;
         }
 
-        internal static void a(Control control)
+        internal static void FocusControl(Control control)
         {
             control.Focus();
         }
