@@ -336,31 +336,31 @@ namespace Janus.Windows.ExplorerBar
 			}
 				
 			// Scrolls up in 8-pixel steps, the same unit vScroll_Scroll uses. A header 20 pixels
-			// above clientRectangle.Top takes 3 steps (24 pixels), so yz drops by 3. The top check wins over
+			// above clientRectangle.Top takes 3 steps (24 pixels), so scrollPosition drops by 3. The top check wins over
 			// the bottom check when both apply.
-			if (group.c().Y < clientRectangle.Top && yz > 0) 
+			if (group.c().Y < clientRectangle.Top && scrollPosition > 0) 
 			{
 				int top = group.c().Y;
 				// find how many pixels must be scrolled
-				int bounds = yz;
-				while (top < clientRectangle.Top  || yz == 0)
+				int bounds = scrollPosition;
+				while (top < clientRectangle.Top  || scrollPosition == 0)
 				{
 					top+= 8;
 					bounds--;
 				}
 
 				// set bounds
-				yz = bounds;
+				scrollPosition = bounds;
 				//Update bounds and repaint control
 				clearListBox();
 			} 
 			else if(b.Bottom > clientRectangle.Bottom)
 			{
 				// Scrolls down the same way: a bottom edge 10 pixels past clientRectangle.Bottom takes 2 steps,
-				// so yz grows by 2.
+				// so scrollPosition grows by 2.
 				int bottom = b.Bottom;
 				// find how many pixels must be scrolled
-				int bounds = yz;
+				int bounds = scrollPosition;
 				while (bottom > clientRectangle.Bottom && bounds < verticalScrollBar.Maximum) 
 				{
 					bottom -= 8;
@@ -368,7 +368,7 @@ namespace Janus.Windows.ExplorerBar
 				}
 
 				// set bounds
-				yz = bounds;
+				scrollPosition = bounds;
 				//Update bounds and repaint control
 				clearListBox();
 			}
@@ -389,19 +389,19 @@ namespace Janus.Windows.ExplorerBar
                 Update();
             }
 
-			if (item.Bounds.Y < clientRectangle.Top && yz > 0) 
+			if (item.Bounds.Y < clientRectangle.Top && scrollPosition > 0) 
 			{
 				int top = item.Bounds.Y;
 				// find how many pixels must be scrolled
-				int value = yz;
-				while (top < clientRectangle.Top || yz == 0)
+				int value = scrollPosition;
+				while (top < clientRectangle.Top || scrollPosition == 0)
 				{
 					top+= 8;
 					value--;
 				}
 
 				// set bounds
-				yz = value;
+				scrollPosition = value;
 				//Update bounds and repaint control
 				clearListBox();
 			} 
@@ -409,7 +409,7 @@ namespace Janus.Windows.ExplorerBar
 			{
 				int bottom = item.Bounds.Bottom;
 				// find how many pixels must be scrolled
-				int value = yz;
+				int value = scrollPosition;
 				while (bottom > clientRectangle.Bottom && value < verticalScrollBar.Maximum) 
 				{
 					bottom-= 8;
@@ -417,7 +417,7 @@ namespace Janus.Windows.ExplorerBar
 				}
 
 				// set bounds
-				yz = value;
+				scrollPosition = value;
 				//Update bounds and repaint control
 				clearListBox();
 			}
@@ -471,11 +471,11 @@ namespace Janus.Windows.ExplorerBar
 
 		private void vScroll_Scroll(object sender, System.EventArgs e)
 		{
-			// One unit of verticalScrollBar.Value is 8 pixels. Going from yz = 3 to a value of 5 gives delta =
+			// One unit of verticalScrollBar.Value is 8 pixels. Going from scrollPosition = 3 to a value of 5 gives delta =
 			// -16, so every visible header, panel and item moves up 16 pixels. delta must be
-			// computed before yz is overwritten.
-			int delta = (yz - verticalScrollBar.Value) * 8;
-			yz = verticalScrollBar.Value;
+			// computed before scrollPosition is overwritten.
+			int delta = (scrollPosition - verticalScrollBar.Value) * 8;
+			scrollPosition = verticalScrollBar.Value;
 			foreach (ExplorerBarGroup group in Groups)
 			{
 				if (group.Visible)

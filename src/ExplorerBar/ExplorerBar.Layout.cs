@@ -54,10 +54,10 @@ namespace Janus.Windows.ExplorerBar
             ExplorerBarFormatStyle itemsStyle = groupsStyle.Merge(this.itemsFormatStyle);
             this.yt = false;
             int[] columnBottoms = new int[columns];
-            // yz is the value handed to SetScrollRange, counted in 8-pixel rows, so every group is
-            // shifted up by yz*8 pixels. Lines 342 and 660 add this back to get an unscrolled
+            // scrollPosition is the value handed to SetScrollRange, counted in 8-pixel rows, so every group is
+            // shifted up by scrollPosition*8 pixels. Lines 342 and 660 add this back to get an unscrolled
             // content height.
-            int top = this.clientRectangle.Top + this.ys - this.yz * 8;
+            int top = this.clientRectangle.Top + this.ys - this.scrollPosition * 8;
             for (int i = 0; i < columns; i++)
             {
                 columnBottoms[i] = top;
@@ -371,11 +371,11 @@ namespace Janus.Windows.ExplorerBar
             this.xv = 30;
             groupsStyle.Dispose();
             this.xu = true;
-            // A yp gap follows every group, so the one after the last group is removed. The yz*8
+            // A yp gap follows every group, so the one after the last group is removed. The scrollPosition*8
             // scroll shift is then added back, so yv does not depend on the current scroll
             // position.
             bottom -= this.yp;
-            bottom += this.yz * 8;
+            bottom += this.scrollPosition * 8;
             this.yv = bottom;
             // The bottom is never below the area's bottom, so short content never yields a scroll
             // range smaller than one page.
@@ -392,7 +392,7 @@ namespace Janus.Windows.ExplorerBar
             {
                 lastRow++;
             }
-            this.SetScrollRange(0, lastRow, visibleRows, this.yz);
+            this.SetScrollRange(0, lastRow, visibleRows, this.scrollPosition);
             if (visibleRows >= lastRow)
             {
                 this.verticalScrollBar.Enabled = false;
@@ -403,7 +403,7 @@ namespace Janus.Windows.ExplorerBar
             }
             if (this.yy == VerticalScrollBar.Never)
             {
-                this.yz = 0;
+                this.scrollPosition = 0;
                 if (this.verticalScrollBar.Visible)
                 {
                     this.verticalScrollBar.Visible = false;
@@ -416,7 +416,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else if (!this.verticalScrollBar.Enabled && this.yy == VerticalScrollBar.Auto)
             {
-                this.yz = 0;
+                this.scrollPosition = 0;
                 if (this.verticalScrollBar.Visible)
                 {
                     this.verticalScrollBar.Visible = false;
@@ -497,9 +497,9 @@ namespace Janus.Windows.ExplorerBar
             {
                 this.verticalScrollBar.SetBounds(this.clientRectangle.Left, this.clientRectangle.Top, scrollBarWidth, this.clientRectangle.Height);
             }
-            // yz is the scroll value in 8-pixel rows, so layout starts yz*8 pixels above the top
+            // scrollPosition is the scroll value in 8-pixel rows, so layout starts scrollPosition*8 pixels above the top
             // and scrolled-off groups get negative coordinates.
-            int top = this.clientRectangle.Top + this.ys - this.yz * 8;
+            int top = this.clientRectangle.Top + this.ys - this.scrollPosition * 8;
             int left = this.clientRectangle.Left + this.yq;
             int width = 0;
             if (this.verticalScrollBar.Visible)
@@ -720,7 +720,7 @@ namespace Janus.Windows.ExplorerBar
             groupsStyle.Dispose();
             this.xu = true;
             top -= this.yp;
-            top += this.yz * 8;
+            top += this.scrollPosition * 8;
             this.yv = top;
             if (top < this.clientRectangle.Bottom)
             {
@@ -735,7 +735,7 @@ namespace Janus.Windows.ExplorerBar
             {
                 lastRow++;
             }
-            this.SetScrollRange(0, lastRow, visibleRows, this.yz);
+            this.SetScrollRange(0, lastRow, visibleRows, this.scrollPosition);
             if (visibleRows >= lastRow)
             {
                 this.verticalScrollBar.Enabled = false;
@@ -746,7 +746,7 @@ namespace Janus.Windows.ExplorerBar
             }
             if (this.yy == VerticalScrollBar.Never)
             {
-                this.yz = 0;
+                this.scrollPosition = 0;
                 if (this.verticalScrollBar.Visible)
                 {
                     this.verticalScrollBar.Visible = false;
@@ -759,7 +759,7 @@ namespace Janus.Windows.ExplorerBar
             }
             else if (!this.verticalScrollBar.Enabled && this.yy == VerticalScrollBar.Auto)
             {
-                this.yz = 0;
+                this.scrollPosition = 0;
                 if (this.verticalScrollBar.Visible)
                 {
                     this.verticalScrollBar.Visible = false;

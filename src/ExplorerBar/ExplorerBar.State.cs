@@ -100,7 +100,7 @@ namespace Janus.Windows.ExplorerBar
 		private bool yx;
 		private VerticalScrollBar yy = VerticalScrollBar.Auto;
 		/// <summary>Scroll position in rows of 8 pixels.</summary>
-		private int yz;
+		private int scrollPosition;
 		/// <summary>Whether a group spans columns.</summary>
 		private bool zc;
 		/// <summary>Whether the slide effect runs.</summary>
@@ -306,7 +306,7 @@ namespace Janus.Windows.ExplorerBar
 			this.HoveringItem_Set(null);
 			this.SelectedGroupField_Set(null);
 			this.SelectedItem = null;
-			this.yz = 0;
+			this.scrollPosition = 0;
 			this.xp.Clear();
 			reader.DeserializeObject("Groups", this.xp);
 			this.clearListBox();
