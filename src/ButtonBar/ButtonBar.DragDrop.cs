@@ -770,7 +770,7 @@ namespace Janus.Windows.ButtonBar
 							return item.SmallImageDisabledIndex;
 						}
 					}
-					else if (item.ox == Janus.Windows.ButtonBar.ItemState.Focus || item.ox == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
+					else if (item.state == Janus.Windows.ButtonBar.ItemState.Focus || item.state == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 					{
 						if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 						{
@@ -845,7 +845,7 @@ namespace Janus.Windows.ButtonBar
 						return this.smallImageList.Images[item.SmallImageDisabledIndex];
 					}
 				}
-				else if (item.ox == Janus.Windows.ButtonBar.ItemState.Focus || item.ox == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
+				else if (item.state == Janus.Windows.ButtonBar.ItemState.Focus || item.state == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 				{
 					if (this.selectedGroup.View == Janus.Windows.ButtonBar.ButtonBarView.LargeIcons)
 					{
@@ -1200,7 +1200,7 @@ namespace Janus.Windows.ButtonBar
 			this.ji = null;
 			if (this.jo != null && !this.keepSelection)
 			{
-				this.jo.ox = Janus.Windows.ButtonBar.ItemState.Normal;
+				this.jo.state = Janus.Windows.ButtonBar.ItemState.Normal;
 			}
 
 			this.Invalidate();

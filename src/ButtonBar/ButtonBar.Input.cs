@@ -286,9 +286,9 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (ji != jo || !keepSelection)
 				{
-					ji.ox = ItemState.Normal;
+					ji.state = ItemState.Normal;
 				}
-				ix = null;
+				pressedItem = null;
 				return;
 			}
 			else
@@ -732,8 +732,8 @@ namespace Janus.Windows.ButtonBar
 					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
 					{
 						SelectItem(null);
-						clickedItem.ox = ItemState.SelectedFocus;
-						ix = clickedItem;
+						clickedItem.state = ItemState.SelectedFocus;
+						pressedItem = clickedItem;
 						SelectItem(clickedItem);
 						ji = clickedItem;
 					}
@@ -815,26 +815,26 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
 				if (clickedItem != null)
 				{
-					if (clickedItem == ix)
+					if (clickedItem == pressedItem)
 					{
 						ItemEventArgs ea = new ItemEventArgs(clickedItem);
 						SelectedItem = clickedItem;
-						ix = null;
+						pressedItem = null;
 						OnItemClick(ea);
 						Invalidate();
 					}
-					else if (ix != null)
+					else if (pressedItem != null)
 					{
-						ix.ox = ItemState.Normal;
-						InvalidateItemImage(ix);
-						ix = null;
+						pressedItem.state = ItemState.Normal;
+						InvalidateItemImage(pressedItem);
+						pressedItem = null;
 					}
 				}
-				else if (ix != null)
+				else if (pressedItem != null)
 				{
-					ix.ox = ItemState.Normal;
-					InvalidateItemImage(ix);
-					ix = null;
+					pressedItem.state = ItemState.Normal;
+					InvalidateItemImage(pressedItem);
+					pressedItem = null;
 				}
 			}
 			else
@@ -869,7 +869,7 @@ namespace Janus.Windows.ButtonBar
         
 			jn = null;
 			ji = null;
-			if (jo != null && jo.ox != ItemState.Normal && !keepSelection)
+			if (jo != null && jo.state != ItemState.Normal && !keepSelection)
 			{
 				SelectItem(jo);
 				SelectItem(null);
@@ -1044,7 +1044,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (value != null)
 						{
-							value.ox = ItemState.Normal;
+							value.state = ItemState.Normal;
 							value.a(false);
 						}
 						Invalidate(); // to undo the "focus" visual change
@@ -1053,7 +1053,7 @@ namespace Janus.Windows.ButtonBar
 
 					if (jo != null)
 					{
-						jo.ox = ItemState.Normal;
+						jo.state = ItemState.Normal;
 						jo.a(false);
 						Invalidate(System.Drawing.Rectangle.Inflate(jo.Bounds, 4, 4));
 						Update();
@@ -1078,7 +1078,7 @@ namespace Janus.Windows.ButtonBar
 						}
 						if (keepSelection)
 						{
-							jo.ox = ItemState.Selected;
+							jo.state = ItemState.Selected;
 						}
 						EnsureVisible(jo);
 					}

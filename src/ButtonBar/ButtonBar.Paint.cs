@@ -327,15 +327,15 @@ namespace Janus.Windows.ButtonBar
 					// Item layers go in this order: the RefreshPaintStyle() result, itemsFormatStyle, the
 					// group's ItemsFormatStyle, the item's FormatStyle, then selectedItemFormatStyle for Selected, hoverItemFormatStyle
 					// for Focus, and selectedItemFormatStyle followed by hoverItemFormatStyle for SelectedFocus.
-					if (item.ox == ItemState.Selected)
+					if (item.state == ItemState.Selected)
 					{
 						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
 					}
-					else if (item.ox == ItemState.Focus)
+					else if (item.state == ItemState.Focus)
 					{
 						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);
 					}
-					else if (item.ox == ItemState.SelectedFocus)
+					else if (item.state == ItemState.SelectedFocus)
 					{
 						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
 						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);

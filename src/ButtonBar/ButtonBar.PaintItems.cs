@@ -761,20 +761,20 @@ namespace Janus.Windows.ButtonBar
 			
 			ButtonBarFormatStyle style = formatStyle;
 			
-			if( item.ox == ItemState.Selected && active)
+			if( item.state == ItemState.Selected && active)
 			{
 				style = formatStyle.Combine(selectedItemFormatStyle);
 				drawDown = true;
 
 				doDrawPicture = true;
 			}
-			else if( item.ox == ItemState.Focus && active)
+			else if( item.state == ItemState.Focus && active)
 			{
 				style = formatStyle.Combine(hoverItemFormatStyle);
 				
 				doDrawText = true;
 			}
-			else if( item.ox == ItemState.SelectedFocus)
+			else if( item.state == ItemState.SelectedFocus)
 				if( active)
 				{
 					ButtonBarFormatStyle temp1 = formatStyle.Combine(selectedItemFormatStyle);
@@ -1004,7 +1004,7 @@ namespace Janus.Windows.ButtonBar
 			
 			ButtonBarFormatStyle style = formatStyle;
 			
-			if( item.ox == ItemState.Selected)
+			if( item.state == ItemState.Selected)
 			{
 				style = formatStyle.Combine(selectedItemFormatStyle);
 				drawDown = true;
@@ -1014,13 +1014,13 @@ namespace Janus.Windows.ButtonBar
 				doDrawPicture = true;
 				drawDown = true;
 			}
-			else if( item.ox == ItemState.Focus)
+			else if( item.state == ItemState.Focus)
 			{
 				style = formatStyle.Combine(hoverItemFormatStyle);
 				
 				drawUp = true;
 			}
-			else if( item.ox == ItemState.SelectedFocus)
+			else if( item.state == ItemState.SelectedFocus)
 			{
 				ButtonBarFormatStyle style1 = formatStyle.Combine(selectedItemFormatStyle);
 				

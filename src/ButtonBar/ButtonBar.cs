@@ -507,11 +507,11 @@ namespace Janus.Windows.ButtonBar
                     {
                         if (value == false)
                         {
-                            jo.ox = ItemState.Normal;
+                            jo.state = ItemState.Normal;
                         }
                         else
                         {
-                            jo.ox = ItemState.Selected;
+                            jo.state = ItemState.Selected;
                         }
                     }
                     this.Invalidate();

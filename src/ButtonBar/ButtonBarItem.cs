@@ -14,7 +14,7 @@ namespace Janus.Windows.ButtonBar
     {
         internal ButtonBarItemCollection oa;
         internal int od = -1;
-        internal ItemState ox = ItemState.Normal;
+        internal ItemState state = ItemState.Normal;
         private bool selected;
         private Rectangle bounds = Rectangle.Empty;
         private Rectangle textBounds = Rectangle.Empty;

@@ -22,13 +22,13 @@ namespace Janus.Windows.ButtonBar
             }
             if (ht != null)
             {
-                ht.ox = (ht == jo && keepSelection) ? ItemState.Selected : ItemState.Normal;
+                ht.state = (ht == jo && keepSelection) ? ItemState.Selected : ItemState.Normal;
                 Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
             }
             ht = item;
             if (ht != null)
             {
-                ht.ox = (ht == jo && keepSelection) ? ItemState.SelectedFocus : ItemState.Focus;
+                ht.state = (ht == jo && keepSelection) ? ItemState.SelectedFocus : ItemState.Focus;
                 Invalidate(Rectangle.Inflate(ht.GetBounds(), 4, 4));
             }
         }

@@ -40,7 +40,7 @@ namespace Janus.Windows.ButtonBar {
         private bool mouseDown;
         private bool mouseInside;
         private ButtonBarItem hotItem;
-        internal ButtonBarItem ix;
+        internal ButtonBarItem pressedItem;
         private ButtonBarItem lastHotItem;
         private ButtonBarGroup jm;
         private ButtonBarGroup jn;
