@@ -433,10 +433,10 @@ namespace Janus.Windows.ButtonBar
 						int sourceIndex = this.ji.od;
 						int topIndex = this.topItem.od;
 						int targetIndex = target.od;
-						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.oa.a();
+						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.collection.GetGroup();
 						if (targetIndex > sourceIndex)
 						{
-							if (adjustIndex && (object)target.oa.a() == (object)sourceGroup)
+							if (adjustIndex && (object)target.collection.GetGroup() == (object)sourceGroup)
 							{
 								// Moving an item down within one group: removing it first shifts
 								// the target up by one. Example: source 1, target 4; after removal
@@ -529,7 +529,7 @@ namespace Janus.Windows.ButtonBar
 						// Dropped on empty space in itemsArea: the item is appended to the end of selectedGroup and
 						// topItem is cleared.
 						this.topItem = null;
-						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.oa.a();
+						Janus.Windows.ButtonBar.ButtonBarGroup sourceGroup = this.ji.collection.GetGroup();
 						sourceGroup.Items.Remove(this.ji);
 						this.selectedGroup.Items.Add(this.ji);
 					}
@@ -546,7 +546,7 @@ namespace Janus.Windows.ButtonBar
 				if (targetGroup != null)
 				{
 					bool wasSelected = false;
-					int targetIndex = targetGroup.mu;
+					int targetIndex = targetGroup.index;
 					if (this.jn.Selected)
 					{
 						wasSelected = true;
@@ -1115,7 +1115,7 @@ namespace Janus.Windows.ButtonBar
 			}
 			else
 			{
-				this.ii = group.mu;
+				this.ii = group.index;
 				this.a(graphics, group.Bounds);
 			}
 

@@ -49,7 +49,7 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (groupAtPoint != selectedGroup && groupAtPoint != null)
 					{
-						if (ii != groupAtPoint.mu)
+						if (ii != groupAtPoint.index)
 						{
 							a(g, groupAtPoint);
 						}
@@ -61,7 +61,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else if (jn != null && jn != groupAtPoint && groupAtPoint != null)
 				{
-					if(groupAtPoint.mu != ii)
+					if(groupAtPoint.index != ii)
 					{
 						a(g, groupAtPoint);
 					}
@@ -158,7 +158,7 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					Graphics g = CreateGraphics();
-					if (ii != selectedGroup.mu)
+					if (ii != selectedGroup.index)
 					{
 						a(g, selectedGroup);
 					}
@@ -182,7 +182,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							int newInsertionPoint = hoverItem.od;
 							if (newInsertionPoint != ji.od + 1 ||
-								selectedGroup != ji.oa.a())
+								selectedGroup != ji.collection.GetGroup())
 							{
 								if (hoverItem == lastItemMatch)
 								{
@@ -483,12 +483,12 @@ namespace Janus.Windows.ButtonBar
 					if (hoverGroup != null && (e.Button != MouseButtons.Left || hoverGroup == jn) && hoverGroup.Enabled)
 					{
 						SetCurrentCursor(hoverGroup.Cursor);
-						if (hoverGroup.ToolTipText != string.Empty && iu != hoverGroup.mu)
+						if (hoverGroup.ToolTipText != string.Empty && iu != hoverGroup.index)
 						{
-							iu = hoverGroup.mu;
+							iu = hoverGroup.index;
 							AssignHoverTip(hoverGroup.ToolTipText);
 						}
-						else if (iu != hoverGroup.mu && im != null)
+						else if (iu != hoverGroup.index && im != null)
 						{
 							im.Dispose();
 							im = null;
@@ -1071,9 +1071,9 @@ namespace Janus.Windows.ButtonBar
 
 					if (jo != null)
 					{
-						if (jo.oa.a() != selectedGroup)
+						if (jo.collection.GetGroup() != selectedGroup)
 						{
-							SelectedGroup = jo.oa.a();
+							SelectedGroup = jo.collection.GetGroup();
 							this.Update();
 						}
 						if (keepSelection)

@@ -637,7 +637,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (jw == ButtonBarOrientation.Vertical)
 				{
-					if ((group.mu == 0) &&
+					if ((group.index == 0) &&
 						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Top;
@@ -677,7 +677,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					if (group.mu == 0 &&
+					if (group.index == 0 &&
 						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Left;

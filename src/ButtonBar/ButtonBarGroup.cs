@@ -13,7 +13,7 @@ namespace Janus.Windows.ButtonBar
     public class ButtonBarGroup : Component, IJanusXmlLayoutsSupport
     {
         internal ButtonBar owner;
-        internal int mu = -1;
+        internal int index = -1;
         internal ItemState nb = ItemState.Normal;
         internal bool no;
         private bool selected;
@@ -95,7 +95,7 @@ namespace Janus.Windows.ButtonBar
         [Browsable(false)]
         public int Index
         {
-            get { return mu; }
+            get { return index; }
         }
 
         [DefaultValue("")]

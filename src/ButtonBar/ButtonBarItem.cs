@@ -12,7 +12,7 @@ namespace Janus.Windows.ButtonBar
     [ToolboxItem(false), DesignTimeVisible(false)]
     public class ButtonBarItem : Component, IJanusXmlLayoutsSupport
     {
-        internal ButtonBarItemCollection oa;
+        internal ButtonBarItemCollection collection;
         internal int od = -1;
         internal ItemState state = ItemState.Normal;
         private bool selected;
@@ -54,7 +54,7 @@ namespace Janus.Windows.ButtonBar
         [Browsable(false)]
         public ButtonBarGroup Group
         {
-            get { return oa == null ? null : oa.a(); }
+            get { return collection == null ? null : collection.GetGroup(); }
         }
 
         [Browsable(false)]

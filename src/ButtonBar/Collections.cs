@@ -44,7 +44,7 @@ namespace Janus.Windows.ButtonBar
         {
             for (int i = 0; i < InnerList.Count; i++)
             {
-                ((ButtonBarGroup)InnerList[i]).mu = i;
+                ((ButtonBarGroup)InnerList[i]).index = i;
             }
         }
 
@@ -158,7 +158,7 @@ namespace Janus.Windows.ButtonBar
             this.group = group;
         }
 
-        internal ButtonBarGroup a()
+        internal ButtonBarGroup GetGroup()
         {
             return group;
         }
@@ -197,7 +197,7 @@ namespace Janus.Windows.ButtonBar
 
         protected override void OnInsertComplete(int index, object value)
         {
-            ((ButtonBarItem)value).oa = this;
+            ((ButtonBarItem)value).collection = this;
             Changed();
         }
 
@@ -208,7 +208,7 @@ namespace Janus.Windows.ButtonBar
             {
                 group.owner.SelectedItem = null;
             }
-            item.oa = null;
+            item.collection = null;
             Changed();
         }
 
@@ -216,7 +216,7 @@ namespace Janus.Windows.ButtonBar
         {
             foreach (ButtonBarItem item in InnerList)
             {
-                item.oa = null;
+                item.collection = null;
             }
         }
 
