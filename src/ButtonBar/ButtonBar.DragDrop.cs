@@ -670,7 +670,7 @@ namespace Janus.Windows.ButtonBar
 								return group.DisabledImageIndex;
 							}
 						}
-						else if (group.nb == Janus.Windows.ButtonBar.ItemState.Focus || group.nb == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
+						else if (group.state == Janus.Windows.ButtonBar.ItemState.Focus || group.state == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 						{
 							if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.smallImageList.Images.Count)
 							{
@@ -720,7 +720,7 @@ namespace Janus.Windows.ButtonBar
 							return this.smallImageList.Images[group.DisabledImageIndex];
 						}
 					}
-					else if (group.nb == Janus.Windows.ButtonBar.ItemState.Focus || group.nb == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
+					else if (group.state == Janus.Windows.ButtonBar.ItemState.Focus || group.state == Janus.Windows.ButtonBar.ItemState.SelectedFocus)
 					{
 						if (group.FocusImageIndex >= 0 && group.FocusImageIndex < this.smallImageList.Images.Count)
 						{

@@ -743,7 +743,7 @@ namespace Janus.Windows.ButtonBar
 					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
 					if (hoverGroup != null && hoverGroup.Enabled)
 					{
-						hoverGroup.nb = ItemState.Selected;
+						hoverGroup.state = ItemState.Selected;
 						jm = hoverGroup;
 						Invalidate(hoverGroup.Bounds);
 						ji = null;
@@ -842,11 +842,11 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarGroup mouseUpGroup = GroupAt(e.X, e.Y);
 				if (mouseUpGroup != null)
 				{
-					if (mouseUpGroup.nb == ItemState.Selected)
+					if (mouseUpGroup.state == ItemState.Selected)
 					{
 						GroupEventArgs ea = new GroupEventArgs(mouseUpGroup);
 						OnGroupClick(ea);
-						mouseUpGroup.nb = ItemState.Normal;
+						mouseUpGroup.state = ItemState.Normal;
 						Invalidate(mouseUpGroup.Bounds);
 						Update();
 						if (mouseUpGroup != this.SelectedGroup)
@@ -1003,15 +1003,15 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (jm != null)
 					{
-						jm.nb = ItemState.Normal;
+						jm.state = ItemState.Normal;
 						Invalidate(jm.Bounds);
 					}
 					jm = value;
 					if (jm != null)
 					{
-						if (jm.nb != ItemState.Selected)
+						if (jm.state != ItemState.Selected)
 						{
-							jm.nb = ItemState.Focus;
+							jm.state = ItemState.Focus;
 						}
 
 						Invalidate(jm.Bounds);

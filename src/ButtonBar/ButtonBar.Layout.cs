@@ -156,7 +156,7 @@ namespace Janus.Windows.ButtonBar
         private int GetHorizontalGroupHeaderHeight(Graphics g, ButtonBarGroup group, ButtonBarFormatStyle barStyle)
         {
             ButtonBarFormatStyle style = barStyle.Combine(group.FormatStyle);
-            if ((group.nb & ItemState.Focus) != 0)
+            if ((group.state & ItemState.Focus) != 0)
                 style = style.Combine(le);
             Font font = style.GetFont(Font);
             int height = (int) font.GetHeight(g);

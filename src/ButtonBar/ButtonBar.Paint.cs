@@ -291,8 +291,8 @@ namespace Janus.Windows.ButtonBar
 				// The focus layer le is added only when both the control and the group are
 				// enabled, so a disabled group under the mouse keeps its normal style.
 				bool enabled = Enabled && g.Enabled;
-				if (g.nb == ItemState.Focus ||
-					g.nb == ItemState.SelectedFocus)
+				if (g.state == ItemState.Focus ||
+					g.state == ItemState.SelectedFocus)
 				{
 					if (enabled)
 					{
@@ -597,7 +597,7 @@ namespace Janus.Windows.ButtonBar
 			ButtonBarFormatStyle stateStyle = groupStyle;
 			Rectangle actualTextBounds = Rectangle.Empty;
 			
-			if (group.nb == ItemState.Focus)
+			if (group.state == ItemState.Focus)
 			{
 				paintStateFocused = true;
 
@@ -609,8 +609,8 @@ namespace Janus.Windows.ButtonBar
 
 				stateStyle = groupStyle.Combine(le);				
 			}
-			else if (group.nb == ItemState.Selected ||
-                     group.nb == ItemState.SelectedFocus)
+			else if (group.state == ItemState.Selected ||
+                     group.state == ItemState.SelectedFocus)
 			{
                 // Office2003 shows a selected header with the focus look and the le layer. Other
                 // styles mark it selected and keep groupStyle.

@@ -14,7 +14,7 @@ namespace Janus.Windows.ButtonBar
     {
         internal ButtonBar owner;
         internal int index = -1;
-        internal ItemState nb = ItemState.Normal;
+        internal ItemState state = ItemState.Normal;
         internal bool no;
         private bool selected;
         private ButtonBarItemCollection items;
