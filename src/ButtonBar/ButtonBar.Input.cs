@@ -32,15 +32,15 @@ namespace Janus.Windows.ButtonBar
 			Point p = new Point(x, y);
 			if (!itemsArea.Contains(p))
 			{
-				if (hj && gv.Enabled)
+				if (autoScrolling && dragTimer.Enabled)
 				{
-					gv.Stop();
-					gv.Dispose();
-					hj = false;
-					hk = false;
-					hm = false;
-					hl = false;
-					hp = null;
+					dragTimer.Stop();
+					dragTimer.Dispose();
+					autoScrolling = false;
+					openGroupPending = false;
+					autoScrollDown = false;
+					autoScrollUp = false;
+					dragOverGroup = null;
 				}
 				ButtonBarGroup groupAtPoint = GroupAt(p.X, p.Y);
 				Graphics g = CreateGraphics();
@@ -49,19 +49,19 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (groupAtPoint != selectedGroup && groupAtPoint != null)
 					{
-						if (ii != groupAtPoint.mu)
+						if (ii != groupAtPoint.index)
 						{
 							a(g, groupAtPoint);
 						}
-						gv.Interval = 400;
-						hp = groupAtPoint;
-						hk = true;
-						gv.Start();
+						dragTimer.Interval = 400;
+						dragOverGroup = groupAtPoint;
+						openGroupPending = true;
+						dragTimer.Start();
 					}
 				}
 				else if (jn != null && jn != groupAtPoint && groupAtPoint != null)
 				{
-					if(groupAtPoint.mu != ii)
+					if(groupAtPoint.index != ii)
 					{
 						a(g, groupAtPoint);
 					}
@@ -77,50 +77,50 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (ji != null && !selectedGroup.Container)
 				{
-					if (gv.Enabled && hk)
+					if (dragTimer.Enabled && openGroupPending)
 					{
 						a((Graphics)null, (ButtonBarItem)null);
-						gv.Stop();
-						gv.Dispose();
-						hj = false;
-						hk = false;
-						hm = false;
-						hl = false;
-						hp = null;
+						dragTimer.Stop();
+						dragTimer.Dispose();
+						autoScrolling = false;
+						openGroupPending = false;
+						autoScrollDown = false;
+						autoScrollUp = false;
+						dragOverGroup = null;
 					}
 					int y2 = GetAutoScrollMode(p.X, p.Y);
 					if (y2 == 2)
 					{
-						if (!gv.Enabled)
+						if (!dragTimer.Enabled)
 						{
 							a((Graphics)null, (ButtonBarItem)null);
-							gv.Interval = 100;
-							hm = true;
-							hj = true;
-							gv.Start();
+							dragTimer.Interval = 100;
+							autoScrollDown = true;
+							autoScrolling = true;
+							dragTimer.Start();
 						}
 					}
 					else if (y2 == 1)
 					{
-						if (!gv.Enabled)
+						if (!dragTimer.Enabled)
 						{
 							a((Graphics)null, (ButtonBarItem)null);
-							gv.Interval = 100;
-							hl = true;
-							hj = true;
-							gv.Start();
+							dragTimer.Interval = 100;
+							autoScrollUp = true;
+							autoScrolling = true;
+							dragTimer.Start();
 						}
 					}
 					else
 					{
-						if (gv.Enabled)
+						if (dragTimer.Enabled)
 						{
-							hj = false;
-							hk = false;
-							hm = false;
-							hl = false;
-							gv.Stop();
-							gv.Dispose();
+							autoScrolling = false;
+							openGroupPending = false;
+							autoScrollDown = false;
+							autoScrollUp = false;
+							dragTimer.Stop();
+							dragTimer.Dispose();
 						}
 					}
 
@@ -158,7 +158,7 @@ namespace Janus.Windows.ButtonBar
 					}
 
 					Graphics g = CreateGraphics();
-					if (ii != selectedGroup.mu)
+					if (ii != selectedGroup.index)
 					{
 						a(g, selectedGroup);
 					}
@@ -182,7 +182,7 @@ namespace Janus.Windows.ButtonBar
 						{
 							int newInsertionPoint = hoverItem.od;
 							if (newInsertionPoint != ji.od + 1 ||
-								selectedGroup != ji.oa.a())
+								selectedGroup != ji.collection.GetGroup())
 							{
 								if (hoverItem == lastItemMatch)
 								{
@@ -233,7 +233,7 @@ namespace Janus.Windows.ButtonBar
 								il = true;
 								a(g, newInsertionPoint);
 							}
-							else if (ic != -1)
+							else if (dropLinePosition != -1)
 							{
 								a(g, -1);
 							}
@@ -286,9 +286,9 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (ji != jo || !keepSelection)
 				{
-					ji.ox = ItemState.Normal;
+					ji.state = ItemState.Normal;
 				}
-				ix = null;
+				pressedItem = null;
 				return;
 			}
 			else
@@ -304,7 +304,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else if (e.EscapePressed)
 				{
-					if (ic != -1)
+					if (dropLinePosition != -1)
 					{
 						a((Graphics)null, -1);
 					}
@@ -422,20 +422,20 @@ namespace Janus.Windows.ButtonBar
 					if (ji != null)
 					{
 						bool b = AllowDrop;
-						JNSN.a(this, true);
+						ButtonBarHelper.SetAllowDrop(this, true);
 						this.DoDragDrop(ji, DragDropEffects.All);
 						this.ClearIndicators();
-						JNSN.a(this, b);
+						ButtonBarHelper.SetAllowDrop(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
 					}
 					else if (jn != null && allowGroupDrag)
 					{
 						bool b = AllowDrop;
-						JNSN.a(this, true);
+						ButtonBarHelper.SetAllowDrop(this, true);
 						this.DoDragDrop(jn, DragDropEffects.All);
 						this.ClearIndicators();
-						JNSN.a(this, b);
+						ButtonBarHelper.SetAllowDrop(this, b);
 						mouseDownPoint = Point.Empty;
 						dragging = false;
 					}
@@ -483,12 +483,12 @@ namespace Janus.Windows.ButtonBar
 					if (hoverGroup != null && (e.Button != MouseButtons.Left || hoverGroup == jn) && hoverGroup.Enabled)
 					{
 						SetCurrentCursor(hoverGroup.Cursor);
-						if (hoverGroup.ToolTipText != string.Empty && iu != hoverGroup.mu)
+						if (hoverGroup.ToolTipText != string.Empty && iu != hoverGroup.index)
 						{
-							iu = hoverGroup.mu;
+							iu = hoverGroup.index;
 							AssignHoverTip(hoverGroup.ToolTipText);
 						}
-						else if (iu != hoverGroup.mu && im != null)
+						else if (iu != hoverGroup.index && im != null)
 						{
 							im.Dispose();
 							im = null;
@@ -531,7 +531,7 @@ namespace Janus.Windows.ButtonBar
 		public void RenameItem(ButtonBarItem item)
 		{
 			this.Update();
-			if (Controls.Contains(this.gy))
+			if (Controls.Contains(this.editBox))
 			{
 				this.TextBoxDone();
 			}
@@ -541,8 +541,8 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-			this.gy.Tag = item;
-			this.gy.Text = item.Text;
+			this.editBox.Tag = item;
+			this.editBox.Text = item.Text;
 			Rectangle r = item.ItemTextBounds;
 			if (selectedGroup.View == ButtonBarView.SmallIcons)
 			{
@@ -554,11 +554,11 @@ namespace Janus.Windows.ButtonBar
 			}
 
 			r.Inflate(-2, -2);
-			this.gy.Bounds = r;
-			this.gy.SelectionStart = item.Text.Length;
-			this.gy.ScrollToCaret();
-			Controls.Add(this.gy);
-			JNSN.a(this.gy);
+			this.editBox.Bounds = r;
+			this.editBox.SelectionStart = item.Text.Length;
+			this.editBox.ScrollToCaret();
+			Controls.Add(this.editBox);
+			ButtonBarHelper.FocusControl(this.editBox);
 		}
 
 		/// <summary>
@@ -568,7 +568,7 @@ namespace Janus.Windows.ButtonBar
 		public void RenameGroup(ButtonBarGroup group)
 		{
 			this.Update();
-			if (Controls.Contains(this.gy))
+			if (Controls.Contains(this.editBox))
 			{
 				this.TextBoxDone();
 			}
@@ -578,15 +578,15 @@ namespace Janus.Windows.ButtonBar
 				return;
 			}
 
-			this.gy.Tag = group;
-			this.gy.Text = group.Text;
+			this.editBox.Tag = group;
+			this.editBox.Text = group.Text;
 			Rectangle r = group.Bounds;
 			r.Inflate(-2, -2);
-			this.gy.Bounds = r;
-			this.gy.SelectionStart = group.Text.Length;
-			this.gy.ScrollToCaret();
-			Controls.Add(this.gy);
-			JNSN.a(this.gy);
+			this.editBox.Bounds = r;
+			this.editBox.SelectionStart = group.Text.Length;
+			this.editBox.ScrollToCaret();
+			Controls.Add(this.editBox);
+			ButtonBarHelper.FocusControl(this.editBox);
 		}
 		
 		protected override void OnLeave(EventArgs e)
@@ -597,39 +597,39 @@ namespace Janus.Windows.ButtonBar
 
 		private bool TextBoxDone()
 		{
-			if (this.gy.Tag != null)
+			if (this.editBox.Tag != null)
 			{
-				if (this.gy.Tag.GetType() == typeof(ButtonBarItem))
+				if (this.editBox.Tag.GetType() == typeof(ButtonBarItem))
 				{
-					ButtonBarItem item = (ButtonBarItem) this.gy.Tag;
-					if (this.gy.Text != null)
+					ButtonBarItem item = (ButtonBarItem) this.editBox.Tag;
+					if (this.editBox.Text != null)
 					{
-						item.Text = this.gy.Text;
+						item.Text = this.editBox.Text;
 						OnItemRenamed(new ItemEventArgs(item));
 					}
-					if (Controls.Contains(this.gy))
+					if (Controls.Contains(this.editBox))
 					{
-						this.gy.Tag = null;
-						Controls.Remove(this.gy);
+						this.editBox.Tag = null;
+						Controls.Remove(this.editBox);
 						return true;
 					}
 				}
-				else if (this.gy.Tag.GetType() == typeof(ButtonBarGroup))
+				else if (this.editBox.Tag.GetType() == typeof(ButtonBarGroup))
 				{
-					ButtonBarGroup group = (ButtonBarGroup) this.gy.Tag;
-					if (group.Text != this.gy.Text)
+					ButtonBarGroup group = (ButtonBarGroup) this.editBox.Tag;
+					if (group.Text != this.editBox.Text)
 					{
-						group.Text = this.gy.Text;
+						group.Text = this.editBox.Text;
 						OnGroupRenamed(new GroupEventArgs(group));
 					}
-					if (Controls.Contains(this.gy))
+					if (Controls.Contains(this.editBox))
 					{
-						this.gy.Tag = null;
-						Controls.Remove(this.gy);
+						this.editBox.Tag = null;
+						Controls.Remove(this.editBox);
 						return true;
 					}
 				}
-				this.gy.Tag = null;
+				this.editBox.Tag = null;
 			}
 			return false;
 		}
@@ -645,10 +645,10 @@ namespace Janus.Windows.ButtonBar
 			}
 			else if (key == Keys.Escape)
 			{
-				this.gy.Tag = null;
-				if (Controls.Contains(this.gy))
+				this.editBox.Tag = null;
+				if (Controls.Contains(this.editBox))
 				{
-					Controls.Remove(this.gy);
+					Controls.Remove(this.editBox);
 					return true;
 				}
 			}
@@ -721,7 +721,7 @@ namespace Janus.Windows.ButtonBar
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
-			JNSN.a(this);
+			ButtonBarHelper.FocusControl(this);
 			TextBoxDone();
 			mouseDownPoint = Cursor.Position;
 			if (e.Button == MouseButtons.Left)
@@ -732,8 +732,8 @@ namespace Janus.Windows.ButtonBar
 					if (clickedItem != null && clickedItem.Enabled && SelectedGroup.Enabled)
 					{
 						SelectItem(null);
-						clickedItem.ox = ItemState.SelectedFocus;
-						ix = clickedItem;
+						clickedItem.state = ItemState.SelectedFocus;
+						pressedItem = clickedItem;
 						SelectItem(clickedItem);
 						ji = clickedItem;
 					}
@@ -743,7 +743,7 @@ namespace Janus.Windows.ButtonBar
 					ButtonBarGroup hoverGroup = GroupAt(e.X, e.Y);
 					if (hoverGroup != null && hoverGroup.Enabled)
 					{
-						hoverGroup.nb = ItemState.Selected;
+						hoverGroup.state = ItemState.Selected;
 						jm = hoverGroup;
 						Invalidate(hoverGroup.Bounds);
 						ji = null;
@@ -815,26 +815,26 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarItem clickedItem = ButtonBarItemAt(e.X, e.Y);
 				if (clickedItem != null)
 				{
-					if (clickedItem == ix)
+					if (clickedItem == pressedItem)
 					{
 						ItemEventArgs ea = new ItemEventArgs(clickedItem);
 						SelectedItem = clickedItem;
-						ix = null;
+						pressedItem = null;
 						OnItemClick(ea);
 						Invalidate();
 					}
-					else if (ix != null)
+					else if (pressedItem != null)
 					{
-						ix.ox = ItemState.Normal;
-						InvalidateItemImage(ix);
-						ix = null;
+						pressedItem.state = ItemState.Normal;
+						InvalidateItemImage(pressedItem);
+						pressedItem = null;
 					}
 				}
-				else if (ix != null)
+				else if (pressedItem != null)
 				{
-					ix.ox = ItemState.Normal;
-					InvalidateItemImage(ix);
-					ix = null;
+					pressedItem.state = ItemState.Normal;
+					InvalidateItemImage(pressedItem);
+					pressedItem = null;
 				}
 			}
 			else
@@ -842,11 +842,11 @@ namespace Janus.Windows.ButtonBar
 				ButtonBarGroup mouseUpGroup = GroupAt(e.X, e.Y);
 				if (mouseUpGroup != null)
 				{
-					if (mouseUpGroup.nb == ItemState.Selected)
+					if (mouseUpGroup.state == ItemState.Selected)
 					{
 						GroupEventArgs ea = new GroupEventArgs(mouseUpGroup);
 						OnGroupClick(ea);
-						mouseUpGroup.nb = ItemState.Normal;
+						mouseUpGroup.state = ItemState.Normal;
 						Invalidate(mouseUpGroup.Bounds);
 						Update();
 						if (mouseUpGroup != this.SelectedGroup)
@@ -869,7 +869,7 @@ namespace Janus.Windows.ButtonBar
         
 			jn = null;
 			ji = null;
-			if (jo != null && jo.ox != ItemState.Normal && !keepSelection)
+			if (jo != null && jo.state != ItemState.Normal && !keepSelection)
 			{
 				SelectItem(jo);
 				SelectItem(null);
@@ -889,12 +889,12 @@ namespace Janus.Windows.ButtonBar
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public ButtonBarGroupCollection Groups
 		{
-			get { return je; }
+			get { return buttonBarGroups; }
 		}
 
 		internal void BindGroups(ButtonBarGroupCollection groupCollection)
 		{
-			je = groupCollection;
+			buttonBarGroups = groupCollection;
 			RecreateScrollers(true);
 		}
 
@@ -1003,15 +1003,15 @@ namespace Janus.Windows.ButtonBar
 				{
 					if (jm != null)
 					{
-						jm.nb = ItemState.Normal;
+						jm.state = ItemState.Normal;
 						Invalidate(jm.Bounds);
 					}
 					jm = value;
 					if (jm != null)
 					{
-						if (jm.nb != ItemState.Selected)
+						if (jm.state != ItemState.Selected)
 						{
-							jm.nb = ItemState.Focus;
+							jm.state = ItemState.Focus;
 						}
 
 						Invalidate(jm.Bounds);
@@ -1044,7 +1044,7 @@ namespace Janus.Windows.ButtonBar
 					{
 						if (value != null)
 						{
-							value.ox = ItemState.Normal;
+							value.state = ItemState.Normal;
 							value.a(false);
 						}
 						Invalidate(); // to undo the "focus" visual change
@@ -1053,7 +1053,7 @@ namespace Janus.Windows.ButtonBar
 
 					if (jo != null)
 					{
-						jo.ox = ItemState.Normal;
+						jo.state = ItemState.Normal;
 						jo.a(false);
 						Invalidate(System.Drawing.Rectangle.Inflate(jo.Bounds, 4, 4));
 						Update();
@@ -1071,14 +1071,14 @@ namespace Janus.Windows.ButtonBar
 
 					if (jo != null)
 					{
-						if (jo.oa.a() != selectedGroup)
+						if (jo.collection.GetGroup() != selectedGroup)
 						{
-							SelectedGroup = jo.oa.a();
+							SelectedGroup = jo.collection.GetGroup();
 							this.Update();
 						}
 						if (keepSelection)
 						{
-							jo.ox = ItemState.Selected;
+							jo.state = ItemState.Selected;
 						}
 						EnsureVisible(jo);
 					}
@@ -1161,7 +1161,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (value != selectedGroup)
 				{
-					if (value == null && this.je.Count > 0)
+					if (value == null && this.buttonBarGroups.Count > 0)
 					{
 						throw new ArgumentNullException();
 					}

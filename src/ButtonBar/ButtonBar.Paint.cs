@@ -78,15 +78,15 @@ namespace Janus.Windows.ButtonBar
                 this.InitializeBackgroundColor(false);
             }
 
-			// officePainter is built on first use from entries 0 to 3 of gx.Images, which must exist.
+			// officePainter is built on first use from entries 0 to 3 of themeImages.Images, which must exist.
 			// PaintGroup and PaintBarArea build it the same way when it is still null.
 			if (officePainter == null && this.ju)
 			{
 				this.officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-					this.gx.Images[0],
-					this.gx.Images[1],
-					this.gx.Images[2],
-					this.gx.Images[3]
+					this.themeImages.Images[0],
+					this.themeImages.Images[1],
+					this.themeImages.Images[2],
+					this.themeImages.Images[3]
 					);
 			}
 
@@ -153,7 +153,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				// Disabled text is drawn once in GrayText with a fresh brush, which is then
 				// disposed, and jx is cleared.
-				jx = JNSN.GetBrush(SystemColors.GrayText, lf, alpha);
+				jx = ButtonBarHelper.GetBrush(SystemColors.GrayText, lf, alpha);
 
 				if (jx != null)
 				{
@@ -171,8 +171,8 @@ namespace Janus.Windows.ButtonBar
 			if (this.jz != color ||
 				this.jx == null)
 			{
-				this.jy = JNSN.GetBrush(System.Windows.Forms.ControlPaint.LightLight(color), lf, alpha);
-				this.jx = JNSN.GetBrush(System.Windows.Forms.ControlPaint.Dark(color, 0f), lf, this.AlphaMode);
+				this.jy = ButtonBarHelper.GetBrush(System.Windows.Forms.ControlPaint.LightLight(color), lf, alpha);
+				this.jx = ButtonBarHelper.GetBrush(System.Windows.Forms.ControlPaint.Dark(color, 0f), lf, this.AlphaMode);
 				this.jz = color;
 			}
 
@@ -291,8 +291,8 @@ namespace Janus.Windows.ButtonBar
 				// The focus layer le is added only when both the control and the group are
 				// enabled, so a disabled group under the mouse keeps its normal style.
 				bool enabled = Enabled && g.Enabled;
-				if (g.nb == ItemState.Focus ||
-					g.nb == ItemState.SelectedFocus)
+				if (g.state == ItemState.Focus ||
+					g.state == ItemState.SelectedFocus)
 				{
 					if (enabled)
 					{
@@ -327,15 +327,15 @@ namespace Janus.Windows.ButtonBar
 					// Item layers go in this order: the RefreshPaintStyle() result, itemsFormatStyle, the
 					// group's ItemsFormatStyle, the item's FormatStyle, then selectedItemFormatStyle for Selected, hoverItemFormatStyle
 					// for Focus, and selectedItemFormatStyle followed by hoverItemFormatStyle for SelectedFocus.
-					if (item.ox == ItemState.Selected)
+					if (item.state == ItemState.Selected)
 					{
 						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
 					}
-					else if (item.ox == ItemState.Focus)
+					else if (item.state == ItemState.Focus)
 					{
 						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);
 					}
-					else if (item.ox == ItemState.SelectedFocus)
+					else if (item.state == ItemState.SelectedFocus)
 					{
 						oItemStyle = oItemStyle.Combine(selectedItemFormatStyle);
 						oItemStyle = oItemStyle.Combine(hoverItemFormatStyle);
@@ -597,7 +597,7 @@ namespace Janus.Windows.ButtonBar
 			ButtonBarFormatStyle stateStyle = groupStyle;
 			Rectangle actualTextBounds = Rectangle.Empty;
 			
-			if (group.nb == ItemState.Focus)
+			if (group.state == ItemState.Focus)
 			{
 				paintStateFocused = true;
 
@@ -609,8 +609,8 @@ namespace Janus.Windows.ButtonBar
 
 				stateStyle = groupStyle.Combine(le);				
 			}
-			else if (group.nb == ItemState.Selected ||
-                     group.nb == ItemState.SelectedFocus)
+			else if (group.state == ItemState.Selected ||
+                     group.state == ItemState.SelectedFocus)
 			{
                 // Office2003 shows a selected header with the focus look and the le layer. Other
                 // styles mark it selected and keep groupStyle.
@@ -637,7 +637,7 @@ namespace Janus.Windows.ButtonBar
 			{
 				if (jw == ButtonBarOrientation.Vertical)
 				{
-					if ((group.mu == 0) &&
+					if ((group.index == 0) &&
 						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Top;
@@ -677,7 +677,7 @@ namespace Janus.Windows.ButtonBar
 				}
 				else
 				{
-					if (group.mu == 0 &&
+					if (group.index == 0 &&
 						(BorderStyleInternal == Janus.Windows.ButtonBar.BorderStyle.None))
 					{
 						borderFlagsResult |= BorderFlags.Left;
@@ -882,10 +882,10 @@ namespace Janus.Windows.ButtonBar
 				if (officePainter == null)
 				{
 					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-						gx.Images[0],
-						gx.Images[1],
-						gx.Images[2],
-						gx.Images[3]
+						themeImages.Images[0],
+						themeImages.Images[1],
+						themeImages.Images[2],
+						themeImages.Images[3]
 						);
 				}
 
@@ -1070,10 +1070,10 @@ namespace Janus.Windows.ButtonBar
 				if (officePainter == null)
 				{
 					officePainter = new Janus.Windows.ButtonBar.Internal.Office2003Painter(
-						gx.Images[0],
-						gx.Images[1],
-						gx.Images[2],
-						gx.Images[3]
+						themeImages.Images[0],
+						themeImages.Images[1],
+						themeImages.Images[2],
+						themeImages.Images[3]
 						);
 				}
 

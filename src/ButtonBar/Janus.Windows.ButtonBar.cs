@@ -19,16 +19,16 @@ namespace Janus.Windows.ButtonBar {
         public const int AlphaEmpty = -1;
 
         private IContainer components;
-        private System.Windows.Forms.Timer gv;
+        private System.Windows.Forms.Timer dragTimer;
         internal ScrollButton scrollBackButton;
-        private ImageList gx;
-        private System.Windows.Forms.TextBox gy;
+        private ImageList themeImages;
+        private System.Windows.Forms.TextBox editBox;
         internal ScrollButton scrollForwardButton;
         private ButtonBarLicenseProvider.bn license;
         private bool initializing;
         private ButtonBarLayoutCollection layouts;
         private ButtonBarLayout appliedLayout;
-        private ButtonBarGroup hp;
+        private ButtonBarGroup dragOverGroup;
         private ImageList smallImageList;
         private ScrollLocation scrollLocation;
         private ImageList largeImageList;
@@ -36,11 +36,11 @@ namespace Janus.Windows.ButtonBar {
         private Rectangle clientArea;
         private Cursor iv;
         private ButtonBarItem focusedItem;
-        private ButtonBarGroupCollection je;
+        private ButtonBarGroupCollection buttonBarGroups;
         private bool mouseDown;
         private bool mouseInside;
         private ButtonBarItem hotItem;
-        internal ButtonBarItem ix;
+        internal ButtonBarItem pressedItem;
         private ButtonBarItem lastHotItem;
         private ButtonBarGroup jm;
         private ButtonBarGroup jn;
@@ -60,9 +60,9 @@ namespace Janus.Windows.ButtonBar {
         private UnfoldEffect unfoldEffect = UnfoldEffect.Slide;
         private ButtonBarLayout currentLayout = null;
         private bool layoutDirty = false;
-        private bool hk = false;
+        private bool openGroupPending = false;
         private bool capturing = false;
-        private bool hj = false;
+        private bool autoScrolling = false;
         private DragStyle dragStyle = Janus.Windows.ButtonBar.DragStyle.DropLine;
         private bool keepSelection = true;
         internal Rectangle dropLineBounds = Rectangle.Empty;
@@ -72,14 +72,14 @@ namespace Janus.Windows.ButtonBar {
         private int defaultItemSmallImageIndex = -1;
         private int ia = -1;
         private Color dropLineColor = Color.Red;
-        private int ic = -1;
+        private int dropLinePosition = -1;
         private int scrollOffset = 0;
         private int scrollMax = 0;
         private int hotIndex = -1;
         private int pressedIndex = -1;
         private Brush backgroundBrush = null;
-        private bool hl = false;
-        private bool hm = false;
+        private bool autoScrollUp = false;
+        private bool autoScrollDown = false;
         private ToolTip im = null;
         private bool editing = false;
         private bool focusPending = false;
@@ -606,8 +606,8 @@ namespace Janus.Windows.ButtonBar {
                 info.AddValue(global::b.a("\u001D(5/*\u001B**?;(;49?"), groupAppearance);
             }
 
-            if (this.je.Count > 0) {
-                info.AddValue(global::b.a("\u001D(5/*)"), je);
+            if (this.buttonBarGroups.Count > 0) {
+                info.AddValue(global::b.a("\u001D(5/*)"), buttonBarGroups);
             }
 
             if (!this.groupHeadersVisible) {
