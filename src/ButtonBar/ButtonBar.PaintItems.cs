@@ -219,7 +219,7 @@ namespace Janus.Windows.ButtonBar
 			if( itemsStyle != borderStyle)
 				itemsStyle.Dispose();
 			if( borderStyle != parentStyle)
-				parentStyle.Dispose();
+				borderStyle.Dispose();
 			
 			// The clip is restored before itemsRegion is disposed, so the Graphics no longer uses
 			// the region being freed.

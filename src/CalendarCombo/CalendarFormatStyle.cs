@@ -610,14 +610,14 @@ namespace Janus.Windows.CalendarCombo
 					}
 					else
 					{
-						this.font = (Font) baseFont.Clone();
+						this.font = new Font(baseFont.Name, baseFont.SizeInPoints * this.fontScale, baseFont.Style);
 						this.UpdateFont();
 						result = this.font;
 					}
 				}
 				else
 				{
-					this.font = (Font) baseFont.Clone();
+					this.font = new Font(baseFont.Name, baseFont.SizeInPoints * this.fontScale, baseFont.Style);
 					this.UpdateFont();
 					result = this.font;
 				}
@@ -699,10 +699,6 @@ namespace Janus.Windows.CalendarCombo
 				if (underline)
 				{
 					fontStyle |= FontStyle.Underline;
-				}
-				if (this.fontScale != 1f)
-				{
-					size *= this.fontScale;
 				}
 				this.font.Dispose();
 				this.font = null;

@@ -280,6 +280,11 @@ namespace Janus.Windows.CalendarCombo
 							{
 								day = this.days[row, nextColumn];
 								nextColumn--;
+								if (nextColumn < 0)
+								{
+									row--;
+									nextColumn = 6;
+								}
 							}
 						}
 						result = day;

@@ -726,8 +726,8 @@ set{this.cjc = value ;}
                             }
                             catch (System.Exception e)
                             {
-                                HandleError(e, true);
                                 ignorePositionChanged = false;
+                                HandleError(e, true);
                                 this.a(currencyManager, EventArgs.Empty);
                             }
                         }

@@ -831,16 +831,16 @@ namespace Janus.Windows.GridEX
                         inheritableRowCellBaseStyle.Release();
                     }
                     if (style2 != style) {
-                        style2.Release();
+                        style.Release();
                     }
                     if (style3 != style2) {
-                        style3.Release();
+                        style2.Release();
                     }
                     if (style4 != style3) {
-                        style4.Release();
+                        style3.Release();
                     }
                     if (style5 != style4) {
-                        style5.Release();
+                        style4.Release();
                     }
                     if (style6 != style7) {
                         style6.Release();

@@ -150,7 +150,7 @@ namespace Janus.Windows.GridEX
         /// <summary>
         /// Gets or sets a <see cref="GridEXColumn"/> instance representing the column in which the sorting occurs.
         /// </summary>
-        /// <exception cref="InvalidOperationException">Specified column belongs to another table.</exception>
+        /// <exception cref="InvalidOperationException">Specified column is null or belongs to another table.</exception>
         [TypeConverter(typeof(ColumnConverter))]
         [DefaultValue(null)]
         [Editor(typeof(ColumnEditor), typeof(System.Drawing.Design.UITypeEditor))]
@@ -160,7 +160,7 @@ namespace Janus.Windows.GridEX
             get { return column; }
             set
             {
-                if (this.Table != null && this.Table != value.Table)
+                if (this.Table != null && (value == null || this.Table != value.Table))
                     throw new InvalidOperationException();
                 if (column != value)
                 {

@@ -335,6 +335,9 @@ namespace Controls.Tests
                 Assert.Same(table.Columns["Name"], condition.TargetColumn);
                 Assert.Same(table.Columns["Category"], sortKey.Column);
                 Assert.Equal("Price", TypeDescriptor.GetProperties(condition)["Column"].Converter.ConvertToString(condition.Column));
+                // A sort key of the table keeps a column: the first entry is refused.
+                Assert.Throws<InvalidOperationException>(() => PickColumn(sortKey, "Column", none, offered));
+                Assert.Same(table.Columns["Category"], sortKey.Column);
             }
         }
 
@@ -398,6 +401,41 @@ namespace Controls.Tests
             for (int i = 0; i < down; i++)
                 Call(grid, "ProcessDialogKey", Keys.Down);
             Call(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+        }
+
+        [Fact]
+        public void Filter_builder_shows_again_a_value_taken_from_another_column()
+        {
+            using (GridEX grid = GridData.Bound(GridData.Products(), ""))
+            {
+                GridEXTable table = grid.RootTable;
+                PropertyDescriptor property = TypeDescriptor.GetProperties(table)["FilterCondition"];
+                UITypeEditor editor = EditorOf(table, "FilterCondition");
+                Modal host = new Modal { Instance = table };
+                // The user compares Name with the Category column: the value button turns to a column list.
+                OnEditorForm(dialog =>
+                {
+                    Control builder = dialog.Controls[0].Controls[0];
+                    Choose(builder, "column", 1);
+                    Call(Field(builder, "andButton"), "OnClick", EventArgs.Empty);
+                    Choose(builder, "value1Column1", 2);
+                    ((Button)dialog.AcceptButton).PerformClick();
+                });
+                property.SetValue(table, editor.EditValue(host, host, null));
+                // Opened again, the builder shows the column list, not the text box.
+                bool text = true, columns = false;
+                OnEditorForm(dialog =>
+                {
+                    Control builder = dialog.Controls[0].Controls[0];
+                    text = ((Control)Field(builder, "value1")).Visible;
+                    columns = ((Control)Field(builder, "value1Column1")).Visible;
+                    dialog.Close();
+                });
+                editor.EditValue(host, host, table.FilterCondition);
+
+                Assert.False(text);
+                Assert.True(columns);
+            }
         }
 
         private static void Call(object target, string name, object arg)

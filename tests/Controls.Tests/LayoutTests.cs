@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml;
 using Janus.Windows.ButtonBar;
 using Janus.Windows.Common;
 using Janus.Windows.Common.Layouts;
@@ -167,6 +170,32 @@ namespace Controls.Tests
             Assert.Equal(1, loaded.Number);
             Assert.Equal("changed", loaded.Child.Text);
             Assert.Equal("a <b> & c", loaded.Text);
+        }
+
+        [Fact]
+        public void OnlyDrawingObjectsAreMadeFromTheBinaryFormOfALayout()
+        {
+            // A custom property whose type has no text form is held in binary form.
+            Sample sample = Full();
+            sample.Properties.Add(new JanusCustomProperty("Table", new Hashtable { { "a", 1 } }));
+            MemoryStream stream = new MemoryStream();
+            new JanusLayoutWriter(new PropertyValue("Sample", sample), true).FillStream(stream);
+            // The picture goes in binary form too, as an older layout holds it.
+            stream.Position = 0;
+            XmlDocument document = new XmlDocument();
+            document.Load(stream);
+            MemoryStream picture = new MemoryStream();
+            new BinaryFormatter().Serialize(picture, sample.Picture);
+            document.SelectSingleNode("/Sample/Picture").InnerText = Convert.ToBase64String(picture.ToArray());
+            stream = new MemoryStream();
+            document.Save(stream);
+            stream.Position = 0;
+
+            Sample loaded = new Sample();
+            JanusLayoutReader.FromStream(stream).DeserializeObject("Sample", loaded);
+
+            Assert.Equal(new Size(3, 2), loaded.Picture.Size);
+            Assert.IsType<string>(loaded.Properties.Cast<JanusCustomProperty>().Last().Value);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -751,6 +752,7 @@ namespace Janus.Windows.Common.Layouts
             {
                 permission.Assert();
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new DrawingTypesBinder();
                 byte[] data = Convert.FromBase64String(base64);
                 MemoryStream stream = new MemoryStream(data);
                 object result = formatter.Deserialize(stream);
@@ -761,6 +763,22 @@ namespace Janus.Windows.Common.Layouts
             catch
             {
                 return base64;
+            }
+        }
+
+        // The values a layout holds in binary form are drawing objects (images, icons, fonts): a type of any
+        // other assembly in the data is refused, so a layout file makes no other objects.
+        private sealed class DrawingTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Assembly drawing = typeof(Image).Assembly;
+                Type type = new AssemblyName(assemblyName).Name == drawing.GetName().Name ? drawing.GetType(typeName) : null;
+                if (type == null)
+                {
+                    throw new SerializationException(typeName);
+                }
+                return type;
             }
         }
     }

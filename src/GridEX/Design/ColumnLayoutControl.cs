@@ -730,6 +730,9 @@ namespace Janus.Windows.GridEX.Design
 		{
 			Point point = new Point(X, Y);
 
+			if (this.headerRow == null)
+				return null;
+
 			foreach (LayoutItem jnsck in this.headerRow.Items)
 			{
 				Rectangle rectangle = this.GetDisplayRectangle(jnsck.Bounds, jnsck.ExtendsOverColumns);

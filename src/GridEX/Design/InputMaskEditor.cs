@@ -776,6 +776,7 @@ namespace Janus.Windows.GridEX.Design
             {
                 if (this.allowNumericFormats && Janus.Windows.GridEX.Internal.FormatHelper.IsNumericFormat(value))
                 {
+                    this.mask = value;
                     this.IsNumericFormat = true;
                 }
                 else

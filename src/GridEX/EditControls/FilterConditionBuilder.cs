@@ -630,6 +630,8 @@ namespace Janus.Windows.GridEX.EditControls
             skipModifications = false;
             if (filterCondition != null)
             {
+                this.andButton.SelectedIndex = filterCondition.ValueColumn1 != null ? 1 : 0;
+                this.value2Button.SelectedIndex = filterCondition.ValueColumn2 != null ? 1 : 0;
                 this.column.Value = filterCondition.Column;
                 this.conditionOperator.Value = filterCondition.ConditionOperator;
                 this.value1Column1.Value = filterCondition.ValueColumn1;

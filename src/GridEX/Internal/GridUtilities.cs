@@ -62,10 +62,10 @@ namespace Janus.Windows.GridEX.Internal {
                             }
                         }
 
-                        previous = previous.Parent.GetNextControl(previous, false);
-                        if (previous != null && previous.CanSelect) {
+                        if (previous.CanSelect) {
                             break;
                         }
+                        previous = previous.Parent.GetNextControl(previous, false);
                     }
 
                     return previous;

@@ -622,7 +622,7 @@ namespace Janus.Windows.GridEX.Internal
         public void AddSortedGroup(InternalRow record)
         {
             InternalRow groupRow;
-            if ((this.DataManager != null) && (this.DataManager.GetRows() != null))
+            if ((this.DataManager != null) && (this.DataManager.GetRows() != null) && (this.ParentRow.RowType != InternalRowType.GroupHeaderRow))
             {
                 this.DataManager.GetRows().OnAdd(record);
                 record.FormattingRow = null;

@@ -419,7 +419,7 @@ namespace Janus.Windows.UI.CommandBars
                     command.a(owner.GetCommandManager().Id, false);
                 }
             }
-            newCommands.trackRanks = false;
+            newCommands.trackRanks = true;
             newCommands.hiddenCommands = hiddenCommands;
             PositionComparer sortComparer = new PositionComparer(this);
             newCommands.InnerList.Sort(sortComparer);

@@ -1300,7 +1300,7 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                     anchor = (DateTime)newRange.GetStart();
                     newRange.SetEnd(anchor.AddDays((double)maxSelectionCount));
                 }
-                else if (GridUtilities.CompareDates(rangeAnchor, newRange.GetStart()) < 0)
+                else if (GridUtilities.CompareDates(rangeAnchor, newRange.GetStart()) > 0)
                 {
                     anchor = (DateTime)rangeAnchor;
                     newRange.SetStart(anchor.AddDays((double)(-maxSelectionCount + 1)));
