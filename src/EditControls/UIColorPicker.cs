@@ -979,6 +979,7 @@ partial class UIColorPicker : System.Windows.Forms.Control, IFormatStyleOwner
 				Janus.Windows.UI.UIHelper.a(e.Graphics, p, rectangle);
 				p.Dispose();
 				p = null;
+				brush.Dispose();
 			}
 		}
 		if (this.automaticButton != null)

@@ -869,6 +869,12 @@ namespace Janus.Windows.ExplorerBar
 				formGraphics.Dispose();
 				formGraphics = null;
 			}
+			backGraphics.Dispose();
+			if (pg != null)
+			{
+				pg.Dispose();
+				paintBuffer.Dispose();
+			}
 			// A style is disposed only when CopyFrom returned an instance separate from its
 			// parent.
 			if (groupBodyStyle != groupTextStyle)

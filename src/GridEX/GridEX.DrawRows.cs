@@ -597,7 +597,15 @@ namespace Janus.Windows.GridEX
                 {
                     this.PaintElement(gfx, jnsck, subHBeginStyle);
                 }
+                if (subHBeginStyle != loStyleResolved)
+                {
+                    subHBeginStyle.Release();
+                }
             }
+            loStyleResolved.Release();
+            iStyle2.Release();
+            groupHeaderStyle.Release();
+            defStyle.Release();
         }
 
         /// <summary>

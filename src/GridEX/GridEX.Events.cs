@@ -951,6 +951,12 @@ namespace Janus.Windows.GridEX
                 {
                     e.Row.FormattingRow = true;
                     eh(this, e);
+                }
+                catch
+                {
+                }
+                finally
+                {
                     foreach (GridEXCell cell in e.Row.Cells)
                     {
                         if (cell.DataChanged)
@@ -960,9 +966,6 @@ namespace Janus.Windows.GridEX
                     }
                     e.Row.HasChanged = false;
                     e.Row.FormattingRow = false;
-                }
-                catch
-                {
                 }
             }
         }

@@ -669,7 +669,7 @@ namespace Janus.Windows.GridEX
  					int imageColumnWidth = size.Width + column.LeftMargin + column.RightMargin + 2;
  					if (sizeW < imageColumnWidth)
  					{
- 						column.Width = imageColumnWidth;
+ 						sizeW = imageColumnWidth;
  					}
  				}
 				else
@@ -735,6 +735,7 @@ namespace Janus.Windows.GridEX
 					sizeW += 2;
 				}
 			}
+			g.Dispose();
 			sizeW += 2;
 			
 			if (setValue)

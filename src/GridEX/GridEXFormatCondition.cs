@@ -350,6 +350,14 @@ namespace Janus.Windows.GridEX {
 			if (formatStyle != null && (object)formatStyle.cxh == (object)this) {
 				copy.formatStyle = new GridEXFormatStyle(formatStyle);
 				copy.formatStyle.cxh = copy;
+			} else {
+				copy.formatStyle = formatStyle;
+			}
+			if (previewRowFormatStyle != null && (object)previewRowFormatStyle.cxh == (object)this) {
+				copy.previewRowFormatStyle = new GridEXFormatStyle(previewRowFormatStyle);
+				copy.previewRowFormatStyle.cxh = copy;
+			} else {
+				copy.previewRowFormatStyle = previewRowFormatStyle;
 			}
 			copy.key = key;
 			copy.targetColumn = targetColumn;

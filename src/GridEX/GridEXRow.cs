@@ -1328,10 +1328,16 @@ namespace Janus.Windows.GridEX
                     {
                         this.logicalRow.Table.SuspendListChanged();
                     }
-                    ((IEditableObject) dataRow).EndEdit();
-                    if (this.rowType == RowType.NewRecord)
+                    try
                     {
-                        this.logicalRow.Table.ResumeListChanged();
+                        ((IEditableObject) dataRow).EndEdit();
+                    }
+                    finally
+                    {
+                        if (this.rowType == RowType.NewRecord)
+                        {
+                            this.logicalRow.Table.ResumeListChanged();
+                        }
                     }
                 }
                 if (this.rowType == RowType.Record)

@@ -411,6 +411,22 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ContextMenuShownAtAPointOfAControlOpensThere()
+        {
+            using (Form form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(120, 90) })
+            {
+                Label target;
+                UICommandManager manager;
+                UIContextMenu menu = ContextMenu(form, out target, out manager);
+                Point at = Point.Empty;
+                After(300, () => { at = ((Control)typeof(UIContextMenu).GetMethod("GetMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null)).Location; menu.Close(); });
+                menu.Show(target, 30, 40);
+                WaitFor(() => at != Point.Empty && !menu.IsVisible);
+                Assert.Equal(target.PointToScreen(new Point(30, 40)), at);
+            }
+        }
+
+        [Fact]
         public void BarsOfARowShrinkToAFormNarrowerThanThemAndGrowBackWhenItWidens()
         {
             using (Form form = new Form())

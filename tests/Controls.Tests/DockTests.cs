@@ -194,6 +194,27 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void AHorizontallyTiledGroupTakesItsSplittersInItsMinimumHeight()
+        {
+            using (Form form = NewForm())
+            {
+                UIPanelManager manager = NewManager(form);
+                UIPanelGroup two = new UIPanelGroup { GroupStyle = PanelGroupStyle.HorizontalTiles, DockStyle = PanelDockStyle.Left };
+                UIPanelGroup three = new UIPanelGroup { GroupStyle = PanelGroupStyle.HorizontalTiles, DockStyle = PanelDockStyle.Right };
+                for (int i = 0; i < 5; i++)
+                    (i < 2 ? two : three).Panels.Add(NewPanel<UIPanel>("P" + i, PanelDockStyle.Left));
+                manager.Panels.Add(two);
+                manager.Panels.Add(three);
+                form.Show();
+                Pump();
+                System.Reflection.MethodInfo minimum = typeof(UIPanelBase).GetMethod("GetMinimumSize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                Size panel = (Size)minimum.Invoke(two.Panels[0], null), ofTwo = (Size)minimum.Invoke(two, null), ofThree = (Size)minimum.Invoke(three, null);
+                Assert.Equal(ofTwo.Width, ofThree.Width);
+                Assert.True(ofThree.Height - ofTwo.Height > panel.Height);
+            }
+        }
+
+        [Fact]
         public void PinButtonAutoHidesThePanelAndShowingAndPinningBringItBack()
         {
             using (Form form = NewForm())
@@ -214,7 +235,9 @@ namespace Controls.Tests
                 Assert.Equal(new UIPanelBase[] { left }, manager.AutoHideLeftStrip.Panels);
                 Assert.True(manager.AutoHideLeftStrip.Width > 0);
 
-                left.Activate();
+                // A left click on the panel's tab in the strip shows it.
+                MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, manager.AutoHideLeftStrip.Width / 2, 20, 0);
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(manager.AutoHideLeftStrip, new object[] { press });
                 Pump();
                 Assert.True(left.Visible && left.Parent != null && left.Parent != form, "shown in the auto-hide window");
                 Assert.Equal(manager.AutoHideLeftStrip.Right, left.Parent.Left);

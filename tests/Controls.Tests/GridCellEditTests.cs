@@ -235,6 +235,23 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ANewRecordTheSourceRefusesLeavesTheTableFollowingItsList()
+        {
+            DataTable table = Orders();
+            table.Columns["Quantity"].AllowDBNull = false;
+            using (Form form = new Form())
+            {
+                GridEX grid = Shown(form, table, "Customer");
+                grid.AllowAddNew = InheritableBoolean.True;
+                grid.MoveToNewRecord();
+                grid.Col = 0;
+                TypeInto(grid, "N");
+                Assert.ThrowsAny<DataException>(() => grid.GetRow().EndEdit());
+                Assert.Equal(0, typeof(GridEXTable).GetField("listChangedSuspended", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(grid.RootTable));
+            }
+        }
+
+        [Fact]
         public void ATypedKeySearchesWhenIncrementalSearchIsOn()
         {
             using (Form form = new Form())

@@ -206,6 +206,20 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void AGroupRowCountsTheRecordsOfTheChildTableAskedFor()
+        {
+            GridEX grid = Notices.Dismissing(() => new GridEX());
+            grid.Hierarchical = true;
+            grid.SetDataBinding(Shop(), "Orders");
+            grid.RetrieveStructure(true);
+            grid.RootTable.Groups.Add(new GridEXGroup(grid.RootTable.Columns["Customer"]));
+            GridEXRow group = grid.GetRow(0);
+            Assert.Equal(RowType.GroupHeader, group.RowType);
+            Assert.Equal(1, group.GetRecordCount(grid.RootTable));
+            Assert.Equal(2, group.GetRecordCount(grid.RootTable.ChildTables[0]));
+        }
+
+        [Fact]
         public void TheRecordNavigatorFollowsTheGrid()
         {
             GridEX grid = Bound(Shop().Tables["Lines"], "");

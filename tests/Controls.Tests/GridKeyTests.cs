@@ -133,6 +133,21 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ARowWhoseLoadingRowHandlerThrowsIsLoadedAllTheSame()
+        {
+            GridEX grid = Shown(Products(), g =>
+            {
+                g.RootTable.Columns.Add("Note", "");
+                g.LoadingRow += (sender, e) => { e.Row.Cells["Note"].Value = "n"; throw new FormatException(); };
+            });
+            GridEXRow row = grid.GetRow(1);
+            Assert.Equal("n", row.Cells["Note"].Text);
+            // Out of the handler, a cell of a row not in edit takes no value.
+            Assert.Throws<InvalidOperationException>(() => row.Cells["Note"].Value = "x");
+            grid.FindForm().Close();
+        }
+
+        [Fact]
         public void ANewNumericEditBoxIsTallEnoughForItsTextBox()
         {
             using NumericEditBox box = Notices.Dismissing(() => new NumericEditBox());

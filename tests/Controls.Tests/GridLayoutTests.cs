@@ -164,6 +164,17 @@ namespace Controls.Tests
                 Assert.Same(condition.FormatStyle, ((Janus.Windows.Common.IJanusFormatCondition)condition).FormatStyle);
                 grid.RootTable.FormatConditions.Clear();
                 Assert.Equal(0, RedPixels(grid));
+
+                // A copy keeps a style shared with another condition and its own preview row style.
+                GridEXFormatCondition other = new GridEXFormatCondition(grid.RootTable.Columns["Customer"], ConditionOperator.Equal, "Ann");
+                grid.RootTable.FormatConditions.Add(condition);
+                grid.RootTable.FormatConditions.Add(other);
+                other.FormatStyle = condition.FormatStyle;
+                other.PreviewRowFormatStyle.ForeColor = Color.Blue;
+                GridEXFormatCondition copy = other.Clone();
+                Assert.Same(condition.FormatStyle, copy.FormatStyle);
+                Assert.Equal(Color.Blue, copy.PreviewRowFormatStyle.ForeColor);
+                Assert.NotSame(other.PreviewRowFormatStyle, copy.PreviewRowFormatStyle);
             }
         }
 

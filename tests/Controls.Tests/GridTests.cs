@@ -168,6 +168,13 @@ namespace Controls.Tests
             name.Width = 3;
             grid.AutoSizeColumns();
             Assert.True(name.Width > 3);
+
+            // A bound image column fits its image size when that is wider than its header.
+            GridEXColumn price = grid.RootTable.Columns["Price"];
+            price.ColumnType = ColumnType.BoundImage;
+            price.BoundImageSize = new Size(200, 20);
+            price.AutoSize();
+            Assert.True(price.Width >= 200, price.Width.ToString());
         }
     }
 }

@@ -521,6 +521,7 @@ namespace Janus.Windows.GridEX.EditControls
             string rowCountText = count.ToString(CultureInfo.CurrentCulture);
 
            	g.DrawString(rowCountText, font, controlStyle.ForeBrush, currentPositionRectangle, format);
+            font.Dispose();
 
             VisualStyleInfo vsi = controlStyle.VisualStyleManager.GetVisualStyleInfo();
             for (int i = 0; i < 5; i++)

@@ -2251,7 +2251,7 @@ namespace Janus.Windows.GridEX.Internal
                 case InternalRowType.GroupHeaderRow:
                     foreach (InternalRow row in ((InternalRowList)recordHelper))
                     {
-                        rowCount += row.GetRecordCount(Table);
+                        rowCount += row.GetRecordCount(table);
                     }
                     return rowCount;
                 case InternalRowType.TotalRow:

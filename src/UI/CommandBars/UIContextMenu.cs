@@ -925,7 +925,7 @@ namespace Janus.Windows.UI.CommandBars
 		{
 			Point pos = new Point(x, y);
 			pos = control.PointToScreen(pos);
-			Show(control, pos);
+			Show(control, pos, 0);
 		}
 		
 		/// <summary>

@@ -711,6 +711,8 @@ namespace Janus.Windows.UI.Design
 		{
 			if (this.selectedObject != value)
 			{
+				object previous = this.selectedObject;
+				IObjectEditorPane previousEditor = this.editor;
 				this.selectedObject = value;
 				if (this.selectedObject == null)
 				{
@@ -780,6 +782,13 @@ namespace Janus.Windows.UI.Design
 							}
 						}
 					}
+				}
+				// An editor that cannot commit its changes stays, and so does its object.
+				if (previousEditor != null && this.editor == previousEditor)
+				{
+					this.selectedObject = previous;
+					this.SelectNode(previous);
+					return;
 				}
 				this.ShowEditor();
 			}
@@ -891,7 +900,7 @@ namespace Janus.Windows.UI.Design
 				object parent = null;
 				if (text == bm.a("\n;4?6)"))
 				{
-					parent = this.tree.SelectedNode.Parent;
+					parent = this.tree.SelectedNode.Parent.Tag;
 				}
 				this.BuildTree();
 				if (parent == null)

@@ -516,7 +516,10 @@ namespace Janus.Windows.UI.Dock
 
 				// Add splitters size to the minimums
 				// Добавляет размер разделителя к минимумам
-				width += (ff().Count - 1) * panelGroup.h();
+				if (IsVertical())
+					width += (ff().Count - 1) * panelGroup.h();
+				else
+					height += (ff().Count - 1) * panelGroup.h();
 
                 // d() is added to the height, apparently for caption space, only when some height
                 // minimum exists.

@@ -231,13 +231,13 @@ namespace Janus.Windows.UI.Dock
 		}
 
 		/// <summary>
-		/// Any press ends the hover state. A right-click activates the panel under the cursor
+		/// Any press ends the hover state. A left click activates the panel under the cursor
 		/// directly, without waiting for the timer.
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			SetActivePanel(null);
-			if (e.Button == MouseButtons.Right)
+			if (e.Button == MouseButtons.Left)
 			{
 				PotionDescriptor d = PanelFromPointPrivate(e.X,e.Y);
 				if (d != null)

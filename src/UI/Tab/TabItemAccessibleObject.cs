@@ -59,7 +59,7 @@ namespace Janus.Windows.UI.Tab
         {
             get
             {
-                if (tabItem != null)
+                if (tabItem != null && tabItem.Tab != null)
                 {
                     string text = tabItem.Tab.Text;
                     text = text.Replace(bm.a("|"), bm.a(""));
