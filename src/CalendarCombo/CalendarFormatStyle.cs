@@ -334,10 +334,11 @@ namespace Janus.Windows.CalendarCombo
 				{
 					throw new ArgumentOutOfRangeException();
 				}
+				float oldScale = this.fontScale;
 				this.fontScale = value;
 				if (this.font != null)
 				{
-					this.ApplyFontScale(this.font);
+					this.ApplyFontScale(this.font, oldScale);
 				}
 			}
 		}
@@ -581,15 +582,16 @@ namespace Janus.Windows.CalendarCombo
 			}
 		}
 
-		private void ApplyFontScale(Font baseFont)
+		// The font was made at oldScale, so its size is brought back to scale one first.
+		private void ApplyFontScale(Font baseFont, float oldScale)
 		{
-			if (this.fontScale == 1f)
+			if (this.fontScale == oldScale)
 			{
 				this.font = baseFont;
 			}
 			else
 			{
-				this.font = new Font(baseFont.FontFamily, baseFont.Size * this.fontScale);
+				this.font = new Font(baseFont.FontFamily, baseFont.Size / oldScale * this.fontScale, baseFont.Style);
 			}
 		}
 

@@ -302,7 +302,7 @@ namespace Janus.Windows.ExplorerBar
 				graphics.FillPath(baseBrush, path);
 			System.Drawing.Drawing2D.SmoothingMode oldcmode = graphics.SmoothingMode;
 			graphics.SmoothingMode = SmoothingMode.AntiAlias;
-			Pen pen = new Pen(baseBrush);
+			Pen pen = new Pen(baseBrush ?? Brushes.Transparent);
 			graphics.DrawPath(pen, path);
 
 			if (groupHeaderVisualStyle == VisualStyle.Office2003)

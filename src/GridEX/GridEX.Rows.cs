@@ -90,8 +90,11 @@ namespace Janus.Windows.GridEX
 				currentDateTime = DateTime.Now;
                 long st2 = currentDateTime.Ticks - st1;
 			}
-			catch 
-			{}
+			catch (Exception ex)
+			{
+				cih = false;
+				this.HandleError(ex, false);
+			}
             finally
             {
                 this.InvalidateRecords();

@@ -794,11 +794,12 @@ namespace Janus.Windows.GridEX
 			}
 			if (column.ColumnType == ColumnType.BoundImage)
 			{
-				if (!column.BoundImageSize.IsEmpty)
+				if (column.BoundImageSize.IsEmpty)
 				{
 					try
 					{
-						Image formValue = (Image) row.Cells[column.Index].Value;
+						object value = row.Cells[column.Index].Value;
+						Image formValue = value is byte[] ? Image.FromStream(new MemoryStream((byte[]) value)) : (Image) value;
 						if (formValue != null)
 						{
 							return formValue.Width + column.LeftMargin + column.RightMargin + 2;

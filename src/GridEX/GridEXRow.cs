@@ -423,6 +423,10 @@ namespace Janus.Windows.GridEX
             int num3 = 0;
             foreach (InternalRowList jnsct in jnsctArray)
             {
+                if (jnsct == null)
+                {
+                    continue;
+                }
                 int count = jnsct.Count;
                 if ((count > 0) && (jnsct[count - 1].RowType == InternalRowType.NewRecord))
                 {
@@ -448,6 +452,10 @@ namespace Janus.Windows.GridEX
             int index = 0;
             foreach (InternalRowList jnsct2 in jnsctArray)
             {
+                if (jnsct2 == null)
+                {
+                    continue;
+                }
                 foreach (InternalRow jnsbf in jnsct2)
                 {
                     if (jnsbf.RowType != InternalRowType.NewRecord)

@@ -176,6 +176,10 @@ namespace Janus.Windows.Common.Layouts
             }
             if (destinationType == typeof(Icon))
             {
+                if (node.FirstChild == null)
+                {
+                    return null;
+                }
                 return IconFromBase64(node.FirstChild.Value);
             }
             if (destinationType == typeof(char))

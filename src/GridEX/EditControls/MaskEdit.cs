@@ -587,10 +587,12 @@ namespace Janus.Windows.GridEX.EditControls
 				{
 					return false;
 				}
-				// This has a side effect: IncludeLiterals stays false after the call. An empty
-				// field counts as valid even if the mask has required slots.
+				// IncludeLiterals is put back after the text is read. An empty field counts as
+				// valid even if the mask has required slots.
+				bool includeLiterals = this.IncludeLiterals;
 				this.IncludeLiterals = false;
 				string unmaskedText = this.UnmaskedText;
+				this.IncludeLiterals = includeLiterals;
 				if (unmaskedText.Length == 0)
 				{
 					return true;

@@ -1468,8 +1468,8 @@ namespace Janus.Windows.UI.CommandBars
                 int fullSize = GetBarsMinSize();
                 // If the row cannot hold even the minimum sizes, overflowing bars are moved to the
                 // partner row. When the new bar itself was moved, only this row's remaining bars
-                // are re-packed. In either case the rest of the setup is skipped, including the
-                // handler hookup.
+                // are re-packed and the rest of the setup is skipped; a bar that stays is set up
+                // here as usual.
                 if (RowBounds.Width > 0 && RowBounds.Width < fullSize)
                 {
                     SplitOverflowingBars();
@@ -1481,7 +1481,6 @@ namespace Janus.Windows.UI.CommandBars
                             RenewPositions();
                         return;
                     }
-                    return;
                 }
 
                 commandBar.Top = RowBounds.Top;

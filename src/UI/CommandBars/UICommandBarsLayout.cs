@@ -408,6 +408,8 @@ namespace Janus.Windows.UI.CommandBars
 
             clone.objectTag = this.objectTag;
             clone.description = this.description;
+            foreach (JanusCustomProperty property in customProperties)
+                clone.customProperties.Add(new JanusCustomProperty(property.Name, property.Value));
 
             return clone;
         }

@@ -235,6 +235,9 @@ namespace Janus.Windows.UI.Dock {
 			}
 			panelLayout.tag = tag;
 			panelLayout.description = description;
+			foreach (JanusCustomProperty property in customProperties) {
+				panelLayout.customProperties.Add(new JanusCustomProperty(property.Name, property.Value));
+			}
 			return panelLayout;
 		}
 

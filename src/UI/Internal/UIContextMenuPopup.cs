@@ -2292,6 +2292,9 @@ namespace Janus.Windows.UI.Internal
 						if (size.Width > maxRight)
 						{
                             width = size.Width + 4;
+							// The items laid out so far are laid out again at the new width.
+							foreach (ItemBase laidOut in toolbarButtons)
+								layoutItems.Remove(laidOut);
 							return a(graphics, ref width, left, top, format);
 						}
 						x += size.Width;

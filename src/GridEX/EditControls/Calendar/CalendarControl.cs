@@ -436,9 +436,8 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
             RefitMonthPanels(false);
             Rectangle bounds = ClientRectangle;
             graphics.FillRectangle(ColorScheme.Background, bounds);
-            if (monthColumns > 0 && monthRows > 0)
+            foreach (CalendarMonth month in months)
             {
-                CalendarMonth month = months[0, 0];
                 PaintMonthHeader(graphics, month);
                 PaintDays(graphics, month);
                 // The separator runs 2 px below the sixth week row, from its first cell to its
@@ -548,11 +547,11 @@ namespace Janus.Windows.GridEX.EditControls.Calendar
                 ColorScheme.PaintButton(graphics, bounds, header.Hot, header.Pressed);
                 DrawText(graphics, month.Title, Font, ColorScheme.ForeBrush, bounds, StringAlignment.Center, StringAlignment.Center, false);
             }
-            // Scroll arrows are squares as tall as the header, one at each end.
-            Rectangle arrowBounds = new Rectangle(bounds.Left, bounds.Top, bounds.Height, bounds.Height);
+            // Scroll arrows are squares as tall as the header, at the ends of the top row of headers.
+            Rectangle arrowBounds = scrollButtons[0];
             header = month.Appearance;
             ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, -1, header.Pressed, header.Hot, header.Enabled);
-            arrowBounds = new Rectangle(bounds.Right - bounds.Height, bounds.Top, bounds.Height, bounds.Height);
+            arrowBounds = scrollButtons[1];
             header = month.Appearance;
             ColorScheme.DrawButtonSingleLineMark(graphics, arrowBounds, 1, header.Pressed, header.Hot, header.Enabled);
         }
