@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Janus.Windows.Common;
 using Janus.Windows.UI.Dock;
 using Xunit;
 
@@ -447,6 +448,9 @@ namespace Controls.Tests
                 left.DockStyle = PanelDockStyle.Top;
                 manager.LoadLayout(layout);
                 Assert.Equal(PanelDockStyle.Left, left.DockStyle);
+                // A copy of the layout carries its custom properties.
+                layout.CustomProperties.Add(new JanusCustomProperty("User", "Ann"));
+                Assert.Equal("Ann", layout.CloneLayout(false).CustomProperties.Cast<JanusCustomProperty>().Single().Value);
                 // Mono does not close owned forms with their owner: the floating window goes here.
                 floating.FloatingWindow.Dispose();
             }

@@ -131,6 +131,12 @@ namespace Controls.Tests
                 edit.Send(769); // WM_COPY
                 Assert.Equal("123", Clipboard.GetText());
 
+                // Checking the text leaves the literals in what is copied.
+                Assert.True(edit.IsTextValid());
+                edit.Select(0, 0);
+                edit.Send(769);
+                Assert.Equal("(555) 123-4567", Clipboard.GetText());
+
                 edit.IncludeLiterals = false;
                 edit.Select(0, 0);
                 edit.Send(769);

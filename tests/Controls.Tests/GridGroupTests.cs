@@ -121,6 +121,13 @@ namespace Controls.Tests
                 Assert.Equal(14, grid.RowCount);
                 grid.GetRow(0).Expanded = false;
                 Assert.Equal(8, grid.RowCount);
+
+                // A handler that fails while the rows are grouped again is reported through Error.
+                string error = null;
+                grid.Error += (s, e) => { error = e.Exception.Message; e.DisplayErrorMessage = false; };
+                grid.CurrentCellChanged += (s, e) => { throw new System.InvalidOperationException("handler"); };
+                root.Groups.Clear();
+                Assert.Equal("handler", error);
             }
             finally { grid.FindForm().Close(); }
         }

@@ -137,6 +137,8 @@ namespace Controls.Tests
             Assert.Null(reader["Other"]);
             Assert.Equal(5, JanusLayoutReader.GetPropertyValue(reader, "Other", typeof(int), 5));
             Assert.Equal(5, JanusLayoutReader.GetPropertyValue(reader["Root"].GetLayoutReader(), "Number", typeof(int), 5));
+            // An empty icon element gives no icon.
+            Assert.Null(JanusLayoutReader.FromString("<Icon/>")["Icon"].GetValue(typeof(Icon)));
         }
 
         [Fact]
