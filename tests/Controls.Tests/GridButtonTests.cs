@@ -75,6 +75,24 @@ namespace Controls.Tests
                 // The selected day (and only a day's cell) is filled with the highlight.
                 Assert.InRange(highlighted, 50, 800);
                 grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
+
+                // In a small font two months fit side by side: the second is painted too, not left as bare background.
+                grid.EditMode = EditMode.EditOff;
+                grid.Font = new Font(grid.Font.FontFamily, 4f);
+                grid.EditMode = EditMode.EditOn;
+                grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
+                drop = DropDown(form.ActiveControl);
+                int painted = 0;
+                using (Bitmap shot = Screen(drop.RectangleToScreen(drop.ClientRectangle)))
+                {
+                    Color background = shot.GetPixel(shot.Width - 4, shot.Height - 4);
+                    for (int x = shot.Width / 2 + 4; x < shot.Width - 4; x++)
+                        for (int y = 4; y < shot.Height - 4; y++)
+                            if (shot.GetPixel(x, y) != background)
+                                painted++;
+                }
+                Assert.True(painted > 500, painted.ToString());
+                grid.Click(ButtonOf(grid.GetCellBounds(0, grid.RootTable.Columns["Date"])));
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Windows.Forms;
 using Janus.Windows.GridEX;
 using Xunit;
@@ -175,6 +177,21 @@ namespace Controls.Tests
             price.BoundImageSize = new Size(200, 20);
             price.AutoSize();
             Assert.True(price.Width >= 200, price.Width.ToString());
+
+            // With no BoundImageSize it fits the widest image its cells hold as stored bytes.
+            DataTable photos = new DataTable();
+            photos.Columns.Add("Photo", typeof(byte[]));
+            using (Bitmap wide = new Bitmap(200, 10))
+            using (MemoryStream png = new MemoryStream())
+            {
+                wide.Save(png, ImageFormat.Png);
+                photos.Rows.Add(png.ToArray());
+            }
+            using GridEX photoGrid = Bound(photos);
+            GridEXColumn photo = photoGrid.RootTable.Columns["Photo"];
+            photo.ColumnType = ColumnType.BoundImage;
+            photo.AutoSize();
+            Assert.True(photo.Width >= 200, photo.Width.ToString());
         }
     }
 }
