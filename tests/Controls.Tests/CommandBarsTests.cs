@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Janus.Windows.Common;
 using Janus.Windows.UI.CommandBars;
 using Xunit;
 
@@ -147,6 +149,13 @@ namespace Controls.Tests
                 After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
                 bar.Down(bar.Width - 5, bar.Height / 2);
                 Assert.Equal("Three;", clicks);
+
+                // A hidden button wider than the popup widens it, and the buttons before it show once: Down, Down clicks it.
+                manager.Commands["Four"].Text = "Four, with a text wider than the popup";
+                clicks = "";
+                After(300, () => { Post(form, KeyDown, Down); Post(form, KeyDown, Down); Post(form, KeyDown, Enter); });
+                bar.Down(bar.Width - 5, bar.Height / 2);
+                Assert.Equal("Four;", clicks);
             }
         }
 
@@ -242,6 +251,10 @@ namespace Controls.Tests
                 Assert.Equal(DockStyle.Top, second.Parent.Dock);
                 Assert.Equal(0, first.RowIndex);
                 Assert.True(second.Top >= first.Bottom);
+
+                // A copy of a layout keeps its custom properties.
+                saved.CustomProperties.Add(new JanusCustomProperty("User", "Ann"));
+                Assert.Contains(saved.CloneLayout(false).CustomProperties.Cast<JanusCustomProperty>(), p => p.Name == "User" && "Ann".Equals(p.Value));
             }
         }
 
@@ -458,6 +471,19 @@ namespace Controls.Tests
                 clicks = "";
                 click();
                 Assert.Equal("New;Cut;Redo;", clicks);
+
+                // Dragged into the other's row of the narrow form, a bar keeps its place as the other wraps; widened, they stand side by side.
+                one.Down(3, 5);
+                one.MoveTo(3, 5 + one.Height + 4);
+                one.Up(3, 5 + one.Height + 4);
+                form.ClientSize = new Size(102, 300);
+                one.Down(3, 5);
+                one.MoveTo(3, 5 - one.Height - 2);
+                one.Up(3, 5 - one.Height - 2);
+                Assert.True(two.Top >= one.Bottom);
+                form.ClientSize = new Size(800, 300);
+                Assert.Equal(one.Top, two.Top);
+                Assert.True(one.Right <= two.Left);
             }
         }
 
