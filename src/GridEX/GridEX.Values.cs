@@ -802,7 +802,11 @@ namespace Janus.Windows.GridEX
 						Image formValue = value is byte[] ? Image.FromStream(new MemoryStream((byte[]) value)) : (Image) value;
 						if (formValue != null)
 						{
-							return formValue.Width + column.LeftMargin + column.RightMargin + 2;
+							int imageWidth = formValue.Width;
+							// An image read from stored bytes is this method's own.
+							if (value is byte[])
+								formValue.Dispose();
+							return imageWidth + column.LeftMargin + column.RightMargin + 2;
 						}
 						else
 						{
